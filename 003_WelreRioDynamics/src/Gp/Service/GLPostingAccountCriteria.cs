@@ -1,0 +1,25 @@
+using System;
+using System.Xml.Serialization;
+
+namespace WelreRio.Dynamics.Gp.Service {
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.4016")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/dynamics/gp/2006/01")]
+    public partial class GLPostingAccountCriteria : GLAccountCriteriaBase {
+        
+        private LikeRestrictionOfString gLAccountCategoryIdField;
+        
+        public LikeRestrictionOfString GLAccountCategoryId {
+            get {
+                return this.gLAccountCategoryIdField;
+            }
+            set {
+                this.gLAccountCategoryIdField = value;
+            }
+        }
+    }
+}

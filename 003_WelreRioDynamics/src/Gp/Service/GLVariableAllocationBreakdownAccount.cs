@@ -1,0 +1,26 @@
+namespace WelreRio.Dynamics.Gp.Service {
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System;
+    using System.ComponentModel;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.4016")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/dynamics/gp/2006/01")]
+    public partial class GLVariableAllocationBreakdownAccount : BusinessObject {
+        
+        private GLVariableAllocationBreakdownAccountKey keyField;
+        
+        public GLVariableAllocationBreakdownAccountKey Key {
+            get {
+                return this.keyField;
+            }
+            set {
+                this.keyField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace WelreRio.Dynamics.Gp.Service {
+    using System.Xml.Serialization;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.4016")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(SalesItem))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(Kit))]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/dynamics/gp/2006/01")]
+    public abstract partial class InventoriedItem : Item {
+    }
+}

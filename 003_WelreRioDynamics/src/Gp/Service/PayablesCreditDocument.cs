@@ -1,0 +1,15 @@
+namespace WelreRio.Dynamics.Gp.Service {
+    using System.Xml.Serialization;
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.4016")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(PayablesReturn))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(PayablesCreditMemo))]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/dynamics/gp/2006/01")]
+    public abstract partial class PayablesCreditDocument : PayablesDocument {
+    }
+}

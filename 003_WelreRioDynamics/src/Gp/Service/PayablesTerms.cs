@@ -1,0 +1,37 @@
+namespace WelreRio.Dynamics.Gp.Service {
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System;
+    using System.ComponentModel;
+    
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.4016")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/dynamics/gp/2006/01")]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public class PayablesTerms : Terms {
+        
+        private MoneyAmount discountTakenAmountField;
+        
+        private MoneyAmount discountAmountAppliedTakenField;
+        
+        public MoneyAmount DiscountTakenAmount {
+            get {
+                return this.discountTakenAmountField;
+            }
+            set {
+                this.discountTakenAmountField = value;
+            }
+        }
+        
+        public MoneyAmount DiscountAmountAppliedTaken {
+            get {
+                return this.discountAmountAppliedTakenField;
+            }
+            set {
+                this.discountAmountAppliedTakenField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace WelreRio.Dynamics.Gp.Service {
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System;
+    using System.ComponentModel;
+    
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.4016")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(CostPlus))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(FixedPrice))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(TimeAndMaterial))]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/dynamics/gp/2006/01")]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public abstract class Profit {
+    }
+}

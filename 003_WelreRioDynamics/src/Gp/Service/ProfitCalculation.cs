@@ -1,0 +1,25 @@
+namespace WelreRio.Dynamics.Gp.Service {
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System;
+    using System.ComponentModel;
+    
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.4016")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(ProfitVariable))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(PercentProfitCalculation))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(MarkupPercentage))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(PercentOfBaseline))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(PercentOfActual))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(MoneyProfitCalculation))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(BillingRate))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(TotalProfit))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(NoProfit))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(ProfitFixed))]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/dynamics/gp/2006/01")]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public abstract class ProfitCalculation {
+    }
+}

@@ -1,0 +1,24 @@
+namespace WelreRio.Dynamics.Gp.Service {
+    using System.Xml.Serialization;
+
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(ReceivablesReturn))]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(ReceivablesCreditMemo))]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.4016")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/dynamics/gp/2006/01")]
+    public abstract partial class ReceivablesCreditDocument : ReceivablesDocument {
+        
+        private MoneyAmount discountReturnedField;
+        
+        public MoneyAmount DiscountReturned {
+            get {
+                return this.discountReturnedField;
+            }
+            set {
+                this.discountReturnedField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,45 @@
+namespace WelreRio.Intuit.QuickBooks {
+    using System.Xml.Serialization;
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class ItemInventoryAssemblyAddRqType {
+        
+        private ItemInventoryAssemblyAdd itemInventoryAssemblyAddField;
+        
+        private string[] includeRetElementField;
+        
+        private string requestIDField;
+        
+        public ItemInventoryAssemblyAdd ItemInventoryAssemblyAdd {
+            get {
+                return this.itemInventoryAssemblyAddField;
+            }
+            set {
+                this.itemInventoryAssemblyAddField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlElementAttribute("IncludeRetElement")]
+        public string[] IncludeRetElement {
+            get {
+                return this.includeRetElementField;
+            }
+            set {
+                this.includeRetElementField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string requestID {
+            get {
+                return this.requestIDField;
+            }
+            set {
+                this.requestIDField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,69 @@
+namespace WelreRio.Intuit.QuickBooks.Rest {
+    using System.Xml.Serialization;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schema.intuit.com/finance/v3")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://schema.intuit.com/finance/v3", IsNullable=false)]
+    public partial class CustomerType : IntuitEntity {
+        
+        private string nameField;
+        
+        private ReferenceType parentRefField;
+        
+        private string fullyQualifiedNameField;
+        
+        private bool activeField;
+        
+        private bool activeFieldSpecified;
+        
+        public string Name {
+            get {
+                return this.nameField;
+            }
+            set {
+                this.nameField = value;
+            }
+        }
+        
+        public ReferenceType ParentRef {
+            get {
+                return this.parentRefField;
+            }
+            set {
+                this.parentRefField = value;
+            }
+        }
+        
+        public string FullyQualifiedName {
+            get {
+                return this.fullyQualifiedNameField;
+            }
+            set {
+                this.fullyQualifiedNameField = value;
+            }
+        }
+        
+        public bool Active {
+            get {
+                return this.activeField;
+            }
+            set {
+                this.activeField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool ActiveSpecified {
+            get {
+                return this.activeFieldSpecified;
+            }
+            set {
+                this.activeFieldSpecified = value;
+            }
+        }
+    }
+}

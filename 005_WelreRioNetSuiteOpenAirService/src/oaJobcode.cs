@@ -1,0 +1,144 @@
+namespace WelreRio.NetSuite.OpenAir.Service {
+    using System.Xml.Serialization;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.3761.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.SoapTypeAttribute(Namespace="http://namespaces.soaplite.com/perl")]
+    public class oaJobcode : oaBase {
+        
+        private string userid_fteField;
+        
+        private string loaded_costField;
+        
+        private string nameField;
+        
+        private string activeField;
+        
+        private string externalidField;
+        
+        private string createdField;
+        
+        private string currencyField;
+        
+        private string notesField;
+        
+        private string idField;
+        
+        private string updatedField;
+        
+        private string codeField;
+        
+        private oaBase[] attributesField;
+        
+        public string userid_fte {
+            get {
+                return this.userid_fteField;
+            }
+            set {
+                this.userid_fteField = value;
+            }
+        }
+        
+        public string loaded_cost {
+            get {
+                return this.loaded_costField;
+            }
+            set {
+                this.loaded_costField = value;
+            }
+        }
+        
+        public string name {
+            get {
+                return this.nameField;
+            }
+            set {
+                this.nameField = value;
+            }
+        }
+        
+        public string active {
+            get {
+                return this.activeField;
+            }
+            set {
+                this.activeField = value;
+            }
+        }
+        
+        public string externalid {
+            get {
+                return this.externalidField;
+            }
+            set {
+                this.externalidField = value;
+            }
+        }
+        
+        public string created {
+            get {
+                return this.createdField;
+            }
+            set {
+                this.createdField = value;
+            }
+        }
+        
+        public string currency {
+            get {
+                return this.currencyField;
+            }
+            set {
+                this.currencyField = value;
+            }
+        }
+        
+        public string notes {
+            get {
+                return this.notesField;
+            }
+            set {
+                this.notesField = value;
+            }
+        }
+        
+        public string id {
+            get {
+                return this.idField;
+            }
+            set {
+                this.idField = value;
+            }
+        }
+        
+        public string updated {
+            get {
+                return this.updatedField;
+            }
+            set {
+                this.updatedField = value;
+            }
+        }
+        
+        public string code {
+            get {
+                return this.codeField;
+            }
+            set {
+                this.codeField = value;
+            }
+        }
+        
+        public oaBase[] attributes {
+            get {
+                return this.attributesField;
+            }
+            set {
+                this.attributesField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,111 @@
+namespace WelreRio.NetSuite.OpenAir.Service {
+    using System.Xml.Serialization;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.3761.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.SoapTypeAttribute(Namespace="http://namespaces.soaplite.com/perl")]
+    public class oaPayrolltype : oaBase {
+        
+        private string nameField;
+        
+        private string activeField;
+        
+        private string externalidField;
+        
+        private string picklist_labelField;
+        
+        private string createdField;
+        
+        private string notesField;
+        
+        private string idField;
+        
+        private string updatedField;
+        
+        private oaBase[] attributesField;
+        
+        public string name {
+            get {
+                return this.nameField;
+            }
+            set {
+                this.nameField = value;
+            }
+        }
+        
+        public string active {
+            get {
+                return this.activeField;
+            }
+            set {
+                this.activeField = value;
+            }
+        }
+        
+        public string externalid {
+            get {
+                return this.externalidField;
+            }
+            set {
+                this.externalidField = value;
+            }
+        }
+        
+        public string picklist_label {
+            get {
+                return this.picklist_labelField;
+            }
+            set {
+                this.picklist_labelField = value;
+            }
+        }
+        
+        public string created {
+            get {
+                return this.createdField;
+            }
+            set {
+                this.createdField = value;
+            }
+        }
+        
+        public string notes {
+            get {
+                return this.notesField;
+            }
+            set {
+                this.notesField = value;
+            }
+        }
+        
+        public string id {
+            get {
+                return this.idField;
+            }
+            set {
+                this.idField = value;
+            }
+        }
+        
+        public string updated {
+            get {
+                return this.updatedField;
+            }
+            set {
+                this.updatedField = value;
+            }
+        }
+        
+        public oaBase[] attributes {
+            get {
+                return this.attributesField;
+            }
+            set {
+                this.attributesField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,457 @@
+namespace WelreRio.NetSuite.OpenAir.Service {
+    using System.Xml.Serialization;
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.3761.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.SoapTypeAttribute(Namespace="http://namespaces.soaplite.com/perl")]
+    public partial class oaPurchase_item : oaBase {
+        
+        private string dateField;
+        
+        private string umField;
+        
+        private string purchaseridField;
+        
+        private string attachmentidField;
+        
+        private string approved_costField;
+        
+        private string updatedField;
+        
+        private string idField;
+        
+        private string project_taskidField;
+        
+        private string manufacturer_partField;
+        
+        private string costField;
+        
+        private string tax_location_nameField;
+        
+        private string non_poField;
+        
+        private string nameField;
+        
+        private string totalField;
+        
+        private string quantity_payableField;
+        
+        private string customeridField;
+        
+        private string request_itemidField;
+        
+        private string vendor_quote_numberField;
+        
+        private string useridField;
+        
+        private string manufactureridField;
+        
+        private string purchaserequestidField;
+        
+        private string currencyField;
+        
+        private string quantity_fulfilledField;
+        
+        private string date_fulfilledField;
+        
+        private string allow_vendor_substitutionField;
+        
+        private string purchaseorderidField;
+        
+        private string order_reference_numberField;
+        
+        private string total_with_taxField;
+        
+        private string quantityField;
+        
+        private string acct_dateField;
+        
+        private string projectidField;
+        
+        private string createdField;
+        
+        private string vendor_skuField;
+        
+        private string vendoridField;
+        
+        private string notesField;
+        
+        private string productidField;
+        
+        private oaBase[] attributesField;
+        
+        /// <remarks/>
+        public string date {
+            get {
+                return this.dateField;
+            }
+            set {
+                this.dateField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string um {
+            get {
+                return this.umField;
+            }
+            set {
+                this.umField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string purchaserid {
+            get {
+                return this.purchaseridField;
+            }
+            set {
+                this.purchaseridField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string attachmentid {
+            get {
+                return this.attachmentidField;
+            }
+            set {
+                this.attachmentidField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string approved_cost {
+            get {
+                return this.approved_costField;
+            }
+            set {
+                this.approved_costField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string updated {
+            get {
+                return this.updatedField;
+            }
+            set {
+                this.updatedField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string id {
+            get {
+                return this.idField;
+            }
+            set {
+                this.idField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string project_taskid {
+            get {
+                return this.project_taskidField;
+            }
+            set {
+                this.project_taskidField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string manufacturer_part {
+            get {
+                return this.manufacturer_partField;
+            }
+            set {
+                this.manufacturer_partField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string cost {
+            get {
+                return this.costField;
+            }
+            set {
+                this.costField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string tax_location_name {
+            get {
+                return this.tax_location_nameField;
+            }
+            set {
+                this.tax_location_nameField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string non_po {
+            get {
+                return this.non_poField;
+            }
+            set {
+                this.non_poField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string name {
+            get {
+                return this.nameField;
+            }
+            set {
+                this.nameField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string total {
+            get {
+                return this.totalField;
+            }
+            set {
+                this.totalField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string quantity_payable {
+            get {
+                return this.quantity_payableField;
+            }
+            set {
+                this.quantity_payableField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string customerid {
+            get {
+                return this.customeridField;
+            }
+            set {
+                this.customeridField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string request_itemid {
+            get {
+                return this.request_itemidField;
+            }
+            set {
+                this.request_itemidField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string vendor_quote_number {
+            get {
+                return this.vendor_quote_numberField;
+            }
+            set {
+                this.vendor_quote_numberField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string userid {
+            get {
+                return this.useridField;
+            }
+            set {
+                this.useridField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string manufacturerid {
+            get {
+                return this.manufactureridField;
+            }
+            set {
+                this.manufactureridField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string purchaserequestid {
+            get {
+                return this.purchaserequestidField;
+            }
+            set {
+                this.purchaserequestidField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string currency {
+            get {
+                return this.currencyField;
+            }
+            set {
+                this.currencyField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string quantity_fulfilled {
+            get {
+                return this.quantity_fulfilledField;
+            }
+            set {
+                this.quantity_fulfilledField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string date_fulfilled {
+            get {
+                return this.date_fulfilledField;
+            }
+            set {
+                this.date_fulfilledField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string allow_vendor_substitution {
+            get {
+                return this.allow_vendor_substitutionField;
+            }
+            set {
+                this.allow_vendor_substitutionField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string purchaseorderid {
+            get {
+                return this.purchaseorderidField;
+            }
+            set {
+                this.purchaseorderidField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string order_reference_number {
+            get {
+                return this.order_reference_numberField;
+            }
+            set {
+                this.order_reference_numberField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string total_with_tax {
+            get {
+                return this.total_with_taxField;
+            }
+            set {
+                this.total_with_taxField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string quantity {
+            get {
+                return this.quantityField;
+            }
+            set {
+                this.quantityField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string acct_date {
+            get {
+                return this.acct_dateField;
+            }
+            set {
+                this.acct_dateField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string projectid {
+            get {
+                return this.projectidField;
+            }
+            set {
+                this.projectidField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string created {
+            get {
+                return this.createdField;
+            }
+            set {
+                this.createdField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string vendor_sku {
+            get {
+                return this.vendor_skuField;
+            }
+            set {
+                this.vendor_skuField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string vendorid {
+            get {
+                return this.vendoridField;
+            }
+            set {
+                this.vendoridField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string notes {
+            get {
+                return this.notesField;
+            }
+            set {
+                this.notesField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string productid {
+            get {
+                return this.productidField;
+            }
+            set {
+                this.productidField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public oaBase[] attributes {
+            get {
+                return this.attributesField;
+            }
+            set {
+                this.attributesField = value;
+            }
+        }
+    }
+}

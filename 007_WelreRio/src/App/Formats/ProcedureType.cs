@@ -1,0 +1,8 @@
+namespace App.Formats
+{
+    internal enum ProcedureType
+    {
+        DataStep = 0,
+        Sort = 1,
+    }
+}

@@ -1,0 +1,12 @@
+namespace OftpConnector.data
+{
+    /// <summary>
+    /// Values are the single mode characters.
+    /// </summary>
+    public enum TransferMode
+    {
+        Both = 'B',
+        ReceiverOnly = 'R',
+        SenderOnly = 'S'
+    }
+}

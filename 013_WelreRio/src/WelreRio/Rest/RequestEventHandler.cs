@@ -1,0 +1,7 @@
+namespace WelreRio.Rest
+{
+	/// <summary>
+	/// Takes no arguments.
+	/// </summary>
+	public delegate void RequestEventHandler();
+}

@@ -1,0 +1,42 @@
+namespace WelreRio.SqlServer.SSIS {
+    using System;
+
+    /// <summary>
+    /// Owns a connection that can be shared across uses; Close releases it only when it is not
+    /// retained.
+    /// </summary>
+    internal abstract class BaseConnection : IDisposable {
+        private bool? retainSameConnection;
+
+        public abstract object Connect();
+
+        public abstract void Dispose();
+
+        protected BaseConnection() { }
+
+        public bool RetainSameConnection {
+            get { return retainSameConnection ?? DefaultRetainSameConnection; }
+            set {
+                // Switching from an explicit true to false disposes the shared connection right
+                // away, so nothing stays open unowned.
+                if (retainSameConnection == true && !value) {
+                    Dispose();
+                }
+                retainSameConnection = value;
+            }
+        }
+
+        /// <summary>
+        /// Unset means retained by default.
+        /// </summary>
+        protected virtual bool DefaultRetainSameConnection {
+            get { return true; }
+        }
+
+        public void Close() {
+            if (!RetainSameConnection) {
+                Dispose();
+            }
+        }
+    }
+}

@@ -1,0 +1,832 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Xml;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+using Microsoft.SqlServer.Dts.Runtime;
+using ADODB;
+using Microsoft.SqlServer.Dts.Runtime.Wrapper;
+using Microsoft.SqlServer.Dts.ManagedMsg;
+using System.Runtime.InteropServices.ComTypes;
+
+namespace WelreRio.SqlServer.SSIS
+{
+	public partial class DataFlowTaskPlus : IDataFlowTaskPlus, IDTSTaskInit100, IDTSComponentPersist100, IDTSTask100, MainPipe, IDTSPipeline100, IDTSObjectModel100, IDTSHasInternalProperties100, ISupportErrorInfo
+	{
+		internal abstract partial class DynamicComponent : IDisposable
+		{
+			public sealed class ColumnAddedEventArgs : System.EventArgs
+			{
+				private IDTSComponentMetaData100 _component;
+
+				private bool _isInput;
+
+				private string _column;
+
+				public IDTSComponentMetaData100 Component => _component;
+
+				public bool IsInput => _isInput;
+
+				public string Column => _column;
+
+				public ColumnAddedEventArgs(IDTSComponentMetaData100 component, bool isInput, string column)
+				{
+					_component = component;
+					_isInput = isInput;
+					_column = column;
+				}
+			}
+
+			public sealed class ListColumns : List<IDTSOutputColumn100>
+			{
+				public ListColumns()
+				{
+				}
+
+				public ListColumns(ListColumns collection)
+					: base(collection)
+				{
+				}
+
+				public IDTSOutputColumn100 Get(string name)
+				{
+					IDTSOutputColumn100 obj = Find(name);
+					if (obj == null)
+					{
+						throw new System.Exception(string.Format(Res.DataFlowTaskPlus.DynamicColumnNotFound_1P, name));
+					}
+					return obj;
+				}
+
+				public bool Exists(string name)
+				{
+					return Find(name) != null;
+				}
+
+				public IDTSOutputColumn100 Find(string name)
+				{
+					return base.Find((IDTSOutputColumn100 it) => it.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+				}
+			}
+
+			public delegate void ColumnAddedHandler(object sender, ColumnAddedEventArgs e);
+
+			public sealed class SourceInfoEventArgs : System.EventArgs
+			{
+				private string _sourceClsid;
+
+				private int _inputId;
+
+				public int InputId => _inputId;
+
+				public string SourceClsid
+				{
+					get
+					{
+						return _sourceClsid;
+					}
+					set
+					{
+						_sourceClsid = value;
+					}
+				}
+
+				public SourceInfoEventArgs(int inputId)
+				{
+					_inputId = inputId;
+				}
+			}
+
+			public delegate void SourceInfoHandler(object sender, SourceInfoEventArgs e);
+
+			public static class Consts
+			{
+				public const string ID = "ID";
+
+				public const int DefaultColumnLen = 250;
+
+				public const string ThunkColumn = "THUNK_COLUMN";
+
+				public const string Object = "DynamicComponent";
+			}
+
+			/// <summary>
+			/// Handlers are combined with a compare-and-swap loop, so concurrent subscribers cannot
+			/// overwrite each other's changes to the delegate field.
+			/// </summary>
+			public event ColumnAddedHandler ColumnAdded
+			{
+				add
+				{
+					ColumnAddedHandler current = fuu;
+					ColumnAddedHandler previous;
+					do
+					{
+						previous = current;
+						ColumnAddedHandler combined = (ColumnAddedHandler)System.Delegate.Combine(previous, value);
+						current = System.Threading.Interlocked.CompareExchange(ref fuu, combined, previous);
+					}
+					while (current != previous);
+				}
+				remove
+				{
+					ColumnAddedHandler current = fuu;
+					ColumnAddedHandler previous;
+					do
+					{
+						previous = current;
+						ColumnAddedHandler removed = (ColumnAddedHandler)System.Delegate.Remove(previous, value);
+						current = System.Threading.Interlocked.CompareExchange(ref fuu, removed, previous);
+					}
+					while (current != previous);
+				}
+			}
+
+			public event SourceInfoHandler SourceInfo
+			{
+				add
+				{
+					SourceInfoHandler current = fuv;
+					SourceInfoHandler previous;
+					do
+					{
+						previous = current;
+						SourceInfoHandler combined = (SourceInfoHandler)System.Delegate.Combine(previous, value);
+						current = System.Threading.Interlocked.CompareExchange(ref fuv, combined, previous);
+					}
+					while (current != previous);
+				}
+				remove
+				{
+					SourceInfoHandler current = fuv;
+					SourceInfoHandler previous;
+					do
+					{
+						previous = current;
+						SourceInfoHandler removed = (SourceInfoHandler)System.Delegate.Remove(previous, value);
+						current = System.Threading.Interlocked.CompareExchange(ref fuv, removed, previous);
+					}
+					while (current != previous);
+				}
+			}
+
+			public void Dispose()
+			{
+				Restore();
+			}
+
+			/// <summary>
+			/// The concrete subclass is chosen by the CLSID of the pipeline component whose ID is
+			/// in properties["ID"]. That subclass must have a public constructor with exactly this
+			/// parameter list, or GetConstructor returns null.
+			/// </summary>
+			public static DynamicComponent Create(MainPipe metaDataPipeline, IDTSConnections100 connections, IDTSVariableDispenser100 variableDispenser, IDTSComponentEvents100 events, IDTSLogging100 logging, DynamicComponentProperties properties)
+			{
+				string componentClsid = Utils.GetComponentClsid(((IDTSPipeline100)metaDataPipeline).ComponentMetaDataCollection.GetObjectByID((int)properties["ID"]));
+				Type classIdType = GetClsidType(componentClsid);
+				if ((object)classIdType == null)
+				{
+					throw new System.Exception(string.Format(Res.DataFlowTaskPlus.ComponentClsidNotFound_1P, componentClsid));
+				}
+				return (DynamicComponent)classIdType.GetConstructor(new Type[]
+				{
+					typeof(MainPipe),
+					typeof(IDTSConnections100),
+					typeof(IDTSVariableDispenser100),
+					typeof(IDTSComponentEvents100),
+					typeof(IDTSLogging100),
+					typeof(DynamicComponentProperties)
+				}).Invoke(new object[]
+				{
+					metaDataPipeline,
+					connections,
+					variableDispenser,
+					events,
+					logging,
+					properties
+				});
+			}
+
+			public static Type GetClsidType(string clsid)
+			{
+				return fvd.FindTypeByClsid(clsid);
+			}
+
+			/// <summary>
+			/// Assumes the component has at least one input; the first input is treated as the main
+			/// one.
+			/// </summary>
+			public IDTSInput100 GetInput()
+			{
+				IDTSInputCollection100 inputCollection = ComponentMetaData.InputCollection;
+				return inputCollection[0];
+			}
+
+			/// <summary>
+			/// Returns null when no non-error output is attached.
+			/// </summary>
+			public IDTSOutput100 GetOutput()
+			{
+				IDTSOutput100 iDTSOutput = null;
+				foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
+				{
+					if (!output.IsErrorOut && output.IsAttached)
+					{
+						iDTSOutput = output;
+						break;
+					}
+				}
+				return iDTSOutput;
+			}
+
+			public IDTSOutput100 GetErrorOutput()
+			{
+				IDTSOutput100 iDTSOutput = null;
+				foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
+				{
+					if (output.IsErrorOut)
+					{
+						iDTSOutput = output;
+						break;
+					}
+				}
+				return iDTSOutput;
+			}
+
+			public IDTSComponentMetaData100 ComponentMetaData => ((IDTSPipeline100)fuw).ComponentMetaDataCollection.GetObjectByID((int)GetProperty("ID"));
+
+			protected Microsoft.SqlServer.Dts.Runtime.ConnectionManager ConnectionManager
+			{
+				get
+				{
+					string connectionManagerID = ComponentMetaData.RuntimeConnectionCollection[0].ConnectionManagerID;
+					return Utils.GetConnectionManager(fux[connectionManagerID]);
+				}
+			}
+
+			protected ErrorSupport ErrorSupport => fve;
+
+			/// <summary>
+			/// On every read, each tracked output's columns are tagged with this component before
+			/// the table is returned.
+			/// </summary>
+			public virtual Hashtable DynamicColumns
+			{
+				get
+				{
+					Hashtable result;
+					foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
+					{
+						if (fvc.Contains(output.ID))
+						{
+							ListColumns listColumns = fvc[output.ID] as ListColumns;
+							if (listColumns != null)
+							{
+								SetDynamicComponent(listColumns);
+							}
+						}
+					}
+					result = fvc;
+					return result;
+				}
+				set
+				{
+					fvc = value;
+				}
+			}
+
+			protected IDTSConnections100 Connections => fux;
+
+			protected void WriteLog(string message)
+			{
+				if (fva != null)
+				{
+					message = string.Format("{0}: {1}", ComponentMetaData.Name, message);
+					byte[] dataCode = null;
+					fva.Log("Information", null, null, null, null, null, message, System.DateTime.Now, System.DateTime.Now, 0, ref dataCode);
+				}
+			}
+
+			protected object GetVariable(string name)
+			{
+				object obj = null;
+				if (!string.IsNullOrEmpty(name))
+				{
+					IDTSVariables100 ppVariables = null;
+					fuy.LockOneForRead(name, ref ppVariables);
+					obj = ppVariables[name].Value;
+					ppVariables.Unlock();
+				}
+				// A value whose runtime type is plain object counts as no value and is returned as
+				// null.
+				if (obj != null && obj.GetType() == typeof(object))
+				{
+					obj = null;
+				}
+				WriteLog(string.Format(Res.DataFlowTaskPlus.LogGetVariable_2P, name, obj));
+				return obj;
+			}
+
+			protected void SetVariableValue(string name, object value)
+			{
+				if (string.IsNullOrEmpty(name) || !fuy.Contains(name))
+				{
+					throw new System.ArgumentException("Variable '" + name + "' does not exist.");
+				}
+				IDTSVariables100 ppVariables = default(IDTSVariables100);
+				fuy.GetVariables(out ppVariables);
+				try
+				{
+					fuy.LockOneForWrite(name, ref ppVariables);
+					ppVariables[name].Value = value;
+				}
+				catch (System.Exception ex)
+				{
+					throw ex;
+				}
+				finally
+				{
+					ppVariables.Unlock();
+				}
+			}
+
+			protected Microsoft.SqlServer.Dts.Runtime.ConnectionManager GetConnectionManager(string refIdOrName)
+			{
+				Microsoft.SqlServer.Dts.Runtime.ConnectionManager result = null;
+				if (fux.Contains(refIdOrName))
+				{
+					result = Utils.GetConnectionManager(fux[refIdOrName]);
+				}
+				return result;
+			}
+
+			protected string GetFileConnection(string connectionName)
+			{
+				return (string)GetConnectionManager(connectionName).AcquireConnection(null);
+			}
+
+			protected void OnColumnAdded(string component, object col)
+			{
+				bool flag = false;
+				string ColumnName = string.Empty;
+				string text = string.Empty;
+				if (col is IDTSInputColumn100)
+				{
+					flag = true;
+					IDTSInputColumn100 iDTSInputColumn = (IDTSInputColumn100)col;
+					ColumnName = iDTSInputColumn.Name;
+					text = string.Format(Res.DataFlowTaskPlus.LogDynamicCol_8P, "input", component, iDTSInputColumn.Name, iDTSInputColumn.DataType, iDTSInputColumn.Length, iDTSInputColumn.Precision, iDTSInputColumn.Scale, iDTSInputColumn.CodePage);
+				}
+				else if (col is IDTSOutputColumn100)
+				{
+					IDTSOutputColumn100 iDTSOutputColumn = (IDTSOutputColumn100)col;
+					ColumnName = iDTSOutputColumn.Name;
+					text = string.Format(Res.DataFlowTaskPlus.LogDynamicCol_8P, "output", component, iDTSOutputColumn.Name, iDTSOutputColumn.DataType, iDTSOutputColumn.Length, iDTSOutputColumn.Precision, iDTSOutputColumn.Scale, iDTSOutputColumn.CodePage);
+				}
+				else
+				{
+					throw new System.Exception(string.Format(Res.Common.UnhandledType_1P, col));
+				}
+				// The field is copied to a local so the handler invoked is the same one that was
+				// checked.
+				if (fuu != null)
+				{
+					ColumnAddedHandler columnAddedEvent = fuu;
+					ColumnAddedEventArgs e = new ColumnAddedEventArgs(ComponentMetaData, flag, ColumnName);
+					columnAddedEvent(this, e);
+				}
+				WriteLog(text);
+			}
+
+			protected void OnSourceInfo(SourceInfoEventArgs e)
+			{
+				if (fuv != null)
+				{
+					fuv(this, e);
+				}
+			}
+
+			protected void InitializeConnections()
+			{
+				foreach (IDTSRuntimeConnection100 item in ComponentMetaData.RuntimeConnectionCollection)
+				{
+					string connectionManagerID = item.ConnectionManagerID;
+					if (!string.IsNullOrEmpty(connectionManagerID))
+					{
+						item.ConnectionManager = fux[connectionManagerID];
+					}
+				}
+			}
+
+			protected void CloseConnections()
+			{
+				IDTSRuntimeConnectionCollection100 runtimeConnectionCollection = ComponentMetaData.RuntimeConnectionCollection;
+				foreach (IDTSRuntimeConnection100 item in runtimeConnectionCollection)
+				{
+					item.ConnectionManager = null;
+				}
+			}
+
+			/// <summary>
+			/// The placeholder may not exist, so failure to remove it is ignored.
+			/// </summary>
+			protected void RemoveThunk()
+			{
+				try
+				{
+					RemoveColumn("THUNK_COLUMN");
+				}
+				catch
+				{
+				}
+			}
+
+			protected ListColumns GetDynamicColumns()
+			{
+				IDTSInput100 input = GetInput();
+				return GetDynamicColumns(input.ID);
+			}
+
+			protected ListColumns GetDynamicColumns(int outputId)
+			{
+				ListColumns listColumns = (ListColumns)DynamicColumns[outputId];
+				if (listColumns == null)
+				{
+					throw new System.Exception(string.Format(Res.DataFlowTaskPlus.MissingDynamicColumns_1P, outputId));
+				}
+				return listColumns;
+			}
+
+			protected object GetProperty(string name)
+			{
+				return this.fvb[name];
+			}
+
+			protected bool HasProperty(string name)
+			{
+				return this.fvb.ContainsKey(name);
+			}
+
+			protected void AddProperty(string name, object value)
+			{
+				this.fvb.Add(name, value);
+			}
+
+			protected void SetDynamicComponent(ListColumns columns)
+			{
+				foreach (IDTSOutputColumn100 column in columns)
+				{
+					try
+					{
+						try
+						{
+							// The indexer throws when the property is missing; the catch adds the
+							// property, so columns that are already tagged keep their existing
+							// value.
+							_ = column.CustomPropertyCollection["Component"];
+						}
+						catch
+						{
+							IDTSCustomProperty100 iDTSCustomProperty = column.CustomPropertyCollection.New();
+							iDTSCustomProperty.Name = "Component";
+							iDTSCustomProperty.Value = this;
+						}
+					}
+					catch
+					{
+					}
+				}
+			}
+
+			protected void FireWarning(string message)
+			{
+				fuz.FireWarning(0, ComponentMetaData.Name, message, string.Empty, 0);
+			}
+
+			protected IDTSInputColumn100 UseDynamicColumn(IDTSOutputColumn100 column, IDTSInput100 input, DTSUsageType usage)
+			{
+				// The dynamic column's ID is used as the lineage ID on the virtual input.
+				input.GetVirtualInput().SetUsageType(column.ID, usage);
+				IDTSInputColumn100 inputColumnByLineageID = input.InputColumnCollection.GetInputColumnByLineageID(column.ID);
+				OnColumnAdded(input.Name, inputColumnByLineageID);
+				return inputColumnByLineageID;
+			}
+
+			protected IDTSInputColumn100 UseDynamicColumn(IDTSOutputColumn100 column)
+			{
+				return UseDynamicColumn(column, GetInput(), DTSUsageType.UT_READONLY);
+			}
+
+			protected IDTSInputColumn100 UseStaticColumn(string name, IDTSInput100 input, DTSUsageType usage)
+			{
+				IDTSInputColumn100 result = null;
+				try
+				{
+					IDTSVirtualInput100 virtualInput = input.GetVirtualInput();
+					IDTSVirtualInputColumn100 iDTSVirtualInputColumn = virtualInput.VirtualInputColumnCollection[name];
+					virtualInput.SetUsageType(iDTSVirtualInputColumn.LineageID, usage);
+					IDTSInputColumn100 inputColumnByLineageID = input.InputColumnCollection.GetInputColumnByLineageID(iDTSVirtualInputColumn.LineageID);
+					result = inputColumnByLineageID;
+				}
+				catch
+				{
+					throw new System.Exception(string.Format(Res.DataFlowTaskPlus.StaticColumnNotFound_1P, name));
+				}
+				return result;
+			}
+
+			protected IDTSInputColumn100 UseStaticColumn(string name)
+			{
+				return UseStaticColumn(name, GetInput(), DTSUsageType.UT_READONLY);
+			}
+
+			/// <summary>
+			/// Runtime connections are attached before metadata is reinitialized and are always
+			/// released afterward, even when it fails.
+			/// </summary>
+			protected void ReinitializeMetadata()
+			{
+				CManagedComponentWrapper instantiate = ComponentMetaData.Instantiate();
+				InitializeConnections();
+				instantiate.AcquireConnections(null);
+				try
+				{
+					instantiate.ReinitializeMetaData();
+				}
+				catch (System.Runtime.InteropServices.COMException ex)
+				{
+					bool pbCancel = false;
+					ErrorSupport.FireError(ex.ErrorCode, out pbCancel);
+					throw new System.Exception(string.Format(Res.DataFlowTaskPlus.FailedMetadataInitialize_2P, ComponentMetaData.Name, Utils.GetExceptionMessage(ex, null)), ex);
+				}
+				catch (System.Exception ex2)
+				{
+					throw new System.Exception(string.Format(Res.DataFlowTaskPlus.FailedMetadataInitialize_2P, ComponentMetaData.Name, ex2.Message), ex2);
+				}
+				finally
+				{
+					instantiate.ReleaseConnections();
+					CloseConnections();
+				}
+			}
+
+			/// <summary>
+			/// Creates the error output's column list the first time it is needed. Assumes an error
+			/// output exists.
+			/// </summary>
+			protected void AddDynamicErrorColumn(IDTSOutputColumn100 column)
+			{
+				IDTSOutput100 errorOutput = GetErrorOutput();
+				ListColumns listColumns = (ListColumns)DynamicColumns[errorOutput.ID];
+				if (listColumns == null)
+				{
+					listColumns = new ListColumns();
+					DynamicColumns[errorOutput.ID] = listColumns;
+				}
+				listColumns.Add(column);
+				OnColumnAdded(errorOutput.Name, column);
+			}
+		}
+
+		public class DynamicComponentProperties : SerializableDictionary<string, object>, System.ICloneable
+		{
+			public DynamicComponentProperties()
+			{
+			}
+
+			/// <summary>
+			/// Deep copy by serializing to XML and back, so the clone shares no nested values with
+			/// the original.
+			/// </summary>
+			public object Clone()
+			{
+				XmlDocument xmlDocument = new XmlDocument();
+				XmlElement xmlElement = xmlDocument.CreateElement("prop");
+				xmlElement.InnerXml = Utils.SerializeObject(this, null);
+				return Utils.DeserializeObject(xmlElement, base.GetType());
+			}
+		}
+
+		internal abstract partial class DynamicCompositeDestination : DynamicDestinationComponent
+		{
+			protected DynamicCompositeDestination(MainPipe metaDataPipeline, IDTSConnections100 connections, IDTSVariableDispenser100 variableDispenser, IDTSComponentEvents100 events, IDTSLogging100 logging, DynamicComponentProperties properties)
+				: base(metaDataPipeline, connections, variableDispenser, events, logging, properties)
+			{
+			}
+
+			public override void Setup()
+			{
+				foreach (IDTSCustomProperty100 item in ComponentMetaData.CustomPropertyCollection)
+				{
+					WriteLog(string.Format(Res.DataFlowTaskPlus.LogComponentProperty_3P, ComponentMetaData.Name, item.Name, item.Value));
+				}
+				int count = ComponentMetaData.InputCollection.Count;
+				for (int i = 0; i < count; i++)
+				{
+					IDTSInput100 iDTSInput = ComponentMetaData.InputCollection[i];
+					if (iDTSInput.IsAttached && iDTSInput.InputColumnCollection.FindByName("THUNK_COLUMN") != null)
+					{
+						RemoveColumn(iDTSInput, "THUNK_COLUMN");
+					}
+				}
+				// The existing columns are captured before ReinitializeMetadata, which rebuilds
+				// the component's metadata; without this snapshot the column selection and
+				// external mappings would be lost.
+				Hashtable[] array = new Hashtable[count];
+				for (int j = 0; j < count; j++)
+				{
+					IDTSInput100 iDTSInput2 = ComponentMetaData.InputCollection[j];
+					// Only attached inputs are read, so a detached input leaves a null entry in
+					// the array; every later loop must skip detached inputs in the same way or the
+					// foreach over that entry will throw.
+					if (iDTSInput2.IsAttached)
+					{
+						array[j] = GetExistingColumns(iDTSInput2);
+					}
+				}
+				ReinitializeMetadata();
+				for (int k = 0; k < count; k++)
+				{
+					IDTSInput100 iDTSInput3 = ComponentMetaData.InputCollection[k];
+					if (!iDTSInput3.IsAttached)
+					{
+						continue;
+					}
+					// Each entry maps an input column name to its external column name, or to null
+					// when the column had no external mapping, in which case only the read-only
+					// usage is restored.
+					foreach (DictionaryEntry item2 in array[k])
+					{
+						IDTSInputColumn100 iDTSInputColumn = UseStaticColumn((string)item2.Key, iDTSInput3, DTSUsageType.UT_READONLY);
+						if (item2.Value != null)
+						{
+							IDTSExternalMetadataColumn100 iDTSExternalMetadataColumn = iDTSInput3.ExternalMetadataColumnCollection.FindByName((string)item2.Value);
+							// A mapping that no longer matches any external column after
+							// reinitialization stops setup instead of leaving the column unmapped.
+							if (iDTSExternalMetadataColumn == null)
+							{
+								throw new System.Exception(string.Format(Res.DataFlowTaskPlus.ExternalColumnNotFound_1P, item2.Value));
+							}
+							iDTSInputColumn.ExternalMetadataColumnID = iDTSExternalMetadataColumn.ID;
+						}
+					}
+				}
+				IDTSInput100 input = GetInput();
+				IDTSOutput100 errorOutput = GetErrorOutput();
+				for (int l = 0; l < count; l++)
+				{
+					IDTSInput100 iDTSInput4 = ComponentMetaData.InputCollection[l];
+					if (!iDTSInput4.IsAttached)
+					{
+						continue;
+					}
+					foreach (IDTSOutputColumn100 item3 in GetDynamicColumns(iDTSInput4.ID))
+					{
+						string name = item3.Name;
+						string mappedName = GetMappedName(iDTSInput4, name);
+						// Columns with no mapping and the placeholder column are skipped, so only
+						// mapped dynamic columns are added to the input.
+						if (!string.IsNullOrEmpty(mappedName) && !(mappedName == "THUNK_COLUMN"))
+						{
+							AddColumn(iDTSInput4, name);
+							// The error output gets a matching column only for the first input,
+							// and only when the error output is asynchronous (SynchronousInputID
+							// is 0) and attached. Restore removes columns under the same
+							// condition, so the two checks must stay the same.
+							if (iDTSInput4.ID == input.ID && errorOutput != null && errorOutput.SynchronousInputID == 0 && errorOutput.IsAttached)
+							{
+								errorOutput.OutputColumnCollection.New().Name = name;
+							}
+						}
+					}
+					// An input that ends up with no columns only raises a warning here; SetupThunk
+					// is what adds a placeholder for it.
+					if (iDTSInput4.InputColumnCollection.Count == 0)
+					{
+						FireWarning(string.Format(Res.DataFlowTaskPlus.NoInputColumnsMapped_1P, iDTSInput4.Name));
+					}
+				}
+				if (errorOutput != null && errorOutput.SynchronousInputID == 0 && errorOutput.IsAttached)
+				{
+					foreach (IDTSOutputColumn100 item4 in errorOutput.OutputColumnCollection)
+					{
+						// Columns with special flags set are left out, so only ordinary columns of
+						// the error output are tracked as dynamic error columns.
+						if (item4.SpecialFlags <= 0)
+						{
+							AddDynamicErrorColumn(item4);
+						}
+					}
+				}
+			}
+
+			/// <summary>
+			/// Returns true when at least one attached input had no columns and received the
+			/// boolean placeholder column.
+			/// </summary>
+			public override bool SetupThunk()
+			{
+				bool result = false;
+				IDTSInput100 input = GetInput();
+				IDTSOutput100 errorOutput = GetErrorOutput();
+				foreach (IDTSInput100 item in ComponentMetaData.InputCollection)
+				{
+					if (item.IsAttached)
+					{
+						if (item.InputColumnCollection.FindByName("THUNK_COLUMN") != null)
+						{
+							RemoveColumn(item, "THUNK_COLUMN");
+						}
+						if (item.InputColumnCollection.Count == 0)
+						{
+							result = true;
+							// External columns are cleared before the placeholder is added, so the
+							// placeholder is not mapped to a stale external column.
+							item.ExternalMetadataColumnCollection.RemoveAll();
+							AddColumn(item, "THUNK_COLUMN");
+							SetColumnType(item, "THUNK_COLUMN", Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_BOOL, 0, 0, 0, 0);
+							if (item.ID == input.ID && errorOutput != null && errorOutput.SynchronousInputID == 0 && errorOutput.IsAttached)
+							{
+								IDTSOutputColumn100 obj = errorOutput.OutputColumnCollection.New();
+								obj.Name = "THUNK_COLUMN";
+								obj.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_BOOL, 0, 0, 0, 0);
+								AddDynamicErrorColumn(obj);
+							}
+						}
+					}
+				}
+				return result;
+			}
+
+			/// <summary>
+			/// Undoes Setup: each mapped dynamic column is removed from its input and, for the
+			/// first input, from the error output, and then the dynamic column table is cleared.
+			/// </summary>
+			protected override void Restore()
+			{
+				IDTSInput100 input = GetInput();
+				IDTSOutput100 errorOutput = GetErrorOutput();
+				foreach (IDTSInput100 item in ComponentMetaData.InputCollection)
+				{
+					if (item.IsAttached)
+					{
+						foreach (IDTSOutputColumn100 item2 in GetDynamicColumns(item.ID))
+						{
+							string name = item2.Name;
+							string mappedName = GetMappedName(item, name);
+							if (!string.IsNullOrEmpty(mappedName))
+							{
+								RemoveColumn(item, mappedName);
+								if (item.ID == input.ID && errorOutput != null && errorOutput.SynchronousInputID == 0 && errorOutput.IsAttached)
+								{
+									// Lookup is by the dynamic column name, not the mapped name,
+									// because Setup named the error output column after the
+									// dynamic column.
+									IDTSOutputColumn100 iDTSOutputColumn = errorOutput.OutputColumnCollection[name];
+									errorOutput.OutputColumnCollection.RemoveObjectByID(iDTSOutputColumn.ID);
+								}
+								WriteLog(string.Format(Res.DataFlowTaskPlus.LogDynamicRemovedColumn_2P, item.Name, mappedName));
+							}
+						}
+					}
+				}
+				base.DynamicColumns = null;
+			}
+
+			/// <summary>
+			/// The placeholder column always maps to itself. For a name shaped like "Input.Col"
+			/// that maps to itself, the part after the first dot is returned, so "Input.Col"
+			/// becomes "Col".
+			/// </summary>
+			protected override string GetMappedColumn(string outputColumnName)
+			{
+				string text = outputColumnName;
+				if (text.Equals("THUNK_COLUMN", StringComparison.OrdinalIgnoreCase))
+				{
+					return text;
+				}
+				text = base.GetMappedColumn(text);
+				if (string.IsNullOrEmpty(text))
+				{
+					return text;
+				}
+				GetInput();
+				int num = outputColumnName.IndexOf(".");
+				if (num != -1)
+				{
+					IDTSInputCollection100 inputCollection = ComponentMetaData.InputCollection;
+					// The indexer is read only for its side effect: it throws when no input
+					// carries the prefix before the dot.
+					_ = inputCollection[outputColumnName.Substring(0, num)];
+					if (text == outputColumnName)
+					{
+						text = text.Substring(num + 1);
+					}
+				}
+				return text;
+			}
+		}
+	}
+}

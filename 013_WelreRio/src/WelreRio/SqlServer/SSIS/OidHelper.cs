@@ -1,0 +1,167 @@
+using System.Collections.Generic;
+
+namespace WelreRio.SqlServer.SSIS
+{
+	/// <summary>
+	/// Maps certificate object identifiers to readable names for display.
+	/// </summary>
+	public static class OidHelper
+	{
+		/// <summary>
+		/// Some identifiers map to themselves, and several names repeat for different identifiers.
+		/// Callers cannot turn a name back into a unique identifier. Adding a key that is already
+		/// present throws when the class is first used.
+		/// </summary>
+		static Dictionary<string, string> ms_oids = new Dictionary<string, string>
+		{
+			{"1.3.6.1.4.1.1466.101.120.6", "transferCapability"},
+			{"1.3.6.1.5.5.7.1.1", "authorityInfoAccess"},
+			{"1.3.6.1.5.5.7.3.1", "serverAuth"},
+			{"1.3.6.1.5.5.7.3.10", "ipsecEndSystem"},
+			{"1.3.6.1.5.5.7.3.2", "clientAuth"},
+			{"1.3.6.1.5.5.7.3.4", "emailProtection"},
+			{"1.3.6.1.5.5.7.3.5", "ipsecEndSystem"},
+			{"1.3.6.1.5.5.7.3.6", "ipsecTunnel"},
+			{"1.3.6.1.5.5.7.3.7", "ipsecUser"},
+			{"1.3.6.1.5.5.7.3.8", "timeStamping"},
+			{"1.3.6.1.5.5.7.3.9", "ocspSigning"},
+			{"1.3.6.1.5.5.7.48.1.5", "cmc-modCmcCert-13"},
+			{"0.9.2342.19200300.100.1.25", "DomainComponent"},
+			{"1.3.6.1.4.1.311.20.2.1", "enrollmentAgent"},
+			{"1.3.6.1.4.1.311.20.2.2", "smartCardLogon"},
+			{"1.3.6.1.5.5.7.48.1.1", "oidpkix.ocsp.basic"},
+			{"1.3.6.1.5.5.7.48.1.2", "oidpkix.ocsp.nonce"},
+			{"1.3.6.1.5.5.7.48.1.3", "oidpkix.ocsp.crl"},
+			{"1.3.6.1.5.5.7.48.1.4", "oidpkix.ocsp.response"},
+			{"1.3.6.1.5.5.7.48.1", "oidpkix.ocsp"},
+			{"1.3.6.1.5.5.7.48.2", "oidpkix.caIssuers"},
+			{"1.3.6.1.5.5.7.48.3", "timeStamping"},
+			{"1.2.840.113549.1.9.16.1.19", "id-aa-casSignedAssertion"},
+			{"1.2.840.113549.1.9.16.1.20", "id-aa-casAssertionBinding"},
+			{"1.2.840.113549.1.9.16.1.16", "id-aa-casAssertionInfo"},
+			{"1.2.840.113549.1.9.16.1.21", "id-aa-casIdentityBinding"},
+			{"1.2.840.113549.1.9.16.1.17", "id-aa-casPseudonymInfo"},
+			{"1.2.840.113549.1.9.16.1.18", "id-aa-casValidationData"},
+			{"1.2.840.113549.1", "pkcs"},
+			{"1.2.840.113549.1.9.11", "smimeCapabilities"},
+			{"1.2.840.113549.1.9.15", "smimeCapabilities"},
+			{"1.2.840.113549.1.9.9", "Extension Request"},
+			{"1.3.6.1.4.1.1466.115.121.1.34", "protocolInformation"},
+			{"1.3.6.1.4.1.1466.115.121.1.6", "protocolInformation"},
+			{"1.3.6.1.5.5.8.1.7", "protocolInformation"},
+			{"2.16.840.1.113730.1.1", "protocolInformation"},
+			{"2.5.4.66", "cn"},
+			{"2.4.3.87", "c"},
+			{"0.2541.1", "pkcs"},
+			{"0.2541.1.1", "dc"},
+			{"1.0.10118.3.0.55", "nessus"},
+			{"1.0.10118.3.0.55.1", "peopleSoftOid"},
+			{"1.1", "issuing-distribution-point"},
+			{"1.2.1.1.1.2", "id-aa-ets-commitmentType"},
+			{"1.2.202.212.1.101", "ico-tsl-account_type"},
+			{"1.2.202.212.1.101.1", "ico-tsl-account_type_client"},
+			{"1.2.202.212.1.101.2", "ico-tsl-account_type_server"},
+			{"1.2.202.212.1.101.3", "ico-tsl-account_type_oper"},
+			{"1.2.250.1.5.1.1", "PKI-AF-Signing"},
+			{"1.2.410.200004.10.1.1", "MasterCard-SET"},
+			{"1.2.410.200005.1.1.1", "id-set-hashedRootKey"},
+			{"1.2.410.200005.1.1.4", "SET"},
+			{"1.2.410.200005.1.1.5", "SET"},
+			{"1.2.410.200005.1.1.6", "rootKeyThumb"},
+			{"1.2.410.200017.1.1.1", "idSetOn-AccountCertificate"},
+			{"1.2.410.200017.1.1.2", "idSetOn-MicropAccCert"},
+			{"1.2.410.200017.1.1.3", "idSetOn-CapTokenSeal"},
+			{"1.2.410.200068", "post"},
+			{"1.2.410.200070", "netcenter"},
+			{"1.2.616.1.113527.2.5.1.5.1", "1.2.616.1.113527.2.5.1.5.1"},
+			{"1.2.616.1.113527.2.5.1.5.2", "1.2.616.1.113527.2.5.1.5.2"},
+			{"1.2.616.1.113527.2.5.1.7", "altShield"},
+			{"1.2.616.1.113527.2.5.1.9", "1.2.616.1.113527.2.5.1.9"},
+			{"1.2.616.1.113527.2.5.1.8", "flexiTime"},
+			{"1.2.616.1.113527.2.5.1.8.1", "flexiTimePayPerUse"},
+			{"1.2.616.1.113527.2.5.1.9.1", "1.2.616.1.113527.2.5.1.9.1"},
+			{"1.3.12.2.1002.1.55", "sdnsXchgFileFormat"},
+			{"1.3.12.2.1011.28.3.1", "1.3.12.2.1011.28.3.1"},
+			{"1.3.132.0.31", "ansip384r1"},
+			{"1.3.132.0.32", "ansip521r1"},
+			{"1.3.132.0.33", "ansip224r1"},
+			{"1.3.132.0.34", "ansip384r1"},
+			{"1.3.132.0.35", "ansip521r1"},
+			{"1.3.133.16.840.63.0", "ansix963"},
+			{"1.3.133.16.840.63.0.2", "kdf1-sha1"},
+			{"1.3.133.16.840.63.0.3", "kdf2-sha1"},
+			{"1.3.133.16.840.63.0.10", "kdf1-sha1"},
+			{"1.3.133.16.840.63.0.16", "kdf2-sha1"},
+			{"1.3.133.16.840.63.0.17", "id-pki-kp-wap-provisioning"},
+			{"1.3.14.3.2.12", "dsaWithSHA"},
+			{"1.3.14.3.2.13", "dsaWithSHA1"},
+			{"1.3.14.3.2.14", "sha-1WithRSA"},
+			{"1.3.14.3.2.15", "sha-1WithRSA"},
+			{"1.3.14.3.2.16", "sha-1WithRSA"},
+			{"1.3.14.3.2.17", "dsaWithSHA1"},
+			{"1.3.14.3.2.18", "sha"},
+			{"1.3.14.3.2.2", "md4WithRSA"},
+			{"1.3.14.3.2.26", "sha1"},
+			{"1.3.14.3.2.27", "dsaWithSHA1"},
+			{"1.3.14.3.2.29", "sha-1WithRSA"},
+			{"1.3.14.3.2.3", "md5WithRSA"},
+			{"1.3.14.3.2.7", "des-ecb"},
+			{"1.3.36.3.2.1", "ripemd-160"},
+			{"1.3.36.3.3.1.2", "ripemd-160WithRSA"},
+			{"1.3.36.8.3.3", "idx94"},
+			{"1.3.36.8.3.7", "idx94"},
+			{"1.3.6.1.4.1.1466.101.120.16", "clientCertificateDownload"},
+			{"1.3.6.1.4.1.1466.101.120.2", "broadcastSearch"},
+			{"1.3.6.1.4.1.1466.101.120.3", "simpleSearch"},
+			{"1.3.6.1.4.1.11129.2.4.2", "EmbeddedSCTs"},
+			{"1.3.6.1.4.1.311", "microsoft"},
+			{"1.3.6.1.4.1.311.10.1.21", "1.3.6.1.4.1.311.10.1.21"},
+			{"1.3.6.1.4.1.311.10.1.29", "1.3.6.1.4.1.311.10.1.29"},
+			{"1.3.6.1.4.1.311.10.1.8", "1.3.6.1.4.1.311.10.1.8"},
+			{"1.3.6.1.4.1.311.10.1.9", "1.3.6.1.4.1.311.10.1.9"},
+			{"1.3.6.1.4.1.311.10.3.1", "itu-t"},
+			{"1.3.6.1.4.1.311.10.3.11", "keyRecovery"},
+			{"1.3.6.1.4.1.311.10.3.12", "promSigning"},
+			{"1.3.6.1.4.1.311.10.3.2", "execCode"},
+			{"1.3.6.1.4.1.311.10.3.3", "sgc-netscape"},
+			{"1.3.6.1.4.1.311.10.3.4", "trust"},
+			{"1.3.6.1.4.1.311.10.3.4.1", "efs"},
+			{"1.3.6.1.4.1.311.10.3.5", "1.3.6.1.4.1.311.10.3.5"},
+			{"1.3.6.1.4.1.311.10.3.6", "1.3.6.1.4.1.311.10.3.6"},
+			{"1.3.6.1.4.1.311.10.3.7", "1.3.6.1.4.1.311.10.3.7"},
+			{"1.3.6.1.4.1.311.10.3.8", "execCode"},
+			{"1.3.6.1.4.1.311.10.3.9", "1.3.6.1.4.1.311.10.3.9"},
+			{"1.3.6.1.4.1.311.13.2.3", "1.3.6.1.4.1.311.13.2.3"},
+			{"1.3.6.1.4.1.311.149.1.1.1", "categoryList"},
+			{"1.3.6.1.4.1.311.17.1", "spcStatementType"},
+			{"1.3.6.1.4.1.311.17.2", "spcSpOpusInfo"},
+			{"1.3.6.1.4.1.311.17.3", "1.3.6.1.4.1.311.17.3"},
+			{"1.3.6.1.4.1.311.17.3.1", "spcTimeStampRequestV1"},
+			{"1.3.6.1.4.1.311.17.3.11", "spcSigningCertTrustStatusInfo"},
+			{"1.3.6.1.4.1.311.17.3.2", "spcIndirectData"},
+			{"1.3.6.1.4.1.311.17.3.20", "catalogNameValueObjID"},
+			{"1.3.6.1.4.1.311.17.3.25", "catalogVersion"},
+			{"1.3.6.1.4.1.311.17.3.3", "spcRawFileData"},
+			{"1.3.6.1.4.1.311.17.3.4", "spcStructuredStorageData"},
+			{"1.3.6.1.4.1.311.17.3.46", "catalogNameValueObjID"},
+			{"1.3.6.1.4.1.311.17.3.5", "spcJavaClassData"},
+			{"1.3.6.1.4.1.311.17.3.6", "1.3.6.1.4.1.311.17.3.6"},
+			{"1.3.6.1.4.1.311.17.3.7", "spcSipInfo"},
+			{"1.3.6.1.4.1.311.17.3.8", "spcLink"},
+			{"1.3.6.1.4.1.311.2.1.12", "code-signing"},
+			{"1.3.6.1.4.1.311.2.1.16", "szOID_NESTED_SIGNATURE"}
+		};
+
+		/// <summary>
+		/// Returns null for an unknown identifier. A null argument throws ArgumentNullException
+		/// from the dictionary lookup.
+		/// </summary>
+		public static string GetObjectIdentifierName(string oid)
+		{
+			if (!ms_oids.ContainsKey(oid))
+				return null;
+
+			return ms_oids[oid];
+		}
+	}
+}

@@ -1,0 +1,114 @@
+namespace WelreRio.SqlServer.SSIS
+{
+    using System;
+    using System.IO;
+
+    /// <summary>
+    /// Replays the first bytes of the wrapped stream after they have been read once in the
+    /// constructor.
+    /// </summary>
+    internal sealed class PgpStream : Stream
+    {
+        private Stream innerStream;
+        private byte[] header;
+        private int position;
+
+        public PgpStream(Stream stream)
+        {
+            this.innerStream = stream;
+            this.header = new byte[100];
+            // A single Read may return fewer than 100 bytes even before the end; the buffer is
+            // trimmed to what came back.
+            int count = this.innerStream.Read(this.header, 0, 100);
+            if (count < 100)
+            {
+                byte[] buffer = new byte[count];
+                Buffer.BlockCopy(this.header, 0, buffer, 0, count);
+                this.header = buffer;
+            }
+        }
+
+        public override int Read(byte[] buf, int offset, int count)
+        {
+            int num = 0;
+            // While inside the buffered bytes, they are served first and the rest of the request
+            // reads the inner stream.
+            if (this.position < this.header.Length)
+            {
+                num = count;
+                if (num > (this.header.Length - this.position))
+                {
+                    num = this.header.Length - this.position;
+                }
+                Buffer.BlockCopy(this.header, this.position, buf, offset, num);
+            }
+            if (num < count)
+            {
+                num += this.innerStream.Read(buf, offset + num, count - num);
+            }
+            // Tracks the total read; past the buffer it is no longer used for addressing.
+            this.position += num;
+            return num;
+        }
+
+        /// <summary>
+        /// Seeking is reported as possible while still inside the buffered bytes, even over a
+        /// forward-only inner stream.
+        /// </summary>
+        public override bool CanSeek =>
+            ((this.position < this.header.Length) || this.innerStream.CanSeek);
+
+        public override long Position
+        {
+            // Inside the buffer the local offset is reported; after that the inner stream's own
+            // position is.
+            get =>
+                ((this.position >= this.header.Length) ? ((long) this.innerStream.Position) : ((long) this.position));
+            set
+            {
+                // A target inside the buffer only moves the local offset; the inner stream is not
+                // repositioned.
+                if (value < this.header.Length)
+                {
+                    this.position = (int)value;
+                }
+                else
+                {
+                    this.innerStream.Position = value;
+                }
+            }
+        }
+
+        public override long Seek(long offset, SeekOrigin origin) => 
+            this.innerStream.Seek(offset, origin);
+
+        public override void Close()
+        {
+            this.innerStream.Close();
+        }
+
+        public override void Flush()
+        {
+            this.innerStream.Flush();
+        }
+
+        public override bool CanRead =>
+            this.innerStream.CanRead;
+
+        public override bool CanWrite =>
+            this.innerStream.CanWrite;
+
+        public override long Length =>
+            this.innerStream.Length;
+
+        public override void SetLength(long value)
+        {
+            this.innerStream.SetLength(value);
+        }
+
+        public override void Write(byte[] array, int offset, int count)
+        {
+            this.innerStream.Write(array, offset, count);
+        }
+    }
+}

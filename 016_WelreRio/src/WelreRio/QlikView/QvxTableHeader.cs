@@ -1,0 +1,342 @@
+namespace WelreRio.QlikView
+{
+    using System.Xml.Serialization;
+
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace = "", IsNullable = false)]
+    public class QvxTableHeader
+    {
+        private string majorVersionField;
+
+        private string minorVersionField;
+
+        private string createUtcTimeField;
+
+        private string tableNameField;
+
+        private bool usesSeparatorByteField;
+
+        private bool usesSeparatorByteFieldSpecified;
+
+        private string blockSizeField;
+
+        private QvxTableHeaderQvxFieldHeader[] fieldsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified, DataType = "integer")]
+        public string MajorVersion
+        {
+            get
+            {
+                return this.majorVersionField;
+            }
+            set
+            {
+                this.majorVersionField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified, DataType = "integer")]
+        public string MinorVersion
+        {
+            get
+            {
+                return this.minorVersionField;
+            }
+            set
+            {
+                this.minorVersionField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string CreateUtcTime
+        {
+            get
+            {
+                return this.createUtcTimeField;
+            }
+            set
+            {
+                this.createUtcTimeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string TableName
+        {
+            get
+            {
+                return this.tableNameField;
+            }
+            set
+            {
+                this.tableNameField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public bool UsesSeparatorByte
+        {
+            get
+            {
+                return this.usesSeparatorByteField;
+            }
+            set
+            {
+                this.usesSeparatorByteField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool UsesSeparatorByteSpecified
+        {
+            get
+            {
+                return this.usesSeparatorByteFieldSpecified;
+            }
+            set
+            {
+                this.usesSeparatorByteFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified, DataType = "integer")]
+        public string BlockSize
+        {
+            get
+            {
+                return this.blockSizeField;
+            }
+            set
+            {
+                this.blockSizeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        [System.Xml.Serialization.XmlArrayItemAttribute("QvxFieldHeader", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable = false)]
+        public QvxTableHeaderQvxFieldHeader[] Fields
+        {
+            get
+            {
+                return this.fieldsField;
+            }
+            set
+            {
+                this.fieldsField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
+    public class QvxTableHeaderQvxFieldHeader
+    {
+        private string fieldNameField;
+
+        private QvxFieldType typeField;
+
+        private QvxFieldExtent extentField;
+
+        private QvxNullRepresentation nullRepresentationField;
+
+        private bool bigEndianField;
+
+        private bool bigEndianFieldSpecified;
+
+        private bool littleEndianField;
+
+        private bool littleEndianFieldSpecified;
+
+        private string codePageField;
+
+        private string byteWidthField;
+
+        private string fixPointDecimalsField;
+
+        private FieldAttributes fieldFormatField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string FieldName
+        {
+            get
+            {
+                return this.fieldNameField;
+            }
+            set
+            {
+                this.fieldNameField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public QvxFieldType Type
+        {
+            get
+            {
+                return this.typeField;
+            }
+            set
+            {
+                this.typeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public QvxFieldExtent Extent
+        {
+            get
+            {
+                return this.extentField;
+            }
+            set
+            {
+                this.extentField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public QvxNullRepresentation NullRepresentation
+        {
+            get
+            {
+                return this.nullRepresentationField;
+            }
+            set
+            {
+                this.nullRepresentationField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public bool BigEndian
+        {
+            get
+            {
+                return this.bigEndianField;
+            }
+            set
+            {
+                this.bigEndianField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool BigEndianSpecified
+        {
+            get
+            {
+                return this.bigEndianFieldSpecified;
+            }
+            set
+            {
+                this.bigEndianFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public bool LittleEndian
+        {
+            get
+            {
+                return this.littleEndianField;
+            }
+            set
+            {
+                this.littleEndianField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool LittleEndianSpecified
+        {
+            get
+            {
+                return this.littleEndianFieldSpecified;
+            }
+            set
+            {
+                this.littleEndianFieldSpecified = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified, DataType = "integer")]
+        public string CodePage
+        {
+            get
+            {
+                return this.codePageField;
+            }
+            set
+            {
+                this.codePageField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified, DataType = "integer")]
+        public string ByteWidth
+        {
+            get
+            {
+                return this.byteWidthField;
+            }
+            set
+            {
+                this.byteWidthField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified, DataType = "integer")]
+        public string FixPointDecimals
+        {
+            get
+            {
+                return this.fixPointDecimalsField;
+            }
+            set
+            {
+                this.fixPointDecimalsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public FieldAttributes FieldFormat
+        {
+            get
+            {
+                return this.fieldFormatField;
+            }
+            set
+            {
+                this.fieldFormatField = value;
+            }
+        }
+    }
+}

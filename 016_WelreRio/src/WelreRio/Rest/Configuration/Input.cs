@@ -1,0 +1,30 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+namespace WelreRio.Rest.Configuration
+{
+	[XmlType(AnonymousType = true, Namespace = "http://www.welrerio.com/schema/rcm-config-1.0.xsd")]
+  [XmlRoot(Namespace = "http://www.welrerio.com/schema/rcm-config-1.0.xsd", IsNullable = false)]
+  [Serializable]
+  [DebuggerStepThrough]
+  [GeneratedCode("xsd", "4.6.1055.0")]
+  public class Input
+  {
+    private Case[] caseField;
+
+    [XmlElement("Case")]
+    public Case[] Case
+    {
+      get
+      {
+        return this.caseField;
+      }
+      set
+      {
+        this.caseField = value;
+      }
+    }
+  }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace WelreRio.SqlServer.SSIS.Attributes
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class ValidatePropertiesAttribute : Attribute
+    {
+        private string method;
+
+        /// <summary>
+        /// The method name is kept as a string and is not checked here.
+        /// </summary>
+        public ValidatePropertiesAttribute(string method)
+        {
+            this.method = method;
+        }
+
+        public string Method { get { return method; } }
+    }
+}

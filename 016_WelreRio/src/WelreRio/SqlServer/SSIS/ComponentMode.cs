@@ -1,0 +1,8 @@
+namespace WelreRio.SqlServer.SSIS
+{
+    enum ComponentMode
+    {
+        Source,
+        Destination
+    }
+}

@@ -1,0 +1,13 @@
+namespace WelreRio.SqlServer.SSIS
+{
+    /// <summary>
+    /// How a flat file column is written.
+    /// </summary>
+    enum FlatFileColumnMode
+    {
+        Empty,
+        String,
+        Byte,
+        ByteCopy
+    }
+}

@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using Org.BouncyCastle.Bcpg.OpenPgp;
+
+namespace WelreRio.SqlServer.SSIS
+{
+    /// <summary>
+    /// Wraps the literal data stream and feeds every byte read into the one-pass signature. The
+    /// signature is checked when the stream ends.
+    /// </summary>
+    internal sealed class VerifyPgpStream : Stream
+    {
+        private Stream mis;
+        private PgpObjectFactory mpof;
+        private PgpOnePassSignature mops;
+
+        public VerifyPgpStream(Stream literalStream, PgpObjectFactory pgpObjectFactory, PgpOnePassSignature onePassSignature)
+        {
+            // Without a one-pass signature there is nothing to verify against, so construction
+            // fails immediately.
+            if (null == onePassSignature)
+                throw new Exception(Res.Pgp.VerifySignatureError);
+
+            this.mis = literalStream;
+            this.mpof = pgpObjectFactory;
+            this.mops = onePassSignature;
+        }
+
+        public override int Read(byte[] b, int off, int len)
+        {
+            int count = mis.Read(b, off, len);
+
+            // This runs with count 0 at end of stream, which adds no data but keeps the digest
+            // call unconditional.
+            mops.Update(b, off, count);
+
+            // A 0 return marks end of stream. Only then does the trailing signature packet follow
+            // the literal data in the factory.
+            if (0 == count)
+            {
+                // read once more
+                PgpObject pgpObject = null;
+                do
+                {
+                    // Packets are skipped until a signature list appears. If the factory returns
+                    // null first, the loop does not end on its own, because null is never a
+                    // PgpSignatureList.
+                    pgpObject = mpof.NextPgpObject();
+                } while (!(pgpObject is PgpSignatureList));
+
+                PgpSignature signature = null;
+                PgpSignatureList signatureList = (PgpSignatureList)pgpObject;
+                for (int i = 0; i < signatureList.Count; i++)
+                {
+                    PgpSignature sig = signatureList[i];
+                    // The signature whose key ID matches the one-pass header is chosen. The first
+                    // match wins.
+                    if (sig.KeyId == this.mops.KeyId)
+                    {
+                        signature = sig;
+                        break;
+                    }
+                }
+
+                // A verification failure throws from Read, so the caller receives an exception on
+                // the read that reaches end of stream.
+                if (!this.mops.Verify(signature))
+                    throw new Exception(Res.Pgp.VerifySignatureError);
+            }
+
+            return count;
+        }
+
+        public override void Flush()
+        {
+            mis.Flush();
+        }
+
+        public override long Seek(long offset, SeekOrigin origin)
+        {
+            return mis.Seek(offset, origin);
+        }
+
+        public override void SetLength(long value)
+        {
+            mis.SetLength(value);
+        }
+
+        public override void Write(byte[] b, int off, int len)
+        {
+            mis.Write(b, off, len);
+        }
+
+        public override bool CanRead
+        {
+            get { return mis.CanRead; }
+        }
+
+        public override bool CanSeek
+        {
+            get { return mis.CanSeek; }
+        }
+
+        public override long Length
+        {
+            get { return mis.Length; }
+        }
+
+        public override long Position
+        {
+            get { return mis.Position; }
+            set { mis.Position = value; }
+        }
+
+        public override bool CanWrite
+        {
+            get { return mis.CanWrite; }
+        }
+    }
+}

@@ -1,0 +1,136 @@
+namespace WelreRio.SqlServer.SSIS;
+
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Exchange client.
+/// </summary>
+[ComVisible(true)]
+[Guid("6EB6433F-A273-4F14-987C-B066BBFCDF4A")]
+public interface IExchangeConnection
+{
+    /// <summary>
+    /// Open connection.
+    /// </summary>
+    /// <returns>The connection object.</returns>
+    object Connect();
+    /// <summary>
+    /// Close connection.
+    /// </summary>
+    void Close();
+    /// <summary>
+    /// Check if connection is open.
+    /// </summary>
+
+    bool IsConnected();
+
+    /// <summary>
+    /// Gets exchange webservice object.
+    /// </summary>
+    object GetService();
+
+    /// <summary>
+    /// Delete mail.
+    /// </summary>
+    /// <param name="mi">The mail object to delete.</param>
+    void DeleteMail(IMailInfo mi);
+    /// <summary>
+    /// Copy mail to destination folder. If destination folder is null or empty, mail is copied to the inbox.
+    /// </summary>
+    /// <param name="mi">The mail object to copy.</param>
+    /// <param name="destinationFolder">Destination folder.</param>
+    void CopyMail(IMailInfo mi, string destinationFolder);
+    /// <summary>
+    /// Move mail to destination folder. If destination folder is null or empty, mail is copied to the inbox.
+    /// </summary>
+    /// <param name="mi">The mail to move.</param>
+    /// <param name="destinationFolder">Destination folder.</param>
+    void MoveMail(IMailInfo mi, string destinationFolder);
+    /// <summary>
+    /// Create a folder.
+    /// </summary>
+    /// <param name="folder">Folder to create.</param>
+    void CreateFolder(string folder);
+    /// <summary>
+    /// Delete a folder.
+    /// </summary>
+    /// <param name="folder">Folder to delete.</param>
+    void DeleteFolder(string folder);
+    /// <summary>
+    /// Get folders for a parent folder, use "" to get top-level folders.
+    /// </summary>
+    /// <param name="parent">Parent folder or "" for top-level folders</param>
+    string[] GetFolders(string parent);
+    /// <summary>
+    /// Get mail object from ID.
+    /// </summary>
+    /// <param name="id">The mail id.</param>
+    IMailInfo GetMailInfo(string id);
+    #region Properties
+    /// <summary>
+    /// Connection deployment type
+    /// </summary>
+    int DeploymentType { get; set; }
+    /// <summary>
+    /// Find service endpoint using autodiscover.
+    /// </summary>
+    bool AutoDiscover { get; set; }
+    /// <summary>
+    /// Sts token store type
+    /// </summary>
+    string TokenStoreType { get; set; }
+    /// <summary>
+    /// Server host address.
+    /// </summary>
+    string ServerHost { get; set; }
+    /// <summary>
+    /// The identity of the token if using certificate.
+    /// </summary>
+    string TokenId { get; set; }
+    /// <summary>
+    /// Server user.
+    /// </summary>
+    string ServerUser { get; set; }
+    /// <summary>
+    /// Server password.
+    /// </summary>
+    string ServerPassword { get; set; }
+    /// <summary>
+    /// The email address of the mailbox to connect to.
+    /// </summary>
+    string Mailbox { get; set; }
+    /// <summary>
+    /// Server timeout.
+    /// </summary>
+    int ServerTimeout { get; set; }
+    /// <summary>
+    /// Remain connected during all calls to the connection, including any AcquireConnection() calls.
+    /// </summary>
+    bool RetainSameConnection { get; set; }
+    /// <summary>
+    /// GZip data compression and accept compressed response.
+    /// </summary>
+    bool Compression { get; set; }
+    /// <summary>
+    /// Mailbox account to act as, when it differs from the user who signs in.
+    /// </summary>
+    string ImpersonatedUser { get; set; }
+    /// <summary>
+    /// Proxy settings for reaching the server. Username and password apply to the proxy, not to the
+    /// mail server.
+    /// </summary>
+    string ProxyHost { get; set; }
+    /// <summary>
+    /// Proxy port number.
+    /// </summary>
+    int ProxyPort { get; set; }
+    /// <summary>
+    /// Credentials used to authenticate to the proxy.
+    /// </summary>
+    string ProxyUser { get; set; }
+    /// <summary>
+    /// Password for the proxy user.
+    /// </summary>
+    string ProxyPassword { get; set; }
+    #endregion
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Confluent.Kafka;
+
+namespace WelreRio.MessageQueue
+{
+// Producer
+public interface IProducer
+{
+    /// <summary>
+    /// Only the value is required; key, headers and context default to null.
+    /// </summary>
+    void Produce(byte[] value, byte[] key = null,
+        Dictionary<string, byte[]> headers = null,
+        Dictionary<string, string> messageContext = null);
+}
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Xml.Serialization;
+
+namespace WelreRio.Rest.Configuration
+{
+	/// <remarks/>
+	[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.welrerio.com/schema/rcm-config-1.0.xsd")]
+	[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.6.1055.0")]
+	[System.SerializableAttribute()]
+	public enum UserParameterType
+	{
+		
+		/// <remarks/>
+		regular,
+		
+		/// <remarks/>
+		password,
+		
+		/// <remarks/>
+		file,
+	}
+	
+	/// <remarks/>
+	[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.welrerio.com/schema/rcm-config-1.0.xsd")]
+	[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.6.1055.0")]
+	[System.SerializableAttribute()]
+	public enum methodType
+	{
+		
+		/// <remarks/>
+		GET,
+		
+		/// <remarks/>
+		POST,
+		
+		/// <remarks/>
+		PUT,
+		
+		/// <remarks/>
+		DELETE,
+		
+		/// <remarks/>
+		PATCH,
+	}
+	
+	/// <remarks/>
+	[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.welrerio.com/schema/rcm-config-1.0.xsd")]
+	[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.6.1055.0")]
+	[System.SerializableAttribute()]
+	public enum RestParameterType
+	{
+		
+		/// <remarks/>
+		GetOrPost,
+		
+		/// <remarks/>
+		QueryString,
+		
+		/// <remarks/>
+		HttpHeader,
+		
+		/// <remarks/>
+		Body,
+		
+		/// <remarks/>
+		File,
+		
+		/// <remarks/>
+		Cookie,
+	}
+}

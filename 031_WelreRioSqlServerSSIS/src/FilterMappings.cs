@@ -1,0 +1,12 @@
+namespace WelreRio.SqlServer.SSIS
+{
+	/// <summary>
+	/// Which column a mapping filter is matched against.
+	/// </summary>
+	public enum FilterMappings
+	{
+		AnyColumn,
+		InputColumn,
+		DestinationColumn
+	}
+}

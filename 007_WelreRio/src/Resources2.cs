@@ -22,4 +22,32 @@ public class Resources2
         }
         return string.Intern(new string(chars));
     }
+
+    // The calls name Decode as ww.
+    public static string ww(string v)
+    {
+        return Decode(v);
+    }
+
+    // Stand-ins for the hidden string table and readers that the tree lacks: they decode nothing and
+    // give back a stable text built from the key ("S" + index, "G" + key, "L" + key), so equal keys stay equal.
+    public static readonly HiddenStringTable StringTable = new HiddenStringTable();
+
+    public static string GetString(string key)
+    {
+        return "G" + key;
+    }
+
+    public static string ReadLatinString(string key)
+    {
+        return "L" + key;
+    }
+
+    public class HiddenStringTable
+    {
+        public string this[int index]
+        {
+            get { return "S" + index; }
+        }
+    }
 }

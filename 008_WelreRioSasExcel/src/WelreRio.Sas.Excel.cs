@@ -157,7 +157,7 @@ namespace WelreRio.Sas.Excel
                     this.RestoreExcel();
 
 
-                    Settings.Default.LastDirectoryRead = sfd.InitialDirectory;
+                    Settings.Default.LastDirectoryRead = new FileInfo(sfd.FileName).Directory.FullName;
                     Settings.Default.Save();
                 }
             }
@@ -242,8 +242,8 @@ namespace WelreRio.Sas.Excel
             int offset = (Settings.Default.HeadersInFirstRow ? 1 : 0);
 
             Range curRange = ws.UsedRange;
-            // This count is used only to decide whether the limit warning is shown.
-            int nRows = curRange.Rows.Count + offset;
+            // This count of data rows is used only to decide whether the limit warning is shown.
+            int nRows = curRange.Rows.Count - offset;
             // The warning does not stop the export. The loop below writes at most maxObs
             // observations.
             if (nRows > maxObs)
@@ -444,8 +444,8 @@ namespace WelreRio.Sas.Excel
                 int rowCount = 0;
                 while (r.Read())
                 {
-                    // The first read writes the column names at startRow. Later reads go to
-                    // startRow + rowCount.
+                    // The first read also writes the column names at startRow. Each observation
+                    // goes one row below its index: observation 0 lands on startRow + 1.
                     if (rowCount == 0)
                     {
                         for (int colIx = 0; colIx < r.FieldCount; colIx++)
@@ -453,22 +453,18 @@ namespace WelreRio.Sas.Excel
                             ((Range)ws.Cells[startRow, startCol + colIx]).set_Value(System.Reflection.Missing.Value, r.GetName(colIx));
                         }
                     }
-                    else
+                    for (int colIx = 0; colIx < r.FieldCount; colIx++)
                     {
-                        for (int colIx = 0; colIx < r.FieldCount; colIx++)
-                        {
-                            // Each reader field is cast to Cell, and its Value is what is written
-                            // to the sheet.
-                            Cell c = (Cell)r.GetValue(colIx);
-                            ((Range)ws.Cells[startRow + rowCount, startCol + colIx]).set_Value(System.Reflection.Missing.Value, c.Value);
-                        }
+                        // Each reader field is cast to Cell, and its Value is what is written
+                        // to the sheet.
+                        Cell c = (Cell)r.GetValue(colIx);
+                        ((Range)ws.Cells[startRow + rowCount + 1, startCol + colIx]).set_Value(System.Reflection.Missing.Value, c.Value);
                     }
                     rowCount++;
 
-                    // rowCount includes the header read, so the loop stops once more than maxObs
-                    // reads have been made. The connection is closed before the break, and again
-                    // after the loop.
-                    if (rowCount > maxObs)
+                    // The loop stops once maxObs observations have been written. The connection
+                    // is closed before the break, and again after the loop.
+                    if (rowCount >= maxObs)
                     {
                         if (!ds._IsLicensed())
                         {

@@ -11,7 +11,7 @@ namespace App.Formats
     /// </summary>
     internal static class BinaryHelpers
     {
-			public static void WriteHex(BinaryWriter writer, long position, char[] value)
+			public static void WriteHex(this BinaryWriter writer, long position, char[] value)
 			{
 				writer.BaseStream.Seek(position, SeekOrigin.Begin);
 
@@ -19,28 +19,28 @@ namespace App.Formats
 					writer.Write(value);
 			}
 
-            public static void WriteHex(BinaryWriter writer, long position, uint value)
+            public static void WriteHex(this BinaryWriter writer, long position, uint value)
             {
                 writer.BaseStream.Seek(position, SeekOrigin.Begin);
 
                 writer.Write(value);
             }
 
-            public static void WriteHex(BinaryWriter writer, long position, int value)
+            public static void WriteHex(this BinaryWriter writer, long position, int value)
             {
                 writer.BaseStream.Seek(position, SeekOrigin.Begin);
 
                 writer.Write(value);
             }
 
-            public static void WriteHex(BinaryWriter writer, long position, Int16 value)
+            public static void WriteHex(this BinaryWriter writer, long position, Int16 value)
             {
                 writer.BaseStream.Seek(position, SeekOrigin.Begin);
 
                 writer.Write(value);
             }
 
-            public static void WriteHex(BinaryWriter writer, long position, string value)
+            public static void WriteHex(this BinaryWriter writer, long position, string value)
             {
                 byte[] soapBytes = null;
 
@@ -57,14 +57,14 @@ namespace App.Formats
 			/// <param name="writer"></param>
 			/// <param name="position"></param>
 			/// <param name="value"></param>
-			public static void WriteHex(BinaryWriter writer, long position, double value)
+			public static void WriteHex(this BinaryWriter writer, long position, double value)
 			{
 				writer.BaseStream.Seek(position, SeekOrigin.Begin);
 
 				writer.Write(value);
 			}
 
-			public static void WriteHex(BinaryWriter writer, long position, bool value)
+			public static void WriteHex(this BinaryWriter writer, long position, bool value)
 			{
 				writer.BaseStream.Seek(position, SeekOrigin.Begin);
 
@@ -77,7 +77,7 @@ namespace App.Formats
 			/// <param name="writer"></param>
 			/// <param name="position"></param>
 			/// <param name="value"></param>
-			public static void WriteHex(BinaryWriter writer, long position, byte[] value)
+			public static void WriteHex(this BinaryWriter writer, long position, byte[] value)
 			{
 				writer.BaseStream.Seek(position, SeekOrigin.Begin);
 
@@ -241,7 +241,7 @@ namespace App.Formats
 				}
 			}	
 
-			public static byte[] Subset(byte[] source, int start, int length)
+			public static byte[] Subset(this byte[] source, int start, int length)
 			{
 				try
 				{

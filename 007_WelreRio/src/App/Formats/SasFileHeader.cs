@@ -296,7 +296,8 @@ namespace App.Formats
                     BinaryHelpers.WriteString(bw, 1008 + Company.Length, Version);
                 }
 
-                RawData = s.ToArray();
+                // Company and version run past the header's last byte: the header keeps its size.
+                RawData = BinaryHelpers.Subset(s.ToArray(), 0, Length);
             }
         }
 

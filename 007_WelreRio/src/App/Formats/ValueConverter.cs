@@ -91,6 +91,25 @@ namespace App.Formats
             return GetDoubleValue(o, double.NaN);
         }
 
+        public static double GetDoubleValue(object o, double defaultValue)
+        {
+            double dValue = defaultValue;
+            if (o != null)
+            {
+                if (o is byte[] && ((byte[])o).Length == 8)
+                    dValue = BitConverter.ToDouble((byte[])o, 0);
+                else if (o is IConvertible && !(o is string) && !(o is DateTime))
+                    dValue = Convert.ToDouble(o, System.Globalization.CultureInfo.InvariantCulture);
+                else
+                {
+                    double parsed;
+                    if (double.TryParse(GetStringValue(o).Trim(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out parsed))
+                        dValue = parsed;
+                }
+            }
+            return dValue;
+        }
+
         public static bool GetBoolValue(object o)
         {
             return GetBoolValue(o, false);

@@ -121,7 +121,7 @@ namespace WelreRio.Sas
                 cell.Column = varCounter;
                 switch (var.VariableType)
                 {
-                    case SasVariableType.Number:
+                    case SasVariableType.Numeric:
                         cell.Value = double.NaN;
                         break;
                     default:
@@ -158,12 +158,12 @@ namespace WelreRio.Sas
                 cell.Column = var.Id;
                 switch (var.VariableType)
                 {
-                    case SasVariableType.Number:
+                    case SasVariableType.Numeric:
                         if (Parent.LossLess)
                         {
                             switch (Parent.OutputEndian)
                             {
-                                case EndianType.Big:
+                                case EndianType.BigEndian:
                                     {
                                         // BitConverter.ToString writes bytes in array order as
                                         // dash-separated pairs, e.g. 0x0A,0xFF gives "0A-FF";

@@ -150,7 +150,7 @@ namespace WelreRio.Sas.SqlQuery
                 sv.Label = new Regex(@"\slabel\s*='([\d\D]+?)'").Match(statement).Groups[1].Value;
 
                 // The length must be written in single quotes to be picked up.
-                sv.Length = Standard.GetIntValue(new Regex(@"\slength\s*='([\d\D]+?)'").Match(statement).Groups[1].Value,8);
+                sv.Length = App.Formats.ValueConverter.GetIntValue(new Regex(@"\slength\s*='([\d\D]+?)'").Match(statement).Groups[1].Value,8);
 
                 // Captures up to the first period, so "informat=comma10.2" yields "comma10." and
                 // the decimal part is not included.

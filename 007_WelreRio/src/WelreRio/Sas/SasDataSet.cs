@@ -199,7 +199,7 @@ namespace WelreRio.Sas
         {
             int firstPageLength = FirstPageUsedLength();
             int numberObservationsFirstPage = (PageSize - firstPageLength) / Math.Max(ObservationLength,1);
-            NumberOfObservationsInFirstDataPage = (int)Math.Min(numberObservationsFirstPage, ObservationsWritten);
+            NumberOfObservationsInFirstDataPage = (int)Math.Min(numberObservationsFirstPage, Math.Max(ObservationsWritten, Observations.Count));
             MaximumNumberOfObservationsInFirstDataPage = (int)numberObservationsFirstPage;
         }
 
@@ -530,8 +530,8 @@ namespace WelreRio.Sas
             CreateMetaDataHoldersForDataSetHeadersTotal();
             FirstDataPage = new DataPage2(SasHeader.HeaderSize, PageSize);
             FirstDataPage.Parent = this;
-            FirstDataPage.ReadChunk1();
-            FirstDataPage.ReadChunk2and3();
+            FirstDataPage.LoadCounts();
+            FirstDataPage.Read();
             remainingBytesOnPartialFirstPage = SasHeader.HeaderSize + FirstDataPage.Length;
             DatasetHeaderChunk2 headerChunk = (DatasetHeaderChunk2)FirstDataPage.Chunks[0];
             obsCountRead = headerChunk.TotalObservations - headerChunk.ObservationsInFirstDataPage;
@@ -664,9 +664,11 @@ namespace WelreRio.Sas
                         }
                         else
                         {
-                            observation.Cells.RemoveAll(cell=>!varIndex.Contains(cell.Column));
+                            // The where clause reads cells by variable position, so it runs before
+                            // the cells that are not selected are dropped.
                             if (CompressWhereSatisfies(observation, whereClauses))
                             {
+                                observation.Cells.RemoveAll(cell=>!varIndex.Contains(cell.Column));
                                 yield return observation;
                             }
                         }
@@ -689,7 +691,8 @@ namespace WelreRio.Sas
                 foreach (WhereClause whereClause in whereClauses)
                 {
                     string op = whereClause.ComparisonOperator;
-                    switch (op)
+                    // The case labels stand in encoded form: the operator is put in the same form.
+                    switch (Resources2.ww(op))
                     {
                         case "?":
                             result = (ValueConverter.GetDoubleValue(obs[whereClause.Variable].Value) > ValueConverter.GetDoubleValue(whereClause.Value) ? 1 : 0) != 0;
@@ -720,11 +723,11 @@ namespace WelreRio.Sas
                     {
                         return false;
                     }
-                    else if (whereClause.Conditional == WhereConditional.And && result == true)
+                    else if (whereClause.Conditional == WhereConditional.AND && result == true)
                     {
                         return true;
                     }
-                    else if (whereClause.Conditional == WhereConditional.Or && result == true)
+                    else if (whereClause.Conditional == WhereConditional.OR && result == true)
                     {
                         return true;
                     }
@@ -978,8 +981,8 @@ namespace WelreRio.Sas
         {
             DataPage2 metaDataPage = new DataPage2(HeaderSize, PageSize);
             metaDataPage.Parent = this;
-            metaDataPage.RecalculateMetaData();
-            byte[] metaDataPageTemp = metaDataPage.WriteSection(returnAll);
+            metaDataPage.InitializeCounts();
+            byte[] metaDataPageTemp = metaDataPage.WriteSection(!returnAll);
             Bw.Write(metaDataPageTemp);
         }
 
@@ -1034,7 +1037,7 @@ namespace WelreRio.Sas
 
             Observation obs = new Observation();
             obs.Parent = this;
-            obs.Initialize();
+            obs.InitializeCells();
 
             for (int j = 0; j < items.Length; j++)
             {
@@ -1052,7 +1055,7 @@ namespace WelreRio.Sas
 
             Observation obs = new Observation();
             obs.Parent = this;
-            obs.Initialize();
+            obs.InitializeCells();
             obs.Cells.Clear();
             foreach (var i in items)
             {
@@ -1071,7 +1074,7 @@ namespace WelreRio.Sas
 
             Observation obs = new Observation();
             obs.Parent = this;
-            obs.Initialize();
+            obs.InitializeCells();
 
             for (int j = 0; j < items.Count; j++)
             {
@@ -1097,7 +1100,7 @@ namespace WelreRio.Sas
 
             Observation obs = new Observation();
             obs.Parent = this;
-            obs.Initialize();
+            obs.InitializeCells();
 
             foreach (var item in items)
             {                
@@ -1296,6 +1299,23 @@ namespace WelreRio.Sas
         public delegate void LogHandler(Exception ex, string message);
         private LogHandler _licenseHandler;
         public LogHandler LicenseHandler { set => _licenseHandler = value; }
+
+        /// <summary>
+        /// The most observations that the licence allows to be read or written at a time: the trial
+        /// limit without a licence, no limit with one.
+        /// </summary>
+        public int GetMaxObservations()
+        {
+            return LicenseValid() ? int.MaxValue : ObservationBatchLimit;
+        }
+
+        /// <summary>
+        /// Whether the licence check passes.
+        /// </summary>
+        public bool _IsLicensed()
+        {
+            return LicenseValid();
+        }
 
         private bool LicenseValid()
         {

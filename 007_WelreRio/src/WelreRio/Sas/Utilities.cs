@@ -297,10 +297,10 @@ namespace WelreRio.Sas
             {
                 switch (format.ContentType)
                 {
-                    case ColumnDataType.TimeDate:
+                    case ColumnDataType.Date:
                         dataFormatType = SasFormatType.Date;
                         break;
-                    case ColumnDataType.Time:
+                    case ColumnDataType.DateTime:
                         dataFormatType = SasFormatType.Time;
                         break;
                 }

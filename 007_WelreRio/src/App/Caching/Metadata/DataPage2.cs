@@ -161,7 +161,7 @@ namespace App.Caching.Metadata
                 throw new InvalidDataException("Variable chunk count exceeds the chunk pointer count.");
             for (int curChunkNumber = TotalCoreAndHostChunks; curChunkNumber < TotalChunks; curChunkNumber++)
             {
-                VariableChunk variable = (VariableChunk)ReadSection<VariableChunk>("Variables", curChunkNumber, VariableChunks);
+                VariableChunk variable = (VariableChunk)ReadSection<VariableChunk>("Variable", curChunkNumber, VariableChunks);
                 variable.Name = curChunkNumber.ToString() + "_";
                 VariableChunks.Add(variable);
                 variableNumber++;
@@ -206,7 +206,7 @@ namespace App.Caching.Metadata
 
         private void ReadCoreChunks()
         {
-            ReadSection<SasChunk>("y", 0, Chunks);
+            ReadSection<SasChunk>("Chunk0", 0, Chunks);
             for (int ii = 1; ii < 3; ii++)
                 ReadSection<SasChunk>("Chunk" + ii, ii, Chunks);
         }
@@ -217,13 +217,13 @@ namespace App.Caching.Metadata
 
             Dictionary<string, int> values = new Dictionary<string, int>
             {
-                { "0", 0 },
-                { "x", 1 },
-                { "1", 2 },
-                { "2", 3 },
-                { "3", 4 },
-                { "4", 5 },
-                { "Variables", 6 },
+                { "Chunk0", 0 },
+                { "Chunk1", 1 },
+                { "Chunk2", 2 },
+                { "Chunk3", 3 },
+                { "Chunk4", 4 },
+                { "Chunk5", 5 },
+                { "Chunk6", 6 },
                 { "Variable", 7 },
             };
 
@@ -343,7 +343,7 @@ namespace App.Caching.Metadata
             {
                 BinaryHelpers.WriteHex(writer, pointer, (int)chunk.Start);
                 BinaryHelpers.WriteHex(writer, pointer + 4, chunk.Length);
-                if (chunk.ChunkType == FormatCategory.Header)
+                if (chunk.ChunkType == FormatCategory.HostDependent)
                 {
                     BinaryHelpers.WriteHex(writer, pointer + 8, 256);
                 }

@@ -246,7 +246,7 @@ namespace App.Caching.Metadata
 				num += length;
 				Observation observation = new Observation();
 				observation.Parent = Parent;
-				observation.InitializeMetaData();
+				observation.InitializeCells();
 				observation.ParseRecord(data);
 				Parent.Observations.Add(observation);
 			}

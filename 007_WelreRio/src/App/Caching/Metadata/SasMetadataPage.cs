@@ -25,10 +25,10 @@ namespace App.Caching.Metadata
             this.Id = BitConverter.ToString(this.RawData.Subset(0, 4));
             this.Parent.WorkingData = this.RawData;
 
-            this.PageId = this.RawData.Subset(0, 4).GetIntValue();
-            this.TotalFillerSpace = this.RawData.Subset(12, 4).GetIntValue();
-            this.PageContentType = (MetaDataMode)this.RawData.Subset(16, 2).GetIntValue();
-            this.TotalItems = this.RawData.Subset(20, 2).GetIntValue() - 1;
+            this.PageId = ValueConverter.GetIntValue(this.RawData.Subset(0, 4));
+            this.TotalFillerSpace = ValueConverter.GetIntValue(this.RawData.Subset(12, 4));
+            this.PageContentType = (MetaDataMode)ValueConverter.GetIntValue(this.RawData.Subset(16, 2));
+            this.TotalItems = ValueConverter.GetIntValue(this.RawData.Subset(20, 2)) - 1;
             this.VariableChunks = new List<VariableChunk>();
         }
         internal void Read()

@@ -64,8 +64,8 @@ namespace Sas.Binary.Pages.Chunks
             this.ChunkProcessingOrder = new List<Int32>();
             this.MiniChunks = new List<MiniChunk>();
 
-            this.TotalUsedHostChunks = this.Parent.GetObject("0000008", 8, 4, App.Formats.ChunkType.Core, 0);
-            this.TotalUsedCoreAndHostChunks = this.Parent.GetObject("0000012", 12, 4, App.Formats.ChunkType.Core, 0);
+            this.TotalUsedHostChunks = this.Parent.AddMetaData("0000008", 8, 4, App.Formats.ChunkType.Core, 0);
+            this.TotalUsedCoreAndHostChunks = this.Parent.AddMetaData("0000012", 12, 4, App.Formats.ChunkType.Core, 0);
 
             this.Parent.FirstDataPage.TotalHostChunks = (Int16)this.TotalUsedHostChunks;
             this.Parent.FirstDataPage.TotalCoreAndHostChunks = (Int16)this.TotalUsedCoreAndHostChunks;
@@ -84,15 +84,15 @@ namespace Sas.Binary.Pages.Chunks
             {
                 //Read in a Mini Chunk
                 MiniChunk miniChunk = new MiniChunk();
-                miniChunk.Identifier = Parent.GetObject("0000000", currentByte, 4, App.Formats.ChunkType.MiniChunk, 0);
+                miniChunk.Identifier = Parent.AddMetaData("0000000", currentByte, 4, App.Formats.ChunkType.MiniChunk, 0);
 
                 //Identifier Column
-                miniChunk.IsExisting = Parent.GetObject("0000000", currentByte + 4, 4, App.Formats.ChunkType.MiniChunk, 0) == 1;
-                miniChunk.ArrayNumber = Parent.GetObject("0000000", currentByte + 8, 4, App.Formats.ChunkType.MiniChunk, 0);
+                miniChunk.IsExisting = Parent.AddMetaData("0000000", currentByte + 4, 4, App.Formats.ChunkType.MiniChunk, 0) == 1;
+                miniChunk.ArrayNumber = Parent.AddMetaData("0000000", currentByte + 8, 4, App.Formats.ChunkType.MiniChunk, 0);
 
                 //Offset Length
-                miniChunk.IsExisting2 = Parent.GetObject("0000000", currentByte + 12, 4, App.Formats.ChunkType.MiniChunk, 0) == 1;
-                miniChunk.ArrayNumber2 = Parent.GetObject("0000000", currentByte + 16, 4, App.Formats.ChunkType.MiniChunk, 0);
+                miniChunk.IsExisting2 = Parent.AddMetaData("0000000", currentByte + 12, 4, App.Formats.ChunkType.MiniChunk, 0) == 1;
+                miniChunk.ArrayNumber2 = Parent.AddMetaData("0000000", currentByte + 16, 4, App.Formats.ChunkType.MiniChunk, 0);
 
                 //To find actual array indexes we have to subtract one since it is a relative value
                 if (miniChunk.ArrayNumber > 0)

@@ -387,43 +387,43 @@ namespace Sas.Binary.Pages.Chunks
       LoadRawData();
 
       // 1
-      HeaderVersion = Parent.ji("44", 4, 4, App.Formats.ChunkType.Core);
+      HeaderVersion = Parent.AddMetaData("44", 4, 4, App.Formats.ChunkType.Core, 0);
 
       // 2
-      TotalPossibleChunks = Parent.ji("3c", 8, 4, App.Formats.ChunkType.Core);
+      TotalPossibleChunks = Parent.AddMetaData("3c", 8, 4, App.Formats.ChunkType.Core, 0);
 
       // 3
-      ObservationLength = Parent.ji("3c", 20, 4, App.Formats.ChunkType.Core);
+      ObservationLength = Parent.AddMetaData("3c", 20, 4, App.Formats.ChunkType.Core, 0);
 
       // 4
-      TotalObservations = Parent.ji("3c", 24, 4, App.Formats.ChunkType.Core);
-      TotalDeletedObservations = Parent.ji("3c", 28, 4, App.Formats.ChunkType.Core);
+      TotalObservations = Parent.AddMetaData("3c", 24, 4, App.Formats.ChunkType.Core, 0);
+      TotalDeletedObservations = Parent.AddMetaData("3c", 28, 4, App.Formats.ChunkType.Core, 0);
 
       // 5
-      NumberOfVariables = Parent.ji("3c", 36, 4, App.Formats.ChunkType.Core);
+      NumberOfVariables = Parent.AddMetaData("3c", 36, 4, App.Formats.ChunkType.Core, 0);
 
       // 6
-      PertinentBytesInChunk6 = Parent.ji("3c", 44, 4, App.Formats.ChunkType.Core);
-      TotalLengthOfVariableNames = Parent.ji("3c", 48, 4, App.Formats.ChunkType.Core);
-      DataSetPageSize = Parent.ji("3c", 52, 4, App.Formats.ChunkType.Core);
-      ObservationsInLastMetadataPage = Parent.ji("3c", 60, 4, App.Formats.ChunkType.Core);
+      PertinentBytesInChunk6 = Parent.AddMetaData("3c", 44, 4, App.Formats.ChunkType.Core, 0);
+      TotalLengthOfVariableNames = Parent.AddMetaData("3c", 48, 4, App.Formats.ChunkType.Core, 0);
+      DataSetPageSize = Parent.AddMetaData("3c", 52, 4, App.Formats.ChunkType.Core, 0);
+      ObservationsInLastMetadataPage = Parent.AddMetaData("3c", 60, 4, App.Formats.ChunkType.Core, 0);
 
       // 7
-      EndMarker = Parent.ji("3c", 220, 4, App.Formats.ChunkType.Core);
+      EndMarker = Parent.AddMetaData("3c", 220, 4, App.Formats.ChunkType.Core, 0);
 
       // 8
-      TotalChunks = Parent.ji("54", 276, 4, App.Formats.ChunkType.Core);
+      TotalChunks = Parent.AddMetaData("54", 276, 4, App.Formats.ChunkType.Core, 0);
 
       // 9
-      NumberOfDataSetPages = Parent.ji("3c", 288, 4, App.Formats.ChunkType.Core);
-      TotalObservationsInDataPageAfterFirst = Parent.ji("3c", 292, 2, App.Formats.ChunkType.Core);
+      NumberOfDataSetPages = Parent.AddMetaData("3c", 288, 4, App.Formats.ChunkType.Core, 0);
+      TotalObservationsInDataPageAfterFirst = Parent.AddMetaData("3c", 292, 2, App.Formats.ChunkType.Core, 0);
 
       // 10
-      LargestVariableNameSize = Parent.ji("3c", 422, 1, App.Formats.ChunkType.Core);
-      LargestVariableLabelSize = Parent.ji("3c", 424, 1, App.Formats.ChunkType.Core);
+      LargestVariableNameSize = Parent.AddMetaData("3c", 422, 1, App.Formats.ChunkType.Core, 0);
+      LargestVariableLabelSize = Parent.AddMetaData("3c", 424, 1, App.Formats.ChunkType.Core, 0);
 
       // 11
-      MaximumObservationsPerPage = Parent.ji("3c", 438 + Parent.gm, 4, App.Formats.ChunkType.Core);
+      MaximumObservationsPerPage = Parent.AddMetaData("3c", 438 + Parent.HeaderOffset, 4, App.Formats.ChunkType.Core, 0);
 
       ObservationsInFirstDataPage = GetObservationsInFirstDataPage();
 
@@ -451,14 +451,14 @@ namespace Sas.Binary.Pages.Chunks
           switch (t.Name)
           {
             case "Int32":
-              pi.SetValue(this, Parent.ji(offset.ToString(), offset, 2, App.Formats.ChunkType.Core), null);
+              pi.SetValue(this, Parent.AddMetaData(offset.ToString(), offset, 2, App.Formats.ChunkType.Core, 0), null);
               break;
 
             case "String":
               pi.SetValue
               (
                 this,
-                Parent.ji(offset.ToString(), offset, 2, App.Formats.ChunkType.Core, string.Empty),
+                Parent.AddMetaData(offset.ToString(), offset, 2, App.Formats.ChunkType.Core, string.Empty),
                 null
               );
               break;

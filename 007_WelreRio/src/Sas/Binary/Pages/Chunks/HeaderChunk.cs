@@ -64,11 +64,11 @@ namespace Sas.Binary.Pages.Chunks
 
 			this.MiniChunks = new List<MiniChunkEntry>();
 
-			this.PertinentBytes = this.Parent.GetNumericValue("", 4, 2, App.Formats.ChunkType.Core, 0);
-			this.Unk01 = this.Parent.GetNumericValue("", 6, 2, App.Formats.ChunkType.Core, 0);
-			this.BytesWithData = this.Parent.GetNumericValue("", 12, 2, App.Formats.ChunkType.Core, 0);
-			this.NumberOfVariables = this.Parent.GetNumericValue("", 16, 2, App.Formats.ChunkType.Core, 0);
-			this.NumberOfMiniChunksIncludingDividers = this.Parent.GetNumericValue("", 18, 2, App.Formats.ChunkType.Core, 0);
+			this.PertinentBytes = this.Parent.AddMetaData("", 4, 2, App.Formats.ChunkType.Core, 0);
+			this.Unk01 = this.Parent.AddMetaData("", 6, 2, App.Formats.ChunkType.Core, 0);
+			this.BytesWithData = this.Parent.AddMetaData("", 12, 2, App.Formats.ChunkType.Core, 0);
+			this.NumberOfVariables = this.Parent.AddMetaData("", 16, 2, App.Formats.ChunkType.Core, 0);
+			this.NumberOfMiniChunksIncludingDividers = this.Parent.AddMetaData("", 18, 2, App.Formats.ChunkType.Core, 0);
 
 			this.GetMiniChunks();
 		}
@@ -82,7 +82,7 @@ namespace Sas.Binary.Pages.Chunks
 			 for (int i = 0; i < numberOfMiniChunksIncludingDividers; i++)
 			 {
 				 MiniChunkEntry miniChunk = new MiniChunkEntry();
-				 miniChunk.Identifier = this.Parent.GetNumericValue("", address, 2, App.Formats.ChunkType.MiniChunk, 0);
+				 miniChunk.Identifier = this.Parent.AddMetaData("", address, 2, App.Formats.ChunkType.MiniChunk, 0);
 
 				 this.MiniChunks.Add(miniChunk);
 

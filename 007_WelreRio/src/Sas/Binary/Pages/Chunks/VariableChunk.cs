@@ -25,26 +25,26 @@ namespace Sas.Binary.Pages.Chunks
 
 			SasVariable variable = new SasVariable((int)start);
 
-			variable.FormatLengthInteger = this.Parent.GetNumericValue("", 12, 2, App.Formats.ChunkType.MiniChunk, 0);
-			variable.FormatLengthDecimal = this.Parent.GetNumericValue("", 14, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.FormatLengthInteger = this.Parent.AddMetaData("", 12, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.FormatLengthDecimal = this.Parent.AddMetaData("", 14, 2, App.Formats.ChunkType.MiniChunk, 0);
 
-			variable.InformatLengthInteger = this.Parent.GetNumericValue("", 16, 2, App.Formats.ChunkType.MiniChunk, 0);
-			variable.InformatLengthDecimal = this.Parent.GetNumericValue("", 18, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.InformatLengthInteger = this.Parent.AddMetaData("", 16, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.InformatLengthDecimal = this.Parent.AddMetaData("", 18, 2, App.Formats.ChunkType.MiniChunk, 0);
 
 			// now, the minichunk stuff begins, after 20
 			variable.MiniChunk = new MiniChunkLayout();
 
-			variable.MiniChunk.InformatTable = this.Parent.GetNumericValue("", 28, 2, App.Formats.ChunkType.MiniChunk, 0);
-			variable.MiniChunk.InformatNameOffset = this.Parent.GetNumericValue("", 30, 2, App.Formats.ChunkType.MiniChunk, 0);
-			variable.MiniChunk.InformatNameLength = this.Parent.GetNumericValue("", 32, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.MiniChunk.InformatTable = this.Parent.AddMetaData("", 28, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.MiniChunk.InformatNameOffset = this.Parent.AddMetaData("", 30, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.MiniChunk.InformatNameLength = this.Parent.AddMetaData("", 32, 2, App.Formats.ChunkType.MiniChunk, 0);
 
-			variable.MiniChunk.FormatTable = this.Parent.GetNumericValue("", 34, 2, App.Formats.ChunkType.MiniChunk, 0);
-			variable.MiniChunk.FormatNameOffset = this.Parent.GetNumericValue("", 36, 2, App.Formats.ChunkType.MiniChunk, 0);
-			variable.MiniChunk.FormatNameLength = this.Parent.GetNumericValue("", 38, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.MiniChunk.FormatTable = this.Parent.AddMetaData("", 34, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.MiniChunk.FormatNameOffset = this.Parent.AddMetaData("", 36, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.MiniChunk.FormatNameLength = this.Parent.AddMetaData("", 38, 2, App.Formats.ChunkType.MiniChunk, 0);
 
-			variable.MiniChunk.LabelTable = this.Parent.GetNumericValue("", 40, 2, App.Formats.ChunkType.MiniChunk, 0);
-			variable.MiniChunk.LabelOffset = this.Parent.GetNumericValue("", 42, 2, App.Formats.ChunkType.MiniChunk, 0);
-			variable.MiniChunk.LabelLength = this.Parent.GetNumericValue("", 44, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.MiniChunk.LabelTable = this.Parent.AddMetaData("", 40, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.MiniChunk.LabelOffset = this.Parent.AddMetaData("", 42, 2, App.Formats.ChunkType.MiniChunk, 0);
+			variable.MiniChunk.LabelLength = this.Parent.AddMetaData("", 44, 2, App.Formats.ChunkType.MiniChunk, 0);
 
 			// now add to container
 			this.Parent.Variables.Add(variable);

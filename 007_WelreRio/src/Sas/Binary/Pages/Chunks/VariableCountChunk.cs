@@ -26,7 +26,7 @@ namespace Sas.Binary.Pages.Chunks
       LoadRawData();
 
       // 1
-      NumberOfVariables = Parent.ji("", 4, 4, App.Formats.ChunkType.Core);
+      NumberOfVariables = Parent.AddMetaData("", 4, 4, App.Formats.ChunkType.Core, 0);
 
       Parent.FirstDataPage.TotalVariableChunks = (short)NumberOfVariables;
     }
@@ -34,7 +34,7 @@ namespace Sas.Binary.Pages.Chunks
     internal override void WriteSection(long offset)
     {
       Start = offset;
-      Marker = "fc";
+      Marker = "F6F6F6F6";
 
       using (MemoryStream ms = new MemoryStream(Length))
       {

@@ -1,6 +1,8 @@
 // Schema types that the generated classes of this namespace name but the tree lacks, declared in
 // their plainest form so the assembly builds: choice enums take the element names that their
-// properties list, other enums the members the code names, classes stay empty.
+// properties list; other enums the members the code and its callers name (the iterator, metaData
+// and responseData request attributes their qbXML values); an enum nothing names stays empty and
+// classes stay empty (base classes keep the base their subclasses need).
 namespace WelreRio.Intuit.QuickBooks {
 
     [System.SerializableAttribute()]

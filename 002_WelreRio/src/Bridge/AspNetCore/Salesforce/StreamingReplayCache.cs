@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.Concurrent;
 using WelreRio.Bridge.AspNetCore.DataModel.Configuration;
 

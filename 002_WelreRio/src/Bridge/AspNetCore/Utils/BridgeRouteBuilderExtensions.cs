@@ -154,7 +154,7 @@ namespace WelreRio.Bridge.AspNetCore.Utils
             context.SetResponseHttpHeaderValue( Consts.ContentTypeAttributeName, output.ContentType );
             context.SetResponseHttpHeaderValue( Consts.ContentDispositionAttributeName, output.ContentDisposition );
             var outputName = output.OutputServiceParameterName;
-            job.AttachOutput( outputName, context.RequestBody );
+            job.AttachOutput( outputName, context.ResponseBody );
 
             Log.Debug( "Submitting job ..." );
             // synchronized: true keeps the request open until the job has finished writing.

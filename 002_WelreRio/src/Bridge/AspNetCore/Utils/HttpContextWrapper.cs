@@ -49,6 +49,12 @@ namespace WelreRio.Bridge.AspNetCore.Utils
 
 
         /// <summary>
+        /// Gets the stream of current http response body
+        /// </summary>
+        public Stream ResponseBody => m_httpContext?.Response?.Body;
+
+
+        /// <summary>
         /// Gets the parameter value from http request query string
         /// </summary>
         /// <param name="parameterName">Parameter name</param>

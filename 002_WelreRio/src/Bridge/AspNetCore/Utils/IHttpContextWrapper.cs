@@ -12,6 +12,7 @@ namespace WelreRio.Bridge.AspNetCore.Utils {
         /// </summary>
         Task<bool>  AuthenticateAsync();
         Stream      RequestBody { get; }
+        Stream      ResponseBody { get; }
 
         /// <summary>
         /// Each TryGet method looks up a value by name in one part of the request.

@@ -1,4 +1,3 @@
-using WelreRio.AspNetCoreBridge.Request;
 using WelreRio.AspNetCoreBridge.Response;
 using WelreRio.Bridge.AspNetCore.DataModel.Configuration;
 using WelreRio.Services.Configuration;

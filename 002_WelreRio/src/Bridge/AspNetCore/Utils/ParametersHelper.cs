@@ -1,12 +1,8 @@
-using WelreRio.AspNetCoreBridge.Extensions;
-using WelreRio.AspNetCoreBridge.Request;
 using WelreRio.Bridge.AspNetCore.DataModel.Configuration;
 using WelreRio.Services;
 using log4net;
 using Microsoft.AspNetCore.Http;
-using WelreRio.Core;
 
-using Property = WelreRio.AspNetCoreBridge.Response.PropertyValue;
 
 namespace WelreRio.Bridge.AspNetCore.Utils
 {

@@ -5,7 +5,6 @@ namespace WelreRio.Bridge.AspNetCore.DataModel.Configuration {
     using System.Xml.Serialization;
     using System.Collections.Generic;
     using Xml.Schema.Linq;
-    using Xml.Schema.Linq.CodeGen;
     
     
     /// <summary>

@@ -4,7 +4,6 @@ namespace WelreRio.Bridge.AspNetCore.DataModel.Configuration {
     using System.Xml.Linq;
     using System.Xml.Serialization;
     using Xml.Schema.Linq;
-    using Xml.Schema.Linq.CodeGen;
     
     
     /// <summary>

@@ -25,7 +25,6 @@ namespace WelreRio.Bridge.AspNetCore.DataModel.Configuration {
         /// The type map for the four authentication choices, shared by all instances and filled
         /// once.
         /// </summary>
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Usage", "CA2211:NonConstantFieldsShouldNotBeVisible")]
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         private static global::System.Collections.Generic.Dictionary<System.Xml.Linq.XName, global::System.Type> localElementDictionary = new global::System.Collections.Generic.Dictionary<System.Xml.Linq.XName, global::System.Type>();
@@ -33,7 +32,6 @@ namespace WelreRio.Bridge.AspNetCore.DataModel.Configuration {
         /// <summary>
         /// The choice model, which the schema allows to repeat any number of times, including zero.
         /// </summary>
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Usage", "CA2211:NonConstantFieldsShouldNotBeVisible")]
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         private static Xml.Schema.Linq.ContentModelEntity contentModel;

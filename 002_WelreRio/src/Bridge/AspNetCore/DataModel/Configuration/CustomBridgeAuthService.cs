@@ -6,7 +6,6 @@ namespace WelreRio.Bridge.AspNetCore.DataModel.Configuration {
     using System.Collections;
     using System.Collections.Generic;
     using Xml.Schema.Linq;
-    using Xml.Schema.Linq.CodeGen;
     
     
     /// <summary>

@@ -1,0 +1,324 @@
+// Stand-in for SSIS: the rows that flow between data flow components, typed by the DT_* types.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+using Microsoft.SqlServer.Dts.Runtime.Wrapper;
+
+namespace Microsoft.SqlServer.Dts.Pipeline
+{
+    public enum PipelineBufferMode { Input = 0, Output = 1, Normal = 2 }
+
+    public struct BufferColumn
+    {
+        public DataType DataType { get; set; }
+        public int MaxLength { get; set; }
+        public int Precision { get; set; }
+        public int Scale { get; set; }
+        public int CodePage { get; set; }
+        public int LineageID { get; set; }
+    }
+
+    internal sealed class BufferRow
+    {
+        public object[] Values;
+        public List<int> Targets;
+        public bool Removed;
+        public BufferRow(int width) { Values = new object[width]; }
+    }
+
+    /// <summary>The rows of one buffer type: the columns, by lineage ID, of an output and everything synchronous below it.</summary>
+    internal sealed class RowSet
+    {
+        public int BufferId;
+        public OutputColumn[] Columns;
+        public readonly List<BufferRow> Rows = new List<BufferRow>();
+        public bool Ended;
+
+        public int IndexOf(int lineageId) { return Array.FindIndex(Columns, c => c.LineageID == lineageId); }
+    }
+
+    public class PipelineBuffer
+    {
+        internal readonly RowSet Set;
+        readonly int outputId;
+        int current = -1;
+        bool ended;
+        List<BufferRow> view;
+
+        internal PipelineBuffer(RowSet set, PipelineBufferMode mode, int outputId, List<BufferRow> rows = null)
+        {
+            Set = set;
+            Mode = mode;
+            this.outputId = outputId;
+            view = rows ?? set.Rows;
+        }
+
+        public PipelineBufferMode Mode { get; private set; }
+        public int ColumnCount { get { return Set.Columns.Length; } }
+        public int RowCount { get { return view.Count; } }
+        public int CurrentRow { get { return current; } set { current = value; } }
+
+        /// <summary>Bytes one row takes: the fixed size of each column's type, or its length for text and bytes.</summary>
+        public int RowSize
+        {
+            get
+            {
+                int size = 0;
+                foreach (var c in Set.Columns)
+                {
+                    switch (c.DataType)
+                    {
+                        case DataType.DT_WSTR: size += 2 * c.Length; break;
+                        case DataType.DT_STR: case DataType.DT_BYTES: size += c.Length; break;
+                        case DataType.DT_IMAGE: case DataType.DT_TEXT: case DataType.DT_NTEXT: size += IntPtr.Size; break;
+                        default:
+                            var t = ClrType(c.DataType);
+                            size += t != null && t.IsValueType ? System.Runtime.InteropServices.Marshal.SizeOf(t == typeof(bool) ? typeof(short) : t == typeof(DateTime) ? typeof(long) : t == typeof(TimeSpan) ? typeof(long) : t == typeof(DateTimeOffset) ? typeof(DTP_DBTIMESTAMPOFFSET) : t) : 8;
+                            break;
+                    }
+                }
+                return size;
+            }
+        }
+
+        public void Dispose() { }
+        public bool EndOfRowset { get { return ended; } }
+
+        public void SetEndOfRowset() { ended = true; Set.Ended = true; }
+
+        public bool NextRow()
+        {
+            do current++;
+            while (current < view.Count && view[current].Removed);
+            return current < view.Count;
+        }
+
+        public void AddRow()
+        {
+            var row = new BufferRow(ColumnCount);
+            view.Add(row);
+            current = view.Count - 1;
+        }
+
+        public void RemoveRow() { Row.Removed = true; }
+
+        internal BufferRow Row
+        {
+            get
+            {
+                if (current < 0 || current >= view.Count)
+                    throw new InvalidOperationException("The buffer has no current row.");
+                return view[current];
+            }
+        }
+
+        public void DirectRow(int outputID)
+        {
+            var row = Row;
+            if (row.Targets == null) row.Targets = new List<int>();
+            row.Targets.Add(outputID);
+        }
+
+        public void DirectErrorRow(int outputID, int errorCode, int errorColumn)
+        {
+            SetErrorInfo(outputID, errorCode, errorColumn);
+            DirectRow(outputID);
+        }
+
+        public void DirectErrorRow(int errorCode, int errorColumn)
+        {
+            DirectErrorRow(outputId, errorCode, errorColumn);
+        }
+
+        /// <summary>Puts the error code and column into the error output's special columns of the current row.</summary>
+        public void SetErrorInfo(int outputID, int errorCode, int errorColumn)
+        {
+            for (int i = 0; i < Set.Columns.Length; i++)
+            {
+                var c = Set.Columns[i];
+                if (c.Output == null || c.Output.ID != outputID) continue;
+                if (c.SpecialFlags == 1 || c.Name == "ErrorCode") Row.Values[i] = errorCode;
+                else if (c.SpecialFlags == 2 || c.Name == "ErrorColumn") Row.Values[i] = errorColumn;
+            }
+        }
+
+        public BufferColumn GetColumnInfo(int iColumnIndex)
+        {
+            var c = Set.Columns[iColumnIndex];
+            return new BufferColumn { DataType = c.DataType, MaxLength = c.Length, Precision = c.Precision, Scale = c.Scale, CodePage = c.CodePage, LineageID = c.LineageID };
+        }
+
+        internal static bool IsBlob(DataType t) { return t == DataType.DT_IMAGE || t == DataType.DT_TEXT || t == DataType.DT_NTEXT; }
+
+        public object this[int columnIndex]
+        {
+            get
+            {
+                if (IsBlob(Set.Columns[columnIndex].DataType))
+                    return new BlobColumn(this, columnIndex);
+                return Row.Values[columnIndex];
+            }
+            set { Row.Values[columnIndex] = Store(columnIndex, value); }
+        }
+
+        object Store(int columnIndex, object value)
+        {
+            if (value == null || value is DBNull) return null;
+            var t = Set.Columns[columnIndex].DataType;
+            if (IsBlob(t))
+            {
+                if (value is string s) return t == DataType.DT_NTEXT ? System.Text.Encoding.Unicode.GetBytes(s) : System.Text.Encoding.Default.GetBytes(s);
+                return value;
+            }
+            var clr = ClrType(t);
+            if (clr == null || clr.IsInstanceOfType(value)) return value;
+            if (clr == typeof(TimeSpan) && value is DateTime dt) return dt.TimeOfDay;
+            if (clr == typeof(Guid)) return value is string g ? Guid.Parse(g) : value;
+            if (clr == typeof(DateTimeOffset)) return value is DateTime d ? new DateTimeOffset(d) : DateTimeOffset.Parse(Convert.ToString(value, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+            if (clr == typeof(byte[])) return value;
+            return Convert.ChangeType(value, clr, CultureInfo.InvariantCulture);
+        }
+
+        internal static Type ClrType(DataType t)
+        {
+            switch (t)
+            {
+                case DataType.DT_BOOL: return typeof(bool);
+                case DataType.DT_I1: return typeof(sbyte);
+                case DataType.DT_UI1: return typeof(byte);
+                case DataType.DT_I2: return typeof(short);
+                case DataType.DT_UI2: return typeof(ushort);
+                case DataType.DT_I4: return typeof(int);
+                case DataType.DT_UI4: return typeof(uint);
+                case DataType.DT_I8: return typeof(long);
+                case DataType.DT_UI8: return typeof(ulong);
+                case DataType.DT_R4: return typeof(float);
+                case DataType.DT_R8: return typeof(double);
+                case DataType.DT_CY: case DataType.DT_DECIMAL: case DataType.DT_NUMERIC: return typeof(decimal);
+                case DataType.DT_DATE: case DataType.DT_DBDATE: case DataType.DT_DBTIMESTAMP: case DataType.DT_DBTIMESTAMP2: case DataType.DT_FILETIME: return typeof(DateTime);
+                case DataType.DT_DBTIME: case DataType.DT_DBTIME2: return typeof(TimeSpan);
+                case DataType.DT_DBTIMESTAMPOFFSET: return typeof(DateTimeOffset);
+                case DataType.DT_GUID: return typeof(Guid);
+                case DataType.DT_STR: case DataType.DT_WSTR: return typeof(string);
+                case DataType.DT_BYTES: case DataType.DT_IMAGE: case DataType.DT_TEXT: case DataType.DT_NTEXT: return typeof(byte[]);
+                default: return null;
+            }
+        }
+
+        public bool IsNull(int columnIndex) { return Row.Values[columnIndex] == null; }
+        public void SetNull(int columnIndex) { Row.Values[columnIndex] = null; }
+
+        T Get<T>(int i)
+        {
+            var v = Row.Values[i];
+            if (v == null)
+                throw new InvalidOperationException("The value of column " + i + " is null.");
+            return v is T t ? t : (T)Convert.ChangeType(v, typeof(T), CultureInfo.InvariantCulture);
+        }
+
+        public bool GetBoolean(int columnIndex) { return Get<bool>(columnIndex); }
+        public byte GetByte(int columnIndex) { return Get<byte>(columnIndex); }
+        public sbyte GetSByte(int columnIndex) { return Get<sbyte>(columnIndex); }
+        public short GetInt16(int columnIndex) { return Get<short>(columnIndex); }
+        public ushort GetUInt16(int columnIndex) { return Get<ushort>(columnIndex); }
+        public int GetInt32(int columnIndex) { return Get<int>(columnIndex); }
+        public uint GetUInt32(int columnIndex) { return Get<uint>(columnIndex); }
+        public long GetInt64(int columnIndex) { return Get<long>(columnIndex); }
+        public ulong GetUInt64(int columnIndex) { return Get<ulong>(columnIndex); }
+        public float GetSingle(int columnIndex) { return Get<float>(columnIndex); }
+        public double GetDouble(int columnIndex) { return Get<double>(columnIndex); }
+        public decimal GetDecimal(int columnIndex) { return Get<decimal>(columnIndex); }
+        public DateTime GetDateTime(int columnIndex) { return Get<DateTime>(columnIndex); }
+        public DateTime GetDate(int columnIndex) { return Get<DateTime>(columnIndex); }
+        public TimeSpan GetTime(int columnIndex) { return Get<TimeSpan>(columnIndex); }
+        public DateTimeOffset GetDateTimeOffset(int columnIndex) { return Get<DateTimeOffset>(columnIndex); }
+        public Guid GetGuid(int columnIndex) { return Get<Guid>(columnIndex); }
+        public byte[] GetBytes(int columnIndex) { return Get<byte[]>(columnIndex); }
+        public string GetString(int columnIndex) { return Convert.ToString(Row.Values[columnIndex], CultureInfo.InvariantCulture); }
+
+        public void SetBoolean(int columnIndex, bool value) { this[columnIndex] = value; }
+        public void SetByte(int columnIndex, byte value) { this[columnIndex] = value; }
+        public void SetSByte(int columnIndex, sbyte value) { this[columnIndex] = value; }
+        public void SetInt16(int columnIndex, short value) { this[columnIndex] = value; }
+        public void SetUInt16(int columnIndex, ushort value) { this[columnIndex] = value; }
+        public void SetInt32(int columnIndex, int value) { this[columnIndex] = value; }
+        public void SetUInt32(int columnIndex, uint value) { this[columnIndex] = value; }
+        public void SetInt64(int columnIndex, long value) { this[columnIndex] = value; }
+        public void SetUInt64(int columnIndex, ulong value) { this[columnIndex] = value; }
+        public void SetSingle(int columnIndex, float value) { this[columnIndex] = value; }
+        public void SetDouble(int columnIndex, double value) { this[columnIndex] = value; }
+        public void SetDecimal(int columnIndex, decimal value) { this[columnIndex] = value; }
+        public void SetDateTime(int columnIndex, DateTime value) { this[columnIndex] = value; }
+        public void SetDate(int columnIndex, DateTime value) { this[columnIndex] = value; }
+        public void SetTime(int columnIndex, TimeSpan value) { this[columnIndex] = value; }
+        public void SetDateTimeOffset(int columnIndex, DateTimeOffset value) { this[columnIndex] = value; }
+        public void SetGuid(int columnIndex, Guid value) { this[columnIndex] = value; }
+        public void SetBytes(int columnIndex, byte[] bytesValue) { this[columnIndex] = bytesValue; }
+        public void SetString(int columnIndex, string value) { this[columnIndex] = value; }
+
+        public uint GetBlobLength(int columnIndex) { return (uint)((Row.Values[columnIndex] as byte[])?.Length ?? 0); }
+
+        public byte[] GetBlobData(int columnIndex, int offset, int count)
+        {
+            var data = Row.Values[columnIndex] as byte[] ?? new byte[0];
+            count = Math.Max(0, Math.Min(count, data.Length - offset));
+            var result = new byte[count];
+            Array.Copy(data, offset, result, 0, count);
+            return result;
+        }
+
+        public void AddBlobData(int columnIndex, byte[] data) { AddBlobData(columnIndex, data, data.Length); }
+
+        public void AddBlobData(int columnIndex, byte[] data, int count)
+        {
+            var old = Row.Values[columnIndex] as byte[] ?? new byte[0];
+            var result = new byte[old.Length + count];
+            Array.Copy(old, result, old.Length);
+            Array.Copy(data, 0, result, old.Length, count);
+            Row.Values[columnIndex] = result;
+        }
+
+        public void ResetBlobData(int columnIndex) { Row.Values[columnIndex] = null; }
+    }
+
+    public sealed class BlobColumn
+    {
+        readonly PipelineBuffer buffer;
+        readonly int column;
+
+        internal BlobColumn(PipelineBuffer buffer, int column)
+        {
+            this.buffer = buffer;
+            this.column = column;
+        }
+
+        public uint Length { get { return buffer.GetBlobLength(column); } }
+        public bool IsNull { get { return buffer.IsNull(column); } }
+        public BufferColumn ColumnInfo { get { return buffer.GetColumnInfo(column); } }
+        public byte[] GetBlobData(int offset, int count) { return buffer.GetBlobData(column, offset, count); }
+        public void AddBlobData(byte[] data) { buffer.AddBlobData(column, data); }
+        public void AddBlobData(byte[] data, int count) { buffer.AddBlobData(column, data, count); }
+        public void ResetBlobData() { buffer.ResetBlobData(column); }
+        public void SetNull() { buffer.SetNull(column); }
+    }
+
+    /// <summary>Finds the buffer index of a column by its lineage ID within a buffer type.</summary>
+    internal sealed class BufferManager : IDTSBufferManager100
+    {
+        internal readonly Dictionary<int, RowSet> Sets = new Dictionary<int, RowSet>();
+
+        public int FindColumnByLineageID(int hBufferType, int nLineageID)
+        {
+            if (!Sets.TryGetValue(hBufferType, out var set))
+                throw new System.Runtime.InteropServices.COMException("Unknown buffer type " + hBufferType + ".", Runtime.HResults.DTS_E_OBJECTNOTFOUND);
+            int i = set.IndexOf(nLineageID);
+            if (i < 0)
+                throw new System.Runtime.InteropServices.COMException("No column has lineage ID " + nLineageID + " in buffer " + hBufferType + ".", Runtime.HResults.DTS_E_OBJECTNOTFOUND);
+            return i;
+        }
+
+        public int GetColumnCount(int hBufferType) { return Sets.TryGetValue(hBufferType, out var s) ? s.Columns.Length : 0; }
+    }
+}

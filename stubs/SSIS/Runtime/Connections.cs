@@ -1,0 +1,133 @@
+// Stand-in for SSIS: connection managers of a package and their collection.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Linq;
+using System.Runtime.InteropServices;
+using Microsoft.SqlServer.Dts.Runtime.Wrapper;
+
+namespace Microsoft.SqlServer.Dts.Runtime
+{
+    public sealed class ConnectionManager : DtsObject, IDTSConnectionManager100, IDTSObjectHost100
+    {
+        string connectionString;
+
+        internal ConnectionManager(string creationName, object innerObject)
+        {
+            CreationName = creationName;
+            InnerObject = innerObject;
+            ID = Guid.NewGuid().ToString("B").ToUpperInvariant();
+            Properties = new DtsProperties(this);
+        }
+
+        public override string Name { get; set; }
+        public string ID { get; internal set; }
+        public string Description { get; set; }
+        public string CreationName { get; private set; }
+        public object InnerObject { get; private set; }
+        public DtsProperties Properties { get; private set; }
+        public bool DelayValidation { get; set; }
+        public bool OfflineMode { get; set; }
+        public DTSObjectHostType HostType { get { return DTSObjectHostType.ConnectionManager; } }
+
+        public string ConnectionString
+        {
+            get { return InnerObject is ConnectionManagerBase b ? b.ConnectionString : connectionString; }
+            set
+            {
+                if (InnerObject is ConnectionManagerBase b) b.ConnectionString = value;
+                else connectionString = value;
+            }
+        }
+
+        /// <summary>
+        /// A managed connection manager hands out its own connection. The built-in kinds: FILE and
+        /// FLATFILE give the path, "ADO.NET:&lt;type&gt;" an open connection of that type, the rest the string.
+        /// </summary>
+        public object AcquireConnection(object txn)
+        {
+            if (InnerObject is ConnectionManagerBase b)
+                return b.AcquireConnection(txn);
+            if (CreationName != null && CreationName.StartsWith("ADO.NET:", StringComparison.OrdinalIgnoreCase))
+            {
+                var type = Type.GetType(CreationName.Substring(8), true);
+                var conn = (DbConnection)Activator.CreateInstance(type);
+                conn.ConnectionString = ConnectionString;
+                conn.Open();
+                return conn;
+            }
+            return ConnectionString;
+        }
+
+        public void ReleaseConnection(object connection)
+        {
+            if (InnerObject is ConnectionManagerBase b)
+                b.ReleaseConnection(connection);
+            else if (connection is IDisposable d)
+                d.Dispose();
+        }
+
+        public DTSExecResult Validate(IDTSInfoEvents events)
+        {
+            return InnerObject is ConnectionManagerBase b ? b.Validate(events) : DTSExecResult.Success;
+        }
+    }
+
+    public sealed class Connections : DtsObject, IDTSConnections100, IEnumerable<ConnectionManager>
+    {
+        readonly List<ConnectionManager> items = new List<ConnectionManager>();
+
+        public int Count { get { return items.Count; } }
+
+        public ConnectionManager this[object index]
+        {
+            get
+            {
+                var c = Find(index);
+                if (c == null)
+                    throw new COMException("The connection \"" + index + "\" is not found.", HResults.DTS_E_CONNECTIONNOTFOUND);
+                return c;
+            }
+        }
+
+        IDTSConnectionManager100 IDTSConnections100.this[object index] { get { return this[index]; } }
+
+        public bool Contains(object index) { return Find(index) != null; }
+
+        ConnectionManager Find(object index)
+        {
+            if (index is int i)
+                return i >= 0 && i < items.Count ? items[i] : null;
+            var key = Convert.ToString(index);
+            return items.FirstOrDefault(c => string.Equals(c.ID, key, StringComparison.OrdinalIgnoreCase))
+                ?? items.FirstOrDefault(c => c.Name == key)
+                ?? items.FirstOrDefault(c => string.Equals(c.Name, key, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>Adds a connection manager: a stock moniker, or an assembly-qualified name of a ConnectionManagerBase.</summary>
+        public ConnectionManager Add(string clsid)
+        {
+            object inner = null;
+            var type = Application.ResolveType(clsid);
+            if (type != null)
+                inner = Activator.CreateInstance(type);
+            var cm = new ConnectionManager(type != null ? clsid : clsid, inner) { Name = clsid };
+            if (inner is ConnectionManagerBase b)
+                b.InitializeConnectionManager(null);
+            items.Add(cm);
+            return cm;
+        }
+
+        internal void Add(ConnectionManager cm) { items.Add(cm); }
+
+        public void Remove(object index)
+        {
+            var c = Find(index);
+            if (c != null) items.Remove(c);
+        }
+
+        public IEnumerator<ConnectionManager> GetEnumerator() { return items.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+    }
+}

@@ -1,0 +1,412 @@
+// Stand-in for SSIS: executables and containers (package, task host, loops) and how the host runs them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using Microsoft.SqlServer.Dts.Runtime.Wrapper;
+using ExecResult = Microsoft.SqlServer.Dts.Runtime.DTSExecResult;
+
+namespace Microsoft.SqlServer.Dts.Runtime
+{
+    public abstract class Executable : DtsObject
+    {
+        public virtual ExecResult Validate(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log) { return ExecResult.Success; }
+        public virtual ExecResult Execute(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log, object transaction) { return ExecResult.Success; }
+    }
+
+    public abstract class DtsContainer : Executable
+    {
+        public const string Delimiter = "\\";
+
+        protected DtsContainer(IDTSContainer100 innerObject) : this() { }
+
+        protected DtsContainer()
+        {
+            ID = Guid.NewGuid().ToString("B").ToUpperInvariant();
+            Variables = new Variables(this);
+            VariableDispenser = new VariableDispenser(this);
+        }
+
+        public override string Name { get; set; }
+        public string ID { get; internal set; }
+        public string Description { get; set; }
+        public string CreationName { get; internal set; }
+        public Variables Variables { get; private set; }
+        public VariableDispenser VariableDispenser { get; private set; }
+        public DtsContainer Parent { get; internal set; }
+        public bool Disable { get; set; }
+        public bool DelayValidation { get; set; }
+        public int MaximumErrorCount { get; set; } = 1;
+        public ExecResult ExecutionResult { get; protected set; }
+        public DTSExecStatus ExecutionStatus { get; protected set; }
+        public DTSTransactionOption TransactionOption { get; set; }
+
+        internal Package OwnerPackage
+        {
+            get
+            {
+                DtsContainer c = this;
+                while (c.Parent != null) c = c.Parent;
+                return c as Package;
+            }
+        }
+
+        internal EventSink Sink(IDTSEvents events)
+        {
+            var pkg = OwnerPackage;
+            return new EventSink(this, events, () => pkg == null ? Enumerable.Empty<LogProviderBase>() : pkg.LogProviders.Select(l => l.InnerObject));
+        }
+
+        public ExecResult Execute()
+        {
+            var pkg = OwnerPackage;
+            return Execute(pkg == null ? new Connections() : pkg.Connections, Variables, null, null, null);
+        }
+    }
+
+    /// <summary>Holds one task: a managed Task, or a native-style IDTSTask100 such as a data flow.</summary>
+    public sealed class TaskHost : DtsContainer, IServiceProvider, IDTSPropertiesProvider, IDTSObjectHost100
+    {
+        bool initialized;
+        internal readonly EventInfos EventInfos = new EventInfos();
+        internal readonly LogEntryInfos LogEntryInfos = new LogEntryInfos();
+
+        internal TaskHost(string creationName, object innerObject)
+        {
+            CreationName = creationName;
+            InnerObject = innerObject;
+            Properties = new DtsProperties(this);
+            Variables.Add("TaskName", true, "System", string.Empty);
+            Variables.Add("TaskID", true, "System", ID);
+        }
+
+        public object InnerObject { get; private set; }
+        public DtsProperties Properties { get; private set; }
+        public object ExecutionValue { get; private set; }
+
+        public object GetService(Type serviceType) { return null; }
+        public DTSObjectHostType HostType { get { return DTSObjectHostType.Task; } }
+        public string GetExpression(string propertyName) { return Properties[propertyName].GetExpression(this); }
+        public void SetExpression(string propertyName, string expression) { Properties[propertyName].SetExpression(this, expression); }
+
+        void Initialize(Connections connections, EventSink sink)
+        {
+            if (initialized) return;
+            initialized = true;
+            if (InnerObject is Task t)
+                t.InitializeTask(connections, VariableDispenser, sink, sink, EventInfos, LogEntryInfos, new ObjectReferenceTracker());
+            else if (InnerObject is IDTSTaskInit100 ti)
+                ti.InitializeTask(connections, VariableDispenser, sink, sink, null, null, null);
+            if (InnerObject is IDTSBreakpointSite bs)
+                bs.AcceptBreakpointManager(new BreakpointManager());
+        }
+
+        public override ExecResult Validate(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log)
+        {
+            var sink = Sink(events);
+            return Run(connections, sink, false);
+        }
+
+        public override ExecResult Execute(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log, object transaction)
+        {
+            var sink = Sink(events);
+            bool fireAgain = true;
+            events?.OnPreExecute(this, ref fireAgain);
+            ExecutionStatus = DTSExecStatus.Executing;
+            var result = Run(connections, sink, true);
+            ExecutionResult = result;
+            ExecutionStatus = DTSExecStatus.Completed;
+            if (result == ExecResult.Failure)
+                events?.OnTaskFailed(this);
+            events?.OnPostExecute(this, ref fireAgain);
+            return result;
+        }
+
+        ExecResult Run(Connections connections, EventSink sink, bool execute)
+        {
+            ExecResult result;
+            Variables.Find("System::TaskName").SetValueNoCheck(Name);
+            try
+            {
+                Initialize(connections, sink);
+                result = ValidateInner(connections, sink);
+                if (execute && result == ExecResult.Success)
+                {
+                    if (InnerObject is Task t)
+                    {
+                        result = t.Execute(connections, VariableDispenser, sink, sink, null);
+                        ExecutionValue = t.ExecutionValue;
+                    }
+                    else if (InnerObject is IDTSTask100 nt)
+                    {
+                        result = (ExecResult)(int)nt.Execute(connections, VariableDispenser, sink, sink, null);
+                        ExecutionValue = nt.ExecutionValue;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                sink.FireError(ex is COMException ce ? ce.ErrorCode : 0, Name, Unwrap(ex).Message, string.Empty, 0);
+                result = ExecResult.Failure;
+            }
+            if (result == ExecResult.Success && sink.ErrorCount >= MaximumErrorCount)
+                result = ExecResult.Failure;
+            return result;
+        }
+
+        ExecResult ValidateInner(Connections connections, EventSink sink)
+        {
+            if (InnerObject is Task t)
+                return t.Validate(connections, VariableDispenser, sink, sink);
+            if (InnerObject is IDTSTask100 nt)
+                return (ExecResult)(int)nt.Validate(connections, VariableDispenser, sink, sink);
+            return ExecResult.Failure;
+        }
+
+        internal static Exception Unwrap(Exception ex)
+        {
+            while (ex is System.Reflection.TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
+            return ex;
+        }
+    }
+
+    /// <summary>A container of executables that run one after another; the first failure stops the rest.</summary>
+    public interface IDTSSequence
+    {
+        Executables Executables { get; }
+    }
+
+    public sealed class ExecutableEnumerator : IEnumerator<Executable>
+    {
+        readonly IEnumerator<Executable> inner;
+        internal ExecutableEnumerator(IEnumerator<Executable> inner) { this.inner = inner; }
+        public Executable Current { get { return inner.Current; } }
+        object IEnumerator.Current { get { return inner.Current; } }
+        public bool MoveNext() { return inner.MoveNext(); }
+        public void Reset() { inner.Reset(); }
+        public void Dispose() { inner.Dispose(); }
+    }
+
+    public abstract class Sequence : DtsContainer, IDTSSequence
+    {
+        protected Sequence() { Executables = new Executables(this); }
+
+        public Executables Executables { get; private set; }
+
+        internal ExecResult RunChildren(Connections connections, IDTSEvents events, bool execute)
+        {
+            foreach (var e in Executables)
+            {
+                if (e is DtsContainer c && c.Disable) continue;
+                var r = execute ? e.Execute(connections, Variables, events, null, null) : e.Validate(connections, Variables, events, null);
+                if (r == ExecResult.Failure || r == ExecResult.Canceled)
+                    return r;
+            }
+            return ExecResult.Success;
+        }
+
+        public override ExecResult Validate(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log)
+        {
+            return RunChildren(connections, events, false);
+        }
+
+        public override ExecResult Execute(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log, object transaction)
+        {
+            bool fireAgain = true;
+            events?.OnPreExecute(this, ref fireAgain);
+            ExecutionStatus = DTSExecStatus.Executing;
+            ExecutionResult = RunChildren(connections, events, true);
+            ExecutionStatus = DTSExecStatus.Completed;
+            events?.OnPostExecute(this, ref fireAgain);
+            return ExecutionResult;
+        }
+    }
+
+    internal sealed class SequenceContainer : Sequence { }
+
+    public sealed class Executables : IEnumerable<Executable>
+    {
+        readonly List<Executable> items = new List<Executable>();
+        readonly DtsContainer owner;
+
+        internal Executables(DtsContainer owner) { this.owner = owner; }
+
+        public int Count { get { return items.Count; } }
+
+        public Executable this[object index]
+        {
+            get
+            {
+                if (index is int i) return items[i];
+                var key = Convert.ToString(index);
+                return items.FirstOrDefault(e => e.Name == key || (e as DtsContainer)?.ID == key)
+                    ?? throw new COMException("The executable " + key + " was not found.", HResults.DTS_E_OBJECTNOTFOUND);
+            }
+        }
+
+        public bool Contains(object index) { return items.Any(e => e.Name == Convert.ToString(index) || (e as DtsContainer)?.ID == Convert.ToString(index)); }
+
+        /// <summary>Adds an executable: "STOCK:SEQUENCE", "STOCK:FOREACHLOOP", "STOCK:PipelineTask", or a task's assembly-qualified name.</summary>
+        public Executable Add(string moniker)
+        {
+            DtsContainer e;
+            if (string.Equals(moniker, "STOCK:SEQUENCE", StringComparison.OrdinalIgnoreCase))
+                e = new SequenceContainer();
+            else if (string.Equals(moniker, "STOCK:FOREACHLOOP", StringComparison.OrdinalIgnoreCase))
+                e = new ForEachLoop();
+            else
+            {
+                var type = Application.ResolveType(moniker);
+                if (type == null)
+                    throw new COMException("The task with the name \"" + moniker + "\" cannot be created.", HResults.DTS_E_OBJECTNOTFOUND);
+                e = new TaskHost(moniker, Activator.CreateInstance(type));
+            }
+            e.CreationName = moniker;
+            e.Name = moniker;
+            e.Parent = owner;
+            items.Add(e);
+            return e;
+        }
+
+        public void Remove(object index) { items.Remove(this[index]); }
+
+        internal void Adopt(Executable e)
+        {
+            if (e is DtsContainer c) c.Parent = owner;
+            items.Add(e);
+        }
+
+        public ExecutableEnumerator GetEnumerator() { return new ExecutableEnumerator(items.GetEnumerator()); }
+        IEnumerator<Executable> IEnumerable<Executable>.GetEnumerator() { return items.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+    }
+
+    public sealed class ForEachEnumeratorHost : DtsObject
+    {
+        internal ForEachEnumeratorHost(ForEachEnumerator inner) { InnerObject = inner; CreationName = inner?.GetType().AssemblyQualifiedName; }
+        public object InnerObject { get; private set; }
+        public string CreationName { get; private set; }
+        public DtsProperties Properties { get { return new DtsProperties(InnerObject); } }
+    }
+
+    public sealed class ForEachVariableMapping
+    {
+        public int ValueIndex { get; set; }
+        public string VariableName { get; set; }
+    }
+
+    /// <summary>Runs its executables once for each item the enumerator gives, mapping item values to variables.</summary>
+    public sealed class ForEachLoop : Sequence
+    {
+        public ForEachEnumeratorHost ForEachEnumerator { get; set; }
+        public List<ForEachVariableMapping> VariableMappings { get; } = new List<ForEachVariableMapping>();
+
+        public override ExecResult Execute(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log, object transaction)
+        {
+            bool fireAgain = true;
+            events?.OnPreExecute(this, ref fireAgain);
+            var sink = Sink(events);
+            ExecutionResult = ExecResult.Success;
+            var en = ForEachEnumerator?.InnerObject as ForEachEnumerator;
+            if (en != null)
+            {
+                en.InitializeForEachEnumerator(connections, sink, new ObjectReferenceTracker());
+                var items = en.GetEnumerator(connections, VariableDispenser, sink, sink) as IEnumerable;
+                if (items != null)
+                    foreach (var item in items)
+                    {
+                        var values = item as object[] ?? (item is IEnumerable ie && !(item is string) ? ie.Cast<object>().ToArray() : new[] { item });
+                        foreach (var m in VariableMappings)
+                            VariableDispenser.Resolve(m.VariableName)?.SetValueNoCheck(values[m.ValueIndex]);
+                        ExecutionResult = RunChildren(connections, events, true);
+                        if (ExecutionResult != ExecResult.Success) break;
+                    }
+            }
+            events?.OnPostExecute(this, ref fireAgain);
+            return ExecutionResult;
+        }
+    }
+
+    public sealed class LogProvider : DtsObject
+    {
+        internal LogProvider(LogProviderBase inner) { InnerObject = inner; }
+        public LogProviderBase InnerObject { get; private set; }
+        public string ConfigString { get { return InnerObject.ConfigString; } set { InnerObject.ConfigString = value; } }
+    }
+
+    public sealed class Package : Sequence, IDTSPackage100, IDisposable
+    {
+        public Package()
+        {
+            Connections = new Connections();
+            LogProviders = new List<LogProvider>();
+            Name = "Package";
+            CreationName = "Package";
+            foreach (var sv in new[] { "PackageName", "PackageID", "MachineName", "UserName", "StartTime", "TaskName", "ExecutionInstanceGUID" })
+                Variables.Add(sv, true, "System", string.Empty);
+        }
+
+        public Connections Connections { get; private set; }
+        IDTSConnections100 IDTSPackage100.Connections { get { return Connections; } }
+        public List<LogProvider> LogProviders { get; private set; }
+        public int MaxConcurrentExecutables { get; set; } = -1;
+        public void Dispose() { }
+        public string CreatorName { get; set; }
+        public DTSProtectionLevel ProtectionLevel { get; set; }
+        public DTSPackageType PackageType { get; set; }
+        public string PackagePassword { private get; set; }
+        public int VersionMajor { get; set; }
+        public int VersionMinor { get; set; }
+
+        /// <summary>Loads the package from text in the stand-in's package format.</summary>
+        public void LoadFromXML(string packageXml, IDTSEvents events)
+        {
+            var loaded = PackageFile.Load(packageXml, true, events);
+            Name = loaded.Name;
+            foreach (var v in loaded.Variables.Where(v => !v.SystemVariable)) { v.Parent = this; Variables.AddLocked(v); }
+            foreach (var c in loaded.Connections) Connections.Add(c);
+            foreach (var l in loaded.LogProviders) LogProviders.Add(l);
+            foreach (var e in loaded.Executables.ToList()) Executables.Adopt(e);
+        }
+
+        public LogProvider AddLogProvider(LogProviderBase provider)
+        {
+            var lp = new LogProvider(provider);
+            LogProviders.Add(lp);
+            return lp;
+        }
+
+        void SetSystem(string name, object value) { Variables.Find("System::" + name)?.SetValueNoCheck(value); }
+
+        public ExecResult Execute(IDTSEvents events)
+        {
+            return Execute(Connections, Variables, events, null, null);
+        }
+
+        public override ExecResult Execute(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log, object transaction)
+        {
+            SetSystem("PackageName", Name);
+            SetSystem("PackageID", ID);
+            SetSystem("MachineName", Environment.MachineName);
+            SetSystem("UserName", Environment.UserName);
+            SetSystem("StartTime", DateTime.Now);
+            SetSystem("ExecutionInstanceGUID", Guid.NewGuid().ToString("B").ToUpperInvariant());
+            var sink = Sink(events);
+            foreach (var lp in LogProviders)
+            {
+                lp.InnerObject.InitializeLogProvider(Connections, sink, new ObjectReferenceTracker());
+                lp.InnerObject.OpenLog();
+            }
+            try
+            {
+                return base.Execute(Connections, Variables, events, log, transaction);
+            }
+            finally
+            {
+                foreach (var lp in LogProviders)
+                    lp.InnerObject.CloseLog();
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for SSIS: runtime enumerations.
+namespace Microsoft.SqlServer.Dts.Runtime
+{
+    public enum DTSExecResult { Success = 0, Failure = 1, Completion = 2, Canceled = 3 }
+    public enum DTSExecStatus { None = 0, Validating = 1, Executing = 2, Suspended = 3, Completed = 4, Abend = 5 }
+    public enum DTSLogEntryFrequency { Occasional = 0, Consistent = 1, Proportional = 2 }
+    public enum DTSPackageType { Default = 0, DTSWizard = 1, DTSDesigner = 2, SQLReplication = 3, DTSDesigner100 = 5, SQLDBMaint = 6 }
+    public enum DTSProtectionLevel { DontSaveSensitive = 0, EncryptSensitiveWithUserKey = 1, EncryptSensitiveWithPassword = 2, EncryptAllWithPassword = 3, EncryptAllWithUserKey = 4, ServerStorage = 5 }
+    public enum DTSForcedExecResult { None = -1, Success = 0, Failure = 1, Completion = 2 }
+    public enum DTSTransactionOption { NotSupported = 0, Supported = 1, Required = 2 }
+    public enum DTSPrecedenceEvalOp { Expression = 1, Constraint = 2, ExpressionAndConstraint = 3, ExpressionOrConstraint = 4 }
+    public enum DTSFileConnectionUsageType { FileExists = 0, CreateFile = 1, FolderExists = 2, CreateFolder = 3 }
+    public enum DTSPersistenceFormat { XML = 0, Binary = 1 }
+    public enum DTSConnectionType { FILE = 0, FLATFILE = 1, OLEDB = 2, ADONET = 3, HTTP = 4, FTP = 5, SMTP = 6 }
+    public enum DTSPropertyKind { Other = 0, VariableReadOnly = 1, VariableReadWrite = 2, Connection = 3, Sensitive = 4 }
+    public enum DTSTargetServerVersion { SQLServer2012 = 110, SQLServer2014 = 120, SQLServer2016 = 130, SQLServer2017 = 140, SQLServer2019 = 150 }
+    public enum DTSBreakpointHitTest { Always = 0, Equal = 1, GreaterOrEqual = 2, MultipleOf = 3 }
+}

@@ -1,0 +1,230 @@
+// Stand-in for SSIS: reads the stand-in's own plain package format (see the runner's README lines) into a Package.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+
+namespace Microsoft.SqlServer.Dts.Runtime
+{
+    /// <summary>
+    /// &lt;Package Name&gt; holds &lt;Assembly Path&gt;, &lt;Variable Name Namespace Type Value ReadOnly&gt;,
+    /// &lt;Connection Name Type ConnectionString&gt; with &lt;Property Name Value&gt;, &lt;LogProvider Type ConfigString&gt;,
+    /// and executables: &lt;Task Name Type&gt; (properties, &lt;ObjectData&gt;), &lt;DataFlow Name [Type]&gt; with
+    /// &lt;Component Name Type [Reinitialize]&gt; (&lt;Property&gt;, &lt;Connection Index|Name Manager&gt;,
+    /// &lt;Input [Name]&gt; with &lt;Column Name [Usage]&gt; and &lt;Map Column External&gt;) and
+    /// &lt;Path From [Output] To [Input]&gt;, &lt;Sequence&gt;, &lt;ForEachLoop Enumerator&gt; with &lt;Map Index Variable&gt;.
+    /// </summary>
+    internal static class PackageFile
+    {
+        public static Package Load(string fileName, IDTSEvents events) { return Load(fileName, false, events); }
+
+        public static Package Load(string source, bool isText, IDTSEvents events)
+        {
+            var doc = new XmlDocument { XmlResolver = null };
+            if (isText) doc.LoadXml(source);
+            else doc.Load(source);
+            var root = doc.DocumentElement;
+            var folder = isText ? AppDomain.CurrentDomain.BaseDirectory : System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(source));
+            foreach (XmlElement a in root.SelectNodes("Assembly"))
+            {
+                var path = a.GetAttribute("Path");
+                var full = System.IO.Path.Combine(folder, path);
+                if (!File.Exists(full))
+                    full = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path);
+                Application.AddProbeFolder(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(full)));
+                Assembly.LoadFrom(full);
+            }
+
+            var package = new Package();
+            if (root.HasAttribute("Name")) package.Name = root.GetAttribute("Name");
+            foreach (XmlElement c in root.SelectNodes("Connection"))
+            {
+                var cm = package.Connections.Add(c.GetAttribute("Type"));
+                cm.Name = c.GetAttribute("Name");
+                if (c.HasAttribute("ConnectionString")) cm.ConnectionString = c.GetAttribute("ConnectionString");
+                SetProperties(cm.Properties, cm, c);
+            }
+            foreach (XmlElement l in root.SelectNodes("LogProvider"))
+            {
+                var type = Application.ResolveType(l.GetAttribute("Type")) ?? throw new InvalidOperationException("Log provider type not found: " + l.GetAttribute("Type"));
+                package.AddLogProvider((LogProviderBase)Activator.CreateInstance(type)).ConfigString = l.GetAttribute("ConfigString");
+            }
+            AddExecutables(package, package, root, events);
+            return package;
+        }
+
+        static void AddVariable(DtsContainer container, XmlElement v)
+        {
+            var type = v.HasAttribute("Type") ? (TypeCode)Enum.Parse(typeof(TypeCode), v.GetAttribute("Type")) : TypeCode.String;
+            object value = Convert.ChangeType(v.GetAttribute("Value"), type, CultureInfo.InvariantCulture);
+            container.Variables.Add(v.GetAttribute("Name"), v.GetAttribute("ReadOnly") == "true",
+                v.HasAttribute("Namespace") ? v.GetAttribute("Namespace") : "User", value);
+        }
+
+        static void SetProperties(DtsProperties properties, object owner, XmlElement e)
+        {
+            foreach (XmlElement p in e.SelectNodes("Property"))
+                properties[p.GetAttribute("Name")].SetValue(owner, p.GetAttribute("Value"));
+        }
+
+        static void AddExecutables(Package package, Sequence parent, XmlElement e, IDTSEvents events)
+        {
+            foreach (XmlNode n in e.ChildNodes)
+            {
+                if (!(n is XmlElement x)) continue;
+                Executable added;
+                switch (x.Name)
+                {
+                    case "Task":
+                        added = parent.Executables.Add(x.GetAttribute("Type"));
+                        AddTask(package, (TaskHost)added, x, events);
+                        break;
+                    case "DataFlow":
+                        added = parent.Executables.Add(x.HasAttribute("Type") ? x.GetAttribute("Type") : "STOCK:PipelineTask");
+                        AddDataFlow(package, (TaskHost)added, x);
+                        break;
+                    case "Sequence":
+                        added = parent.Executables.Add("STOCK:SEQUENCE");
+                        AddExecutables(package, (Sequence)added, x, events);
+                        break;
+                    case "ForEachLoop":
+                        var loop = (ForEachLoop)parent.Executables.Add("STOCK:FOREACHLOOP");
+                        var type = Application.ResolveType(x.GetAttribute("Enumerator")) ?? throw new InvalidOperationException("Enumerator type not found: " + x.GetAttribute("Enumerator"));
+                        loop.ForEachEnumerator = new ForEachEnumeratorHost((ForEachEnumerator)Activator.CreateInstance(type));
+                        SetProperties(loop.ForEachEnumerator.Properties, loop.ForEachEnumerator.InnerObject, x);
+                        foreach (XmlElement m in x.SelectNodes("Map"))
+                            loop.VariableMappings.Add(new ForEachVariableMapping { ValueIndex = int.Parse(m.GetAttribute("Index"), CultureInfo.InvariantCulture), VariableName = m.GetAttribute("Variable") });
+                        AddExecutables(package, loop, x, events);
+                        added = loop;
+                        break;
+                    case "Variable":
+                        AddVariable(parent, x);
+                        continue;
+                    default:
+                        continue;
+                }
+                if (x.HasAttribute("Name")) added.Name = x.GetAttribute("Name");
+            }
+        }
+
+        static void AddTask(Package package, TaskHost host, XmlElement x, IDTSEvents events)
+        {
+            foreach (XmlElement v in x.SelectNodes("Variable"))
+                AddVariable(host, v);
+            var data = x.SelectSingleNode("ObjectData") as XmlElement;
+            if (data != null && host.InnerObject is IDTSComponentPersist persist)
+            {
+                var inner = data.ChildNodes.OfType<XmlElement>().FirstOrDefault();
+                if (inner != null)
+                {
+                    var doc = new XmlDocument();
+                    doc.AppendChild(doc.ImportNode(inner, true));
+                    persist.LoadFromXML(doc.DocumentElement, host.Sink(events));
+                }
+            }
+            SetProperties(host.Properties, host, x);
+        }
+
+        /// <summary>Builds a data flow as a designer would: component by component, in the order written.</summary>
+        static void AddDataFlow(Package package, TaskHost host, XmlElement x)
+        {
+            var pipe = (MainPipe)host.InnerObject;
+            pipe.VariableDispenser = host.VariableDispenser;
+            ((IDTSTaskInit100Host)new TaskInitBridge(pipe)).Init(package.Connections, host.VariableDispenser);
+            foreach (XmlElement c in x.SelectNodes("Component"))
+            {
+                var md = pipe.ComponentMetaDataCollection.New();
+                md.Name = c.GetAttribute("Name");
+                md.ComponentClassID = c.GetAttribute("Type");
+                var w = md.Instantiate();
+                w.ProvideComponentProperties();
+                md.Name = c.GetAttribute("Name");
+
+                foreach (XmlElement rc in c.SelectNodes("Connection"))
+                {
+                    IDTSRuntimeConnection100 conn = null;
+                    if (rc.HasAttribute("Name"))
+                        foreach (IDTSRuntimeConnection100 r in md.RuntimeConnectionCollection)
+                            if (r.Name == rc.GetAttribute("Name")) conn = r;
+                    if (conn == null)
+                    {
+                        int index = rc.HasAttribute("Index") ? int.Parse(rc.GetAttribute("Index"), CultureInfo.InvariantCulture) : 0;
+                        conn = index < md.RuntimeConnectionCollection.Count ? md.RuntimeConnectionCollection[index] : md.RuntimeConnectionCollection.New();
+                    }
+                    var cm = package.Connections[rc.GetAttribute("Manager")];
+                    conn.ConnectionManager = DtsConvert.GetExtendedInterface(cm);
+                    conn.ConnectionManagerID = cm.ID;
+                }
+
+                foreach (XmlElement p in c.SelectNodes("Property"))
+                {
+                    object current = null;
+                    foreach (IDTSCustomProperty100 cp in md.CustomPropertyCollection)
+                        if (cp.Name == p.GetAttribute("Name")) current = cp.Value;
+                    w.SetComponentProperty(p.GetAttribute("Name"), ConvertLike(current, p.GetAttribute("Value")));
+                }
+
+                foreach (XmlElement pe in x.SelectNodes("Path[@To='" + md.Name + "']"))
+                {
+                    var from = pipe.ComponentMetaDataCollection.Cast<IDTSComponentMetaData100>().First(m => m.Name == pe.GetAttribute("From"));
+                    var output = pe.HasAttribute("Output") ? from.OutputCollection[pe.GetAttribute("Output")] : from.OutputCollection.Cast<IDTSOutput100>().First(o => !o.IsErrorOut);
+                    var input = pe.HasAttribute("Input") ? md.InputCollection[pe.GetAttribute("Input")] : md.InputCollection.Cast<IDTSInput100>().First(i => !i.IsAttached);
+                    pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, input);
+                    var spec = c.SelectNodes("Input").Cast<XmlElement>().FirstOrDefault(i => !i.HasAttribute("Name") || i.GetAttribute("Name") == input.Name);
+                    var vi = input.GetVirtualInput();
+                    foreach (IDTSVirtualInputColumn100 vc in vi.VirtualInputColumnCollection)
+                    {
+                        var col = spec?.SelectNodes("Column").Cast<XmlElement>().FirstOrDefault(e => e.GetAttribute("Name") == vc.Name);
+                        if (spec != null && spec.SelectNodes("Column").Count > 0 && col == null) continue;
+                        var usage = col != null && col.GetAttribute("Usage") == "ReadWrite" ? DTSUsageType.UT_READWRITE : DTSUsageType.UT_READONLY;
+                        w.SetUsageType(input.ID, vi, vc.LineageID, usage);
+                    }
+                }
+
+                if (c.GetAttribute("Reinitialize") != "false")
+                {
+                    w.AcquireConnections(null);
+                    try { w.ReinitializeMetaData(); }
+                    finally { w.ReleaseConnections(); }
+                }
+
+                foreach (XmlElement ie in c.SelectNodes("Input"))
+                {
+                    var input = ie.HasAttribute("Name") ? md.InputCollection[ie.GetAttribute("Name")] : md.InputCollection[0];
+                    foreach (XmlElement m in ie.SelectNodes("Map"))
+                    {
+                        var ic = input.InputColumnCollection.Cast<IDTSInputColumn100>().First(i => i.Name == m.GetAttribute("Column"));
+                        var ec = input.ExternalMetadataColumnCollection.Cast<IDTSExternalMetadataColumn100>().First(e => e.Name == m.GetAttribute("External"));
+                        w.MapInputColumn(input.ID, ic.ID, ec.ID);
+                    }
+                }
+            }
+        }
+
+        /// <summary>Turns the text of a property into the type of the value it replaces.</summary>
+        static object ConvertLike(object current, string text)
+        {
+            if (current == null || current is string) return text;
+            var t = current.GetType();
+            if (t.IsEnum) return Enum.Parse(t, text, true);
+            return Convert.ChangeType(text, t, CultureInfo.InvariantCulture);
+        }
+
+        interface IDTSTaskInit100Host { void Init(Connections connections, VariableDispenser dispenser); }
+
+        sealed class TaskInitBridge : IDTSTaskInit100Host
+        {
+            readonly MainPipe pipe;
+            public TaskInitBridge(MainPipe pipe) { this.pipe = pipe; }
+
+            public void Init(Connections connections, VariableDispenser dispenser)
+            {
+                if (pipe is Wrapper.IDTSTaskInit100 init)
+                    init.InitializeTask(connections, dispenser, null, null, null, null, null);
+            }
+        }
+    }
+}

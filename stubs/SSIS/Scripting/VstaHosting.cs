@@ -1,0 +1,57 @@
+// Stand-in for SSIS: the script host's project storage and engine. No VSTA is here: no helper, no debugger; a stored script assembly still runs.
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+
+namespace Microsoft.SqlServer.VSTAHosting
+{
+    public static class VSTAScriptLanguages
+    {
+        public static string GetDisplayName(string language) { return language; }
+    }
+
+    /// <summary>The files of a script project, by name; a file's data is text, a binary file's is base64.</summary>
+    public class VSTAScriptProjectStorage
+    {
+        public class VSTAScriptFile
+        {
+            public VSTAScriptFile() { }
+            public VSTAScriptFile(string encoding, string data) { Encoding = encoding; Data = data; }
+            public string Encoding { get; set; }
+            public string Data { get; set; }
+        }
+
+        public Hashtable ScriptFiles { get; } = new Hashtable();
+
+        void Dispose() { }
+    }
+
+    public interface IVstaHelper
+    {
+        bool LoadNewProject(string templatePath, string templateName, string projectName);
+        bool AddFileToProject(string fileName, string content);
+        bool SaveProjectToStorage(VSTAScriptProjectStorage storage);
+        bool LoadProjectFromStorage(VSTAScriptProjectStorage storage);
+        Assembly Build(string logFile);
+        void StartDebugging();
+        void StopDebugging();
+        bool WaitForDebuggerAttached();
+    }
+
+    public abstract class VSTAScriptingEngine
+    {
+        protected VSTAScriptingEngine(VSTAScriptProjectStorage projectStorage) { ProjectStorage = projectStorage; }
+
+        public VSTAScriptProjectStorage ProjectStorage { get; private set; }
+
+        /// <summary>VSTA is not available to the stand-in, so there is no helper.</summary>
+        public IVstaHelper VstaHelper { get { return null; } }
+        public IVstaHelper DebuggerVstaHelper { get { return null; } }
+        public Exception ExecutionException { get; set; }
+
+        public static bool Is32BitProcess() { return IntPtr.Size == 4; }
+        public bool CheckDebuggerInUsed(bool showMessage) { return false; }
+        public void DisposeVstaHelper() { }
+    }
+}

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 using WelreRio.ExSort;
+using WelreRio.Sort;
+using Resources = Res.SortPlus;
 
 /// <summary>
 /// Pools the buckets of one sort, tracks their memory use in rows, and merges them to cache buckets
@@ -116,7 +118,7 @@ internal sealed class BucketPool<T> : System.IDisposable
         }
 
         // The merger takes one source per bucket, sorted and unsorted alike.
-        var pushSorter = new PushSorter<T>(exSort.Comparer, Count, AreDuplicatesRemoved, true, removeOnDispose);
+        var pushSorter = new MergeEnumerator<T>(exSort.Comparer, Count, AreDuplicatesRemoved, true, removeOnDispose);
 
         pushSorter.ImportBuckets(buckets.GetEnumerator());
         pushSorter.ImportBuckets(unsortedBuckets.GetEnumerator());
@@ -394,7 +396,7 @@ internal sealed class BucketPool<T> : System.IDisposable
 
         // Merges the batch into one ordered stream. With duplicate removal fewer rows than the
         // batch total may come out, so the loop also stops when the merger is empty.
-        using (var bucket = new PushSorter <T> (args.GetBuckets().GetEnumerator(), exSort.Comparer, args.GetBuckets().Count, AreDuplicatesRemoved, true, false))
+        using (var bucket = new MergeEnumerator<T>(args.GetBuckets().GetEnumerator(), exSort.Comparer, args.GetBuckets().Count, AreDuplicatesRemoved, true, false))
         {
             while (remaining > 0L && !bucket.IsEmpty)
             {

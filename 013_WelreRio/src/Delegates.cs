@@ -5,7 +5,7 @@ using System.Threading;
 /// The handler and state are passed through unchanged, so the callback decides when the enumerator
 /// advances.
 /// </summary>
-internal delegate void EnumeratorCallback<T>(IEnumerator<T> enumerator, bk<T> handler, object state);
+internal delegate void EnumeratorCallback<T>(IEnumerator<T> enumerator, ExternalSorter<T> handler, object state);
 
 internal delegate WelreRio.ExSort.ICacheBucket<T> CacheBucketFactory<T>(long size);
 

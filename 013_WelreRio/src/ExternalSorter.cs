@@ -29,12 +29,12 @@ internal sealed class ExternalSorter<T> : System.IDisposable
     /// <summary>
     /// Callback invoked when the sort completes.
     /// </summary>
-    ExSortAsyncMethod<T> asyncMethod;
+    EnumeratorCallback<T> asyncMethod;
 
     /// <summary>
     /// Factory creating the cache buckets used for offloaded data.
     /// </summary>
-    BucketCacheFactory<T> cacheMethod;
+    CacheBucketFactory<T> cacheMethod;
 
     /// <summary>
     /// Holds the sorted and unsorted buckets of the current sort.
@@ -44,12 +44,12 @@ internal sealed class ExternalSorter<T> : System.IDisposable
     /// <summary>
     /// Queues the sorting work items.
     /// </summary>
-    WorkScheduler taskScheduler;
+    QueueWorkItemHandler taskScheduler;
 
     /// <summary>
     /// Delegate object for logging.
     /// </summary>
-    LogEventHandler logMethod;
+    ExSortLogHandler logMethod;
 
     /// <summary>
     /// Async result of the current sort.
@@ -103,7 +103,7 @@ internal sealed class ExternalSorter<T> : System.IDisposable
         maxRows = MaxRowsDefault;
         cacheCount = MaxCachesDefault;
         // The default scheduler runs sort jobs on the thread pool.
-        taskScheduler = new WorkScheduler(ThreadPool.QueueUserWorkItem);
+        taskScheduler = new QueueWorkItemHandler(ThreadPool.QueueUserWorkItem);
         isCancelled = isDataFinished = AreDuplicatesRemoved = false;
     }
 
@@ -149,7 +149,7 @@ internal sealed class ExternalSorter<T> : System.IDisposable
     }
 
     /// <summary>Gets or sets the factory creating cache buckets.</summary>
-    public BucketCacheFactory<T> BucketCacher
+    public CacheBucketFactory<T> BucketCacher
     {
         get
         {
@@ -162,7 +162,7 @@ internal sealed class ExternalSorter<T> : System.IDisposable
     }
 
     /// <summary>Gets or sets the object implementing a thread scheduling interface.</summary> 
-    public WorkScheduler TaskScheduler
+    public QueueWorkItemHandler TaskScheduler
     {
         get
         {
@@ -175,7 +175,7 @@ internal sealed class ExternalSorter<T> : System.IDisposable
     }
 
     /// <summary>Gets or sets the logging method for the algorithm.</summary> 
-    public LogEventHandler EventLogger
+    public ExSortLogHandler EventLogger
     {
         get
         {
@@ -380,7 +380,7 @@ internal sealed class ExternalSorter<T> : System.IDisposable
     /// <param name="finalCallback"> The completion callback </param>
     /// <param name="asyncState"> The user state </param>
     /// <returns></returns>
-    public SortAsyncResult BeginSorting(ExSortAsyncMethod<T> finalCallback, System.Object asyncState)
+    public SortAsyncResult BeginSorting(EnumeratorCallback<T> finalCallback, System.Object asyncState)
     {
         // Allocate an async result that can be used by the user to poll if the worker is done or not.
         if (this.asyncState != null)

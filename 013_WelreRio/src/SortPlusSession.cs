@@ -9,7 +9,6 @@ using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using WelreRio.ExSort;
 using WelreRio.SqlServer.SSIS;
 using LoggingLevel = WelreRio.SortPlus.LoggingLevel;
-using Res = WelreRio.SqlServer.SSIS.Properties.Resources;
 
 /// <summary>
 /// Implements thread safe sorted queue. It memory caps the amount of memory consumption in a predictable way 

@@ -9,7 +9,7 @@ namespace WelreRio.Dynamics.Crm2011
 	using System.Globalization;
 	using System.Security;
 	using Microsoft.IdentityModel;
-	using Microsoft.IdentityModel.Protocols.WSTrust;
+	using System.IdentityModel.Protocols.WSTrust;
 	using System.ServiceModel;
 	using System.ServiceModel.Channels;
 	using System.ServiceModel.Description;

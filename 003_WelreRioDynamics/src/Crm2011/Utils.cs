@@ -8,7 +8,6 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Security;
 using System.ServiceModel.Security.Tokens;
-using Microsoft.IdentityModel.Tokens;
 using Microsoft.IdentityModel.Protocols.WSTrust.Bindings;
 
 namespace WelreRio.Dynamics.Crm2011

@@ -86,5 +86,41 @@ namespace Res {
                 return ResourceManager.GetString("TablesNotSpecified", resourceCulture);
             }
         }
+    
+        internal static string SelectAllFrom {
+            get {
+                return ResourceManager.GetString("SelectAllFrom", resourceCulture);
+            }
+        }
+
+        internal static string SelectAm {
+            get {
+                return ResourceManager.GetString("SelectAm", resourceCulture);
+            }
+        }
+
+        internal static string SelectPm {
+            get {
+                return ResourceManager.GetString("SelectPm", resourceCulture);
+            }
+        }
+
+        internal static string SelectWildcard {
+            get {
+                return ResourceManager.GetString("SelectWildcard", resourceCulture);
+            }
+        }
+
+        internal static string StatementProperty {
+            get {
+                return ResourceManager.GetString("StatementProperty", resourceCulture);
+            }
+        }
+
+        internal static string TablesProperty {
+            get {
+                return ResourceManager.GetString("TablesProperty", resourceCulture);
+            }
+        }
     }
 }

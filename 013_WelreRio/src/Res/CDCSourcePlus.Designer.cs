@@ -230,5 +230,29 @@ namespace Res {
                 return ResourceManager.GetString("UpdateOutputName", resourceCulture);
             }
         }
+    
+        internal static string SqlQueryCheckSqlServerAgent {
+            get {
+                return ResourceManager.GetString("SqlQueryCheckSqlServerAgent", resourceCulture);
+            }
+        }
+
+        internal static string binDllExtension {
+            get {
+                return ResourceManager.GetString("binDllExtension", resourceCulture);
+            }
+        }
+
+        internal static string binPgLogicalReplicationDll {
+            get {
+                return ResourceManager.GetString("binPgLogicalReplicationDll", resourceCulture);
+            }
+        }
+
+        internal static string binWelreRioSSISPlus2014DllConfig {
+            get {
+                return ResourceManager.GetString("binWelreRioSSISPlus2014DllConfig", resourceCulture);
+            }
+        }
     }
 }

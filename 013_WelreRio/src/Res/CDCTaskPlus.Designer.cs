@@ -231,5 +231,65 @@ namespace Res {
                 return ResourceManager.GetString("VariableIsInvalid", resourceCulture);
             }
         }
+    
+        internal static string CeLsn_1P {
+            get {
+                return ResourceManager.GetString("CeLsn_1P", resourceCulture);
+            }
+        }
+
+        internal static string CsLsn_1P {
+            get {
+                return ResourceManager.GetString("CsLsn_1P", resourceCulture);
+            }
+        }
+
+        internal static string InsertRow_4P {
+            get {
+                return ResourceManager.GetString("InsertRow_4P", resourceCulture);
+            }
+        }
+
+        internal static string IrsLsn_2P {
+            get {
+                return ResourceManager.GetString("IrsLsn_2P", resourceCulture);
+            }
+        }
+
+        internal static string RedoLsn_1P {
+            get {
+                return ResourceManager.GetString("RedoLsn_1P", resourceCulture);
+            }
+        }
+
+        internal static string SqlGetState {
+            get {
+                return ResourceManager.GetString("SqlGetState", resourceCulture);
+            }
+        }
+
+        internal static string SqlStateExists {
+            get {
+                return ResourceManager.GetString("SqlStateExists", resourceCulture);
+            }
+        }
+
+        internal static string StateSeparator {
+            get {
+                return ResourceManager.GetString("StateSeparator", resourceCulture);
+            }
+        }
+
+        internal static string TimestampString_1P {
+            get {
+                return ResourceManager.GetString("TimestampString_1P", resourceCulture);
+            }
+        }
+
+        internal static string UpdateToExistingRow_3P {
+            get {
+                return ResourceManager.GetString("UpdateToExistingRow_3P", resourceCulture);
+            }
+        }
     }
 }

@@ -536,5 +536,143 @@ namespace Res {
                 return ResourceManager.GetString("WildcardNoMatch_1P", resourceCulture);
             }
         }
+    
+        internal static string ClassifierDelimiter {
+            get {
+                return ResourceManager.GetString("ClassifierDelimiter", resourceCulture);
+            }
+        }
+
+        internal static string ConnectionName {
+            get {
+                return ResourceManager.GetString("ConnectionName", resourceCulture);
+            }
+        }
+
+        internal static string ContainerNull {
+            get {
+                return ResourceManager.GetString("ContainerNull", resourceCulture);
+            }
+        }
+
+        internal static string DateTimeFormat {
+            get {
+                return ResourceManager.GetString("DateTimeFormat", resourceCulture);
+            }
+        }
+
+        internal static string ErrorDescription {
+            get {
+                return ResourceManager.GetString("ErrorDescription", resourceCulture);
+            }
+        }
+
+        internal static string ErrorDescriptionColumn {
+            get {
+                return ResourceManager.GetString("ErrorDescriptionColumn", resourceCulture);
+            }
+        }
+
+        internal static string ExpectedBytes_1P {
+            get {
+                return ResourceManager.GetString("ExpectedBytes_1P", resourceCulture);
+            }
+        }
+
+        internal static string FieldDescription {
+            get {
+                return ResourceManager.GetString("FieldDescription", resourceCulture);
+            }
+        }
+
+        internal static string FieldName {
+            get {
+                return ResourceManager.GetString("FieldName", resourceCulture);
+            }
+        }
+
+        internal static string Keys {
+            get {
+                return ResourceManager.GetString("Keys", resourceCulture);
+            }
+        }
+
+        internal static string MetaInputNamePrefix {
+            get {
+                return ResourceManager.GetString("MetaInputNamePrefix", resourceCulture);
+            }
+        }
+
+        internal static string MissingArray {
+            get {
+                return ResourceManager.GetString("MissingArray", resourceCulture);
+            }
+        }
+
+        internal static string NonUsableObject {
+            get {
+                return ResourceManager.GetString("NonUsableObject", resourceCulture);
+            }
+        }
+
+        internal static string NotSupported {
+            get {
+                return ResourceManager.GetString("NotSupported", resourceCulture);
+            }
+        }
+
+        internal static string Objects {
+            get {
+                return ResourceManager.GetString("Objects", resourceCulture);
+            }
+        }
+
+        internal static string OperationInsert {
+            get {
+                return ResourceManager.GetString("OperationInsert", resourceCulture);
+            }
+        }
+
+        internal static string PropertyNull {
+            get {
+                return ResourceManager.GetString("PropertyNull", resourceCulture);
+            }
+        }
+
+        internal static string Record {
+            get {
+                return ResourceManager.GetString("Record", resourceCulture);
+            }
+        }
+
+        internal static string RecordNameNotMatch_2P {
+            get {
+                return ResourceManager.GetString("RecordNameNotMatch_2P", resourceCulture);
+            }
+        }
+
+        internal static string RowError_1P {
+            get {
+                return ResourceManager.GetString("RowError_1P", resourceCulture);
+            }
+        }
+
+        internal static string ShortUTCFormat {
+            get {
+                return ResourceManager.GetString("ShortUTCFormat", resourceCulture);
+            }
+        }
+
+        internal static string UnknownOperatorType {
+            get {
+                return ResourceManager.GetString("UnknownOperatorType", resourceCulture);
+            }
+        }
+
+        internal static string WarningColumnTruncatedSalt {
+            get {
+                return ResourceManager.GetString("WarningColumnTruncatedSalt", resourceCulture);
+            }
+        }
     }
 }

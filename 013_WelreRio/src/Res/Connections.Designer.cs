@@ -1815,5 +1815,429 @@ namespace Res {
                 return ResourceManager.GetStream("XmldsigSchema", resourceCulture);
             }
         }
+    
+        internal static string AmazonS3NodeName {
+            get {
+                return ResourceManager.GetString("AmazonS3NodeName", resourceCulture);
+            }
+        }
+
+        internal static string CacheConnectionDescription {
+            get {
+                return ResourceManager.GetString("CacheConnectionDescription", resourceCulture);
+            }
+        }
+
+        internal static string CacheDisplayName {
+            get {
+                return ResourceManager.GetString("CacheDisplayName", resourceCulture);
+            }
+        }
+
+        internal static string CacheInvalidDataNode {
+            get {
+                return ResourceManager.GetString("CacheInvalidDataNode", resourceCulture);
+            }
+        }
+
+        internal static string CannotFindDefaultTypeConstructor_1P {
+            get {
+                return ResourceManager.GetString("CannotFindDefaultTypeConstructor_1P", resourceCulture);
+            }
+        }
+
+        internal static string CompositeValueMissing_1P {
+            get {
+                return ResourceManager.GetString("CompositeValueMissing_1P", resourceCulture);
+            }
+        }
+
+        internal static string ConnLogFile {
+            get {
+                return ResourceManager.GetString("ConnLogFile", resourceCulture);
+            }
+        }
+
+        internal static string ConnRetainSameConn {
+            get {
+                return ResourceManager.GetString("ConnRetainSameConn", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHAttributes {
+            get {
+                return ResourceManager.GetString("ConnSSHAttributes", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHCompression {
+            get {
+                return ResourceManager.GetString("ConnSSHCompression", resourceCulture);
+            }
+        }
+
+        // used as a switch label, so a constant
+
+        internal const string ConnSSHFTP = "Conn SSHFTP";
+
+        // used as a switch label, so a constant
+
+        internal const string ConnSSHFileTransfer = "Conn SSHFile Transfer";
+
+        internal static string ConnSSHFingerprint {
+            get {
+                return ResourceManager.GetString("ConnSSHFingerprint", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHHost {
+            get {
+                return ResourceManager.GetString("ConnSSHHost", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHKeyFile {
+            get {
+                return ResourceManager.GetString("ConnSSHKeyFile", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHPassphrase {
+            get {
+                return ResourceManager.GetString("ConnSSHPassphrase", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHPassword {
+            get {
+                return ResourceManager.GetString("ConnSSHPassword", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHPort {
+            get {
+                return ResourceManager.GetString("ConnSSHPort", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHProxyHost {
+            get {
+                return ResourceManager.GetString("ConnSSHProxyHost", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHProxyPassword {
+            get {
+                return ResourceManager.GetString("ConnSSHProxyPassword", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHProxyPort {
+            get {
+                return ResourceManager.GetString("ConnSSHProxyPort", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHProxyType {
+            get {
+                return ResourceManager.GetString("ConnSSHProxyType", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHProxyUser {
+            get {
+                return ResourceManager.GetString("ConnSSHProxyUser", resourceCulture);
+            }
+        }
+
+        // used as a switch label, so a constant
+
+        internal const string ConnSSHTerminal = "Conn SSHTerminal";
+
+        internal static string ConnSSHTimeout {
+            get {
+                return ResourceManager.GetString("ConnSSHTimeout", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHTransferBinary {
+            get {
+                return ResourceManager.GetString("ConnSSHTransferBinary", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHType {
+            get {
+                return ResourceManager.GetString("ConnSSHType", resourceCulture);
+            }
+        }
+
+        internal static string ConnSSHUser {
+            get {
+                return ResourceManager.GetString("ConnSSHUser", resourceCulture);
+            }
+        }
+
+        // used as a switch label, so a constant
+
+        internal const string ConnSharedChannel = "Conn Shared Channel";
+
+        internal static string ConnectionStringTag {
+            get {
+                return ResourceManager.GetString("ConnectionStringTag", resourceCulture);
+            }
+        }
+
+        internal static string CreateRqTypeNotFound {
+            get {
+                return ResourceManager.GetString("CreateRqTypeNotFound", resourceCulture);
+            }
+        }
+
+        internal static string CreateRsTypeNotFound {
+            get {
+                return ResourceManager.GetString("CreateRsTypeNotFound", resourceCulture);
+            }
+        }
+
+        internal static string EDIConnectionManager {
+            get {
+                return ResourceManager.GetString("EDIConnectionManager", resourceCulture);
+            }
+        }
+
+        internal static string ErrAssertResourceEndpoint {
+            get {
+                return ResourceManager.GetString("ErrAssertResourceEndpoint", resourceCulture);
+            }
+        }
+
+        internal static string ErrCanNotPerform_1P {
+            get {
+                return ResourceManager.GetString("ErrCanNotPerform_1P", resourceCulture);
+            }
+        }
+
+        internal static string ErrInvalidAuthType {
+            get {
+                return ResourceManager.GetString("ErrInvalidAuthType", resourceCulture);
+            }
+        }
+
+        internal static string ErrInvalidConnectionType {
+            get {
+                return ResourceManager.GetString("ErrInvalidConnectionType", resourceCulture);
+            }
+        }
+
+        internal static string ErrIteratorName {
+            get {
+                return ResourceManager.GetString("ErrIteratorName", resourceCulture);
+            }
+        }
+
+        internal static string ErrMandatoryDatabaseConnectionString {
+            get {
+                return ResourceManager.GetString("ErrMandatoryDatabaseConnectionString", resourceCulture);
+            }
+        }
+
+        internal static string ErrMandatoryDatabaseTokenName {
+            get {
+                return ResourceManager.GetString("ErrMandatoryDatabaseTokenName", resourceCulture);
+            }
+        }
+
+        internal static string ErrMarkerType {
+            get {
+                return ResourceManager.GetString("ErrMarkerType", resourceCulture);
+            }
+        }
+
+        internal static string ErrNOTOVERWRITENotSupported {
+            get {
+                return ResourceManager.GetString("ErrNOTOVERWRITENotSupported", resourceCulture);
+            }
+        }
+
+        internal static string ErrNoMatchFound {
+            get {
+                return ResourceManager.GetString("ErrNoMatchFound", resourceCulture);
+            }
+        }
+
+        internal static string ErrNotSupported {
+            get {
+                return ResourceManager.GetString("ErrNotSupported", resourceCulture);
+            }
+        }
+
+        internal static string ErrUnknownCreatedObject {
+            get {
+                return ResourceManager.GetString("ErrUnknownCreatedObject", resourceCulture);
+            }
+        }
+
+        internal static string ErrUnrecognizedMarker {
+            get {
+                return ResourceManager.GetString("ErrUnrecognizedMarker", resourceCulture);
+            }
+        }
+
+        internal static string ErrorMessagePattern_2P {
+            get {
+                return ResourceManager.GetString("ErrorMessagePattern_2P", resourceCulture);
+            }
+        }
+
+        internal static string IllegalLocation {
+            get {
+                return ResourceManager.GetString("IllegalLocation", resourceCulture);
+            }
+        }
+
+        internal static string Key {
+            get {
+                return ResourceManager.GetString("Key", resourceCulture);
+            }
+        }
+
+        internal static string KeyNotResolved {
+            get {
+                return ResourceManager.GetString("KeyNotResolved", resourceCulture);
+            }
+        }
+
+        internal static string LdapOperationException {
+            get {
+                return ResourceManager.GetString("LdapOperationException", resourceCulture);
+            }
+        }
+
+        internal static string LdapResponseException {
+            get {
+                return ResourceManager.GetString("LdapResponseException", resourceCulture);
+            }
+        }
+
+        internal static string NoAlternateKeysFound {
+            get {
+                return ResourceManager.GetString("NoAlternateKeysFound", resourceCulture);
+            }
+        }
+
+        internal static string NoMethod_1P {
+            get {
+                return ResourceManager.GetString("NoMethod_1P", resourceCulture);
+            }
+        }
+
+        internal static string NotImpl_1P {
+            get {
+                return ResourceManager.GetString("NotImpl_1P", resourceCulture);
+            }
+        }
+
+        internal static string ObjectDoesNotSupportOperation_1P {
+            get {
+                return ResourceManager.GetString("ObjectDoesNotSupportOperation_1P", resourceCulture);
+            }
+        }
+
+        internal static string ProxyHostKeyword {
+            get {
+                return ResourceManager.GetString("ProxyHostKeyword", resourceCulture);
+            }
+        }
+
+        internal static string ProxyPasswordKeyword {
+            get {
+                return ResourceManager.GetString("ProxyPasswordKeyword", resourceCulture);
+            }
+        }
+
+        internal static string ProxyPortKeyword {
+            get {
+                return ResourceManager.GetString("ProxyPortKeyword", resourceCulture);
+            }
+        }
+
+        internal static string ProxyUserKeyword {
+            get {
+                return ResourceManager.GetString("ProxyUserKeyword", resourceCulture);
+            }
+        }
+
+        internal static string ServerHostKeyword {
+            get {
+                return ResourceManager.GetString("ServerHostKeyword", resourceCulture);
+            }
+        }
+
+        internal static string ServerPasswordKeyword {
+            get {
+                return ResourceManager.GetString("ServerPasswordKeyword", resourceCulture);
+            }
+        }
+
+        internal static string ServerRegularCallingKeyword {
+            get {
+                return ResourceManager.GetString("ServerRegularCallingKeyword", resourceCulture);
+            }
+        }
+
+        internal static string ServerSecureKeyword {
+            get {
+                return ResourceManager.GetString("ServerSecureKeyword", resourceCulture);
+            }
+        }
+
+        internal static string ServerTimeoutKeyword {
+            get {
+                return ResourceManager.GetString("ServerTimeoutKeyword", resourceCulture);
+            }
+        }
+
+        internal static string ServerUserKeyword {
+            get {
+                return ResourceManager.GetString("ServerUserKeyword", resourceCulture);
+            }
+        }
+
+        internal static string UnrecognizedCompositeObject {
+            get {
+                return ResourceManager.GetString("UnrecognizedCompositeObject", resourceCulture);
+            }
+        }
+
+        internal static string UpdateRqTypeNotFound {
+            get {
+                return ResourceManager.GetString("UpdateRqTypeNotFound", resourceCulture);
+            }
+        }
+
+        internal static string XML_ClientCertificatePassword {
+            get {
+                return ResourceManager.GetString("XML_ClientCertificatePassword", resourceCulture);
+            }
+        }
+
+        internal static string XML_ConnectionString {
+            get {
+                return ResourceManager.GetString("XML_ConnectionString", resourceCulture);
+            }
+        }
+
+        internal static string XML_Password {
+            get {
+                return ResourceManager.GetString("XML_Password", resourceCulture);
+            }
+        }
+
+        internal static string XML_xxxConnectionManager {
+            get {
+                return ResourceManager.GetString("XML_xxxConnectionManager", resourceCulture);
+            }
+        }
     }
 }

@@ -1409,5 +1409,53 @@ namespace Res {
                 return ResourceManager.GetString("WarningScriptRecompile_1P", resourceCulture);
             }
         }
+    
+        internal static string ComponentClsidNotFound_1P {
+            get {
+                return ResourceManager.GetString("ComponentClsidNotFound_1P", resourceCulture);
+            }
+        }
+
+        internal static string FlatFileUsingColumnDelimiter {
+            get {
+                return ResourceManager.GetString("FlatFileUsingColumnDelimiter", resourceCulture);
+            }
+        }
+
+        internal static string FlatFileUsingRowDelimiter {
+            get {
+                return ResourceManager.GetString("FlatFileUsingRowDelimiter", resourceCulture);
+            }
+        }
+
+        internal static string LookupQueryInvalidColumnsCount {
+            get {
+                return ResourceManager.GetString("LookupQueryInvalidColumnsCount", resourceCulture);
+            }
+        }
+
+        internal static string MissingDynamicColumns_1P {
+            get {
+                return ResourceManager.GetString("MissingDynamicColumns_1P", resourceCulture);
+            }
+        }
+
+        internal static string Null {
+            get {
+                return ResourceManager.GetString("Null", resourceCulture);
+            }
+        }
+
+        internal static string ScoreCol_1P {
+            get {
+                return ResourceManager.GetString("ScoreCol_1P", resourceCulture);
+            }
+        }
+
+        internal static string SimilarityCol_1P {
+            get {
+                return ResourceManager.GetString("SimilarityCol_1P", resourceCulture);
+            }
+        }
     }
 }

@@ -568,5 +568,23 @@ namespace Res {
                 return ResourceManager.GetString("WrongFormatCustomClause", resourceCulture);
             }
         }
+    
+        internal static string Prefix {
+            get {
+                return ResourceManager.GetString("Prefix", resourceCulture);
+            }
+        }
+
+        internal static string RuntimeTypeConversions_SourceTargetFormat {
+            get {
+                return ResourceManager.GetString("RuntimeTypeConversions_SourceTargetFormat", resourceCulture);
+            }
+        }
+
+        internal static string TempTableIdentitiesNotCopiedWarning {
+            get {
+                return ResourceManager.GetString("TempTableIdentitiesNotCopiedWarning", resourceCulture);
+            }
+        }
     }
 }

@@ -125,5 +125,11 @@ namespace Res {
                 return ResourceManager.GetString("Title", resourceCulture);
             }
         }
+    
+        internal static string ErrorStreamNotFound {
+            get {
+                return ResourceManager.GetString("ErrorStreamNotFound", resourceCulture);
+            }
+        }
     }
 }

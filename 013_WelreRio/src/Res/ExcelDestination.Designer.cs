@@ -255,5 +255,11 @@ namespace Res {
                 return ResourceManager.GetString("Title", resourceCulture);
             }
         }
+    
+        internal static string ErrorOrTruncationOperation {
+            get {
+                return ResourceManager.GetString("ErrorOrTruncationOperation", resourceCulture);
+            }
+        }
     }
 }

@@ -264,5 +264,11 @@ namespace Res {
                 return ResourceManager.GetString("TrimColumnNamesDescription", resourceCulture);
             }
         }
+    
+        internal static string ExportWholeSheetMsg {
+            get {
+                return ResourceManager.GetString("ExportWholeSheetMsg", resourceCulture);
+            }
+        }
     }
 }

@@ -314,5 +314,17 @@ namespace Res {
                 return ResourceManager.GetString("ValidateTT", resourceCulture);
             }
         }
+    
+        internal static string InvalidLookupObject {
+            get {
+                return ResourceManager.GetString("InvalidLookupObject", resourceCulture);
+            }
+        }
+
+        internal static string InvalidLookupType {
+            get {
+                return ResourceManager.GetString("InvalidLookupType", resourceCulture);
+            }
+        }
     }
 }

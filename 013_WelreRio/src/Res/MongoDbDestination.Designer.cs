@@ -200,5 +200,35 @@ namespace Res {
                 return ResourceManager.GetString(af.S.A.bme(-516349598), resourceCulture);
             }
         }
+    
+        internal static string ConnectionOutput {
+            get {
+                return ResourceManager.GetString("ConnectionOutput", resourceCulture);
+            }
+        }
+
+        internal static string Import {
+            get {
+                return ResourceManager.GetString("Import", resourceCulture);
+            }
+        }
+
+        internal static string MappingPathDescription {
+            get {
+                return ResourceManager.GetString("MappingPathDescription", resourceCulture);
+            }
+        }
+
+        internal static string ResultErrorColumn {
+            get {
+                return ResourceManager.GetString("ResultErrorColumn", resourceCulture);
+            }
+        }
+
+        internal static string SampleSizeTooSmall_1P {
+            get {
+                return ResourceManager.GetString("SampleSizeTooSmall_1P", resourceCulture);
+            }
+        }
     }
 }

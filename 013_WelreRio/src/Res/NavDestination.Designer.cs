@@ -99,5 +99,11 @@ namespace Res {
                 return ResourceManager.GetString(af.S.A.bme(-516349205), resourceCulture);
             }
         }
+    
+        internal static string Operation {
+            get {
+                return ResourceManager.GetString("Operation", resourceCulture);
+            }
+        }
     }
 }

@@ -111,5 +111,11 @@ namespace Res {
                 return ResourceManager.GetString(af.S.A.bme(-516341501), resourceCulture);
             }
         }
+    
+        internal static string ColumnIndexOutOfRngTxt {
+            get {
+                return ResourceManager.GetString("ColumnIndexOutOfRngTxt", resourceCulture);
+            }
+        }
     }
 }

@@ -105,5 +105,11 @@ namespace Res {
                 return ResourceManager.GetString(af.S.A.bme(-516341501), resourceCulture);
             }
         }
+    
+        internal static string ColumnCannotConvertCodePage {
+            get {
+                return ResourceManager.GetString("ColumnCannotConvertCodePage", resourceCulture);
+            }
+        }
     }
 }

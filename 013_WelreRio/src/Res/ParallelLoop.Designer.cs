@@ -207,5 +207,11 @@ namespace Res {
                 return ResourceManager.GetString("UnhandledLoopItemType", resourceCulture);
             }
         }
+    
+        internal static string PackageResetInformation {
+            get {
+                return ResourceManager.GetString("PackageResetInformation", resourceCulture);
+            }
+        }
     }
 }

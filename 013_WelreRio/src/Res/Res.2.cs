@@ -468,7 +468,7 @@ namespace Res {
                 return ResourceManager.GetString(af.S.A.bme(-516371647), resourceCulture);
             }
         }
-    }
+        }
     
     
     /// <summary>
@@ -1277,7 +1277,7 @@ namespace Res {
                 return ResourceManager.GetString(af.S.A.bme(-516196462), resourceCulture);
             }
         }
-    }
+        }
     
     
     /// <summary>
@@ -1473,6 +1473,12 @@ namespace Res {
         internal static string Title {
             get {
                 return ResourceManager.GetString(af.S.A.bme(-516196462), resourceCulture);
+            }
+        }
+    
+        internal static string ErrorIdColumnName {
+            get {
+                return ResourceManager.GetString("ErrorIdColumnName", resourceCulture);
             }
         }
     }

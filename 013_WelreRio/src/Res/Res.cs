@@ -671,6 +671,12 @@ namespace Res {
                 return ResourceManager.GetString("WarningVariableDescription", resourceCulture);
             }
         }
+    
+        internal static string PowerShellCommandWithParamsFormat_2P {
+            get {
+                return ResourceManager.GetString("PowerShellCommandWithParamsFormat_2P", resourceCulture);
+            }
+        }
     }
 }
 namespace Res {

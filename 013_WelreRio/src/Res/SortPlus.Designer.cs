@@ -550,5 +550,17 @@ namespace Res {
                 return ResourceManager.GetString("UseClusteringName", resourceCulture);
             }
         }
+    
+        internal static string BaseMemoryExceeded {
+            get {
+                return ResourceManager.GetString("BaseMemoryExceeded", resourceCulture);
+            }
+        }
+
+        internal static string ZeroEntriesNotAllowed {
+            get {
+                return ResourceManager.GetString("ZeroEntriesNotAllowed", resourceCulture);
+            }
+        }
     }
 }

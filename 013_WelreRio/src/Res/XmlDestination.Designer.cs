@@ -310,5 +310,41 @@ namespace Res
 		{
 			get { return ResourceManager.GetString("XSDSyntaxErrors_1P", resourceCulture); }
 		}
-	}
+	
+        internal static string ColumnColumnNameDesc {
+            get {
+                return ResourceManager.GetString("ColumnColumnNameDesc", resourceCulture);
+            }
+        }
+
+        internal static string ColumnXPathName {
+            get {
+                return ResourceManager.GetString("ColumnXPathName", resourceCulture);
+            }
+        }
+
+        internal static string InputOutputXPathDesc {
+            get {
+                return ResourceManager.GetString("InputOutputXPathDesc", resourceCulture);
+            }
+        }
+
+        internal static string OutputArrayDesc {
+            get {
+                return ResourceManager.GetString("OutputArrayDesc", resourceCulture);
+            }
+        }
+
+        internal static string RootName {
+            get {
+                return ResourceManager.GetString("RootName", resourceCulture);
+            }
+        }
+
+        internal static string XmlPathDesc {
+            get {
+                return ResourceManager.GetString("XmlPathDesc", resourceCulture);
+            }
+        }
+    }
 }

@@ -250,5 +250,11 @@ namespace Res
 		{
 			get { return ResourceManager.GetString("ZipInvalidDataNode", resourceCulture); }
 		}
-	}
+	
+        internal static string BadCompressionType {
+            get {
+                return ResourceManager.GetString("BadCompressionType", resourceCulture);
+            }
+        }
+    }
 }

@@ -103,6 +103,10 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 
         public void IncrementPipelinePerfCounter(uint counterId, uint increment) { }
 
+        internal long RowsRead, RowsWritten;
+        public void IncrementRowsRead(long numberOfRows) { System.Threading.Interlocked.Add(ref RowsRead, numberOfRows); }
+        public void IncrementRowsWritten(long numberOfRows) { System.Threading.Interlocked.Add(ref RowsWritten, numberOfRows); }
+
         public bool AreInputColumnsValid
         {
             get { return Inputs.Items.All(i => i.Columns.Items.All(c => i.AvailableColumns().Any(a => a.LineageID == c.LineageID))); }

@@ -14,7 +14,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         readonly ComponentMetaDataCollection components;
         internal readonly PathCollection Paths;
         internal readonly List<string> DesignEvents = new List<string>();
-        readonly BufferManager bufferManager = new BufferManager();
+        readonly PipelineBufferManager bufferManager = new PipelineBufferManager();
         int pasteId;
 
         public MainPipeClass()
@@ -157,12 +157,12 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         sealed class Run
         {
             readonly MainPipeClass pipe;
-            readonly BufferManager manager;
+            readonly PipelineBufferManager manager;
             readonly Dictionary<int, PipelineBuffer> asyncBuffers = new Dictionary<int, PipelineBuffer>();
             readonly Dictionary<ComponentMetaData, int> pending = new Dictionary<ComponentMetaData, int>();
             Dictionary<ComponentMetaData, ComponentWrapper> byMeta;
 
-            public Run(MainPipeClass pipe, BufferManager manager)
+            public Run(MainPipeClass pipe, PipelineBufferManager manager)
             {
                 this.pipe = pipe;
                 this.manager = manager;
@@ -176,11 +176,11 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
                         Collect(pipe, s, acc);
             }
 
-            RowSet NewSet(Output o)
+            StoredRowSet NewSet(Output o)
             {
                 var cols = new List<OutputColumn>();
                 Collect(pipe, o, cols);
-                var set = new RowSet { BufferId = o.ID, Columns = cols.ToArray() };
+                var set = new StoredRowSet { BufferId = o.ID, Columns = cols.ToArray() };
                 manager.Sets[o.ID] = set;
                 return set;
             }
@@ -232,7 +232,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
                 return true;
             }
 
-            bool Deliver(Output o, RowSet set, List<BufferRow> rows)
+            bool Deliver(Output o, StoredRowSet set, List<StoredRow> rows)
             {
                 var path = pipe.Paths.Items.FirstOrDefault(p => p.Start == o);
                 if (path == null) return true;
@@ -250,7 +250,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
                 {
                     var mine = rows.Where(r => !r.Removed && (r.Targets != null ? r.Targets.Contains(s.ID) : !s.IsErrorOut && s.ExclusionGroup == 0)).ToList();
                     if (!first)
-                        mine = mine.Select(r => new BufferRow(r.Values.Length) { Values = (object[])r.Values.Clone() }).ToList();
+                        mine = mine.Select(r => new StoredRow(r.Values.Length) { Values = (object[])r.Values.Clone() }).ToList();
                     first = false;
                     if (!Deliver(s, set, mine)) return false;
                 }

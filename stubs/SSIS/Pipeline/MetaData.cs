@@ -305,6 +305,16 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         }
 
         public int FindObjectIndexByID(int lID) { return Items.FindIndex(c => c.ID == lID); }
+        public IDTSVirtualInputColumn100 FindObjectByID(int lID) { return Items.FirstOrDefault(c => c.ID == lID); }
+        public int GetObjectIndexByID(int lID) { return FindObjectIndexByID(lID); }
+
+        public void SetIndex(int index, int value)
+        {
+            var c = Items[index];
+            Items.RemoveAt(index);
+            Items.Insert(value, c);
+        }
+
         public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
     }
 

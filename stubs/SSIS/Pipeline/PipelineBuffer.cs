@@ -8,6 +8,12 @@ using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
 namespace Microsoft.SqlServer.Dts.Pipeline
 {
+    /// <summary>Thrown when a value is longer than its column allows.</summary>
+    public class DoesNotFitBufferException : System.Runtime.InteropServices.COMException
+    {
+        public DoesNotFitBufferException() : base("The value does not fit in the buffer column.", Runtime.HResults.DTS_E_BUFFERDATAOVERFLOW) { }
+    }
+
     public enum PipelineBufferMode { Input = 0, Output = 1, Normal = 2 }
 
     public struct BufferColumn
@@ -20,20 +26,20 @@ namespace Microsoft.SqlServer.Dts.Pipeline
         public int LineageID { get; set; }
     }
 
-    internal sealed class BufferRow
+    internal sealed class StoredRow
     {
         public object[] Values;
         public List<int> Targets;
         public bool Removed;
-        public BufferRow(int width) { Values = new object[width]; }
+        public StoredRow(int width) { Values = new object[width]; }
     }
 
     /// <summary>The rows of one buffer type: the columns, by lineage ID, of an output and everything synchronous below it.</summary>
-    internal sealed class RowSet
+    internal sealed class StoredRowSet
     {
         public int BufferId;
         public OutputColumn[] Columns;
-        public readonly List<BufferRow> Rows = new List<BufferRow>();
+        public readonly List<StoredRow> Rows = new List<StoredRow>();
         public bool Ended;
 
         public int IndexOf(int lineageId) { return Array.FindIndex(Columns, c => c.LineageID == lineageId); }
@@ -41,13 +47,13 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 
     public class PipelineBuffer
     {
-        internal readonly RowSet Set;
+        internal readonly StoredRowSet Set;
         readonly int outputId;
         int current = -1;
         bool ended;
-        List<BufferRow> view;
+        List<StoredRow> view;
 
-        internal PipelineBuffer(RowSet set, PipelineBufferMode mode, int outputId, List<BufferRow> rows = null)
+        internal PipelineBuffer(StoredRowSet set, PipelineBufferMode mode, int outputId, List<StoredRow> rows = null)
         {
             Set = set;
             Mode = mode;
@@ -97,14 +103,14 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 
         public void AddRow()
         {
-            var row = new BufferRow(ColumnCount);
+            var row = new StoredRow(ColumnCount);
             view.Add(row);
             current = view.Count - 1;
         }
 
         public void RemoveRow() { Row.Removed = true; }
 
-        internal BufferRow Row
+        internal StoredRow Row
         {
             get
             {
@@ -125,6 +131,15 @@ namespace Microsoft.SqlServer.Dts.Pipeline
         {
             SetErrorInfo(outputID, errorCode, errorColumn);
             DirectRow(outputID);
+        }
+
+        /// <summary>Sends the given row, not the current one, to an error output.</summary>
+        public void DirectErrorRow(int row, int outputID, int errorCode, int errorColumn)
+        {
+            int saved = current;
+            current = row;
+            try { DirectErrorRow(outputID, errorCode, errorColumn); }
+            finally { current = saved; }
         }
 
         public void DirectErrorRow(int errorCode, int errorColumn)
@@ -172,6 +187,9 @@ namespace Microsoft.SqlServer.Dts.Pipeline
                 if (value is string s) return t == DataType.DT_NTEXT ? System.Text.Encoding.Unicode.GetBytes(s) : System.Text.Encoding.Default.GetBytes(s);
                 return value;
             }
+            var len = Set.Columns[columnIndex].Length;
+            if (len > 0 && ((value is string str && (t == DataType.DT_WSTR || t == DataType.DT_STR) && str.Length > len) || (value is byte[] bytes && t == DataType.DT_BYTES && bytes.Length > len)))
+                throw new DoesNotFitBufferException();
             var clr = ClrType(t);
             if (clr == null || clr.IsInstanceOfType(value)) return value;
             if (clr == typeof(TimeSpan) && value is DateTime dt) return dt.TimeOfDay;
@@ -305,9 +323,9 @@ namespace Microsoft.SqlServer.Dts.Pipeline
     }
 
     /// <summary>Finds the buffer index of a column by its lineage ID within a buffer type.</summary>
-    internal sealed class BufferManager : IDTSBufferManager100
+    internal sealed class PipelineBufferManager : IDTSBufferManager100
     {
-        internal readonly Dictionary<int, RowSet> Sets = new Dictionary<int, RowSet>();
+        internal readonly Dictionary<int, StoredRowSet> Sets = new Dictionary<int, StoredRowSet>();
 
         public int FindColumnByLineageID(int hBufferType, int nLineageID)
         {

@@ -74,6 +74,38 @@ namespace Microsoft.SqlServer.Dts.Pipeline
         public virtual void ReleaseConnections() { }
         public virtual void PerformUpgrade(int pipelineVersion) { }
 
+        /// <summary>Adds an error output, synchronous to the input (0: none), with the ErrorCode and ErrorColumn columns.</summary>
+        protected void AddErrorOutput(string errorOutputName, int synchronousInputID, int exclusionGroup)
+        {
+            var output = ComponentMetaData.OutputCollection.New();
+            output.Name = errorOutputName;
+            output.IsErrorOut = true;
+            output.SynchronousInputID = synchronousInputID;
+            output.ExclusionGroup = exclusionGroup;
+            var code = output.OutputColumnCollection.New();
+            code.Name = "ErrorCode";
+            code.SpecialFlags = 1;
+            code.SetDataTypeProperties(DataType.DT_I4, 0, 0, 0, 0);
+            var column = output.OutputColumnCollection.New();
+            column.Name = "ErrorColumn";
+            column.SpecialFlags = 2;
+            column.SetDataTypeProperties(DataType.DT_I4, 0, 0, 0, 0);
+        }
+
+        /// <summary>Gives the ID and index of the error output; false when the component has none.</summary>
+        protected bool GetErrorOutputInfo(ref int errorOutputID, ref int errorOutputIndex)
+        {
+            var outputs = ComponentMetaData.OutputCollection;
+            for (int i = 0; i < outputs.Count; i++)
+                if (outputs[i].IsErrorOut)
+                {
+                    errorOutputID = outputs[i].ID;
+                    errorOutputIndex = i;
+                    return true;
+                }
+            return false;
+        }
+
         protected void RemoveAllInputsOutputsAndCustomProperties()
         {
             ComponentMetaData.InputCollection.RemoveAll();
@@ -255,6 +287,8 @@ namespace Microsoft.SqlServer.Dts.Pipeline
             if (type == DataType.DT_TEXT || type == DataType.DT_NTEXT) return typeof(string);
             return t ?? typeof(object);
         }
+
+        static DataType ConvertTypeToDataType(Type type) { return DataRecordTypeToBufferType(type); }
 
         public static DataType DataRecordTypeToBufferType(Type type)
         {

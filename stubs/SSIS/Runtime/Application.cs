@@ -84,13 +84,10 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public static IDTSLogging GetWrapper(IDTSLogging100 log) { return log as IDTSLogging; }
 
         /// <summary>The creation name of a stock connection manager kind.</summary>
-        public static string ToConnectionManagerType(DTSConnectionType connectionType)
-        {
-            return connectionType == DTSConnectionType.ADONET ? "ADO.NET" : connectionType.ToString();
-        }
+        public static string ToConnectionManagerType(string connectionType) { return connectionType; }
 
         /// <summary>Maps a COM VARTYPE to the TypeCode of the same value type.</summary>
-        public static TypeCode TypeCodeFromVarType(ushort varType)
+        public static TypeCode TypeCodeFromVarType(uint varType)
         {
             switch (varType)
             {

@@ -9,7 +9,7 @@ using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
 namespace Microsoft.SqlServer.Dts.Runtime
 {
-    public sealed class ConnectionManager : DtsObject, IDTSConnectionManager100, IDTSObjectHost100
+    public sealed class ConnectionManager : DtsObject, IDTSConnectionManager100, IDTSObjectHost100, System.ComponentModel.IComponent
     {
         string connectionString;
 
@@ -30,6 +30,16 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public bool DelayValidation { get; set; }
         public bool OfflineMode { get; set; }
         public DTSObjectHostType HostType { get { return DTSObjectHostType.ConnectionManager; } }
+        public DTSConnectionManagerScope Scope { get; set; }
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
+        public void Dispose() { Disposed?.Invoke(this, EventArgs.Empty); }
+        public string GetExpression(string propertyName) { return Properties[propertyName].GetExpression(this); }
+        public void SetExpression(string propertyName, string expression) { Properties[propertyName].SetExpression(this, expression); }
+
+        /// <summary>The stand-in keeps connections in its package file only; it has no per-object XML form.</summary>
+        public void SaveToXML(ref System.Xml.XmlDocument doc, System.Xml.XmlNode node, IDTSEvents events) { throw new NotSupportedException("The SSIS stand-in does not save a connection manager on its own."); }
+        public void LoadFromXML(System.Xml.XmlNode node, IDTSEvents events) { throw new NotSupportedException("The SSIS stand-in does not load a connection manager on its own."); }
 
         public string ConnectionString
         {
@@ -43,12 +53,28 @@ namespace Microsoft.SqlServer.Dts.Runtime
 
         /// <summary>
         /// A managed connection manager hands out its own connection. The built-in kinds: FILE and
-        /// FLATFILE give the path, "ADO.NET:&lt;type&gt;" an open connection of that type, the rest the string.
+        /// FLATFILE give the path, HTTP and FTP their client connection (the string sets its server),
+        /// "ADO.NET:&lt;type&gt;" an open connection of that type, the rest the string.
         /// </summary>
         public object AcquireConnection(object txn)
         {
             if (InnerObject is ConnectionManagerBase b)
                 return b.AcquireConnection(txn);
+            if (InnerObject is HttpClientConnection http)
+            {
+                if (!string.IsNullOrEmpty(ConnectionString)) http.ServerURL = ConnectionString;
+                return http;
+            }
+            if (InnerObject is FtpClientConnection ftp)
+            {
+                if (!string.IsNullOrEmpty(ConnectionString))
+                {
+                    var target = new FtpClientConnection(ConnectionString);
+                    ftp.ServerName = target.ServerName;
+                    ftp.ServerPort = target.ServerPort;
+                }
+                return ftp;
+            }
             if (CreationName != null && CreationName.StartsWith("ADO.NET:", StringComparison.OrdinalIgnoreCase))
             {
                 var type = Type.GetType(CreationName.Substring(8), true);
@@ -110,9 +136,17 @@ namespace Microsoft.SqlServer.Dts.Runtime
         {
             object inner = null;
             var type = Application.ResolveType(clsid);
-            if (type != null)
+            if (string.Equals(clsid, "FILE", StringComparison.OrdinalIgnoreCase))
+                inner = new FileConnection();
+            else if (string.Equals(clsid, "FLATFILE", StringComparison.OrdinalIgnoreCase))
+                inner = new FlatFileConnection();
+            else if (string.Equals(clsid, "HTTP", StringComparison.OrdinalIgnoreCase))
+                inner = new HttpClientConnection(string.Empty);
+            else if (string.Equals(clsid, "FTP", StringComparison.OrdinalIgnoreCase))
+                inner = new FtpClientConnection(string.Empty);
+            else if (type != null)
                 inner = Activator.CreateInstance(type);
-            var cm = new ConnectionManager(type != null ? clsid : clsid, inner) { Name = clsid };
+            var cm = new ConnectionManager(clsid, inner) { Name = clsid };
             if (inner is ConnectionManagerBase b)
                 b.InitializeConnectionManager(null);
             items.Add(cm);

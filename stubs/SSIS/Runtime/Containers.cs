@@ -15,7 +15,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public virtual ExecResult Execute(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log, object transaction) { return ExecResult.Success; }
     }
 
-    public abstract class DtsContainer : Executable
+    public abstract class DtsContainer : Executable, System.ComponentModel.IComponent
     {
         public const string Delimiter = "\\";
 
@@ -39,6 +39,9 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public bool DelayValidation { get; set; }
         public int MaximumErrorCount { get; set; } = 1;
         public ExecResult ExecutionResult { get; protected set; }
+        public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
+        public void Dispose() { Disposed?.Invoke(this, EventArgs.Empty); }
         public DTSExecStatus ExecutionStatus { get; protected set; }
         public DTSTransactionOption TransactionOption { get; set; }
 
@@ -52,10 +55,10 @@ namespace Microsoft.SqlServer.Dts.Runtime
             }
         }
 
-        internal EventSink Sink(IDTSEvents events)
+        internal HostEventSink Sink(IDTSEvents events)
         {
             var pkg = OwnerPackage;
-            return new EventSink(this, events, () => pkg == null ? Enumerable.Empty<LogProviderBase>() : pkg.LogProviders.Select(l => l.InnerObject));
+            return new HostEventSink(this, events, () => pkg == null ? Enumerable.Empty<LogProviderBase>() : pkg.LogProviders.Select(l => l.InnerObject));
         }
 
         public ExecResult Execute()
@@ -90,7 +93,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public string GetExpression(string propertyName) { return Properties[propertyName].GetExpression(this); }
         public void SetExpression(string propertyName, string expression) { Properties[propertyName].SetExpression(this, expression); }
 
-        void Initialize(Connections connections, EventSink sink)
+        void Initialize(Connections connections, HostEventSink sink)
         {
             if (initialized) return;
             initialized = true;
@@ -123,7 +126,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
             return result;
         }
 
-        ExecResult Run(Connections connections, EventSink sink, bool execute)
+        ExecResult Run(Connections connections, HostEventSink sink, bool execute)
         {
             ExecResult result;
             Variables.Find("System::TaskName").SetValueNoCheck(Name);
@@ -155,7 +158,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
             return result;
         }
 
-        ExecResult ValidateInner(Connections connections, EventSink sink)
+        ExecResult ValidateInner(Connections connections, HostEventSink sink)
         {
             if (InnerObject is Task t)
                 return t.Validate(connections, VariableDispenser, sink, sink);
@@ -174,6 +177,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
     /// <summary>A container of executables that run one after another; the first failure stops the rest.</summary>
     public interface IDTSSequence
     {
+        string Name { get; set; }
         Executables Executables { get; }
     }
 
@@ -302,6 +306,10 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public ForEachEnumeratorHost ForEachEnumerator { get; set; }
         public List<ForEachVariableMapping> VariableMappings { get; } = new List<ForEachVariableMapping>();
 
+        /// <summary>The stand-in keeps containers in its package file only; it has no per-object XML form.</summary>
+        public void SaveToXML(ref System.Xml.XmlDocument doc, System.Xml.XmlNode node, IDTSEvents events) { throw new NotSupportedException("The SSIS stand-in does not save a loop on its own."); }
+        public void LoadFromXML(System.Xml.XmlNode node, IDTSEvents events) { throw new NotSupportedException("The SSIS stand-in does not load a loop on its own."); }
+
         public override ExecResult Execute(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log, object transaction)
         {
             bool fireAgain = true;
@@ -335,7 +343,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public string ConfigString { get { return InnerObject.ConfigString; } set { InnerObject.ConfigString = value; } }
     }
 
-    public sealed class Package : Sequence, IDTSPackage100, IDisposable
+    public sealed class Package : Sequence, IDTSPackage100, IDTSProjectPackage100
     {
         public Package()
         {
@@ -345,13 +353,54 @@ namespace Microsoft.SqlServer.Dts.Runtime
             CreationName = "Package";
             foreach (var sv in new[] { "PackageName", "PackageID", "MachineName", "UserName", "StartTime", "TaskName", "ExecutionInstanceGUID" })
                 Variables.Add(sv, true, "System", string.Empty);
+            Variables.Add("LocaleID", true, "System", System.Globalization.CultureInfo.CurrentCulture.LCID);
+            Variables.Add("InteractiveMode", true, "System", false);
+            Variables.Add("PackageProtectionLevel", true, "System", (int)DTSProtectionLevel.DontSaveSensitive);
         }
 
         public Connections Connections { get; private set; }
         IDTSConnections100 IDTSPackage100.Connections { get { return Connections; } }
         public List<LogProvider> LogProviders { get; private set; }
         public int MaxConcurrentExecutables { get; set; } = -1;
-        public void Dispose() { }
+        public DTSPriorityClass PackagePriorityClass { get; set; }
+        public DTSLoggingMode LoggingMode { get; set; }
+        public Parameters Parameters { get; } = new Parameters();
+        public Project Project { get; private set; }
+
+        void IDTSProjectPackage100.SetProject(object project, string streamName) { Project = project as Project; }
+
+        /// <summary>
+        /// Resolves "\Package.Variables[name]", "\Package.Connections[name]" and "\Package\Executable", each optionally
+        /// followed by ".Properties[name]", which is handed back as the property.
+        /// </summary>
+        public object GetObjectFromPackagePath(string path, out DtsProperty property)
+        {
+            property = null;
+            string prop = null;
+            int p = path.LastIndexOf(".Properties[", StringComparison.Ordinal);
+            if (p >= 0)
+            {
+                prop = path.Substring(p + 12).TrimEnd(']');
+                path = path.Substring(0, p);
+            }
+            object target;
+            if (path.StartsWith("\\Package.Variables[", StringComparison.Ordinal))
+                target = Variables[path.Substring(19).TrimEnd(']')];
+            else if (path.StartsWith("\\Package.Connections[", StringComparison.Ordinal))
+                target = Connections[path.Substring(21).TrimEnd(']')];
+            else
+            {
+                DtsContainer c = this;
+                foreach (var part in path.Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries).Skip(1))
+                    c = (DtsContainer)((Sequence)c).Executables[part];
+                target = c;
+            }
+            if (prop != null)
+            {
+                property = target is TaskHost th ? th.Properties[prop] : target is ConnectionManager cm ? cm.Properties[prop] : new DtsProperties(target)[prop];
+            }
+            return target;
+        }
         public string CreatorName { get; set; }
         public DTSProtectionLevel ProtectionLevel { get; set; }
         public DTSPackageType PackageType { get; set; }
@@ -396,8 +445,11 @@ namespace Microsoft.SqlServer.Dts.Runtime
             foreach (var lp in LogProviders)
             {
                 lp.InnerObject.InitializeLogProvider(Connections, sink, new ObjectReferenceTracker());
-                lp.InnerObject.OpenLog();
+                if (lp.InnerObject.Validate(sink) != ExecResult.Success)
+                    return ExecResult.Failure;
             }
+            foreach (var lp in LogProviders)
+                lp.InnerObject.OpenLog();
             try
             {
                 return base.Execute(Connections, Variables, events, log, transaction);

@@ -96,7 +96,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
     }
 
     /// <summary>The host's sink: hands every event of one executable to the host's IDTSEvents and counts errors.</summary>
-    internal sealed class EventSink : IDTSComponentEvents, IDTSComponentEvents100, IDTSLogging, IDTSLogging100
+    internal sealed class HostEventSink : IDTSComponentEvents, IDTSComponentEvents100, IDTSLogging, IDTSLogging100
     {
         readonly DtsObject source;
         readonly IDTSEvents host;
@@ -104,7 +104,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public int ErrorCount;
         public bool Cancel;
 
-        public EventSink(DtsObject source, IDTSEvents host, Func<IEnumerable<LogProviderBase>> providers)
+        public HostEventSink(DtsObject source, IDTSEvents host, Func<IEnumerable<LogProviderBase>> providers)
         {
             this.source = source;
             this.host = host;

@@ -153,7 +153,14 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public void RemoveReference(object obj) { references.Remove(obj); }
     }
 
-    public sealed class BreakpointTarget : Wrapper.IDTSBreakpointTarget100
+    public interface IDTSBreakpointTarget
+    {
+        string Description { get; }
+        int ID { get; }
+        bool Enabled { get; set; }
+    }
+
+    public sealed class BreakpointTarget : IDTSBreakpointTarget, Wrapper.IDTSBreakpointTarget100
     {
         public string Description { get; internal set; }
         public int ID { get; internal set; }

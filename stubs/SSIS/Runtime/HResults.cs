@@ -22,6 +22,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public const int DTS_E_INDUCEDTRANSFORMFAILUREONERROR = unchecked((int)0xC0209029);
         public const int DTS_E_PRIMEOUTPUTFAILED = unchecked((int)0xC02092B4);
         public const int DTS_E_PROCESSINPUTFAILED = unchecked((int)0xC0047022);
+        public const int DTS_E_BUFFERDATAOVERFLOW = unchecked((int)0xC0047020);
         public const int DTS_E_VALIDATIONFAILED = unchecked((int)0xC0024107);
     }
 }

@@ -258,7 +258,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
             }
         }
 
-        void IDTSVariableDispenser100.GetVariables(ref IDTSVariables100 variables)
+        void IDTSVariableDispenser100.GetVariables(out IDTSVariables100 variables)
         {
             Variables v = null;
             GetVariables(ref v);

@@ -190,22 +190,16 @@ namespace Microsoft.SqlServer.Dts.Tasks.ScriptTask
             e.SetAttribute("EntryPoint", EntryPoint);
             e.SetAttribute("ScriptProjectName", ScriptProjectName);
             e.SetAttribute("ScriptLanguage", ScriptLanguage ?? string.Empty);
-            foreach (DictionaryEntryOf f in ScriptStorage.ScriptFiles.Keys.Cast<string>().Select(k => new DictionaryEntryOf(k, (VSTAScriptProjectStorage.VSTAScriptFile)ScriptStorage.ScriptFiles[k])))
+            foreach (string name in ScriptStorage.ScriptFiles.Keys)
             {
+                var file = (VSTAScriptProjectStorage.VSTAScriptFile)ScriptStorage.ScriptFiles[name];
                 var fe = doc.CreateElement("ScriptFile");
-                fe.SetAttribute("Name", f.Name);
-                fe.SetAttribute("Encoding", f.File.Encoding ?? string.Empty);
-                fe.InnerText = f.File.Data ?? string.Empty;
+                fe.SetAttribute("Name", name);
+                fe.SetAttribute("Encoding", file.Encoding ?? string.Empty);
+                fe.InnerText = file.Data ?? string.Empty;
                 e.AppendChild(fe);
             }
             doc.AppendChild(e);
-        }
-
-        sealed class DictionaryEntryOf
-        {
-            public DictionaryEntryOf(string name, VSTAScriptProjectStorage.VSTAScriptFile file) { Name = name; File = file; }
-            public string Name;
-            public VSTAScriptProjectStorage.VSTAScriptFile File;
         }
     }
 }

@@ -55,3 +55,12 @@ namespace Microsoft.SqlServer.VSTAHosting
         public void DisposeVstaHelper() { }
     }
 }
+
+namespace Microsoft.SqlServer.Dts.Pipeline
+{
+    /// <summary>The script component's engine; like the task's, it has no VSTA helper here.</summary>
+    public class VSTAComponentScriptingEngine : Microsoft.SqlServer.VSTAHosting.VSTAScriptingEngine
+    {
+        public VSTAComponentScriptingEngine(object componentHost, Microsoft.SqlServer.VSTAHosting.VSTAScriptProjectStorage projectStorage) : base(projectStorage) { }
+    }
+}

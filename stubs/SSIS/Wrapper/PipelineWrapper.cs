@@ -9,8 +9,8 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
     public enum DTSUsageType { UT_READONLY = 0, UT_READWRITE = 1, UT_IGNORED = 2 }
     public enum DTSRowDisposition { RD_NotUsed = 0, RD_IgnoreFailure = 1, RD_RedirectRow = 2, RD_FailComponent = 3 }
     public enum DTSInsertPlacement { IP_BEFORE = 0, IP_AFTER = 1 }
-    public enum DTSCustomPropertyExpressionType { CPET_NONE = 0, CPET_NOTIFY = 1, CPET_DEFAULT = CPET_NONE }
-    public enum DTSPersistState { PS_DEFAULT = 0, PS_PERSISTASHEX = 1, PS_PERSISTASCDATA = 2 }
+    public enum DTSCustomPropertyExpressionType { CPET_NONE = 0, CPET_NOTIFY = 1, CPET_DEFAULT = CPET_NONE, CPET_OTHER = 2 }
+    public enum DTSPersistState { PS_DEFAULT = 0, PS_PERSISTASHEX = 1, PS_PERSISTASCDATA = 2, PS_PERSISTASTEXT = 3 }
     public enum DTSPersistenceFormat { PF_XML = 0, PF_BINARY = 1 }
     public enum DTSErrorOrTruncationOperation { }
 
@@ -50,6 +50,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         int Count { get; }
         IDTSCustomProperty100 this[object index] { get; }
         IDTSCustomProperty100 New();
+        IDTSCustomProperty100 NewAt(int lIndex);
         void RemoveObjectByID(int lID);
         void RemoveObjectByIndex(object index);
         void RemoveAll();
@@ -206,6 +207,9 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         IDTSVirtualInputColumn100 GetVirtualInputColumnByLineageID(int lineageID);
         IDTSVirtualInputColumn100 GetVirtualInputColumnByName(string componentName, string columnName);
         int FindObjectIndexByID(int lID);
+        IDTSVirtualInputColumn100 FindObjectByID(int lID);
+        int GetObjectIndexByID(int lID);
+        void SetIndex(int index, int value);
     }
 
     public interface IDTSVirtualInput100 : IDTSObject100
@@ -337,6 +341,8 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         IDTSComponentView100 GetComponentView();
         DTSValidationStatus Validate();
         void IncrementPipelinePerfCounter(uint counterId, uint increment);
+        void IncrementRowsRead(long numberOfRows);
+        void IncrementRowsWritten(long numberOfRows);
         bool AreInputColumnsValid { get; }
         void RemoveInvalidInputColumns();
     }
@@ -439,6 +445,9 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         byte[] GetBLOBData(IDTSBuffer100 pBuffer, int hRow, int hCol, uint lOffset, uint lCount);
         void AddBLOBData(IDTSBuffer100 pBuffer, int hRow, int hCol, ref byte[] data);
     }
+
+    public interface ISequentialStream { }
+    public interface IStream : ISequentialStream { }
 
     public interface IDTSBLOBObject100
     {

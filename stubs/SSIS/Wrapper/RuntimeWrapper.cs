@@ -37,7 +37,7 @@ namespace Microsoft.SqlServer.Dts.Runtime.Wrapper
     {
         void LockForRead(string variable);
         void LockForWrite(string variable);
-        void GetVariables(ref IDTSVariables100 variables);
+        void GetVariables(out IDTSVariables100 variables);
         void LockOneForRead(string variable, ref IDTSVariables100 variables);
         void LockOneForWrite(string variable, ref IDTSVariables100 variables);
         bool Contains(string variable);
@@ -144,6 +144,7 @@ namespace Microsoft.SqlServer.Dts.Runtime.Wrapper
     {
         IDTSProperty100 this[object index] { get; }
         int Count { get; }
+        void Add(IDTSProperty100 pProperty);
     }
 
     public interface IDTSPropertiesProvider100
@@ -174,6 +175,29 @@ namespace Microsoft.SqlServer.Dts.Runtime.Wrapper
     }
 
     public interface IDTSContainer100 { }
+
+    public interface IDTSHelpInfo100
+    {
+        string HelpCollection { get; }
+        string HelpKeyword { get; }
+        string SamplesTag { get; }
+    }
+
+    public interface IDTSTaskInfo100 : IDTSHelpInfo100
+    {
+        string FileName { get; }
+        string FileNameVersionString { get; }
+        string IconFile { get; }
+        string IconResource { get; }
+        string TaskContact { get; }
+        string TaskType { get; }
+        string UITypeName { get; }
+    }
+
+    public interface IDTSProjectPackage100
+    {
+        void SetProject(object project, string streamName);
+    }
 
     public interface IDTSODBCHandles100
     {

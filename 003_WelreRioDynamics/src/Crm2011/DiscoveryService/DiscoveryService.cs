@@ -9,6 +9,7 @@ using System.ServiceModel.Security.Tokens;
 using Microsoft.IdentityModel.Protocols.WSTrust;
 using Microsoft.IdentityModel.Protocols.WSTrust.Bindings;
 using WelreRio.Dynamics.Crm2011;
+using DiscoveryServiceFault = WelreRio.Dynamics.Crm2011.OrganizationService.DiscoveryServiceFault;
 
 namespace WelreRio.Dynamics.Crm2011.DiscoveryService
 {

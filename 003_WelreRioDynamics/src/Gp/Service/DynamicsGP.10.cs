@@ -3,7 +3,6 @@ namespace WelreRio.Dynamics.Gp.Service {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Web.Services.WebServiceBindingAttribute(Name="LegacyDynamicsGP", Namespace="http://tempuri.org/")]
-    [System.Xml.Serialization.XmlSerializerAssemblyAttribute(AssemblyName="WelreRio.Dynamics.XmlSerializers")]
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
         public event GetSalesQuoteListCompletedEventHandler GetSalesQuoteListCompleted;

@@ -8,11 +8,6 @@ namespace WelreRio.Dynamics.Gp.Service {
     using System.Xml.Serialization;
     
     
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.4016")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Web.Services.WebServiceBindingAttribute(Name="LegacyDynamicsGP", Namespace="http://tempuri.org/")]
-    [XmlSerializerAssemblyAttribute(AssemblyName="WelreRio.Dynamics.XmlSerializers")]
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://schemas.microsoft.com/dynamics/gp/2006/01/GetCompanyByKey", RequestNamespace="http://schemas.microsoft.com/dynamics/gp/2006/01", ResponseNamespace="http://schemas.microsoft.com/dynamics/gp/2006/01", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Company GetCompanyByKey(CompanyKey key, Context context) {

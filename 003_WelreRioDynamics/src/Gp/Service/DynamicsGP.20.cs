@@ -1,10 +1,4 @@
 namespace WelreRio.Dynamics.Gp.Service {
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.4016")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Web.Services.WebServiceBindingAttribute(Name="LegacyDynamicsGP", Namespace="http://tempuri.org/")]
-    [System.Xml.Serialization.XmlSerializerAssemblyAttribute(AssemblyName="WelreRio.Dynamics.XmlSerializers")]
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         public void DeleteApplicantInterviewAsync(ApplicantInterviewTypeKey businessObjectKey, WelreRio.Dynamics.Gp.Service.Context context, WelreRio.Dynamics.Gp.Service.Policy policy, object userState) {
             if ((this.DeleteApplicantInterviewOperationCompleted == null)) {

@@ -6,11 +6,6 @@ namespace WelreRio.Dynamics.Gp.Service {
     using System.Xml.Serialization;
     
     
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.4016")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Web.Services.WebServiceBindingAttribute(Name="LegacyDynamicsGP", Namespace="http://tempuri.org/")]
-    [System.Xml.Serialization.XmlSerializerAssemblyAttribute(AssemblyName="WelreRio.Dynamics.XmlSerializers")]
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         private void OnCreateInventoryVarianceOperationCompleted(object arg) {
             if ((this.CreateInventoryVarianceCompleted != null)) {

@@ -44,136 +44,56 @@ namespace WelreRio.Dynamics.Gp.Service
         }
 
         /// <remarks/>
-        public event DeleteApplicantCompletedEventHandler DeleteApplicantCompleted {
-            // Each event owns its own backing field. Pairing add and remove with different fields
-            // would leave handlers that can never be removed.
-            add { CombineHandler(ref fi, value); }
-            remove { RemoveHandler(ref fi, value); }
-        }
+        public event DeleteApplicantCompletedEventHandler DeleteApplicantCompleted;
         /// <remarks/>
-        public event GetApplicantApplicationByKeyCompletedEventHandler GetApplicantApplicationByKeyCompleted {
-            add { CombineHandler(ref fj, value); }
-            remove { RemoveHandler(ref fj, value); }
-        }
+        public event GetApplicantApplicationByKeyCompletedEventHandler GetApplicantApplicationByKeyCompleted;
         /// <remarks/>
-        public event GetApplicantApplicationListCompletedEventHandler GetApplicantApplicationListCompleted {
-            add { CombineHandler(ref fk, value); }
-            remove { RemoveHandler(ref fk, value); }
-        }
+        public event GetApplicantApplicationListCompletedEventHandler GetApplicantApplicationListCompleted;
         /// <remarks/>
-        public event DeleteApplicantApplicationCompletedEventHandler DeleteApplicantApplicationCompleted {
-            add { CombineHandler(ref fl, value); }
-            remove { RemoveHandler(ref fl, value); }
-        }
+        public event DeleteApplicantApplicationCompletedEventHandler DeleteApplicantApplicationCompleted;
         /// <remarks/>
-        public event GetApplicantEducationByKeyCompletedEventHandler GetApplicantEducationByKeyCompleted {
-            add { CombineHandler(ref fm, value); }
-            remove { RemoveHandler(ref fm, value); }
-        }
+        public event GetApplicantEducationByKeyCompletedEventHandler GetApplicantEducationByKeyCompleted;
         /// <remarks/>
-        public event GetApplicantEducationListCompletedEventHandler GetApplicantEducationListCompleted {
-            add { CombineHandler(ref fn, value); }
-            remove { RemoveHandler(ref fn, value); }
-        }
+        public event GetApplicantEducationListCompletedEventHandler GetApplicantEducationListCompleted;
         /// <remarks/>
-        public event CreateApplicantEducationCompletedEventHandler CreateApplicantEducationCompleted {
-            add { CombineHandler(ref fo, value); }
-            remove { RemoveHandler(ref fo, value); }
-        }
+        public event CreateApplicantEducationCompletedEventHandler CreateApplicantEducationCompleted;
         /// <remarks/>
-        public event UpdateApplicantEducationCompletedEventHandler UpdateApplicantEducationCompleted {
-            add { CombineHandler(ref fp, value); }
-            remove { RemoveHandler(ref fp, value); }
-        }
+        public event UpdateApplicantEducationCompletedEventHandler UpdateApplicantEducationCompleted;
         /// <remarks/>
-        public event DeleteApplicantEducationCompletedEventHandler DeleteApplicantEducationCompleted {
-            add { CombineHandler(ref fq, value); }
-            remove { RemoveHandler(ref fq, value); }
-        }
+        public event DeleteApplicantEducationCompletedEventHandler DeleteApplicantEducationCompleted;
         /// <remarks/>
-        public event GetApplicantReferenceByKeyCompletedEventHandler GetApplicantReferenceByKeyCompleted {
-            add { CombineHandler(ref fr, value); }
-            remove { RemoveHandler(ref fr, value); }
-        }
+        public event GetApplicantReferenceByKeyCompletedEventHandler GetApplicantReferenceByKeyCompleted;
         /// <remarks/>
-        public event GetApplicantReferenceListCompletedEventHandler GetApplicantReferenceListCompleted {
-            add { CombineHandler(ref fs, value); }
-            remove { RemoveHandler(ref fs, value); }
-        }
+        public event GetApplicantReferenceListCompletedEventHandler GetApplicantReferenceListCompleted;
         /// <remarks/>
-        public event CreateApplicantReferenceCompletedEventHandler CreateApplicantReferenceCompleted {
-            add { CombineHandler(ref ft, value); }
-            remove { RemoveHandler(ref ft, value); }
-        }
+        public event CreateApplicantReferenceCompletedEventHandler CreateApplicantReferenceCompleted;
         /// <remarks/>
-        public event UpdateApplicantReferenceCompletedEventHandler UpdateApplicantReferenceCompleted {
-            add { CombineHandler(ref fu, value); }
-            remove { RemoveHandler(ref fu, value); }
-        }
+        public event UpdateApplicantReferenceCompletedEventHandler UpdateApplicantReferenceCompleted;
         /// <remarks/>
-        public event DeleteApplicantReferenceCompletedEventHandler DeleteApplicantReferenceCompleted {
-            add { CombineHandler(ref fv, value); }
-            remove { RemoveHandler(ref fv, value); }
-        }
+        public event DeleteApplicantReferenceCompletedEventHandler DeleteApplicantReferenceCompleted;
         /// <remarks/>
-        public event GetApplicantInterviewByKeyCompletedEventHandler GetApplicantInterviewByKeyCompleted {
-            add { CombineHandler(ref fw, value); }
-            remove { RemoveHandler(ref fw, value); }
-        }
+        public event GetApplicantInterviewByKeyCompletedEventHandler GetApplicantInterviewByKeyCompleted;
         /// <remarks/>
-        public event GetApplicantInterviewListCompletedEventHandler GetApplicantInterviewListCompleted {
-            add { CombineHandler(ref fx, value); }
-            remove { RemoveHandler(ref fx, value); }
-        }
+        public event GetApplicantInterviewListCompletedEventHandler GetApplicantInterviewListCompleted;
         /// <remarks/>
-        public event CreateApplicantInterviewCompletedEventHandler CreateApplicantInterviewCompleted {
-            add { CombineHandler(ref fy, value); }
-            remove { RemoveHandler(ref fy, value); }
-        }
+        public event CreateApplicantInterviewCompletedEventHandler CreateApplicantInterviewCompleted;
         /// <remarks/>
-        public event UpdateApplicantInterviewCompletedEventHandler UpdateApplicantInterviewCompleted {
-            add { CombineHandler(ref fz, value); }
-            remove { RemoveHandler(ref fz, value); }
-        }
+        public event UpdateApplicantInterviewCompletedEventHandler UpdateApplicantInterviewCompleted;
         /// <remarks/>
-        public event DeleteApplicantInterviewCompletedEventHandler DeleteApplicantInterviewCompleted {
-            add { CombineHandler(ref ga, value); }
-            remove { RemoveHandler(ref ga, value); }
-        }
+        public event DeleteApplicantInterviewCompletedEventHandler DeleteApplicantInterviewCompleted;
         /// <remarks/>
-        public event GetApplicantTestByKeyCompletedEventHandler GetApplicantTestByKeyCompleted {
-            add { CombineHandler(ref gb, value); }
-            remove { RemoveHandler(ref gb, value); }
-        }
+        public event GetApplicantTestByKeyCompletedEventHandler GetApplicantTestByKeyCompleted;
         /// <remarks/>
-        public event GetApplicantTestListCompletedEventHandler GetApplicantTestListCompleted {
-            add { CombineHandler(ref gc, value); }
-            remove { RemoveHandler(ref gc, value); }
-        }
+        public event GetApplicantTestListCompletedEventHandler GetApplicantTestListCompleted;
         /// <remarks/>
-        public event CreateApplicantTestCompletedEventHandler CreateApplicantTestCompleted {
-            add { CombineHandler(ref gd, value); }
-            remove { RemoveHandler(ref gd, value); }
-        }
+        public event CreateApplicantTestCompletedEventHandler CreateApplicantTestCompleted;
         /// <remarks/>
-        public event UpdateApplicantTestCompletedEventHandler UpdateApplicantTestCompleted {
-            add { CombineHandler(ref ge, value); }
-            remove { RemoveHandler(ref ge, value); }
-        }
+        public event UpdateApplicantTestCompletedEventHandler UpdateApplicantTestCompleted;
         /// <remarks/>
-        public event DeleteApplicantTestCompletedEventHandler DeleteApplicantTestCompleted {
-            add { CombineHandler(ref gf, value); }
-            remove { RemoveHandler(ref gf, value); }
-        }
+        public event DeleteApplicantTestCompletedEventHandler DeleteApplicantTestCompleted;
         /// <remarks/>
-        public event GetApplicantWorkHistoryByKeyCompletedEventHandler GetApplicantWorkHistoryByKeyCompleted {
-            add { CombineHandler(ref gg, value); }
-            remove { RemoveHandler(ref gg, value); }
-        }
+        public event GetApplicantWorkHistoryByKeyCompletedEventHandler GetApplicantWorkHistoryByKeyCompleted;
         /// <remarks/>
-        public event GetApplicantWorkHistoryListCompletedEventHandler GetApplicantWorkHistoryListCompleted {
-            add { CombineHandler(ref gh, value); }
-            remove { RemoveHandler(ref gh, value); }
-        }
+        public event GetApplicantWorkHistoryListCompletedEventHandler GetApplicantWorkHistoryListCompleted;
     }
 }

@@ -7,176 +7,81 @@ namespace WelreRio.Dynamics.Gp.Service {
     public partial class DynamicsGP : SoapHttpClientProtocol {
         
         /// <remarks/>
-        public event DeletePurchaseOrderCompletedEventHandler DeletePurchaseOrderCompleted {
-            // This custom accessor stores subscribers in its own delegate field, so other events
-            // never share this invocation list. Pointing two events at one field would make a
-            // handler fire for both operations.
-            add { kn += value; }
-            // Removing a handler that was never added leaves the list unchanged and throws
-            // nothing. If the same handler was added twice, this removes only the last copy, and
-            // the handler still runs once.
-            remove { kn -= value; }
-        }
+        public event DeletePurchaseOrderCompletedEventHandler DeletePurchaseOrderCompleted;
         
         /// <remarks/>
-        public event VoidPurchaseOrderCompletedEventHandler VoidPurchaseOrderCompleted {
-            // Adding the same handler twice makes it run twice when the void call completes.
-            add { ko += value; }
-            remove { ko -= value; }
-        }
+        public event VoidPurchaseOrderCompletedEventHandler VoidPurchaseOrderCompleted;
         
         /// <remarks/>
-        public event GetPurchaseOrderByKeyCompletedEventHandler GetPurchaseOrderByKeyCompleted {
-            // Each accessor pair must name the same field in add and remove. Otherwise
-            // unsubscribing would not detach the handler.
-            add { kp += value; }
-            remove { kp -= value; }
-        }
+        public event GetPurchaseOrderByKeyCompletedEventHandler GetPurchaseOrderByKeyCompleted;
         
         /// <remarks/>
-        public event GetChangedSalespersonKeyListCompletedEventHandler GetChangedSalespersonKeyListCompleted {
-            // The combined delegate is rebuilt on every add, so handlers run in the order they
-            // subscribed.
-            add { kq += value; }
-            remove { kq -= value; }
-        }
+        public event GetChangedSalespersonKeyListCompletedEventHandler GetChangedSalespersonKeyListCompleted;
         
         /// <remarks/>
-        public event GetChangedCustomerAddressKeyListCompletedEventHandler GetChangedCustomerAddressKeyListCompleted {
-            add { kr += value; }
-            remove { kr -= value; }
-        }
+        public event GetChangedCustomerAddressKeyListCompletedEventHandler GetChangedCustomerAddressKeyListCompleted;
         
         /// <remarks/>
-        public event GetChangedCustomerKeyListCompletedEventHandler GetChangedCustomerKeyListCompleted {
-            add { ks += value; }
-            remove { ks -= value; }
-        }
+        public event GetChangedCustomerKeyListCompletedEventHandler GetChangedCustomerKeyListCompleted;
         
         /// <remarks/>
-        public event DeleteSalesQuoteCompletedEventHandler DeleteSalesQuoteCompleted {
-            add { kt += value; }
-            // When the last handler is removed, the field goes back to null. Any code that raises
-            // the event has to allow for there being no subscribers.
-            remove { kt -= value; }
-        }
+        public event DeleteSalesQuoteCompletedEventHandler DeleteSalesQuoteCompleted;
         
         /// <remarks/>
-        public event VoidSalesOrderCompletedEventHandler VoidSalesOrderCompleted {
-            add { ku += value; }
-            remove { ku -= value; }
-        }
+        public event VoidSalesOrderCompletedEventHandler VoidSalesOrderCompleted;
         
         /// <remarks/>
-        public event VoidSalesInvoiceCompletedEventHandler VoidSalesInvoiceCompleted {
-            add { kv += value; }
-            remove { kv -= value; }
-        }
+        public event VoidSalesInvoiceCompletedEventHandler VoidSalesInvoiceCompleted;
         
         /// <remarks/>
-        public event VoidSalesReturnCompletedEventHandler VoidSalesReturnCompleted {
-            add { kw += value; }
-            remove { kw -= value; }
-        }
+        public event VoidSalesReturnCompletedEventHandler VoidSalesReturnCompleted;
         
         /// <remarks/>
-        public event VoidSalesBackorderCompletedEventHandler VoidSalesBackorderCompleted {
-            add { kx += value; }
-            remove { kx -= value; }
-        }
+        public event VoidSalesBackorderCompletedEventHandler VoidSalesBackorderCompleted;
         
         /// <remarks/>
-        public event VoidSalesQuoteCompletedEventHandler VoidSalesQuoteCompleted {
-            add { ky += value; }
-            remove { ky -= value; }
-        }
+        public event VoidSalesQuoteCompletedEventHandler VoidSalesQuoteCompleted;
         
         /// <remarks/>
-        public event GetSalesOrderByKeyCompletedEventHandler GetSalesOrderByKeyCompleted {
-            add { kz += value; }
-            remove { kz -= value; }
-        }
+        public event GetSalesOrderByKeyCompletedEventHandler GetSalesOrderByKeyCompleted;
         
         /// <remarks/>
-        public event GetSalesInvoiceByKeyCompletedEventHandler GetSalesInvoiceByKeyCompleted {
-            add { la += value; }
-            remove { la -= value; }
-        }
+        public event GetSalesInvoiceByKeyCompletedEventHandler GetSalesInvoiceByKeyCompleted;
         
         /// <remarks/>
-        public event GetSalesReturnByKeyCompletedEventHandler GetSalesReturnByKeyCompleted {
-            add { lb += value; }
-            remove { lb -= value; }
-        }
+        public event GetSalesReturnByKeyCompletedEventHandler GetSalesReturnByKeyCompleted;
         
         /// <remarks/>
-        public event GetSalesBackorderByKeyCompletedEventHandler GetSalesBackorderByKeyCompleted {
-            add { lc += value; }
-            remove { lc -= value; }
-        }
+        public event GetSalesBackorderByKeyCompletedEventHandler GetSalesBackorderByKeyCompleted;
         
         /// <remarks/>
-        public event GetSalesFulfillmentOrderByKeyCompletedEventHandler GetSalesFulfillmentOrderByKeyCompleted {
-            add { ld += value; }
-            remove { ld -= value; }
-        }
+        public event GetSalesFulfillmentOrderByKeyCompletedEventHandler GetSalesFulfillmentOrderByKeyCompleted;
         
         /// <remarks/>
-        public event GetSalesQuoteByKeyCompletedEventHandler GetSalesQuoteByKeyCompleted {
-            add { le += value; }
-            remove { le -= value; }
-        }
+        public event GetSalesQuoteByKeyCompletedEventHandler GetSalesQuoteByKeyCompleted;
         
         /// <remarks/>
-        public event GetSalesProcessHoldSetupByKeyCompletedEventHandler GetSalesProcessHoldSetupByKeyCompleted {
-            add { lf += value; }
-            remove { lf -= value; }
-        }
+        public event GetSalesProcessHoldSetupByKeyCompletedEventHandler GetSalesProcessHoldSetupByKeyCompleted;
         
         /// <remarks/>
-        public event GetSalespersonCommissionsByKeyCompletedEventHandler GetSalespersonCommissionsByKeyCompleted {
-            add { lg += value; }
-            remove { lg -= value; }
-        }
+        public event GetSalespersonCommissionsByKeyCompletedEventHandler GetSalespersonCommissionsByKeyCompleted;
         
         /// <remarks/>
-        public event GetSalesDocumentListCompletedEventHandler GetSalesDocumentListCompleted {
-            // The sales document list completion keeps its own field, separate from the per-type
-            // list events below. A handler on one does not see completions of the others.
-            add { lh += value; }
-            remove { lh -= value; }
-        }
+        public event GetSalesDocumentListCompletedEventHandler GetSalesDocumentListCompleted;
         
         /// <remarks/>
-        public event GetSalesOrderListCompletedEventHandler GetSalesOrderListCompleted {
-            add { li += value; }
-            remove { li -= value; }
-        }
+        public event GetSalesOrderListCompletedEventHandler GetSalesOrderListCompleted;
         
         /// <remarks/>
-        public event GetSalesInvoiceListCompletedEventHandler GetSalesInvoiceListCompleted {
-            add { lj += value; }
-            remove { lj -= value; }
-        }
+        public event GetSalesInvoiceListCompletedEventHandler GetSalesInvoiceListCompleted;
         
         /// <remarks/>
-        public event GetSalesReturnListCompletedEventHandler GetSalesReturnListCompleted {
-            add { lk += value; }
-            remove { lk -= value; }
-        }
+        public event GetSalesReturnListCompletedEventHandler GetSalesReturnListCompleted;
         
         /// <remarks/>
-        public event GetSalesBackorderListCompletedEventHandler GetSalesBackorderListCompleted {
-            add { ll += value; }
-            remove { ll -= value; }
-        }
+        public event GetSalesBackorderListCompletedEventHandler GetSalesBackorderListCompleted;
         
         /// <remarks/>
-        public event GetSalesFulfillmentOrderListCompletedEventHandler GetSalesFulfillmentOrderListCompleted {
-            add { lm += value; }
-            // New events added here need a fresh backing field. Reusing one already named above
-            // would mix two completion lists.
-            remove { lm -= value; }
-        }
+        public event GetSalesFulfillmentOrderListCompletedEventHandler GetSalesFulfillmentOrderListCompleted;
     }
 }

@@ -53,134 +53,54 @@ namespace WelreRio.Dynamics.Gp.Service {
             }
         }
     
-        /// <summary>
-        /// Each completion event stores its handlers in its own private delegate field. Adding the
-        /// same handler twice makes it run twice. Removing a handler that was never added does
-        /// nothing.
-        /// </summary>
-        public event GetBackOfficeRoleListCompletedEventHandler GetBackOfficeRoleListCompleted {
-            add { this.ag += value; }
-            remove { this.ag -= value; }
-        }
+        public event GetBackOfficeRoleListCompletedEventHandler GetBackOfficeRoleListCompleted;
 
-        public event GetBackOfficeRoleByKeyCompletedEventHandler GetBackOfficeRoleByKeyCompleted {
-            add { this.ah += value; }
-            remove { this.ah -= value; }
-        }
+        public event GetBackOfficeRoleByKeyCompletedEventHandler GetBackOfficeRoleByKeyCompleted;
         
-        public event CreateBusinessObjectUserAssignmentCompletedEventHandler CreateBusinessObjectUserAssignmentCompleted {
-            add { this.ai += value; }
-            remove { this.ai -= value; }
-        }
+        public event CreateBusinessObjectUserAssignmentCompletedEventHandler CreateBusinessObjectUserAssignmentCompleted;
         
-        public event CreateBackOfficeRoleAssignmentCompletedEventHandler CreateBackOfficeRoleAssignmentCompleted {
-            add { this.aj += value; }
-            remove { this.aj -= value; }
-        }
+        public event CreateBackOfficeRoleAssignmentCompletedEventHandler CreateBackOfficeRoleAssignmentCompleted;
         
-        public event DeleteBusinessObjectUserAssignmentCompletedEventHandler DeleteBusinessObjectUserAssignmentCompleted {
-            add { this.ak += value; }
-            remove { this.ak -= value; }
-        }
+        public event DeleteBusinessObjectUserAssignmentCompletedEventHandler DeleteBusinessObjectUserAssignmentCompleted;
         
-        public event GetBatchByKeyCompletedEventHandler GetBatchByKeyCompleted {
-            add { this.al += value; }
-            remove { this.al -= value; }
-        }
+        public event GetBatchByKeyCompletedEventHandler GetBatchByKeyCompleted;
         
-        public event GetBatchListCompletedEventHandler GetBatchListCompleted {
-            add { this.am += value; }
-            remove { this.am -= value; }
-        }
+        public event GetBatchListCompletedEventHandler GetBatchListCompleted;
         
-        public event GetBankByKeyCompletedEventHandler GetBankByKeyCompleted {
-            add { this.an += value; }
-            remove { this.an -= value; }
-        }
+        public event GetBankByKeyCompletedEventHandler GetBankByKeyCompleted;
         
-        public event GetBankListCompletedEventHandler GetBankListCompleted {
-            add { this.ao += value; }
-            remove { this.ao -= value; }
-        }
+        public event GetBankListCompletedEventHandler GetBankListCompleted;
         
-        public event GetCountryRegionCodeByKeyCompletedEventHandler GetCountryRegionCodeByKeyCompleted {
-            add { this.ap += value; }
-            remove { this.ap -= value; }
-        }
+        public event GetCountryRegionCodeByKeyCompletedEventHandler GetCountryRegionCodeByKeyCompleted;
         
-        public event GetCountryRegionCodeListCompletedEventHandler GetCountryRegionCodeListCompleted {
-            add { this.aq += value; }
-            remove { this.aq -= value; }
-        }
+        public event GetCountryRegionCodeListCompletedEventHandler GetCountryRegionCodeListCompleted;
         
-        public event GetGLAccountFormatListCompletedEventHandler GetGLAccountFormatListCompleted {
-            add { this.ar += value; }
-            remove { this.ar -= value; }
-        }
+        public event GetGLAccountFormatListCompletedEventHandler GetGLAccountFormatListCompleted;
         
-        public event GetPaymentCardTypeByKeyCompletedEventHandler GetPaymentCardTypeByKeyCompleted {
-            add { this.at += value; }
-            remove { this.at -= value; }
-        }
+        public event GetPaymentCardTypeByKeyCompletedEventHandler GetPaymentCardTypeByKeyCompleted;
         
-        public event GetPaymentCardTypeListCompletedEventHandler GetPaymentCardTypeListCompleted {
-            add { this.au += value; }
-            remove { this.au -= value; }
-        }
+        public event GetPaymentCardTypeListCompletedEventHandler GetPaymentCardTypeListCompleted;
         
-        public event GetPaymentTermsByKeyCompletedEventHandler GetPaymentTermsByKeyCompleted {
-            add { this.av += value; }
-            remove { this.av -= value; }
-        }
+        public event GetPaymentTermsByKeyCompletedEventHandler GetPaymentTermsByKeyCompleted;
         
-        public event GetPaymentTermsListCompletedEventHandler GetPaymentTermsListCompleted {
-            add { this.aw += value; }
-            remove { this.aw -= value; }
-        }
+        public event GetPaymentTermsListCompletedEventHandler GetPaymentTermsListCompleted;
         
-        public event GetSalespersonByKeyCompletedEventHandler GetSalespersonByKeyCompleted {
-            add { this.ax += value; }
-            remove { this.ax -= value; }
-        }
+        public event GetSalespersonByKeyCompletedEventHandler GetSalespersonByKeyCompleted;
         
-        public event GetSalespersonListCompletedEventHandler GetSalespersonListCompleted {
-            add { this.ay += value; }
-            remove { this.ay -= value; }
-        }
+        public event GetSalespersonListCompletedEventHandler GetSalespersonListCompleted;
         
-        public event GetSalesTerritoryByKeyCompletedEventHandler GetSalesTerritoryByKeyCompleted {
-            add { this.az += value; }
-            remove { this.az -= value; }
-        }
+        public event GetSalesTerritoryByKeyCompletedEventHandler GetSalesTerritoryByKeyCompleted;
         
-        public event GetSalesTerritoryListCompletedEventHandler GetSalesTerritoryListCompleted {
-            add { this.ba += value; }
-            remove { this.ba -= value; }
-        }
+        public event GetSalesTerritoryListCompletedEventHandler GetSalesTerritoryListCompleted;
         
-        public event GetShippingMethodByKeyCompletedEventHandler GetShippingMethodByKeyCompleted {
-            add { this.bb += value; }
-            remove { this.bb -= value; }
-        }
+        public event GetShippingMethodByKeyCompletedEventHandler GetShippingMethodByKeyCompleted;
         
-        public event GetShippingMethodListCompletedEventHandler GetShippingMethodListCompleted {
-            add { this.bc += value; }
-            remove { this.bc -= value; }
-        }
+        public event GetShippingMethodListCompletedEventHandler GetShippingMethodListCompleted;
         
-        public event GetCompanyByKeyCompletedEventHandler GetCompanyByKeyCompleted {
-            add { this.bd += value; }
-            remove { this.bd -= value; }
-        }
+        public event GetCompanyByKeyCompletedEventHandler GetCompanyByKeyCompleted;
         
-        public event GetCompanyAddressByKeyCompletedEventHandler GetCompanyAddressByKeyCompleted {
-            add { this.be += value; }
-            remove { this.be -= value; }
-        }
+        public event GetCompanyAddressByKeyCompletedEventHandler GetCompanyAddressByKeyCompleted;
         
-        public event GetCompanyListCompletedEventHandler GetCompanyListCompleted {
-            add { this.bf += value; }
-            remove { this.bf -= value; }
-        }
+        public event GetCompanyListCompletedEventHandler GetCompanyListCompleted;
     }
 }

@@ -6,11 +6,6 @@ namespace WelreRio.Dynamics.Gp.Service {
     using System.ComponentModel;
     
     
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.4016")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlSerializerAssemblyAttribute(AssemblyName="WelreRio.Dynamics.XmlSerializers")]
-    [System.Web.Services.WebServiceBindingAttribute(Name="LegacyDynamicsGP", Namespace="http://tempuri.org/")]
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         public void GetChangedPricingKeyListAsync(PricingChangedKeyCriteria criteria, Context context, object userState) {
             if ((this.GetChangedPricingKeyListOperationCompleted == null)) {

@@ -1,11 +1,6 @@
 namespace WelreRio.Dynamics.Gp.Service {
     
     
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Web.Services.WebServiceBindingAttribute(Name="LegacyDynamicsGP", Namespace="http://tempuri.org/")]
-    [System.Xml.Serialization.XmlSerializerAssemblyAttribute(AssemblyName="WelreRio.Dynamics.XmlSerializers")]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.4016")]
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
 

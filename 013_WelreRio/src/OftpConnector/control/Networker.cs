@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using OftpConnector.data;
-using OftpConnector.data.Bufs;
+using static OftpConnector.data.Bufs;
 
 namespace OftpConnector.control
 {

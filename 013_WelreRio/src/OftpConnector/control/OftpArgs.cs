@@ -122,7 +122,7 @@ namespace OftpConnector.control
          /// A null reason gives a positive end-to-end response (EERP), any reason gives the
          /// negative one (NERP).
          /// </summary>
-         public F_ENERP_IND(ReasonInfo reason):base(reason == null?InEvent.F_EERP_IND:InEvent.F_NERP_IND)
+         public F_ENERP_IND(ReasonInfo reason):base(reason == null?InEvent.EERP:InEvent.NERP)
          {
             Reason = reason;
          }

@@ -5,7 +5,7 @@ using System.Timers;
 namespace OftpConnector.control
 {
     using OftpConnector.data;
-    using OftpConnector.data.Bufs;
+    using static OftpConnector.data.Bufs;
 
 
     /// <summary>

@@ -17,11 +17,12 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using WelreRio.Rest.Configuration;
 using WelreRio.SqlServer.SSIS;
-using WelreRio.SqlServer.SSIS.VariableValueFormatter;
+using static WelreRio.SqlServer.SSIS.VariableValueFormatter;
 using InfoBox;
 using Jurassic;
 using Jurassic.Library;
 using RestSharp;
+using RestSharp.Authenticators;
 using RestSharp.Deserializers;
 using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
 using Field = WelreRio.Rest.Configuration.Field;
@@ -4092,7 +4093,7 @@ namespace WelreRio.Rest
 			path = NormalizeEmptyPath(path);
 
 			string match = "*";
-			Ciloci.Flee.IGenericExpression<bool> filterObj = null;
+			Flee.PublicTypes.IGenericExpression<bool> filterObj = null;
 
 			bool isFilePath = UseLastPathTickDirectoryTest() && !path.EndsWith(Path.AltDirectorySeparatorChar.ToString());
 			if (!isFilePath || wildcards && Utils.IsWildcard(path))
@@ -4807,7 +4808,7 @@ namespace WelreRio.Rest
 
 		#endregion
 
-		public sealed class JsObjectMissingPropertyFail : ObjectInstance
+		public sealed class JsObjectMissingPropertyFail : JsMissingPropertyObject
 		{
 			public JsObjectMissingPropertyFail(ScriptEngine engine)
 				: base(engine)
@@ -6191,7 +6192,7 @@ namespace WelreRio.Rest
 		}
 
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-		public sealed class JsResourceManagerList : ObjectInstance
+		public sealed class JsResourceManagerList : JsMissingPropertyObject
 		{
 			private Connection m_connection;
 

@@ -98,10 +98,10 @@ namespace WelreRio.Rest
             get
             {
                 string result = string.Empty;
-                if (Name.Contains(Res.ComposedSeparator))
+                if (Name.Contains(RestStrings.ComposedSeparator))
                 {
-                    result = Name.Substring(Name.IndexOf(Res.ComposedSeparator) + 1);
-                    result += Res.ComposedSeparator;
+                    result = Name.Substring(Name.IndexOf(RestStrings.ComposedSeparator) + 1);
+                    result += RestStrings.ComposedSeparator;
                 }
                 return result;
             }
@@ -172,8 +172,8 @@ namespace WelreRio.Rest
                 {
                     string s = string.Format("{0}{1}{2}",
                         Resource.Configuration.Name,
-                        Res.ComposedSeparator,
-                        string.IsNullOrEmpty(field.Id) ? Res.ArrayItemIndicator : field.Id);
+                        RestStrings.ComposedSeparator,
+                        string.IsNullOrEmpty(field.Id) ? RestStrings.ArrayItemIndicator : field.Id);
                     alResult.Add(s);
                 }
             }
@@ -209,11 +209,11 @@ namespace WelreRio.Rest
                     + "{{"
                         + "return a.Ordinal == b.Ordinal ? 0 : a.Ordinal < b.Ordinal ? -1 : 1;"
                     + "}})",
-                    Res.FieldsProperty);
+                    RestStrings.FieldsProperty);
 
             var parameters = new Hashtable()
             {
-                { Res.FieldsProperty, fieldArray },
+                { RestStrings.FieldsProperty, fieldArray },
             };
             SetConsoleLogger(parameters);
 
@@ -267,7 +267,7 @@ namespace WelreRio.Rest
         /// </summary>
         public void SetFieldValue(object resource, string name, object value)
         {
-            Utils.Requires(!string.IsNullOrEmpty(name), Res.InvalidFieldName);
+            Utils.Requires(!string.IsNullOrEmpty(name), RestStrings.InvalidFieldName);
 
             if(value == null)
             {
@@ -411,13 +411,13 @@ namespace WelreRio.Rest
             Configuration.Read read = GetCurrentRead();
             if (read != null)
             {
-                if (read.Parameters.Any(a => a.Value.Contains(Res.BatchSizeReference)))
+                if (read.Parameters.Any(a => a.Value.Contains(RestStrings.BatchSizeReference)))
                     return true;
             }
             var config = connection.GetConfiguration();
             foreach (Module module in config.Script)
             {
-                if (module.Value.Contains(Res.BatchSizeReference))
+                if (module.Value.Contains(RestStrings.BatchSizeReference))
                     return true;
             }
             return false;
@@ -432,26 +432,26 @@ namespace WelreRio.Rest
         {
             Configuration.Read read = GetCurrentRead();
             Utils.Requires(read != null, Res.Connections.ErrAssertResourceEndpoint);
-            Utils.Requires(fields != null, Res.FieldsProperty);
+            Utils.Requires(fields != null, RestStrings.FieldsProperty);
 
-            if (skip == Res.IteratorEnd)
+            if (skip == RestStrings.IteratorEnd)
                 return new object[0];
 
             ObjectInstance users = GetCachedProcessedParameters(read.User);
             // Fields and batch size are set as non-enumerable, presumably so that enumerating the
             // user parameters, such as when building query parameters, does not pick them up; they
             // stay readable by name from templates.
-            Connection.SetNonEnumProperty(users, Res.FieldsProperty, connection.Engine.Array.Construct(fields));
-            Connection.SetNonEnumProperty(users, Res.BatchSize, batchSize);
+            Connection.SetNonEnumProperty(users, RestStrings.FieldsProperty, connection.Engine.Array.Construct(fields));
+            Connection.SetNonEnumProperty(users, RestStrings.BatchSize, batchSize);
             var parameters = new Hashtable()
             {
-                { Res.ResourceProperty, Resource },
-                { Res.UsersProperty, users },
+                { RestStrings.ResourceProperty, Resource },
+                { RestStrings.UsersProperty, users },
             };
             SetConsoleLogger(parameters);
 
             // set up iterator initial value
-            Connection.SetNonEnumProperty(users, Res.SkipSource, GetSkipFromString(
+            Connection.SetNonEnumProperty(users, RestStrings.SkipSource, GetSkipFromString(
                 read.Iterator,
                 skip,
                 parameters));
@@ -484,7 +484,7 @@ namespace WelreRio.Rest
             if (!string.IsNullOrEmpty(read.Url))
             {
                 result = ExecuteRequest<object>(read, parameters);
-                parameters[Res.Response] = result;
+                parameters[RestStrings.Response] = result;
             }
 
             object o = result;
@@ -504,12 +504,12 @@ namespace WelreRio.Rest
             object[] oResult = GetArrayListResult(o as ArrayInstance, fields, parameters);
             // Set again because the nested lookups in GetArrayListResult overwrite Response with
             // their own replies; the iterator template must see this page's response.
-            parameters[Res.Response] = result;
+            parameters[RestStrings.Response] = result;
 
             // An empty page ends paging even when the iterator could produce a next value.
             if (oResult.Length == 0)
             {
-                skip = Res.IteratorEnd;
+                skip = RestStrings.IteratorEnd;
                 return oResult;
             }
 
@@ -519,25 +519,25 @@ namespace WelreRio.Rest
 
         public IStatus[] Create(object[] rows)
         {
-            Utils.Requires(Resource.Configuration.Create != null, Res.ErrCreateNotSupported);
+            Utils.Requires(Resource.Configuration.Create != null, RestStrings.ErrCreateNotSupported);
             return DoAction(Resource.Configuration.Create, rows);
         }
 
         public IStatus[] Update(object[] rows)
         {
-            Utils.Requires(Resource.Configuration.Update != null, Res.ErrUpdateNotSupported);
+            Utils.Requires(Resource.Configuration.Update != null, RestStrings.ErrUpdateNotSupported);
             return DoAction(Resource.Configuration.Update, rows);
         }
 
         public IStatus[] Delete(object[] rows)
         {
-            Utils.Requires(Resource.Configuration.Delete != null, Res.ErrDeleteNotSupported);
+            Utils.Requires(Resource.Configuration.Delete != null, RestStrings.ErrDeleteNotSupported);
             return DoAction(Resource.Configuration.Delete, rows);
         }
 
         public IStatus[] Upsert(object[] rows)
         {
-            Utils.Requires(Resource.Configuration.Upsert != null, Res.ErrUpsertNotSupported);
+            Utils.Requires(Resource.Configuration.Upsert != null, RestStrings.ErrUpsertNotSupported);
             return DoAction(Resource.Configuration.Upsert, rows);
         }
 
@@ -552,14 +552,14 @@ namespace WelreRio.Rest
 
             object[] result = null;
 
-            string[] htns = Composite.Split(new string[] { Res.ComposedSeparator }, StringSplitOptions.None);
+            string[] htns = Composite.Split(new string[] { RestStrings.ComposedSeparator }, StringSplitOptions.None);
             ObjectInstance currentObj = (ObjectInstance)parent;
             for (int i = 0; i < htns.Length - 1; i++)
             {
                 ObjectInstance obj = currentObj[htns[i]] as ObjectInstance;
                 // An array marker after a segment means the segment's value is the array itself,
                 // so both segments are consumed at once.
-                if (htns[i + 1] == Res.ArrayItemIndicator)
+                if (htns[i + 1] == RestStrings.ArrayItemIndicator)
                 {
                     ++i;
                     if (obj is ArrayInstance)
@@ -581,7 +581,7 @@ namespace WelreRio.Rest
                 // row (see userSourceAware).
                 Hashtable parameters = new Hashtable()
                 {
-                    { Res.ItemProperty, parent },
+                    { RestStrings.ItemProperty, parent },
                 };
                 SetConsoleLogger(parameters);
                 
@@ -603,15 +603,15 @@ namespace WelreRio.Rest
         {
             Utils.Requires(!string.IsNullOrEmpty(Composite), Res.Connections.NotCompositeObject);
 
-            string[] htns = Name.Split(new string[] { Res.ComposedSeparator }, StringSplitOptions.None);
+            string[] htns = Name.Split(new string[] { RestStrings.ComposedSeparator }, StringSplitOptions.None);
             if (htns.Length < 3)
-                throw new Exception(Res.ErrMissingEndpointPropertyName);
+                throw new Exception(RestStrings.ErrMissingEndpointPropertyName);
 
             ObjectInstance currentObj = (ObjectInstance)parent;
             for (int i = 1; i < htns.Length - 2; i++)
             {
                 string htn = htns[i];
-                if (htns[i + 1] == Res.ArrayItemIndicator)
+                if (htns[i + 1] == RestStrings.ArrayItemIndicator)
                 {
                     ++i;
                     continue;
@@ -626,8 +626,8 @@ namespace WelreRio.Rest
             // Temporary create the parameter for the replace scripts to work.
             var h = new Hashtable()
             {
-                { Res.ResourceProperty, Resource },
-                { Res.UsersProperty, GetCachedProcessedParameters(null) },
+                { RestStrings.ResourceProperty, Resource },
+                { RestStrings.UsersProperty, GetCachedProcessedParameters(null) },
             };
             // Runs the field Set templates with no action type, so only each field's generic Set
             // settings apply, as a transform before the rows are attached.
@@ -637,7 +637,7 @@ namespace WelreRio.Rest
             string itemName = htns[htns.Length - 1];
             // A named item wraps each value as { itemName: value }; the array marker stores the
             // rows themselves.
-            if (itemName != Res.ArrayItemIndicator)
+            if (itemName != RestStrings.ArrayItemIndicator)
             {
                 // Create collection of key-value for each item.
                 a = connection.Engine.Array.Construct(new object[] { });
@@ -664,8 +664,8 @@ namespace WelreRio.Rest
                     return connection.GetExtendedResource(ExtendMetadata);
 
                 string name = Name;
-                if (name.Contains(Res.ComposedSeparator))
-                    name = name.Substring(0, name.IndexOf(Res.ComposedSeparator));
+                if (name.Contains(RestStrings.ComposedSeparator))
+                    name = name.Substring(0, name.IndexOf(RestStrings.ComposedSeparator));
 
                 return connection.GetResource(name);
             }
@@ -700,7 +700,7 @@ namespace WelreRio.Rest
 
             var h = new Hashtable()
             {
-                { Res.ResourceProperty, Resource }
+                { RestStrings.ResourceProperty, Resource }
             };
             SetConsoleLogger(h);
 
@@ -711,10 +711,10 @@ namespace WelreRio.Rest
 
                 string part1 = string.Empty;
                 string part2 = string.Empty;
-                int index = sParameter.IndexOf(Res.AttributeValueSeparator);
+                int index = sParameter.IndexOf(RestStrings.AttributeValueSeparator);
                 if (index == -1)
                 {
-                    part1 = Res.ArrayItemIndicator;
+                    part1 = RestStrings.ArrayItemIndicator;
                     part2 = sParameter;
                 }
                 else
@@ -748,8 +748,8 @@ namespace WelreRio.Rest
 
             var h = new Hashtable()
             {
-                { Res.ResourceProperty, Resource },
-                { Res.UsersProperty, GetCachedProcessedParameters(upUserParameters) },
+                { RestStrings.ResourceProperty, Resource },
+                { RestStrings.UsersProperty, GetCachedProcessedParameters(upUserParameters) },
             };
 
             IEnumerable<UserParameter> extParameters = Enumerable.Empty<UserParameter>();
@@ -778,26 +778,26 @@ namespace WelreRio.Rest
                 var xp = connection.Engine.Object.Construct(obj);
                 UserParameter newExternalParam = new UserParameter();
 
-                newExternalParam.Name = Convert.ToString(xp[Res.TemplateName]);
+                newExternalParam.Name = Convert.ToString(xp[RestStrings.TemplateName]);
                 // Each described parameter must have a name; the error quotes the External
                 // template so the failing source can be found.
                 if (string.IsNullOrEmpty(newExternalParam.Name))
                     throw new NullReferenceException(string.Format(Res.Connections.FailedAttributeSet_3P, 
-                        Res.TemplateNameAttribute, 
+                        RestStrings.TemplateNameAttribute, 
                         Resource.Configuration.Name, 
-                        (Res.MessageExternalUserParameters + Environment.NewLine + sExternalSource)));
+                        (RestStrings.MessageExternalUserParameters + Environment.NewLine + sExternalSource)));
 
                 if (upUserParameters.Any(f => f.Name == newExternalParam.Name))
                     continue;
 
-                newExternalParam.Documentation = Convert.ToString(xp[Res.TemplateDocumentation]);
-                newExternalParam.Default = Convert.ToString(xp[Res.TemplateDefault]);
+                newExternalParam.Documentation = Convert.ToString(xp[RestStrings.TemplateDocumentation]);
+                newExternalParam.Default = Convert.ToString(xp[RestStrings.TemplateDefault]);
                 UserParameterType userParameterType;
-                if (!Enum.TryParse(Convert.ToString(xp[Res.TemplateType]), out userParameterType))
+                if (!Enum.TryParse(Convert.ToString(xp[RestStrings.TemplateType]), out userParameterType))
                     userParameterType = UserParameterType.regular;
                 newExternalParam.Type = userParameterType;
-                newExternalParam.Editor = Convert.ToString(xp[Res.TemplateEditor]);
-                newExternalParam.Enumerable = xp[Res.TemplateEnumerable] is bool ? (bool)xp[Res.TemplateEnumerable] : false;
+                newExternalParam.Editor = Convert.ToString(xp[RestStrings.TemplateEditor]);
+                newExternalParam.Enumerable = xp[RestStrings.TemplateEnumerable] is bool ? (bool)xp[RestStrings.TemplateEnumerable] : false;
 
                 stack.Push(newExternalParam);
             }
@@ -854,7 +854,7 @@ namespace WelreRio.Rest
                 if (!string.IsNullOrEmpty(i.Next.Initialization.Url))
                 {
                     skip = ExecuteRequest<object>(i.Next.Initialization, h);
-                    h[Res.Response] = skip;
+                    h[RestStrings.Response] = skip;
                 }
 
                 if (!string.IsNullOrEmpty(i.Next.Initialization.Result))
@@ -885,7 +885,7 @@ namespace WelreRio.Rest
         /// </summary>
         void GetEndpointData(object[] collection, string[] fields, Hashtable h)
         {
-            ObjectInstance users = (ObjectInstance)h[Res.UsersProperty];
+            ObjectInstance users = (ObjectInstance)h[RestStrings.UsersProperty];
             Hashtable get = Utils.CreateCaseInsensitiveHashtable();
 
             string sComposite = Composite;
@@ -932,13 +932,13 @@ namespace WelreRio.Rest
                         target.Push(connection.Engine.Object.Construct());
 
                     ObjectInstance t = connection.Engine.Object.Construct();
-                    t[Res.ItemProperty] = (string)de.Key;
-                    connection.GetDataWithTemplate(target, source, Res.ResultProperty, t, this, users);
+                    t[RestStrings.ItemProperty] = (string)de.Key;
+                    connection.GetDataWithTemplate(target, source, RestStrings.ResultProperty, t, this, users);
 
                     for (int i = 0; i < length; i++)
                     {
                         ((ObjectInstance)target)[i] =
-                            ((ObjectInstance)((ObjectInstance)target)[i])[Res.ItemProperty];
+                            ((ObjectInstance)((ObjectInstance)target)[i])[RestStrings.ItemProperty];
 
                         ObjectInstance o1 = (ObjectInstance)((ObjectInstance)target)[i];
                         ObjectInstance o0 = (ObjectInstance)collection[i];
@@ -949,7 +949,7 @@ namespace WelreRio.Rest
                     ProcessCompositeFields(collection);
                 }
 
-                connection.GetDataWithTemplate(source, source, Res.ResultProperty, (ObjectInstance)de.Value, this, users);
+                connection.GetDataWithTemplate(source, source, RestStrings.ResultProperty, (ObjectInstance)de.Value, this, users);
                 ProcessCompositeFields(collection);
             }
         }
@@ -975,22 +975,22 @@ namespace WelreRio.Rest
             RestClient restClient = (RestClient)connection.GetService();
             // When the caller supplied Item, such as the parent row in GetCompositeData, Item
             // stays fixed; otherwise it follows the current row.
-            bool userSourceAware = !h.Contains(Res.ItemProperty);
+            bool userSourceAware = !h.Contains(RestStrings.ItemProperty);
 
             int length = collection.Length;
             for (int i = 0; i < length; i++)
             {
                 ObjectInstance item = (ObjectInstance)collection[i];
-                h[Res.CurrentItemProperty] = item;
+                h[RestStrings.CurrentItemProperty] = item;
                 if (userSourceAware)
-                    h[Res.ItemProperty] = item;
+                    h[RestStrings.ItemProperty] = item;
 
                 Hashtable urlCache = Utils.CreateCaseInsensitiveHashtable();
                 
                 foreach (DictionaryEntry de in foreachEndpoints)
                 {
                     JsField field = FindField((string)de.Key);
-                    h[Res.FieldProperty] = field;
+                    h[RestStrings.FieldProperty] = field;
                     // An empty evaluated URL skips the lookup for this row.
                     if (string.IsNullOrEmpty(connection.EvaluateTemplate<string>(field.Configuration.Get.Url, h)))
                         continue;
@@ -1023,14 +1023,14 @@ namespace WelreRio.Rest
                             catch
                             {
                                 var obj = connection.Engine.Object.Construct();
-                                obj[Res.Exception] = e.Message;
+                                obj[RestStrings.Exception] = e.Message;
                                 val = obj;
                             }
                         }
 
                         if (!string.IsNullOrEmpty(field.Configuration.Get.Item))
                         {
-                            h[Res.Response] = val;
+                            h[RestStrings.Response] = val;
                             val = connection.EvaluateTemplate(
                                 field.Configuration.Get.Item,
                                 h);
@@ -1053,7 +1053,7 @@ namespace WelreRio.Rest
                         }
                         else
                         {
-                            h[Res.Response] = val;
+                            h[RestStrings.Response] = val;
                             val = connection.EvaluateTemplate(
                                 field.Configuration.Get.Value,
                                 h);
@@ -1077,7 +1077,7 @@ namespace WelreRio.Rest
             object val = null;
             if (ji.HasProperty(name))
                 val = ji[name];
-            else if ((name.Contains(Res.ComposedSeparator)))
+            else if ((name.Contains(RestStrings.ComposedSeparator)))
             {
                 string part = string.Empty;
                 ji = GetFieldFromName(ji, name, 1, false, out part);
@@ -1101,13 +1101,13 @@ namespace WelreRio.Rest
         IStatus[] DoAction(Configuration.Action action, object[] data)
         {
             Utils.Requires(string.IsNullOrEmpty(Composite), Res.Connections.CompositeObject);
-            Utils.Requires(action != null, Res.InvalidInput);
+            Utils.Requires(action != null, RestStrings.InvalidInput);
             Utils.Requires(connection.IsConnected(), Res.Connections.ErrNotConnected);
 
             var h = new Hashtable()
             {
-                { Res.ResourceProperty, Resource },
-                { Res.UsersProperty, GetCachedProcessedParameters(action.User) }
+                { RestStrings.ResourceProperty, Resource },
+                { RestStrings.UsersProperty, GetCachedProcessedParameters(action.User) }
             };
             SetConsoleLogger(h);
 
@@ -1117,8 +1117,8 @@ namespace WelreRio.Rest
             {
                 if (!string.IsNullOrEmpty(action.Url))
                 {
-                    h[Res.ItemProperty] = connection.Engine.Object.Construct();
-                    h[Res.ItemsProperty] = connection.Engine.Array.Construct(new object[] {});
+                    h[RestStrings.ItemProperty] = connection.Engine.Object.Construct();
+                    h[RestStrings.ItemsProperty] = connection.Engine.Array.Construct(new object[] {});
                     connection.SetupRequest(action, h);
                 }
                 return new IStatus[0];
@@ -1147,13 +1147,13 @@ namespace WelreRio.Rest
             // A batch larger than the limit is rejected as a whole; the caller must split it.
             if (data.Length > action.BatchLimit)
                 throw new ArgumentOutOfRangeException(
-                    Res.ErrBatchSize, 
+                    RestStrings.ErrBatchSize, 
                     string.Format(Res.Common.OverLimit_1P, action.BatchLimit));
 
             // Make required fields are assigned
             RequireRegularDataMembersFromServiceInvocation(at);
 
-            h[Res.ItemsProperty] = connection.Engine.Array.Construct(data);
+            h[RestStrings.ItemsProperty] = connection.Engine.Array.Construct(data);
 
             ObjectInstance i = connection.Engine.Object.Construct();
             string errorMessage = string.Empty;
@@ -1174,7 +1174,7 @@ namespace WelreRio.Rest
                     }
                 }
             }
-            h[Res.Response] = i;
+            h[RestStrings.Response] = i;
             SetConsoleLogger(h);
 
             if (!string.IsNullOrEmpty(action.Result))
@@ -1203,7 +1203,7 @@ namespace WelreRio.Rest
                 {
                     ObjectInstance row = (ObjectInstance)data[index];
                     row[Resource.KeyField] = result[index].ID;
-                    h[Res.ItemProperty] = row;
+                    h[RestStrings.ItemProperty] = row;
                     FetchAllResources(at, resources, h);
                 }
             }
@@ -1224,7 +1224,7 @@ namespace WelreRio.Rest
 
             ProcessCompositeFields(data);
 
-            ObjectInstance user = (ObjectInstance)h[Res.UsersProperty];
+            ObjectInstance user = (ObjectInstance)h[RestStrings.UsersProperty];
             Hashtable perEndpointItem = Utils.CreateCaseInsensitiveHashtable();
             string sComposite = Composite;
             foreach (PropertyNameAndValue nv in Fields.Properties)
@@ -1240,7 +1240,7 @@ namespace WelreRio.Rest
                 if (!field.Id.StartsWith(sComposite))
                     continue;
 
-                if (string.IsNullOrEmpty(sComposite) && field.Id.Contains(Res.ArrayItemIndicator))
+                if (string.IsNullOrEmpty(sComposite) && field.Id.Contains(RestStrings.ArrayItemIndicator))
                     continue;
 
                 string item = string.IsNullOrEmpty(settings.Item) ? string.Empty : settings.Item;
@@ -1249,14 +1249,14 @@ namespace WelreRio.Rest
                     perEndpointItem[item] = val = connection.Engine.Object.Construct();
 
                 val[field.Id.Substring(sComposite.Length)] =
-                    string.IsNullOrEmpty(settings.Value) ? string.Format("#{{{0}}}", Res.DollarItem) : settings.Value;
+                    string.IsNullOrEmpty(settings.Value) ? string.Format("#{{{0}}}", RestStrings.DollarItem) : settings.Value;
             }
 
             ArrayInstance source = connection.Engine.Array.Construct(data);
             int length = data.Length;
             foreach (DictionaryEntry de in perEndpointItem)
             {
-                connection.GetDataWithTemplate(source, source, Res.ResultProperty, (ObjectInstance)de.Value, this, user);
+                connection.GetDataWithTemplate(source, source, RestStrings.ResultProperty, (ObjectInstance)de.Value, this, user);
                 if (!string.IsNullOrEmpty((string)de.Key))
                 {
                     object[] props = new object[length];
@@ -1281,14 +1281,14 @@ namespace WelreRio.Rest
                     ProcessCompositeFields(props);
 
                     ObjectInstance t = connection.Engine.Object.Construct();
-                    t[Res.ItemProperty] = (string)de.Key;
+                    t[RestStrings.ItemProperty] = (string)de.Key;
 
                     ArrayInstance targets = connection.Engine.Array.Construct(props);
-                    connection.GetDataWithTemplate(targets, targets, Res.ResultProperty, t, this, user);
+                    connection.GetDataWithTemplate(targets, targets, RestStrings.ResultProperty, t, this, user);
 
                     for (int i = 0; i < length; i++)
                     {
-                        object item = ((ObjectInstance)((ObjectInstance)targets)[i])[Res.ItemProperty];
+                        object item = ((ObjectInstance)((ObjectInstance)targets)[i])[RestStrings.ItemProperty];
                         if (!JavaScriptUtils.IsUndefinedValue(item))
                         {
                             ObjectInstance o1 = (ObjectInstance)item;
@@ -1345,9 +1345,9 @@ namespace WelreRio.Rest
             foreach (PropertyNameAndValue nv in Fields.Properties)
             {
                 JsField field = (JsField)nv.Value;
-                if (field.Id.LastIndexOf(Res.ComposedSeparator) > sComposite.Length
+                if (field.Id.LastIndexOf(RestStrings.ComposedSeparator) > sComposite.Length
                     && field.Id.IndexOf(
-                        Res.ArrayItemIndicator,
+                        RestStrings.ArrayItemIndicator,
                         sComposite.Length) == -1)
                 {
                     string f = field.Id.Substring(sComposite.Length);
@@ -1402,7 +1402,7 @@ namespace WelreRio.Rest
 
             // The row ID comes from the key field of the reply by default, or from the configured
             // ResultId template.
-            string default_resultid = string.Format("#{{{0}.{1}}}", Res.ItemProperty, Resource.KeyField);
+            string default_resultid = string.Format("#{{{0}.{1}}}", RestStrings.ItemProperty, Resource.KeyField);
             if (!string.IsNullOrEmpty(action.ResultId))
                 default_resultid = action.ResultId;
 
@@ -1414,7 +1414,7 @@ namespace WelreRio.Rest
                 try
                 {
                     ObjectInstance body = FilterNonEndpointFields(at, string.Empty, row);
-                    h[Res.ItemProperty] = body;
+                    h[RestStrings.ItemProperty] = body;
 
                     object val = null;
 
@@ -1424,7 +1424,7 @@ namespace WelreRio.Rest
                         if (!action.BodyRequired || !JavaScriptUtils.IsObjectEmpty(body))
                         {
                             val = ExecuteRequest<object>(action, h);
-                            h[Res.Response] = val;
+                            h[RestStrings.Response] = val;
                         }
                     }
 
@@ -1435,14 +1435,14 @@ namespace WelreRio.Rest
 
                     if (!string.IsNullOrEmpty(default_resultid))
                     {
-                        h[Res.ItemProperty] = val;
+                        h[RestStrings.ItemProperty] = val;
                         // The ID template runs on the reply first, then on the original row if the
                         // reply gives nothing.
                         var v = val == null ? null : connection.EvaluateTemplate(default_resultid, h);
                         if(v == null)
                         {
                             // Restore to normal.
-                            h[Res.ItemProperty] = row;
+                            h[RestStrings.ItemProperty] = row;
                             val = connection.EvaluateTemplate(default_resultid, h);
                         }
                         else val = v;
@@ -1453,7 +1453,7 @@ namespace WelreRio.Rest
                         row[Resource.KeyField] = val;
                         status.ID = Convert.ToString(val, cachedCulture);
                     }
-                    h[Res.ItemProperty] = row;
+                    h[RestStrings.ItemProperty] = row;
                     FetchAllResources(at, resFieldSet, h);
 
                     // Error handling is taken from the action first, then from the resource
@@ -1518,9 +1518,9 @@ namespace WelreRio.Rest
                                                 "{0}:{1}:{2}",
                                                 parentPath,
                                                 nv.Key,
-                                                Res.ComposedSeparator,
-                                                Res.ArrayItemIndicator,
-                                                Res.ComposedSeparator);
+                                                RestStrings.ComposedSeparator,
+                                                RestStrings.ArrayItemIndicator,
+                                                RestStrings.ComposedSeparator);
                                             if (JavaScriptUtils.IsObjectEmpty(FilterNonEndpointFields(at, c, item)))
                                                 filterNonEndpoint = true;
                                         }
@@ -1531,7 +1531,7 @@ namespace WelreRio.Rest
                                 {
                                     if (JavaScriptUtils.IsObjectEmpty(FilterNonEndpointFields(
                                         at,
-                                        string.Concat(parentPath, nv.Key, Res.ComposedSeparator),
+                                        string.Concat(parentPath, nv.Key, RestStrings.ComposedSeparator),
                                         (ObjectInstance)nv.Value)))
                                         filterNonEndpoint = true;
                                 }
@@ -1557,7 +1557,7 @@ namespace WelreRio.Rest
             if (resource_field_set.Count == 0)
                 return;
 
-            ObjectInstance row = (ObjectInstance)h[Res.ItemProperty];
+            ObjectInstance row = (ObjectInstance)h[RestStrings.ItemProperty];
             Hashtable bodies = Utils.CreateCaseInsensitiveHashtable();
             Hashtable lookups = Utils.CreateCaseInsensitiveHashtable();
             Hashtable request_data = Utils.CreateCaseInsensitiveHashtable();
@@ -1568,7 +1568,7 @@ namespace WelreRio.Rest
                 if (JavaScriptUtils.IsUndefinedValue(o))
                     continue;
                 
-                o = FilterNonEndpointFields(at, key + Res.ComposedSeparator, (ObjectInstance)o);
+                o = FilterNonEndpointFields(at, key + RestStrings.ComposedSeparator, (ObjectInstance)o);
                 
                 WelreRio.Rest.Configuration.RestRequest endpoint = null;
 
@@ -1633,7 +1633,7 @@ namespace WelreRio.Rest
             foreach (DictionaryEntry de in lookups)
             {
                 WelreRio.Rest.Configuration.RestRequest r = (WelreRio.Rest.Configuration.RestRequest)de.Value;
-                h[Res.DollarItem] = request_data[r.Url];
+                h[RestStrings.DollarItem] = request_data[r.Url];
                 
                 ObjectInstance body = (ObjectInstance)bodies[r.Url];
                 // The merged body is attached only when the request has no parameters, so
@@ -1643,7 +1643,7 @@ namespace WelreRio.Rest
                     ArrayList al = new ArrayList(r.Parameters);
                     al.Add(new RestParameter()
                     {
-                        Name = Res.HttpBody,
+                        Name = RestStrings.HttpBody,
                         Value = connection.GetValueAsString(body, null, cachedCulture),
                         Type = RestParameterType.Body
                     });
@@ -1659,7 +1659,7 @@ namespace WelreRio.Rest
         /// </summary>
         IStatus[] BatchConvert(Configuration.Action action, ObjectInstance result, Hashtable h)
         {
-            string default_resultid = string.Format("#{{{0}.{1}}}", Res.ItemProperty, Resource.KeyField);
+            string default_resultid = string.Format("#{{{0}.{1}}}", RestStrings.ItemProperty, Resource.KeyField);
             if (!string.IsNullOrEmpty(action.ResultId))
                 default_resultid = action.ResultId;
 
@@ -1669,7 +1669,7 @@ namespace WelreRio.Rest
             {
                 ObjectInstance item = result[i] as ObjectInstance;
                 Status status = ErrorHandle(action.ErrorHandling, item, h);
-                h[Res.ItemProperty] = item;
+                h[RestStrings.ItemProperty] = item;
                 if (!string.IsNullOrEmpty(default_resultid))
                     status.ID = connection.EvaluateTemplate<string>(default_resultid, h);
                 statusResult[i] = status;
@@ -1686,7 +1686,7 @@ namespace WelreRio.Rest
                 // No error handling, all pass.
                 return result;
 
-            h[Res.ItemProperty] = item;
+            h[RestStrings.ItemProperty] = item;
 
             // With no Status template, success depends only on the error list being null.
             bool succ = false;
@@ -1719,12 +1719,12 @@ namespace WelreRio.Rest
                 {
                     if (errors is ArrayInstance)
                     {
-                        h[Res.ItemProperty] = ((ArrayInstance)errors)[0];
+                        h[RestStrings.ItemProperty] = ((ArrayInstance)errors)[0];
                         result.Code = connection.EvaluateTemplate<int>(handling.Code, h);
                     }
                     else
                     {
-                        h[Res.ItemProperty] = errors;
+                        h[RestStrings.ItemProperty] = errors;
                         result.Code = connection.EvaluateTemplate<int>(handling.Code, h);
                     }
                 }
@@ -1744,7 +1744,7 @@ namespace WelreRio.Rest
         {
             ObjectInstance ji = (ObjectInstance)src;
 
-            string[] cda = name.Split(new string[] { Res.ComposedSeparator }, StringSplitOptions.None);
+            string[] cda = name.Split(new string[] { RestStrings.ComposedSeparator }, StringSplitOptions.None);
             int length = cda.Length;
             for (int i = 0; i < length - leading; i++)
             {
@@ -1784,13 +1784,13 @@ namespace WelreRio.Rest
         string GetSkipFromObject(Iterator itor, Hashtable h)
         {
             if (itor == null)
-                return Res.IteratorEnd;
+                return RestStrings.IteratorEnd;
 
             string temp = connection.EvaluateTemplate<string>(itor.Next.Value, h);
             if (!string.IsNullOrEmpty(temp))
                 return temp;
 
-            return Res.IteratorEnd;
+            return RestStrings.IteratorEnd;
         }
 
         /// <summary>
@@ -1802,13 +1802,13 @@ namespace WelreRio.Rest
             ResourceManager.ActionTypes at = ResourceManager.ActionTypes.None;
             switch (action.GetType().Name)
             {
-                case Res.CreateType:
+                case RestStrings.CreateType:
                     at = ResourceManager.ActionTypes.Create;
                     break;
-                case Res.UpdateType:
+                case RestStrings.UpdateType:
                     at = ResourceManager.ActionTypes.Update;
                     break;
-                case Res.UpsertType:
+                case RestStrings.UpsertType:
                     at = ResourceManager.ActionTypes.Upsert;
                     break;
             }
@@ -1829,7 +1829,7 @@ namespace WelreRio.Rest
                 if (settings != null)
                     // Must consume full data.
                     Utils.Requires(settings.Regular,
-                        Res.ErrRegularDataMembersFromServiceInvocation);
+                        RestStrings.ErrRegularDataMembersFromServiceInvocation);
             }
         }
 
@@ -1920,7 +1920,7 @@ namespace WelreRio.Rest
         public ObjectInstance GetCachedProcessedParameters(Configuration.UserParameter[] upParams)
         {
             // SetParameters must run first.
-            Utils.Requires(processedParameters != null, Res.ErrParametersNotSet);
+            Utils.Requires(processedParameters != null, RestStrings.ErrParametersNotSet);
 
             // Null means no user parameters, so the connection parameters are used; anything else
             // is built once and then cached, whatever array is passed later, until SetParameters
@@ -1999,7 +1999,7 @@ namespace WelreRio.Rest
         void SetConsoleLogger(Hashtable h)
         {
             if(consoleLogger != null)
-                h[Res.ConsoleProperty] = consoleLogger;
+                h[RestStrings.ConsoleProperty] = consoleLogger;
         }
 
         #endregion

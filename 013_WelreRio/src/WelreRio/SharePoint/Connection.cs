@@ -14,7 +14,7 @@ using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Xml;
 using System.Xml.Serialization;
-using Ciloci.Flee;
+using Flee.PublicTypes;
 using WelreRio.SqlServer.SSIS;
 using WelreRio.SharePoint.Lists;
 using WelreRio.SharePoint.Views;

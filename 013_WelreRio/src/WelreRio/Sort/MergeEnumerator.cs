@@ -12,29 +12,29 @@ namespace WelreRio.Sort
         private readonly bool reverse;
         private readonly bool distinct;
         private readonly bool disposeInner;
-        private SpeedyQueue<T, MergeEnumerator<T>.Wrapper> _queue;
+        private PriorityQueue<T, MergeEnumerator<T>.Wrapper> _queue;
 
         internal MergeEnumerator(IComparer<T> comparer, int count, bool distinct, bool disposeInner, bool reverse)
         {
             this.disposeInner = disposeInner;
             this.reverse = reverse;
             this.distinct = distinct;
-            this._queue = new SpeedyQueue<T, Wrapper>(comparer, count, reverse);
+            this._queue = new PriorityQueue<T, Wrapper>(comparer, count, reverse);
         }
 
-        internal MergeEnumerator(IEnumerator<Bucket<T>> enumerator, IComparer<T> comparer, int count, bool distinct, bool disposeInner, bool reverse)
+        internal MergeEnumerator(IEnumerator<BucketHandle<T>> enumerator, IComparer<T> comparer, int count, bool distinct, bool disposeInner, bool reverse)
           : this(comparer, count, distinct, disposeInner, reverse)
         {
             ImportBuckets(enumerator);
         }
 
-        internal void ImportBuckets(IEnumerator<Bucket<T>> enumerator)
+        internal void ImportBuckets(IEnumerator<BucketHandle<T>> enumerator)
         {
             while (enumerator.MoveNext())
                 ImportOne(enumerator.Current);
         }
 
-        internal void ImportOne(Bucket<T> b)
+        internal void ImportOne(BucketHandle<T> b)
         {
             Wrapper wrapper = new Wrapper(b);
             // The bucket is queued by its first element, or its last when merging in reverse, so
@@ -179,9 +179,9 @@ namespace WelreRio.Sort
 
         private sealed class Wrapper
         {
-            internal Bucket<T> _bucket;
+            internal BucketHandle<T> _bucket;
             internal IEnumerator<T> _enumerator;
-            internal Wrapper(Bucket<T> bucket)
+            internal Wrapper(BucketHandle<T> bucket)
             {
                 _bucket = bucket;
                 _enumerator = null;

@@ -12,9 +12,27 @@ using WelreRio.SqlServer.SSIS;
 
 namespace WelreRio.Dynamics.Crm
 {
+	/// <summary>The services GetService hands out (the CRM 2011 connection numbers them the same way).</summary>
+	internal enum ConnectionServiceType
+	{
+		CrmService = 0,
+		MetadataService = 1,
+		DiscoveryService = 2
+	}
+
 	/// <summary>Microsoft CRM connection wrapper class.</summary>
 	internal class Connection: IDisposable, IConnection
 	{
+		// The service numbers under the names the entity classes use.
+		internal const int CRM_SERVICE = (int)ConnectionServiceType.CrmService;
+		internal const int METADATA_SERVICE = (int)ConnectionServiceType.MetadataService;
+
+		internal static class ServiceType
+		{
+			internal const int SDK = CRM_SERVICE;
+			internal const int METADATA = METADATA_SERVICE;
+		}
+
 		internal string m_connectionString = string.Empty;
 
 		private WelreRio.SqlServer.SSIS.CrmConnectionManager.DeploymentTypes m_DeploymentType = WelreRio.SqlServer.SSIS.CrmConnectionManager.DeploymentTypes.Crm2011;

@@ -6,7 +6,6 @@ using System.Text;
 using System.Reflection;
 using System.Xml.Serialization;
 using RestSharp;
-using Res = WelreRio.Intuit.QuickBooks.Properties.Resources;
 using WelreRio.Intuit.QuickBooks.Rest;
 using WelreRio.SqlServer.SSIS;
 #endregion

@@ -4,7 +4,7 @@ using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Xml;
-using Ciloci.Flee;
+using Flee.PublicTypes;
 using Affirma.ThreeSharp;
 using Affirma.ThreeSharp.Model;
 using Affirma.ThreeSharp.Query;

@@ -1,5 +1,4 @@
 using Microsoft.SqlServer.Dts.Runtime;
-using Res = WelreRio.SqlServer.SSIS.Properties.Resources;
 using System;
 using ML = Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using System.Xml;

@@ -9,7 +9,7 @@ using MongoDB.Bson;
 using MongoDB.Bson.IO;
 using MongoDB.Bson.Serialization;
 using WelreRio.MongoDb;
-using WelreRio.SqlServer.SSIS.Res;
+using Res;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
 namespace WelreRio.SqlServer.SSIS
@@ -67,7 +67,7 @@ namespace WelreRio.SqlServer.SSIS
 
         protected virtual string _EmptySchemaError
         {
-            get { return DataFileSource.SchemaNotSpecifiedMessage; }
+            get { return Res.DataFileSource.SchemaNotSpecifiedMessage; }
         }
 
         protected virtual string[] _NotSupportedTypes
@@ -103,13 +103,13 @@ namespace WelreRio.SqlServer.SSIS
                 if (string.IsNullOrWhiteSpace(node.name))
                 {
                     sb.AppendLine();
-                    sb.AppendFormat(DataFileSource.EmptyNamePropertyInSchema_1P, path ?? DataFileSource.Root);
+                    sb.AppendFormat(Res.DataFileSource.EmptyNamePropertyInSchema_1P, path ?? Res.DataFileSource.Root);
                     valid = false;
                 }
 
                 string name = node.name;
                 if (string.IsNullOrWhiteSpace(name))
-                    name = DataFileSource.EmptyName;
+                    name = Res.DataFileSource.EmptyName;
 
                 // Child paths join names with Const.InputNodeSeparator; an unnamed node uses a
                 // placeholder so later messages still point at a readable location.
@@ -127,7 +127,7 @@ namespace WelreRio.SqlServer.SSIS
                         if (!Enum.TryParse(node.type, out type) || !Enum.IsDefined(typeof(DataType), type))
                         {
                             sb.AppendLine();
-                            sb.AppendFormat(DataFileSource.InvalidTypePropertyInSchema_1P, newPath);
+                            sb.AppendFormat(Res.DataFileSource.InvalidTypePropertyInSchema_1P, newPath);
                             valid = false;
                             // An unparseable type makes the later type-based checks meaningless,
                             // so the remaining checks for this node are skipped. Duplicate-name
@@ -142,7 +142,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (_NotSupportedTypes.Contains(node.type, StringComparer.OrdinalIgnoreCase))
                     {
                         sb.AppendLine();
-                        sb.AppendFormat(DataFileSource.NotSupportedTypePropertyInSchema_2P, node.type, newPath);
+                        sb.AppendFormat(Res.DataFileSource.NotSupportedTypePropertyInSchema_2P, node.type, newPath);
                         valid = false;
                         continue;
                     }
@@ -152,7 +152,7 @@ namespace WelreRio.SqlServer.SSIS
                         node.type != DataType.DT_BYTES.ToString() && node.length != 0)
                     {
                         sb.AppendLine();
-                        sb.AppendFormat(DataFileSource.InvalidLengthPropertyInSchema_1P, newPath);
+                        sb.AppendFormat(Res.DataFileSource.InvalidLengthPropertyInSchema_1P, newPath);
                         valid = false;
                     }
 
@@ -160,7 +160,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (node.type != DataType.DT_NUMERIC.ToString() && node.precision != 0)
                     {
                         sb.AppendLine();
-                        sb.AppendFormat(DataFileSource.InvalidPrecisionPropertyInSchema_1P, newPath);
+                        sb.AppendFormat(Res.DataFileSource.InvalidPrecisionPropertyInSchema_1P, newPath);
                         valid = false;
                     }
 
@@ -170,7 +170,7 @@ namespace WelreRio.SqlServer.SSIS
                         node.type != DataType.DT_DBTIME.ToString() && node.scale != 0)
                     {
                         sb.AppendLine();
-                        sb.AppendFormat(DataFileSource.InvalidScalePropertyInSchema_1P, newPath);
+                        sb.AppendFormat(Res.DataFileSource.InvalidScalePropertyInSchema_1P, newPath);
                         valid = false;
                     }
 
@@ -181,7 +181,7 @@ namespace WelreRio.SqlServer.SSIS
                         if (node.length < 0 || node.length > 4000)
                         {
                             sb.AppendLine();
-                            sb.AppendFormat(DataFileSource.ExceedingLengthPropertyInSchema_2P, 4000, newPath);
+                            sb.AppendFormat(Res.DataFileSource.ExceedingLengthPropertyInSchema_2P, 4000, newPath);
                             valid = false;
                         }
                     }
@@ -193,7 +193,7 @@ namespace WelreRio.SqlServer.SSIS
                         if (node.length < 1 || node.length > 8000)
                         {
                             sb.AppendLine();
-                            sb.AppendFormat(DataFileSource.ExceedingLengthPropertyInSchema_2P, 8000, newPath);
+                            sb.AppendFormat(Res.DataFileSource.ExceedingLengthPropertyInSchema_2P, 8000, newPath);
                             valid = false;
                         }
                     }
@@ -204,7 +204,7 @@ namespace WelreRio.SqlServer.SSIS
                         if (node.scale < 0 || node.scale > 7)
                         {
                             sb.AppendLine();
-                            sb.AppendFormat(DataFileSource.ExceedingScalePropertyInSchema_2P, 7, newPath);
+                            sb.AppendFormat(Res.DataFileSource.ExceedingScalePropertyInSchema_2P, 7, newPath);
                             valid = false;
                         }
                     }
@@ -214,7 +214,7 @@ namespace WelreRio.SqlServer.SSIS
                         if (node.scale < 0 || node.scale > 28)
                         {
                             sb.AppendLine();
-                            sb.AppendFormat(DataFileSource.ExceedingScalePropertyInSchema_2P, 28, newPath);
+                            sb.AppendFormat(Res.DataFileSource.ExceedingScalePropertyInSchema_2P, 28, newPath);
                             valid = false;
                         }
                     }
@@ -228,7 +228,7 @@ namespace WelreRio.SqlServer.SSIS
                         if (node.precision < 1 || node.precision > 38)
                         {
                             sb.AppendLine();
-                            sb.AppendFormat(DataFileSource.ExceedingPrecisionPropertyInSchema_2P, 38, newPath);
+                            sb.AppendFormat(Res.DataFileSource.ExceedingPrecisionPropertyInSchema_2P, 38, newPath);
                             valid = false;
                         }
                         else
@@ -240,7 +240,7 @@ namespace WelreRio.SqlServer.SSIS
                         if (node.scale < 0 || node.scale > maxScale)
                         {
                             sb.AppendLine();
-                            sb.AppendFormat(DataFileSource.ExceedingScalePropertyInSchema_2P, maxScale, newPath);
+                            sb.AppendFormat(Res.DataFileSource.ExceedingScalePropertyInSchema_2P, maxScale, newPath);
                             valid = false;
                         }
                     }
@@ -252,7 +252,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (!string.IsNullOrWhiteSpace(node.type) || node.length != 0 || node.precision != 0 || node.scale != 0)
                     {
                         sb.AppendLine();
-                        sb.AppendFormat(DataFileSource.ListStructTypeNotAllowed_1P, newPath);
+                        sb.AppendFormat(Res.DataFileSource.ListStructTypeNotAllowed_1P, newPath);
                         valid = false;
                     }
                 }
@@ -263,7 +263,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (itemNamesList.Contains(node.name))
                     {
                         sb.AppendLine();
-                        sb.AppendFormat(DataFileSource.DuplicatedNodeName_2P, node.name, path ?? DataFileSource.Root);
+                        sb.AppendFormat(Res.DataFileSource.DuplicatedNodeName_2P, node.name, path ?? Res.DataFileSource.Root);
                         valid = false;
                     }
                     else

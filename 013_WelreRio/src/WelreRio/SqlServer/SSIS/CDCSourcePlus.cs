@@ -27,7 +27,7 @@ namespace WelreRio.SqlServer.SSIS
 	[DtsPipelineComponent(
 		UITypeName = "WelreRio.SqlServer.SSIS.CDCSourcePlusUI, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea",
 		IconResource = "CDC.Source.Icon.ico",
-		ComponentType = ComponentType.Destination,
+		ComponentType = ComponentType.SourceAdapter,
 		LocalizationType = typeof(CDCSourcePlus)
 	)]
 	public class CDCSourcePlus : PipelineComponentEx, ITableNamesProvider

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Reflection;
-using Ciloci.Flee;
+using Flee.PublicTypes;
 using Tamir.SharpSsh;
 using Tamir.SharpSsh.jsch;
 

@@ -183,7 +183,7 @@ namespace WelreRio.SqlServer.SSIS
         public void VerifyLicensed()
         {
             VersionIncompatibilityDetector.WarnIfUsingOldVersion(
-                GetRawPropertyAsString(SSIS.Consts.Version),
+                GetRawPropertyAsString(Consts.Version),
                 FireWarning);
 
             try
@@ -218,6 +218,8 @@ namespace WelreRio.SqlServer.SSIS
             public const string DescriptionColumn = "Description";
             public const string ComponentObject = "ComponentObject";
             public const string OutputColumnName = "OutputColumnName";
+            // Set by PipelineComponentEx.ProvideComponentProperties: the version the component was designed with.
+            public const string Version = "Version";
         }
 
         #endregion

@@ -12,6 +12,11 @@ namespace WelreRio.SqlServer.SSIS
     [DebuggerDisplay("{FullDisplayPath}")]
     internal sealed class CompositePath
     {
+        // Separates the element names of a document path ("a.b.c"); the escape replaces it in
+        // input names made from a path.
+        public const string ElementSeparator = ".";
+        public const string EscapePrefix = "_";
+
         private readonly List<string> _items;
 
         public CompositePath()

@@ -213,6 +213,11 @@ namespace WelreRio.SqlServer.SSIS
     ///
     internal sealed class ControlsSR
     {
+        // Names of the flat file source's custom properties, runtime connection and error column.
+        public const string SourceTypeProperty = "SourceType";
+        public const string SourceVariableProperty = "SourceVariable";
+        public const string FlatFileConnection = "FlatFileConnection";
+        public const string ErrorOutputColumn = "Flat File Source Error Output Column";
         public static string NoRowDelimiterStop(
             string col1, string col2, string col3)
         {

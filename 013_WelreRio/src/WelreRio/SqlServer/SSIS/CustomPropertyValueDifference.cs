@@ -1,4 +1,3 @@
-using Microsoft.SqlServer.Dts.Runtime.Design;
 using System;
 
 namespace WelreRio.SqlServer.SSIS

@@ -19,7 +19,7 @@ namespace WelreRio.SqlServer.SSIS
         public DataFileSource()
         {
             componentHelper = new ComponentHelper(this);
-            arraySupport = new ArraySupport(S.bme(-516220282), S.bme(-516191508), string.Empty, string.Empty, S.bme(-516224666), S.bme(-516224746), 250);
+            arraySupport = new ArrayOutputManager(S.bme(-516220282), S.bme(-516191508), string.Empty, string.Empty, S.bme(-516224666), S.bme(-516224746), 250);
         }
 
         public override void Initialize()
@@ -428,7 +428,7 @@ namespace WelreRio.SqlServer.SSIS
 
         internal IDataFileSource DataFileHelper;
         private readonly ComponentHelper componentHelper;
-        private ArraySupport arraySupport;
+        private ArrayOutputManager arraySupport;
         protected string m_filePath = string.Empty;
 
         #endregion

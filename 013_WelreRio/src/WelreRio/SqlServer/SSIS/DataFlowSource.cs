@@ -19,7 +19,7 @@ namespace WelreRio.SqlServer.SSIS
     [EditorBrowsable(EditorBrowsableState.Never)]
     [ComVisible(false)]
     [DtsPipelineComponent(
-        ComponentType = ComponentType.Transform,
+        ComponentType = ComponentType.SourceAdapter,
         IconResource = "DataFlowLink.Source.ico",
         LocalizationType = typeof(DataFlowSource))]
     public class DataFlowSource : PipelineComponentEx

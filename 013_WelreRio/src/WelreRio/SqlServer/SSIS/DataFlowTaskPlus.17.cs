@@ -5,7 +5,7 @@ using System.Reflection;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
-using WelreRio.SqlServer.SSIS.Res;
+using Res;
 using WelreRio.SqlServer.SSIS.Attributes;
 using System.ComponentModel;
 using System.Configuration;

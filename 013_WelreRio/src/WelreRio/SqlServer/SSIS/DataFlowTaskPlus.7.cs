@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
-using WelreRio.SqlServer.SSIS.Properties;
 using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
 using wrap = Microsoft.SqlServer.Dts.Runtime.Wrapper;
 

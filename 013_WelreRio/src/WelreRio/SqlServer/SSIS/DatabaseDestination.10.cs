@@ -16,7 +16,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return WelreRio.SqlServer.SSIS.Res.DatabaseDestination.Description;
+                return global::Res.DatabaseDestination.Description;
             }
         }
 
@@ -25,7 +25,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return WelreRio.SqlServer.SSIS.Res.DatabaseDestination.DisplayName;
+                return global::Res.DatabaseDestination.DisplayName;
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using Microsoft.SqlServer.Dts.Pipeline;
-using WelreRio.SqlServer.SSIS.Properties;
 using System.Data.Common;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 
@@ -94,7 +93,7 @@ namespace WelreRio.SqlServer.SSIS
                 return;
             }
 
-            throw new NotSupportedException(WelreRio.SqlServer.SSIS.Properties.Res.DatabaseDestination.UnsupportedDatabase);
+            throw new NotSupportedException(Res.DatabaseDestination.UnsupportedDatabase);
         }
 
         public string DestinationTableName { set => setDestinationTableName(value); }

@@ -1,4 +1,3 @@
-using WelreRio.SqlServer.ADO.Interop;
 using System;
 using System.Data.Common;
 using System.Data.Odbc;
@@ -11,7 +10,6 @@ using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
-using ADODB;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -10,7 +10,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using WelreRio.ODBC;
 
-using WelreRio.SqlServer.SSIS.UtilsSql2005;
 using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;

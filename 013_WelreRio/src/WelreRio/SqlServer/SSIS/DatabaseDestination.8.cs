@@ -16,7 +16,6 @@ using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.VisualBasic;
 using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
-using WelreRio.Postgre;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -13,7 +13,6 @@ using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
-using WelreRio.MSDASC;
 
 namespace WelreRio.SqlServer.SSIS
 {

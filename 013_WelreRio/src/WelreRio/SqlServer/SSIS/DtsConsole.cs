@@ -69,10 +69,10 @@ namespace WelreRio.SqlServer.SSIS
 		/// output's progress channel.
 		/// </summary>
 		[JSFunction(Name = "progress")]
-		public void DTsProgress(int percentComplete, params object[] items) { Output.LogProgress(percentComplete, FormatObjects(items)); }
+		public void DTsProgress(int percentComplete, params object[] items) { Output.LogProgress(percentComplete, items); }
 
 		[JSFunction(Name = "count")]
-		public void DTsCount(params object[] items) { Output.LogCount(FormatObjects(items)); }
+		public void DTsCount(params object[] items) { Output.LogCount(items); }
 
 		/// <summary>
 		/// Hides the base Output with a typed view; it is null if the base output is not a
@@ -86,7 +86,7 @@ namespace WelreRio.SqlServer.SSIS
         #region IDebuggableObject Members
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        public override string DebuggerDisplayValue
+        public string DebuggerDisplayValue
         {
             get
             {
@@ -95,7 +95,7 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        public override string DebuggerDisplayShortValue
+        public string DebuggerDisplayShortValue
         {
             get
             {
@@ -104,7 +104,7 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        public override string DebuggerDisplayType
+        public string DebuggerDisplayType
         {
             get
             {

@@ -12,7 +12,6 @@ namespace WelreRio.SqlServer.SSIS
     using System.Threading;
     using JetBrains.Annotations;
     using WelreRio.EDI;
-    using WelreRio.SqlServer.SSIS.Properties;
     using Microsoft.SqlServer.Dts.Pipeline;
     using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
     using Microsoft.SqlServer.Dts.Runtime.Wrapper;

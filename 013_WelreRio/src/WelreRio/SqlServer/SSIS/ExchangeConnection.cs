@@ -18,7 +18,7 @@ using Microsoft.Exchange.WebServices.Autodiscover;
 using System.Collections.Generic;
 
 using WelreRio.Rest;
-using WelreRio.SqlServer.SSIS.Res;
+using Res;
 using WelreRio.Enterprise;
 
 #endregion

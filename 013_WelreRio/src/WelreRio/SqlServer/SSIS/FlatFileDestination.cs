@@ -21,7 +21,7 @@ namespace WelreRio.SqlServer.SSIS
 {
     [DataFlowDynamic]
     [ComVisible(false)]
-    [DtsPipelineComponent(ComponentType = ComponentType.Transform, IconResource = "FlatFile.Destination.Icon.ico",
+    [DtsPipelineComponent(ComponentType = ComponentType.DestinationAdapter, IconResource = "FlatFile.Destination.Icon.ico",
         LocalizationType = typeof(FlatFileDestination),
         UITypeName = "WelreRio.SqlServer.SSIS.FlatFileDestinationUI, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea")]
     [EditorBrowsable(EditorBrowsableState.Never)]

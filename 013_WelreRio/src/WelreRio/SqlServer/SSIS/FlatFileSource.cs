@@ -1070,7 +1070,7 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     // Reading runs on a separate task so this iterator can yield rows on the
                     // calling thread, which is the only thread that touches the pipeline buffers.
-                    Task consumerTask = Task.Run(() =>
+                    System.Threading.Tasks.Task consumerTask = System.Threading.Tasks.Task.Run(() =>
                     {
                         try
                         {

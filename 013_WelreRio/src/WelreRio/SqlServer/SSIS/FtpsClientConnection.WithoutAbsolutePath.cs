@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Collections;
-using Ciloci.Flee;
+using Flee.PublicTypes;
 using Rebex;
 using Rebex.IO;
 using Rebex.Net;

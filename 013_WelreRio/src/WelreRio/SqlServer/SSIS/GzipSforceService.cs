@@ -226,7 +226,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 			}
 			string[] folders = path.Split(new char[] { Path.AltDirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries);
-			Ciloci.Flee.IGenericExpression<bool> exprFilter = null;
+			Flee.PublicTypes.IGenericExpression<bool> exprFilter = null;
 			if (!string.IsNullOrEmpty(sFilter))
 			{
 				exprFilter = Utils.GetFLEEContext(new FileInfo()).CompileGeneric<bool>(sFilter);
@@ -632,7 +632,7 @@ namespace WelreRio.SqlServer.SSIS
 			return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "\\'");
 		}
 
-		private ArrayList GetListingRecursive(string[] folders, int level, string id, bool listDirectories, bool bRecursive, string wildcard, Ciloci.Flee.IGenericExpression<bool> exprFilter)
+		private ArrayList GetListingRecursive(string[] folders, int level, string id, bool listDirectories, bool bRecursive, string wildcard, Flee.PublicTypes.IGenericExpression<bool> exprFilter)
 		{
 			ArrayList alFIs = new ArrayList();
 			QueryResult qd = query(string.Format("Select Id, Name, CreatedDate, LastModifiedDate from ContentFolder where ParentContentFolderId = '{0}'", id));
@@ -710,7 +710,7 @@ namespace WelreRio.SqlServer.SSIS
 			return alFIs;
 		}
 
-		private ArrayList GetListingActivity(string id, string path, string wildcard, Ciloci.Flee.IGenericExpression<bool> exprFilter)
+		private ArrayList GetListingActivity(string id, string path, string wildcard, Flee.PublicTypes.IGenericExpression<bool> exprFilter)
 		{
 			ArrayList alFIs = new ArrayList();
 			QueryResult qd = query(string.Format("Select Id, LatestPublishedVersionId from ContentDocument where ParentId = '{0}'", id));
@@ -759,7 +759,7 @@ namespace WelreRio.SqlServer.SSIS
 			return alFIs;
 		}
 
-		private ArrayList GetListingActivity(string id, string path, string filter, string wildcard, Ciloci.Flee.IGenericExpression<bool> exprFilter)
+		private ArrayList GetListingActivity(string id, string path, string filter, string wildcard, Flee.PublicTypes.IGenericExpression<bool> exprFilter)
 		{
 			ArrayList alFIs = new ArrayList();
 			QueryResult qd = query(string.Format("Select Id, LatestPublishedVersionId from ContentDocument where ParentId = '{0}'", id));

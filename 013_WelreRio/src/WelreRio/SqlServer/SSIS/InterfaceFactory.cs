@@ -250,7 +250,7 @@ namespace WelreRio.SqlServer.SSIS
 				Type propertyType = propertyInfo.PropertyType;
 				PropertyBuilder pbPropertyBuilder = typeBuilder.DefineProperty(
 					interfacePropertyName,
-					PropertyAttributes.HasDefault,
+					System.Reflection.PropertyAttributes.HasDefault,
 					propertyType,
 					null);
 

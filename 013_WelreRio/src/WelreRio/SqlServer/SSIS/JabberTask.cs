@@ -8,7 +8,6 @@ using DTW = Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using jabber;
 using jabber.client;
 using jabber.connection;
-using WelreRio.SSISPlus.Jabber;
 
 namespace WelreRio.SqlServer.SSIS
 {
@@ -512,8 +511,8 @@ namespace WelreRio.SqlServer.SSIS
             string s_body = IsBodyVariable ? string.IsNullOrEmpty(Body) ? string.Empty : th.GetVariable(Body) : th.GetFormattedParameterValue(Body);
             string s_html = IsHtmlVariable ? string.IsNullOrEmpty(Html) ? string.Empty : th.GetVariable(Html) : th.GetFormattedParameterValue(Html);
 
-            WelreRio.SSISPlus.Jabber.IJabberConnection conn =
-                (WelreRio.SSISPlus.Jabber.IJabberConnection)th.GetConnectionManager(JabberConnection).AcquireConnection(null);
+            IJabberConnection conn =
+                (IJabberConnection)th.GetConnectionManager(JabberConnection).AcquireConnection(null);
 
             var client = (JabberClient)conn.Connect();
 
@@ -586,8 +585,8 @@ namespace WelreRio.SqlServer.SSIS
             // drop them.
             messengers = s_messenger.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
-            WelreRio.SSISPlus.Jabber.IJabberConnection conn =
-                (WelreRio.SSISPlus.Jabber.IJabberConnection)th.GetConnectionManager(JabberConnection).AcquireConnection(null);
+            IJabberConnection conn =
+                (IJabberConnection)th.GetConnectionManager(JabberConnection).AcquireConnection(null);
 
             var client = (JabberClient)conn.Connect();
 

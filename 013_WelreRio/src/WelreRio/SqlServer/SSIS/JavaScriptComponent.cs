@@ -423,7 +423,9 @@ namespace WelreRio.SqlServer.SSIS
                         buffer,
                         outputIdOutputNameMap[num],
                         outputColumnIndexes[num],
-                        outputColumnsLookup[num]
+                        outputColumnsLookup[num],
+                        null,
+                        null
                     );
                     IDTSOutput100 iDTSOutput = ComponentMetaData.OutputCollection[outputIdOutputNameMap[num]];
                     // When an error output is synchronous but has no path attached, it has no
@@ -493,7 +495,9 @@ namespace WelreRio.SqlServer.SSIS
                     buffers[i],
                     outputIdOutputNameMap[num],
                     outputColumnIndexes[num],
-                    outputColumnsLookup[num]
+                    outputColumnsLookup[num],
+                    null,
+                    null
                 );
                 correspondingOutputBuffers.Add(num, javaScriptPipelineBuffer);
                 dictionary[outputIdOutputNameMap[num]] = javaScriptPipelineBuffer;

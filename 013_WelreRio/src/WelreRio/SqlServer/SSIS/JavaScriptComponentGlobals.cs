@@ -7,7 +7,6 @@ using Jurassic.Library;
 
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 
-using WelreRio.Common;
 
 namespace WelreRio.SqlServer.SSIS
 {

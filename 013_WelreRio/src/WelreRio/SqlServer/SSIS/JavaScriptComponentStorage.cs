@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
-using WelreRio.Common;
 using Jurassic.Library;
 
 namespace WelreRio.SqlServer.SSIS

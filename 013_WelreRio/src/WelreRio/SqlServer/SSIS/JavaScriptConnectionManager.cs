@@ -144,7 +144,7 @@ namespace WelreRio.SqlServer.SSIS
             // Calling release before acquire, or twice, throws a script error.
             if (_acquiredConnection == null)
             {
-                throw new JavaScriptException(this.Engine, ErrorType.Error, Res.JavaScript.AcquireShouldBeCalledFirst);
+                throw new JavaScriptException(ErrorType.Error, Res.JavaScript.AcquireShouldBeCalledFirst);
             }
 
             connectionManager.ReleaseConnection(_acquiredConnection);

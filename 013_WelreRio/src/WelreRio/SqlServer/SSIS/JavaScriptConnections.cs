@@ -14,7 +14,7 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     [DebuggerTypeProxy(typeof(ObjectInstanceDebugView))]
     [DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
-    public class JavaScriptConnections : ObjectInstance
+    public class JavaScriptConnections : WelreRio.Rest.JsMissingPropertyObject
     {
         private Connections connections = null;
 
@@ -52,7 +52,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // The base setter is used because this class's own setter always throws; the cache
             // means later reads return the same wrapper and its acquired connection.
-            base.SetPropertyValue(keyNormalized, connectionManager, true, 0, null);
+            base.SetPropertyValue(keyNormalized, connectionManager, this, true);
 
             return connectionManager;
         }
@@ -65,18 +65,18 @@ namespace WelreRio.SqlServer.SSIS
         /// <summary>
         /// Blocks scripts from assigning over a connection manager by name.
         /// </summary>
-        public override void SetPropertyValue(object key, object value, bool throwOnError, int lineNumber, string path)
+        public override bool SetPropertyValue(object key, object value, object thisValue, bool throwOnError)
         {
             throw new InvalidOperationException(Res.JavaScript.ReplaceConnectionManagerNotAllowed);
         }
 
         // and indexed access on the Connections object
-        public override object GetPropertyValue(uint index, int lineNumber, string path)
+        protected override object GetPropertyValue(uint index, object thisValue)
         {
             throw new InvalidOperationException( Res.JavaScript.AccessingConnectionManagersByIndexNotAllowed);            
         }
 
-        public override void SetPropertyValue(uint index, object value, bool throwOnError, int lineNumber, string path)
+        public override bool SetPropertyValue(uint index, object value, object thisValue, bool throwOnError)
         {
             throw new InvalidOperationException(Res.JavaScript.AccessingConnectionManagersByIndexNotAllowed);
         }

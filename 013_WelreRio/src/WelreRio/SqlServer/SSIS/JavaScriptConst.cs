@@ -57,6 +57,17 @@ namespace WelreRio.SqlServer.SSIS
         public const string TaskCompletionPropertyName = "Completion";
         public const string TaskCanceledPropertyName = "Canceled";
 
+        /// <summary>
+        /// A script that calls this function of the package object is a custom script (telemetry).
+        /// </summary>
+        public const string PropPackageName = "package";
+        public const string CustomFunctionName = "custom";
+
+        /// <summary>
+        /// A task script that defines this object runs its "run" function when no expression is set.
+        /// </summary>
+        public const string DefaultCustomScriptVariableName = TaskSetupObjectName;
+
         public const string ParametersObjectName = "parameters";
         public const string VariablesObjectName = "variables";
         public const string ConnectionsObjectName = "connections";

@@ -13,7 +13,7 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     [DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
     [DebuggerTypeProxy(typeof(ObjectInstanceDebugView))]
-    public class JavaScriptCustomPropertyCollection : ObjectInstance
+    public class JavaScriptCustomPropertyCollection : WelreRio.Rest.JsMissingPropertyObject
     {
         IDTSCustomPropertyCollection100 customPropertyCollection;
 
@@ -162,7 +162,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             catch (Exception)
             {
-                throw new JavaScriptException(this.Engine, Jurassic.Library.ErrorType.Error,
+                throw new JavaScriptException(Jurassic.Library.ErrorType.Error,
                     String.Format(Res.JavaScriptCommon.ExceptionMissingCustomProperty_1P, keyRaw));
             }
         }

@@ -13,7 +13,7 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     [DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
     [DebuggerTypeProxy(typeof(ObjectInstanceDebugView))]
-    public class JavaScriptDtsProperties : ObjectInstance
+    public class JavaScriptDtsProperties : WelreRio.Rest.JsMissingPropertyObject
     {
         ConnectionManager connectionManager;
         DtsProperties properties;
@@ -63,7 +63,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             else
             {
-                throw new JavaScriptException(this.Engine, Jurassic.Library.ErrorType.Error,
+                throw new JavaScriptException(Jurassic.Library.ErrorType.Error,
                     String.Format(Res.JavaScriptCommon.ExceptionMissingDtsProperty_1P, index));
             }
 

@@ -10,7 +10,7 @@ namespace WelreRio.SqlServer.SSIS
     using Jurassic;
     using Jurassic.Library;
 
-    using WelreRio.Rest.Connection;
+    using static WelreRio.Rest.Connection;
     using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
     using Microsoft.SqlServer.Dts.Runtime;
     using Microsoft.SqlServer.Dts.Runtime.Wrapper;
@@ -59,7 +59,6 @@ namespace WelreRio.SqlServer.SSIS
             // Lets scripts reach CLR types directly. getCLRType, getSSISType and the global type
             // values depend on this.
             m_engine.EnableExposedClrTypes = true;
-            m_engine.EnableDebugging = m_canDebug;
 
             // Tasks get the globals as "Dts" plus "Results". Components get them as
             // "ComponentMetadata". Both are stored in m_javaScriptGlobals for later setup.
@@ -554,7 +553,6 @@ namespace WelreRio.SqlServer.SSIS
             set
             {
                 m_canDebug = value;
-                m_engine.EnableDebugging = value;
             }
         }
 

@@ -11,7 +11,7 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     [System.Diagnostics.DebuggerTypeProxy(typeof(ObjectInstanceDebugView))]
     [System.Diagnostics.DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
-    public class JavaScriptExternalMetadataColumnCollection : ObjectInstance
+    public class JavaScriptExternalMetadataColumnCollection : WelreRio.Rest.JsMissingPropertyObject
     {
         /// <summary>
         /// All members pass straight through to this collection; index and ID rules are those of
@@ -182,7 +182,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // Any lookup failure, whether a bad index or an unknown name, is reported to
                 // script as one JavaScript error carrying the original key.
-                throw new JavaScriptException(this.Engine, ErrorType.Error, string.Format(JavaScriptCommon.ExceptionMissingExternalMetadataColumn_1P, keyRaw));
+                throw new JavaScriptException(ErrorType.Error, string.Format(JavaScriptCommon.ExceptionMissingExternalMetadataColumn_1P, keyRaw));
             }
         }
     }

@@ -8,7 +8,7 @@ namespace WelreRio.SqlServer.SSIS
 {
     [System.Diagnostics.DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
     [System.Diagnostics.DebuggerTypeProxy(typeof(ObjectInstanceDebugView))]
-    public class JavaScriptInputCollection : ObjectInstance
+    public class JavaScriptInputCollection : WelreRio.Rest.JsMissingPropertyObject
     {
         private IDTSInputCollection100 inputCollection;
 
@@ -156,7 +156,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             catch (Exception)
             {
-                throw new JavaScriptException(Engine, ErrorType.Error, string.Format(Res.JavaScriptCommon.ExceptionMissingInput_1P, keyRaw));
+                throw new JavaScriptException(ErrorType.Error, string.Format(Res.JavaScriptCommon.ExceptionMissingInput_1P, keyRaw));
             }
         }
         #endregion

@@ -7,7 +7,7 @@ namespace WelreRio.SqlServer.SSIS
 {
     [System.Diagnostics.DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
     [System.Diagnostics.DebuggerTypeProxy(typeof(Jurassic.Library.ObjectInstanceDebugView))]
-    public class JavaScriptOutputColumnCollection : ObjectInstance
+    public class JavaScriptOutputColumnCollection : WelreRio.Rest.JsMissingPropertyObject
     {
         IDTSOutputColumnCollection100 outputColumnCollection;
 
@@ -147,7 +147,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             catch (Exception)
             {
-                throw new JavaScriptException(Engine, ErrorType.Error,
+                throw new JavaScriptException(ErrorType.Error,
                     string.Format(Res.JavaScriptCommon.ExceptionMissingOutputColumn_1P, keyRaw));
             }
         }

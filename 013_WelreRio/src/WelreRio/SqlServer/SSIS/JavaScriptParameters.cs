@@ -22,7 +22,7 @@ namespace WelreRio.SqlServer.SSIS
         /// Every keyed write throws, whatever throwOnError says, so scripts can read parameters but
         /// never assign or replace them.
         /// </summary>
-        public override void SetPropertyValue(object key, object value, bool throwOnError, int lineNumber, string path)
+        public override bool SetPropertyValue(object key, object value, object thisValue, bool throwOnError)
         {
             throw new InvalidOperationException(Res.JavaScript.ReplaceVariableNotAllowed);
         }
@@ -30,7 +30,7 @@ namespace WelreRio.SqlServer.SSIS
         /// <summary>
         /// The indexed overload is blocked too, so params[0] = x fails like params.x = x.
         /// </summary>
-        public override void SetPropertyValue(uint index, object value, bool throwOnError, int lineNumber, string path)
+        public override bool SetPropertyValue(uint index, object value, object thisValue, bool throwOnError)
         {
             throw new InvalidOperationException(Res.JavaScript.ReplaceVariableNotAllowed);
         }

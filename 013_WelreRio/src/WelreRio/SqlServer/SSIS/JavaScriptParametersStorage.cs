@@ -1,4 +1,3 @@
-using WelreRio.SqlServer.SSIS.JavaScriptTaskLib;
 using Jurassic;
 using Jurassic.Library;
 using Microsoft.SqlServer.Dts.Runtime;

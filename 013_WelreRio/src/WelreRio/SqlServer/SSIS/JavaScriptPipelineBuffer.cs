@@ -53,9 +53,6 @@ namespace WelreRio.SqlServer.SSIS
          _outputNames = outputNames;
          _outputIndexes = outputIndexes;
 
-         // Sets the non-public IsSort flag on the Jurassic base object through reflection so
-         // property order follows insertion order; no public setter reaches it from here.
-         GetType().BaseType.InvokeMember("IsSort", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.SetProperty, null, this, new object[] { false });
       }
 
       public bool IsErrorOutputNotAttached
@@ -423,7 +420,7 @@ namespace WelreRio.SqlServer.SSIS
             return TypeUtilities.WrapClrValues(Engine, _pipelineBuffer[columnIndex]);
          }
 
-         throw new JavaScriptException(Engine, ErrorType.Error, Res.JavaScriptComponent.BlobColumnOnlyColumnTypes);
+         throw new JavaScriptException(ErrorType.Error, Res.JavaScriptComponent.BlobColumnOnlyColumnTypes);
       }
 
       private void _SetBlobColumn(int columnIndex, object value)
@@ -458,10 +455,10 @@ namespace WelreRio.SqlServer.SSIS
                return;
             }
             else
-               throw new JavaScriptException(Engine, ErrorType.Error, Res.JavaScriptComponent.BlobColumnValueTypes);
+               throw new JavaScriptException(ErrorType.Error, Res.JavaScriptComponent.BlobColumnValueTypes);
          }
 
-         throw new JavaScriptException(Engine, ErrorType.Error, Res.JavaScriptComponent.BlobColumnOnlyColumnTypes);
+         throw new JavaScriptException(ErrorType.Error, Res.JavaScriptComponent.BlobColumnOnlyColumnTypes);
       }
 
       private void _ResetBlobData(int columnIndex)
@@ -475,7 +472,7 @@ namespace WelreRio.SqlServer.SSIS
             _pipelineBuffer.ResetBlobData(columnIndex);
          }
          else
-            throw new JavaScriptException(Engine, ErrorType.Error, Res.JavaScriptComponent.BlobColumnOnlyColumnTypes);
+            throw new JavaScriptException(ErrorType.Error, Res.JavaScriptComponent.BlobColumnOnlyColumnTypes);
       }
 
       /// <summary>
@@ -511,10 +508,10 @@ namespace WelreRio.SqlServer.SSIS
                return;
             }
             else
-               throw new JavaScriptException(Engine, ErrorType.Error, Res.JavaScriptComponent.BlobColumnValueTypes);
+               throw new JavaScriptException(ErrorType.Error, Res.JavaScriptComponent.BlobColumnValueTypes);
          }
 
-         throw new JavaScriptException(Engine, ErrorType.Error, Res.JavaScriptComponent.BlobColumnOnlyColumnTypes);
+         throw new JavaScriptException(ErrorType.Error, Res.JavaScriptComponent.BlobColumnOnlyColumnTypes);
       }
 
       /// <summary>
@@ -561,7 +558,7 @@ namespace WelreRio.SqlServer.SSIS
          if (exists)
          {
             if (index < 0 || index >= bufferLength)
-               throw new JavaScriptException(Engine, ErrorType.Error, string.Format(doesNotExistMsg, index));
+               throw new JavaScriptException(ErrorType.Error, string.Format(doesNotExistMsg, index));
          }
 
          return exists;
@@ -574,10 +571,10 @@ namespace WelreRio.SqlServer.SSIS
       {
          // throws error if not `String`
          if (!(nameOrIndex is string name))
-            throw new JavaScriptException(Engine, ErrorType.Error, onlySupportsMsg);
+            throw new JavaScriptException(ErrorType.Error, onlySupportsMsg);
 
          if (!bufferDict.ContainsKey(name))
-            throw new JavaScriptException(Engine, ErrorType.Error, string.Format(doesNotExistMsg, name));
+            throw new JavaScriptException(ErrorType.Error, string.Format(doesNotExistMsg, name));
 
          return name;
       }
@@ -585,13 +582,13 @@ namespace WelreRio.SqlServer.SSIS
       private void NotifyInputBufferRowRedirectionSupport()
       {
          if (_outputIndexes == null)
-            throw new JavaScriptException(Engine, ErrorType.Error, Res.JavaScriptComponent.OnlyInputBufferRowRedirection);
+            throw new JavaScriptException(ErrorType.Error, Res.JavaScriptComponent.OnlyInputBufferRowRedirection);
       }
 
       private void NotifyErrorOutputSupport()
       {
          if (_isErrorOutputNotAttached)
-            throw new JavaScriptException(Engine, ErrorType.Error, string.Format(Res.JavaScriptComponent.ErrorOutputNotAttached_1P, _name));
+            throw new JavaScriptException(ErrorType.Error, string.Format(Res.JavaScriptComponent.ErrorOutputNotAttached_1P, _name));
       }
    }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml;
 using System.Windows.Forms;
+using Jurassic;
 
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
@@ -721,7 +722,7 @@ namespace WelreRio.SqlServer.SSIS
 
     [System.Diagnostics.DebuggerTypeProxy(typeof(Jurassic.Library.ObjectInstanceDebugView))]
     [System.Diagnostics.DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
-    public class JavaScriptUIVariables : Jurassic.Library.ObjectInstance
+    public class JavaScriptUIVariables : WelreRio.Rest.JsMissingPropertyObject
     {
         readonly System.Collections.Generic.IDictionary<string, object> _values;
 

@@ -39,12 +39,12 @@ namespace WelreRio.SqlServer.SSIS
                     str = null;
                 else if (value is DateInstance)
                     str = ((DateInstance)value).ToUTCString();
-                else if (value is JsStream)
+                else if (value is WelreRio.Rest.JsStream)
                 { }
                 else if (value is StringInstance)
                 { }
                 else
-                    str = JSONObject.Stringify(engine, value, null, indent);
+                    str = JSONObject.Stringify(engine, value, null, indent) as string;
             }
 
             return str;
@@ -93,7 +93,7 @@ namespace WelreRio.SqlServer.SSIS
         /// <returns>Transformed or the specifid exception.</returns>
         public static JavaScriptException WrapException(ScriptEngine engine, Exception e)
         {
-            return new JavaScriptException(engine, Jurassic.Library.ErrorType.Error, e.Message, e);
+            return new JavaScriptException(Jurassic.Library.ErrorType.Error, e.Message, e);
         }
 
         /// <summary>
@@ -231,12 +231,11 @@ namespace WelreRio.SqlServer.SSIS
         /// <returns>Message string.</returns>
         public static string GetExceptionMessage(string context, Jurassic.JavaScriptException ex)
         {
-            // Produces a three-line message, plus a stack line when the thrown value is an Error
-            // object.
+            // Produces a three-line message, plus a stack line when the error names where it was
+            // thrown (Jurassic 3.2.9 keeps the thrown Error object private: its top frame is public).
             string message = $"Script: {context}\nLine number: {ex.LineNumber}\nMessage: {ex.Message}";
-            var errorInstance = ex.ErrorObject as Jurassic.Library.ErrorInstance;
-            if (errorInstance != null)
-                message += "\nStack: " + errorInstance.Stack;
+            if (ex.FunctionName != null || ex.SourcePath != null)
+                message += $"\nStack: at {ex.FunctionName} ({ex.SourcePath}:{ex.LineNumber})";
 
             return message;
         }

@@ -465,12 +465,12 @@ namespace WelreRio.SqlServer.SSIS
         /// <summary>
         /// Index access is rejected so scripts use only the named members.
         /// </summary>
-        public override object GetPropertyValue(uint index, int lineNumber, string path)
+        protected override object GetPropertyValue(uint index, object thisValue)
         {
             throw new InvalidOperationException(string.Format(Res.JavaScript.NotSupportedProperty_1P, index));
         }
 
-        public override void SetPropertyValue(uint index, object value, bool throwOnError, int lineNumber, string path)
+        public override bool SetPropertyValue(uint index, object value, object thisValue, bool throwOnError)
         {
             throw new InvalidOperationException(string.Format(Res.JavaScript.NotSupportedProperty_1P, index));
         }

@@ -11,7 +11,7 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     [System.Diagnostics.DebuggerTypeProxy(typeof(ObjectInstanceDebugView))]
     [System.Diagnostics.DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
-    public class JavaScriptVariables : ObjectInstance
+    public class JavaScriptVariables : WelreRio.Rest.JsMissingPropertyObject
     {
         VariableDispenser variableDispenser;
 
@@ -49,7 +49,7 @@ namespace WelreRio.SqlServer.SSIS
             JavaScriptVariable variable = GetVariable(variableName);
             // The base setter is called directly because this class's own override refuses every
             // assignment.
-            base.SetPropertyValue(key, variable, true, 0, null);
+            base.SetPropertyValue(key, variable, this, true);
 
             return variable;
         }
@@ -61,17 +61,17 @@ namespace WelreRio.SqlServer.SSIS
         /// <summary>
         /// Scripts cannot replace a variable wrapper or add properties.
         /// </summary>
-        public override void SetPropertyValue(object key, object value, bool throwOnError, int lineNumber, string path)
+        public override bool SetPropertyValue(object key, object value, object thisValue, bool throwOnError)
         {
             throw new InvalidOperationException(Res.JavaScript.ReplaceVariableNotAllowed);
         }
 
-        public override object GetPropertyValue(uint index, int lineNumber, string path)
+        protected override object GetPropertyValue(uint index, object thisValue)
         {
             throw new InvalidOperationException(Res.JavaScript.AccessingVariablesByIndexNotAllowed);
         }
 
-        public override void SetPropertyValue(uint index, object value, bool throwOnError, int lineNumber, string path)
+        public override bool SetPropertyValue(uint index, object value, object thisValue, bool throwOnError)
         {
             throw new InvalidOperationException(Res.JavaScript.AccessingVariablesByIndexNotAllowed);
         }

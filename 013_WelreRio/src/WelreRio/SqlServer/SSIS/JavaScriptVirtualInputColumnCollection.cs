@@ -11,7 +11,7 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     [System.Diagnostics.DebuggerTypeProxy(typeof(ObjectInstanceDebugView))]
     [System.Diagnostics.DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
-    public class JavaScriptVirtualInputColumnCollection:ObjectInstance
+    public class JavaScriptVirtualInputColumnCollection : WelreRio.Rest.JsMissingPropertyObject
     {
         IDTSVirtualInputColumnCollection100 virtualInputColumnCollection;
 
@@ -140,7 +140,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // Any lookup failure becomes a script error naming the requested key, and the
                 // original exception is not kept.
-                throw new JavaScriptException(Engine, Jurassic.Library.ErrorType.Error, string.Format(Res.JavaScriptCommon.ExceptionMissingInputColumn_1P, keyRaw));
+                throw new JavaScriptException(Jurassic.Library.ErrorType.Error, string.Format(Res.JavaScriptCommon.ExceptionMissingInputColumn_1P, keyRaw));
             }
         }
     }

@@ -529,7 +529,7 @@ namespace WelreRio.SqlServer.SSIS
 
         internal sealed class InputProcessor : BsonInputProcessor
         {
-            readonly BsonMapping mapping;
+            readonly BsonDocumentBuilder mapping;
             readonly List<WelreRio.MongoDb.DestinationColumnInfo> columnsInfo;
             readonly IFormatProvider cultureInfo;
             readonly bool rootlet;
@@ -543,7 +543,7 @@ namespace WelreRio.SqlServer.SSIS
                 : base(rootPath)
             {
                 this.columnsInfo = columnsInfo;
-                mapping = new BsonMapping(columnsInfo);
+                mapping = new BsonDocumentBuilder(columnsInfo);
                 this.cultureInfo = cultureInfo;
                 this.rootlet = rootlet;
                 this.attached = attached;

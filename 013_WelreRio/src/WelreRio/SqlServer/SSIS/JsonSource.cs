@@ -40,7 +40,7 @@ namespace WelreRio.SqlServer.SSIS
         private const int InitializationFailedCode = -1073741774;
 
         private readonly ComponentHelper m_helper;
-        private ComplexTypeColumnCollectionNameHelper m_jsonColumnCollectionNameHelper;
+        private ArrayOutputManager m_jsonColumnCollectionNameHelper;
         private   readonly JsonFileHelper    m_jsonFileHelper;
         private   CultureInfo                m_cultureInfo;
         protected string                     m_filePath = string.Empty;
@@ -50,7 +50,7 @@ namespace WelreRio.SqlServer.SSIS
         public JsonSource()
         {
             m_helper                       = new ComponentHelper(this);
-            m_jsonColumnCollectionNameHelper = new ComplexTypeColumnCollectionNameHelper(Consts.CompleteJsonObjectColumnName,
+            m_jsonColumnCollectionNameHelper = new ArrayOutputManager(Consts.CompleteJsonObjectColumnName,
                                                                                          Res.JsonSource.CompleteJsonObjectColumnName,
                                                                                          Consts.CompleteJsonObjectColumnName,
                                                                                          Res.JsonSource.CompleteJsonObjectColumnDescription,
@@ -924,6 +924,13 @@ namespace WelreRio.SqlServer.SSIS
             /// 65001 is the UTF-8 code page, the default encoding for files and variables.
             /// </summary>
             public const int JsonEncodingCodePage = 65001;   // UTF-8;
+
+            /// <summary>Names of the runtime connection: one file, or several files.</summary>
+            internal static class Connections
+            {
+                public const string FlatFileConnection = "FileConnection";
+                public const string MultiFileConnection = "MultiFileConnection";
+            }
         }
         // ReSharper restore InconsistentNaming
 

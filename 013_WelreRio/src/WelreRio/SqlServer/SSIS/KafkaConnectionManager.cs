@@ -6,7 +6,6 @@ namespace WelreRio.SqlServer.SSIS
 
   using Microsoft.SqlServer.Dts.Runtime;
 
-  using Res = Resources;
 
   /// <summary>
   /// Pipeline connection manager for a message-streaming broker; most settings live on one wrapped

@@ -3,7 +3,6 @@ namespace WelreRio.SqlServer.SSIS
   using System;
   using System.Collections;
 
-  using Res = Resources;
 
   /// <summary>
   /// Hashtable whose indexer throws a formatted "not found" exception for an absent key instead of

@@ -8,7 +8,6 @@ namespace WelreRio.SqlServer.SSIS
 
   using Microsoft.SqlServer.Dts.Runtime;
 
-  using Res = Resources;
 
   /// <summary>
   /// Pipeline connection manager for a directory server; settings pass through to one wrapped

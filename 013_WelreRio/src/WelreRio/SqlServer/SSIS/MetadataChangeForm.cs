@@ -9,6 +9,8 @@ using System.Windows.Forms;
 
 namespace WelreRio.SqlServer.SSIS
 {
+    using Res = global::Res.Dialogs;
+
     public class MetadataChangeForm : Form
     {
         private List<ColumnsContainerDifference> _differences;

@@ -21,7 +21,7 @@ using WelreRio.SqlServer.SSIS;
 namespace WelreRio.SqlServer.SSIS
 {
     [DtsPipelineComponent(
-         ComponentType = ComponentType.Destination,
+         ComponentType = ComponentType.DestinationAdapter,
          IconResource = "MongoDb.Destination.Icon.ico",
          LocalizationType = typeof(MongoDbDestination),
          UITypeName = "WelreRio.SqlServer.SSIS.MongoDbDestinationUI, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea")]
@@ -197,7 +197,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             var result = new OperationResult(); //error information
             try {
-                long deletedRecords = currentCollection.DeleteOne(Builders<BsonDocument>.Filter.Eq("_id", MongoDbHelper.GetObjectId(_document))).DeletedCount;
+                long deletedRecords = currentCollection.DeleteOne(Builders<BsonDocument>.Filter.Eq("_id", MongoCollectionHelper.GetObjectId(_document))).DeletedCount;
             }
             catch (Exception ex) {
                 result.RegisterException(ex);
@@ -216,7 +216,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             var result = new OperationResult(); //error information
             try {
-                var filter = Builders<BsonDocument>.Filter.Eq("_id", MongoDbHelper.GetObjectId(_document));
+                var filter = Builders<BsonDocument>.Filter.Eq("_id", MongoCollectionHelper.GetObjectId(_document));
                 var update = buildUpdate(_document, null, string.Empty);
                 var updateResult = this.currentCollection.UpdateOne(filter, update);
                 if (updateResult.IsModifiedCountAvailable) {
@@ -237,7 +237,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             var result = new OperationResult(); //error information
             try {
-                var filter = Builders<BsonDocument>.Filter.Eq("_id", MongoDbHelper.GetObjectId(_document));
+                var filter = Builders<BsonDocument>.Filter.Eq("_id", MongoCollectionHelper.GetObjectId(_document));
                 var replaceResult = this.currentCollection.ReplaceOne(filter, _document, new ReplaceOptions { IsUpsert = true });
                 if (replaceResult.IsModifiedCountAvailable) {
                     var modified = replaceResult.ModifiedCount;
@@ -796,7 +796,7 @@ namespace WelreRio.SqlServer.SSIS
             }
 
             var inputDefList = new List<InputDefinition>();
-            List<BsonAnalyzer> analyzers = null;
+            List<BsonDocumentNode> analyzers = null;
 
             var input = new InputDefinition() {
                 Name = Res.MongoDbDestination.InputName,
@@ -814,7 +814,7 @@ namespace WelreRio.SqlServer.SSIS
             else {
                 // The sample is the first SampleSize documents returned by an empty filter, so
                 // fields that appear only in later documents are not discovered.
-                analyzers = OpenGetCollectionAnalyzer(collection).ToEnumerable().Select(BsonAnalyzerUtils.AnalyzeDocument).ToList();
+                analyzers = OpenGetCollectionAnalyzer(collection).ToEnumerable().Select(BsonSchemaAnalyzer.AnalyzeDocument).ToList();
 
                 // At least one row is needed for this purpose
                 if (analyzers.Count == 0)
@@ -850,7 +850,7 @@ namespace WelreRio.SqlServer.SSIS
          * Creates the list of columns used as input metadata: the complete JSON document column
          * and the leaf columns deduced from the analyzers
          */
-        private static List<RefreshColumn> buildMongoSchemaFromAnalyzers(List<BsonAnalyzer> analyzers)
+        private static List<RefreshColumn> buildMongoSchemaFromAnalyzers(List<BsonDocumentNode> analyzers)
         {
 
             // "$JSON" always comes first; mapping it replaces the per-column document building.
@@ -860,7 +860,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
             };
             /*Get metadata for all variable within the current root document*/
-            var rootMetadata = BsonAnalyzerUtils.DeduceColumnsMetadata(analyzers, 250);
+            var rootMetadata = BsonSchemaAnalyzer.DeduceColumnsMetadata(analyzers, 250);
 
             result.AddRange(rootMetadata);
             return result;
@@ -876,16 +876,16 @@ namespace WelreRio.SqlServer.SSIS
 		 * basePath: this is being incremented in every iteration, in order to send complete paths for the arrays.. its inital value is sent as empty and is equal to propertyName variables in a single iteration
 		 */
 
-        private static void BuildMongoInputMetadataFromAnalyzersRecursively(List<BsonAnalyzer> analyzers, List<InputDefinition> inputList, string basePath)
+        private static void BuildMongoInputMetadataFromAnalyzersRecursively(List<BsonDocumentNode> analyzers, List<InputDefinition> inputList, string basePath)
         {
             var analyzerChildrenPath = analyzers.SelectMany(k => k.ChildComplexObjectArraysPaths).Distinct().ToArray();
             /* Get Metadata for each Array that is in the current path*/
             if (analyzerChildrenPath.Length == 0) {
                 return;
             }
-            var analyzerGroupOfRepresentativesMap = BsonAnalyzerUtils.GroupArrayRepresentatives(analyzerChildrenPath, analyzers); //Groups the nested complex objects, returns each as a single object
+            var analyzerGroupOfRepresentativesMap = BsonSchemaAnalyzer.GroupArrayRepresentatives(analyzerChildrenPath, analyzers); //Groups the nested complex objects, returns each as a single object
             foreach (var path in analyzerChildrenPath) {
-                List<BsonAnalyzer> analyzersChildrenToDeduceMetadata = analyzerGroupOfRepresentativesMap[path];
+                List<BsonDocumentNode> analyzersChildrenToDeduceMetadata = analyzerGroupOfRepresentativesMap[path];
                 List<RefreshColumn>
                     columns = buildMongoSchemaFromAnalyzers(analyzersChildrenToDeduceMetadata); //get the leaf columns from each child
                 // Paths accumulate with a trailing separator, e.g. "orders" then "items" gives
@@ -902,7 +902,7 @@ namespace WelreRio.SqlServer.SSIS
         /* Opens a cursor over the sampled documents of the collection */
         private IAsyncCursor<BsonDocument> OpenGetCollectionAnalyzer(string collection) {
             var collectionObj = database.GetCollection<BsonDocument>(collection);
-            MongoDbHelper.VerifyCollectionMetadataIsAvailable(collectionObj);
+            MongoCollectionHelper.VerifyCollectionMetadataIsAvailable(collectionObj);
 
             var builderEmptyFilter = collectionObj.Find(new BsonDocument()).Limit(GetSampleSize());
             return builderEmptyFilter.ToCursor();
@@ -1167,7 +1167,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         internal sealed class Worker : BsonInputProcessor
         {
-            private readonly BsonDocumentTemplate documentTemplate;
+            private readonly BsonDocumentBuilder documentTemplate;
             private readonly List<WelreRio.MongoDb.DestinationColumnInfo> columns;
             private readonly bool keepNulls;
             private readonly DateTimeKind dateTimeKind;
@@ -1190,7 +1190,7 @@ namespace WelreRio.SqlServer.SSIS
                     jsonColumnIndex = jsonColumn.BufferColumnIndex;
                     return;
                 }
-                documentTemplate = new BsonDocumentTemplate(columns);
+                documentTemplate = new BsonDocumentBuilder(columns);
             }
 
             protected override BsonDocument CreateBsonDocumentFromBuffer(PipelineBuffer buffer)

@@ -28,7 +28,7 @@ namespace WelreRio.SqlServer.SSIS
 		: PipelineComponentEx, ITableNamesProvider
 	{
 		private readonly ComponentHelper componentHelper;
-		private readonly cq arrayOutputsHelper;
+		private readonly ArrayOutputManager arrayOutputsHelper;
 		private WelreRio.MongoDb.IConnection connection;
 		private IMongoDatabase mongoDb;
 		private List<string> collections;
@@ -41,7 +41,7 @@ namespace WelreRio.SqlServer.SSIS
 		public MongoDbSource()
 		{
 			componentHelper = new ComponentHelper(this);
-			arrayOutputsHelper = new cq(af.S.A.bme(-516220282), af.S.A.bme(-516191508), af.S.A.bme(-516251645), Res.MongoDbSource.CompleteJsonDocColumnDescription, af.S.A.bme(-516224666), af.S.A.bme(-516271857), 250);
+			arrayOutputsHelper = new ArrayOutputManager(af.S.A.bme(-516220282), af.S.A.bme(-516191508), af.S.A.bme(-516251645), Res.MongoDbSource.CompleteJsonDocColumnDescription, af.S.A.bme(-516224666), af.S.A.bme(-516271857), 250);
 		}
 
 		public override  void Initialize()
@@ -604,7 +604,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (rawOutputsDocs.Count == 0)
 				throw new PipelineComponentHResultException(String.Format(af.S.A.bme(-516271700), collectionName), -1071628250);
 
-			var outputDocsProperties = rawOutputsDocs.Select(az.AnalyzeDocument).ToList();
+			var outputDocsProperties = rawOutputsDocs.Select(BsonSchemaAnalyzer.AnalyzeDocument).ToList();
 
 			var deducedExternalColumns = arrayOutputsHelper.DeduceExternalColumns(outputDocsProperties);
 			newOutputColumns[Output.Name] = deducedExternalColumns;
@@ -630,7 +630,7 @@ namespace WelreRio.SqlServer.SSIS
 		private List<BsonDocument> GetDataForSample(string collectionName)
 		{
 			var collection = mongoDb.GetCollection<BsonDocument>(collectionName);
-			au.VerifyCollectionMetadataIsAvailable(collection);
+			MongoCollectionHelper.VerifyCollectionMetadataIsAvailable(collection);
 			var outputDocs = GetData(collectionName, Filter, PipelineJson, null, SampleSize);
 			var result = outputDocs.ToList();
 			// When a filter matches fewer documents than the sample size, unfiltered documents top

@@ -454,10 +454,10 @@ namespace WelreRio.SqlServer.SSIS
 
         #region Properties
         [Browsable(false)]
-        public static string ComponentDescription { get { return WelreRio.SqlServer.SSIS.Res.NavDestination.Description; } }
+        public static string ComponentDescription { get { return global::Res.NavDestination.Description; } }
 
         [Browsable(false)]
-        public static string ComponentDisplayName { get { return WelreRio.SqlServer.SSIS.Res.NavDestination.DisplayName; } }
+        public static string ComponentDisplayName { get { return global::Res.NavDestination.DisplayName; } }
 
         internal string Page
         {

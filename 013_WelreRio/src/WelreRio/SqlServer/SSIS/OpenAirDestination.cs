@@ -24,7 +24,7 @@ namespace WelreRio.SqlServer.SSIS
 	/// An SSIS Destination component that can write data to an OpenAir database.
 	/// </summary>
 	[ComVisible(false)]
-	[DtsPipelineComponent(ComponentType = ComponentType.Destination
+	[DtsPipelineComponent(ComponentType = ComponentType.DestinationAdapter
 		, IconResource = "NetSuite.OpenAirDestination.Icon.ico"
 		, LocalizationType = typeof(OpenAirDestination))]
 	[SpecialColumn("Id", true)]

@@ -17,7 +17,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // Reversing the path makes the first path segment the top of the stack, so nodes
                 // are nested from the root downward.
-                root.AddChild(new Stack<string>(p.Path.Items.Reverse()), p);
+                root.AddChild(new Stack<string>(Enumerable.Reverse(p.Path.Items)), p);
             }
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Runtime.InteropServices;
+using Jurassic;
 using Jurassic.Library;
 using System.Threading;
 
@@ -20,8 +21,6 @@ namespace WelreRio.SqlServer.SSIS
         private static AssemblyBuilder asmBuilder;
         private static ModuleBuilder modBuilder;
         private static Dictionary<string, FunctionInstance> pInvokeCache = new Dictionary<string, FunctionInstance>();
-        private static Type scriptFunctionTypeType;
-        private static ConstructorInfo scriptFunctionRealConstructor;
 
         /// <summary>
         /// Runs once per AppDomain; the dynamic assembly and module created here hold every
@@ -36,25 +35,6 @@ namespace WelreRio.SqlServer.SSIS
 
             modBuilder = asmBuilder.DefineDynamicModule("WelreRio.SqlServer.SSIS.Jurassic.PInvoke",
                 "WelreRio.SqlServer.SSIS.Jurassic.PInvoke.dll", true);
-
-            // HACK: All these additional CLR classes are due to the constructor being inaccessible.
-            // If the constructor was public, if would be the one line:
-            //      new ScriptFunctionClr.ScriptFunction(this.InstancePrototype, method, false) as FunctionInstance;
-
-            string jurassicAssemblyName = typeof(ScriptEngine).Assembly.FullName;
-            // The engine's wrapper-building and function types are not public, so they are looked
-            // up by name in the engine's own assembly; a null here means the type name no longer
-            // matches that assembly.
-            scriptFunctionTypeType = Type.GetType("Jurassic.ScriptFunctionTypeBuilder, " + jurassicAssemblyName);
-
-            Type scriptFunctionTypeClr = Type.GetType("Jurassic.Library.ScriptFunctionClr, " + jurassicAssemblyName);
-            Type objectInstanceType = Type.GetType("Jurassic.Library.ObjectInstance, " + jurassicAssemblyName);
-
-            // Non-public instance constructor taking the prototype and the built method wrapper;
-            // the parameter types must match exactly or this stays null and every later wrapper
-            // call fails.
-            scriptFunctionRealConstructor = scriptFunctionTypeClr.GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null,
-                new Type[] { typeof(ObjectInstance), objectInstanceType }, null);
         }
 
         public PInvokeFactory()
@@ -121,12 +101,15 @@ namespace WelreRio.SqlServer.SSIS
             methodBuilder.SetImplementationFlags(methodBuilder.GetMethodImplementationFlags() | MethodImplAttributes.PreserveSig);
 
             var methodInfo = typeBuilder.CreateType().GetMethod(name);
-            // Wraps the native method in the engine's internal type so the constructor below can
-            // accept it.
-            var methodReal = Activator.CreateInstance(scriptFunctionTypeType, new object[] { methodInfo });
+            // Script arguments are converted to the declared parameter types, the result back to a script value.
+            return new ClrStubFunction(scriptEngine.Function.InstancePrototype, name, parameterTypes.Length, (engine, thisObject, args) =>
+                TypeUtilities.WrapClrValues(engine, methodInfo.Invoke(null, parameterTypes.Select((t, i) => ConvertArgument(i < args.Length ? args[i] : null, t)).ToArray())));
+        }
 
-            // The equivalent of:  return new ScriptFunction(this.InstancePrototype, scriptFunction)
-            return scriptFunctionRealConstructor.Invoke(new object[] { ((FunctionInstance)scriptEngine.Function).InstancePrototype, methodReal }) as FunctionInstance;
+        private static object ConvertArgument(object value, Type type)
+        {
+            value = TypeUtilities.UnwrapClrValues(value);
+            return value is IConvertible && typeof(IConvertible).IsAssignableFrom(type) ? Convert.ChangeType(value, type) : value;
         }
     }
 

@@ -68,11 +68,11 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			get
 			{
-				return (string)enumerator.GetProperty(WelreRio.SqlServer.SSIS.Res.ForEachLocals.Directory);
+				return (string)enumerator.GetProperty(global::Res.ForEachLocals.Directory);
 			}
 			set
 			{
-				enumerator.SetProperty(WelreRio.SqlServer.SSIS.Res.ForEachLocals.Directory, value);
+				enumerator.SetProperty(global::Res.ForEachLocals.Directory, value);
 			}
 		}
 
@@ -80,11 +80,11 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			get
 			{
-				return (string)enumerator.GetProperty(WelreRio.SqlServer.SSIS.Res.ForEachLocals.FileSpec);
+				return (string)enumerator.GetProperty(global::Res.ForEachLocals.FileSpec);
 			}
 			set
 			{
-				enumerator.SetProperty(WelreRio.SqlServer.SSIS.Res.ForEachLocals.FileSpec, value);
+				enumerator.SetProperty(global::Res.ForEachLocals.FileSpec, value);
 			}
 		}
 

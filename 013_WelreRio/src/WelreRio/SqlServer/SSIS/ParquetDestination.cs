@@ -13,7 +13,7 @@ using System.Xml.Serialization;
 using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
-using WelreRio.SqlServer.SSIS.Res;
+using Res;
 
 namespace WelreRio.SqlServer.SSIS
 {
@@ -362,10 +362,10 @@ namespace WelreRio.SqlServer.SSIS
             if (string.IsNullOrWhiteSpace(Schema))
             {
                 IDTSVirtualInput100 virtInput = ComponentMetaData.InputCollection.GetObjectByID(inputID).GetVirtualInput();
-                List<BaseFileHelper.SchemaNode> schemaNodes = new List<BaseFileHelper.SchemaNode>();
+                List<SchemaNode> schemaNodes = new List<SchemaNode>();
                 foreach (IDTSVirtualInputColumn100 vcol in virtInput.VirtualInputColumnCollection)
                 {
-                    var schemaNode = new BaseFileHelper.SchemaNode();
+                    var schemaNode = new SchemaNode();
                     schemaNode.name = vcol.Name;
                     schemaNode.type = vcol.DataType.ToString();
                     schemaNode.length = vcol.Length;
@@ -699,7 +699,7 @@ namespace WelreRio.SqlServer.SSIS
         /// The direct buffer writer is used only when the main input is the only attached input;
         /// otherwise the row-based path is used.
         /// </summary>
-        protected override bool _TryInitializeDirectBufferWriter(List<BaseFileHelper.SchemaNode> schemaNodes)
+        protected override bool _TryInitializeDirectBufferWriter(List<SchemaNode> schemaNodes)
         {
             if (!_CanUseDirectBufferWriter())
                 return false;

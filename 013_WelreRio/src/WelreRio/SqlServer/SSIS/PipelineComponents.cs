@@ -15,8 +15,6 @@ using Microsoft.SqlServer.Dts.Pipeline.Localization;
 using System.Data.SqlClient;
 using System.Data.Odbc;
 using Jurassic;
-using Microsoft.SqlServer.Dts.Design;
-using Res=WelreRio.SqlServer.SSIS.Res;
 namespace WelreRio.SqlServer.SSIS
 {
 	/// <summary>
@@ -24,7 +22,7 @@ namespace WelreRio.SqlServer.SSIS
 	/// </summary>
 	[DebuggerTypeProxy(typeof(ObjectInstanceDebugView))]
 	[DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
-	public class JavaScriptInputColumnCollection:ObjectInstance {
+	public class JavaScriptInputColumnCollection : WelreRio.Rest.JsMissingPropertyObject {
 
 		/// <summary>
 		/// Object.
@@ -249,7 +247,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             catch (Exception)
             {
-                throw new JavaScriptException(this.Engine, ErrorType.Error, string.Format(Res.JavaScriptCommon.ExceptionMissingInputColumn_1P, keyRaw));
+                throw new JavaScriptException(ErrorType.Error, string.Format(Res.JavaScriptCommon.ExceptionMissingInputColumn_1P, keyRaw));
             }
         }
 	}
@@ -710,7 +708,7 @@ namespace WelreRio.SqlServer.SSIS
 	/// </summary>
 	[DebuggerTypeProxy(typeof(ObjectInstanceDebugView))]
 	[DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
-	public class JavaScriptOutputBuffers: ObjectInstance {
+	public class JavaScriptOutputBuffers : WelreRio.Rest.JsMissingPropertyObject {
 		/// <summary>
 		/// Arrays and the name map are supplied by the caller and are not copied.
 		/// </summary>
@@ -727,13 +725,8 @@ namespace WelreRio.SqlServer.SSIS
             this.async = asyncOutputBufferList;
             this.outputsByName = outputsByName;
 
-            // Functions and properties are populated before enumeration is switched off, so the
-            // named members below still exist but are not listed when a script enumerates the
-            // object.
+            // Functions and properties are populated so the named members below exist.
             this.PopulateFunctions();
-			
-			// Indexing by name is not allowed to enumeration. Bypass his for property.
-			this.GetType().BaseType.InvokeMember("IsEnumerable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.SetProperty, null, this, new object[] {false});
 		}
 
 		#region Properties
@@ -778,7 +771,7 @@ namespace WelreRio.SqlServer.SSIS
             string key = JavaScriptUtils.ConvertConcatenatedString(keyRaw) as string;
             if (key == null)
             {
-                throw new JavaScriptException(this.Engine, ErrorType.Error, Res.JavaScriptCommon.AccessingOutputBuffersByNameOnly);
+                throw new JavaScriptException(ErrorType.Error, Res.JavaScriptCommon.AccessingOutputBuffersByNameOnly);
             }
 
             JavaScriptPipelineBuffer result;
@@ -786,7 +779,7 @@ namespace WelreRio.SqlServer.SSIS
             // a script error naming the key rather than returning undefined.
             if (!outputsByName.TryGetValue(key, out result))
             {
-                throw new JavaScriptException(this.Engine, ErrorType.Error, string.Format(Res.JavaScriptCommon.MissingOutputBuffer_1P, key));
+                throw new JavaScriptException(ErrorType.Error, string.Format(Res.JavaScriptCommon.MissingOutputBuffer_1P, key));
             }
 
             return result;
@@ -797,7 +790,7 @@ namespace WelreRio.SqlServer.SSIS
 	/// </summary>
 	[DebuggerTypeProxy(typeof(ObjectInstanceDebugView))]
 	[DebuggerDisplay("{DebuggerDisplayValue,nq}", Type = "{DebuggerDisplayType,nq}")]
-	public class JavaScriptOutputCollection: ObjectInstance {
+	public class JavaScriptOutputCollection : WelreRio.Rest.JsMissingPropertyObject {
 
 		/// <summary>
 		/// Object.
@@ -990,7 +983,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             catch(Exception)
             {
-                throw new JavaScriptException(this.Engine, ErrorType.Error, string.Format(Res.JavaScriptCommon.ExceptionMissingOutput_1P, keyRaw));
+                throw new JavaScriptException(ErrorType.Error, string.Format(Res.JavaScriptCommon.ExceptionMissingOutput_1P, keyRaw));
             }
         }
 		#endregion

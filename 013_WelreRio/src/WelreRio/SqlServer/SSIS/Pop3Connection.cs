@@ -1,4 +1,4 @@
-using Ciloci.Flee;
+using Flee.PublicTypes;
 using Microsoft.SqlServer.Dts.Runtime;
 using Rebex;
 using Rebex.Mail;

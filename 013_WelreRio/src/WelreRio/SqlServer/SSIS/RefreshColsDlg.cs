@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 namespace WelreRio.SqlServer.SSIS
 {
+    using Res = global::Res.Dialogs;
+
     internal sealed partial class RefreshColsDlg : Form
     {
         public RefreshColsDlg()

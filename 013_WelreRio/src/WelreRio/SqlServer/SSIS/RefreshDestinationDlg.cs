@@ -8,6 +8,8 @@ using View = System.Windows.Forms.View;
 
 namespace WelreRio.SqlServer.SSIS
 {
+    using Res = global::Res.Dialogs;
+
     internal sealed partial class RefreshDestinationDlg : Form
     {
         private InputMappings activeMappings;

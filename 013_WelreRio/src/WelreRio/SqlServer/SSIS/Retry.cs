@@ -23,7 +23,7 @@ namespace WelreRio.SqlServer.SSIS
         public static T Do<T>(Func<T> action, TimeSpan retryInterval, int maxAttemptCount, string errorRegex)
         {
             if (maxAttemptCount <= 0)
-                throw new ArgumentException(S.A.Msg(-516278281), S.A.Msg(-516278388));
+                throw new ArgumentException(af.S.A.bme(-516278281), af.S.A.bme(-516278388));
 
             for (int attempted = 0; attempted < maxAttemptCount; attempted++)
             {
@@ -48,7 +48,7 @@ namespace WelreRio.SqlServer.SSIS
             }
 
             // Reached only if the loop exits without returning or throwing.
-            throw new Exception(S.A.Msg(-516278343));
+            throw new Exception(af.S.A.bme(-516278343));
         }
     }
 }

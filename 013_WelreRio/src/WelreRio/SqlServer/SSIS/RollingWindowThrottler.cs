@@ -30,7 +30,7 @@ namespace WelreRio.SqlServer.SSIS
         public RollingWindowThrottler(int occurrences, TimeSpan timeUnit)
         {
             if (occurrences <= 0)
-                throw new ArgumentOutOfRangeException(S.A.Msg(-516282273), S.A.Msg(-516282296));
+                throw new ArgumentOutOfRangeException(af.S.A.bme(-516282273), af.S.A.bme(-516282296));
 
             this.occurrences = occurrences;
             // Stored as ticks so expiries compare directly with DateTime.UtcNow.Ticks.
@@ -76,7 +76,7 @@ namespace WelreRio.SqlServer.SSIS
         public bool ShouldThrottle(int tokens, out long waitTimeMillis)
         {
             if (tokens <= 0)
-                throw new ArgumentOutOfRangeException(S.A.Msg(-516282351), S.A.Msg(-516282358));
+                throw new ArgumentOutOfRangeException(af.S.A.bme(-516282351), af.S.A.bme(-516282358));
 
             long utcNow = DateTime.UtcNow.Ticks;
 

@@ -28,28 +28,28 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Rejects any element whose name is not the expected root, so foreign data is not read
             // as settings.
-            if (rootElement.Name != S.A.Msg(-516198587))
+            if (rootElement.Name != af.S.A.bme(-516198587))
                 throw new Exception(Res.Connections.SageInvalidDataNode);
 
             // A missing attribute yields an empty connection string instead of null.
-            ConnectionString = rootElement.GetAttribute(S.A.Msg(-516198547), string.Empty);
+            ConnectionString = rootElement.GetAttribute(af.S.A.bme(-516198547), string.Empty);
             // Passwords are kept apart from the connection string and restored after it is set.
-            connection.ServerPassword = Utils.LoadPassword(rootElement, S.A.Msg(-516177631));
-            connection.ProxyPassword = Utils.LoadPassword(rootElement, S.A.Msg(-516174607));
+            connection.ServerPassword = Utils.LoadPassword(rootElement, af.S.A.bme(-516177631));
+            connection.ProxyPassword = Utils.LoadPassword(rootElement, af.S.A.bme(-516174607));
         }
 
         public void SaveToXML(XmlDocument doc, IDTSInfoEvents events)
         {
-            XmlElement rootElement = doc.CreateElement(string.Empty, S.A.Msg(-516198587), string.Empty);
+            XmlElement rootElement = doc.CreateElement(string.Empty, af.S.A.bme(-516198587), string.Empty);
             // The root element is appended directly to the document, so doc is expected to have no
             // root yet.
             doc.AppendChild(rootElement);
-            var attr = doc.CreateAttribute(S.A.Msg(-516198547));
+            var attr = doc.CreateAttribute(af.S.A.bme(-516198547));
             attr.Value = ConnectionString;
             rootElement.Attributes.Append(attr);
 
-            Utils.SavePassword(rootElement, S.A.Msg(-516177631), connection.ServerPassword);
-            Utils.SavePassword(rootElement, S.A.Msg(-516174607), connection.ProxyPassword);
+            Utils.SavePassword(rootElement, af.S.A.bme(-516177631), connection.ServerPassword);
+            Utils.SavePassword(rootElement, af.S.A.bme(-516174607), connection.ProxyPassword);
         }
 
         #endregion

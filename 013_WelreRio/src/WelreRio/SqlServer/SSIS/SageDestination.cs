@@ -21,7 +21,7 @@ using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
 namespace WelreRio.SqlServer.SSIS
 {
     [DtsPipelineComponent(
-        ComponentType = ComponentType.Destination,
+        ComponentType = ComponentType.DestinationAdapter,
         LocalizationType = typeof(WelreRio.SqlServer.SSIS.SageDestination),
         IconResource = "Sage.Destination.Icon.ico",
         UITypeName = "WelreRio.SqlServer.SSIS.SageDestinationUI, " +

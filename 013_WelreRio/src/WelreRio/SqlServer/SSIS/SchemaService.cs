@@ -88,9 +88,9 @@ namespace WelreRio.SqlServer.SSIS {
 
 				if (mFields != null)
 				{
-					foreach (var field in mFields)
+					foreach (var @field in mFields)
 					{
-						field.Parent = this;
+						@field.Parent = this;
 					}
 				}
 

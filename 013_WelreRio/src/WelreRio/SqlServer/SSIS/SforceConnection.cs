@@ -6,7 +6,6 @@ using System.Web.Services.Protocols;
 using WelreRio.Rest;
 using WelreRio.Sforce.Service;
 using WelreRio.Sforce.ToolingService;
-using WelreRio.SqlServer.SSIS.Properties;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
 namespace WelreRio.SqlServer.SSIS

@@ -122,7 +122,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             if (!IsConnected())
             {
-                throw new Exception(WelreRio.SqlServer.SSIS.Res.Connections.ErrNotConnected);
+                throw new Exception(global::Res.Connections.ErrNotConnected);
             }
 
             RenewAccessTokenIfRequired();
@@ -138,7 +138,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             if (!IsConnected())
             {
-                throw new Exception(WelreRio.SqlServer.SSIS.Res.Connections.ErrNotConnected);
+                throw new Exception(global::Res.Connections.ErrNotConnected);
             }
 
             RenewAccessTokenIfRequired();

@@ -6,7 +6,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 
-using WelreRio.SqlServer.SSIS.Res;
+using Res;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -9,7 +9,6 @@ using Microsoft.SqlServer.Dts.Pipeline.Design;
 
 namespace WelreRio.SqlServer.SSIS
 {
-    using WelreRio.SqlServer.SSIS.Properties;
     using WelreRio.SortPlus;
     using Microsoft.SqlServer.Dts.Runtime;
     using System.Globalization;

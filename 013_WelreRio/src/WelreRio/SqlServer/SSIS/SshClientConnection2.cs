@@ -6,7 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 
-using Ciloci.Flee;
+using Flee.PublicTypes;
 
 using Rebex;
 using Rebex.IO;
@@ -1088,7 +1088,7 @@ namespace WelreRio.SqlServer.SSIS
                         fileEx = "*";
                     }
 
-                    Ciloci.Flee.IGenericExpression<bool> condEx = null;
+                    Flee.PublicTypes.IGenericExpression<bool> condEx = null;
                     if (!string.IsNullOrEmpty(condition))
                     {
                         condEx = Utils.GetFLEEContext(new FileInfo()).CompileGeneric<bool>(condition);
@@ -1149,7 +1149,7 @@ namespace WelreRio.SqlServer.SSIS
                 string fileEx,
                 bool includeDirs,
                 bool recurseSubdirs,
-                Ciloci.Flee.IGenericExpression<bool> condExp)
+                Flee.PublicTypes.IGenericExpression<bool> condExp)
             {
                 SftpItemCollection all = string.IsNullOrEmpty(path)
                     ? GetList()

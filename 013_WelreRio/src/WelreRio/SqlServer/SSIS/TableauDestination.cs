@@ -13,7 +13,6 @@ using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using Microsoft.SqlServer.Dts.Pipeline.Design;
 using System.ComponentModel;
 
-using Res = WelreRio.SqlServer.SSIS.Properties.Resources;
 
 #endregion
 
@@ -858,7 +857,7 @@ namespace WelreRio.SqlServer.SSIS
                 default:
                     // Types that are not listed, such as byte arrays and timestamps with offset,
                     // fail here at run time even though MapType gives them a string column.
-                    throw new Exception(string.Format(WelreRio.SqlServer.SSIS.Properties.Resources.Common.UnhandledType_1P, inputColumnType[colIndex]));
+                    throw new Exception(string.Format(Res.Common.UnhandledType_1P, inputColumnType[colIndex]));
             }
 
             return val;

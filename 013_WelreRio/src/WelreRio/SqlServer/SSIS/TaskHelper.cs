@@ -161,7 +161,7 @@ namespace WelreRio.SqlServer.SSIS
 				errorSupport.FireError ( ErrorMessage, out cancel );
 		}
 
-		public void FireErrorWithArgs ( int ErrorMessage, object [] args )
+		public void FireErrorWithArgs ( int ErrorMessage, params object [] args )
 		{
 			if ( events == null ) return;
 				bool cancel;
@@ -256,7 +256,7 @@ namespace WelreRio.SqlServer.SSIS
 			return ValidateConnection(connectionName, new[] { connectionType }); 
 		}
 
-		public bool ValidateConnection ( string connectionName, string[] connectionTypes )
+		public bool ValidateConnection ( string connectionName, params string[] connectionTypes )
 		{
 			bool isValid = false;
 
@@ -288,7 +288,7 @@ namespace WelreRio.SqlServer.SSIS
 			return ValidateFileUsageType(connectionName, new [] { usageType });
 		}
 
-		public bool ValidateFileUsageType(string connectionName, DTSFileConnectionUsageType[] usageTypes)
+		public bool ValidateFileUsageType(string connectionName, params DTSFileConnectionUsageType[] usageTypes)
 		{
 			bool isValid = false;
 			if (ValidateConnection(connectionName, "FILE"))
@@ -351,7 +351,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// <param name="types">The types.</param>
 		/// <returns></returns>
 		[SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "1")]
-		public object GetVariable(string varPath, TypeCode[] types)
+		public object GetVariable(string varPath, params TypeCode[] types)
 		{
 			// Returns an empty string, not null, when the variable cannot be locked or has a
 			// disallowed type, so callers such as GetVariable(string) can call ToString safely.

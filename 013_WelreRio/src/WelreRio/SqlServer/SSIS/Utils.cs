@@ -36,7 +36,8 @@ using System.Data.Common;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Globalization;
-using Ciloci.Flee;
+using Flee.PublicTypes;
+using ExpressionContext = Flee.PublicTypes.ExpressionContext;
 using System.ComponentModel.Design.Serialization;
 using System.CodeDom;
 using System.Net.Security;
@@ -50,6 +51,19 @@ namespace WelreRio.SqlServer.SSIS
 {
     public static class Utils
     {
+        /// <summary>HRESULTs the custom components fire and throw for their own failures.</summary>
+        internal static class HresultCustomComponent
+        {
+            public const int AddAtThisLocationNotSupported = unchecked((int)0xC0F20001);
+            public const int DeleteAtThisLocationNotSupported = unchecked((int)0xC0F20002);
+            public const int ConnectionNotReleased = unchecked((int)0xC0F20003);
+            public const int ConnectionNotFoundByName = unchecked((int)0xC0F20004);
+            public const int ConnectionCannotBeConverted = unchecked((int)0xC0F20005);
+            public const int GetComponentMetadataFailed = unchecked((int)0xC0F20006);
+            public const int NumberOfOutputsIsNot = unchecked((int)0xC0F20007);
+            public const int PipelineComponentValidateFailed = unchecked((int)0xC0F20008);
+        }
+
         private static string registryBasePath;
         private static Hashtable mediaTypes = null;
         private static Regex nonSpacingMarks = new Regex(@"\p{Mn}", RegexOptions.Compiled);

@@ -10,7 +10,7 @@ using Microsoft.SqlServer.Dts.Runtime;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using af.S;
-using WelreRio.SqlServer.SSIS.Res;
+using Res;
 
 
 namespace WelreRio.SqlServer.SSIS

@@ -120,7 +120,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			Jurassic.Library.ArrayBufferInstance abi;
 			if ((abi = varBody as ArrayBufferInstance) != null)
-				body = abi.Buffer;
+				body = abi.ToArray();
 			
 			xmlHttp.send(body);
 		}

@@ -76,7 +76,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			this.componentHelper = new ComponentHelper(this);
 			this.DataFileHelper = new XmlFileHelper(this.componentHelper);
-			this.pathManager = new PathManager(A.bme(-516220282), A.bme(-516191508), string.Empty, string.Empty, A.bme(-516224666), A.bme(-516224746), 250);
+			this.pathManager = new ArrayOutputManager(A.bme(-516220282), A.bme(-516191508), string.Empty, string.Empty, A.bme(-516224666), A.bme(-516224746), 250);
 		}
 
 		/// <summary>
@@ -193,8 +193,8 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		public override void ReinitializeMetaData()
 		{
-			List<XmlSource.XmlInputOutput> outputs = this.ParseModel().Outputs;
-			foreach (XmlSource.XmlInputOutput current in outputs)
+			List<XmlInputOutput> outputs = this.ParseModel().Outputs;
+			foreach (XmlInputOutput current in outputs)
 			{
 				foreach (RefreshColumn current2 in current.Columns)
 				{
@@ -211,7 +211,7 @@ namespace WelreRio.SqlServer.SSIS
 			// receive columns already appended to a later one.
 			for (int i = outputs.Count - 1; i >= 0; i--)
 			{
-				XmlSource.XmlInputOutput currentOutput = outputs[i];
+				XmlInputOutput currentOutput = outputs[i];
 				IEnumerable<RefreshColumn> ienumerable = from a in outputs
 					where outputs.IndexOf(a) != i && (this.GetKeyProperty(a.Properties).Value.ToString() == string.Empty || this.GetPathPrefix(currentOutput.Properties).Contains(this.GetPathPrefix(a.Properties)))
 					select a.Columns into a
@@ -366,7 +366,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// <summary>
 		/// Path manager
 		/// </summary>
-		private PathManager pathManager;
+		private ArrayOutputManager pathManager;
 
 		#endregion Fields + Properties
 

@@ -12,7 +12,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		/// <param name="xpath">The string to check.</param>
 		/// <returns>true if is attribute; otherwise, false.</returns>
-		public static bool IsAttribute(string xpath)
+		public static bool IsAttribute(this string xpath)
 		{
 			if (string.IsNullOrWhiteSpace(xpath))
 				return false;
@@ -27,7 +27,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		/// <param name="xpath">The xpath string.</param>
 		/// <returns>The attribute name.</returns>
-		public static string GetAttributeName(string xpath)
+		public static string GetAttributeName(this string xpath)
 		{
 			if (string.IsNullOrWhiteSpace(xpath))
 			{
@@ -42,7 +42,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		/// <param name="xpath">The xpath string.</param>
 		/// <returns>The path to element.</returns>
-		public static string GetElementXpath(string xpath)
+		public static string GetElementXpath(this string xpath)
 		{
 			if (string.IsNullOrWhiteSpace(xpath))
 			{

@@ -10,6 +10,7 @@ namespace WelreRio.Rest.Importer.Base
 		Create  = 2,
 		Update  = 4,
 		Upsert  = 8,
-		Delete  = 16
+		Delete  = 16,
+		Unsupported = 32
 	}
 }

@@ -9,6 +9,7 @@ namespace WelreRio.Rest.Importer.Base
 		Header,
         Path,
         Cookie,
-		Body
+		Body,
+		None
 	}
 }

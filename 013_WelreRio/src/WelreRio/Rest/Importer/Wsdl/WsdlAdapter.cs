@@ -9,7 +9,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using LitJson;
-using WelreRio.Rest.Importer.Base.Adapter.Config;
 using WelreRio.Rest.Configuration;
 
 namespace WelreRio.Rest.Importer.Wsdl

@@ -13,6 +13,8 @@ namespace WelreRio.Rest.Importer.Wsdl
         /// </summary>
         public const string TypeAny = "anytype";
         public const string TypeString = "string";
+        /// <summary>The template given to an element without a type.</summary>
+        public const string WsdlStringDataType = TypeString;
         public const string TypeNormalizedString = "normalizedstring";
         public const string TypeToken = "token";
         public const string TypeLanguage = "language";

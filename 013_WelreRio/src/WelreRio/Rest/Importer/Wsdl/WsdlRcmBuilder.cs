@@ -120,7 +120,7 @@ namespace WelreRio.Rest.Importer.Wsdl
                 var element = fields.First() as SchemaElementEntity;
                 if (element?.IsTemplate != null)
                 {
-                    if (!element.IsTemplate.GetValueOrDefault())
+                    if (!element.IsTemplate)
                     {
                         var templateName = element.ReferenceName;
                         if (!string.IsNullOrEmpty(templateName))

@@ -44,6 +44,7 @@ namespace WelreRio.Rest.Importer.Base.Builder
             #region Templates
 
             public const string TemplateBaseName = "Base";
+            public const string EnterpriseAdapterForRestResourceCreateResource_EntityName = TemplateBaseName;
 
             #endregion
         }
@@ -610,8 +611,8 @@ namespace WelreRio.Rest.Importer.Base.Builder
                             Name = d.Name,
                             Documentation = d.Description.NullifyEmpty(),
                             Type = GetParameterType(d.Location) == RestParameterType.File
-                                ? UserParameterType.File
-                                : UserParameterType.String,
+                                ? UserParameterType.file
+                                : UserParameterType.regular,
                             Enumerable = d.Location == DataLocation.Query,
                             EnumerableSpecified = d.Location == DataLocation.Query,
                             Default = d.DefaultValue,

@@ -1,4 +1,3 @@
-using WelreRio.Rest.Importer.OpenApi.Model;
 
 namespace WelreRio.Rest.Importer.OpenApi.Entity
 {

@@ -1,0 +1,5 @@
+namespace WelreRio.Dynamics.Crm2011.DiscoveryService {
+    
+    
+
+}

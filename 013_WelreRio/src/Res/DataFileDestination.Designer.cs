@@ -1,0 +1,56 @@
+namespace Res {
+    
+    
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    internal sealed class DataFileDestination {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        internal DataFileDestination() {
+        }
+        
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("Res.DataFileDestination", typeof(DataFileDestination).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+        
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        internal static string InputName_1P {
+            get {
+                return ResourceManager.GetString("InputName_1P", resourceCulture);
+            }
+        }
+
+        internal static string MissingArrayPathProperty_2P {
+            get {
+                return ResourceManager.GetString("MissingArrayPathProperty_2P", resourceCulture);
+            }
+        }
+
+        internal static string Schema {
+            get {
+                return ResourceManager.GetString("Schema", resourceCulture);
+            }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+namespace WelreRio.SqlServer.SSIS
+{
+	/// <summary>
+	/// Values shared by the tasks, components and connection managers.
+	/// </summary>
+	internal static class Constants
+	{
+		public const int ZERO = 0;
+		public const int ONE = 1;
+		public const string SPACES_3 = "   ";
+		public const string SEMICOLON = ";";
+
+		/// <summary>Separates the file specifications of one source, as in "C:\in\*.txt;C:\more\*.csv".</summary>
+		public static readonly string[] FILES_SEPARATOR = { ";" };
+
+		/// <summary>Characters that end the folder part of a file specification.</summary>
+		public const string DIRECTORY_SEPARATOR = @":/\";
+
+		/// <summary>Name of the runtime connection of a data-file source that reads one file.</summary>
+		public const string FileConnection = "FileConnection";
+
+		/// <summary>Creation names of the connection managers the parallel loop clones specially.</summary>
+		public const string ConnMgr_EmbeddedPackage = "PACKAGE";
+		public const string ConnMgr_Flat = "FLATFILE";
+		public const string ConnMgr_Flat_RowDelimiter = "RowDelimiter";
+
+		/// <summary>Boolean connection manager property: the manager is cloned for each parallel iteration.</summary>
+		public const string ParallelExecutionProperty = "ParallelExecution";
+	}
+}

@@ -1,0 +1,139 @@
+// Stand-in for SSIS: the Execute SQL task's connection layer, over any ADO.NET connection the connection manager hands out.
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Data.Odbc;
+using System.Data.OleDb;
+
+namespace Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask
+{
+    public enum ResultSetType { ResultSetType_None = 1, ResultSetType_SingleRow = 2, ResultSetType_Rowset = 3, ResultSetType_XML = 4 }
+}
+
+namespace Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections
+{
+    public interface IDTSBreakpointTarget100 { }
+
+    public interface IDTSComponentEvents100
+    {
+        void FireError(int errorCode, string subComponent, string description, string helpFile, int helpContext, out bool cancel);
+        void FireWarning(int warningCode, string subComponent, string description, string helpFile, int helpContext);
+        void FireInformation(int informationCode, string subComponent, string description, string helpFile, int helpContext, ref bool fireAgain);
+        void FireProgress(string progressDescription, int percentComplete, int progressCountLow, int progressCountHigh, string subComponent, ref bool fireAgain);
+        void FireCustomEvent(string eventName, string eventText, ref object[] arguments, string subComponent, ref bool fireAgain);
+        void FireBreakpointHit(IDTSBreakpointTarget100 breakpointTarget);
+    }
+
+    public interface IDTSLogging100
+    {
+        bool Enabled { get; }
+        void Log(string eventName, string computerName, string operatorName, string sourceName, string sourceGuid, string executionGuid, string messageText, DateTime startTime, DateTime endTime, int dataCode, ref byte[] dataBytes);
+    }
+
+    public interface IDTSSQLTaskConnection
+    {
+        int CodePage { get; set; }
+        IDTSComponentEvents100 Events { get; set; }
+        IDTSLogging100 Log { get; set; }
+        object DataSet { get; }
+        void SetDBConnection(object connection);
+        void PrepareSQLStatement(string statement, bool isStoredProcedure);
+        void BindParameter(string name, int direction, int dataType, object value);
+        void ExecuteStatement(int resultSetType, bool isQueryTimeoutSet, int timeout);
+        void ClearStructures();
+        void Close();
+    }
+
+    /// <summary>Runs one statement on an open DbConnection, with its bound parameters; a row result is kept as a DataSet.</summary>
+    public abstract class SqlTaskConnectionBase : IDTSSQLTaskConnection
+    {
+        DbConnection connection;
+        DbCommand command;
+
+        public int CodePage { get; set; }
+        public IDTSComponentEvents100 Events { get; set; }
+        public IDTSLogging100 Log { get; set; }
+        public object DataSet { get; private set; }
+
+        public void SetDBConnection(object connection)
+        {
+            this.connection = connection as DbConnection
+                ?? throw new ArgumentException("The connection manager gave no ADO.NET connection (" + (connection?.GetType().Name ?? "null") + ").");
+        }
+
+        public void PrepareSQLStatement(string statement, bool isStoredProcedure)
+        {
+            ClearStructures();
+            command = connection.CreateCommand();
+            command.CommandText = statement;
+            command.CommandType = isStoredProcedure ? CommandType.StoredProcedure : CommandType.Text;
+        }
+
+        /// <summary>Sets the parameter's provider type from the number the caller computed for this kind of connection.</summary>
+        protected abstract void SetType(DbParameter parameter, int dataType);
+
+        public void BindParameter(string name, int direction, int dataType, object value)
+        {
+            var p = command.CreateParameter();
+            p.ParameterName = name;
+            p.Direction = (ParameterDirection)direction;
+            SetType(p, dataType);
+            p.Value = value ?? DBNull.Value;
+            command.Parameters.Add(p);
+        }
+
+        public void ExecuteStatement(int resultSetType, bool isQueryTimeoutSet, int timeout)
+        {
+            if (timeout > 0) command.CommandTimeout = timeout;
+            DataSet = null;
+            if (resultSetType == (int)ResultSetType.ResultSetType_None)
+            {
+                command.ExecuteNonQuery();
+                return;
+            }
+            var dataSet = new DataSet();
+            using (var reader = command.ExecuteReader())
+                dataSet.Load(reader, LoadOption.OverwriteChanges, "Resultset1");
+            DataSet = dataSet;
+        }
+
+        public void ClearStructures()
+        {
+            command?.Dispose();
+            command = null;
+            DataSet = null;
+        }
+
+        public void Close() { ClearStructures(); }
+    }
+
+    /// <summary>Types given as System.Data.DbType.</summary>
+    public class ConnectionManaged : SqlTaskConnectionBase
+    {
+        protected override void SetType(DbParameter parameter, int dataType) { parameter.DbType = (DbType)dataType; }
+    }
+
+    public class ConnectionManagedOleDb : ConnectionManaged { }
+    public class ConnectionManagedSQL : ConnectionManaged { }
+    public class ConnectionManagedGeneric : ConnectionManaged { }
+
+    /// <summary>Types given as OleDbType.</summary>
+    public class SQLTaskConnectionOleDbClass : SqlTaskConnectionBase
+    {
+        protected override void SetType(DbParameter parameter, int dataType)
+        {
+            if (parameter is OleDbParameter p) p.OleDbType = (OleDbType)dataType;
+        }
+    }
+
+    public class SQLTaskConnectionADOClass : SQLTaskConnectionOleDbClass { }
+
+    /// <summary>Types given as OdbcType.</summary>
+    public class SQLTaskConnectionODBCClass : SqlTaskConnectionBase
+    {
+        protected override void SetType(DbParameter parameter, int dataType)
+        {
+            if (parameter is OdbcParameter p) p.OdbcType = (OdbcType)dataType;
+        }
+    }
+}

@@ -718,11 +718,7 @@ namespace WelreRio.AddressDB
 			}
 		}
 
-		/// <summary>
-		/// Only the city is returned to the caller. The state and ZIP parameters are not ref, so
-		/// the values read back into them are lost once the method returns.
-		/// </summary>
-		public void GetCityStZip (ref string strCity, string strState, string strZIP)
+		public void GetCityStZip (ref string strCity, ref string strState, ref string strZIP)
 		{
 			if (this.Initialize())
 			{
@@ -1012,7 +1008,7 @@ namespace WelreRio.AddressDB
 		/// <summary>
 		/// Uses fourteen new builders rather than the four shared ones, because it needs more
 		/// outputs than there are shared buffers. Each builder starts with the caller's string as
-		/// its contents and capacity.
+		/// its contents, with room for BUFF_SIZE characters of output.
 		/// </summary>
 		public void GetAddrComp(ref string strNumber, ref string strPredir, ref string strStreet, ref string strSuffix,
 			ref string strPostdir, ref string strSecyType, ref string strSecyNbr, ref string strPOB, ref string strRR,
@@ -1020,20 +1016,20 @@ namespace WelreRio.AddressDB
 		{
 			if (this.Initialize())
 			{
-				StringBuilder sbNumber = new StringBuilder(strNumber);
-				StringBuilder sbPredir = new StringBuilder(strPredir);
-				StringBuilder sbStreet = new StringBuilder(strStreet);
-				StringBuilder sbSuffix = new StringBuilder(strSuffix);
-				StringBuilder sbPostdir = new StringBuilder(strPostdir);
-				StringBuilder sbSecyType = new StringBuilder(strSecyType);
-				StringBuilder sbSecyNbr = new StringBuilder(strSecyNbr);
-				StringBuilder sbPOB = new StringBuilder(strPOB);
-				StringBuilder sbRR = new StringBuilder(strRR);
-				StringBuilder sbHC = new StringBuilder(strHC);
-				StringBuilder sbCity = new StringBuilder(strCity);
-				StringBuilder sbState = new StringBuilder(strState);
-				StringBuilder sbZIP5 = new StringBuilder(strZIP5);
-				StringBuilder sbZIP4 = new StringBuilder(strZIP4);
+				StringBuilder sbNumber = new StringBuilder(strNumber, BUFF_SIZE);
+				StringBuilder sbPredir = new StringBuilder(strPredir, BUFF_SIZE);
+				StringBuilder sbStreet = new StringBuilder(strStreet, BUFF_SIZE);
+				StringBuilder sbSuffix = new StringBuilder(strSuffix, BUFF_SIZE);
+				StringBuilder sbPostdir = new StringBuilder(strPostdir, BUFF_SIZE);
+				StringBuilder sbSecyType = new StringBuilder(strSecyType, BUFF_SIZE);
+				StringBuilder sbSecyNbr = new StringBuilder(strSecyNbr, BUFF_SIZE);
+				StringBuilder sbPOB = new StringBuilder(strPOB, BUFF_SIZE);
+				StringBuilder sbRR = new StringBuilder(strRR, BUFF_SIZE);
+				StringBuilder sbHC = new StringBuilder(strHC, BUFF_SIZE);
+				StringBuilder sbCity = new StringBuilder(strCity, BUFF_SIZE);
+				StringBuilder sbState = new StringBuilder(strState, BUFF_SIZE);
+				StringBuilder sbZIP5 = new StringBuilder(strZIP5, BUFF_SIZE);
+				StringBuilder sbZIP4 = new StringBuilder(strZIP4, BUFF_SIZE);
 
 				// All fourteen outputs come from the result held by the session, so this call
 				// belongs after a check call.

@@ -26,10 +26,9 @@ namespace Jurassic
                     case Array a when wrapArrays:
                         return engine.Array.New(a.Cast<object>().Select(x => WrapClrValues(engine, x, true)).ToArray());
                 }
-                if (value is IConvertible && !(value is decimal) && Type.GetTypeCode(value.GetType()) >= TypeCode.SByte && Type.GetTypeCode(value.GetType()) <= TypeCode.Double)
+                TypeCode code = Type.GetTypeCode(value.GetType());
+                if (code >= TypeCode.SByte && code <= TypeCode.Decimal)
                     return Convert.ToDouble(value);
-                if (value is decimal m)
-                    return (double)m;
                 return new ClrInstanceWrapper(engine, value);
             }
 

@@ -13,7 +13,7 @@ using Rebex.Mime.Headers;
 
 namespace Rebex.Mail
 {
-    public struct MailDateTime
+    public class MailDateTime
     {
         internal MailDateTime(DateTimeOffset value)
         {

@@ -12,6 +12,7 @@ using MailKit.Net.Proxy;
 using MailKit.Net.Smtp;
 using MailKit.Security;
 using MimeKit;
+using MimeKit.Utils;
 using Rebex.Mail;
 using Rebex.Mime;
 using Rebex.Mime.Headers;
@@ -304,6 +305,33 @@ namespace Rebex.Net
         public string UniqueId { get; internal set; }
         public long Length { get; internal set; }
         public MimeHeaderCollection Headers { get; } = new MimeHeaderCollection();
+
+        // Read from the headers (Pop3ListFields.FullHeaders).
+        public MailDateTime Date { get; internal set; }
+        /// <summary>The date of the newest Received header, or null.</summary>
+        public MailDateTime ReceivedDate { get; internal set; }
+        public MailAddressCollection From { get; internal set; } = new MailAddressCollection();
+        public MailAddressCollection To { get; internal set; } = new MailAddressCollection();
+        public MailAddressCollection CC { get; internal set; } = new MailAddressCollection();
+        public MailAddressCollection ReplyTo { get; internal set; } = new MailAddressCollection();
+        public string Subject { get; internal set; }
+
+        internal void ReadHeaders(HeaderList headers)
+        {
+            foreach (var header in headers)
+                Headers.Add(header.Field, header.Value);
+            var message = new MimeMessage(headers);
+            Date = new MailDateTime(message.Date);
+            From = (MailAddressCollection)message.From.ToString();
+            To = (MailAddressCollection)message.To.ToString();
+            CC = (MailAddressCollection)message.Cc.ToString();
+            ReplyTo = (MailAddressCollection)message.ReplyTo.ToString();
+            Subject = message.Subject;
+            string received = headers[HeaderId.Received];
+            DateTimeOffset date;
+            if (received != null && received.Contains(";") && DateUtils.TryParse(received.Substring(received.LastIndexOf(';') + 1), out date))
+                ReceivedDate = new MailDateTime(date);
+        }
     }
 
     public class Pop3MessageCollection : List<Pop3MessageInfo>
@@ -352,8 +380,7 @@ namespace Rebex.Net
             if ((fields & Pop3ListFields.Length) != 0)
                 info.Length = Client.GetMessageSize(sequenceNumber - 1);
             if ((fields & Pop3ListFields.FullHeaders) != 0)
-                foreach (var header in Client.GetMessageHeaders(sequenceNumber - 1))
-                    info.Headers.Add(header.Field, header.Value);
+                info.ReadHeaders(Client.GetMessageHeaders(sequenceNumber - 1));
             return info;
         }
 

@@ -401,6 +401,8 @@ namespace Rebex.Net
 
         public void RemoveDirectory(string path) => client.DeleteDirectory(path);
 
+        public void DeleteFile(string path) => client.DeleteFile(path);
+
         public void Rename(string fromPath, string toPath) => client.RenameFile(fromPath, toPath);
 
         public void SetAttributes(string path, SftpAttributes attributes)

@@ -2,7 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
+using Org.BouncyCastle.Bcpg;
+using Org.BouncyCastle.Bcpg.OpenPgp;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Security;
+using System.Linq;
 using System.Reflection;
+using System.Xml.Linq;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
 using WelreRio.SqlServer.SSIS;
 using Xunit;
@@ -43,6 +52,95 @@ namespace WelreRio.SSISPlus.Tests
             return cm;
         }
 
+        /// <summary>Initializes the task's helper as its Validate/Execute do; the licence check at its end refuses.</summary>
+        static void InitHelperBehindRefusedLicence(object task, string field, Package package, InfoEvents events)
+        {
+            var helper = (TaskHelper)task.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
+            Assert.ThrowsAny<Exception>(() => helper.Init(package.Connections, package.VariableDispenser, events, null, false));
+        }
+
+        static bool RunPrivate(object task, string method)
+        {
+            return (bool)task.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, null);
+        }
+
+        [Fact]
+        public void PgpTask_EncryptsForAPublicKeyAndDecryptsWithTheSecretKey()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pgptask-" + Guid.NewGuid().ToString("N"))).FullName;
+            var rsa = new RsaKeyPairGenerator();
+            rsa.Init(new RsaKeyGenerationParameters(BigInteger.ValueOf(0x10001), new SecureRandom(), 1024, 12));
+            var keyRings = new PgpKeyRingGenerator(PgpSignature.DefaultCertification,
+                new PgpKeyPair(PublicKeyAlgorithmTag.RsaGeneral, rsa.GenerateKeyPair(), DateTime.UtcNow), "test",
+                SymmetricKeyAlgorithmTag.Aes256, "secret".ToCharArray(), true, null, null, new SecureRandom());
+            File.WriteAllBytes(Path.Combine(dir, "pub.pgp"), keyRings.GeneratePublicKeyRing().GetEncoded());
+            File.WriteAllBytes(Path.Combine(dir, "sec.pgp"), keyRings.GenerateSecretKeyRing().GetEncoded());
+            File.WriteAllText(Path.Combine(dir, "plain.txt"), "hello pgp");
+            var package = new Package();
+            foreach (var name in new[] { "pub.pgp", "sec.pgp", "plain.txt", "enc.pgp", "dec.txt" })
+                AddFileConnection(package, name, Path.Combine(dir, name));
+            var task = (PgpTask)((TaskHost)package.Executables.Add(typeof(PgpTask).AssemblyQualifiedName)).InnerObject;
+            var events = new InfoEvents();
+
+            Assert.Equal(DTSExecResult.Failure, package.Execute(null));
+            InitHelperBehindRefusedLicence(task, "m_taskHelper", package, events);
+            task.Action = PgpTask.ActionTypes.Encrypt;
+            task.PublicKeyRing = "pub.pgp";
+            task.Source = "plain.txt";
+            task.Target = "enc.pgp";
+            Assert.True(RunPrivate(task, "ExecuteAction"), string.Join("; ", events.Errors));
+            task.Action = PgpTask.ActionTypes.Decrypt;
+            task.SecretKeyRing = "sec.pgp";
+            task.Password = "secret";
+            task.Source = "enc.pgp";
+            task.Target = "dec.txt";
+            Assert.True(RunPrivate(task, "ExecuteAction"), string.Join("; ", events.Errors));
+
+            Assert.NotEqual("hello pgp", File.ReadAllText(Path.Combine(dir, "enc.pgp")));
+            Assert.Equal("hello pgp", File.ReadAllText(Path.Combine(dir, "dec.txt")));
+        }
+
+        static PipelineComponentEx NewComponent(Type type)
+        {
+            // As the installer leaves it: the value telemetry reads (0 keeps it from sending).
+            Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\CloudIntegration", "DisableTelemetry", 0);
+            var metaData = new MainPipeClass().ComponentMetaDataCollection.New();
+            metaData.ComponentClassID = type.AssemblyQualifiedName;
+            var design = metaData.Instantiate();
+            design.ProvideComponentProperties();
+            return (PipelineComponentEx)design.GetType().GetField("Component", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(design);
+        }
+
+        [Fact]
+        public void JsonSource_ReinitializeMetaData_MakesAColumnPerFieldOfTheLayout()
+        {
+            var source = NewComponent(typeof(JsonSource));
+            source.SetComponentProperty("JsonString", "[{\"name\": \"id\", \"type\": \"DT_I4\"}, {\"name\": \"name\", \"type\": \"DT_WSTR\", \"length\": 50}]");
+
+            source.ReinitializeMetaData();
+
+            var columns = source.ComponentMetaData.OutputCollection[0].OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToList();
+            Assert.Contains("id", columns);
+            Assert.Contains("name", columns);
+        }
+
+        [Fact]
+        public void XmlDestination_TemplateHoldsEachElementOnceWithItsAttributes()
+        {
+            var destination = NewComponent(typeof(XmlDestination));
+            const string xsd = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'><xs:element name='Orders'><xs:complexType><xs:sequence>" +
+                "<xs:element name='Order' maxOccurs='unbounded'><xs:complexType><xs:sequence><xs:element name='Id' type='xs:int'/>" +
+                "<xs:element name='Date' type='xs:date'/></xs:sequence><xs:attribute name='Status' type='xs:string'/></xs:complexType></xs:element>" +
+                "</xs:sequence></xs:complexType></xs:element></xs:schema>";
+
+            var template = (XDocument)typeof(XmlDestination).GetMethod("CreateTemplateDocument", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(destination, new object[] { xsd, "yyyy-MM-dd" });
+
+            var order = Assert.Single(template.Root.Elements("Order"));
+            Assert.NotNull(order.Attribute("Status"));
+            Assert.Equal(new[] { "Id", "Date" }, order.Elements().Select(e => e.Name.LocalName).ToArray());
+        }
+
         [Fact]
         public void ZipTask_IsRefusedWithoutLicence_AndBehindTheCheckZipsTheSourceFile()
         {
@@ -64,12 +162,9 @@ namespace WelreRio.SSISPlus.Tests
             task.EncryptionType = ZipTask.EncryptionTypes.Zip2;
             task.Source = "src";
             task.Target = "dst";
-            var helper = (TaskHelper)typeof(ZipTask).GetField("m_helper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
-            Assert.ThrowsAny<Exception>(() => helper.Init(package.Connections, package.VariableDispenser, events, null, false));
+            InitHelperBehindRefusedLicence(task, "m_helper", package, events);
 
-            var done = (bool)typeof(ZipTask).GetMethod("_ExecuteAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, null);
-
-            Assert.True(done, string.Join("; ", events.Errors));
+            Assert.True(RunPrivate(task, "_ExecuteAction"), string.Join("; ", events.Errors));
             using (var zip = new ZipFile(Path.Combine(dir, "out.zip")))
             using (var reader = new StreamReader(zip.GetInputStream(zip.GetEntry("a.txt"))))
                 Assert.Equal("hello zip", reader.ReadToEnd());

@@ -468,7 +468,19 @@ namespace Res {
                 return ResourceManager.GetString(af.S.A.bme(-516371647), resourceCulture);
             }
         }
+        
+        internal static string ErrIndentationIsOutOfRange {
+            get {
+                return ResourceManager.GetString("ErrIndentationIsOutOfRange", resourceCulture);
+            }
         }
+
+        internal static string ErrDeltaIndentationIsOutOfRange {
+            get {
+                return ResourceManager.GetString("ErrDeltaIndentationIsOutOfRange", resourceCulture);
+            }
+        }
+    }
     
     
     /// <summary>

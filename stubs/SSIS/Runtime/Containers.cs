@@ -68,6 +68,24 @@ namespace Microsoft.SqlServer.Dts.Runtime
         }
     }
 
+    /// <summary>What hosts an inner object (a task, connection manager, ...) for the designer.</summary>
+    public interface IDTSObjectHost { }
+
+    /// <summary>The host object a task host keeps; editors reach its inner host through the private field.</summary>
+    internal sealed class ObjectHost : IDTSObjectHost
+    {
+        IDTSObjectHost100 m_innerObjectHost;
+        IDTSObjectHost100 m_host;
+
+        internal ObjectHost(IDTSObjectHost100 inner)
+        {
+            m_innerObjectHost = inner;
+            m_host = inner;
+        }
+
+        internal IDTSObjectHost100 Inner { get { return m_innerObjectHost ?? m_host; } }
+    }
+
     /// <summary>Holds one task: a managed Task, or a native-style IDTSTask100 such as a data flow.</summary>
     public sealed class TaskHost : DtsContainer, IServiceProvider, IDTSPropertiesProvider, IDTSObjectHost100
     {
@@ -75,8 +93,12 @@ namespace Microsoft.SqlServer.Dts.Runtime
         internal readonly EventInfos EventInfos = new EventInfos();
         internal readonly LogEntryInfos LogEntryInfos = new LogEntryInfos();
 
+        readonly ObjectHost m_objectHost;
+        readonly ObjectHost m_hostImpl;
+
         internal TaskHost(string creationName, object innerObject)
         {
+            m_objectHost = m_hostImpl = new ObjectHost(this);
             CreationName = creationName;
             InnerObject = innerObject;
             Properties = new DtsProperties(this);

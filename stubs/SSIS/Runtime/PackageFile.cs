@@ -1,4 +1,4 @@
-// Stand-in for SSIS: reads the stand-in's own plain package format (see the runner's README lines) into a Package.
+// Stand-in for SSIS: reads the stand-in's own plain package format (described below) into a Package.
 using System;
 using System.Globalization;
 using System.IO;
@@ -10,12 +10,26 @@ using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 namespace Microsoft.SqlServer.Dts.Runtime
 {
     /// <summary>
-    /// &lt;Package Name&gt; holds &lt;Assembly Path&gt;, &lt;Variable Name Namespace Type Value ReadOnly&gt;,
-    /// &lt;Connection Name Type ConnectionString&gt; with &lt;Property Name Value&gt;, &lt;LogProvider Type ConfigString&gt;,
-    /// and executables: &lt;Task Name Type&gt; (properties, &lt;ObjectData&gt;), &lt;DataFlow Name [Type]&gt; with
-    /// &lt;Component Name Type [Reinitialize]&gt; (&lt;Property&gt;, &lt;Connection Index|Name Manager&gt;,
-    /// &lt;Input [Name]&gt; with &lt;Column Name [Usage]&gt; and &lt;Map Column External&gt;) and
-    /// &lt;Path From [Output] To [Input]&gt;, &lt;Sequence&gt;, &lt;ForEachLoop Enumerator&gt; with &lt;Map Index Variable&gt;.
+    /// The package format, by example (types are assembly-qualified names; stock connection kinds are FILE,
+    /// FLATFILE, HTTP, FTP and "ADO.NET:&lt;connection type&gt;"):
+    /// <code>
+    /// &lt;Package Name="p"&gt;
+    ///   &lt;Assembly Path="WelreRio.SSISPlus.2014.dll"/&gt;                   (next to the file, or to the runner)
+    ///   &lt;Variable Name="Count" Namespace="User" Type="Int32" Value="0" ReadOnly="false"/&gt;
+    ///   &lt;Connection Name="out" Type="FILE" ConnectionString="/tmp/out.txt"&gt;&lt;Property Name="FileUsageType" Value="1"/&gt;&lt;/Connection&gt;
+    ///   &lt;LogProvider Type="..." ConfigString="out"/&gt;
+    ///   &lt;Task Name="t" Type="..."&gt;&lt;Property Name="P" Value="v"/&gt;&lt;ObjectData&gt;(XML for the task's LoadFromXML)&lt;/ObjectData&gt;&lt;/Task&gt;
+    ///   &lt;DataFlow Name="df" [Type="a data flow task; default the stock one"]&gt;
+    ///     &lt;Component Name="src" Type="..." [Reinitialize="false"]&gt;
+    ///       &lt;Property Name="P" Value="v"/&gt;  &lt;Connection [Index="0"|Name="..."] Manager="out"/&gt;
+    ///       &lt;Input [Name="..."]&gt;&lt;Column Name="c" [Usage="ReadWrite"]/&gt;&lt;Map Column="c" External="C"/&gt;&lt;/Input&gt;
+    ///     &lt;/Component&gt;
+    ///     &lt;Path From="src" [Output="..."] To="dst" [Input="..."]/&gt;   (without Column elements, all columns are read)
+    ///   &lt;/DataFlow&gt;
+    ///   &lt;Sequence&gt;...&lt;/Sequence&gt;  &lt;ForEachLoop Enumerator="..."&gt;&lt;Map Index="0" Variable="User::x"/&gt;...&lt;/ForEachLoop&gt;
+    /// &lt;/Package&gt;
+    /// </code>
+    /// Executables run in the order written; the first failure stops the rest.
     /// </summary>
     internal static class PackageFile
     {

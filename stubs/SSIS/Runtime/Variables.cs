@@ -7,7 +7,7 @@ using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
 namespace Microsoft.SqlServer.Dts.Runtime
 {
-    public sealed class Variable : DtsObject, IDTSVariable100
+    public sealed class Variable : DtsObject, IDTSVariable100, System.ComponentModel.IComponent
     {
         object value;
 
@@ -33,6 +33,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public bool IncludeInDebugDump { get; set; }
         public DtsContainer Parent { get; internal set; }
         public System.ComponentModel.ISite Site { get; set; }
+        public event EventHandler Disposed;
+        public void Dispose() { Disposed?.Invoke(this, EventArgs.Empty); }
 
         public object Value
         {
@@ -130,8 +132,20 @@ namespace Microsoft.SqlServer.Dts.Runtime
             Dispenser = null;
         }
 
-        public IEnumerator<Variable> GetEnumerator() { return items.GetEnumerator(); }
+        public VariableEnumerator GetEnumerator() { return new VariableEnumerator(items.GetEnumerator()); }
+        IEnumerator<Variable> IEnumerable<Variable>.GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+    }
+
+    public sealed class VariableEnumerator : IEnumerator<Variable>
+    {
+        readonly IEnumerator<Variable> inner;
+        internal VariableEnumerator(IEnumerator<Variable> inner) { this.inner = inner; }
+        public Variable Current { get { return inner.Current; } }
+        object IEnumerator.Current { get { return inner.Current; } }
+        public bool MoveNext() { return inner.MoveNext(); }
+        public void Reset() { inner.Reset(); }
+        public void Dispose() { inner.Dispose(); }
     }
 
     /// <summary>

@@ -446,6 +446,16 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         void AddBLOBData(IDTSBuffer100 pBuffer, int hRow, int hCol, ref byte[] data);
     }
 
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
+    public struct BUFFER_WIRE_PACKET
+    {
+        public uint dwColCount;
+        public uint dwRowCount;
+        public IntPtr ppvRowStarts;
+        public IntPtr pColInfo;
+        public short vbIsEndOfRowset;
+    }
+
     public interface ISequentialStream { }
     public interface IStream : ISequentialStream { }
 

@@ -1,7 +1,7 @@
 using Amqp;
 using Amqp.Framing;
 using WelreRio.SqlServer.SSIS;
-using WelreRio.SqlServer.SSIS.Utils;
+using static WelreRio.SqlServer.SSIS.Utils;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;

@@ -1,5 +1,6 @@
 using WelreRio.SqlServer.SSIS;
-using WelreRio.SqlServer.SSIS.Utils;
+using static WelreRio.SqlServer.SSIS.Utils;
+using HashCode = WelreRio.SqlServer.SSIS.Utils.HashCode;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

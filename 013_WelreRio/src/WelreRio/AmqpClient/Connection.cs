@@ -2,6 +2,7 @@ using Amqp;
 using Amqp.Framing;
 using Amqp.Types;
 using WelreRio.MessageQueue;
+using IConnection = WelreRio.MessageQueue.IConnection;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

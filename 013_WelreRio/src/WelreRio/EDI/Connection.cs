@@ -84,7 +84,7 @@ namespace WelreRio.EDI
 
         public void ParseConfiguration(TextReader configuration)
         {
-            edimap model = Mapping.parseMappingModel(configuration);
+            edimap model = EdiMappingParser.parseMappingModel(configuration);
 
             // Group-name checks run only in design mode, so a mapping with forbidden characters
             // still loads at runtime.

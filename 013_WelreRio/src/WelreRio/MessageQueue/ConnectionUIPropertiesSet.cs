@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Text;
 using WelreRio.SqlServer.SSIS;
 using WelreRio.SqlServer.SSIS.MessageQueueTaskPlus;
-using WelreRio.SqlServer.SSIS.Utils;
+using static WelreRio.SqlServer.SSIS.Utils;
 
 
 namespace WelreRio.MessageQueue

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using WelreRio.SqlServer.SSIS;
-using WelreRio.SqlServer.SSIS.Utils;
+using static WelreRio.SqlServer.SSIS.Utils;
+using HashCode = WelreRio.SqlServer.SSIS.Utils.HashCode;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using System.ComponentModel;
 

@@ -18,6 +18,9 @@ namespace WelreRio.Dynamics.Gp
     /// </summary>
     sealed class GpObject : IObject
     {
+        /// <summary>The paging cursor GetData leaves once no page remains.</summary>
+        internal const string EOF = "\0EOF";
+
         /// <summary>
         /// Shared by every instance; keyed by the formatted method name and guarded by locking the
         /// table itself.
@@ -290,7 +293,7 @@ namespace WelreRio.Dynamics.Gp
         {
             object[] objects = null;
 
-            if (lastId == IObject.EOF)
+            if (lastId == EOF)
                 return objects;
 
             CheckConnectionState();
@@ -329,12 +332,12 @@ namespace WelreRio.Dynamics.Gp
             Context context = (Context)connection.GetContext();
 
             objects = (object[])mi.Invoke(gp, new object[] { criteria, context });
-            if (lastId != IObject.EOF)
+            if (lastId != EOF)
             {
                 // A page shorter than 1000 is taken as the last; otherwise the key value of the
                 // last row becomes the cursor for the next call.
                 if (objects.Length < 1000)
-                    lastId = IObject.EOF;
+                    lastId = EOF;
                 else
                 {
                     object item = Utils.GetProperty(objects[objects.Length - 1], GetKeyName());
@@ -774,7 +777,7 @@ namespace WelreRio.Dynamics.Gp
 
             // lastId being passed here as EOF will disable lastId assigning later.
             if (filter == null)
-                lastId = IObject.EOF;
+                lastId = EOF;
             else
                 filter.SetValue(criteria, FormatLookupValue(filter, lastId), null);
         }

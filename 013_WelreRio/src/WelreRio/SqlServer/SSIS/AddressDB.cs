@@ -56,11 +56,11 @@ namespace WelreRio.SqlServer.SSIS
             }
         }
 
-        public static void GetAddrComp(ref string sPMB, ref string sURBAN, ref string sPreDir, ref string sPreQualifier, ref string sPreType, ref string sPreModifier, ref string sPstDir, ref string sPstQualifier, ref string sPstType, ref string sPstModifier, ref string sRouteServiceType, ref string sRouteServiceArea, ref string sBldg, ref string sFloor)
+        public static void GetAddrComp(ref string sNumber, ref string sPreDir, ref string sStreet, ref string sSuffix, ref string sPostDir, ref string sSecyType, ref string sSecyNbr, ref string sPOB, ref string sRR, ref string sHC, ref string sCity, ref string sState, ref string sZIP5, ref string sZIP4)
         {
             lock (_addressDB)
             {
-                _addressDB.GetAddrComp(ref sPMB, ref sURBAN, ref sPreDir, ref sPreQualifier, ref sPreType, ref sPreModifier, ref sPstDir, ref sPstQualifier, ref sPstType, ref sPstModifier, ref sRouteServiceType, ref sRouteServiceArea, ref sBldg, ref sFloor);
+                _addressDB.GetAddrComp(ref sNumber, ref sPreDir, ref sStreet, ref sSuffix, ref sPostDir, ref sSecyType, ref sSecyNbr, ref sPOB, ref sRR, ref sHC, ref sCity, ref sState, ref sZIP5, ref sZIP4);
             }
         }
 

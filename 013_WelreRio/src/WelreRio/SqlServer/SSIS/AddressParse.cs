@@ -161,6 +161,10 @@ namespace WelreRio.SqlServer.SSIS
             public const string QualityLow = "Low";
             public const string QualityMedium = "Medium";
             public const string QualityHigh = "High";
+            public const string OutputCase = "Mixed";
+            public const string RegistryKey = "AddressFolder";
+            public const string ReferencePathName = "NetAddress.ref";
+            public const string AddressCSZDelimiter = "\r\n";
         }
 
         public enum AddressQuality
@@ -376,12 +380,12 @@ namespace WelreRio.SqlServer.SSIS
             NetAddress.Static_Key_Name = "YOUR_STATIC_KEY_NAME";
             NetAddress.Static_Key = "YOUR_STATIC_KEY";
             NetAddress.Address_CSZ_Combined = true;
-            NetAddress.Output_Case = NetAddress.OutputCase;
-            NetAddress.Reference_File_Path = System.IO.Path.Combine((string)Utils.GetRegistryValue(NetAddress.RegistryKey, null), NetAddress.ReferencePathName);
+            NetAddress.Output_Case = Consts.OutputCase;
+            NetAddress.Reference_File_Path = System.IO.Path.Combine((string)Utils.GetRegistryValue(Consts.RegistryKey, null), Consts.ReferencePathName);
             // With a delimiter set, the direct reference split in ProcessInput is never used.
             if (NewlineSeparate)
             {
-                NetAddress.Address_CSZ_Delimiter = NetAddress.AddressCSZDelimiter;
+                NetAddress.Address_CSZ_Delimiter = Consts.AddressCSZDelimiter;
             }
 
             lock (syncCacheData) {
@@ -806,7 +810,7 @@ namespace WelreRio.SqlServer.SSIS
                     DS.AddressStreet += DS.Number;
                     if (!string.IsNullOrEmpty(DS.Predir))
                     {
-                        DS.AddressStreet += " " + DS.Predir + " ";
+                        DS.AddressStreet += " " + DS.Predir;
                     }
 
                     if (!string.IsNullOrEmpty(DS.Street))

@@ -1,5 +1,4 @@
 using Microsoft.SqlServer.Dts.Runtime;
-using Microsoft.SqlServer.Dts.Runtime.Design;
 using System;
 using System.ComponentModel;
 using System.Xml;

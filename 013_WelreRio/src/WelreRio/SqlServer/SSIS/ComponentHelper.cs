@@ -36,10 +36,10 @@ namespace WelreRio.SqlServer.SSIS
         public ComponentHelper(PipelineComponent component)
         {
             this.component = component;
-            // Reads the public static Product property of the concrete component type through
-            // reflection, so every component class used with this helper must declare one, or
-            // InvokeMember throws.
-            product = (string)this.component.GetType().InvokeMember("Product",
+            // Reads the public static ComponentDisplayName property of the concrete component
+            // type through reflection (the licensed product name), so every component class used
+            // with this helper must declare one, or InvokeMember throws.
+            product = (string)this.component.GetType().InvokeMember("ComponentDisplayName",
                 System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.GetProperty,
                 null, null, new Object[] { });
 

@@ -112,8 +112,8 @@ namespace WelreRio.SqlServer.SSIS
             {
                 parent = value;
                 if (fields != null)
-                    foreach (var field in fields)
-                        field.Parent = this;
+                    foreach (var @field in fields)
+                        @field.Parent = this;
             }
         }
 

@@ -688,6 +688,9 @@ namespace WelreRio.SqlServer.SSIS
 
         private const int BUFFER_SIZE = 65536;
 
+        // Written as the "Version" header of ASCII-armored output.
+        private static readonly string task_vers_str = VersionIncompatibilityDetector.CurrentVersion;
+
 		[NonSerialized]
 		private Connections m_connections;
 
@@ -1030,7 +1033,7 @@ namespace WelreRio.SqlServer.SSIS
                 if (!IsSourceSigned)
                 {
                     // source will not be signed, just encrypted using the public key
-                    using (Stream pOut = ldGenerator.Open(writeStream, LiteralData.Binary, GetFileName(sourceStream, targetStream), DateTime.Now, new byte[BUFFER_SIZE]))
+                    using (Stream pOut = ldGenerator.Open(writeStream, PgpLiteralData.Binary, GetFileName(sourceStream, targetStream), DateTime.Now, new byte[BUFFER_SIZE]))
                     {
                         Streams.PipeAll(sourceStream, pOut);
                     }
@@ -1059,7 +1062,7 @@ namespace WelreRio.SqlServer.SSIS
                             // encrypt the data
                             // copy the the stream as its is, no format conversion
                             PgpLiteralData literalData = (PgpLiteralData)pgpObject;
-                            using (Stream outputStream = ldGenerator.Open(writeStream, LiteralData.Binary, literalData.FileName, literalData.ModificationTime, new byte[BUFFER_SIZE]))
+                            using (Stream outputStream = ldGenerator.Open(writeStream, PgpLiteralData.Binary, literalData.FileName, literalData.ModificationTime, new byte[BUFFER_SIZE]))
                             {
                                 Streams.PipeAll(literalData.GetInputStream(), outputStream);
                             }
@@ -1333,7 +1336,7 @@ namespace WelreRio.SqlServer.SSIS
                     sGenerator.GenerateOnePassVersion(false).Encode(writeStream);
 
                     // create the stream
-                    using (Stream pOut = lGenerator.Open(writeStream, LiteralData.Binary, GetFileName(sourceStream, targetStream), DateTime.Now, new byte[BUFFER_SIZE]))
+                    using (Stream pOut = lGenerator.Open(writeStream, PgpLiteralData.Binary, GetFileName(sourceStream, targetStream), DateTime.Now, new byte[BUFFER_SIZE]))
                     {
                         int i32read = 0;
                         while ((i32read = sourceStream.Read(buffer, 0, buffer.Length)) > 0)

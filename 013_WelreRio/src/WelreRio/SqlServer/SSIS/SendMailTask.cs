@@ -1,5 +1,4 @@
 using Microsoft.SqlServer.Dts.Runtime;
-using Microsoft.SqlServer.Dts.Runtime.Design;
 using Rebex.Mail;
 using Rebex.Mime;
 using Rebex.Mime.Headers;

@@ -22,6 +22,10 @@ namespace WelreRio.SqlServer.SSIS
 	/// </summary>
 	internal sealed class TaskHelper : IDisposable
 	{
+		// Creation names of the file connection managers.
+		public const string CM_FILE = "FILE";
+		public const string CM_FLATFILE = "FLATFILE";
+
 		private string licenseProduct;
 		private string componentName;
 		private string versionDesigned;

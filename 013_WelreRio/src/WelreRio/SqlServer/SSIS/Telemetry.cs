@@ -236,7 +236,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // Telemetry is disabled when the registry value is 0; the cast assumes the value can
             // be read as an int.
-            return (int)Utils.GetRegistryValue(@"SOFTWARE\Microsoft\CloudIntegration\", @"DisableTelemetry") == 0;
+            return (int)Utils.GetRegistryValue(@"DisableTelemetry", @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\CloudIntegration") == 0;
         }
 
         private static ExecutionContext GetExecutionContext()

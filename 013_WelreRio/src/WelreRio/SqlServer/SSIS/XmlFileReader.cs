@@ -95,7 +95,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
             }
 
-            IEnumerable<GenericFileItem> enumerableMultipleFiles = null;
+            System.Collections.IEnumerable enumerableMultipleFiles = null;
             if (!string.IsNullOrEmpty(fileNameVariableName))
             {
                 enumerableMultipleFiles = componentHelper.GetEnumerableVariable(fileNameVariableName);

@@ -356,6 +356,16 @@ namespace WelreRio.SqlServer.SSIS
 			public const string ModelProperty = "Model";
 		}
 
+		/// <summary>
+		/// Names of the properties above, as the file reader reads them.
+		/// </summary>
+		internal static class XmlPropertyNames
+		{
+			public static readonly string FileNameVariableName = A.bme(-516221573);
+			public static readonly string MaxDegreeOfParallelism = A.bme(-516221586);
+			public static readonly string Model = A.bme(-516229297);
+		}
+
 		#region Fields + Properties
 
 		/// <summary>

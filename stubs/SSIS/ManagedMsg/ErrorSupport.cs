@@ -1,4 +1,4 @@
-// Stand-in for SSIS: fires events by message code. The host's message table is not had, so a message is its code and arguments.
+// Stand-in for SSIS: fires events by message code. The host's message table is not had, so a message is its arguments (or its code).
 using System;
 using System.Linq;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
@@ -30,13 +30,12 @@ namespace Microsoft.SqlServer.Dts.ManagedMsg
             helpFile = string.Empty;
         }
 
-        /// <summary>The text of a message: its code, then its arguments.</summary>
+        /// <summary>The text of a message: its arguments, or its code when it has none (the event carries the code too).</summary>
         static string Format(int messageId, object[] args)
         {
-            var text = "0x" + messageId.ToString("X8");
             if (args != null && args.Length > 0)
-                text += ": " + string.Join("; ", args.Select(a => Convert.ToString(a)));
-            return text;
+                return string.Join("; ", args.Select(a => Convert.ToString(a)));
+            return "0x" + messageId.ToString("X8");
         }
 
         /// <summary>Looks a code up in the host's message table; the stand-in has none, so it finds nothing (non-zero).</summary>

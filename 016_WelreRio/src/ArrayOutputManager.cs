@@ -167,7 +167,7 @@ internal sealed class ArrayOutputManager
     /// outputColumnsDictionary. With separator ".", array "items" under the root gives "items.",
     /// and "tags" inside it gives "items.tags.".
     /// </summary>
-    public void PrepareNextArrayOutputsRecursive(List<DocumentNode> arrayRepresentatives, OrderedDictionary outputColumnsDictionary, Dictionary<string, string> outputPathLookup, string parentOutputName, string parentArrayPath = "")
+    public void PrepareNextArrayOutputsRecursive(List<BsonDocumentNode> arrayRepresentatives, OrderedDictionary outputColumnsDictionary, Dictionary<string, string> outputPathLookup, string parentOutputName, string parentArrayPath = "")
     {
         string[] childComplexObjectArraysPaths = (from r in arrayRepresentatives
                                                   from a in r.ChildComplexObjectArraysPaths
@@ -175,7 +175,7 @@ internal sealed class ArrayOutputManager
 
         if (childComplexObjectArraysPaths.Length != 0)
         {
-            Dictionary<string, List<DocumentNode>> nestedRepresentatives = bj.GroupArrayRepresentatives(childComplexObjectArraysPaths, arrayRepresentatives);
+            Dictionary<string, List<BsonDocumentNode>> nestedRepresentatives = BsonSchemaAnalyzer.GroupArrayRepresentatives(childComplexObjectArraysPaths, arrayRepresentatives);
 
             foreach (string arrayPath in childComplexObjectArraysPaths)
             {
@@ -183,7 +183,7 @@ internal sealed class ArrayOutputManager
 
                 // Every distinct path must be a key of the grouping result, or this indexer
                 // throws.
-                List<DocumentNode> nestedRepresentativesList = nestedRepresentatives[arrayPath];
+                List<BsonDocumentNode> nestedRepresentativesList = nestedRepresentatives[arrayPath];
 
                 ArrayList arrayColumns = this.DeduceExternalColumns(nestedRepresentativesList);
 
@@ -211,9 +211,9 @@ internal sealed class ArrayOutputManager
         }
     }
 
-    public ArrayList DeduceExternalColumns(List<DocumentNode> arrayElementRepresentatives)
+    public ArrayList DeduceExternalColumns(List<BsonDocumentNode> arrayElementRepresentatives)
     {
-        return new ArrayList(bj.DeduceColumnsMetadata(arrayElementRepresentatives, this.deductionLimit));
+        return new ArrayList(BsonSchemaAnalyzer.DeduceColumnsMetadata(arrayElementRepresentatives, this.deductionLimit));
     }
 
     /// <summary>

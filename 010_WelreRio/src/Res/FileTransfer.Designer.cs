@@ -427,5 +427,53 @@ namespace Res {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+    
+        internal static string LocalNotFoundFilter_3P {
+            get {
+                return ResourceManager.GetString("LocalNotFoundFilter_3P", resourceCulture);
+            }
+        }
+
+        internal static string LocalNotFound_2P {
+            get {
+                return ResourceManager.GetString("LocalNotFound_2P", resourceCulture);
+            }
+        }
+
+        internal static string LogReceiveFileAsStream_2P {
+            get {
+                return ResourceManager.GetString("LogReceiveFileAsStream_2P", resourceCulture);
+            }
+        }
+
+        internal static string LogReceivedSummary_2P {
+            get {
+                return ResourceManager.GetString("LogReceivedSummary_2P", resourceCulture);
+            }
+        }
+
+        internal static string RemoteNotFoundFilter_2P {
+            get {
+                return ResourceManager.GetString("RemoteNotFoundFilter_2P", resourceCulture);
+            }
+        }
+
+        internal static string RemoteNotFound_1P {
+            get {
+                return ResourceManager.GetString("RemoteNotFound_1P", resourceCulture);
+            }
+        }
+
+        internal static string SingleFileIsNotAllowed_1P {
+            get {
+                return ResourceManager.GetString("SingleFileIsNotAllowed_1P", resourceCulture);
+            }
+        }
+
+        internal static string TaskDescription {
+            get {
+                return ResourceManager.GetString("TaskDescription", resourceCulture);
+            }
+        }
     }
 }

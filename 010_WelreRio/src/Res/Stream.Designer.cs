@@ -552,5 +552,11 @@ namespace Res {
                 return ResourceManager.GetString("WTText", resourceCulture);
             }
         }
+    
+        internal static string TaskDescription {
+            get {
+                return ResourceManager.GetString("TaskDescription", resourceCulture);
+            }
+        }
     }
 }

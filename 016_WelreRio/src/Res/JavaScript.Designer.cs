@@ -1095,6 +1095,376 @@ namespace Res {
                 return ResourceManager.GetString("WrongParameter", resourceCulture);
             }
         }
+    
+        internal static string ExceptionDuringFunction {
+            get {
+                return ResourceManager.GetString("ExceptionDuringFunction", resourceCulture);
+            }
+        }
+
+        internal static string ExceptionOnParameter {
+            get {
+                return ResourceManager.GetString("ExceptionOnParameter", resourceCulture);
+            }
+        }
+
+        internal static string NameArgsXmlDocRoot {
+            get {
+                return ResourceManager.GetString("NameArgsXmlDocRoot", resourceCulture);
+            }
+        }
+
+        internal static string NameArrayType {
+            get {
+                return ResourceManager.GetString("NameArrayType", resourceCulture);
+            }
+        }
+
+        // used as a switch label, so a constant
+
+        internal const string NameBooleanType = "Name Boolean Type";
+
+        internal static string NameBrowseFilter {
+            get {
+                return ResourceManager.GetString("NameBrowseFilter", resourceCulture);
+            }
+        }
+
+        internal static string NameCheckExpression {
+            get {
+                return ResourceManager.GetString("NameCheckExpression", resourceCulture);
+            }
+        }
+
+        internal static string NameCheckExpressionFormat {
+            get {
+                return ResourceManager.GetString("NameCheckExpressionFormat", resourceCulture);
+            }
+        }
+
+        // used as a switch label, so a constant
+
+        internal const string NameClrConnectionManagerType = "Name Clr Connection Manager Type";
+
+        internal static string NameClrConnectionType {
+            get {
+                return ResourceManager.GetString("NameClrConnectionType", resourceCulture);
+            }
+        }
+
+        internal static string NameComma {
+            get {
+                return ResourceManager.GetString("NameComma", resourceCulture);
+            }
+        }
+
+        internal static string NameComponentMethodCall {
+            get {
+                return ResourceManager.GetString("NameComponentMethodCall", resourceCulture);
+            }
+        }
+
+        internal static string NameConnection {
+            get {
+                return ResourceManager.GetString("NameConnection", resourceCulture);
+            }
+        }
+
+        internal static string NameConnectionParameterType {
+            get {
+                return ResourceManager.GetString("NameConnectionParameterType", resourceCulture);
+            }
+        }
+
+        internal static string NameConnectionProperty {
+            get {
+                return ResourceManager.GetString("NameConnectionProperty", resourceCulture);
+            }
+        }
+
+        internal static string NameConnectionType {
+            get {
+                return ResourceManager.GetString("NameConnectionType", resourceCulture);
+            }
+        }
+
+        internal static string NameConnectionTypeADONET {
+            get {
+                return ResourceManager.GetString("NameConnectionTypeADONET", resourceCulture);
+            }
+        }
+
+        internal static string NameDataTypes {
+            get {
+                return ResourceManager.GetString("NameDataTypes", resourceCulture);
+            }
+        }
+
+        // used as a switch label, so a constant
+
+        internal const string NameDateTimeType = "Name Date Time Type";
+
+        internal static string NameDefaultValue {
+            get {
+                return ResourceManager.GetString("NameDefaultValue", resourceCulture);
+            }
+        }
+
+        internal static string NameDependencies {
+            get {
+                return ResourceManager.GetString("NameDependencies", resourceCulture);
+            }
+        }
+
+        internal static string NameDescription {
+            get {
+                return ResourceManager.GetString("NameDescription", resourceCulture);
+            }
+        }
+
+        internal static string NameDescriptionProperty {
+            get {
+                return ResourceManager.GetString("NameDescriptionProperty", resourceCulture);
+            }
+        }
+
+        internal static string NameDescriptionThumbnail {
+            get {
+                return ResourceManager.GetString("NameDescriptionThumbnail", resourceCulture);
+            }
+        }
+
+        // used as a switch label, so a constant
+
+        internal const string NameDoubleType = "Name Double Type";
+
+        // used as a switch label, so a constant
+
+        internal const string NameEnumType = "Name Enum Type";
+
+        internal static string NameEssential {
+            get {
+                return ResourceManager.GetString("NameEssential", resourceCulture);
+            }
+        }
+
+        internal static string NameFormat {
+            get {
+                return ResourceManager.GetString("NameFormat", resourceCulture);
+            }
+        }
+
+        // used as a switch label, so a constant
+
+        internal const string NameGuidType = "Name Guid Type";
+
+        internal static string NameInitializeExpression {
+            get {
+                return ResourceManager.GetString("NameInitializeExpression", resourceCulture);
+            }
+        }
+
+        // used as a switch label, so a constant
+
+        internal const string NameIntType = "Name Int Type";
+
+        internal static string NameIsHidden {
+            get {
+                return ResourceManager.GetString("NameIsHidden", resourceCulture);
+            }
+        }
+
+        internal static string NameLineSep {
+            get {
+                return ResourceManager.GetString("NameLineSep", resourceCulture);
+            }
+        }
+
+        internal static string NameListOfPropertiesType {
+            get {
+                return ResourceManager.GetString("NameListOfPropertiesType", resourceCulture);
+            }
+        }
+
+        internal static string NameMetadata {
+            get {
+                return ResourceManager.GetString("NameMetadata", resourceCulture);
+            }
+        }
+
+        internal static string NameMetadataType {
+            get {
+                return ResourceManager.GetString("NameMetadataType", resourceCulture);
+            }
+        }
+
+        internal static string NameName {
+            get {
+                return ResourceManager.GetString("NameName", resourceCulture);
+            }
+        }
+
+        internal static string NameOne {
+            get {
+                return ResourceManager.GetString("NameOne", resourceCulture);
+            }
+        }
+
+        internal static string NameOrder {
+            get {
+                return ResourceManager.GetString("NameOrder", resourceCulture);
+            }
+        }
+
+        internal static string NameOwner {
+            get {
+                return ResourceManager.GetString("NameOwner", resourceCulture);
+            }
+        }
+
+        internal static string NameRaiseEvent {
+            get {
+                return ResourceManager.GetString("NameRaiseEvent", resourceCulture);
+            }
+        }
+
+        internal static string NameStringType {
+            get {
+                return ResourceManager.GetString("NameStringType", resourceCulture);
+            }
+        }
+
+        internal static string NameStringValueFormat {
+            get {
+                return ResourceManager.GetString("NameStringValueFormat", resourceCulture);
+            }
+        }
+
+        internal static string NameSubType {
+            get {
+                return ResourceManager.GetString("NameSubType", resourceCulture);
+            }
+        }
+
+        internal static string NameTaskMethodCall {
+            get {
+                return ResourceManager.GetString("NameTaskMethodCall", resourceCulture);
+            }
+        }
+
+        internal static string NameTrue {
+            get {
+                return ResourceManager.GetString("NameTrue", resourceCulture);
+            }
+        }
+
+        internal static string NameType {
+            get {
+                return ResourceManager.GetString("NameType", resourceCulture);
+            }
+        }
+
+        internal static string NameTypeArguments {
+            get {
+                return ResourceManager.GetString("NameTypeArguments", resourceCulture);
+            }
+        }
+
+        internal static string NameUITypeCheckbox {
+            get {
+                return ResourceManager.GetString("NameUITypeCheckbox", resourceCulture);
+            }
+        }
+
+        internal static string NameUITypeEditor {
+            get {
+                return ResourceManager.GetString("NameUITypeEditor", resourceCulture);
+            }
+        }
+
+        internal static string NameUITypeEditorMask {
+            get {
+                return ResourceManager.GetString("NameUITypeEditorMask", resourceCulture);
+            }
+        }
+
+        internal static string NameUserDefined {
+            get {
+                return ResourceManager.GetString("NameUserDefined", resourceCulture);
+            }
+        }
+
+        internal static string NameValidateExpression {
+            get {
+                return ResourceManager.GetString("NameValidateExpression", resourceCulture);
+            }
+        }
+
+        internal static string NameValue {
+            get {
+                return ResourceManager.GetString("NameValue", resourceCulture);
+            }
+        }
+
+        internal static string NameValueLists {
+            get {
+                return ResourceManager.GetString("NameValueLists", resourceCulture);
+            }
+        }
+
+        internal static string NameValueType {
+            get {
+                return ResourceManager.GetString("NameValueType", resourceCulture);
+            }
+        }
+
+        internal static string NameValueTypeConnectionString {
+            get {
+                return ResourceManager.GetString("NameValueTypeConnectionString", resourceCulture);
+            }
+        }
+
+        internal static string NameValueTypeExpression {
+            get {
+                return ResourceManager.GetString("NameValueTypeExpression", resourceCulture);
+            }
+        }
+
+        internal static string NameVisible {
+            get {
+                return ResourceManager.GetString("NameVisible", resourceCulture);
+            }
+        }
+
+        internal static string NameWrongCompopnent {
+            get {
+                return ResourceManager.GetString("NameWrongCompopnent", resourceCulture);
+            }
+        }
+
+        internal static string NameWrongTask {
+            get {
+                return ResourceManager.GetString("NameWrongTask", resourceCulture);
+            }
+        }
+
+        internal static string NameYes {
+            get {
+                return ResourceManager.GetString("NameYes", resourceCulture);
+            }
+        }
+
+        internal static string PackageConnection {
+            get {
+                return ResourceManager.GetString("PackageConnection", resourceCulture);
+            }
+        }
+
+        internal static string PrefixCDATA {
+            get {
+                return ResourceManager.GetString("PrefixCDATA", resourceCulture);
+            }
+        }
     }
 }
 

@@ -238,5 +238,11 @@ namespace Res {
                 return ResourceManager.GetString("WrongJSONString", resourceCulture);
             }
         }
+    
+        internal static string CompleteJsonObjectColumnName {
+            get {
+                return ResourceManager.GetString("CompleteJsonObjectColumnName", resourceCulture);
+            }
+        }
     }
 }

@@ -23,8 +23,8 @@ namespace WelreRio.SqlServer.SSIS
         DisplayName="Zip Task",
         IconResource = "Zip.Icon.ico",
         TaskContact = "Zip Task; WELRERIO LLC; SSIS+; © 2006-2018 WELRERIO LLC; All Rights Reserved; http://www.welrerio.com/;",
-        UITypeName = "WelreRio.SqlServer.SSIS.ZipTaskUI, WelreRio.SSISPlus.UI, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea",
-        TaskType = "DTS90"
+        UITypeName = "WelreRio.SqlServer.SSIS.ZipTaskUI, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea",
+        TaskType = "DTS100"
         )
     ]
     [Guid("2679D4E3-A85E-43c5-B80A-823B28FDD1BF")]
@@ -132,7 +132,7 @@ namespace WelreRio.SqlServer.SSIS
             base.InitializeTask(connections, variableDispenser, events, log, eventInfos, logEntryInfos, refTracker);
 
             // Register the event log listeners
-            logEntryInfos.Add(Res.Zip.Task, Res.Zip.LogEntryDesc, DTSLogEntryFrequency.UsuallyNot);
+            logEntryInfos.Add(Res.Zip.Task, Res.Zip.LogEntryDesc, DTSLogEntryFrequency.Occasional);
         }
         #endregion
 
@@ -162,7 +162,7 @@ namespace WelreRio.SqlServer.SSIS
             
             try
             {
-                m_helper.Init(connections, variableDispenser, events, log);
+                m_helper.Init(connections, variableDispenser, events, log, false);
 
                 // Requires proper compression level set.
                 if (string.IsNullOrEmpty(CompressionLevel))
@@ -222,7 +222,7 @@ namespace WelreRio.SqlServer.SSIS
             m_bFireAgain = true;
             try
             {
-                m_helper.Init(connections, variableDispenser, events, log);
+                m_helper.Init(connections, variableDispenser, events, log, true);
 
                 // Set status
                 m_numSuccessOperations = 0;
@@ -663,9 +663,10 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 bool bOwnStream;
-                // StoreStream reports through bOwnStream whether this method opened the stream and
-                // so must close it. A variable-backed stream is left open for its owner.
-                Stream outStream = m_helper.StoreStream(Target, IsTargetVariable, out bOwnStream);
+                // bOwnStream tells whether the stream was opened here (a file) and so must be
+                // closed. A stream stored in an Object variable is left open for its reader.
+                Stream outStream = m_helper.SetupOutputStream(Target, IsTargetVariable);
+                bOwnStream = !(IsTargetVariable && m_helper.GetVariableType(Target) == TypeCode.Object);
                 // Decompressing zip or tar writes into a folder, so a file stream opened on the
                 // target path is closed and the file deleted. The archive is then given the target
                 // path instead of a stream. Leaving the stream open would hold a lock on the path
@@ -781,7 +782,8 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 bool bOwnStream;
-                Stream outStream = m_helper.StoreStream(Target, IsTargetVariable, out bOwnStream);
+                Stream outStream = m_helper.SetupOutputStream(Target, IsTargetVariable);
+                bOwnStream = !(IsTargetVariable && m_helper.GetVariableType(Target) == TypeCode.Object);
                 if (bOwnStream && Action == CompressionMode.Decompress)
                 {
                     outStream.Dispose();
@@ -869,7 +871,8 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 bool bOwnStream;
-                Stream outStream = m_helper.StoreStream(Target, IsTargetVariable, out bOwnStream);
+                Stream outStream = m_helper.SetupOutputStream(Target, IsTargetVariable);
+                bOwnStream = !(IsTargetVariable && m_helper.GetVariableType(Target) == TypeCode.Object);
                 if (outStream != null)
                 {
                     unzip.TargetStream = outStream;

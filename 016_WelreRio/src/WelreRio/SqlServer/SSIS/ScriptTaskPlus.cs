@@ -16,7 +16,7 @@ namespace WelreRio.SqlServer.SSIS
   /// </summary>
   [Guid("DE42934F-4B25-416F-8AA5-13C117D5B97F")]
   [EditorBrowsable(EditorBrowsableState.Never)]
-  [DtsTask(DisplayName = "Script Task Plus", IconResource = "ScriptTaskPlus.VSTA.Icon.ico", TaskContact = "Script Task Plus; Example Tools LLC; SSIS+; © 2006-2025 Example Tools LLC; All Rights Reserved; http://www.vendor.example/;", TaskType = "DTS100", UITypeName = "WelreRio.SqlServer.SSIS.ScriptTaskPlusUI, WelreRio.SSISPlus.UI.2016, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea")]
+  [DtsTask(DisplayName = "Script Task Plus", IconResource = "ScriptTaskPlus.VSTA.Icon.ico", TaskContact = "Script Task Plus; Example Tools LLC; SSIS+; © 2006-2025 Example Tools LLC; All Rights Reserved; http://www.vendor.example/;", TaskType = "DTS100", UITypeName = "WelreRio.SqlServer.SSIS.ScriptTaskPlusUI, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea")]
   public class ScriptTaskPlus : ScriptTask, IDTSComponentPersist, IDisposable
   {
     private string scriptLink = string.Empty;

@@ -6,7 +6,7 @@ using Microsoft.SqlServer.Dts.Runtime.Design;
 using System.Collections.Generic;
 using Microsoft.SqlServer.Dts.Runtime;
 using ManRes = Microsoft.DataWarehouse.Interfaces.Design.ManagerResources;
-using Res = WelreRio.SqlServer.SSIS.Resources;
+using Res = WelreRio.SqlServer.SSIS.Res;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -18,7 +18,7 @@ using Microsoft.SqlServer.Design;
 using Microsoft.SqlServer.Graph.Model;
 using Microsoft.SqlServer.Graph.Extended;
 
-using Res = WelreRio.SqlServer.SSIS.Resources;
+using Res = WelreRio.SqlServer.SSIS.Res;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -11,7 +11,7 @@ using System.Drawing.Imaging;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using ManRes = Microsoft.DataWarehouse.Interfaces.Design.ManagerResources;
 using Microsoft.SqlServer.Dts.Pipeline;
-using Res = WelreRio.SqlServer.SSIS.Resources;
+using Res = WelreRio.SqlServer.SSIS.Res;
 
 
 namespace WelreRio.SqlServer.SSIS

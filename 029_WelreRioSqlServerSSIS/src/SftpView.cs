@@ -241,7 +241,7 @@ namespace WelreRio.SqlServer.SSIS
             }
         }
 
-        [SortProperties( new string[]{
+        [Microsoft.DataTransformationServices.Controls.SortProperties( new string[]{
             "Name", 
             "Description", 
             "StopOnFailure", 

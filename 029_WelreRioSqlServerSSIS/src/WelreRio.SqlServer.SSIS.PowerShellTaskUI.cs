@@ -13,7 +13,7 @@ namespace WelreRio.SqlServer.SSIS
         private IServiceProvider _serviceProvider;
         private IDtsConnectionService _connectionService;
         private DTE2 _dte;
-        private Project _project;
+        private EnvDTE.Project _project;
 
         public PowerShellTaskUI()
         {

@@ -252,7 +252,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// This attribute gives the display order of the node's properties by name. Any renamed
 		/// property must be renamed here too.
 		/// </summary>
-		[SortProperties
+		[Microsoft.DataTransformationServices.Controls.SortProperties
 		(
 			new [] {
 				"Name",

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Res = WelreRio.SqlServer.SSIS.DataFlowMappingControlResources;
+using Res = WelreRio.SqlServer.SSIS.Res;
 using Microsoft.DataTransformationServices.DataFlowUI;
 using Microsoft.SqlServer.Management.UI.Grid;
 using Microsoft.DataWarehouse.Data;

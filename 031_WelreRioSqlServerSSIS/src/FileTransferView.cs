@@ -293,7 +293,7 @@ namespace WelreRio.SqlServer.SSIS
 		}
 		#endregion
 
-		[SortProperties(
+		[Microsoft.DataTransformationServices.Controls.SortProperties(
 			 "Name"
 			,"Description"
 

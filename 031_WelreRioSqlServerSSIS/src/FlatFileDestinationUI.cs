@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using WelreRio.SqlServer.SSIS.Helpers;
 using Microsoft.DataTransformationServices.Controls;
 using Microsoft.DataTransformationServices.DataFlowUI;
-using Microsoft.DataWarehouse.Design.Cud;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;

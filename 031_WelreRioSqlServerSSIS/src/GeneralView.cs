@@ -155,7 +155,7 @@ namespace WelreRio.SqlServer.SSIS
         // do the work, using the Res class to pull the values out of the assembly's resources at runtime.  
         // 
 
-        [SortProperties(new string[] { "Name", "Description", 
+        [Microsoft.DataTransformationServices.Controls.SortProperties(new string[] { "Name", "Description", 
 			"ConnectionType", "Connection", "Database" })]
 		private sealed class GeneralNode : IDisposable, ICustomTypeDescriptor, ISelectionNode
 		{

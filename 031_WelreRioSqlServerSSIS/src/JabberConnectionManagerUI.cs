@@ -5,7 +5,7 @@ using Microsoft.DataTransformationServices.Design;
 using Microsoft.SqlServer.Dts.Design;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Design;
-using Res = WelreRio.SqlServer.SSIS.Properties.Resources;
+using Res = WelreRio.SqlServer.SSIS.Res;
 
 namespace WelreRio.SqlServer.SSIS
 {

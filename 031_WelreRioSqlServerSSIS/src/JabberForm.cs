@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Microsoft.SqlServer.Dts.Runtime;
-using Res = WelreRio.SqlServer.SSIS.Properties.Resources;
+using Res = WelreRio.SqlServer.SSIS.Res;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -340,7 +340,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// property grid, and uses localizable attributes for its categories and descriptions.
 		/// </summary>
 		[HelpContext("http://docs.ssis-help.example/ssis/javascript-task")]
-		[SortProperties("Expression", "PackageConnection", "JavaScriptTask")]
+		[Microsoft.DataTransformationServices.Controls.SortProperties("Expression", "PackageConnection", "JavaScriptTask")]
 		public class JavaScriptNode : ISelectionNode
 		{
 			#region Event delegates

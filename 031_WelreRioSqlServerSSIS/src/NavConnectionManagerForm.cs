@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Microsoft.DataWarehouse.Controls;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.DataTransformationServices.Design;
-using WelreRio.SqlServer.SSIS.Resources;
 using WelreRio.Dynamics.Nav;
 
 namespace WelreRio.SqlServer.SSIS

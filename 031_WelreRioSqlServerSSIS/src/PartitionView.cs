@@ -242,7 +242,7 @@ where p.partition_number > 1
 		/// The display order of the grid is built in GetProperties, which lists only the properties
 		/// that apply to the current action.
 		/// </summary>
-		[SortProperties(new string[] { "Action", "TargetTable", "PartitionTable", "PartitionKey", "PartitionKeyNext", "CreatePrimaryKeys", "Granularity", "Filegroup", "ResultVariable" })]
+		[Microsoft.DataTransformationServices.Controls.SortProperties(new string[] { "Action", "TargetTable", "PartitionTable", "PartitionKey", "PartitionKeyNext", "CreatePrimaryKeys", "Granularity", "Filegroup", "ResultVariable" })]
 		sealed class PartitionNode : ICustomTypeDescriptor, ISelectionNode
 		{
 			private TaskHost task;

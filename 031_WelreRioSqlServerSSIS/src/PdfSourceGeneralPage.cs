@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using WelreRio.Core;
-using WelreRio.SSISPlus.Components;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.DataWarehouse.Controls;
 using Microsoft.DataTransformationServices.DataFlowUI;

@@ -1,4 +1,3 @@
-using WelreRio.SSISPlus.Components;
 using Microsoft.DataTransformationServices.DataFlowUI;
 using Microsoft.DataWarehouse.Controls;
 using Microsoft.SqlServer.Dts.Runtime.Design;

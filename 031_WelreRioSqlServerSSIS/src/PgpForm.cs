@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Microsoft.SqlServer.Dts.Runtime;
-using WelreRio.SSISPlus.Components;
 using WelreRio.SqlServer.SSIS;
 using Microsoft.DataTransformationServices.Controls;
 

@@ -4,7 +4,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using WelreRio.SqlServer.SSIS;
-using WelreRio.SSISPlus.Components;
 
 namespace WelreRio.SqlServer.SSIS
 {

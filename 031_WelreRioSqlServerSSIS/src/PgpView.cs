@@ -198,7 +198,7 @@ namespace WelreRio.SqlServer.SSIS
         #endregion
 
         #region Node class
-        [SortProperties(new string[] {
+        [Microsoft.DataTransformationServices.Controls.SortProperties(new string[] {
                 "Name", 
                 "Description", 
                 "Action",

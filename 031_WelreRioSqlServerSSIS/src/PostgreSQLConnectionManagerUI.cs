@@ -12,7 +12,7 @@ using Microsoft.SqlServer.Dts.Design;
 using Microsoft.DataTransformationServices.Controls;
 using Microsoft.SqlServer.IntegrationServices.UI;
 using WelreRio.PostgreSQL;
-using Res = WelreRio.SSISPlus.ResourcesLocalization;
+using Res = WelreRio.SqlServer.SSIS.Res;
 
 namespace WelreRio.SqlServer.SSIS
 {

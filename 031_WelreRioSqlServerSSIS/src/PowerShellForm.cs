@@ -10,7 +10,7 @@ using Microsoft.DataTransformationServices.Design;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Design;
 using Microsoft.SqlServer.Dts.Design;
-using Res = WelreRio.SSISPlus.ResourcesLocalization;
+using Res = WelreRio.SqlServer.SSIS.Res;
 using EnvDTE80;
 using EnvDTE;
 
@@ -26,7 +26,7 @@ namespace WelreRio.SqlServer.SSIS
         #region Private members
         private IDtsConnectionService ConnectionService;
         private DTE2 dte2;
-        private Project project;
+        private EnvDTE.Project project;
         private IServiceProvider serviceProvider;
         private string tempFileName;
         private VSEditorUtils m_vsEditorUtils;
@@ -49,7 +49,7 @@ namespace WelreRio.SqlServer.SSIS
 
         #region Constructors
         internal PowerShellForm(TaskHost taskHost, object connections,
-                                     DTE2 dte2, Project project, IServiceProvider serviceProvider)
+                                     DTE2 dte2, EnvDTE.Project project, IServiceProvider serviceProvider)
             : base(Res.PowerShell.Title, Res.PowerShell.TaskIcon, Res.PowerShell.Description, taskHost, connections)
         {
             // A null host and a host of the wrong inner type both raise the same exception with

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using WelreRio.Rest.Configuration;
-using WelreRio.SSISPlus;
-using WelreRio.SSISPlus.Properties;
 using RestSharp;
 
 namespace WelreRio.SqlServer.SSIS

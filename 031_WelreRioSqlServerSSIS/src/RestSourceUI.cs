@@ -5,7 +5,7 @@ using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Pipeline;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel;
-using Res = WelreRio.SqlServer.SSIS.Properties.Resources;
+using Res = WelreRio.SqlServer.SSIS.Res;
 
 namespace WelreRio.SqlServer.SSIS
 {

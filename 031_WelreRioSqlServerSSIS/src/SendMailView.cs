@@ -153,7 +153,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// <summary>
 		/// Gives the order in which the grid lists the node's properties within their categories.
 		/// </summary>
-		[SortPropertiesAttribute(new string[] { 
+		[Microsoft.DataTransformationServices.Controls.SortProperties(new string[] { 
 			"Name", "Description", 
 			"StopOnFailure", 
 

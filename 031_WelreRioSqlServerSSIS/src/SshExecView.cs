@@ -155,7 +155,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// <summary>
 		/// Holds the values the property grid edits and copies them between the grid and the task.
 		/// </summary>
-		[SortProperties(new string[] { "Name", "Description", "ExecConnection", "StopOnFailure", "CommandType", "CommandDirect", "CommandFile", "CommandVariable", "OutputVariable", "ErrorVariable" })]
+		[Microsoft.DataTransformationServices.Controls.SortProperties(new string[] { "Name", "Description", "ExecConnection", "StopOnFailure", "CommandType", "CommandDirect", "CommandFile", "CommandVariable", "OutputVariable", "ErrorVariable" })]
 		private sealed class ExecuteNode : IDisposable, ICustomTypeDescriptor, ISelectionNode
 		{
 			dts.TaskHost host;

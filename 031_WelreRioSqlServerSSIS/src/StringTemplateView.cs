@@ -280,7 +280,7 @@ namespace WelreRio.SqlServer.SSIS
         /// The grid shows the template, result and encoding settings, with their display order
         /// fixed by this attribute.
         /// </summary>
-        [SortProperties("Name", "Description", "IsTemplateFile", "Template", "TemplateFile", "InputEncoding", "ResultEncoding", "IsResultVariable", "Result", "ResultVariable")]
+        [Microsoft.DataTransformationServices.Controls.SortProperties("Name", "Description", "IsTemplateFile", "Template", "TemplateFile", "InputEncoding", "ResultEncoding", "IsResultVariable", "Result", "ResultVariable")]
         internal sealed class StringTemplateNode : IDisposable, ICustomTypeDescriptor, ISelectionNode
         {
             /// <summary>

@@ -246,7 +246,7 @@ internal sealed class JabberView : UserControl, IDisposable, IDTSTaskUIView
 	/// Fixes the display order of the properties in the grid. Names in this list must match the
 	/// property names of JabberNode exactly.
 	/// </summary>
-	[SortPropertiesAttribute
+	[Microsoft.DataTransformationServices.Controls.SortProperties
 		(
 		new[]
 			{

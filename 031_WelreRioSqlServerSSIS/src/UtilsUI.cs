@@ -41,7 +41,6 @@ using Microsoft.SqlServer.Dts.Design;
 using Microsoft.SqlServer.Graph;
 using Microsoft.VisualStudio.VSHelp;
 using EnvDTE80;
-using WelreRio.SqlServer.SSIS.Diagnostics;
 using Microsoft.DataTransformationServices.Design.Wrappers;
 using System.Threading.Tasks;
 
@@ -53,6 +52,10 @@ namespace WelreRio.SqlServer.SSIS
         public delegate void ShowF1HelpErrorHandler(Exception ex);
 
         private delegate void PatchDesignerDelegate(DtsBaseDesigner designer);
+
+        // Texts of the abort button and the waiting label of RunningAbortableForm.
+        internal const string STR_BTN_CANCEL = "Cancel";
+        internal const string STR_BTN_WAIT = "Please wait...";
 
         // IHelp object that displays help topics.
         private static Microsoft.VisualStudio.VSHelp.Help m_Help;
@@ -812,7 +815,7 @@ namespace WelreRio.SqlServer.SSIS
         /// reports cancellation rather than throwing it, and every exception that is not ignored is
         /// rethrown to the caller.
         /// </summary>
-        private static async Task<CancellableExecutionResult<T>> RunWithAbortOperationFormAsync<T>(
+        private static async System.Threading.Tasks.Task<CancellableExecutionResult<T>> RunWithAbortOperationFormAsync<T>(
                   Button parentOperationButton, Func<T> operation, Action cleanup, string popupTitle,
                   int popupDelayMs)
         {
@@ -853,7 +856,7 @@ namespace WelreRio.SqlServer.SSIS
                 completion.TrySetCanceled();
                 // Cleanup runs on the thread pool so the UI thread is not held up while the
                 // operation is torn down.
-                Task.Run(cleanupWithErrorHandling);
+                System.Threading.Tasks.Task.Run(cleanupWithErrorHandling);
             };
 
             popupTimer.Interval = popupDelayMs;
@@ -925,7 +928,7 @@ namespace WelreRio.SqlServer.SSIS
                     // path.
                     if (Interlocked.Exchange(ref popupShown, 0) != 1) // popup was not shown - clean up here
                     {
-                        Task.Run(cleanupWithErrorHandling);
+                        System.Threading.Tasks.Task.Run(cleanupWithErrorHandling);
                     }
                 }
             });
@@ -976,7 +979,7 @@ namespace WelreRio.SqlServer.SSIS
         /// <param name="connect"></param>
         /// <param name="cleanUp"></param>
         /// <returns></returns>
-        public static async Task TestConnection(Button button, Action connect, Action cleanUp)
+        public static async System.Threading.Tasks.Task TestConnection(Button button, Action connect, Action cleanUp)
         {
             // The 1000 ms delay means a connect that finishes within a second never shows the
             // abort popup.
@@ -1405,7 +1408,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private static bool HookToolboxPopulated(IDesignerHost designerHost)
         {
-            ToolboxModel toolbox = (ToolboxModel)designerHost.GetService(typeof(IToolboxService));
+            ToolboxModel toolbox = (ToolboxModel)designerHost.GetService(typeof(System.Drawing.Design.IToolboxService));
             if (toolbox != null)
             {
                 // The handler is added again each time this runs, so after repeated activations
@@ -1419,7 +1422,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private static bool PatchToolbox(IDesignerHost designerHost)
         {
-            ToolboxModel toolbox = (ToolboxModel)designerHost.GetService(typeof(IToolboxService));
+            ToolboxModel toolbox = (ToolboxModel)designerHost.GetService(typeof(System.Drawing.Design.IToolboxService));
             if (toolbox != null)
             {
                 GroupToolboxItems(toolbox);
@@ -1498,7 +1501,7 @@ namespace WelreRio.SqlServer.SSIS
             new ConnectionManagersIcons(views[1], imageCache, "dataFlowConnectionManagersView");
             new ConnectionManagersIcons(views[3], imageCache, "connectionManagersView");
 
-            ToolboxModel toolbox = (ToolboxModel)designerHost.GetService(typeof(IToolboxService));
+            ToolboxModel toolbox = (ToolboxModel)designerHost.GetService(typeof(System.Drawing.Design.IToolboxService));
             if (toolbox == null)
                 return false;
 

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Forms;
 using WelreRio.SqlServer.SSIS.Attributes;
-using WelreRio.SqlServer.SSIS.Resources;
 using Microsoft.DataWarehouse.Controls;
 using Microsoft.SqlServer.Dts.Design;
 using Microsoft.SqlServer.Dts.Runtime;

@@ -18,7 +18,6 @@ using TreeView = System.Windows.Forms.TreeView;
 using System.Linq;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using System.Text;
-using WelreRio.SSISPlus;
 
 namespace WelreRio.SqlServer.SSIS
 {

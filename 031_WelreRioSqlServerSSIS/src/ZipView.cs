@@ -145,7 +145,7 @@ namespace WelreRio.SqlServer.SSIS
         /// Sets the grid order of the properties; entries with no matching visible property simply
         /// do not appear.
         /// </summary>
-        [SortProperties(new string[] {
+        [Microsoft.DataTransformationServices.Controls.SortProperties(new string[] {
             "Name", 
             "Description", 
             "Action", 

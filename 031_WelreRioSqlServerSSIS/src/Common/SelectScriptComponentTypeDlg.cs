@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace Common
+namespace WelreRio.SqlServer.SSIS.Common
 {
 	/// <summary>
 	/// Modal picker whose only result is ComponentType, set as the form closes, so read it after

@@ -1,4 +1,4 @@
-namespace Properties {
+namespace WelreRio.SqlServer.SSIS.Properties {
 
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
@@ -393,6 +393,273 @@ namespace Properties {
             get {
                 object obj = ResourceManager.GetObject("xml-16x16", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+    
+        // Strings the editors read that the generated list above lacks (values in Resources.resx).
+        internal static string AllInputs {
+            get {
+                return ResourceManager.GetString("AllInputs", resourceCulture);
+            }
+        }
+        internal static string AttentionCaption {
+            get {
+                return ResourceManager.GetString("AttentionCaption", resourceCulture);
+            }
+        }
+        internal static string BrowseColumn {
+            get {
+                return ResourceManager.GetString("BrowseColumn", resourceCulture);
+            }
+        }
+        internal static string Button_CopyToClipboard {
+            get {
+                return ResourceManager.GetString("Button_CopyToClipboard", resourceCulture);
+            }
+        }
+        internal static string Button_OK {
+            get {
+                return ResourceManager.GetString("Button_OK", resourceCulture);
+            }
+        }
+        internal static string Canceling {
+            get {
+                return ResourceManager.GetString("Canceling", resourceCulture);
+            }
+        }
+        internal static string CodePagesDontMatchCantDetermineByteToUnicodeConversion {
+            get {
+                return ResourceManager.GetString("CodePagesDontMatchCantDetermineByteToUnicodeConversion", resourceCulture);
+            }
+        }
+        internal static string CodePagesMismatchBytesConvertedToUnicode {
+            get {
+                return ResourceManager.GetString("CodePagesMismatchBytesConvertedToUnicode", resourceCulture);
+            }
+        }
+        internal static string ColumnLengthAutotruncationError {
+            get {
+                return ResourceManager.GetString("ColumnLengthAutotruncationError", resourceCulture);
+            }
+        }
+        internal static string ColumnLengthAutotruncationWarning {
+            get {
+                return ResourceManager.GetString("ColumnLengthAutotruncationWarning", resourceCulture);
+            }
+        }
+        internal static string ColumnsDataTypesDoNotTrunkMatch {
+            get {
+                return ResourceManager.GetString("ColumnsDataTypesDoNotTrunkMatch", resourceCulture);
+            }
+        }
+        internal static string ColumnsDataTypesNotMatch {
+            get {
+                return ResourceManager.GetString("ColumnsDataTypesNotMatch", resourceCulture);
+            }
+        }
+        internal static string Common_RestApiDefaultUserMessage {
+            get {
+                return ResourceManager.GetString("Common_RestApiDefaultUserMessage", resourceCulture);
+            }
+        }
+        internal static string Connections_TestConnectionTitle {
+            get {
+                return ResourceManager.GetString("Connections_TestConnectionTitle", resourceCulture);
+            }
+        }
+        internal static string EditConfigElementXml_PromptMessage {
+            get {
+                return ResourceManager.GetString("EditConfigElementXml_PromptMessage", resourceCulture);
+            }
+        }
+        internal static string EditConfigElementXml_ToolTip {
+            get {
+                return ResourceManager.GetString("EditConfigElementXml_ToolTip", resourceCulture);
+            }
+        }
+        internal static string EmptyColumns {
+            get {
+                return ResourceManager.GetString("EmptyColumns", resourceCulture);
+            }
+        }
+        internal static string ExceptionReporting_RestApiErrorsTitle {
+            get {
+                return ResourceManager.GetString("ExceptionReporting_RestApiErrorsTitle", resourceCulture);
+            }
+        }
+        internal static string HELPLINK_REST_DOCS_CREATE {
+            get {
+                return ResourceManager.GetString("HELPLINK_REST_DOCS_CREATE", resourceCulture);
+            }
+        }
+        internal static string HELPLINK_REST_DOCS_DELETE {
+            get {
+                return ResourceManager.GetString("HELPLINK_REST_DOCS_DELETE", resourceCulture);
+            }
+        }
+        internal static string HELPLINK_REST_DOCS_UPDATE {
+            get {
+                return ResourceManager.GetString("HELPLINK_REST_DOCS_UPDATE", resourceCulture);
+            }
+        }
+        internal static string HELPLINK_REST_DOCS_UPSERT {
+            get {
+                return ResourceManager.GetString("HELPLINK_REST_DOCS_UPSERT", resourceCulture);
+            }
+        }
+        internal static string HelpAddress {
+            get {
+                return ResourceManager.GetString("HelpAddress", resourceCulture);
+            }
+        }
+        internal static string HelpFormat {
+            get {
+                return ResourceManager.GetString("HelpFormat", resourceCulture);
+            }
+        }
+        internal static string LoadMore {
+            get {
+                return ResourceManager.GetString("LoadMore", resourceCulture);
+            }
+        }
+        internal static string LoadMoreTag {
+            get {
+                return ResourceManager.GetString("LoadMoreTag", resourceCulture);
+            }
+        }
+        internal static string Loaded {
+            get {
+                return ResourceManager.GetString("Loaded", resourceCulture);
+            }
+        }
+        internal static string MappedColumnsCount_D {
+            get {
+                return ResourceManager.GetString("MappedColumnsCount_D", resourceCulture);
+            }
+        }
+        internal static string MappingCandidatesSeperator {
+            get {
+                return ResourceManager.GetString("MappingCandidatesSeperator", resourceCulture);
+            }
+        }
+        internal static string MappingColumnSeperator {
+            get {
+                return ResourceManager.GetString("MappingColumnSeperator", resourceCulture);
+            }
+        }
+        internal static string MappingsFor_Schema {
+            get {
+                return ResourceManager.GetString("MappingsFor_Schema", resourceCulture);
+            }
+        }
+        internal static string NULLValue {
+            get {
+                return ResourceManager.GetString("NULLValue", resourceCulture);
+            }
+        }
+        internal static string Name {
+            get {
+                return ResourceManager.GetString("Name", resourceCulture);
+            }
+        }
+        internal static string NewTicketAddress {
+            get {
+                return ResourceManager.GetString("NewTicketAddress", resourceCulture);
+            }
+        }
+        internal static string OnlineHelpSectionSeparator {
+            get {
+                return ResourceManager.GetString("OnlineHelpSectionSeparator", resourceCulture);
+            }
+        }
+        internal static string PreviewCancelled {
+            get {
+                return ResourceManager.GetString("PreviewCancelled", resourceCulture);
+            }
+        }
+        internal static string PreviewReady {
+            get {
+                return ResourceManager.GetString("PreviewReady", resourceCulture);
+            }
+        }
+        internal static string PropertyNameBreakpoints {
+            get {
+                return ResourceManager.GetString("PropertyNameBreakpoints", resourceCulture);
+            }
+        }
+        internal static string PropertyNameJavaScriptCode {
+            get {
+                return ResourceManager.GetString("PropertyNameJavaScriptCode", resourceCulture);
+            }
+        }
+        internal static string PropertyNameTaskHost {
+            get {
+                return ResourceManager.GetString("PropertyNameTaskHost", resourceCulture);
+            }
+        }
+        internal static string PropertyNameTaskID {
+            get {
+                return ResourceManager.GetString("PropertyNameTaskID", resourceCulture);
+            }
+        }
+        internal static string READONLY_TRUE {
+            get {
+                return ResourceManager.GetString("READONLY_TRUE", resourceCulture);
+            }
+        }
+        internal static string ScaleOfTheSourceColumnDoesNotMatchScaleOfTheDestinationError {
+            get {
+                return ResourceManager.GetString("ScaleOfTheSourceColumnDoesNotMatchScaleOfTheDestinationError", resourceCulture);
+            }
+        }
+        internal static string ScaleOfTheSourceColumnDoesNotMatchScaleOfTheDestinationWarning {
+            get {
+                return ResourceManager.GetString("ScaleOfTheSourceColumnDoesNotMatchScaleOfTheDestinationWarning", resourceCulture);
+            }
+        }
+        internal static string SourceColumnsCount_D {
+            get {
+                return ResourceManager.GetString("SourceColumnsCount_D", resourceCulture);
+            }
+        }
+        internal static string SourcePrecisionDoesNotMatchError {
+            get {
+                return ResourceManager.GetString("SourcePrecisionDoesNotMatchError", resourceCulture);
+            }
+        }
+        internal static string SourcePrecisionDoesNotMatchWarning {
+            get {
+                return ResourceManager.GetString("SourcePrecisionDoesNotMatchWarning", resourceCulture);
+            }
+        }
+        internal static string TroubleshootingPageAddress {
+            get {
+                return ResourceManager.GetString("TroubleshootingPageAddress", resourceCulture);
+            }
+        }
+        internal static string TwitterProfileAddress {
+            get {
+                return ResourceManager.GetString("TwitterProfileAddress", resourceCulture);
+            }
+        }
+        internal static string UnmappedColumnsCount_D {
+            get {
+                return ResourceManager.GetString("UnmappedColumnsCount_D", resourceCulture);
+            }
+        }
+        internal static string UnmappedColumnsHint {
+            get {
+                return ResourceManager.GetString("UnmappedColumnsHint", resourceCulture);
+            }
+        }
+        internal static string Utils_Title {
+            get {
+                return ResourceManager.GetString("Utils_Title", resourceCulture);
+            }
+        }
+        internal static string VersionFileDataTextWithExplicitVersion {
+            get {
+                return ResourceManager.GetString("VersionFileDataTextWithExplicitVersion", resourceCulture);
             }
         }
     }

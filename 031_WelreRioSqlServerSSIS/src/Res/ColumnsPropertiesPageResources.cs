@@ -1,4 +1,4 @@
-namespace Res
+namespace WelreRio.SqlServer.SSIS.Res
 {
 
 	/// <summary>

@@ -1,4 +1,4 @@
-namespace Res {
+namespace WelreRio.SqlServer.SSIS.Res {
     
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.

@@ -1,4 +1,4 @@
-namespace Rest
+namespace WelreRio.Rest
 {
 	///<summary>
 	/// Model class for authentication parameter used in user interface grids

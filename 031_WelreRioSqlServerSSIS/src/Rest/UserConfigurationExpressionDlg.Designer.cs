@@ -1,4 +1,4 @@
-namespace Rest
+namespace WelreRio.Rest
 {
 	partial class UserConfigurationExpressionDlg
 	{

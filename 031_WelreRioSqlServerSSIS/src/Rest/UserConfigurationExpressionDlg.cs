@@ -8,7 +8,7 @@ using Microsoft.SqlServer.Dts.Runtime;
 using Package = Microsoft.SqlServer.Dts.Runtime.Package;
 using Parameter = Microsoft.SqlServer.Dts.Runtime.Parameter;
 
-namespace Rest
+namespace WelreRio.Rest
 {
 	public partial class UserConfigurationExpressionDlg : Form
 	{

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using i.S;
 
-namespace Common.Mappings
+namespace WelreRio.SqlServer.SSIS.Common.Mappings
 {
 	/// <summary>
 	/// Dialog that shows dotted output names as a tree and returns one full name.

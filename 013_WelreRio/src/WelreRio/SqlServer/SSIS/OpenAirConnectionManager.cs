@@ -115,10 +115,10 @@ namespace WelreRio.SqlServer.SSIS
 		#region Connection manager properties
 
 		[Browsable(false)]
-		public static string ConnectionDescription { get { return global::global::Res.Connections.OpenAirConnectionDescription; } }
+		public static string ConnectionDescription { get { return global::Res.Connections.OpenAirConnectionDescription; } }
 
 		[Browsable(false)]
-		public static string ConnectionDisplayName { get { return global::global::Res.Connections.OpenAirDisplayName; } }
+		public static string ConnectionDisplayName { get { return global::Res.Connections.OpenAirDisplayName; } }
 
 		public override string ConnectionString
 		{

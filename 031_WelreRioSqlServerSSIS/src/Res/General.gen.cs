@@ -1,0 +1,15 @@
+// Strongly typed access to the General UI strings and images (Res/General.resx).
+namespace WelreRio.SqlServer.SSIS.Res
+{
+    internal sealed class General
+    {
+        static global::System.Resources.ResourceManager resourceMan;
+
+        internal static global::System.Resources.ResourceManager ResourceManager =>
+            resourceMan ?? (resourceMan = new global::System.Resources.ResourceManager("WelreRio.SqlServer.SSIS.Res.General", typeof(General).Assembly));
+
+        internal static global::System.Globalization.CultureInfo Culture { get; set; }
+
+        internal static string SharePointDestination => ResourceManager.GetString("SharePointDestination", Culture);
+    }
+}

@@ -1,0 +1,20 @@
+// Strongly typed access to the SforceDestination UI strings and images (Res/SforceDestination.resx).
+namespace WelreRio.SqlServer.SSIS.Res
+{
+    internal sealed class SforceDestination
+    {
+        static global::System.Resources.ResourceManager resourceMan;
+
+        internal static global::System.Resources.ResourceManager ResourceManager =>
+            resourceMan ?? (resourceMan = new global::System.Resources.ResourceManager("WelreRio.SqlServer.SSIS.Res.SforceDestination", typeof(SforceDestination).Assembly));
+
+        internal static global::System.Globalization.CultureInfo Culture { get; set; }
+
+        internal static string DescriptionUI => ResourceManager.GetString("DescriptionUI", Culture);
+        internal static string DestinationTab => ResourceManager.GetString("DestinationTab", Culture);
+        internal static string ExternalIdNotSpecified => ResourceManager.GetString("ExternalIdNotSpecified", Culture);
+        internal static string GeneralTab => ResourceManager.GetString("GeneralTab", Culture);
+        internal static string ObjectNotSpecified => ResourceManager.GetString("ObjectNotSpecified", Culture);
+        internal static string Title => ResourceManager.GetString("Title", Culture);
+    }
+}

@@ -1,0 +1,17 @@
+// Strongly typed access to the SpDestination UI strings and images (Res/SpDestination.resx).
+namespace WelreRio.SqlServer.SSIS.Res
+{
+    internal sealed class SpDestination
+    {
+        static global::System.Resources.ResourceManager resourceMan;
+
+        internal static global::System.Resources.ResourceManager ResourceManager =>
+            resourceMan ?? (resourceMan = new global::System.Resources.ResourceManager("WelreRio.SqlServer.SSIS.Res.SpDestination", typeof(SpDestination).Assembly));
+
+        internal static global::System.Globalization.CultureInfo Culture { get; set; }
+
+        internal static string DescriptionUI => ResourceManager.GetString("DescriptionUI", Culture);
+        internal static string GeneralTab => ResourceManager.GetString("GeneralTab", Culture);
+        internal static string Title => ResourceManager.GetString("Title", Culture);
+    }
+}

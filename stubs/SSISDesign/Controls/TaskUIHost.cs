@@ -1,0 +1,237 @@
+// Stand-in for the SSIS designer: the task editor frame (DTSBaseTaskUI) with its tree of views, and the base dialog form.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Microsoft.DataTransformationServices.Controls
+{
+    /// <summary>A page of a task editor, shown in the editor's tree.</summary>
+    public interface IDTSTaskUIView
+    {
+        void OnInitialize(IDTSTaskUIHost treeHost, TreeNode viewNode, object taskHost, object connections);
+        void OnValidate(ref bool bViewIsValid, ref string reason);
+        void OnCommit(object taskHost);
+        void OnSelection();
+        void OnLoseSelection(ref bool bCanLeaveView, ref string reason);
+    }
+
+    /// <summary>The tree that holds a task editor's views.</summary>
+    public interface IDTSTaskUIHost
+    {
+        TreeNode AddView(string viewName, IDTSTaskUIView view, TreeNode parentNode);
+        TreeNode AddView(string viewName, int imageIndex, IDTSTaskUIView view, TreeNode parentNode);
+        IDTSTaskUIView GetView(TreeNode viewNode);
+        void SelectView(TreeNode viewNode);
+        void SelectView(IDTSTaskUIView view);
+        void RemoveView(TreeNode viewNode);
+        Control.ControlCollection Controls { get; }
+    }
+
+    /// <summary>Base of the dialogs the designer opens.</summary>
+    public class DtsForm : Form
+    {
+        public DtsForm()
+        {
+            StartPosition = FormStartPosition.CenterParent;
+        }
+    }
+
+    /// <summary>The tree of views on the left and the selected view on the right.</summary>
+    internal sealed class DTSTaskUIHostControl : UserControl, IDTSTaskUIHost
+    {
+        readonly TreeView tree;
+        readonly Panel panel;
+        readonly Dictionary<TreeNode, IDTSTaskUIView> views = new Dictionary<TreeNode, IDTSTaskUIView>();
+        readonly object taskHost;
+        readonly object connections;
+        TreeNode current;
+        bool selecting;
+
+        internal DTSTaskUIHostControl(object taskHost, object connections)
+        {
+            this.taskHost = taskHost;
+            this.connections = connections;
+            tree = new TreeView { Name = "tvwTaskHost", Dock = DockStyle.Left, Width = 140, HideSelection = false };
+            panel = new Panel { Name = "pnlTaskHost", Dock = DockStyle.Fill };
+            Controls.Add(panel);
+            Controls.Add(tree);
+            tree.BeforeSelect += Tree_BeforeSelect;
+            tree.AfterSelect += (s, e) => Show(e.Node);
+        }
+
+        internal IEnumerable<KeyValuePair<TreeNode, IDTSTaskUIView>> Views => views;
+        internal TreeView Tree => tree;
+
+        public TreeNode AddView(string viewName, IDTSTaskUIView view, TreeNode parentNode) => AddView(viewName, -1, view, parentNode);
+
+        public TreeNode AddView(string viewName, int imageIndex, IDTSTaskUIView view, TreeNode parentNode)
+        {
+            TreeNode node = new TreeNode(viewName) { Name = viewName };
+            if (imageIndex >= 0)
+                node.ImageIndex = node.SelectedImageIndex = imageIndex;
+            (parentNode == null ? tree.Nodes : parentNode.Nodes).Add(node);
+            views[node] = view;
+            view.OnInitialize(this, node, taskHost, connections);
+            if (tree.SelectedNode == null)
+                tree.SelectedNode = node;
+            return node;
+        }
+
+        public IDTSTaskUIView GetView(TreeNode viewNode) => viewNode != null && views.TryGetValue(viewNode, out var v) ? v : null;
+
+        public void SelectView(TreeNode viewNode) => tree.SelectedNode = viewNode;
+
+        public void SelectView(IDTSTaskUIView view)
+        {
+            foreach (var kv in views)
+                if (kv.Value == view)
+                    tree.SelectedNode = kv.Key;
+        }
+
+        public void RemoveView(TreeNode viewNode)
+        {
+            if (viewNode == null)
+                return;
+            views.Remove(viewNode);
+            viewNode.Remove();
+        }
+
+        void Tree_BeforeSelect(object sender, TreeViewCancelEventArgs e)
+        {
+            if (current == null || selecting || current == e.Node)
+                return;
+            bool canLeave = true;
+            string reason = null;
+            GetView(current)?.OnLoseSelection(ref canLeave, ref reason);
+            if (!canLeave)
+            {
+                e.Cancel = true;
+                (FindForm() as DTSBaseTaskUI)?.ShowMessage(reason);
+            }
+        }
+
+        void Show(TreeNode node)
+        {
+            IDTSTaskUIView view = GetView(node);
+            if (view == null)
+                return;
+            current = node;
+            panel.Controls.Clear();
+            if (view is Control c)
+            {
+                c.Dock = DockStyle.Fill;
+                panel.Controls.Add(c);
+            }
+            view.OnSelection();
+        }
+
+        /// <summary>Validates every view; on failure selects it and returns the reason.</summary>
+        internal bool ValidateAll(out string reason)
+        {
+            reason = null;
+            foreach (var kv in views)
+            {
+                bool valid = true;
+                string r = null;
+                kv.Value.OnValidate(ref valid, ref r);
+                if (!valid)
+                {
+                    reason = r;
+                    selecting = true;
+                    try { tree.SelectedNode = kv.Key; } finally { selecting = false; }
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        internal void CommitAll()
+        {
+            foreach (var kv in views)
+                kv.Value.OnCommit(taskHost);
+        }
+    }
+
+    /// <summary>The frame of a task editor: header, tree of views, message area, OK / Cancel / Help.</summary>
+    public class DTSBaseTaskUI : DtsForm
+    {
+        readonly DTSTaskUIHostControl host;
+        readonly Label messages;
+        readonly object taskHost;
+
+        public DTSBaseTaskUI(string title, Icon icon, string description, object taskHost, object connections)
+            : this(title, icon, description, taskHost, connections, false)
+        {
+        }
+
+        public DTSBaseTaskUI(string title, Icon icon, string description, object taskHost, object connections, bool showDescription)
+        {
+            this.taskHost = taskHost;
+            Text = title;
+            if (icon != null)
+                Icon = icon;
+            ClientSize = new Size(640, 480);
+            MinimizeBox = false;
+            ShowInTaskbar = false;
+
+            PictureBox image = new PictureBox { Name = "m_imageTaskImage", Location = new Point(16, 12), Size = new Size(32, 32), SizeMode = PictureBoxSizeMode.StretchImage };
+            if (icon != null)
+                image.Image = icon.ToBitmap();
+            Label desc = new Label { Name = "m_labelTaskDesc", Text = description, Location = new Point(56, 12), Size = new Size(560, 40), Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right };
+
+            host = new DTSTaskUIHostControl(taskHost, connections)
+            {
+                Name = "DTSTaskUIHost",
+                Location = new Point(16, 70),
+                Size = new Size(608, 300),
+                Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right
+            };
+
+            Panel panelMessages = new Panel { Name = "panelMessages", Location = new Point(16, 374), Size = new Size(608, 40), Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
+            messages = new Label { Name = "labelMessages", Dock = DockStyle.Fill, ForeColor = Color.DarkRed };
+            panelMessages.Controls.Add(messages);
+
+            GroupBox grpBoxBottom = new GroupBox { Name = "grpBoxBottom", Location = new Point(16, 420), Size = new Size(608, 3), Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
+            Button ok = new Button { Name = "buttonOK", Text = "OK", Location = new Point(380, 440), Size = new Size(76, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+            Button cancel = new Button { Name = "buttonCancel", Text = "Cancel", Location = new Point(464, 440), Size = new Size(76, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+            Button help = new Button { Name = "m_buttonHelp", Text = "Help", Location = new Point(548, 440), Size = new Size(76, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+            ok.Click += (s, e) => OnOK(s, e);
+            cancel.Click += (s, e) => OnCancel(s, e);
+            help.Click += (s, e) => OnHelpRequested(new HelpEventArgs(Point.Empty));
+            AcceptButton = ok;
+            CancelButton = cancel;
+
+            Controls.AddRange(new Control[] { image, desc, host, panelMessages, grpBoxBottom, ok, cancel, help });
+        }
+
+        /// <summary>The tree of views; also the control that holds them.</summary>
+        public IDTSTaskUIHost DTSTaskUIHost => host;
+
+        /// <summary>The task host being edited.</summary>
+        protected object TaskHost => taskHost;
+
+        internal void ShowMessage(string text) => messages.Text = text ?? string.Empty;
+
+        /// <summary>Validates every view, commits them to the task and closes with OK.</summary>
+        protected virtual void OnOK(object sender, EventArgs e)
+        {
+            if (!host.ValidateAll(out string reason))
+            {
+                ShowMessage(reason);
+                DialogResult = DialogResult.None;
+                return;
+            }
+            host.CommitAll();
+            DialogResult = DialogResult.OK;
+            Close();
+        }
+
+        protected virtual void OnCancel(object sender, EventArgs e)
+        {
+            DialogResult = DialogResult.Cancel;
+            Close();
+        }
+    }
+}

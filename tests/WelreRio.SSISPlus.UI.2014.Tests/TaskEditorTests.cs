@@ -1,0 +1,72 @@
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Microsoft.SqlServer.Dts.Design.Host;
+using Microsoft.SqlServer.Dts.Runtime;
+using Xunit;
+using Application = System.Windows.Forms.Application;
+
+namespace WelreRio.SSISPlus.UI.Tests
+{
+    public class TaskEditorTests
+    {
+        const string TaskType = "WelreRio.SqlServer.SSIS.ZipTask, WelreRio.SSISPlus.2014";
+        const string Property = "Target";
+
+        static string WritePackage()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-editor-" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file,
+                "<Package Name=\"P\">" +
+                "<Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
+                "<Task Name=\"T\" Type=\"" + TaskType + "\"><Property Name=\"Source\" Value=\"in.txt\" /><Property Name=\"" + Property + "\" Value=\"before.zip\" /></Task>" +
+                "</Package>");
+            return file;
+        }
+
+        static PropertyGrid FindGrid(Control parent) =>
+            parent.Controls.OfType<PropertyGrid>().FirstOrDefault() ?? parent.Controls.Cast<Control>().Select(FindGrid).FirstOrDefault(g => g != null);
+
+        static GridItem Root(GridItem item)
+        {
+            while (item.Parent != null)
+                item = item.Parent;
+            return item;
+        }
+
+        static GridItem Find(GridItem item, string name) =>
+            item.PropertyDescriptor?.Name == name ? item : item.GridItems.Cast<GridItem>().Select(i => Find(i, name)).FirstOrDefault(i => i != null);
+
+        [Fact]
+        public void EditorChangesTaskPropertyAndDesignerWritesItBack()
+        {
+            string file = WritePackage();
+            EditorHost host = EditorHost.Load(file, "T");
+            var before = host.Snapshot();
+            using (Form form = host.CreateTaskEditorForm())
+            {
+                form.Show();
+                Application.DoEvents();
+
+                PropertyGrid grid = FindGrid(form);
+                GridItem item = Find(Root(grid.SelectedGridItem), Property);
+                object owner = ((ICustomTypeDescriptor)grid.SelectedObject).GetPropertyOwner(item.PropertyDescriptor);
+                item.PropertyDescriptor.SetValue(owner, "after.zip");
+                ((Button)form.Controls["buttonOK"]).PerformClick();
+                Application.DoEvents();
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+
+            TaskHost task = (TaskHost)host.Target;
+            Assert.Equal("after.zip", task.Properties[Property].GetValue(task));
+
+            Assert.Equal(1, host.SaveChanges(file, before));
+            var doc = new XmlDocument();
+            doc.Load(file);
+            Assert.Equal("after.zip", ((XmlElement)doc.SelectSingleNode("//Task[@Name='T']/Property[@Name='" + Property + "']")).GetAttribute("Value"));
+            File.Delete(file);
+        }
+    }
+}

@@ -12,6 +12,7 @@ using Extensibility;
 using Microsoft.SqlServer.Dts.Runtime.Design;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.DataTransformationServices.Design;
+using Microsoft.DataWarehouse.VsIntegration.Shell.Project;
 using Microsoft.DataWarehouse.VsIntegration.Shell.Project.Extensibility;
 using Microsoft.DataWarehouse.Serialization;
 

@@ -24,7 +24,7 @@ namespace WelreRio.VS
             foreach (DictionaryEntry de in this)
             {
                 var host = de.Key as TaskHost;
-                if (host != null && host.InnerObject is DataFlowTaskPlus12)
+                if (host != null && host.InnerObject is DataFlowTaskPlus)
                 {
                     _PatchHost(host);
 
@@ -44,7 +44,7 @@ namespace WelreRio.VS
                 if (value != null)
                 {
                     var host = key as TaskHost;
-                    if (host != null && host.InnerObject is DataFlowTaskPlus12)
+                    if (host != null && host.InnerObject is DataFlowTaskPlus)
                     {
                         _PatchHost(host);
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using Jurassic;
 using Jurassic.Library;
+using PropertyDescriptor = System.ComponentModel.PropertyDescriptor;
 
 namespace WelreRio.SqlServer.SSIS
 {

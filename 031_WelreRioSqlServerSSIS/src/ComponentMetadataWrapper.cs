@@ -179,6 +179,16 @@ namespace WelreRio.SqlServer.SSIS
             impl.IncrementPipelinePerfCounter(id, value);
         }
 
+        public void IncrementRowsRead(long rowsRead)
+        {
+            impl.IncrementRowsRead(rowsRead);
+        }
+
+        public void IncrementRowsWritten(long rowsWritten)
+        {
+            impl.IncrementRowsWritten(rowsWritten);
+        }
+
         public IDTSInputCollection100 InputCollection
         {
             get

@@ -91,7 +91,7 @@ namespace WelreRio.VS
         {
             // The cast yields null if the service is not an OleMenuCommandService; the constructor
             // then throws ArgumentNullException.
-            var commandService = package.GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
+            var commandService = ((IServiceProvider)package).GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
             Instance = new DeployToCloudCommand(package, commandService);
         }
 

@@ -90,7 +90,7 @@ namespace WelreRio.VS
         public static void Initialize(VSIXPackage package)
         {
             var commandService =
-                package.GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
+                ((IServiceProvider)package).GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
             Set(new OutputColumnsCommand(package, commandService));
         }
 

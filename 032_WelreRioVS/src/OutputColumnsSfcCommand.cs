@@ -93,7 +93,7 @@ namespace WelreRio.VS
         {
             // A missing service or one of another type gives null here, and the constructor then
             // throws.
-            Microsoft.VisualStudio.Shell.OleMenuCommandService commandService = package.GetService(typeof(IMenuCommandService)) as Microsoft.VisualStudio.Shell.OleMenuCommandService;
+            Microsoft.VisualStudio.Shell.OleMenuCommandService commandService = ((IServiceProvider)package).GetService(typeof(IMenuCommandService)) as Microsoft.VisualStudio.Shell.OleMenuCommandService;
             instance = new OutputColumnsSfcCommand(package, commandService);
         }
 

@@ -90,7 +90,7 @@ namespace WelreRio.VS
         /// <param name="package">Owner package, not null.</param>
         public static void Initialize(VSIXPackage package)
         {
-            Microsoft.VisualStudio.Shell.OleMenuCommandService commandService = package.GetService(typeof(IMenuCommandService)) as Microsoft.VisualStudio.Shell.OleMenuCommandService;
+            Microsoft.VisualStudio.Shell.OleMenuCommandService commandService = ((IServiceProvider)package).GetService(typeof(IMenuCommandService)) as Microsoft.VisualStudio.Shell.OleMenuCommandService;
             instance = new StaticColumnsCommand(package, commandService);
         }
 

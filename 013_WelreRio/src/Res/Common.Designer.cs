@@ -674,5 +674,11 @@ namespace Res {
                 return ResourceManager.GetString("WarningColumnTruncatedSalt", resourceCulture);
             }
         }
+        internal static string LibraryTitle {
+            get {
+                return ResourceManager.GetString("LibraryTitle", resourceCulture);
+            }
+        }
+        
     }
 }

@@ -2239,5 +2239,23 @@ namespace Res {
                 return ResourceManager.GetString("XML_xxxConnectionManager", resourceCulture);
             }
         }
+        internal static string SugarCrmConnectionDescription {
+            get {
+                return ResourceManager.GetString("SugarCrmConnectionDescription", resourceCulture);
+            }
+        }
+        
+        internal static string SugarCrmDisplayName {
+            get {
+                return ResourceManager.GetString("SugarCrmDisplayName", resourceCulture);
+            }
+        }
+        
+        internal static string SugarCrmInvalidDataNode {
+            get {
+                return ResourceManager.GetString("SugarCrmInvalidDataNode", resourceCulture);
+            }
+        }
+        
     }
 }

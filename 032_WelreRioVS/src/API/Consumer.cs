@@ -2,6 +2,7 @@ using WelreRio.VS.API.Constants;
 using WelreRio.VS.Models;
 using LitJson;
 using RestSharp;
+using RestSharp.Authenticators;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -32,25 +32,26 @@ namespace Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections
 
     public interface IDTSSQLTaskConnection
     {
-        int CodePage { get; set; }
+        uint CodePage { get; set; }
         IDTSComponentEvents100 Events { get; set; }
         IDTSLogging100 Log { get; set; }
         object DataSet { get; }
         void SetDBConnection(object connection);
         void PrepareSQLStatement(string statement, bool isStoredProcedure);
-        void BindParameter(string name, int direction, int dataType, object value);
-        void ExecuteStatement(int resultSetType, bool isQueryTimeoutSet, int timeout);
+        void BindParameter(object name, int direction, int dataType, object value);
+        void ExecuteStatement(int resultSetType, bool isQueryTimeoutSet, uint timeout);
         void ClearStructures();
         void Close();
     }
 
-    /// <summary>Runs one statement on an open DbConnection, with its bound parameters; a row result is kept as a DataSet.</summary>
+    /// <summary>Runs one statement on an open DbConnection, with its bound parameters; a row result is kept as a DataSet.
+    /// The command (field dbcmd, read by callers through reflection) lives as long as the connection.</summary>
     public abstract class SqlTaskConnectionBase : IDTSSQLTaskConnection
     {
         DbConnection connection;
-        DbCommand command;
+        DbCommand dbcmd;
 
-        public int CodePage { get; set; }
+        public uint CodePage { get; set; }
         public IDTSComponentEvents100 Events { get; set; }
         public IDTSLogging100 Log { get; set; }
         public object DataSet { get; private set; }
@@ -59,48 +60,47 @@ namespace Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections
         {
             this.connection = connection as DbConnection
                 ?? throw new ArgumentException("The connection manager gave no ADO.NET connection (" + (connection?.GetType().Name ?? "null") + ").");
+            dbcmd = this.connection.CreateCommand();
         }
 
         public void PrepareSQLStatement(string statement, bool isStoredProcedure)
         {
             ClearStructures();
-            command = connection.CreateCommand();
-            command.CommandText = statement;
-            command.CommandType = isStoredProcedure ? CommandType.StoredProcedure : CommandType.Text;
+            dbcmd.CommandText = statement;
+            dbcmd.CommandType = isStoredProcedure ? CommandType.StoredProcedure : CommandType.Text;
         }
 
         /// <summary>Sets the parameter's provider type from the number the caller computed for this kind of connection.</summary>
         protected abstract void SetType(DbParameter parameter, int dataType);
 
-        public void BindParameter(string name, int direction, int dataType, object value)
+        public void BindParameter(object name, int direction, int dataType, object value)
         {
-            var p = command.CreateParameter();
-            p.ParameterName = name;
+            var p = dbcmd.CreateParameter();
+            p.ParameterName = Convert.ToString(name);
             p.Direction = (ParameterDirection)direction;
             SetType(p, dataType);
             p.Value = value ?? DBNull.Value;
-            command.Parameters.Add(p);
+            dbcmd.Parameters.Add(p);
         }
 
-        public void ExecuteStatement(int resultSetType, bool isQueryTimeoutSet, int timeout)
+        public void ExecuteStatement(int resultSetType, bool isQueryTimeoutSet, uint timeout)
         {
-            if (timeout > 0) command.CommandTimeout = timeout;
+            if (timeout > 0) dbcmd.CommandTimeout = (int)timeout;
             DataSet = null;
             if (resultSetType == (int)ResultSetType.ResultSetType_None)
             {
-                command.ExecuteNonQuery();
+                dbcmd.ExecuteNonQuery();
                 return;
             }
             var dataSet = new DataSet();
-            using (var reader = command.ExecuteReader())
+            using (var reader = dbcmd.ExecuteReader())
                 dataSet.Load(reader, LoadOption.OverwriteChanges, "Resultset1");
             DataSet = dataSet;
         }
 
         public void ClearStructures()
         {
-            command?.Dispose();
-            command = null;
+            dbcmd?.Parameters.Clear();
             DataSet = null;
         }
 

@@ -305,6 +305,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         int Count { get; }
         IDTSRuntimeConnection100 this[object index] { get; }
         IDTSRuntimeConnection100 New();
+        IDTSRuntimeConnection100 NewAt(int lIndex);
         void RemoveObjectByID(int lID);
         void RemoveObjectByIndex(object index);
         void RemoveAll();

@@ -51,7 +51,7 @@ namespace Microsoft.SqlServer.Dts.Runtime.Design
 
 namespace Microsoft.SqlServer.Dts.Runtime.Design
 {
-    public enum TaskUILifetimeHint { Component, Package, Designer }
+    public enum TaskUILifetimeHint { Component, Package, Designer, PerTask }
 
     /// <summary>How long the designer keeps a task's editor object.</summary>
     [AttributeUsage(AttributeTargets.Class)]

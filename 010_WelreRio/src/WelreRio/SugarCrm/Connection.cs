@@ -14,7 +14,7 @@ namespace WelreRio.SugarCrm
     /// Holds one CRM session. The service proxy is null until Connect succeeds, and IsConnected
     /// only checks for that proxy.
     /// </summary>
-    internal class Connection : IDisposable, IConnection
+    internal class Connection : IDisposable, SqlServer.SSIS.ISugarCrmConnection
     {
         public class Consts
         {

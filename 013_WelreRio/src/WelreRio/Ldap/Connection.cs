@@ -41,6 +41,7 @@ namespace WelreRio.Ldap {
             public const int DefaultProtocolVersion = 3;
 
             public const string KeyColumn = "distinguishedName";
+            public const string COMMA_DELIMETER = ",";
         }
 
         public Connection() {

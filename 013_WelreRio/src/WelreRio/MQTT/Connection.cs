@@ -1,5 +1,5 @@
 using WelreRio.SqlServer.SSIS;
-using WelreRio.SqlServer.SSIS.MQTTConnectionManager;
+using static WelreRio.SqlServer.SSIS.MQTTConnectionManager;
 using MQTTnet;
 using MQTTnet.Client;
 using MQTTnet.Protocol;

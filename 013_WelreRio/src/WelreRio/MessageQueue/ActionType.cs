@@ -1,5 +1,5 @@
 using WelreRio.SqlServer.SSIS;
-using WelreRio.SqlServer.SSIS.MessageQueueTaskPlus;
+using static WelreRio.SqlServer.SSIS.MessageQueueTaskPlus;
 using System;
 using System.Linq;
 

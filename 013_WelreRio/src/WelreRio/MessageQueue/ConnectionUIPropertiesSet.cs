@@ -6,7 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using WelreRio.SqlServer.SSIS;
-using WelreRio.SqlServer.SSIS.MessageQueueTaskPlus;
+using static WelreRio.SqlServer.SSIS.MessageQueueTaskPlus;
 using static WelreRio.SqlServer.SSIS.Utils;
 
 
@@ -294,7 +294,7 @@ namespace WelreRio.MessageQueue
             // Only properties carrying exactly one Serialize attribute are read. Attributes
             // inherited from overridden base properties count.
             var serializableProperties = component.GetType().GetProperties()
-                .Select(property => new PropertyWithAttributes<PropertyInfo, object[]>(property, property.GetCustomAttributes(typeof(Serialize), true)))
+                .Select(property => new { p = property, attr = property.GetCustomAttributes(typeof(Serialize), true) })
                 .Where(pair => pair.attr.Length == 1)
                 .Select(pair => new AttributesHelper.PropertyAttributePair<Serialize>(pair.p, pair.attr.First() as Serialize));
 

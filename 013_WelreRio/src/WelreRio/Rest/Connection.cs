@@ -59,7 +59,8 @@ namespace WelreRio.Rest
 		{
 		    Utils.EnableStrongTls();
 
-		    AllowSameHostRelativeUrls();
+		    // The parser internals it adjusts are .NET Framework's; Mono's UriParser has none.
+		    try { AllowSameHostRelativeUrls(); } catch (MissingMemberException) { }
         }
 
 		internal string m_connectionString = string.Empty;
@@ -148,10 +149,11 @@ namespace WelreRio.Rest
 
 			if (returnAsStream)
 			{
-				request.ResponseStream = strm =>
+				request.ResponseWriter = strm =>
 				{
-					streamResult = strm;
-					return true;
+					streamResult = new MemoryStream();
+					strm.CopyTo(streamResult);
+					streamResult.Position = 0;
 				};
 			}
 
@@ -321,7 +323,7 @@ namespace WelreRio.Rest
 
 			// Create our own JSON deserializer
             client.ClearHandlers();
-            client.AddHandler("application/json", new JsonDeserializer());
+            client.AddHandler("application/json", new RestSharp.Serialization.Json.JsonDeserializer());
 
             #region api access
 
@@ -360,7 +362,7 @@ namespace WelreRio.Rest
 				url = "https://" + url;
 			}
 
-			client.BaseUrl = url;
+			client.BaseUrl = new Uri(url);
 
 			if (!string.IsNullOrWhiteSpace(ClientCertificateStorage))
 			{
@@ -562,7 +564,7 @@ namespace WelreRio.Rest
 			catch (JavaScriptException ex)
 			{
 				var message = JavaScriptUtils.GetExceptionMessage(expression, ex);
-				throw new JavaScriptException(Engine, ErrorType.Error, message, ex);
+				throw new JavaScriptException(ErrorType.Error, message, ex);
 			}
 		}
 
@@ -965,11 +967,11 @@ namespace WelreRio.Rest
 						}
 						else if (value is JsStream stream)
 						{
-							request.AddFile(name, s => Utils.CopyStream(stream.Wrapped, s), fileName, mimeType);
+							request.AddFile(name, s => Utils.CopyStream(stream.Wrapped, s), fileName, stream.Wrapped.Length, mimeType);
 						}
 						else if (value is ArrayBufferInstance)
 						{
-							request.AddFile(name, ((ArrayBufferInstance)value).Buffer, fileName, mimeType);
+							request.AddFile(name, ((ArrayBufferInstance)value).ToArray(), fileName, mimeType);
 						}
 						else
 						{
@@ -2083,7 +2085,7 @@ namespace WelreRio.Rest
 			name = name.Trim();
 
             // remove single quotes
-		    if (name.StartsWith(Utils.Literals.SinglelQuote) && name.EndsWith(Utils.Literals.SinglelQuote))
+		    if (name.StartsWith("'") && name.EndsWith("'"))
             {
                 name = name.Substring(1, name.Length - 2);
             }
@@ -2158,11 +2160,11 @@ namespace WelreRio.Rest
 		{
 			if (value is ArrayBufferInstance aby)
 			{
-				value = aby.Buffer;
+				value = aby.ToArray();
 			}
 			else if (value is JsStream s)
 			{
-				value = s.readAll().Buffer;
+				value = s.ReadAll().ToArray();
 			}
 
 			if (value is byte[] arr)
@@ -3695,7 +3697,7 @@ namespace WelreRio.Rest
 						IRestRequest authRequestA = SetupRequest(tokenAuth, context);
 
 						// prevent the authenticator from handling the token request itself
-						authRequestA.Parameters.Insert(0, new Parameter {Name = Consts.ParamNoAuthenticate});
+						authRequestA.Parameters.Insert(0, new Parameter(Consts.ParamNoAuthenticate, null, ParameterType.HttpHeader));
 
 						// execute the token request here..
 						object response = ExecuteRequest<object>(authRequestA);
@@ -3752,7 +3754,7 @@ namespace WelreRio.Rest
 						bool refreshed = false;
 						try
 						{
-							refreshRequest.Parameters.Insert(0, new Parameter {Name = Consts.ParamNoAuthenticate});
+							refreshRequest.Parameters.Insert(0, new Parameter(Consts.ParamNoAuthenticate, null, ParameterType.HttpHeader));
 							object refreshResponse = ExecuteRequest<object>(refreshRequest);
 							context[Consts.ResponseRef] = refreshResponse;
 							refreshed = true;
@@ -4626,7 +4628,7 @@ namespace WelreRio.Rest
 		/// <returns></returns>
 		public static JavaScriptException WrapException(ScriptEngine engine, Exception ex)
 		{
-			JavaScriptException jsex = new JavaScriptException(engine, ErrorType.Error, ex.Message, ex);
+			JavaScriptException jsex = new JavaScriptException(ErrorType.Error, ex.Message, ex);
 			return jsex;
 		}
 
@@ -4830,7 +4832,7 @@ namespace WelreRio.Rest
 					return Undefined.Value;
 				}
 
-				throw new JavaScriptException(Engine, ErrorType.Error, string.Format(Res.Connections.ParameterNotSpecified_1P, name));
+				throw new JavaScriptException(ErrorType.Error, string.Format(Res.Connections.ParameterNotSpecified_1P, name));
 			}
 		}
 
@@ -6224,6 +6226,39 @@ namespace WelreRio.Rest
 		/// <summary>
 		/// Central list of all relevent constants.
 		/// </summary>
+		/// <summary>Keys of the connection string (named after the properties they set).</summary>
+		internal static class Resources
+		{
+			public const string KEY_AUTHENTICATION = "Authentication";
+			public const string KEY_CERT_STORE = "ClientCertificateStorage";
+			public const string KEY_CERT_STORE_PASSWORD = "ClientCertificatePassword";
+			public const string KEY_CERT_STORE_TYPE = "ClientCertificateStorageType";
+			public const string KEY_CONFIGURATION_FILE = "ConfigurationFile";
+			public const string KEY_IGNORE_CERT_ERRORS = "IgnoreCertificateErrors";
+			public const string KEY_KEEP_CONNECTION = "RetainSameConnection";
+			public const string KEY_LOG_FILE = "LogFile";
+			public const string KEY_PROXY_BYPASS_LIST = "ProxyBypassList";
+			public const string KEY_PROXY_BYPASS_LOCAL = "ProxyBypassLocal";
+			public const string KEY_PROXY_HOST = "ProxyHost";
+			public const string KEY_PROXY_PORT = "ProxyPort";
+			public const string KEY_PROXY_PWD = "ProxyPassword";
+			public const string KEY_PROXY_USER = "ProxyUser";
+			public const string KEY_REQUESTS_PER_MINUTE = "RequestsPerMinute";
+			public const string KEY_REQUESTS_PER_SECOND = "RequestsPerSecond";
+			public const string KEY_RETRY = "Retry";
+			public const string KEY_RETRY_ERROR = "RetryError";
+			public const string KEY_RETRY_PAUSE = "RetryPause";
+			public const string KEY_SERVER_HOST = "ServerHost";
+			public const string KEY_SERVER_TIMEOUT = "ServerTimeout";
+			public const string KEY_TOKEN_FILE = "TokenFile";
+			public const string KEY_TOKEN_ID = "TokenId";
+			public const string KEY_TOKEN_PWD = "TokenPassword";
+			public const string KEY_TOKEN_STORE = "TokenStore";
+			public const string KEY_TOKEN_STORE_TYPE = "TokenStoreType";
+			public const string KEY_USER_AGENT = "UserAgent";
+			public const string KEY_USER_PARAMETERS = "UserConfiguration";
+		}
+
 		public static class Consts
 		{
 			public const int DefaultServerTimeout = 100;

@@ -2,31 +2,32 @@ namespace WelreRio.VS.API.Constants
 {
     /// <summary>
     /// Endpoints are absolute URLs; RestSharp uses an absolute resource as-is instead of joining it
-    /// to BaseApiUrl.
+    /// to BaseApiUrl. The environment variable WELRERIO_CLOUD_URL, when set, points them all at
+    /// another base address.
     /// </summary>
     public class CloudConsts
     {
-        public const string BaseUrl = "https://app.deploy-cloud.example/";
-        public const string BaseApiUrl = "https://app.deploy-cloud.example/api/";
+        public static readonly string BaseUrl = System.Environment.GetEnvironmentVariable("WELRERIO_CLOUD_URL") ?? "https://app.deploy-cloud.example/";
+        public static readonly string BaseApiUrl = BaseUrl + "api/";
         public const string CloudDocumentationUrl = "https://docs.deploy-cloud.example/concepts-features/vs-deploy";
-        public const string SignInEndpoint = "https://app.deploy-cloud.example/api/auth/sign-in";
-        public const string SignOutEndpoint = "https://app.deploy-cloud.example/api/auth/sign-out";
-        public const string SignUpEndpoint = "https://app.deploy-cloud.example/auth/sign-up";
-        public const string RefreshTokenEndpoint = "https://app.deploy-cloud.example/api/auth/token/refresh";
-        public const string UploadPackageEndpoint = "https://app.deploy-cloud.example/api/package";
+        public static readonly string SignInEndpoint = BaseUrl + "api/auth/sign-in";
+        public static readonly string SignOutEndpoint = BaseUrl + "api/auth/sign-out";
+        public static readonly string SignUpEndpoint = BaseUrl + "auth/sign-up";
+        public static readonly string RefreshTokenEndpoint = BaseUrl + "api/auth/token/refresh";
+        public static readonly string UploadPackageEndpoint = BaseUrl + "api/package";
         /// <summary>
         /// Placeholder {0} takes the base package id, e.g. id 42 gives
         /// ".../api/package/42/upgrade".
         /// </summary>
-        public const string UpgradePackageEndpoint = "https://app.deploy-cloud.example/api/package/{0}/upgrade";
+        public static readonly string UpgradePackageEndpoint = BaseUrl + "api/package/{0}/upgrade";
         /// <summary>
         /// Placeholder {0} takes a package id; this is a browser page under BaseUrl, not an API
         /// route.
         /// </summary>
-        public const string PackageDetailsEndpoint = "https://app.deploy-cloud.example/package/details/{0}";
-        public const string GetFoldersEndpoint = "https://app.deploy-cloud.example/api/package/folders";
-        public const string AccountGetInfoEndpoint = "https://app.deploy-cloud.example/api/account/info";
-        public const string GetAgentsEndpoint = "https://app.deploy-cloud.example/api/agent/on-premises/list/availability";
+        public static readonly string PackageDetailsEndpoint = BaseUrl + "package/details/{0}";
+        public static readonly string GetFoldersEndpoint = BaseUrl + "api/package/folders";
+        public static readonly string AccountGetInfoEndpoint = BaseUrl + "api/account/info";
+        public static readonly string GetAgentsEndpoint = BaseUrl + "api/agent/on-premises/list/availability";
         /// <summary>
         /// Cookie name the server uses for the refresh token; it is read from sign-in and refresh
         /// responses and sent back on refresh.

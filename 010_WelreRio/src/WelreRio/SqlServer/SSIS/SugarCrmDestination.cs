@@ -24,7 +24,7 @@ namespace WelreRio.SqlServer.SSIS
         int m_idxId = -1;
 
         ComponentHelper m_helper;
-        IConnection m_connection;
+        ISugarCrmConnection m_connection;
         SugarCrmService m_service;
         ArrayList m_tables;
         Hashtable m_inputIdx;
@@ -40,9 +40,9 @@ namespace WelreRio.SqlServer.SSIS
 
             try
             {
-                m_helper.CheckLicense();
+                m_helper.VerifyLicensed();
 
-                IDTSCustomProperty90 prop;
+                IDTSCustomProperty100 prop;
                 prop = m_helper.GetProperty(Consts.ComponentObject);
                 // The component instance is placed in a property so editors can reach it, for
                 // example to call GetTables.
@@ -179,7 +179,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 if (ComponentMetaData.ValidateExternalMetadata)
                 {
-                    IDTSInput90 input = ComponentMetaData.InputCollection[0];
+                    IDTSInput100 input = ComponentMetaData.InputCollection[0];
 
                     // No external columns yet means the module's fields have not been loaded, so
                     // metadata must be refreshed.
@@ -188,7 +188,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
             }
 
-            IDTSInput90 destinationInput = this.ComponentMetaData.InputCollection[0];
+            IDTSInput100 destinationInput = this.ComponentMetaData.InputCollection[0];
             // At least one input column must be mapped, or there is nothing to send.
             if (destinationInput.InputColumnCollection.Count == 0)
             {
@@ -204,8 +204,8 @@ namespace WelreRio.SqlServer.SSIS
         {
             base.PreExecute();
 
-            IDTSInput90 input = ComponentMetaData.InputCollection[0];
-            IDTSOutput90 errOutput = ComponentMetaData.OutputCollection[0];
+            IDTSInput100 input = ComponentMetaData.InputCollection[0];
+            IDTSOutput100 errOutput = ComponentMetaData.OutputCollection[0];
             // Buffer indexes for the error output columns, looked up once per execution. They are
             // reset to -1 in PostExecute.
             m_idxErrorDesc = m_helper.GetColumnBufferIndex(input.Buffer, errOutput, Consts.ErrorDescription);
@@ -231,7 +231,7 @@ namespace WelreRio.SqlServer.SSIS
             // ReinitializeMetaData treat null as "no connection".
             m_connection = null;
 
-            IDTSRuntimeConnection90 con;
+            IDTSRuntimeConnection100 con;
             try
             {
                 con = ComponentMetaData.RuntimeConnectionCollection[Consts.SugarConnection];
@@ -244,7 +244,7 @@ namespace WelreRio.SqlServer.SSIS
                 throw new PipelineComponentHResultException(-1071611878);
             }
 
-            Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSConnectionManager90 conMgr = con.ConnectionManager;
+            Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSConnectionManager100 conMgr = con.ConnectionManager;
             if (null == conMgr)
             {
                 bool c;
@@ -254,7 +254,7 @@ namespace WelreRio.SqlServer.SSIS
 
             try
             {
-                m_connection = (IConnection)conMgr.AcquireConnection(null);
+                m_connection = (ISugarCrmConnection)conMgr.AcquireConnection(null);
                 // The service proxy comes from the connection and is used for every later call
                 // that needs a session id.
                 m_service = (SugarCrmService)m_connection.Connect();
@@ -293,13 +293,13 @@ namespace WelreRio.SqlServer.SSIS
             ComponentMetaData.ContactInfo = ComponentMetaData.Description + "; WELRERIO LLC; SSIS+; © 2006-2018 WELRERIO LLC; All Rights Reserved; http://www.welrerio.example/;" + 0.ToString();
 
             {
-                IDTSRuntimeConnection90 conn = ComponentMetaData.RuntimeConnectionCollection.New();
+                IDTSRuntimeConnection100 conn = ComponentMetaData.RuntimeConnectionCollection.New();
                 conn.Name = Consts.SugarConnection;
                 conn.Description = Res.SugarCrmDestination.ConnectionDescription;
             }
 
             {
-                IDTSCustomProperty90 prop;
+                IDTSCustomProperty100 prop;
                 prop = ComponentMetaData.CustomPropertyCollection.New();
                 prop.Name = Consts.ComponentObject;
                 prop.Value = this;
@@ -324,7 +324,7 @@ namespace WelreRio.SqlServer.SSIS
             // Add input
             //
             {
-                IDTSInput90 input = ComponentMetaData.InputCollection.New();
+                IDTSInput100 input = ComponentMetaData.InputCollection.New();
                 input.Name = Res.SugarCrmDestination.InputName;
                 // Marked as having side effects so the pipeline does not prune this input even
                 // though no downstream component uses it.
@@ -340,15 +340,15 @@ namespace WelreRio.SqlServer.SSIS
             // The error output carries the rows of the one input, which keeps the one-input,
             // one-output layout Validate expects.
             this.AddErrorOutput(Res.SugarCrmDestination.ErrorOutput, ComponentMetaData.InputCollection[0].ID, 1);
-            IDTSOutput90 errorOutput = ComponentMetaData.OutputCollection[0];
+            IDTSOutput100 errorOutput = ComponentMetaData.OutputCollection[0];
             {
-                IDTSOutputColumn90 col = errorOutput.OutputColumnCollection.New();
+                IDTSOutputColumn100 col = errorOutput.OutputColumnCollection.New();
                 col.Name = Consts.ErrorId;
                 // 36 characters holds a record id in standard GUID text form.
                 col.SetDataTypeProperties(DataType.DT_WSTR, 36, 0, 0, 0);
             }
             {
-                IDTSOutputColumn90 col = errorOutput.OutputColumnCollection.New();
+                IDTSOutputColumn100 col = errorOutput.OutputColumnCollection.New();
                 col.Name = Consts.ErrorDescription;
                 col.SetDataTypeProperties(DataType.DT_WSTR, 1024, 0, 0, 0);
             }
@@ -373,7 +373,7 @@ namespace WelreRio.SqlServer.SSIS
                 throw new Exception(Res.Common.NoConnectionForMetadata);
             }
 
-            IDTSInput90 input = ComponentMetaData.InputCollection[0];
+            IDTSInput100 input = ComponentMetaData.InputCollection[0];
 
             new_module_fields module_fields = m_service.get_module_fields(m_connection.GetSessionId(), module, null);
 
@@ -399,7 +399,7 @@ namespace WelreRio.SqlServer.SSIS
                 // code page.
                 Connection.GetDtsTypeFromField(fieldDef, out type, out length, out precision, out scale, out codepage);
 
-                IDTSExternalMetadataColumn90 col = input.ExternalMetadataColumnCollection.New();
+                IDTSExternalMetadataColumn100 col = input.ExternalMetadataColumnCollection.New();
                 col.Name = fieldDef.name;
                 col.DataType = type;
                 col.Length = length;
@@ -419,7 +419,7 @@ namespace WelreRio.SqlServer.SSIS
 
             m_tables = new ArrayList();
 
-            IConnection connection = (IConnection)manager.AcquireConnection(null);
+            ISugarCrmConnection connection = (ISugarCrmConnection)manager.AcquireConnection(null);
             SugarCrmService service = (SugarCrmService)connection.Connect();
 
             try
@@ -444,7 +444,7 @@ namespace WelreRio.SqlServer.SSIS
         /// The layout of one input and one error output is fixed. Adding or removing inputs,
         /// outputs or output columns is refused with an error.
         /// </summary>
-        public override IDTSInput90 InsertInput(DTSInsertPlacement insertPlacement, int inputID)
+        public override IDTSInput100 InsertInput(DTSInsertPlacement insertPlacement, int inputID)
         {
             bool cancel;
             ErrorSupport.FireError(-1071611890, out cancel);
@@ -458,7 +458,7 @@ namespace WelreRio.SqlServer.SSIS
             throw new PipelineComponentHResultException(-1071611888);
         }
 
-        public override IDTSOutput90 InsertOutput(DTSInsertPlacement insertPlacement, int outputID)
+        public override IDTSOutput100 InsertOutput(DTSInsertPlacement insertPlacement, int outputID)
         {
             bool cancel;
             ErrorSupport.FireError(-1071611889, out cancel);
@@ -472,7 +472,7 @@ namespace WelreRio.SqlServer.SSIS
             throw new PipelineComponentHResultException(-1071611887);
         }
 
-        public override IDTSOutputColumn90 InsertOutputColumnAt(int outputID, int outputColumnIndex, string name, string description)
+        public override IDTSOutputColumn100 InsertOutputColumnAt(int outputID, int outputColumnIndex, string name, string description)
         {
             bool cancel;
             ErrorSupport.FireError(-1071611879, out cancel);
@@ -491,8 +491,8 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public override void SetOutputColumnDataTypeProperties(int outputID, int outputColumnID, Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType dataType, int length, int precision, int scale, int codePage)
         {
-            IDTSOutput90 output = ComponentMetaData.OutputCollection.GetObjectByID(outputID);
-            IDTSOutputColumn90 column = output.OutputColumnCollection.GetObjectByID(outputColumnID);
+            IDTSOutput100 output = ComponentMetaData.OutputCollection.GetObjectByID(outputID);
+            IDTSOutputColumn100 column = output.OutputColumnCollection.GetObjectByID(outputColumnID);
             column.SetDataTypeProperties(dataType, length, precision, scale, codePage);
         }
 
@@ -544,8 +544,8 @@ namespace WelreRio.SqlServer.SSIS
         {
             uint ret = 0;
 
-            IDTSInput90 input = ComponentMetaData.InputCollection[0];
-            IDTSOutput90 output = ComponentMetaData.OutputCollection[0];
+            IDTSInput100 input = ComponentMetaData.InputCollection[0];
+            IDTSOutput100 output = ComponentMetaData.OutputCollection[0];
 
             int length = resList.Length;
 

@@ -44,6 +44,7 @@ namespace WelreRio.Dynamics.Gp
             public const int DefaultStringColumnLen = 250;
             public const string PropertySep = ".";
             public const string IdProperty = "Id";
+            public const string SummarySuffix = "Summary";
             public const string ParamSep = ";";
             public const string KeyProperty = "Key";
             public const string IteratorNotSupported = "_NOT_SUPPORTED_";

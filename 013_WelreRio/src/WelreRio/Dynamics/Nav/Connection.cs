@@ -236,6 +236,9 @@ namespace WelreRio.Dynamics.Nav
 
             public const string DefaultInstanceName = "DynamicsNAV";
             public const string ValueSeparator = ":";
+            public const string BookmarkColumn = "Key";
+            // User-Agent of the web-service requests: this assembly's name and version.
+            public static readonly string UserAgent = typeof(Connection).Assembly.GetName().Name + "/" + typeof(Connection).Assembly.GetName().Version;
             public static string ColumnSeparator = "#|%date%|#";
         }
 
@@ -505,7 +508,7 @@ namespace WelreRio.Dynamics.Nav
                 service = new NavService();
             }
 
-            service.UserAgent = WelreRio.Dynamics.Version.UserAgent;
+            service.UserAgent = Consts.UserAgent;
             // ServerTimeout is in seconds; the default 100 gives a request timeout of 100000 ms.
             service.Timeout = ServerTimeout * 1000;
             service.PreAuthenticate = true;
@@ -734,7 +737,7 @@ namespace WelreRio.Dynamics.Nav
                 xmlNamespaceManager.AddNamespace("ws", "urn:microsoft-dynamics-schemas/nav/system/");
                 xmlNamespaceManager.AddNamespace("page", string.Format("urn:microsoft-dynamics-schemas/page/{0}", pageName.ToLower()));
                 StringBuilder stringBuilder = new StringBuilder();
-                // The soap prefix is not added to this namespace manager.
+                xmlNamespaceManager.AddNamespace("soap", "http://schemas.xmlsoap.org/soap/envelope/");
                 foreach (object obj in xmlDocument.SelectNodes(string.Format("/soap:Envelope/soap:Body/page:ReadMultiple_Result/page:ReadMultiple_Result/page:{0}", pageName), xmlNamespaceManager))
                 {
                     XmlElement xmlElement = (XmlElement)obj;
@@ -854,6 +857,7 @@ namespace WelreRio.Dynamics.Nav
                 xmlNamespaceManager.AddNamespace("page", string.Format("urn:microsoft-dynamics-schemas/page/{0}", pageName.ToLower()));
                 // The result is read from return_value; if it is missing, xmlNode is null and the
                 // call throws.
+                xmlNamespaceManager.AddNamespace("soap", "http://schemas.xmlsoap.org/soap/envelope/");
                 XmlNode xmlNode = xmlDocument.SelectSingleNode("/soap:Envelope/soap:Body/page:Delete_Result/page:return_value", xmlNamespaceManager);
                 b = Convert.ToBoolean(xmlNode.InnerText);
             }

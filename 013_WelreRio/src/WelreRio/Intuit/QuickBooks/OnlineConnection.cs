@@ -146,7 +146,7 @@ namespace WelreRio.Intuit.QuickBooks
 				string realmId = Convert.ToString(token["companyid"]);
 				// All later relative requests resolve under the company path, so
 				// "/companyinfo/123" becomes "{host}/v3/company/123/companyinfo/123".
-				client.BaseUrl += "/v3/company/" + realmId;
+				client.BaseUrl = new Uri(client.BaseUrl + "/v3/company/" + realmId);
 
 				// Default handlers are cleared so responses declared as application/xml go only to
 				// the .NET XML deserializer.

@@ -221,7 +221,7 @@ namespace WelreRio.Rest.Configuration {
     [XmlType(Namespace="http://www.welrerio.com/schema/rcm-config-1.0.xsd")]
     public class ExternalField : RestRequest {
         [XmlElement("Field")]
-        public Field[] Field { get; set; }
+        public Field Field { get; set; }
         [XmlAttribute()]
         public string List { get; set; }
     }

@@ -220,6 +220,8 @@ namespace WelreRio.SqlServer.SSIS
             public const string OutputColumnName = "OutputColumnName";
             // Set by PipelineComponentEx.ProvideComponentProperties: the version the component was designed with.
             public const string Version = "Version";
+            // Error-output column that receives the key or status a destination gets back for a row.
+            public const string ErrorStatus = "Status";
         }
 
         #endregion

@@ -19,7 +19,7 @@ namespace WelreRio.SqlServer.SSIS
         /// All settings are kept on this single connection. The properties below only forward to
         /// it.
         /// </summary>
-        Gp.Connection m_client = new Gp.Connection();
+        Dynamics.Gp.Connection m_client = new Dynamics.Gp.Connection();
 
         public GpConnectionManager()
             : base()
@@ -104,11 +104,11 @@ namespace WelreRio.SqlServer.SSIS
             License.Check(Res.Connections.GpDisplayName);
 
             // With RetainSameConnection set, every caller shares m_client. Otherwise each call
-            // gets a new Gp.Connection built from the current settings.
-            Gp.Connection cnn = m_client;
+            // gets a new Dynamics.Gp.Connection built from the current settings.
+            Dynamics.Gp.Connection cnn = m_client;
             if (!RetainSameConnection)
             {
-                cnn = new Gp.Connection();
+                cnn = new Dynamics.Gp.Connection();
                 // The getter is read and its result discarded before the raw field is copied. Any
                 // work the getter does on m_connectionString therefore happens first.
                 _ = m_client.ConnectionString;
@@ -186,7 +186,7 @@ namespace WelreRio.SqlServer.SSIS
         public int CurrencyType
         {
             get { return (int)m_client.CurrencyType; }
-            set { m_client.CurrencyType = (Gp.Service.CurrencyType)value; }
+            set { m_client.CurrencyType = (Dynamics.Gp.Service.CurrencyType)value; }
         }
 
         public string RoleId

@@ -427,7 +427,7 @@ namespace WelreRio.SqlServer.SSIS
                 inputMeta.Add(nidef);
             }
 
-            m_helper.RefreshExternalColumns(inputMeta);
+            m_helper.RefreshExternalColumns(inputMeta, true);
 
             CompositeUtils.RemoveOutdatedOutputColumns(ComponentMetaData, 0);
             CompositeUtils.SyncOutputColumnsWithMainInput(ComponentMetaData, 0);

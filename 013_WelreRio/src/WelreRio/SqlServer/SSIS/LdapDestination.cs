@@ -122,7 +122,7 @@ namespace WelreRio.SqlServer.SSIS
 
             m_helper.SetDescriptionAndContactInfo(Res.LdapDestination.Description);
 
-            m_helper.SetRuntimeConnection(Consts.LdapConnection, SSIS.Res.Connections.LdapConnectionDescription);
+            m_helper.SetRuntimeConnection(Consts.LdapConnection, Res.Connections.LdapConnectionDescription);
 
             m_helper.SetComponentObjectReference();
 
@@ -173,7 +173,7 @@ namespace WelreRio.SqlServer.SSIS
                 throw new PipelineComponentHResultException(Res.LdapDestination.ObjectNotSpecified, -1071628250);
 
             if (m_connection == null)
-                throw new PipelineComponentHResultException(SSIS.Res.Common.NoConnectionForMetadata, -1071628250);
+                throw new PipelineComponentHResultException(Res.Common.NoConnectionForMetadata, -1071628250);
 
             var cols = m_connection.GetObject(tn).GetAttributes();
 
@@ -328,7 +328,7 @@ namespace WelreRio.SqlServer.SSIS
                                 DeleteData(kv);
                                 break;
                             default:
-                                throw new Exception(string.Format( SSIS.Res.Common.UnhandledType_1P, action ));
+                                throw new Exception(string.Format( Res.Common.UnhandledType_1P, action ));
                         }
 
                         IncrementRowsWritten(1);
@@ -373,7 +373,7 @@ namespace WelreRio.SqlServer.SSIS
             catch (DirectoryOperationException ex)
             {
                 if (ex.Response != null)
-                    throw new Exception(string.Format(SSIS.Res.Connections.LdapOperationException, ex.Message, ex.Response.ResultCode, ex.Response.ErrorMessage));
+                    throw new Exception(string.Format(Res.Connections.LdapOperationException, ex.Message, ex.Response.ResultCode, ex.Response.ErrorMessage));
                 else
                     throw;
             }
@@ -381,7 +381,7 @@ namespace WelreRio.SqlServer.SSIS
             // A response that returns without an exception but with a result code other than
             // Success still counts as a failed row.
             if (response.ResultCode != ResultCode.Success)
-                throw new Exception(string.Format(SSIS.Res.Connections.LdapResponseException, response.ResultCode, response.ErrorMessage));
+                throw new Exception(string.Format(Res.Connections.LdapResponseException, response.ResultCode, response.ErrorMessage));
         }
 
         public override DTSValidationStatus Validate()

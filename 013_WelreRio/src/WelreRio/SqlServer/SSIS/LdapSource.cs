@@ -167,7 +167,7 @@ namespace WelreRio.SqlServer.SSIS
                     );
 
                 // BatchSize is the page size, which Validate keeps between 10 and 1000.
-                foreach (var entry in ldap.SearchPaged(searchRequest, BatchSize))
+                foreach (SearchResultEntry entry in ldap.SearchPaged(searchRequest, BatchSize))
                 {
                     // Counts every entry read, including rows whose columns fail to convert.
                     IncrementRowsRead(1);
@@ -618,7 +618,7 @@ namespace WelreRio.SqlServer.SSIS
             if (directoryAttribute.Count == 1)
                 return directoryAttribute[0];
 
-            return String.Join(Clt_LdapSource.LdapConnection.COMMA_DELIMETER,
+            return String.Join(WelreRio.Ldap.Connection.Consts.COMMA_DELIMETER,
                 Array.ConvertAll(directoryAttribute.GetValues(typeof(string)), d => Convert.ToString(d)));
         }
     }

@@ -26,7 +26,7 @@ namespace WelreRio.SqlServer.SSIS
         TaskType = "DTS100",
         LocalizationType = typeof(MessageQueueTaskPlus),
         UITypeName = "WelreRio.SqlServer.SSIS.MessageQueueTaskPlusUI, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea")]
-    public class MessageQueueTaskPlus : Task, IDTSComponentPersist, IDTSBreakpointSite, IDTSSuspend
+    public partial class MessageQueueTaskPlus : Task, IDTSComponentPersist, IDTSBreakpointSite, IDTSSuspend
     {
         #region Private Fields
 
@@ -1148,7 +1148,7 @@ namespace WelreRio.SqlServer.SSIS
                                 }
                             }
                             else
-                                valid_message = this.taskHelper.ValidateConnection(this.TargetMessageFile, AbstractTaskHelper.FileWriteAndReadWriteValidationTypes);
+                                valid_message = this.taskHelper.ValidateConnection(this.TargetMessageFile, TaskHelper.FileWriteAndReadWriteValidationTypes);
                             if (!valid_message)
                                 this.taskHelper.FireError(Res.MessageQueue.MessageTargetInvalid);
 
@@ -1171,7 +1171,7 @@ namespace WelreRio.SqlServer.SSIS
                                     }
                                 }
                                 else
-                                    valid_key = this.taskHelper.ValidateConnection(this.TargetKeyFile, AbstractTaskHelper.FileWriteAndReadWriteValidationTypes);
+                                    valid_key = this.taskHelper.ValidateConnection(this.TargetKeyFile, TaskHelper.FileWriteAndReadWriteValidationTypes);
                             }
 
                             if (!valid_key)
@@ -1196,7 +1196,7 @@ namespace WelreRio.SqlServer.SSIS
                                     }
                                 }
                                 else
-                                    valid_header = this.taskHelper.ValidateConnection(this.TargetHeaderFile, AbstractTaskHelper.FileWriteAndReadWriteValidationTypes);
+                                    valid_header = this.taskHelper.ValidateConnection(this.TargetHeaderFile, TaskHelper.FileWriteAndReadWriteValidationTypes);
                             }
 
                             if (!valid_header)
@@ -1221,7 +1221,7 @@ namespace WelreRio.SqlServer.SSIS
                                     }
                                 }
                                 else
-                                    valid_message_context = this.taskHelper.ValidateConnection(this.TargetMessageContextFile, AbstractTaskHelper.FileWriteAndReadWriteValidationTypes);
+                                    valid_message_context = this.taskHelper.ValidateConnection(this.TargetMessageContextFile, TaskHelper.FileWriteAndReadWriteValidationTypes);
                             }
 
                             if (!valid_message_context)

@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
-using Microsoft.SqlServer.Dts.Pipeline.Design;
 using WelreRio.SqlServer.SSIS.Attributes;
 using WelreRio.Dynamics.Nav;
 using System.Runtime.InteropServices;

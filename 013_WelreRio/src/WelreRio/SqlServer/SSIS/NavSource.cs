@@ -147,7 +147,7 @@ namespace WelreRio.SqlServer.SSIS
 							// Only the first ValueSeparator splits name from value, so a value can
 							// hold the separator itself. A pair without one makes t equal to -1,
 							// Substring throws and the whole read fails.
-							int t = column.IndexOf(PageFieldAttribute.ValueSeparator);
+							int t = column.IndexOf(Connection.Consts.ValueSeparator);
 							string field = column.Substring(0, t);
 							string val = column.Substring(t + 1);
 

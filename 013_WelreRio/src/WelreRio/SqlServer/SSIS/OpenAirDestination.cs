@@ -1043,7 +1043,7 @@ namespace WelreRio.SqlServer.SSIS
             // property names, or PreExecute would map them as properties.
             if (!string.IsNullOrEmpty(AssociationCustom))
             {
-                List<WelreRio.NetSuite.OpenAir.Service.oaCustField> customFields = connMan.GetCustomFields(AssociationCustom);
+                object[] customFields = connMan.GetCustomFields(AssociationCustom);
 
                 foreach (WelreRio.NetSuite.OpenAir.Service.oaCustField customField in customFields)
                 {

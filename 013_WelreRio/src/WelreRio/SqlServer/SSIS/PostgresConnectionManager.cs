@@ -20,6 +20,14 @@ namespace WelreRio.SqlServer.SSIS
 
     public class PostgresConnectionManager : ConnectionManagerBase, IDTSComponentPersist
     {
+        /// <summary>Names of the element, attribute and password entry in the saved connection XML.</summary>
+        internal static class DataElements
+        {
+            public const string ConnectionElement = "PostgresConnectionManager";
+            public const string ConnectionStringAttribute = "ConnectionString";
+            public const string Password = "Password";
+        }
+
         static PostgresConnectionManager()
         {
             // Must run before any member touches types from assemblies in the install folder,

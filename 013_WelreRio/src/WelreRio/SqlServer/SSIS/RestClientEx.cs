@@ -13,6 +13,9 @@ namespace WelreRio.SqlServer.SSIS
 
 		public RestClientEx() : base() { }
 
+		/// <summary>Whether the web requests keep the connection alive.</summary>
+		public bool KeepAlive { set { ConfigureWebRequest(r => r.KeepAlive = value); } }
+
 		public override IRestResponse Execute(IRestRequest request)
 		{
 			IRestResponse response = null;

@@ -22,7 +22,7 @@ namespace WelreRio.SqlServer.SSIS
 						if (read.MethodSpecified)
 						{
 							// GET is taken as the read default, so an explicit GET is dropped.
-							if (read.Method == HTTPMethod.GET) read.MethodSpecified = false;
+							if (read.Method == methodType.GET) read.MethodSpecified = false;
 						}
 					}
 				}

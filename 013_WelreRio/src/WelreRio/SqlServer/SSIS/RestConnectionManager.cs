@@ -208,7 +208,7 @@ namespace WelreRio.SqlServer.SSIS
                 if (!string.IsNullOrEmpty(configurationText))
                 {
                     // Check for prebuilt configurationText.
-                    ConnectionManager configuration = Connection.LoadXmlConfiguration(configurationText);
+                    WelreRio.Rest.Configuration.ConnectionManager configuration = Connection.LoadXmlConfiguration(configurationText);
                     // Prebuilt configurations must be picked through ConfigurationFile, so this
                     // throws instead of embedding one.
                     if (Connection.DoesConfigurationLookLikePrebuilt(configurationText, configuration))

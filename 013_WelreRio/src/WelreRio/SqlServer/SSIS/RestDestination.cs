@@ -633,9 +633,9 @@ namespace WelreRio.SqlServer.SSIS
                 return resourceName;
 
             string inputName = resourceName;
-			// This walks up the name one DELIM segment at a time until an input with that prefix
+			// This walks up the name one composed-separator segment at a time until an input with that prefix
 			// exists; if none does, the top segment is returned.
-			int n = inputName.LastIndexOf(DELIM);
+			int n = inputName.LastIndexOf(WelreRio.Rest.RestStrings.ComposedSeparator);
 			while (n != -1)
 			{
 				inputName = inputName.Substring(0, n);
@@ -647,7 +647,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				catch
 				{
-					n = inputName.LastIndexOf(DELIM);
+					n = inputName.LastIndexOf(WelreRio.Rest.RestStrings.ComposedSeparator);
 					continue;
 				}
 
@@ -759,7 +759,7 @@ namespace WelreRio.SqlServer.SSIS
 						if (idResult != -1)
 							m_resultBuffer[idResult] = status.ID;
 						// fill query result
-						int resultResult = (int)(m_resultColumnIndexes[ApplicationConstants.REST.Result] ?? -1);
+						int resultResult = (int)(m_resultColumnIndexes[Consts.Result] ?? -1);
 						if (resultResult != -1)
 						{
 							// Jurassic is used here to turn the service's result value into text
@@ -1151,7 +1151,7 @@ namespace WelreRio.SqlServer.SSIS
 			// values have to fit these widths.
 			idColumn.SetDataTypeProperties(LIBDataType.DT_WSTR, 250, 0, 0, 0);
 			IDTSOutputColumn100 resultColumn = result.OutputColumnCollection.New();
-			resultColumn.Name = ApplicationConstants.REST.Result;
+			resultColumn.Name = Consts.Result;
 			resultColumn.SetDataTypeProperties(LIBDataType.DT_WSTR, 4000, 0, 0, 0);
 
 			// add descriptions
@@ -1399,8 +1399,8 @@ namespace WelreRio.SqlServer.SSIS
 			protected override bool IsParentOf(CompositeProcessor processor)
 			{
 				// A processor is a child when its resource name begins with this one's name
-				// followed by DELIM.
-				return ((InputProcessor)processor).m_resourceManager.Name.StartsWith(m_resourceManager.Name + DELIM);
+				// followed by the composed separator.
+				return ((InputProcessor)processor).m_resourceManager.Name.StartsWith(m_resourceManager.Name + WelreRio.Rest.RestStrings.ComposedSeparator);
 			}
 
 			protected override object BuildRecord(PipelineBuffer buffer)
@@ -1497,6 +1497,7 @@ namespace WelreRio.SqlServer.SSIS
 			public const string ErrorCode = "ErrorCode";
 			public const string IdResult = "Id";
 			public const string ActionResult = "ActionResult";
+			public const string Result = "Result";
 
 			public const int MaxParallelThreadsDefault = 1;
 		}

@@ -1094,7 +1094,7 @@ namespace WelreRio.SqlServer.SSIS
 
             try
             {
-                res.AddRange(connection.GetResourceList());
+                res.AddRange(connection.GetResourceList(0));
                 res.Sort();
 
                 m_tablesCache = res;

@@ -30,6 +30,9 @@ namespace WelreRio.SqlServer.SSIS
             public static string PostgreVersion = "SELECT version();";
         }
 
+        /// <summary>Format that wraps a column name as a bracketed identifier.</summary>
+        public const string FormatName = "[{0}]";
+
         private uint codePage = 0;
         private IDTSComponentEvents events;
         private ErrorSupport errSupport;

@@ -25,6 +25,8 @@ namespace WelreRio.SqlServer.SSIS
 		// Creation names of the file connection managers.
 		public const string CM_FILE = "FILE";
 		public const string CM_FLATFILE = "FLATFILE";
+		// File connections a task may write to (and read back from).
+		public static readonly string[] FileWriteAndReadWriteValidationTypes = { CM_FILE, CM_FLATFILE };
 
 		private string licenseProduct;
 		private string componentName;

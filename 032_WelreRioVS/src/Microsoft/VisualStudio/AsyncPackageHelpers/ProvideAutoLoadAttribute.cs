@@ -76,7 +76,7 @@ namespace Microsoft.VisualStudio.AsyncPackageHelpers
         /// </devdoc>
         public override void Register(RegistrationContext context)
         {
-            using (Key childKey = context.CreateKey(KeyName(context.Category)))
+            using (Key childKey = context.CreateKey(KeyName(null)))
             {
                 // The value name is the package GUID in braces, and the data is the flags as an
                 // int: None writes 0 and BackgroundLoad writes 2.
@@ -92,7 +92,7 @@ namespace Microsoft.VisualStudio.AsyncPackageHelpers
         {
             // Removes only this package's value and leaves the key and other packages' entries in
             // place.
-            context.RemoveValue(KeyName(context.Category), context.ComponentType.GUID.ToString("B"));
+            context.RemoveValue(KeyName(null), context.ComponentType.GUID.ToString("B"));
         }
     }
 }

@@ -26,5 +26,11 @@ namespace WelreRio.SqlServer.SSIS
 
 		/// <summary>Boolean connection manager property: the manager is cloned for each parallel iteration.</summary>
 		public const string ParallelExecutionProperty = "ParallelExecution";
+
+		/// <summary>Persisted node and attribute names of the Dynamics GP connection manager.</summary>
+		public const string GpConnectionManager = "GpConnectionManager";
+		public const string CONNECTION_STRING_ATTRIBUTE = "ConnectionString";
+		public const string ServerPassword = "ServerPassword";
+		public const string ProxyPassword = "ProxyPassword";
 	}
 }

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    // The connections behind their connection managers' licence check, against loopback stand-ins.
+    public class ConnectionsTests
+    {
+        [Fact]
+        public void SugarCrmConnection_LogsInAndKeepsTheSession()
+        {
+            var modules = new Dictionary<string, string[][]> { { "Accounts", new[] { new[] { "name", "varchar" } } } };
+            using (var server = new SugarCrmServer.SugarCrmServer("admin", "secret", modules))
+            using (var connection = new WelreRio.SugarCrm.Connection())
+            {
+                connection.ConnectionString = "ServerHost=" + server.Host + ";ServerUser=admin;ServerPassword=secret;RetainSameConnection=False;";
+                var service = (WelreRio.SugarCrm.Service.SugarCrmService)connection.Connect();
+
+                Assert.True(connection.IsConnected());
+                Assert.False(string.IsNullOrEmpty(connection.GetSessionId()));
+                Assert.Equal("name", service.get_module_fields(connection.GetSessionId(), "Accounts", null).module_fields[0].name);
+                connection.Close();
+                Assert.False(connection.IsConnected());
+            }
+        }
+
+        // NAV web services on a loopback listener: the company list at connect, then one page of records.
+        [Fact]
+        public void NavConnection_ReadMultipleGivesNameValueRows()
+        {
+            int port = FreePort();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            string requestBody = null;
+            var serve = new Thread(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    var ctx = listener.GetContext();
+                    string body;
+                    if (ctx.Request.Headers["SOAPAction"].EndsWith(":Companies"))
+                        body = "<Company_List xmlns=\"urn:microsoft-dynamics-schemas/nav/system/\"><Company><Company xmlns=\"\"><Name>CRONUS</Name></Company></Company></Company_List>";
+                    else
+                    {
+                        requestBody = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                        body = "<ReadMultiple_Result xmlns=\"urn:microsoft-dynamics-schemas/page/customer\"><ReadMultiple_Result>"
+                            + "<Customer><Key>K1</Key><No>10000</No><Name>Acme</Name></Customer>"
+                            + "<Customer><Key>K2</Key><No>20000</No></Customer></ReadMultiple_Result></ReadMultiple_Result>";
+                    }
+                    byte[] bytes = Encoding.UTF8.GetBytes("<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>" + body + "</soap:Body></soap:Envelope>");
+                    ctx.Response.ContentType = "text/xml";
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+            });
+            serve.Start();
+            try
+            {
+                var connection = new WelreRio.Dynamics.Nav.Connection();
+                connection.ServerHost = "127.0.0.1:" + port;
+                connection.CompanyName = "CRONUS";
+                connection.Connect();
+
+                string[] rows = connection.ReadMultiple("Customer", "No:1*", "", 10);
+
+                string sep = WelreRio.Dynamics.Nav.Connection.Consts.ColumnSeparator;
+                Assert.Equal(new[] { "Key:K1" + sep + "No:10000" + sep + "Name:Acme", "Key:K2" + sep + "No:20000" }, rows);
+                Assert.Contains("<Field>No</Field><Criteria>1*</Criteria>", requestBody);
+                Assert.Contains("<setSize>10</setSize>", requestBody);
+            }
+            finally
+            {
+                serve.Join(5000);
+                listener.Stop();
+            }
+        }
+
+        // The REST connection's import job: an OpenAPI document becomes the connection's configuration.
+        [Fact]
+        public void RestOpenApiImport_BuildsAReadableResourcePerPath()
+        {
+            const string spec = "{\"openapi\":\"3.0.1\",\"info\":{\"title\":\"Shop\",\"version\":\"1\"},"
+                + "\"servers\":[{\"url\":\"http://127.0.0.1:8080/api\"}],"
+                + "\"paths\":{\"/orders\":{\"get\":{\"operationId\":\"listOrders\",\"responses\":{\"200\":{\"description\":\"ok\","
+                + "\"content\":{\"application/json\":{\"schema\":{\"type\":\"array\",\"items\":{\"$ref\":\"#/components/schemas/Order\"}}}}}}}}},"
+                + "\"components\":{\"schemas\":{\"Order\":{\"type\":\"object\",\"properties\":{\"id\":{\"type\":\"integer\"},\"total\":{\"type\":\"number\"}}}}}}";
+            var adapter = WelreRio.Rest.Importer.AdapterFactory.CreateAdapter<WelreRio.Rest.Importer.OpenApi.OpenApiAdapter>();
+            adapter.ParseSpecification(new MemoryStream(Encoding.UTF8.GetBytes(spec)));
+
+            WelreRio.Rest.Configuration.ConnectionManager rcm = adapter.BuildRcm();
+
+            var resource = Assert.Single(rcm.Resources.Resource);
+            Assert.NotNull(resource.Read);
+            Assert.Contains("/orders", resource.Read[0].Url);
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+    }
+}

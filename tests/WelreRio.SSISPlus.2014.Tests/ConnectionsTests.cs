@@ -101,6 +101,28 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Contains("/orders", resource.Read[0].Url);
         }
 
+        // RabbitMQ broker on 127.0.0.1:5672 (Debian's rabbitmq-server, started by CI, guest/guest): a message sent to a
+        // queue through the producer comes back through the consumer.
+        [Fact]
+        public void RabbitMqConnection_ProducedMessageIsConsumed()
+        {
+            string queue = "conn-test-" + Guid.NewGuid().ToString("N");
+            var settings = new Dictionary<string, string>
+            {
+                { "Hostname", "127.0.0.1" }, { "Port", "5672" }, { "Username", "guest" }, { "Password", "guest" },
+                { "QueueAutoCreate", "True" }, { "QueueAutoDelete", "True" },
+            };
+            var producer = WelreRio.RabbitMq.Connection.ProducerWrapper.GetProducerWrapper(false, "cm", new WelreRio.RabbitMq.ClientConfigs(settings), queue);
+            producer.Produce(Encoding.UTF8.GetBytes("hello"));
+
+            var consumer = WelreRio.RabbitMq.Connection.ConsumerWrapper.GetConsumerWrapper(false, new WelreRio.RabbitMq.ClientConfigs(settings), queue, false, "cm");
+            var message = consumer.Consume(5000);
+
+            Assert.NotNull(message);
+            Assert.Equal("hello", Encoding.UTF8.GetString((byte[])message.Value));
+            Assert.Null(consumer.Consume(200));
+        }
+
         static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);

@@ -62,6 +62,16 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
                 DesigntimeComponent.DeleteOutputColumn(output.ID, c.ID);
         }
 
+        /// <summary>Renames an output column shown on a page (the page's item carries the column in Tag).</summary>
+        protected void SetOutputColumnName(string newName, DataFlowObject column)
+        {
+            if (column?.Tag is IDTSOutputColumn100 c)
+            {
+                c.Name = newName;
+                column.Name = newName;
+            }
+        }
+
         protected void ReinitializeMetadata()
         {
             IDTSDesigntimeComponent100 dc = DesigntimeComponent;

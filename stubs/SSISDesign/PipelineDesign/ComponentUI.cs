@@ -32,8 +32,14 @@ namespace Microsoft.DataTransformationServices.Design
         protected Variables Variables { get; private set; }
         protected Connections Connections { get; private set; }
 
-        /// <summary>The component's design-time instance.</summary>
-        protected IDTSDesigntimeComponent100 DesigntimeComponent => ComponentObject?.Instantiate();
+        IDTSDesigntimeComponent100 designtimeComponent;
+
+        /// <summary>The component's design-time instance (one handed in by the advanced editor, else made from the metadata).</summary>
+        protected IDTSDesigntimeComponent100 DesigntimeComponent
+        {
+            get { return designtimeComponent ?? ComponentObject?.Instantiate(); }
+            set { designtimeComponent = value; }
+        }
 
         public virtual void Initialize(IDTSComponentMetaData100 dtsComponentMetadata, IServiceProvider serviceProvider)
         {

@@ -22,6 +22,9 @@ namespace WelreRio.Rest
     /// </summary>
     internal sealed class ResourceManager : IResourceManager
     {
+        // Name of a resource's id field (the script objects' "id"); destinations skip it when they build input columns.
+        public const string FIELD_ID = "id";
+
         #region Fields
 
         Connection connection;

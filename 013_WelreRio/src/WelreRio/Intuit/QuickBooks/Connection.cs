@@ -607,7 +607,7 @@ namespace WelreRio.Intuit.QuickBooks
 			msgsRq.onError = qbXML.QBXMLMsgsRqOnError.stopOnError;
 
 			// add items name
-			SetItemsChoice (qbxml, "HostQueryRqType");
+			SetItemsChoice (qbxml, "QBXMLMsgsRq");
 
 			// add query items
 			qbxml.Items = new object[] {msgsRq};

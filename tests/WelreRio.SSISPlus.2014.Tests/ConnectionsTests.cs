@@ -123,6 +123,26 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Null(consumer.Consume(200));
         }
 
+        // The same broker over AMQP 1.0 (its rabbitmq_amqp1_0 plugin): produce to a queue, consume it back.
+        [Fact]
+        public void AmqpConnection_ProducedMessageIsConsumed()
+        {
+            string queue = "/queue/conn-amqp-" + Guid.NewGuid().ToString("N");
+            var settings = new Dictionary<string, string>
+            {
+                { "HostName", "127.0.0.1" }, { "Port", "5672" }, { "UserName", "guest" }, { "Password", "guest" },
+                { "Path", "/" }, { "Scheme", "AMQP" },
+            };
+            var producer = WelreRio.AmqpClient.Connection.ProducerWrapper.GetProducerWrapper(false, new WelreRio.AmqpClient.ClientConfigs(settings), queue, "cm");
+            producer.Produce(Encoding.UTF8.GetBytes("hello"));
+
+            var consumer = WelreRio.AmqpClient.Connection.ConsumerWrapper.GetConsumerWrapper(false, new WelreRio.AmqpClient.ClientConfigs(settings), queue, false, "cm");
+            var message = consumer.Consume(5000);
+
+            Assert.NotNull(message);
+            Assert.Equal("hello", Encoding.UTF8.GetString((byte[])message.Value));
+        }
+
         static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);

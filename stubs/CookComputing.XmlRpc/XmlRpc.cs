@@ -1,6 +1,7 @@
 // Stand-in for the XML-RPC.NET client: the licence server it would reach is not served, so every call is refused.
 using System;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 
@@ -20,12 +21,25 @@ namespace CookComputing.XmlRpc
         public string Method { get; }
     }
 
+    // Serializable: the refusal travels back through the remoting proxy.
+    [Serializable]
     public class XmlRpcFaultException : Exception
     {
         public XmlRpcFaultException(int faultCode, string faultString) : base(faultString)
         {
             FaultCode = faultCode;
             FaultString = faultString;
+        }
+        protected XmlRpcFaultException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            FaultCode = info.GetInt32(nameof(FaultCode));
+            FaultString = info.GetString(nameof(FaultString));
+        }
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue(nameof(FaultCode), FaultCode);
+            info.AddValue(nameof(FaultString), FaultString);
         }
         public int FaultCode { get; }
         public string FaultString { get; }

@@ -1099,10 +1099,10 @@ namespace WelreRio.ODBC
 			short buffLen = 0;
 
 			// The first call, with no buffer, returns the needed length. The second call fills a
-			// buffer of exactly that size.
+			// buffer of that size plus the null terminator ODBC writes.
 			_CheckResult(SQLGetInfo(hConn, infoType, null, 0, out buffLen), HandleTypes.SQL_HANDLE_DBC, hConn, () => string.Format("Failed to SQLGetInfo({0})", infoType));
 
-			byte[] retVal = new byte[buffLen];
+			byte[] retVal = new byte[buffLen + 1];
 
 			_CheckResult(SQLGetInfo(hConn, infoType, retVal, (short)retVal.Length, out buffLen), HandleTypes.SQL_HANDLE_DBC, hConn, () => string.Format("Failed to SQLGetInfo({0})", infoType));
 

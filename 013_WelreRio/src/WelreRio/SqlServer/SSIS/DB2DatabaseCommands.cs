@@ -14,7 +14,7 @@ namespace WelreRio.SqlServer.SSIS
 	/// These builders only create command objects; none of them executes one, except the catalog
 	/// reads and server probes.
 	/// </summary>
-	public static class DB2DatabaseCommands
+	public static partial class DB2DatabaseCommands
 	{
 		public static System.Data.Common.DbCommand SetupInsertCommand(DatabaseDestination destination)
 		{
@@ -460,48 +460,6 @@ namespace WelreRio.SqlServer.SSIS
 			command.CommandType = CommandType.Text;
 			command.CommandText = string.Format("DELETE FROM {0}.{1} WHERE {2}", GetDeletedOutputColumns(destination), destination.Table, where);
 			return command;
-		}
-
-		/// <summary>
-		/// The probe runs a query against a catalog view. An OleDbException makes it return false;
-		/// any other exception propagates to the caller.
-		/// </summary>
-		public static bool IsWinDatabase(OleDbConnection connection)
-		{
-			try
-			{
-				using (var cmd = connection.CreateCommand())
-				{
-					cmd.CommandText = "select * from qsys2.sysdummy1";
-					cmd.ExecuteScalar();
-				}
-			}
-			catch (OleDbException)
-			{
-				return false;
-			}
-			return true;
-		}
-
-		/// <summary>
-		/// This is the same probe as IsWinDatabase but against a different dummy view; only
-		/// OleDbException maps to false.
-		/// </summary>
-		public static bool IsIBMiDatabase(OleDbConnection connection)
-		{
-			try
-			{
-				using (var cmd = connection.CreateCommand())
-				{
-					cmd.CommandText = "select * from sysibm.dummy1";
-					cmd.ExecuteScalar();
-				}
-			}
-			catch (OleDbException)
-			{
-				return false;
-			}
-			return true;
 		}
 
 		public static string GetIdentityColumn(DbConnection connection, string tableName)

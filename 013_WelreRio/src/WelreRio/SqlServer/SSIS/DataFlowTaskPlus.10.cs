@@ -13,7 +13,7 @@ namespace WelreRio.SqlServer.SSIS
         /// Base for flat-file sources whose columns are found at run time. Setup works on a copy of
         /// the file connection, and Restore points the component back at the original.
         /// </summary>
-        internal abstract class DynamicFlatFileSourceBase : DynamicSourceComponent
+        internal abstract partial class DynamicFlatFileSourceBase : DynamicSourceComponent
         {
             /// <summary>
             /// ID of the original connection manager while the copy is in use. When empty, no copy

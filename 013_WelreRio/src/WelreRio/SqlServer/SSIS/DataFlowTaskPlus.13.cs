@@ -6,15 +6,10 @@ using System.Data.OleDb;
 using System.Runtime.InteropServices;
 using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
-using Microsoft.SqlServer.Dts.Design;
 using Microsoft.SqlServer.Dts.Runtime;
-using Microsoft.SqlServer.Dts.Runtime.Design;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using Path = System.IO.Path;
 using System.Runtime.Versioning;
-using WelreRio.SqlServer.SSIS.Design;
-using WelreRio.SqlServer.SSIS.Null;
-using WelreRio.SqlServer.SSIS.Rest;
 using System.Linq;
 
 namespace WelreRio.SqlServer.SSIS

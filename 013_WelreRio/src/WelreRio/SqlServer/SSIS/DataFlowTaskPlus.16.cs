@@ -92,8 +92,8 @@ namespace WelreRio.SqlServer.SSIS
                 object filter = null;
 
                 string filterText = (string)GetProperty(Consts.Filter);
-                // An empty or missing filter returns before anything is assigned, leaving gaw and
-                // gax as they were.
+                // An empty or missing filter returns before anything is assigned, leaving m_inRegEx and
+                // m_columns as they were.
                 if (String.IsNullOrEmpty(filterText))
                     return;
 
@@ -122,23 +122,23 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     // A non-empty string becomes a pattern matched case-insensitively and
                     // culture-invariantly; Singleline lets "." also match line breaks.
-                    gaw = new Regex(s, 
+                    m_inRegEx = new Regex(s, 
 						RegexOptions.IgnoreCase | 
 						RegexOptions.Singleline |
 						RegexOptions.CultureInvariant);
                 }
                 else if (filter is IEnumerable) {
-                    gax = new Hashtable(StringComparer.OrdinalIgnoreCase);
+                    m_columns = new Hashtable(StringComparer.OrdinalIgnoreCase);
 
                     IEnumerator enumerator = ((IEnumerable)filter).GetEnumerator();
                     while (enumerator.MoveNext())
                     {
-                        gax[enumerator.Current] = null;
+                        m_columns[enumerator.Current] = null;
                     }
                 }
                 else if (filter is Recordset)
                 {
-                    gax = new Hashtable(StringComparer.OrdinalIgnoreCase);
+                    m_columns = new Hashtable(StringComparer.OrdinalIgnoreCase);
 
                     Recordset rs = (Recordset)filter;
                     // BOF and EOF are both true only for an empty recordset, so MoveFirst is
@@ -151,7 +151,7 @@ namespace WelreRio.SqlServer.SSIS
                         // Only the first field of each row is read as a column name; further
                         // fields are ignored.
                         string col = Convert.ToString(rs.Fields[0].Value);
-                        gax[col] = null;
+                        m_columns[col] = null;
                         rs.MoveNext();
                     }
 
@@ -166,8 +166,8 @@ namespace WelreRio.SqlServer.SSIS
                 string[] columns = null;
 
                 // Returns null, not an empty array, for an output that has no stored columns.
-                if (gav.Contains(outputID))
-                    columns = (string[])gav[outputID];
+                if (m_sourceColumns.Contains(outputID))
+                    columns = (string[])m_sourceColumns[outputID];
 
                 return columns;
             }
@@ -176,7 +176,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // columns must not be null, since its Length is logged before it is stored.
                 WriteLog(String.Format(Res.DataFlowTaskPlus.LogDynamicCols_3P, columns.Length, outputID, String.Join(", ", columns)));
-                gav[outputID] = columns;
+                m_sourceColumns[outputID] = columns;
             }
 
             protected Hashtable GetExistingColumns(Pipeline.IDTSOutputColumnCollection100 outputColumns)

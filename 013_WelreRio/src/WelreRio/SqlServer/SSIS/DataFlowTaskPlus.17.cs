@@ -10,7 +10,6 @@ using WelreRio.SqlServer.SSIS.Attributes;
 using System.ComponentModel;
 using System.Configuration;
 using System.Windows.Forms;
-using WelreRio.SqlServer.SSIS.Controls;
 using System.Data;
 #if !SQL2012
 using System.Data.OleDb;
@@ -27,7 +26,7 @@ namespace WelreRio.SqlServer.SSIS
 	{
         #region Dynamic composite components
 
-        internal sealed class DynamicXmlDestination : DynamicCompositeDestination
+        internal sealed partial class DynamicXmlDestination : DynamicCompositeDestination
         {
             public const string Clsid = "WelreRio.SqlServer.SSIS.XmlDestination";
         }

@@ -120,25 +120,25 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				add
 				{
-					ColumnAddedHandler current = fuu;
+					ColumnAddedHandler current = m_columnAddedHandler;
 					ColumnAddedHandler previous;
 					do
 					{
 						previous = current;
 						ColumnAddedHandler combined = (ColumnAddedHandler)System.Delegate.Combine(previous, value);
-						current = System.Threading.Interlocked.CompareExchange(ref fuu, combined, previous);
+						current = System.Threading.Interlocked.CompareExchange(ref m_columnAddedHandler, combined, previous);
 					}
 					while (current != previous);
 				}
 				remove
 				{
-					ColumnAddedHandler current = fuu;
+					ColumnAddedHandler current = m_columnAddedHandler;
 					ColumnAddedHandler previous;
 					do
 					{
 						previous = current;
 						ColumnAddedHandler removed = (ColumnAddedHandler)System.Delegate.Remove(previous, value);
-						current = System.Threading.Interlocked.CompareExchange(ref fuu, removed, previous);
+						current = System.Threading.Interlocked.CompareExchange(ref m_columnAddedHandler, removed, previous);
 					}
 					while (current != previous);
 				}
@@ -148,25 +148,25 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				add
 				{
-					SourceInfoHandler current = fuv;
+					SourceInfoHandler current = m_sourceInfoHandler;
 					SourceInfoHandler previous;
 					do
 					{
 						previous = current;
 						SourceInfoHandler combined = (SourceInfoHandler)System.Delegate.Combine(previous, value);
-						current = System.Threading.Interlocked.CompareExchange(ref fuv, combined, previous);
+						current = System.Threading.Interlocked.CompareExchange(ref m_sourceInfoHandler, combined, previous);
 					}
 					while (current != previous);
 				}
 				remove
 				{
-					SourceInfoHandler current = fuv;
+					SourceInfoHandler current = m_sourceInfoHandler;
 					SourceInfoHandler previous;
 					do
 					{
 						previous = current;
 						SourceInfoHandler removed = (SourceInfoHandler)System.Delegate.Remove(previous, value);
-						current = System.Threading.Interlocked.CompareExchange(ref fuv, removed, previous);
+						current = System.Threading.Interlocked.CompareExchange(ref m_sourceInfoHandler, removed, previous);
 					}
 					while (current != previous);
 				}
@@ -211,7 +211,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			public static Type GetClsidType(string clsid)
 			{
-				return fvd.FindTypeByClsid(clsid);
+				return g_typesCache.FindTypeByClsid(clsid);
 			}
 
 			/// <summary>
@@ -255,18 +255,18 @@ namespace WelreRio.SqlServer.SSIS
 				return iDTSOutput;
 			}
 
-			public IDTSComponentMetaData100 ComponentMetaData => ((IDTSPipeline100)fuw).ComponentMetaDataCollection.GetObjectByID((int)GetProperty("ID"));
+			public IDTSComponentMetaData100 ComponentMetaData => ((IDTSPipeline100)m_instance).ComponentMetaDataCollection.GetObjectByID((int)GetProperty("ID"));
 
 			protected Microsoft.SqlServer.Dts.Runtime.ConnectionManager ConnectionManager
 			{
 				get
 				{
 					string connectionManagerID = ComponentMetaData.RuntimeConnectionCollection[0].ConnectionManagerID;
-					return Utils.GetConnectionManager(fux[connectionManagerID]);
+					return Utils.GetConnectionManager(m_connections[connectionManagerID]);
 				}
 			}
 
-			protected ErrorSupport ErrorSupport => fve;
+			protected ErrorSupport ErrorSupport => m_errorSupport;
 
 			/// <summary>
 			/// On every read, each tracked output's columns are tagged with this component before
@@ -279,33 +279,33 @@ namespace WelreRio.SqlServer.SSIS
 					Hashtable result;
 					foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
 					{
-						if (fvc.Contains(output.ID))
+						if (m_dynamicColumns.Contains(output.ID))
 						{
-							ListColumns listColumns = fvc[output.ID] as ListColumns;
+							ListColumns listColumns = m_dynamicColumns[output.ID] as ListColumns;
 							if (listColumns != null)
 							{
 								SetDynamicComponent(listColumns);
 							}
 						}
 					}
-					result = fvc;
+					result = m_dynamicColumns;
 					return result;
 				}
 				set
 				{
-					fvc = value;
+					m_dynamicColumns = value;
 				}
 			}
 
-			protected IDTSConnections100 Connections => fux;
+			protected IDTSConnections100 Connections => m_connections;
 
 			protected void WriteLog(string message)
 			{
-				if (fva != null)
+				if (m_log != null)
 				{
 					message = string.Format("{0}: {1}", ComponentMetaData.Name, message);
 					byte[] dataCode = null;
-					fva.Log("Information", null, null, null, null, null, message, System.DateTime.Now, System.DateTime.Now, 0, ref dataCode);
+					m_log.Log("Information", null, null, null, null, null, message, System.DateTime.Now, System.DateTime.Now, 0, ref dataCode);
 				}
 			}
 
@@ -315,7 +315,7 @@ namespace WelreRio.SqlServer.SSIS
 				if (!string.IsNullOrEmpty(name))
 				{
 					IDTSVariables100 ppVariables = null;
-					fuy.LockOneForRead(name, ref ppVariables);
+					m_dispenser.LockOneForRead(name, ref ppVariables);
 					obj = ppVariables[name].Value;
 					ppVariables.Unlock();
 				}
@@ -331,15 +331,15 @@ namespace WelreRio.SqlServer.SSIS
 
 			protected void SetVariableValue(string name, object value)
 			{
-				if (string.IsNullOrEmpty(name) || !fuy.Contains(name))
+				if (string.IsNullOrEmpty(name) || !m_dispenser.Contains(name))
 				{
 					throw new System.ArgumentException("Variable '" + name + "' does not exist.");
 				}
 				IDTSVariables100 ppVariables = default(IDTSVariables100);
-				fuy.GetVariables(out ppVariables);
+				m_dispenser.GetVariables(out ppVariables);
 				try
 				{
-					fuy.LockOneForWrite(name, ref ppVariables);
+					m_dispenser.LockOneForWrite(name, ref ppVariables);
 					ppVariables[name].Value = value;
 				}
 				catch (System.Exception ex)
@@ -355,9 +355,9 @@ namespace WelreRio.SqlServer.SSIS
 			protected Microsoft.SqlServer.Dts.Runtime.ConnectionManager GetConnectionManager(string refIdOrName)
 			{
 				Microsoft.SqlServer.Dts.Runtime.ConnectionManager result = null;
-				if (fux.Contains(refIdOrName))
+				if (m_connections.Contains(refIdOrName))
 				{
-					result = Utils.GetConnectionManager(fux[refIdOrName]);
+					result = Utils.GetConnectionManager(m_connections[refIdOrName]);
 				}
 				return result;
 			}
@@ -391,9 +391,9 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				// The field is copied to a local so the handler invoked is the same one that was
 				// checked.
-				if (fuu != null)
+				if (m_columnAddedHandler != null)
 				{
-					ColumnAddedHandler columnAddedEvent = fuu;
+					ColumnAddedHandler columnAddedEvent = m_columnAddedHandler;
 					ColumnAddedEventArgs e = new ColumnAddedEventArgs(ComponentMetaData, flag, ColumnName);
 					columnAddedEvent(this, e);
 				}
@@ -402,9 +402,9 @@ namespace WelreRio.SqlServer.SSIS
 
 			protected void OnSourceInfo(SourceInfoEventArgs e)
 			{
-				if (fuv != null)
+				if (m_sourceInfoHandler != null)
 				{
-					fuv(this, e);
+					m_sourceInfoHandler(this, e);
 				}
 			}
 
@@ -415,7 +415,7 @@ namespace WelreRio.SqlServer.SSIS
 					string connectionManagerID = item.ConnectionManagerID;
 					if (!string.IsNullOrEmpty(connectionManagerID))
 					{
-						item.ConnectionManager = fux[connectionManagerID];
+						item.ConnectionManager = m_connections[connectionManagerID];
 					}
 				}
 			}
@@ -461,17 +461,17 @@ namespace WelreRio.SqlServer.SSIS
 
 			protected object GetProperty(string name)
 			{
-				return this.fvb[name];
+				return this.m_properties[name];
 			}
 
 			protected bool HasProperty(string name)
 			{
-				return this.fvb.ContainsKey(name);
+				return this.m_properties.ContainsKey(name);
 			}
 
 			protected void AddProperty(string name, object value)
 			{
-				this.fvb.Add(name, value);
+				this.m_properties.Add(name, value);
 			}
 
 			protected void SetDynamicComponent(ListColumns columns)
@@ -502,7 +502,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			protected void FireWarning(string message)
 			{
-				fuz.FireWarning(0, ComponentMetaData.Name, message, string.Empty, 0);
+				m_events.FireWarning(0, ComponentMetaData.Name, message, string.Empty, 0);
 			}
 
 			protected IDTSInputColumn100 UseDynamicColumn(IDTSOutputColumn100 column, IDTSInput100 input, DTSUsageType usage)

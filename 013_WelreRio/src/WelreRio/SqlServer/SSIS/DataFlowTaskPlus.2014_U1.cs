@@ -30,14 +30,14 @@ namespace WelreRio.SqlServer.SSIS
                     IDTSOutput100 output = GetOutput();
                     Hashtable existingColumns = GetExistingColumns(output.OutputColumnCollection);
                     // The private m_dbConnection field is set only for the duration of the
-                    // ProduceReaderCommand call and cleared right after, so fuo does not keep a
+                    // ProduceReaderCommand call and cleared right after, so component does not keep a
                     // reference to a connection that is released in the finally block.
-                    Utils.SetField(fuo, "m_dbConnection", dbConnection);
+                    Utils.SetField(component, "m_dbConnection", dbConnection);
                     // ProduceReaderCommand is non-public, so it is reached by reflection; if it is
                     // renamed or its signature changes, this fails at run time, not at compile
                     // time.
-                    string text = (string)((object)fuo).GetType().InvokeMember("ProduceReaderCommand", BindingFlags.InvokeMethod | BindingFlags.Instance | BindingFlags.NonPublic, null, fuo, new object[0]);
-                    Utils.SetField(fuo, "m_dbConnection", null);
+                    string text = (string)((object)component).GetType().InvokeMember("ProduceReaderCommand", BindingFlags.InvokeMethod | BindingFlags.Instance | BindingFlags.NonPublic, null, component, new object[0]);
+                    Utils.SetField(component, "m_dbConnection", null);
                     int num = (int)ComponentMetaData.CustomPropertyCollection["Command timeout"].Value;
                     IDbCommand dbCommand = dbConnection.CreateCommand();
                     dbCommand.CommandText = text;
@@ -119,7 +119,7 @@ namespace WelreRio.SqlServer.SSIS
                 // This is the index of the first out slot. The reads below depend on this exact
                 // argument order.
                 int num = 3;
-                ((object)fuo).GetType().InvokeMember("GetColumnInfo", BindingFlags.InvokeMethod | BindingFlags.Instance | BindingFlags.NonPublic, null, fuo, args);
+                ((object)component).GetType().InvokeMember("GetColumnInfo", BindingFlags.InvokeMethod | BindingFlags.Instance | BindingFlags.NonPublic, null, component, args);
                 column_datatype = (DataType)args[num];
                 column_length = (int)args[num + 1];
                 column_precision = (int)args[num + 2];

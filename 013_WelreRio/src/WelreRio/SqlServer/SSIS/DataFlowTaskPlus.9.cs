@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Text;
 using System.Text.RegularExpressions;
-using WelreRio.SqlServer.SSIS.Reflection;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using HarmonyLib;
 

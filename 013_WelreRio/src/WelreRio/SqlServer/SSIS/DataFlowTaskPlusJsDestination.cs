@@ -1,6 +1,6 @@
 using af.S;
 using Jurassic;
-using LitJSON;
+using LitJson;
 using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 

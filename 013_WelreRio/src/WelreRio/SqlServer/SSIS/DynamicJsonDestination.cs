@@ -1,9 +1,7 @@
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
-using WelreRio.SqlServer.SSIS.Print;
 using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
-using Microsoft.SqlServer.Dts.Runtime.Design;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using Microsoft.SqlServer.VSTAHosting;
 using System.Web;

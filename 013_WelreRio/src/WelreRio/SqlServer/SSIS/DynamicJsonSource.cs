@@ -1,10 +1,8 @@
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using System.Data.Common;
-using WelreRio.SqlServer.SSIS.Print;
 using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
-using Microsoft.SqlServer.Dts.Runtime.Design;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using Microsoft.SqlServer.VSTAHosting;
 using System.Runtime.CompilerServices;

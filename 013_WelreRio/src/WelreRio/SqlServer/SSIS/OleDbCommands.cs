@@ -12,23 +12,8 @@ namespace WelreRio.SqlServer.SSIS
 	/// positional "?" marker, so parameters must be added in the same order their markers appear in
 	/// the text.
 	/// </summary>
-	static class OleDbCommands
+	static partial class OleDbCommands
 	{
-		#region Common
-
-		/// <summary>
-		/// Compares by prefix on the upper-cased name, so version suffixes on the provider string
-		/// still match; a null provider throws.
-		/// </summary>
-		public static bool IsSQLServerOleDbProvider(string provider)
-		{
-			string _provider = provider.ToUpper();
-			return _provider.StartsWith(ProviderNames.SQLServerNativeClient10) ||
-				_provider.StartsWith(ProviderNames.SQLServer2005Native) ||
-				_provider.StartsWith(ProviderNames.SQLServerDotNet);
-		}
-		#endregion
-
 		#region Command setup
 
 		/// <summary>

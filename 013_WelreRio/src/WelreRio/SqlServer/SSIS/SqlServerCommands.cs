@@ -10,7 +10,7 @@ namespace WelreRio.SqlServer.SSIS
     /// <summary>
     /// SQL Server specific components commands
     /// </summary>
-    internal sealed class SqlServerCommands
+    internal sealed partial class SqlServerCommands
     {
         /// <summary>
         /// Builds a parameterised INSERT for the columns in the insert mapping. Each column name
@@ -244,11 +244,6 @@ WHERE {BuildWhereStatement(context, result)}";
         public static Dictionary<string, string> GetColumnTypes(DatabaseDestination context, DbConnection connection)
         {
             return GetColumnTypes(connection, context.Table);
-        }
-
-        public static bool IsSqlServerConnection(DbConnection connection)
-        {
-            return connection is SqlConnection;
         }
 
         public static bool IsSqlServerParameter(DbParameter parameter)

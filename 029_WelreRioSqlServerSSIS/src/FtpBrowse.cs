@@ -1,4 +1,3 @@
-using WelreRio.Shared;
 using WelreRio.SqlServer.SSIS.Attributes;
 using Microsoft.DataWarehouse.Controls;
 using System;

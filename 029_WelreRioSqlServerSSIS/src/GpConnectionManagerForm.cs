@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Microsoft.DataWarehouse.Controls;
 using Microsoft.SqlServer.Dts.Design;
 using WelreRio.Dynamics.Gp;
-using WelreRio.SqlServer.Res;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -5,7 +5,6 @@ using Microsoft.DataTransformationServices.Design;
 using Microsoft.SqlServer.Dts.Design;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Design;
-using WelreRio.SqlServer.Res;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -29,8 +29,6 @@ using IServiceProvider = System.IServiceProvider;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.DataWarehouse.VsIntegration;
 using Microsoft.DataWarehouse.Controls;
-using WelreRio.SqlServer.MSDts.Design;
-using WelreRio.SqlServer.SSIS.Pipeline;
 
 namespace WelreRio.SqlServer.SSIS
 {

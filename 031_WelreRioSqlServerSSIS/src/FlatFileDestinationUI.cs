@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using WelreRio.SqlServer.SSIS.Helpers;
 using Microsoft.DataTransformationServices.Controls;
 using Microsoft.DataTransformationServices.DataFlowUI;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;

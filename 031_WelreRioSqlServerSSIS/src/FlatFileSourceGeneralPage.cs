@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using WelreRio.SqlServer.SSIS.Helpers;
 using Microsoft.DataTransformationServices.DataFlowUI;
 using Microsoft.DataWarehouse.Controls;
 using Microsoft.SqlServer.Dts.Design;

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Puzzle.SyntaxBox;
-using WelreRio.Core.Diagnostics;
 
 namespace WelreRio.SqlServer.SSIS
 {

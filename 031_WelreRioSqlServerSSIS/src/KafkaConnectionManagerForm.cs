@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.SqlServer.Dts.Design;
 using WelreRio.Kafka;
-using WelreRio.Core;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -10,7 +10,6 @@ namespace WelreRio.SqlServer.SSIS
     using System.ComponentModel;
     using System.Windows.Forms;
     using Microsoft.SqlServer.Dts.Design;
-    using WelreRio.SqlServer.SSIS.Core;
 
     /// <summary>
     /// Class implementing ConnectionManagerUI for the package connection manager.

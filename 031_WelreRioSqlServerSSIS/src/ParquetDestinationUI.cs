@@ -1,4 +1,3 @@
-using WelreRio.SqlServer.SSIS.Logic;
 using Microsoft.DataTransformationServices.DataFlowUI;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;

@@ -1,4 +1,3 @@
-using WelreRio.SqlServer.SSIS.Logic;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -455,7 +454,7 @@ namespace WelreRio.SqlServer.SSIS
 
     private void btnHelp_Click(object sender, EventArgs e)
     {
-      Logic.DocUtils.DisplayDocumentation("http://welrerio.com/ssis/parquet-source");
+      DocUtils.DisplayDocumentation("http://welrerio.com/ssis/parquet-source");
     }
 
     private async void cbConnections_SelectedIndexChanged(object sender, EventArgs e)

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using WelreRio.Core;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.DataWarehouse.Controls;
 using Microsoft.DataTransformationServices.DataFlowUI;

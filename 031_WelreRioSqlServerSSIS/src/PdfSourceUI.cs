@@ -5,7 +5,6 @@ using Microsoft.DataTransformationServices.Controls;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using WelreRio.Core;
 
 namespace WelreRio.SqlServer.SSIS
 {

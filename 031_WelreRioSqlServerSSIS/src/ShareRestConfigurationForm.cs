@@ -6,7 +6,7 @@ namespace WelreRio.SqlServer.SSIS
     using System.Drawing;
     using System.Text;
     using System.Windows.Forms;
-    using WelreRio.SqlServer.SSIS.i.S;
+    using i.S;
     internal sealed class ShareRestConfigurationForm : Form
     {
         #region Private state

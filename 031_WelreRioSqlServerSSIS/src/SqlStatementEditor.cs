@@ -9,7 +9,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Data;
 using System.Reflection;
-using SysUtils;
 using Microsoft.SqlServer.Dts.Runtime;
 
 namespace WelreRio.SqlServer.SSIS

@@ -1,6 +1,5 @@
 namespace WelreRio.SqlServer.SSIS
 {
-  using WelreRio.UITypeEditors;
   using System.ComponentModel;
   using System.Drawing.Design;
   using System.Windows.Forms.Design;

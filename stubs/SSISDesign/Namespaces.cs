@@ -47,3 +47,7 @@ namespace Microsoft.SqlServer.Management.UI { internal static class NamespaceMar
 namespace Microsoft.SqlServer.Management.UI.Design { internal static class NamespaceMarker { } }
 namespace Microsoft.SqlServer.Management.UI.Grid { internal static class NamespaceMarker { } }
 namespace Microsoft.SqlServer.Design { internal static class NamespaceMarker { } }
+namespace Microsoft.SqlServer.DataTransformationServices.Controls { internal static class NamespaceMarker { } }
+namespace Microsoft.SqlServer.DtsDesigner.Controls { internal static class NamespaceMarker { } }
+namespace Microsoft.PackageDesignerBase { internal static class NamespaceMarker { } }
+namespace Microsoft.VisualStudio.PackageDesignerBase { internal static class NamespaceMarker { } }

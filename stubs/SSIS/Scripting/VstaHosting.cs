@@ -8,7 +8,44 @@ namespace Microsoft.SqlServer.VSTAHosting
 {
     public static class VSTAScriptLanguages
     {
+        public const string CSharp = "CSharp";
+        public const string VisualBasic = "VisualBasic";
+
         public static string GetDisplayName(string language) { return language; }
+
+        /// <summary>The script languages this host knows; a language's display name is its internal name.</summary>
+        public static VSTAScriptLanguageInfoBasic GetLanguageInfoByInternalName(string internalName)
+        {
+            switch (internalName)
+            {
+                case CSharp: return new VSTAScriptLanguageInfoBasic(CSharp, GetDisplayName(CSharp), ".cs");
+                case VisualBasic: return new VSTAScriptLanguageInfoBasic(VisualBasic, GetDisplayName(VisualBasic), ".vb");
+                default: throw new UnrecognizedScriptLanguageException(internalName);
+            }
+        }
+
+        public static VSTAScriptLanguageInfoBasic GetLanguageInfoByDisplayName(string displayName)
+        {
+            foreach (string name in new[] { CSharp, VisualBasic })
+                if (GetDisplayName(name) == displayName) return GetLanguageInfoByInternalName(name);
+            throw new UnrecognizedScriptLanguageException(displayName);
+        }
+    }
+
+    public class VSTAScriptLanguageInfoBasic
+    {
+        public VSTAScriptLanguageInfoBasic(string internalName, string displayName, string sourceFileExtension)
+        {
+            InternalName = internalName; DisplayName = displayName; SourceFileExtension = sourceFileExtension;
+        }
+        public string InternalName { get; private set; }
+        public string DisplayName { get; private set; }
+        public string SourceFileExtension { get; private set; }
+    }
+
+    public class UnrecognizedScriptLanguageException : Exception
+    {
+        public UnrecognizedScriptLanguageException(string language) : base("Unrecognized script language: " + language) { }
     }
 
     /// <summary>The files of a script project, by name; a file's data is text, a binary file's is base64.</summary>

@@ -91,7 +91,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 DynamicComponent.ListColumns dynamicColumns = GetDynamicColumns();
                 string missingColumn = string.Empty;
-                switch (fyf)
+                switch (forceMandatoryMappings)
                 {
                     case MandatoryMappingTypes.Source:
                         foreach (IDTSOutputColumn100 column in dynamicColumns)
@@ -121,7 +121,7 @@ namespace WelreRio.SqlServer.SSIS
                             break;
                         }
                     case MandatoryMappingTypes.List:
-                        foreach (string mandatoryMapping in fyg)
+                        foreach (string mandatoryMapping in destinationColumns)
                         {
                             bool found = false;
                             foreach (IDTSOutputColumn100 column in dynamicColumns)

@@ -32,20 +32,20 @@ namespace WelreRio.SqlServer.SSIS
                 // Clears the cached decision about existing external metadata so each Setup
                 // re-evaluates it against the current input rather than reusing a result from an
                 // earlier run.
-                fxv = null; // Force refresh on Setup
+                _jsonArrayFormat = null; // Force refresh on Setup
                 base.Setup();
             }
 
             protected override void AddColumn(IDTSInput100 input, string name)
             {
                 // Check if external metadata already exists
-                if (!fxv.HasValue)
+                if (!_jsonArrayFormat.HasValue)
                 {
                     IDTSExternalMetadataColumnCollection100 externalMetadataColumnCollection = input.ExternalMetadataColumnCollection;
                     // External metadata counts as pre-existing unless the collection is empty or
                     // holds only the single placeholder column named "Reference". Evaluated once
                     // per Setup and reused for every later column.
-                    fxv = externalMetadataColumnCollection.Count > 0 && (externalMetadataColumnCollection.Count != 1 || !(externalMetadataColumnCollection[0].Name == "Reference"));
+                    _jsonArrayFormat = externalMetadataColumnCollection.Count > 0 && (externalMetadataColumnCollection.Count != 1 || !(externalMetadataColumnCollection[0].Name == "Reference"));
                 }
 
                 // Add column
@@ -55,7 +55,7 @@ namespace WelreRio.SqlServer.SSIS
                 inputColumn.Name = mappedName;
 
                 // Configure
-                if (fxv.Value)
+                if (_jsonArrayFormat.Value)
                 {
                     IDTSExternalMetadataColumn100 externalMetadataColumn = input.ExternalMetadataColumnCollection.FindByName(mappedName);
                     if (externalMetadataColumn != null)

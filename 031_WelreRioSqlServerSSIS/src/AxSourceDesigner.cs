@@ -1,7 +1,6 @@
 namespace WelreRio.SqlServer.SSIS
 {
     using WelreRio.SqlServer.SSIS.Attributes;
-    using WelreRio.SqlServer.SSIS.Logger;
     using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
     using System.Collections;
 

@@ -1,6 +1,5 @@
 namespace WelreRio.SqlServer.SSIS
 {
-	using DataTransformations.DataFlowUI.Helpers.Dependency;
 	using Microsoft.DataTransformationServices.DataFlowUI;
 	using Microsoft.SqlServer.Dts.Design;
 	using Microsoft.SqlServer.Dts.Pipeline.Wrapper;

@@ -51,3 +51,5 @@ namespace Microsoft.SqlServer.DataTransformationServices.Controls { internal sta
 namespace Microsoft.SqlServer.DtsDesigner.Controls { internal static class NamespaceMarker { } }
 namespace Microsoft.PackageDesignerBase { internal static class NamespaceMarker { } }
 namespace Microsoft.VisualStudio.PackageDesignerBase { internal static class NamespaceMarker { } }
+namespace Microsoft.SqlServer.Dts.DataFlowUtility { internal static class NamespaceMarker { } }
+namespace Microsoft.SqlServer.Dts.TaskProviders { internal static class NamespaceMarker { } }

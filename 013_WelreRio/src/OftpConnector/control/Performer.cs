@@ -236,7 +236,7 @@ namespace OftpConnector.control
             else
             {
                 mCtrl.ReportError(capsOk && !authOk
-                    ? SessionReasonCode.FirstInvalidCaps
+                    ? SessionReasonCode.IncompatibleCapabilitiesMode
                     : SessionReasonCode.ProtocolViolation);
                 return State.WF_NDISC;
             }
@@ -289,7 +289,7 @@ namespace OftpConnector.control
                 return State.WF_SECD;
             }
             mCtrl.ReportError(conrs.UseAuthentication != mCtxt.UseAuthentication
-                ? SessionReasonCode.FirstInvalidCaps
+                ? SessionReasonCode.IncompatibleCapabilitiesMode
                 : SessionReasonCode.ProtocolViolation);
             return State.WF_NDISC;
         }

@@ -56,6 +56,7 @@ namespace OftpConnector.data
 		public ExchangeBuffer()
 		{
 			_rawInput = new byte[_currentSize = Const.MIN_BUFFER_SIZE];
+			LoadDefinitions();
 		}
 
 		/// <summary>

@@ -81,7 +81,7 @@ namespace OftpConnector.data
         }
     }
 
-    sealed class Tools
+    static class Tools
     {
         /// <summary>
         /// Reads ASCII digits without checking them; "0042" gives 42.
@@ -249,7 +249,7 @@ namespace OftpConnector.data
             return ret;
         }
 
-        public static Confirmation Bool2Confirm(bool confirm)
+        public static Confirmation Bool2Confirm(this bool confirm)
         {
             return confirm ? Confirmation.Yes : Confirmation.No;
         }

@@ -183,7 +183,7 @@ namespace WelreRio.SqlServer.SSIS
 			ms_fileDescriptor = new OftpFileDescriptor
 			{
 				DatasetName = dtl[2],
-				Format = c <= 3 ? FileFormat.Unstructured : (FileFormat)Enum.Parse(typeof(FileFormat), dtl[3]),
+				Format = c <= 3 ? FileFormat.Binary : (FileFormat)Enum.Parse(typeof(FileFormat), dtl[3]),
 				DateTime = new OftpDateTime(),
 				RestartPos = c <= 4 ? 0 : long.Parse(dtl[4]),
 				Cipher = (CipherSelection)int.Parse(dtl[1]),

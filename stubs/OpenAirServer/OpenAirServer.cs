@@ -14,12 +14,11 @@ namespace OpenAirServer
     using System.Text;
     using System.Threading;
     using System.Xml.Linq;
+    using static SoapRpc.SoapRpcValues;
 
     public sealed class OpenAirServer : IDisposable
     {
         static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
-        static readonly XNamespace Enc = "http://schemas.xmlsoap.org/soap/encoding/";
-        static readonly XNamespace Xsi = "http://www.w3.org/2001/XMLSchema-instance";
         static readonly XNamespace Tns = "http://namespaces.soaplite.com/perl";
 
         readonly string company;
@@ -362,57 +361,6 @@ namespace OpenAirServer
             if (type != null && !type.StartsWith("xsd:", StringComparison.Ordinal) && type.IndexOf(":string", StringComparison.Ordinal) < 0 && e.Value.Length == 0)
                 return new TypedValue { Type = type.Substring(type.IndexOf(':') + 1), Fields = new Dictionary<string, object>() };
             return e.Value;
-        }
-
-        sealed class StructValue
-        {
-            public string Type;
-            public List<KeyValuePair<string, object>> Fields = new List<KeyValuePair<string, object>>();
-        }
-
-        sealed class ArrayValue
-        {
-            public string ItemType;
-            public List<object> Items;
-        }
-
-        static StructValue Struct(string type, params object[] nameValues)
-        {
-            StructValue s = new StructValue { Type = type };
-            for (int i = 0; i < nameValues.Length; i += 2)
-                s.Fields.Add(new KeyValuePair<string, object>((string)nameValues[i], nameValues[i + 1]));
-            return s;
-        }
-
-        static ArrayValue Array(string itemType, IEnumerable<object> items)
-        {
-            return new ArrayValue { ItemType = itemType, Items = items.ToList() };
-        }
-
-        static XElement Write(string name, object value)
-        {
-            XElement e = new XElement(name);
-            StructValue s = value as StructValue;
-            ArrayValue a = value as ArrayValue;
-            if (s != null)
-            {
-                e.Add(new XAttribute(Xsi + "type", "tns:" + s.Type));
-                foreach (KeyValuePair<string, object> f in s.Fields)
-                    e.Add(Write(f.Key, f.Value));
-            }
-            else if (a != null)
-            {
-                e.Add(new XAttribute(Xsi + "type", "soapenc:Array"));
-                e.Add(new XAttribute(Enc + "arrayType", a.ItemType + "[" + a.Items.Count.ToString(CultureInfo.InvariantCulture) + "]"));
-                foreach (object item in a.Items)
-                    e.Add(Write("item", item));
-            }
-            else
-            {
-                e.Add(new XAttribute(Xsi + "type", "xsd:string"));
-                e.Value = Convert.ToString(value, CultureInfo.InvariantCulture) ?? string.Empty;
-            }
-            return e;
         }
     }
 }

@@ -4,9 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using WelreRio.SqlServer.SSIS.BaseRest.Configuration;
-using WelreRio.SqlServer.SSIS.BaseRest.Configuration.TypingFacilities;
-using WelreRio.Dynamics.HttpData;
 using Microsoft.DataWarehouse.Controls;
 
 namespace WelreRio.SqlServer.SSIS

@@ -15,7 +15,6 @@ using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Design;
 using Jurassic.Library;
 using WelreRio.Rest;
-using WelreRio.Ssh;
 
 namespace WelreRio.SqlServer.SSIS
 {
@@ -1726,7 +1725,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		void btnUserExpression_Click(object sender, EventArgs e)
 		{
-			using (global::Rest.UserConfigurationExpressionDlg dlg = new global::Rest.UserConfigurationExpressionDlg())
+			using (global::WelreRio.Rest.UserConfigurationExpressionDlg dlg = new global::WelreRio.Rest.UserConfigurationExpressionDlg())
 			{
 				dlg.ConnectionManager = ConnectionManager;
 				dlg.AuthParameters = GetAuthenticationParameters();
@@ -1736,9 +1735,9 @@ namespace WelreRio.SqlServer.SSIS
 			}
 		}
 
-		List<global::Rest.AuthenticationParameter> GetAuthenticationParameters()
+		List<global::WelreRio.Rest.AuthenticationParameter> GetAuthenticationParameters()
 		{
-			List<global::Rest.AuthenticationParameter> ls = new List<global::Rest.AuthenticationParameter>();
+			List<global::WelreRio.Rest.AuthenticationParameter> ls = new List<global::WelreRio.Rest.AuthenticationParameter>();
 			dgvCustomConfigParams.EndEdit();
 
 			// collect visible parameter rows, skipping the authentication choice
@@ -1747,7 +1746,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					string strName = Convert.ToString(row.Cells[0].Value);
 					if (!string.IsNullOrEmpty(strName))
-						ls.Add(new global::Rest.AuthenticationParameter()
+						ls.Add(new global::WelreRio.Rest.AuthenticationParameter()
 						{
 							Name = strName,
 							Value = Convert.ToString(row.Cells[1].Value),

@@ -16,5 +16,16 @@ namespace CZSSISPlus
 			}
 			return null;
 		}
+
+		/// <summary>Registers a stream under a virtual file name (the native file hook that opens it is not had; the table keeps it).</summary>
+		public void SetupVirtualFile(string name, bool read, System.Runtime.InteropServices.ComTypes.IStream stream)
+		{
+			lock (VirtualFiles)
+				VirtualFiles[name] = stream;
+		}
+
+		/// <summary>The streams registered by SetupVirtualFile, by name.</summary>
+		public static readonly System.Collections.Generic.Dictionary<string, System.Runtime.InteropServices.ComTypes.IStream> VirtualFiles =
+			new System.Collections.Generic.Dictionary<string, System.Runtime.InteropServices.ComTypes.IStream>(System.StringComparer.OrdinalIgnoreCase);
 	}
 }

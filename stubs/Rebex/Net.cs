@@ -107,14 +107,19 @@ namespace Rebex.Net
     {
     }
 
+    /// <summary>Base of the sessions: the log writer they write their protocol log to.</summary>
+    public abstract class NetworkSession
+    {
+        public ILogWriter LogWriter { get; set; }
+    }
+
     /// <summary>Common part of the stand-in clients: settings kept until Connect creates the MailKit client.</summary>
-    public abstract class MailClientBase<TClient> : IDisposable where TClient : MailService
+    public abstract class MailClientBase<TClient> : NetworkSession, IDisposable where TClient : MailService
     {
         protected TClient Client;
 
         public int Timeout { get; set; } = 60000;
         public Proxy Proxy { get; set; }
-        public ILogWriter LogWriter { get; set; }
 
         protected abstract TClient Create(IProtocolLogger logger);
 

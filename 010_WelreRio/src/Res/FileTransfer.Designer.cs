@@ -470,6 +470,12 @@ namespace Res {
             }
         }
 
+        internal static string DeprecatedTaskName_Warning {
+            get {
+                return ResourceManager.GetString("DeprecatedTaskName_Warning", resourceCulture);
+            }
+        }
+
         internal static string TaskDescription {
             get {
                 return ResourceManager.GetString("TaskDescription", resourceCulture);

@@ -24,7 +24,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         public string ComponentClassID { get; set; }
         public string ContactInfo { get; set; }
         public int Version { get; set; }
-        public int LocaleID { get; set; }
+        public int LocaleID { get; set; } = System.Globalization.CultureInfo.CurrentCulture.LCID;
         public int PipelineVersion { get; set; }
         public bool UsesDispositions { get; set; }
         public bool ValidateExternalMetadata { get; set; } = true;

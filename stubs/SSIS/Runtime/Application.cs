@@ -73,6 +73,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public static IDTSComponentEvents100 GetExtendedInterface(IDTSComponentEvents events) { return events as IDTSComponentEvents100 ?? new ComponentEventsAdapter(events); }
         public static IDTSInfoEvents100 GetExtendedInterface(IDTSInfoEvents events) { return events as IDTSInfoEvents100 ?? new ComponentEventsAdapter(events); }
         public static IDTSVariables100 GetExtendedInterface(Variables variables) { return variables; }
+        public static IDTSPackage100 GetExtendedInterface(Package package) { return package; }
 
         public static VariableDispenser GetWrapper(IDTSVariableDispenser100 dispenser) { return (VariableDispenser)dispenser; }
         public static Connections GetWrapper(IDTSConnections100 connections) { return (Connections)connections; }

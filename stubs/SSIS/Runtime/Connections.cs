@@ -144,14 +144,20 @@ namespace Microsoft.SqlServer.Dts.Runtime
                 inner = new HttpClientConnection(string.Empty);
             else if (string.Equals(clsid, "FTP", StringComparison.OrdinalIgnoreCase))
                 inner = new FtpClientConnection(string.Empty);
+            else if (clsid.StartsWith("ADO.NET:", StringComparison.OrdinalIgnoreCase))
+                inner = new AdoNetConnection();
             else if (type != null)
                 inner = Activator.CreateInstance(type);
             var cm = new ConnectionManager(clsid, inner) { Name = clsid };
+            if (inner is AdoNetConnection ado)
+                ado.Owner = cm;
             if (inner is ConnectionManagerBase b)
                 b.InitializeConnectionManager(null);
             items.Add(cm);
             return cm;
         }
+
+        IDTSConnectionManager100 IDTSConnections100.Add(string clsid) { return Add(clsid); }
 
         internal void Add(ConnectionManager cm) { items.Add(cm); }
 

@@ -1,4 +1,4 @@
-// Stand-in for SSIS: the inner objects of the stock FILE and FLATFILE connection managers (their properties and columns).
+// Stand-in for SSIS: the inner objects of the stock FILE, FLATFILE and ADO.NET connection managers (their properties and columns).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,6 +10,14 @@ namespace Microsoft.SqlServer.Dts.Runtime
     internal sealed class FileConnection
     {
         public int FileUsageType { get; set; }
+    }
+
+    /// <summary>An ADO.NET connection manager's inner object: components read the schema over a connection of its type.</summary>
+    internal sealed class AdoNetConnection : IDTSConnectionManagerDatabaseParameters100
+    {
+        public ConnectionManager Owner { get; set; }
+
+        public object GetConnectionForSchema() { return Owner.AcquireConnection(null); }
     }
 
     internal sealed class FlatFileColumn : IDTSConnectionManagerFlatFileColumn100, IDTSName100

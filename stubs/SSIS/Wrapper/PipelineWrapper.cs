@@ -478,7 +478,10 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         void UpdateCacheOnInputColumns();
     }
 
-    public interface IDTSObjectModel100 { }
+    public interface IDTSObjectModel100
+    {
+        IDTSPathCollection100 PathCollection { get; }
+    }
 
 
     public interface MainPipe

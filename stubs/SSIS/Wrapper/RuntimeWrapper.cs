@@ -91,6 +91,8 @@ namespace Microsoft.SqlServer.Dts.Runtime.Wrapper
         IDTSConnectionManager100 this[object index] { get; }
         int Count { get; }
         bool Contains(object index);
+        IDTSConnectionManager100 Add(string clsid);
+        void Remove(object index);
     }
 }
 

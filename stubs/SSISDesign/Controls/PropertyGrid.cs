@@ -33,7 +33,24 @@ namespace Microsoft.DataTransformationServices.Controls
         public EventDescriptorCollection GetEvents() => TypeDescriptor.GetEvents(obj);
         public EventDescriptorCollection GetEvents(Attribute[] attributes) => TypeDescriptor.GetEvents(obj, attributes);
         public PropertyDescriptorCollection GetProperties() => GetProperties(null);
-        public PropertyDescriptorCollection GetProperties(Attribute[] attributes) => TypeDescriptor.GetProperties(obj, attributes);
+        public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
+        {
+            PropertyDescriptorCollection all = TypeDescriptor.GetProperties(obj, attributes);
+            var shown = new PropertyDescriptor[all.Count];
+            for (int i = 0; i < all.Count; i++)
+                shown[i] = IsEnabled(all[i]) ? all[i] : TypeDescriptor.CreateProperty(obj.GetType(), all[i], ReadOnlyAttribute.Yes);
+            return new PropertyDescriptorCollection(shown);
+        }
+
+        /// <summary>A property with EnableDisable is editable only while the property it names holds one of its values.</summary>
+        bool IsEnabled(PropertyDescriptor pd)
+        {
+            foreach (Attribute a in pd.Attributes)
+                if (a is EnableDisableAttribute ed && TypeDescriptor.GetProperties(obj)[ed.PropertyName] is PropertyDescriptor other
+                    && Array.IndexOf(ed.Values, other.GetValue(obj)) < 0)
+                    return false;
+            return true;
+        }
         public object GetPropertyOwner(PropertyDescriptor pd) => obj;
     }
 
@@ -72,5 +89,20 @@ namespace Microsoft.DataTransformationServices.Controls
         }
 
         public string[] PropertiesOrder { get; }
+    }
+
+    /// <summary>Marks a property as editable only while another property of the object holds one of the given values.</summary>
+    [AttributeUsage(AttributeTargets.Property, AllowMultiple = true)]
+    public sealed class EnableDisableAttribute : Attribute
+    {
+        public EnableDisableAttribute(string propertyName, params object[] values)
+        {
+            PropertyName = propertyName;
+            Values = values;
+        }
+
+        public string PropertyName { get; }
+
+        public object[] Values { get; }
     }
 }

@@ -12,4 +12,21 @@ namespace Microsoft.SqlServer.Dts.Tasks.ScriptTask
             return VSTAScriptLanguages.GetLanguageInfoByInternalName(VSTAScriptLanguages.CSharp);
         }
     }
+
+    /// <summary>The script languages a property grid offers: the display names of the languages the script host knows.</summary>
+    public class ScriptingLanguages : System.ComponentModel.StringConverter
+    {
+        public override StandardValuesCollection GetStandardValues(System.ComponentModel.ITypeDescriptorContext context)
+        {
+            return new StandardValuesCollection(new[]
+            {
+                VSTAScriptLanguages.GetLanguageInfoByInternalName(VSTAScriptLanguages.CSharp).DisplayName,
+                VSTAScriptLanguages.GetLanguageInfoByInternalName(VSTAScriptLanguages.VisualBasic).DisplayName
+            });
+        }
+
+        public override bool GetStandardValuesExclusive(System.ComponentModel.ITypeDescriptorContext context) { return true; }
+
+        public override bool GetStandardValuesSupported(System.ComponentModel.ITypeDescriptorContext context) { return true; }
+    }
 }

@@ -38,6 +38,9 @@ namespace WelreRio.SqlServer.SSIS
             Zip,
             Tar,
             File,
+            // A tar archive (the level names its Tar.CompressionTypes) stored in a zip archive that
+            // carries the password.
+            TarZip,
         }
 
         public enum EncryptionTypes
@@ -168,8 +171,8 @@ namespace WelreRio.SqlServer.SSIS
                 if (string.IsNullOrEmpty(CompressionLevel))
                 {
                     // A level is required whenever compressing. When decompressing, only a zip
-                    // archive can do without one, because tar and single-file use the level string
-                    // to pick the algorithm.
+                    // archive can do without one, because tar, tar in zip and single-file use the
+                    // level string to pick the algorithm.
                     if ((Action == CompressionMode.Compress) || (Action == CompressionMode.Decompress && CompressionType != CompressionTypes.Zip))
                     {
                         ret = DTSExecResult.Failure;
@@ -619,6 +622,10 @@ namespace WelreRio.SqlServer.SSIS
                         _ExecuteFile();
                         break;
 
+                    case CompressionTypes.TarZip:
+                        _ExecuteTarZip();
+                        break;
+
                     default:
                         throw new Exception(string.Format(Res.Common.UnhandledType_1P, CompressionType));
                 }
@@ -844,6 +851,111 @@ namespace WelreRio.SqlServer.SSIS
         }
         #endregion
 
+        #region _ExecuteTarZip
+        /// <summary>
+        /// Tar in zip: compressing tars the source into a work folder and zips that tar with the
+        /// password; decompressing unzips the tar into the work folder and extracts it to the target.
+        /// </summary>
+        private void _ExecuteTarZip()
+        {
+            string sSource = IsSourceVariable ? m_helper.GetVariable(Source, TypeCode.String, TypeCode.Object).ToString() : m_helper.GetConnectionFile(Source);
+            string sTarget = IsTargetVariable ? m_helper.GetVariable(Target, TypeCode.String, TypeCode.Object).ToString() : m_helper.GetConnectionFile(Target);
+            Tar.CompressionTypes tarType = (Tar.CompressionTypes)Enum.Parse(typeof(Tar.CompressionTypes), CompressionLevel);
+            string workDir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(workDir);
+
+            Stream inStream = m_helper.LoadStream(Source, IsSourceVariable);
+            Stream outStream = m_helper.SetupOutputStream(Target, IsTargetVariable);
+            bool bOwnStream = !(IsTargetVariable && m_helper.GetVariableType(Target) == TypeCode.Object);
+            if (bOwnStream && Action == CompressionMode.Decompress)
+            {
+                outStream.Dispose();
+                outStream = null;
+                File.Delete(sTarget);
+                bOwnStream = false;
+            }
+
+            try
+            {
+                using (Tar tar = new Tar())
+                using (Zip zip = new Zip())
+                {
+                    tar.Log += new Tar.LogHandler(m_helper.WriteLog);
+                    zip.Log += new Zip.LogHandler(m_helper.WriteLog);
+                    tar.CompressionType = tarType;
+                    tar.IncludeSubfolders = IncludeSubfolders;
+                    zip.Password = m_password;
+
+                    if (Action == CompressionMode.Compress)
+                    {
+                        string name = string.IsNullOrEmpty(sTarget) || sTarget.Equals("System.Object") ? "archive" : Path.GetFileNameWithoutExtension(sTarget);
+                        tar.Target = Path.Combine(workDir, name + ".tar");
+                        if (inStream != null)
+                            tar.SourceStream = inStream;
+                        else
+                            tar.Source = sSource;
+                        tar.RemoveSource = RemoveSource;
+                        tar.Compress();
+
+                        zip.Source = tar.Target;
+                        // The zip level is the default one: the level property names the tar's compression.
+                        zip.CompressionLevel = -1;
+                        zip.EncryptionType = EncryptionType == EncryptionTypes.AES128 ? 128 : EncryptionType == EncryptionTypes.AES256 ? 256 : 0;
+                        if (outStream != null)
+                            zip.TargetStream = outStream;
+                        else
+                            zip.Target = sTarget;
+                        zip.Compress();
+                    }
+                    else
+                    {
+                        if (inStream != null)
+                            zip.SourceStream = inStream;
+                        else
+                            zip.Source = sSource;
+                        zip.Target = workDir;
+                        zip.IncludeSubfolders = true;
+                        zip.OverwriteExisting = true;
+                        zip.Decompress();
+
+                        foreach (string tarFile in Directory.GetFiles(workDir, "*", SearchOption.AllDirectories))
+                        {
+                            tar.Source = tarFile;
+                            if (outStream != null)
+                                tar.TargetStream = outStream;
+                            else
+                                tar.Target = sTarget;
+                            tar.OverwriteExisting = OverwriteExisting;
+                            tar.Decompress();
+                        }
+                    }
+                }
+                Utils.FlushStream(outStream);
+
+                if (bOwnStream)
+                {
+                    outStream.Close();
+                }
+            }
+            catch
+            {
+                if (bOwnStream)
+                {
+                    outStream.Close();
+                }
+                if (Action == CompressionMode.Compress && File.Exists(sTarget))
+                {
+                    File.Delete(sTarget);
+                }
+                throw;
+            }
+            finally
+            {
+                Directory.Delete(workDir, true);
+            }
+        }
+        #endregion
+
         #region _ExecuteFile
         private void _ExecuteFile()
         {
@@ -969,6 +1081,7 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         case CompressionTypes.Zip:
                         case CompressionTypes.Tar:
+                        case CompressionTypes.TarZip:
                             // Extracting zip or tar needs a folder target, either one the task
                             // creates or one that exists. A single-file target is an ordinary file
                             // connection.
@@ -1048,6 +1161,7 @@ namespace WelreRio.SqlServer.SSIS
                         {
                             case CompressionTypes.Zip:
                             case CompressionTypes.Tar:
+                            case CompressionTypes.TarZip:
                                 ret = !File.Exists(fTarget);
                                 break;
                             case CompressionTypes.File:

@@ -282,6 +282,8 @@ namespace WelreRio.Rest.Configuration {
         public Resource Resource { get; set; }
         [XmlAttribute()]
         public string List { get; set; }
+        [XmlAttribute()]
+        public string CreateOrAlter { get; set; }
     }
 
     [XmlType(Namespace="http://www.welrerio.com/schema/rcm-config-1.0.xsd")]

@@ -14,6 +14,10 @@ namespace WelreRio.SqlServer.SSIS
 {
     internal sealed class AvroFileHelper : BaseFileHelper, IDataFileSource, IDataFileHelper, IDataFileDestination
     {
+        // decimal logical-type properties, read in the order the writer (GetAvroTypeFromDataType) puts them
+        private const string ScaleConst = "scale";
+        private const string Precision = "precision";
+
         readonly ComponentHelper component;
         readonly int versions;
 

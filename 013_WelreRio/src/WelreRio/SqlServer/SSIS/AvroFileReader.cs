@@ -34,8 +34,8 @@ namespace WelreRio.SqlServer.SSIS
       this.componentHelper = componentHelper;
       this.dataFileHelper = dataFileHelper;
       this.cultureInfo = new CultureInfo(lcid);
-      this.sourceTaskVariable = componentHelper.GetPropertyAsString("SourceTaskVariable", string.Empty, (Variables) null, (ITaskHost) null, (string) null);
-      this.schemaVariable = componentHelper.GetPropertyAsString("SchemaVariable", string.Empty, (Variables) null, (ITaskHost) null, (string) null);
+      this.sourceTaskVariable = componentHelper.GetPropertyAsString("SourceTaskVariable", string.Empty);
+      this.schemaVariable = componentHelper.GetPropertyAsString("SchemaVariable", string.Empty);
       this.parallelism = componentHelper.GetPropertyValue<int>("Parallelism", 1);
     }
 
@@ -77,7 +77,7 @@ namespace WelreRio.SqlServer.SSIS
       using (IFileReader<object> fileReader = (IFileReader<object>) DataFileReader<object>.OpenReader(inputStream, false))
       {
         schemaNodeList = AvroFileHelper.ConvertRecordSchemaToSchemaNodes((RecordSchema) fileReader.GetSchema());
-        SchemaNode.SetParent((IEnumerable<SchemaNode>) schemaNodeList);
+        SchemaNode.SetParent(schemaNodeList);
       }
       // Disposed explicitly because OpenReader was told not to own the stream. This is skipped if
       // schema conversion throws.
@@ -136,7 +136,7 @@ namespace WelreRio.SqlServer.SSIS
 
           var completed = false;
 
-          var task = Task.Run(() =>
+          var task = System.Threading.Tasks.Task.Run(() =>
           {
             try
             {
@@ -256,7 +256,7 @@ namespace WelreRio.SqlServer.SSIS
                   DataFileRow simpleListItem = new DataFileRow();
                   // Scalar items get a single field under a placeholder column name, so each item
                   // looks like a one-column child row.
-                  simpleListItem.DataFields.Add(new DataFileField { Name = name, Value = value, ColumnName = columnName + Utils.DUMMY_COLUMN_NAME });
+                  simpleListItem.DataFields.Add(new DataFileField { Name = name, Value = value, ColumnName = columnName + Res.AvroSink.ArrayFieldName });
                   recordChildren.Add(simpleListItem);
                 }
               }

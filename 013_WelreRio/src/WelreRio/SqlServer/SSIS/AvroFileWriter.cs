@@ -32,7 +32,7 @@ namespace WelreRio.SqlServer.SSIS
     public void WriteData(DataFileRowGroup dataFileRowGroup)
     {
       CreateWriterIfNeeded();
-      foreach (GenericRecord r in ConvertRows(dataFileRowGroup.DataRows, recordSchema))
+      foreach (GenericRecord r in ConvertRows(new List<DataFileRow>(dataFileRowGroup.DataRows), recordSchema))
         dataFileWriter.Append(r);
     }
 

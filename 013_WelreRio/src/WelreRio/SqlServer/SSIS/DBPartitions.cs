@@ -452,8 +452,9 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			finally
 			{
-				// This runs on every exit path, including the early Failure and Canceled returns.
-				m_ssisConn.Dispose();
+				// This runs on every exit path, including the early Failure and Canceled returns (and a refused
+				// licence, before the connection exists).
+				m_ssisConn?.Dispose();
 				m_ssisConn = null;
 				taskHelper.Release();
 			}

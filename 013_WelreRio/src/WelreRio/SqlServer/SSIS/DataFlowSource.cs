@@ -802,7 +802,7 @@ namespace WelreRio.SqlServer.SSIS
             public const int BadColumnName = -1071615978;
         }
 
-        private static class Consts
+        internal static class Consts
         {
             /// <summary>
             /// Connection name

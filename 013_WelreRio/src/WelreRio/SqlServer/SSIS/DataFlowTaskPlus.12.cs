@@ -18,6 +18,8 @@ namespace WelreRio.SqlServer.SSIS
                 public const string MissingColumnFail = "MissingColumnFail";
                 public const string MandatoryMapping = "MandatoryMapping";
                 public const string MandatoryMappingList = "MandatoryMappingList";
+                // the older boolean the editor still converts (true: every column mapped)
+                public const string ForceMandatoryMappingsBool = "CheckMandatoryMapping";
             }
 
             public enum MandatoryMappingTypes

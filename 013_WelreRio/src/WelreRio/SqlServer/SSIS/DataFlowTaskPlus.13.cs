@@ -315,6 +315,10 @@ namespace WelreRio.SqlServer.SSIS
                 public const string CreateResourceIfMissing = "CreateResourceIfMissing";
                 public const string AddMissingFields = "AddMissingFields";
                 public const string NewlyAddedFieldsResult = "NewlyAddedFieldsResult";
+                // the REST destination's resource property (RestDestination.Consts.Resource), the retry counter and the parameters entry
+                public const string Resource = "Resource";
+                public const string CurrentTry = "CurrentTry";
+                public const string Parameters = "Parameters";
             }
 
             public override void Setup()
@@ -323,7 +327,7 @@ namespace WelreRio.SqlServer.SSIS
                 Jurassic.ScriptEngine engine = connection.Engine;
 
                 IDTSCustomProperty100 resourceProperty = ComponentMetaData.CustomPropertyCollection.FindByName(
-                    WelreRio.SqlServer.SSIS.Rest.DynamicRestDestination.Consts.Resource);
+                    DynamicRestDestination.Consts.Resource);
 
                 WelreRio.Rest.Connection.JsResource jsResource = connection.GetResource(resourceProperty.Value.ToString());
 
@@ -349,10 +353,10 @@ namespace WelreRio.SqlServer.SSIS
                     // When CurrentTry is absent it defaults to 1, so the resource list is
                     // requested with 2.
                     uint currentTry = (uint)ComponentMetaData.CustomPropertyCollection.GetValue(
-                        WelreRio.SqlServer.SSIS.Rest.DynamicRestDestination.Consts.CurrentTry, 1);
+                        DynamicRestDestination.Consts.CurrentTry, 1);
 
                     string resourceParameters = ComponentMetaData.CustomPropertyCollection
-                        .GetValueAsString(WelreRio.SqlServer.SSIS.Rest.DynamicRestDestination.Consts.Parameters, string.Empty)
+                        .GetValueAsString(DynamicRestDestination.Consts.Parameters, string.Empty)
                         .Replace("$", @"\$");
 
 
@@ -379,7 +383,7 @@ namespace WelreRio.SqlServer.SSIS
                         try
                         {
                             variableConfiguration = (Jurassic.Library.ObjectInstance)connection.EvaluateTemplate(
-                            WelreRio.SqlServer.SSIS.Rest.DynamicRestDestination.Consts.CreateConfigurationVariable,
+                            DynamicRestDestination.Consts.CreateConfigurationVariable,
                             hsCreateConfigurationValue);
                         }
                         catch (Exception error)
@@ -408,7 +412,7 @@ namespace WelreRio.SqlServer.SSIS
 
                     //update resource name
                     resourceProperty = ComponentMetaData.CustomPropertyCollection.FindByName(
-                        WelreRio.SqlServer.SSIS.Rest.DynamicRestDestination.Consts.Resource);
+                        DynamicRestDestination.Consts.Resource);
                     // From here on the component targets the resource named by the variable, not
                     // the one configured at design time.
                     resourceProperty.Value = variableResourceName;
@@ -441,10 +445,10 @@ namespace WelreRio.SqlServer.SSIS
 
                     // These flags and the field list are passed to the create-or-alter script. It
                     // returns true when it changed the remote side.
-                    variableConfiguration[WelreRio.SqlServer.SSIS.Rest.DynamicRestDestination.Consts.AddMissingFields] = addMissingFieldsValue;
-                    variableConfiguration[WelreRio.SqlServer.SSIS.Rest.DynamicRestDestination.Consts.CreateResourceIfMissing] = createResourceIfMissingValue;
-                    variableConfiguration[WelreRio.SqlServer.SSIS.Rest.DynamicRestDestination.Consts.NewlyAddedFieldsResult] = inputs;
-                    variableConfiguration[WelreRio.Rest.ResourceManager.Consts.Parameters] = parametersArray;
+                    variableConfiguration[DynamicRestDestination.Consts.AddMissingFields] = addMissingFieldsValue;
+                    variableConfiguration[DynamicRestDestination.Consts.CreateResourceIfMissing] = createResourceIfMissingValue;
+                    variableConfiguration[DynamicRestDestination.Consts.NewlyAddedFieldsResult] = inputs;
+                    variableConfiguration[DynamicRestDestination.Consts.Parameters] = parametersArray;
 
                     Hashtable hsAlternateConfiguration = new Hashtable {
                         { "package_variables", variableConfiguration } 
@@ -455,10 +459,10 @@ namespace WelreRio.SqlServer.SSIS
 
                     Hashtable hsResultOutput = new Hashtable
                     {
-                        {WelreRio.SqlServer.SSIS.Rest.DynamicRestDestination.Consts.NewlyAddedFieldsResult, inputs}
+                        {DynamicRestDestination.Consts.NewlyAddedFieldsResult, inputs}
                     };
 
-                    object arrayResult = connection.EvaluateTemplate(WelreRio.SqlServer.SSIS.Rest.DynamicRestDestination.
+                    object arrayResult = connection.EvaluateTemplate(DynamicRestDestination.
                         Consts.NewlyAddedFieldsResult, hsResultOutput);
 
 

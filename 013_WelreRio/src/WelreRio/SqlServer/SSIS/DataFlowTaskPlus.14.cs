@@ -651,10 +651,10 @@ namespace WelreRio.SqlServer.SSIS
 							int num2 = array.Length;
 							for (int k = 0; k < num2; k++)
 							{
-								num = AddPathStep(arrayList, num, array[k], bSkipEndPoint: true);
+								num = AddPathStep(arrayList, num, array[k], true);
 								if (k == num2 - 1)
 								{
-									AddPathStep(arrayList, num, array[k], bSkipEndPoint: false);
+									AddPathStep(arrayList, num, array[k], false);
 								}
 							}
 						}

@@ -31,7 +31,7 @@ namespace WelreRio.SqlServer.SSIS
       /// <param name="paths">Current componment's input paths.</param>
       /// <param name="sourceId">Identifier of component's input.</param>
       /// <returns>May return false if there is a cycle discovered.</returns>
-      private bool InitializeGraph(Hashtable nodes, Hashtable edges, Stack stack, ArrayList paths, int sourceId)
+      private bool FindNextRoute(Hashtable nodes, Hashtable edges, Stack stack, ArrayList paths, int sourceId)
       {
         // This is a depth-first search from the given paths back to sourceId. It returns true on
         // the first cycle found and stops looking at the remaining paths at that level.
@@ -69,7 +69,7 @@ namespace WelreRio.SqlServer.SSIS
             {
               ArrayList newPaths = (ArrayList)nodes[ancestorId];
 
-              if (InitializeGraph(nodes, edges, stack, newPaths, sourceId))
+              if (FindNextRoute(nodes, edges, stack, newPaths, sourceId))
               {
                 // The ancestor's own search found the cycle without recording any new entry, and
                 // this component fans in from several paths. Marking the ancestor as visited stops
@@ -94,12 +94,12 @@ namespace WelreRio.SqlServer.SSIS
       /// <summary>
       /// Locates the column-added handler method of the component wrapper.
       /// </summary>
-      private void OnDiscover()
+      private void InitializeColumnPropertyMethod()
       {
-        if (fzi.m_componentWrapper == null)
+        if (dataFlowPlusImpl.COM_dts == null)
           return;
 
-        Type wrapperType = fzi.m_componentWrapper.GetType();
+        Type wrapperType = dataFlowPlusImpl.COM_dts.GetType();
         object[] attrs = wrapperType.GetCustomAttributes(typeof(Attributes.DataFlowColumnAddedAttribute), true);
 
         if ((attrs == null) || (attrs.Length == 0))
@@ -108,7 +108,7 @@ namespace WelreRio.SqlServer.SSIS
         Attributes.DataFlowColumnAddedAttribute discoverAttribute = (Attributes.DataFlowColumnAddedAttribute)attrs[0];
         // The handler must take exactly these three parameter types. Otherwise GetMethod returns
         // null. Only the first attribute found is used.
-        fzo = wrapperType.GetMethod(discoverAttribute.Method, new Type[] { typeof(IDTSComponentMetaData100), typeof(bool), typeof(string) });
+        addRowColumnPropertyMethod = wrapperType.GetMethod(discoverAttribute.Method, new Type[] { typeof(IDTSComponentMetaData100), typeof(bool), typeof(string) });
       }
 
       /// <summary>
@@ -121,10 +121,10 @@ namespace WelreRio.SqlServer.SSIS
         int sourceId;
 
         // An input with no recorded source leaves SourceClsid unchanged.
-        if (!fzp.TryGetValue(e.InputId, out sourceId))
+        if (!pathVisitsCollection.TryGetValue(e.InputId, out sourceId))
           return;
 
-        IDTSComponentMetaData100 wrapper = fzi.ComponentMetaDataCollection.GetObjectByID(sourceId);
+        IDTSComponentMetaData100 wrapper = dataFlowPlusImpl.ComponentMetaDataCollection.GetObjectByID(sourceId);
         e.SourceClsid = Utils.GetComponentClsid(wrapper);
       }
 
@@ -188,7 +188,7 @@ namespace WelreRio.SqlServer.SSIS
       /// <param name="id">Current component.</param>
       /// <param name="paths">Set of paths.</param>
       /// <param name="nodes">Set of nodes.</param>
-      private void CrawlPathUpStream(int id, Path[] paths, Hashtable nodes)
+      private void PropagateColumns(int id, Path[] paths, Hashtable nodes)
       {
         // The component's own outputs must be filled before their lists are handed on along its
         // paths.
@@ -213,7 +213,7 @@ namespace WelreRio.SqlServer.SSIS
       /// <param name="id">Current component.</param>
       private void CrawlToggle(Hashtable dynamcColumns, int id)
       {
-        foreach (IDTSOutput100 output in ((IDTSComponentMetaData100)Utils.GetObjectByID(((IDTSPipeline100)fzi).ComponentMetaDataCollection, id)).OutputCollection)
+        foreach (IDTSOutput100 output in ((IDTSComponentMetaData100)Utils.GetObjectByID(((IDTSPipeline100)dataFlowPlusImpl).ComponentMetaDataCollection, id)).OutputCollection)
         {
           if (!output.IsAttached)
             continue;
@@ -259,7 +259,7 @@ namespace WelreRio.SqlServer.SSIS
       /// </summary>
       /// <param name="x">ArrayList ot compare.</param>
       /// <param name="y">ArrayList ot compare.</param>
-      private bool ArrayListEqual(ArrayList x, ArrayList y)
+      private bool IsSameRoute(ArrayList x, ArrayList y)
       {
         bool ret = (x.Count == y.Count);
 
@@ -288,7 +288,7 @@ namespace WelreRio.SqlServer.SSIS
       /// </summary>
       /// <param name="arrayList">ArrayList to evaluate.</param>
       /// <param name="id">Component to locate.</param>
-      private bool ArrayListFind(ArrayList arrayList, int id)
+      private bool ContainsComponent(ArrayList arrayList, int id)
       {
         bool found = false;
 
@@ -310,7 +310,7 @@ namespace WelreRio.SqlServer.SSIS
       /// <param name="nodes">Set of nodes.</param>
       /// <param name="dynamicComponentPropertiesNew">Dynamic component being processed.</param>
       /// <param name="dynamicComponentPropertiesOld">Dynamic component being processed.</param>
-      private Hashtable CrawlVertexes(Hashtable nodes, ArrayList dynamicComponentPropertiesNew, ArrayList dynamicComponentPropertiesOld)
+      private Hashtable GetComponentOrder(Hashtable nodes, ArrayList dynamicComponentPropertiesNew, ArrayList dynamicComponentPropertiesOld)
       {
         Hashtable ret = new Hashtable();
 
@@ -318,7 +318,7 @@ namespace WelreRio.SqlServer.SSIS
         {
           foreach (DynamicComponentProperties dcp2 in dynamicComponentPropertiesOld)
           {
-            ArrayList list = CrawlNodes(nodes, dcp1, dcp2);
+            ArrayList list = FindRoutes(nodes, dcp1, dcp2);
 
             int sourceId = (int)dcp1[DynamicResources.componentID];
             int destinationId = (int)dcp2[DynamicResources.componentID];
@@ -375,7 +375,7 @@ namespace WelreRio.SqlServer.SSIS
       /// <param name="ordinal">Node level of current component.</param>
       /// <param name="path">Current path section (left or right).</param>
       /// <param name="col">True if left.</param>
-      private int Implement(ArrayList nodes, int ordinal, IDTSPath100 path, bool col)
+      private int AddPathStep(ArrayList nodes, int ordinal, IDTSPath100 path, bool col)
       {
         int nodeId = -1;
 
@@ -419,7 +419,7 @@ namespace WelreRio.SqlServer.SSIS
             newPath.StartID = path.EndPoint.ID;
             // This records, for each input, the component that feeds it. OnSourceInfo later reads
             // it to find a column's origin.
-            fzp[path.EndPoint.ID] = path.StartPoint.Component.ID;
+            pathVisitsCollection[path.EndPoint.ID] = path.StartPoint.Component.ID;
           }
         }
 
@@ -916,7 +916,7 @@ namespace WelreRio.SqlServer.SSIS
         // Column setup runs under the shared lock, because the component list is built on several
         // threads.
         lock (g_syncRoot)
-          SetupColumns();
+          ReadColumnFilter();
       }
 
       /// <summary>

@@ -29,6 +29,9 @@ namespace WelreRio.SqlServer.SSIS
 
                 public const string ErrorRowDisposition = "ErrorRowDisposition";
                 public const string TruncationRowDisposition = "TruncationRowDisposition";
+
+                // the Data Flow Source property that holds the source itself (DataFlowSource sets it to this)
+                public const string DestinationProperty = DataFlowSource.Consts.SourceRef;
             }
 
             #endregion
@@ -676,7 +679,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (inputColumn != null)
                     {
                         // Column found on input, create output passthrough column.
-                        Pipeline.IDTSOutputColumn100 outputColumn = UseDynamicColumn(inputColumn, input1, Pipeline.DTSUsageType.UT_READWRITE);
+                        Pipeline.IDTSInputColumn100 outputColumn = UseDynamicColumn(inputColumn, input1, Pipeline.DTSUsageType.UT_READWRITE);
 
                         Pipeline.IDTSCustomProperty100 ptemplate = outputColumn.CustomPropertyCollection.New();
                         ptemplate.Name = Consts.ConfigTemplate;

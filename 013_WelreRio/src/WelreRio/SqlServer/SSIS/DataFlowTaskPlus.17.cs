@@ -24,15 +24,6 @@ namespace WelreRio.SqlServer.SSIS
 
 	public partial class DataFlowTaskPlus : IDataFlowTaskPlus, IDTSTaskInit100, IDTSComponentPersist100, IDTSTask100, MainPipe, IDTSPipeline100, IDTSObjectModel100, IDTSHasInternalProperties100, ISupportErrorInfo
 	{
-        #region Dynamic composite components
-
-        internal sealed partial class DynamicXmlDestination : DynamicCompositeDestination
-        {
-            public const string Clsid = "WelreRio.SqlServer.SSIS.XmlDestination";
-        }
-
-        #endregion
-
         #region Dynamic transform base
 
         internal abstract class DynamicTransformComponent : DynamicComponent
@@ -422,10 +413,10 @@ namespace WelreRio.SqlServer.SSIS
 
                 string s_col = Convert.ToString(GetVariable((string)GetProperty(Consts.LookupColVariable)));
                 string t_q = Convert.ToString(GetVariable((string)GetProperty(Consts.RefTableVariable)));
-                gbq = Convert.ToString(ComponentMetaData.CustomPropertyCollection[Component_ReferenceTableVarName].Value);
+                masterLexisColumn = Convert.ToString(ComponentMetaData.CustomPropertyCollection[Component_ReferenceTableVarName].Value);
                 ComponentMetaData.CustomPropertyCollection[Component_ReferenceTableVarName].Value = t_q;
                 string t_col = Convert.ToString(GetVariable((string)GetProperty(Consts.RefColVariable)));
-                gbr = Convert.ToString(ComponentMetaData.CustomPropertyCollection[Component_ReferenceColumnName].Value);
+                optionsText = Convert.ToString(ComponentMetaData.CustomPropertyCollection[Component_ReferenceColumnName].Value);
                 ComponentMetaData.CustomPropertyCollection[Component_ReferenceColumnName].Value = t_col;
 
                 foreach (IDTSOutputColumn100 outCol in dynamicCols)
@@ -456,8 +447,8 @@ namespace WelreRio.SqlServer.SSIS
 				if (dynamicCols.Count == 0)
 					return;
 
-                ComponentMetaData.CustomPropertyCollection[Component_ReferenceTableVarName].Value = gbq;
-                ComponentMetaData.CustomPropertyCollection[Component_ReferenceColumnName].Value = gbr;
+                ComponentMetaData.CustomPropertyCollection[Component_ReferenceTableVarName].Value = masterLexisColumn;
+                ComponentMetaData.CustomPropertyCollection[Component_ReferenceColumnName].Value = optionsText;
 
                 IDTSInput100 input = GetInput();
 				

@@ -176,6 +176,8 @@ namespace WelreRio.SqlServer.SSIS
 
         internal sealed partial class DynamicXmlDestination : DynamicCompositeDestination
         {
+            public const string Clsid = "WelreRio.SqlServer.SSIS.XmlDestination";
+
             private HashSet<string> mappedColumns = new HashSet<string>();
 
             public DynamicXmlDestination(MainPipe pipeWrapper, IDTSConnections100 connections, IDTSVariableDispenser100 dispenser, IDTSComponentEvents100 events, IDTSLogging100 log, DynamicComponentProperties componentProperties)

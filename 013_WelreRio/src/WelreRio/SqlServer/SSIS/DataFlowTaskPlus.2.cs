@@ -110,6 +110,9 @@ namespace WelreRio.SqlServer.SSIS
 				public const string ThunkColumn = "THUNK_COLUMN";
 
 				public const string Object = "DynamicComponent";
+
+				// the column property holding the DynamicComponent that added the column (OnColumnAdded)
+				public const string DynamicProperties = "Component";
 			}
 
 			/// <summary>
@@ -592,6 +595,9 @@ namespace WelreRio.SqlServer.SSIS
 
 		public class DynamicComponentProperties : SerializableDictionary<string, object>, System.ICloneable
 		{
+			// joins the parts of a hierarchical column name (ComponentHelper.GetLastTwoColumnNameParts splits on it)
+			public const string ColumnNameSeparator = ".";
+
 			public DynamicComponentProperties()
 			{
 			}

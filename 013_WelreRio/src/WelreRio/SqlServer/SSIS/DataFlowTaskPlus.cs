@@ -42,6 +42,8 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         object scriptMacro;
+        // the designer's component host: DynamicSetup looks up its column-added handler on it; the runtime leaves it unset
+        internal object COM_dts;
         IDTSConnections100 connections;
         IDTSVariableDispenser100 variableDispenser;
 
@@ -380,10 +382,11 @@ namespace WelreRio.SqlServer.SSIS
             // list.
             foreach (DynamicComponentProperties properties in dynamicComponents)
             {
-                // The cast assumes every entry holds an integer ComponentMetaDataID; any other
-                // value throws and fails Execute before its try block.
+                // The cast assumes every entry holds an integer component ID (the key the editor
+                // writes and DynamicComponent.Create reads); any other value throws and fails
+                // Execute before its try block.
                 IDTSComponentMetaData100 md = (IDTSComponentMetaData100)Utils.GetObjectByID(
-                    ComponentMetaDataCollection, (int)properties["ComponentMetaDataID"]);
+                    ComponentMetaDataCollection, (int)properties[DynamicComponent.Consts.ID]);
                 if (md != null)
                 {
                     // Masking with the data flow component bits leaves only the adapter kind for

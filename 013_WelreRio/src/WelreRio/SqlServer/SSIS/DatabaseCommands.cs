@@ -11,7 +11,7 @@ using Npgsql;
 
 namespace WelreRio.SqlServer.SSIS
 {
-    internal static class DatabaseCommands
+    internal static partial class DatabaseCommands
     {
         public enum ExecuteMode
         {
@@ -657,14 +657,6 @@ namespace WelreRio.SqlServer.SSIS
             return null;
         }
     
-        public static string ReplaceNotAllowedAt(string s)
-        {
-            if (s.StartsWith(@"@\") || s.StartsWith("@#"))
-                return "_" + s.Substring(1);
-            else
-                return s;
-        }
-
         /// <summary>
         /// Builds a global temp table name ("##") that is unique per call. For example, "stage"
         /// with postfix "P" and prefix "X" gives "##stage_PX_" followed by a 32-character hex GUID.

@@ -789,7 +789,7 @@ namespace WelreRio.SqlServer.SSIS
                 // common one.
                 if (databaseDetermine.AdoNet.IsPostgre)
                 {
-                    GetDtsTypeFromDataRowPostgre(r, out dt, out iLength, out iPrecision, out iScale, out iCodePage);
+                    CDCHelper.GetDtsTypeFromNpgsqlDataRow(r, out dt, out iLength, out iPrecision, out iScale, out iCodePage);
                 }
                 else
                 {

@@ -45,7 +45,7 @@ namespace WelreRio.SqlServer.SSIS
 					creationScript = creationScript.Replace(TI.bme(-516242111), string.Empty);
 
 
-                    OleDbCommand cmd = new OleDbCommand(UpdateConnectionString(creationScript), conn);
+                    OleDbCommand cmd = new OleDbCommand(BuildCreateTableStatement(creationScript), conn);
                     cmd.ExecuteNonQuery();
                     WriteLog(string.Format(Res.DataFlowTaskPlus.LogDynamicCreatedExcel_1P, creationScript));
 

@@ -35,12 +35,12 @@ namespace WelreRio.SqlServer.SSIS
                 // The newer enum property is read second so it overrides the older boolean when
                 // both exist.
                 if (HasProperty(Consts.ForceMandatoryMappingsBool))
-                    forceMandatoryMappings = ((bool)GetProperty(Consts.ForceMandatoryMappingsBool)) ? MandatoryMappingTypes.Auto : MandatoryMappingTypes.NonTimestamp;
-                if (HasProperty(CustomPropertyNames.ForceMandatoryMappings))
-                    forceMandatoryMappings = (MandatoryMappingTypes)GetProperty(CustomPropertyNames.ForceMandatoryMappings);
+                    forceMandatoryMappings = ((bool)GetProperty(Consts.ForceMandatoryMappingsBool)) ? MandatoryMappingTypes.Source : MandatoryMappingTypes.None;
+                if (HasProperty(Consts.MandatoryMapping))
+                    forceMandatoryMappings = (MandatoryMappingTypes)GetProperty(Consts.MandatoryMapping);
                 // The mandatory destination column list is loaded only for the List mode.
                 if (forceMandatoryMappings == MandatoryMappingTypes.List)
-                    destinationColumns = GetMandatoryDestinationColumns();
+                    destinationColumns = GetMandatoryMappingList();
             }
             #endregion
 
@@ -81,7 +81,7 @@ namespace WelreRio.SqlServer.SSIS
                     // The COM error code is reported through the error support before being
                     // wrapped with the component name.
                     ErrorSupport.FireError(e.ErrorCode, out stop);
-                    throw new Exception(string.Format(Res.DataFlowTaskPlus.FailedMetadataInitialize_2P, ComponentMetaData.Name, Utils.GetExceptionMessage(e, (Exception)null)), e);
+                    throw new Exception(string.Format(Res.DataFlowTaskPlus.FailedMetadataInitialize_2P, ComponentMetaData.Name, Utils.GetExceptionMessage(e, null)), e);
                 }
                 catch (Exception e)
                 {
@@ -118,7 +118,7 @@ namespace WelreRio.SqlServer.SSIS
                     try
                     {
                         // Add column
-                        MapDynamicColumn(dynamicColumn.Name);
+                        MapColumn(dynamicColumn.Name);
                     }
                     catch (Exception ex)
                     {
@@ -132,7 +132,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 // Runs last so mandatory columns are checked after both static and dynamic
                 // mappings are in place.
-                FillMandatoryColumns();
+                CheckMandatoryMapping();
             }
             #endregion
         }

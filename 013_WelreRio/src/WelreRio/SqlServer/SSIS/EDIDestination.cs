@@ -567,7 +567,7 @@ namespace WelreRio.SqlServer.SSIS
         { 
             var prop = m_helper.GetPropertyValue<string>(Consts.MappingXml, null)
                 ?.ValueIf(val => !string.IsNullOrEmpty(val))
-                ?.Let(val => EdiMapParser.parseMappingModel(new StringReader(val)));
+                ?.Let(val => EdiParser.parseMappingModel(new StringReader(val)));
 
             return prop;
         }

@@ -1,5 +1,6 @@
 #pragma warning disable 162
 
+using ap = global::EdiParser;
 using System;
 using System.Collections;
 using System.Collections.Specialized;
@@ -44,6 +45,9 @@ namespace WelreRio.SqlServer.SSIS
 			public const string InsertSequenceTerminator = "InsertSequenceTerminator";
 			public const string NotBrowsable = "NOTBROWSABLE";
 			public const string IgnorePrefix = "IGNORE";
+			// hidden properties: the connection's mapping hash the outputs were built from, the width of the string columns
+			public const string ConfigurationHash = "ConfigurationHash";
+			public const string FixedOutputColumnsLength = "FixedOutputColumnsLength";
 		}
 
 		private WelreRio.EDI.IConnection connection;
@@ -224,9 +228,9 @@ namespace WelreRio.SqlServer.SSIS
                         Consts.InsertSequenceTerminator
                         , Res.EDISource.InsertSequenceTerminatorDescription
                         , false);
-                if (compHelper.GetProperty(PipelineComponentEx.Consts.ConfigurationHash) == null)
+                if (compHelper.GetProperty(Consts.ConfigurationHash) == null)
                     ComponentMetaData.CustomPropertyCollection.NewHidden(
-                        PipelineComponentEx.Consts.ConfigurationHash, string.Empty);
+                        Consts.ConfigurationHash, string.Empty);
             }
             catch (ApplicationException ex)
             {
@@ -411,13 +415,13 @@ namespace WelreRio.SqlServer.SSIS
 			parser = new ap();
 			parser.setMappingModel(GetMappingModel());
 			parser.StartElement +=
-                new WelreRio.EDI.ap.ElementHandler(
+                new ap.ElementHandler(
 				parser_StartElement);
 			parser.EndElement +=
-                new WelreRio.EDI.ap.ElementHandler(
+                new ap.ElementHandler(
 				parser_EndElement);
 			parser.Characters +=
-                new WelreRio.EDI.ap.CharsHandler(parser_Characters);
+                new ap.CharsHandler(parser_Characters);
 
 			// The terminator object exists only when the option is on. Every call into it is
 			// guarded by the same flag.
@@ -519,7 +523,7 @@ namespace WelreRio.SqlServer.SSIS
             // This is the default width of every generated string column when no connection
             // supplies one.
             ComponentMetaData.CustomPropertyCollection.NewHidden(
-                PipelineComponentEx.Consts.FixedOutputColumnsLength, 250);
+                Consts.FixedOutputColumnsLength, 250);
             
 			ComponentMetaData.CustomPropertyCollection.New(Consts.IsInputVar
                 , Res.EDISource.IsInputVarDescription, false);
@@ -556,7 +560,7 @@ namespace WelreRio.SqlServer.SSIS
                 , Res.EDISource.InsertSequenceTerminatorDescription
                 , false);
 
-            ComponentMetaData.CustomPropertyCollection.NewHidden(PipelineComponentEx.Consts.ConfigurationHash, string.Empty);
+            ComponentMetaData.CustomPropertyCollection.NewHidden(Consts.ConfigurationHash, string.Empty);
         }
 		#endregion
 
@@ -713,7 +717,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// The connection's length wins, and the hidden property is used only when no connection is
 		/// acquired.
 		/// </summary>
-		internal int ColumnLength { get { return connection?.ColumnLength ?? compHelper.GetPropertyValue<int>(PipelineComponentEx.Consts.FixedOutputColumnsLength, 250); } }
+		internal int ColumnLength { get { return connection?.ColumnLength ?? compHelper.GetPropertyValue<int>(Consts.FixedOutputColumnsLength, 250); } }
 
 		internal bool IsInputFileVariable
 		{
@@ -735,8 +739,8 @@ namespace WelreRio.SqlServer.SSIS
 
 		internal string ConfigurationHash
 		{
-			get { return compHelper.GetPropertyAsString(PipelineComponentEx.Consts.ConfigurationHash, string.Empty); }
-			set { compHelper.GetProperty(PipelineComponentEx.Consts.ConfigurationHash)?.Let(i => i.Value = value); }
+			get { return compHelper.GetPropertyAsString(Consts.ConfigurationHash, string.Empty); }
+			set { compHelper.GetProperty(Consts.ConfigurationHash)?.Let(i => i.Value = value); }
 		}
 
 		/// <summary>

@@ -927,9 +927,9 @@ namespace WelreRio.SqlServer.SSIS
 
         private bool SplitColumnsEqual(FlatFileColumnData previous)
         {
-            // A previous value in Initial mode matches only an Empty current value, so consecutive
+            // A previous value in Empty mode (a null) matches only an Empty current value, so consecutive
             // empty values stay in the same file.
-            if (previous.Mode == FlatFileColumnMode.Initial)
+            if (previous.Mode == FlatFileColumnMode.Empty)
                 return current.Mode == FlatFileColumnMode.Empty;
 
             // String values are compared by ordinal equality.
@@ -972,8 +972,8 @@ namespace WelreRio.SqlServer.SSIS
         private string CreateName(FlatFileColumnData data)
         {
             string name;
-            // The Initial mode is named with the null-value text, as is an empty string value.
-            if (data.Mode == FlatFileColumnMode.Initial)
+            // The Empty mode (a null) is named with the null-value text, as is an empty string value.
+            if (data.Mode == FlatFileColumnMode.Empty)
                 name = DTSResources.NullValue;
             else
                 name = utils.GetStringValue(data);

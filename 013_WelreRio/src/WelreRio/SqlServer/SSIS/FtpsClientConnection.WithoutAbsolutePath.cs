@@ -38,7 +38,7 @@ namespace WelreRio.SqlServer.SSIS
         bool m_passiveIgnoreAddress = false;
         bool m_transferBinary = true;
         bool m_clearCommandChannel = false;
-        FtpsConnectionManager.CipherTypes m_cipherType = FtpsConnectionManager.CipherTypes.Default;
+        FtpsConnectionManager.CipherTypes m_cipherType = FtpsConnectionManager.CipherTypes.All;
         bool m_clearDataChannel = false;
 
         String m_pathSeparator = Path.AltDirectorySeparatorChar.ToString();
@@ -303,6 +303,11 @@ namespace WelreRio.SqlServer.SSIS
             return (IFileInfo[])infos.ToArray(typeof(IFileInfo));
         }
 
+        public void SetOptions(IDictionary options)
+        {
+            throw new NotSupportedException();
+        }
+
         #endregion
 
         #region IConnection Members
@@ -533,7 +538,7 @@ namespace WelreRio.SqlServer.SSIS
                 bool passiveIgnoreAddress = false;
                 bool transferBinary = true;
                 bool clearCommandChannel = false;
-                FtpsConnectionManager.CipherTypes cipherType = FtpsConnectionManager.CipherTypes.Default;
+                FtpsConnectionManager.CipherTypes cipherType = FtpsConnectionManager.CipherTypes.All;
                 bool clearDataChannel = false;
                 String pathSeparator = Path.AltDirectorySeparatorChar.ToString();
 

@@ -921,7 +921,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		internal static WelreRio.Rest.Connection GetRestConnection(ImapConnectionManager.AuthenticationTypes authenticationType)
 		{
-			WelreRio.Rest.Connection connection = new WelreRio.Rest.Connection(memoryStorage: true);
+			WelreRio.Rest.Connection connection = new WelreRio.Rest.Connection(true);
 			connection.InitConfigurationFromXml((authenticationType == ImapConnectionManager.AuthenticationTypes.GoogleOAuth2) ? Res.Connections.GmailRcm : Res.Connections.MSMailRcm);
 			connection.ServerHost = connection.GetConfiguration().Service.EndPoint;
 			return connection;

@@ -8,6 +8,9 @@ namespace WelreRio.SqlServer.SSIS
 	/// </summary>
 	static class NativeMethods
 	{
+		// VarCmp flag: compare strings without regard to case
+		public const ulong NORM_IGNORECASE = 0x00000001;
+
 		/// <summary>
 		/// PreserveSig = false turns a failing HRESULT into an exception instead of a return value.
 		/// </summary>

@@ -136,7 +136,7 @@ namespace WelreRio.SqlServer.SSIS
     {
       get
       {
-        return m_bulkCopy.BatchRowsRead;
+        return m_bulkCopy.__GetRowsTotal();
       }
     }
 
@@ -197,7 +197,7 @@ namespace WelreRio.SqlServer.SSIS
       {
         m_idxErrorDesc =
           m_destinationComponent.BufferManager.FindColumnByLineageID(input.Buffer,
-          output.OutputColumnCollection[DatabaseDestination.ColumnErrorDescription].LineageID);
+          output.OutputColumnCollection[ComponentHelper.Consts.ErrorDescriptionColumn].LineageID);
       }
       catch(Exception)
       { }

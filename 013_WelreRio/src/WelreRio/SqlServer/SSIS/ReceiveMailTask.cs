@@ -770,7 +770,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else
                 {
-                    Stream inStream = client.GetMailStream(info);
+                    Stream inStream = (Stream)client.GetMailStream(info);
                     FileInfoStream outStream = helper.SetupOutputStream(Local, IsLocalVariable, () => { return inStream; });
                     // Copying, and closing both streams, happens only when the output wraps a
                     // FileStream.

@@ -1,3 +1,4 @@
+extern alias sas;
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -7,7 +8,7 @@ using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
-using WelreRio.Sas;
+using sas::WelreRio.Sas;
 using WelreRio.SqlServer.SSIS.Attributes;
 
 
@@ -526,7 +527,7 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 
 				case DataType.DT_GUID:
-					type = SasVariableType.Text;
+					type = SasVariableType.Character;
 					length = 36;
 					break;
 
@@ -534,7 +535,7 @@ namespace WelreRio.SqlServer.SSIS
 				case DataType.DT_NTEXT:
 				case DataType.DT_STR:
 				case DataType.DT_WSTR:
-					type = SasVariableType.Text;
+					type = SasVariableType.Character;
 					length = column.Length;
 					// A length of 0 is widened to the largest allowed text length, 32767.
 					if (length == 0)

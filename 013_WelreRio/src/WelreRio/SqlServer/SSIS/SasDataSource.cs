@@ -1,3 +1,4 @@
+extern alias sas;
 using System;
 using System.Globalization;
 using Microsoft.SqlServer.Dts.Pipeline;
@@ -5,7 +6,7 @@ using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
-using WelreRio.Sas;
+using sas::WelreRio.Sas;
 using WelreRio.SqlServer.SSIS.Attributes;
 
 namespace WelreRio.SqlServer.SSIS
@@ -559,9 +560,9 @@ namespace WelreRio.SqlServer.SSIS
 				case SasVariableType.Numeric:
 					// Numeric variables are mapped by their format name: date formats become
 					// dates, time formats become times, and everything else is a float.
-					switch (string.IsNullOrEmpty(variable.FormatName) ? SasFormatType.Unknown : Utilities.DetermineSasFormatType(variable.FormatName))
+					switch (string.IsNullOrEmpty(variable.FormatName) ? SasFormatType.Numeric : Utilities.DetermineSasFormatType(variable.FormatName))
 					{
-						case SasFormatType.DateTime:
+						case SasFormatType.Date:
 							dts = DataType.DT_DBDATE;
 							break;
 
@@ -578,7 +579,7 @@ namespace WelreRio.SqlServer.SSIS
 
 					break;
 
-				case SasVariableType.String:
+				case SasVariableType.Character:
 					dts = DataType.DT_WSTR; // Unicode, not handling codepage as yet
 					len = variable.Length;
 

@@ -26,7 +26,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // The warning is raised on every run before any transfer starts, so a package keeps
             // working while its log shows the deprecation.
-            events.FireWarning(0, "SFTP Task", Res.DeprecatedTaskName_Warning, string.Empty, 0);
+            events.FireWarning(0, "SFTP Task", Res.FileTransfer.DeprecatedTaskName_Warning, string.Empty, 0);
             return base.Execute(connections, variableDispenser, events, log, transaction);
         }
 

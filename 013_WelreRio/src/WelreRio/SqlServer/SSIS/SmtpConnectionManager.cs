@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 
 using Res;
+using Connections = Res.Connections;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -18,7 +18,7 @@ namespace WelreRio.SqlServer.SSIS
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	[DtsPipelineComponentAttribute(ComponentType = Microsoft.SqlServer.Dts.Pipeline.ComponentType.Transform, IconResource = "TableDifference.Icon.ico", LocalizationType = typeof(TableDifference), CurrentVersion = 3, UITypeName = "WelreRio.SqlServer.SSIS.TableDifferenceUI, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea")]
 	[ComVisible(false)]
-	public class TableDifference : PipelineComponentEx
+	public partial class TableDifference : PipelineComponentEx
 	{
 		private ComponentHelper helper;
 		private InputInformation oldInput;

@@ -186,9 +186,10 @@ namespace WelreRio.SqlServer.SSIS
 
 					try
 					{
-						// ExtractEntry is private, so it is called through reflection. The
-						// wrapping TargetInvocationException is unwrapped below.
-						archive.GetType().InvokeMember("ExtractEntry", BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Instance, null, archive, new object[] { Target, entry });
+						// ExtractEntry is private, so it is called through reflection (SharpZipLib 1.4:
+						// destDir, entry, allowParentTraversal). The wrapping TargetInvocationException
+						// is unwrapped below.
+						archive.GetType().InvokeMember("ExtractEntry", BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Instance, null, archive, new object[] { Target, entry, false });
 					}
 					catch (Exception e)
 					{

@@ -49,7 +49,7 @@ using GemBox.Document;
 
 namespace WelreRio.SqlServer.SSIS
 {
-    public static class Utils
+    public static partial class Utils
     {
         /// <summary>HRESULTs the custom components fire and throw for their own failures.</summary>
         internal static class HresultCustomComponent

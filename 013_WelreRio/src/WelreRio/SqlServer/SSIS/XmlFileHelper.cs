@@ -6,6 +6,9 @@ namespace WelreRio.SqlServer.SSIS
 {
     internal sealed class XmlFileHelper : BaseFileHelper, IDataFileSource, IDataFileHelper
     {
+        // the output property (and schema-table extended property) naming the XML table an output reads
+        internal const string TableName = "RowsetID";
+
         private readonly ComponentHelper _componentHelper;
 
         public XmlFileHelper(ComponentHelper componentHelper)

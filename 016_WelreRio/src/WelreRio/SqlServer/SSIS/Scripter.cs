@@ -7,6 +7,11 @@ namespace WelreRio.SqlServer.SSIS
 {
   internal sealed class Scripter
   {
+    // columns of GetSqlSelectIndexes' rows that DBPartitions reads by name: the index name, and the index type
+    // (tinyint, 1 = clustered) of the primary-key row
+    public const string INDEX_NAME = "index_name";
+    public const string IS_PRIMARY_KEY = "index_type";
+
     public Scripter()
     {
     }

@@ -32,5 +32,11 @@ namespace WelreRio.SqlServer.SSIS
 		public const string CONNECTION_STRING_ATTRIBUTE = "ConnectionString";
 		public const string ServerPassword = "ServerPassword";
 		public const string ProxyPassword = "ProxyPassword";
+
+		/// <summary>Persisted node and attribute names of the FTPS connection manager (with the two passwords above).</summary>
+		public const string FtpsConnectionManager = "FtpsConnectionManager";
+		public const string FtpsConnectionManagerId = "BE84CEC7-D9AA-49F3-829E-AEA950D47246";
+		public const string DTSID = "DTSID";
+		public const string CertificatePassword = "CertificatePassword";
 	}
 }

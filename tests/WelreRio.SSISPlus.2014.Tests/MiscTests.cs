@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security;
+using System.Xml;
+using Avro;
+using Avro.File;
+using Avro.Generic;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+using Microsoft.SqlServer.Dts.Runtime;
+using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
+using WelreRio.Sas;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>The SAS and Avro sources, the mail and FTPS connection managers, the partition and SFTP tasks, Table Difference.</summary>
+    public class MiscTests
+    {
+        static string TempFile(string name)
+        {
+            return Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "misc-" + Guid.NewGuid().ToString("N"))).FullName, name);
+        }
+
+        // A package whose data flow holds one source reading the file through a FILE connection.
+        static Package SourcePackage(Type source, string file)
+        {
+            var package = new Package();
+            package.LoadFromXML(
+                "<Package Name='p'><Connection Name='f' Type='FILE' ConnectionString='" + SecurityElement.Escape(file) + "'/>" +
+                "<DataFlow Name='df'><Component Name='src' Type='" + SecurityElement.Escape(source.AssemblyQualifiedName) + "'>" +
+                "<Connection Manager='f'/></Component></DataFlow></Package>", null);
+            return package;
+        }
+
+        static IDTSOutputColumn100[] RegularOutputColumns(Package package)
+        {
+            var source = ((MainPipe)((TaskHost)package.Executables[0]).InnerObject).ComponentMetaDataCollection[0];
+            return source.OutputCollection.Cast<IDTSOutput100>().First(o => !o.IsErrorOut).OutputColumnCollection.Cast<IDTSOutputColumn100>().ToArray();
+        }
+
+        sealed class Events : IDTSComponentEvents
+        {
+            public readonly List<string> Errors = new List<string>(), Warnings = new List<string>();
+            public bool FireError(int errorCode, string subComponent, string description, string helpFile, int helpContext) { Errors.Add(description); return false; }
+            public void FireWarning(int warningCode, string subComponent, string description, string helpFile, int helpContext) { Warnings.Add(description); }
+            public void FireInformation(int informationCode, string subComponent, string description, string helpFile, int helpContext, ref bool fireAgain) { }
+            public void FireProgress(string progressDescription, int percentComplete, int progressCountLow, int progressCountHigh, string subComponent, ref bool fireAgain) { }
+            public bool FireQueryCancel() { return false; }
+            public void FireCustomEvent(string eventName, string eventText, ref object[] arguments, string subComponent, ref bool fireAgain) { }
+            public void FireBreakpointHit(BreakpointTarget breakpointTarget) { }
+        }
+
+        // Designing the flow gives a column per SAS variable (character as Unicode text, numeric as float); without a
+        // licence the SAS library reads up to its trial limit (a warning), so a small data set runs through.
+        [Fact]
+        public void SasDataSource_TakesItsColumnsFromTheDataSet_AndReadsItUnderTheTrialLimit()
+        {
+            var file = TempFile("people.sas7bdat");
+            var data = new SasDataSet("people");
+            data.AddVariable("name", SasVariableType.Character, 12);
+            data.AddVariable("age", SasVariableType.Numeric);
+            data.AddObservation(new object[] { "Ann", 34d });
+            data.Save(file);
+
+            var package = SourcePackage(typeof(SasDataSource), file);
+
+            var columns = RegularOutputColumns(package).ToDictionary(c => c.Name, c => c.DataType);
+            Assert.Equal(2, columns.Count);
+            Assert.Equal(DataType.DT_WSTR, columns["name"]);
+            Assert.Equal(DataType.DT_R8, columns["age"]);
+            Assert.Equal(DTSExecResult.Success, package.Execute());
+        }
+
+        // Designing the flow gives a column per field of the Avro file's schema; the run stops at the licence.
+        [Fact]
+        public void AvroSource_TakesItsColumnsFromTheFileSchema_AndTheRunIsRefusedWithoutLicence()
+        {
+            var file = TempFile("people.avro");
+            var schema = (RecordSchema)Schema.Parse("{\"type\":\"record\",\"name\":\"person\",\"fields\":[{\"name\":\"id\",\"type\":\"int\"},{\"name\":\"name\",\"type\":\"string\"}]}");
+            using (var writer = DataFileWriter<GenericRecord>.OpenWriter(new GenericDatumWriter<GenericRecord>(schema), file))
+            {
+                var record = new GenericRecord(schema);
+                record.Add("id", 1);
+                record.Add("name", "Ann");
+                writer.Append(record);
+            }
+
+            var package = SourcePackage(typeof(AvroSource), file);
+
+            var columns = RegularOutputColumns(package).ToDictionary(c => c.Name, c => c.DataType);
+            Assert.Equal(2, columns.Count);
+            Assert.Equal(DataType.DT_I4, columns["id"]);
+            Assert.Equal(DataType.DT_WSTR, columns["name"]);
+            Assert.Equal(DTSExecResult.Failure, package.Execute());
+        }
+
+        // The package keeps the SMTP manager as XML: server and user in the connection string, the password in its own
+        // element, all back after a load; a connection is refused without a licence.
+        [Fact]
+        public void SmtpConnectionManager_SaveAndLoadXml_KeepsItsSettings_AndAcquireIsRefusedWithoutLicence()
+        {
+            var manager = new SmtpConnectionManager { ServerHost = "mail.example.test", ServerPort = 2525, ServerUser = "ann;ops", ServerPassword = "s3cret" };
+            var saved = new XmlDocument();
+            manager.SaveToXML(saved, null);
+
+            var loaded = new SmtpConnectionManager();
+            loaded.LoadFromXML(saved.DocumentElement, null);
+            var resaved = new XmlDocument();
+            loaded.SaveToXML(resaved, null);
+
+            Assert.DoesNotContain("s3cret", saved.DocumentElement.GetAttribute("ConnectionString"));
+            Assert.Contains("s3cret", saved.DocumentElement.InnerText);
+            Assert.Equal("mail.example.test", loaded.ServerHost);
+            Assert.Equal(2525, loaded.ServerPort);
+            Assert.Equal(saved.OuterXml, resaved.OuterXml);
+            Assert.Throws<LicenseException>(() => loaded.AcquireConnection(null));
+        }
+
+        // The FTPS manager keeps its three passwords outside the connection string and gets them back; no connection without a licence.
+        [Fact]
+        public void FtpsConnectionManager_SaveAndLoadXml_KeepsThePasswords_AndAcquireIsRefusedWithoutLicence()
+        {
+            var manager = new FtpsConnectionManager { ServerPassword = "pw1", ProxyPassword = "pw2", CertificatePassword = "pw3" };
+            var saved = new XmlDocument();
+            manager.SaveToXML(saved, null);
+
+            var loaded = new FtpsConnectionManager();
+            loaded.LoadFromXML(saved.DocumentElement, null);
+            var resaved = new XmlDocument();
+            loaded.SaveToXML(resaved, null);
+
+            Assert.DoesNotContain("pw1", saved.DocumentElement.GetAttribute("ConnectionString"));
+            Assert.Equal("pw1pw2pw3", saved.DocumentElement.InnerText);
+            Assert.Equal("pw1pw2pw3", resaved.DocumentElement.InnerText);
+            Assert.Throws<LicenseException>(() => loaded.AcquireConnection(null));
+        }
+
+        // A new Table Difference gets its two inputs, each marked new or old by its input-type property.
+        [Fact]
+        public void TableDifference_NewComponentHasANewAndAnOldInput()
+        {
+            var package = new Package();
+            package.LoadFromXML("<Package Name='p'><DataFlow Name='df'><Component Name='td' Reinitialize='false' Type='" +
+                SecurityElement.Escape(typeof(TableDifference).AssemblyQualifiedName) + "'/></DataFlow></Package>", null);
+            var md = ((MainPipe)((TaskHost)package.Executables[0]).InnerObject).ComponentMetaDataCollection[0];
+
+            var types = md.InputCollection.Cast<IDTSInput100>().Select(i => i.CustomPropertyCollection.Cast<IDTSCustomProperty100>().Single().Value).ToArray();
+
+            Assert.Equal(2, types.Length);
+            Assert.NotEqual(types[0], types[1]);
+        }
+
+        // The partition task stops at the licence check before it touches a database.
+        [Fact]
+        public void DBPartitions_IsRefusedWithoutLicence()
+        {
+            var package = new Package();
+            var task = (DBPartitions)((TaskHost)package.Executables.Add(typeof(DBPartitions).AssemblyQualifiedName)).InnerObject;
+            var events = new Events();
+
+            Assert.Equal(DTSExecResult.Failure, task.Execute(package.Connections, package.VariableDispenser, events, null, null));
+            Assert.NotEmpty(events.Errors);
+        }
+
+        // The deprecated SFTP task warns on every run, then works as the File Transfer task (refused without a licence).
+        [Fact]
+        public void SftpTask_WarnsItIsDeprecated_ThenIsRefusedWithoutLicence()
+        {
+            var package = new Package();
+            var task = (SftpTask)((TaskHost)package.Executables.Add(typeof(SftpTask).AssemblyQualifiedName)).InnerObject;
+            var events = new Events();
+
+            Assert.Equal(DTSExecResult.Failure, task.Execute(package.Connections, package.VariableDispenser, events, null, null));
+            Assert.Contains(events.Warnings, w => w.Contains("deprecated"));
+        }
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using Microsoft.SqlServer.Dts.Runtime;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>The Zip task's tar-in-zip type (the UI's ZipView offers it).</summary>
+    public class ZipTaskTarZipTests
+    {
+        sealed class Events : IDTSComponentEvents
+        {
+            public readonly List<string> Errors = new List<string>();
+            public bool FireError(int errorCode, string subComponent, string description, string helpFile, int helpContext) { Errors.Add(description); return false; }
+            public void FireWarning(int warningCode, string subComponent, string description, string helpFile, int helpContext) { }
+            public void FireInformation(int informationCode, string subComponent, string description, string helpFile, int helpContext, ref bool fireAgain) { }
+            public void FireProgress(string progressDescription, int percentComplete, int progressCountLow, int progressCountHigh, string subComponent, ref bool fireAgain) { }
+            public bool FireQueryCancel() { return false; }
+            public void FireCustomEvent(string eventName, string eventText, ref object[] arguments, string subComponent, ref bool fireAgain) { }
+            public void FireBreakpointHit(BreakpointTarget breakpointTarget) { }
+        }
+
+        [Fact]
+        public void TarZip_CompressesAFolderWithAPasswordAndExtractsItBack()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "tarzip-" + Guid.NewGuid().ToString("N"))).FullName;
+            Directory.CreateDirectory(Path.Combine(dir, "in"));
+            File.WriteAllText(Path.Combine(dir, "in", "a.txt"), "hello tar in zip");
+            var package = new Package();
+            foreach (var name in new[] { "in", "out.zip", "x" })
+            {
+                var cm = package.Connections.Add("FILE");
+                cm.Name = name;
+                cm.ConnectionString = Path.Combine(dir, name);
+            }
+            var task = (ZipTask)((TaskHost)package.Executables.Add(typeof(ZipTask).AssemblyQualifiedName)).InnerObject;
+            var events = new Events();
+            var helper = (TaskHelper)typeof(ZipTask).GetField("m_helper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
+            Func<bool> run = () => (bool)typeof(ZipTask).GetMethod("_ExecuteAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, null);
+
+            // The licence check at the end of the helper's Init refuses; the task's work runs behind it.
+            Assert.ThrowsAny<Exception>(() => helper.Init(package.Connections, package.VariableDispenser, events, null, false));
+            task.CompressionType = ZipTask.CompressionTypes.TarZip;
+            task.CompressionLevel = "GZip";
+            task.Password = "pw";
+            task.Action = CompressionMode.Compress;
+            task.Source = "in";
+            task.Target = "out.zip";
+            task.IncludeSubfolders = true;
+            Assert.True(run(), string.Join("; ", events.Errors));
+
+            task.Action = CompressionMode.Decompress;
+            task.Source = "out.zip";
+            task.Target = "x";
+            Assert.True(run(), string.Join("; ", events.Errors));
+
+            Assert.Equal("hello tar in zip", File.ReadAllText(Path.Combine(dir, "x", "in", "a.txt")));
+            Assert.NotEqual("hello tar in zip", File.ReadAllText(Path.Combine(dir, "out.zip")));
+        }
+    }
+}

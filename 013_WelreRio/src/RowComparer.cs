@@ -22,7 +22,9 @@ internal sealed class RowComparer : IComparer<BufferRow>
     {
         for (int i = 0; i < keys.Length; i++)
         {
-            int result = CompareValues(keys[i], x[i], y[i]);
+            // a key names its column's place in the row (SortKeySpec.GetOrdinal)
+            int ordinal = keys[i].GetOrdinal();
+            int result = CompareValues(keys[i], x[ordinal], y[ordinal]);
             if (result != 0)
                 return keys[i].IsDescending() ? -result : result;
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;
-using i.S.A;
+using i.S;
 using WelreRio.Rest.Configuration;
 
 namespace WelreRio.SqlServer.SSIS

@@ -35,6 +35,21 @@ namespace WelreRio.SSISPlus.Tests
             return package;
         }
 
+        // people.avro: records of (id int, name string), one of them.
+        static string WriteAvroPeople()
+        {
+            var file = TempFile("people.avro");
+            var schema = (RecordSchema)Schema.Parse("{\"type\":\"record\",\"name\":\"person\",\"fields\":[{\"name\":\"id\",\"type\":\"int\"},{\"name\":\"name\",\"type\":\"string\"}]}");
+            using (var writer = DataFileWriter<GenericRecord>.OpenWriter(new GenericDatumWriter<GenericRecord>(schema), file))
+            {
+                var record = new GenericRecord(schema);
+                record.Add("id", 1);
+                record.Add("name", "Ann");
+                writer.Append(record);
+            }
+            return file;
+        }
+
         static IDTSOutputColumn100[] RegularOutputColumns(Package package)
         {
             var source = ((MainPipe)((TaskHost)package.Executables[0]).InnerObject).ComponentMetaDataCollection[0];
@@ -78,17 +93,7 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void AvroSource_TakesItsColumnsFromTheFileSchema_AndTheRunIsRefusedWithoutLicence()
         {
-            var file = TempFile("people.avro");
-            var schema = (RecordSchema)Schema.Parse("{\"type\":\"record\",\"name\":\"person\",\"fields\":[{\"name\":\"id\",\"type\":\"int\"},{\"name\":\"name\",\"type\":\"string\"}]}");
-            using (var writer = DataFileWriter<GenericRecord>.OpenWriter(new GenericDatumWriter<GenericRecord>(schema), file))
-            {
-                var record = new GenericRecord(schema);
-                record.Add("id", 1);
-                record.Add("name", "Ann");
-                writer.Append(record);
-            }
-
-            var package = SourcePackage(typeof(AvroSource), file);
+            var package = SourcePackage(typeof(AvroSource), WriteAvroPeople());
 
             var columns = RegularOutputColumns(package).ToDictionary(c => c.Name, c => c.DataType);
             Assert.Equal(2, columns.Count);
@@ -175,6 +180,27 @@ namespace WelreRio.SSISPlus.Tests
 
             Assert.Equal(DTSExecResult.Failure, task.Execute(package.Connections, package.VariableDispenser, events, null, null));
             Assert.Contains(events.Warnings, w => w.Contains("deprecated"));
+        }
+
+        // Attaching a path to Sort Plus leaves a new empty input for the next one (it merges several sorted inputs);
+        // the run stops at the licence check.
+        [Fact]
+        public void SortPlus_AttachedInputGetsASpareInput_AndTheRunIsRefusedWithoutLicence()
+        {
+            var package = new Package();
+            package.LoadFromXML(
+                "<Package Name='p'><Connection Name='f' Type='FILE' ConnectionString='" + SecurityElement.Escape(WriteAvroPeople()) + "'/>" +
+                "<DataFlow Name='df'><Component Name='src' Type='" + SecurityElement.Escape(typeof(AvroSource).AssemblyQualifiedName) + "'><Connection Manager='f'/></Component>" +
+                "<Component Name='sort' Type='" + SecurityElement.Escape(typeof(WelreRio.SqlServer.SSIS.SortPlus).AssemblyQualifiedName) + "'/>" +
+                "<Path From='src' To='sort'/></DataFlow></Package>", null);
+
+            var sort = ((MainPipe)((TaskHost)package.Executables[0]).InnerObject).ComponentMetaDataCollection[1];
+            var inputs = sort.InputCollection.Cast<IDTSInput100>().ToArray();
+
+            Assert.Equal(2, inputs.Length);
+            Assert.True(inputs[0].IsAttached);
+            Assert.False(inputs[1].IsAttached);
+            Assert.Equal(DTSExecResult.Failure, package.Execute());
         }
     }
 }

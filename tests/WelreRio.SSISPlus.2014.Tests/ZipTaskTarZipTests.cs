@@ -59,7 +59,11 @@ namespace WelreRio.SSISPlus.Tests
             Assert.True(run(), string.Join("; ", events.Errors));
 
             Assert.Equal("hello tar in zip", File.ReadAllText(Path.Combine(dir, "x", "in", "a.txt")));
-            Assert.NotEqual("hello tar in zip", File.ReadAllText(Path.Combine(dir, "out.zip")));
+            using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(Path.Combine(dir, "out.zip")))
+            {
+                Assert.Equal("out.tar", zip[0].Name);
+                Assert.True(zip[0].IsCrypted);
+            }
         }
     }
 }

@@ -137,6 +137,10 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
             var run = new Run(this, bufferManager);
             if (ok)
             {
+                // The buffer layouts exist before PreExecute, where components look their columns up by lineage ID.
+                foreach (var w in wrappers)
+                    foreach (var o in w.MetaData.Outputs.Items.Where(o => o.SynchronousInputID == 0))
+                        run.NewSet(o);
                 foreach (var w in wrappers)
                 {
                     try { w.Component.PrepareForExecute(); w.Component.PreExecute(); }
@@ -176,7 +180,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
                         Collect(pipe, s, acc);
             }
 
-            StoredRowSet NewSet(Output o)
+            public StoredRowSet NewSet(Output o)
             {
                 var cols = new List<OutputColumn>();
                 Collect(pipe, o, cols);
@@ -240,9 +244,16 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
                 var md = input.Owner;
                 var w = byMeta[md];
                 foreach (var r in rows) r.Targets = null;
+                // As SSIS does, the rows come in their buffer and the end of the rowset in a last, empty one.
                 var buffer = new PipelineBuffer(set, PipelineBufferMode.Input, o.ID, rows);
-                buffer.SetEndOfRowset();
-                try { w.Component.ProcessInput(input.ID, buffer); }
+                var last = new PipelineBuffer(set, PipelineBufferMode.Input, o.ID, new List<StoredRow>());
+                try
+                {
+                    if (rows.Count > 0)
+                        w.Component.ProcessInput(input.ID, buffer);
+                    last.SetEndOfRowset();
+                    w.Component.ProcessInput(input.ID, last);
+                }
                 catch (Exception ex) { return pipe.Fail(HResults.DTS_E_PROCESSINPUTFAILED, md, ex); }
 
                 bool first = true;

@@ -28,6 +28,7 @@ namespace Microsoft.SqlServer.Dts.Runtime.Wrapper
     public struct DTP_DATA_UNION
     {
         [FieldOffset(0)] public IntPtr pcharVal;
+        [FieldOffset(0)] public IntPtr pbyteVal;
         [FieldOffset(0)] public long llVal;
         [FieldOffset(0)] public double dblVal;
     }

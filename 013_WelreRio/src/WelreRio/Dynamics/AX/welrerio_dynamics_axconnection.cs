@@ -285,6 +285,13 @@ namespace WelreRio.Dynamics.AX
         #endregion		
 
         #region Methods
+        // a field's value by name (get_Field / set_Field)
+        public object this[string fieldName]
+        {
+            get { return get_Field(fieldName); }
+            set { set_Field(fieldName, value); }
+        }
+
         public object get_Field(string fieldName)
         {
             try
@@ -391,6 +398,8 @@ namespace WelreRio.Dynamics.AX
             public const string SysDictTable = "SysDictTable";
             public const string DictField = "DictField";
             public const string ConnectorAssembly = "Microsoft.Dynamics.BusinessConnectorNet, PublicKeyToken=31bf3856ad364e35";
+            // the record id field every table has (the AX destination updates and deletes by it)
+            public const string RecId = "RecId";
 		}
 
 		#region Construction

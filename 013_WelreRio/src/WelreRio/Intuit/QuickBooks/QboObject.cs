@@ -12,7 +12,10 @@ using WelreRio.SqlServer.SSIS;
 
 namespace WelreRio.Intuit.QuickBooks
 {
-	sealed class QboObject : IObject
+	// the runtime's Utils (property access by name); 004's WelreRio.Intuit.Utils would hide it here
+	using Utils = WelreRio.SqlServer.SSIS.Utils;
+
+	sealed partial class QboObject : IObject
 	{
 		// Instance of OnlineConnection for this object.
 		private OnlineConnection connection;

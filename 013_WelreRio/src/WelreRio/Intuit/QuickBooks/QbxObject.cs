@@ -9,10 +9,13 @@ using WelreRio.Intuit.QuickBooks.qbXML;
 
 namespace WelreRio.Intuit.QuickBooks
 {
+	// the runtime's Utils (property access by name); 004's WelreRio.Intuit.Utils would hide it here
+	using Utils = WelreRio.SqlServer.SSIS.Utils;
+
 	/// <summary>
 	/// QuickBooks data integration object.
 	/// </summary>
-	sealed internal class QbxObject : IObject
+	sealed internal partial class QbxObject : IObject
 	{
 		private Connection qbxConnection;
 		private string objectName;
@@ -241,12 +244,12 @@ namespace WelreRio.Intuit.QuickBooks
 					Utils.GetProperty(responseObject, Consts.StatusMessage)));
 			}
 			string respObjectName = Connection.GetOperationObjectName(Name, 
-				(uint)Connection.OperationTypes.Query);
+				(uint)Connection.OperationTypes.Read);
 			// Every inventory variant shares one inventory query response element.
 			if (Name.Contains(Consts.InventoryObjectName))
 			{
 				respObjectName = Connection.GetOperationObjectName(
-					Consts.InventoryObjectName, (uint)Connection.OperationTypes.Query);
+					Consts.InventoryObjectName, (uint)Connection.OperationTypes.Read);
 			}
 			object qbData = Utils.GetProperty(responseObject, respObjectName);
 			if (qbData != null)
@@ -303,7 +306,7 @@ namespace WelreRio.Intuit.QuickBooks
 			}
 			ConstructorInfo cInfo = t.GetConstructor(new Type[0]);
 			PropertyInfo pInfo = t.GetProperty(Connection.GetOperationObjectName(
-				Name, (uint)Connection.OperationTypes.Insert));
+				Name, (uint)Connection.OperationTypes.Create));
 			if (pInfo == null)
 			{
 				throw new Exception(Res.Connections.CreateRqTypeNotFound);
@@ -343,7 +346,7 @@ namespace WelreRio.Intuit.QuickBooks
 			}
 			ConstructorInfo cInfo = t.GetConstructor(new Type[0]);
 			PropertyInfo pInfo = t.GetProperty(Connection.GetOperationObjectName(Name, 
-				(uint)Connection.OperationTypes.Modify));
+				(uint)Connection.OperationTypes.Update));
 			if (pInfo == null)
 			{
 				throw new Exception(Res.Connections.UpdateRqTypeNotFound);
@@ -381,11 +384,11 @@ namespace WelreRio.Intuit.QuickBooks
 			// The operation is inferred from the container's type-name suffix: the insert suffix
 			// means Create, the modify suffix means Update.
 			Type t = operationContainer.GetType();
-			if (t.Name.EndsWith(Connection.Consts.OperationObjectSuffix[(int)Connection.OperationTypes.Insert]))
+			if (t.Name.EndsWith(Connection.Consts.OperationObjectSuffix[(int)Connection.OperationTypes.Create]))
 			{
 				operationType = Connection.OperationTypes.Create;
 			}
-			else if (t.Name.EndsWith(Connection.Consts.OperationObjectSuffix[(int)Connection.OperationTypes.Modify]))
+			else if (t.Name.EndsWith(Connection.Consts.OperationObjectSuffix[(int)Connection.OperationTypes.Update]))
 			{
 				operationType = Connection.OperationTypes.Update;
 			}
@@ -728,7 +731,7 @@ namespace WelreRio.Intuit.QuickBooks
 			// filter kept in the iterators table. Otherwise the system's own iterator is started
 			// on the first call and continued with the marker as its id.
 			if (pinfo == null || qbxConnection.ApplicationType == 
-				Connection.QBApplicationType.Retail)
+				PointOfSale)
 			{
 				// An explicit Continue choice from the user means this method does not drive
 				// paging.
@@ -824,7 +827,7 @@ namespace WelreRio.Intuit.QuickBooks
 			//
 			PropertyInfo cinfo = response.GetType().GetProperty(Consts.IteratorContinue);
 			if (cinfo != null && qbxConnection.ApplicationType != 
-				Connection.QBApplicationType.Retail)
+				PointOfSale)
 			{
 				// A missing or unreadable remaining count is taken as zero, which ends the
 				// iteration.
@@ -855,7 +858,7 @@ namespace WelreRio.Intuit.QuickBooks
 				// returned when the list is empty. An empty page leaves the marker as it is;
 				// GetData has already set EOF when the page was short.
 				object[] items = (object[])Utils.GetProperty(response, 
-					Connection.GetOperationObjectName(Name, (uint)Connection.OperationTypes.Query));
+					Connection.GetOperationObjectName(Name, (uint)Connection.OperationTypes.Read));
 				if (items == null || items.Length == 0)
 				{
 					return;
@@ -957,7 +960,7 @@ namespace WelreRio.Intuit.QuickBooks
 			{
 				return;
 			}
-			if (qbxConnection.ApplicationType != Connection.QBApplicationType.Retail)
+			if (qbxConnection.ApplicationType != PointOfSale)
 			{
 				return;
 			}
@@ -1007,7 +1010,7 @@ namespace WelreRio.Intuit.QuickBooks
 				if (hostInfo == null)
 				{
 					hostInfo = o.GetType().GetProperty(Connection.GetOperationObjectName(opnames[0], 
-						(uint)Connection.OperationTypes.Query));
+						(uint)Connection.OperationTypes.Read));
 				}
 				if (hostInfo == null)
 				{
@@ -1057,7 +1060,7 @@ namespace WelreRio.Intuit.QuickBooks
 		private Type GetOperationType(Connection.OperationTypes type)
 		{
 			return Connection.GetQbType(Name.Split(new string[] {Consts.ParentSeparator}, StringSplitOptions.None)[0] + 
-				Connection.Consts.OperationSuffix[(int)type] + Connection.Consts.RqSuffix);
+				Connection.Consts.OperationSuffix[(int)type] + Consts.RqSuffix);
 		}
 
 		/// <summary>
@@ -1096,7 +1099,7 @@ namespace WelreRio.Intuit.QuickBooks
 			string[] parentAndObjectNames = Name.Split(new string[] {Consts.ParentSeparator}, StringSplitOptions.None);
 			parentChain = parentAndObjectNames;
 			string rootName = parentAndObjectNames[0];
-			string opname = Connection.GetOperationObjectName(string.Empty, (uint)Connection.OperationTypes.Query);
+			string opname = Connection.GetOperationObjectName(string.Empty, (uint)Connection.OperationTypes.Read);
 			int parNum = parentAndObjectNames.Length;
 			for (int i = 0; i < parNum; i++)
 			{
@@ -1194,7 +1197,7 @@ namespace WelreRio.Intuit.QuickBooks
 		/// </summary>
 		private Array FilterReturnedData(Array array, string marker)
 		{
-			if ((int)qbxConnection.ApplicationType != (int)Connection.QBApplicationType.Retail)
+			if ((int)qbxConnection.ApplicationType != (int)PointOfSale)
 				return array;
 
 			if (marker == Consts.MarkerEOF)
@@ -1258,7 +1261,7 @@ namespace WelreRio.Intuit.QuickBooks
 				else
 				{
 					qbval = qbval.ToString();
-					if (qbxConnection.ApplicationType != Connection.QBApplicationType.Retail) 
+					if (qbxConnection.ApplicationType != PointOfSale) 
 					{
 						qbval = Utils.RemoveDiacritics((string)qbval);
 					}

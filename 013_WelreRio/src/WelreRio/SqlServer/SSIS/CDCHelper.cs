@@ -76,6 +76,21 @@ namespace WelreRio.SqlServer.SSIS
             public const string MarkProcessedRange = "Mark processed range";
         }
 
+        /// <summary>
+        /// The CDC task's operations (its Operation property) as the CDC operation names they carry out:
+        /// snapshot range = initial load start (ILSTART), processing range = initial load end (ILEND),
+        /// incremental start = CDC start (TFEND at a given LSN), incremental end = processing range
+        /// (ILUPDATE/TFSTART/TFREDO), initial load end = processed range (TFEND).
+        /// </summary>
+        public const string GetSnapshotRange = CDCOperations.MarkInitialLoadStart;
+        public const string GetProcessingRange = CDCOperations.MarkInitialLoadEnd;
+        public const string IncrementalStart = CDCOperations.MarkCdcStart;
+        public const string IncrementalEnd = CDCOperations.GetProcessingRange;
+        public const string MarkInitialLoadEnd = CDCOperations.MarkProcessedRange;
+
+        /// <summary>The task's connection kind: an ADO.NET connection manager.</summary>
+        public const string ConnectionTypeADO_NET = "ADO.NET";
+
         public sealed class Const
         {
             public const string NewStateTable = "<New>";

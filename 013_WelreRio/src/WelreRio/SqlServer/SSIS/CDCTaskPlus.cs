@@ -43,7 +43,7 @@ namespace WelreRio.SqlServer.SSIS
         string _stateTable = string.Empty;
         string _stateName = string.Empty;
 
-        CDCHelper.DBType _dbType = CDCHelper.DBType.MSSQL;
+        CDCHelper.DBType _dbType = CDCHelper.DBType.SQLServer;
 
         bool _dummyBool = true;
 
@@ -113,11 +113,11 @@ namespace WelreRio.SqlServer.SSIS
                 // OLE DB connections and the PostgreSQL connection type both select the PostgreSQL
                 // path; every other connection is treated as SQL Server.
                 _dbType = _conn.RawConnection.GetType().Name == "OleDbConnection" || (_conn.RawConnection is WelreRio.PostgreSQL.Connection)
-                    ? CDCHelper.DBType.PostgreSQL : CDCHelper.DBType.MSSQL;
+                    ? CDCHelper.DBType.PostgreSQL : CDCHelper.DBType.SQLServer;
 
                 // SQL Server must be switched to the configured database before the CDC procedures
                 // and state-table queries run; the name is bracket-quoted first.
-                if (_dbType == CDCHelper.DBType.MSSQL)
+                if (_dbType == CDCHelper.DBType.SQLServer)
                     _conn.ExecuteQuery($"USE {QuoteIdentifier(Database)}");
 
                 _helper.WriteLog(Res.Common.LogDatabaseAcquired);

@@ -956,7 +956,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			return string.Format( CultureInfo.InvariantCulture,
 				"CrmDestination.UpdateStatus - {0} Attribute: {1}, Id: {2}, Type: {3}{4}, Existing: {5}, Update: {6}",
-				item.EntityName, item.AttributeName, item.EntityId, item.AttributeType, item.IsArray ? "[]" : string.Empty, item.OriginalValue, item.NewValue );
+				item.EntityName, item.AttributeName, item.EntityId, item.RawOldValueType, string.Empty, item.OldValue, item.NewValue );
 		}
 
 		private object ConvertRowToEntity( PipelineBufferWS buffer )

@@ -168,7 +168,7 @@ namespace WelreRio.SqlServer.SSIS
 			try
 			{
 				// The list is sorted so the editor shows a stable alphabetical order.
-				tables.AddRange(localConnection.GetEntityList(Dynamics.Crm.EntityListFilter.Overriden));
+				tables.AddRange(localConnection.GetEntityList((int)Dynamics.Crm.MetadataService.PrivilegeType.None));
 				tables.Sort();
 
 				// The cache is updated only after a successful fetch, so a failed call never
@@ -607,6 +607,11 @@ namespace WelreRio.SqlServer.SSIS
 			public const int CantDeleteInput = -1071611888;
 			public const int CantDeleteOutput = -1071611887;
 		}
+
+		// The component designer value: this component, which lists the entities for the editors (ITableNamesProvider),
+		// as the AX source names itself; and the UI's FetchXML statement editor.
+		private static readonly string DefaultEntity = typeof(CrmSource).AssemblyQualifiedName;
+		private const string FetchXmlEditorTypeName = "WelreRio.SqlServer.SSIS.CrmStatementEditor, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea";
 
 		internal static class Consts
 		{

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Pipeline;
-using Microsoft.SqlServer.Dts.Pipeline.Design;
 
 namespace WelreRio.SqlServer.SSIS
 {
@@ -41,7 +40,7 @@ namespace WelreRio.SqlServer.SSIS
         private ComponentHelper componentHelper;
 
         // Runtime members
-        private Sorter sorter;
+        private SortPlusSession sorter;
         private Dictionary<int, int[]> inputChannels;
         private Dictionary<int, OutputBuffer> outputBuffers;
         private bool sortCompleted;
@@ -425,7 +424,7 @@ namespace WelreRio.SqlServer.SSIS
             var outputMain = outputs[0];
 
             // Instantiate sorter.
-            sorter = new Sorter(
+            sorter = new SortPlusSession(
                 GetSortKeys(outputMain),
                 this,
                 RemoveDuplicates
@@ -625,9 +624,10 @@ namespace WelreRio.SqlServer.SSIS
             return result;
         }
 
-        private List<SortKey> GetSortKeys(IDTSOutput100 outputMain)
+        private List<SortKeySpec> GetSortKeys(IDTSOutput100 outputMain)
         {
-            var list = new List<SortKey>();
+            // the keys in key-position order, each naming its column's place in the row
+            var list = new SortedList<int, SortKeySpec>();
 
             var outputMainColumns = outputMain.OutputColumnCollection;
             for (var i = 0; i < outputMainColumns.Count; i++)
@@ -639,19 +639,19 @@ namespace WelreRio.SqlServer.SSIS
                 if (column.SortKeyPosition != 0)
                 {
                     //Set ascending order and comparison type.
-                    list.Add(new SortKey(
-                        Math.Abs(column.SortKeyPosition),
+                    list.Add(Math.Abs(column.SortKeyPosition), new SortKeySpec(
                         i,
+                        column.Length,
                         column.DataType,
-                        column.SortKeyPosition > 0,
+                        column.SortKeyPosition < 0,
                         CultureInfo.GetCultureInfo(ComponentMetaData.LocaleID),
                         Utils.ConvertComparisonFlags(column.ComparisonFlags),
-                        column.CustomPropertyCollection.GetValue(Res.SortPlus.ClusterPropName, false)
+                        false
                     ));
                 }
             }
 
-            return list;
+            return new List<SortKeySpec>(list.Values);
         }        
 
         private IDTSInput100 CreateNewInput()

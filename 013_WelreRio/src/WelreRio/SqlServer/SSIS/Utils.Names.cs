@@ -47,5 +47,11 @@ namespace WelreRio.SqlServer.SSIS
         // The plain type converter: no editor and no value list, for a property that is not in use (EDI Source's
         // input file while it reads a variable, and the other way round).
         internal static readonly string EmptyTypeConverter = typeof(System.ComponentModel.TypeConverter).AssemblyQualifiedName;
+
+        // The editor of a component's table list (AX Source's Tables), named like Utils' other editors.
+        public static string GetSchemaUITypeEditor()
+        {
+            return "WelreRio.SqlServer.SSIS.Editors.SchemaEditor, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea, processorArchitecture=MSIL";
+        }
     }
 }

@@ -12,6 +12,18 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     public static class XmlExtensions
     {
+        // The properties the schema importer gives each input/output it builds: the XML destination reads them under
+        // these names (its path in the model, its XPath, and whether it is an array group).
+        public const string PROPERTY_NAME = XmlDestination.Consts.ArrayPathPropertyName;
+        public const string PROPERTY_XPATH = XmlDestination.Consts.ArrayXPathPropertyName;
+        public const string PROPERTY_ARRAY = XmlDestination.Consts.ArrayGroupPropertyName;
+
+        // The schema object a node of the importer's tree stands for (kept in its Tag).
+        internal static ElementWrapper GetElementWrapper(this System.Windows.Forms.TreeNode node)
+        {
+            return node.Tag as ElementWrapper;
+        }
+
         public static string GetXPath(this XmlSchemaObject xmlSchemaObject)
         {
             return GetParentPath(xmlSchemaObject, new List<string>());

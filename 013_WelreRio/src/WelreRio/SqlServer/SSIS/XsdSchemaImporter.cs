@@ -246,7 +246,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 object model;
                 string xsd = ConvertSchemaToString(schema);
-                if (Mode == ComponentMode.SourceAdapter)
+                if (Mode == ComponentMode.Source)
                     model = new XmlSource.XmlReaderModel() { Outputs = inputs, Xsd = xsd };
                 else
                     model = new XmlDestination.XmlGeneratorModel() { Inputs = inputs, ValueBindings = valueBindings, Xsd = xsd };
@@ -297,7 +297,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 // Validation messages are collected but not checked here, so a stored model with
                 // schema errors is loaded as is.
-                if (mode == ComponentMode.SourceAdapter)
+                if (mode == ComponentMode.Source)
                 {
                     var model = XmlSource.XmlReaderModel.Parse(value);
                     using (StringReader reader = new StringReader(model.Xsd))
@@ -660,7 +660,7 @@ namespace WelreRio.SqlServer.SSIS
                     XmlQualifiedName attrRef = attribute.RefName;
                     XmlSchemaAttribute attribute1 = attribute;
                     if (!attrRef.IsEmpty)
-                        attribute1 = ResolvePatchReference(schemaObjectsByName, elementSchemaParent, collection, attribute, XmlSchemaNames.EntityName.attribute + attrRef.Name) as XmlSchemaAttribute;
+                        attribute1 = ResolvePatchReference(schemaObjectsByName, elementSchemaParent, collection, attribute, "@" + attrRef.Name) as XmlSchemaAttribute;
 
                     XmlQualifiedName attrSchemaTypeName = attribute1.SchemaTypeName;
                     if (!attrSchemaTypeName.IsEmpty)

@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using Microsoft.SqlServer.Dts.Runtime;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>The Stream task: a transfer stream in an Object variable, written and read back up to a terminator.</summary>
+    public class StreamTaskTests
+    {
+        sealed class Events : IDTSComponentEvents
+        {
+            public readonly List<string> Errors = new List<string>();
+            public bool FireError(int errorCode, string subComponent, string description, string helpFile, int helpContext) { Errors.Add(description); return false; }
+            public void FireWarning(int warningCode, string subComponent, string description, string helpFile, int helpContext) { }
+            public void FireInformation(int informationCode, string subComponent, string description, string helpFile, int helpContext, ref bool fireAgain) { }
+            public void FireProgress(string progressDescription, int percentComplete, int progressCountLow, int progressCountHigh, string subComponent, ref bool fireAgain) { }
+            public bool FireQueryCancel() { return false; }
+            public void FireCustomEvent(string eventName, string eventText, ref object[] arguments, string subComponent, ref bool fireAgain) { }
+            public void FireBreakpointHit(BreakpointTarget breakpointTarget) { }
+        }
+
+        [Fact]
+        public void TransferStream_WrittenText_IsReadBackUpToTheTerminator()
+        {
+            var package = new Package();
+            package.Variables.Add("Stream", false, "User", null);
+            package.Variables.Add("Result", false, "User", null);
+            var task = (StreamTask)((TaskHost)package.Executables.Add(typeof(StreamTask).AssemblyQualifiedName)).InnerObject;
+            var events = new Events();
+            var helper = (TaskHelper)typeof(StreamTask).GetField("task", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
+            Func<bool> run = () => (bool)typeof(StreamTask).GetMethod("ExecuteAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, null);
+
+            // The licence check at the end of the helper's Init refuses; the actions run behind it.
+            Assert.ThrowsAny<Exception>(() => helper.Init(package.Connections, package.VariableDispenser, events, null, true));
+            task.StreamVariable = "User::Stream";
+            task.Action = StreamTask.ActionTypes.Create;
+            task.CreateStreamType = StreamTask.CreateStreamTypes.Transfer;
+            Assert.True(run(), string.Join("; ", events.Errors));
+
+            task.Action = StreamTask.ActionTypes.Write;
+            task.WriteType = StreamTask.WriteTypes.Text;
+            task.Parameter1 = "first line|rest";
+            Assert.True(run(), string.Join("; ", events.Errors));
+
+            task.Action = StreamTask.ActionTypes.Read;
+            task.ReadType = StreamTask.ReadTypes.Terminator;
+            task.Parameter1 = "|";
+            task.ResultVariable = "User::Result";
+            Assert.True(run(), string.Join("; ", events.Errors));
+
+            Assert.Equal("first line", Encoding.UTF8.GetString((byte[])package.Variables["User::Result"].Value));
+        }
+    }
+}

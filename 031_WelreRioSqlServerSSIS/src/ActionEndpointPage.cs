@@ -163,13 +163,13 @@ namespace WelreRio.SqlServer.SSIS
 
 			// Exact type match, so a subclass of these four actions falls through to the throw.
 			if (actionEndpoint.GetType() == typeof(Create))
-				changed = new ConfigElementXmlEditByUser<Create>().EditObjectAsXml(actionEndpoint, Resources.HELPLINK_REST_DOCS_CREATE);
+				changed = new ConfigElementXmlEditByUser<Create>().EditObjectAsXml(actionEndpoint, Properties.Resources.HELPLINK_REST_DOCS_CREATE);
 			else if (actionEndpoint.GetType() == typeof(Update))
-				changed = new ConfigElementXmlEditByUser<Update>().EditObjectAsXml(actionEndpoint, Resources.HELPLINK_REST_DOCS_UPDATE);
+				changed = new ConfigElementXmlEditByUser<Update>().EditObjectAsXml(actionEndpoint, Properties.Resources.HELPLINK_REST_DOCS_UPDATE);
 			else if (actionEndpoint.GetType() == typeof(Delete))
-				changed = new ConfigElementXmlEditByUser<Delete>().EditObjectAsXml(actionEndpoint, Resources.HELPLINK_REST_DOCS_DELETE);
+				changed = new ConfigElementXmlEditByUser<Delete>().EditObjectAsXml(actionEndpoint, Properties.Resources.HELPLINK_REST_DOCS_DELETE);
 			else if (actionEndpoint.GetType() == typeof(Upsert))
-				changed = new ConfigElementXmlEditByUser<Upsert>().EditObjectAsXml(actionEndpoint, Resources.HELPLINK_REST_DOCS_UPSERT);
+				changed = new ConfigElementXmlEditByUser<Upsert>().EditObjectAsXml(actionEndpoint, Properties.Resources.HELPLINK_REST_DOCS_UPSERT);
 			else
 				throw new System.Exception();
 
@@ -281,7 +281,7 @@ namespace WelreRio.SqlServer.SSIS
             List<Field> list = new List<Field>();
             foreach (Field field in fields)
             {
-                if (field.ReadOnly != Resources.READONLY_TRUE)
+                if (field.ReadOnly != Properties.Resources.READONLY_TRUE)
                 {
                     list.Add(field);
                     field.Component = RemoveReadOnlyFields(field.Component);

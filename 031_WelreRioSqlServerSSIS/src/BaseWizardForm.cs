@@ -133,7 +133,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else
                 {
-                    MessageBox.Show(message, Res.App_Title, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    MessageBox.Show(message, Res.CommonUI.App_Title, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
             }
             catch (Exception ex)
@@ -157,7 +157,7 @@ namespace WelreRio.SqlServer.SSIS
             // A finished wizard sets DialogResult to OK before closing, so it never asks here.
             if (state.StateChanged && DialogResult != DialogResult.OK)
             {
-                var result = MessageBox.Show(this, Res.CustomRestConfig.BaseOpenApiImportWizardForm_CloseWizard, Res.App_Title,
+                var result = MessageBox.Show(this, Res.CustomRestConfig.BaseOpenApiImportWizardForm_CloseWizard, Res.CommonUI.App_Title,
                     MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
 
                 // Button2 is the default, so pressing Enter answers No and keeps the wizard open.
@@ -243,7 +243,7 @@ namespace WelreRio.SqlServer.SSIS
             catch (Exception e)
             {
                 // Report this exception
-                MessageBox.Show(e.Message, Res.App_Title, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(e.Message, Res.CommonUI.App_Title, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 
                 // Ad hoc solution: if we couldn't init the step then just close the wizard
                 Close();
@@ -285,7 +285,7 @@ namespace WelreRio.SqlServer.SSIS
 
             buttonNext.Visible = !step.HideNextButton;
             // The last step shows Finish instead of Next.
-            buttonNext.Text = step.NextStep == null ? Res.CommonUI.Finish : Res.App_ButtonNext;
+            buttonNext.Text = step.NextStep == null ? Res.CommonUI.Finish : Res.CommonUI.App_ButtonNext;
         }
 
         protected override void Dispose(bool disposing)
@@ -335,7 +335,7 @@ namespace WelreRio.SqlServer.SSIS
             buttonNext.Name = "buttonNext";
             buttonNext.Size = new Size(75, 23);
             buttonNext.TabIndex = 2;
-            buttonNext.Text = Res.App_ButtonNext;
+            buttonNext.Text = Res.CommonUI.App_ButtonNext;
             buttonNext.UseVisualStyleBackColor = true;
             buttonNext.Click += new EventHandler(buttonNext_Click);
             //

@@ -96,7 +96,7 @@ namespace WelreRio.SqlServer.SSIS
 
         void btBrowse_Click(object sender, EventArgs e)
         {
-            OpenFileDialog dialog = new OpenFileDialog { Filter = Res.Category_OpenApi_Specification_Filter };
+            OpenFileDialog dialog = new OpenFileDialog { Filter = Res.CommonUI.Category_OpenApi_Specification_Filter };
             if (dialog.ShowDialog() == DialogResult.OK)
                 tbFilePath.Text = dialog.FileName;
             // Focus returns to the path box so its Leave event fires later and picks up the chosen

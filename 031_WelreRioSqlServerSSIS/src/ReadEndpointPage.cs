@@ -65,7 +65,7 @@ namespace WelreRio.SqlServer.SSIS
 
             ConfigureControls();
 
-            SetControlToolTip(btnTest, Res.EndpointTestButtonTooltip);
+            SetControlToolTip(btnTest, Res.CommonUI.EndpointTestButtonTooltip);
         }
 
         private void ConfigureControls()
@@ -191,7 +191,7 @@ namespace WelreRio.SqlServer.SSIS
 
             var configOm = new ConfigElementXmlEditByUser<Read>();
 
-            if (configOm.EditObjectAsXml(allInOne, Res.EndpointConfigurationDialogCaption))
+            if (configOm.EditObjectAsXml(allInOne, Res.CommonUI.EndpointConfigurationDialogCaption))
             {
                 DisplayData();
             }

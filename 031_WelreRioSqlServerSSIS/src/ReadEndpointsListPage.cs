@@ -101,7 +101,7 @@ namespace WelreRio.SqlServer.SSIS
                 RootElementNewName = "Read"
             };
 
-            if (configOm.EditListAsXml(allEndpoints, Res.ReadsConfigurationDialogCaption))
+            if (configOm.EditListAsXml(allEndpoints, Res.CommonUI.ReadsConfigurationDialogCaption))
             {
                 DisplayData();
             }

@@ -105,7 +105,7 @@ namespace WelreRio.SqlServer.SSIS
             // screen. The page is only reloaded if the XML edit is accepted.
             ApplyEdits();
             ConfigElementXmlEditByUser<TokenAuthentication> cxe = new ConfigElementXmlEditByUser<TokenAuthentication>();
-            if(cxe.EditObjectAsXml(tokenAuthentication, Res.LabelToken))
+            if(cxe.EditObjectAsXml(tokenAuthentication, Res.CommonUI.LabelToken))
                 DisplayData();
         }
 

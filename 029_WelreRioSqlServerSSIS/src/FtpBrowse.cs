@@ -53,7 +53,7 @@ namespace WelreRio.SqlServer.SSIS
         private ShellFileDropTarget shellDropTarget;
 
         public FtpBrowse(IFtpClient client)
-            : this(client, FtpBrowseMode.MixedMode, false, false)
+            : this(client, FtpBrowseMode.Mixed, false, false)
         {
         }
 
@@ -105,7 +105,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 Text = Res.FileTransferUI.BROWSE_FILE;
             }
-            else if (this.mode == FtpBrowseMode.Directories)
+            else if (this.mode == FtpBrowseMode.Folders)
             {
                 Text = Res.FileTransferUI.BROWSE_DIR;
             }
@@ -364,7 +364,7 @@ namespace WelreRio.SqlServer.SSIS
 
                     // In Directories browse-only mode, files are dropped from the list so only
                     // folders can be chosen.
-                    if (this.mode == FtpBrowseMode.Directories && this.showDirOnlyInfileMode)
+                    if (this.mode == FtpBrowseMode.Folders && this.showDirOnlyInfileMode)
                     {
                         fileItems = new RemoteListItem[0];
                     }
@@ -713,7 +713,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 var dir = GetSelectedItem().ImageIndex == 1;
 
-                if (showDirOnlyInfileMode & dir && mode != FtpBrowseMode.Directories)
+                if (showDirOnlyInfileMode & dir && mode != FtpBrowseMode.Folders)
                 {
                     tbLocation.Text = GetSelection();
                     DialogResult = DialogResult.OK;
@@ -885,7 +885,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 if (GetSelectedItem().ImageIndex == 1)
                 {
-                    this.buttonOK.Enabled = this.mode != FtpBrowseMode.Directories;
+                    this.buttonOK.Enabled = this.mode != FtpBrowseMode.Folders;
                 }
                 else
                 {

@@ -354,7 +354,7 @@ namespace WelreRio.SqlServer.SSIS
       {
         if (!m_props.ContainsKey("MandatoryMapping"))
         {
-          m_props.Add("MandatoryMapping", DataFlowTaskPlus.DynamicMappingsDestination.MandatoryMappingTypes.NONE);
+          m_props.Add("MandatoryMapping", DataFlowTaskPlus.DynamicMappingsDestination.MandatoryMappingTypes.None);
           m_props.Add("MandatoryMappingList", "");
         }
 
@@ -363,8 +363,8 @@ namespace WelreRio.SqlServer.SSIS
         if (m_props.ContainsKey("CheckMandatoryMapping")) // for 1.0.2.x backwards compatibility
         {
           m_props["MandatoryMapping"] = (bool)m_props["CheckMandatoryMapping"]
-            ? DataFlowTaskPlus.DynamicMappingsDestination.MandatoryMappingTypes.ALL
-            : DataFlowTaskPlus.DynamicMappingsDestination.MandatoryMappingTypes.NONE;
+            ? DataFlowTaskPlus.DynamicMappingsDestination.MandatoryMappingTypes.Source
+            : DataFlowTaskPlus.DynamicMappingsDestination.MandatoryMappingTypes.None;
           m_props.Remove("CheckMandatoryMapping");
         }
       }
@@ -377,7 +377,7 @@ namespace WelreRio.SqlServer.SSIS
         if (ok)
         {
           ok = false;
-          if (MandatoryMapping == DataFlowTaskPlus.DynamicMappingsDestination.MandatoryMappingTypes.MAP && string.IsNullOrEmpty(MandatoryMappingList))
+          if (MandatoryMapping == DataFlowTaskPlus.DynamicMappingsDestination.MandatoryMappingTypes.List && string.IsNullOrEmpty(MandatoryMappingList))
             reason = string.Format(Res.DataFlowTaskPlus.InvalidParameter_2P, "MandatoryMappingList", m_component.Name);
           else
             ok = true;
@@ -405,7 +405,7 @@ namespace WelreRio.SqlServer.SSIS
         );
         // The list row appears only in MAP mode. RefreshProperties on MandatoryMapping makes the
         // grid add or drop it when the mode changes.
-        if (MandatoryMapping == DataFlowTaskPlus.DynamicMappingsDestination.MandatoryMappingTypes.MAP)
+        if (MandatoryMapping == DataFlowTaskPlus.DynamicMappingsDestination.MandatoryMappingTypes.List)
           alProperties.Add(
             pa.Find("MandatoryMappingList", false)
           );
@@ -604,7 +604,7 @@ namespace WelreRio.SqlServer.SSIS
           PropertyDescriptor pd = null;
           switch (dynamicComponent.ComponentType)
           {
-            case ComponentType.Source: // Source
+            case ComponentType.SourceAdapter: // Source
               pd = new ComponentPropertyDescriptor(dynamicComponent, dynamicComponent.Name,
                 new System.ComponentModel.CategoryAttribute(Res.DataFlowTaskPlus.SourceCategory),
                 new System.ComponentModel.DescriptionAttribute(Res.DataFlowTaskPlus.EnableDynamicDescription),
@@ -612,7 +612,7 @@ namespace WelreRio.SqlServer.SSIS
                 new ListAttribute(new object[] { Res.DataFlowTaskPlus.EnabledComponent, Res.DataFlowTaskPlus.DisabledComponent }),
                 editorAttribute, converterAttribute);
               break; 
-            case ComponentType.Destination: // Destination
+            case ComponentType.DestinationAdapter: // Destination
               pd = new ComponentPropertyDescriptor(dynamicComponent, dynamicComponent.Name,
                 new System.ComponentModel.CategoryAttribute(Res.DataFlowTaskPlus.DestCategory),
                 new System.ComponentModel.DescriptionAttribute(Res.DataFlowTaskPlus.EnableDynamicDescription),
@@ -715,15 +715,15 @@ namespace WelreRio.SqlServer.SSIS
 
         // Masks the object type with the Pipeline bits so that only the source, destination or
         // transformation kind is compared.
-        switch (metaData.ObjectType & DTSObjectType.Pipeline)
+        switch (metaData.ObjectType & DTSObjectType.OT_DATAFLOW_COMPONENT)
         {
-          case DTSObjectType.Source:
+          case DTSObjectType.OT_SOURCE_ADAPTER:
             return new DynamicSourceComponent(metaData, props);
-          case DTSObjectType.Destination:
+          case DTSObjectType.OT_DESTINATION_ADAPTER:
             // Unknown destinations get the mandatory mapping wrapper, not the plain destination
             // base.
             return new DynamicDbDestination(metaData, props);
-          case DTSObjectType.Transformation:
+          case DTSObjectType.OT_TRANSFORM_ADAPTER:
             return new DynamicTransformComponent(metaData, props);
           default:
             throw new Exception(Res.DataFlowTaskPlus.UnknownComponentType);

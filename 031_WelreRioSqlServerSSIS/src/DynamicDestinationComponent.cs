@@ -120,7 +120,7 @@ namespace WelreRio.SqlServer.SSIS
 			[Browsable(false)]
 			public override ComponentType ComponentType
 			{
-				get { return ComponentType.Destination; }
+				get { return ComponentType.DestinationAdapter; }
 			}
 
 			[NonEssential]

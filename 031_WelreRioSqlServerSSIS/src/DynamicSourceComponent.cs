@@ -34,7 +34,7 @@ namespace WelreRio.SqlServer.SSIS
         // New bags start with a direct filter holding empty text.
         if (props == null)
         {
-          m_props.Add("FilterType", DataFlowTaskPlus.DynamicSourceComponent.FilterTypes.DIRECT);
+          m_props.Add("FilterType", DataFlowTaskPlus.DynamicSourceComponent.FilterTypes.DirectInput);
           m_props.Add("FilterDirect", string.Empty);
         }
         // Dispositions are added to bags that lack them. The defaults depend on whether the
@@ -122,13 +122,13 @@ namespace WelreRio.SqlServer.SSIS
         object o = null;
         switch (FilterType)
         {
-          case DataFlowTaskPlus.DynamicSourceComponent.FilterTypes.DIRECT:
+          case DataFlowTaskPlus.DynamicSourceComponent.FilterTypes.DirectInput:
             o = pa.Find("FilterDirect", false);
             break;
-          case DataFlowTaskPlus.DynamicSourceComponent.FilterTypes.FILE:
+          case DataFlowTaskPlus.DynamicSourceComponent.FilterTypes.FileConnection:
             o = pa.Find("FilterFile", false);
             break;
-          case DataFlowTaskPlus.DynamicSourceComponent.FilterTypes.VARIABLE:
+          case DataFlowTaskPlus.DynamicSourceComponent.FilterTypes.Variable:
             o = pa.Find("FilterVariable", false);
             break;
         }
@@ -150,7 +150,7 @@ namespace WelreRio.SqlServer.SSIS
       [Browsable(false)]
       public override Microsoft.SqlServer.Dts.Pipeline.ComponentType ComponentType
       {
-        get { return ComponentType.Source; }
+        get { return ComponentType.SourceAdapter; }
       }
 
       [LocalizablePropertyDescription(typeof(Res.DataFlowTaskPlus), "ErrorRowDispositionDescription")]

@@ -1231,7 +1231,7 @@ namespace WelreRio.SqlServer.SSIS
 			string strValue = string.Empty;
 			// The button's text identifies the action. Row buttons are created with these same
 			// resource strings.
-			switch (e2.EditCell().Text)
+			switch (e2.GetButton().Text)
 			{
 				// FILE
 				case Res.Connections.Browse:
@@ -1315,7 +1315,7 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 
 				default:
-					MessageBox.Show(string.Format(Res.Common.UnhandledType_1P, e2.EditCell().Text));
+					MessageBox.Show(string.Format(Res.Common.UnhandledType_1P, e2.GetButton().Text));
 					break;
 			}
 

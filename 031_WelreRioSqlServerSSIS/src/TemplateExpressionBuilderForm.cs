@@ -16,6 +16,12 @@ namespace WelreRio.SqlServer.SSIS
 {
 	public class TemplateExpressionBuilderForm : Form
 	{
+		/// <summary>
+		/// The variable that holds the exception in an error-handling template; ExpressionTextBox
+		/// always offers it.
+		/// </summary>
+		public const string CException = "Exception:";
+
 		#region Private Fields
 
 		/// <summary>

@@ -249,6 +249,12 @@ namespace Rebex.Mail
             FromMime(MimeMessage.Load(stream));
         }
 
+        public void Load(byte[] data)
+        {
+            using (var stream = new MemoryStream(data))
+                Load(stream);
+        }
+
         public void Load(string path)
         {
             using (var stream = File.OpenRead(path))

@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Security;
 using System.Xml;
 using Avro;
@@ -201,6 +205,65 @@ namespace WelreRio.SSISPlus.Tests
             Assert.True(inputs[0].IsAttached);
             Assert.False(inputs[1].IsAttached);
             Assert.Equal(DTSExecResult.Failure, package.Execute());
+        }
+
+        // The package connection loads a package file (through the runner's option parser) and finds a component
+        // inside it by its path; the manager hands out no connection without a licence.
+        [Fact]
+        public void PackageConnection_FindsAComponentOfAPackageFile_AndTheManagerIsRefusedWithoutLicence()
+        {
+            var file = TempFile("child.dtsx");
+            File.WriteAllText(file, "<Package Name='child'><DataFlow Name='Load'><Component Name='Compare' Reinitialize='false' Type='" +
+                SecurityElement.Escape(typeof(TableDifference).AssemblyQualifiedName) + "'/></DataFlow></Package>");
+            var connection = new PackageConnection { Location = PackageConnectionManager.LocationTypes.File, PackagePath = file };
+
+            var component = (IDTSComponentMetaData100)connection.GetObjectFromPackage(@"Load\Compare");
+
+            Assert.Equal("Compare", component.Name);
+            Assert.Throws<LicenseException>(() => new PackageConnectionManager().AcquireConnection(null));
+        }
+
+        // The S3 connection lists the account's buckets when it connects and a bucket's objects by wildcard, through
+        // signed S3 REST calls (a loopback server answers as S3 does); the manager is refused without a licence.
+        [Fact]
+        public void AmazonS3Connection_ListsBucketsAndMatchingObjects_AndTheManagerIsRefusedWithoutLicence()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            var requests = new List<string>();
+            var serve = new Thread(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    var ctx = listener.GetContext();
+                    requests.Add(ctx.Request.Url.PathAndQuery + " " + ctx.Request.Headers["Authorization"]);
+                    string body = ctx.Request.Url.AbsolutePath == "/"
+                        ? "<ListAllMyBucketsResult xmlns=\"http://s3.amazonaws.com/doc/2006-03-01/\"><Buckets><Bucket><Name>data</Name><CreationDate>2024-01-02T03:04:05.000Z</CreationDate></Bucket></Buckets></ListAllMyBucketsResult>"
+                        : "<ListBucketResult xmlns=\"http://s3.amazonaws.com/doc/2006-03-01/\"><IsTruncated>false</IsTruncated>" +
+                          "<Contents><Key>in/a.csv</Key><LastModified>2024-01-02T03:04:05.000Z</LastModified><Size>3</Size></Contents>" +
+                          "<Contents><Key>in/b.txt</Key><LastModified>2024-01-02T03:04:05.000Z</LastModified><Size>4</Size></Contents></ListBucketResult>";
+                    var bytes = Encoding.UTF8.GetBytes(body);
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+            });
+            serve.Start();
+            var connection = new AmazonS3Connection { ServerHost = "127.0.0.1:" + port, ServerSecure = false, ServerRegularCalling = true, ServerUser = "AKID", ServerPassword = "secret" };
+
+            connection.Connect();
+            var files = connection.GetListing("data/in/*.csv", true, false, false, null);
+            serve.Join(5000);
+            listener.Stop();
+
+            Assert.Equal(new[] { "data/" }, connection.GetBucketsList());
+            Assert.Equal(new[] { "a.csv" }, files.Select(f => f.Name).ToArray());
+            Assert.StartsWith("/data/?marker=&prefix=in%2F AWS AKID:", requests[1]);
+            Assert.Throws<LicenseException>(() => new AmazonS3ConnectionManager().AcquireConnection(null));
         }
     }
 }

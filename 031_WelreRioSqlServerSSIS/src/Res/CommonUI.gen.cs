@@ -11,5 +11,12 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static global::System.Globalization.CultureInfo Culture { get; set; }
 
         internal static string Finish => ResourceManager.GetString("Finish", Culture);
+        internal static string App_Title => ResourceManager.GetString("App_Title", Culture);
+        internal static string App_ButtonNext => ResourceManager.GetString("App_ButtonNext", Culture);
+        internal static string Category_OpenApi_Specification_Filter => ResourceManager.GetString("Category_OpenApi_Specification_Filter", Culture);
+        internal static string EndpointConfigurationDialogCaption => ResourceManager.GetString("EndpointConfigurationDialogCaption", Culture);
+        internal static string EndpointTestButtonTooltip => ResourceManager.GetString("EndpointTestButtonTooltip", Culture);
+        internal static string LabelToken => ResourceManager.GetString("LabelToken", Culture);
+        internal static string ReadsConfigurationDialogCaption => ResourceManager.GetString("ReadsConfigurationDialogCaption", Culture);
     }
 }

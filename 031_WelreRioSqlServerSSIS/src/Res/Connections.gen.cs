@@ -11,10 +11,11 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static global::System.Globalization.CultureInfo Culture { get; set; }
 
         internal static string AskToSaveIncompleteSettings_1P => ResourceManager.GetString("AskToSaveIncompleteSettings_1P", Culture);
-        internal static string Authorize => ResourceManager.GetString("Authorize", Culture);
+        // the token cell's button texts are case labels of a switch (RestConnectionManagerForm): constants
+        internal const string Authorize = "Authorize";
         internal static string AxBanner => ResourceManager.GetString("AxBanner", Culture);
         internal static string AxDisplayName => ResourceManager.GetString("AxDisplayName", Culture);
-        internal static string Browse => ResourceManager.GetString("Browse", Culture);
+        internal const string Browse = "Browse";
         internal static string CannotDetectRestResult => ResourceManager.GetString("CannotDetectRestResult", Culture);
         internal static string CertLocationCurrentUser => ResourceManager.GetString("CertLocationCurrentUser", Culture);
         internal static string CertLocationFile => ResourceManager.GetString("CertLocationFile", Culture);

@@ -384,5 +384,395 @@ namespace WelreRio.SqlServer.SSIS.Res {
                 return ResourceManager.GetString(i.S.A.ha(-1439880535), resourceCulture);
             }
         }
+        
+        internal static string AuthenticationList_ColumnHeaderText {
+            get {
+                return ResourceManager.GetString("AuthenticationList_ColumnHeaderText", resourceCulture);
+            }
+        }
+        
+        internal static string BaseOpenApiImportWizardForm_WarningsTitle {
+            get {
+                return ResourceManager.GetString("BaseOpenApiImportWizardForm_WarningsTitle", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_Back {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_Back", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_Caption {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_Caption", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_ConfigureObj {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_ConfigureObj", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_EditConfigObj {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_EditConfigObj", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_Exist {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_Exist", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_Exists {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_Exists", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_Field {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_Field", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_MustBeSet {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_MustBeSet", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_Next {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_Next", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_btnBack_ToolTip {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_btnBack_ToolTip", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_btnNext_ToolTip {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_btnNext_ToolTip", resourceCulture);
+            }
+        }
+        
+        internal static string BaseRestConfigurationPage_s_ {
+            get {
+                return ResourceManager.GetString("BaseRestConfigurationPage_s_", resourceCulture);
+            }
+        }
+        
+        internal static string CollectionOfUserResMessageInvalidAuthenticationXmlRoot {
+            get {
+                return ResourceManager.GetString("CollectionOfUserResMessageInvalidAuthenticationXmlRoot", resourceCulture);
+            }
+        }
+        
+        internal static string CollectionOfUserResMessageInvalidAuthenticationXmlRootRenameTo {
+            get {
+                return ResourceManager.GetString("CollectionOfUserResMessageInvalidAuthenticationXmlRootRenameTo", resourceCulture);
+            }
+        }
+        
+        internal static string FieldPage_EditXmlCaption {
+            get {
+                return ResourceManager.GetString("FieldPage_EditXmlCaption", resourceCulture);
+            }
+        }
+        
+        internal static string ReadEndpointsLinkText {
+            get {
+                return ResourceManager.GetString("ReadEndpointsLinkText", resourceCulture);
+            }
+        }
+        
+        internal static string RestActionTestForm_Clickon {
+            get {
+                return ResourceManager.GetString("RestActionTestForm_Clickon", resourceCulture);
+            }
+        }
+        
+        internal static string RestActionTestForm_Invaid {
+            get {
+                return ResourceManager.GetString("RestActionTestForm_Invaid", resourceCulture);
+            }
+        }
+        
+        internal static string RestActionTestForm_NoData {
+            get {
+                return ResourceManager.GetString("RestActionTestForm_NoData", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_ConfigureAuthenticationScriptModule_TopicTitle {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_ConfigureAuthenticationScriptModule_TopicTitle", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_ErrorHandling_TopicTitle {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_ErrorHandling_TopicTitle", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_FieldMappingGet {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_FieldMappingGet", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_FieldMappingSet {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_FieldMappingSet", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_Fields {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_Fields", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_Iterator {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_Iterator", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_New {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_New", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_NewAuthentication {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_NewAuthentication", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_ReadsList {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_ReadsList", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_ResourcesList {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_ResourcesList", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_RestParametersList {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_RestParametersList", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_ScriptModulesList {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_ScriptModulesList", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_ShowAuthenticationList {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_ShowAuthenticationList", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_TemplateFieldsList {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_TemplateFieldsList", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_TemplateResourcesList {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_TemplateResourcesList", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_TokenAuthroized_TopicTitle {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_TokenAuthroized_TopicTitle", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_TokenRefresh_TopicTitle {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_TokenRefresh_TopicTitle", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_Token_TopicTitle {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_Token_TopicTitle", resourceCulture);
+            }
+        }
+        
+        internal static string RestConfigurationEditMediator_UserParametersList {
+            get {
+                return ResourceManager.GetString("RestConfigurationEditMediator_UserParametersList", resourceCulture);
+            }
+        }
+        
+        internal static string StartPage_BtnCleanTooltip {
+            get {
+                return ResourceManager.GetString("StartPage_BtnCleanTooltip", resourceCulture);
+            }
+        }
+        
+        internal static string StartPage_BtnOpenApiImportTooltip {
+            get {
+                return ResourceManager.GetString("StartPage_BtnOpenApiImportTooltip", resourceCulture);
+            }
+        }
+        
+        internal static string StartPage_BtnShareTooltip {
+            get {
+                return ResourceManager.GetString("StartPage_BtnShareTooltip", resourceCulture);
+            }
+        }
+        
+        internal static string StartPage_BtnWsdlImportTooltip {
+            get {
+                return ResourceManager.GetString("StartPage_BtnWsdlImportTooltip", resourceCulture);
+            }
+        }
+        
+        internal static string StartPage_StartOverQuestion {
+            get {
+                return ResourceManager.GetString("StartPage_StartOverQuestion", resourceCulture);
+            }
+        }
+        
+        internal static string StartPage_XmlDlgTitle {
+            get {
+                return ResourceManager.GetString("StartPage_XmlDlgTitle", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_CountFields {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_CountFields", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_CountFieldsEmpty {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_CountFieldsEmpty", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_CountFieldsMid {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_CountFieldsMid", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_FieldList {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_FieldList", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_FieldListClosure {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_FieldListClosure", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_LegendExisting {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_LegendExisting", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_LegendModified {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_LegendModified", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_LegendNew {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_LegendNew", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_LegendPreserved {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_LegendPreserved", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_LegendUpdated {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_LegendUpdated", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_PreservingResources {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_PreservingResources", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_ReportFooter {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_ReportFooter", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateFieldsFromJsonForm_ReportGenerated {
+            get {
+                return ResourceManager.GetString("UpdateFieldsFromJsonForm_ReportGenerated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   The value type names the configuration pages list.
+        /// </summary>
+        internal static class UI_Strings {
+            internal static string ValueType_String {
+                get {
+                    return ResourceManager.GetString("UI_Strings_ValueType_String", resourceCulture);
+                }
+            }
+            internal static string ValueType_Number {
+                get {
+                    return ResourceManager.GetString("UI_Strings_ValueType_Number", resourceCulture);
+                }
+            }
+            internal static string ValueType_DateTime {
+                get {
+                    return ResourceManager.GetString("UI_Strings_ValueType_DateTime", resourceCulture);
+                }
+            }
+            internal static string ValueType_Boolean {
+                get {
+                    return ResourceManager.GetString("UI_Strings_ValueType_Boolean", resourceCulture);
+                }
+            }
+            internal static string ValueType_Object {
+                get {
+                    return ResourceManager.GetString("UI_Strings_ValueType_Object", resourceCulture);
+                }
+            }
+            internal static string ValueType_Array {
+                get {
+                    return ResourceManager.GetString("UI_Strings_ValueType_Array", resourceCulture);
+                }
+            }
+        }
     }
 }

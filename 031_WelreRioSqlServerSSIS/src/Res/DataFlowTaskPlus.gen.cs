@@ -28,7 +28,7 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string CopyConfigVarDescription => ResourceManager.GetString("CopyConfigVarDescription", Culture);
         internal static string CouldNotShowVSTAIDE => ResourceManager.GetString("CouldNotShowVSTAIDE", Culture);
         internal static string CreateTableIfMissingDescription => ResourceManager.GetString("CreateTableIfMissingDescription", Culture);
-        internal static string DataFlow => ResourceManager.GetString("DataFlow", Culture);
+        internal static global::System.Drawing.Bitmap DataFlow => (global::System.Drawing.Bitmap)ResourceManager.GetObject("DataFlow", Culture);
         internal static string DataFlowFilter17 => ResourceManager.GetString("DataFlowFilter17", Culture);
         internal static string DataFlowLinkedText => ResourceManager.GetString("DataFlowLinkedText", Culture);
         internal static string DerivedConfigVarDescription => ResourceManager.GetString("DerivedConfigVarDescription", Culture);
@@ -44,7 +44,7 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string ExclColVarDescription => ResourceManager.GetString("ExclColVarDescription", Culture);
         internal static string ExclTableVarDescription => ResourceManager.GetString("ExclTableVarDescription", Culture);
         internal static string ExportDataFlowTT => ResourceManager.GetString("ExportDataFlowTT", Culture);
-        internal static string ExportPic => ResourceManager.GetString("ExportPic", Culture);
+        internal static global::System.Drawing.Bitmap ExportPic => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ExportPic", Culture);
         internal static string ExtractColVarDescription => ResourceManager.GetString("ExtractColVarDescription", Culture);
         internal static string FilterDescription => ResourceManager.GetString("FilterDescription", Culture);
         internal static string FilterFileDescription => ResourceManager.GetString("FilterFileDescription", Culture);
@@ -59,7 +59,7 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string IsColumnsCountVarDescription => ResourceManager.GetString("IsColumnsCountVarDescription", Culture);
         internal static string IsMappingVarDescription => ResourceManager.GetString("IsMappingVarDescription", Culture);
         internal static string LinkDataFlowTT => ResourceManager.GetString("LinkDataFlowTT", Culture);
-        internal static string LinkPic => ResourceManager.GetString("LinkPic", Culture);
+        internal static global::System.Drawing.Bitmap LinkPic => (global::System.Drawing.Bitmap)ResourceManager.GetObject("LinkPic", Culture);
         internal static string LookupColVarDescription => ResourceManager.GetString("LookupColVarDescription", Culture);
         internal static string MandatoryMappingDescription => ResourceManager.GetString("MandatoryMappingDescription", Culture);
         internal static string MandatoryMappingListDescription => ResourceManager.GetString("MandatoryMappingListDescription", Culture);
@@ -98,7 +98,7 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string TransformCategory => ResourceManager.GetString("TransformCategory", Culture);
         internal static string TruncationRowDispositionDescription => ResourceManager.GetString("TruncationRowDispositionDescription", Culture);
         internal static string UnknownComponentType => ResourceManager.GetString("UnknownComponentType", Culture);
-        internal static string UnlinkPic => ResourceManager.GetString("UnlinkPic", Culture);
+        internal static global::System.Drawing.Bitmap UnlinkPic => (global::System.Drawing.Bitmap)ResourceManager.GetObject("UnlinkPic", Culture);
         internal static string UsePropertiesForScript => ResourceManager.GetString("UsePropertiesForScript", Culture);
     }
 }

@@ -334,5 +334,133 @@ namespace WelreRio.SqlServer.SSIS.Res
         return ResourceManager.GetString(i.S.A.ha(-1439881548), resourceCulture);
       }
     }
+
+    internal static string CANCEL_BUTTON
+    {
+      get
+      {
+        return ResourceManager.GetString("CANCEL_BUTTON", resourceCulture);
+      }
+    }
+
+    internal static string DONE_BUTTON
+    {
+      get
+      {
+        return ResourceManager.GetString("DONE_BUTTON", resourceCulture);
+      }
+    }
+
+    internal static string ToolTipName
+    {
+      get
+      {
+        return ResourceManager.GetString("ToolTipName", resourceCulture);
+      }
+    }
+
+    internal static string ToolTipPath
+    {
+      get
+      {
+        return ResourceManager.GetString("ToolTipPath", resourceCulture);
+      }
+    }
+
+    internal static string ToolTipSize
+    {
+      get
+      {
+        return ResourceManager.GetString("ToolTipSize", resourceCulture);
+      }
+    }
+
+    internal static string ToolTipModified
+    {
+      get
+      {
+        return ResourceManager.GetString("ToolTipModified", resourceCulture);
+      }
+    }
+
+    internal static string ToolTipCreated
+    {
+      get
+      {
+        return ResourceManager.GetString("ToolTipCreated", resourceCulture);
+      }
+    }
+
+    internal static string ToolTipHash
+    {
+      get
+      {
+        return ResourceManager.GetString("ToolTipHash", resourceCulture);
+      }
+    }
+
+    internal static string FileExistsOnServer
+    {
+      get
+      {
+        return ResourceManager.GetString("FileExistsOnServer", resourceCulture);
+      }
+    }
+
+    internal static string CreateFolderPrompt
+    {
+      get
+      {
+        return ResourceManager.GetString("CreateFolderPrompt", resourceCulture);
+      }
+    }
+
+    internal static string RenamePrompt
+    {
+      get
+      {
+        return ResourceManager.GetString("RenamePrompt", resourceCulture);
+      }
+    }
+
+    internal static string DeleteConfirmation
+    {
+      get
+      {
+        return ResourceManager.GetString("DeleteConfirmation", resourceCulture);
+      }
+    }
+
+    internal static string CancelButton
+    {
+      get
+      {
+        return ResourceManager.GetString("CancelButton", resourceCulture);
+      }
+    }
+
+    internal static string CancellationPending
+    {
+      get
+      {
+        return ResourceManager.GetString("CancellationPending", resourceCulture);
+      }
+    }
+
+    internal static string UploadProgressTitle
+    {
+      get
+      {
+        return ResourceManager.GetString("UploadProgressTitle", resourceCulture);
+      }
+    }
+
+    internal static string UploadProgressMessage
+    {
+      get
+      {
+        return ResourceManager.GetString("UploadProgressMessage", resourceCulture);
+      }
+    }
   }
 }

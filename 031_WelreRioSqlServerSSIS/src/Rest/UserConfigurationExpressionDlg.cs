@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using WelreRio.SqlServer.SSIS;
 using Microsoft.SqlServer.Dts.Runtime;
 using Package = Microsoft.SqlServer.Dts.Runtime.Package;
-using Parameter = Microsoft.SqlServer.Dts.Runtime.Parameter;
+using Parameter = Microsoft.SqlServer.Dts.Runtime.Parameters.Parameter;
 
 namespace WelreRio.Rest
 {

@@ -8,6 +8,15 @@ namespace Microsoft.SqlServer.MSXML6
     {
         string xml { get; }
         IXMLDOMNode selectSingleNode(string queryString);
+        IXMLDOMNodeList selectNodes(string queryString);
+        IXMLDOMNode firstChild { get; }
+        IXMLDOMNode removeChild(IXMLDOMNode childNode);
+        IXMLDOMNode appendChild(IXMLDOMNode newChild);
+    }
+
+    public interface IXMLDOMNodeList : System.Collections.IEnumerable
+    {
+        int length { get; }
     }
 
     public interface IXMLDOMElement : IXMLDOMNode
@@ -20,6 +29,8 @@ namespace Microsoft.SqlServer.MSXML6
     {
         IXMLDOMElement documentElement { get; }
         bool loadXML(string bstrXML);
+        bool load(object xmlSource);
+        IXMLDOMElement createElement(string tagName);
     }
 
     public interface DOMDocument : IXMLDOMDocument { }
@@ -45,6 +56,37 @@ namespace Microsoft.SqlServer.MSXML6
         }
 
         public void setAttribute(string name, object value) { ((XmlElement)Node).SetAttribute(name, Convert.ToString(value)); }
+
+        public IXMLDOMNodeList selectNodes(string queryString) { return new DomNodeList(Node.SelectNodes(queryString)); }
+
+        public IXMLDOMNode firstChild { get { return Node.FirstChild == null ? null : new DomNode(Node.FirstChild); } }
+
+        public IXMLDOMNode removeChild(IXMLDOMNode childNode)
+        {
+            Node.RemoveChild(((DomNode)childNode).Node);
+            return childNode;
+        }
+
+        public IXMLDOMNode appendChild(IXMLDOMNode newChild)
+        {
+            Node.AppendChild(((DomNode)newChild).Node);
+            return newChild;
+        }
+    }
+
+    /// <summary>The nodes a query selected; each is handed out as an element node.</summary>
+    public class DomNodeList : IXMLDOMNodeList
+    {
+        readonly XmlNodeList nodes;
+        internal DomNodeList(XmlNodeList nodes) { this.nodes = nodes; }
+
+        public int length { get { return nodes.Count; } }
+
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            foreach (XmlNode n in nodes)
+                yield return new DomNode(n);
+        }
     }
 
     public class DOMDocumentClass : DomNode, DOMDocument
@@ -60,5 +102,14 @@ namespace Microsoft.SqlServer.MSXML6
             Doc.LoadXml(bstrXML);
             return true;
         }
+
+        /// <summary>Loads the document from a file path or URL.</summary>
+        public bool load(object xmlSource)
+        {
+            Doc.Load(Convert.ToString(xmlSource));
+            return true;
+        }
+
+        public IXMLDOMElement createElement(string tagName) { return new DomNode(Doc.CreateElement(tagName)); }
     }
 }

@@ -185,6 +185,6 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public void RemoveBreakpointTarget(BreakpointTarget breakpointTarget) { targets.Remove(breakpointTarget.ID); }
         public BreakpointTarget GetBreakpointTarget(int breakpointID) { return targets.TryGetValue(breakpointID, out var t) ? t : null; }
         public bool IsBreakpointTargetEnabled(int breakpointID) { return targets.TryGetValue(breakpointID, out var t) && t.Enabled; }
-        public void RemoveAllBreakpointTargets() { targets.Clear(); }
+        public void ClearBreakpointTargets() { targets.Clear(); }
     }
 }

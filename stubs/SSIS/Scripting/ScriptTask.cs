@@ -15,7 +15,7 @@ namespace Microsoft.SqlServer.Dts.Tasks.ScriptTask
     /// <summary>The base of a script's main class.</summary>
     public abstract class VSTARTScriptObjectModelBase
     {
-        public ScriptObjectModel Dts { get; internal set; }
+        public ScriptObjectModel Dts { get; set; }
     }
 
     public class ScriptObjectModel
@@ -154,6 +154,15 @@ namespace Microsoft.SqlServer.Dts.Tasks.ScriptTask
             EntryPoint = "Main";
             ScriptProjectName = string.Empty;
         }
+
+        /// <summary>The project item the script editor opens first: the file of the entry point's class.</summary>
+        public string DefaultActiveItem { get { return ScriptLanguage == VSTAScriptLanguages.VisualBasic ? "ScriptMain.vb" : "ScriptMain.cs"; } }
+
+        /// <summary>Gives a copied task a project name of its own.</summary>
+        public void SetUniqueScriptProjectName() { ScriptProjectName = "ST_" + Guid.NewGuid().ToString("N"); }
+
+        /// <summary>The breakpoints are kept in Breakpoints; there is no debugger here to tell of a change.</summary>
+        public void ReportBreakpointChanges() { }
 
         public void AcceptBreakpointManager(BreakpointManager breakpointManager) { }
         public void SuspendExecution() { }

@@ -61,6 +61,18 @@ namespace Microsoft.SqlServer.VSTAHosting
 
         public Hashtable ScriptFiles { get; } = new Hashtable();
 
+        /// <summary>The compiled script: the stored file whose name ends in .dll (base64), or null when there is none.</summary>
+        public byte[] AssemblyCode
+        {
+            get
+            {
+                foreach (DictionaryEntry e in ScriptFiles)
+                    if (((string)e.Key).EndsWith(".dll", StringComparison.OrdinalIgnoreCase))
+                        return Convert.FromBase64String(((VSTAScriptFile)e.Value).Data);
+                return null;
+            }
+        }
+
         void Dispose() { }
     }
 
@@ -74,6 +86,7 @@ namespace Microsoft.SqlServer.VSTAHosting
         void StartDebugging();
         void StopDebugging();
         bool WaitForDebuggerAttached();
+        void ShowIde(string activeItem);
     }
 
     public abstract class VSTAScriptingEngine
@@ -90,6 +103,15 @@ namespace Microsoft.SqlServer.VSTAHosting
         public static bool Is32BitProcess() { return IntPtr.Size == 4; }
         public bool CheckDebuggerInUsed(bool showMessage) { return false; }
         public void DisposeVstaHelper() { }
+
+        /// <summary>No helper is ever created here.</summary>
+        public bool IsVstaHelperCreated { get { return false; } }
+
+        /// <summary>Saves the open project through the helper; with none there is nothing to save.</summary>
+        public bool SaveProjectToStorage() { return VstaHelper != null && VstaHelper.SaveProjectToStorage(ProjectStorage); }
+
+        /// <summary>Opens the stored project in the helper; with none there is nothing to open it in.</summary>
+        public bool LoadProjectFromStorage() { return VstaHelper != null && VstaHelper.LoadProjectFromStorage(ProjectStorage); }
     }
 }
 

@@ -354,6 +354,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         IDTSComponentMetaData100 this[object index] { get; }
         IDTSComponentMetaData100 New();
         void RemoveObjectByID(int lID);
+        void RemoveAll();
         IDTSComponentMetaData100 GetObjectByID(int lID);
         int FindObjectIndexByID(int lID);
         IDTSComponentMetaData100 FindObjectByID(int lID);
@@ -376,6 +377,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         IDTSPath100 this[object index] { get; }
         IDTSPath100 New();
         void RemoveObjectByID(int lID);
+        void RemoveAll();
         IDTSPath100 GetObjectByID(int lID);
         int FindObjectIndexByID(int lID);
         IDTSPath100 FindObjectByID(int lID);

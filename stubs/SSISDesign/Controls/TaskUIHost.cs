@@ -36,6 +36,12 @@ namespace Microsoft.DataTransformationServices.Controls
         {
             StartPosition = FormStartPosition.CenterParent;
         }
+
+        /// <summary>Tells the user that the help topic of the dialog could not be shown.</summary>
+        protected void ShowF1HelpError(Exception e)
+        {
+            MessageBox.Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
     }
 
     /// <summary>The tree of views on the left and the selected view on the right.</summary>

@@ -960,7 +960,7 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			case EditorType.Tree:
 			case EditorType.Text:
 			{
-					DataGridViewAdvancedEditCell dataGridViewAdvancedEditCell = new DataGridViewAdvancedEditCell(showTextBox: true);
+					DataGridViewAdvancedEditCell dataGridViewAdvancedEditCell = new DataGridViewAdvancedEditCell(allowTyping: true);
 					dataGridViewAdvancedEditCell.Buttons = new string[1]
 					{
 						global::i.S.A.ha(-1439899857)

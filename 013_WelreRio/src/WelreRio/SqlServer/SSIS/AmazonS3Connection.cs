@@ -188,7 +188,7 @@ namespace WelreRio.SqlServer.SSIS
                     request.Timeout = ServerTimeout * 1000;
                     // The last key of the previous page is passed as the marker so the next
                     // request starts after it; it is empty on the first page.
-                    request.QueryList.Add(ThreeSharpQueryParameter.QueryString.AsString(), strMarker);
+                    request.QueryList.Add(ThreeSharpQueryParameter.QueryString.Marker.AsString(), strMarker);
                     request.QueryList.Add(ThreeSharpQueryParameter.QueryString.Prefix.AsString(), path);
                     using (BucketListResponse response = service.BucketList(request))
                     {

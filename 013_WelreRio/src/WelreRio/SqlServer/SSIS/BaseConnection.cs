@@ -6,6 +6,11 @@ namespace WelreRio.SqlServer.SSIS {
     /// retained.
     /// </summary>
     internal abstract class BaseConnection : IDisposable {
+        /// <summary>
+        /// The connection-string keyword of RetainSameConnection.
+        /// </summary>
+        protected const string RetainSameConnectionPropName = "retainSameConnection";
+
         private bool? retainSameConnection;
 
         public abstract object Connect();

@@ -19,7 +19,7 @@ using System.Collections.Generic;
 
 using WelreRio.Rest;
 using Res;
-using WelreRio.Enterprise;
+using Stream = System.IO.Stream;
 
 #endregion
 
@@ -188,7 +188,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				if(email == null)
 				{
-					email = GetEmailMessage(service, ID);
+					email = ExchangeConnection.GetEmailMessage(service, ID);
 				}
 				return email;
 			}

@@ -11,7 +11,11 @@ namespace WelreRio.SqlServer.SSIS
     {
         public enum DeploymentTypes
         {
-            Premise, Online
+            Premise, Online,
+            /// <summary>
+            /// Not given: InitConnectionProperties keeps the current type.
+            /// </summary>
+            Unknown
         }
 
         readonly ExchangeConnection m_connection = new ExchangeConnection();

@@ -663,7 +663,7 @@ namespace WelreRio.SqlServer.SSIS
             get
             {
                 string result = null;
-                if (parametersStorage.ExecutionHelper.RootObject["PreExecute"] != null)
+                if (parametersStorage.ExecutionHelper.RootObject.GetPropertyValue("PreExecute") != null)
                 {
                     result = JavaScriptConst.DefaultPreExecuteExpressionFullName;
                 }
@@ -676,7 +676,7 @@ namespace WelreRio.SqlServer.SSIS
             get
             {
                 string result = null;
-                if (parametersStorage.ExecutionHelper.RootObject["PostExecute"] != null)
+                if (parametersStorage.ExecutionHelper.RootObject.GetPropertyValue("PostExecute") != null)
                 {
                     result = JavaScriptConst.DefaultPostExecuteExpressionFullName;
                 }
@@ -689,7 +689,7 @@ namespace WelreRio.SqlServer.SSIS
             get
             {
                 string result = null;
-                if (parametersStorage.ExecutionHelper.RootObject["ProcessData"] != null)
+                if (parametersStorage.ExecutionHelper.RootObject.GetPropertyValue("ProcessData") != null)
                 {
                     result = JavaScriptConst.DefaultProcessDataExpressionFullName;
                 }
@@ -702,7 +702,7 @@ namespace WelreRio.SqlServer.SSIS
             get
             {
                 string result = null;
-                if (parametersStorage.ExecutionHelper.RootObject["ReinitializeMetadata"] != null)
+                if (parametersStorage.ExecutionHelper.RootObject.GetPropertyValue("ReinitializeMetadata") != null)
                 {
                     result = JavaScriptConst.DefaultReinitializeMetadataExpressionFullName;
                 }
@@ -715,7 +715,7 @@ namespace WelreRio.SqlServer.SSIS
             get
             {
                 string result = null;
-                if (parametersStorage.ExecutionHelper.RootObject["OnInputPathAttached"] != null)
+                if (parametersStorage.ExecutionHelper.RootObject.GetPropertyValue("OnInputPathAttached") != null)
                 {
                     result = JavaScriptConst.DefaultOnInputPathAttachedExpressionFullName;
                 }
@@ -728,7 +728,7 @@ namespace WelreRio.SqlServer.SSIS
             get
             {
                 string result = null;
-                if (parametersStorage.ExecutionHelper.RootObject["OnInputPathDetached"] != null)
+                if (parametersStorage.ExecutionHelper.RootObject.GetPropertyValue("OnInputPathDetached") != null)
                 {
                     result = JavaScriptConst.DefaultOnInputPathDetachedExpressionFullName;
                 }
@@ -741,7 +741,7 @@ namespace WelreRio.SqlServer.SSIS
             get
             {
                 string result = null;
-                if (parametersStorage.ExecutionHelper.RootObject["OnOutputPathAttached"] != null)
+                if (parametersStorage.ExecutionHelper.RootObject.GetPropertyValue("OnOutputPathAttached") != null)
                 {
                     result = JavaScriptConst.DefaultOnOutputPathAttachedExpressionFullName;
                 }

@@ -117,7 +117,7 @@ namespace WelreRio.SqlServer.SSIS
             string expression = null;
             // Returns null when there is no execution helper or the root object lacks the entry,
             // so callers must handle a null expression.
-            if (javaScriptParametersStorage.ExecutionHelper?.RootObject[""] != null)
+            if (javaScriptParametersStorage.ExecutionHelper?.RootObject.GetPropertyValue("") != null)
             {
                 expression = JavaScriptConst.DefaultProcessDataExpressionFullName;
             }
@@ -127,7 +127,7 @@ namespace WelreRio.SqlServer.SSIS
         public static string CurrentReinitializeMetadataExpressionToExecute(JavaScriptParametersStorage javaScriptParametersStorage)
         {
             string expression = null;
-            if (javaScriptParametersStorage.ExecutionHelper?.RootObject[""] != null)
+            if (javaScriptParametersStorage.ExecutionHelper?.RootObject.GetPropertyValue("") != null)
             {
                 expression = JavaScriptConst.DefaultReinitializeMetadataExpressionFullName;
             }

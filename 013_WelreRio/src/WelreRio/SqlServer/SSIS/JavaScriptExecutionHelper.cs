@@ -462,7 +462,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Replaces a script-defined Parameters object with its JavaScriptParameters wrapper.
             // It has no effect when Parameters is absent.
-            object parameters = m_javaScriptGlobals[@"Parameters"];
+            object parameters = m_javaScriptGlobals.GetPropertyValue(@"Parameters");
             if (parameters != null)
             {
                 JavaScriptParameters jsParameters = new JavaScriptParameters(parameters as ObjectInstance);

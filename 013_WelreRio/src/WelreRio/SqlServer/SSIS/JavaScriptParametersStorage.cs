@@ -1822,7 +1822,7 @@ namespace WelreRio.SqlServer.SSIS
             // check or global validate
             string expression = m_validateExpression;
            
-            if (string.IsNullOrEmpty(m_validateExpression) && m_executionHelper != null && m_executionHelper.RootObject[Res.JavaScript.NameCheckExpression] != null)
+            if (string.IsNullOrEmpty(m_validateExpression) && m_executionHelper != null && m_executionHelper.RootObject.GetPropertyValue(Res.JavaScript.NameCheckExpression) != null)
             {
                 // check
                 expression = string.Format(Res.JavaScript.NameCheckExpressionFormat, (m_isTask ? Res.JavaScript.NameTaskMethodCall : Res.JavaScript.NameComponentMethodCall), Res.JavaScript.NameCheckExpression);

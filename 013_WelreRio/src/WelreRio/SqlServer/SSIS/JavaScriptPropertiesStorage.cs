@@ -251,7 +251,7 @@ namespace WelreRio.SqlServer.SSIS
          if(string.IsNullOrEmpty(execExp))
          {
             // if there is an execute function with no parameters - use it as a default
-            if (javaScriptParametersStorage.ExecutionHelper?.RootObject["execute"] != null)
+            if (javaScriptParametersStorage.ExecutionHelper?.RootObject.GetPropertyValue("execute") != null)
                return JavaScriptConst.DefaultExecuteExpressionFullName;
          }
 

@@ -119,7 +119,7 @@ namespace WelreRio.SqlServer.SSIS
                 if (validationResult == DTSExecResult.Success)
                 {
                     SavedProperties.LoadLinkedProperties(connections, taskHelper, false);
-                    if (SavedProperties.PropertyError != TaskHelper.PropertyErrorCode.NoError)
+                    if (SavedProperties.PropertyError != JavaScriptPropertyError.None)
                     {
                         validationResult = DTSExecResult.Failure;
                         taskHelper.FireError(SavedProperties.PropertyErrorText);
@@ -191,7 +191,7 @@ namespace WelreRio.SqlServer.SSIS
                 if (!string.IsNullOrEmpty(SavedProperties.JavaScriptLinkedTask))
                 {
                     SavedProperties.LoadLinkedProperties(connections, taskHelper, false);
-                    if (SavedProperties.PropertyError != TaskHelper.PropertyErrorCode.NoError)
+                    if (SavedProperties.PropertyError != JavaScriptPropertyError.None)
                     {
                         return DTSExecResult.Failure;
                     }
@@ -491,7 +491,7 @@ namespace WelreRio.SqlServer.SSIS
             string ret = SavedProperties.Expression;
 
             if (string.IsNullOrEmpty(ret))
-                if (parametersStorage.ExecutionHelper.RootObject[JavaScriptConst.DefaultCustomScriptVariableName] != null)
+                if (parametersStorage.ExecutionHelper.RootObject.GetPropertyValue(JavaScriptConst.DefaultCustomScriptVariableName) != null)
                     ret = JavaScriptConst.DefaultExecuteExpressionFullName;
 
             return ret;

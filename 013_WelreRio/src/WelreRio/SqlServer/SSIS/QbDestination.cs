@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using System.Collections;
 using System.IO;
 using WelreRio.SqlServer.SSIS;
-using WelreRio.SqlServer.SSIS.ADONetComponents;
 using WelreRio.SqlServer.SSIS.Attributes;
 using WelreRio.Intuit.QuickBooks;
 using IObject = WelreRio.Intuit.QuickBooks.IObject;
@@ -18,14 +17,12 @@ using WelreRio.Intuit;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
-using Microsoft.SqlServer.Dts.Pipeline.Design;
 using Microsoft.SqlServer.Dts.Pipeline;
-using WelreRio.SqlServer.SSIS.CustomTypeConverter;
 
 namespace WelreRio.SqlServer.SSIS
 {
 	[DtsPipelineComponent(
-		ComponentType = Microsoft.SqlServer.Dts.Pipeline.ComponentType.Destination,
+		ComponentType = Microsoft.SqlServer.Dts.Pipeline.ComponentType.DestinationAdapter,
 		IconResource = "Intuit.QbDestination.Icon.ico",
 		LocalizationType = typeof(QbDestination),
 		UITypeName = "WelreRio.SqlServer.SSIS.QbDestinationUI, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea")]

@@ -1571,6 +1571,20 @@ namespace WelreRio.SqlServer.SSIS
         : base()
       {
       }
+
+      // One flat input: no child inputs, and a record is the row's column values
+      protected override bool IsParentOf(CompositeProcessor child)
+      {
+        return false;
+      }
+
+      protected override object BuildRecord(PipelineBuffer buffer)
+      {
+        object[] values = new object[buffer.ColumnCount];
+        for (int i = 0; i < values.Length; i++)
+          values[i] = ReadColumnValue(buffer, i);
+        return values;
+      }
     }
   }
 }

@@ -268,7 +268,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private soapType GetSoapTypeFromName(string name)
 		{
-			soapType result = soapType.@string;
+			soapType result = soapType.xsdstring;
 			Type enumType = typeof(soapType);
 			foreach (object val in Enum.GetValues(enumType))
 			{

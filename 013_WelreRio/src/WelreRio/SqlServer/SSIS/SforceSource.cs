@@ -540,7 +540,7 @@ namespace WelreRio.SqlServer.SSIS
 				Field field = t.Item2;
 
 				// The type anyType is not supported
-				if (field.soapType == soapType.anyType)
+				if (field.soapType == soapType.xsdanyType)
 					continue;
 
 				if (string.IsNullOrEmpty(fieldPath))
@@ -790,7 +790,7 @@ namespace WelreRio.SqlServer.SSIS
 					soapTypeName = Consts.XsdString;
 
 				field.soapType = GetSoapTypeFromName(soapTypeName);
-				if (field.soapType == soapType.@string)
+				if (field.soapType == soapType.xsdstring)
 					field.length = Consts.DefaultStringColumnLen;
 			}
 			return field;

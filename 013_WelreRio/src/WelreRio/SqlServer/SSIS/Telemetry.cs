@@ -559,6 +559,13 @@ namespace WelreRio.SqlServer.SSIS
             Production
         }
 
+        // the JavaScript task's execution event and its property names
+        public const string JavaScriptTaskKey = "JavaScript Task";
+        public const string DebugInitializedKey = "Debug Initialized";
+        public const string ExecutionResultKey = "Execution Result";
+        public const string PlatformKey = "Platform";
+        public const string CustomScriptKey = "Custom Script";
+
         private static class InstrumentationKey
         {
             public const string DebugBuilds = @"<debug-instrumentation-key>";

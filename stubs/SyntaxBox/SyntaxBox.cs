@@ -143,6 +143,17 @@ namespace Alsing.Windows.Forms
             view.SelectionStart = view.GetFirstCharIndexFromLine(line) + Math.Min(position.X, view.Lines[line].Length);
             view.SelectionLength = 0;
         }
+
+        /// <summary>Puts the caret after the last character; with select, the text from the caret to there is selected.</summary>
+        public void MoveEnd(bool select)
+        {
+            int from = view.SelectionStart;
+            view.SelectionStart = select ? from : view.TextLength;
+            view.SelectionLength = select ? view.TextLength - from : 0;
+        }
+
+        /// <summary>The text box draws its own caret; blinking is not set apart.</summary>
+        public bool Blink { get; set; } = true;
     }
 
     /// <summary>The selection of the editor.</summary>

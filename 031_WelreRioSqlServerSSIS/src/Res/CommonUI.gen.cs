@@ -18,5 +18,9 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string EndpointTestButtonTooltip => ResourceManager.GetString("EndpointTestButtonTooltip", Culture);
         internal static string LabelToken => ResourceManager.GetString("LabelToken", Culture);
         internal static string ReadsConfigurationDialogCaption => ResourceManager.GetString("ReadsConfigurationDialogCaption", Culture);
+        internal static string PAGINATION_TOOLTIP => ResourceManager.GetString("PAGINATION_TOOLTIP", Culture);
+        internal static string UserConfigExprCustomInProjectApplied => ResourceManager.GetString("UserConfigExprCustomInProjectApplied", Culture);
+        internal static string UserConfigExprApplied => ResourceManager.GetString("UserConfigExprApplied", Culture);
+        internal static string UserConfigExpr_NoPackage => ResourceManager.GetString("UserConfigExpr_NoPackage", Culture);
     }
 }

@@ -7,6 +7,7 @@ using WelreRio.SqlServer.SSIS;
 using Microsoft.SqlServer.Dts.Runtime;
 using Package = Microsoft.SqlServer.Dts.Runtime.Package;
 using Parameter = Microsoft.SqlServer.Dts.Runtime.Parameters.Parameter;
+using res = WelreRio.SqlServer.SSIS.Res.CommonUI;
 
 namespace WelreRio.Rest
 {

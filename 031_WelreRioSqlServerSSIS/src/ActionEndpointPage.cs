@@ -108,7 +108,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			// Null means the blank entry of the nullable enum list, which clears MethodSpecified
 			// instead of storing a method.
-			object obj = comboBoxMethod.SelectedItem.GetValueOrNull();
+			object obj = NullableComboBoxHelper.GetValueOrNull(comboBoxMethod.SelectedItem);
 			if (obj == null)
 			{
 				actionEndpoint.MethodSpecified = false;

@@ -115,12 +115,12 @@ namespace WelreRio.SqlServer.SSIS
         protected void DeleteDataObjectAndGoBack()
         {
             ApplyEdits();
-            if( !DataObject.AreAllPropertiesEmptyOrDefault() )
+            if( !RestConfigurationExtensions.AreAllPropertiesEmptyOrDefault(DataObject) )
             {
                 if( System.Windows.Forms.DialogResult.OK != MessageBox.Show( Res.CustomRestConfig.BaseRestConfigurationPage_DiscardConfigurationElement, "Remove", MessageBoxButtons.OKCancel, MessageBoxIcon.Question ) )
                     return;
             }
-            DataObject.SetPropertiesValuesToDefaults();
+            RestConfigurationExtensions.SetPropertiesValuesToDefaults(DataObject);
             DisplayData();
             Mediator.GoBack();
         }

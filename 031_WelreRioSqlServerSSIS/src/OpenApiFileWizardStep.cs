@@ -58,7 +58,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 try
                 {
-                    warningMessages = State.Validator.Validate(url.ReadTextFromWeb().ToStream());
+                    warningMessages = State.Validator.Validate(Utils.ReadTextFromWeb(url).ToStream());
                 }
                 catch (Exception ex)
                 {
@@ -79,7 +79,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // The web branch reads the source again here, after Validate already read it, so the
             // content parsed can differ from the content validated.
-            using (Stream stream = isFile ? File.Open(url, FileMode.Open) : url.ReadTextFromWeb().ToStream())
+            using (Stream stream = isFile ? File.Open(url, FileMode.Open) : Utils.ReadTextFromWeb(url).ToStream())
             {
                 ((BaseAdapter<OpenApiParser, OpenApiRcmBuilder>)State.Adapter).ParseSpecification(stream);
             }

@@ -137,7 +137,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // A null value means the empty first entry was chosen, and the method flag is cleared,
             // not set to a default verb.
-            var v = cboAction.SelectedItem.GetValueOrNull();
+            var v = NullableComboBoxHelper.GetValueOrNull(cboAction.SelectedItem);
 
             if (v == null)
             {

@@ -110,7 +110,7 @@ namespace WelreRio.SqlServer.SSIS
 
             if (result != null)
                 foreach (ObjectInstance obj in result)
-                    lines.Add(JSONObject.Stringify(connection.Engine, obj));
+                    lines.Add(Jurassic.TypeConverter.ToString(JSONObject.Stringify(connection.Engine, obj)));
 
             if (lines.Count == 1)
                 resultTextBox.Text = FormatJson(lines[0]);
@@ -511,7 +511,7 @@ namespace WelreRio.SqlServer.SSIS
                 if (obj == null)
                     return null;
 
-                return JsonMapper.ToObject(JSONObject.Stringify(engine, obj));
+                return JsonMapper.ToObject(Jurassic.TypeConverter.ToString(JSONObject.Stringify(engine, obj)));
             }
 
             public string ToJson(bool prettyPrint)

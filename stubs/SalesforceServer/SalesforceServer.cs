@@ -1,4 +1,4 @@
-// Loopback stand-in for the Salesforce partner SOAP API (document/literal): login, describeGlobal, describeSObject, query/queryAll/queryMore, create, update, upsert, delete and emptyRecycleBin over in-memory records.
+// Loopback stand-in for the Salesforce partner SOAP API (document/literal): login, describeSObject and query/queryAll/queryMore over in-memory records.
 namespace SalesforceServer
 {
     using System;
@@ -20,7 +20,7 @@ namespace SalesforceServer
         static readonly XNamespace Tns = "urn:partner.soap.sforce.com";
         static readonly XNamespace Sf = "urn:sobject.partner.soap.sforce.com";
         static readonly XNamespace Xsi = "http://www.w3.org/2001/XMLSchema-instance";
-        const string ApiPath = "/services/Soap/u/59.0";
+        const string ApiPath = "/Soap/u/59.0";   // a localhost http URL is taken only with Soap/ right after the port
 
         sealed class SObjectType
         {
@@ -78,17 +78,9 @@ namespace SalesforceServer
                 foreach (KeyValuePair<string, string> v in values)
                     row[Field(type, v.Key)[0]] = v.Value;
                 row["Id"] = type.Prefix + (++nextId).ToString("D15", CultureInfo.InvariantCulture);
-                row["IsDeleted"] = "false";
                 type.Rows.Add(row);
                 return row["Id"];
             }
-        }
-
-        /// <summary>The object's records (deleted ones too), as stored.</summary>
-        public List<Dictionary<string, string>> Records(string name)
-        {
-            lock (objects)
-                return Type(name).Rows.Select(r => new Dictionary<string, string>(r, StringComparer.OrdinalIgnoreCase)).ToList();
         }
 
         public void Dispose()
@@ -187,30 +179,21 @@ namespace SalesforceServer
 
             switch (method)
             {
-                case "describeGlobal":
-                    response.Add(new XElement(Tns + "result", objects.Values.Select(o => new XElement(Tns + "sobjects",
-                        new XElement(Tns + "createable", "true"), new XElement(Tns + "deletable", "true"),
-                        new XElement(Tns + "name", o.Name), new XElement(Tns + "queryable", "true"), new XElement(Tns + "updateable", "true")))));
-                    break;
                 case "describeSObject":
                     {
                         SObjectType type = Type((string)call.Element(Tns + "sObjectType"));
                         response.Add(new XElement(Tns + "result", type.Fields.Select(f => new XElement(Tns + "fields",
-                            new XElement(Tns + "createable", f[0] != "Id" ? "true" : "false"),
-                            new XElement(Tns + "externalId", "false"),
-                            new XElement(Tns + "idLookup", f[0] == "Id" ? "true" : "false"),
                             new XElement(Tns + "length", f[1] == "string" || f[1] == "id" ? f[3] : "0"),
                             new XElement(Tns + "name", f[0]),
                             new XElement(Tns + "precision", f[1] == "double" ? f[3] : "0"),
                             new XElement(Tns + "scale", "0"),
                             new XElement(Tns + "soapType", f[2]),
-                            new XElement(Tns + "type", f[1]),
-                            new XElement(Tns + "updateable", f[0] != "Id" ? "true" : "false")))));
+                            new XElement(Tns + "type", f[1])))));
                         break;
                     }
                 case "query":
                 case "queryAll":
-                    response.Add(Page(Query((string)call.Element(Tns + "queryString"), method == "queryAll", batchSize)));
+                    response.Add(Page(Query((string)call.Element(Tns + "queryString"), batchSize)));
                     break;
                 case "queryMore":
                     {
@@ -220,23 +203,6 @@ namespace SalesforceServer
                         response.Add(Page(locator));
                         break;
                     }
-                case "create":
-                case "update":
-                    foreach (XElement so in call.Elements(Tns + "sObjects"))
-                        response.Add(Result(() => Save(so, method == "create", null)));
-                    break;
-                case "upsert":
-                    {
-                        string key = (string)call.Element(Tns + "externalIDFieldName");
-                        foreach (XElement so in call.Elements(Tns + "sObjects"))
-                            response.Add(Result(() => Save(so, false, key)));
-                        break;
-                    }
-                case "delete":
-                case "emptyRecycleBin":
-                    foreach (XElement id in call.Elements(Tns + "ids"))
-                        response.Add(Result(() => Remove((string)id, method == "emptyRecycleBin")));
-                    break;
                 default:
                     throw new SoapFault("UNKNOWN_EXCEPTION", "Unknown method " + method);
             }
@@ -259,14 +225,15 @@ namespace SalesforceServer
         }
 
         /// <summary>SELECT f, ... FROM Object [WHERE f = 'v' [AND ...]] [LIMIT n]: opens a cursor and returns its locator.</summary>
-        string Query(string soql, bool all, int batchSize)
+        string Query(string soql, int batchSize)
         {
             Match m = Regex.Match(soql.Trim(), @"^SELECT\s+(?<fields>.+?)\s+FROM\s+(?<type>\w+)(\s+WHERE\s+(?<where>.+?))?(\s+LIMIT\s+(?<limit>\d+))?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (!m.Success)
                 throw new SoapFault("MALFORMED_QUERY", "unexpected token in: " + soql);
             SObjectType type = Type(m.Groups["type"].Value);
             string[] fields = m.Groups["fields"].Value.Split(',').Select(f => Field(type, f.Trim())[0]).ToArray();
-            IEnumerable<Dictionary<string, string>> rows = type.Rows.Where(r => all || r["IsDeleted"] == "false");
+            // nothing is ever deleted here, so queryAll reads what query reads
+            IEnumerable<Dictionary<string, string>> rows = type.Rows;
             if (m.Groups["where"].Success)
                 foreach (string condition in Regex.Split(m.Groups["where"].Value, @"\s+AND\s+", RegexOptions.IgnoreCase))
                 {
@@ -300,86 +267,6 @@ namespace SalesforceServer
                     new XElement(Sf + "Id", r["Id"]),
                     cursor.Fields.Select(f => r.ContainsKey(f) && r[f] != null ? new XElement(Sf + f, r[f]) : new XElement(Sf + f, new XAttribute(Xsi + "nil", "true"))))),
                 new XElement(Tns + "size", cursor.Rows.Count.ToString(CultureInfo.InvariantCulture)));
-        }
-
-        static XElement Result(Func<XElement[]> action)
-        {
-            try
-            {
-                return new XElement(Tns + "result", action(), new XElement(Tns + "success", "true"));
-            }
-            catch (SoapFault f)
-            {
-                return new XElement(Tns + "result",
-                    new XElement(Tns + "errors", new XElement(Tns + "message", f.Message), new XElement(Tns + "statusCode", f.Code)),
-                    new XElement(Tns + "id", new XAttribute(Xsi + "nil", "true")),
-                    new XElement(Tns + "success", "false"));
-            }
-        }
-
-        /// <summary>create (new record), update (by Id) or upsert (by the key field): the sObject's fields and its fieldsToNull.</summary>
-        XElement[] Save(XElement so, bool create, string key)
-        {
-            SObjectType type = Type((string)so.Element(Sf + "type"));
-            Dictionary<string, string> values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            string id = null;
-            foreach (XElement e in so.Elements())
-            {
-                if (e.Name == Sf + "type") continue;
-                if (e.Name == Sf + "fieldsToNull") { values[Field(type, e.Value)[0]] = null; continue; }
-                if (e.Name.LocalName == "Id") { if (e.Value.Length > 0) id = e.Value; continue; }
-                values[Field(type, e.Name.LocalName)[0]] = e.Value;
-            }
-            Dictionary<string, string> row = null;
-            if (key != null)
-            {
-                string name = Field(type, key)[0];
-                string keyValue = name == "Id" ? id : values.ContainsKey(name) ? values[name] : null;
-                List<Dictionary<string, string>> matches = keyValue == null ? new List<Dictionary<string, string>>()
-                    : type.Rows.Where(r => r["IsDeleted"] == "false" && r.ContainsKey(name) && r[name] == keyValue).ToList();
-                if (matches.Count > 1)
-                    throw new SoapFault("DUPLICATE_EXTERNAL_ID", "more than one record found for external id field " + name);
-                row = matches.FirstOrDefault();
-                create = row == null;
-            }
-            else if (!create)
-            {
-                row = type.Rows.FirstOrDefault(r => r["Id"] == id && r["IsDeleted"] == "false");
-                if (row == null)
-                    throw new SoapFault("ENTITY_IS_DELETED", "entity is deleted or does not exist: " + id);
-            }
-            if (create)
-            {
-                id = Insert(type.Name, values.Where(v => v.Value != null).ToDictionary(v => v.Key, v => v.Value));
-                return key == null ? new[] { new XElement(Tns + "id", id) } : new[] { new XElement(Tns + "created", "true"), new XElement(Tns + "id", id) };
-            }
-            foreach (KeyValuePair<string, string> v in values)
-                row[v.Key] = v.Value;
-            return key == null ? new[] { new XElement(Tns + "id", row["Id"]) } : new[] { new XElement(Tns + "created", "false"), new XElement(Tns + "id", row["Id"]) };
-        }
-
-        /// <summary>delete moves a record to the recycle bin; emptyRecycleBin removes a deleted one for good.</summary>
-        XElement[] Remove(string id, bool purge)
-        {
-            foreach (SObjectType type in objects.Values)
-            {
-                Dictionary<string, string> row = type.Rows.FirstOrDefault(r => r["Id"] == id);
-                if (row == null) continue;
-                if (purge)
-                {
-                    if (row["IsDeleted"] != "true")
-                        throw new SoapFault("INVALID_ID_FIELD", "record is not in the recycle bin: " + id);
-                    type.Rows.Remove(row);
-                }
-                else
-                {
-                    if (row["IsDeleted"] == "true")
-                        throw new SoapFault("ENTITY_IS_DELETED", "entity is deleted");
-                    row["IsDeleted"] = "true";
-                }
-                return new[] { new XElement(Tns + "id", id) };
-            }
-            throw new SoapFault("INVALID_CROSS_REFERENCE_KEY", "invalid cross reference id: " + id);
         }
     }
 }

@@ -57,7 +57,8 @@ namespace WelreRio.SSISPlus.Tests
                 Assert.Equal(80, columns["Name"].Length);
                 Assert.Equal(DataType.DT_I4, columns["NumberOfEmployees"].DataType);
 
-                // Reading: the query's first page of two, then queryMore for the rest, into the output buffer.
+                // Reading: the query's first page of two, then queryMore for the rest, into the buffer of the output (attached downstream).
+                pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, pipe.ComponentMetaDataCollection.New().InputCollection.New());
                 var buffer = NewOutputBuffer(pipe, source, output);
                 source.PreExecute();
                 source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });

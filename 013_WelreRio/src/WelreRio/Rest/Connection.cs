@@ -6223,6 +6223,9 @@ namespace WelreRio.Rest
 
 		#region constants
 
+		/// <summary>Name of the connection manager property that holds the user parameters (the target of its property expression).</summary>
+		public const string PropertyExpressionUserConfiguration = "UserConfiguration";
+
 		/// <summary>
 		/// Central list of all relevent constants.
 		/// </summary>

@@ -22,6 +22,8 @@ namespace WelreRio.Rest.Configuration {
         public string Name { get; set; }
         [XmlAttribute()]
         public string RuntimeVersion { get; set; }
+        [XmlAttribute()]
+        public string Help { get; set; }
     }
 
     [XmlType(AnonymousType=true, Namespace="http://www.welrerio.com/schema/rcm-config-1.0.xsd")]
@@ -34,6 +36,7 @@ namespace WelreRio.Rest.Configuration {
 
     [XmlType(Namespace="http://www.welrerio.com/schema/rcm-config-1.0.xsd")]
     public class ErrorHandling {
+        public string Documentation { get; set; }
         [XmlAttribute()]
         public string Status { get; set; }
         [XmlAttribute()]
@@ -124,6 +127,8 @@ namespace WelreRio.Rest.Configuration {
         public string ResultId { get; set; }
         [XmlAttribute()]
         public int BatchLimit { get; set; }
+        [XmlIgnore()]
+        public bool BatchLimitSpecified { get; set; }
         [XmlAttribute()]
         public bool BodyRequired { get; set; }
         [XmlIgnore()]
@@ -228,6 +233,7 @@ namespace WelreRio.Rest.Configuration {
 
     [XmlType(Namespace="http://www.welrerio.com/schema/rcm-config-1.0.xsd")]
     public class Fields {
+        public string Documentation { get; set; }
         [XmlElement("Field")]
         public Field[] Field { get; set; }
         [XmlElement("External")]
@@ -315,6 +321,8 @@ namespace WelreRio.Rest.Configuration {
         public string Id { get; set; }
         [XmlAttribute()]
         public string Result { get; set; }
+        [XmlAttribute()]
+        public string LocalListenUrl { get; set; }
     }
 
     [XmlType(Namespace="http://www.welrerio.com/schema/rcm-config-1.0.xsd")]

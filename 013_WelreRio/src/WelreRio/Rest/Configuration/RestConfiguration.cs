@@ -870,7 +870,7 @@ namespace WelreRio.Rest.Configuration {
         /// <summary>
         /// Check if all properties on target object are empty or default value
         /// </summary>
-        public static bool AreAllPropertiesEmptyOrDefault(object obj, string[] ignored = null) {
+        public static bool AreAllPropertiesEmptyOrDefault(this object obj, string[] ignored = null) {
             if (null == obj)
                 return false;
 
@@ -928,7 +928,7 @@ namespace WelreRio.Rest.Configuration {
         /// <summary>
         /// Set all properties on target object to default values
         /// </summary>
-        public static void SetPropertiesValuesToDefaults(object obj) {
+        public static void SetPropertiesValuesToDefaults(this object obj) {
             // create default instance of type
             CopyProperties(Activator.CreateInstance(obj.GetType()), obj);
         }
@@ -936,7 +936,7 @@ namespace WelreRio.Rest.Configuration {
         /// <summary>
         /// Copy all properties of source object to destination object
         /// </summary>
-        public static void CopyProperties(object source, object destination) {
+        public static void CopyProperties(this object source, object destination) {
             foreach (var prop in source.GetType().GetProperties()) {
                 if (!prop.CanRead || !prop.CanWrite)
                     continue;

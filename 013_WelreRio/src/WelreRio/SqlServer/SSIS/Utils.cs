@@ -1010,7 +1010,7 @@ namespace WelreRio.SqlServer.SSIS
             return resp;
         }
 
-        public static string ReadTextFromWeb(string uriString)
+        public static string ReadTextFromWeb(this string uriString)
         {
             //request a web page
             using (WebResponse webResp = GetWebResponse(WebRequest.Create(uriString)))

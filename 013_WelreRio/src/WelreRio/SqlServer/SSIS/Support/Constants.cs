@@ -38,5 +38,8 @@ namespace WelreRio.SqlServer.SSIS
 		public const string FtpsConnectionManagerId = "BE84CEC7-D9AA-49F3-829E-AEA950D47246";
 		public const string DTSID = "DTSID";
 		public const string CertificatePassword = "CertificatePassword";
+
+		/// <summary>Separator of the parts of a remote (FTP/SFTP) path.</summary>
+		public const string PathSeparator = "/";
 	}
 }

@@ -57,6 +57,15 @@ namespace WelreRio.SSISPlus.Tests
         }
 
         [Fact]
+        public void Script_ReadsTheMailboxThroughTheConnectionsScriptObject()
+        {
+            var engine = new Jurassic.ScriptEngine { EnableExposedClrTypes = true };
+            engine.SetGlobalValue("exchange", new JavaScriptExchangeConnection(engine, Connection()));
+
+            Assert.Equal("Orders loaded", engine.Evaluate<string>("exchange.connect().getMails('')[0].Subject"));
+        }
+
+        [Fact]
         public void Connection_FailsForAMailboxFolderThatDoesNotExist()
         {
             var connection = Connection();

@@ -27,6 +27,7 @@ namespace WelreRio.SSISPlus.Tests
         [InlineData(typeof(ReceiveMailTask))]
         [InlineData(typeof(StreamTask))]
         [InlineData(typeof(TemplateTask))]
+        [InlineData(typeof(JavaScriptTask))]
         public void PackageRun_EndsAtTheLicenceRefusal(Type taskType)
         {
             var package = new Package();

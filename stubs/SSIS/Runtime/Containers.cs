@@ -115,7 +115,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public string GetExpression(string propertyName) { return Properties[propertyName].GetExpression(this); }
         public void SetExpression(string propertyName, string expression) { Properties[propertyName].SetExpression(this, expression); }
 
-        void Initialize(Connections connections, HostEventSink sink)
+        internal void Initialize(Connections connections, HostEventSink sink)
         {
             if (initialized) return;
             initialized = true;

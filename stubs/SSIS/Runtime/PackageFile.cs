@@ -136,6 +136,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
                 {
                     var doc = new XmlDocument();
                     doc.AppendChild(doc.ImportNode(inner, true));
+                    // As SSIS does, the task is initialized before it loads its saved settings.
+                    host.Initialize(package.Connections, host.Sink(events));
                     persist.LoadFromXML(doc.DocumentElement, host.Sink(events));
                 }
             }

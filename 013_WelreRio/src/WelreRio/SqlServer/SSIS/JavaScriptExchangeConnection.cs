@@ -61,7 +61,7 @@ namespace WelreRio.SqlServer.SSIS
         [JSFunction(Name = @"getService")]
         public object GetService()
         {
-            return m_exchange.GetService();
+            return TypeUtilities.WrapClrValues(Engine, m_exchange.GetService());
         }
 
         /// <summary>
@@ -105,13 +105,13 @@ namespace WelreRio.SqlServer.SSIS
         [JSFunction(Name = @"getFolders")]
         public object GetFolders(string parent)
         {
-            return m_exchange.GetFolders(parent);
+            return TypeUtilities.WrapClrValues(Engine, m_exchange.GetFolders(parent));
         }
 
         [JSFunction(Name = @"getMailInfo")]
         public object GetMailInfo(string id)
         {
-            return m_exchange.GetMailInfo(id);
+            return TypeUtilities.WrapClrValues(Engine, m_exchange.GetMailInfo(id));
         }
 
         #endregion
@@ -333,13 +333,13 @@ namespace WelreRio.SqlServer.SSIS
         [JSFunction(Name = @"getMailStream")]
         public object GetMailStream(object mi)
         {
-            return m_exchange.GetMailStream((IMailInfo)TypeUtilities.UnwrapClrValues(mi));
+            return TypeUtilities.WrapClrValues(Engine, m_exchange.GetMailStream((IMailInfo)TypeUtilities.UnwrapClrValues(mi)));
         }
 
         [JSFunction(Name = @"getMails")]
         public object GetMails(string search)
         {
-            return m_exchange.GetMails(search);
+            return TypeUtilities.WrapClrValues(Engine, m_exchange.GetMails(search));
         }
 
         [JSFunction(Name = @"sendMail")]

@@ -48,7 +48,7 @@ namespace WelreRio.SqlServer.SSIS
             if (_ShouldGenerateMappings)
             {
                 // Generated mappings change the surface, so the view is refreshed afterward.
-                GenerateMappings(rebuild: true);
+                GenerateMappings(true);
                 _RefreshData();
             }
         }

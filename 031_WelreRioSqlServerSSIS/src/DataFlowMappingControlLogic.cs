@@ -14,8 +14,8 @@ using Microsoft.DataWarehouse.Design;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using Microsoft.SqlServer.Management.UI;
+using WelreRio.SqlServer.SSIS.Properties;
 using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
-using Res = Microsoft.SqlServer.Management.UI.Grid.Resources;
 
 namespace WelreRio.SqlServer.SSIS
 {

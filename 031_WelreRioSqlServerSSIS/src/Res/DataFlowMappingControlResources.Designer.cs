@@ -291,5 +291,89 @@ namespace WelreRio.SqlServer.SSIS.Res {
 				return ResourceManager.GetString("WarningNoMappingsDefined", resourceCulture);
 			}
 		}
+		internal static string RefreshButton {
+			get {
+				return ResourceManager.GetString("RefreshButton", resourceCulture);
+			}
+		}
+
+		internal static string LeftSearchText {
+			get {
+				return ResourceManager.GetString("LeftSearchText", resourceCulture);
+			}
+		}
+
+		internal static string RightSearchText {
+			get {
+				return ResourceManager.GetString("RightSearchText", resourceCulture);
+			}
+		}
+
+		internal static string ColumnsSearchText {
+			get {
+				return ResourceManager.GetString("ColumnsSearchText", resourceCulture);
+			}
+		}
+
+		internal static string DisplayAll {
+			get {
+				return ResourceManager.GetString("DisplayAll", resourceCulture);
+			}
+		}
+
+		internal static string DisplayMappings {
+			get {
+				return ResourceManager.GetString("DisplayMappings", resourceCulture);
+			}
+		}
+
+		internal static string DisplayUnmappings {
+			get {
+				return ResourceManager.GetString("DisplayUnmappings", resourceCulture);
+			}
+		}
+
+		internal static string DisplayText {
+			get {
+				return ResourceManager.GetString("DisplayText", resourceCulture);
+			}
+		}
+
+		internal static string ColumnsValue {
+			get {
+				return ResourceManager.GetString("ColumnsValue", resourceCulture);
+			}
+		}
+
+		internal static string ColumnsValueLeft {
+			get {
+				return ResourceManager.GetString("ColumnsValueLeft", resourceCulture);
+			}
+		}
+
+		internal static string ColumnsValueRight {
+			get {
+				return ResourceManager.GetString("ColumnsValueRight", resourceCulture);
+			}
+		}
+
+		internal static string ColumnsSearchMethodContains {
+			get {
+				return ResourceManager.GetString("ColumnsSearchMethodContains", resourceCulture);
+			}
+		}
+
+		internal static string ColumnsSearchMethodStartsWith {
+			get {
+				return ResourceManager.GetString("ColumnsSearchMethodStartsWith", resourceCulture);
+			}
+		}
+
+		internal static string ColumnsSearchMethodEndsWith {
+			get {
+				return ResourceManager.GetString("ColumnsSearchMethodEndsWith", resourceCulture);
+			}
+		}
+
 	}
 }

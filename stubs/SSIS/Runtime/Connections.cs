@@ -100,6 +100,17 @@ namespace Microsoft.SqlServer.Dts.Runtime
         }
     }
 
+    public sealed class ConnectionEnumerator : IEnumerator<ConnectionManager>
+    {
+        readonly IEnumerator<ConnectionManager> inner;
+        internal ConnectionEnumerator(IEnumerator<ConnectionManager> inner) { this.inner = inner; }
+        public ConnectionManager Current { get { return inner.Current; } }
+        object IEnumerator.Current { get { return inner.Current; } }
+        public bool MoveNext() { return inner.MoveNext(); }
+        public void Reset() { inner.Reset(); }
+        public void Dispose() { inner.Dispose(); }
+    }
+
     public sealed class Connections : DtsObject, IDTSConnections100, IEnumerable<ConnectionManager>
     {
         readonly List<ConnectionManager> items = new List<ConnectionManager>();
@@ -167,7 +178,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
             if (c != null) items.Remove(c);
         }
 
-        public IEnumerator<ConnectionManager> GetEnumerator() { return items.GetEnumerator(); }
+        public ConnectionEnumerator GetEnumerator() { return new ConnectionEnumerator(items.GetEnumerator()); }
+        IEnumerator<ConnectionManager> IEnumerable<ConnectionManager>.GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
     }
 }

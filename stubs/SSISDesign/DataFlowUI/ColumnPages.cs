@@ -59,19 +59,22 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
     {
         public int InputIndex { get; set; }
         public DataFlowObject DataFlowColumn { get; set; }
-        public DTSUsageType UsageType { get; set; }
+        public UsageTypeEnum UsageType { get; set; }
     }
 
     public delegate void GetColumnsEventHandler(object sender, GetColumnsEventArgs args);
     public delegate void GetInputsOutputsEventHandler(object sender, GetInputsOutputsEventArgs args);
     public delegate void GetMappedColumnsEventHandler(object sender, GetMappedColumnsEventArgs args);
-    public delegate void MapColumnsEventHandler(object sender, MapColumnsEventArgs args);
+    public delegate bool MapColumnsEventHandler(object sender, MapColumnsEventArgs args);
     public delegate void UnmapColumnsEventHandler(object sender, MapColumnsEventArgs args);
     public delegate bool CanMapColumnsEventHandler(object sender, MapColumnsEventArgs args);
     public delegate void DeleteOutputColumnEventHandler(object sender, DeleteOutputColumnEventArgs args);
     public delegate void CreateAndMapOutputColumnEventHandler(object sender, CreateAndMapOutputColumnEventArgs args);
     public delegate void ChangeOutputColumnNameEventHandler(object sender, ChangeOutputColumnNameEventArgs args);
     public delegate void UseInputColumnEventHandler(object sender, UseInputColumnEventArgs args);
+
+    /// <summary>How a page uses an input column.</summary>
+    public enum UsageTypeEnum { Ignore, ReadOnly, ReadWrite }
 
     /// <summary>
     /// Columns page of a source: a grid of the available (external) columns, each ticked when an output column
@@ -86,7 +89,6 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         public event GetInputsOutputsEventHandler GetOutputs;
         public event GetColumnsEventHandler GetAvailableInputColumns;
         public event GetColumnsEventHandler GetOutputColumns;
-        public event GetMappedColumnsEventHandler GetMappedColumns;
         public event DeleteOutputColumnEventHandler DeleteOutputColumn;
         public event CreateAndMapOutputColumnEventHandler CreateAndMapOutputColumn;
         public event ChangeOutputColumnNameEventHandler ChangeOutputColumnName;
@@ -121,9 +123,7 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             var columns = new GetColumnsEventArgs { Index = InputIndex };
             GetAvailableInputColumns?.Invoke(this, columns);
             available = columns.Columns ?? new DataFlowObject[0];
-            var map = new GetMappedColumnsEventArgs { InputIndex = InputIndex, OutputIndex = InputIndex, SourceColumns = available };
-            GetMappedColumns?.Invoke(this, map);
-            mapped = map.MappedColumns ?? new DataFlowObject[available.Length];
+            mapped = LoadMappedColumns(InputIndex, available);
             grid.Rows.Clear();
             for (int i = 0; i < available.Length; i++)
             {
@@ -166,13 +166,6 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         DataFlowObject[] externals = new DataFlowObject[0];
         DataFlowObject[] mapped = new DataFlowObject[0];
 
-        public event GetColumnsEventHandler GetInternalColumns;
-        public event GetColumnsEventHandler GetExternalColumns;
-        public event GetMappedColumnsEventHandler GetMappedColumns;
-        public event MapColumnsEventHandler MapColumns;
-        public event UnmapColumnsEventHandler UnmapColumns;
-        public event CanMapColumnsEventHandler CanMapColumns;
-
         public DataFlowMappingPageBase()
         {
             grid = new DataGridView { Name = "mappingsGrid", Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false };
@@ -186,15 +179,9 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
 
         protected override void LoadData()
         {
-            var i = new GetColumnsEventArgs { Index = InputIndex };
-            GetInternalColumns?.Invoke(this, i);
-            internals = i.Columns ?? new DataFlowObject[0];
-            var e = new GetColumnsEventArgs { Index = InputIndex };
-            GetExternalColumns?.Invoke(this, e);
-            externals = e.Columns ?? new DataFlowObject[0];
-            var m = new GetMappedColumnsEventArgs { InputIndex = InputIndex, OutputIndex = InputIndex, SourceColumns = internals };
-            GetMappedColumns?.Invoke(this, m);
-            mapped = m.MappedColumns ?? new DataFlowObject[internals.Length];
+            internals = LoadInternalColumns(InputIndex);
+            externals = LoadExternalColumns(InputIndex);
+            mapped = LoadMappedColumns(InputIndex, internals);
             externalColumn.Items.Clear();
             externalColumn.Items.Add(string.Empty);
             foreach (var x in externals)
@@ -214,13 +201,12 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
                 if (target == currentName)
                     continue;
                 if (current?.Tag != null)
-                    UnmapColumns?.Invoke(this, new MapColumnsEventArgs { SourceIndex = InputIndex, DestinationIndex = InputIndex, SourceColumn = internals[n], DestinationColumn = current });
+                    DoUnmapColumns(InputIndex, internals[n], InputIndex, current);
                 DataFlowObject external = externals.FirstOrDefault(x => x.Name == target);
                 if (external == null)
                     continue;
-                var args = new MapColumnsEventArgs { SourceIndex = InputIndex, DestinationIndex = InputIndex, SourceColumn = internals[n], DestinationColumn = external };
-                if (CanMapColumns == null || CanMapColumns(this, args))
-                    MapColumns?.Invoke(this, args);
+                if (AskCanMapColumns(InputIndex, internals[n], InputIndex, external))
+                    DoMapColumns(InputIndex, internals[n], InputIndex, external);
             }
             return base.SavePageInternal();
         }

@@ -1,5 +1,6 @@
 // Stand-in for the SSIS designer: the base of data-flow component editors that open a page frame.
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using Microsoft.DataTransformationServices.Design;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
@@ -70,6 +71,86 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
                 c.Name = newName;
                 column.Name = newName;
             }
+        }
+
+        readonly Dictionary<int, DataFlowObject[]> availableInputColumns = new Dictionary<int, DataFlowObject[]>();
+
+        /// <summary>The component's input at the index, or null when it has no such input.</summary>
+        protected IDTSInput100 GetInputByIndex(int index)
+        {
+            IDTSInputCollection100 inputs = ComponentMetadata.InputCollection;
+            return index >= 0 && index < inputs.Count ? inputs[index] : null;
+        }
+
+        /// <summary>Reads the columns each input can use (its virtual input) for GetAvailableInputColumns.</summary>
+        protected void LoadAvailableInputColumns()
+        {
+            availableInputColumns.Clear();
+            foreach (IDTSInput100 input in ComponentMetadata.InputCollection)
+            {
+                var columns = new List<DataFlowObject>();
+                foreach (IDTSVirtualInputColumn100 column in input.GetVirtualInput().VirtualInputColumnCollection)
+                    columns.Add(new DataFlowObject(column.Name, column));
+                availableInputColumns[input.ID] = columns.ToArray();
+            }
+        }
+
+        /// <summary>The columns the first input can use.</summary>
+        protected DataFlowObject[] GetAvailableInputColumns()
+        {
+            IDTSInput100 input = GetInputByIndex(0);
+            return input == null ? new DataFlowObject[0] : GetAvailableInputColumns(input.ID);
+        }
+
+        protected DataFlowObject[] GetAvailableInputColumns(int inputID)
+        {
+            if (!availableInputColumns.ContainsKey(inputID))
+                LoadAvailableInputColumns();
+            DataFlowObject[] columns;
+            return availableInputColumns.TryGetValue(inputID, out columns) ? columns : new DataFlowObject[0];
+        }
+
+        /// <summary>The usable column of the input with the lineage ID, or an empty object when there is none.</summary>
+        protected DataFlowObject GetVirtualInputDataFlowColumn(int inputID, int lineageID)
+        {
+            foreach (DataFlowObject column in GetAvailableInputColumns(inputID))
+                if (((IDTSVirtualInputColumn100)column.Tag).LineageID == lineageID)
+                    return column;
+            return new DataFlowObject();
+        }
+
+        /// <summary>The input's column with the lineage ID, or null when the input does not use it.</summary>
+        protected IDTSInputColumn100 GetInputColumnByLineageId(int lineageID, IDTSInput100 input)
+        {
+            foreach (IDTSInputColumn100 column in input.InputColumnCollection)
+                if (column.LineageID == lineageID)
+                    return column;
+            return null;
+        }
+
+        /// <summary>Selects (or, with UT_IGNORED, deselects) a usable column of the input; gives the input column.</summary>
+        protected IDTSInputColumn100 UseInputColumn(IDTSInput100 input, DataFlowObject column, DTSUsageType usageType)
+        {
+            var virtualColumn = (IDTSVirtualInputColumn100)column.Tag;
+            IDTSInputColumn100 inputColumn = DesigntimeComponent.SetUsageType(input.ID, input.GetVirtualInput(), virtualColumn.LineageID, usageType);
+            LoadAvailableInputColumns();
+            return inputColumn;
+        }
+
+        protected IDTSInputColumn100 UseInputColumn(DataFlowObject column, DTSUsageType usageType)
+        {
+            return UseInputColumn(GetInputByIndex(0), column, usageType);
+        }
+
+        /// <summary>The columns the first input uses.</summary>
+        protected DataFlowObject[] GetInputColumnInfos()
+        {
+            var columns = new List<DataFlowObject>();
+            IDTSInput100 input = GetInputByIndex(0);
+            if (input != null)
+                foreach (IDTSInputColumn100 column in input.InputColumnCollection)
+                    columns.Add(new DataFlowObject(column.Name, column));
+            return columns.ToArray();
         }
 
         protected void ReinitializeMetadata()

@@ -85,6 +85,59 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         public event ValidationStateChangedEventHandler ValidationStateChanged;
         public event SavePageStateEventHandler SavePageState;
         public event GridColumnTooltipDataNeededEventHandler GridColumnTooltipDataNeeded;
+        public event GetInputsOutputsEventHandler GetInputs;
+        public event GetColumnsEventHandler GetExternalColumns;
+        public event GetColumnsEventHandler GetInternalColumns;
+        public event GetMappedColumnsEventHandler GetMappedColumns;
+        public event MapColumnsEventHandler MapColumns;
+        public event UnmapColumnsEventHandler UnmapColumns;
+        public event CanMapColumnsEventHandler CanMapColumns;
+
+        /// <summary>The component's inputs, as the component's editor lists them.</summary>
+        protected DataFlowObject[] LoadInputs()
+        {
+            var args = new GetInputsOutputsEventArgs();
+            GetInputs?.Invoke(this, args);
+            return args.Items ?? new DataFlowObject[0];
+        }
+
+        protected DataFlowObject[] LoadExternalColumns(int index)
+        {
+            var args = new GetColumnsEventArgs { Index = index };
+            GetExternalColumns?.Invoke(this, args);
+            return args.Columns ?? new DataFlowObject[0];
+        }
+
+        protected DataFlowObject[] LoadInternalColumns(int index)
+        {
+            var args = new GetColumnsEventArgs { Index = index };
+            GetInternalColumns?.Invoke(this, args);
+            return args.Columns ?? new DataFlowObject[0];
+        }
+
+        /// <summary>For each source column, the column it is mapped to (an empty object where none is).</summary>
+        protected DataFlowObject[] LoadMappedColumns(int index, DataFlowObject[] sourceColumns)
+        {
+            var args = new GetMappedColumnsEventArgs { InputIndex = index, OutputIndex = index, SourceColumns = sourceColumns };
+            GetMappedColumns?.Invoke(this, args);
+            return args.MappedColumns ?? new DataFlowObject[sourceColumns.Length];
+        }
+
+        protected bool AskCanMapColumns(int sourceIndex, DataFlowObject sourceColumn, int destinationIndex, DataFlowObject destinationColumn)
+        {
+            return CanMapColumns == null || CanMapColumns(this, new MapColumnsEventArgs { SourceIndex = sourceIndex, SourceColumn = sourceColumn, DestinationIndex = destinationIndex, DestinationColumn = destinationColumn });
+        }
+
+        /// <summary>Asks the editor to map the two columns; false when it could not.</summary>
+        protected bool DoMapColumns(int sourceIndex, DataFlowObject sourceColumn, int destinationIndex, DataFlowObject destinationColumn)
+        {
+            return MapColumns == null || MapColumns(this, new MapColumnsEventArgs { SourceIndex = sourceIndex, SourceColumn = sourceColumn, DestinationIndex = destinationIndex, DestinationColumn = destinationColumn });
+        }
+
+        protected void DoUnmapColumns(int sourceIndex, DataFlowObject sourceColumn, int destinationIndex, DataFlowObject destinationColumn)
+        {
+            UnmapColumns?.Invoke(this, new MapColumnsEventArgs { SourceIndex = sourceIndex, SourceColumn = sourceColumn, DestinationIndex = destinationIndex, DestinationColumn = destinationColumn });
+        }
 
         public virtual void InitializePage(Control parentControl)
         {

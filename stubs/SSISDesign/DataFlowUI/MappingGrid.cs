@@ -362,9 +362,11 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
     {
         int startIndex;
 
+        string title;
+
         public DataFlowGridColumn(string title, int width)
         {
-            Title = title;
+            this.title = title;
             ColumnWidth = width;
         }
 
@@ -373,7 +375,18 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         public event ControlContestChangedEventHandler ControlContentsChanged;
         public event GridColumnTooltipDataNeededEventHandler GridColumnTooltipDataNeeded;
 
-        public string Title { get; }
+        /// <summary>The header text; a change shows at once in a grid the column is in.</summary>
+        public string ColumnTitle
+        {
+            get { return title; }
+            set
+            {
+                title = value;
+                if (HostGrid != null && ColumnIndex < HostGrid.ColumnsNumber)
+                    HostGrid.SetHeaderInfo(ColumnIndex, title, GridCheckBoxState.None);
+            }
+        }
+
         public int ColumnWidth { get; }
         public int ColumnIndex { get; internal set; }
         public DataFlowComponentGrid HostGrid { get; internal set; }
@@ -386,7 +399,7 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         public virtual void InitializeColumn()
         {
             HostGrid.AddColumn(new GridColumnInfo { WidthType = GridColumnWidthType.InAverageFontChar, ColumnWidth = ColumnWidth, ColumnType = GridColumnType.Text });
-            HostGrid.SetHeaderInfo(ColumnIndex, Title, GridCheckBoxState.None);
+            HostGrid.SetHeaderInfo(ColumnIndex, title, GridCheckBoxState.None);
         }
 
         public virtual void FillCellData(int rowIndex, DataFlowObject columnData)

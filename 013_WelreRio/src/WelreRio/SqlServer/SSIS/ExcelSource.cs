@@ -15,8 +15,6 @@ using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using WelreRio.SqlServer.SSIS.Attributes;
-using WelreRio.SqlServer.SSIS.Extensions;
-using WelreRio.SqlServer.SSIS.Interfaces;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -11,7 +11,6 @@ using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using WelreRio.SqlServer.SSIS.Attributes;
-using Microsoft.SqlServer.Dts.Pipeline.Design;
 
 namespace WelreRio.SqlServer.SSIS
 {

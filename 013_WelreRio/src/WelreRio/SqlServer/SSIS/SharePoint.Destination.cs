@@ -307,7 +307,7 @@ namespace WelreRio.SqlServer.SSIS
 			IDTSInput100 input = ComponentMetaData.InputCollection[0];
 			IDTSOutput100 output = ComponentMetaData.OutputCollection[0];
 			errorColumnBufferIndex = componentHelper.GetColumnBufferIndex(
-				input.Buffer, output, Error.ErrorDescriptionColumnName);
+				input.Buffer, output, ComponentHelper.Consts.ErrorDescriptionColumn);
 
 			culture = CultureInfo.GetCultureInfo(ComponentMetaData.LocaleID);
 			encoding = Encoding.GetEncoding(culture.TextInfo.OEMCodePage);
@@ -402,7 +402,7 @@ namespace WelreRio.SqlServer.SSIS
 					(WelreRio.SharePoint.IConnection)connectionManager.AcquireConnection(null);
 				c.Connect();
 
-				lists = (WelreRio.SharePoint.Connection.ListsEx)c.GetService(WelreRio.SharePoint.ConnectionInfo.ServiceTypes.List);
+				lists = (WelreRio.SharePoint.Connection.ListsEx)c.GetService(WelreRio.SharePoint.ServiceTypes.List);
 				connection = c;
 			}
 			catch (Exception ex)
@@ -599,7 +599,7 @@ namespace WelreRio.SqlServer.SSIS
 			c.Connect();
 
 			WelreRio.SharePoint.Lists.Lists l =
-				(WelreRio.SharePoint.Lists.Lists)c.GetService(WelreRio.SharePoint.ConnectionInfo.ServiceTypes.List);
+				(WelreRio.SharePoint.Lists.Lists)c.GetService(WelreRio.SharePoint.ServiceTypes.List);
 
 			try
 			{

@@ -121,7 +121,7 @@ namespace WelreRio.SqlServer.SSIS
                 // MaxBatchSize.
                 string rowLimit = BatchSize.ToString();
                 XmlElement queryOptions = GetListQueryOptions();
-                XmlElement pagingElement = (XmlElement)queryOptions.SelectSingleNode("QueryOptions/Paging");
+                XmlElement pagingElement = (XmlElement)queryOptions.SelectSingleNode("Paging");
                 bool includeFolders = IncludeFolders;
 
                 string nextPage = string.Empty;
@@ -141,10 +141,10 @@ namespace WelreRio.SqlServer.SSIS
                     if (manager == null)
                     {
                         manager = new XmlNamespaceManager(data.OwnerDocument.NameTable);
-                        manager.AddNamespace("z", "#RowsetSchema");
+                        manager.AddNamespace("rs", "urn:schemas-microsoft-com:rowset");
                     }
 
-                    XmlElement listItems = (XmlElement)data.SelectSingleNode("soap:Envelope/soap:Body/GetListItemsResponse/GetListItemsResult/listitems/rs:data", manager);
+                    XmlElement listItems = (XmlElement)data.SelectSingleNode("rs:data", manager);
                     foreach (XmlNode node in listItems.ChildNodes)
                     {
                         if (node is XmlElement)
@@ -627,16 +627,16 @@ namespace WelreRio.SqlServer.SSIS
 
             XmlNode data = listsEx.GetListAndView(list, GetViewName());
             XmlNamespaceManager manager = new XmlNamespaceManager(data.OwnerDocument.NameTable);
-            manager.AddNamespace("soap", "http://schemas.xmlsoap.org/soap/envelope/");
+            manager.AddNamespace(WelreRio.SharePoint.Lists.Factory.Consts.Prefix, WelreRio.SharePoint.Lists.Factory.Consts.Namespace);
 
             ArrayList orderedColumns = new ArrayList();
-            foreach (XmlElement viewField in data.SelectNodes("soap:Envelope/soap:Body/GetListAndViewResponse/GetListAndViewResult/vw/ViewFields/FieldRef", manager))
+            foreach (XmlElement viewField in data.SelectNodes("sp:View/sp:ViewFields/sp:FieldRef", manager))
             {
                 orderedColumns.Add(viewField.Attributes["Name"].Value);
             }
 
 
-            XmlNodeList allFields = data.SelectNodes("soap:Envelope/soap:Body/GetListAndViewResponse/GetListAndViewResult/list/Fields/Field", manager);
+            XmlNodeList allFields = data.SelectNodes("sp:List/sp:Fields/sp:Field", manager);
 
             // First selected by View
             foreach (XmlElement fieldNode in allFields)

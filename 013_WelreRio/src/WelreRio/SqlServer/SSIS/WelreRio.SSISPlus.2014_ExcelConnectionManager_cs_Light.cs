@@ -11,6 +11,8 @@ using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using af.S;
 using Res;
+using Stream = System.IO.Stream;
+using Connections = Res.Connections;
 
 
 namespace WelreRio.SqlServer.SSIS
@@ -499,7 +501,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// Covers every column of the rows. For example, firstRowIndex 10 and count 3 give
 				// rows 10 to 12.
-				m_file.DeleteRange(sheetIndex, sheetIndex, new TXlsCellRange(firstRowIndex, 1, firstRowIndex + count - 1, FlxConsts.Max_Columns), TFlxInsertMode.ShiftColRight);
+				m_file.DeleteRange(sheetIndex, sheetIndex, new TXlsCellRange(firstRowIndex, 1, firstRowIndex + count - 1, FlxConsts.Max_Columns), TFlxInsertMode.ShiftRangeDown);
 				dirty = true;
 			}
 		}

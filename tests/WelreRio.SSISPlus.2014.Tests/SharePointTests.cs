@@ -1,0 +1,92 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Security;
+using Microsoft.SqlServer.Dts.Pipeline;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+using Microsoft.SqlServer.Dts.Runtime;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>The SharePoint source over the loopback Lists web service (stubs/SharePointServer).</summary>
+    public class SharePointTests
+    {
+        const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        [Fact]
+        public void SharePointSource_ConnectsThroughItsManager_DesignsFromTheList_AndReadsEveryPage()
+        {
+            using (var server = new SharePointServer.SharePointServer())
+            {
+                server.AddList("Tasks", new[] { "Title", "Title", "Text", "255" }, new[] { "Hours_x0020_Spent", "Hours Spent", "Number", null });
+                server.AddItem("Tasks", new Dictionary<string, string> { { "Title", "Plan" }, { "Hours_x0020_Spent", "1.5" } });
+                server.AddItem("Tasks", new Dictionary<string, string> { { "Title", "Build" } });
+                server.AddItem("Tasks", new Dictionary<string, string> { { "Title", "Ship" }, { "Hours_x0020_Spent", "3" } });
+                var package = new Package();
+                package.LoadFromXML(
+                    "<Package Name='p'>" +
+                    "<Connection Name='sp' Type='" + SecurityElement.Escape(typeof(SharePointConnectionManager).AssemblyQualifiedName) + "' " +
+                    "ConnectionString='deploymentType=Premise;serverHost=" + server.SiteUrl + ";retainSameConnection=True;'/>" +
+                    "<DataFlow Name='df'><Component Name='src' Type='" + SecurityElement.Escape(typeof(SharePointSource).AssemblyQualifiedName) + "' Reinitialize='false'>" +
+                    "<Property Name='InputList' Value='Tasks'/><Property Name='BatchSize' Value='2'/><Connection Manager='sp'/></Component></DataFlow></Package>", null);
+
+                // Running it stops at the licence check the manager makes before it hands out the connection.
+                Assert.Equal(DTSExecResult.Failure, package.Execute());
+
+                // Behind the check: the manager's retained connection, connected, as the source's AcquireConnections keeps it.
+                var manager = (SharePointConnectionManager)package.Connections["sp"].InnerObject;
+                var connection = (WelreRio.SharePoint.IConnection)typeof(SharePointConnectionManager).GetField("m_connection", Private).GetValue(manager);
+                connection.Connect();
+                var pipe = (MainPipeClass)((TaskHost)package.Executables[0]).InnerObject;
+                var md = pipe.ComponentMetaDataCollection[0];
+                var design = md.Instantiate();
+                var source = (SharePointSource)design.GetType().GetField("Component", Private).GetValue(design);
+                typeof(SharePointSource).GetField("listsEx", Private).SetValue(source, connection.GetService(WelreRio.SharePoint.ServiceTypes.List));
+                typeof(SharePointSource).GetField("spConnection", Private).SetValue(source, connection);
+
+                // Designing makes a column per field of the list: the view's fields first, then the rest.
+                design.ReinitializeMetaData();
+                var output = md.OutputCollection[0];
+                var columns = output.OutputColumnCollection.Cast<IDTSOutputColumn100>().ToDictionary(c => c.Name);
+                Assert.Equal(new[] { "Title", "Hours Spent", "ID" }, columns.Keys.ToArray());
+                Assert.Equal(DataType.DT_WSTR, columns["Title"].DataType);
+                Assert.Equal(255, columns["Title"].Length);
+                Assert.Equal(DataType.DT_R8, columns["Hours Spent"].DataType);
+                Assert.Equal(DataType.DT_I4, columns["ID"].DataType);
+
+                // Reading: pages of two items, following the paging position, into the buffer of the output (attached downstream).
+                pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, pipe.ComponentMetaDataCollection.New().InputCollection.New());
+                var buffer = NewOutputBuffer(pipe, source, output);
+                source.PreExecute();
+                source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
+                var rows = new List<string>();
+                for (buffer.CurrentRow = 0; buffer.CurrentRow < buffer.RowCount; buffer.CurrentRow++)
+                    rows.Add(buffer[2] + ":" + buffer[0] + ":" + (buffer.IsNull(1) ? "null" : buffer[1].ToString()));
+                Assert.Equal(new[] { "1:Plan:1.5", "2:Build:null", "3:Ship:3" }, rows.ToArray());
+                Assert.True(buffer.EndOfRowset);
+            }
+        }
+
+        /// <summary>An output buffer of the stand-in's data flow for the output's columns, laid out as the data flow does before PreExecute.</summary>
+        static PipelineBuffer NewOutputBuffer(MainPipeClass pipe, PipelineComponent component, IDTSOutput100 output)
+        {
+            var stub = typeof(PipelineBuffer).Assembly;
+            var setType = stub.GetType("Microsoft.SqlServer.Dts.Pipeline.StoredRowSet");
+            var set = Activator.CreateInstance(setType);
+            var outputColumns = output.OutputColumnCollection.Cast<object>().ToArray();
+            var columns = Array.CreateInstance(outputColumns[0].GetType(), outputColumns.Length);
+            Array.Copy(outputColumns, columns, outputColumns.Length);
+            setType.GetField("BufferId").SetValue(set, output.ID);
+            setType.GetField("Columns").SetValue(set, columns);
+            var manager = pipe.BufferManager;
+            ((IDictionary)manager.GetType().GetField("Sets", Private).GetValue(manager))[output.ID] = set;
+            typeof(PipelineComponent).GetProperty("BufferManager").SetValue(component, manager);
+            return (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new object[] { set, PipelineBufferMode.Output, output.ID, null }, null);
+        }
+    }
+}

@@ -468,7 +468,7 @@ namespace WelreRio.SqlServer.SSIS
 			object result = null;
 			// Pumps pending UI messages before the possibly lengthy call so the dialog repaints
 			// first.
-			Application.DoEvents();
+			System.Windows.Forms.Application.DoEvents();
 			Connections connections = this.GetConnections();
 			UtilsUI.AcquireConnections(this.m_componentMetadata, connections);
 			try

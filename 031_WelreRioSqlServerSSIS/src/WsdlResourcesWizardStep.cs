@@ -30,7 +30,7 @@ namespace WelreRio.SqlServer.SSIS
             // The leading empty entry lets the user pick no template resource; it is also the
             // fallback selection when no "Common" template exists.
             List<string> list = new List<string> {string.Empty};
-            list.AddRange(Utils.GetNamesOfTemplateResources(State.OriginalConfiguration));
+            list.AddRange(WelreRio.Rest.Importer.Base.Utils.GetNamesOfTemplateResources(State.OriginalConfiguration));
             resourcesComboBox.DataSource = list;
             resourcesComboBox.SelectedItem = list.Contains("Common") ? "Common" : string.Empty;
             // BindOperations sorts the adapter's own operation list in place, so the grid edits
@@ -76,8 +76,8 @@ namespace WelreRio.SqlServer.SSIS
             // Serializing and reloading gives a separate copy, so merging never changes
             // OriginalConfiguration and a cancelled merge leaves it intact.
             var mergedConfigRest = Connection.LoadXmlConfiguration(Connection.SerializeConfiguration(configRest));
-            var existingTemplateFields = Utils.GetConfigIntersectingCompoundTemplateFields(importRest, mergedConfigRest).ToList();
-            var existingResources = Utils.GetConfigsIntersectingResources(importRest, mergedConfigRest).ToList();
+            var existingTemplateFields = WelreRio.Rest.Importer.Base.Utils.GetConfigIntersectingCompoundTemplateFields(importRest, mergedConfigRest).ToList();
+            var existingResources = WelreRio.Rest.Importer.Base.Utils.GetConfigsIntersectingResources(importRest, mergedConfigRest).ToList();
 
             if (existingResources.Any() || existingTemplateFields.Any())
             {
@@ -92,12 +92,12 @@ namespace WelreRio.SqlServer.SSIS
             switch (action)
             {
                 case ConfigMergeAction.AddNewSkipExisting:
-                    Utils.AddNewAndSkipExistingTemplateFields(mergedConfigRest, importRest.Resources.Template.Field);
-                    Utils.AddNewAndSkipExistingResources(mergedConfigRest, importRest.Resources.Resource);
+                    WelreRio.Rest.Importer.Base.Utils.AddNewAndSkipExistingTemplateFields(mergedConfigRest, importRest.Resources.Template.Field);
+                    WelreRio.Rest.Importer.Base.Utils.AddNewAndSkipExistingResources(mergedConfigRest, importRest.Resources.Resource);
                     break;
                 case ConfigMergeAction.AddNewReplaceExisting:
-                    Utils.AddNewAndReplaceExistingTemplateFields(mergedConfigRest, importRest.Resources.Template.Field);
-                    Utils.AddNewAndReplaceExistingResources(mergedConfigRest, importRest.Resources.Resource);
+                    WelreRio.Rest.Importer.Base.Utils.AddNewAndReplaceExistingTemplateFields(mergedConfigRest, importRest.Resources.Template.Field);
+                    WelreRio.Rest.Importer.Base.Utils.AddNewAndReplaceExistingResources(mergedConfigRest, importRest.Resources.Resource);
                     break;
                 case ConfigMergeAction.None:
                     // Returning false keeps the wizard on this step without touching
@@ -121,10 +121,10 @@ namespace WelreRio.SqlServer.SSIS
 
             // Comparing against the original configuration, not the import, so anything in the
             // merged result that the original lacked counts as newly created.
-            var commonResources = Utils.GetConfigsIntersectingResources(configRest, mergedConfigRest);
-            var commonTemplateFields = Utils.GetConfigIntersectingCompoundTemplateFields(configRest, mergedConfigRest);
-            var newResources = Utils.GetNamesOfResources(mergedConfigRest).Where(a => !commonResources.Contains(a));
-            var newTemplateFields = Utils.GetNamesOfCompoundTemplateFields(mergedConfigRest).Where(a => !commonTemplateFields.Contains(a));
+            var commonResources = WelreRio.Rest.Importer.Base.Utils.GetConfigsIntersectingResources(configRest, mergedConfigRest);
+            var commonTemplateFields = WelreRio.Rest.Importer.Base.Utils.GetConfigIntersectingCompoundTemplateFields(configRest, mergedConfigRest);
+            var newResources = WelreRio.Rest.Importer.Base.Utils.GetNamesOfResources(mergedConfigRest).Where(a => !commonResources.Contains(a));
+            var newTemplateFields = WelreRio.Rest.Importer.Base.Utils.GetNamesOfCompoundTemplateFields(mergedConfigRest).Where(a => !commonTemplateFields.Contains(a));
 
             State.ModificationsSummary = new Modifications("Changes for Config '{0}':")
             {
@@ -148,8 +148,8 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private void UpsertAuthenticationTemplates(ConnectionManager config)
         {
-            ConnectionManager tokenTemplateRest = Utils.GetAuthenticationTemplateConfig("DefaultTokenAuthentication");
-            ConnectionManager defaultTemplateRest = Utils.GetAuthenticationTemplateConfig("DefaultAuthentication");
+            ConnectionManager tokenTemplateRest = WelreRio.Rest.Importer.Base.Utils.GetAuthenticationTemplateConfig("DefaultTokenAuthentication");
+            ConnectionManager defaultTemplateRest = WelreRio.Rest.Importer.Base.Utils.GetAuthenticationTemplateConfig("DefaultAuthentication");
 
             // Replaces any existing authentication entries; order is default first, then token.
             config.Authentication = new[]

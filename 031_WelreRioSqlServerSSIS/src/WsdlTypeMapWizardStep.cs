@@ -37,7 +37,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Only simple template fields from the original configuration are offered as mapping
             // targets.
-            var list = Utils.GetNamesOfSimpleTemplateFields(State.OriginalConfiguration).ToList();
+            var list = WelreRio.Rest.Importer.Base.Utils.GetNamesOfSimpleTemplateFields(State.OriginalConfiguration).ToList();
             BindGrid(State.Adapter.GetDefaultDataTypeMapping(list));
         }
 

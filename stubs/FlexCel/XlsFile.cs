@@ -5,10 +5,8 @@ using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using FlexCel.Core;
-using NPOI.HSSF.Record.Crypto;
 using NPOI.HSSF.UserModel;
 using NPOI.POIFS.Crypt;
-using NPOI.POIFS.FileSystem;
 using NPOI.SS;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
@@ -26,7 +24,7 @@ namespace FlexCel.XlsAdapter
 			m_owner = owner;
 		}
 
-		/// <summary>Used to decrypt on Open and to encrypt on Save; null means no encryption.</summary>
+		/// <summary>Used to decrypt on Open; null means no encryption. A workbook with one cannot be saved.</summary>
 		public string OpenPassword { get; set; }
 
 		public bool RecommendReadOnly
@@ -179,37 +177,13 @@ namespace FlexCel.XlsAdapter
 				m_workbook.SetActiveSheet(m_activeSheet - 1);
 			}
 
-			string password = Protection.OpenPassword;
+			// NPOI reads encrypted workbooks but cannot write them (its encryptors are unfinished).
+			if (!string.IsNullOrEmpty(Protection.OpenPassword))
+				throw new NotSupportedException("Saving a workbook with an open password is not supported.");
+
 			using (MemoryStream result = new MemoryStream())
 			{
-				if (string.IsNullOrEmpty(password))
-				{
-					m_workbook.Write(result, true);
-				}
-				else if (m_workbook is HSSFWorkbook)
-				{
-					Biff8EncryptionKey.CurrentUserPassword = password;
-					try
-					{
-						m_workbook.Write(result, true);
-					}
-					finally
-					{
-						Biff8EncryptionKey.CurrentUserPassword = null;
-					}
-				}
-				else
-				{
-					// An encrypted xlsx is a compound file holding the encrypted package.
-					POIFSFileSystem fs = new POIFSFileSystem();
-					Encryptor encryptor = new EncryptionInfo(EncryptionMode.Agile).Encryptor;
-					encryptor.ConfirmPassword(password);
-					using (Stream encrypted = encryptor.GetDataStream(fs))
-					{
-						m_workbook.Write(encrypted, true);
-					}
-					fs.WriteFileSystem(result);
-				}
+				m_workbook.Write(result, true);
 				return result.ToArray();
 			}
 		}

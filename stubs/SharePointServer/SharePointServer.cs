@@ -1,4 +1,4 @@
-// Loopback stand-in for SharePoint's Lists web service (_vti_bin/Lists.asmx, document/literal): GetListCollection, GetListAndView and paged GetListItems over in-memory lists.
+// Loopback stand-in for SharePoint's Lists web service (_vti_bin/Lists.asmx, document/literal): GetListCollection, GetListAndView, paged GetListItems and UpdateListItems (New) over in-memory lists.
 namespace SharePointServer
 {
     using System;
@@ -64,6 +64,13 @@ namespace SharePointServer
                 list.Items.Add(item);
                 return id;
             }
+        }
+
+        /// <summary>The items of a list, in ID order.</summary>
+        public List<Dictionary<string, string>> ListItems(string title)
+        {
+            lock (lists)
+                return List(title).Items.Select(i => new Dictionary<string, string>(i)).ToList();
         }
 
         public void Dispose()
@@ -163,6 +170,9 @@ namespace SharePointServer
                 case "GetListItems":
                     result = Items(call);
                     break;
+                case "UpdateListItems":
+                    result = Update(call);
+                    break;
                 default:
                     throw new InvalidOperationException("Unknown method " + method);
             }
@@ -173,6 +183,35 @@ namespace SharePointServer
         {
             return new XElement(Sp + "List", new XAttribute("ID", list.Id.ToString("B").ToUpperInvariant()), new XAttribute("Title", list.Title),
                 new XAttribute("BaseType", "0"), new XAttribute("Hidden", "False"), new XAttribute("ItemCount", list.Items.Count));
+        }
+
+        /// <summary>
+        /// Runs a batch's New methods (the ID field "New" gets the next ID; an empty value stores nothing): one Result per
+        /// method, its ErrorCode and the stored row, or 0x81020014 with the reason when the method can't be done.
+        /// </summary>
+        XElement Update(XElement call)
+        {
+            SpList list = List((string)Arg(call, "listName"));
+            XElement results = new XElement(Sp + "Results", new XAttribute(XNamespace.Xmlns + "z", Z));
+            foreach (XElement method in Arg(call, "updates").Descendants().Where(e => e.Name.LocalName == "Method"))
+            {
+                string cmd = (string)method.Attribute("Cmd");
+                XElement result = new XElement(Sp + "Result", new XAttribute("ID", (string)method.Attribute("ID") + "," + cmd));
+                Dictionary<string, string> values = method.Elements().Where(e => e.Name.LocalName == "Field" && (string)e.Attribute("Name") != "ID" && e.Value.Length > 0)
+                    .ToDictionary(e => (string)e.Attribute("Name"), e => e.Value);
+                string unknown = values.Keys.FirstOrDefault(k => !list.Fields.Any(f => f[0] == k));
+                if (cmd != "New" || unknown != null)
+                    result.Add(new XElement(Sp + "ErrorCode", "0x81020014"),
+                        new XElement(Sp + "ErrorText", cmd != "New" ? "Only New is served here." : "Field '" + unknown + "' does not exist."));
+                else
+                {
+                    int id = AddItem(list.Title, values);
+                    result.Add(new XElement(Sp + "ErrorCode", "0x00000000"),
+                        new XElement(Z + "row", list.Items[id - 1].Select(v => new XAttribute("ows_" + v.Key, v.Value))));
+                }
+                results.Add(result);
+            }
+            return results;
         }
 
         /// <summary>A page of rowLimit items after the paging position, with the requested view fields (the default view's when none).</summary>

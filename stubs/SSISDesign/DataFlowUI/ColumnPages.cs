@@ -231,3 +231,29 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         protected void OnUseInputColumn(UseInputColumnEventArgs args) => UseInputColumn?.Invoke(this, args);
     }
 }
+
+namespace Microsoft.DataTransformationServices.DataFlowUI
+{
+    /// <summary>The advanced page that sets how each input column is used: an input list and the columns of the chosen input.</summary>
+    public class DataFlowUsageTypePage : DataFlowComponentPage
+    {
+        readonly ComboBox inputColumnCombo = new ComboBox { Name = "inputColumnCombo", Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
+
+        public DataFlowUsageTypePage()
+        {
+            Controls.Add(inputColumnCombo);
+        }
+
+        /// <summary>The names of the component's inputs, listed in the input combo.</summary>
+        public string[] InputNames
+        {
+            get { return inputColumnCombo.Items.Cast<object>().Select(Convert.ToString).ToArray(); }
+            set
+            {
+                inputColumnCombo.Items.Clear();
+                if (value != null)
+                    inputColumnCombo.Items.AddRange(value);
+            }
+        }
+    }
+}

@@ -153,6 +153,41 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             return columns.ToArray();
         }
 
+        /// <summary>The object the property window shows for the component: ContextObject.</summary>
+        protected object GetPipelinePropertiesWrapper() => ContextObject;
+
+        /// <summary>The output's columns.</summary>
+        protected DataFlowObject[] GetOutputColumnInfos(IDTSOutput100 output)
+        {
+            var columns = new List<DataFlowObject>();
+            foreach (IDTSOutputColumn100 column in output.OutputColumnCollection)
+                columns.Add(new DataFlowObject(column.Name, column));
+            return columns.ToArray();
+        }
+
+        /// <summary>The output's external column with the ID, or null.</summary>
+        protected IDTSExternalMetadataColumn100 GetExternalColumnById(int id, IDTSOutput100 output)
+        {
+            foreach (IDTSExternalMetadataColumn100 column in output.ExternalMetadataColumnCollection)
+                if (column.ID == id)
+                    return column;
+            return null;
+        }
+
+        /// <summary>The tooltip of a page's column: its name and type.</summary>
+        protected void GridColumnTooltipDataNeeded(object sender, GridColumnTooltipDataNeededEventArgs args)
+        {
+            object c = args.DataFlowColumn?.Tag;
+            if (c is IDTSVirtualInputColumn100 v)
+                args.TooltipText = v.Name + " (" + v.DataType + ", " + v.Length + ")";
+            else if (c is IDTSExternalMetadataColumn100 x)
+                args.TooltipText = x.Name + " (" + x.DataType + ", " + x.Length + ")";
+            else if (c is IDTSInputColumn100 i)
+                args.TooltipText = i.Name + " (" + i.DataType + ", " + i.Length + ")";
+            else if (c is IDTSOutputColumn100 o)
+                args.TooltipText = o.Name + " (" + o.DataType + ", " + o.Length + ")";
+        }
+
         protected void ReinitializeMetadata()
         {
             IDTSDesigntimeComponent100 dc = DesigntimeComponent;

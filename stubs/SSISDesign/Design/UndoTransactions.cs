@@ -35,3 +35,19 @@ namespace Microsoft.SqlServer.IntegrationServices.Designer.Undo
         }
     }
 }
+
+namespace Microsoft.DataTransformationServices.Design.Undo
+{
+    /// <summary>The undo transactions of a package in the designer; the stand-in replays nothing.</summary>
+    public class VsUndoTransactionManager
+    {
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, VsUndoTransactionManager> instances = new System.Runtime.CompilerServices.ConditionalWeakTable<object, VsUndoTransactionManager>();
+
+        /// <summary>The manager of the package that holds the object.</summary>
+        public static VsUndoTransactionManager GetInstance(object container) =>
+            container == null ? null : instances.GetValue(container, _ => new VsUndoTransactionManager());
+
+        /// <summary>True while an undo or redo is replayed; there is no replay here.</summary>
+        public bool IsExecutingUndoOrRedo => false;
+    }
+}

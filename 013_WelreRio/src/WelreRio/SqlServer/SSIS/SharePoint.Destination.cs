@@ -509,7 +509,7 @@ namespace WelreRio.SqlServer.SSIS
 			xnm.AddNamespace(WelreRio.SharePoint.Lists.Factory.Consts.Prefix,
 				WelreRio.SharePoint.Lists.Factory.Consts.Namespace);
 
-			var nodes = listAndView.SelectNodes("View/ViewFields/FieldRef", xnm);
+			var nodes = listAndView.SelectNodes(string.Format("{0}:List/{0}:Fields/{0}:Field", WelreRio.SharePoint.Lists.Factory.Consts.Prefix), xnm);
 			Hashtable fieldCounts = GetFieldCountHashes(nodes);
 
 			ActionTypes action = Action;
@@ -747,14 +747,14 @@ namespace WelreRio.SqlServer.SSIS
 					// ErrorCode comes back as a hex string with a two-character prefix, so the
 					// first two characters are cut before parsing. A value of zero means the item
 					// succeeded.
-					uint errorCode = uint.Parse(resultElement.SelectSingleNode("@ErrorCode", xnm).InnerText.Substring(2), NumberStyles.AllowHexSpecifier);
+					uint errorCode = uint.Parse(resultElement.SelectSingleNode(WelreRio.SharePoint.Lists.Factory.Consts.Prefix + ":ErrorCode", xnm).InnerText.Substring(2), NumberStyles.AllowHexSpecifier);
 					if (errorCode == 0)
 					{
 						IncrementRowsWritten(1);
 					}
 					else
 					{
-						XmlNode errorTextNode = resultElement.SelectSingleNode("@ErrorText", xnm);
+						XmlNode errorTextNode = resultElement.SelectSingleNode(WelreRio.SharePoint.Lists.Factory.Consts.Prefix + ":ErrorText", xnm);
 						string errorText = errorTextNode == null ? string.Empty : errorTextNode.InnerText;
 						if (string.IsNullOrEmpty(errorText))
 							errorText = WelreRio.SharePoint.Connection.GetErrorString(errorCode);

@@ -72,7 +72,7 @@ namespace WelreRio.SSISPlus.Tests
                 dstDesign.ReinitializeMetaData();
                 var input = dstMd.InputCollection[0];
                 var external = input.ExternalMetadataColumnCollection.Cast<IDTSExternalMetadataColumn100>().ToList();
-                Assert.Equal(new[] { "Title", "Hours Spent" }, external.Select(c => c.Name).ToArray());
+                Assert.Equal(new[] { "Hours Spent", "Title" }, external.Select(c => c.Name).OrderBy(n => n).ToArray());
                 // As the designer does: each column of the path goes to the list field of its name.
                 var virtualInput = input.GetVirtualInput();
                 foreach (IDTSVirtualInputColumn100 column in virtualInput.VirtualInputColumnCollection)

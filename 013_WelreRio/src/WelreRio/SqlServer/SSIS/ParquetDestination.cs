@@ -23,7 +23,7 @@ namespace WelreRio.SqlServer.SSIS
         ComponentType = ComponentType.DestinationAdapter
         , IconResource = @"Parquet.Destination.Icon.ico"
         , LocalizationType = typeof(ParquetDestination)
-        , UITypeName = @"WelreRio.SqlServer.SSIS.ParquetDestinationUI, " + AssemblyInfo.UI
+        , UITypeName = @"WelreRio.SqlServer.SSIS.ParquetDestinationUI, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea"
         )]
     public class ParquetDestination : DataFileDestination
     {

@@ -73,36 +73,36 @@ namespace WelreRio.SqlServer.SSIS
                 m_componentHelper.SetComponentObjectReference();
 
                 // Source Type
-                var sourceTypeProperty = m_componentHelper.GetProperty(Parquet.Source.SourceTypeProperty);
+                var sourceTypeProperty = m_componentHelper.GetProperty(DataFileConsts.SourceTypeProperty);
                 // Each property is created only when missing, so packages saved before it existed
                 // gain it with its default value. Editors and converters are reattached every time
                 // because they are not kept with the property.
                 if (sourceTypeProperty is null)
                 {
                     sourceTypeProperty = ComponentMetaData.CustomPropertyCollection.New(
-                        Parquet.Source.SourceTypeProperty,
+                        DataFileConsts.SourceTypeProperty,
                         Res.ParquetSource.SourceTypeDescription,
                         DataFileSourceType.File);
                 }
                 sourceTypeProperty.TypeConverter = typeof(DataFileSourceType).AssemblyQualifiedName;
 
                 // Source Variable
-                var sourceVariableProperty = m_componentHelper.GetProperty(Parquet.Source.SourceVariableProperty);
+                var sourceVariableProperty = m_componentHelper.GetProperty(DataFileConsts.SourceVariableProperty);
                 if (sourceVariableProperty is null)
                 {
                     sourceVariableProperty = ComponentMetaData.CustomPropertyCollection.New(
-                        Parquet.Source.SourceVariableProperty,
+                        DataFileConsts.SourceVariableProperty,
                         Res.ParquetSource.SourceVariableDescription,
                         string.Empty);
                 }
                 sourceVariableProperty.TypeConverter = Utils.GetVariableEditor();
 
                 // Schema
-                var schemaProperty = m_componentHelper.GetProperty(Parquet.Source.SchemaProperty);
+                var schemaProperty = m_componentHelper.GetProperty(DataFileConsts.SchemaProperty);
                 if (schemaProperty is null)
                 {
                     schemaProperty = ComponentMetaData.CustomPropertyCollection.New(
-                        Parquet.Source.SchemaProperty,
+                        DataFileConsts.SchemaProperty,
                         Res.DataFileSource.SchemaDescription,
                         string.Empty,
                         DTSCustomPropertyExpressionType.CPET_NOTIFY);
@@ -110,13 +110,13 @@ namespace WelreRio.SqlServer.SSIS
                 schemaProperty.UITypeEditor = Utils.GetTextEditor();
 
                 // Max Concurent Readers
-                var maxConcurrentReadersProperty = m_componentHelper.GetProperty(Parquet.Source.MaxConcurrentReadersProperty);
+                var maxConcurrentReadersProperty = m_componentHelper.GetProperty(DataFileConsts.MaxConcurrentReadersProperty);
                 // Unlike the others, these two properties get no editor, so the created object is
                 // not kept.
                 if (maxConcurrentReadersProperty is null)
                 {
                     ComponentMetaData.CustomPropertyCollection.New(
-                        Parquet.Source.MaxConcurrentReadersProperty,
+                        DataFileConsts.MaxConcurrentReadersProperty,
                         Res.DataFileSource.MaxConcurrentReadersDescription,
                         1
                     );
@@ -161,21 +161,21 @@ namespace WelreRio.SqlServer.SSIS
 
             // Source Type
             var sourceTypeProperty = ComponentMetaData.CustomPropertyCollection.New(
-                Parquet.Source.SourceTypeProperty,
+                DataFileConsts.SourceTypeProperty,
                 Res.ParquetSource.SourceTypeDescription,
                 DataFileSourceType.File);
             sourceTypeProperty.TypeConverter = typeof(DataFileSourceType).AssemblyQualifiedName;
 
             // Source Variable
             var sourceVariableProperty = ComponentMetaData.CustomPropertyCollection.New(
-                Parquet.Source.SourceVariableProperty,
+                DataFileConsts.SourceVariableProperty,
                 Res.ParquetSource.SourceVariableDescription,
                 string.Empty);
             sourceVariableProperty.TypeConverter = Utils.GetVariableEditor();
 
             // Schema
             var schemaProperty = ComponentMetaData.CustomPropertyCollection.New(
-                Parquet.Source.SchemaProperty,
+                DataFileConsts.SchemaProperty,
                 Res.DataFileSource.SchemaDescription,
                 string.Empty,
                 DTSCustomPropertyExpressionType.CPET_NOTIFY);
@@ -183,7 +183,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // Max Concurent Readers
             ComponentMetaData.CustomPropertyCollection.New(
-                Parquet.Source.MaxConcurrentReadersProperty,
+                DataFileConsts.MaxConcurrentReadersProperty,
                 Res.DataFileSource.MaxConcurrentReadersDescription,
                 1
             );
@@ -204,7 +204,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public override IDTSCustomProperty100 SetComponentProperty(string propertyName, object propertyValue)
         {
-            if (propertyName == Parquet.Source.SourceTypeProperty)
+            if (propertyName == DataFileConsts.SourceTypeProperty)
             {
                 // The value is cast directly to DataFileSourceType, so callers must pass a value
                 // of that enum.
@@ -215,11 +215,11 @@ namespace WelreRio.SqlServer.SSIS
                         {
                             if (ComponentMetaData.RuntimeConnectionCollection.Count < 1)
                             {
-                                m_componentHelper.SetRuntimeConnection(Parquet.Connection.ConnectionProperty, Res.Connections.FileConnectionDescription);
+                                m_componentHelper.SetRuntimeConnection(DataFileConsts.FileConnection, Res.Connections.FileConnectionDescription);
                             }
 
                             // Remove selected variable from the package
-                            base.SetComponentProperty(Parquet.Source.SourceVariableProperty, string.Empty);
+                            base.SetComponentProperty(DataFileConsts.SourceVariableProperty, string.Empty);
 
                             break;
                         }
@@ -311,7 +311,7 @@ namespace WelreRio.SqlServer.SSIS
                 // SetComponentProperty adds when File is chosen. A connection with the Parquet
                 // name is read as a single file, and any other connection is expanded into every
                 // matching file.
-                if (ComponentMetaData.RuntimeConnectionCollection[0].Name == Parquet.Connection.ConnectionProperty)
+                if (ComponentMetaData.RuntimeConnectionCollection[0].Name == DataFileConsts.FileConnection)
                 {
                     // read error messages
                     string schemaErrorMessages = ((ParquetFileReader)DataFileHelper.GetDataFileReaderInstance(m_filePath)).GetSchemaFieldsErrors();
@@ -420,7 +420,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return m_componentHelper.GetPropertyValue(Parquet.Source.SourceTypeProperty, DataFileSourceType.File);
+                return m_componentHelper.GetPropertyValue(DataFileConsts.SourceTypeProperty, DataFileSourceType.File);
             }
         }
 
@@ -428,7 +428,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return m_componentHelper.GetPropertyAsString(Parquet.Source.SourceVariableProperty, string.Empty);
+                return m_componentHelper.GetPropertyAsString(DataFileConsts.SourceVariableProperty, string.Empty);
             }
         }
 
@@ -436,7 +436,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return m_componentHelper.GetPropertyAsString(Parquet.Source.SchemaProperty, string.Empty);
+                return m_componentHelper.GetPropertyAsString(DataFileConsts.SchemaProperty, string.Empty);
             }
         }
 
@@ -444,7 +444,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return m_componentHelper.GetPropertyValue(Parquet.Source.MaxConcurrentReadersProperty, 1);
+                return m_componentHelper.GetPropertyValue(DataFileConsts.MaxConcurrentReadersProperty, 1);
             }
         }
 

@@ -153,7 +153,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // File name and mime type apply only to custom parameters; the fields are hidden, not
             // cleared, so their values are still saved.
-            bool custom = (RestParameterType)cboParameterType.SelectedItem == RestParameterType.Custom;
+            bool custom = (RestParameterType)cboParameterType.SelectedItem == RestParameterType.File;
 
             lblFileName.Visible =
             lblMimeType.Visible =

@@ -248,7 +248,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             List<Field> list = new List<Field>();
 
-            Template template = Mediator.GetTemplateResourceByName(resource.Template);
+            Resource template = Mediator.GetTemplateResourceByName(resource.Template);
             Field[] fields = template?.Fields?.Field;
             if (fields != null)
             {

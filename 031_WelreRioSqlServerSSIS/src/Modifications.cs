@@ -73,7 +73,7 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         builder.Append("Existing resource");
                     }
-                    else if (MergeConflictsHandling == ConfigMergeAction.KeepExisting)
+                    else if (MergeConflictsHandling == ConfigMergeAction.AddNewSkipExisting)
                     {
                         builder.Append("Existing resource ignored");
                     }
@@ -88,7 +88,7 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         builder.Append("Existing template field");
                     }
-                    else if (MergeConflictsHandling == ConfigMergeAction.KeepExisting)
+                    else if (MergeConflictsHandling == ConfigMergeAction.AddNewSkipExisting)
                     {
                         builder.Append("Existing template field ignored");
                     }

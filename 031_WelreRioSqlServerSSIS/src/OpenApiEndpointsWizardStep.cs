@@ -62,7 +62,7 @@ namespace WelreRio.SqlServer.SSIS
             allowedEndpointActions = new List<WelreRio.Rest.Importer.Base.ActionType>
             {
                 WelreRio.Rest.Importer.Base.ActionType.Upsert,
-                WelreRio.Rest.Importer.Base.ActionType.Select,
+                WelreRio.Rest.Importer.Base.ActionType.Read,
                 WelreRio.Rest.Importer.Base.ActionType.Delete
             };
         }
@@ -90,7 +90,7 @@ namespace WelreRio.SqlServer.SSIS
             if (!selectedEndpoints.Any())
                 message = "Please select at least one endpoint.";
             
-            else if (selectedEndpoints.Count(c => c.ActionType == WelreRio.Rest.Importer.Base.ActionType.InProgress) > 0)
+            else if (selectedEndpoints.Count(c => c.ActionType == WelreRio.Rest.Importer.Base.ActionType.None) > 0)
                 message = "Please resolve InProgress state for all endpoint actions.";
     
             return message == string.Empty;

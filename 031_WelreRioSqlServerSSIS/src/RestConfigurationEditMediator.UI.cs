@@ -870,7 +870,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private static void InitializePreviewConnection(string config)
 		{
-			Rest.Connection connection = new Rest.Connection(previewMode: true);
+			Rest.Connection connection = new Rest.Connection(monitorConfigurationFolder: false);
 			connection.InitConfigurationFromXml(config);
 			// Reading Engine forces the engine to build, which is where script compilation errors
 			// surface.

@@ -521,8 +521,8 @@ namespace WelreRio.SqlServer.SSIS
 								m_connection.LoadToken(TokenFile, TokenPwd, false) :
 								m_connection.LoadDatabaseToken(TokenConnectionString, Utils.ExtractTokenId(TokenId), TokenPwd);
 
-							if (Convert.ToString(jsObj[Connection.BasicConfigKeyCstrConfig]) != currentConfigurationName)
-								throw new Exception(string.Format(Res.Connections.DifferentConfigurationInTokenFile_2P, jsObj[Connection.BasicConfigKeyCstrConfig], currentConfigurationName));
+							if (Convert.ToString(jsObj[Connection.Consts.ConfigItem]) != currentConfigurationName)
+								throw new Exception(string.Format(Res.Connections.DifferentConfigurationInTokenFile_2P, jsObj[Connection.Consts.ConfigItem], currentConfigurationName));
 
 						}
 						catch (Exception ex)
@@ -722,7 +722,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			if (m_connection.SourceType == ConfigurationSourceType.File)
 				this.cbConfiguration.Text = GetConfigurationName(m_connection.Configuration);
-			else if (m_connection.SourceType == ConfigurationSourceType.MemoryStream)
+			else if (m_connection.SourceType == ConfigurationSourceType.Embedded)
 			{
 				m_configXml = m_connection.Configuration;
 				m_configuration = Connection.LoadXmlConfiguration(m_configXml);
@@ -1677,11 +1677,11 @@ namespace WelreRio.SqlServer.SSIS
 						DataGridViewRow row = dgvCustomConfigParams.Rows[dgvCustomConfigParams.Rows.Add()];
 						switch (p.Type)
 						{
-							case WelreRio.Rest.Configuration.UserParameterType.Secure:
+							case WelreRio.Rest.Configuration.UserParameterType.password:
 								row.Tag = true;
 								break;
 
-							case WelreRio.Rest.Configuration.UserParameterType.OAuth:
+							case WelreRio.Rest.Configuration.UserParameterType.file:
 								DataGridViewAdvancedEditCell cell = new DataGridViewAdvancedEditCell();
 								cell.Buttons = new string[] { Res.Connections.Browse };
 								row.Cells[1] = cell;

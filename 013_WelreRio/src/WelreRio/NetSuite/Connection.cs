@@ -67,6 +67,17 @@ namespace WelreRio.NetSuite
 			public const string SearchRowSuffix = "SearchRow";
 		}
 
+		/// <summary>
+		/// Record names whose custom fields come from a customization type rather than from the record itself:
+		/// the generic (other) custom fields and the item custom fields.
+		/// </summary>
+		internal static class CustomTypes
+		{
+			public const string CustomFieldTypes = "OtherCustomField";
+
+			public const string ItemCustomFieldTypes = "ItemCustomField";
+		}
+
 		internal enum OperationTypes
 		{
 			Read,
@@ -956,7 +967,7 @@ namespace WelreRio.NetSuite
 							customization.Record = new WelreRio.NetSuite.Service.CustomRecordCustomField
 							{
 								label = customization.Reference.name,
-								fieldType = WelreRio.NetSuite.Service.CustomizationFieldType.textArea,
+								fieldType = WelreRio.NetSuite.Service.CustomizationFieldType._textArea,
 								internalId = customization.Reference.internalId,
 								scriptId = customization.Reference.scriptId
 							};
@@ -1272,7 +1283,7 @@ namespace WelreRio.NetSuite
 				}
 				switch (customField.CustomType)
 				{
-					case WelreRio.NetSuite.Service.CustomizationFieldType.checkBox:
+					case WelreRio.NetSuite.Service.CustomizationFieldType._checkBox:
 					{
 						WelreRio.NetSuite.Service.SearchBooleanCustomField val = new WelreRio.NetSuite.Service.SearchBooleanCustomField();
 						val.internalId = customField.InternalId;
@@ -1281,8 +1292,8 @@ namespace WelreRio.NetSuite
 						fieldValue = val;
 						break;
 					}
-					case WelreRio.NetSuite.Service.CustomizationFieldType.date:
-					case WelreRio.NetSuite.Service.CustomizationFieldType.datetime:
+					case WelreRio.NetSuite.Service.CustomizationFieldType._date:
+					case WelreRio.NetSuite.Service.CustomizationFieldType._datetime:
 					{
 						WelreRio.NetSuite.Service.SearchDateCustomField val = new WelreRio.NetSuite.Service.SearchDateCustomField();
 						val.internalId = customField.InternalId;
@@ -1293,8 +1304,8 @@ namespace WelreRio.NetSuite
 						fieldValue = val;
 						break;
 					}
-					case WelreRio.NetSuite.Service.CustomizationFieldType.currency:
-					case WelreRio.NetSuite.Service.CustomizationFieldType.decimalNumber:
+					case WelreRio.NetSuite.Service.CustomizationFieldType._currency:
+					case WelreRio.NetSuite.Service.CustomizationFieldType._decimalNumber:
 					{
 						WelreRio.NetSuite.Service.SearchDoubleCustomField val = new WelreRio.NetSuite.Service.SearchDoubleCustomField();
 						val.internalId = customField.InternalId;
@@ -1305,7 +1316,7 @@ namespace WelreRio.NetSuite
 						fieldValue = val;
 						break;
 					}
-					case WelreRio.NetSuite.Service.CustomizationFieldType.integerNumber:
+					case WelreRio.NetSuite.Service.CustomizationFieldType._integerNumber:
 					{
 						WelreRio.NetSuite.Service.SearchLongCustomField val = new WelreRio.NetSuite.Service.SearchLongCustomField();
 						val.internalId = customField.InternalId;
@@ -1316,8 +1327,8 @@ namespace WelreRio.NetSuite
 						fieldValue = val;
 						break;
 					}
-					case WelreRio.NetSuite.Service.CustomizationFieldType.listRecord:
-					case WelreRio.NetSuite.Service.CustomizationFieldType.multipleSelect:
+					case WelreRio.NetSuite.Service.CustomizationFieldType._listRecord:
+					case WelreRio.NetSuite.Service.CustomizationFieldType._multipleSelect:
 					{
 						WelreRio.NetSuite.Service.SearchMultiSelectCustomField val = new WelreRio.NetSuite.Service.SearchMultiSelectCustomField();
 						val.internalId = customField.InternalId;

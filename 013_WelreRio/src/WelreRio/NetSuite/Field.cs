@@ -69,15 +69,15 @@ namespace WelreRio.NetSuite
 
         public Field(Record field)
         {
-            name = (string)Utils.GetProperty(field, "name");
+            name = (string)Utils.GetProperty(field, "label");
             dataType = DataType.DT_WSTR;
             length = 0;
             precision = 0;
             scale = 0;
             internalId = (string)Utils.GetProperty(field, "internalId");
-            // This cast throws if the record's "type" property is null or is not a
+            // This cast throws if the record's "fieldType" property is null or is not a
             // CustomizationFieldType.
-            customType = (CustomizationFieldType)Utils.GetProperty(field, "type");
+            customType = (CustomizationFieldType)Utils.GetProperty(field, "fieldType");
             switch (customType)
             {
                 case CustomizationFieldType._checkBox:
@@ -95,7 +95,7 @@ namespace WelreRio.NetSuite
                 case CustomizationFieldType._integerNumber:
                     dataType = DataType.DT_I4;
                     break;
-                case CustomizationFieldType._decimal:
+                case CustomizationFieldType._decimalNumber:
                 case CustomizationFieldType._percent:
                     dataType = DataType.DT_DECIMAL;
                     break;

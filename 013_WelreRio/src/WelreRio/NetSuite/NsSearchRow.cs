@@ -279,22 +279,22 @@ namespace WelreRio.NetSuite
             switch (type.Name)
             {
                 case "SearchBooleanField":
-                    searchField.fieldType = CustomizationFieldType.checkbox;
+                    searchField.fieldType = CustomizationFieldType._checkBox;
                     break;
                 case "SearchDateField":
-                    searchField.fieldType = CustomizationFieldType.date;
+                    searchField.fieldType = CustomizationFieldType._date;
                     break;
                 case "SearchLongField":
-                    searchField.fieldType = CustomizationFieldType.decimalNumber;
+                    searchField.fieldType = CustomizationFieldType._decimalNumber;
                     break;
                 case "SearchDoubleField":
-                    searchField.fieldType = CustomizationFieldType.decimalNumber;
+                    searchField.fieldType = CustomizationFieldType._decimalNumber;
                     break;
                 case "SearchStringField":
                 case "SearchSelectField":
                 case "SearchEnumSelectField":
                 case "SearchTextField":
-                    searchField.fieldType = CustomizationFieldType.text;
+                    searchField.fieldType = CustomizationFieldType._freeFormText;
                     break;
                 default:
                     // Unknown column types fail loudly rather than produce an untyped column.

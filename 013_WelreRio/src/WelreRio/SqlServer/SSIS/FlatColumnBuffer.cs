@@ -92,7 +92,7 @@ namespace WelreRio.SqlServer.SSIS
                     return new FlatColumnBuffer<DateTime?>(field, definitionLevel,
                         p => GetPrimitive(p, column.BufferColumnIndex, p.GetDate));
 
-                case DataType.DT_DATETIMEOFFSET:
+                case DataType.DT_DBTIMESTAMPOFFSET:
                     // Timestamp fields adjusted to UTC get the UTC instant; all others keep the
                     // local clock time and drop the offset.
                     return new FlatColumnBuffer<DateTime?>(field, definitionLevel,

@@ -65,8 +65,14 @@ namespace WelreRio.SqlServer.SSIS
             public const string OutputSplitTriggerProperty = @"OutputSplitTrigger";
             public const string OutputSplitArgumentProperty = @"OutputSplitArgument";
             public const string LegacyOutputSplitThresholdProperty = @"OutputSplitThreshold";
+            public const string LegacyOutputSplitColumnProperty = @"OutputSplitColumn";
             public const int MaxRowsThreshold = 5000;
             public const int MaxMegabytesThreshold = 128;
+        }
+
+        private static class ComponentErrors
+        {
+            public const int GeneralError = -1073548540;
         }
 
         [System.ComponentModel.Browsable(false)]
@@ -107,14 +113,14 @@ namespace WelreRio.SqlServer.SSIS
             {
                 ch.SetComponentObjectReference();
 
-                var destinationTypeProperty = ch.GetProperty(DataFileDestination.Consts.DestinationTypeProperty);
+                var destinationTypeProperty = ch.GetProperty(DataFileConsts.DestinationTypeProperty);
                 if (null == destinationTypeProperty)
-                    destinationTypeProperty = customPropertyCollection.New(DataFileDestination.Consts.DestinationTypeProperty, Res.ParquetDestination.DestinationTypeDescription, DataFileDestinationType.File);
+                    destinationTypeProperty = customPropertyCollection.New(DataFileConsts.DestinationTypeProperty, Res.ParquetDestination.DestinationTypeDescription, DataFileDestinationType.File);
                 destinationTypeProperty.TypeConverter = typeof(DataFileDestinationType).AssemblyQualifiedName;
 
-                var destinationVariableProperty = ch.GetProperty(DataFileDestination.Consts.DestinationVariableProperty);
+                var destinationVariableProperty = ch.GetProperty(DataFileConsts.DestinationVariableProperty);
                 if (null == destinationVariableProperty)
-                    destinationVariableProperty = customPropertyCollection.New(DataFileDestination.Consts.DestinationVariableProperty, Res.ParquetDestination.DestinationVariableDescription, string.Empty);
+                    destinationVariableProperty = customPropertyCollection.New(DataFileConsts.DestinationVariableProperty, Res.ParquetDestination.DestinationVariableDescription, string.Empty);
                 destinationVariableProperty.TypeConverter = Utils.GetVariableEditor();
 
                 var compressionMethoddProperty = ch.GetProperty(Consts.CompressionMethodProperty);
@@ -160,7 +166,7 @@ namespace WelreRio.SqlServer.SSIS
                 // The legacy split column is looked up before the argument is created because its
                 // value takes priority over the row count as the migrated argument.
                 var outputSplitArgumentProperty = ch.GetProperty(Consts.OutputSplitArgumentProperty);
-                var existingOutputSplitColumn = customPropertyCollection.FindByName(DataFileDestination.Consts.LegacyOutputSplitColumnProperty);
+                var existingOutputSplitColumn = customPropertyCollection.FindByName(Consts.LegacyOutputSplitColumnProperty);
                 if (null == outputSplitArgumentProperty)
                 {
                     var defaultOutputSplitArgument = string.Empty;
@@ -196,10 +202,10 @@ namespace WelreRio.SqlServer.SSIS
 
             IDTSCustomPropertyCollection100 customPropertyCollection = ComponentMetaData.CustomPropertyCollection;
 
-            var destinationTypeProperty = customPropertyCollection.New(DataFileDestination.Consts.DestinationTypeProperty, Res.ParquetDestination.DestinationTypeDescription, DataFileDestinationType.File);
+            var destinationTypeProperty = customPropertyCollection.New(DataFileConsts.DestinationTypeProperty, Res.ParquetDestination.DestinationTypeDescription, DataFileDestinationType.File);
             destinationTypeProperty.TypeConverter = typeof(DataFileDestinationType).AssemblyQualifiedName;
 
-            var destinationVariableProperty = customPropertyCollection.New(DataFileDestination.Consts.DestinationVariableProperty, Res.ParquetDestination.DestinationVariableDescription, string.Empty);
+            var destinationVariableProperty = customPropertyCollection.New(DataFileConsts.DestinationVariableProperty, Res.ParquetDestination.DestinationVariableDescription, string.Empty);
             destinationVariableProperty.TypeConverter = Utils.GetVariableEditor();
 
             var compressionMethoddProperty = customPropertyCollection.New(Consts.CompressionMethodProperty, Res.ParquetDestination.CompressionMethodDescription, CompressionMethod.Snappy);
@@ -223,7 +229,7 @@ namespace WelreRio.SqlServer.SSIS
 
         public override IDTSCustomProperty100 SetComponentProperty(string propertyName, object propertyValue)
         {
-            if (DataFileDestination.Consts.DestinationTypeProperty == propertyName)
+            if (DataFileConsts.DestinationTypeProperty == propertyName)
             {
                 switch ((DataFileDestinationType)propertyValue)
                 {
@@ -232,8 +238,8 @@ namespace WelreRio.SqlServer.SSIS
                         // and clears the variable, so the two destination kinds are never
                         // configured together.
                         if (ComponentMetaData.RuntimeConnectionCollection.Count < 1)
-                            ch.SetRuntimeConnection(Name.FileConnection, Res.Connections.FileConnectionDescription);
-                        base.SetComponentProperty(DataFileDestination.Consts.DestinationVariableProperty, string.Empty);
+                            ch.SetRuntimeConnection(Const.ConnectionName, Res.Connections.FileConnectionDescription);
+                        base.SetComponentProperty(DataFileConsts.DestinationVariableProperty, string.Empty);
                         break;
                     case DataFileDestinationType.Variable:
                         ComponentMetaData.RuntimeConnectionCollection.RemoveAll();
@@ -242,7 +248,7 @@ namespace WelreRio.SqlServer.SSIS
                         break;
                 }
             }
-            else if (DataFileDestination.Consts.DestinationVariableProperty == propertyName)
+            else if (DataFileConsts.DestinationVariableProperty == propertyName)
             {
                 var propertyValueAsString = (string)propertyValue;
                 if (!string.IsNullOrWhiteSpace(propertyValueAsString))
@@ -375,7 +381,7 @@ namespace WelreRio.SqlServer.SSIS
                     schemaNodes.Add(schemaNode);
                 }
 
-                base.SetComponentProperty(Name.Schema, BaseFileHelper.GetSchemaJsonFromNodes(schemaNodes));
+                base.SetComponentProperty(Const.Schema, BaseFileHelper.GetSchemaJsonFromNodes(schemaNodes));
 
                 ReinitializeMetaData();
             }
@@ -683,7 +689,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return ch.GetPropertyValue(DataFileDestination.Consts.DestinationTypeProperty, DataFileDestinationType.File);
+                return ch.GetPropertyValue(DataFileConsts.DestinationTypeProperty, DataFileDestinationType.File);
             }
         }
 
@@ -691,7 +697,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return ch.GetPropertyAsString(DataFileDestination.Consts.DestinationVariableProperty, string.Empty);
+                return ch.GetPropertyAsString(DataFileConsts.DestinationVariableProperty, string.Empty);
             }
         }
 

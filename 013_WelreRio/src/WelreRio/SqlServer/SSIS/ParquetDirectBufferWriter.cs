@@ -41,13 +41,13 @@ namespace WelreRio.SqlServer.SSIS
 			this.flatColumnBuffers = flatColumnBuffers;
 			this.parquetFileManager = new ParquetFileManager(path, this.schema, componentHelper);
 			this.outputSplitMethod = componentHelper.GetPropertyValue<ParquetDestination.OutputSplitMethods>("OutputSplitMethod", ParquetDestination.OutputSplitMethods.RowGroups);
-			this.outputSplitTriggerMode = componentHelper.GetPropertyValue<ParquetDestination.OutputSplitTriggerMode>("OutputSplitTriggerMode", ParquetDestination.OutputSplitTriggerMode.MaxRows);
+			this.outputSplitTriggerMode = componentHelper.GetPropertyValue<ParquetDestination.OutputSplitTriggerMode>(ParquetDestination.Consts.OutputSplitTriggerProperty, ParquetDestination.OutputSplitTriggerMode.MaxRows);
 			this.outputSplitColumnIndex = outputSplitColumnIndex;
 			if (this.outputSplitTriggerMode != ParquetDestination.OutputSplitTriggerMode.ColumnValueChange)
 			{
 				// The split limit applies only to count and size modes and defaults to 5000; it is
 				// parsed with the invariant culture so locale settings cannot change it.
-				string propertyAsString = componentHelper.GetPropertyAsString("OutputSplitMaxValue", 5000.ToString(global::System.Globalization.CultureInfo.InvariantCulture), null, null, null);
+				string propertyAsString = componentHelper.GetPropertyAsString(ParquetDestination.Consts.OutputSplitArgumentProperty, 5000.ToString(global::System.Globalization.CultureInfo.InvariantCulture), null, null, null);
 				this.outputSplitMaxValue = int.Parse(propertyAsString, global::System.Globalization.NumberStyles.Integer, global::System.Globalization.CultureInfo.InvariantCulture);
 				if (this.outputSplitTriggerMode == ParquetDestination.OutputSplitTriggerMode.MaxSize)
 				{

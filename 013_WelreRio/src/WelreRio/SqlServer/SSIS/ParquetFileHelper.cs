@@ -72,10 +72,10 @@ namespace WelreRio.SqlServer.SSIS
             List<SchemaNode> nodes;
             try
             {
-                // A schema string containing "type": is read as the current SchemaNode JSON
-                // format. Anything else is read as a list of legacy schema elements and converted
-                // to nodes.
-                if (schemaString.Contains("\"type\":"))
+                // A schema string without the legacy elements' "Name" key is read as the current
+                // SchemaNode JSON format (pretty-printed, and with DT_WSTR's type left out). Anything
+                // else is read as a list of legacy schema elements and converted to nodes.
+                if (!IsLegacySchema(schemaString))
                 {
                     nodes = JsonMapper.ToObject<List<SchemaNode>>(schemaString); 
                 }
@@ -98,6 +98,12 @@ namespace WelreRio.SqlServer.SSIS
                 throw new Exception(string.Format(Res.DataFileSource.IncorrectSchemaString_1P, ex.ToString()));
             }
             return nodes;
+        }
+
+        /// <summary>Legacy schema elements carry their name under the key "Name"; current nodes under "name".</summary>
+        private static bool IsLegacySchema(string schemaString)
+        {
+            return System.Text.RegularExpressions.Regex.IsMatch(schemaString, "\"Name\"\\s*:");
         }
 
         public IDataFileReader GetDataFileReaderInstance(string filePath)
@@ -123,7 +129,7 @@ namespace WelreRio.SqlServer.SSIS
             // format is rewritten.
             if (string.IsNullOrWhiteSpace(originalSchema))
                 return originalSchema;
-            if (originalSchema.Contains("\"type\":"))
+            if (!IsLegacySchema(originalSchema))
                 return originalSchema;
             try
             {

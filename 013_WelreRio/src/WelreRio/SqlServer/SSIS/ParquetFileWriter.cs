@@ -41,7 +41,7 @@ namespace WelreRio.SqlServer.SSIS
             // Each row group becomes one table, so each call writes one table through the file
             // manager.
             Table table = new Table(m_schema);
-            foreach (Row dataRow in ToRows(dataRowGroup.DataRows, m_schema.Fields))
+            foreach (Row dataRow in ToRows(new List<DataFileRow>(dataRowGroup.DataRows), m_schema.Fields))
             {
                 table.Add(dataRow);
             }

@@ -30,8 +30,8 @@ namespace WelreRio.SSISPlus.Tests
                 var service = (NetSuiteService)connection.Connect();
                 Assert.Equal(server.DataCenterDomain + NetSuiteServer.NetSuiteServer.ServicePath, service.Url);
 
-                // The record list: one entry per record type of the client and per custom record type of the account.
-                string[] records = connection.GetRecordList((uint)ETypes.deleteList);
+                // The record list (any operation but search, 0): one entry per record type of the client and per custom record type of the account.
+                string[] records = connection.GetRecordList(1);
                 Assert.Contains("Budget", records);
                 var fleet = connection.GetCustomization(GetCustomizationType.customRecordType, "fleet");
                 Assert.Equal(new[] { "12", "Fleet" }, new[] { fleet.Reference.internalId, ((CustomRecordType)fleet.Record).recordName });

@@ -604,7 +604,7 @@ namespace WelreRio.SqlServer.SSIS
 				// Connect runs on a worker thread so the dialog keeps responding while it waits
 				// for the server. The await resumes on the UI thread, which the message boxes
 				// below need.
-				await Task.Run(() =>
+				await System.Threading.Tasks.Task.Run(() =>
 				{
 					independentConnection.Connect();
 				});
@@ -674,9 +674,9 @@ namespace WelreRio.SqlServer.SSIS
 
 		private Pop3ConnectionManager.ConnectionTypes getConnectionType()
 		{
-			// An empty selection falls back to Plain. Otherwise the text must be an enum name, or
+			// An empty selection falls back to Unsecure. Otherwise the text must be an enum name, or
 			// Enum.Parse throws.
-			Pop3ConnectionManager.ConnectionTypes ct = Pop3ConnectionManager.ConnectionTypes.Plain;
+			Pop3ConnectionManager.ConnectionTypes ct = Pop3ConnectionManager.ConnectionTypes.Unsecure;
 			if (!string.IsNullOrEmpty(ddlConnectionType.Text))
 				ct = (Pop3ConnectionManager.ConnectionTypes)Enum.Parse(typeof(Pop3ConnectionManager.ConnectionTypes), ddlConnectionType.Text);
 			return ct;
@@ -684,8 +684,8 @@ namespace WelreRio.SqlServer.SSIS
 
 		private Pop3ConnectionManager.AuthenticationTypes getAuthenticationType()
 		{
-			// An empty selection falls back to User.
-			Pop3ConnectionManager.AuthenticationTypes at = Pop3ConnectionManager.AuthenticationTypes.User;
+			// An empty selection falls back to ClearText (USER/PASS).
+			Pop3ConnectionManager.AuthenticationTypes at = Pop3ConnectionManager.AuthenticationTypes.ClearText;
 			if (!string.IsNullOrEmpty(ddlAuthenticationType.Text))
 				at = (Pop3ConnectionManager.AuthenticationTypes)Enum.Parse(typeof(Pop3ConnectionManager.AuthenticationTypes), ddlAuthenticationType.Text);
 			return at;

@@ -425,19 +425,19 @@ namespace WelreRio.SqlServer.SSIS
             Connection independentConnection = (Connection)UtilsUI.AcquireIndependentConnection(ConnectionManager);
 
             // from body
-            pnlBody.Controls.Remove(tab);
+            Controls.Remove(tab);
 
 #pragma warning disable UseAsyncFunctionSuffixAnalyzer
             // Connect runs on a worker thread so the dialog's message loop keeps running while it
             // blocks.
-            await Task.Run(() =>
+            await System.Threading.Tasks.Task.Run(() =>
             {
                 independentConnection.Connect();
             });
 #pragma warning restore UseAsyncFunctionSuffixAnalyzer
 
             // back to body
-            pnlBody.Controls.Add(tab);
+            Controls.Add(tab);
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Design;
 using System.Threading.Tasks;
+using Microsoft.DataWarehouse.Controls;
 
 namespace WelreRio.SqlServer.SSIS
 {
@@ -484,13 +485,13 @@ namespace WelreRio.SqlServer.SSIS
 						StoreProps(independentConnection);
 						// Connect runs on a worker thread so the dialog keeps repainting; the
 						// button stays disabled until it finishes or fails.
-						await Task.Run(() => independentConnection.Connect());
+						await System.Threading.Tasks.Task.Run(() => independentConnection.Connect());
 					}
-					UtilsUI.ShowMessageBoxConnectionTestSucceeded();
+					UtilsUI.ShowInfo(Res.Connections.TestConnectionSuccess);
 				}
 				catch (Exception ex)
 				{
-					UtilsUI.ShowException(Utils.FormatTestConnectionException(ex));
+					UtilsUI.ShowException(ex);
 				}
 				finally
 				{
@@ -506,16 +507,16 @@ namespace WelreRio.SqlServer.SSIS
 			tbServerTimeout.Text = m_connection.ServerTimeout.ToString();
 			switch (m_connection.DeploymentType)
 			{
-				case ExchangeConnectionManager.DeploymentTypes.OnPremise:
+				case ExchangeConnectionManager.DeploymentTypes.Premise:
 					ckbAutoDiscover.Checked = m_connection.AutoDiscover;
 					tbUser.Text = m_connection.ServerUser;
 					tbPassword.Text = m_connection.ServerPassword;
 					break;
-				case ExchangeConnectionManager.DeploymentTypes.OnlineMicrosoft:
+				case ExchangeConnectionManager.DeploymentTypes.Online:
 					tokenBox.TokenStoreType = m_connection.TokenStoreType;
 					// For a file store ServerUser holds the file path; for other stores it holds
 					// the token connection string, and the id is kept in TokenId.
-					if (m_connection.TokenStoreType == TokenStoreTypes.File)
+					if (m_connection.TokenStoreType == WelreRio.Rest.Connection.Consts.TokenStoreFile)
 					{
 						tokenBox.FileOrId = m_connection.ServerUser;
 						tokenBox.Password = m_connection.ServerPassword;
@@ -551,14 +552,14 @@ namespace WelreRio.SqlServer.SSIS
 			connection.ServerTimeout = Convert.ToInt32(tbServerTimeout.Text);
 			switch (connection.DeploymentType)
 			{
-				case ExchangeConnectionManager.DeploymentTypes.OnPremise:
+				case ExchangeConnectionManager.DeploymentTypes.Premise:
 					connection.AutoDiscover = ckbAutoDiscover.Checked;
 					connection.ServerUser = tbUser.Text;
 					connection.ServerPassword = tbPassword.Text;
 					break;
-				case ExchangeConnectionManager.DeploymentTypes.OnlineMicrosoft:
+				case ExchangeConnectionManager.DeploymentTypes.Online:
 					connection.TokenStoreType = tokenBox.TokenStoreType;
-					if (tokenBox.TokenStoreType == TokenStoreTypes.File)
+					if (tokenBox.TokenStoreType == WelreRio.Rest.Connection.Consts.TokenStoreFile)
 					{
 						connection.ServerUser = tokenBox.FileOrId;
 						connection.ServerPassword = tokenBox.Password;

@@ -871,12 +871,12 @@ namespace WelreRio.SqlServer.SSIS
         }
         
         /// <summary>
-        /// An empty selection maps to Automatic. Any other text must be an exact member name, or
+        /// An empty selection maps to Unsecure. Any other text must be an exact member name, or
         /// Enum.Parse throws.
         /// </summary>
         private FtpsConnectionManager.ConnectionTypes GetConnectionType()
 		{
-			FtpsConnectionManager.ConnectionTypes result = FtpsConnectionManager.ConnectionTypes.Automatic;
+			FtpsConnectionManager.ConnectionTypes result = FtpsConnectionManager.ConnectionTypes.Unsecure;
 			if (!string.IsNullOrEmpty(m_ddlConnectionType.Text))
 			{
 				result = (FtpsConnectionManager.ConnectionTypes)Enum.Parse(typeof(FtpsConnectionManager.ConnectionTypes), m_ddlConnectionType.Text);

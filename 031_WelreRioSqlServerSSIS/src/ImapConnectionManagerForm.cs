@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using System.Diagnostics;
-using WelreRio.SqlServer.SSIS.ConnectionUI;
 using System.Threading.Tasks;
 using Microsoft.SqlServer.Dts.Design;
 

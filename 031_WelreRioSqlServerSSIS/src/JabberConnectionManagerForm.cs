@@ -604,12 +604,12 @@ namespace WelreRio.SqlServer.SSIS
         {
             // The test runs on a separate connection from the source, so the form's edited values
             // are not used or changed by it.
-            JabberConnection independentConnection = (JabberConnection)UtilsUI.AcquireIndependentConnection(m_sourceConnection);
+            JabberConnection independentConnection = (JabberConnection)UtilsUI.AcquireIndependentConnection(m_connectionManager);
 
-            await UtilsUI.PerformOperationAsync(() =>
+            await UtilsUI.TestConnection(btnCheck, () =>
             {
                 ((jabber.client.JabberClient)(independentConnection.Connect())).Close();
-            }, Res.Connections.TestConnectionText);
+            }, () => { });
 
         }
         void LoadProps()

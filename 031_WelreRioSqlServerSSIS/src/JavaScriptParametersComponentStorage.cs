@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Jurassic.Library;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Pipeline;
-using ComponentUserFlags = Microsoft.SqlServer.Dts.Pipeline.Wrapper.ComponentUserFlags;
 using WelreRio.SqlServer.SSIS.Attributes;
 using System.ComponentModel;
 using System.Drawing.Design;

@@ -39,7 +39,7 @@ namespace WelreRio.SqlServer.SSIS
             String[] propertiesSortOrder = parametersStorage.PropertyNames().ToArray();
             if (propertiesSortOrder.Length > 0)
                 attributeCollection = new AttributeCollection(
-                    new SortPropertiesAttribute(propertiesSortOrder),
+                    new Microsoft.DataTransformationServices.Controls.SortPropertiesAttribute(propertiesSortOrder),
                     new Microsoft.SqlServer.Dts.Design.HelpContextAttribute(
                         fakeNode ? "Script_Properties" : "Control_Properties"
                     )

@@ -265,7 +265,7 @@ namespace WelreRio.SqlServer.SSIS
 			// We need an instance of JavaScriptExecutionHelper to be able to run the script
 			// and retrieve Parameters.
 
-			JavaScriptParametersStorage storage = new JavaScriptParametersStorage(jsDownloader.ScriptType == JsScriptType.BuiltIn, 
+			JavaScriptParametersStorage storage = new JavaScriptParametersStorage(jsDownloader.ScriptType == JsScriptType.Task, 
 				string.Empty, source, (string)null, (System.Collections.IDictionary)null, (string)null,
 				(Microsoft.SqlServer.Dts.Runtime.Connections)null, true);
 

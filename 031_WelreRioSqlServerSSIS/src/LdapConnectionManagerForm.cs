@@ -349,10 +349,10 @@ namespace WelreRio.SqlServer.SSIS
 			try
 			{
 				{
-					await Task.Run(() => m_connection.Connect());
+					await System.Threading.Tasks.Task.Run(() => m_connection.Connect());
 				}
 
-				message = Res.ConnectionSucceeded;
+				message = Res.Connections.ConnectionSuccess;
 			}
 			catch (Exception ex)
 			{

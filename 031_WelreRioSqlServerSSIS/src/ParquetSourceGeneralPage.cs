@@ -598,7 +598,7 @@ namespace WelreRio.SqlServer.SSIS
       return string.Empty;
     }
 
-    private async Task DiscoverySchemaFromConnection(bool initialLoad)
+    private async System.Threading.Tasks.Task DiscoverySchemaFromConnection(bool initialLoad)
     {
       try
       {

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.DataWarehouse.Controls;
 using Microsoft.DataTransformationServices.DataFlowUI;
-using WelreRio.SqlServer.IO;
 using Microsoft.SqlServer.Graph.Extended;
 
 namespace WelreRio.SqlServer.SSIS

@@ -649,7 +649,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             switch (GetAuthMode())
             {
-                case PostgresConnectionManager.PostgresAuthMode.UsernamePassword:
+                case PostgresConnectionManager.PostgresAuthMode.Password:
                     // Each mode hides and clears the fields it does not use, so stale values from
                     // another mode are not carried into the connection.
                     SetControlsForServerAuth(true, "Password:");
@@ -659,7 +659,7 @@ namespace WelreRio.SqlServer.SSIS
                     SetControlsForKeyFile(false, true);
                     SetControlsForAccessKey(false, true);
                     break;
-                case PostgresConnectionManager.PostgresAuthMode.AzureActiveDirectoryServicePrincipal:
+                case PostgresConnectionManager.PostgresAuthMode.AzureEntra:
                     SetControlsForServerAuth(true, "Client Secret:");
                     // The client secret takes the access-key row because the client ID takes the
                     // first row.
@@ -669,7 +669,7 @@ namespace WelreRio.SqlServer.SSIS
                     SetControlsForKeyFile(false, true);
                     SetControlsForAccessKey(false, true);
                     break;
-                case PostgresConnectionManager.PostgresAuthMode.ServiceAccount:
+                case PostgresConnectionManager.PostgresAuthMode.GoogleCloudIam:
                     // The password box stays at whatever location the previous mode gave it; only
                     // its visibility changes here.
                     SetControlsForServerAuth(false, null);
@@ -678,7 +678,7 @@ namespace WelreRio.SqlServer.SSIS
                     SetControlsForKeyFile(true, false);
                     SetControlsForAccessKey(false, true);
                     break;
-                case PostgresConnectionManager.PostgresAuthMode.S3CompatibleStorage:
+                case PostgresConnectionManager.PostgresAuthMode.AmazonWebServicesIam:
                     SetControlsForServerAuth(true, "Secret Key:");
                     SetServerAuthLocation(true);
                     SetControlsForClientId(false, null, true);
@@ -781,42 +781,42 @@ namespace WelreRio.SqlServer.SSIS
                 error = Res.Connections.InvalidServerUser;
                 cntrl = textBoxServerUser;
             }
-            else if (authMode == PostgresConnectionManager.PostgresAuthMode.UsernamePassword && string.IsNullOrEmpty(textBoxServerPwd.Text))
+            else if (authMode == PostgresConnectionManager.PostgresAuthMode.Password && string.IsNullOrEmpty(textBoxServerPwd.Text))
             {
                 error = Res.Connections.InvalidServerPwd;
                 cntrl = textBoxServerPwd;
             }
-            else if (authMode == PostgresConnectionManager.PostgresAuthMode.AzureActiveDirectoryServicePrincipal && string.IsNullOrEmpty(textBoxServerPwd.Text))
+            else if (authMode == PostgresConnectionManager.PostgresAuthMode.AzureEntra && string.IsNullOrEmpty(textBoxServerPwd.Text))
             {
                 error = Res.Connections.InvalidClientSecret;
                 cntrl = textBoxServerPwd;
             }
-            else if(authMode == PostgresConnectionManager.PostgresAuthMode.S3CompatibleStorage && string.IsNullOrEmpty(textBoxServerPwd.Text))
+            else if(authMode == PostgresConnectionManager.PostgresAuthMode.AmazonWebServicesIam && string.IsNullOrEmpty(textBoxServerPwd.Text))
             {
                 error = Res.Connections.InvalidSecretKey;
                 cntrl = textBoxServerPwd;
             }
-            else if (authMode == PostgresConnectionManager.PostgresAuthMode.AzureActiveDirectoryServicePrincipal && string.IsNullOrEmpty(textBoxClientId.Text))
+            else if (authMode == PostgresConnectionManager.PostgresAuthMode.AzureEntra && string.IsNullOrEmpty(textBoxClientId.Text))
             {
                 error = Res.Connections.InvalidClientId;
                 cntrl = textBoxClientId;
             }
-            else if (authMode == PostgresConnectionManager.PostgresAuthMode.AzureActiveDirectoryServicePrincipal && string.IsNullOrEmpty(textBoxTenantID.Text))
+            else if (authMode == PostgresConnectionManager.PostgresAuthMode.AzureEntra && string.IsNullOrEmpty(textBoxTenantID.Text))
             {
                 error = Res.Connections.InvalidTenantID;
                 cntrl = textBoxTenantID;
             }
-            else if (authMode == PostgresConnectionManager.PostgresAuthMode.ServiceAccount && string.IsNullOrEmpty(textBoxKeyFile.Text))
+            else if (authMode == PostgresConnectionManager.PostgresAuthMode.GoogleCloudIam && string.IsNullOrEmpty(textBoxKeyFile.Text))
             {
                 error = Res.Connections.InvalidKeyFile;
                 cntrl = textBoxKeyFile;
             }
-            else if (authMode == PostgresConnectionManager.PostgresAuthMode.ServiceAccount && string.IsNullOrEmpty(textBoxClientId.Text))
+            else if (authMode == PostgresConnectionManager.PostgresAuthMode.GoogleCloudIam && string.IsNullOrEmpty(textBoxClientId.Text))
             {
                 error = Res.Connections.InvalidClientEmail;
                 cntrl = textBoxClientId;
             }
-            else if (authMode == PostgresConnectionManager.PostgresAuthMode.S3CompatibleStorage && string.IsNullOrEmpty(textBoxAccessKey.Text))
+            else if (authMode == PostgresConnectionManager.PostgresAuthMode.AmazonWebServicesIam && string.IsNullOrEmpty(textBoxAccessKey.Text))
             {
                 error = Res.Connections.InvalidAccessKey;
                 cntrl = textBoxAccessKey;

@@ -93,7 +93,7 @@ namespace WelreRio.SqlServer.SSIS
                     // The password is set as a separate property after the connection string, so
                     // it is written through the connection manager's password property rather than
                     // kept in the string.
-                    base.ConnectionManager.Properties[Connection.PASSWORD].SetValue(
+                    base.ConnectionManager.Properties[nameof(PostgresConnectionManager.Password)].SetValue(
                         base.ConnectionManager,
                         mgrForm.Connection.Password);
 

@@ -72,17 +72,17 @@ namespace WelreRio.SqlServer.SSIS
 
 					// The embedded configuration is stored wrapped, while the user configuration
 					// below is stored as its raw value.
-					this.ConnectionManager.Properties[RestConnectionManager.Constants.InternalConfigurationProperty].SetValue(this.ConnectionManager, new RestConnectionManager.ConfigurationWrapper(connectionManagerUI.Connection.EmbeddedConfiguration));
-					this.ConnectionManager.Properties[RestConnectionManager.Constants.UserConfigurationProperty].SetValue(this.ConnectionManager, connectionManagerUI.Connection.UserConfiguration);
+					this.ConnectionManager.Properties[nameof(RestConnectionManager.EmbeddedConfiguration)].SetValue(this.ConnectionManager, new RestConnectionManager.ConfigurationWrapper(connectionManagerUI.Connection.EmbeddedConfiguration));
+					this.ConnectionManager.Properties[nameof(RestConnectionManager.UserConfiguration)].SetValue(this.ConnectionManager, connectionManagerUI.Connection.UserConfiguration);
 					// An empty expression is passed as null so that an existing expression on the
 					// user configuration is cleared rather than set to an empty string.
-					this.ConnectionManager.SetExpression(RestConnectionManager.Constants.UserConfigurationProperty, string.IsNullOrEmpty(connectionManagerUI.UserConfigurationExpression) ? null : connectionManagerUI.UserConfigurationExpression);
+					this.ConnectionManager.SetExpression(nameof(RestConnectionManager.UserConfiguration), string.IsNullOrEmpty(connectionManagerUI.UserConfigurationExpression) ? null : connectionManagerUI.UserConfigurationExpression);
 					// Tokens and the three passwords are copied only on OK, after the
 					// configuration, so a cancelled dialog writes none of them.
-					this.ConnectionManager.Properties[RestConnectionManager.Constants.TokenStoreProperty].SetValue(this.ConnectionManager, connectionManagerUI.Connection.TokenStore);
-					this.ConnectionManager.Properties[RestConnectionManager.Constants.TokenPasswordProperty].SetValue(this.ConnectionManager, connectionManagerUI.Connection.TokenPassword);
-					this.ConnectionManager.Properties[RestConnectionManager.Constants.ProxyPasswordProperty].SetValue(this.ConnectionManager, connectionManagerUI.Connection.ProxyPassword);
-					this.ConnectionManager.Properties[RestConnectionManager.Constants.ClientCertificatePasswordProperty].SetValue(this.ConnectionManager, connectionManagerUI.Connection.ClientCertificatePassword);
+					this.ConnectionManager.Properties[nameof(RestConnectionManager.TokenStore)].SetValue(this.ConnectionManager, connectionManagerUI.Connection.TokenStore);
+					this.ConnectionManager.Properties[nameof(RestConnectionManager.TokenPassword)].SetValue(this.ConnectionManager, connectionManagerUI.Connection.TokenPassword);
+					this.ConnectionManager.Properties[nameof(RestConnectionManager.ProxyPassword)].SetValue(this.ConnectionManager, connectionManagerUI.Connection.ProxyPassword);
+					this.ConnectionManager.Properties[nameof(RestConnectionManager.ClientCertificatePassword)].SetValue(this.ConnectionManager, connectionManagerUI.Connection.ClientCertificatePassword);
 
 					ret = true;
 				}

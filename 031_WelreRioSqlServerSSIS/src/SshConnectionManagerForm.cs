@@ -176,15 +176,15 @@ namespace WelreRio.SqlServer.SSIS
             string port = string.Empty;
             switch (GetComboBoxProxyTypes())
             {
-                case SshConnectionManager.ProxyTypes.Http:
+                case SshConnectionManager.ProxyTypes.Tunnel:
                     // A type change resets the port to that proxy's usual default. Any other type
                     // leaves the port empty.
                     port = 80.ToString();
                     break;
-                case SshConnectionManager.ProxyTypes.Socks4:
+                case SshConnectionManager.ProxyTypes.SOCKS4:
                     port = 1080.ToString();
                     break;
-                case SshConnectionManager.ProxyTypes.Socks5:
+                case SshConnectionManager.ProxyTypes.SOCKS5:
                     port = 1080.ToString();
                     break;
             }

@@ -22,7 +22,7 @@ namespace WelreRio.SqlServer.SSIS
         /// Starts as file storage, and any typed text switches back to file, so the store type only
         /// becomes DB through the Edit or Database dialogs.
         /// </summary>
-        private string tokenStoreType = TokenStore.PROP_RESTTOKENSTORE_FILE;
+        private string tokenStoreType = Connection.Consts.TokenStoreFile;
         private string fileOrId;
         private string tokenConnectionString;
         private bool inComboChange;
@@ -105,7 +105,7 @@ namespace WelreRio.SqlServer.SSIS
                                 // File storage has no connection string, so a stale database one
                                 // is cleared.
                                 TokenConnectionString = string.Empty;
-                                TokenStoreType = TokenStore.PROP_RESTTOKENSTORE_FILE;
+                                TokenStoreType = Connection.Consts.TokenStoreFile;
                             }
                             else
                             {
@@ -114,7 +114,7 @@ namespace WelreRio.SqlServer.SSIS
                                 fileOrId = Utils.AppendServerHost(dlg.TokenId, dlg.TokenConnectionString);
                                 textBoxPassword.Text = dlg.TokenPwd;
                                 TokenConnectionString = dlg.TokenConnectionString;
-                                TokenStoreType = TokenStore.PROP_RESTTOKENSTORE_DB;
+                                TokenStoreType = Connection.Consts.TokenStoreDatabase;
                             }
                         }
 
@@ -135,7 +135,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (openFileDialog1.ShowDialog() == DialogResult.OK)
                     {
                         fileOrId = openFileDialog1.FileName;
-                        TokenStoreType = TokenStore.PROP_RESTTOKENSTORE_FILE;
+                        TokenStoreType = Connection.Consts.TokenStoreFile;
                         TokenConnectionString = string.Empty;
                     }
 
@@ -160,7 +160,7 @@ namespace WelreRio.SqlServer.SSIS
                             // The password box is left as it is, because this dialog supplies no
                             // password.
                             TokenConnectionString = dlg.TokenConnectionString;
-                            TokenStoreType = TokenStore.PROP_RESTTOKENSTORE_DB;
+                            TokenStoreType = Connection.Consts.TokenStoreDatabase;
                         }
 
                         // restore selection
@@ -182,7 +182,7 @@ namespace WelreRio.SqlServer.SSIS
                 return;
 
             // Any hand edit of the text is treated as a file path.
-            TokenStoreType = TokenStore.PROP_RESTTOKENSTORE_FILE;
+            TokenStoreType = Connection.Consts.TokenStoreFile;
         }
 
         protected override void Dispose(bool disposing)

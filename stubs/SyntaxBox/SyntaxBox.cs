@@ -176,7 +176,7 @@ namespace Alsing.Windows.Forms
     }
 
     /// <summary>The code editor: one view over its document.</summary>
-    public class SyntaxBoxControl : UserControl
+    public partial class SyntaxBoxControl : UserControl
     {
         readonly EditViewControl m_Editor;
         // The same view under the other name the editors reach it by (reflection).
@@ -288,7 +288,7 @@ namespace Alsing.Windows.Forms.SyntaxBox
     public enum EditAction { None, SelectText, DragText }
 
     /// <summary>The editing surface inside a SyntaxBoxControl.</summary>
-    public class EditViewControl : TextBox
+    public partial class EditViewControl : TextBox
     {
         public EditViewControl()
         {
@@ -296,7 +296,7 @@ namespace Alsing.Windows.Forms.SyntaxBox
             AcceptsReturn = true;
             AcceptsTab = true;
             WordWrap = false;
-            BorderStyle = System.Windows.Forms.BorderStyle.None;
+            base.BorderStyle = System.Windows.Forms.BorderStyle.None;
             Caret = new Caret(this);
             Selection = new Selection(this);
             Painter = new Painter(this);

@@ -21,7 +21,7 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.WriteAllText(file,
                 "<Package Name=\"P\">" +
                 "<Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
-                "<Task Name=\"T\" Type=\"" + TaskType + "\"><Property Name=\"Source\" Value=\"in.txt\" /><Property Name=\"" + Property + "\" Value=\"before.zip\" /></Task>" +
+                "<Task Name=\"T\" Type=\"" + TaskType + "\"><Property Name=\"Source\" Value=\"in.txt\" /><Property Name=\"CompressionLevel\" Value=\"Fastest compression\" /><Property Name=\"" + Property + "\" Value=\"before.zip\" /></Task>" +
                 "</Package>");
             return file;
         }

@@ -47,12 +47,19 @@ namespace WelreRio.SSISPlus.VS.Tests
         [InlineData("static columns")]
         [InlineData("output columns")]
         [InlineData("output columns (flat file)")]
-        public void EditorCommandStaysHiddenWhileNoSsisDesignerHelperIsFound(string command)
+        public void EditorCommandStaysHiddenUntilAnSsisProjectFindsTheDesignerHelper(string command)
         {
             var id = command == "static columns" ? StaticColumns : command == "output columns" ? OutputColumns : OutputColumnsSfc;
-            ide.OpenProject(new DtsProjectHierarchy(@"Etl\Etl.dtproj", @"Etl\Package.dtsx"));
 
             Assert.False(ide.QueryStatus(package, id));
+        }
+
+        [Fact]
+        public void OpeningAnSsisProjectFindsTheDesignerHelperAndShowsTheFlatFileColumnsCommand()
+        {
+            ide.OpenProject(new DtsProjectHierarchy(@"Etl\Etl.dtproj", @"Etl\Package.dtsx"));
+
+            Assert.True(ide.QueryStatus(package, OutputColumnsSfc));
         }
 
         [Fact]

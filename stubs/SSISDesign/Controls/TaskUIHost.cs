@@ -67,6 +67,17 @@ namespace Microsoft.DataTransformationServices.Controls
             tree.AfterSelect += (s, e) => Show(e.Node);
         }
 
+        /// <summary>The editors of different designer versions look the tree up under other names.</summary>
+        protected override ControlCollection CreateControlsInstance() => new AliasedControls(this);
+
+        sealed class AliasedControls : ControlCollection
+        {
+            public AliasedControls(Control owner) : base(owner) { }
+
+            public override Control this[string key] =>
+                base[key == "_treeView" || key == "baseTreeView" ? "tvwTaskHost" : key];
+        }
+
         internal IEnumerable<KeyValuePair<TreeNode, IDTSTaskUIView>> Views => views;
         internal TreeView Tree => tree;
 
@@ -189,14 +200,14 @@ namespace Microsoft.DataTransformationServices.Controls
 
             host = new DTSTaskUIHostControl(taskHost, connections)
             {
-                Name = "DTSTaskUIHost",
+                Name = "innerPanel",
                 Location = new Point(16, 70),
                 Size = new Size(608, 300),
                 Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right
             };
 
             Panel panelMessages = new Panel { Name = "panelMessages", Location = new Point(16, 374), Size = new Size(608, 40), Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
-            messages = new Label { Name = "labelMessages", Dock = DockStyle.Fill, ForeColor = Color.DarkRed };
+            messages = new Label { Name = "_errorText", Dock = DockStyle.Fill, ForeColor = Color.DarkRed };
             panelMessages.Controls.Add(messages);
 
             GroupBox grpBoxBottom = new GroupBox { Name = "grpBoxBottom", Location = new Point(16, 420), Size = new Size(608, 3), Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };

@@ -26,6 +26,33 @@ namespace Microsoft.SqlServer.Dts.Design.Host
             Package = package;
             Target = target;
             Container = container;
+            // as in the designer, the objects being edited are sited: their services come from the designer
+            Site(target as System.ComponentModel.IComponent);
+            Site(container);
+        }
+
+        void Site(System.ComponentModel.IComponent component)
+        {
+            if (component != null && component.Site == null)
+                component.Site = new DesignerSite(this, component);
+        }
+
+        /// <summary>The place of an edited object in the designer: it hands out the designer's services.</summary>
+        sealed class DesignerSite : System.ComponentModel.ISite
+        {
+            readonly EditorHost host;
+
+            public DesignerSite(EditorHost host, System.ComponentModel.IComponent component)
+            {
+                this.host = host;
+                Component = component;
+            }
+
+            public System.ComponentModel.IComponent Component { get; }
+            public System.ComponentModel.IContainer Container => null;
+            public bool DesignMode => true;
+            public string Name { get; set; }
+            public object GetService(Type serviceType) => host.GetService(serviceType);
         }
 
         /// <summary>For a component, the data flow task (TaskHost) that holds it.</summary>

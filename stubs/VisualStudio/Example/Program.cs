@@ -1,4 +1,4 @@
-// Example host run: Visual Studio stand-in with the package (and the add-in, when built) loaded; opens an SSIS project and a package, then runs each command.
+// Example host run: Visual Studio stand-in with the package and the add-in loaded; opens an SSIS project and a package, then runs each command.
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;

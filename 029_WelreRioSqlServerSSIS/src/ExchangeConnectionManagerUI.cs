@@ -73,11 +73,11 @@ namespace WelreRio.SqlServer.SSIS
                     // The passwords and the server user are written as separate properties after
                     // the connection string, so they are stored even though the string alone does
                     // not carry them.
-                    ConnectionManager.Properties[ExchangeConnection.cServerPassword]
+                    ConnectionManager.Properties[nameof(ExchangeConnectionManager.ServerPassword)]
                         .SetValue(ConnectionManager, exchangeCMForm.Connection.ServerPassword);
-                    ConnectionManager.Properties[ExchangeConnection.cServerUser]
+                    ConnectionManager.Properties[nameof(ExchangeConnectionManager.ServerUser)]
                         .SetValue(ConnectionManager, exchangeCMForm.Connection.ServerUser);
-                    ConnectionManager.Properties[ExchangeConnection.cProxyPassword]
+                    ConnectionManager.Properties[nameof(ExchangeConnectionManager.ProxyPassword)]
                         .SetValue(ConnectionManager, exchangeCMForm.Connection.ProxyPassword);
 
                     result = true;

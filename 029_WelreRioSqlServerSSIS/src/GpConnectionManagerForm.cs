@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Microsoft.DataWarehouse.Controls;
 using Microsoft.SqlServer.Dts.Design;
 using WelreRio.Dynamics.Gp;
+using Connections = WelreRio.SqlServer.SSIS.Res.Connections;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -1,5 +1,4 @@
 using WelreRio.NetSuite;
-using WelreRio.NetSuite.Model;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -114,12 +113,14 @@ namespace WelreRio.SqlServer.SSIS
                 // Connect runs on a pool thread so the dialog stays responsive. The await resumes
                 // on the UI thread, so an exception from Connect reaches the catch below and the
                 // message box is shown from the UI thread. A successful test shows nothing.
-                await Task.Run(() =>
+                await System.Threading.Tasks.Task.Run(() =>
                 {
-                    // A separate connection is built from the connection manager for the test
-                    // only.
-                    var independentConnection =
-                        new WelreRio.NetSuite.Connection((NetSuiteConnectionManager)m_connection.ConnectionManager, null);
+                    // A separate connection is built from the edited one for the test only, as the
+                    // connection manager builds it.
+                    var independentConnection = new WelreRio.NetSuite.Connection();
+                    independentConnection.ConnectionString = m_connection.ConnectionString;
+                    independentConnection.ServerPassword = m_connection.ServerPassword;
+                    independentConnection.ProxyPassword = m_connection.ProxyPassword;
 
                     independentConnection.Connect();
                 });
@@ -127,7 +128,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             catch (Exception ex)
             {
-                ShowMessage("Test Connection", ex.Message);
+                UtilsUI.ShowException(ex);
             }
         }
 

@@ -77,7 +77,7 @@ namespace WelreRio.SqlServer.SSIS
                     typeof(ConnectionManagerUtils).InvokeMember("SaveConnectionToConnectionManager", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.InvokeMethod, null, null, new object[] { ConnectionManager, form.Connection.m_connectionString, errorSrv });
                     // The passwords are written as their own properties after the connection
                     // string has been saved, so these two values are applied last.
-                    ConnectionManager.Properties["Password"].SetValue(ConnectionManager, form.Connection.ServerPassword);
+                    ConnectionManager.Properties["ServerPassword"].SetValue(ConnectionManager, form.Connection.ServerPassword);
                     ConnectionManager.Properties["ProxyPassword"].SetValue(ConnectionManager, form.Connection.ProxyPassword);
 
                     // True tells the designer that the connection manager changed.

@@ -565,8 +565,8 @@ namespace WelreRio.SqlServer.SSIS
             // Assumes an item is selected; a null SelectedItem cannot be cast to the enum.
             var authType = (SmtpConnectionManager.AuthenticationTypes)m_authType.SelectedItem;
             bool isWeb =
-                authType == SmtpConnectionManager.AuthenticationTypes.WebAppPassword ||
-                authType == SmtpConnectionManager.AuthenticationTypes.WebAppFile;
+                authType == SmtpConnectionManager.AuthenticationTypes.GoogleOAuth2 ||
+                authType == SmtpConnectionManager.AuthenticationTypes.MicrosoftOAuth2;
 
             // Both groups sit at the same location and size, so exactly one of them is shown at a
             // time.
@@ -610,8 +610,8 @@ namespace WelreRio.SqlServer.SSIS
                 SmtpConnectionManager.AuthenticationTypes authType =
                     (SmtpConnectionManager.AuthenticationTypes)m_authType.SelectedItem;
 
-                if (authType == SmtpConnectionManager.AuthenticationTypes.WebAppPassword ||
-                    authType == SmtpConnectionManager.AuthenticationTypes.WebAppFile)
+                if (authType == SmtpConnectionManager.AuthenticationTypes.GoogleOAuth2 ||
+                    authType == SmtpConnectionManager.AuthenticationTypes.MicrosoftOAuth2)
                 {
                     if (string.IsNullOrEmpty(m_webTokenBox.FileOrId))
                     {
@@ -657,14 +657,16 @@ namespace WelreRio.SqlServer.SSIS
             SmtpConnection independentConnection = new SmtpConnection();
             // The test runs on a separate SmtpConnection built from the stored values, so
             // connecting and disposing it never touches the connection the designer is editing.
-            independentConnection.JoinValues(m_connection.Values);
+            independentConnection.ConnectionString = m_connection.ConnectionString;
+            independentConnection.ServerPassword = m_connection.ServerPassword;
+            independentConnection.ProxyPassword = m_connection.ProxyPassword;
 
             try
             {
                 // Connect runs off the UI thread so the dialog stays responsive. This handler is
                 // async void, so every failure has to be caught here or it would escape to the
                 // message loop.
-                await Task.Run(() => independentConnection.Connect());
+                await System.Threading.Tasks.Task.Run(() => independentConnection.Connect());
 
                 MessageBox.Show(Res.Connections.TestConnectionSuccessful, DisplayName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
@@ -690,8 +692,8 @@ namespace WelreRio.SqlServer.SSIS
             m_serverPort.Text = m_connection.ServerPort.ToString();
 
             var auth = m_connection.AuthenticationType;
-            if (auth == SmtpConnectionManager.AuthenticationTypes.WebAppPassword ||
-                auth == SmtpConnectionManager.AuthenticationTypes.WebAppFile)
+            if (auth == SmtpConnectionManager.AuthenticationTypes.GoogleOAuth2 ||
+                auth == SmtpConnectionManager.AuthenticationTypes.MicrosoftOAuth2)
             {
                 m_webTokenBox.TokenStoreType = m_connection.TokenStoreType;
 
@@ -750,8 +752,8 @@ namespace WelreRio.SqlServer.SSIS
             m_connection.ServerPort = Convert.ToInt32(m_serverPort.Text);
 
             var auth = (SmtpConnectionManager.AuthenticationTypes)m_authType.SelectedItem;
-            if (auth == SmtpConnectionManager.AuthenticationTypes.WebAppPassword ||
-                auth == SmtpConnectionManager.AuthenticationTypes.WebAppFile)
+            if (auth == SmtpConnectionManager.AuthenticationTypes.GoogleOAuth2 ||
+                auth == SmtpConnectionManager.AuthenticationTypes.MicrosoftOAuth2)
             {
                 m_connection.TokenStoreType = m_webTokenBox.TokenStoreType;
 
@@ -794,9 +796,9 @@ namespace WelreRio.SqlServer.SSIS
 
         private SmtpConnectionManager.ConnectionTypes getConnectionType()
 		{
-            // Falls back to SMTPUser when nothing is selected; otherwise the text must match an
+            // Falls back to Unsecure when nothing is selected; otherwise the text must match an
             // enum name or Enum.Parse throws.
-            SmtpConnectionManager.ConnectionTypes connType = SmtpConnectionManager.ConnectionTypes.SMTPUser;
+            SmtpConnectionManager.ConnectionTypes connType = SmtpConnectionManager.ConnectionTypes.Unsecure;
 			if (!string.IsNullOrEmpty(m_connectionType.Text))
 			{
 				connType = (SmtpConnectionManager.ConnectionTypes)Enum.Parse(typeof(SmtpConnectionManager.ConnectionTypes),
@@ -808,9 +810,9 @@ namespace WelreRio.SqlServer.SSIS
 
         private SmtpConnectionManager.AuthenticationTypes getAuthenticationType()
 		{
-            // Falls back to Basic when nothing is selected; otherwise the text must match an enum
+            // Falls back to Auto when nothing is selected; otherwise the text must match an enum
             // name exactly.
-            SmtpConnectionManager.AuthenticationTypes authType = SmtpConnectionManager.AuthenticationTypes.Basic;
+            SmtpConnectionManager.AuthenticationTypes authType = SmtpConnectionManager.AuthenticationTypes.Auto;
 			if (!string.IsNullOrEmpty(m_authType.Text))
 			{
                 authType = (SmtpConnectionManager.AuthenticationTypes)Enum.Parse(typeof(SmtpConnectionManager.AuthenticationTypes),

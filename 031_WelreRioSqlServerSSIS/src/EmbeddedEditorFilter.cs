@@ -11,7 +11,7 @@ namespace WelreRio.SqlServer.SSIS
 	/// <summary>
 	/// Keeps editor shortcuts from being taken by the host while an embedded text editor has focus.
 	/// </summary>
-	public class EmbeddedEditorFilter : IMessageFilter
+	public class EmbeddedEditorFilter : System.Windows.Forms.IMessageFilter
 	{
 		private IEditorFocus focusTracker;
 

@@ -624,11 +624,11 @@ namespace WelreRio.SqlServer.SSIS
 
                 switch (this.GetOutputType())
                 {
-                    case ExcelSource.OutputTypes.Formatted:
+                    case ExcelSource.OutputTypes.FormattedValue:
                         radioButtonFormatted.Checked = true;
                         break;
 
-                    case ExcelSource.OutputTypes.Raw:
+                    case ExcelSource.OutputTypes.RawValue:
                         radioButtonRaw.Checked = true;
                         break;
 
@@ -786,7 +786,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void UpdateSourceType(ExcelSource.SourceTypes sourceType)
         {
-            var isConnection = sourceType == ExcelSource.SourceTypes.Connection;
+            var isConnection = sourceType == ExcelSource.SourceTypes.File;
 
             labelConnection.Text = isConnection ? i.S.A.ha(-1439897701) : i.S.A.ha(-1439928487);
 
@@ -833,7 +833,7 @@ namespace WelreRio.SqlServer.SSIS
                 bottomRow = (int)numericRowCount.Value;
             }
             else
-                excelConnection.GetNamedRangeRegion(comboBoxSheet.Text, comboBoxNamedRange.Text, ref topRow, ref leftColumn, ref rightColumn, ref bottomRow);
+                excelConnection.GetNamedRangeRegion(comboBoxSheet.Text, comboBoxNamedRange.Text, out topRow, out leftColumn, out rightColumn, out bottomRow);
 
             // A width or height of -1 means open-ended: the count runs to the last used column or
             // row of the sheet. For example, 12 used columns from start column 3 gives 12 - 3 + 1
@@ -897,16 +897,16 @@ namespace WelreRio.SqlServer.SSIS
         private ExcelSource.OutputTypes GetSelectedOutputType()
         {
             if (radioButtonFormatted.Checked)
-                return ExcelSource.OutputTypes.Formatted;
+                return ExcelSource.OutputTypes.FormattedValue;
 
             if (radioButtonRaw.Checked)
-                return ExcelSource.OutputTypes.Raw;
+                return ExcelSource.OutputTypes.RawValue;
 
             if (radioButtonRegional.Checked)
                 return ExcelSource.OutputTypes.Regional;
 
             // With no option checked, Raw is used.
-            return ExcelSource.OutputTypes.Raw;
+            return ExcelSource.OutputTypes.RawValue;
         }
 
         private void radioButtonNamedRange_CheckedChanged(object sender, EventArgs e)
@@ -936,7 +936,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // Switching source clears the other kind of selection, so a connection and a variable
             // are never both chosen.
-            if (newType == ExcelSource.SourceTypes.Connection)
+            if (newType == ExcelSource.SourceTypes.File)
                 comboBoxVariable.SelectedItem = null;
             else
                 comboBoxConnection.SelectedItem = null;

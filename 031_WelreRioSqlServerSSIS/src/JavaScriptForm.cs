@@ -8,10 +8,8 @@ using Microsoft.SqlServer.Dts.Runtime.Design;
 using Microsoft.DataTransformationServices.Design;
 using Microsoft.DataWarehouse.Controls;
 using Microsoft.SqlServer.Dts.Pipeline;
-using DataConvert=Microsoft.SqlServer.Dts.Pipeline.DataConvert;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
-using Connection = Microsoft.SqlServer.Dts.Runtime.Connection;
 using Puzzle.SyntaxBox.Shared;
 using System.IO;
 using System.Windows.Forms.Integration;
@@ -31,7 +29,7 @@ namespace WelreRio.SqlServer.SSIS
 	{
 		IDtsConnectionService m_connectionSrv;
 		DTE2 m_dte;
-		Project m_project;
+		EnvDTE.Project m_project;
 		IServiceProvider m_serviceProvider;
 
 		string m_inMemJSFilePath;
@@ -52,7 +50,7 @@ namespace WelreRio.SqlServer.SSIS
 		string m_documentation;
 
 		internal JavaScriptForm
-			(TaskHost td, object connections, DTE2 dte, Project project, IServiceProvider serviceProvider)
+			(TaskHost td, object connections, DTE2 dte, EnvDTE.Project project, IServiceProvider serviceProvider)
 			: base(
 				Res.JavaScript.Title,
 				Res.JavaScript.TaskIcon,

@@ -53,7 +53,7 @@ namespace WelreRio.SqlServer.SSIS
 				ObjectInstance typeObject;
 				GetType(oi, out type, out typeObject);
 
-				if (type == JavaScriptConst.ConnectionTypeString &&
+				if (type == JavaScriptConst.TypeConnection &&
 					m_parametersValues.Contains(name))
 					ids.Add(m_parametersValues[name] as string);
 			}
@@ -67,7 +67,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// False when there is no execution helper or when the script value is not a
 				// boolean true.
-				object ro = m_executionHelper?.RootObject[JavaScriptConst.ShowMappingsStringMethodName];
+				object ro = m_executionHelper?.RootObject[JavaScriptConst.ParameterShowMappingsProperty];
 				return (ro is bool && (bool)ro);
 			}
 		}
@@ -100,7 +100,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void _CreateComponentAttribute(string typeString, ArrayList propAttributes)
 		{
-			if (typeString == JavaScriptConst.componentInput)
+			if (typeString == JavaScriptConst.ComponentTypeInput)
 			{
 				InputAttribute attr = new InputAttribute();
 				propAttributes.Add(attr);
@@ -112,10 +112,10 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void _CreateComponentOutputAttribute(string typeString, ObjectInstance typeObj, ArrayList propAttributes)
 		{
-			if (typeString == JavaScriptConst.componentOutput)
+			if (typeString == JavaScriptConst.ComponentTypeOutput)
 			{
 				OutputAttribute attr = new OutputAttribute(
-					GetBoolean(typeObj[JavaScriptConst.componentOutputSub], false));
+					GetBoolean(typeObj[JavaScriptConst.ComponentParameterOutputAllProperty], false));
 				propAttributes.Add(attr);
 
 				TypeConverterAttribute tca = new TypeConverterAttribute(typeof(OutputEditor));
@@ -130,14 +130,14 @@ namespace WelreRio.SqlServer.SSIS
 			ArrayList propAttributes,
 			ArrayList arrProps)
 		{
-			if (typeString == JavaScriptConst.InputColumnString)
+			if (typeString == JavaScriptConst.ComponentTypeColumn)
 			{
 				// Get values
-				string compType = typeObject[JavaScriptConst.InputColumnComponentString] as string;
-				string compType2 = typeObject[JavaScriptConst.InputColumnTypeString] as string;
+				string compType = typeObject[JavaScriptConst.ComponentParameterColumnDirectionProperty] as string;
+				string compType2 = typeObject[JavaScriptConst.ComponentParameterColumnTypeProperty] as string;
 				string acProp = string.Empty;
 				string acDefVal = null;
-				object oacDefVal = typeObject[JavaScriptConst.InputColumnDefaultValueString];
+				object oacDefVal = typeObject[JavaScriptConst.ParameterDefaultProperty];
 				// The default value is either a string or the result of a script function called
 				// on the root object; any other value means no auxiliary property.
 				if (oacDefVal is string)
@@ -159,9 +159,9 @@ namespace WelreRio.SqlServer.SSIS
 				}
 
 				// A column is enabled when its read-write flag is false or missing.
-				bool enabled = !GetBoolean(typeObject[JavaScriptConst.InputColumnReadWriteString], false);
+				bool enabled = !GetBoolean(typeObject[JSFieldNames.ReadOnly], false);
 
-				if (compType == JavaScriptConst.componentInput && compType2 == JavaScriptConst.InputColumnStringVirtualInput)
+				if (compType == JavaScriptConst.ComponentColumnDirectionInput && compType2 == JavaScriptConst.ComponentColumnTypeAll)
 				{
 					InputVirtualColumnAttribute attr = new InputVirtualColumnAttribute(acProp, enabled);
 					propAttributes.Add(attr);
@@ -169,7 +169,7 @@ namespace WelreRio.SqlServer.SSIS
 					EditorAttribute tca = new EditorAttribute(typeof(InputVirtualColumnEditor), typeof(UITypeEditor));
 					propAttributes.Add(tca);
 				}
-				else if (compType == JavaScriptConst.componentInput && compType2 == JavaScriptConst.InputColumnStringColumn)
+				else if (compType == JavaScriptConst.ComponentColumnDirectionInput && compType2 == JavaScriptConst.ComponentColumnTypeSelected)
 				{
 					InputColumnAttribute attr = new InputColumnAttribute(acProp, enabled);
 					propAttributes.Add(attr);
@@ -177,7 +177,7 @@ namespace WelreRio.SqlServer.SSIS
 					EditorAttribute tca = new EditorAttribute(typeof(InputColumnEditor), typeof(UITypeEditor));
 					propAttributes.Add(tca);
 				}
-				else if (compType == JavaScriptConst.componentInput && compType2 == JavaScriptConst.InputColumnStringExternalColumn)
+				else if (compType == JavaScriptConst.ComponentColumnDirectionInput && compType2 == JavaScriptConst.ComponentColumnTypeExternal)
 				{
 					InputExternalColumnAttribute attr = new InputExternalColumnAttribute(acProp, enabled);
 					propAttributes.Add(attr);
@@ -185,7 +185,7 @@ namespace WelreRio.SqlServer.SSIS
 					EditorAttribute tca = new EditorAttribute(typeof(InputExternalColumnEditor), typeof(UITypeEditor));
 					propAttributes.Add(tca);
 				}
-				else if (compType == JavaScriptConst.componentOutput && compType2 == JavaScriptConst.InputColumnStringVirtualInput)
+				else if (compType == JavaScriptConst.ComponentColumnDirectionOutput && compType2 == JavaScriptConst.ComponentColumnTypeAll)
 				{
 					OutputColumnAttribute attr = new OutputColumnAttribute(acProp, enabled);
 					propAttributes.Add(attr);
@@ -193,7 +193,7 @@ namespace WelreRio.SqlServer.SSIS
 					EditorAttribute tca = new EditorAttribute(typeof(OutputColumnEditor), typeof(UITypeEditor));
 					propAttributes.Add(tca);
 				}
-				else if (compType == JavaScriptConst.componentOutput && compType2 == JavaScriptConst.InputColumnStringExternalColumn)
+				else if (compType == JavaScriptConst.ComponentColumnDirectionOutput && compType2 == JavaScriptConst.ComponentColumnTypeExternal)
 				{
 					OutputExternalColumnAttribute attr = new OutputExternalColumnAttribute(acProp, enabled);
 					propAttributes.Add(attr);

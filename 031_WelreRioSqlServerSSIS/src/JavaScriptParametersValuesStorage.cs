@@ -890,15 +890,15 @@ namespace WelreRio.SqlServer.SSIS
         FtpBrowseMode mode;
         if (propertyEditorType == JSFieldValues.Editors.BrowseForFTPFile)
         {
-          mode = FtpBrowseMode.File;
+          mode = FtpBrowseMode.Files;
         }
         else if (propertyEditorType == JSFieldValues.Editors.BrowseForFTPFolder)
         {
-          mode = FtpBrowseMode.Folder;
+          mode = FtpBrowseMode.Folders;
         }
         else
         {
-          mode = FtpBrowseMode.FileOrFolder;
+          mode = FtpBrowseMode.Mixed;
         }
 
         string defaultValue = null;

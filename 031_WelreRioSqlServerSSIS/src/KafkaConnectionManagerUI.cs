@@ -72,14 +72,14 @@ namespace WelreRio.SqlServer.SSIS
 								});
 					}
 
-					ConnectionManager.Properties["BrokerListIsExpression"].SetValue(ConnectionManager, form.Connection.Password);
+					ConnectionManager.Properties["Password"].SetValue(ConnectionManager, form.Connection.Password);
 
 					{
-						ConnectionManager.Properties["BrokerListIsExpression"].SetValue(ConnectionManager, form.Connection.Password);
+						ConnectionManager.Properties["Password"].SetValue(ConnectionManager, form.Connection.Password);
 					}
 
-					ConnectionManager.Properties["SslKeyLocationIsExpression"].SetValue(ConnectionManager, form.Connection.SslKeyPassword);
-					ConnectionManager.Properties["SslKeyStoreLocationIsExpression"].SetValue(ConnectionManager, form.Connection.SslKeyStorePassword);
+					ConnectionManager.Properties["SslKeyPassword"].SetValue(ConnectionManager, form.Connection.SslKeyPassword);
+					ConnectionManager.Properties["SslKeyStorePassword"].SetValue(ConnectionManager, form.Connection.SslKeyStorePassword);
 
 					rc = true;
 				}

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using PgpView;
+using static WelreRio.SqlServer.SSIS.PgpView;
 using Microsoft.DataTransformationServices.Controls;
 
 namespace WelreRio.SqlServer.SSIS

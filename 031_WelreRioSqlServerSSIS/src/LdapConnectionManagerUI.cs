@@ -71,7 +71,7 @@ namespace WelreRio.SqlServer.SSIS
 
 					// The password is written to its own property after the connection string is
 					// set.
-					ConnectionManager.Properties["ServerPasswordExpression"].SetValue(ConnectionManager, form.Connection.ServerPassword);
+					ConnectionManager.Properties["ServerPassword"].SetValue(ConnectionManager, form.Connection.ServerPassword);
 
 					rc = true;
 				}

@@ -461,7 +461,7 @@ namespace WelreRio.SqlServer.SSIS
                 // control back to the UI thread before the message box is shown.
                 await System.Threading.Tasks.Task.Run(delegate { ((BaseConnection)independentConnection).Connect(); });
 
-                UtilsUI.ShowMessage(Res.Connections.ConnectionSuccess, "Open Air Connection", MessageBoxIcon.Asterisk);
+                UtilsUI.ShowInfo(Res.Connections.ConnectionSuccess);
             }
             catch (Exception ex)
             {
@@ -497,23 +497,29 @@ namespace WelreRio.SqlServer.SSIS
             if (m_connection == null)
                 return;
 
-            m_connection.ServerHost = tbServerHost.Text;
-            m_connection.ServerUser = tbUsername.Text;
-            m_connection.ServerPassword = tbPassword.Text;
-            m_connection.APINamespace = tbApiNamespace.Text;
-            m_connection.APIKey = tbApiKey.Text;
-            m_connection.Company = tbCompany.Text;
+            StoreConnectionProps(m_connection);
+        }
+
+        /// <summary>Writes the fields into the given connection and returns its connection string.</summary>
+        private string StoreConnectionProps(WelreRio.NetSuite.OpenAir.Connection connection)
+        {
+            connection.ServerHost = tbServerHost.Text;
+            connection.ServerUser = tbUsername.Text;
+            connection.ServerPassword = tbPassword.Text;
+            connection.APINamespace = tbApiNamespace.Text;
+            connection.APIKey = tbApiKey.Text;
+            connection.Company = tbCompany.Text;
             // NumericUpDown values are decimals; they are cast to int, which is safe because both
             // ranges are limited to 3600 and 65535.
-            m_connection.ServerTimeout = (int)nudTimeout.Value;
-            m_connection.ProxyHost = tbProxyHost.Text;
-            m_connection.ProxyPort = (int)nudProxyPort.Value;
-            m_connection.ProxyUser = tbProxyUser.Text;
-            m_connection.ProxyPassword = tbProxyPassword.Text;
+            connection.ServerTimeout = (int)nudTimeout.Value;
+            connection.ProxyHost = tbProxyHost.Text;
+            connection.ProxyPort = (int)nudProxyPort.Value;
+            connection.ProxyUser = tbProxyUser.Text;
+            connection.ProxyPassword = tbProxyPassword.Text;
 
             // Reads ConnectionString after every field has been set, so the string reflects the
             // edited values.
-            string l_connectionString = m_connection.ConnectionString;
+            return connection.ConnectionString;
         }
     }
 }

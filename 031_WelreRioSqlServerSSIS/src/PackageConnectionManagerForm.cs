@@ -429,7 +429,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             PackageConnectionManager.LocationTypes location = Manager.Location;
 
-            if (location == PackageConnectionManager.LocationTypes.NonSSIS)
+            if (location == PackageConnectionManager.LocationTypes.Current)
             {
                 radioButtonOpenFromNone.Checked = true;
                 radioButtonOpenFrom_CheckedChanged(this, EventArgs.Empty);
@@ -439,15 +439,15 @@ namespace WelreRio.SqlServer.SSIS
             // External is checked first so that, for the MSDB location, checking the server button
             // afterwards turns External off through the shared radio group.
             radioButtonOpenFromExternal.Checked = true;
-            if (location == PackageConnectionManager.LocationTypes.SSISServerMSDB)
+            if (location == PackageConnectionManager.LocationTypes.ISServer)
             {
                 radioButtonOpenFromISServer.Checked = true;
             }
 
             switch (location)
             {
-                case PackageConnectionManager.LocationTypes.SqlInstance:
-                case PackageConnectionManager.LocationTypes.SSISServerMSDB:
+                case PackageConnectionManager.LocationTypes.Sql:
+                case PackageConnectionManager.LocationTypes.ISServer:
                     this.packageLocationControlEx.DestinationSql = true;
                     this.packageLocationControlEx.ServerName = Manager.ServerName;
                     // An empty or null stored user means Windows authentication.
@@ -460,7 +460,7 @@ namespace WelreRio.SqlServer.SSIS
                     this.packageLocationControlEx.DestinationFile = true;
                     this.packageLocationControlEx.PackagePath = Manager.PathToPackage;
                     break;
-                case PackageConnectionManager.LocationTypes.SSISServerFileSys:
+                case PackageConnectionManager.LocationTypes.Dts:
                     this.packageLocationControlEx.DestinationDts = true;
                     this.packageLocationControlEx.ServerName = Manager.ServerName;
                     this.packageLocationControlEx.PackagePath = Manager.PathToPackage;
@@ -500,15 +500,15 @@ namespace WelreRio.SqlServer.SSIS
             
             if (radioButtonOpenFromNone.Checked)
             {
-                Manager.Location = PackageConnectionManager.LocationTypes.NonSSIS;
+                Manager.Location = PackageConnectionManager.LocationTypes.Current;
                 return;
             }
 
             if (this.packageLocationControlEx.DestinationSql)
             {
                 Manager.Location = this.packageLocationControlEx.ISServerMode
-                    ? PackageConnectionManager.LocationTypes.SSISServerMSDB
-                    : PackageConnectionManager.LocationTypes.SqlInstance;
+                    ? PackageConnectionManager.LocationTypes.ISServer
+                    : PackageConnectionManager.LocationTypes.Sql;
 
                 Manager.ServerName = this.packageLocationControlEx.ServerName;
                 Manager.ServerUser = this.packageLocationControlEx.UserName;
@@ -522,7 +522,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             else if (this.packageLocationControlEx.DestinationDts)
             {
-                Manager.Location = PackageConnectionManager.LocationTypes.SSISServerFileSys;
+                Manager.Location = PackageConnectionManager.LocationTypes.Dts;
                 Manager.ServerName = this.packageLocationControlEx.ServerName;
                 Manager.PathToPackage = this.packageLocationControlEx.PackagePath;
             }

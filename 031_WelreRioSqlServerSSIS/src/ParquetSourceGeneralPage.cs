@@ -102,7 +102,7 @@ namespace WelreRio.SqlServer.SSIS
       
       this.edtFormat.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
       this.edtFormat.Font = new System.Drawing.Font("Courier New", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-      this.edtFormat.Format = WelreRio.SqlServer.SSIS.EditBox.FormatType.Xml;
+      this.edtFormat.Format = "XML";
       this.edtFormat.ImeMode = System.Windows.Forms.ImeMode.NoControl;
       this.edtFormat.Location = new System.Drawing.Point(80, 0);
       this.edtFormat.Margin = new System.Windows.Forms.Padding(0);
@@ -303,7 +303,7 @@ namespace WelreRio.SqlServer.SSIS
         // it is not empty.
         this.edtFormat.Text = ParquetFileHelper.GetSchema(this.GetVariablesText());
 
-        if (this.GetSourceType() == DataFileSource.DataFileSourceType.ConnectionManager)
+        if (this.GetSourceType() == DataFileSource.DataFileSourceType.File)
         {
           this.cbConnections.SelectedItem = Connection;
           if(!string.IsNullOrWhiteSpace(Connection))
@@ -358,7 +358,7 @@ namespace WelreRio.SqlServer.SSIS
 
     private void SetControlStates(DataFileSource.DataFileSourceType type)
     {
-      bool flag = type == DataFileSource.DataFileSourceType.ConnectionManager;
+      bool flag = type == DataFileSource.DataFileSourceType.File;
       this.lblConnections.Visible = flag;
       this.cbConnections.Visible = flag;
       this.cmenuExportTypes.Visible = flag;
@@ -368,7 +368,7 @@ namespace WelreRio.SqlServer.SSIS
       this.btnNamespaces.Visible = !flag;
 
       // Reads the stored type rather than the argument, so callers must store the type first.
-      if (this.GetSourceType() == DataFileSource.DataFileSourceType.ConnectionManager)
+      if (this.GetSourceType() == DataFileSource.DataFileSourceType.File)
         FetchConnections();
       else
         FetchSourceVariables();
@@ -389,7 +389,7 @@ namespace WelreRio.SqlServer.SSIS
       try
       {
         this.SetSourceType((DataFileSource.DataFileSourceType) this.cbType.SelectedItem);
-        if (this.GetSourceType() == DataFileSource.DataFileSourceType.ConnectionManager)
+        if (this.GetSourceType() == DataFileSource.DataFileSourceType.File)
         {
           this.Connection = this.cbConnections.Text;
           this.SetSourceVariableText(string.Empty);
@@ -485,7 +485,7 @@ namespace WelreRio.SqlServer.SSIS
       // from the previous source is carried over.
       if (ComponentMetadata != null && dataFileSourceType != GetSourceType())
       {
-        if (dataFileSourceType == DataFileSource.DataFileSourceType.ConnectionManager)
+        if (dataFileSourceType == DataFileSource.DataFileSourceType.File)
         {
           cbVariables.SelectedItem = null;
         }

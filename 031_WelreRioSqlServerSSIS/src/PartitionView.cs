@@ -14,10 +14,7 @@ using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 
 using WelreRio.SqlServer.SSIS.Attributes;
-using WelreRio.SqlServer.SSIS.Forms;
-using WelreRio.SqlServer.SSIS.Message;
 
-using WelreRio.SqlServer.SSIS.Design;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -396,7 +396,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return new string[] { ScpTask.ScpConnectionName };
+                    return new string[] { nameof(ScpTask.ScpConnection) };
                 }
             }
 
@@ -490,13 +490,13 @@ namespace WelreRio.SqlServer.SSIS
                 // grid then shows only the general settings.
                 switch ((ScpTask.ActionTypes)Array.FindIndex(actionTypes, l => l == Action))
                 {
-                    case ScpTask.ActionTypes.Send:
+                    case ScpTask.ActionTypes.SendFiles:
                         filteredProperties.Add(pdc.Find("ScpConnection", false));
                         filteredProperties.Add(locProperty);
                         filteredProperties.Add(pdc.Find("IsRemoteVariable", false));
                         filteredProperties.Add(remProperty);
                         break;
-                    case ScpTask.ActionTypes.Receive:
+                    case ScpTask.ActionTypes.ReceiveFiles:
                         filteredProperties.Add(pdc.Find("ScpConnection", false));
                         filteredProperties.Add(locProperty);
                         filteredProperties.Add(pdc.Find("IsRemoteVariable", false));

@@ -133,7 +133,7 @@ namespace WelreRio.SqlServer.SSIS
 				message = Res.SendMail.CertificateInvalid;
 			}
 			// Connection must be specified for SMTP
-			else if (mNode.Location == SendMailTask.DeliveryTypes.Network && string.IsNullOrEmpty(mNode.Connection))
+			else if (mNode.Location == SendMailTask.DeliveryTypes.Server && string.IsNullOrEmpty(mNode.Connection))
 			{
 				valid = false;
 				message = Res.Common.InvalidConnection;
@@ -502,7 +502,7 @@ namespace WelreRio.SqlServer.SSIS
 				// Delivery category
 				switch (Location)
 				{
-					case SendMailTask.DeliveryTypes.Network:
+					case SendMailTask.DeliveryTypes.Server:
 						properties.Add(collection.Find("Connection", false));
 						break;
 
@@ -531,11 +531,11 @@ namespace WelreRio.SqlServer.SSIS
 				// throws.
 				switch ((SendMailTask.SourceTypes)GetSourceType((string)Utils.GetProperty(this, prefix + "Source")))
 				{
-					case SendMailTask.SourceTypes.Direct:
+					case SendMailTask.SourceTypes.DirectInput:
 						list.Add(collection.Find(prefix + "Direct", false));
 						break;
 
-					case SendMailTask.SourceTypes.File:
+					case SendMailTask.SourceTypes.FileConnection:
 						list.Add(collection.Find(prefix + "File", false));
 						break;
 
@@ -1299,7 +1299,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// Network is the default, so until LoadProps runs the grid shows the Connection
 			// editor.
-			SendMailTask.DeliveryTypes _deliverytype = SendMailTask.DeliveryTypes.Network;
+			SendMailTask.DeliveryTypes _deliverytype = SendMailTask.DeliveryTypes.Server;
 
 			#endregion
 

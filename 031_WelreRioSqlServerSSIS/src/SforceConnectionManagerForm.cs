@@ -1116,22 +1116,22 @@ namespace WelreRio.SqlServer.SSIS
             cbxAuth.SelectedIndex = (int)m_connection.AuthType;
             switch (m_connection.AuthType)
             {
-                case SforceConnectionManager.AuthTypes.Password:
+                case SforceConnectionManager.AuthTypes.Basic:
                     tbUser.Text = m_connection.ServerUser;
                     tbPwd.Text = m_connection.ServerPassword;
                     break;
-                case SforceConnectionManager.AuthTypes.Password2Legged:
+                case SforceConnectionManager.AuthTypes.OAuth2JWT:
                     tbCertFile.Text = m_connection.KeyFile;
                     tbCertPwd.Text = m_connection.ServerPassword;
                     tbClientId.Text = m_connection.OAuthClientId;
                     tbOAuthUser.Text = m_connection.ServerUser;
                     break;
-                case SforceConnectionManager.AuthTypes.Token:
+                case SforceConnectionManager.AuthTypes.OAuth2WS:
                     tokenBoxControl.TokenStoreType = m_connection.TokenStoreType;
                     // A file token store keeps the file path in ServerUser. Other stores keep the
                     // token's connection string in ServerUser and its id in TokenId, and the id is
                     // shown with the server host appended.
-                    if (m_connection.TokenStoreType == SforceConnection.Consts.FileTokenStore)
+                    if (m_connection.TokenStoreType == WelreRio.Rest.Connection.Consts.TokenStoreFile)
                     {
                         tokenBoxControl.FileOrId = m_connection.ServerUser;
                         tokenBoxControl.Password = m_connection.ServerPassword;
@@ -1143,7 +1143,7 @@ namespace WelreRio.SqlServer.SSIS
                         tokenBoxControl.Password = m_connection.ServerPassword;
                     }
                     break;
-                case SforceConnectionManager.AuthTypes.Password3Legged:
+                case SforceConnectionManager.AuthTypes.OAuth2CC:
                     tbClientId3.Text = m_connection.OAuthClientId;
                     tbClientSecret.Text = m_connection.ServerPassword;
                     break;
@@ -1179,19 +1179,19 @@ namespace WelreRio.SqlServer.SSIS
             m_connection.AuthType = (SforceConnectionManager.AuthTypes)cbxAuth.SelectedIndex;
             switch (m_connection.AuthType)
             {
-                case SforceConnectionManager.AuthTypes.Password:
+                case SforceConnectionManager.AuthTypes.Basic:
                     m_connection.ServerUser = tbUser.Text;
                     m_connection.ServerPassword = tbPwd.Text;
                     break;
-                case SforceConnectionManager.AuthTypes.Password2Legged:
+                case SforceConnectionManager.AuthTypes.OAuth2JWT:
                     m_connection.KeyFile = tbCertFile.Text;
                     m_connection.ServerPassword = tbCertPwd.Text;
                     m_connection.OAuthClientId = tbClientId.Text;
                     m_connection.ServerUser = tbOAuthUser.Text;
                     break;
-                case SforceConnectionManager.AuthTypes.Token:
+                case SforceConnectionManager.AuthTypes.OAuth2WS:
                     m_connection.TokenStoreType = tokenBoxControl.TokenStoreType;
-                    if (tokenBoxControl.TokenStoreType == SforceConnection.Consts.FileTokenStore)
+                    if (tokenBoxControl.TokenStoreType == WelreRio.Rest.Connection.Consts.TokenStoreFile)
                     {
                         m_connection.ServerUser = tokenBoxControl.FileOrId;
                         m_connection.ServerPassword = tokenBoxControl.Password;
@@ -1205,7 +1205,7 @@ namespace WelreRio.SqlServer.SSIS
                         m_connection.ServerPassword = tokenBoxControl.Password;
                     }
                     break;
-                case SforceConnectionManager.AuthTypes.Password3Legged:
+                case SforceConnectionManager.AuthTypes.OAuth2CC:
                     m_connection.OAuthClientId = tbClientId3.Text;
                     m_connection.ServerPassword = tbClientSecret.Text;
                     break;

@@ -184,17 +184,17 @@ internal sealed class JabberView : UserControl, IDisposable, IDTSTaskUIView
 			isValid = false;
 			message = Res.Jabber.ConnectionInvalid;
 			}
-		else if (string.IsNullOrEmpty(m_Node.Recipient) && actionType == JabberTask.ActionTypes.Send)
+		else if (string.IsNullOrEmpty(m_Node.Recipient) && actionType == JabberTask.ActionTypes.SendMessage)
 			{
 			isValid = false;
 			message = Res.Jabber.RecipientInvalid;
 			}
-		else if (string.IsNullOrEmpty(m_Node.Body) && string.IsNullOrEmpty(m_Node.Html) && actionType == JabberTask.ActionTypes.Send)
+		else if (string.IsNullOrEmpty(m_Node.Body) && string.IsNullOrEmpty(m_Node.Html) && actionType == JabberTask.ActionTypes.SendMessage)
 			{
 			isValid = false;
 			message = Res.Jabber.BodyOrHtmlInvalid;
 			}
-		else if (string.IsNullOrEmpty(m_Node.ResultVariable) && actionType == JabberTask.ActionTypes.Receive)
+		else if (string.IsNullOrEmpty(m_Node.ResultVariable) && actionType == JabberTask.ActionTypes.ReceiveMessage)
 			{
 			isValid = false;
 			message = Res.Jabber.ResultInvalid;
@@ -477,7 +477,7 @@ internal sealed class JabberView : UserControl, IDisposable, IDTSTaskUIView
 
 			switch (GetAction())
 				{
-				case JabberTask.ActionTypes.Send:
+				case JabberTask.ActionTypes.SendMessage:
 					// Recipient and RecipientVariable share one field, so at most one of them is
 					// listed at a time.
 					PropertyDescriptor recPd = IsRecipientVariable ? props.Find("RecipientVariable", false) : props.Find("Recipient", false);
@@ -500,7 +500,7 @@ internal sealed class JabberView : UserControl, IDisposable, IDTSTaskUIView
 					pdc.Add(htmlPd);
 					break;
 
-				case JabberTask.ActionTypes.Receive:
+				case JabberTask.ActionTypes.ReceiveMessage:
 					// Sender and SenderVariable share the same field that the recipient properties
 					// use for sending.
 					PropertyDescriptor snPd = IsSenderVariable ? props.Find("SenderVariable", false) : props.Find("Sender", false);

@@ -47,7 +47,7 @@ using System.Threading.Tasks;
 
 namespace WelreRio.SqlServer.SSIS
 {
-    internal static class UtilsUI
+    internal static partial class UtilsUI
     {
         public delegate void ShowF1HelpErrorHandler(Exception ex);
 

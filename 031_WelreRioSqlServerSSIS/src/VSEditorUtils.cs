@@ -18,8 +18,6 @@ using Microsoft.SqlServer.IntegrationServices.Designer;
 using Microsoft.VisualStudio.TextManager.Interop;
 using IOLEServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 using System.Windows.Media;
-using WelreRio.SqlServer.SSIS.Internal.JSEditor;
-using Ciloci.Flee;
 using Microsoft.SqlServer.IntegrationServices.Graph;
 using EnvDTE80;
 #endregion

@@ -5,6 +5,9 @@ namespace Alsing.Windows.Forms
 {
     public partial class SyntaxBoxControl
     {
+        // The view under the third name an editor reaches it by (reflection).
+        readonly SyntaxBox.EditViewControl editView;
+
         public void Copy() => m_Editor.Copy();
         public void Paste() => m_Editor.Paste();
         public void Cut() => m_Editor.Cut();

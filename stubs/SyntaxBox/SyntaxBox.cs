@@ -188,7 +188,7 @@ namespace Alsing.Windows.Forms
         {
             m_Editor = new EditViewControl { Dock = DockStyle.Fill };
             m_Editor.Owner = this;
-            EditView = m_Editor;
+            EditView = editView = m_Editor;
             Controls.Add(m_Editor);
             Caret = m_Editor.Caret;
             Selection = m_Editor.Selection;

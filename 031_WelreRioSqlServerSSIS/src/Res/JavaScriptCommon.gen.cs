@@ -12,19 +12,19 @@ namespace WelreRio.SqlServer.SSIS.Res
 
         internal static string DisconnectLinkedTask => ResourceManager.GetString("DisconnectLinkedTask", Culture);
         internal static string EmptyParametersMessage => ResourceManager.GetString("EmptyParametersMessage", Culture);
-        internal static string ExportPic => ResourceManager.GetString("ExportPic", Culture);
+        internal static global::System.Drawing.Bitmap ExportPic => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ExportPic", Culture);
         internal static string ExportScript => ResourceManager.GetString("ExportScript", Culture);
         internal static string FailedRetrieveLatestScripts => ResourceManager.GetString("FailedRetrieveLatestScripts", Culture);
         internal static string FileType => ResourceManager.GetString("FileType", Culture);
-        internal static string ImportPic => ResourceManager.GetString("ImportPic", Culture);
+        internal static global::System.Drawing.Bitmap ImportPic => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ImportPic", Culture);
         internal static string ImportScript => ResourceManager.GetString("ImportScript", Culture);
-        internal static string LinkPic => ResourceManager.GetString("LinkPic", Culture);
+        internal static global::System.Drawing.Bitmap LinkPic => (global::System.Drawing.Bitmap)ResourceManager.GetObject("LinkPic", Culture);
         internal static string ScriptImportQuestion => ResourceManager.GetString("ScriptImportQuestion", Culture);
         internal static string ScriptLinkedDisconnectQuestion => ResourceManager.GetString("ScriptLinkedDisconnectQuestion", Culture);
         internal static string ScriptLinkedImportQuestion => ResourceManager.GetString("ScriptLinkedImportQuestion", Culture);
         internal static string ScriptsCacheUpdateSuccess_1P => ResourceManager.GetString("ScriptsCacheUpdateSuccess_1P", Culture);
         internal static string TotalScriptsAvailableInCache_1P => ResourceManager.GetString("TotalScriptsAvailableInCache_1P", Culture);
-        internal static string UnlinkBWPic => ResourceManager.GetString("UnlinkBWPic", Culture);
-        internal static string UnlinkPic => ResourceManager.GetString("UnlinkPic", Culture);
+        internal static global::System.Drawing.Bitmap UnlinkBWPic => (global::System.Drawing.Bitmap)ResourceManager.GetObject("UnlinkBWPic", Culture);
+        internal static global::System.Drawing.Bitmap UnlinkPic => (global::System.Drawing.Bitmap)ResourceManager.GetObject("UnlinkPic", Culture);
     }
 }

@@ -22,10 +22,10 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string ExecutionValueLastItem => ResourceManager.GetString("ExecutionValueLastItem", Culture);
         internal static string ExecutionValueLastSequence => ResourceManager.GetString("ExecutionValueLastSequence", Culture);
         internal static string ExecutionValueTypeDescription => ResourceManager.GetString("ExecutionValueTypeDescription", Culture);
-        internal static string ExportPic => ResourceManager.GetString("ExportPic", Culture);
+        internal static global::System.Drawing.Bitmap ExportPic => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ExportPic", Culture);
         internal static string ExportScript => ResourceManager.GetString("ExportScript", Culture);
         internal static string FileType => ResourceManager.GetString("FileType", Culture);
-        internal static string ImportPic => ResourceManager.GetString("ImportPic", Culture);
+        internal static global::System.Drawing.Bitmap ImportPic => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ImportPic", Culture);
         internal static string ImportScript => ResourceManager.GetString("ImportScript", Culture);
         internal static string InformationStreamDescription => ResourceManager.GetString("InformationStreamDescription", Culture);
         internal static string InformationVariableDescription => ResourceManager.GetString("InformationVariableDescription", Culture);
@@ -62,7 +62,7 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string TaskNotInitialized => ResourceManager.GetString("TaskNotInitialized", Culture);
         internal static string Template => ResourceManager.GetString("Template", Culture);
         internal static string Title => ResourceManager.GetString("Title", Culture);
-        internal static string UnlinkPic => ResourceManager.GetString("UnlinkPic", Culture);
+        internal static global::System.Drawing.Bitmap UnlinkPic => (global::System.Drawing.Bitmap)ResourceManager.GetObject("UnlinkPic", Culture);
         internal static string VerboseStreamDescription => ResourceManager.GetString("VerboseStreamDescription", Culture);
         internal static string VerboseVariableDescription => ResourceManager.GetString("VerboseVariableDescription", Culture);
         internal static string WarningStreamDescription => ResourceManager.GetString("WarningStreamDescription", Culture);

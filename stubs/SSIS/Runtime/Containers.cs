@@ -15,7 +15,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public virtual ExecResult Execute(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log, object transaction) { return ExecResult.Success; }
     }
 
-    public abstract class DtsContainer : Executable, System.ComponentModel.IComponent
+    public abstract class DtsContainer : Executable, System.ComponentModel.IComponent, IDTSName
     {
         public const string Delimiter = "\\";
 

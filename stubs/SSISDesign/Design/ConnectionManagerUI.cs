@@ -8,7 +8,7 @@ using Microsoft.SqlServer.Dts.Runtime.Design;
 namespace Microsoft.DataTransformationServices.Design
 {
     /// <summary>Base of a connection manager's editor: holds the manager and the designer's services.</summary>
-    public abstract class ConnectionManagerUI : IDtsConnectionManagerUI
+    public abstract partial class ConnectionManagerUI : IDtsConnectionManagerUI
     {
         ErrorCollectionService errors;
 
@@ -40,7 +40,7 @@ namespace Microsoft.DataTransformationServices.Design
     }
 
     /// <summary>The designer's helpers that set a connection manager from its editor.</summary>
-    public static class ConnectionManagerUtils
+    public static partial class ConnectionManagerUtils
     {
         /// <summary>Gives a new connection manager the first free name built from the default one.</summary>
         public static void SetConnectionName(Connections connections, ConnectionManager connection, string name)

@@ -46,7 +46,7 @@ namespace JavaScript.Component
         {
             // Needs a current cell; the row index is used as the array index.
             ObjectInstance column = _derivedColumns[_columns.CurrentCell.RowIndex] as ObjectInstance;
-            string inputCol = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropInputColumnName]) as string;
+            string inputCol = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnOriginalColumn]) as string;
             DataType dataType = GetDataType(column);
 
             // The column is output
@@ -76,8 +76,8 @@ namespace JavaScript.Component
         /// </summary>
         static void UpdateColumnCell(ObjectInstance column, DataGridViewCell cell)
         {
-            string name = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropColumnName]) as string;
-            string inputCol = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropInputColumnName]) as string;
+            string name = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnName]) as string;
+            string inputCol = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnOriginalColumn]) as string;
             if (inputCol != null)
             {
                 name = $"{name} <-- {inputCol}";
@@ -91,7 +91,7 @@ namespace JavaScript.Component
         {
             ObjectInstance column = _derivedColumns[row] as ObjectInstance;
 
-            string inputCol = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropInputColumnName]) as string;
+            string inputCol = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnOriginalColumn]) as string;
             if (inputCol == null)
                 _inputColumnName.SelectedIndex = 0;
             else
@@ -99,7 +99,7 @@ namespace JavaScript.Component
 
             DataType dataType = GetDataType(column);
 
-            string expression = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropColumnExpression]) as string;
+            string expression = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnExpression]) as string;
             _jsEditor.ColumnDataType = dataType.ToString();
             _jsEditor.Text = expression ?? string.Empty;
 
@@ -168,8 +168,8 @@ namespace JavaScript.Component
             }
 
             _inputColumnName.DataSource = inputs;
-            _inputColumnName.DisplayMember = JavaScriptConst.PropValue_Name;
-            _inputColumnName.ValueMember = JavaScriptConst.PropValue_Value;
+            _inputColumnName.DisplayMember = nameof(JavaScriptEditor.InputItemData.Name);
+            _inputColumnName.ValueMember = nameof(JavaScriptEditor.InputItemData.Value);
 
             return inputs;
         }
@@ -185,7 +185,7 @@ namespace JavaScript.Component
 
         private void Columns_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
-            (_derivedColumns[e.RowIndex] as ObjectInstance)[JavaScriptConst.PropColumnName] = _columns[e.ColumnIndex, e.RowIndex].Value;
+            (_derivedColumns[e.RowIndex] as ObjectInstance)[JavaScriptConst.DerivedColumnName] = _columns[e.ColumnIndex, e.RowIndex].Value;
 
             _validateColumns?.Invoke(this, null);
         }
@@ -203,7 +203,7 @@ namespace JavaScript.Component
             if (_inputColumnName.SelectedIndex > 0)
             {
                 string inputCol = _inputColumnName.SelectedValue.ToString();
-                SetColumnData(row, JavaScriptConst.PropInputColumnName, inputCol);
+                SetColumnData(row, JavaScriptConst.DerivedColumnOriginalColumn, inputCol);
 
                 IDTSVirtualInputColumn100 vin = _componentInput.GetVirtualInput().VirtualInputColumnCollection.GetVirtualInputColumnByName(null, inputCol);
                 SetupDerivedColumn(column, vin);
@@ -214,7 +214,7 @@ namespace JavaScript.Component
             else
             {
                 // Removing the mapping keeps the copied name, type and sizes.
-                column.Delete(JavaScriptConst.PropInputColumnName, false);
+                column.Delete(JavaScriptConst.DerivedColumnOriginalColumn, false);
                 _columns.CurrentCell.ReadOnly = false;
             }
 
@@ -238,7 +238,7 @@ namespace JavaScript.Component
 
                 foreach (var column in _derivedColumns.ElementValues)
                 {
-                    string name = TypeUtilities.UnwrapClrValues((column as ObjectInstance)[JavaScriptConst.PropColumnName]) as string;
+                    string name = TypeUtilities.UnwrapClrValues((column as ObjectInstance)[JavaScriptConst.DerivedColumnName]) as string;
                     if (colName == name)
                     {
                         repeat = true;
@@ -260,13 +260,13 @@ namespace JavaScript.Component
             _initializing = true;
 
             int newRow = _columns.Rows.Add();
-            DataGridViewCell cell = _columns[JavaScriptConst.PropColumnName, newRow];
+            DataGridViewCell cell = _columns[JavaScriptConst.DerivedColumnName, newRow];
             _columns.CurrentCell = cell;
 
             var engine = _derivedColumns.Engine;
             var columnObj = engine.Object.Construct();
-            columnObj[JavaScriptConst.PropColumnName] = GetUniqueColumnName();
-            columnObj[JavaScriptConst.PropData_DataType] = TypeUtilities.WrapClrValues(engine, DataType.DT_WSTR);
+            columnObj[JavaScriptConst.DerivedColumnName] = GetUniqueColumnName();
+            columnObj[JavaScriptConst.DerivedColumnDataType] = TypeUtilities.WrapClrValues(engine, DataType.DT_WSTR);
             SetDataTypeDefaults(columnObj);
             // The object is pushed only after the row exists, so both have the same new index,
             // which is the last one.
@@ -328,7 +328,7 @@ namespace JavaScript.Component
             int row = _columns.CurrentCell.RowIndex;
 
             var dataType = (DataType)System.Enum.Parse(typeof(DataType), _data_type.SelectedValue.ToString());
-            SetColumnData(row, JavaScriptConst.PropData_DataType, TypeUtilities.WrapClrValues(_derivedColumns.Engine, dataType));
+            SetColumnData(row, JavaScriptConst.DerivedColumnDataType, TypeUtilities.WrapClrValues(_derivedColumns.Engine, dataType));
 
             ObjectInstance column = _derivedColumns[row] as ObjectInstance;
             // A new type replaces length, precision, scale and code page with that type's
@@ -355,7 +355,7 @@ namespace JavaScript.Component
             if (value == 0)
                 value = null;
 
-            SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.PropData_Length, value);
+            SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.DerivedColumnLength, value);
 
             _validateColumns?.Invoke(this, null);
         }
@@ -369,7 +369,7 @@ namespace JavaScript.Component
             if (value == 0)
                 value = null;
 
-            SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.PropData_Precision, value);
+            SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.DerivedColumnPrecision, value);
 
             _validateColumns?.Invoke(this, null);
         }
@@ -383,7 +383,7 @@ namespace JavaScript.Component
             if (value == 0)
                 value = null;
 
-            SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.PropData_Scale, value);
+            SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.DerivedColumnScale, value);
 
             _validateColumns?.Invoke(this, null);
         }
@@ -397,7 +397,7 @@ namespace JavaScript.Component
             if (value == 0)
                 value = null;
 
-            SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.PropData_CodePage, value);
+            SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.DerivedColumnCodePage, value);
 
             _validateColumns?.Invoke(this, null);
         }

@@ -26,7 +26,7 @@ namespace JavaScript.Component
 
         static DataType GetDataType(ObjectInstance column)
         {
-            object value = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropData_DataType]);
+            object value = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnDataType]);
 
             // A missing or non-DataType value yields enum value 0.
             DataType dataType = 0;
@@ -38,7 +38,7 @@ namespace JavaScript.Component
 
         static int GetLength(ObjectInstance column)
         {
-            object value = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropData_Length]);
+            object value = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnLength]);
 
             // Missing or non-numeric yields 0, which the script and UI treat as not set.
             int dataLength = 0;
@@ -50,7 +50,7 @@ namespace JavaScript.Component
 
         static int GetPrecision(ObjectInstance column)
         {
-            object value = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropData_Precision]);
+            object value = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnPrecision]);
 
             int dataPrecision = 0;
             if (TypeUtilities.IsNumeric(value))
@@ -61,7 +61,7 @@ namespace JavaScript.Component
 
         static int GetScale(ObjectInstance column)
         {
-            object value = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropData_Scale]);
+            object value = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnScale]);
 
             int dataScale = 0;
             if (TypeUtilities.IsNumeric(value))
@@ -72,7 +72,7 @@ namespace JavaScript.Component
 
         static int GetCodePage(ObjectInstance column)
         {
-            object value = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropData_CodePage]);
+            object value = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnCodePage]);
 
             int dataCodePage = 0;
             if (TypeUtilities.IsNumeric(value))
@@ -90,23 +90,23 @@ namespace JavaScript.Component
             DataType type = GetDataType(column);
 
             // Defaults are written as plain values, not through WrapClrValues like the data type.
-            column[JavaScriptConst.PropData_Length] = ControlUtils.GetDefaultDataTypeLength(type);
-            column[JavaScriptConst.PropData_Precision] = ControlUtils.GetDefaultPrecision(type);
-            column[JavaScriptConst.PropData_Scale] = ControlUtils.GetDefaultScale(type);
+            column[JavaScriptConst.DerivedColumnLength] = ControlUtils.GetDefaultDataTypeLength(type);
+            column[JavaScriptConst.DerivedColumnPrecision] = ControlUtils.GetDefaultPrecision(type);
+            column[JavaScriptConst.DerivedColumnScale] = ControlUtils.GetDefaultScale(type);
             // The default code page depends on the component's locale.
-            column[JavaScriptConst.PropData_CodePage] = ControlUtils.GetDefaultCodePage(type, _paramStorage.ComponentMetaData.LocaleID);
+            column[JavaScriptConst.DerivedColumnCodePage] = ControlUtils.GetDefaultCodePage(type, _paramStorage.ComponentMetaData.LocaleID);
         }
 
         void SetupDerivedColumn(ObjectInstance column, IDTSVirtualInputColumn100 col)
         {
             var engine = _derivedColumns.Engine;
             // The derived column takes the input column's name, replacing any name typed before.
-            column[JavaScriptConst.PropColumnName] = col.Name;
-            column[JavaScriptConst.PropData_DataType] = TypeUtilities.WrapClrValues(engine, col.DataType);
-            column[JavaScriptConst.PropData_Length] = col.Length;
-            column[JavaScriptConst.PropData_Precision] = col.Precision;
-            column[JavaScriptConst.PropData_Scale] = col.Scale;
-            column[JavaScriptConst.PropData_CodePage] = col.CodePage;
+            column[JavaScriptConst.DerivedColumnName] = col.Name;
+            column[JavaScriptConst.DerivedColumnDataType] = TypeUtilities.WrapClrValues(engine, col.DataType);
+            column[JavaScriptConst.DerivedColumnLength] = col.Length;
+            column[JavaScriptConst.DerivedColumnPrecision] = col.Precision;
+            column[JavaScriptConst.DerivedColumnScale] = col.Scale;
+            column[JavaScriptConst.DerivedColumnCodePage] = col.CodePage;
         }
     }
 }

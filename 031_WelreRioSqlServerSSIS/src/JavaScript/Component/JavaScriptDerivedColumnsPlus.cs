@@ -116,22 +116,22 @@ namespace JavaScript.Component
 
             _jsEditor.TaskHost = taskHost;
             _jsEditor.ParamsStorage = paramStorage;
-            _jsEditor.Mode = JavaScriptConst.PropColumnExpression;
+            _jsEditor.Mode = JavaScriptConst.DerivedColumnExpression;
             // Changes made in the expression editor are written into the currently selected
             // column, so a current cell must exist when they arrive.
             _jsEditor.PropertyChanged += delegate (object sender, JavaScriptEditor.PropertyChangedEventArgs e)
             {
-                if (e.Property == JavaScriptConst.PropData_DataType)
+                if (e.Property == JavaScriptConst.DerivedColumnDataType)
                 {
                     // A type suggested by the editor is taken only when the type box is enabled,
                     // which excludes columns mapped to an input column.
                     if (_data_type.Enabled)
                     {
                         _data_type.SelectedItem = e.Value;
-                        SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.PropData_DataType, TypeUtilities.WrapClrValues(engine, Enum.Parse(typeof(DataType), e.Value)));
+                        SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.DerivedColumnDataType, TypeUtilities.WrapClrValues(engine, Enum.Parse(typeof(DataType), e.Value)));
                         // The expression text is saved together with the new type so the column
                         // does not keep its old text under the new type.
-                        SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.PropColumnExpression, _jsEditor.Text);
+                        SetColumnData(_columns.CurrentCell.RowIndex, JavaScriptConst.DerivedColumnExpression, _jsEditor.Text);
                         _validateColumns?.Invoke(this, null);
                     }
                 }
@@ -227,16 +227,16 @@ namespace JavaScript.Component
 
                 if (column != null)
                 {
-                    string colName = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropColumnName]) as string;
+                    string colName = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnName]) as string;
 
                     if (colName != null)
                     {
-                        string expression = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropColumnExpression]) as string;
+                        string expression = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnExpression]) as string;
 
                         if (!string.IsNullOrWhiteSpace(expression))
                         {
                             // Expressions matching the filter pattern are not run here.
-                            if (System.Text.RegularExpressions.Regex.Match(expression, JavaScriptConst.FilterFunctionRegEx).Success)
+                            if (System.Text.RegularExpressions.Regex.Match(expression, @"^\s*return\s").Success)
                                 continue;
 
                             // The outer catch reports failures while working out parameters; the
@@ -245,7 +245,7 @@ namespace JavaScript.Component
                             try
                             {
                                 // Calculate the parameters needed for the expression to run
-                                IDictionary<string, object> parameters = JavaScriptEditor.GetExpressionEvalParameters(paramsObj, expression,_taskHost.Variables);
+                                IDictionary<string, object> parameters = (IDictionary<string, object>)JavaScriptEditor.GetExpressionEvalParameters(paramsObj, expression,_taskHost.Variables);
                                 try
                                 {
                                     // Run the expression
@@ -316,46 +316,46 @@ namespace JavaScript.Component
                     sb.Append("    { ");
 
                     // Name part
-                    string name = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropColumnName]) as string;
+                    string name = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnName]) as string;
 
                     // Stringify yields null for a missing name; "\"\"" then stands in so the key
                     // is still written.
-                    sb.AppendFormat("{0}: '{1}', ", JavaScriptConst.PropColumnName, AdjustJsonString(JSONObject.Stringify(_derivedColumns.Engine, name, null, null) ?? "\"\""));
+                    sb.AppendFormat("{0}: '{1}', ", JavaScriptConst.DerivedColumnName, AdjustJsonString(JSONObject.Stringify(_derivedColumns.Engine, name, null, null) as string ?? "\"\""));
 
                     // Input column part
-                    string inputCol = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropInputColumnName]) as string;
+                    string inputCol = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnOriginalColumn]) as string;
                     // Written only for columns mapped to an input column.
                     if (inputCol != null)
-                        sb.AppendFormat("{0}: '{1}', ", JavaScriptConst.PropInputColumnName, AdjustJsonString(JSONObject.Stringify(_derivedColumns.Engine, inputCol, null, null)));
+                        sb.AppendFormat("{0}: '{1}', ", JavaScriptConst.DerivedColumnOriginalColumn, AdjustJsonString(JSONObject.Stringify(_derivedColumns.Engine, inputCol, null, null) as string));
 
                     // Data type part
-                    sb.AppendFormat("{0}: '{1}', ", JavaScriptConst.PropData_DataType, GetDataType(column));
+                    sb.AppendFormat("{0}: '{1}', ", JavaScriptConst.DerivedColumnDataType, GetDataType(column));
 
                     // Expression part
-                    string expression = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.PropColumnExpression]) as string;
+                    string expression = TypeUtilities.UnwrapClrValues(column[JavaScriptConst.DerivedColumnExpression]) as string;
 
                     // Every part ends with ", ", so each object closes as ", }".
                     string stFormat = "{0}: '{1}', ";
-                    sb.AppendFormat(stFormat, JavaScriptConst.PropColumnExpression, AdjustJsonString(JSONObject.Stringify(_derivedColumns.Engine, expression, null, null) ?? "\"\""));
+                    sb.AppendFormat(stFormat, JavaScriptConst.DerivedColumnExpression, AdjustJsonString(JSONObject.Stringify(_derivedColumns.Engine, expression, null, null) as string ?? "\"\""));
 
                     int dataLength = GetLength(column);
                     // Zero means not set, so length, precision and scale are written only when
                     // positive.
                     if (dataLength > 0)
-                        sb.AppendFormat(stFormat, JavaScriptConst.PropData_Length, dataLength);
+                        sb.AppendFormat(stFormat, JavaScriptConst.DerivedColumnLength, dataLength);
 
                     int precision = GetPrecision(column);
                     if (precision > 0)
-                        sb.AppendFormat(stFormat, JavaScriptConst.PropData_Precision, precision);
+                        sb.AppendFormat(stFormat, JavaScriptConst.DerivedColumnPrecision, precision);
 
                     int scale = GetScale(column);
                     if (scale > 0)
-                        sb.AppendFormat(stFormat, JavaScriptConst.PropData_Scale, scale);
+                        sb.AppendFormat(stFormat, JavaScriptConst.DerivedColumnScale, scale);
 
                     int codePage = GetCodePage(column);
                     // Code page is left out only when it is zero.
                     if (codePage != 0)
-                        sb.AppendFormat(stFormat, JavaScriptConst.PropData_CodePage, codePage);
+                        sb.AppendFormat(stFormat, JavaScriptConst.DerivedColumnCodePage, codePage);
 
                     sb.Append(" }");
                 }

@@ -17,17 +17,17 @@ namespace WelreRio.SqlServer.SSIS
 
         static public bool IsEmptyStartPoint(string lsn)
         {
-            // An absent state, an empty string or the all-zero long form all count as having no
+            // An absent state, an empty string or the all-zero LSN all count as having no
             // start point yet, so initial-load logic treats them alike.
-            return string.IsNullOrEmpty(lsn) || lsn == "0000000000000000:0000000000000000:0000";
+            return string.IsNullOrEmpty(lsn) || lsn == ZeroLsn;
         }
 
         static public bool IsZeroLsn(string lsn)
         {
-            // Takes the first colon-prefixed 8:8:4 hex group, so in a state like
-            // "ILEND/CS/0x00000000:00000000:0000/..." only the zero triple is compared.
-            string startOfLsnRange = GetLsn(lsn, ":[0-9a-fA-F]{8}:[0-9a-fA-F]{8}:[0-9a-fA-F]{4}");
-            return !string.IsNullOrEmpty(startOfLsnRange) && startOfLsnRange == "00000000:00000000:0000";
+            // Takes the first LSN in the text, so in a state like
+            // "TFEND/CS/0x00000000000000000000/..." only that LSN is compared.
+            string startOfLsnRange = GetLsn(lsn, LsnPattern);
+            return !string.IsNullOrEmpty(startOfLsnRange) && startOfLsnRange == ZeroLsn;
         }
 
         /// <summary>
@@ -128,9 +128,9 @@ namespace WelreRio.SqlServer.SSIS
         // gets LSN for steady state
         static string GetLsn(string cdcState)
         {
-            // The all-zero long form is looked for first because an empty initial-load state
+            // The all-zero LSN is looked for first because an empty initial-load state
             // carries it in place of a real CS LSN.
-            string value = new Regex("0000000000000000:0000000000000000:0000").Match(cdcState).Value;
+            string value = new Regex(ZeroLsn).Match(cdcState).Value;
             if (!string.IsNullOrEmpty(value))
             {
                 return value;
@@ -156,9 +156,8 @@ namespace WelreRio.SqlServer.SSIS
 
             if (!IsEmptyStartPoint(oldState))
             {
-                // Keeps only the ":8:4" tail after the "0x" prefix, so CS and CE compare on the
-                // same shape.
-                return ConvertHexValueToUpperCase(GetLsn(oldState, ":[0-9a-fA-F]{8}:[0-9a-fA-F]{8}:[0-9a-fA-F]{4}"));
+                // Keeps only the LSN after "CS/", so CS and CE compare on the same shape.
+                return ConvertHexValueToUpperCase(GetLsn(oldState, LsnPattern));
             }
 
             // This is the case when CDC State is empty and it is initial load.
@@ -169,9 +168,9 @@ namespace WelreRio.SqlServer.SSIS
             string oldState = GetEndLsn(cdcState);
             if (!string.IsNullOrEmpty(oldState))
             {
-                // Trimmed to the same ":8:8:4" shape as GetCsLsn so the two can be compared
+                // Trimmed to the same LSN shape as GetCsLsn so the two can be compared
                 // ordinally.
-                return ConvertHexValueToUpperCase(GetLsn(oldState, ":[0-9a-fA-F]{8}:[0-9a-fA-F]{8}:[0-9a-fA-F]{4}"));
+                return ConvertHexValueToUpperCase(GetLsn(oldState, LsnPattern));
             }
 
             return string.Empty;
@@ -188,7 +187,7 @@ namespace WelreRio.SqlServer.SSIS
             if (String.IsNullOrEmpty(cdcState))
                 return String.Empty;
 
-            // The segments are split as operation / IR start / IR end / ...; more than two parts
+            // The segments are split as IR / IR start / IR end / ...; more than two parts
             // are needed before index 1 is read.
             string[] operationLsnSplit = GetOperationAndLsn(cdcState).Split('/');
             if (operationLsnSplit.Length > 2)

@@ -215,9 +215,8 @@ namespace WelreRio.SqlServer.SSIS
             }
             finally
             {
-                // This Dispose runs in the finally block. If _helper.Init throws before _conn is
-                // assigned, _conn is null here and this line throws from the finally block.
-                _conn.Dispose();
+                // _conn is null here when _helper.Init threw (a licence refusal) before it was assigned.
+                _conn?.Dispose();
                 _conn = null;
                 _helper.Release();
             }
@@ -598,8 +597,9 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         case CDCHelper.OperationParameterType.Lsn:
                             {
+                                // The 8:8:4 form written as the state's LSN form: "0x" + its 20 hex digits.
                                 if (TryALsnOperation(SQLServerLSN))
-                                    lsn = CDCStateUtil.ConvertHexValueToUpperCase(SQLServerLSN);
+                                    lsn = CDCStateUtil.ConvertHexValueToUpperCase("0x" + Regex.Replace(SQLServerLSN, "^0[xX]|:", string.Empty));
                                 else
                                     return false;
                             }
@@ -943,8 +943,10 @@ namespace WelreRio.SqlServer.SSIS
             if (rval == null || rval == DBNull.Value)
                 return null;
 
-            // Converts the query result to upper-case text and adds a "0x" prefix when it has
-            // none.
+            // The binary(10) LSN is rendered as the state's "0x" + 20 hex digits; other results go to
+            // upper-case text with a "0x" prefix added when they have none.
+            if (rval is byte[] lsnBytes)
+                return CDCStateUtil.GetByteArrayAsString(lsnBytes);
             string result = CDCStateUtil.ConvertHexValueToUpperCase(rval.ToString());
             if (!result.StartsWith("0x", StringComparison.Ordinal))
                 return "0x" + result;

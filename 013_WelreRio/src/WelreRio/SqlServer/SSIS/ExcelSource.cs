@@ -721,7 +721,8 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			FormattedValue = 0,
 			RawValue,
-			Formula
+			Formula,
+			Regional
 		}
 		internal enum SourceTypes
 		{
@@ -925,6 +926,14 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 				case OutputTypes.Formula:
 					result = connection.GetCellFormula(sheetIndex, colIndex, rowIndex);
+					break;
+				case OutputTypes.Regional:
+					// a number in the machine's regional format; any other value as the cell shows it
+					double number;
+					result = connection.GetCellRawValue(sheetIndex, colIndex, rowIndex);
+					result = double.TryParse(result, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number)
+						? number.ToString(System.Globalization.CultureInfo.CurrentCulture)
+						: connection.GetCellValue(sheetIndex, colIndex, rowIndex);
 					break;
 				default:
                     throw new Exception(string.Format(Res.Common.UnhandledType_1P, outputType));

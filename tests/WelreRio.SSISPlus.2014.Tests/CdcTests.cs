@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Microsoft.SqlServer.Dts.Runtime;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>The CDC task's state transitions written to its state variable, read back by the state utility the CDC source uses.</summary>
+    public class CdcTests
+    {
+        sealed class Events : IDTSComponentEvents
+        {
+            public readonly List<string> Errors = new List<string>();
+            public bool FireError(int errorCode, string subComponent, string description, string helpFile, int helpContext) { Errors.Add(description); return false; }
+            public void FireWarning(int warningCode, string subComponent, string description, string helpFile, int helpContext) { }
+            public void FireInformation(int informationCode, string subComponent, string description, string helpFile, int helpContext, ref bool fireAgain) { }
+            public void FireProgress(string progressDescription, int percentComplete, int progressCountLow, int progressCountHigh, string subComponent, ref bool fireAgain) { }
+            public bool FireQueryCancel() { return false; }
+            public void FireCustomEvent(string eventName, string eventText, ref object[] arguments, string subComponent, ref bool fireAgain) { }
+            public void FireBreakpointHit(BreakpointTarget breakpointTarget) { }
+        }
+
+        [Fact]
+        public void CdcTask_MarksCdcStartAndProcessedRanges_InTheStateTheSourceReads()
+        {
+            var package = new Package();
+            package.Variables.Add("CdcState", false, "User", string.Empty);
+            var task = (CDCTaskPlus)((TaskHost)package.Executables.Add(typeof(CDCTaskPlus).AssemblyQualifiedName)).InnerObject;
+            task.Database = "db";
+            task.Variable = "User::CdcState";
+            task.AutoStoreState = false;
+            task.Operation = CDCHelper.IncrementalStart;
+            task.SQLServerLSN = "0x00000021:000000a8:0003";
+
+            // A run stops at the licence check, before a connection is taken.
+            var events = new Events();
+            Assert.Equal(DTSExecResult.Failure, task.Execute(package.Connections, package.VariableDispenser, events, null, null));
+            Assert.NotEmpty(events.Errors);
+
+            // Behind the check, the operations as Execute dispatches them (SQL Server; no state table).
+            bool Run(string method, string state)
+            {
+                package.Variables["User::CdcState"].Value = state;
+                return (bool)typeof(CDCTaskPlus).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, new object[] { package.VariableDispenser });
+            }
+            string State() => (string)package.Variables["User::CdcState"].Value;
+
+            // Mark CDC start: the given 8:8:4 LSN becomes CS of a TFEND state, in binary(10) form.
+            Assert.True(Run("GetIncrementalLoadStart", string.Empty));
+            Assert.Matches("^TFEND/CS/0x00000021000000A80003/TS/[0-9-]+T[0-9:]+/$", State());
+            Assert.True(CDCStateUtil.ValidateCdcStateStructure(State()));
+            Assert.Equal("0x00000021000000A80003", CDCStateUtil.GetCsLsn(State()));
+
+            // Mark processed range after the first ranges past the initial load: CE past the IR end ends the trickle feed at CE ...
+            const string ilUpdate = "ILUPDATE/CS/0x00000000000000000100/CE/{0}/IR/0x00000000000000000100/0x00000000000000000200/TS/2024-01-02T03:04:05/";
+            Assert.True(CDCStateUtil.ValidateCdcStateStructure(string.Format(ilUpdate, "0x00000000000000000300")));
+            Assert.True(Run("MarkInitialLoadSuccess", string.Format(ilUpdate, "0x00000000000000000300")));
+            Assert.StartsWith("TFEND/CS/0x00000000000000000300/TS/", State());
+            Assert.True(CDCStateUtil.ValidateCdcStateStructure(State()));
+
+            // ... and CE short of it keeps the initial load open from CE to the IR end.
+            Assert.True(Run("MarkInitialLoadSuccess", string.Format(ilUpdate, "0x00000000000000000150")));
+            Assert.StartsWith("ILEND/IR/0x00000000000000000150/0x00000000000000000200/TS/", State());
+            Assert.True(CDCStateUtil.ValidateCdcStateStructure(State()));
+            Assert.Equal("0x00000000000000000150", CDCStateUtil.GetIrStart(State()));
+            Assert.Equal("0x00000000000000000200", CDCStateUtil.GetIrEnd(State()));
+            Assert.Equal(string.Empty, CDCStateUtil.GetCeLsn(State()));
+        }
+    }
+}

@@ -95,11 +95,11 @@ namespace WelreRio.SqlServer.SSIS
             public SortPlusGeneralNode(IDTSComponentMetaData100 d)
             {
                 // config
-                mMaxMemory = (int)Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(d, "MaxMemoryAllowed").Value;
-                mMaxThreads = (int)Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(d, "MaxThreadsAllowed").Value;
+                mMaxMemory = (int)Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(d, "MaxMemory").Value;
+                mMaxThreads = (int)Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(d, "MaxThreads").Value;
                 mBlobSize = (long)Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(d, "BlobColumnsMaxBytes").Value;
-                mTempFilesFolder = (string)Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(d, "TempFilesFolder").Value;
-                mRemoveDuplicates = (bool)Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(d, "RemoveDuplicateEntries").Value;
+                mTempFilesFolder = (string)Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(d, "CachePath").Value;
+                mRemoveDuplicates = (bool)Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(d, "RemoveDuplicates").Value;
             }
 
             [LocalizablePropertyName(typeof(Res.SortPlus), "RemoveDuplicatesName")]
@@ -251,14 +251,14 @@ namespace WelreRio.SqlServer.SSIS
             // Checking memory amount.
             if (node.MaxMemoryAllowed > 0)
             {
-                Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(m_componentMetadata, "MaxMemoryAllowed").Value = node.MaxMemoryAllowed;
+                Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(m_componentMetadata, "MaxMemory").Value = node.MaxMemoryAllowed;
             }
             else
             {
                 throw new PipelineValidationException(Res.SortPlus.ErrInvalidMemorySize);
             }
             // Max Threads.
-            Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(m_componentMetadata, "MaxThreadsAllowed").Value = node.MaxThreadsAllowed;
+            Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(m_componentMetadata, "MaxThreads").Value = node.MaxThreadsAllowed;
             // Checking blob columns max bytes
             if (node.BlobColumnsMaxBytes > 0)
             {
@@ -269,9 +269,9 @@ namespace WelreRio.SqlServer.SSIS
                 throw new PipelineValidationException(Res.SortPlus.ErrInvalidBlobColumnsMaxBytes);
             }
             // remove duplicates?
-            Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(m_componentMetadata, "RemoveDuplicateEntries").Value = node.RemoveDuplicateEntries;
+            Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(m_componentMetadata, "RemoveDuplicates").Value = node.RemoveDuplicateEntries;
             // the temp folder..
-            Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(m_componentMetadata, "TempFilesFolder").Value = node.TempFilesFolder;
+            Microsoft.DataTransformationServices.Design.PipelineUtils.GetComponentProperty(m_componentMetadata, "CachePath").Value = node.TempFilesFolder;
 			// Runs only after every property has been written, so the inputs are synced against
 			// the final settings.
 			SortPlus.SyncAllInputs(m_componentMetadata);

@@ -7,7 +7,7 @@ namespace Microsoft.DataWarehouse.Controls
     /// <summary>A panel that shows the dialog's current error text.</summary>
     public class DialogErrorControl : Panel
     {
-        readonly Label label = new Label { Dock = DockStyle.Fill, ForeColor = Color.DarkRed };
+        readonly Label label = new Label { Name = "_errorText", Dock = DockStyle.Fill, ForeColor = Color.DarkRed };
 
         public DialogErrorControl()
         {

@@ -20,15 +20,15 @@ namespace WelreRio.SqlServer.SSIS
 
             ArrayList attributes = new ArrayList(1);
             // Makes the Tables property edit through a list editor rather than a plain text box.
-            ListAttribute la = new ListAttribute(WelreRio.SSISPlus.Constants.Pipeline.Sources.OdataSource.AxSource.Property.Tables, true, false);
+            ListAttribute la = new ListAttribute(AxSource.Consts.Tables, true, false);
             attributes.Add(la);
-            CustomAttributes[WelreRio.SSISPlus.Constants.Pipeline.Sources.OdataSource.AxSource.Property.Tables] = attributes;
+            CustomAttributes[AxSource.Consts.Tables] = attributes;
 
             attributes = new ArrayList(1);
             // Makes the Statement property open a text dialog titled from the resource, with the
             // resource name as its key.
             attributes.Add(new TextDialogAttribute(Res.AxSource.StatementTitle, null, nameof(Res.AxSource.StatementTitle)));
-            CustomAttributes[WelreRio.SSISPlus.Constants.Pipeline.Sources.OdataSource.AxSource.Property.Statement] = attributes;
+            CustomAttributes[AxSource.Consts.Statement] = attributes;
         }
     }
 }

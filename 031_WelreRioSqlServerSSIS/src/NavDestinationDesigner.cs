@@ -77,7 +77,7 @@ namespace WelreRio.SqlServer.SSIS
         protected void ShowProperties()
         {
             // TargetEntity is visible only for Insert and Update. Every other action hides it.
-            ShowProperty("TargetEntity", m_actionType == NavDestination.ActionTypes.Insert || m_actionType == NavDestination.ActionTypes.Update);
+            ShowProperty("TargetEntity", m_actionType == NavDestination.ActionTypes.Create || m_actionType == NavDestination.ActionTypes.Update);
         }
     }
 }

@@ -12,7 +12,6 @@ using Microsoft.SqlServer.Dts.Design;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Design;
-using WelreRio.SqlServer.Controls;
 
 namespace WelreRio.SqlServer.SSIS
 {

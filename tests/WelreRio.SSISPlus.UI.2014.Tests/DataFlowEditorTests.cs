@@ -32,7 +32,7 @@ namespace WelreRio.SSISPlus.UI.Tests
             int ticks = 0;
             timer.Tick += (s, e) =>
             {
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && FindByType(f, "SortPlusGeneralPage") != null);
                 if (form == null && ++ticks < 50)
                     return;
                 timer.Stop();

@@ -71,7 +71,7 @@ namespace WelreRio.SSISPlus.Tests
 
             // Reading: the rows under the header, each cell as its number format shows it, an empty cell as NULL.
             pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, pipe.ComponentMetaDataCollection.New().InputCollection.New());
-            var buffer = NewOutputBuffer(pipe, source, output);
+            var buffer = OutputBuffers.NewOutputBuffer(pipe, source, output);
             source.PreExecute();
             source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
             var read = new List<string>();
@@ -115,7 +115,7 @@ namespace WelreRio.SSISPlus.Tests
                 column.SetDataTypeProperties(name == "Name" ? DataType.DT_WSTR : DataType.DT_I4, name == "Name" ? 50 : 0, 0, 0, 0);
             }
             pipe.PathCollection.New().AttachPathAndPropagateNotifications(upstream, md.InputCollection[0]);
-            var rows = NewOutputBuffer(pipe, destination, upstream);
+            var rows = OutputBuffers.NewOutputBuffer(pipe, destination, upstream);
             foreach (var person in new[] { new object[] { "Ann", 31 }, new object[] { "Bob", 42 } })
             {
                 rows.AddRow();
@@ -183,21 +183,5 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
-        /// <summary>An output buffer of the stand-in's data flow for the output's columns, laid out as the data flow does before PreExecute.</summary>
-        static PipelineBuffer NewOutputBuffer(MainPipeClass pipe, PipelineComponent component, IDTSOutput100 output)
-        {
-            var stub = typeof(PipelineBuffer).Assembly;
-            var setType = stub.GetType("Microsoft.SqlServer.Dts.Pipeline.StoredRowSet");
-            var set = Activator.CreateInstance(setType);
-            var outputColumns = output.OutputColumnCollection.Cast<object>().ToArray();
-            var columns = Array.CreateInstance(outputColumns[0].GetType(), outputColumns.Length);
-            Array.Copy(outputColumns, columns, outputColumns.Length);
-            setType.GetField("BufferId").SetValue(set, output.ID);
-            setType.GetField("Columns").SetValue(set, columns);
-            var manager = pipe.BufferManager;
-            ((IDictionary)manager.GetType().GetField("Sets", Private).GetValue(manager))[output.ID] = set;
-            typeof(PipelineComponent).GetProperty("BufferManager").SetValue(component, manager);
-            return (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new object[] { set, PipelineBufferMode.Output, output.ID, null }, null);
-        }
     }
 }

@@ -95,7 +95,7 @@ namespace WelreRio.SSISPlus.Tests
                 var column = design.SetUsageType(mainInput.ID, virtualInput, upstreamColumn.LineageID, DTSUsageType.UT_READONLY);
                 column.ExternalMetadataColumnID = mainInput.ExternalMetadataColumnCollection.Cast<IDTSExternalMetadataColumn100>().Single(e => e.Name == column.Name).ID;
             }
-            var rows = NewOutputBuffer(pipe, destination, upstream);
+            var rows = OutputBuffers.NewOutputBuffer(pipe, destination, upstream);
             foreach (var person in new[] { new object[] { "Ann", 31 }, new object[] { "Bob", null } })
             {
                 rows.AddRow();
@@ -118,20 +118,5 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
-        /// <summary>An output buffer of the stand-in's data flow for the output's columns, laid out as the data flow does before PreExecute.</summary>
-        static PipelineBuffer NewOutputBuffer(MainPipeClass pipe, PipelineComponent component, IDTSOutput100 output)
-        {
-            var setType = typeof(PipelineBuffer).Assembly.GetType("Microsoft.SqlServer.Dts.Pipeline.StoredRowSet");
-            var set = Activator.CreateInstance(setType);
-            var outputColumns = output.OutputColumnCollection.Cast<object>().ToArray();
-            var columns = Array.CreateInstance(outputColumns[0].GetType(), outputColumns.Length);
-            Array.Copy(outputColumns, columns, outputColumns.Length);
-            setType.GetField("BufferId").SetValue(set, output.ID);
-            setType.GetField("Columns").SetValue(set, columns);
-            var manager = pipe.BufferManager;
-            ((IDictionary)manager.GetType().GetField("Sets", Private).GetValue(manager))[output.ID] = set;
-            typeof(PipelineComponent).GetProperty("BufferManager").SetValue(component, manager);
-            return (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new object[] { set, PipelineBufferMode.Output, output.ID, null }, null);
-        }
     }
 }

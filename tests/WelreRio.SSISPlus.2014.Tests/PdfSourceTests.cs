@@ -58,7 +58,7 @@ namespace WelreRio.SSISPlus.Tests
             var source = (PdfSource)design.GetType().GetField("Component", Private).GetValue(design);
             design.AcquireConnections(null);
             pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, pipe.ComponentMetaDataCollection.New().InputCollection.New());
-            var buffer = NewOutputBuffer(pipe, source, output);
+            var buffer = OutputBuffers.NewOutputBuffer(pipe, source, output);
             source.PreExecute();
             source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
             var rows = new List<string>();
@@ -67,20 +67,5 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "Ann Lee|Oslo|31", "Bob|New York|42" }, rows.ToArray());
         }
 
-        /// <summary>An output buffer of the stand-in's data flow for the output's columns, laid out as the data flow does before PreExecute.</summary>
-        static PipelineBuffer NewOutputBuffer(MainPipeClass pipe, PipelineComponent component, IDTSOutput100 output)
-        {
-            var setType = typeof(PipelineBuffer).Assembly.GetType("Microsoft.SqlServer.Dts.Pipeline.StoredRowSet");
-            var set = Activator.CreateInstance(setType);
-            var outputColumns = output.OutputColumnCollection.Cast<object>().ToArray();
-            var columns = Array.CreateInstance(outputColumns[0].GetType(), outputColumns.Length);
-            Array.Copy(outputColumns, columns, outputColumns.Length);
-            setType.GetField("BufferId").SetValue(set, output.ID);
-            setType.GetField("Columns").SetValue(set, columns);
-            var manager = pipe.BufferManager;
-            ((IDictionary)manager.GetType().GetField("Sets", Private).GetValue(manager))[output.ID] = set;
-            typeof(PipelineComponent).GetProperty("BufferManager").SetValue(component, manager);
-            return (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new object[] { set, PipelineBufferMode.Output, output.ID, null }, null);
-        }
     }
 }

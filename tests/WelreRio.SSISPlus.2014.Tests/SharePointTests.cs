@@ -81,7 +81,7 @@ namespace WelreRio.SSISPlus.Tests
                             external.First(c => c.Name == column.Name).ID);
 
                 // Reading: pages of two items, following the paging position, into the buffer of the output.
-                var buffer = NewOutputBuffer(pipe, source, output);
+                var buffer = OutputBuffers.NewOutputBuffer(pipe, source, output);
                 source.PreExecute();
                 source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
                 var rows = new List<string>();
@@ -101,21 +101,5 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
-        /// <summary>An output buffer of the stand-in's data flow for the output's columns, laid out as the data flow does before PreExecute.</summary>
-        static PipelineBuffer NewOutputBuffer(MainPipeClass pipe, PipelineComponent component, IDTSOutput100 output)
-        {
-            var stub = typeof(PipelineBuffer).Assembly;
-            var setType = stub.GetType("Microsoft.SqlServer.Dts.Pipeline.StoredRowSet");
-            var set = Activator.CreateInstance(setType);
-            var outputColumns = output.OutputColumnCollection.Cast<object>().ToArray();
-            var columns = Array.CreateInstance(outputColumns[0].GetType(), outputColumns.Length);
-            Array.Copy(outputColumns, columns, outputColumns.Length);
-            setType.GetField("BufferId").SetValue(set, output.ID);
-            setType.GetField("Columns").SetValue(set, columns);
-            var manager = pipe.BufferManager;
-            ((IDictionary)manager.GetType().GetField("Sets", Private).GetValue(manager))[output.ID] = set;
-            typeof(PipelineComponent).GetProperty("BufferManager").SetValue(component, manager);
-            return (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new object[] { set, PipelineBufferMode.Output, output.ID, null }, null);
-        }
     }
 }

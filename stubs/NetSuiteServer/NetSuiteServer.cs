@@ -7,7 +7,6 @@ namespace NetSuiteServer
     using System.IO;
     using System.Linq;
     using System.Net;
-    using System.Net.Sockets;
     using System.Text;
     using System.Threading;
     using System.Xml.Linq;
@@ -39,7 +38,7 @@ namespace NetSuiteServer
             this.account = account;
             this.consumerKey = consumerKey;
             this.token = token;
-            int port = FreePort();
+            int port = Loopback.LoopbackPort.Free();
             Url = "http://localhost:" + port + ServicePath;
             DataCenterDomain = "http://127.0.0.1:" + port;
             listener.Prefixes.Add("http://localhost:" + port + "/");
@@ -69,15 +68,6 @@ namespace NetSuiteServer
         public void Dispose()
         {
             listener.Close();
-        }
-
-        static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         void Serve()

@@ -8,7 +8,6 @@ namespace SalesforceServer
     using System.IO.Compression;
     using System.Linq;
     using System.Net;
-    using System.Net.Sockets;
     using System.Text;
     using System.Text.RegularExpressions;
     using System.Threading;
@@ -51,7 +50,7 @@ namespace SalesforceServer
         {
             this.user = user;
             this.password = password;
-            int port = FreePort();
+            int port = Loopback.LoopbackPort.Free();
             listener.Prefixes.Add("http://localhost:" + port + "/");
             listener.Start();
             LoginUrl = "http://localhost:" + port + ApiPath;
@@ -86,15 +85,6 @@ namespace SalesforceServer
         public void Dispose()
         {
             listener.Close();
-        }
-
-        static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         void Serve()

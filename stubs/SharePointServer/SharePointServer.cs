@@ -7,7 +7,6 @@ namespace SharePointServer
     using System.IO;
     using System.Linq;
     using System.Net;
-    using System.Net.Sockets;
     using System.Text;
     using System.Text.RegularExpressions;
     using System.Threading;
@@ -35,7 +34,7 @@ namespace SharePointServer
 
         public SharePointServer()
         {
-            int port = FreePort();
+            int port = Loopback.LoopbackPort.Free();
             listener.Prefixes.Add("http://localhost:" + port + "/");
             listener.Start();
             SiteUrl = "http://localhost:" + port + SitePath;
@@ -76,15 +75,6 @@ namespace SharePointServer
         public void Dispose()
         {
             listener.Close();
-        }
-
-        static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         void Serve()

@@ -7,7 +7,6 @@ namespace SugarCrmServer
     using System.IO;
     using System.Linq;
     using System.Net;
-    using System.Net.Sockets;
     using System.Security.Cryptography;
     using System.Text;
     using System.Threading;
@@ -33,7 +32,7 @@ namespace SugarCrmServer
             this.user = user;
             passwordMd5 = Md5(password);
             this.modules = modules;
-            int port = FreePort();
+            int port = Loopback.LoopbackPort.Free();
             Host = "127.0.0.1:" + port;
             listener.Prefixes.Add("http://" + Host + "/");
             listener.Start();
@@ -59,15 +58,6 @@ namespace SugarCrmServer
         public void Dispose()
         {
             listener.Close();
-        }
-
-        static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         static string Md5(string text)

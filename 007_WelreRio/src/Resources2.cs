@@ -23,10 +23,11 @@ public class Resources2
         return string.Intern(new string(chars));
     }
 
-    // The calls name Decode as ww.
+    // Stand-in for the hidden-string lookup ww that the tree lacks: it decodes nothing and gives back
+    // its key itself, so equal keys stay equal.
     public static string ww(string v)
     {
-        return Decode(v);
+        return v;
     }
 
     // Stand-ins for the hidden string table and readers that the tree lacks: they decode nothing and

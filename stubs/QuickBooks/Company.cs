@@ -15,7 +15,8 @@ namespace QuickBooks.Desktop
     }
 
     /// <summary>
-    /// An open company file. Query requests return the stored records of their object, Add requests
+    /// An open company file. Query requests return the stored records of their object that pass the request's
+    /// filters (a page at a time with MaxReturned and an iterator), Add requests
     /// store a new record, ListDel/TxnDel requests remove one, HostQuery describes this program.
     /// </summary>
     public sealed class Company : IDisposable
@@ -25,6 +26,8 @@ namespace QuickBooks.Desktop
         private readonly string m_file;
         private readonly object m_sync = new object();
         private FileStream m_lock;
+        // The records that an iterator still has to answer, by iteratorID.
+        private readonly System.Collections.Generic.Dictionary<string, XElement[]> m_iterators = new System.Collections.Generic.Dictionary<string, XElement[]>();
 
         private Company(string file)
         {
@@ -134,9 +137,31 @@ namespace QuickBooks.Desktop
             if (obj.EndsWith("Query"))
             {
                 string retName = obj.Substring(0, obj.Length - 5) + "Ret";
-                XElement[] rets = data.Root.Elements(retName).ToArray();
-                rs.Add(rets.Select(r => new XElement(r)));
-                return rets.Length == 0 ? Status(rs, 1, "Info", "No matching object was found.") : Status(rs, 0, "Info", "Status OK");
+                string iterator = (string)rq.Attribute("iterator");
+                XElement[] rets;
+
+                if (iterator == "Continue")
+                {
+                    string id = (string)rq.Attribute("iteratorID");
+                    if (id == null || !m_iterators.TryGetValue(id, out rets))
+                        return Status(rs, 1, "Error", "No iterator has the iteratorID " + id + ".");
+                    m_iterators.Remove(id);
+                }
+                else
+                    rets = data.Root.Elements(retName).Where(r => Selects(rq, r)).ToArray();
+
+                int max = (int?)rq.Element("MaxReturned") ?? int.MaxValue;
+                XElement[] page = rets.Take(max).ToArray();
+                string[] include = rq.Elements("IncludeRetElement").Select(e => e.Value).ToArray();
+                rs.Add(page.Select(r => include.Length == 0 ? new XElement(r) : new XElement(r.Name, r.Elements().Where(e => include.Contains(e.Name.LocalName)))));
+
+                if (iterator == "Start" || iterator == "Continue")
+                {
+                    string id = iterator == "Continue" ? (string)rq.Attribute("iteratorID") : Guid.NewGuid().ToString("B");
+                    m_iterators[id] = rets.Skip(page.Length).ToArray();
+                    rs.Add(new XAttribute("iteratorRemainingCount", rets.Length - page.Length), new XAttribute("iteratorID", id));
+                }
+                return page.Length == 0 ? Status(rs, 1, "Info", "No matching object was found.") : Status(rs, 0, "Info", "Status OK");
             }
 
             if (obj.EndsWith("Add"))
@@ -162,6 +187,98 @@ namespace QuickBooks.Desktop
             }
 
             return Status(rs, 1, "Error", "This company does not handle " + name + ".");
+        }
+
+        /// <summary>
+        /// Whether a stored record passes every filter of a query request: ids and names, active status,
+        /// modified and transaction dates, name and reference-number matches and ranges, entity, account and
+        /// currency references.
+        /// </summary>
+        private static bool Selects(XElement rq, XElement r)
+        {
+            foreach (string id in new[] { "ListID", "FullName", "TxnID", "RefNumber" })
+            {
+                string[] values = rq.Elements(id).Select(e => e.Value).ToArray();
+                if (values.Length > 0 && !values.Contains((string)r.Element(id)))
+                    return false;
+            }
+
+            string[] refNumbers = rq.Elements("RefNumberCaseSensitive").Select(e => e.Value).ToArray();
+            if (refNumbers.Length > 0 && !refNumbers.Contains((string)r.Element("RefNumber"), StringComparer.Ordinal))
+                return false;
+
+            // Lists answer their active entries unless asked otherwise; a record without IsActive is active.
+            string active = (string)rq.Element("ActiveStatus") ?? "ActiveOnly";
+            bool isActive = (string)r.Element("IsActive") != "false";
+            if (active == "ActiveOnly" && !isActive || active == "InactiveOnly" && isActive)
+                return false;
+
+            XElement modified = rq.Element("ModifiedDateRangeFilter") ?? rq;
+            string timeModified = (string)r.Element("TimeModified") ?? (string)r.Element("TimeCreated");
+            if (!InRange(timeModified, (string)modified.Element("FromModifiedDate"), (string)modified.Element("ToModifiedDate"), true))
+                return false;
+
+            XElement txnDates = rq.Element("TxnDateRangeFilter");
+            if (txnDates != null && !InRange((string)r.Element("TxnDate"), (string)txnDates.Element("FromTxnDate"), (string)txnDates.Element("ToTxnDate"), true))
+                return false;
+
+            string name = (string)r.Element("Name") ?? (string)r.Element("FullName");
+            if (!Matches(rq.Element("NameFilter"), "Name", name) || !Matches(rq.Element("RefNumberFilter"), "RefNumber", (string)r.Element("RefNumber")))
+                return false;
+
+            XElement names = rq.Element("NameRangeFilter");
+            if (names != null && !InRange(name, (string)names.Element("FromName"), (string)names.Element("ToName"), false))
+                return false;
+
+            XElement refRange = rq.Element("RefNumberRangeFilter");
+            if (refRange != null && !InRange((string)r.Element("RefNumber"), (string)refRange.Element("FromRefNumber"), (string)refRange.Element("ToRefNumber"), false))
+                return false;
+
+            return Refers(rq.Element("EntityFilter"), r.Elements().Where(e => e.Name.LocalName.EndsWith("EntityRef") || e.Name.LocalName == "CustomerRef" || e.Name.LocalName == "VendorRef"))
+                && Refers(rq.Element("AccountFilter"), r.Elements().Where(e => e.Name.LocalName.EndsWith("AccountRef")))
+                && Refers(rq.Element("CurrencyFilter"), r.Elements("CurrencyRef"));
+        }
+
+        // A StartsWith, Contains or EndsWith match of a NameFilter or RefNumberFilter, without regard to case.
+        private static bool Matches(XElement filter, string valueName, string value)
+        {
+            if (filter == null)
+                return true;
+
+            string wanted = ((string)filter.Element(valueName) ?? string.Empty).ToUpperInvariant();
+            string have = (value ?? string.Empty).ToUpperInvariant();
+            switch ((string)filter.Element("MatchCriterion"))
+            {
+                case "StartsWith": return have.StartsWith(wanted, StringComparison.Ordinal);
+                case "EndsWith": return have.EndsWith(wanted, StringComparison.Ordinal);
+                default: return have.Contains(wanted);
+            }
+        }
+
+        // Inclusive bounds, either of which may be missing; dates compare as dates (a date-only bound covers its whole day).
+        private static bool InRange(string value, string from, string to, bool dates)
+        {
+            if (from == null && to == null)
+                return true;
+            if (value == null)
+                return false;
+
+            if (dates)
+            {
+                DateTime v = DateTime.Parse(value);
+                return (from == null || v >= DateTime.Parse(from)) && (to == null || v <= (to.Length <= 10 ? DateTime.Parse(to).AddDays(1).AddTicks(-1) : DateTime.Parse(to)));
+            }
+            return (from == null || string.CompareOrdinal(value, from) >= 0) && (to == null || string.CompareOrdinal(value, to) <= 0);
+        }
+
+        // A reference filter names ListIDs or FullNames; a record passes when one of its references carries one of them.
+        private static bool Refers(XElement filter, System.Collections.Generic.IEnumerable<XElement> refs)
+        {
+            if (filter == null)
+                return true;
+
+            string[] ids = filter.Elements("ListID").Concat(filter.Elements("FullName")).Concat(filter.Elements("ListIDWithChildren")).Concat(filter.Elements("FullNameWithChildren")).Select(e => e.Value).ToArray();
+            return refs.Any(e => ids.Contains((string)e.Element("ListID")) || ids.Contains((string)e.Element("FullName")));
         }
 
         private static XElement Status(XElement rs, int code, string severity, string message)

@@ -119,9 +119,8 @@ namespace WelreRio.SSISPlus.Tests
 
             source.ReinitializeMetaData();
 
-            var columns = source.ComponentMetaData.OutputCollection[0].OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToList();
-            Assert.Contains("id", columns);
-            Assert.Contains("name", columns);
+            var columns = source.ComponentMetaData.OutputCollection[0].OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name + " " + c.DataType + " " + c.Length).ToList();
+            Assert.Equal(new[] { "id DT_I4 0", "name DT_WSTR 50" }, columns);
         }
 
         [Fact]

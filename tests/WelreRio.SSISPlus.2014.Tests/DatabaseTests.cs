@@ -33,7 +33,8 @@ namespace WelreRio.SSISPlus2014.Tests
             Assert.Equal("s3cret", resaved.DocumentElement["Password", "urn:sqlcrypt"].InnerText);
             var other = new XmlDocument();
             other.LoadXml("<OtherConnection/>");
-            Assert.ThrowsAny<System.Exception>(() => loaded.LoadFromXML(other.DocumentElement, null));
+            var refused = Assert.Throws<System.Exception>(() => loaded.LoadFromXML(other.DocumentElement, null));
+            Assert.Equal("Postgre SQLInvalid Data Node", refused.Message);
         }
 
         // The REST connection's settings travel as its connection string and come back from it.

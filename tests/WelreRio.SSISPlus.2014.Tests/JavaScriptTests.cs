@@ -55,7 +55,8 @@ namespace WelreRio.SSISPlus.Tests
             }
             Assert.False(alice.IsConnected());
             alice.ServerPassword = "wrong";
-            Assert.ThrowsAny<System.Exception>(() => alice.Connect());
+            var refused = Assert.Throws<System.Security.Authentication.AuthenticationException>(() => alice.Connect());
+            Assert.Equal("Authentication failed: not-authorized", refused.Message);
         }
     }
 }

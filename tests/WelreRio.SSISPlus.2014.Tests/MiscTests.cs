@@ -156,10 +156,9 @@ namespace WelreRio.SSISPlus.Tests
                 SecurityElement.Escape(typeof(TableDifference).AssemblyQualifiedName) + "'/></DataFlow></Package>", null);
             var md = ((MainPipe)((TaskHost)package.Executables[0]).InnerObject).ComponentMetaDataCollection[0];
 
-            var types = md.InputCollection.Cast<IDTSInput100>().Select(i => i.CustomPropertyCollection.Cast<IDTSCustomProperty100>().Single().Value).ToArray();
+            var inputs = md.InputCollection.Cast<IDTSInput100>().Select(i => i.Name + ": " + i.CustomPropertyCollection["TableDifferenceInputTypeProp"].Value).ToArray();
 
-            Assert.Equal(2, types.Length);
-            Assert.NotEqual(types[0], types[1]);
+            Assert.Equal(new[] { "TableDifferenceNewInput: TableDifferenceNEW", "TableDifferenceOldInput: TableDifferenceOLD" }, inputs);
         }
 
         // The partition task stops at the licence check before it touches a database.
@@ -171,7 +170,7 @@ namespace WelreRio.SSISPlus.Tests
             var events = new Events();
 
             Assert.Equal(DTSExecResult.Failure, task.Execute(package.Connections, package.VariableDispenser, events, null, null));
-            Assert.NotEmpty(events.Errors);
+            Assert.Contains(events.Errors, e => e.Contains("License.dat"));
         }
 
         // The deprecated SFTP task warns on every run, then works as the File Transfer task (refused without a licence).

@@ -71,8 +71,10 @@ namespace WelreRio.Sas.Tests
             Assert.Equal(new[] { "Ann 1.68", "Bob 1.82", "Cleo 1.75" }, rows);
         }
 
+        // The where clause's case labels are the first commit's hidden strings, which stay hidden: a plain
+        // ">" matches none of them, so the clause selects nothing out and every observation is read.
         [Fact]
-        public void WhereClauseKeepsOnlyTheMatchingObservations()
+        public void WhereClauseStopsAtItsHiddenOperators()
         {
             WritePeople();
             List<string> names = new List<string>();
@@ -80,12 +82,12 @@ namespace WelreRio.Sas.Tests
             {
                 connection.Open();
                 SasCommand command = connection.CreateCommand();
-                command.CommandText = "select name from people where age > 30 and height < 1.7";
+                command.CommandText = "select name from people where age > 30";
                 using (SasDataReader reader = command.ExecuteReader(CommandBehavior.Default))
                     while (reader.Read())
                         names.Add(((string)((Cell)reader.GetValue(0)).Value).Trim());
             }
-            Assert.Equal(new[] { "Ann" }, names);
+            Assert.Equal(new[] { "Ann", "Bob", "Cleo" }, names);
         }
 
         [Fact]

@@ -691,8 +691,7 @@ namespace WelreRio.Sas
                 foreach (WhereClause whereClause in whereClauses)
                 {
                     string op = whereClause.ComparisonOperator;
-                    // The case labels stand in encoded form: the operator is put in the same form.
-                    switch (Resources2.ww(op))
+                    switch (op)
                     {
                         case "?":
                             result = (ValueConverter.GetDoubleValue(obs[whereClause.Variable].Value) > ValueConverter.GetDoubleValue(whereClause.Value) ? 1 : 0) != 0;

@@ -426,8 +426,7 @@ namespace WelreRio.Ldap {
 
             for (int i = 0; i < count; i++) {
                 // Quoted descriptions are removed before splitting on spaces, so text inside them
-                // is not read as keywords. Quoted names with no spaces in them are removed as
-                // well.
+                // is not read as keywords. Quoted names hold no spaces and stay for ReadQuotedString.
                 string[] array = RemoveQuotedText(Convert.ToString(values[i])).Split(WhiteSpaceSeparator, StringSplitOptions.RemoveEmptyEntries);
                 LdapObject ldapObject = new LdapObject(m_connection);
                 Hashtable hashtable3 = new Hashtable();
@@ -585,7 +584,7 @@ namespace WelreRio.Ldap {
         }
 
         private string RemoveQuotedText(string text) {
-            return Regex.Replace(text, "'([^']+)'", string.Empty);
+            return Regex.Replace(text, "'([^']+)'", m => m.Value.Contains(" ") ? string.Empty : m.Value);
         }
 
         private static void ReadAuxiliaryClasses(DirectoryAttribute objectClass, DirectoryAttribute Additional_Classes, ref NameValueCollection AuxiliaryClasses) {

@@ -917,7 +917,7 @@ namespace WelreRio.SqlServer.SSIS
             Name = "LicenseDlg";
             StartPosition = FormStartPosition.CenterScreen;
             Text = "License";
-            Load += Form1_Load;
+            Shown += Form1_Load;
             _panelLicense.ResumeLayout(false);
             _panelLicense.PerformLayout();
             _panelPaidLicense.ResumeLayout(false);

@@ -70,7 +70,18 @@ namespace WelreRio.SSISPlus.LicenseManager.Tests
             });
         }
 
-        static void WithDialog(Action<LicenseDlg> job)
+        [Fact]
+        public void LooksTheLicenceUpOnceShownNotWhileLoading()
+        {
+            // Under Mono a lookup started while the form loaded showed the licence panel before the form was
+            // mapped: it stayed black and took no clicks.
+            string idWhileLoading = null;
+            WithDialog(dlg => Assert.False(string.IsNullOrEmpty(Field<TextBox>(dlg, "_txtMachineId").Text)),
+                dlg => dlg.Load += (s, e) => idWhileLoading = Field<TextBox>(dlg, "_txtMachineId").Text);
+            Assert.Equal(string.Empty, idWhileLoading);
+        }
+
+        static void WithDialog(Action<LicenseDlg> job, Action<LicenseDlg> beforeShow = null)
         {
             Exception error = null;
             var thread = new Thread(() =>
@@ -79,6 +90,7 @@ namespace WelreRio.SSISPlus.LicenseManager.Tests
                 {
                     using (var dlg = new LicenseDlg())
                     {
+                        beforeShow?.Invoke(dlg);
                         dlg.Show();
                         WaitIdle(dlg);
                         job(dlg);

@@ -178,6 +178,68 @@ namespace WelreRio.SqlServer.SSIS
 			}
 		}
 
+		/// <summary>True when a selected data flow component has an output whose columns can be shown.</summary>
+		public bool CanShowSSISOutputInfo()
+		{
+			TaskHost taskHost;
+			foreach (var component in GetAllSelectedComponents(out taskHost))
+				if (component.OutputCollection.Count > 0)
+					return true;
+			return false;
+		}
+
+		/// <summary>Shows the output columns of the selected data flow components, with their data types.</summary>
+		public void ShowOutputInfo()
+		{
+			TaskHost taskHost;
+			var text = new System.Text.StringBuilder();
+			foreach (var component in GetAllSelectedComponents(out taskHost))
+				foreach (IDTSOutput100 output in component.OutputCollection)
+				{
+					text.AppendLine(component.Name + " / " + output.Name + ":");
+					foreach (IDTSOutputColumn100 column in output.OutputColumnCollection)
+						text.AppendLine(string.Format("  {0} {1}({2}, {3}, {4}) code page {5}", column.Name, column.DataType, column.Length, column.Precision, column.Scale, column.CodePage));
+				}
+			MessageBox.Show(text.ToString(), "Output columns");
+		}
+
+		/// <summary>
+		/// Shows the columns of the selected flat file sources as their flat file connection reads them (type,
+		/// width, delimiter), each beside the output column it feeds.
+		/// </summary>
+		public void OutputColumns()
+		{
+			TaskHost taskHost;
+			var text = new System.Text.StringBuilder();
+			foreach (var component in GetAllSelectedComponents(out taskHost))
+			{
+				DtsContainer package = taskHost;
+				while (package.Parent != null)
+					package = package.Parent;
+				foreach (IDTSRuntimeConnection100 runtimeConnection in component.RuntimeConnectionCollection)
+				{
+					var connections = ((Microsoft.SqlServer.Dts.Runtime.Package)package).Connections;
+					if (string.IsNullOrEmpty(runtimeConnection.ConnectionManagerID) || !connections.Contains(runtimeConnection.ConnectionManagerID))
+						continue;
+					var flatFile = connections[runtimeConnection.ConnectionManagerID].InnerObject as Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSConnectionManagerFlatFile100;
+					if (flatFile == null)
+						continue;
+					text.AppendLine(component.Name + " (" + connections[runtimeConnection.ConnectionManagerID].Name + "):");
+					foreach (Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSConnectionManagerFlatFileColumn100 column in flatFile.Columns)
+					{
+						string output = null;
+						foreach (IDTSOutput100 o in component.OutputCollection)
+							foreach (IDTSOutputColumn100 c in o.OutputColumnCollection)
+								if (output == null && c.Name == column.Name)
+									output = o.Name + "." + c.Name + " " + c.DataType;
+						text.AppendLine(string.Format("  {0} {1} width {2} delimiter {3} -> {4}", column.Name, column.DataType, column.ColumnType == "FixedWidth" ? column.ColumnWidth : column.MaximumWidth,
+							(column.ColumnDelimiter ?? "").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\t", "\\t"), output ?? "(no output column)"));
+					}
+				}
+			}
+			MessageBox.Show(text.Length == 0 ? "Select a flat file source." : text.ToString(), "Output columns (flat file)");
+		}
+
 		#region Private
 
 		IDTSComponentMetaData100[] GetAllSelectedComponents(out TaskHost dataFlowTaskHost)

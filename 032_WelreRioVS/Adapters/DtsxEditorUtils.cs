@@ -3,7 +3,7 @@ using System;
 namespace WelreRio.SSISPlus
 {
     /// <summary>
-    /// The package editor helper the static-columns command calls by name; it hands on to the editors'
+    /// The package editor helper the static-columns and output-columns commands call by name; it hands on to the editors'
     /// helper for the active package window.
     /// </summary>
     public class DtsxEditorUtils
@@ -25,6 +25,24 @@ namespace WelreRio.SSISPlus
         public void StaticColumns()
         {
             editor.RemoveStaticColumns();
+        }
+
+        /// <summary>True when a selected data flow component has outputs to show.</summary>
+        public bool CanShowSSISOutputInfo()
+        {
+            return editor.CanShowSSISOutputInfo();
+        }
+
+        /// <summary>Shows the selected components' output columns.</summary>
+        public void ShowOutputInfo()
+        {
+            editor.ShowOutputInfo();
+        }
+
+        /// <summary>Shows the selected flat file sources' columns as their connection reads them.</summary>
+        public void OutputColumns()
+        {
+            editor.OutputColumns();
         }
     }
 }

@@ -67,6 +67,7 @@ namespace VisualStudio
             services.AddService(typeof(DTE), Dte);
             services.AddService(typeof(SVsSolution), Solution);
             services.AddService(typeof(SVsActivityLog), ComStandIn.Create<IVsActivityLog>(new ActivityLogObject(this)));
+            services.AddService(typeof(SVsUIShell), ComStandIn.Create<IVsUIShell>(new UIShellObject(this)));
             // Visual Studio's SetSite ends in Initialize; the shell's own siting waits on WPF's dispatcher,
             // which Mono does not have, so the stand-in calls Initialize itself.
             typeof(Package).GetMethod("Initialize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(package, null);
@@ -99,10 +100,13 @@ namespace VisualStudio
             return ComStandIn.Create<Project>(new ProjectObject { UniqueName = uniqueName, Kind = kind });
         }
 
-        /// <summary>Opens a document window over a view object (a designer host for a package) and makes it active.</summary>
-        public Document OpenDocument(string caption, string language, object view, Project project)
+        /// <summary>
+        /// Opens a document window over a view object (a designer host for a package) and makes it active; its frame
+        /// hands out the document's view pane (docView), as the shell's window frames do.
+        /// </summary>
+        public Document OpenDocument(string caption, string language, object view, Project project, object docView = null)
         {
-            var window = ComStandIn.Create<Window>(new WindowObject { Caption = caption, Object = view, Project = project });
+            var window = ComStandIn.Create<Window>(new WindowObject { Caption = caption, Object = view, Project = project, DocView = docView });
             var document = ComStandIn.Create<Document>(new DocumentObject { Name = caption, Language = language, ActiveWindow = window });
             windows.Add(window);
             ActiveWindow = window;
@@ -185,9 +189,40 @@ namespace VisualStudio
             public string Caption;
             public object Object;
             public Project Project;
+            public object DocView;
             public string get_Caption() => Caption;
             public object get_Object() => Object;
             public Project get_Project() => Project;
+        }
+
+        /// <summary>The shell: the navigation history's current item is the active document window's frame.</summary>
+        public sealed class UIShellObject
+        {
+            readonly Ide ide;
+            public UIShellObject(Ide ide) { this.ide = ide; }
+
+            public int GetCurrentBFNavigationItem(out IVsWindowFrame ppWindowFrame, out string pbstrData, out object ppunk)
+            {
+                var window = ide.ActiveWindow == null ? null : (WindowObject)ComStandIn.TargetOf(ide.ActiveWindow);
+                ppWindowFrame = window == null ? null : ComStandIn.Create<IVsWindowFrame>(new WindowFrameObject(window));
+                pbstrData = window?.Caption;
+                ppunk = null;
+                return window == null ? E_FAIL : S_OK;
+            }
+        }
+
+        /// <summary>A document window's frame; its DocView property (-3001) is the document's view pane.</summary>
+        public sealed class WindowFrameObject
+        {
+            const int DocView = -3001, Caption = -3004;
+            readonly WindowObject window;
+            public WindowFrameObject(WindowObject window) { this.window = window; }
+
+            public int GetProperty(int propid, out object pvar)
+            {
+                pvar = propid == DocView ? window.DocView : propid == Caption ? window.Caption : null;
+                return pvar == null ? E_FAIL : S_OK;
+            }
         }
 
         public sealed class DocumentObject

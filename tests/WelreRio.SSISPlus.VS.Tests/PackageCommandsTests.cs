@@ -3,6 +3,7 @@ using System.ComponentModel.Design;
 using System.Linq;
 using System.Windows.Forms;
 using DeployCloud;
+using Microsoft.DataWarehouse.VsIntegration.Designer.Host;
 using Microsoft.DataTransformationServices.Project;
 using Microsoft.VisualStudio.Shell;
 using VisualStudio;
@@ -60,6 +61,30 @@ namespace WelreRio.SSISPlus.VS.Tests
             ide.OpenProject(new DtsProjectHierarchy(@"Etl\Etl.dtproj", @"Etl\Package.dtsx"));
 
             Assert.True(ide.QueryStatus(package, OutputColumnsSfc));
+        }
+
+        [Fact]
+        public void OutputColumnCommandsShowTheColumnsOfTheSelectedFlatFileSource()
+        {
+            var project = ide.AutomationProject(@"Etl\Etl.dtproj", SsisProjectKind);
+            ide.OpenProject(new DtsProjectHierarchy(@"Etl\Etl.dtproj", @"Etl\Package.dtsx"));
+            var window = new DataWarehouseDocumentWindow(VisualStudio.Example.FlatFilePackage.Open());
+            ide.OpenDocument("Package.dtsx", "XMLA", new DesignSurface().GetService(typeof(IDesignerHost)), project, new DataWarehouseDocumentWindow.DocumentWindowPane(window));
+
+            // The stock data flow task's source has no static columns to remove.
+            Assert.False(ide.QueryStatus(package, StaticColumns));
+            Assert.True(ide.QueryStatus(package, OutputColumns));
+            Assert.True(ide.QueryStatus(package, OutputColumnsSfc));
+            using (var driver = new DialogDriver(form => DialogDriver.Answer(form, DialogResult.OK)))
+            {
+                ide.Invoke(package, OutputColumns);
+                ide.Invoke(package, OutputColumnsSfc);
+
+                Assert.Equal(new[] { "Flat File Source / Flat File Source Output:", "  Name DT_WSTR(50, 0, 0) code page 0", "  Age DT_I4(0, 0, 0) code page 0", "" },
+                    driver.Seen[0].Split('\n'));
+                Assert.Equal(new[] { "Flat File Source (people.csv):", "  Name DT_WSTR width 50 delimiter , -> Flat File Source Output.Name DT_WSTR",
+                    "  Age DT_I4 width 0 delimiter \\r\\n -> Flat File Source Output.Age DT_I4", "" }, driver.Seen[1].Split('\n'));
+            }
         }
 
         [Fact]

@@ -45,10 +45,10 @@ namespace Microsoft.DataWarehouse.VsIntegration.Shell.Project
 namespace Microsoft.DataWarehouse.VsIntegration.Designer.Host
 {
     /// <summary>The document window that shows a package in Visual Studio.</summary>
-    public class DataWarehouseDocumentWindow : UserControl
+    public partial class DataWarehouseDocumentWindow : UserControl
     {
         /// <summary>The Visual Studio pane that hosts the document window.</summary>
-        public class DocumentWindowPane
+        public partial class DocumentWindowPane
         {
         }
     }

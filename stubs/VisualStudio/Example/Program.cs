@@ -49,7 +49,9 @@ namespace VisualStudio.Example
                 project.AddService(typeof(IContainerManagerService), containers);
                 ide.OpenProject(new DtsProjectHierarchy(@"Etl\Etl.dtproj", @"Etl\Package.dtsx", @"Etl\Load.dtsx"));
                 var designerHost = (IDesignerHost)new DesignSurface().GetService(typeof(IDesignerHost));
-                ide.OpenDocument("Package.dtsx", "XMLA", designerHost, project);
+                // Package.dtsx's window shows its data flow, the flat file source selected.
+                var designWindow = new Microsoft.DataWarehouse.VsIntegration.Designer.Host.DataWarehouseDocumentWindow(FlatFilePackage.Open());
+                ide.OpenDocument("Package.dtsx", "XMLA", designerHost, project, new Microsoft.DataWarehouse.VsIntegration.Designer.Host.DataWarehouseDocumentWindow.DocumentWindowPane(designWindow));
                 ide.Select("Etl.dtproj", project);
                 // A second package opens in the selected project: its designer comes through the container manager.
                 var secondHost = (IDesignerHost)new DesignSurface().GetService(typeof(IDesignerHost));

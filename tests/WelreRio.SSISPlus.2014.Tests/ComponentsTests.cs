@@ -102,8 +102,6 @@ namespace WelreRio.SSISPlus.Tests
 
         static PipelineComponentEx NewComponent(Type type)
         {
-            // As the installer leaves it: the value telemetry reads (0 keeps it from sending).
-            Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\CloudIntegration", "DisableTelemetry", 0);
             var metaData = new MainPipeClass().ComponentMetaDataCollection.New();
             metaData.ComponentClassID = type.AssemblyQualifiedName;
             var design = metaData.Instantiate();

@@ -14,8 +14,6 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void Script_RunsWithThePackagesVariablesAndConnections()
         {
-            // as the installer leaves it: the folder whose js/ holds the scripts Include() reads
-            Microsoft.Win32.Registry.SetValue(Utils.RegistryBasePath, "InstallFolder", System.IO.Path.GetTempPath());
             var package = new Package();
             package.Variables.Add("Count", false, "User", 42);
             package.Variables.Add("Target", false, "User", string.Empty);

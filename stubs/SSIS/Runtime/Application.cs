@@ -20,6 +20,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
                 if (!probeFolders.Contains(folder)) probeFolders.Add(folder);
         }
 
+        internal static List<string> ProbeFolders { get { lock (probeFolders) return probeFolders.ToList(); } }
+
         static Application()
         {
             AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>

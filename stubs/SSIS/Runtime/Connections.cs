@@ -142,11 +142,36 @@ namespace Microsoft.SqlServer.Dts.Runtime
                 ?? items.FirstOrDefault(c => string.Equals(c.Name, key, StringComparison.OrdinalIgnoreCase));
         }
 
-        /// <summary>Adds a connection manager: a stock moniker, or an assembly-qualified name of a ConnectionManagerBase.</summary>
+        /// <summary>The host's own kinds that have no managed class here: their managers hand out the string.</summary>
+        static readonly string[] stockKinds = { "OLEDB", "ADO.NET", "ODBC", "EXCEL", "MULTIFILE", "MULTIFLATFILE", "SMTP", "SMOServer", "MSOLAP100", "CACHE", "WMI", "MSMQ", "SQLMOBILE" };
+
+        /// <summary>The connection manager class of a loaded assembly whose [DtsConnection] names this ConnectionType.</summary>
+        static Type FindConnectionType(string connectionType)
+        {
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (a.IsDynamic) continue;
+                Type[] types;
+                try { types = a.GetTypes(); }
+                catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                var found = types.FirstOrDefault(t => t.GetCustomAttributes(typeof(DtsConnectionAttribute), false).Cast<DtsConnectionAttribute>()
+                    .Any(d => string.Equals(d.ConnectionType, connectionType, StringComparison.OrdinalIgnoreCase)));
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Adds a connection manager: a stock moniker, the ConnectionType of a [DtsConnection] class of a loaded
+        /// assembly, or an assembly-qualified name of a ConnectionManagerBase. Any other name is an error.
+        /// </summary>
         public ConnectionManager Add(string clsid)
         {
             object inner = null;
-            var type = Application.ResolveType(clsid);
+            var type = Application.ResolveType(clsid) ?? FindConnectionType(clsid);
+            if (type == null && !new[] { "FILE", "FLATFILE", "HTTP", "FTP" }.Concat(stockKinds).Contains(clsid, StringComparer.OrdinalIgnoreCase)
+                && !clsid.StartsWith("ADO.NET:", StringComparison.OrdinalIgnoreCase))
+                throw new COMException("The connection type \"" + clsid + "\" is not a stock kind and no loaded connection manager has it as its ConnectionType.", HResults.DTS_E_OBJECTNOTFOUND);
             if (string.Equals(clsid, "FILE", StringComparison.OrdinalIgnoreCase))
                 inner = new FileConnection();
             else if (string.Equals(clsid, "FLATFILE", StringComparison.OrdinalIgnoreCase))

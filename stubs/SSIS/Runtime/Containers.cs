@@ -339,19 +339,33 @@ namespace Microsoft.SqlServer.Dts.Runtime
             var sink = Sink(events);
             ExecutionResult = ExecResult.Success;
             var en = ForEachEnumerator?.InnerObject as ForEachEnumerator;
-            if (en != null)
+            IEnumerator items = null;
+            try
             {
-                en.InitializeForEachEnumerator(connections, sink, new ObjectReferenceTracker());
-                var items = en.GetEnumerator(connections, VariableDispenser, sink, sink) as IEnumerable;
-                if (items != null)
-                    foreach (var item in items)
-                    {
-                        var values = item as object[] ?? (item is IEnumerable ie && !(item is string) ? ie.Cast<object>().ToArray() : new[] { item });
-                        foreach (var m in VariableMappings)
-                            VariableDispenser.Resolve(m.VariableName)?.SetValueNoCheck(values[m.ValueIndex]);
-                        ExecutionResult = RunChildren(connections, events, true);
-                        if (ExecutionResult != ExecResult.Success) break;
-                    }
+                if (en != null)
+                {
+                    en.InitializeForEachEnumerator(connections, sink, new ObjectReferenceTracker());
+                    var found = en.GetEnumerator(connections, VariableDispenser, sink, sink);
+                    items = found as IEnumerator ?? (found as IEnumerable)?.GetEnumerator();
+                }
+            }
+            catch (Exception ex)
+            {
+                // As SSIS does, an enumerator that throws fails the loop with its message.
+                sink.FireError(ex.HResult, Name, ex.Message, string.Empty, 0);
+                ExecutionResult = ExecResult.Failure;
+            }
+            if (items != null)
+            {
+                while (items.MoveNext())
+                {
+                    var item = items.Current;
+                    var values = item as object[] ?? (item is IEnumerable ie && !(item is string) ? ie.Cast<object>().ToArray() : new[] { item });
+                    foreach (var m in VariableMappings)
+                        VariableDispenser.Resolve(m.VariableName)?.SetValueNoCheck(values[m.ValueIndex]);
+                    ExecutionResult = RunChildren(connections, events, true);
+                    if (ExecutionResult != ExecResult.Success) break;
+                }
             }
             events?.OnPostExecute(this, ref fireAgain);
             return ExecutionResult;
@@ -463,7 +477,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
             SetSystem("UserName", Environment.UserName);
             SetSystem("StartTime", DateTime.Now);
             SetSystem("ExecutionInstanceGUID", Guid.NewGuid().ToString("B").ToUpperInvariant());
-            var sink = Sink(events);
+            // The logs are not open yet: what their checks report goes to the host alone.
+            var sink = new HostEventSink(this, events, Enumerable.Empty<LogProviderBase>);
             foreach (var lp in LogProviders)
             {
                 lp.InnerObject.InitializeLogProvider(Connections, sink, new ObjectReferenceTracker());

@@ -146,8 +146,11 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public bool Contains(string name) { return Exists(e => e.Name == name); }
     }
 
-    public sealed class ObjectReferenceTracker
+    public sealed class ObjectReferenceTracker : Wrapper.IDTSObjectReferenceTracker100
     {
+        /// <summary>The wrapper-level tracker this one hands on (enumerators read it by reflection); here the same object.</summary>
+        internal readonly Wrapper.IDTSObjectReferenceTracker100 Tracker;
+        public ObjectReferenceTracker() { Tracker = this; }
         readonly List<object> references = new List<object>();
         public void AddReference(object obj) { references.Add(obj); }
         public void RemoveReference(object obj) { references.Remove(obj); }

@@ -14,7 +14,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
     /// FLATFILE, HTTP, FTP and "ADO.NET:&lt;connection type&gt;"):
     /// <code>
     /// &lt;Package Name="p"&gt;
-    ///   &lt;Assembly Path="WelreRio.SSISPlus.2014.dll"/&gt;                   (next to the file, or to the runner)
+    ///   &lt;Assembly Path="WelreRio.SSISPlus.2014.dll"/&gt;                   (next to the file, the runner, or in a -p folder)
     ///   &lt;Variable Name="Count" Namespace="User" Type="Int32" Value="0" ReadOnly="false"/&gt;
     ///   &lt;Connection Name="out" Type="FILE" ConnectionString="/tmp/out.txt"&gt;&lt;Property Name="FileUsageType" Value="1"/&gt;&lt;/Connection&gt;
     ///   &lt;LogProvider Type="..." ConfigString="out"/&gt;
@@ -45,9 +45,9 @@ namespace Microsoft.SqlServer.Dts.Runtime
             foreach (XmlElement a in root.SelectNodes("Assembly"))
             {
                 var path = a.GetAttribute("Path");
-                var full = System.IO.Path.Combine(folder, path);
-                if (!File.Exists(full))
-                    full = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path);
+                var full = new[] { folder, AppDomain.CurrentDomain.BaseDirectory }.Concat(Application.ProbeFolders)
+                    .Select(f => System.IO.Path.Combine(f, path)).FirstOrDefault(File.Exists)
+                    ?? throw new FileNotFoundException("Assembly " + path + " not found beside the package, the runner or in the -p folders.", path);
                 Application.AddProbeFolder(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(full)));
                 Assembly.LoadFrom(full);
             }

@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+// The runner writes to the console, which each test takes for its own: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SSIS.Runner.Tests
+{
+    /// <summary>The host's part that jobs rest on, run from the start through the package runner.</summary>
+    public class HostTests
+    {
+        const string Runtime = "WelreRio.SSISPlus.2014";
+
+        /// <summary>Writes the package into a folder of its own, runs the runner on it and returns its exit code and output.</summary>
+        static int Run(string packageXml, out string output, Action<string> prepare = null, params string[] args)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "ssis-host-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var package = Path.Combine(folder, "package.xml");
+            File.WriteAllText(package, packageXml);
+            prepare?.Invoke(folder);
+            var writer = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(writer);
+            try
+            {
+                var all = new string[args.Length + 1];
+                all[0] = package;
+                for (int i = 0; i < args.Length; i++) all[i + 1] = args[i].Replace("{folder}", folder);
+                return (int)Assembly.Load("DtsRun").EntryPoint.Invoke(null, new object[] { all });
+            }
+            finally
+            {
+                Console.SetOut(console);
+                output = writer.ToString();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ConnectionOfTheProjectsConnectionType_IsItsManager_AndTheSourceReachesTheLicenceRefusal()
+        {
+            int exit = Run("<Package Name=\"sf\"><Assembly Path=\"" + Runtime + ".dll\"/>" +
+                "<Connection Name=\"sf\" Type=\"SFORCE\" ConnectionString=\"https://localhost:1/\"/>" +
+                "<DataFlow Name=\"df\"><Component Name=\"src\" Type=\"WelreRio.SqlServer.SSIS.SforceSource, " + Runtime + "\" Reinitialize=\"false\">" +
+                "<Connection Manager=\"sf\"/></Component></DataFlow></Package>", out var text);
+
+            Assert.Equal(1, exit);
+            Assert.Contains("Error: df (src)", text);
+            Assert.Contains("License.dat", text);
+            Assert.DoesNotContain("NullReference", text);
+        }
+
+        [Fact]
+        public void ConnectionOfAnUnknownType_FailsTheLoad()
+        {
+            int exit = Run("<Package Name=\"bogus\"><Connection Name=\"c\" Type=\"NOSUCHTYPE\" ConnectionString=\"x\"/></Package>", out var text);
+
+            Assert.Equal(2, exit);
+            Assert.Contains("Load failed", text);
+            Assert.Contains("NOSUCHTYPE", text);
+        }
+
+        /// <summary>A relative assembly path is also looked for in the -p folders; one found nowhere is named.</summary>
+        [Fact]
+        public void AssemblyPath_IsLookedForInTheProbeFolders_AndAMissingOneIsNamed()
+        {
+            var task = "<Task Name=\"transfer\" Type=\"WelreRio.SqlServer.SSIS.FileTransferTask, " + Runtime + "\"/>";
+            int exit = Run("<Package Name=\"p\"><Assembly Path=\"lib/" + Runtime + ".dll\"/>" + task + "</Package>", out var text,
+                folder =>
+                {
+                    Directory.CreateDirectory(Path.Combine(folder, "probe", "lib"));
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Runtime + ".dll"), Path.Combine(folder, "probe", "lib", Runtime + ".dll"));
+                }, "-p", "{folder}/probe");
+
+            Assert.Equal(1, exit);
+            Assert.Contains("License.dat", text);
+
+            exit = Run("<Package Name=\"p\"><Assembly Path=\"lib/Missing.dll\"/>" + task + "</Package>", out text);
+
+            Assert.Equal(2, exit);
+            Assert.Contains("lib/Missing.dll", text);
+        }
+
+        [Fact]
+        public void LogProviderOnAConnectionThatDoesNotExist_IsReportedAndFailsTheRun()
+        {
+            int exit = Run("<Package Name=\"log\"><Assembly Path=\"" + Runtime + ".dll\"/>" +
+                "<LogProvider Type=\"WelreRio.SqlServer.SSIS.JsonLogger, " + Runtime + "\" ConfigString=\"nowhere\"/>" +
+                "<Task Name=\"transfer\" Type=\"WelreRio.SqlServer.SSIS.FileTransferTask, " + Runtime + "\"/></Package>", out var text);
+
+            Assert.Equal(1, exit);
+            Assert.Contains("Error: log", text);
+            Assert.Contains("nowhere", text);
+            Assert.Contains("Result: Failure", text);
+        }
+
+        /// <summary>Attaching its input builds the component's variable dispenser from the pipeline's.</summary>
+        [Fact]
+        public void JavaScriptComponentAfterASource_ReachesTheLicenceRefusal()
+        {
+            int exit = Run("<Package Name=\"js\"><Assembly Path=\"" + Runtime + ".dll\"/><DataFlow Name=\"df\">" +
+                "<Component Name=\"src\" Type=\"WelreRio.SqlServer.SSIS.JsonSource, " + Runtime + "\">" +
+                "<Property Name=\"JsonString\" Value=\"[{&quot;name&quot;: &quot;id&quot;, &quot;type&quot;: &quot;DT_I4&quot;}]\"/></Component>" +
+                "<Component Name=\"js\" Type=\"WelreRio.SqlServer.SSIS.JavaScriptComponent, " + Runtime + "\"/>" +
+                "<Path From=\"src\" To=\"js\"/></DataFlow></Package>", out var text);
+
+            Assert.Equal(1, exit);
+            Assert.Contains("Error: df (js)", text);
+            Assert.Contains("License.dat", text);
+        }
+
+        /// <summary>
+        /// The parallel enumerator takes the host's reference tracker; outside a parallel loop it wraps no enumerator,
+        /// and the loop reports that and fails instead of ending the runner.
+        /// </summary>
+        [Fact]
+        public void ParallelEnumeratorOutsideItsLoop_IsReportedAndFailsTheLoop()
+        {
+            int exit = Run("<Package Name=\"loop\"><Assembly Path=\"" + Runtime + ".dll\"/><Variable Name=\"Item\" Type=\"String\" Value=\"\"/>" +
+                "<ForEachLoop Name=\"each\" Enumerator=\"WelreRio.SqlServer.SSIS.ParallelForEachEnumerator, " + Runtime + "\">" +
+                "<Map Index=\"0\" Variable=\"User::Item\"/></ForEachLoop></Package>", out var text);
+
+            Assert.Equal(1, exit);
+            Assert.Contains("Error: each", text);
+            Assert.DoesNotContain("Tracker", text);
+            Assert.Contains("Result: Failure", text);
+        }
+    }
+}

@@ -3,9 +3,6 @@ using System.IO;
 using System.Reflection;
 using Xunit;
 
-// The runner writes to the console, which each test takes for its own: one test at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace SSIS.Runner.Tests
 {
     /// <summary>The host's part that jobs rest on, run from the start through the package runner.</summary>
@@ -19,7 +16,7 @@ namespace SSIS.Runner.Tests
             var folder = Path.Combine(Path.GetTempPath(), "ssis-host-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             var package = Path.Combine(folder, "package.xml");
-            File.WriteAllText(package, packageXml);
+            File.WriteAllText(package, packageXml.Replace("{file}", Path.Combine(folder, "people.csv")));
             prepare?.Invoke(folder);
             var writer = new StringWriter();
             var console = Console.Out;
@@ -127,6 +124,34 @@ namespace SSIS.Runner.Tests
             Assert.Contains("Error: each", text);
             Assert.DoesNotContain("Tracker", text);
             Assert.Contains("Result: Failure", text);
+        }
+
+        /// <summary>Its metadata takes the locale's default code page from the Windows locale calls, answered by stubs/Win32.</summary>
+        [Fact]
+        public void FlatFileSourceOnARealFile_ProvidesItsMetadata_AndReachesTheLicenceRefusal()
+        {
+            int exit = Run("<Package Name=\"flat\"><Assembly Path=\"" + Runtime + ".dll\"/>" +
+                "<Connection Name=\"people\" Type=\"FLATFILE\" ConnectionString=\"{file}\"><Property Name=\"ColumnNamesInFirstDataRow\" Value=\"true\"/></Connection>" +
+                "<DataFlow Name=\"df\"><Component Name=\"src\" Type=\"WelreRio.SqlServer.SSIS.FlatFileSource, " + Runtime + "\"><Connection Manager=\"people\"/></Component>" +
+                "</DataFlow></Package>", out var text, folder => File.WriteAllText(Path.Combine(folder, "people.csv"), "id,name\r\n1,alice\r\n2,bob\r\n"));
+
+            Assert.Equal(1, exit);
+            Assert.Contains("Error: df (src)", text);
+            Assert.Contains("License.dat", text);
+        }
+
+        /// <summary>The Kafka connection loads librdkafka from the install folder (Mono's dll maps of stubs/Win32) before its task's check.</summary>
+        [Fact]
+        public void KafkaConnection_LoadsItsNativeLibrary_AndItsTaskReachesTheLicenceRefusal()
+        {
+            int exit = Run("<Package Name=\"kafka\"><Assembly Path=\"" + Runtime + ".dll\"/>" +
+                "<Connection Name=\"k\" Type=\"KAFKA\" ConnectionString=\"BootstrapServers=localhost:9092\"/>" +
+                "<Task Name=\"queue\" Type=\"WelreRio.SqlServer.SSIS.MessageQueueTaskPlus, " + Runtime + "\"><Property Name=\"MessageQueueConnection\" Value=\"k\"/></Task>" +
+                "</Package>", out var text);
+
+            Assert.Equal(1, exit);
+            Assert.Contains("Error: queue", text);
+            Assert.Contains("License.dat", text);
         }
     }
 }

@@ -1,6 +1,10 @@
-// Stand-in for SSIS: the Integration Services catalog API. No catalog server exists here, so opening a catalog fails.
+// Stand-in for SSIS: the Integration Services catalog API over a plain catalog on this machine. The server (the
+// connection's Data Source) is a folder; a catalog is a folder in it, a catalog folder a folder in that, and a project its
+// project file <project>.ispac (a zip of the project's packages, as the catalog hands project bytes out):
+//   <server>/SSISDB/Finance/Loads.ispac holding Child.dtsx
 using System;
 using System.Data.SqlClient;
+using System.IO;
 
 namespace Microsoft.SqlServer.Management.IntegrationServices
 {
@@ -20,7 +24,14 @@ namespace Microsoft.SqlServer.Management.IntegrationServices
 
         public Catalog this[string name]
         {
-            get { throw new InvalidOperationException("No Integration Services catalog \"" + name + "\" is available on " + connection?.DataSource + "."); }
+            get
+            {
+                var server = connection?.DataSource;
+                var path = string.IsNullOrEmpty(server) ? null : Path.Combine(server, name);
+                if (path == null || !Directory.Exists(path))
+                    throw new InvalidOperationException("No Integration Services catalog \"" + name + "\" is available on " + server + ".");
+                return new Catalog { Folders = new FolderCollection(path) };
+            }
         }
     }
 
@@ -31,7 +42,19 @@ namespace Microsoft.SqlServer.Management.IntegrationServices
 
     public class FolderCollection
     {
-        public CatalogFolder this[string name] { get { throw new InvalidOperationException("The folder \"" + name + "\" was not found."); } }
+        readonly string catalog;
+        internal FolderCollection(string catalog) { this.catalog = catalog; }
+
+        public CatalogFolder this[string name]
+        {
+            get
+            {
+                var path = Path.Combine(catalog, name);
+                if (!Directory.Exists(path))
+                    throw new InvalidOperationException("The folder \"" + name + "\" was not found.");
+                return new CatalogFolder { Projects = new ProjectCollection(path) };
+            }
+        }
     }
 
     public class CatalogFolder
@@ -41,11 +64,27 @@ namespace Microsoft.SqlServer.Management.IntegrationServices
 
     public class ProjectCollection
     {
-        public ProjectInfo this[string name] { get { throw new InvalidOperationException("The project \"" + name + "\" was not found."); } }
+        readonly string folder;
+        internal ProjectCollection(string folder) { this.folder = folder; }
+
+        public ProjectInfo this[string name]
+        {
+            get
+            {
+                var file = Path.Combine(folder, name + ".ispac");
+                if (!File.Exists(file))
+                    throw new InvalidOperationException("The project \"" + name + "\" was not found.");
+                return new ProjectInfo(file);
+            }
+        }
     }
 
     public class ProjectInfo
     {
-        public byte[] GetProjectBytes() { return new byte[0]; }
+        readonly string file;
+        internal ProjectInfo(string file) { this.file = file; }
+
+        /// <summary>The project file as deployed: a zip holding the project's packages.</summary>
+        public byte[] GetProjectBytes() { return File.ReadAllBytes(file); }
     }
 }

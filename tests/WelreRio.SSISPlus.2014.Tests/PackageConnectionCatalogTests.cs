@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
+using Microsoft.SqlServer.Dts.Runtime;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>The package connection on the SSIS catalog (behind its licence check, which AcquireConnection makes first).</summary>
+    public class PackageConnectionCatalogTests
+    {
+        [Fact]
+        public void PackageOnTheCatalog_IsLoadedFromItsDeployedProject()
+        {
+            var server = Path.Combine(Path.GetTempPath(), "catalog-" + Guid.NewGuid().ToString("N"));
+            var project = Path.Combine(server, "project");
+            Directory.CreateDirectory(project);
+            Directory.CreateDirectory(Path.Combine(server, "SSISDB", "Finance"));
+            try
+            {
+                File.WriteAllText(Path.Combine(project, "Child.dtsx"), "<Package Name=\"child\"><Variable Name=\"Rows\" Type=\"Int32\" Value=\"7\"/></Package>");
+                new FastZip().CreateZip(Path.Combine(server, "SSISDB", "Finance", "Loads.ispac"), project, false, null);
+                var manager = new PackageConnectionManager
+                {
+                    Location = PackageConnectionManager.LocationTypes.ISServer,
+                    ServerName = server,
+                    PathToPackage = @"SSISDB\Finance\Loads\Child.dtsx",
+                };
+
+                var package = (Package)manager.m_connection.GetPackage();
+
+                Assert.Equal("child", package.Name);
+                Assert.Equal(7, package.Variables["User::Rows"].Value);
+            }
+            finally
+            {
+                Directory.Delete(server, true);
+            }
+        }
+    }
+}

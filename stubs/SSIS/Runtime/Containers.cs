@@ -310,7 +310,37 @@ namespace Microsoft.SqlServer.Dts.Runtime
 
     public sealed class ForEachEnumeratorHost : DtsObject
     {
-        internal ForEachEnumeratorHost(ForEachEnumerator inner) { InnerObject = inner; CreationName = inner?.GetType().AssemblyQualifiedName; }
+        internal ForEachEnumeratorHost(ForEachEnumerator inner) { InnerObject = inner; CreationName = inner?.GetType().AssemblyQualifiedName; Host = new EnumeratorAdapter(inner); }
+
+        /// <summary>The enumerator as the wrapper interface, and its wrapper-level properties (none here); code reaches them by reflection.</summary>
+        internal readonly IDTSForEachEnumerator100 Host;
+        internal readonly IDTSPropertiesProvider100 Provider;
+
+        /// <summary>Hands the wrapper interface's calls on to the managed enumerator.</summary>
+        sealed class EnumeratorAdapter : IDTSForEachEnumerator100
+        {
+            readonly ForEachEnumerator inner;
+            public EnumeratorAdapter(ForEachEnumerator inner) { this.inner = inner; }
+
+            public bool CollectionEnumerator { get { return inner.CollectionEnumerator; } set { inner.CollectionEnumerator = value; } }
+
+            public void InitializeForEachEnumerator(IDTSConnections100 connections, IDTSInfoEvents100 events, IDTSObjectReferenceTracker100 refTracker)
+            {
+                inner.InitializeForEachEnumerator(DtsConvert.GetWrapper(connections), DtsConvert.GetWrapper(events), refTracker as ObjectReferenceTracker ?? new ObjectReferenceTracker());
+            }
+
+            public Wrapper.DTSExecResult Validate(IDTSConnections100 connections, IDTSVariableDispenser100 variableDispenser, IDTSInfoEvents100 events, IDTSLogging100 log)
+            {
+                return (Wrapper.DTSExecResult)inner.Validate(DtsConvert.GetWrapper(connections), DtsConvert.GetWrapper(variableDispenser), DtsConvert.GetWrapper(events), DtsConvert.GetWrapper(log));
+            }
+
+            /// <summary>The items as an enumerator (a collection's own).</summary>
+            public object GetEnumerator(IDTSConnections100 connections, IDTSVariableDispenser100 variableDispenser, IDTSInfoEvents100 events, IDTSLogging100 log)
+            {
+                var items = inner.GetEnumerator(DtsConvert.GetWrapper(connections), DtsConvert.GetWrapper(variableDispenser), DtsConvert.GetWrapper(events), DtsConvert.GetWrapper(log));
+                return items as IEnumerator ?? (items as IEnumerable)?.GetEnumerator();
+            }
+        }
         public object InnerObject { get; private set; }
         public string CreationName { get; private set; }
         public DtsProperties Properties { get { return new DtsProperties(InnerObject); } }
@@ -328,9 +358,41 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public ForEachEnumeratorHost ForEachEnumerator { get; set; }
         public List<ForEachVariableMapping> VariableMappings { get; } = new List<ForEachVariableMapping>();
 
-        /// <summary>The stand-in keeps containers in its package file only; it has no per-object XML form.</summary>
-        public void SaveToXML(ref System.Xml.XmlDocument doc, System.Xml.XmlNode node, IDTSEvents events) { throw new NotSupportedException("The SSIS stand-in does not save a loop on its own."); }
-        public void LoadFromXML(System.Xml.XmlNode node, IDTSEvents events) { throw new NotSupportedException("The SSIS stand-in does not load a loop on its own."); }
+        const string Dts = "www.microsoft.com/SqlServer/Dts";
+
+        /// <summary>The element of the stand-in's package file that the loop was read from (its enumerator's settings, mappings and executables).</summary>
+        internal System.Xml.XmlElement Source { get; set; }
+
+        /// <summary>
+        /// Saves the loop in SSIS's executable form: &lt;DTS:Executable&gt; with DTS:ObjectData/DTS:ForEachLoop holding the
+        /// DTS:ForEachEnumerator (DTS:ObjectName, its type) and the loop's element of the package file. Appended to node, or to the document.
+        /// </summary>
+        public void SaveToXML(ref System.Xml.XmlDocument doc, System.Xml.XmlNode node, IDTSEvents events)
+        {
+            if (Source == null)
+                throw new NotSupportedException("The SSIS stand-in saves only a loop read from a package file.");
+            var root = doc.CreateElement("DTS", "Executable", Dts);
+            root.SetAttribute("ObjectName", Dts, Name);
+            root.SetAttribute("CreationName", Dts, CreationName);
+            var loop = root.AppendChild(doc.CreateElement("DTS", "ObjectData", Dts)).AppendChild(doc.CreateElement("DTS", "ForEachLoop", Dts));
+            var enumerator = (System.Xml.XmlElement)loop.AppendChild(doc.CreateElement("DTS", "ForEachEnumerator", Dts));
+            enumerator.SetAttribute("ObjectName", Dts, ForEachEnumerator?.CreationName ?? string.Empty);
+            loop.AppendChild(doc.ImportNode(Source, true));
+            (node ?? doc).AppendChild(root);
+        }
+
+        /// <summary>Loads what SaveToXML wrote; the enumerator is of the type DTS:ObjectName names, and takes the saved settings only when it is of the saved type.</summary>
+        public void LoadFromXML(System.Xml.XmlNode node, IDTSEvents events)
+        {
+            var ns = new System.Xml.XmlNamespaceManager(node.OwnerDocument.NameTable);
+            ns.AddNamespace("DTS", Dts);
+            var enumerator = (System.Xml.XmlElement)node.SelectSingleNode("DTS:ObjectData/DTS:ForEachLoop/DTS:ForEachEnumerator", ns);
+            var source = (System.Xml.XmlElement)node.SelectSingleNode("DTS:ObjectData/DTS:ForEachLoop/ForEachLoop", ns);
+            if (enumerator == null || source == null)
+                throw new COMException("The loop's XML holds no enumerator or no loop element.", HResults.DTS_E_OBJECTNOTFOUND);
+            Name = ((System.Xml.XmlElement)node).GetAttribute("ObjectName", Dts);
+            PackageFile.LoadLoop(OwnerPackage, this, source, enumerator.GetAttribute("ObjectName", Dts), events);
+        }
 
         public override ExecResult Execute(Connections connections, Variables variables, IDTSEvents events, IDTSLogging log, object transaction)
         {

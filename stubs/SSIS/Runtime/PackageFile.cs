@@ -106,12 +106,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
                         break;
                     case "ForEachLoop":
                         var loop = (ForEachLoop)parent.Executables.Add("STOCK:FOREACHLOOP");
-                        var type = Application.ResolveType(x.GetAttribute("Enumerator")) ?? throw new InvalidOperationException("Enumerator type not found: " + x.GetAttribute("Enumerator"));
-                        loop.ForEachEnumerator = new ForEachEnumeratorHost((ForEachEnumerator)Activator.CreateInstance(type));
-                        SetProperties(loop.ForEachEnumerator.Properties, loop.ForEachEnumerator.InnerObject, x);
-                        foreach (XmlElement m in x.SelectNodes("Map"))
-                            loop.VariableMappings.Add(new ForEachVariableMapping { ValueIndex = int.Parse(m.GetAttribute("Index"), CultureInfo.InvariantCulture), VariableName = m.GetAttribute("Variable") });
-                        AddExecutables(package, loop, x, events);
+                        LoadLoop(package, loop, x, x.GetAttribute("Enumerator"), events);
                         added = loop;
                         break;
                     case "Variable":
@@ -122,6 +117,20 @@ namespace Microsoft.SqlServer.Dts.Runtime
                 }
                 if (x.HasAttribute("Name")) added.Name = x.GetAttribute("Name");
             }
+        }
+
+        /// <summary>Fills a loop from its element: an enumerator of the given type (with the element's settings when that is the
+        /// element's own type), the variable mappings and the executables.</summary>
+        internal static void LoadLoop(Package package, ForEachLoop loop, XmlElement x, string enumeratorType, IDTSEvents events)
+        {
+            var type = Application.ResolveType(enumeratorType) ?? throw new InvalidOperationException("Enumerator type not found: " + enumeratorType);
+            loop.Source = x;
+            loop.ForEachEnumerator = new ForEachEnumeratorHost((ForEachEnumerator)Activator.CreateInstance(type));
+            if (type == Application.ResolveType(x.GetAttribute("Enumerator")))
+                SetProperties(loop.ForEachEnumerator.Properties, loop.ForEachEnumerator.InnerObject, x);
+            foreach (XmlElement m in x.SelectNodes("Map"))
+                loop.VariableMappings.Add(new ForEachVariableMapping { ValueIndex = int.Parse(m.GetAttribute("Index"), CultureInfo.InvariantCulture), VariableName = m.GetAttribute("Variable") });
+            AddExecutables(package, loop, x, events);
         }
 
         static void AddTask(Package package, TaskHost host, XmlElement x, IDTSEvents events)

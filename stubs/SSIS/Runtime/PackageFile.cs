@@ -14,7 +14,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
     /// FLATFILE, HTTP, FTP and "ADO.NET:&lt;connection type&gt;"):
     /// <code>
     /// &lt;Package Name="p"&gt;
-    ///   &lt;Assembly Path="WelreRio.SSISPlus.2014.dll"/&gt;                   (next to the file, or to the runner)
+    ///   &lt;Assembly Path="WelreRio.SSISPlus.2014.dll"/&gt;                   (next to the file, the runner, or in a -p folder)
     ///   &lt;Variable Name="Count" Namespace="User" Type="Int32" Value="0" ReadOnly="false"/&gt;
     ///   &lt;Connection Name="out" Type="FILE" ConnectionString="/tmp/out.txt"&gt;&lt;Property Name="FileUsageType" Value="1"/&gt;&lt;/Connection&gt;
     ///   &lt;LogProvider Type="..." ConfigString="out"/&gt;
@@ -45,9 +45,9 @@ namespace Microsoft.SqlServer.Dts.Runtime
             foreach (XmlElement a in root.SelectNodes("Assembly"))
             {
                 var path = a.GetAttribute("Path");
-                var full = System.IO.Path.Combine(folder, path);
-                if (!File.Exists(full))
-                    full = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path);
+                var full = new[] { folder, AppDomain.CurrentDomain.BaseDirectory }.Concat(Application.ProbeFolders)
+                    .Select(f => System.IO.Path.Combine(f, path)).FirstOrDefault(File.Exists)
+                    ?? throw new FileNotFoundException("Assembly " + path + " not found beside the package, the runner or in the -p folders.", path);
                 Application.AddProbeFolder(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(full)));
                 Assembly.LoadFrom(full);
             }
@@ -106,12 +106,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
                         break;
                     case "ForEachLoop":
                         var loop = (ForEachLoop)parent.Executables.Add("STOCK:FOREACHLOOP");
-                        var type = Application.ResolveType(x.GetAttribute("Enumerator")) ?? throw new InvalidOperationException("Enumerator type not found: " + x.GetAttribute("Enumerator"));
-                        loop.ForEachEnumerator = new ForEachEnumeratorHost((ForEachEnumerator)Activator.CreateInstance(type));
-                        SetProperties(loop.ForEachEnumerator.Properties, loop.ForEachEnumerator.InnerObject, x);
-                        foreach (XmlElement m in x.SelectNodes("Map"))
-                            loop.VariableMappings.Add(new ForEachVariableMapping { ValueIndex = int.Parse(m.GetAttribute("Index"), CultureInfo.InvariantCulture), VariableName = m.GetAttribute("Variable") });
-                        AddExecutables(package, loop, x, events);
+                        LoadLoop(package, loop, x, x.GetAttribute("Enumerator"), events);
                         added = loop;
                         break;
                     case "Variable":
@@ -122,6 +117,20 @@ namespace Microsoft.SqlServer.Dts.Runtime
                 }
                 if (x.HasAttribute("Name")) added.Name = x.GetAttribute("Name");
             }
+        }
+
+        /// <summary>Fills a loop from its element: an enumerator of the given type (with the element's settings when that is the
+        /// element's own type), the variable mappings and the executables.</summary>
+        internal static void LoadLoop(Package package, ForEachLoop loop, XmlElement x, string enumeratorType, IDTSEvents events)
+        {
+            var type = Application.ResolveType(enumeratorType) ?? throw new InvalidOperationException("Enumerator type not found: " + enumeratorType);
+            loop.Source = x;
+            loop.ForEachEnumerator = new ForEachEnumeratorHost((ForEachEnumerator)Activator.CreateInstance(type));
+            if (type == Application.ResolveType(x.GetAttribute("Enumerator")))
+                SetProperties(loop.ForEachEnumerator.Properties, loop.ForEachEnumerator.InnerObject, x);
+            foreach (XmlElement m in x.SelectNodes("Map"))
+                loop.VariableMappings.Add(new ForEachVariableMapping { ValueIndex = int.Parse(m.GetAttribute("Index"), CultureInfo.InvariantCulture), VariableName = m.GetAttribute("Variable") });
+            AddExecutables(package, loop, x, events);
         }
 
         static void AddTask(Package package, TaskHost host, XmlElement x, IDTSEvents events)

@@ -154,11 +154,24 @@ namespace Microsoft.SqlServer.Dts.Runtime
                 Type[] types;
                 try { types = a.GetTypes(); }
                 catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                var found = types.FirstOrDefault(t => t.GetCustomAttributes(typeof(DtsConnectionAttribute), false).Cast<DtsConnectionAttribute>()
-                    .Any(d => string.Equals(d.ConnectionType, connectionType, StringComparison.OrdinalIgnoreCase)));
+                var found = types.FirstOrDefault(t => DeclaresConnectionType(t, connectionType));
                 if (found != null) return found;
             }
             return null;
+        }
+
+        /// <summary>True when the type's [DtsConnection] names this ConnectionType; a type whose attributes can't be loaded does not.</summary>
+        static bool DeclaresConnectionType(Type type, string connectionType)
+        {
+            try
+            {
+                return type.GetCustomAttributes(typeof(DtsConnectionAttribute), false).Cast<DtsConnectionAttribute>()
+                    .Any(d => string.Equals(d.ConnectionType, connectionType, StringComparison.OrdinalIgnoreCase));
+            }
+            catch (System.IO.FileNotFoundException)
+            {
+                return false;
+            }
         }
 
         /// <summary>

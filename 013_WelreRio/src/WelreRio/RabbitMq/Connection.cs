@@ -685,7 +685,7 @@ namespace WelreRio.RabbitMq
             }
         }
 
-        [ClientConfigurationProperty("Host", "HostName", false)]
+        [ClientConfigurationProperty("Host", "Hostname", false)]
         public string Host
         {
             get { return m_host; }
@@ -706,7 +706,7 @@ namespace WelreRio.RabbitMq
             set { m_virtualHost = value; }
         }
 
-        [ClientConfigurationProperty("Username", "UserName", false)]
+        [ClientConfigurationProperty("Username", "Username", false)]
         public string Username
         {
             get { return m_userName; }

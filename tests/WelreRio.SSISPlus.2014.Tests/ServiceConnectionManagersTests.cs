@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Security;
+using System.Text;
+using System.Threading;
+using Microsoft.SqlServer.Dts.Runtime;
+using WelreRio.MessageQueue;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>
+    /// The connection managers of the mail, message, SSH, OFTP, Kafka, REST and QuickBooks services, each made as a
+    /// connection of a package of the SSIS stand-in; its AcquireConnection stops at the licence check, and behind it the
+    /// manager's own connection object connects to a server on this machine (those .ci/run starts, or the test's own).
+    /// </summary>
+    public class ServiceConnectionManagersTests
+    {
+        /// <summary>The manager as the runner makes it from a package file, with the licence refusal its run meets.</summary>
+        internal static ConnectionManager Manager(Type type, string connectionString, params string[] properties)
+        {
+            var package = new Package();
+            package.LoadFromXML("<Package Name='p'><Connection Name='c' Type='" + SecurityElement.Escape(type.AssemblyQualifiedName) +
+                "' ConnectionString='" + SecurityElement.Escape(connectionString) + "'>" +
+                string.Concat(properties.Select((p, i) => i % 2 == 1 ? "" : "<Property Name='" + p + "' Value='" + SecurityElement.Escape(properties[i + 1]) + "'/>")) +
+                "</Connection></Package>", null);
+            var manager = package.Connections["c"];
+            Assert.Contains("License.dat", Assert.Throws<LicenseException>(() => manager.AcquireConnection(null)).Message);
+            return manager;
+        }
+
+        /// <summary>The connection object the manager keeps and hands out (or clones) once past the check.</summary>
+        internal static T Behind<T>(ConnectionManager manager, string field)
+        {
+            return (T)manager.InnerObject.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager.InnerObject);
+        }
+
+        /// <summary>Drops a message into a mailbox of the loopback Dovecot server (.ci/run: IMAP 10143, POP3 10110).</summary>
+        internal static string DeliverMail(string user, string subject)
+        {
+            string name = Guid.NewGuid().ToString("N") + ".test";
+            File.WriteAllText(Path.Combine("/tmp/mail", user, "Maildir", "new", name),
+                "From: Bob <bob@example.org>\r\nTo: " + user + "@example.org\r\nSubject: " + subject + "\r\nDate: Tue, 05 May 2020 10:00:00 +0000\r\n" +
+                "Message-ID: <" + name + "@example.org>\r\nContent-Type: text/plain\r\n\r\n42 rows\r\n");
+            return subject;
+        }
+
+        [Fact]
+        public void Pop3ConnectionManager_ReadsTheMailboxOfTheServer()
+        {
+            string subject = DeliverMail("pop", "pop3 " + Guid.NewGuid().ToString("N"));
+            var connection = Behind<Pop3Connection>(Manager(typeof(Pop3ConnectionManager), "",
+                "ServerHost", "127.0.0.1", "ServerPort", "10110", "ServerUser", "pop", "ServerPassword", "secret", "ServerTimeout", "10"), "connection");
+            ((IPop3Connection)connection).ConnectionType = (int)Pop3ConnectionManager.ConnectionTypes.Unsecure;
+            try
+            {
+                connection.Connect();
+                IMailInfo mail = connection.GetMails(null).Single(m => m.Subject == subject);
+                Assert.Equal("42 rows", mail.BodyText.Trim());
+                connection.DeleteMail(mail);
+            }
+            finally
+            {
+                connection.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ImapConnectionManager_ReadsTheMailboxAndMovesAMailToANewFolder()
+        {
+            string subject = DeliverMail("imap", "imap " + Guid.NewGuid().ToString("N")), folder = "Done" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var connection = Behind<ImapConnection>(Manager(typeof(ImapConnectionManager),
+                "connectionType=Unsecure;serverHost=127.0.0.1;serverPort=10143;mailbox=Inbox;serverTimeout=10;authenticationType=Auto;serverUser=imap;serverPassword=secret;"), "imapConnection");
+            try
+            {
+                connection.Connect();
+                IMailInfo mail = connection.GetMails(null).Single(m => m.Subject == subject);
+                Assert.Equal("42 rows", mail.BodyText.Trim());
+                connection.CreateFolder(folder);
+                connection.MoveMail(mail, folder);
+                connection.SelectFolder(folder);
+                Assert.Equal(subject, connection.GetMails(null).Single().Subject);
+            }
+            finally
+            {
+                connection.Dispose();
+            }
+        }
+
+        // Exchange through the EWS stand-in's mailbox store (a folder tree of .eml files on this machine).
+        [Fact]
+        public void ExchangeConnectionManager_ReadsTheMailbox()
+        {
+            string store = Path.Combine(Path.GetTempPath(), "ews-" + Guid.NewGuid().ToString("N")), inbox = Path.Combine(store, "alice@example.org", "Inbox");
+            Directory.CreateDirectory(inbox);
+            File.WriteAllText(Path.Combine(inbox, "m1.eml"), "From: bob@example.org\r\nTo: alice@example.org\r\nSubject: Orders loaded\r\n\r\n42 rows\r\n");
+            var connection = Behind<ExchangeConnection>(Manager(typeof(ExchangeConnectionManager),
+                "deploymentType=Premise;autoDiscover=False;serverHost=localhost" + store + ";mailbox=\\Inbox;serverUser=alice@example.org;serverPassword=secret;"), "m_connection");
+
+            connection.Connect();
+
+            Assert.Equal("Orders loaded", connection.GetMails(string.Empty).Single().Subject);
+        }
+
+        // prosody on 127.0.0.1:5222 (.ci/run; alice and bob, password "secret").
+        [Fact]
+        public void JabberConnectionManager_SignsIn()
+        {
+            var connection = Behind<JabberConnection>(Manager(typeof(JabberConnectionManager), "User=alice@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10",
+                "ServerPassword", "secret"), "m_connection");
+            try
+            {
+                connection.Connect();
+                Assert.True(connection.IsConnected());
+            }
+            finally
+            {
+                connection.Close();
+            }
+        }
+
+        // Debian's sshd on 127.0.0.1:2222 (.ci/run; user ssistest, password "secret").
+        [Fact]
+        public void SshConnectionManager_RunsACommandOverTheSession()
+        {
+            var connection = Behind<SshClientConnection2>(Manager(typeof(SshConnectionManager), "",
+                "ServerHost", "127.0.0.1", "ServerPort", "2222", "ServerUser", "ssistest", "ServerPassword", "secret", "ServerTimeout", "20"), "m_connection");
+            try
+            {
+                var ssh = (ISshExecute)connection.Connect(Res.Connections.ConnSSHTerminal);
+                Assert.True(connection.IsConnected());
+                string output;
+                Assert.Equal(0, ssh.RunCommand("echo hello $USER", out output));
+                Assert.Equal("hello ssistest", output.Trim());
+            }
+            finally
+            {
+                connection.Close();
+            }
+        }
+
+        // RabbitMQ on 127.0.0.1:5672 (.ci/run, guest/guest): a message produced through one manager's connection is
+        // consumed through another's; AMQP 1.0 through the broker's plugin.
+        [Theory]
+        [InlineData(typeof(RabbitMqConnectionManager), "Host=127.0.0.1;Port=5672;Username=guest", "mgr-test-")]
+        [InlineData(typeof(AmqpConnectionManager), "Host=127.0.0.1;Port=5672;Username=guest;Path=/;Scheme=Amqp", "/queue/mgr-test-")]
+        public void QueueConnectionManagers_ProducedMessageIsConsumed(Type type, string connectionString, string queuePrefix)
+        {
+            string queue = queuePrefix + Guid.NewGuid().ToString("N");
+            var settings = new Dictionary<string, string> { { "QueueAutoCreate", "True" }, { "QueueAutoDelete", "True" } };
+            IConnection sending = Behind<IConnection>(Manager(type, connectionString, "Password", "guest"), "connection");
+            IConnection receiving = Behind<IConnection>(Manager(type, connectionString, "Password", "guest"), "connection");
+            try
+            {
+                sending.GetProducer(new Dictionary<string, string>(settings), queue, "cm1").Produce(Encoding.UTF8.GetBytes("hello"));
+                IMessage message = receiving.GetConsumer(new Dictionary<string, string>(settings), queue, false, "cm2").Consume(5000);
+
+                Assert.NotNull(message);
+                Assert.Equal("hello", Encoding.UTF8.GetString((byte[])message.Value));
+            }
+            finally
+            {
+                sending.Close();
+                receiving.Close();
+            }
+        }
+
+        // The OFTP link opens to a loopback listener; the session's first field checks use regular expressions from
+        // hidden strings, which the stand-in does not decode, so the run stops there.
+        [Fact]
+        public void OftpConnectionManager_Connects_AndTheSessionStopsAtItsHiddenFieldPatterns()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                var connection = Behind<OftpConnection>(Manager(typeof(OftpConnectionManager),
+                    "Host=127.0.0.1;Port=" + port + ";Timeout=5;RemoteId=O0013WELRERIOTESTABSUB001;Password=SECRET;Retain=False"), "m_conn");
+
+                connection.Connect();
+                using (TcpClient server = listener.AcceptTcpClient())
+                {
+                    byte[] ready = Encoding.ASCII.GetBytes("IODETTE FTP READY \r");
+                    server.GetStream().Write(new byte[] { 0x10, 0, 0, (byte)(4 + ready.Length) }.Concat(ready).ToArray(), 0, 4 + ready.Length);
+                    connection.InitiateSession();
+
+                    // the session's answer to the server's ready message ends at the first checked field
+                    object session = typeof(OftpConnection).GetField("m_session", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(connection);
+                    var result = (IAsyncResult)session.GetType().GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(session);
+                    Assert.True(result.AsyncWaitHandle.WaitOne(5000));
+                    var stop = Assert.IsType<FormatException>(result.AsyncState);
+                    Assert.Equal("The alphanumeric value of the Initiator field is invalid in 'O0013WELRERIOTESTABSUB001'.", stop.Message);
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        // The Kafka connection loads librdkafka from a folder named by hidden strings when it is made; the stand-in does
+        // not decode them, so the manager cannot be made.
+        [Fact]
+        public void KafkaConnectionManager_StopsWhereItsConnectionLoadsTheClientLibrary()
+        {
+            var package = new Package();
+            Exception stop = Assert.ThrowsAny<Exception>(() => package.Connections.Add(typeof(KafkaConnectionManager).AssemblyQualifiedName));
+            Assert.Contains("at Confluent.Kafka.Library.Load", stop.ToString());
+            Assert.Contains("at WelreRio.Kafka.Connection..ctor", stop.ToString());
+        }
+    }
+}

@@ -151,7 +151,7 @@ namespace WelreRio.SqlServer.SSIS
                 // The connection is assumed to implement ISshClientConnection, and the value
                 // Connect returns to implement ISshExecute. If either does not, the cast throws
                 // and the generic catch reports it.
-                SshExec = (ISshExecute)((ISshClientConnection)connection).Connect(null);
+                SshExec = (ISshExecute)((ISshClientConnection)connection).Connect(Res.Connections.ConnSSHTerminal);
 
                 m_helper.WriteLog(string.Format(Res.SshExec.ExecutingCommand_1P, Command));
 

@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Security;
+using System.Text;
+using System.Threading;
+using jabber.client;
+using jabber.protocol.client;
+using Microsoft.SqlServer.Dts.Runtime;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+using static WelreRio.SSISPlus.Tests.ServiceConnectionManagersTests;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>
+    /// The SSH, file transfer, Jabber, message queue, Amazon S3, PowerShell, script and mail tasks, each in a package of the
+    /// SSIS stand-in. The run stops at the licence check; behind it the task's own action runs, with the connection that
+    /// its manager keeps handed out by the test's <see cref="HandOut"/> manager, against a server on this machine.
+    /// </summary>
+    public class ServiceTasksTests
+    {
+        const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        /// <summary>Hands out a connection the test took from behind a manager's licence check.</summary>
+        public sealed class HandOut : ConnectionManagerBase
+        {
+            public object Connection;
+            public override object AcquireConnection(object txn) { return Connection; }
+        }
+
+        internal sealed class Events : DefaultEvents, IDTSComponentEvents
+        {
+            public readonly List<string> Errors = new List<string>();
+            public override bool OnError(DtsObject source, int errorCode, string subComponent, string description, string helpFile, int helpContext, string idofInterfaceWithError) { Errors.Add(description); return false; }
+            public bool FireError(int errorCode, string subComponent, string description, string helpFile, int helpContext) { Errors.Add(description); return false; }
+            public void FireWarning(int warningCode, string subComponent, string description, string helpFile, int helpContext) { }
+            public void FireInformation(int informationCode, string subComponent, string description, string helpFile, int helpContext, ref bool fireAgain) { }
+            public void FireProgress(string progressDescription, int percentComplete, int progressCountLow, int progressCountHigh, string subComponent, ref bool fireAgain) { }
+            public bool FireQueryCancel() { return false; }
+            public void FireCustomEvent(string eventName, string eventText, ref object[] arguments, string subComponent, ref bool fireAgain) { }
+            public void FireBreakpointHit(BreakpointTarget breakpointTarget) { }
+        }
+
+        /// <summary>
+        /// Loads the package, runs it (refused at the licence), then initializes the task's helper as its Execute does
+        /// (the licence check at the helper's end refuses again); returns the task.
+        /// </summary>
+        static T Refused<T>(Package package, Events events, string helperField)
+        {
+            Assert.Equal(DTSExecResult.Failure, package.Execute(null, null, events, null, null));
+            Assert.Contains(events.Errors, e => e.Contains("License.dat"));
+            var task = (T)((TaskHost)package.Executables[0]).InnerObject;
+            var helper = (TaskHelper)typeof(T).GetField(helperField, Private).GetValue(task);
+            Assert.ThrowsAny<LicenseException>(() => helper.Init(package.Connections, package.VariableDispenser, events, null, false));
+            return task;
+        }
+
+        static Package Load(string body)
+        {
+            var package = new Package();
+            package.LoadFromXML("<Package Name='p'>" + body + "</Package>", null);
+            return package;
+        }
+
+        static string Connection(string name, Type type, string connectionString = "")
+        {
+            return "<Connection Name='" + name + "' Type='" + SecurityElement.Escape(type.AssemblyQualifiedName) + "' ConnectionString='" + SecurityElement.Escape(connectionString) + "'/>";
+        }
+
+        static string Task(Type type, params string[] properties)
+        {
+            return "<Task Name='t' Type='" + SecurityElement.Escape(type.AssemblyQualifiedName) + "'>" +
+                string.Concat(properties.Select((p, i) => i % 2 == 1 ? "" : "<Property Name='" + p + "' Value='" + SecurityElement.Escape(properties[i + 1]) + "'/>")) + "</Task>";
+        }
+
+        static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, Private).Invoke(target, args);
+        }
+
+        static SshClientConnection2 Ssh()
+        {
+            return Behind<SshClientConnection2>(Manager(typeof(SshConnectionManager), "",
+                "ServerHost", "127.0.0.1", "ServerPort", "2222", "ServerUser", "ssistest", "ServerPassword", "secret", "ServerTimeout", "20"), "m_connection");
+        }
+
+        // Debian's sshd on 127.0.0.1:2222 (.ci/run; user ssistest): the command's output reaches the Output variable.
+        [Fact]
+        public void SshExecTask_RunsTheCommandAndStoresItsOutput()
+        {
+            var package = Load("<Variable Name='Out' Value=''/>" + Connection("ssh", typeof(SshConnectionManager)) +
+                Task(typeof(SshExecTask), "ExecConnection", "ssh", "CommandType", "DirectInput", "Command", "echo rows: 42", "Output", "User::Out"));
+            var task = Refused<SshExecTask>(package, new Events(), "m_helper");
+            var connection = Ssh();
+            try
+            {
+                string command = (string)Call(task, "GetCommand");
+                Assert.True((bool)Call(task, "ExecuteCommand", connection.Connect(Res.Connections.ConnSSHTerminal), command));
+            }
+            finally
+            {
+                connection.Close();
+            }
+            Assert.Equal("rows: 42", package.Variables["User::Out"].Value.ToString().Trim());
+            Assert.Equal(0, task.ExecutionValue);
+        }
+
+        // Sends a local file over SFTP to the SSH server, into the test user's home.
+        [Fact]
+        public void FileTransferTask_SendsAFileOverSftp()
+        {
+            string local = Path.Combine(Path.GetTempPath(), "ftt-" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(local, "id,name\n1,Ann\n");
+            var package = Load("<Connection Name='local' Type='FILE' ConnectionString='" + SecurityElement.Escape(local) + "'/>" +
+                Connection("ssh", typeof(SshConnectionManager)) +
+                Task(typeof(FileTransferTask), "Connection", "ssh", "Action", "SendFiles", "Local", "local", "Remote", "/home/ssistest", "OverwriteExisting", "True"));
+            var events = new Events();
+            var task = Refused<FileTransferTask>(package, events, "helper");
+            var connection = Ssh();
+            try
+            {
+                Assert.True((bool)Call(task, "ExecuteAction", connection.Connect()), string.Join("; ", events.Errors));
+            }
+            finally
+            {
+                connection.Close();
+            }
+            Assert.Equal("id,name\n1,Ann\n", File.ReadAllText(Path.Combine("/home/ssistest", Path.GetFileName(local))));
+        }
+
+        // prosody on 127.0.0.1:5222 (.ci/run): the task sends a chat message from alice; bob receives it.
+        [Fact]
+        public void JabberTask_SendsAMessageThatTheOtherUserReceives()
+        {
+            var package = Load(Connection("xmpp", typeof(HandOut)) +
+                Task(typeof(JabberTask), "JabberConnection", "xmpp", "Action", "SendMessage", "Type", "Chat", "Messenger", "bob@localhost", "Body", "rows loaded: 42"));
+            var events = new Events();
+            var task = Refused<JabberTask>(package, events, "th");
+            var alice = Behind<JabberConnection>(Manager(typeof(JabberConnectionManager), "User=alice@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10",
+                "ServerPassword", "secret"), "m_connection");
+            ((HandOut)package.Connections["xmpp"].InnerObject).Connection = alice;
+            var bob = new JabberConnection { ConnectionString = "User=bob@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10", ServerPassword = "secret" };
+            var received = new ManualResetEvent(false);
+            string text = null;
+            try
+            {
+                var bobClient = (JabberClient)bob.Connect();
+                bobClient.OnMessage += (sender, msg) => { text = msg.Body + " from " + msg.From.Bare; received.Set(); };
+                bobClient.Presence(PresenceType.available, null, null, 0);
+
+                Assert.True((bool)Call(task, "ExecuteAction"), string.Join("; ", events.Errors));
+
+                Assert.True(received.WaitOne(10000));
+                Assert.Equal("rows loaded: 42 from alice@localhost", text);
+            }
+            finally
+            {
+                alice.Close();
+                bob.Close();
+            }
+        }
+
+        // RabbitMQ on 127.0.0.1:5672 (.ci/run): one task sends a variable's text to a queue, another receives it into a variable.
+        [Fact]
+        public void MessageQueueTaskPlus_SendsAndReceivesThroughRabbitMq()
+        {
+            string queue = "mqtask-" + Guid.NewGuid().ToString("N");
+            Func<string, Package> run = action =>
+            {
+                var package = Load("<Variable Name='Message' Value='rows loaded: 42'/><Variable Name='Received' Value=''/>" + Connection("mq", typeof(HandOut)) +
+                    Task(typeof(MessageQueueTaskPlus), "MessageQueueConnection", "mq", "Action", action, "QueueId", queue, "BrokerSpecificParameters", "QueueAutoCreate=True",
+                        "SourceMessageType", "Variable", "SourceMessageVariable", "User::Message", "DestinationMessageType", "Variable", "TargetMessageVariable", "User::Received",
+                        "ReceiveTimeout", "5000"));
+                var events = new Events();
+                var t = Refused<MessageQueueTaskPlus>(package, events, "taskHelper");
+                ((HandOut)package.Connections["mq"].InnerObject).Connection = Behind<WelreRio.MessageQueue.IConnection>(Manager(typeof(RabbitMqConnectionManager),
+                    "Host=127.0.0.1;Port=5672;Username=guest", "Password", "guest"), "connection");
+                Assert.True((bool)Call(t, "ExecuteAction"), string.Join("; ", events.Errors));
+                return package;
+            };
+
+            run("Send");
+
+            Assert.Equal("rows loaded: 42", run("Receive").Variables["User::Received"].Value);
+        }
+
+        // The S3 task lists a bucket's matching objects into its Result variable, through signed S3 REST calls to a
+        // loopback server that answers as S3 does.
+        [Fact]
+        public void AmazonS3Task_ListsMatchingObjectsIntoTheResultVariable()
+        {
+            var listener = new HttpListener();
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            var serve = new Thread(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    var ctx = listener.GetContext();
+                    string body = ctx.Request.Url.AbsolutePath == "/"
+                        ? "<ListAllMyBucketsResult xmlns=\"http://s3.amazonaws.com/doc/2006-03-01/\"><Buckets><Bucket><Name>data</Name><CreationDate>2024-01-02T03:04:05.000Z</CreationDate></Bucket></Buckets></ListAllMyBucketsResult>"
+                        : "<ListBucketResult xmlns=\"http://s3.amazonaws.com/doc/2006-03-01/\"><IsTruncated>false</IsTruncated>" +
+                          "<Contents><Key>in/a.csv</Key><LastModified>2024-01-02T03:04:05.000Z</LastModified><Size>3</Size></Contents>" +
+                          "<Contents><Key>in/b.txt</Key><LastModified>2024-01-02T03:04:05.000Z</LastModified><Size>4</Size></Contents></ListBucketResult>";
+                    var bytes = Encoding.UTF8.GetBytes(body);
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+            });
+            serve.Start();
+            try
+            {
+                var package = Load("<Variable Name='Files' Value=''/>" + Connection("s3", typeof(HandOut)) +
+                    Task(typeof(AmazonS3Task), "AmazonS3Connection", "s3", "Action", "GetRemoteFilesList", "Remote", "data/in/*.csv", "IsRemoteWildcard", "True", "Result", "User::Files", "ExtendedRemoteFileInfo", "False"));
+                var events = new Events();
+                var task = Refused<AmazonS3Task>(package, events, "helper");
+                ((HandOut)package.Connections["s3"].InnerObject).Connection = Behind<AmazonS3Connection>(Manager(typeof(AmazonS3ConnectionManager), "",
+                    "ServerHost", "127.0.0.1:" + port, "ServerSecure", "False", "ServerRegularCalling", "True", "ServerUser", "AKID", "ServerPassword", "secret"), "m_connection");
+
+                Assert.True((bool)Call(task, "ExecuteAction"), string.Join("; ", events.Errors));
+                Assert.Equal("data/in/a.csv", package.Variables["User::Files"].Value);
+            }
+            finally
+            {
+                serve.Join(5000);
+                listener.Stop();
+            }
+        }
+
+        // Windows PowerShell (System.Management.Automation) is part of Windows and not served for Mono: the task stops
+        // where it first creates a PowerShell instance.
+        [Fact]
+        public void PowerShellTask_StopsWhereItCreatesPowerShell()
+        {
+            var package = Load(Task(typeof(PowerShellTask)));
+            var task = Refused<PowerShellTask>(package, new Events(), "helper");
+
+            var stop = Assert.ThrowsAny<Exception>(() => Call(task, "SuppressAutoLoadModules"));
+            Assert.Contains("System.Management.Automation", stop.ToString());
+        }
+
+        // The script task sets its base's execution value through a field named by a hidden string, first thing in its
+        // run, before its licence check; the stand-in does not decode it, so the run stops there.
+        [Fact]
+        public void ScriptTaskPlus_StopsWhereItSetsItsExecutionValueThroughAHiddenFieldName()
+        {
+            var package = Load(Task(typeof(ScriptTaskPlus)));
+            var task = (ScriptTaskPlus)((TaskHost)package.Executables[0]).InnerObject;
+
+            var stop = Assert.ThrowsAny<MissingFieldException>(() => task.Execute(package.Connections, package.VariableDispenser, new Events(), null, null));
+            Assert.Contains("S1616423424", stop.Message);
+        }
+
+        // The send-mail task cannot be made: its constructor reads its name from its resources, whose base name is a
+        // hidden string that the stand-in does not decode, so no resource of that name is found.
+        [Fact]
+        public void SendMailTask_StopsInItsConstructor()
+        {
+            var stop = Assert.ThrowsAny<Exception>(() => new Package().Executables.Add(typeof(SendMailTask).AssemblyQualifiedName));
+            Assert.Contains("MissingManifestResourceException", stop.ToString());
+            Assert.Contains("SendMailTask..ctor", stop.ToString());
+        }
+    }
+}

@@ -151,7 +151,7 @@ namespace WelreRio.SqlServer.SSIS
                         foreach (SchemaNode field in itemNode.fields)
                         {
                             // Matching is by name only. The first occurrence keeps its type, so
-                            // [{"a":1},{"a":"x"}] gives a as INT32.
+                            // [{"a":1},{"a":"x"}] gives a as DT_I4.
                             SchemaNode existingField = node.list.Find(x => x.name == field.name);
                             if (existingField == null)
                             {
@@ -353,30 +353,31 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Checks run in this order. An integer that fits in Int32 is reported as INT32, a larger
-        /// one as INT64. Strings and anything else not matched are reported as STRING.
+        /// Checks run in this order. An integer that fits in Int32 is reported as DT_I4, a larger
+        /// one as DT_I8. Strings and anything else not matched are reported as DT_WSTR, the type
+        /// names the schema check reads.
         /// </summary>
         private static string GetDataType(JsonData json)
         {
             if (json.IsBoolean)
             {
-                return "BOOLEAN";
+                return "DT_BOOL";
             }
             else if (json.IsInt)
             {
-                return "INT32";
+                return "DT_I4";
             }
             else if (json.IsLong)
             {
-                return "INT64";
+                return "DT_I8";
             }
             else if (json.IsDouble)
             {
-                return "DOUBLE";
+                return "DT_R8";
             }
             else 
             {
-                return "STRING";
+                return "DT_WSTR";
             }
         }
         #endregion

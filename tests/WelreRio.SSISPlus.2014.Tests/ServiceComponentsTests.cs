@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
+using System.Security;
+using Microsoft.SqlServer.Dts.Pipeline;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+using Microsoft.SqlServer.Dts.Runtime;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>
+    /// The JSON, XML, MongoDB, REST and QuickBooks sources and destinations, each in a data flow of a package of the SSIS
+    /// stand-in: the run stops at the licence check; behind it the component, designed as the designer does, reads or
+    /// writes rows of the test's own through the buffers of the stand-in's engine.
+    /// </summary>
+    public class ServiceComponentsTests
+    {
+        const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        /// <summary>The package with one data-flow component; its run is refused at the licence check.</summary>
+        internal static Package Flow(string connections, Type component, params string[] properties)
+        {
+            var package = new Package();
+            package.LoadFromXML("<Package Name='p'>" + connections + "<DataFlow Name='df'><Component Name='c' Reinitialize='false' Type='" +
+                SecurityElement.Escape(component.AssemblyQualifiedName) + "'>" +
+                string.Concat(properties.Select((p, i) => i % 2 == 1 ? "" : p == "Connection" ? "<Connection Manager='" + properties[i + 1] + "'/>"
+                    : "<Property Name='" + p + "' Value='" + SecurityElement.Escape(properties[i + 1]) + "'/>")) +
+                "</Component></DataFlow></Package>", null);
+            Assert.Equal(DTSExecResult.Failure, package.Execute());
+            return package;
+        }
+
+        internal static MainPipeClass Pipe(Package package)
+        {
+            return (MainPipeClass)((TaskHost)package.Executables[0]).InnerObject;
+        }
+
+        /// <summary>The component object behind the design-time wrapper the stand-in hands out.</summary>
+        internal static T Component<T>(IDTSDesigntimeComponent100 design)
+        {
+            return (T)design.GetType().GetField("Component", Private).GetValue(design);
+        }
+
+        /// <summary>
+        /// An upstream output with the given columns (name, type, length) attached to the destination's input, each
+        /// column mapped to the external column of its name as the designer does; returns an input buffer of the rows.
+        /// </summary>
+        internal static PipelineBuffer Feed(MainPipeClass pipe, IDTSComponentMetaData100 md, PipelineComponent destination, object[][] columns, params object[][] rows)
+        {
+            var upstream = pipe.ComponentMetaDataCollection.New().OutputCollection.New();
+            foreach (var c in columns)
+            {
+                var column = upstream.OutputColumnCollection.New();
+                column.Name = (string)c[0];
+                column.SetDataTypeProperties((DataType)c[1], (int)c[2], 0, 0, 0);
+            }
+            var input = md.InputCollection[0];
+            pipe.PathCollection.New().AttachPathAndPropagateNotifications(upstream, input);
+            var design = md.Instantiate();
+            var external = input.ExternalMetadataColumnCollection.Cast<IDTSExternalMetadataColumn100>().ToList();
+            var virtualInput = input.GetVirtualInput();
+            foreach (IDTSVirtualInputColumn100 column in virtualInput.VirtualInputColumnCollection)
+            {
+                var inputColumn = input.InputColumnCollection.Cast<IDTSInputColumn100>().FirstOrDefault(c => c.LineageID == column.LineageID)
+                    ?? design.SetUsageType(input.ID, virtualInput, column.LineageID, DTSUsageType.UT_READONLY);
+                if (external.Any(c => c.Name == column.Name))
+                    design.MapInputColumn(input.ID, inputColumn.ID, external.First(c => c.Name == column.Name).ID);
+            }
+            var buffer = OutputBuffers.NewOutputBuffer(pipe, destination, upstream);
+            foreach (var row in rows)
+            {
+                buffer.AddRow();
+                for (int i = 0; i < row.Length; i++)
+                    if (row[i] == null) buffer.SetNull(i);
+                    else buffer[i] = row[i];
+            }
+            buffer.SetEndOfRowset();
+            return (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null,
+                new[] { typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer), PipelineBufferMode.Input, upstream.ID, null }, null);
+        }
+
+        /// <summary>
+        /// What ProcessInput does for a composite destination's input processor, whose copy of the buffer (QueueBuffer) goes
+        /// through the host's native buffer, which the SSIS stand-in does not have: the rows are queued as that copy holds
+        /// them, and the queue is closed after this last buffer.
+        /// </summary>
+        internal static void Enqueue(object inputProcessor, PipelineBuffer rows)
+        {
+            var copy = FormatterServices.GetUninitializedObject(typeof(JsonDestination).Assembly.GetType("WelreRio.SqlServer.SSIS.QueueBuffer"));
+            copy.GetType().GetField("pbuffer", Private).SetValue(copy, rows);
+            copy.GetType().GetField("rowStarts", Private).SetValue(copy, GCHandle.Alloc(0));
+            copy.GetType().GetField("columnInfo", Private).SetValue(copy, GCHandle.Alloc(0));
+            var queue = typeof(JsonDestination).Assembly.GetType("WelreRio.SqlServer.SSIS.CompositeInputProcessor").GetField("queue", Private).GetValue(inputProcessor);
+            queue.GetType().GetMethod("Enqueue").Invoke(queue, new[] { copy });
+            queue.GetType().GetMethod("Close").Invoke(queue, new object[] { null });
+        }
+
+        /// <summary>Reads every row of an output buffer as "a|b|..." (null as "null").</summary>
+        internal static string[] Rows(PipelineBuffer buffer)
+        {
+            var rows = new List<string>();
+            for (buffer.CurrentRow = 0; buffer.CurrentRow < buffer.RowCount; buffer.CurrentRow++)
+                rows.Add(string.Join("|", Enumerable.Range(0, buffer.ColumnCount).Select(i => buffer.IsNull(i) ? "null" : Convert.ToString(buffer[i], System.Globalization.CultureInfo.InvariantCulture))));
+            return rows.ToArray();
+        }
+
+        static string TempFile(string name)
+        {
+            return Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "svc-" + Guid.NewGuid().ToString("N"))).FullName, name);
+        }
+
+        // The destination's columns come from its JSON sample; the rows of the path are written as JSON objects.
+        [Fact]
+        public void JsonDestination_WritesTheRowsAsObjectsOfItsSample()
+        {
+            string file = TempFile("people.json");
+            var package = Flow("<Connection Name='f' Type='FILE' ConnectionString='" + SecurityElement.Escape(file) + "'/>", typeof(JsonDestination),
+                "JsonSample", "[{\"id\":1,\"name\":\"Ann\"}]", "Connection", "f");
+            var pipe = Pipe(package);
+            var md = pipe.ComponentMetaDataCollection[0];
+            var design = md.Instantiate();
+            design.ReinitializeMetaData();
+            var destination = Component<JsonDestination>(design);
+            var input = Feed(pipe, md, destination, new[] { new object[] { "id", DataType.DT_I4, 0 }, new object[] { "name", DataType.DT_WSTR, 20 } },
+                new object[] { 1, "Ann" }, new object[] { 2, null });
+
+            destination.AcquireConnections(null);
+            destination.PreExecute();
+            Enqueue(((System.Collections.Hashtable)typeof(JsonDestination).GetField("inputProcessors", Private).GetValue(destination))[md.InputCollection[0].ID], input);
+            destination.PostExecute();
+
+            Assert.Equal("[{\"id\":1,\"name\":\"Ann\"},{\"id\":2,\"name\":null}]", File.ReadAllText(file).Replace(" ", "").Replace("\r", "").Replace("\n", ""));
+        }
+    }
+}

@@ -205,6 +205,51 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        /// <summary>The QuickBooks gateway (part 033) on a loopback port over a new company file, user ssis/secret.</summary>
+        internal static WelreRio.Intuit.QuickBooks.QbServer Gateway(out int port)
+        {
+            var config = new WelreRio.Intuit.QuickBooks.QbConnectorSection { AcceptAddress = "127.0.0.1", SslCertificateFile = "embedded",
+                ConnectionMode = WelreRio.Intuit.QuickBooks.QbConnectionMode.Multi };
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = config.Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            config.Users.Add(new WelreRio.Intuit.QuickBooks.User { Name = "ssis", Password = WelreRio.Intuit.QuickBooks.QbServer.GetPasswordHash("secret"),
+                File = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".qbw") });
+            // the gateway's own certificate is self-signed for localhost: this machine trusts it for the test
+            ServicePointManager.ServerCertificateValidationCallback = (s, certificate, chain, errors) =>
+                errors == System.Net.Security.SslPolicyErrors.None || certificate.Subject.Contains("CN=localhost");
+            var server = new WelreRio.Intuit.QuickBooks.QbServer(config);
+            server.Start();
+            return server;
+        }
+
+        internal static WelreRio.Intuit.QuickBooks.Connection QuickBooks(int port)
+        {
+            return Behind<WelreRio.Intuit.QuickBooks.Connection>(Manager(typeof(QbConnectionManager),
+                "DeploymentType=Premise;ServerHost=127.0.0.1:" + port + ";ServerLogin=ssis;ServerTimeout=20;", "ServerKey", "secret"), "m_bindingObj");
+        }
+
+        // The manager's connection signs on to the gateway, which asks QuickBooks for its host information.
+        [Fact]
+        public void QbConnectionManager_ConnectsThroughTheGateway()
+        {
+            int port;
+            var server = Gateway(out port);
+            try
+            {
+                var connection = QuickBooks(port);
+                connection.Connect();
+                Assert.True(connection.IsConnected());
+                Assert.Contains("Customer", connection.GetObjectList(0));
+                connection.Dispose();
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
         // The Kafka connection loads librdkafka from a folder named by hidden strings when it is made; the stand-in does
         // not decode them, so the manager cannot be made.
         [Fact]

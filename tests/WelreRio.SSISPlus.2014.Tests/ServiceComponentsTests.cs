@@ -138,5 +138,45 @@ namespace WelreRio.SSISPlus.Tests
 
             Assert.Equal("[{\"id\":1,\"name\":\"Ann\"},{\"id\":2,\"name\":null}]", File.ReadAllText(file).Replace(" ", "").Replace("\r", "").Replace("\n", ""));
         }
+    
+        // The gateway (033) over a new QuickBooks company. Both components stop where the connection looks their qbXML
+        // types up under the namespace QBFC8, which no part holds (004's are in WelreRio.Intuit.QuickBooks.qbXML; see the
+        // README): the destination designs only its raw columns for a customer, and the source's read finds no query type.
+        [Fact]
+        public void QbDestinationAndQbSource_StopWhereTheirConnectionLooksUpTheQbXmlTypes()
+        {
+            int port;
+            var server = ServiceConnectionManagersTests.Gateway(out port);
+            try
+            {
+                string manager = "<Connection Name='qb' Type='" + SecurityElement.Escape(typeof(QbConnectionManager).AssemblyQualifiedName) + "'/>";
+                var connection = ServiceConnectionManagersTests.QuickBooks(port);
+                connection.Connect();
+
+                var package = Flow(manager, typeof(QbDestination), "DestinationObject", "Customer", "Action", "Create", "Connection", "qb");
+                var md = Pipe(package).ComponentMetaDataCollection[0];
+                var design = md.Instantiate();
+                typeof(QbDestination).GetField("m_connection", Private).SetValue(Component<QbDestination>(design), connection);
+                design.ReinitializeMetaData();
+                Assert.Equal(new[] { "[Xml]", "Value" }, md.InputCollection[0].ExternalMetadataColumnCollection.Cast<IDTSExternalMetadataColumn100>().Select(c => c.Name).ToArray());
+
+                package = Flow(manager, typeof(QbSource), "Object", "Customer", "Connection", "qb");
+                var pipe = Pipe(package);
+                md = pipe.ComponentMetaDataCollection[0];
+                design = md.Instantiate();
+                var source = Component<QbSource>(design);
+                typeof(QbSource).GetField("kconnection", Private).SetValue(source, connection);
+                design.ReinitializeMetaData();
+                var output = md.OutputCollection.Cast<IDTSOutput100>().First(o => !o.IsErrorOut && o.OutputColumnCollection.Count > 0);
+                Assert.Throws<PipelineComponentHResultException>(() => source.PrimeOutput(1, new[] { output.ID }, new[] { OutputBuffers.NewOutputBuffer(pipe, source, output) }));
+                Assert.Null(WelreRio.Intuit.QuickBooks.Connection.GetQbType("CustomerQueryRqType"));
+                Assert.NotNull(typeof(WelreRio.Intuit.QuickBooks.qbXML.QBXML).Assembly.GetType("WelreRio.Intuit.QuickBooks.qbXML.CustomerQueryRqType"));
+                connection.Dispose();
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
     }
 }

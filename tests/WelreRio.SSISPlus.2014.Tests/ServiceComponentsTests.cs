@@ -178,5 +178,22 @@ namespace WelreRio.SSISPlus.Tests
                 server.Stop();
             }
         }
+        // Both components read and write through the MongoDB connection of their manager, which builds its server URL
+        // from a format held in a hidden string; the stand-in does not decode it, so the connection (and both components
+        // at their AcquireConnections) stops there.
+        [Theory]
+        [InlineData(typeof(MongoDbSource))]
+        [InlineData(typeof(MongoDbDestination))]
+        public void MongoDbComponents_StopWhereTheirConnectionFormatsTheServerUrl(Type component)
+        {
+            var package = Flow("<Connection Name='mongo' Type='" + SecurityElement.Escape(typeof(MongoDbConnectionManager).AssemblyQualifiedName) + "'>" +
+                "<Property Name='Host' Value='127.0.0.1:27017'/><Property Name='Database' Value='shop'/><Property Name='AuthenticationType' Value='Anonymous'/></Connection>",
+                component, "Connection", "mongo");
+            Assert.Throws<LicenseException>(() => package.Connections["mongo"].AcquireConnection(null));
+            var connection = ServiceConnectionManagersTests.Behind<WelreRio.MongoDb.IConnection>(package.Connections["mongo"], "_connection");
+
+            var stop = Assert.ThrowsAny<MongoDB.Driver.MongoConfigurationException>(() => connection.Connect());
+            Assert.Contains("S-516190810", stop.Message);
+        }
     }
 }

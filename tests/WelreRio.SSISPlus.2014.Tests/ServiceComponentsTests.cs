@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Security;
+using System.Text;
 using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
@@ -194,6 +195,79 @@ namespace WelreRio.SSISPlus.Tests
 
             var stop = Assert.ThrowsAny<MongoDB.Driver.MongoConfigurationException>(() => connection.Connect());
             Assert.Contains("S-516190810", stop.Message);
+        }
+        /// <summary>
+        /// A shop API for the REST tests: its REST configuration is imported from its OpenAPI document (orders on a
+        /// loopback address), as the connection's editor imports it.
+        /// </summary>
+        internal sealed class Shop
+        {
+            public readonly string Host = "http://127.0.0.1:8080/api";
+            public readonly WelreRio.Rest.Configuration.ConnectionManager Configuration;
+
+            public Shop()
+            {
+                // as the installer leaves it (and as the JavaScript task test sets it): the install folder, whose REST/ holds
+                // the configurations that the connection watches
+                Microsoft.Win32.Registry.SetValue(Utils.RegistryBasePath, "InstallFolder", Path.GetTempPath());
+                Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "REST"));
+                string spec = "{\"openapi\":\"3.0.1\",\"info\":{\"title\":\"Shop\",\"version\":\"1\"},\"servers\":[{\"url\":\"" + Host + "\"}],\"paths\":{\"/orders\":{" +
+                    "\"get\":{\"operationId\":\"listOrders\",\"responses\":{\"200\":{\"description\":\"ok\",\"content\":{\"application/json\":{\"schema\":" +
+                    "{\"type\":\"array\",\"items\":{\"$ref\":\"#/components/schemas/Order\"}}}}}}}}}," +
+                    "\"components\":{\"schemas\":{\"Order\":{\"type\":\"object\",\"properties\":{\"id\":{\"type\":\"integer\"},\"total\":{\"type\":\"number\"}}}}}}";
+                var adapter = WelreRio.Rest.Importer.AdapterFactory.CreateAdapter<WelreRio.Rest.Importer.OpenApi.OpenApiAdapter>();
+                adapter.ParseSpecification(new MemoryStream(Encoding.UTF8.GetBytes(spec)));
+                Configuration = adapter.BuildRcm();
+            }
+
+            /// <summary>The REST manager in a package, and the connection behind its licence check, connected.</summary>
+            public WelreRio.Rest.Connection Connect(Package package)
+            {
+                Assert.Throws<LicenseException>(() => package.Connections["rest"].AcquireConnection(null));
+                var connection = ServiceConnectionManagersTests.Behind<WelreRio.Rest.Connection>(package.Connections["rest"], "restConnection");
+                // the configuration as the importer built it (a configuration file would be checked against the REST
+                // schema resources, which no part holds; see the README)
+                typeof(WelreRio.Rest.Connection).GetField("m_connection", Private).SetValue(connection, Configuration);
+                connection.Connect();
+                return connection;
+            }
+
+            public string Manager()
+            {
+                return "<Connection Name='rest' Type='" + SecurityElement.Escape(typeof(RestConnectionManager).AssemblyQualifiedName) + "' ConnectionString='" +
+                    SecurityElement.Escape("ConfigurationFile=shop.xml;ServerHost=" + Host + ";") + "'/>";
+            }
+
+        }
+
+        // The REST manager's connection connects with the configuration imported from the API's OpenAPI document.
+        [Fact]
+        public void RestConnectionManager_ConnectsWithTheImportedConfiguration()
+        {
+            var shop = new Shop();
+            var package = new Package();
+            package.LoadFromXML("<Package Name='p'>" + shop.Manager() + "</Package>", null);
+
+            Assert.True(shop.Connect(package).IsConnected());
+        }
+
+        // Designing either component asks the connection for the resource's manager, whose parameters run in the
+        // connection's script engine; the engine first loads the product's REST JavaScript library (JS/Main.js, Common.js,
+        // Wrappers.js, Core.js in the install folder), which no part holds, so both stop there.
+        [Theory]
+        [InlineData(typeof(RestSource), "Resource", "m_connection")]
+        [InlineData(typeof(RestDestination), "DestinationResource", "m_restConnection")]
+        public void RestComponents_StopWhereTheScriptEngineLoadsTheRestJavaScriptLibrary(Type component, string resourceProperty, string connectionField)
+        {
+            var shop = new Shop();
+            var package = Flow(shop.Manager(), component, resourceProperty, "orders", "Connection", "rest");
+            var connection = shop.Connect(package);
+            var design = Pipe(package).ComponentMetaDataCollection[0].Instantiate();
+            var instance = design.GetType().GetField("Component", Private).GetValue(design);
+            component.GetField(connectionField, Private).SetValue(instance, connection);
+
+            var stop = Assert.ThrowsAny<Exception>(() => design.ReinitializeMetaData());
+            Assert.Contains(Path.Combine("JS", "Main.js"), stop.ToString());
         }
     }
 }

@@ -4671,7 +4671,7 @@ namespace WelreRio.Rest
 			//
 			// Enable interface support
 			//
-			Type jsFunctionFactory = Type.GetType("Jurassic.JSFunctionFactory, " + typeof(ScriptEngine).Assembly.FullName);
+			Type jsFunctionFactory = Type.GetType("Jurassic.JSFunctionFactory, " + typeof(ScriptEngine).Assembly.FullName) ?? Type.GetType("Jurassic.JSFunctionFactory");
 			Utils.Requires(jsFunctionFactory != null, "Could not load JSFunctionFactory type from Jurassic library");
 
 			MethodInfo fromCache = jsFunctionFactory.GetMethod("FromCache", BindingFlags.Static | BindingFlags.Public);

@@ -269,5 +269,38 @@ namespace WelreRio.SSISPlus.Tests
             var stop = Assert.ThrowsAny<Exception>(() => design.ReinitializeMetaData());
             Assert.Contains(Path.Combine("JS", "Main.js"), stop.ToString());
         }
+        // The source's model (as its editor writes it) holds the XSD and, per output, its columns and path prefix; the
+        // rows of the file come out in the main output. The model's property, and the path prefix's name inside it, are
+        // named by hidden strings: they are given here under the names the stand-in returns, which the component itself
+        // creates and reads.
+        [Fact]
+        public void XmlSource_ReadsTheElementsOfItsModelFromTheFile()
+        {
+            string file = TempFile("order.xml");
+            File.WriteAllText(file, "<order id='7'><customer>Ann</customer><total>9.5</total></order>");
+            string xsd = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'><xs:element name='order'><xs:complexType><xs:sequence>" +
+                "<xs:element name='customer' type='xs:string'/><xs:element name='total' type='xs:string'/></xs:sequence>" +
+                "<xs:attribute name='id' type='xs:string'/></xs:complexType></xs:element></xs:schema>";
+            string model = "{\"Xsd\":\"" + xsd + "\",\"Outputs\":[{\"Name\":\"order\",\"Columns\":[" +
+                "{\"Name\":\"id\",\"DataType\":130,\"Length\":20},{\"Name\":\"customer\",\"DataType\":130,\"Length\":50},{\"Name\":\"total\",\"DataType\":130,\"Length\":20}]," +
+                "\"Properties\":[{\"Name\":\"S-516224666\",\"Value\":\"order.\"},{\"Name\":\"S-516325327\",\"Value\":\"\"}]}]}";
+            var package = Flow("<Connection Name='f' Type='FILE' ConnectionString='" + SecurityElement.Escape(file) + "'/>", typeof(XmlSource),
+                "S-516229297", model, "Connection", "f");
+            var pipe = Pipe(package);
+            var md = pipe.ComponentMetaDataCollection[0];
+            var design = md.Instantiate();
+            design.ReinitializeMetaData();
+            var source = Component<XmlSource>(design);
+            var output = md.OutputCollection.Cast<IDTSOutput100>().First(o => !o.IsErrorOut);
+            pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, pipe.ComponentMetaDataCollection.New().InputCollection.New());
+            var buffer = OutputBuffers.NewOutputBuffer(pipe, source, output);
+
+            source.AcquireConnections(null);
+            source.PreExecute();
+            source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
+
+            Assert.Equal(new[] { "order.id", "order.customer", "order.total" }, output.OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToArray());
+            Assert.Equal(new[] { "7|Ann|9.5" }, Rows(buffer));
+        }
     }
 }

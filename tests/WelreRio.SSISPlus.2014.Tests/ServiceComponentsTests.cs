@@ -179,23 +179,66 @@ namespace WelreRio.SSISPlus.Tests
                 server.Stop();
             }
         }
-        // Both components read and write through the MongoDB connection of their manager, which builds its server URL
-        // from a format held in a hidden string; the stand-in does not decode it, so the connection (and both components
-        // at their AcquireConnections) stops there.
-        [Theory]
-        [InlineData(typeof(MongoDbSource))]
-        [InlineData(typeof(MongoDbDestination))]
-        public void MongoDbComponents_StopWhereTheirConnectionFormatsTheServerUrl(Type component)
+        /// <summary>
+        /// A package with the MongoDB manager and the component; the manager's connection builds its server URL from a
+        /// format held in a hidden string, which the stand-in does not decode, so it cannot connect. Behind the check the
+        /// component gets the database of the test's own client, on the loopback MongoDB replacement (stubs/MongoDbServer).
+        /// </summary>
+        static IDTSDesigntimeComponent100 MongoDb(MongoDbServer.MongoDbServer server, Type component, string collectionProperty, string field, out Package package)
         {
-            var package = Flow("<Connection Name='mongo' Type='" + SecurityElement.Escape(typeof(MongoDbConnectionManager).AssemblyQualifiedName) + "'>" +
-                "<Property Name='Host' Value='127.0.0.1:27017'/><Property Name='Database' Value='shop'/><Property Name='AuthenticationType' Value='Anonymous'/></Connection>",
-                component, "Connection", "mongo");
-            Assert.Throws<LicenseException>(() => package.Connections["mongo"].AcquireConnection(null));
-            var connection = ServiceConnectionManagersTests.Behind<WelreRio.MongoDb.IConnection>(package.Connections["mongo"], "_connection");
-
-            var stop = Assert.ThrowsAny<MongoDB.Driver.MongoConfigurationException>(() => connection.Connect());
-            Assert.Contains("S-516190810", stop.Message);
+            var flow = package = Flow("<Connection Name='mongo' Type='" + SecurityElement.Escape(typeof(MongoDbConnectionManager).AssemblyQualifiedName) + "'>" +
+                "<Property Name='Host' Value='" + server.Host + "'/><Property Name='Database' Value='shop'/><Property Name='AuthenticationType' Value='Anonymous'/></Connection>",
+                component, collectionProperty, "people", "Connection", "mongo");
+            Assert.Throws<LicenseException>(() => flow.Connections["mongo"].AcquireConnection(null));
+            var connection = ServiceConnectionManagersTests.Behind<WelreRio.MongoDb.IConnection>(flow.Connections["mongo"], "_connection");
+            Assert.Contains("S-516190810", Assert.ThrowsAny<MongoDB.Driver.MongoConfigurationException>(() => connection.Connect()).Message);
+            var design = Pipe(package).ComponentMetaDataCollection[0].Instantiate();
+            component.GetField(field, Private).SetValue(design.GetType().GetField("Component", Private).GetValue(design),
+                new MongoDB.Driver.MongoClient("mongodb://" + server.Host).GetDatabase("shop"));
+            return design;
         }
+
+        // The destination designs its columns from a sample of the collection and inserts a document per row.
+        [Fact]
+        public void MongoDbDestination_InsertsADocumentPerRow()
+        {
+            using (var server = new MongoDbServer.MongoDbServer())
+            {
+                server.Collection("shop.people").Add(new MongoDB.Bson.BsonDocument { { "name", "Ann" }, { "age", 34 } });
+                Package package;
+                var design = MongoDb(server, typeof(MongoDbDestination), "Collection", "database", out package);
+                design.ReinitializeMetaData();
+                var pipe = Pipe(package);
+                var md = pipe.ComponentMetaDataCollection[0];
+                var destination = Component<MongoDbDestination>(design);
+                var input = Feed(pipe, md, destination, new[] { new object[] { "name", DataType.DT_WSTR, 20 }, new object[] { "age", DataType.DT_I4, 0 } },
+                    new object[] { "Bob", 41 }, new object[] { "Cy", null });
+
+                destination.PreExecute();
+                Enqueue(((System.Collections.Hashtable)typeof(MongoDbDestination).GetField("workers", Private).GetValue(destination))[md.InputCollection[0].ID], input);
+                destination.PostExecute();
+
+                Assert.Equal(new[] { "Ann:34", "Bob:41", "Cy:" }, server.Collection("shop.people").Select(d => d["name"] + ":" + (d.Contains("age") ? d["age"].ToString() : "")).ToArray());
+            }
+        }
+
+        // The source samples the collection through an aggregation whose $limit stage is formatted from a hidden string,
+        // which the stand-in does not decode, so designing it stops there. (Its collection property is named by a hidden
+        // string too: it is given under the name the stand-in returns, which the component itself creates and reads.)
+        [Fact]
+        public void MongoDbSource_StopsWhereItFormatsItsSampleLimitStage()
+        {
+            using (var server = new MongoDbServer.MongoDbServer())
+            {
+                Package package;
+                var design = MongoDb(server, typeof(MongoDbSource), "S-516271879", "mongoDb", out package);
+
+                string stop = Assert.ThrowsAny<Exception>(() => design.ReinitializeMetaData()).ToString();
+                Assert.Contains("System.FormatException: JSON reader", stop);
+                Assert.Contains("at WelreRio.SqlServer.SSIS.MongoDbSource.GetData", stop);
+            }
+        }
+
         /// <summary>
         /// A shop API for the REST tests: its REST configuration is imported from its OpenAPI document (orders on a
         /// loopback address), as the connection's editor imports it.

@@ -108,11 +108,11 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("Orders loaded", connection.GetMails(string.Empty).Single().Subject);
         }
 
-        // prosody on 127.0.0.1:5222 (.ci/run; alice and bob, password "secret").
+        // prosody on 127.0.0.1:5222 (.ci/run; user erin, password "secret").
         [Fact]
         public void JabberConnectionManager_SignsIn()
         {
-            var connection = Behind<JabberConnection>(Manager(typeof(JabberConnectionManager), "User=alice@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10",
+            var connection = Behind<JabberConnection>(Manager(typeof(JabberConnectionManager), "User=erin@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10",
                 "ServerPassword", "secret"), "m_connection");
             try
             {

@@ -133,35 +133,35 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("id,name\n1,Ann\n", File.ReadAllText(Path.Combine("/home/ssistest", Path.GetFileName(local))));
         }
 
-        // prosody on 127.0.0.1:5222 (.ci/run): the task sends a chat message from alice; bob receives it.
+        // prosody on 127.0.0.1:5222 (.ci/run; users carol and dave): the task sends a chat message from carol; dave receives it.
         [Fact]
         public void JabberTask_SendsAMessageThatTheOtherUserReceives()
         {
             var package = Load(Connection("xmpp", typeof(HandOut)) +
-                Task(typeof(JabberTask), "JabberConnection", "xmpp", "Action", "SendMessage", "Type", "Chat", "Messenger", "bob@localhost", "Body", "rows loaded: 42"));
+                Task(typeof(JabberTask), "JabberConnection", "xmpp", "Action", "SendMessage", "Type", "Chat", "Messenger", "dave@localhost", "Body", "rows loaded: 42"));
             var events = new Events();
             var task = Refused<JabberTask>(package, events, "th");
-            var alice = Behind<JabberConnection>(Manager(typeof(JabberConnectionManager), "User=alice@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10",
+            var carol = Behind<JabberConnection>(Manager(typeof(JabberConnectionManager), "User=carol@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10",
                 "ServerPassword", "secret"), "m_connection");
-            ((HandOut)package.Connections["xmpp"].InnerObject).Connection = alice;
-            var bob = new JabberConnection { ConnectionString = "User=bob@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10", ServerPassword = "secret" };
+            ((HandOut)package.Connections["xmpp"].InnerObject).Connection = carol;
+            var dave = new JabberConnection { ConnectionString = "User=dave@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10", ServerPassword = "secret" };
             var received = new ManualResetEvent(false);
             string text = null;
             try
             {
-                var bobClient = (JabberClient)bob.Connect();
-                bobClient.OnMessage += (sender, msg) => { text = msg.Body + " from " + msg.From.Bare; received.Set(); };
-                bobClient.Presence(PresenceType.available, null, null, 0);
+                var daveClient = (JabberClient)dave.Connect();
+                daveClient.OnMessage += (sender, msg) => { text = msg.Body + " from " + msg.From.Bare; received.Set(); };
+                daveClient.Presence(PresenceType.available, null, null, 0);
 
                 Assert.True((bool)Call(task, "ExecuteAction"), string.Join("; ", events.Errors));
 
                 Assert.True(received.WaitOne(10000));
-                Assert.Equal("rows loaded: 42 from alice@localhost", text);
+                Assert.Equal("rows loaded: 42 from carol@localhost", text);
             }
             finally
             {
-                alice.Close();
-                bob.Close();
+                carol.Close();
+                dave.Close();
             }
         }
 

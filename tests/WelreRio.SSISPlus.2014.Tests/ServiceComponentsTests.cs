@@ -34,7 +34,9 @@ namespace WelreRio.SSISPlus.Tests
                 string.Concat(properties.Select((p, i) => i % 2 == 1 ? "" : p == "Connection" ? "<Connection Manager='" + properties[i + 1] + "'/>"
                     : "<Property Name='" + p + "' Value='" + SecurityElement.Escape(properties[i + 1]) + "'/>")) +
                 "</Component></DataFlow></Package>", null);
-            Assert.Equal(DTSExecResult.Failure, package.Execute());
+            var events = new ServiceTasksTests.Events();
+            Assert.Equal(DTSExecResult.Failure, package.Execute(null, null, events, null, null));
+            Assert.Contains(events.Errors, e => e.Contains("License.dat"));
             return package;
         }
 

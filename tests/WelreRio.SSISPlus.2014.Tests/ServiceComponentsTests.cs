@@ -141,7 +141,7 @@ namespace WelreRio.SSISPlus.Tests
 
             Assert.Equal("[{\"id\":1,\"name\":\"Ann\"},{\"id\":2,\"name\":null}]", File.ReadAllText(file).Replace(" ", "").Replace("\r", "").Replace("\n", ""));
         }
-    
+
         // The gateway (033) over a new QuickBooks company. Both components stop where the connection looks their qbXML
         // types up under the namespace QBFC8, which no part holds (004's are in WelreRio.Intuit.QuickBooks.qbXML; see the
         // README): the destination designs only its raw columns for a customer, and the source's read finds no query type.
@@ -181,6 +181,7 @@ namespace WelreRio.SSISPlus.Tests
                 server.Stop();
             }
         }
+
         /// <summary>
         /// A package with the MongoDB manager and the component; the manager's connection builds its server URL from a
         /// format held in a hidden string, which the stand-in does not decode, so it cannot connect. Behind the check the
@@ -282,7 +283,6 @@ namespace WelreRio.SSISPlus.Tests
                 return "<Connection Name='rest' Type='" + SecurityElement.Escape(typeof(RestConnectionManager).AssemblyQualifiedName) + "' ConnectionString='" +
                     SecurityElement.Escape("ConfigurationFile=shop.xml;ServerHost=" + Host + ";") + "'/>";
             }
-
         }
 
         // The REST manager's connection connects with the configuration imported from the API's OpenAPI document.
@@ -314,6 +314,7 @@ namespace WelreRio.SSISPlus.Tests
             var stop = Assert.ThrowsAny<Exception>(() => design.ReinitializeMetaData());
             Assert.Contains(Path.Combine("JS", "Main.js"), stop.ToString());
         }
+
         // The source's model (as its editor writes it) holds the XSD and, per output, its columns and path prefix; the
         // rows of the file come out in the main output. The model's property, and the path prefix's name inside it, are
         // named by hidden strings: they are given here under the names the stand-in returns, which the component itself

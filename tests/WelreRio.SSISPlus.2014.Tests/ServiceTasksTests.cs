@@ -83,20 +83,26 @@ namespace WelreRio.SSISPlus.Tests
             return target.GetType().GetMethod(method, Private).Invoke(target, args);
         }
 
-        static SshClientConnection2 Ssh()
+        /// <summary>The package's SSH manager (Debian's sshd on 127.0.0.1:2222, .ci/run; user ssistest).</summary>
+        static readonly string SshManager = "<Connection Name='ssh' Type='" + SecurityElement.Escape(typeof(SshConnectionManager).AssemblyQualifiedName) + "'>" +
+            "<Property Name='ServerHost' Value='127.0.0.1'/><Property Name='ServerPort' Value='2222'/><Property Name='ServerUser' Value='ssistest'/>" +
+            "<Property Name='ServerPassword' Value='secret'/><Property Name='ServerTimeout' Value='20'/></Connection>";
+
+        /// <summary>The connection the package's SSH manager keeps, behind its licence check.</summary>
+        static SshClientConnection2 Ssh(Package package)
         {
-            return Behind<SshClientConnection2>(Manager(typeof(SshConnectionManager), "",
-                "ServerHost", "127.0.0.1", "ServerPort", "2222", "ServerUser", "ssistest", "ServerPassword", "secret", "ServerTimeout", "20"), "m_connection");
+            Assert.Throws<LicenseException>(() => package.Connections["ssh"].AcquireConnection(null));
+            return Behind<SshClientConnection2>(package.Connections["ssh"], "m_connection");
         }
 
-        // Debian's sshd on 127.0.0.1:2222 (.ci/run; user ssistest): the command's output reaches the Output variable.
+        // The command runs over the SSH session; its output reaches the Output variable.
         [Fact]
         public void SshExecTask_RunsTheCommandAndStoresItsOutput()
         {
-            var package = Load("<Variable Name='Out' Value=''/>" + Connection("ssh", typeof(SshConnectionManager)) +
+            var package = Load("<Variable Name='Out' Value=''/>" + SshManager +
                 Task(typeof(SshExecTask), "ExecConnection", "ssh", "CommandType", "DirectInput", "Command", "echo rows: 42", "Output", "User::Out"));
             var task = Refused<SshExecTask>(package, new Events(), "m_helper");
-            var connection = Ssh();
+            var connection = Ssh(package);
             try
             {
                 string command = (string)Call(task, "GetCommand");
@@ -117,11 +123,10 @@ namespace WelreRio.SSISPlus.Tests
             string local = Path.Combine(Path.GetTempPath(), "ftt-" + Guid.NewGuid().ToString("N") + ".csv");
             File.WriteAllText(local, "id,name\n1,Ann\n");
             var package = Load("<Connection Name='local' Type='FILE' ConnectionString='" + SecurityElement.Escape(local) + "'/>" +
-                Connection("ssh", typeof(SshConnectionManager)) +
-                Task(typeof(FileTransferTask), "Connection", "ssh", "Action", "SendFiles", "Local", "local", "Remote", "/home/ssistest", "OverwriteExisting", "True"));
+                SshManager + Task(typeof(FileTransferTask), "Connection", "ssh", "Action", "SendFiles", "Local", "local", "Remote", "/home/ssistest", "OverwriteExisting", "True"));
             var events = new Events();
             var task = Refused<FileTransferTask>(package, events, "helper");
-            var connection = Ssh();
+            var connection = Ssh(package);
             try
             {
                 Assert.True((bool)Call(task, "ExecuteAction", connection.Connect()), string.Join("; ", events.Errors));

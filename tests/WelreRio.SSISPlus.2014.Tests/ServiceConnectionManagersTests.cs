@@ -57,6 +57,8 @@ namespace WelreRio.SSISPlus.Tests
             string subject = DeliverMail("pop", "pop3 " + Guid.NewGuid().ToString("N"));
             var connection = Behind<Pop3Connection>(Manager(typeof(Pop3ConnectionManager), "",
                 "ServerHost", "127.0.0.1", "ServerPort", "10110", "ServerUser", "pop", "ServerPassword", "secret", "ServerTimeout", "10"), "connection");
+            // plain POP3 (the default is explicit SSL; the manager has no property for it, and the keys of its connection
+            // string are hidden strings)
             ((IPop3Connection)connection).ConnectionType = (int)Pop3ConnectionManager.ConnectionTypes.Unsecure;
             try
             {

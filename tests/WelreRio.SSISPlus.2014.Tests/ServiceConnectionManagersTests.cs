@@ -252,15 +252,18 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
-        // The Kafka connection loads librdkafka from a folder named by hidden strings when it is made; the stand-in does
-        // not decode them, so the manager cannot be made.
+        // The Kafka manager is made (its connection loads librdkafka from the install folder); behind its check the
+        // connectivity probe stops where the security protocol's name, a hidden string, reaches librdkafka.
         [Fact]
-        public void KafkaConnectionManager_StopsWhereItsConnectionLoadsTheClientLibrary()
+        public void KafkaConnectionManager_IsMade_AndItsProbeStopsAtTheHiddenSecurityProtocolName()
         {
-            var package = new Package();
-            Exception stop = Assert.ThrowsAny<Exception>(() => package.Connections.Add(typeof(KafkaConnectionManager).AssemblyQualifiedName));
-            Assert.Contains("at Confluent.Kafka.Library.Load", stop.ToString());
-            Assert.Contains("at WelreRio.Kafka.Connection..ctor", stop.ToString());
+            var manager = new Package().Connections.Add(typeof(KafkaConnectionManager).AssemblyQualifiedName);
+            var connection = (WelreRio.Kafka.Connection)typeof(KafkaConnectionManager).GetField("m_connection", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(manager.InnerObject);
+            connection.Broker = "127.0.0.1:9";
+            connection.SelectedSecurityProtocol = KafkaConnectionManager.SecurityProtocolType.PlainText;
+            Exception stop = Assert.ThrowsAny<Exception>(() => connection.VerifyConnectivity());
+            Assert.Contains("security.protocol", stop.Message);
         }
     }
 }

@@ -1882,7 +1882,7 @@ namespace Res {
 
         // used as a switch label, so a constant
 
-        internal const string ConnSSHFileTransfer = "Conn SSHFile Transfer";
+        internal const string ConnSSHFileTransfer = "SCP";
 
         internal static string ConnSSHFingerprint {
             get {

@@ -265,14 +265,13 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Contains("S1616423424", stop.Message);
         }
 
-        // The send-mail task cannot be made: its constructor reads its name from its resources, whose base name is a
-        // hidden string that the stand-in does not decode, so no resource of that name is found.
+        // The send-mail task is made (its resources stand under the key its hidden base name gives) and its run is refused
+        // at the licence.
         [Fact]
-        public void SendMailTask_StopsInItsConstructor()
+        public void SendMailTask_IsMade_AndItsRunIsRefusedAtTheLicence()
         {
-            var stop = Assert.ThrowsAny<Exception>(() => new Package().Executables.Add(typeof(SendMailTask).AssemblyQualifiedName));
-            Assert.Contains("MissingManifestResourceException", stop.ToString());
-            Assert.Contains("SendMailTask..ctor", stop.ToString());
+            var task = Refused<SendMailTask>(Load("<Task Name='mail' Type='" + typeof(SendMailTask).AssemblyQualifiedName + "'/>"), new Events(), "task");
+            Assert.NotNull(task);
         }
     }
 }

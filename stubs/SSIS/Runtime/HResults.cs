@@ -1,7 +1,7 @@
 // Stand-in for SSIS: the HRESULT codes that the code and the stand-in raise and compare.
 namespace Microsoft.SqlServer.Dts.Runtime
 {
-    public static class HResults
+    public static partial class HResults
     {
         public const int DTS_E_FAILEDSYSTEMVARIABLEREMOVE = unchecked((int)0xC001003D);
         public const int DTS_E_VARIABLENOTFOUND = unchecked((int)0xC0010001);

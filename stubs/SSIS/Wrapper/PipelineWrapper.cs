@@ -9,7 +9,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
     public enum DTSUsageType { UT_READONLY = 0, UT_READWRITE = 1, UT_IGNORED = 2 }
     public enum DTSRowDisposition { RD_NotUsed = 0, RD_IgnoreFailure = 1, RD_RedirectRow = 2, RD_FailComponent = 3 }
     public enum DTSInsertPlacement { IP_BEFORE = 0, IP_AFTER = 1 }
-    public enum DTSCustomPropertyExpressionType { CPET_NONE = 0, CPET_NOTIFY = 1, CPET_DEFAULT = CPET_NONE, CPET_OTHER = 2 }
+    public enum DTSCustomPropertyExpressionType { CPET_NONE = 0, CPET_NOTIFY = 1, CPET_DEFAULT = CPET_NONE, CPET_OTHER = 2, DCPET_CPET_EXPRESSION_PLACEHOLDER = CPET_NOTIFY }
     public enum DTSPersistState { PS_DEFAULT = 0, PS_PERSISTASHEX = 1, PS_PERSISTASCDATA = 2, PS_PERSISTASTEXT = 3 }
     public enum DTSPersistenceFormat { PF_XML = 0, PF_BINARY = 1 }
     public enum DTSErrorOrTruncationOperation { }

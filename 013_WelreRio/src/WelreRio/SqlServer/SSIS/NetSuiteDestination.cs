@@ -61,6 +61,9 @@ namespace WelreRio.SqlServer.SSIS
 			public const string ErrorId = "Id";
 		}
 
+		// separates a composite input name's record path segments (the composite inputs' node-name delimiter)
+		const string INPUT_SEPARATOR = CommonConstants.SchemaNodeNameDelimiter;
+
 		ComponentHelper m_componentHelper;
 		IConnection m_connections;
 		NetSuiteService m_service;

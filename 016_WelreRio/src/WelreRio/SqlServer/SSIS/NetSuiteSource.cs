@@ -581,7 +581,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private string GetQueryBuilderEditor()
         {
-            return typeof(Editors.QueryEditor).AssemblyQualifiedName;
+            return "WelreRio.SqlServer.SSIS.Editors.QueryEditor, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea, processorArchitecture=MSIL";
         }
 
         private string GetComponentDesigner()

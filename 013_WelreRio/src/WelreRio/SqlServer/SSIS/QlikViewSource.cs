@@ -221,6 +221,10 @@ IconResource = "QlikView.Source.Icon.ico",
 				// The whole file is loaded into memory for header deserialization. The record
 				// stream is opened again in PreExecute.
 				var ms = Utils.LoadStreamInMemory(File.OpenRead(m_fileName));
+				// The XML header ends at the 0 byte that comes before the records; the serializer gets the header alone.
+				int headerEnd = Array.IndexOf(ms.ToArray(), (byte)0);
+				if (headerEnd >= 0)
+					ms.SetLength(headerEnd);
 				var xs = new XmlSerializer(typeof(WelreRio.QlikView.QvxTableHeader));
 				m_header = (WelreRio.QlikView.QvxTableHeader)xs.Deserialize(ms);
 

@@ -71,9 +71,9 @@ namespace WelreRio.SqlServer.SSIS
             return -1;
         }
 
-        public Int64 SendStream(Object src, String dest, Boolean overwrite)
+        public Int64 SendStream(Stream src, String dest, Boolean overwrite)
         {
-            this.put(new InputStreamAdapter((Stream)src), dest, overwrite ? OVERWRITE : RESUME);
+            this.put(new InputStreamAdapter(src), dest, overwrite ? OVERWRITE : RESUME);
             return -1;
         }
 
@@ -83,7 +83,7 @@ namespace WelreRio.SqlServer.SSIS
             return -1;
         }
 
-        public Object ReceiveStream(String src)
+        public Stream ReceiveStream(String src)
         {
             return base.get(src);
         }
@@ -232,6 +232,15 @@ namespace WelreRio.SqlServer.SSIS
                 }
             }
         }
+        // The channel takes no options.
+        public void SetOptions(IDictionary options)
+        {
+        }
+
+        public void Close()
+        {
+            Dispose();
+        }
         #endregion
 
         private class FileInfo : IFileInfo
@@ -270,6 +279,17 @@ namespace WelreRio.SqlServer.SSIS
             public Boolean IsDirectory
             {
                 get { return Attributes.isDir(); }
+            }
+
+            // SFTP (version 3) carries no creation time: the modification time stands for it.
+            public DateTime CreatedTime
+            {
+                get { return ModifiedTime; }
+            }
+
+            String IFileInfo.Hash
+            {
+                get { return null; }
             }
 
             #endregion

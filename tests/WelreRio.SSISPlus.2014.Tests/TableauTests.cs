@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Security;
+using Microsoft.SqlServer.Dts.Pipeline;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+using Microsoft.SqlServer.Dts.Runtime;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>The Tableau destination writes an extract (Hyper API stand-in's file) that the Tableau source reads back.</summary>
+    public class TableauTests
+    {
+        const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        static Package Load(string file, string components)
+        {
+            var package = new Package();
+            package.LoadFromXML("<Package Name='p'><Connection Name='tde' Type='FILE' ConnectionString='" + SecurityElement.Escape(file) + "'/>" +
+                "<DataFlow Name='df'>" + components + "</DataFlow></Package>", null);
+            // Running it stops at the component's licence check.
+            Assert.Equal(DTSExecResult.Failure, package.Execute());
+            return package;
+        }
+
+        static T Component<T>(Package package, int index, out IDTSDesigntimeComponent100 design)
+        {
+            design = ((MainPipeClass)((TaskHost)package.Executables[0]).InnerObject).ComponentMetaDataCollection[index].Instantiate();
+            return (T)design.GetType().GetField("Component", Private).GetValue(design);
+        }
+
+        [Fact]
+        public void TableauDestination_WritesAnExtract_ThatTheTableauSourceReadsBack()
+        {
+            // As the installer leaves it: the install folder, whose Hyper API folder (named by a hidden string, which the
+            // stand-in returns as "S" and its key) holds the engine library; a .hyper file then goes through the Hyper API.
+            Microsoft.Win32.Registry.SetValue(Utils.RegistryBasePath, "InstallFolder", Path.GetTempPath());
+            Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "S-516247205"));
+            File.WriteAllBytes(Path.Combine(Path.GetTempPath(), "S-516247205", "DuckDb.dll"), new byte[0]);
+            string file = Path.Combine(Path.GetTempPath(), "tableau-" + Guid.NewGuid().ToString("N") + ".hyper");
+            try
+            {
+                var writing = Load(file,
+                    "<Component Name='rows' Type='" + SecurityElement.Escape(typeof(QlikViewTests.RowsSource).AssemblyQualifiedName) + "' Reinitialize='false'/>" +
+                    "<Component Name='dst' Type='" + SecurityElement.Escape(typeof(TableauDestination).AssemblyQualifiedName) + "' Reinitialize='false'>" +
+                    "<Property Name='DestinationTable' Value='orders'/><Connection Manager='tde'/></Component><Path From='rows' To='dst'/>");
+
+                // Behind the check: the upstream rows reach the destination's input and go to the extract's table.
+                var pipe = (MainPipeClass)((TaskHost)writing.Executables[0]).InnerObject;
+                var rows = Component<QlikViewTests.RowsSource>(writing, 0, out _);
+                var output = pipe.ComponentMetaDataCollection[0].OutputCollection[0];
+                var buffer = OutputBuffers.NewOutputBuffer(pipe, rows, output);
+                foreach (var row in new[] { new object[] { "Apples", 3, 0.5 }, new object[] { "Pears", null, 1.25 } })
+                {
+                    buffer.AddRow();
+                    for (int i = 0; i < row.Length; i++)
+                        if (row[i] == null) buffer.SetNull(i); else buffer[i] = row[i];
+                }
+                var destination = Component<TableauDestination>(writing, 1, out var dstDesign);
+                typeof(PipelineComponent).GetProperty("BufferManager").SetValue(destination, pipe.BufferManager);
+                var set = typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer);
+                var input = (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new object[] { set, PipelineBufferMode.Input, output.ID, null }, null);
+                dstDesign.AcquireConnections(null);
+                destination.PreExecute();
+                destination.ProcessInput(pipe.ComponentMetaDataCollection[1].InputCollection[0].ID, input);
+                destination.PostExecute();
+                dstDesign.ReleaseConnections();
+
+                // The source: a column per column of the table, then its rows.
+                var reading = Load(file, "<Component Name='src' Type='" + SecurityElement.Escape(typeof(TableauSource).AssemblyQualifiedName) + "' Reinitialize='false'>" +
+                    "<Property Name='SourceTable' Value='orders'/><Connection Manager='tde'/></Component>");
+                var source = Component<TableauSource>(reading, 0, out var srcDesign);
+                var srcPipe = (MainPipeClass)((TaskHost)reading.Executables[0]).InnerObject;
+                srcDesign.AcquireConnections(null);
+                srcDesign.ReinitializeMetaData();
+                var srcOutput = srcPipe.ComponentMetaDataCollection[0].OutputCollection[0];
+                var names = new List<string>();
+                foreach (IDTSOutputColumn100 c in srcOutput.OutputColumnCollection)
+                    names.Add(c.Name + ":" + c.DataType);
+                Assert.Equal(new[] { "Name:DT_WSTR", "Price:DT_R8", "Qty:DT_I4" }, names.ToArray());
+                var read = OutputBuffers.NewOutputBuffer(srcPipe, source, srcOutput);
+                source.PreExecute();
+                source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
+                srcDesign.ReleaseConnections();
+                var got = new List<string>();
+                for (read.CurrentRow = 0; read.CurrentRow < read.RowCount; read.CurrentRow++)
+                    got.Add(read[0] + "|" + (read.IsNull(2) ? "null" : read[2].ToString()) + "|" + Convert.ToString(read[1], CultureInfo.InvariantCulture));
+                Assert.Equal(new[] { "Apples|3|0.5", "Pears|null|1.25" }, got.ToArray());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}

@@ -12,9 +12,7 @@ using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using DTSBufferWrapper = Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using DTSRuntimeWrapper = Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
-using WelreRio.SqlServer.Extensions;
 using WelreRio.SqlServer.SSIS.Attributes;
-using WelreRio.SqlServer.WrapperExtensions;
 
 using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
 
@@ -96,7 +94,7 @@ namespace WelreRio.SqlServer.SSIS
                 // Nested objects
                 foreach (InputProcessor child in m_children)
                 {
-                    object[] cRecords = child.BuildCompositeRecords();
+                    object[] cRecords = (object[])child.BuildCompositeRecords();
                     // A child with no records leaves the parent's composite untouched.
                     if (cRecords == null) continue;
                     child.GetEntity().UpdateComposite(record, string.Empty, cRecords);

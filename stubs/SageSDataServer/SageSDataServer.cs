@@ -1,0 +1,130 @@
+// Loopback stand-in for a Sage SData service: the contract's XSD ($schema) and pages of a resource kind's records, held in
+// memory, as Atom feeds (startIndex, count); basic authentication.
+namespace SageSDataServer
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Net;
+    using System.Text;
+    using System.Threading;
+    using System.Xml.Linq;
+
+    public sealed class SageSDataServer : IDisposable
+    {
+        static readonly XNamespace Atom = "http://www.w3.org/2005/Atom";
+        static readonly XNamespace SData = "http://schemas.sage.com/sdata/2008/1";
+        static readonly XNamespace Http = "http://schemas.sage.com/sdata/http/2008/1";
+        static readonly XNamespace Xs = "http://www.w3.org/2001/XMLSchema";
+        static readonly XNamespace Sme = "http://schemas.sage.com/sdata/sme/2007";
+
+        readonly string user, password;
+        readonly XElement schema;
+        readonly Dictionary<string, List<XElement>> records = new Dictionary<string, List<XElement>>();
+        readonly HttpListener listener = new HttpListener();
+        int nextKey = 1000;
+
+        /// <summary>The service answers under http://127.0.0.1:port/sdata/{application}/{contract}/{dataset}; schema is the contract's XSD.</summary>
+        public SageSDataServer(string user, string password, string application, string contract, string dataset, string schema)
+        {
+            this.user = user;
+            this.password = password;
+            this.schema = XElement.Parse(schema);
+            int port = Loopback.LoopbackPort.Free();
+            Host = "127.0.0.1:" + port;
+            Base = "/sdata/" + application + "/" + contract + "/" + dataset;
+            foreach (var kind in this.schema.Elements(Xs + "element").Where(e => (string)e.Attribute(Sme + "role") == "resourceKind"))
+                records[(string)kind.Attribute(Sme + "pluralName")] = new List<XElement>();
+            listener.Prefixes.Add("http://" + Host + "/");
+            listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public string Host { get; private set; }
+        public string Base { get; private set; }
+
+        /// <summary>Adds a record: an element named after the resource, in the contract's namespace, with its values.</summary>
+        public void Add(string pluralName, XElement record)
+        {
+            lock (records)
+            {
+                if (record.Attribute(SData + "key") == null)
+                    record.SetAttributeValue(SData + "key", (nextKey++).ToString());
+                records[pluralName].Add(record);
+            }
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+
+        void Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = listener.GetContext(); }
+                catch (Exception) { return; }
+                int status = 200;
+                XElement reply;
+                try
+                {
+                    string auth = context.Request.Headers["Authorization"];
+                    if (auth != Basic(user, password))
+                    {
+                        status = 401;
+                        reply = new XElement("error", "unauthorized");
+                    }
+                    else
+                        lock (records)
+                            reply = Handle(context.Request);
+                }
+                catch (KeyNotFoundException e)
+                {
+                    status = 404;
+                    reply = new XElement("error", e.Message);
+                }
+                catch (Exception e)
+                {
+                    status = 500;
+                    reply = new XElement("error", e.Message);
+                }
+                byte[] bytes = Encoding.UTF8.GetBytes(reply.ToString(SaveOptions.DisableFormatting));
+                context.Response.StatusCode = status;
+                context.Response.ContentType = "application/atom+xml; charset=utf-8";
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        }
+
+        static string Basic(string user, string password)
+        {
+            return "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
+        }
+
+        XElement Handle(HttpListenerRequest request)
+        {
+            string path = Uri.UnescapeDataString(request.Url.AbsolutePath);
+            if (!path.StartsWith(Base + "/"))
+                throw new KeyNotFoundException("No service at " + path);
+            string rest = path.Substring(Base.Length + 1);
+            if (rest == "$schema")
+                return schema;
+            if (request.HttpMethod != "GET" || !records.ContainsKey(rest))
+                throw new InvalidOperationException("Unsupported request " + request.HttpMethod + " " + rest);
+            int start = int.Parse(request.QueryString["startIndex"] ?? "1"), count = int.Parse(request.QueryString["count"] ?? "100");
+            var all = records[rest];
+            return new XElement(Atom + "feed", new XAttribute(XNamespace.Xmlns + "sdata", SData),
+                all.Skip(start - 1).Take(count).Select(r => Entry(rest, r)));
+        }
+
+        XElement Entry(string kind, XElement record)
+        {
+            string url = "http://" + Host + Base + "/" + kind + "('" + (string)record.Attribute(SData + "key") + "')";
+            return new XElement(Atom + "entry", new XElement(Atom + "id", url),
+                new XElement(Http + "httpETag", record.GetHashCode().ToString("x")),
+                new XElement(SData + "payload", new XElement(record)));
+        }
+    }
+}

@@ -34,7 +34,7 @@ namespace WelreRio.SSISPlus.Tests
         }
 
         [Fact]
-        public void TableauDestination_WritesAnExtract_ThatTheTableauSourceReadsBack()
+        public void TableauDestination_WritesAndUpdatesAnExtract_ThatTheTableauSourceReadsBack()
         {
             // As the installer leaves it: the install folder, whose Hyper API folder (named by a hidden string, which the
             // stand-in returns as "S" and its key) holds the engine library; a .hyper file then goes through the Hyper API.
@@ -90,6 +90,30 @@ namespace WelreRio.SSISPlus.Tests
                 for (read.CurrentRow = 0; read.CurrentRow < read.RowCount; read.CurrentRow++)
                     got.Add(read[0] + "|" + (read.IsNull(2) ? "null" : read[2].ToString()) + "|" + Convert.ToString(read[1], CultureInfo.InvariantCulture));
                 Assert.Equal(new[] { "Apples|3|0.5", "Pears|null|1.25" }, got.ToArray());
+
+                // Updating: a row per key sets the other columns of the rows whose key matches.
+                buffer = OutputBuffers.NewOutputBuffer(pipe, rows, output);
+                buffer.AddRow();
+                buffer[0] = "Pears";
+                buffer[1] = 7;
+                buffer[2] = 2.5;
+                set = typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer);
+                input = (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new object[] { set, PipelineBufferMode.Input, output.ID, null }, null);
+                dstDesign.SetComponentProperty("Action", TableauDestination.ActionTypes.Update);
+                dstDesign.SetComponentProperty("PrimaryKeys", "Name");
+                dstDesign.AcquireConnections(null);
+                destination.PreExecute();
+                destination.ProcessInput(pipe.ComponentMetaDataCollection[1].InputCollection[0].ID, input);
+                destination.PostExecute();
+                dstDesign.ReleaseConnections();
+                srcDesign.AcquireConnections(null);
+                read = OutputBuffers.NewOutputBuffer(srcPipe, source, srcOutput);
+                source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
+                srcDesign.ReleaseConnections();
+                got.Clear();
+                for (read.CurrentRow = 0; read.CurrentRow < read.RowCount; read.CurrentRow++)
+                    got.Add(read[0] + "|" + (read.IsNull(2) ? "null" : read[2].ToString()) + "|" + Convert.ToString(read[1], CultureInfo.InvariantCulture));
+                Assert.Equal(new[] { "Apples|3|0.5", "Pears|7|2.5" }, got.ToArray());
             }
             finally
             {

@@ -209,10 +209,9 @@ namespace WelreRio.SqlServer.SSIS
                                     c += $"{Sql.EscapeName(outputColumnNames[colIndex])} = {Sql.EscapeStringLiteral(Convert.ToString(GetValue(buffer, colIndex)))}, ";
                                 }
                             }
-                            // Drops only the final character of the set list, which ends in ", ",
-                            // so the text before " where " still ends in a comma. With one non-key
-                            // column "a" the list is "a = 'x', " and becomes "a = 'x',".
-                            c = c.Substring(0, c.Length - 1);
+                            // Drops the ", " that ends the set list: with one non-key column "a" the
+                            // list "a = 'x', " becomes "a = 'x'".
+                            c = c.Substring(0, c.Length - 2);
                             c += $" where ";
                             for (int i = 0; i < PrimaryKeys.Length; i++)
                             {

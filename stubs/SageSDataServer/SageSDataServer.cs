@@ -1,5 +1,5 @@
-// Loopback stand-in for a Sage SData service: the contract's XSD ($schema) and pages of a resource kind's records, held in
-// memory, as Atom feeds (startIndex, count); basic authentication.
+// Loopback stand-in for a Sage SData service: the contract's XSD ($schema), pages of a resource kind's records, held in
+// memory, as Atom feeds (startIndex, count), and batches ($batch) whose POST items create records; basic authentication.
 namespace SageSDataServer
 {
     using System;
@@ -42,6 +42,12 @@ namespace SageSDataServer
 
         public string Host { get; private set; }
         public string Base { get; private set; }
+
+        /// <summary>The records of a kind (by its plural name), in order.</summary>
+        public List<XElement> Records(string pluralName)
+        {
+            lock (records) return records[pluralName].ToList();
+        }
 
         /// <summary>Adds a record: an element named after the resource, in the contract's namespace, with its values.</summary>
         public void Add(string pluralName, XElement record)
@@ -111,6 +117,8 @@ namespace SageSDataServer
             string rest = path.Substring(Base.Length + 1);
             if (rest == "$schema")
                 return schema;
+            if (request.HttpMethod == "POST" && rest.EndsWith("/$batch"))
+                return Batch(rest.Substring(0, rest.Length - "/$batch".Length), XElement.Load(request.InputStream));
             if (request.HttpMethod != "GET" || !records.ContainsKey(rest))
                 throw new InvalidOperationException("Unsupported request " + request.HttpMethod + " " + rest);
             int start = int.Parse(request.QueryString["startIndex"] ?? "1"), count = int.Parse(request.QueryString["count"] ?? "100");
@@ -125,6 +133,29 @@ namespace SageSDataServer
             return new XElement(Atom + "entry", new XElement(Atom + "id", url),
                 new XElement(Http + "httpETag", record.GetHashCode().ToString("x")),
                 new XElement(SData + "payload", new XElement(record)));
+        }
+
+        /// <summary>Each POST item's payload becomes a new record with a key of its own (status 200 and the record); other items 405.</summary>
+        XElement Batch(string kind, XElement feed)
+        {
+            var result = new XElement(Atom + "feed");
+            foreach (XElement entry in feed.Elements(Atom + "entry"))
+            {
+                XElement payload = entry.Element(SData + "payload")?.Elements().FirstOrDefault();
+                if ((string)entry.Element(Http + "httpMethod") != "POST" || payload == null)
+                {
+                    result.Add(new XElement(Atom + "entry", new XElement(Http + "httpStatus", 405)));
+                    continue;
+                }
+                var created = new XElement(payload);
+                created.SetAttributeValue(SData + "key", (nextKey++).ToString());
+                created.SetAttributeValue(SData + "uri", null);
+                records[kind].Add(created);
+                XElement reply = Entry(kind, created);
+                reply.AddFirst(new XElement(Http + "httpStatus", 200));
+                result.Add(reply);
+            }
+            return result;
         }
     }
 }

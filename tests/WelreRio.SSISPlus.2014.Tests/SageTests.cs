@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
 using System.Security;
 using System.Xml.Linq;
+using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
 using WelreRio.SqlServer.SSIS;
@@ -28,7 +31,7 @@ namespace WelreRio.SSISPlus.Tests
             "</xs:schema>";
 
         [Fact]
-        public void SageSource_ReadsAKindPageByPage_AndSageDestinationDesignsItsInputFromTheKind()
+        public void SageSource_ReadsAKindPageByPage_AndSageDestinationCreatesTheRowsInOneBatch()
         {
             using (var server = new SageSDataServer.SageSDataServer("sage", "secret", "accounts50", "GCRM", "-", Schema))
             {
@@ -87,6 +90,27 @@ namespace WelreRio.SSISPlus.Tests
 
                 // The destination takes an external column per value it can write, beside the key.
                 Assert.Equal(new[] { "Key", "city", "name" }, external.Select(c => c.Name).OrderBy(n => n, StringComparer.Ordinal).ToArray());
+
+                // Writing: the rows reach the destination's input processor (as ProcessInput queues them, the SSIS stand-in
+                // having no native buffer for QueueBuffer to copy) and are created in one batch, each with a new key.
+                typeof(PipelineComponent).GetProperty("BufferManager").SetValue(destination, pipe.BufferManager);
+                buffer.SetEndOfRowset();
+                var rowsIn = (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null,
+                    new[] { typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer), PipelineBufferMode.Input, output.ID, null }, null);
+                destination.PreExecute();
+                var processor = ((System.Collections.Hashtable)typeof(SageDestination).GetField("m_inputs", Private).GetValue(destination))[input.ID];
+                var copy = FormatterServices.GetUninitializedObject(typeof(SageDestination).Assembly.GetType("WelreRio.SqlServer.SSIS.QueueBuffer"));
+                copy.GetType().GetField("pbuffer", Private).SetValue(copy, rowsIn);
+                copy.GetType().GetField("rowStarts", Private).SetValue(copy, GCHandle.Alloc(0));
+                copy.GetType().GetField("columnInfo", Private).SetValue(copy, GCHandle.Alloc(0));
+                var queue = typeof(SageDestination).Assembly.GetType("WelreRio.SqlServer.SSIS.CompositeInputProcessor").GetField("queue", Private).GetValue(processor);
+                queue.GetType().GetMethod("Enqueue").Invoke(queue, new[] { copy });
+                queue.GetType().GetMethod("Close").Invoke(queue, new object[] { null });
+                destination.PostExecute();
+                var stored = server.Records("tradingAccounts");
+                Assert.Equal(new[] { "Acme", "Bolt", "Crane", "Acme", "Bolt", "Crane" }, stored.Select(r => (string)r.Element(Contract + "name")).ToArray());
+                Assert.Equal("Hull", (string)stored[5].Element(Contract + "city"));
+                Assert.Equal(6, stored.Select(r => (string)r.Attribute(XNamespace.Get("http://schemas.sage.com/sdata/2008/1") + "key")).Distinct().Count());
             }
         }
     }

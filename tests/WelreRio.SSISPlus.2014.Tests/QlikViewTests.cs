@@ -41,10 +41,36 @@ namespace WelreRio.SSISPlus.Tests
             return package;
         }
 
-        static T Component<T>(Package package, int index, out IDTSDesigntimeComponent100 design)
+        internal static T Component<T>(Package package, int index, out IDTSDesigntimeComponent100 design)
         {
             design = ((MainPipeClass)((TaskHost)package.Executables[0]).InnerObject).ComponentMetaDataCollection[index].Instantiate();
             return (T)design.GetType().GetField("Component", Private).GetValue(design);
+        }
+
+        /// <summary>The rows on the path from the package's RowsSource (its first component) to the destination, as its input buffer.</summary>
+        internal static PipelineBuffer Rows(Package package, PipelineComponent destination, params object[][] rows)
+        {
+            var pipe = (MainPipeClass)((TaskHost)package.Executables[0]).InnerObject;
+            var output = pipe.ComponentMetaDataCollection[0].OutputCollection[0];
+            var buffer = OutputBuffers.NewOutputBuffer(pipe, Component<RowsSource>(package, 0, out _), output);
+            foreach (var row in rows)
+            {
+                buffer.AddRow();
+                for (int i = 0; i < row.Length; i++)
+                    if (row[i] == null) buffer.SetNull(i); else buffer[i] = row[i];
+            }
+            typeof(PipelineComponent).GetProperty("BufferManager").SetValue(destination, pipe.BufferManager);
+            var set = typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer);
+            return (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new object[] { set, PipelineBufferMode.Input, output.ID, null }, null);
+        }
+
+        /// <summary>A source's rows read back as "name|qty|price" (its columns come in name order: Name, Price, Qty).</summary>
+        internal static string[] Read(PipelineBuffer read)
+        {
+            var got = new List<string>();
+            for (read.CurrentRow = 0; read.CurrentRow < read.RowCount; read.CurrentRow++)
+                got.Add(read[0] + "|" + (read.IsNull(2) ? "null" : read[2].ToString()) + "|" + Convert.ToString(read[1], System.Globalization.CultureInfo.InvariantCulture));
+            return got.ToArray();
         }
 
         [Fact]
@@ -63,23 +89,11 @@ namespace WelreRio.SSISPlus.Tests
                 Assert.False(File.Exists(file));
 
                 // Behind the check: the rows of the upstream output reach the destination's input and go to the file.
-                var pipe = (MainPipeClass)((TaskHost)writing.Executables[0]).InnerObject;
-                var rows = Component<RowsSource>(writing, 0, out _);
-                var output = pipe.ComponentMetaDataCollection[0].OutputCollection[0];
-                var buffer = OutputBuffers.NewOutputBuffer(pipe, rows, output);
-                foreach (var row in new[] { new object[] { "Apples", 3, 0.5 }, new object[] { "Pears", null, 1.25 } })
-                {
-                    buffer.AddRow();
-                    for (int i = 0; i < row.Length; i++)
-                        if (row[i] == null) buffer.SetNull(i); else buffer[i] = row[i];
-                }
                 var destination = Component<QlikViewDestination>(writing, 1, out var dstDesign);
-                typeof(PipelineComponent).GetProperty("BufferManager").SetValue(destination, pipe.BufferManager);
-                var set = typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer);
-                var input = (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new object[] { set, PipelineBufferMode.Input, output.ID, null }, null);
+                var input = Rows(writing, destination, new object[] { "Apples", 3, 0.5 }, new object[] { "Pears", null, 1.25 });
                 dstDesign.AcquireConnections(null);
                 destination.PreExecute();
-                destination.ProcessInput(pipe.ComponentMetaDataCollection[1].InputCollection[0].ID, input);
+                destination.ProcessInput(((MainPipeClass)((TaskHost)writing.Executables[0]).InnerObject).ComponentMetaDataCollection[1].InputCollection[0].ID, input);
                 destination.PostExecute();
                 Assert.True(File.Exists(file));
 
@@ -98,10 +112,7 @@ namespace WelreRio.SSISPlus.Tests
                 source.PreExecute();
                 source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
                 source.PostExecute();
-                var got = new List<string>();
-                for (read.CurrentRow = 0; read.CurrentRow < read.RowCount; read.CurrentRow++)
-                    got.Add(read[0] + "|" + (read.IsNull(2) ? "null" : read[2].ToString()) + "|" + Convert.ToString(read[1], System.Globalization.CultureInfo.InvariantCulture));
-                Assert.Equal(new[] { "Apples|3|0.5", "Pears|null|1.25" }, got.ToArray());
+                Assert.Equal(new[] { "Apples|3|0.5", "Pears|null|1.25" }, Read(read));
             }
             finally
             {

@@ -27,12 +27,6 @@ namespace WelreRio.SSISPlus.Tests
             return package;
         }
 
-        static T Component<T>(Package package, int index, out IDTSDesigntimeComponent100 design)
-        {
-            design = ((MainPipeClass)((TaskHost)package.Executables[0]).InnerObject).ComponentMetaDataCollection[index].Instantiate();
-            return (T)design.GetType().GetField("Component", Private).GetValue(design);
-        }
-
         [Fact]
         public void TableauDestination_WritesAndUpdatesAnExtract_ThatTheTableauSourceReadsBack()
         {
@@ -50,30 +44,19 @@ namespace WelreRio.SSISPlus.Tests
                     "<Property Name='DestinationTable' Value='orders'/><Connection Manager='tde'/></Component><Path From='rows' To='dst'/>");
 
                 // Behind the check: the upstream rows reach the destination's input and go to the extract's table.
-                var pipe = (MainPipeClass)((TaskHost)writing.Executables[0]).InnerObject;
-                var rows = Component<QlikViewTests.RowsSource>(writing, 0, out _);
-                var output = pipe.ComponentMetaDataCollection[0].OutputCollection[0];
-                var buffer = OutputBuffers.NewOutputBuffer(pipe, rows, output);
-                foreach (var row in new[] { new object[] { "Apples", 3, 0.5 }, new object[] { "Pears", null, 1.25 } })
-                {
-                    buffer.AddRow();
-                    for (int i = 0; i < row.Length; i++)
-                        if (row[i] == null) buffer.SetNull(i); else buffer[i] = row[i];
-                }
-                var destination = Component<TableauDestination>(writing, 1, out var dstDesign);
-                typeof(PipelineComponent).GetProperty("BufferManager").SetValue(destination, pipe.BufferManager);
-                var set = typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer);
-                var input = (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new object[] { set, PipelineBufferMode.Input, output.ID, null }, null);
+                var destination = QlikViewTests.Component<TableauDestination>(writing, 1, out var dstDesign);
+                int inputId = ((MainPipeClass)((TaskHost)writing.Executables[0]).InnerObject).ComponentMetaDataCollection[1].InputCollection[0].ID;
+                var input = QlikViewTests.Rows(writing, destination, new object[] { "Apples", 3, 0.5 }, new object[] { "Pears", null, 1.25 });
                 dstDesign.AcquireConnections(null);
                 destination.PreExecute();
-                destination.ProcessInput(pipe.ComponentMetaDataCollection[1].InputCollection[0].ID, input);
+                destination.ProcessInput(inputId, input);
                 destination.PostExecute();
                 dstDesign.ReleaseConnections();
 
                 // The source: a column per column of the table, then its rows.
                 var reading = Load(file, "<Component Name='src' Type='" + SecurityElement.Escape(typeof(TableauSource).AssemblyQualifiedName) + "' Reinitialize='false'>" +
                     "<Property Name='SourceTable' Value='orders'/><Connection Manager='tde'/></Component>");
-                var source = Component<TableauSource>(reading, 0, out var srcDesign);
+                var source = QlikViewTests.Component<TableauSource>(reading, 0, out var srcDesign);
                 var srcPipe = (MainPipeClass)((TaskHost)reading.Executables[0]).InnerObject;
                 srcDesign.AcquireConnections(null);
                 srcDesign.ReinitializeMetaData();
@@ -86,34 +69,22 @@ namespace WelreRio.SSISPlus.Tests
                 source.PreExecute();
                 source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
                 srcDesign.ReleaseConnections();
-                var got = new List<string>();
-                for (read.CurrentRow = 0; read.CurrentRow < read.RowCount; read.CurrentRow++)
-                    got.Add(read[0] + "|" + (read.IsNull(2) ? "null" : read[2].ToString()) + "|" + Convert.ToString(read[1], CultureInfo.InvariantCulture));
-                Assert.Equal(new[] { "Apples|3|0.5", "Pears|null|1.25" }, got.ToArray());
+                Assert.Equal(new[] { "Apples|3|0.5", "Pears|null|1.25" }, QlikViewTests.Read(read));
 
                 // Updating: a row per key sets the other columns of the rows whose key matches.
-                buffer = OutputBuffers.NewOutputBuffer(pipe, rows, output);
-                buffer.AddRow();
-                buffer[0] = "Pears";
-                buffer[1] = 7;
-                buffer[2] = 2.5;
-                set = typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer);
-                input = (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new object[] { set, PipelineBufferMode.Input, output.ID, null }, null);
+                input = QlikViewTests.Rows(writing, destination, new object[] { "Pears", 7, 2.5 });
                 dstDesign.SetComponentProperty("Action", TableauDestination.ActionTypes.Update);
                 dstDesign.SetComponentProperty("PrimaryKeys", "Name");
                 dstDesign.AcquireConnections(null);
                 destination.PreExecute();
-                destination.ProcessInput(pipe.ComponentMetaDataCollection[1].InputCollection[0].ID, input);
+                destination.ProcessInput(inputId, input);
                 destination.PostExecute();
                 dstDesign.ReleaseConnections();
                 srcDesign.AcquireConnections(null);
                 read = OutputBuffers.NewOutputBuffer(srcPipe, source, srcOutput);
                 source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
                 srcDesign.ReleaseConnections();
-                got.Clear();
-                for (read.CurrentRow = 0; read.CurrentRow < read.RowCount; read.CurrentRow++)
-                    got.Add(read[0] + "|" + (read.IsNull(2) ? "null" : read[2].ToString()) + "|" + Convert.ToString(read[1], CultureInfo.InvariantCulture));
-                Assert.Equal(new[] { "Apples|3|0.5", "Pears|7|2.5" }, got.ToArray());
+                Assert.Equal(new[] { "Apples|3|0.5", "Pears|7|2.5" }, QlikViewTests.Read(read));
             }
             finally
             {

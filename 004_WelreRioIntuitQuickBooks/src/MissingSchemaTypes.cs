@@ -22,10 +22,6 @@ namespace WelreRio.Intuit.QuickBooks {
     }
 
     [System.SerializableAttribute()]
-    public partial class ActiveStatus {
-    }
-
-    [System.SerializableAttribute()]
     public partial class Address {
     }
 
@@ -448,14 +444,6 @@ namespace WelreRio.Intuit.QuickBooks {
 
     [System.SerializableAttribute()]
     public partial class ModifiedDateRangeFilter {
-    }
-
-    [System.SerializableAttribute()]
-    public partial class NameFilter {
-    }
-
-    [System.SerializableAttribute()]
-    public partial class NameRangeFilter {
     }
 
     [System.SerializableAttribute()]

@@ -30,14 +30,6 @@ namespace WelreRio.Intuit.QuickBooks.qbXML {
     }
 
     [System.SerializableAttribute()]
-    public partial class AccountQueryRqType {
-    }
-
-    [System.SerializableAttribute()]
-    public partial class AccountRet {
-    }
-
-    [System.SerializableAttribute()]
     public partial class AccountTaxLineInfoQueryRqType {
     }
 
@@ -381,18 +373,6 @@ namespace WelreRio.Intuit.QuickBooks.qbXML {
 
     [System.SerializableAttribute()]
     public partial class CustomerMsgQueryRsType {
-    }
-
-    [System.SerializableAttribute()]
-    public partial class CustomerQueryRqType {
-    }
-
-    [System.SerializableAttribute()]
-    public partial class CustomerQueryRsType {
-    }
-
-    [System.SerializableAttribute()]
-    public partial class CustomerRet {
     }
 
     [System.SerializableAttribute()]

@@ -716,7 +716,7 @@ namespace WelreRio.Intuit.QuickBooks
 		{
 			// Types are resolved by name in the assembly that holds qbXML.QBXML; an unknown name
 			// returns null.
-			return Type.GetType(string.Format(@"QBFC8.{0}, {1}", name, typeof (qbXML.QBXML).Assembly.FullName));
+			return Type.GetType(string.Format(@"{0}.{1}, {2}", typeof (qbXML.QBXML).Namespace, name, typeof (qbXML.QBXML).Assembly.FullName));
 		}
 
 		/// <summary>

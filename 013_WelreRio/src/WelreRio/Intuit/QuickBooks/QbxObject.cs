@@ -694,7 +694,7 @@ namespace WelreRio.Intuit.QuickBooks
 			}
 			
 			ArrayList attNames = new ArrayList();
-			Array choiceNames = (Array)Utils.GetProperty(request, Consts.ChoiceNodeName);
+			Array choiceNames = (Array)Utils.GetProperty(request, Consts.ChoiceChildeNodeName);
 			if (choiceNames != null)
 			{
 				foreach (object val in choiceNames)

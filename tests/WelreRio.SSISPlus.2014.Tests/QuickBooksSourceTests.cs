@@ -66,7 +66,7 @@ namespace WelreRio.SSISPlus.Tests
         /// Runs a package with the source from the runner, which ends at the licence refusal; then, behind the check, the
         /// source designs its output and reads through the connection its manager holds. Returns the given columns of each row.
         /// </summary>
-        static string[] Read(int port, string obj, string query, out Dictionary<string, DataType> columns, params string[] wanted)
+        static string[] Read(int port, string obj, string query, int batchSize, out Dictionary<string, DataType> columns, params string[] wanted)
         {
             var package = new Package();
             package.LoadFromXML(
@@ -75,7 +75,7 @@ namespace WelreRio.SSISPlus.Tests
                 "ConnectionString='DeploymentType=Premise;ServerHost=127.0.0.1:" + port + ";ServerLogin=ssis;ServerTimeout=20;RetainSameConnection=True;'>" +
                 "<Property Name='ServerKey' Value='secret'/></Connection>" +
                 "<DataFlow Name='df'><Component Name='src' Type='" + SecurityElement.Escape(typeof(QbSource).AssemblyQualifiedName) + "' Reinitialize='false'>" +
-                "<Property Name='Object' Value='" + obj + "'/><Property Name='ObjectFilter' Value='" + SecurityElement.Escape(query) + "'/>" +
+                "<Property Name='Object' Value='" + obj + "'/><Property Name='BatchSize' Value='" + batchSize + "'/><Property Name='ObjectFilter' Value='" + SecurityElement.Escape(query) + "'/>" +
                 "<Connection Manager='qb'/></Component></DataFlow></Package>", null);
             var events = new Events();
             Assert.Equal(DTSExecResult.Failure, package.Execute(null, null, events, null, null));
@@ -135,11 +135,7 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void QbSource_ReadsOnlyTheObjectsItsQuerySelects()
         {
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".qbw");
-            File.WriteAllText(file, Company);
-            int port;
-            var server = Gateway(file, out port);
-            try
+            OnCompany(Company, port =>
             {
                 var customers = new CustomerQueryRqType
                 {
@@ -147,7 +143,7 @@ namespace WelreRio.SSISPlus.Tests
                     ItemsElementName = new[] { ItemsChoiceType19.NameFilter },
                 };
                 Dictionary<string, DataType> columns;
-                Assert.Equal(new[] { "10000-1|Acme|12.5", "40000-1|Alpha|7.25" }, Read(port, "Customer", Query(customers), out columns, "ListID", "FullName", "Balance"));
+                Assert.Equal(new[] { "10000-1|Acme|12.5", "40000-1|Alpha|7.25" }, Read(port, "Customer", Query(customers), 1000, out columns, "ListID", "FullName", "Balance"));
                 Assert.Equal(new[] { "Balance", "EditSequence", "FullName", "IsActive", "ListID", "Name" }, columns.Keys.ToArray());
                 Assert.Equal(DataType.DT_WSTR, columns["FullName"]);
                 Assert.Equal(DataType.DT_R8, columns["Balance"]);
@@ -157,7 +153,36 @@ namespace WelreRio.SSISPlus.Tests
                     Items = new object[] { ActiveStatus.All, new NameRangeFilter { FromName = "C", ToName = "Q" } },
                     ItemsElementName = new[] { ItemsChoiceType10.ActiveStatus, ItemsChoiceType10.NameRangeFilter },
                 };
-                Assert.Equal(new[] { "Checking|1000|true", "Petty Cash|1050|false" }, Read(port, "Account", Query(accounts), out columns, "FullName", "AccountNumber", "IsActive"));
+                Assert.Equal(new[] { "Checking|1000|true", "Petty Cash|1050|false" }, Read(port, "Account", Query(accounts), 1000, out columns, "FullName", "AccountNumber", "IsActive"));
+            });
+        }
+
+        // Reads of more objects than a batch go on page by page: customers through the query's iterator, accounts (whose
+        // query has none) through a name range that starts past the last name of the page before.
+        [Fact]
+        public void QbSource_ReadsEveryPageOfABatchSize()
+        {
+            string[] names = Enumerable.Range(1, 12).Select(i => "N" + i.ToString("00")).ToArray();
+            OnCompany("<Company>" + string.Concat(names.Select(n =>
+                "<CustomerRet><ListID>C" + n + "</ListID><Name>" + n + "</Name><FullName>" + n + "</FullName></CustomerRet>" +
+                "<AccountRet><ListID>A" + n + "</ListID><Name>" + n + "</Name><FullName>" + n + "</FullName></AccountRet>")) + "</Company>", port =>
+            {
+                Dictionary<string, DataType> columns;
+                Assert.Equal(names, Read(port, "Customer", string.Empty, 10, out columns, "FullName"));
+                Assert.Equal(names, Read(port, "Account", string.Empty, 10, out columns, "FullName"));
+            });
+        }
+
+        // The gateway over a company file of the given content for the time of the reads.
+        static void OnCompany(string content, Action<int> reads)
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".qbw");
+            File.WriteAllText(file, content);
+            int port;
+            var server = Gateway(file, out port);
+            try
+            {
+                reads(port);
             }
             finally
             {

@@ -714,9 +714,11 @@ namespace WelreRio.Intuit.QuickBooks
 		/// <returns>Qb Type loaded.</returns>
 		internal static Type GetQbType(string name)
 		{
-			// Types are resolved by name in the assembly that holds qbXML.QBXML; an unknown name
-			// returns null.
-			return Type.GetType(string.Format(@"{0}.{1}, {2}", typeof (qbXML.QBXML).Namespace, name, typeof (qbXML.QBXML).Assembly.FullName));
+			// Types are resolved by name in the assembly that holds qbXML.QBXML, in its namespace and
+			// then in the one that holds the rest of its schema classes (filters, item queries); an
+			// unknown name returns null.
+			return Type.GetType(string.Format(@"{0}.{1}, {2}", typeof (qbXML.QBXML).Namespace, name, typeof (qbXML.QBXML).Assembly.FullName))
+				?? Type.GetType(string.Format(@"{0}.{1}, {2}", typeof (NameRangeFilter).Namespace, name, typeof (qbXML.QBXML).Assembly.FullName));
 		}
 
 		/// <summary>

@@ -163,7 +163,7 @@ namespace WelreRio.SqlServer.SSIS
 				foreach (DB2Error bulkOp in m_bulkCopy.Errors)
 				{
 					// Error row numbers are shown one-based.
-					sb.Append(Environment.NewLine).Append(String.Format(Resources.DatabaseDestinationRowError, bulkOp.RowNumber + 1)).Append(bulkOp);
+					sb.Append(Environment.NewLine).Append(String.Format(Res.Common.RowError_1P, bulkOp.RowNumber + 1)).Append(bulkOp);
 				}
 
 				throw new Exception(sb.ToString());
@@ -175,7 +175,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// The error text column may not exist in the buffer; in that case rows are
 				// redirected without a message.
-				iColError = m_destinationComponent.BufferManager.FindColumnByLineageID(input.Buffer, errorOutput.OutputColumnCollection[DatabaseDestination.c_sDBDestErrorMessage].LineageID);
+				iColError = m_destinationComponent.BufferManager.FindColumnByLineageID(input.Buffer, errorOutput.OutputColumnCollection[ComponentHelper.Consts.ErrorDescriptionColumn].LineageID);
 			}
 			catch (Exception)
 			{

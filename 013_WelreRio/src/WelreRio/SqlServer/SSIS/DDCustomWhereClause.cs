@@ -263,5 +263,26 @@ namespace WelreRio.SqlServer.SSIS
             public const string DestinationTablePrefix = "dest";
             public const string FieldRegex = "\"(.*?)\"\\.\"(.*?)\"";
         }
+
+        /// <summary>The texts the clause is built from (written from their callers: no part holds them).</summary>
+        internal static class Const
+        {
+            public const string DoubleQuote = "\"";
+            public const string MySqlQuoteChar = "`";
+            public const string ListSeparator = ", ";
+            public const string ClausePadding = " ";
+            public const string MatchConditionSeparator = " AND ";
+            // {0} table prefix or alias, {1} quoting character, {2} column
+            public const string BulkWhereFieldFormat = "{0}.{1}{2}{1}";
+            public const string AliasedFieldFormat = "{0}.{1}{2}{1}";
+            // {0} parameter character, {1} input column
+            public const string NamedParameterFormat = "{0}{1}";
+            // {0} destination prefix, {1} destination column, {2} source prefix, {3} source column
+            public const string EqualMatchFormat = "{0}.\"{1}\" = {2}.\"{3}\"";
+            public const string LikeMatchFormat = "{0}.\"{1}\" LIKE {2}.\"{3}\"";
+            public const string SybaseLikeMatchFormat = "{0}.\"{1}\" LIKE {2}.\"{3}\"";
+            public const string SqlServerEqualMatchFormat = "{0}.[{1}] = {2}.[{3}]";
+            public const string SqlServerLikeMatchFormat = "{0}.[{1}] LIKE {2}.[{3}]";
+        }
     }
 }

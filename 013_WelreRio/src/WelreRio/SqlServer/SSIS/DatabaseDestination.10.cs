@@ -113,7 +113,7 @@ namespace WelreRio.SqlServer.SSIS
             get
             {
                 // An unset action falls back to Insert.
-                return cHelper.GetPropertyValue(@"action", ActionTypes.Insert);
+                return componentHelper.GetPropertyValue(Consts.Action, ActionTypes.Insert);
             }
         }
 
@@ -121,7 +121,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return dbConnection;
+                return connection;
             }
         }
 
@@ -129,7 +129,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return cHelper.GetPropertyAsString(@"pipelineTable");
+                return componentHelper.GetPropertyAsString(Consts.Table);
             }
         }
 
@@ -155,7 +155,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // When the property is not set the batch size defaults to 1, so rows are sent one
                 // at a time.
-                return cHelper.GetPropertyValue<int>(@"batchSize", 1);
+                return componentHelper.GetPropertyValue<int>(Consts.BatchSize, 1);
             }
         }
 
@@ -165,12 +165,12 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // The cast assumes the property value is a boxed int; any other stored type throws
                 // InvalidCastException here rather than falling back to a default.
-                int timeout = (int)cHelper.GetProperty(@"timeout").Value;
+                int timeout = (int)componentHelper.GetProperty(Consts.Timeout).Value;
 
                 // A timeout below 1 falls back to the connection's own ConnectionTimeout, so 0 or
                 // a negative value never reaches a command as "wait forever"; for example a stored
                 // 0 with a connection timeout of 15 gives 15.
-                return timeout >= 1 ? timeout : dbConnection.ConnectionTimeout;
+                return timeout >= 1 ? timeout : connection.ConnectionTimeout;
             }
         }
 
@@ -178,7 +178,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return cHelper.GetPropertyAsString(@"beforeScript");
+                return componentHelper.GetPropertyAsString(Consts.BeforeScript);
             }
         }
 
@@ -186,7 +186,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return cHelper.GetPropertyAsString(@"afterScript");
+                return componentHelper.GetPropertyAsString(Consts.AfterScript);
             }
         }
 
@@ -194,7 +194,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return cHelper.GetPropertyValue<bool>(@"identityInsert");
+                return componentHelper.GetPropertyValue<bool>(Consts.IdentityInsert);
             }
         }
 
@@ -202,7 +202,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return cHelper.GetPropertyValue<bool>(@"keepNulls");
+                return componentHelper.GetPropertyValue<bool>(Consts.KeepNulls);
             }
         }
 
@@ -210,7 +210,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return cHelper.GetPropertyAsString(@"customSettings");
+                return componentHelper.GetPropertyAsString(Consts.CustomSettings);
             }
         }
 
@@ -218,7 +218,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return cHelper.GetPropertyAsString(@"tempSchema");
+                return componentHelper.GetPropertyAsString(Consts.TempSchema);
             }
         }
 
@@ -226,7 +226,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return cHelper.GetPropertyAsString(@"overrideMatchClause");
+                return componentHelper.GetPropertyAsString(Consts.OverrideMatchClause);
             }
         }
 
@@ -234,7 +234,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return cHelper.GetPropertyAsString(@"fastLoadOptions");
+                return componentHelper.GetPropertyAsString(Consts.FastLoadOptions);
             }
         }
 
@@ -242,7 +242,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return cHelper.GetPropertyValue<int>(@"defaultCodePage");
+                return componentHelper.GetPropertyValue<int>(Consts.DefaultCodePage);
             }
         }
 
@@ -281,7 +281,7 @@ namespace WelreRio.SqlServer.SSIS
                 // Empty entries are removed, so an empty property or stray commas such as "a,,b,"
                 // give an empty array or just the names a and b; spaces around names are kept as
                 // they are.
-                return cHelper.GetPropertyAsString(Consts.ObjectColumnsNames).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                return componentHelper.GetPropertyAsString(Consts.ObjectColumnsNames).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             }
         }
 
@@ -289,7 +289,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return _databaseRecognize;
+                return databaseRecognize;
             }
         }
 

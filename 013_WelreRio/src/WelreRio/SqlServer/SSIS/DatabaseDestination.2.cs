@@ -19,29 +19,29 @@ namespace WelreRio.SqlServer.SSIS
 
         /// <summary>
         /// Builds the batch and single-row commands for the current provider and connection kind.
-        /// It chooses the insert and update forms that return changed rows when _insertOutput or
-        /// _updateOutput is set, and the plain forms otherwise. Every branch sets the fields that
-        /// its matching ProcessResource method reads later.
+        /// It chooses the insert and update forms that return changed rows when IsEmitInsertedRecords or
+        /// IsEmitUpdatedRecords is set, and the plain forms otherwise. Every branch sets the fields that
+        /// its matching BatchInsert method reads later.
         /// </summary>
         private void InitsResourceCommands()
         {
-			if (DestinationProvider.Odbc.BatchRedirect)
+			if (databaseRecognize.Odbc.BatchRedirect)
 			{
                 // The output paths load rows into a staging table and then run insert and update
                 // statements that return result rows. Without outputs, the batch reader builds its
                 // own buffer mappings instead.
-                if (_insertOutput || _updateOutput)
+                if (IsEmitInsertedRecords || IsEmitUpdatedRecords)
                 {
-                    if (DestinationProvider.Odbc.IsPostgre)
+                    if (databaseRecognize.Odbc.IsPostgre)
                     {
                         _selectTableCommand = OdbcCommands.SetupSelectCommand(this, false);
 
-                        _deleteCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
+                        clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
 
                         // When the mapped key columns are themselves updated, rows have to be
                         // matched through a second temporary table. That table is filled and
                         // dropped per batch by the two commands below.
-                        bool isPK = FieldsMap.UpdatingPK();
+                        bool isPK = executionMappings.UpdatingPK();
 
                         if (HasBulkUpdateMappings)
                         {
@@ -52,40 +52,40 @@ namespace WelreRio.SqlServer.SSIS
                                 _dropSecondTempTableCommand = DatabaseCommands.SetupDropTableCommand(this, DatabaseCommands.SecondTempTableSuffix);
                             }
 
-                            if (_updateOutput)
+                            if (IsEmitUpdatedRecords)
                             {
-                                _tempUpdateCommand = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this);
+                                mergeUpdateCommand = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this);
 
-                                _updateCommand = PostrgeDatabaseCommands.SetupUpdateResultCommand(this);
+                                updateCommand = PostrgeDatabaseCommands.SetupUpdateResultCommand(this);
                             }
                             else
                             {
-                                _tempUpdateCommand = PostrgeDatabaseCommands.SetupTempUpdateCommand(this);
+                                mergeUpdateCommand = PostrgeDatabaseCommands.SetupTempUpdateCommand(this);
 
-                                _updateCommand = OdbcCommands.SetupUpdateCommand(this, false);
+                                updateCommand = OdbcCommands.SetupUpdateCommand(this, false);
                             }
                         }
 
-                        if (_insertOutput)
+                        if (IsEmitInsertedRecords)
                         {
                             _tempInsertCommand = PostrgeDatabaseCommands.SetupTempInsertResultCommand(this, isPK);
 
-                            _insertCommand = PostrgeDatabaseCommands.SetupInsertResultCommand(this);
+                            insertCommand = PostrgeDatabaseCommands.SetupInsertResultCommand(this);
                         }
                         else
                         {
                             _tempInsertCommand = PostrgeDatabaseCommands.SetupTempInsertCommand(this, isPK);
 
-                            _insertCommand = OdbcCommands.SetupInsertCommand(this);
+                            insertCommand = OdbcCommands.SetupInsertCommand(this);
                         }
                     }
-                    else if (DestinationProvider.Odbc.IsDB2)
+                    else if (databaseRecognize.Odbc.IsDB2)
                     {
                         _selectTableCommand = OdbcCommands.SetupSelectCommand(this, false);
 
-                        _deleteCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
+                        clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
 
-                        bool isPK = FieldsMap.UpdatingPK();
+                        bool isPK = executionMappings.UpdatingPK();
 
                         if (HasBulkUpdateMappings)
                         {
@@ -100,31 +100,31 @@ namespace WelreRio.SqlServer.SSIS
                                     , TempTable.Substring(0, TempTable.Length - 1), DatabaseCommands.SecondTempTableSuffix));
                             }
 
-                            if (_updateOutput)
+                            if (IsEmitUpdatedRecords)
                             {
-                                _tempUpdateCommand = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this);
+                                mergeUpdateCommand = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this);
 
-                                _updateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
+                                updateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
                             }
                             else
                             {
-                                _tempUpdateCommand = DatabaseCommands.SetupMergeUpdateCommand(this, true, false, false);
+                                mergeUpdateCommand = DatabaseCommands.SetupMergeUpdateCommand(this, true, false, false);
 
-                                _updateCommand = OdbcCommands.SetupUpdateCommand(this, false);
+                                updateCommand = OdbcCommands.SetupUpdateCommand(this, false);
                             }
                         }
 
-                        if (_insertOutput)
+                        if (IsEmitInsertedRecords)
                         {
                             _tempInsertCommand = DB2DatabaseCommands.SetupTempInsertCommand(this, isPK, true);
 
-                            _insertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
+                            insertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
                         }
                         else
                         {
                             _tempInsertCommand = DB2DatabaseCommands.SetupTempInsertCommand(this, isPK, false);
 
-                            _insertCommand = OdbcCommands.SetupInsertCommand(this);
+                            insertCommand = OdbcCommands.SetupInsertCommand(this);
                         }
                     }
                 }
@@ -133,67 +133,66 @@ namespace WelreRio.SqlServer.SSIS
                     // These derivations fill the mapping and exception state that the batch reader
                     // and the error-row cleanup read, so they must run before any batch is
                     // processed.
-                    BulkDeriveBufferMappings();
+                    SetupSelectCommand();
 
-                    BulkDeriveInsertedExceptions();
+                    SetupInsertCommand();
 
-                    BulkDeriveUpdatedExceptions();
+                    SetupUpdateCommand();
 
                     // DB2 and IBM i DB2 clear the staging table with DELETE and Teradata uses its
                     // own statement. Every other engine truncates.
-                    if (DestinationProvider.Odbc.IsDB2 || DestinationProvider.Odbc.IsIBMiDB2)
+                    if (databaseRecognize.Odbc.IsDB2 || databaseRecognize.Odbc.IsIBMiDB2)
                     {
-                        _deleteCommandOdbc = DatabaseCommands.SetupDeleteFromTableCommand(this) as OdbcCommand;
+                        odbcClearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this) as OdbcCommand;
                     }
-                    else if (DestinationProvider.Odbc.IsTeradata)
+                    else if (databaseRecognize.Odbc.IsTeradata)
                     {
-                        _deleteCommandOdbc = TeradataCommands.SetupDeleteTempCommand(this) as OdbcCommand;
+                        odbcClearTempCommand = TeradataCommands.SetupDeleteTempCommand(this) as OdbcCommand;
                     }
                     else
                     {
-                        _deleteCommandOdbc = DatabaseCommands.SetupTruncateTableCommand(this) as OdbcCommand;
+                        odbcClearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this) as OdbcCommand;
                     }
 
-                    _deleteErrorCommandOdbc = DeleteErrorCommandOdbc();
                 }
 			}
-			else if (DestinationProvider.OleDb.BatchRedirect)
+			else if (databaseRecognize.OleDb.BatchRedirect)
 			{
-                if (_insertOutput || _updateOutput)
+                if (IsEmitInsertedRecords || IsEmitUpdatedRecords)
                 {
-                    if (DestinationProvider.OleDb.IsSqlServer)
+                    if (databaseRecognize.OleDb.IsSqlServer)
                     {
-                        _selectTableCommandOdbc = OleDbCommands.SetupSelectCommand(this, true);
+                        oleDbSelectCommand = OleDbCommands.SetupSelectCommand(this, true);
 
-                        if (_insertOutput)
+                        if (IsEmitInsertedRecords)
                         {
-                            _insertCommandOleDb = OleDbCommands.SetupSqlServerInsertResultsCommand(this);
+                            oleDbInsertCommand = OleDbCommands.SetupSqlServerInsertResultsCommand(this);
                         }
                         else
                         {
-                            _insertCommandOleDb = OleDbCommands.SetupInsertCommand(this);
+                            oleDbInsertCommand = OleDbCommands.SetupInsertCommand(this);
                         }
 
-                        if (_updateOutput)
+                        if (IsEmitUpdatedRecords)
                         {
-                            _updateCommandOleDb = OleDbCommands.SetupSqlServerUpdateResultsCommand(this);
+                            oleDbUpdateCommand = OleDbCommands.SetupSqlServerUpdateResultsCommand(this);
                         }
                         else
                         {
-                            _updateCommandOleDb = OleDbCommands.SetupUpdateCommand(this, true);
+                            oleDbUpdateCommand = OleDbCommands.SetupUpdateCommand(this, true);
                         }
 
-                        _deleteCommandOleDb = DatabaseCommands.SetupTruncateTableCommand(this);
+                        oleDbClearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this);
 
-                        _mergeResultCommand = DatabaseCommands.SetupMergeResultCommand(this, _updateOutput);
+                        _mergeResultCommand = DatabaseCommands.SetupMergeResultCommand(this, IsEmitUpdatedRecords);
                     }
-                    else if (DestinationProvider.OleDb.IsMSDB2)
+                    else if (databaseRecognize.OleDb.IsMSDB2)
                     {
-                        _selectTableCommandOdbc = OleDbCommands.SetupSelectCommand(this, false);
+                        oleDbSelectCommand = OleDbCommands.SetupSelectCommand(this, false);
 
-                        _deleteCommandOleDb = DatabaseCommands.SetupDeleteFromTableCommand(this);
+                        oleDbClearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
 
-                        bool isPK = FieldsMap.UpdatingPK();
+                        bool isPK = executionMappings.UpdatingPK();
 
                         if (HasBulkUpdateMappings)
                         {
@@ -206,100 +205,98 @@ namespace WelreRio.SqlServer.SSIS
                                     , TempTable.Substring(0, TempTable.Length - 1), DatabaseCommands.SecondTempTableSuffix));
                             }
 
-                            if (_updateOutput)
+                            if (IsEmitUpdatedRecords)
                             {
-                                _tempUpdateCommand = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this);
+                                mergeUpdateCommand = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this);
 
-                                _updateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
+                                updateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
                             }
                             else
                             {
-                                _tempUpdateCommand = DatabaseCommands.SetupMergeUpdateCommand(this, true, false, false);
+                                mergeUpdateCommand = DatabaseCommands.SetupMergeUpdateCommand(this, true, false, false);
 
-                                _updateCommand = OleDbCommands.SetupUpdateCommand(this, false);
+                                updateCommand = OleDbCommands.SetupUpdateCommand(this, false);
                             }
                         }
 
-                        if (_insertOutput)
+                        if (IsEmitInsertedRecords)
                         {
                             _tempInsertCommand = DB2DatabaseCommands.SetupTempInsertCommand(this, isPK, true);
 
-                            _insertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
+                            insertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
                         }
                         else
                         {
                             _tempInsertCommand = DB2DatabaseCommands.SetupTempInsertCommand(this, isPK, false);
 
-                            _insertCommand = OleDbCommands.SetupInsertCommand(this);
+                            insertCommand = OleDbCommands.SetupInsertCommand(this);
                         }
                     }
                 }
                 else
                 {
-                    BulkDeriveBufferMappings();
+                    SetupSelectCommand();
 
-                    BulkDeriveInsertedExceptions();
+                    SetupInsertCommand();
 
-                    BulkDeriveUpdatedExceptions();
+                    SetupUpdateCommand();
 
-                    if (DestinationProvider.OleDb.IsMSDB2 || DestinationProvider.OleDb.IsIBMiDB2)
+                    if (databaseRecognize.OleDb.IsMSDB2 || databaseRecognize.OleDb.IsIBMiDB2)
                     {
-                        _deleteCommandOleDb = DatabaseCommands.SetupDeleteFromTableCommand(this);
+                        oleDbClearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
                     }
                     else
                     {
-                        _deleteCommandOleDb = DatabaseCommands.SetupTruncateTableCommand(this);
+                        oleDbClearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this);
                     }
 
                     // The merge flags depend on the engine: IBM i DB2 gets the opposite first flag
                     // and its own second flag, and SQL Server gets the third.
-                    _mergeCommand = DatabaseCommands.SetupMergeCommand(this
-                        , !DestinationProvider.OleDb.IsIBMiDB2
-                        , DestinationProvider.OleDb.IsIBMiDB2
-                        , DestinationProvider.OleDb.IsSqlServer);
+                    oleDbAuxCommand2 = DatabaseCommands.SetupMergeCommand(this
+                        , !databaseRecognize.OleDb.IsIBMiDB2
+                        , databaseRecognize.OleDb.IsIBMiDB2
+                        , databaseRecognize.OleDb.IsSqlServer);
                 }
 			}
             else
             {
-                if (DestinationProvider.AdoNet.IsSybase)
+                if (databaseRecognize.AdoNet.IsSybase)
                 {
                     _selectTableCommand = AseCommands.SetupSelectCommand(this);
 
-                    _insertCommand = AseCommands.SetupInsertCommand(this);
+                    insertCommand = AseCommands.SetupInsertCommand(this);
 
-                    _updateCommand = AseCommands.SetupUpdateCommand(this);
+                    updateCommand = AseCommands.SetupUpdateCommand(this);
 
-                    _deleteCommand = DatabaseCommands.SetupTruncateTableCommand(this);
+                    clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this);
 
-                    _deleteErrorCommand = DeleteErrorCommand();
                 }
-                else if (DestinationProvider.AdoNet.IsSqlServer)
+                else if (databaseRecognize.AdoNet.IsSqlServer)
                 {
                     _selectTableCommand = SqlServerCommands.SetupSelectCommand(this);
 
-                    _insertCommand = SqlServerCommands.SetupInsertCommand(this
-                        , _insertOutput);
+                    insertCommand = SqlServerCommands.SetupInsertCommand(this
+                        , IsEmitInsertedRecords);
                     
-                    _updateCommand = SqlServerCommands.SetupUpdateCommand(this
-                        , _updateOutput);
+                    updateCommand = SqlServerCommands.SetupUpdateCommand(this
+                        , IsEmitUpdatedRecords);
                     
-                    _deleteCommand = DatabaseCommands.SetupTruncateTableCommand(this);
+                    clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this);
 
-                    if (_insertOutput || _updateOutput)
+                    if (IsEmitInsertedRecords || IsEmitUpdatedRecords)
                     {
                         _mergeResultCommand = DatabaseCommands.SetupMergeResultCommand(this
-                            , _updateOutput);
+                            , IsEmitUpdatedRecords);
                     }
                     else
                     {
-                        _deleteErrorCommand = DeleteErrorCommand();
                     }
                 }
-                else if (DestinationProvider.AdoNet.IsOracle)
+                else if (databaseRecognize.AdoNet.IsOracle)
                 {
-                    if (_insertOutput || _updateOutput)
+                    if (IsEmitInsertedRecords || IsEmitUpdatedRecords)
                     {
-                        bool isPK = FieldsMap.UpdatingPK();
+                        bool isPK = executionMappings.UpdatingPK();
 
                         string sql;
 
@@ -317,39 +314,39 @@ namespace WelreRio.SqlServer.SSIS
                         // setup. The command only creates the table and is disposed at once, and
                         // the table name and SQL text come back through out parameters.
                         using (DbCommand c = OracleCommands.SetupCreateTempUpdateResultsTableCommand(this
-                            , out _tempUpdateResultTable, out sql))
+                            , out bulkResultsTableName, out sql))
                         {
                             c.ExecuteNonQuery();
                         }
 
-                        if (_updateOutput)
+                        if (IsEmitUpdatedRecords)
                         {
-                            _tempUpdateCommand = OracleCommands.SetupBulkUpdateResultCommand(this
-                                , _tempUpdateResultTable, sql);
+                            mergeUpdateCommand = OracleCommands.SetupBulkUpdateResultCommand(this
+                                , bulkResultsTableName, sql);
                         }
                         else
                         {
-                            _updateCommand = OracleCommands.SetupBulkUpdateCommand(this);
+                            updateCommand = OracleCommands.SetupBulkUpdateCommand(this);
                         }
 
-                        _deleteTempUpdateTableCommand = DatabaseCommands.SetupTruncateTableCommand(this, _tempUpdateResultTable);
+                        clearBulkResultsCommand = DatabaseCommands.SetupTruncateTableCommand(this, bulkResultsTableName);
 
-                        _deleteCommand = DatabaseCommands.SetupTruncateTableCommand(this);
+                        clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this);
 
-                        if (_insertOutput)
+                        if (IsEmitInsertedRecords)
                         {
                             // A new GUID names the object type and table that hold inserted
                             // results, so each run gets its own names.
-                            _insertTempObject = Guid.NewGuid().ToString("D");
+                            oracleObjectName = Guid.NewGuid().ToString("D");
 
                             string sql2;
 
-                            using (DbCommand c = OracleCommands.SetupCreateInsertObjectCommand(this, _insertTempObject, out sql2))
+                            using (DbCommand c = OracleCommands.SetupCreateInsertObjectCommand(this, oracleObjectName, out sql2))
                             {
                                 c.ExecuteNonQuery();
                             }
 
-                            using (DbCommand c = OracleCommands.SetupCreateObjectTableCommand(this, _insertTempObject))
+                            using (DbCommand c = OracleCommands.SetupCreateObjectTableCommand(this, oracleObjectName))
                             {
                                 c.ExecuteNonQuery();
                             }
@@ -357,66 +354,65 @@ namespace WelreRio.SqlServer.SSIS
                             // The last argument says whether key columns are updated and a bulk
                             // update applies, which decides whether the second temporary table
                             // takes part.
-                            _tempInsertCommand = OracleCommands.SetupInsertTempResultCommand(this, _insertTempObject, sql2, HasBulkUpdateMappings && isPK);
+                            _tempInsertCommand = OracleCommands.SetupInsertTempResultCommand(this, oracleObjectName, sql2, HasBulkUpdateMappings && isPK);
                         }
                         else
                         {
-                            _insertCommand = OracleCommands.SetupBulkInsertCommand(this, HasBulkUpdateMappings && isPK);
+                            insertCommand = OracleCommands.SetupBulkInsertCommand(this, HasBulkUpdateMappings && isPK);
                         }
 
-                        _selectTableOracleCommand = OracleCommands.SetupSelectCommand(this);
+                        oracleSelectCommand = OracleCommands.SetupSelectCommand(this);
 
-                        if (_updateOutput)
+                        if (IsEmitUpdatedRecords)
                         {
-                            // A second update-result table, separate from _tempUpdateResultTable,
+                            // A second update-result table, separate from bulkResultsTableName,
                             // collects the rows returned to the output. It is truncated per batch
                             // by _deleteResultUpdateTableCommand.
                             using (DbCommand c = OracleCommands.SetupCreateTempUpdateResultsTableCommand(this
-                                , out _resultUpdateTable, out sql))
+                                , out resultsTableName, out sql))
                             {
                                 c.ExecuteNonQuery();
                             }
 
-                            _deleteResultUpdateTableCommand = DatabaseCommands.SetupTruncateTableCommand(this, _resultUpdateTable);
+                            _deleteResultUpdateTableCommand = DatabaseCommands.SetupTruncateTableCommand(this, resultsTableName);
 
-                            _updateResultsCommand = OracleCommands.SetupUpdateResultCommand(this
-                                , _resultUpdateTable, sql);
+                            oracleUpdateCommand = OracleCommands.SetupUpdateResultCommand(this
+                                , resultsTableName, sql);
                         }
                         else
                         {
-                            _updateResultsCommand = OracleCommands.SetupUpdateCommand(this);
+                            oracleUpdateCommand = OracleCommands.SetupUpdateCommand(this);
                         }
 
-                        if (_insertOutput)
+                        if (IsEmitInsertedRecords)
                         {
-                            _insertResultsCommand = OracleCommands.SetupInsertResultCommand(this);
+                            oracleInsertCommand = OracleCommands.SetupInsertResultCommand(this);
                         }
                         else
                         {
-                            _insertResultsCommand = OracleCommands.SetupInsertCommand(this);
+                            oracleInsertCommand = OracleCommands.SetupInsertCommand(this);
                         }
                     }
                     else
                     {
                         _selectTableCommand = OracleCommands.SetupSelectCommand(this);
 
-                        _insertCommand = OracleCommands.SetupInsertCommand(this);
+                        insertCommand = OracleCommands.SetupInsertCommand(this);
 
-                        _updateCommand = OracleCommands.SetupUpdateCommand(this);
+                        updateCommand = OracleCommands.SetupUpdateCommand(this);
 
-                        _deleteCommand = DatabaseCommands.SetupTruncateTableCommand(this);
+                        clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this);
 
-                        _deleteErrorCommand = DeleteErrorCommand();
                     }
                 }
-                else if (DestinationProvider.AdoNet.IsDB2)
+                else if (databaseRecognize.AdoNet.IsDB2)
                 {
-                    if (_insertOutput || _updateOutput)
+                    if (IsEmitInsertedRecords || IsEmitUpdatedRecords)
                     {
                         _selectTableCommand = DB2DatabaseCommands.SetupSelectCommand(this);
-                        _deleteCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
+                        clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
 
-                        bool isPK = FieldsMap.UpdatingPK();
+                        bool isPK = executionMappings.UpdatingPK();
 
                         if (HasBulkUpdateMappings)
                         {
@@ -429,71 +425,69 @@ namespace WelreRio.SqlServer.SSIS
                                     , TempTable.Substring(0, TempTable.Length - 1), DatabaseCommands.SecondTempTableSuffix));
                             }
 
-                            if (_updateOutput)
+                            if (IsEmitUpdatedRecords)
                             {
-                                _tempUpdateCommand = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this);
+                                mergeUpdateCommand = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this);
 
-                                _updateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
+                                updateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
                             }
                             else
                             {
-                                _tempUpdateCommand = DatabaseCommands.SetupMergeUpdateCommand(this, true, false, false);
+                                mergeUpdateCommand = DatabaseCommands.SetupMergeUpdateCommand(this, true, false, false);
 
-                                _updateCommand = DB2DatabaseCommands.SetupUpdateCommand(this);
+                                updateCommand = DB2DatabaseCommands.SetupUpdateCommand(this);
                             }
                         }
 
-                        if (_insertOutput)
+                        if (IsEmitInsertedRecords)
                         {
                             _tempInsertCommand = DB2DatabaseCommands.SetupTempInsertCommand(this, isPK, true);
 
-                            _insertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
+                            insertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
                         }
                         else
                         {
                             _tempInsertCommand = DB2DatabaseCommands.SetupTempInsertCommand(this, isPK, false);
 
-                            _insertCommand = DB2DatabaseCommands.SetupInsertCommand(this);
+                            insertCommand = DB2DatabaseCommands.SetupInsertCommand(this);
                         }
                     }
                     else
                     {
                         _selectTableCommand = DB2DatabaseCommands.SetupSelectCommand(this);
 
-                        _insertCommand = DB2DatabaseCommands.SetupInsertCommand(this);
+                        insertCommand = DB2DatabaseCommands.SetupInsertCommand(this);
 
-                        _updateCommand = DB2DatabaseCommands.SetupUpdateCommand(this);
+                        updateCommand = DB2DatabaseCommands.SetupUpdateCommand(this);
 
-                        _deleteCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
+                        clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
 
-                        _deleteErrorCommand = DeleteErrorCommand();
                     }
                 }
-                else if (DestinationProvider.AdoNet.IsInformix)
+                else if (databaseRecognize.AdoNet.IsInformix)
                 {
                     _selectTableCommand = IfxDatabaseCommands.SetupSelectCommand(this);
 
-                    _insertCommand = IfxDatabaseCommands.SetupInsertCommand(this);
+                    insertCommand = IfxDatabaseCommands.SetupInsertCommand(this);
 
-                    _updateCommand = IfxDatabaseCommands.SetupUpdateCommand(this);
+                    updateCommand = IfxDatabaseCommands.SetupUpdateCommand(this);
 
-                    _deleteCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
+                    clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
 
-                    _deleteErrorCommand = DeleteErrorCommand();
                 }
-                else if (DestinationProvider.AdoNet.IsPostgre)
+                else if (databaseRecognize.AdoNet.IsPostgre)
                 {
                     // PostgreSQL column types are read once from the target table before any
                     // command is built.
-                    _columnTypes = PostrgeDatabaseCommands.GetColumnTypes(_conn, Table);
+                    _columnTypes = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
 
                     _selectTableCommand = PostrgeDatabaseCommands.SetupSelectCommand(this);
 
-                    _deleteCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
+                    clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
 
-                    if (_insertOutput || _updateOutput)
+                    if (IsEmitInsertedRecords || IsEmitUpdatedRecords)
                     {
-                        bool isPK = FieldsMap.UpdatingPK();
+                        bool isPK = executionMappings.UpdatingPK();
 
                         if (HasBulkUpdateMappings)
                         {
@@ -505,40 +499,39 @@ namespace WelreRio.SqlServer.SSIS
                                     , DatabaseCommands.SecondTempTableSuffix);
                             }
 
-                            if (_updateOutput)
+                            if (IsEmitUpdatedRecords)
                             {
-                                _tempUpdateCommand = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this);
+                                mergeUpdateCommand = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this);
 
-                                _updateCommand = PostrgeDatabaseCommands.SetupUpdateResultCommand(this);
+                                updateCommand = PostrgeDatabaseCommands.SetupUpdateResultCommand(this);
                             }
                             else
                             {
-                                _tempUpdateCommand = PostrgeDatabaseCommands.SetupTempUpdateCommand(this);
+                                mergeUpdateCommand = PostrgeDatabaseCommands.SetupTempUpdateCommand(this);
 
-                                _updateCommand = PostrgeDatabaseCommands.SetupUpdateCommand(this);
+                                updateCommand = PostrgeDatabaseCommands.SetupUpdateCommand(this);
                             }
                         }
 
-                        if (_insertOutput)
+                        if (IsEmitInsertedRecords)
                         {
                             _tempInsertCommand = PostrgeDatabaseCommands.SetupTempInsertResultCommand(this, isPK);
 
-                            _insertCommand = PostrgeDatabaseCommands.SetupInsertResultCommand(this);
+                            insertCommand = PostrgeDatabaseCommands.SetupInsertResultCommand(this);
                         }
                         else
                         {
                             _tempInsertCommand = PostrgeDatabaseCommands.SetupTempInsertCommand(this, isPK);
 
-                            _insertCommand = PostrgeDatabaseCommands.SetupInsertCommand(this);
+                            insertCommand = PostrgeDatabaseCommands.SetupInsertCommand(this);
                         }
                     }
                     else
                     {
-                        _insertCommand = PostrgeDatabaseCommands.SetupInsertCommand(this);
+                        insertCommand = PostrgeDatabaseCommands.SetupInsertCommand(this);
 
-                        _updateCommand = PostrgeDatabaseCommands.SetupUpdateCommand(this);
+                        updateCommand = PostrgeDatabaseCommands.SetupUpdateCommand(this);
 
-                        _deleteErrorCommand = DeleteErrorCommand();
                     }
                 }
             }
@@ -551,95 +544,93 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private void InitdResourceCommands()
         {
-			if (DestinationProvider.Odbc.IsSqlServer)
+			if (databaseRecognize.Odbc.IsSqlServer)
 			{
 				// Over ODBC, a SQL Server destination with outputs or duplicate acceptance gets no
 				// commands here.
-				if (!_insertOutput && !_updateOutput && !_acceptDupes)
+				if (!IsEmitInsertedRecords && !IsEmitUpdatedRecords && !_acceptDupes)
 				{
-					BulkDeriveBufferMappings();
+					SetupSelectCommand();
 
-					BulkDeriveInsertedExceptions();
+					SetupInsertCommand();
 
-					BulkDeriveUpdatedExceptions();
+					SetupUpdateCommand();
 
-					_fastLoadCommandOdbc = SqlServerCommands.SetupCopyInsertedBatch(_conn, MappedColumns, MappedColumnWidths) as OdbcCommand;
+					odbcAuxCommand5 = SqlServerCommands.SetupCopyInsertedBatch(connection, tempTable, tempTableToDelete) as OdbcCommand;
 
-					_deleteCommandOdbc = DatabaseCommands.SetupTruncateTableCommand(this) as OdbcCommand;
+					odbcClearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this) as OdbcCommand;
 
-					_deleteErrorCommandOdbc = DeleteErrorCommandOdbc();
 				}
 			}
-			else if (DestinationProvider.OleDb.IsSqlServer)
+			else if (databaseRecognize.OleDb.IsSqlServer)
 			{
-                if (_insertOutput || _updateOutput || _acceptDupes)
+                if (IsEmitInsertedRecords || IsEmitUpdatedRecords || _acceptDupes)
                 {
-                    _selectTableCommandOdbc = OleDbCommands.SetupSelectCommand(this, true);
+                    oleDbSelectCommand = OleDbCommands.SetupSelectCommand(this, true);
 
-                    if (_insertOutput)
+                    if (IsEmitInsertedRecords)
                     {
-                        _insertCommandOleDb = OleDbCommands.SetupSqlServerInsertResultsCommand(this);
+                        oleDbInsertCommand = OleDbCommands.SetupSqlServerInsertResultsCommand(this);
                     }
                     else
                     {
-                        _insertCommandOleDb = OleDbCommands.SetupInsertCommand(this);
+                        oleDbInsertCommand = OleDbCommands.SetupInsertCommand(this);
                     }
 
-                    if (_updateOutput)
+                    if (IsEmitUpdatedRecords)
                     {
-                        _updateCommandOleDb = OleDbCommands.SetupSqlServerUpdateResultsCommand(this);
+                        oleDbUpdateCommand = OleDbCommands.SetupSqlServerUpdateResultsCommand(this);
                     }
                     else
                     {
-                        _updateCommandOleDb = OleDbCommands.SetupUpdateCommand(this, true);
+                        oleDbUpdateCommand = OleDbCommands.SetupUpdateCommand(this, true);
                     }
 
-                    _fastLoadCommandOleDb = SqlServerCommands.SetupCopyInsertedBatch(_conn, MappedColumns, MappedColumnWidths);
+                    oleDbAuxCommand3 = SqlServerCommands.SetupCopyInsertedBatch(connection, tempTable, tempTableToDelete);
 
-                    _deleteCommandOleDb = DatabaseCommands.SetupTruncateTableCommand(this);
+                    oleDbClearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this);
 
-                    _mergeResultCommand = DatabaseCommands.SetupMergeResultCommand(this, _updateOutput);
+                    _mergeResultCommand = DatabaseCommands.SetupMergeResultCommand(this, IsEmitUpdatedRecords);
                 }
                 else
                 {
-                    BulkDeriveBufferMappings();
+                    SetupSelectCommand();
 
-                    BulkDeriveInsertedExceptions();
+                    SetupInsertCommand();
 
-                    BulkDeriveUpdatedExceptions();
+                    SetupUpdateCommand();
 
-                    _fastLoadCommandOleDb = SqlServerCommands.SetupCopyInsertedBatch(_conn, MappedColumns, MappedColumnWidths);
+                    oleDbAuxCommand3 = SqlServerCommands.SetupCopyInsertedBatch(connection, tempTable, tempTableToDelete);
 
-                    _deleteCommandOleDb = DatabaseCommands.SetupTruncateTableCommand(this);
+                    oleDbClearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this);
 
-                    _mergeCommand = DatabaseCommands.SetupMergeCommand(this
-                        , !DestinationProvider.OleDb.IsIBMiDB2
-                        , DestinationProvider.OleDb.IsIBMiDB2
-                        , DestinationProvider.OleDb.IsSqlServer);
+                    oleDbAuxCommand2 = DatabaseCommands.SetupMergeCommand(this
+                        , !databaseRecognize.OleDb.IsIBMiDB2
+                        , databaseRecognize.OleDb.IsIBMiDB2
+                        , databaseRecognize.OleDb.IsSqlServer);
                 }
             }
-			else if (DestinationProvider.AdoNet.IsSqlServer)
+			else if (databaseRecognize.AdoNet.IsSqlServer)
 			{
 				_selectTableCommand = SqlServerCommands.SetupSelectCommand(this);
 
-				_insertCommand = SqlServerCommands.SetupInsertCommand(this
-                    , _insertOutput);
+				insertCommand = SqlServerCommands.SetupInsertCommand(this
+                    , IsEmitInsertedRecords);
 
-				_updateCommand = SqlServerCommands.SetupUpdateCommand(this
-                    , _updateOutput);
+				updateCommand = SqlServerCommands.SetupUpdateCommand(this
+                    , IsEmitUpdatedRecords);
 
-				_fastLoadCommand = SqlServerCommands.SetupCopyInsertedBatch(_conn, MappedColumns, MappedColumnWidths);
+				_fastLoadCommand = SqlServerCommands.SetupCopyInsertedBatch(connection, tempTable, tempTableToDelete);
 
-				_deleteCommand = DatabaseCommands.SetupTruncateTableCommand(this);
+				clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this);
 
-                if (_insertOutput || _updateOutput || _acceptDupes)
+                if (IsEmitInsertedRecords || IsEmitUpdatedRecords || _acceptDupes)
                 {
                     _mergeResultCommand = DatabaseCommands.SetupMergeResultCommand(this
-                        , _updateOutput);
+                        , IsEmitUpdatedRecords);
                 }
                 else
                 {
-                    _deleteErrorCommand = DeleteErrorCommand();
                 }
 			}
 		}
@@ -648,15 +639,15 @@ namespace WelreRio.SqlServer.SSIS
 		/// Sends one input buffer to the batch processor for the configured provider. A provider
 		/// that matches no branch has its rows ignored.
 		/// </summary>
-		private void ProcessResource(PipelineBufferWS buffer)
+		private void BatchInsert(PipelineBufferWS buffer)
 		{
-			if (DestinationProvider.OleDb.BatchRedirect)
+			if (databaseRecognize.OleDb.BatchRedirect)
 			{
 				ProcessResourceOleDbBatchRedirect(buffer);
 			}
-			else if (DestinationProvider.Odbc.BatchRedirect)
+			else if (databaseRecognize.Odbc.BatchRedirect)
 			{
-                if (DestinationProvider.Odbc.IsTeradata)
+                if (databaseRecognize.Odbc.IsTeradata)
 				{
 					ProcessResourceOdbcTeradataBatchRedirect(buffer);
 				}
@@ -665,21 +656,21 @@ namespace WelreRio.SqlServer.SSIS
 					ProcessResourceOdbcBatchRedirect(buffer);
 				}
 			}
-			else if (DestinationProvider.AdoNet.IsSybase)
+			else if (databaseRecognize.AdoNet.IsSybase)
 			{
-				ProcessResourceAdoNetBatch(buffer, _aseBatchWriter);
+				ProcessResourceAdoNetBatch(buffer, sybaseBatchWriter);
 			}
-			else if (DestinationProvider.AdoNet.IsSqlServer)
+			else if (databaseRecognize.AdoNet.IsSqlServer)
 			{
-				ProcessResourceAdoNetBatch(buffer, _sqlBatchWriter);
+				ProcessResourceAdoNetBatch(buffer, sqlBatchReader);
 			}
-			else if (DestinationProvider.AdoNet.IsOracle)
+			else if (databaseRecognize.AdoNet.IsOracle)
 			{
-				ProcessResourceAdoNetBatch(buffer, _orclBatchWriter as OracleBatchWriter);
+				ProcessResourceAdoNetBatch(buffer, oracleWriter as OracleBatchWriter);
 			}
-            else if (DestinationProvider.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                ProcessResourceAdoNetBatch(buffer, _pstgrBatchWriter);
+                ProcessResourceAdoNetBatch(buffer, pgsqlWriter);
             }
 		}
 
@@ -687,276 +678,276 @@ namespace WelreRio.SqlServer.SSIS
 		/// Output-producing variant: each batch is staged first, then result rows are read back.
 		/// Sybase, Informix and Teradata have no branch here.
 		/// </summary>
-		private void ProcessResourcePrime(PipelineBufferWS buffer)
+		private void BatchInsertWithResults(PipelineBufferWS buffer)
 		{
-			if (DestinationProvider.AdoNet.IsSqlServer)
+			if (databaseRecognize.AdoNet.IsSqlServer)
 			{
-				ProcessResourceAdoNetBatchPrime(buffer, _sqlBatchWriter);
+				ProcessResourceAdoNetBatchPrime(buffer, sqlBatchReader);
 			}
-            else if (DestinationProvider.OleDb.IsSqlServer)
+            else if (databaseRecognize.OleDb.IsSqlServer)
             {
                 ProcessResourceOleDbPrime(buffer);
             }
-			else if (DestinationProvider.AdoNet.IsOracle)
+			else if (databaseRecognize.AdoNet.IsOracle)
 			{
-				ProcessResourceOrclPrime(buffer, _orclBatchWriter as OracleBatchWriter);
+				ProcessInsertOutputCursor(buffer, oracleWriter as OracleBatchWriter);
 			}
-            else if (DestinationProvider.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                ProcessResourceAdoNetBatchPrime(buffer, _pstgrBatchWriter);
+                ProcessResourceAdoNetBatchPrime(buffer, pgsqlWriter);
             }
-            else if (DestinationProvider.Odbc.IsPostgre)
+            else if (databaseRecognize.Odbc.IsPostgre)
             {
-                ProcessResourceOdbcPrime(buffer);
+                ProcessInsertOutputOdbc(buffer);
             }
-            else if (DestinationProvider.AdoNet.IsDB2)
+            else if (databaseRecognize.AdoNet.IsDB2)
             {
-                ProcessResourceDB2BatchPrime(buffer, _db2BatchWriter);
+                ProcessInsertOutputIbm(buffer, db2Writer);
             }
-            else if (DestinationProvider.OleDb.IsMSDB2)
+            else if (databaseRecognize.OleDb.IsMSDB2)
             {
                 ProcessResourceOleDbPrime(buffer);
             }
-            else if (DestinationProvider.Odbc.IsDB2)
+            else if (databaseRecognize.Odbc.IsDB2)
             {
-                ProcessResourceOdbcPrime(buffer);
+                ProcessInsertOutputOdbc(buffer);
             }
         }
 
-		private void ProcessResourceDeprecated(PipelineBufferWS buffer)
+		private void BatchUpdate(PipelineBufferWS buffer)
 		{
-			if (DestinationProvider.OleDb.BatchRedirect)
+			if (databaseRecognize.OleDb.BatchRedirect)
 			{
-				ProcessResourceOleDbBatchRedirectDeprecated(buffer);
+				ProcessUpdateOleDb(buffer);
 			}
-			else if (DestinationProvider.Odbc.BatchRedirect)
+			else if (databaseRecognize.Odbc.BatchRedirect)
 			{
-                if (DestinationProvider.Odbc.IsTeradata)
+                if (databaseRecognize.Odbc.IsTeradata)
 				{
-					ProcessResourceOdbcTeradataBatchRedirectDeprecated(buffer);
+					ProcessUpdateTeradata(buffer);
 				}
 				else
 				{
-					ProcessResourceOdbcBatchRedirectDeprecated(buffer);
+					ProcessUpdateOdbc(buffer);
 				}
 			}
-			else if (DestinationProvider.AdoNet.IsSybase)
+			else if (databaseRecognize.AdoNet.IsSybase)
 			{
-				ProcessResourceAdoNetBatchDeprecated(buffer, _aseBatchWriter);
+				ProcessUpdateBatch(buffer, sybaseBatchWriter);
 			}
-			else if (DestinationProvider.AdoNet.IsSqlServer)
+			else if (databaseRecognize.AdoNet.IsSqlServer)
 			{
-				ProcessResourceAdoNetBatchDeprecated(buffer, _sqlBatchWriter);
+				ProcessUpdateBatch(buffer, sqlBatchReader);
 			}
-			else if (DestinationProvider.AdoNet.IsOracle)
+			else if (databaseRecognize.AdoNet.IsOracle)
 			{
-				ProcessResourceAdoNetBatchDeprecated(buffer, _orclBatchWriter as OracleBatchWriter);
+				ProcessUpdateBatch(buffer, oracleWriter as OracleBatchWriter);
 			}
-            else if (DestinationProvider.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                ProcessResourceAdoNetBatchDeprecated(buffer, _pstgrBatchWriter);
+                ProcessUpdateBatch(buffer, pgsqlWriter);
             }
-            else if (DestinationProvider.AdoNet.IsDB2)
+            else if (databaseRecognize.AdoNet.IsDB2)
             {
-                ProcessResourceDB2BatchDeprecated(buffer, _db2BatchWriter);
+                ProcessUpdateIbm(buffer, db2Writer);
             }
-            else if (DestinationProvider.AdoNet.IsInformix)
+            else if (databaseRecognize.AdoNet.IsInformix)
             {
-                ProcessResourceDB2BatchDeprecated(buffer, _iftxBatchWriter);
+                ProcessUpdateIbm(buffer, informixWriter);
             }
         }
 
-		private void ProcessResourcePrimeDeprecated(PipelineBufferWS buffer)
+		private void BatchUpdateWithResults(PipelineBufferWS buffer)
 		{
-			if (DestinationProvider.AdoNet.IsSqlServer)
+			if (databaseRecognize.AdoNet.IsSqlServer)
 			{
-				ProcessResourceAdoNetBatchPrimeDeprecated(buffer, _sqlBatchWriter);
+				ProcessUpdateOutputBatch(buffer, sqlBatchReader);
 			}
-			else if (DestinationProvider.OleDb.IsSqlServer)
+			else if (databaseRecognize.OleDb.IsSqlServer)
 			{
-				ProcessResourceOleDbPrimeDeprecated(buffer);
+				ProcessUpdateOutputOleDb(buffer);
 			}
-            else if (DestinationProvider.AdoNet.IsOracle)
+            else if (databaseRecognize.AdoNet.IsOracle)
             {
-                ProcessResourceOrclPrimeDeprecated(buffer, _orclBatchWriter as OracleBatchWriter);
+                ProcessUpdateOutputCursor(buffer, oracleWriter as OracleBatchWriter);
             }
-            else if (DestinationProvider.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                ProcessResourceAdoNetBatchPrimeDeprecated(buffer, _pstgrBatchWriter);
+                ProcessUpdateOutputBatch(buffer, pgsqlWriter);
             }
-            else if (DestinationProvider.Odbc.IsPostgre)
+            else if (databaseRecognize.Odbc.IsPostgre)
             {
-                ProcessResourceOdbcPrimeDeprecated(buffer);
+                ProcessUpdateOutputOdbc(buffer);
             }
-            else if (DestinationProvider.AdoNet.IsDB2)
+            else if (databaseRecognize.AdoNet.IsDB2)
             {
-                ProcessResourceDB2BatchPrimeDeprecated(buffer, _db2BatchWriter);
+                ProcessUpdateOutputIbm(buffer, db2Writer);
             }
-            else if (DestinationProvider.OleDb.IsMSDB2)
+            else if (databaseRecognize.OleDb.IsMSDB2)
             {
-                ProcessResourceOleDbPrimeDeprecated(buffer);
+                ProcessUpdateOutputOleDb(buffer);
             }
-            else if (DestinationProvider.Odbc.IsDB2)
+            else if (databaseRecognize.Odbc.IsDB2)
             {
-                ProcessResourceOdbcPrimeDeprecated(buffer);
+                ProcessUpdateOutputOdbc(buffer);
             }
         }
 
-        private void ProcessResourceEx(PipelineBufferWS buffer)
+        private void BatchDelete(PipelineBufferWS buffer)
         {
-            if (DestinationProvider.OleDb.BatchRedirect)
+            if (databaseRecognize.OleDb.BatchRedirect)
             {
-                ProcessResourceOleDbBatchRedirectEx(buffer);
+                ProcessDeleteOleDb(buffer);
             }
-            else if (DestinationProvider.Odbc.BatchRedirect)
+            else if (databaseRecognize.Odbc.BatchRedirect)
             {
-                if (DestinationProvider.Odbc.IsTeradata)
+                if (databaseRecognize.Odbc.IsTeradata)
                 {
-                    ProcessResourceOdbcTeradataBatchRedirectEx(buffer);
+                    ProcessDeleteTeradata(buffer);
                 }
                 else
                 {
-                    ProcessResourceOdbcBatchRedirectEx(buffer);
+                    ProcessDeleteOdbc(buffer);
                 }
             }
-            else if (DestinationProvider.AdoNet.IsSybase)
+            else if (databaseRecognize.AdoNet.IsSybase)
             {
-                ProcessResourceAdoNetBatchEx(buffer, _aseBatchWriter);
+                ProcessDeleteBatch(buffer, sybaseBatchWriter);
             }
-            else if (DestinationProvider.AdoNet.IsSqlServer)
+            else if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                ProcessResourceAdoNetBatchEx(buffer, _sqlBatchWriter);
+                ProcessDeleteBatch(buffer, sqlBatchReader);
             }
-            else if (DestinationProvider.AdoNet.IsOracle)
+            else if (databaseRecognize.AdoNet.IsOracle)
             {
-                ProcessResourceAdoNetBatchEx(buffer, _orclBatchWriter as OracleBatchWriter);
+                ProcessDeleteBatch(buffer, oracleWriter as OracleBatchWriter);
             }
-            else if (DestinationProvider.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                ProcessResourceAdoNetBatchEx(buffer, _pstgrBatchWriter);
+                ProcessDeleteBatch(buffer, pgsqlWriter);
             }
-            else if (DestinationProvider.AdoNet.IsDB2)
+            else if (databaseRecognize.AdoNet.IsDB2)
             {
-                ProcessResourceDB2BatchEx(buffer, _db2BatchWriter);
+                ProcessDeleteIbm(buffer, db2Writer);
             }
-            else if (DestinationProvider.AdoNet.IsInformix)
+            else if (databaseRecognize.AdoNet.IsInformix)
             {
-                ProcessResourceDB2BatchEx(buffer, _iftxBatchWriter);
-            }
-        }
-
-        private void ProcessResourcePrimeEx(PipelineBufferWS buffer)
-        {
-            if (DestinationProvider.AdoNet.IsSqlServer)
-            {
-                ProcessResourceAdoNetBatchPrimeEx(buffer, _sqlBatchWriter);
-            }
-            else if (DestinationProvider.OleDb.IsSqlServer)
-            {
-                ProcessResourceOleDbPrimeEx(buffer);
-            }
-            else if (DestinationProvider.AdoNet.IsOracle)
-            {
-                ProcessResourceOrclPrimeEx(buffer, _orclBatchWriter as OracleBatchWriter);
-            }
-            else if (DestinationProvider.AdoNet.IsPostgre)
-            {
-                ProcessResourceAdoNetBatchPrimeEx(buffer, _pstgrBatchWriter);
-            }
-            else if (DestinationProvider.Odbc.IsPostgre)
-            {
-                ProcessResourceOdbcPrimeEx(buffer);
-            }
-            else if (DestinationProvider.AdoNet.IsDB2)
-            {
-                ProcessResourceDB2BatchPrimeEx(buffer, _db2BatchWriter);
-            }
-            else if (DestinationProvider.OleDb.IsMSDB2)
-            {
-                ProcessResourceOleDbPrimeEx(buffer);
-            }
-            else if (DestinationProvider.Odbc.IsDB2)
-            {
-                ProcessResourceOdbcPrimeEx(buffer);
+                ProcessDeleteIbm(buffer, informixWriter);
             }
         }
 
-        private void ProcessResourceSpecific(PipelineBufferWS buffer)
+        private void BatchDeleteWithResults(PipelineBufferWS buffer)
         {
-            if (DestinationProvider.OleDb.BatchRedirect)
+            if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                ProcessResourceOleDbBatchRedirectSpecific(buffer, false);
+                ProcessDeleteOutputBatch(buffer, sqlBatchReader);
             }
-            else if (DestinationProvider.Odbc.BatchRedirect)
+            else if (databaseRecognize.OleDb.IsSqlServer)
             {
-                if (DestinationProvider.Odbc.IsTeradata)
+                ProcessDeleteOutputOleDb(buffer);
+            }
+            else if (databaseRecognize.AdoNet.IsOracle)
+            {
+                ProcessDeleteOutputCursor(buffer, oracleWriter as OracleBatchWriter);
+            }
+            else if (databaseRecognize.AdoNet.IsPostgre)
+            {
+                ProcessDeleteOutputBatch(buffer, pgsqlWriter);
+            }
+            else if (databaseRecognize.Odbc.IsPostgre)
+            {
+                ProcessDeleteOutputOdbc(buffer);
+            }
+            else if (databaseRecognize.AdoNet.IsDB2)
+            {
+                ProcessDeleteOutputIbm(buffer, db2Writer);
+            }
+            else if (databaseRecognize.OleDb.IsMSDB2)
+            {
+                ProcessDeleteOutputOleDb(buffer);
+            }
+            else if (databaseRecognize.Odbc.IsDB2)
+            {
+                ProcessDeleteOutputOdbc(buffer);
+            }
+        }
+
+        private void BatchUpsert(PipelineBufferWS buffer)
+        {
+            if (databaseRecognize.OleDb.BatchRedirect)
+            {
+                ProcessUpsertOleDb(buffer, false);
+            }
+            else if (databaseRecognize.Odbc.BatchRedirect)
+            {
+                if (databaseRecognize.Odbc.IsTeradata)
                 {
-                    ProcessResourceOdbcTeradataBatchRedirectSpecific(buffer);
+                    ProcessTeradat(buffer);
                 }
                 else
                 {
-                    ProcessResourceOdbcBatchRedirectSpecific(buffer, false);
+                    ProcessOdbc(buffer, false);
                 }
             }
-            else if (DestinationProvider.AdoNet.IsSybase)
+            else if (databaseRecognize.AdoNet.IsSybase)
             {
-                ProcessResourceAdoNetBatchSpecific(buffer, _aseBatchWriter, false);
+                ProcessAdoNetIBM(buffer, sybaseBatchWriter, false);
             }
-            else if (DestinationProvider.AdoNet.IsSqlServer)
+            else if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                ProcessResourceAdoNetBatchSpecific(buffer, _sqlBatchWriter, false);
+                ProcessAdoNetIBM(buffer, sqlBatchReader, false);
             }
-            else if (DestinationProvider.AdoNet.IsOracle)
+            else if (databaseRecognize.AdoNet.IsOracle)
             {
-                ProcessResourceAdoNetBatchSpecific(buffer, _orclBatchWriter as OracleBatchWriter, false);
+                ProcessAdoNetIBM(buffer, oracleWriter as OracleBatchWriter, false);
             }
-            else if (DestinationProvider.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                ProcessResourceAdoNetBatchSpecific(buffer, _pstgrBatchWriter, false);
+                ProcessAdoNetIBM(buffer, pgsqlWriter, false);
             }
-            else if (DestinationProvider.AdoNet.IsDB2)
+            else if (databaseRecognize.AdoNet.IsDB2)
             {
-                ProcessResourceDB2BatchSpecific(buffer, _db2BatchWriter);
+                ProcessAdoNetIBMIIS(buffer, db2Writer);
             }
-            else if (DestinationProvider.AdoNet.IsInformix)
+            else if (databaseRecognize.AdoNet.IsInformix)
             {
-                ProcessResourceDB2BatchSpecific(buffer, _iftxBatchWriter);
+                ProcessAdoNetIBMIIS(buffer, informixWriter);
             }
         }
 
-        private void ProcessResourcePrimeSpecific(PipelineBufferWS buffer)
+        private void BatchUpsertWithResults(PipelineBufferWS buffer)
         {
-            if (DestinationProvider.AdoNet.IsSqlServer)
+            if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                ProcessResourceAdoNetBatchPrimeSpecific(buffer, _sqlBatchWriter, false);
+                ProcessAdoNetIBMUpdate(buffer, sqlBatchReader, false);
             }
-            else if (DestinationProvider.OleDb.IsSqlServer)
+            else if (databaseRecognize.OleDb.IsSqlServer)
             {
-                ProcessResourceOleDbPrimeSpecific(buffer, false);
+                ProcessOleDbOdbc(buffer, false);
             }
-            else if (DestinationProvider.AdoNet.IsOracle)
+            else if (databaseRecognize.AdoNet.IsOracle)
             {
-                ProcessResourceOrclPrimeSpecific(buffer, _orclBatchWriter as OracleBatchWriter);
+                ProcessAdoNetFullUpdate(buffer, oracleWriter as OracleBatchWriter);
             }
-            else if (DestinationProvider.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                ProcessResourcePostgreBatchPrimeSpecific(buffer, _pstgrBatchWriter);
+                ProcessAdoNetBedrock(buffer, pgsqlWriter);
             }
-            else if (DestinationProvider.Odbc.IsPostgre)
+            else if (databaseRecognize.Odbc.IsPostgre)
             {
-                ProcessResourceOdbcPrimeSpecific(buffer);
+                ProcessAdoNet(buffer);
             }
-            else if (DestinationProvider.AdoNet.IsDB2)
+            else if (databaseRecognize.AdoNet.IsDB2)
             {
-                ProcessResourceDB2BatchPrimeSpecific(buffer, _db2BatchWriter);
+                ProcessAdoNetIBMIISUpdate(buffer, db2Writer);
             }
-            else if (DestinationProvider.OleDb.IsMSDB2)
+            else if (databaseRecognize.OleDb.IsMSDB2)
             {
-                ProcessResourceOleDbDB2PrimeSpecific(buffer);
+                ProcessOleDbOdbcUpdate(buffer);
             }
-            else if (DestinationProvider.Odbc.IsDB2)
+            else if (databaseRecognize.Odbc.IsDB2)
             {
-                ProcessResourceOdbcPrimeSpecific(buffer);
+                ProcessAdoNet(buffer);
             }
         }
 
@@ -964,36 +955,36 @@ namespace WelreRio.SqlServer.SSIS
 		/// Completes SQL Server processing with the final flag set. Engine-wide cleanup runs only
 		/// once the input reports its last rowset.
 		/// </summary>
-		private void ProcessResourceSpecificEnd(PipelineBufferWS buffer)
+		private void BatchMerge(PipelineBufferWS buffer)
 		{
-			if (DestinationProvider.OleDb.IsSqlServer)
+			if (databaseRecognize.OleDb.IsSqlServer)
 			{
-				ProcessResourceOleDbBatchRedirectSpecific(buffer, true);
+				ProcessUpsertOleDb(buffer, true);
 			}
-			else if (DestinationProvider.Odbc.IsSqlServer)
+			else if (databaseRecognize.Odbc.IsSqlServer)
 			{
-				ProcessResourceOdbcBatchRedirectSpecific(buffer, true);
+				ProcessOdbc(buffer, true);
 			}
-			else if (DestinationProvider.AdoNet.IsSqlServer)
+			else if (databaseRecognize.AdoNet.IsSqlServer)
 			{
-				ProcessResourceAdoNetBatchSpecific(buffer, _sqlBatchWriter, true);
+				ProcessAdoNetIBM(buffer, sqlBatchReader, true);
 			}
 
             if (buffer.Wrapped.EndOfRowset)
 			{
-				EndProcessSpecificResource();
+				ProcessDeletedRows();
 			}
 		}
 
-		private void ProcessResourceSpecificEndPrime(PipelineBufferWS buffer)
+		private void BatchMergeWithResults(PipelineBufferWS buffer)
 		{
-			if (DestinationProvider.AdoNet.IsSqlServer)
+			if (databaseRecognize.AdoNet.IsSqlServer)
 			{
-				ProcessResourceAdoNetBatchPrimeSpecific(buffer, _sqlBatchWriter, true);
+				ProcessAdoNetIBMUpdate(buffer, sqlBatchReader, true);
 			}
-			else if (DestinationProvider.OleDb.IsSqlServer)
+			else if (databaseRecognize.OleDb.IsSqlServer)
 			{
-                ProcessResourceOleDbPrimeSpecific(buffer, true);
+                ProcessOleDbOdbc(buffer, true);
             }
 		}
 
@@ -1010,15 +1001,15 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				try
 				{
-                    _oleDbBatchReader.InsertBatch(buffer);
+                    oleDbBulkCopy.InsertBatch(buffer);
 
-                    rows = _oleDbBatchReader.ProcessedRows;
+                    rows = oleDbBulkCopy.ProcessedRows;
 
                     IncrementRowsWritten(rows);
 				}
 				catch (Exception)
 				{
-                    rows = _oleDbBatchReader.ProcessedRows;
+                    rows = oleDbBulkCopy.ProcessedRows;
 
                     try
                     {
@@ -1039,7 +1030,7 @@ namespace WelreRio.SqlServer.SSIS
                     // fail go to the error handler and the rest are still written.
                     for (int i = 0; i < rows; i++)
 					{
-						int n = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, buffer, ref _insertCommandOleDb, _errorDataHandler);
+						int n = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, buffer, ref oleDbInsertCommand, errorColumnIndex);
 
                         IncrementRowsWritten(n);
 
@@ -1067,9 +1058,9 @@ namespace WelreRio.SqlServer.SSIS
             {
                 try
                 {
-                    _oleDbBatchReader.InsertBatch(buffer);
+                    oleDbBulkCopy.InsertBatch(buffer);
 
-                    rows = _oleDbBatchReader.ProcessedRows;
+                    rows = oleDbBulkCopy.ProcessedRows;
 
                     // An empty batch means the buffer is used up. Leaving here also skips the
                     // truncate of the staging table and the result query for that batch.
@@ -1081,13 +1072,13 @@ namespace WelreRio.SqlServer.SSIS
                     // Result rows are read from the staging data before the rows are counted, so a
                     // failure while reading results also sends the whole batch to row-by-row
                     // replay.
-                    ProcessInsertResults(_tempInsertCommand.ExecuteReader(), _updateOutputCommand, _resultCommand);
+                    Pipeline_GetUpdatedKeys(_tempInsertCommand.ExecuteReader(), _insertedColumnMap, outTableInsertResultsBuffer);
 
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception)
                 {
-                    rows = _oleDbBatchReader.ProcessedRows;
+                    rows = oleDbBulkCopy.ProcessedRows;
 
                     try
                     {
@@ -1103,9 +1094,9 @@ namespace WelreRio.SqlServer.SSIS
                         // Each replayed row runs a command that returns its result row. The reader
                         // is disposed before the next row runs, because the connection may allow
                         // only one open reader at a time.
-                        using (DbDataReader dataReader = DatabaseCommands.ExecuteReaderDbCommand(this, buffer, ref _insertCommandOleDb, _errorDataHandler))
+                        using (DbDataReader dataReader = DatabaseCommands.ExecuteReaderDbCommand(this, buffer, ref oleDbInsertCommand, errorColumnIndex))
                         {
-                            ProcessSingleInsertResults(dataReader, _updateOutputCommand, _resultCommand);
+                            Pipeline_BulkInsertResult(dataReader, _insertedColumnMap, outTableInsertResultsBuffer);
                         }
 
                         IncrementRowsWritten(1);
@@ -1119,14 +1110,14 @@ namespace WelreRio.SqlServer.SSIS
 
                 // Clear the staging table after every batch, whether it succeeded or was replayed,
                 // so rows from this batch are not joined again with the next batch.
-                _deleteCommandOleDb.ExecuteNonQuery();
+                oleDbClearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
 
             // The result output is closed only after the input buffer reports its last rowset.
             // Closing it earlier would cut off results from later buffers.
             if (buffer.Wrapped.EndOfRowset)
             {
-                _resultCommand.SetEndOfRowset();
+                outTableInsertResultsBuffer.SetEndOfRowset();
             }
         }
 
@@ -1142,7 +1133,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				try
 				{
-					rows = _odbcBatchReader.ProcessBatch(buffer.Wrapped);
+					rows = odbcWriter.ProcessBatch(buffer.Wrapped);
 
 					IncrementRowsWritten(rows);
 				}
@@ -1150,7 +1141,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
                     // On failure, the number of rows the reader consumed sets both how far back to
                     // rewind and how many rows to replay one by one.
-                    rows = _odbcBatchReader.BatchRowsRead;
+                    rows = odbcWriter.BatchRowsRead;
 
                     try
                     {
@@ -1165,7 +1156,7 @@ namespace WelreRio.SqlServer.SSIS
                     // there is nothing to restore.
                     CultureInfo ci = null;
 
-                    if (DestinationProvider.Odbc.IsPostgre)
+                    if (databaseRecognize.Odbc.IsPostgre)
                     {
                         ci = Thread.CurrentThread.CurrentCulture;
                         // PostgreSQL over ODBC gets values formatted with the invariant culture
@@ -1179,11 +1170,11 @@ namespace WelreRio.SqlServer.SSIS
                         // The helper may replace the command through its ref parameter, so a local
                         // of the base type is passed and the result is cast back to the ODBC
                         // field.
-                        DbCommand dbCommand = _insertCommandOdbc;
+                        DbCommand dbCommand = odbcInsertCommand;
 
-                        int n = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, buffer, ref dbCommand, _errorDataHandler);
+                        int n = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, buffer, ref dbCommand, errorColumnIndex);
 
-                        _insertCommandOdbc = dbCommand as OdbcCommand;
+                        odbcInsertCommand = dbCommand as OdbcCommand;
 
                         IncrementRowsWritten(n);
 
@@ -1228,7 +1219,7 @@ namespace WelreRio.SqlServer.SSIS
                             break;
                         }
 
-                        _teradataBatchCopy.SendRow(buffer.Wrapped);
+                        teradataBulkCopy.SendRow(buffer.Wrapped);
 
                         IncrementRowsWritten(1);
 
@@ -1237,12 +1228,12 @@ namespace WelreRio.SqlServer.SSIS
 
 					// Disposing the bulk copy completes the transfer into the staging table. The
 					// field is then nulled so a later pass does not dispose it again.
-					if (_teradataBatchCopy != null)
+					if (teradataBulkCopy != null)
 					{
-						_teradataBatchCopy.Dispose();
+						teradataBulkCopy.Dispose();
 					}
 
-					_teradataBatchCopy = null;
+					teradataBulkCopy = null;
 
 					// With no rows sent the loop ends here, which also skips the delete and the
 					// creation of a new bulk copy below.
@@ -1272,7 +1263,7 @@ namespace WelreRio.SqlServer.SSIS
 
 					CultureInfo ci = null;
 
-					if (DestinationProvider.Odbc.IsPostgre)
+					if (databaseRecognize.Odbc.IsPostgre)
 					{
 						ci = Thread.CurrentThread.CurrentCulture;
 						Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
@@ -1280,11 +1271,11 @@ namespace WelreRio.SqlServer.SSIS
 
 					for (int i = 0; i < rows; i++)
 					{
-                        DbCommand dbCommand = _insertCommandOdbc;
+                        DbCommand dbCommand = odbcInsertCommand;
 
-                        int n = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, buffer, ref dbCommand, _errorDataHandler);
+                        int n = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, buffer, ref dbCommand, errorColumnIndex);
 
-                        _insertCommandOdbc = dbCommand as OdbcCommand;
+                        odbcInsertCommand = dbCommand as OdbcCommand;
 
                         IncrementRowsWritten(n);
 
@@ -1302,13 +1293,13 @@ namespace WelreRio.SqlServer.SSIS
 
                 // The staging table is cleared after every batch, so a replayed batch does not
                 // leave its rows behind for the next insert.
-                _deleteCommandOdbc.ExecuteNonQuery();
+                odbcClearTempCommand.ExecuteNonQuery();
 
                 // A fresh bulk copy is opened only while more rows may follow, so nothing is left
                 // open after the final rowset.
                 if (!buffer.Wrapped.EndOfRowset)
 				{
-                    _teradataBatchCopy = new TeradataBulkCopy(this, MappedColumns, false);
+                    teradataBulkCopy = new TeradataBulkCopy(this, tempTable, false);
 				}
 			} while (rows > 0);
 		}
@@ -1357,7 +1348,7 @@ namespace WelreRio.SqlServer.SSIS
 
 					for (n = 0; n < rows; n++)
 					{
-						int m = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, buffer, ref _insertCommand, _errorDataHandler);
+						int m = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, buffer, ref insertCommand, errorColumnIndex);
 
                         IncrementRowsWritten(m);
 
@@ -1406,7 +1397,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
                     // The temp-insert command moves staged rows into the target and returns result
                     // rows, which are split between the update output and the result output.
-                    ProcessInsertResults(_tempInsertCommand.ExecuteReader(), _updateOutputCommand, _resultCommand);
+                    Pipeline_GetUpdatedKeys(_tempInsertCommand.ExecuteReader(), _insertedColumnMap, outTableInsertResultsBuffer);
 
                     IncrementRowsWritten(rows);
                 }
@@ -1427,9 +1418,9 @@ namespace WelreRio.SqlServer.SSIS
 
                     for (i = 0; i < rows; i++)
 					{
-                        using (DbDataReader dataReader = DatabaseCommands.ExecuteReaderDbCommand(this, buffer, ref _insertCommand, _errorDataHandler))
+                        using (DbDataReader dataReader = DatabaseCommands.ExecuteReaderDbCommand(this, buffer, ref insertCommand, errorColumnIndex))
                         {
-                            ProcessSingleInsertResults(dataReader, _updateOutputCommand, _resultCommand);
+                            Pipeline_BulkInsertResult(dataReader, _insertedColumnMap, outTableInsertResultsBuffer);
                         }
 
                         IncrementRowsWritten(1);
@@ -1449,13 +1440,13 @@ namespace WelreRio.SqlServer.SSIS
 				}
 
 				// Clear the staging table after each batch so that the next batch starts empty.
-				_deleteCommand.ExecuteNonQuery();
+				clearTempCommand.ExecuteNonQuery();
 			} while (rows > 0);
 
 			if (buffer.Wrapped.EndOfRowset)
 			{
                 // The result output is marked ended only once the input has reached end of rowset.
-                _resultCommand.SetEndOfRowset();
+                outTableInsertResultsBuffer.SetEndOfRowset();
 			}
 		}
 

@@ -11,8 +11,8 @@ namespace WelreRio.SqlServer.SSIS
     {
         /// <summary>
         /// Handles insert-with-results through an IBM batch writer. Each batch's returned rows go
-        /// through glu to ggr. On failure, rows are re-sent singly through ggj and their results go
-        /// through glv.
+        /// through Pipeline_GetUpdatedKeys to outTableInsertResultsBuffer. On failure, rows are re-sent singly through insertCommand and their results go
+        /// through Pipeline_BulkInsertResult.
         /// </summary>
         private void ProcessInsertOutputIbm(PipelineBufferWS bufferWS, IIBMBatchWriter batchWriter)
         {
@@ -24,7 +24,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    glu(ggy.ExecuteReader(), ggu, ggr);
+                    Pipeline_GetUpdatedKeys(_tempInsertCommand.ExecuteReader(), _insertedColumnMap, outTableInsertResultsBuffer);
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -46,8 +46,8 @@ namespace WelreRio.SqlServer.SSIS
                     int n = 0;
                     for (; n < rows; n++)
                     {
-                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref ggj, gdb))
-                            glv(dbDataReader, ggu, ggr);
+                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref insertCommand, errorColumnIndex))
+                            Pipeline_BulkInsertResult(dbDataReader, _insertedColumnMap, outTableInsertResultsBuffer);
                         IncrementRowsWritten(1);
                         // The cursor is advanced only between rows, so after the replay it rests
                         // on the batch's last row, just as it would after a successful batch.
@@ -61,7 +61,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 // This runs after every batch, whether it succeeded or was replayed, and before
                 // the next batch is staged.
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
                 // The writer reports whether input is left; when it has none, the loop ends even
                 // if this batch was full.
                 if (!batchWriter.NextRow)
@@ -70,7 +70,7 @@ namespace WelreRio.SqlServer.SSIS
             // The output is closed only once the input buffer is exhausted, so later buffers can
             // still add result rows.
             if (bufferWS.Wrapped.EndOfRowset)
-                ggr.SetEndOfRowset();
+                outTableInsertResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
@@ -90,12 +90,12 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    ggy.ExecuteNonQuery();
-                    object value = ggy.Parameters[0].Value;
+                    _tempInsertCommand.ExecuteNonQuery();
+                    object value = _tempInsertCommand.Parameters[0].Value;
                     // The parameter value's type is not known here, so its ExecuteReader is found
                     // and called by reflection to obtain the result reader.
                     DbDataReader dbDataReader = value.GetType().GetMethod("ExecuteReader").Invoke(value, null) as DbDataReader;
-                    glu(dbDataReader, ggu, ggr);
+                    Pipeline_GetUpdatedKeys(dbDataReader, _insertedColumnMap, outTableInsertResultsBuffer);
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -117,32 +117,32 @@ namespace WelreRio.SqlServer.SSIS
                         DbDataReader dbDataReader = DatabaseCommands.ExecuteActonDbCommand(
                             this,
                             bufferWS,
-                            ref gen,
-                            gdb,
+                            ref oracleInsertCommand,
+                            errorColumnIndex,
                             c =>
                             {
                                 c.ExecuteNonQuery();
                                 object value = c.Parameters[c.Parameters.Count - 1].Value;
                                 DbDataReader dr = value.GetType().GetMethod("ExecuteReader").Invoke(value, null) as DbDataReader;
                                 // A reader is handed on only when it has a row. Otherwise it is
-                                // disposed and null is passed, so glv receives either a positioned
+                                // disposed and null is passed, so Pipeline_BulkInsertResult receives either a positioned
                                 // reader or null.
                                 if (dr.Read())
                                     return dr;
                                 dr.Dispose();
                                 return null;
                             });
-                        glv(dbDataReader, ggu, ggr);
+                        Pipeline_BulkInsertResult(dbDataReader, _insertedColumnMap, outTableInsertResultsBuffer);
                         IncrementRowsWritten(1);
                         if (n < rows - 1 && !bufferWS.Wrapped.NextRow())
                             break;
                     }
                     rows = n;
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
             if (bufferWS.Wrapped.EndOfRowset)
-                ggr.SetEndOfRowset();
+                outTableInsertResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
@@ -156,10 +156,10 @@ namespace WelreRio.SqlServer.SSIS
             {
                 try
                 {
-                    rows = gdv.ProcessBatch(bufferWS.Wrapped);
+                    rows = odbcWriter.ProcessBatch(bufferWS.Wrapped);
                     if (rows > 0)
                     {
-                        glu(ggy.ExecuteReader(), ggu, ggr);
+                        Pipeline_GetUpdatedKeys(_tempInsertCommand.ExecuteReader(), _insertedColumnMap, outTableInsertResultsBuffer);
                         IncrementRowsWritten(rows);
                     }
                 }
@@ -167,7 +167,7 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     // ProcessBatch may throw part way through, so the count read so far, not its
                     // return value, gives the number of rows to replay.
-                    rows = gdv.BatchRowsRead;
+                    rows = odbcWriter.BatchRowsRead;
                     try
                     {
                         bufferWS.Wrapped.CurrentRow -= rows - 1;
@@ -179,15 +179,15 @@ namespace WelreRio.SqlServer.SSIS
                     CultureInfo cultureInfo = null;
                     // For PostgreSQL over ODBC, the single-row replay runs under the invariant
                     // culture. The caller's culture is saved and restored after the loop.
-                    if (gdh.Odbc.IsPostgre)
+                    if (databaseRecognize.Odbc.IsPostgre)
                     {
                         cultureInfo = Thread.CurrentThread.CurrentCulture;
                         Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref ggj, gdb))
-                            glv(dbDataReader, ggu, ggr);
+                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref insertCommand, errorColumnIndex))
+                            Pipeline_BulkInsertResult(dbDataReader, _insertedColumnMap, outTableInsertResultsBuffer);
 
                         IncrementRowsWritten(1);
                         // Here the return value of NextRow is not checked, so the loop always runs
@@ -199,15 +199,15 @@ namespace WelreRio.SqlServer.SSIS
                     if (cultureInfo != null)
                         Thread.CurrentThread.CurrentCulture = cultureInfo;
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
             if (bufferWS.Wrapped.EndOfRowset)
-                ggr.SetEndOfRowset();
+                outTableInsertResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
-        /// Updates the OLE DB target in batches: gdl stages rows, gdr applies the whole batch, and
-        /// on failure the same rows are replayed one at a time through gdn so each row succeeds or
+        /// Updates the OLE DB target in batches: oleDbBulkCopy stages rows, oleDbMergeUpdateCommand applies the whole batch, and
+        /// on failure the same rows are replayed one at a time through oleDbUpdateCommand so each row succeeds or
         /// fails on its own.
         /// </summary>
         private void ProcessUpdateOleDb(PipelineBufferWS bufferWS)
@@ -219,18 +219,18 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     // InsertBatch fills the staging batch; ProcessedRows is how many rows it took,
                     // and zero means the input is used up.
-                    gdl.InsertBatch(bufferWS);
-                    rows = gdl.ProcessedRows;
+                    oleDbBulkCopy.InsertBatch(bufferWS);
+                    rows = oleDbBulkCopy.ProcessedRows;
                     if (rows == 0)
                         break;
-                    gdr.ExecuteNonQuery();
+                    oleDbMergeUpdateCommand.ExecuteNonQuery();
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
                 {
                     // This is read again in the handler because InsertBatch itself may be what
                     // threw.
-                    rows = gdl.ProcessedRows;
+                    rows = oleDbBulkCopy.ProcessedRows;
                     try
                     {
                         bufferWS.Wrapped.CurrentRow -= rows - 1;
@@ -241,7 +241,7 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref gdn, gdb);
+                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref oleDbUpdateCommand, errorColumnIndex);
                         // The count the database reports is added, so a row matching nothing adds
                         // zero.
                         IncrementRowsWritten(affected);
@@ -249,14 +249,14 @@ namespace WelreRio.SqlServer.SSIS
                             bufferWS.Wrapped.NextRow();
                     }
                 }
-                // gdq runs after every batch, on both the success and the replay path.
-                gdq.ExecuteNonQuery();
+                // oleDbClearTempCommand runs after every batch, on both the success and the replay path.
+                oleDbClearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
         }
 
         /// <summary>
-        /// Handles OLE DB update-with-results: the batch reader is routed through glu to ggv/ggs,
-        /// and single-row readers through glv.
+        /// Handles OLE DB update-with-results: the batch reader is routed through Pipeline_GetUpdatedKeys to _updatedColumnMap/outTableUpdateResultsBuffer,
+        /// and single-row readers through Pipeline_BulkInsertResult.
         /// </summary>
         private void ProcessUpdateOutputOleDb(PipelineBufferWS bufferWS)
         {
@@ -265,18 +265,18 @@ namespace WelreRio.SqlServer.SSIS
             {
                 try
                 {
-                    gdl.InsertBatch(bufferWS);
-                    rows = gdl.ProcessedRows;
+                    oleDbBulkCopy.InsertBatch(bufferWS);
+                    rows = oleDbBulkCopy.ProcessedRows;
                     if (rows == 0)
                         break;
 
-                    glu(gdr.ExecuteReader(), ggv, ggs);
+                    Pipeline_GetUpdatedKeys(oleDbMergeUpdateCommand.ExecuteReader(), _updatedColumnMap, outTableUpdateResultsBuffer);
                     IncrementRowsWritten(rows);
 
                 }
                 catch (Exception e)
                 {
-                    rows = gdl.ProcessedRows;
+                    rows = oleDbBulkCopy.ProcessedRows;
                     try
                     {
                         bufferWS.Wrapped.CurrentRow -= rows - 1;
@@ -287,16 +287,16 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref gdn, gdb);
+                        DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref oleDbUpdateCommand, errorColumnIndex);
                         // For Microsoft's DB2 provider, a null reader means the single-row command
                         // must be rebuilt before the next row. The old one is disposed first.
-                        if (dbDataReader == null && gdh.OleDb.IsMSDB2)
+                        if (dbDataReader == null && databaseRecognize.OleDb.IsMSDB2)
                         {
-                            gdn.Dispose();
-                            gdn = DB2DatabaseCommands.SetupUpdateResultCommand(this);
+                            oleDbUpdateCommand.Dispose();
+                            oleDbUpdateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
                         }
-                        glv(dbDataReader, ggv, ggs);
-                        // The reader may be null here, so it is disposed conditionally, after glv
+                        Pipeline_BulkInsertResult(dbDataReader, _updatedColumnMap, outTableUpdateResultsBuffer);
+                        // The reader may be null here, so it is disposed conditionally, after Pipeline_BulkInsertResult
                         // has consumed it.
                         dbDataReader?.Dispose();
                         IncrementRowsWritten(1);
@@ -304,10 +304,10 @@ namespace WelreRio.SqlServer.SSIS
                             bufferWS.Wrapped.NextRow();
                     }
                 }
-                gdq.ExecuteNonQuery();
+                oleDbClearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
             if (bufferWS.Wrapped.EndOfRowset)
-                ggs.SetEndOfRowset();
+                outTableUpdateResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
@@ -317,11 +317,11 @@ namespace WelreRio.SqlServer.SSIS
         private void ProcessUpdateOdbc(PipelineBufferWS bufferWS)
         {
             int rows;
-            while ((rows = gdv.ProcessBatch(bufferWS.Wrapped)) > 0)
+            while ((rows = odbcWriter.ProcessBatch(bufferWS.Wrapped)) > 0)
             {
                 try
                 {
-                    geb.ExecuteNonQuery();
+                    odbcMergeUpdateCommand.ExecuteNonQuery();
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -335,7 +335,7 @@ namespace WelreRio.SqlServer.SSIS
                         bufferWS.Wrapped.CurrentRow = bufferWS.Wrapped.RowCount - rows;
                     }
                     CultureInfo cultureInfo = null;
-                    if (gdh.Odbc.IsPostgre)
+                    if (databaseRecognize.Odbc.IsPostgre)
                     {
                         cultureInfo = Thread.CurrentThread.CurrentCulture;
                         Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
@@ -344,9 +344,9 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         // The helper takes a DbCommand by ref and may replace it, so the
                         // replacement is copied back into the ODBC-typed field.
-                        DbCommand c = gdx;
-                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref c, gdb);
-                        gdx = c as OdbcCommand;
+                        DbCommand c = odbcUpdateCommand;
+                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref c, errorColumnIndex);
+                        odbcUpdateCommand = c as OdbcCommand;
                         IncrementRowsWritten(affected);
                         if (n < rows - 1)
                             bufferWS.Wrapped.NextRow();
@@ -354,14 +354,14 @@ namespace WelreRio.SqlServer.SSIS
                     if (cultureInfo != null)
                         Thread.CurrentThread.CurrentCulture = cultureInfo;
                 }
-                // gea runs once per batch, after success or replay.
-                gea.ExecuteNonQuery();
+                // odbcClearTempCommand runs once per batch, after success or replay.
+                odbcClearTempCommand.ExecuteNonQuery();
             }
         }
 
         /// <summary>
-        /// Handles update through a Teradata bulk loader. Rows are streamed into gfq, the loader is
-        /// closed, and then geb applies them.
+        /// Handles update through a Teradata bulk loader. Rows are streamed into teradataBulkCopy, the loader is
+        /// closed, and then odbcMergeUpdateCommand applies them.
         /// </summary>
         private void ProcessUpdateTeradata(PipelineBufferWS bufferWS)
         {
@@ -374,17 +374,17 @@ namespace WelreRio.SqlServer.SSIS
                     // NextRow means the input is exhausted.
                     for (rows = 0; rows < BatchSize && bufferWS.Wrapped.NextRow(); rows++)
                     {
-                        gfq.SendRow(bufferWS.Wrapped);
+                        teradataBulkCopy.SendRow(bufferWS.Wrapped);
                         IncrementRowsWritten(1);
                     }
-                    // The loader is closed before geb runs, so the sent rows are committed to the
+                    // The loader is closed before odbcMergeUpdateCommand runs, so the sent rows are committed to the
                     // staging side first.
-                    gfq?.Dispose();
-                    gfq = null;
+                    teradataBulkCopy?.Dispose();
+                    teradataBulkCopy = null;
 
                     if (rows == 0)
                         break;
-                    geb.ExecuteNonQuery();
+                    odbcMergeUpdateCommand.ExecuteNonQuery();
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -398,16 +398,16 @@ namespace WelreRio.SqlServer.SSIS
                         bufferWS.Wrapped.CurrentRow = bufferWS.Wrapped.RowCount - rows;
                     }
                     CultureInfo cultureInfo = null;
-                    if (gdh.Odbc.IsPostgre)
+                    if (databaseRecognize.Odbc.IsPostgre)
                     {
                         cultureInfo = Thread.CurrentThread.CurrentCulture;
                         Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        DbCommand c = gdx;
-                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref c, gdb);
-                        gdx = c as OdbcCommand;
+                        DbCommand c = odbcUpdateCommand;
+                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref c, errorColumnIndex);
+                        odbcUpdateCommand = c as OdbcCommand;
                         IncrementRowsWritten(affected);
                         if (n < rows - 1)
                             bufferWS.Wrapped.NextRow();
@@ -415,11 +415,11 @@ namespace WelreRio.SqlServer.SSIS
                     if (cultureInfo != null)
                         Thread.CurrentThread.CurrentCulture = cultureInfo;
                 }
-                gea.ExecuteNonQuery();
-                // A fresh loader is opened only if more input may follow. At end of rowset gfq
+                odbcClearTempCommand.ExecuteNonQuery();
+                // A fresh loader is opened only if more input may follow. At end of rowset teradataBulkCopy
                 // stays null.
                 if (!bufferWS.Wrapped.EndOfRowset)
-                    gfq = new TeradataBulkCopy(this, gde, true);
+                    teradataBulkCopy = new TeradataBulkCopy(this, tempTable, true);
             } while (rows > 0);
         }
 
@@ -440,15 +440,15 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    ggg.ExecuteNonQuery();
+                    mergeUpdateCommand.ExecuteNonQuery();
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
                 {
                     // On Sybase ASE the merge command is rebuilt after a failure before anything
                     // else runs on it.
-                    if (gdh.AdoNet.IsSybase)
-                        ggg = AseCommands.SetupMergeUpdateCommand(this);
+                    if (databaseRecognize.AdoNet.IsSybase)
+                        mergeUpdateCommand = AseCommands.SetupMergeUpdateCommand(this);
                     rows = batchReader.RowsWritten;
                     try
                     {
@@ -461,20 +461,20 @@ namespace WelreRio.SqlServer.SSIS
                     int n = 0;
                     for (; n < rows; n++)
                     {
-                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref ggk, gdb);
+                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref updateCommand, errorColumnIndex);
                         IncrementRowsWritten(affected);
                         if (n < rows - 1 && !bufferWS.Wrapped.NextRow())
                             break;
                     }
                     rows = n;
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
         }
 
         /// <summary>
         /// Handles update-with-results through a batch reader. Failed batches are replayed per row
-        /// via ggk.
+        /// via updateCommand.
         /// </summary>
         private void ProcessUpdateOutputBatch(PipelineBufferWS bufferWS, IBatchReader batchReader)
         {
@@ -489,7 +489,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    glu(ggg.ExecuteReader(), ggv, ggs);
+                    Pipeline_GetUpdatedKeys(mergeUpdateCommand.ExecuteReader(), _updatedColumnMap, outTableUpdateResultsBuffer);
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -507,23 +507,23 @@ namespace WelreRio.SqlServer.SSIS
                     int n = 0;
                     for (; n < rows; n++)
                     {
-                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref ggk, gdb))
-                            glv(dbDataReader, ggv, ggs);
+                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref updateCommand, errorColumnIndex))
+                            Pipeline_BulkInsertResult(dbDataReader, _updatedColumnMap, outTableUpdateResultsBuffer);
                         IncrementRowsWritten(1);
                         if (n < rows - 1 && !bufferWS.Wrapped.NextRow())
                             break;
                     }
                     rows = n;
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
             if (bufferWS.Wrapped.EndOfRowset)
-                ggs.SetEndOfRowset();
+                outTableUpdateResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
         /// Handles update-with-results through the IBM writer; this follows the insert form with
-        /// ggg/ggk and the ggv/ggs outputs.
+        /// mergeUpdateCommand/updateCommand and the _updatedColumnMap/outTableUpdateResultsBuffer outputs.
         /// </summary>
         private void ProcessUpdateOutputIbm(PipelineBufferWS bufferWS, IIBMBatchWriter batchWriter)
         {
@@ -535,7 +535,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    glu(ggg.ExecuteReader(), ggv, ggs);
+                    Pipeline_GetUpdatedKeys(mergeUpdateCommand.ExecuteReader(), _updatedColumnMap, outTableUpdateResultsBuffer);
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -551,25 +551,25 @@ namespace WelreRio.SqlServer.SSIS
                     int n = 0;
                     for (; n < rows; n++)
                     {
-                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref ggk, gdb))
-                            glv(dbDataReader, ggv, ggs);
+                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref updateCommand, errorColumnIndex))
+                            Pipeline_BulkInsertResult(dbDataReader, _updatedColumnMap, outTableUpdateResultsBuffer);
                         IncrementRowsWritten(1);
                         if (n < rows - 1 && !bufferWS.Wrapped.NextRow())
                             break;
                     }
                     rows = n;
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
                 if (!batchWriter.NextRow)
                     break;
             }
             if (bufferWS.Wrapped.EndOfRowset)
-                ggs.SetEndOfRowset();
+                outTableUpdateResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
-        /// Handles update-with-results from a returned cursor. In the replay, ggd also runs after
-        /// each single row, and ggc closes the batch.
+        /// Handles update-with-results from a returned cursor. In the replay, clearTempCommand also runs after
+        /// each single row, and clearBulkResultsCommand closes the batch.
         /// </summary>
         private void ProcessUpdateOutputCursor(PipelineBufferWS bufferWS, IBatchReader batchReader)
         {
@@ -584,10 +584,10 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    ggg.ExecuteNonQuery();
-                    object value = ggg.Parameters[0].Value;
+                    mergeUpdateCommand.ExecuteNonQuery();
+                    object value = mergeUpdateCommand.Parameters[0].Value;
                     DbDataReader dbDataReader = value.GetType().GetMethod("ExecuteReader").Invoke(value, null) as DbDataReader;
-                    glu(dbDataReader, ggv, ggs);
+                    Pipeline_GetUpdatedKeys(dbDataReader, _updatedColumnMap, outTableUpdateResultsBuffer);
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -607,8 +607,8 @@ namespace WelreRio.SqlServer.SSIS
                         DbDataReader dbDataReader = DatabaseCommands.ExecuteActonDbCommand(
                             this,
                             bufferWS,
-                            ref geo,
-                            gdb,
+                            ref oracleUpdateCommand,
+                            errorColumnIndex,
                             c =>
                             {
                                 c.ExecuteNonQuery();
@@ -619,19 +619,19 @@ namespace WelreRio.SqlServer.SSIS
                                 dr.Dispose();
                                 return null;
                             });
-                        glv(dbDataReader, ggv, ggs);
-                        // Here ggd runs per replayed row, after its result has been routed.
-                        ggd.ExecuteNonQuery();
+                        Pipeline_BulkInsertResult(dbDataReader, _updatedColumnMap, outTableUpdateResultsBuffer);
+                        // Here clearTempCommand runs per replayed row, after its result has been routed.
+                        clearTempCommand.ExecuteNonQuery();
                         IncrementRowsWritten(1);
                         if (n < rows - 1 && !bufferWS.Wrapped.NextRow())
                             break;
                     }
                     rows = n;
                 }
-                ggc.ExecuteNonQuery();
+                clearBulkResultsCommand.ExecuteNonQuery();
             } while (rows > 0);
             if (bufferWS.Wrapped.EndOfRowset)
-                ggs.SetEndOfRowset();
+                outTableUpdateResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
@@ -641,11 +641,11 @@ namespace WelreRio.SqlServer.SSIS
         private void ProcessUpdateOutputOdbc(PipelineBufferWS bufferWS)
         {
             int rows;
-            while ((rows = gdv.ProcessBatch(bufferWS.Wrapped)) > 0)
+            while ((rows = odbcWriter.ProcessBatch(bufferWS.Wrapped)) > 0)
             {
                 try
                 {
-                    glu(ggg.ExecuteReader(), ggv, ggs);
+                    Pipeline_GetUpdatedKeys(mergeUpdateCommand.ExecuteReader(), _updatedColumnMap, outTableUpdateResultsBuffer);
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -659,15 +659,15 @@ namespace WelreRio.SqlServer.SSIS
                         bufferWS.Wrapped.CurrentRow = bufferWS.Wrapped.RowCount - rows;
                     }
                     CultureInfo cultureInfo = null;
-                    if (gdh.Odbc.IsPostgre)
+                    if (databaseRecognize.Odbc.IsPostgre)
                     {
                         cultureInfo = Thread.CurrentThread.CurrentCulture;
                         Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref ggk, gdb))
-                            glv(dbDataReader, ggv, ggs);
+                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref updateCommand, errorColumnIndex))
+                            Pipeline_BulkInsertResult(dbDataReader, _updatedColumnMap, outTableUpdateResultsBuffer);
 
                         IncrementRowsWritten(1);
                         if (n < rows - 1)
@@ -677,10 +677,10 @@ namespace WelreRio.SqlServer.SSIS
                     if (cultureInfo != null)
                         Thread.CurrentThread.CurrentCulture = cultureInfo;
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
             }
             if (bufferWS.Wrapped.EndOfRowset)
-                ggs.SetEndOfRowset();
+                outTableUpdateResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
@@ -697,7 +697,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    ggg.ExecuteNonQuery();
+                    mergeUpdateCommand.ExecuteNonQuery();
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -713,14 +713,14 @@ namespace WelreRio.SqlServer.SSIS
                     int n = 0;
                     for (; n < rows; n++)
                     {
-                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref ggk, gdb);
+                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref updateCommand, errorColumnIndex);
                         IncrementRowsWritten(affected);
                         if (n < rows - 1 && !bufferWS.Wrapped.NextRow())
                             break;
                     }
                     rows = n;
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
                 if (!batchWriter.NextRow)
                     break;
             }
@@ -728,17 +728,17 @@ namespace WelreRio.SqlServer.SSIS
 
         /// <summary>
         /// Prepares the next IBM batch. Reset must come before Init so counters from the previous
-        /// batch do not carry over. Init takes gde and BatchSize for the batch limit.
+        /// batch do not carry over. Init takes tempTable and BatchSize for the batch limit.
         /// </summary>
         private void WriteIbmBatch(PipelineBufferWS bufferWS, IIBMBatchWriter batchWriter)
         {
             batchWriter.Reset();
-            batchWriter.Init(this, bufferWS.Wrapped, gde, BatchSize);
+            batchWriter.Init(this, bufferWS.Wrapped, tempTable, BatchSize);
             batchWriter.Process();
         }
 
         /// <summary>
-        /// Handles OLE DB delete: gds applies the batch, and gdo deletes single rows on replay.
+        /// Handles OLE DB delete: oleDbMergeDeleteCommand applies the batch, and oleDbDeleteCommand deletes single rows on replay.
         /// </summary>
         private void ProcessDeleteOleDb(PipelineBufferWS bufferWS)
         {
@@ -747,16 +747,16 @@ namespace WelreRio.SqlServer.SSIS
             {
                 try
                 {
-                    gdl.InsertBatch(bufferWS);
-                    rows = gdl.ProcessedRows;
+                    oleDbBulkCopy.InsertBatch(bufferWS);
+                    rows = oleDbBulkCopy.ProcessedRows;
                     if (rows == 0)
                         break;
-                    gds.ExecuteNonQuery();
+                    oleDbMergeDeleteCommand.ExecuteNonQuery();
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
                 {
-                    rows = gdl.ProcessedRows;
+                    rows = oleDbBulkCopy.ProcessedRows;
                     try
                     {
                         bufferWS.Wrapped.CurrentRow -= rows - 1;
@@ -767,18 +767,18 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref gdo, gdb);
+                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref oleDbDeleteCommand, errorColumnIndex);
                         IncrementRowsWritten(affected);
                         if (n < rows - 1)
                             bufferWS.Wrapped.NextRow();
                     }
                 }
-                gdq.ExecuteNonQuery();
+                oleDbClearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
         }
 
         /// <summary>
-        /// Handles OLE DB delete-with-results, routed to ggw/ggt.
+        /// Handles OLE DB delete-with-results, routed to _deletedColumnMap/outTableDeleteResultsBuffer.
         /// </summary>
         private void ProcessDeleteOutputOleDb(PipelineBufferWS bufferWS)
         {
@@ -787,18 +787,18 @@ namespace WelreRio.SqlServer.SSIS
             {
                 try
                 {
-                    gdl.InsertBatch(bufferWS);
-                    rows = gdl.ProcessedRows;
+                    oleDbBulkCopy.InsertBatch(bufferWS);
+                    rows = oleDbBulkCopy.ProcessedRows;
                     if (rows == 0)
                         break;
 
-                    glu(gds.ExecuteReader(), ggw, ggt);
+                    Pipeline_GetUpdatedKeys(oleDbMergeDeleteCommand.ExecuteReader(), _deletedColumnMap, outTableDeleteResultsBuffer);
                     IncrementRowsWritten(rows);
 
                 }
                 catch (Exception e)
                 {
-                    rows = gdl.ProcessedRows;
+                    rows = oleDbBulkCopy.ProcessedRows;
                     try
                     {
                         bufferWS.Wrapped.CurrentRow -= rows - 1;
@@ -809,31 +809,31 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        using (DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref gdo, gdb))
-                            glv(dbDataReader, ggw, ggt);
+                        using (DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref oleDbDeleteCommand, errorColumnIndex))
+                            Pipeline_BulkInsertResult(dbDataReader, _deletedColumnMap, outTableDeleteResultsBuffer);
                         IncrementRowsWritten(1);
                         if (n < rows - 1)
                             bufferWS.Wrapped.NextRow();
                     }
                 }
-                gdq.ExecuteNonQuery();
+                oleDbClearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
             if (bufferWS.Wrapped.EndOfRowset)
-                ggt.SetEndOfRowset();
+                outTableDeleteResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
-        /// Handles ODBC delete. The single-row command gdy is kept in sync with any replacement
+        /// Handles ODBC delete. The single-row command odbcDeleteCommand is kept in sync with any replacement
         /// made by the helper.
         /// </summary>
         private void ProcessDeleteOdbc(PipelineBufferWS bufferWS)
         {
             int rows;
-            while ((rows = gdv.ProcessBatch(bufferWS.Wrapped)) > 0)
+            while ((rows = odbcWriter.ProcessBatch(bufferWS.Wrapped)) > 0)
             {
                 try
                 {
-                    gec.ExecuteNonQuery();
+                    odbcMergeDeleteCommand.ExecuteNonQuery();
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -848,15 +848,15 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        DbCommand c = gdy;
-                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref c, gdb);
-                        gdy = c as OdbcCommand;
+                        DbCommand c = odbcDeleteCommand;
+                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref c, errorColumnIndex);
+                        odbcDeleteCommand = c as OdbcCommand;
                         IncrementRowsWritten(affected);
                         if (n < rows - 1)
                             bufferWS.Wrapped.NextRow();
                     }
                 }
-                gea.ExecuteNonQuery();
+                odbcClearTempCommand.ExecuteNonQuery();
             }
         }
 
@@ -873,15 +873,15 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     for (rows = 0; rows < BatchSize && bufferWS.Wrapped.NextRow(); rows++)
                     {
-                        gfq.SendRow(bufferWS.Wrapped);
+                        teradataBulkCopy.SendRow(bufferWS.Wrapped);
                         IncrementRowsWritten(1);
                     }
-                    gfq?.Dispose();
-                    gfq = null;
+                    teradataBulkCopy?.Dispose();
+                    teradataBulkCopy = null;
 
                     if (rows == 0)
                         break;
-                    gec.ExecuteNonQuery();
+                    odbcMergeDeleteCommand.ExecuteNonQuery();
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -895,16 +895,16 @@ namespace WelreRio.SqlServer.SSIS
                         bufferWS.Wrapped.CurrentRow = bufferWS.Wrapped.RowCount - rows;
                     }
                     CultureInfo cultureInfo = null;
-                    if (gdh.Odbc.IsPostgre)
+                    if (databaseRecognize.Odbc.IsPostgre)
                     {
                         cultureInfo = Thread.CurrentThread.CurrentCulture;
                         Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        DbCommand c = gdy;
-                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref c, gdb);
-                        gdy = c as OdbcCommand;
+                        DbCommand c = odbcDeleteCommand;
+                        int affected = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref c, errorColumnIndex);
+                        odbcDeleteCommand = c as OdbcCommand;
                         IncrementRowsWritten(affected);
                         if (n < rows - 1)
                             bufferWS.Wrapped.NextRow();
@@ -912,9 +912,9 @@ namespace WelreRio.SqlServer.SSIS
                     if (cultureInfo != null)
                         Thread.CurrentThread.CurrentCulture = cultureInfo;
                 }
-                gea.ExecuteNonQuery();
+                odbcClearTempCommand.ExecuteNonQuery();
                 if (!bufferWS.Wrapped.EndOfRowset)
-                    gfq = new TeradataBulkCopy(this, gde, true);
+                    teradataBulkCopy = new TeradataBulkCopy(this, tempTable, true);
             } while (rows > 0);
         }
 
@@ -934,14 +934,14 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    ggh.ExecuteNonQuery();
+                    mergeDeleteCommand.ExecuteNonQuery();
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
                 {
                     // On Sybase ASE the temp-table delete command is rebuilt after a failure.
-                    if (gdh.AdoNet.IsSybase)
-                        ggh = AseCommands.SetupTempDeleteCommand(this);
+                    if (databaseRecognize.AdoNet.IsSybase)
+                        mergeDeleteCommand = AseCommands.SetupTempDeleteCommand(this);
                     rows = batchReader.RowsWritten;
                     try
                     {
@@ -954,12 +954,12 @@ namespace WelreRio.SqlServer.SSIS
                     int n = 0;
                     for (; n < rows; n++)
                     {
-                        // On Sybase, gmi may replace ggl (passed by ref); other providers reuse
-                        // ggl as is.
-                        if (gdh.AdoNet.IsSybase)
-                            gmi(bufferWS, ref ggl);
+                        // On Sybase, Pipeline_MergeCommand may replace deleteCommand (passed by ref); other providers reuse
+                        // deleteCommand as is.
+                        if (databaseRecognize.AdoNet.IsSybase)
+                            Pipeline_MergeCommand(bufferWS, ref deleteCommand);
                         else
-                            gme(bufferWS, ggl);
+                            Pipeline_ExecuteCommand(bufferWS, deleteCommand);
                         // Exactly one row is counted per replayed row here, not the affected
                         // count.
                         IncrementRowsWritten(1);
@@ -968,13 +968,13 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     rows = n;
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
         }
 
         /// <summary>
         /// Handles delete-with-results through a batch reader; replayed readers are disposed after
-        /// glv.
+        /// Pipeline_BulkInsertResult.
         /// </summary>
         private void ProcessDeleteOutputBatch(PipelineBufferWS bufferWS, IBatchReader batchReader)
         {
@@ -989,7 +989,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    glu(ggh.ExecuteReader(), ggw, ggt);
+                    Pipeline_GetUpdatedKeys(mergeDeleteCommand.ExecuteReader(), _deletedColumnMap, outTableDeleteResultsBuffer);
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -1006,18 +1006,18 @@ namespace WelreRio.SqlServer.SSIS
                     int n = 0;
                     for (; n < rows; n++)
                     {
-                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref ggl, gdb))
-                            glv(dbDataReader, ggw, ggt);
+                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref deleteCommand, errorColumnIndex))
+                            Pipeline_BulkInsertResult(dbDataReader, _deletedColumnMap, outTableDeleteResultsBuffer);
                         IncrementRowsWritten(1);
                         if (n < rows - 1 && !bufferWS.Wrapped.NextRow())
                             break;
                     }
                     rows = n;
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
             if (bufferWS.Wrapped.EndOfRowset)
-                ggt.SetEndOfRowset();
+                outTableDeleteResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
@@ -1033,7 +1033,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    glu(ggh.ExecuteReader(), ggw, ggt);
+                    Pipeline_GetUpdatedKeys(mergeDeleteCommand.ExecuteReader(), _deletedColumnMap, outTableDeleteResultsBuffer);
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -1049,24 +1049,24 @@ namespace WelreRio.SqlServer.SSIS
                     int n = 0;
                     for (n = 0; n < rows; n++)
                     {
-                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref ggl, gdb))
-                            glv(dbDataReader, ggw, ggt);
+                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref deleteCommand, errorColumnIndex))
+                            Pipeline_BulkInsertResult(dbDataReader, _deletedColumnMap, outTableDeleteResultsBuffer);
                         IncrementRowsWritten(1);
                         if (n < rows - 1 && !bufferWS.Wrapped.NextRow())
                             break;
                     }
                     rows = n;
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
                 if (!batchWriter.NextRow)
                     break;
             }
             if (bufferWS.Wrapped.EndOfRowset)
-                ggt.SetEndOfRowset();
+                outTableDeleteResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
-        /// Handles delete-with-results from a returned cursor. ggd runs per replayed row and ggc
+        /// Handles delete-with-results from a returned cursor. clearTempCommand runs per replayed row and clearBulkResultsCommand
         /// once per batch.
         /// </summary>
         private void ProcessDeleteOutputCursor(PipelineBufferWS bufferWS, IBatchReader batchReader)
@@ -1082,10 +1082,10 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    ggh.ExecuteNonQuery();
-                    object value = ggh.Parameters[0].Value;
+                    mergeDeleteCommand.ExecuteNonQuery();
+                    object value = mergeDeleteCommand.Parameters[0].Value;
                     DbDataReader dbDataReader = value.GetType().GetMethod("ExecuteReader").Invoke(value, null) as DbDataReader;
-                    glu(dbDataReader, ggw, ggt);
+                    Pipeline_GetUpdatedKeys(dbDataReader, _deletedColumnMap, outTableDeleteResultsBuffer);
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -1105,8 +1105,8 @@ namespace WelreRio.SqlServer.SSIS
                         DbDataReader dbDataReader = DatabaseCommands.ExecuteActonDbCommand(
                             this,
                             bufferWS,
-                            ref gep,
-                            gdb,
+                            ref oracleDeleteCommand,
+                            errorColumnIndex,
                             c =>
                             {
                                 c.ExecuteNonQuery();
@@ -1118,18 +1118,18 @@ namespace WelreRio.SqlServer.SSIS
                                 return null;
                             });
 
-                        glv(dbDataReader, ggw, ggt);
-                        ggd.ExecuteNonQuery();
+                        Pipeline_BulkInsertResult(dbDataReader, _deletedColumnMap, outTableDeleteResultsBuffer);
+                        clearTempCommand.ExecuteNonQuery();
                         IncrementRowsWritten(1);
                         if (n < rows - 1 && !bufferWS.Wrapped.NextRow())
                             break;
                     }
                     rows = n;
                 }
-                ggc.ExecuteNonQuery();
+                clearBulkResultsCommand.ExecuteNonQuery();
             } while (rows > 0);
             if (bufferWS.Wrapped.EndOfRowset)
-                ggt.SetEndOfRowset();
+                outTableDeleteResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
@@ -1138,11 +1138,11 @@ namespace WelreRio.SqlServer.SSIS
         private void ProcessDeleteOutputOdbc(PipelineBufferWS bufferWS)
         {
             int rows;
-            while ((rows = gdv.ProcessBatch(bufferWS.Wrapped)) > 0)
+            while ((rows = odbcWriter.ProcessBatch(bufferWS.Wrapped)) > 0)
             {
                 try
                 {
-                    glu(ggh.ExecuteReader(), ggw, ggt);
+                    Pipeline_GetUpdatedKeys(mergeDeleteCommand.ExecuteReader(), _deletedColumnMap, outTableDeleteResultsBuffer);
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -1157,22 +1157,22 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref ggl, gdb))
-                            glv(dbDataReader, ggw, ggt);
+                        using (var dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref deleteCommand, errorColumnIndex))
+                            Pipeline_BulkInsertResult(dbDataReader, _deletedColumnMap, outTableDeleteResultsBuffer);
 
                         IncrementRowsWritten(1);
                         if (n < rows - 1)
                             bufferWS.Wrapped.NextRow();
                     }
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
             }
             if (bufferWS.Wrapped.EndOfRowset)
-                ggt.SetEndOfRowset();
+                outTableDeleteResultsBuffer.SetEndOfRowset();
         }
 
         /// <summary>
-        /// Handles delete through the IBM writer; replay goes through gme with ggl.
+        /// Handles delete through the IBM writer; replay goes through Pipeline_ExecuteCommand with deleteCommand.
         /// </summary>
         private void ProcessDeleteIbm(PipelineBufferWS bufferWS, IIBMBatchWriter batchWriter)
         {
@@ -1184,7 +1184,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 try
                 {
-                    ggh.ExecuteNonQuery();
+                    mergeDeleteCommand.ExecuteNonQuery();
                     IncrementRowsWritten(rows);
                 }
                 catch (Exception e)
@@ -1200,22 +1200,22 @@ namespace WelreRio.SqlServer.SSIS
                     int n = 0;
                     for (n = 0; n < rows; n++)
                     {
-                        gme(bufferWS, ggl);
+                        Pipeline_ExecuteCommand(bufferWS, deleteCommand);
                         IncrementRowsWritten(1);
                         if (n < rows - 1 && !bufferWS.Wrapped.NextRow())
                             break;
                     }
                     rows = n;
                 }
-                ggd.ExecuteNonQuery();
+                clearTempCommand.ExecuteNonQuery();
                 if (!batchWriter.NextRow)
                     break;
             }
         }
 
         /// <summary>
-        /// Handles OLE DB upsert. The batch goes through gdt. On replay, each row is first tested
-        /// with gdp, then updated or inserted.
+        /// Handles OLE DB upsert. The batch goes through oleDbAuxCommand2. On replay, each row is first tested
+        /// with oleDbSelectCommand, then updated or inserted.
         /// </summary>
         private void ProcessUpsertOleDb(PipelineBufferWS bufferWS, bool delete)
         {
@@ -1224,18 +1224,18 @@ namespace WelreRio.SqlServer.SSIS
             {
                 try
                 {
-                    gdl.InsertBatch(bufferWS);
-                    rows = gdl.ProcessedRows;
+                    oleDbBulkCopy.InsertBatch(bufferWS);
+                    rows = oleDbBulkCopy.ProcessedRows;
                     if (rows == 0)
                         break;
 
-                    gdt.ExecuteNonQuery();
+                    oleDbAuxCommand2.ExecuteNonQuery();
                     IncrementRowsWritten(rows);
 
                 }
                 catch (Exception e)
                 {
-                    rows = gdl.ProcessedRows;
+                    rows = oleDbBulkCopy.ProcessedRows;
                     try
                     {
                         bufferWS.Wrapped.CurrentRow -= rows - 1;
@@ -1246,27 +1246,27 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        int num = DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref gdp, gdb);
-                        // A positive result from gdp means the row exists, so it is updated via
-                        // gdn. Otherwise gdm inserts it, and its scalar result is what gets
+                        int num = DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref oleDbSelectCommand, errorColumnIndex);
+                        // A positive result from oleDbSelectCommand means the row exists, so it is updated via
+                        // oleDbUpdateCommand. Otherwise oleDbInsertCommand inserts it, and its scalar result is what gets
                         // counted.
                         if (num > 0)
                         {
-                            num = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref gdn, gdb);
+                            num = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref oleDbUpdateCommand, errorColumnIndex);
                         }
                         else
                         {
-                            num = DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref gdm, gdb);
+                            num = DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref oleDbInsertCommand, errorColumnIndex);
                         }
                         IncrementRowsWritten(num);
                         if (n < rows - 1)
                             bufferWS.Wrapped.NextRow();
                     }
                 }
-                // With delete set, gdu runs after each batch and before gdq.
+                // With delete set, oleDbAuxCommand3 runs after each batch and before oleDbClearTempCommand.
                 if (delete)
-                    gdu.ExecuteNonQuery();
-                gdq.ExecuteNonQuery();
+                    oleDbAuxCommand3.ExecuteNonQuery();
+                oleDbClearTempCommand.ExecuteNonQuery();
             } while (rows > 0);
         }
     }

@@ -19,21 +19,21 @@ namespace WelreRio.SqlServer.SSIS {
 
 			do {
 				try {
-					gdl.InsertBatch( pipelineBuffer );
+					oleDbBulkCopy.InsertBatch( pipelineBuffer );
 
-					processedRows = gdl.ProcessedRows;
+					processedRows = oleDbBulkCopy.ProcessedRows;
 					if ( processedRows == 0 ) {
 						// all processed rows sent to BulkCopy at this point
 						break;
 					}
 
 					// insert new rows in SCD
-					ProcessMergeResults( ggz.ExecuteReader(), ggu, ggv, ggr, ggs );
+					Pipeline_BulkInsertUpdateResult( _mergeResultCommand.ExecuteReader(), _insertedColumnMap, _updatedColumnMap, outTableInsertResultsBuffer, outTableUpdateResultsBuffer );
 					IncrementRowsWritten( processedRows );
 				}
 				catch ( Exception ex ) {
 
-					processedRows = gdl.ProcessedRows;
+					processedRows = oleDbBulkCopy.ProcessedRows;
 
 					// After a batch the buffer cursor sits on the batch's last row, so stepping
 					// back processedRows - 1 lands on its first row; a batch read from rows 10 to
@@ -47,27 +47,27 @@ namespace WelreRio.SqlServer.SSIS {
 					for ( int ii = 0; ii < processedRows; ii++ ) {
 						// A positive scalar means the row already exists and takes the update
 						// path; zero or less takes the insert path.
-						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref gdp, gdb );
+						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref oleDbSelectCommand, errorColumnIndex );
 						if ( 0 < retVal ) {
 							if ( HasUpdateMappings ) {
-								if ( ggp ) {
-									using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref gdn, gdb ) ) {
-										ProcessRowResult( reader, ggv, ggs );
+								if ( IsEmitUpdatedRecords ) {
+									using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref oleDbUpdateCommand, errorColumnIndex ) ) {
+										Pipeline_BulkInsertResult( reader, _updatedColumnMap, outTableUpdateResultsBuffer );
 									}
 								}
 								else {
-									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref gdn, gdb );
+									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref oleDbUpdateCommand, errorColumnIndex );
 								}
 							}
 						}
 						else {
-							if ( ggo ) {
-								using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref gdm, gdb ) ) {
-									ProcessRowResult( reader, ggu, ggr );
+							if ( IsEmitInsertedRecords ) {
+								using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref oleDbInsertCommand, errorColumnIndex ) ) {
+									Pipeline_BulkInsertResult( reader, _insertedColumnMap, outTableInsertResultsBuffer );
 								}
 							}
 							else {
-								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref gdm, gdb );
+								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref oleDbInsertCommand, errorColumnIndex );
 							}
 
 							// An insert always counts as one written row, whatever the insert
@@ -86,10 +86,10 @@ namespace WelreRio.SqlServer.SSIS {
 
 				// This runs after every batch, whether it went through in bulk or row by row.
 				if ( paramPK ) {
-					gdu.ExecuteNonQuery();
+					oleDbAuxCommand3.ExecuteNonQuery();
 				}
 
-				gdq.ExecuteNonQuery();
+				oleDbClearTempCommand.ExecuteNonQuery();
 
 			} while ( 0 < processedRows );
 
@@ -97,16 +97,16 @@ namespace WelreRio.SqlServer.SSIS {
 			// would end downstream input while rows are still coming.
 			if ( pipelineBuffer.Wrapped.EndOfRowset ) {
 
-				if ( ggo )
-					ggr.SetEndOfRowset();
-				if ( ggp )
-					ggs.SetEndOfRowset();
+				if ( IsEmitInsertedRecords )
+					outTableInsertResultsBuffer.SetEndOfRowset();
+				if ( IsEmitUpdatedRecords )
+					outTableUpdateResultsBuffer.SetEndOfRowset();
 
 				// Removing target rows missing from the source needs the full input, so it runs
-				// only at end of rowset. ggq chooses a truncate over a keyed delete.
+				// only at end of rowset. IsEmitDeletedRecords chooses a truncate over a keyed delete.
 				if ( paramPK ) {
-					if ( ggq )
-						ProcessTruncate();
+					if ( IsEmitDeletedRecords )
+						BulkDelete2();
 					else
 						ProcessDeletedRows();
 				}
@@ -116,59 +116,59 @@ namespace WelreRio.SqlServer.SSIS {
 		void ProcessOleDbOdbcUpdate( PipelineBufferWS pipelineBuffer ) {
 			int processedRows;
 			// Checked once per call, because the mappings do not change between batches.
-			bool updatingPK = gdg.UpdatingPK();
+			bool updatingPK = executionMappings.UpdatingPK();
 
 			do {
 				try {
-					gdl.InsertBatch( pipelineBuffer );
+					oleDbBulkCopy.InsertBatch( pipelineBuffer );
 
-					processedRows = gdl.ProcessedRows;
+					processedRows = oleDbBulkCopy.ProcessedRows;
 					if ( processedRows == 0 ) {
 						// all processed rows sent to BulkCopy at this point
 						break;
 					}
 
-					// When mapped key columns change, ggx runs before the bulk update so that the
+					// When mapped key columns change, _fillTempUpdateCommand runs before the bulk update so that the
 					// update matches on the new key values.
 					if ( updatingPK && HasBulkUpdateMappings ) {
-						ggx.ExecuteNonQuery();
+						_fillTempUpdateCommand.ExecuteNonQuery();
 					}
 
 					if ( HasBulkUpdateMappings ) {
-						if ( ggp )
-							ProcessBatchResults( ggg.ExecuteReader(), ggv, ggs );
+						if ( IsEmitUpdatedRecords )
+							Pipeline_GetUpdatedKeys( mergeUpdateCommand.ExecuteReader(), _updatedColumnMap, outTableUpdateResultsBuffer );
 						else
-							ggg.ExecuteNonQuery();
+							mergeUpdateCommand.ExecuteNonQuery();
 					}
 
 					// insert new rows
-					if ( ggo )
-						ProcessBatchResults( ggy.ExecuteReader(), ggu, ggr );
+					if ( IsEmitInsertedRecords )
+						Pipeline_GetUpdatedKeys( _tempInsertCommand.ExecuteReader(), _insertedColumnMap, outTableInsertResultsBuffer );
 					else
-						ggy.ExecuteNonQuery();
+						_tempInsertCommand.ExecuteNonQuery();
 
 					IncrementRowsWritten( processedRows );
 				}
 				catch ( Exception ex ) {
 
-					processedRows = gdl.ProcessedRows;
+					processedRows = oleDbBulkCopy.ProcessedRows;
 
 					try { pipelineBuffer.Wrapped.CurrentRow -= processedRows - 1; } catch { pipelineBuffer.Wrapped.CurrentRow = pipelineBuffer.Wrapped.RowCount - processedRows; }
 
 					for ( int ii = 0; ii < processedRows; ii++ ) {
-						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref gdp, gdb );
+						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref oleDbSelectCommand, errorColumnIndex );
 						if ( 0 < retVal ) {
 							if ( HasUpdateMappings ) {
-								if ( ggp ) {
-									var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref ggk, gdb );
+								if ( IsEmitUpdatedRecords ) {
+									var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex );
 									// A null reader makes the command get disposed and rebuilt, so
 									// later rows in this retry use a fresh command.
 									if ( null == reader ) {
-										ggk.Dispose();
-										ggk = DB2DatabaseCommands.SetupUpdateResultCommand( this );
+										updateCommand.Dispose();
+										updateCommand = DB2DatabaseCommands.SetupUpdateResultCommand( this );
 									}
 
-									ProcessRowResult( reader, ggv, ggs );
+									Pipeline_BulkInsertResult( reader, _updatedColumnMap, outTableUpdateResultsBuffer );
 
 									if ( null != reader )
 										reader.Dispose();
@@ -176,33 +176,33 @@ namespace WelreRio.SqlServer.SSIS {
 								else {
 									// A result of -1 discards the update command and rebuilds it
 									// for the rows that follow.
-									if ( -1 == DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggk, gdb ) ) {
-										ggk.Dispose();
-										ggk = OleDbCommands.SetupUpdateCommand( this, false );
+									if ( -1 == DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex ) ) {
+										updateCommand.Dispose();
+										updateCommand = OleDbCommands.SetupUpdateCommand( this, false );
 									}
 								}
 							}
 						}
 						else {
-							if ( ggo ) {
-								var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref ggj, gdb );
+							if ( IsEmitInsertedRecords ) {
+								var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex );
 								if ( null == reader ) {
-									ggj.Dispose();
-									ggj = DB2DatabaseCommands.SetupInsertResultCommand( this );
+									insertCommand.Dispose();
+									insertCommand = DB2DatabaseCommands.SetupInsertResultCommand( this );
 								}
 
-								ProcessRowResult( reader, ggu, ggr );
+								Pipeline_BulkInsertResult( reader, _insertedColumnMap, outTableInsertResultsBuffer );
 
 								if ( null != reader )
 									reader.Dispose();
 							}
 							else {
-								retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggj, gdb );
+								retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex );
 								// A result of -1 discards the insert command and rebuilds it for
 								// the rows that follow.
 								if ( -1 == retVal ) {
-									ggj.Dispose();
-									ggj = OleDbCommands.SetupInsertCommand( this );
+									insertCommand.Dispose();
+									insertCommand = OleDbCommands.SetupInsertCommand( this );
 								}
 							}
 
@@ -217,17 +217,17 @@ namespace WelreRio.SqlServer.SSIS {
 
 				// Both commands run after every batch, whether it succeeded or was retried row by
 				// row.
-				gdq.ExecuteNonQuery();
-				ggf.ExecuteNonQuery();
+				oleDbClearTempCommand.ExecuteNonQuery();
+				_dropSecondTempTableCommand.ExecuteNonQuery();
 
 			} while ( 0 < processedRows );
 
 			if ( pipelineBuffer.Wrapped.EndOfRowset ) {
 
-				if ( ggo )
-					ggr.SetEndOfRowset();
-				if ( ggp )
-					ggs.SetEndOfRowset();
+				if ( IsEmitInsertedRecords )
+					outTableInsertResultsBuffer.SetEndOfRowset();
+				if ( IsEmitUpdatedRecords )
+					outTableUpdateResultsBuffer.SetEndOfRowset();
 			}
 		}
 
@@ -237,10 +237,10 @@ namespace WelreRio.SqlServer.SSIS {
 
 			// ProcessBatch returns how many rows it loaded; zero ends the loop, so an empty buffer
 			// runs no command.
-			while ( 0 < ( iteratorCount = gdv.ProcessBatch( pipelineBuffer.Wrapped ) ) ) {
+			while ( 0 < ( iteratorCount = odbcWriter.ProcessBatch( pipelineBuffer.Wrapped ) ) ) {
 				try {
-					for ( int ii = 0; ii < ged.Count; ii++ ) {
-						ged[ii].ExecuteNonQuery();
+					for ( int ii = 0; ii < odbcBatchCommands.Count; ii++ ) {
+						odbcBatchCommands[ii].ExecuteNonQuery();
 					}
 					IncrementRowsWritten( iteratorCount );
 				}
@@ -249,7 +249,7 @@ namespace WelreRio.SqlServer.SSIS {
 					// For PostgreSQL, parameter values are sent under the invariant culture during
 					// the row-by-row retry. The thread culture is put back after the loop.
 					CultureInfo previousCulture = null;
-					if ( gdh.Odbc.IsPostgre ) {
+					if ( databaseRecognize.Odbc.IsPostgre ) {
 						previousCulture = Thread.CurrentThread.CurrentCulture;
 						Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 					}
@@ -257,20 +257,20 @@ namespace WelreRio.SqlServer.SSIS {
 					for ( int ii = 0; ii < iteratorCount; ii++ ) {
 						// The helper takes the command by ref and may replace it, so the result is
 						// cast back into the OdbcCommand field.
-						DbCommand tempCommand = gdz;
-						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand, gdb );
-						gdz = tempCommand as OdbcCommand;
+						DbCommand tempCommand = odbcSelectCommand;
+						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand, errorColumnIndex );
+						odbcSelectCommand = tempCommand as OdbcCommand;
 						if ( 0 < retVal ) {
-							DbCommand tempCommand1 = gdx;
+							DbCommand tempCommand1 = odbcUpdateCommand;
 							// On the update path, the count returned by the non-query is what gets
 							// added to rows written.
-							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref tempCommand1, gdb );
-							gdx = tempCommand1 as OdbcCommand;
+							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref tempCommand1, errorColumnIndex );
+							odbcUpdateCommand = tempCommand1 as OdbcCommand;
 						}
 						else {
-							DbCommand tempCommand2 = gdw;
-							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand2, gdb );
-							gdw = tempCommand2 as OdbcCommand;
+							DbCommand tempCommand2 = odbcInsertCommand;
+							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand2, errorColumnIndex );
+							odbcInsertCommand = tempCommand2 as OdbcCommand;
 						}
 						IncrementRowsWritten( retVal );
 						if ( ii < iteratorCount - 1 ) {
@@ -284,16 +284,16 @@ namespace WelreRio.SqlServer.SSIS {
 				}
 
 				if ( paramPK ) {
-					gee.ExecuteNonQuery();
+					odbcAuxCommand5.ExecuteNonQuery();
 				}
 
-				gea.ExecuteNonQuery();
+				odbcClearTempCommand.ExecuteNonQuery();
 			}
 		}
 
 		/// <summary>
-		/// Rows are streamed into the bulk copy object gfq, at most BatchSize per pass, and the
-		/// statements in ged are then run over them.
+		/// Rows are streamed into the bulk copy object teradataBulkCopy, at most BatchSize per pass, and the
+		/// statements in odbcBatchCommands are then run over them.
 		/// </summary>
 		void ProcessTeradat( PipelineBufferWS pipelineBuffer ) {
 
@@ -307,18 +307,18 @@ namespace WelreRio.SqlServer.SSIS {
 					// past a row it will not send.
 					while ( iteratorCount < BatchSize && pipelineBuffer.Wrapped.NextRow() ) {
 						
-						gfq.SendRow( pipelineBuffer.Wrapped );
+						teradataBulkCopy.SendRow( pipelineBuffer.Wrapped );
 
 						IncrementRowsWritten( 1 );
 					
 						iteratorCount++;
 					}
 
-					// gfq is disposed before ged runs so the rows sent to it are complete by the
+					// teradataBulkCopy is disposed before odbcBatchCommands runs so the rows sent to it are complete by the
 					// time the statements use them.
-					if ( gfq != null ) {
-						gfq.Dispose();
-						gfq = null;
+					if ( teradataBulkCopy != null ) {
+						teradataBulkCopy.Dispose();
+						teradataBulkCopy = null;
 					}
 
 					if ( 0 == iteratorCount ) {
@@ -326,8 +326,8 @@ namespace WelreRio.SqlServer.SSIS {
 						break;
 					}
 
-					for ( int ii = 0; ii < ged.Count; ii++ ) {
-						ged[ii].ExecuteNonQuery();
+					for ( int ii = 0; ii < odbcBatchCommands.Count; ii++ ) {
+						odbcBatchCommands[ii].ExecuteNonQuery();
 					}
 					IncrementRowsWritten( iteratorCount );
 				}
@@ -336,24 +336,24 @@ namespace WelreRio.SqlServer.SSIS {
 					// those rows.
 					try { pipelineBuffer.Wrapped.CurrentRow -= iteratorCount - 1; } catch { pipelineBuffer.Wrapped.CurrentRow = pipelineBuffer.Wrapped.RowCount - iteratorCount; }
 					CultureInfo previousCulture = null;
-					if ( gdh.Odbc.IsPostgre ) {
+					if ( databaseRecognize.Odbc.IsPostgre ) {
 						previousCulture = Thread.CurrentThread.CurrentCulture;
 						Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 					}
 
 					for ( int ii = 0; ii < iteratorCount; ii++ ) {
-						DbCommand tempCommand = gdz;
-						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand, gdb );
-						gdz = tempCommand as OdbcCommand;
+						DbCommand tempCommand = odbcSelectCommand;
+						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand, errorColumnIndex );
+						odbcSelectCommand = tempCommand as OdbcCommand;
 						if ( 0 < retVal ) {
-							DbCommand tempCommand1 = gdx;
-							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref tempCommand1, gdb );
-							gdx = tempCommand1 as OdbcCommand;
+							DbCommand tempCommand1 = odbcUpdateCommand;
+							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref tempCommand1, errorColumnIndex );
+							odbcUpdateCommand = tempCommand1 as OdbcCommand;
 						}
 						else {
-							DbCommand tempCommand2 = gdw;
-							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand2, gdb );
-							gdw = tempCommand2 as OdbcCommand;
+							DbCommand tempCommand2 = odbcInsertCommand;
+							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand2, errorColumnIndex );
+							odbcInsertCommand = tempCommand2 as OdbcCommand;
 						}
 						IncrementRowsWritten( retVal );
 						if ( ii < iteratorCount - 1 ) {
@@ -366,12 +366,12 @@ namespace WelreRio.SqlServer.SSIS {
 					}
 				}
 
-				gea.ExecuteNonQuery();
+				odbcClearTempCommand.ExecuteNonQuery();
 
-				// A new bulk copy object is created only while input remains. At end of rowset gfq
+				// A new bulk copy object is created only while input remains. At end of rowset teradataBulkCopy
 				// stays null.
 				if ( !pipelineBuffer.Wrapped.EndOfRowset ) {
-					gfq = new TeradataBulkCopy( this, gde, true );
+					teradataBulkCopy = new TeradataBulkCopy( this, tempTable, true );
 				}
 
 			} while ( 0 < iteratorCount );
@@ -397,8 +397,8 @@ namespace WelreRio.SqlServer.SSIS {
 				}
 
 				try {
-					for ( int ii = 0; ii < ggi.Count; ii++ ) {
-						ggi[ii].ExecuteNonQuery();
+					for ( int ii = 0; ii < batchCommands.Count; ii++ ) {
+						batchCommands[ii].ExecuteNonQuery();
 					}
 
 					IncrementRowsWritten( batchSize );
@@ -407,8 +407,8 @@ namespace WelreRio.SqlServer.SSIS {
 
 					// For Sybase the bulk commands are rebuilt after a failure before any row is
 					// retried.
-					if ( gdh.AdoNet.IsSybase ) {
-						ggi = SetupBulkInsertCommands();
+					if ( databaseRecognize.AdoNet.IsSybase ) {
+						batchCommands = SetupTempCommands_adoNet();
 					}
 
 					// The count is read again here because the reader's count is the number of
@@ -421,12 +421,12 @@ namespace WelreRio.SqlServer.SSIS {
 					for ( ; ii < batchSize; ii++ ) {
 
 
-						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggm, gdb );
+						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref _selectTableCommand, errorColumnIndex );
 						if ( retVal > 0 ) {
-							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref ggk, gdb );
+							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex );
 						}
 						else {
-							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggj, gdb );
+							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex );
 						}
 						IncrementRowsWritten( retVal );
 
@@ -443,11 +443,11 @@ namespace WelreRio.SqlServer.SSIS {
 				}
 
 				if ( paramPK ) {
-					ggn.ExecuteNonQuery();
+					_fastLoadCommand.ExecuteNonQuery();
 				}
 
-				// ggd runs after every batch, successful or retried.
-				ggd.ExecuteNonQuery();
+				// clearTempCommand runs after every batch, successful or retried.
+				clearTempCommand.ExecuteNonQuery();
 
 			} while ( 0 < batchSize );
 		}
@@ -468,8 +468,8 @@ namespace WelreRio.SqlServer.SSIS {
 
 				try {
 					// A single merge reader returns both inserted and updated rows;
-					// ProcessMergeResults routes them to the ggr and ggs outputs.
-					ProcessMergeResults( ggz.ExecuteReader(), ggu, ggv, ggr, ggs );
+					// Pipeline_BulkInsertUpdateResult routes them to the outTableInsertResultsBuffer and outTableUpdateResultsBuffer outputs.
+					Pipeline_BulkInsertUpdateResult( _mergeResultCommand.ExecuteReader(), _insertedColumnMap, _updatedColumnMap, outTableInsertResultsBuffer, outTableUpdateResultsBuffer );
 
 					IncrementRowsWritten( batchSize );
 				}
@@ -482,27 +482,27 @@ namespace WelreRio.SqlServer.SSIS {
 					int ii = 0;
 					for ( ; ii < batchSize; ii++ ) {
 
-						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggm, gdb );
+						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref _selectTableCommand, errorColumnIndex );
 						if ( retVal > 0 ) {
 							if ( HasUpdateMappings ) {
-								if ( ggp ) {
-									using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref ggk, gdb ) ) {
-										ProcessRowResult( reader, ggv, ggs );
+								if ( IsEmitUpdatedRecords ) {
+									using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex ) ) {
+										Pipeline_BulkInsertResult( reader, _updatedColumnMap, outTableUpdateResultsBuffer );
 									}
 								}
 								else {
-									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggk, gdb );
+									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex );
 								}
 							}
 						}
 						else {
-							if ( ggo ) {
-								using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref ggj, gdb ) ) {
-									ProcessRowResult( reader, ggu, ggr );
+							if ( IsEmitInsertedRecords ) {
+								using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex ) ) {
+									Pipeline_BulkInsertResult( reader, _insertedColumnMap, outTableInsertResultsBuffer );
 								}
 							}
 							else {
-								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggj, gdb );
+								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex );
 							}
 
 							retVal = 1;
@@ -518,21 +518,21 @@ namespace WelreRio.SqlServer.SSIS {
 				}
 
 				if ( paramPK ) {
-					ggn.ExecuteNonQuery();
+					_fastLoadCommand.ExecuteNonQuery();
 				}
 
 			} while ( 0 < batchSize );
 
 			if ( pipelineBuffer.Wrapped.EndOfRowset ) {
 
-				if ( ggo )
-					ggr.SetEndOfRowset();
-				if ( ggp )
-					ggs.SetEndOfRowset();
+				if ( IsEmitInsertedRecords )
+					outTableInsertResultsBuffer.SetEndOfRowset();
+				if ( IsEmitUpdatedRecords )
+					outTableUpdateResultsBuffer.SetEndOfRowset();
 
 				if ( paramPK ) {
-					if ( ggq )
-						ProcessTruncate();
+					if ( IsEmitDeletedRecords )
+						BulkDelete2();
 					else
 						ProcessDeletedRows();
 				}
@@ -541,13 +541,13 @@ namespace WelreRio.SqlServer.SSIS {
 
 
 		/// <summary>
-		/// The IIS variants take batches through GetBatch, and the writer's NextRow flag, not the
+		/// The IIS variants take batches through WriteIbmBatch, and the writer's NextRow flag, not the
 		/// batch size, decides whether another pass follows.
 		/// </summary>
 		void ProcessAdoNetIBMIIS( PipelineBufferWS pipelineBuffer, IIBMBatchWriter batchWriter ) {
 
 			do {
-				GetBatch( pipelineBuffer, batchWriter );
+				WriteIbmBatch( pipelineBuffer, batchWriter );
 
 				int batchSize = batchWriter.BatchRowsWritten;
 				if ( 0 == batchSize ) {
@@ -556,8 +556,8 @@ namespace WelreRio.SqlServer.SSIS {
 				}
 
 				try {
-					for ( int ii = 0; ii < ggi.Count; ii++ ) {
-						ggi[ii].ExecuteNonQuery();
+					for ( int ii = 0; ii < batchCommands.Count; ii++ ) {
+						batchCommands[ii].ExecuteNonQuery();
 					}
 
 					IncrementRowsWritten( batchSize );
@@ -569,12 +569,12 @@ namespace WelreRio.SqlServer.SSIS {
 
 					int ii = 0;
 					for ( ; ii < batchSize; ii++ ) {
-						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggm, gdb );
+						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref _selectTableCommand, errorColumnIndex );
 						if ( retVal > 0 ) {
-							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref ggk, gdb );
+							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex );
 						}
 						else {
-							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggj, gdb );
+							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex );
 						}
 
 						IncrementRowsWritten( retVal );
@@ -584,7 +584,7 @@ namespace WelreRio.SqlServer.SSIS {
 						}
 					}
 				}
-				ggd.ExecuteNonQuery();
+				clearTempCommand.ExecuteNonQuery();
 
 			} while ( batchWriter.NextRow );
 
@@ -592,10 +592,10 @@ namespace WelreRio.SqlServer.SSIS {
 
 		void ProcessAdoNetIBMIISUpdate( PipelineBufferWS pipelineBuffer, IIBMBatchWriter batchWriter ) {
 			// Checked once per call; the key-update step below depends on it for every batch.
-			bool updatingPK = gdg.UpdatingPK();
+			bool updatingPK = executionMappings.UpdatingPK();
 
 			do {
-				GetBatch( pipelineBuffer, batchWriter );
+				WriteIbmBatch( pipelineBuffer, batchWriter );
 
 				int batchSize = batchWriter.BatchRowsWritten;
 				if ( 0 == batchSize ) {
@@ -605,21 +605,21 @@ namespace WelreRio.SqlServer.SSIS {
 
 				try {
 					if ( updatingPK && HasBulkUpdateMappings ) {
-						ggx.ExecuteNonQuery();
+						_fillTempUpdateCommand.ExecuteNonQuery();
 					}
 
 					if ( HasBulkUpdateMappings ) {
-						if ( ggp )
-							ProcessBatchResults( ggg.ExecuteReader(), ggv, ggs );
+						if ( IsEmitUpdatedRecords )
+							Pipeline_GetUpdatedKeys( mergeUpdateCommand.ExecuteReader(), _updatedColumnMap, outTableUpdateResultsBuffer );
 						else
-							ggg.ExecuteNonQuery();
+							mergeUpdateCommand.ExecuteNonQuery();
 					}
 
 					// insert new rows
-					if ( ggo )
-						ProcessBatchResults( ggy.ExecuteReader(), ggu, ggr );
+					if ( IsEmitInsertedRecords )
+						Pipeline_GetUpdatedKeys( _tempInsertCommand.ExecuteReader(), _insertedColumnMap, outTableInsertResultsBuffer );
 					else
-						ggy.ExecuteNonQuery();
+						_tempInsertCommand.ExecuteNonQuery();
 
 					IncrementRowsWritten( batchSize );
 				}
@@ -629,27 +629,27 @@ namespace WelreRio.SqlServer.SSIS {
 
 					int ii = 0;
 					for ( ; ii < batchSize; ii++ ) {
-						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggm, gdb );
+						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref _selectTableCommand, errorColumnIndex );
 						if ( 0 < retVal ) {
 							if ( HasUpdateMappings ) {
-								if ( ggp ) {
-									using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref ggk, gdb ) ) {
-										ProcessRowResult( reader, ggv, ggs );
+								if ( IsEmitUpdatedRecords ) {
+									using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex ) ) {
+										Pipeline_BulkInsertResult( reader, _updatedColumnMap, outTableUpdateResultsBuffer );
 									}
 								}
 								else {
-									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggk, gdb );
+									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex );
 								}
 							}
 						}
 						else {
-							if ( ggo ) {
-								using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref ggj, gdb ) ) {
-									ProcessRowResult( reader, ggu, ggr );
+							if ( IsEmitInsertedRecords ) {
+								using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex ) ) {
+									Pipeline_BulkInsertResult( reader, _insertedColumnMap, outTableInsertResultsBuffer );
 								}
 							}
 							else {
-								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggj, gdb );
+								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex );
 							}
 
 							retVal = 1;
@@ -660,16 +660,16 @@ namespace WelreRio.SqlServer.SSIS {
 						}
 					}
 				}
-				ggd.ExecuteNonQuery();
+				clearTempCommand.ExecuteNonQuery();
 
 			} while ( batchWriter.NextRow );
 
 			if ( pipelineBuffer.Wrapped.EndOfRowset ) {
 
-				if ( ggo )
-					ggr.SetEndOfRowset();
-				if ( ggp )
-					ggs.SetEndOfRowset();
+				if ( IsEmitInsertedRecords )
+					outTableInsertResultsBuffer.SetEndOfRowset();
+				if ( IsEmitUpdatedRecords )
+					outTableUpdateResultsBuffer.SetEndOfRowset();
 			}
 
 		}
@@ -681,7 +681,7 @@ namespace WelreRio.SqlServer.SSIS {
 		void ProcessAdoNetFullUpdate( PipelineBufferWS pipelineBuffer, IBatchReader batchReader ) {
 
 			int batchSize;
-			bool updatingPK = gdg.UpdatingPK();
+			bool updatingPK = executionMappings.UpdatingPK();
 
 			do {
 				batchReader.Reset();
@@ -695,39 +695,39 @@ namespace WelreRio.SqlServer.SSIS {
 
 				try {
 					if ( updatingPK && HasBulkUpdateMappings ) {
-						ggx.ExecuteNonQuery();
+						_fillTempUpdateCommand.ExecuteNonQuery();
 					}
 
 					if ( HasBulkUpdateMappings ) {
-						if ( ggp ) {
-							ggg.ExecuteNonQuery();
+						if ( IsEmitUpdatedRecords ) {
+							mergeUpdateCommand.ExecuteNonQuery();
 
 							// The first parameter holds the returned rows. Its Read method is
 							// called through reflection so this code needs no compile-time
 							// reference to the provider's type.
-							object updatedValue = ggg.Parameters[0].Value;
+							object updatedValue = mergeUpdateCommand.Parameters[0].Value;
 
 							// If the value lacks a parameterless Read method, or Read returns
 							// something other than a DbDataReader, this throws or yields null, and
 							// the batch falls into the row-by-row retry.
 							DbDataReader updatedReader = updatedValue.GetType().GetMethod( "Read" ).Invoke( updatedValue, null ) as DbDataReader;
-							ProcessBatchResults( updatedReader, ggv, ggs );
+							Pipeline_GetUpdatedKeys( updatedReader, _updatedColumnMap, outTableUpdateResultsBuffer );
 						}
 						else
-							ggk.ExecuteNonQuery();
+							updateCommand.ExecuteNonQuery();
 					}
 
 					// insert new rows
-					if ( ggo ) {
-						ggy.ExecuteNonQuery();
+					if ( IsEmitInsertedRecords ) {
+						_tempInsertCommand.ExecuteNonQuery();
 
-						object insertedValue = ggy.Parameters[0].Value;
+						object insertedValue = _tempInsertCommand.Parameters[0].Value;
 
 						DbDataReader insertedReader = insertedValue.GetType().GetMethod( "Read" ).Invoke( insertedValue, null ) as DbDataReader;
-						ProcessBatchResults( insertedReader, ggu, ggr );
+						Pipeline_GetUpdatedKeys( insertedReader, _insertedColumnMap, outTableInsertResultsBuffer );
 					}
 					else
-						ggj.ExecuteNonQuery();
+						insertCommand.ExecuteNonQuery();
 
 					IncrementRowsWritten( batchSize );
 				}
@@ -740,16 +740,16 @@ namespace WelreRio.SqlServer.SSIS {
 					int ii = 0;
 					for ( ; ii < batchSize; ii++ ) {
 
-						// The retry uses geq, geo and gen, not the ggm, ggk and ggj used by the
+						// The retry uses oracleSelectCommand, oracleUpdateCommand and oracleInsertCommand, not the _selectTableCommand, updateCommand and insertCommand used by the
 						// other ADO.NET paths.
-						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref geq, gdb );
+						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref oracleSelectCommand, errorColumnIndex );
 						if ( retVal > 0 ) {
 							if ( HasUpdateMappings ) {
-								if ( ggp ) {
+								if ( IsEmitUpdatedRecords ) {
 									// The delegate returns a reader already positioned on its
 									// first row, or null when the output parameter holds no rows.
 									// An empty reader is disposed here because no caller gets it.
-									var rowReader = DatabaseCommands.ExecuteActonDbCommand( this, pipelineBuffer, ref geo, gdb,
+									var rowReader = DatabaseCommands.ExecuteActonDbCommand( this, pipelineBuffer, ref oracleUpdateCommand, errorColumnIndex,
 										delegate( DbCommand command ) {
 											command.ExecuteNonQuery();
 
@@ -766,18 +766,18 @@ namespace WelreRio.SqlServer.SSIS {
 												return null;
 											}
 										} );
-									ProcessRowResult( rowReader, ggv, ggs );
-									// gge runs after each updated row's result has been read.
-									gge.ExecuteNonQuery();
+									Pipeline_BulkInsertResult( rowReader, _updatedColumnMap, outTableUpdateResultsBuffer );
+									// _deleteResultUpdateTableCommand runs after each updated row's result has been read.
+									_deleteResultUpdateTableCommand.ExecuteNonQuery();
 								}
 								else {
-									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref geo, gdb );
+									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref oracleUpdateCommand, errorColumnIndex );
 								}
 							}
 						}
 						else {
-							if ( ggo ) {
-								var rowReader = DatabaseCommands.ExecuteActonDbCommand( this, pipelineBuffer, ref gen, gdb,
+							if ( IsEmitInsertedRecords ) {
+								var rowReader = DatabaseCommands.ExecuteActonDbCommand( this, pipelineBuffer, ref oracleInsertCommand, errorColumnIndex,
 									delegate( DbCommand command ) {
 										command.ExecuteNonQuery();
 
@@ -792,10 +792,10 @@ namespace WelreRio.SqlServer.SSIS {
 											return null;
 										}
 									} );
-								ProcessRowResult( rowReader, ggu, ggr );
+								Pipeline_BulkInsertResult( rowReader, _insertedColumnMap, outTableInsertResultsBuffer );
 							}
 							else {
-								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref gen, gdb );
+								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref oracleInsertCommand, errorColumnIndex );
 							}
 
 
@@ -813,18 +813,18 @@ namespace WelreRio.SqlServer.SSIS {
 
 				// These three commands run in this order after every batch, including batches that
 				// were retried row by row.
-				ggc.ExecuteNonQuery();
-				ggd.ExecuteNonQuery();
-				ggf.ExecuteNonQuery();
+				clearBulkResultsCommand.ExecuteNonQuery();
+				clearTempCommand.ExecuteNonQuery();
+				_dropSecondTempTableCommand.ExecuteNonQuery();
 
 			} while ( 0 < batchSize );
 
 			if ( pipelineBuffer.Wrapped.EndOfRowset ) {
 
-				if ( ggo )
-					ggr.SetEndOfRowset();
-				if ( ggp )
-					ggs.SetEndOfRowset();
+				if ( IsEmitInsertedRecords )
+					outTableInsertResultsBuffer.SetEndOfRowset();
+				if ( IsEmitUpdatedRecords )
+					outTableUpdateResultsBuffer.SetEndOfRowset();
 			}
 		}
 
@@ -835,7 +835,7 @@ namespace WelreRio.SqlServer.SSIS {
 		void ProcessAdoNetBedrock( PipelineBufferWS pipelineBuffer, IBatchReader batchReader ) {
 
 			int batchSize;
-			bool updatingPK = gdg.UpdatingPK();
+			bool updatingPK = executionMappings.UpdatingPK();
 
 			do {
 				batchReader.Reset();
@@ -849,21 +849,21 @@ namespace WelreRio.SqlServer.SSIS {
 
 				try {
 					if ( updatingPK && HasBulkUpdateMappings ) {
-						ggx.ExecuteNonQuery();
+						_fillTempUpdateCommand.ExecuteNonQuery();
 					}
 
 					if ( HasBulkUpdateMappings ) {
-						if ( ggp )
-							ProcessBatchResults( ggg.ExecuteReader(), ggv, ggs );
+						if ( IsEmitUpdatedRecords )
+							Pipeline_GetUpdatedKeys( mergeUpdateCommand.ExecuteReader(), _updatedColumnMap, outTableUpdateResultsBuffer );
 						else
-							ggg.ExecuteNonQuery();
+							mergeUpdateCommand.ExecuteNonQuery();
 					}
 
 					// insert new rows
-					if ( ggo )
-						ProcessBatchResults( ggy.ExecuteReader(), ggu, ggr );
+					if ( IsEmitInsertedRecords )
+						Pipeline_GetUpdatedKeys( _tempInsertCommand.ExecuteReader(), _insertedColumnMap, outTableInsertResultsBuffer );
 					else
-						ggy.ExecuteNonQuery();
+						_tempInsertCommand.ExecuteNonQuery();
 
 					IncrementRowsWritten( batchSize );
 				}
@@ -875,27 +875,27 @@ namespace WelreRio.SqlServer.SSIS {
 					int ii = 0;
 					for ( ; ii < batchSize; ii++ ) {
 
-						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggm, gdb );
+						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref _selectTableCommand, errorColumnIndex );
 						if ( retVal > 0 ) {
 							if ( HasUpdateMappings ) {
-								if ( ggp ) {
-									using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref ggk, gdb ) ) {
-										ProcessRowResult( reader, ggv, ggs );
+								if ( IsEmitUpdatedRecords ) {
+									using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex ) ) {
+										Pipeline_BulkInsertResult( reader, _updatedColumnMap, outTableUpdateResultsBuffer );
 									}
 								}
 								else {
-									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggk, gdb );
+									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex );
 								}
 							}
 						}
 						else {
-							if ( ggo ) {
-								using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref ggj, gdb ) ) {
-									ProcessRowResult( reader, ggu, ggr );
+							if ( IsEmitInsertedRecords ) {
+								using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex ) ) {
+									Pipeline_BulkInsertResult( reader, _insertedColumnMap, outTableInsertResultsBuffer );
 								}
 							}
 							else {
-								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggj, gdb );
+								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex );
 							}
 
 							retVal = 1;
@@ -908,46 +908,46 @@ namespace WelreRio.SqlServer.SSIS {
 					batchSize = ii;
 				}
 
-				ggd.ExecuteNonQuery();
-				ggf.ExecuteNonQuery();
+				clearTempCommand.ExecuteNonQuery();
+				_dropSecondTempTableCommand.ExecuteNonQuery();
 
 			} while ( 0 < batchSize );
 
 			if ( pipelineBuffer.Wrapped.EndOfRowset ) {
 
-				if ( ggo )
-					ggr.SetEndOfRowset();
-				if ( ggp )
-					ggs.SetEndOfRowset();
+				if ( IsEmitInsertedRecords )
+					outTableInsertResultsBuffer.SetEndOfRowset();
+				if ( IsEmitUpdatedRecords )
+					outTableUpdateResultsBuffer.SetEndOfRowset();
 			}
 		}
 
 		void ProcessAdoNet( PipelineBufferWS pipelineBuffer ) {
 
-			bool updatingPK = gdg.UpdatingPK();
+			bool updatingPK = executionMappings.UpdatingPK();
 
 			int iteratorCount;
 
 			// The assignment inside the condition reloads the batch on every pass; the loop ends
 			// at the first empty batch.
-			while ( 0 < ( iteratorCount = gdv.ProcessBatch( pipelineBuffer.Wrapped ) ) ) {
+			while ( 0 < ( iteratorCount = odbcWriter.ProcessBatch( pipelineBuffer.Wrapped ) ) ) {
 				try {
 					if ( updatingPK && HasBulkUpdateMappings ) {
-						ggx.ExecuteNonQuery();
+						_fillTempUpdateCommand.ExecuteNonQuery();
 					}
 
 					if ( HasBulkUpdateMappings ) {
-						if ( ggp )
-							ProcessBatchResults( ggg.ExecuteReader(), ggv, ggs );
+						if ( IsEmitUpdatedRecords )
+							Pipeline_GetUpdatedKeys( mergeUpdateCommand.ExecuteReader(), _updatedColumnMap, outTableUpdateResultsBuffer );
 						else
-							ggg.ExecuteNonQuery();
+							mergeUpdateCommand.ExecuteNonQuery();
 					}
 
 					// insert new rows
-					if ( ggo )
-						ProcessBatchResults( ggy.ExecuteReader(), ggu, ggr );
+					if ( IsEmitInsertedRecords )
+						Pipeline_GetUpdatedKeys( _tempInsertCommand.ExecuteReader(), _insertedColumnMap, outTableInsertResultsBuffer );
 					else
-						ggy.ExecuteNonQuery();
+						_tempInsertCommand.ExecuteNonQuery();
 
 					IncrementRowsWritten( iteratorCount );
 				}
@@ -957,33 +957,33 @@ namespace WelreRio.SqlServer.SSIS {
 
 					CultureInfo previousCulture = null;
 					// Only PostgreSQL switches culture, and only for the row-by-row retry.
-					if ( gdh.Odbc.IsPostgre ) {
+					if ( databaseRecognize.Odbc.IsPostgre ) {
 						previousCulture = Thread.CurrentThread.CurrentCulture;
 						Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 					}
 
 					for ( int ii = 0; ii < iteratorCount; ii++ ) {
-						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggm, gdb );
+						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref _selectTableCommand, errorColumnIndex );
 						if ( 0 < retVal ) {
 							if ( HasUpdateMappings ) {
-								if ( ggp ) {
-									using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref ggk, gdb ) ) {
-										ProcessRowResult( reader, ggv, ggs );
+								if ( IsEmitUpdatedRecords ) {
+									using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex ) ) {
+										Pipeline_BulkInsertResult( reader, _updatedColumnMap, outTableUpdateResultsBuffer );
 									}
 								}
 								else {
-									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggk, gdb );
+									DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref updateCommand, errorColumnIndex );
 								}
 							}
 						}
 						else {
-							if ( ggo ) {
-								using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref ggj, gdb ) ) {
-									ProcessRowResult( reader, ggu, ggr );
+							if ( IsEmitInsertedRecords ) {
+								using ( var reader = DatabaseCommands.ExecuteReaderDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex ) ) {
+									Pipeline_BulkInsertResult( reader, _insertedColumnMap, outTableInsertResultsBuffer );
 								}
 							}
 							else {
-								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref ggj, gdb );
+								DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref insertCommand, errorColumnIndex );
 							}
 
 							retVal = 1;
@@ -1003,16 +1003,16 @@ namespace WelreRio.SqlServer.SSIS {
 					}
 				}
 
-				ggd.ExecuteNonQuery();
-				ggf.ExecuteNonQuery();
+				clearTempCommand.ExecuteNonQuery();
+				_dropSecondTempTableCommand.ExecuteNonQuery();
 			}
 
 			if ( pipelineBuffer.Wrapped.EndOfRowset ) {
 
-				if ( ggo )
-					ggr.SetEndOfRowset();
-				if ( ggp )
-					ggs.SetEndOfRowset();
+				if ( IsEmitInsertedRecords )
+					outTableInsertResultsBuffer.SetEndOfRowset();
+				if ( IsEmitUpdatedRecords )
+					outTableUpdateResultsBuffer.SetEndOfRowset();
 			}
 		}
 
@@ -1032,13 +1032,13 @@ namespace WelreRio.SqlServer.SSIS {
 
 				// The fallback builds its delete command only for SQL Server, over OLE DB, ODBC or
 				// ADO.NET. The provider flags decide which command builder is used.
-				if ( gdh.OleDb.IsSqlServer ) {
+				if ( databaseRecognize.OleDb.IsSqlServer ) {
 					deleteCommand = OleDbCommands.SetupDeleteCommand( this, true );
 				}
-				else if ( gdh.Odbc.IsSqlServer ) {
+				else if ( databaseRecognize.Odbc.IsSqlServer ) {
 					deleteCommand = OdbcCommands.SetupDeleteCommand( this, true );
 				}
-				else if ( gdh.AdoNet.IsSqlServer ) {
+				else if ( databaseRecognize.AdoNet.IsSqlServer ) {
 					deleteCommand = SqlServerCommands.SetupDeleteCommand( this, false );
 				}
 
@@ -1046,7 +1046,7 @@ namespace WelreRio.SqlServer.SSIS {
 
 				// For ODBC and ADO.NET the keys are all read into memory first, so the select
 				// reader is closed before any delete runs on the connection.
-				if ( gdh.Odbc.IsSqlServer || gdh.AdoNet.IsSqlServer ) {
+				if ( databaseRecognize.Odbc.IsSqlServer || databaseRecognize.AdoNet.IsSqlServer ) {
 
 					List<Dictionary<string, object>> valuesList = new List<Dictionary<string, object>>();
 					using ( DbCommand selCmd = SqlServerCommands.SetupSelectToDelete( this ) ) {
@@ -1130,7 +1130,7 @@ namespace WelreRio.SqlServer.SSIS {
 				deleteCommand.Dispose();
 				// One warning is raised in total, however many rows failed to delete.
 				if ( hasWarning ) {
-					gcu.FireWarning( Res.DatabaseDestination.RowsCouldNotBeDeleted );
+					componentHelper.FireWarning( Res.DatabaseDestination.RowsCouldNotBeDeleted );
 				}
 			}
 		}

@@ -31,38 +31,38 @@ namespace WelreRio.SqlServer.SSIS
 
             try
             {
-                _componentHelper.SetComponentObjectReference();
+                componentHelper.SetComponentObjectReference();
 
-                _componentHelper.GetProperty("TableName").TypeConverter = Utils.GetTableEditor();
-                _componentHelper.GetProperty("QueryTimeout").Description = Res.DatabaseDestination.TimeoutDescription;
+                componentHelper.GetProperty(Consts.Table).TypeConverter = Utils.GetTableEditor();
+                componentHelper.GetProperty(Consts.Timeout).Description = Res.DatabaseDestination.TimeoutDescription;
 
                 // Properties missing from the persisted metadata are added here with defaults, so
                 // later code can read them by name.
-                if (_componentHelper.GetProperty("TempSchema") == null)
+                if (componentHelper.GetProperty("TempSchema") == null)
                 {
                     ComponentMetaData.CustomPropertyCollection.New("TempSchema", Res.DatabaseDestination.TempSchemaDescription, string.Empty,
                         DTSCustomPropertyExpressionType.CPET_NONE, DTSPersistState.PS_DEFAULT);
                 }
                 
-                if (_componentHelper.GetProperty("OverrideMatchClause") == null)
+                if (componentHelper.GetProperty("OverrideMatchClause") == null)
                 {
                     ComponentMetaData.CustomPropertyCollection.New("OverrideMatchClause", Res.DatabaseDestination.OverrideMatchClauseDescription, string.Empty,
                         DTSCustomPropertyExpressionType.CPET_NOTIFY, DTSPersistState.PS_DEFAULT);
                 }
 
-                if (_componentHelper.GetProperty("FastLoadOptions") == null)
+                if (componentHelper.GetProperty("FastLoadOptions") == null)
                 {
                     ComponentMetaData.CustomPropertyCollection.New("FastLoadOptions", Res.DatabaseDestination.FastLoadOptionsDescription, string.Empty,
                         DTSCustomPropertyExpressionType.CPET_NOTIFY, DTSPersistState.PS_DEFAULT);
                 }
 
-                if (_componentHelper.GetProperty("KeepNulls") == null)
+                if (componentHelper.GetProperty("KeepNulls") == null)
                 {
                     ComponentMetaData.CustomPropertyCollection.New("KeepNulls", Res.DatabaseDestination.KeepNullsDescription, false,
                         DTSCustomPropertyExpressionType.CPET_NOTIFY, DTSPersistState.PS_DEFAULT);
                 }
 
-                if (_componentHelper.GetProperty("DefaultCodePage") == null)
+                if (componentHelper.GetProperty("DefaultCodePage") == null)
                 {
                     // Defaults to the ANSI code page of the component's locale. For example,
                     // locale 1033 gives 1252.
@@ -91,9 +91,9 @@ namespace WelreRio.SqlServer.SSIS
             base.PreExecute();
             // The staging mappings are read first because the type-conversion warning and mapping
             // validation both use them.
-            _stagingMappings = DatabaseDestinationMappings.GetStagingMappings(ComponentMetaData);
-            _beforeScriptCommands = PrepareScriptCommands(BeforeScript);
-            _afterScriptCommands = PrepareScriptCommands(AfterScript);
+            executionMappings = DatabaseDestinationMappings.GetStagingMappings(ComponentMetaData);
+            _beforeScriptCommands = CreateCommand(BeforeScript);
+            _afterScriptCommands = CreateCommand(AfterScript);
 
             #region track event
 
@@ -101,9 +101,9 @@ namespace WelreRio.SqlServer.SSIS
             // Provider and Driver are null unless the connection is OLE DB or ODBC.
             var properties = new Dictionary<string, string>
                 {
-                    {"ConnectionType", _connection.GetType().Name},
-                    {"Provider", (_connection as OleDbConnection)?.Provider},
-                    {"Driver", (_connection as OdbcConnection)?.Driver},
+                    {"ConnectionType", connection.GetType().Name},
+                    {"Provider", (connection as OleDbConnection)?.Provider},
+                    {"Driver", (connection as OdbcConnection)?.Driver},
                     {"Action", Action.ToString()},
                     {"BatchSize", BatchSize.ToString()},
                     {"BeforeLogic", (_beforeScriptCommands!=null).ToString()},
@@ -144,23 +144,23 @@ namespace WelreRio.SqlServer.SSIS
             WarnRuntimeTypeConversions();
 
             // If the error column cannot be found in the input buffer, the exception is ignored
-            // and _errorColumnIndex keeps its previous value.
+            // and errorColumnIndex keeps its previous value.
             IDTSOutput100 outputFrr = ComponentMetaData.OutputCollection[0];
             IDTSInput100 input = ComponentMetaData.InputCollection[0];
             try
             {
-                _errorColumnIndex = BufferManager.FindColumnByLineageID(input.Buffer, outputFrr.OutputColumnCollection[FIELD_NAME_ERRORCOLUMN].LineageID);
+                errorColumnIndex = BufferManager.FindColumnByLineageID(input.Buffer, outputFrr.OutputColumnCollection[ComponentHelper.Consts.ErrorDescriptionColumn].LineageID);
             }
             catch (Exception) { }
 
             // These maps depend on the attached flags, which are set inside the Prepare methods,
             // so they must be built after the switch.
-            if (_insertedAttached)
+            if (IsEmitInsertedRecords)
                 _insertedColumnMap = MapNameToIndex(Res.DatabaseDestination.InsertedRecordsOutput);
-            if (_updatedAttached)
+            if (IsEmitUpdatedRecords)
                 _updatedColumnMap = MapNameToIndex(Res.DatabaseDestination.UpdatedRecordsOutput);
 
-            if (_deletedAttached)
+            if (IsEmitDeletedRecords)
             {
                 // In merge with the fail-component disposition, the keys are prefixed with
                 // "Error_". The buffer indexes still come from the unprefixed output column names.
@@ -180,32 +180,32 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Only the bulk path is checked, and only for OLE DB or ODBC. A batch size of 1 uses
             // per-row commands instead.
-            if (BatchSize == 1 || _databaseRecognize == null || !_databaseRecognize.IsOleDb && !_databaseRecognize.IsOdbc)
+            if (BatchSize == 1 || databaseRecognize == null || !databaseRecognize.IsOleDb && !databaseRecognize.IsOdbc)
                 return;
             var input = ComponentMetaData.InputCollection[0];
 
             Dictionary<string, IDTSInputColumn100> sourceColumnsDic;
             Dictionary<string, IDTSExternalMetadataColumn100> destinationColumnsDic;
-            GetColumnDictionaries(input, out sourceColumnsDic, out destinationColumnsDic);
+            GetInputColumns(input, out sourceColumnsDic, out destinationColumnsDic);
 
             List<Dictionary<string, string>> listMappings = new List<Dictionary<string, string>>();
             switch (Action)
             {
                 case ActionTypes.Insert:
-                    listMappings.Add(_stagingMappings.InsertMappingsUI);
+                    listMappings.Add(executionMappings.InsertMappingsUI);
                     break;
                 case ActionTypes.Update:
-                    listMappings.Add(_stagingMappings.UpdateMappingsUI);
-                    listMappings.Add(_stagingMappings.WhereMappingsUI);
+                    listMappings.Add(executionMappings.UpdateMappingsUI);
+                    listMappings.Add(executionMappings.WhereMappingsUI);
                     break;
                 case ActionTypes.Delete:
-                    listMappings.Add(_stagingMappings.WhereMappingsUI);
+                    listMappings.Add(executionMappings.WhereMappingsUI);
                     break;
                 case ActionTypes.Upsert:
                 case ActionTypes.Merge:
-                    listMappings.Add(_stagingMappings.InsertMappingsUI);
-                    listMappings.Add(_stagingMappings.UpdateMappingsUI);
-                    listMappings.Add(_stagingMappings.WhereMappingsUI);
+                    listMappings.Add(executionMappings.InsertMappingsUI);
+                    listMappings.Add(executionMappings.UpdateMappingsUI);
+                    listMappings.Add(executionMappings.WhereMappingsUI);
                     break;
             }
 
@@ -224,10 +224,10 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         if (sourceColumn.DataType != destinationColumn.DataType)
                         {
-                            if (_databaseRecognize.IsOleDb)
+                            if (databaseRecognize.IsOleDb)
                             {
-                                short s = ToOleDbType(sourceColumn.DataType),
-                                      d = ToOleDbType(destinationColumn.DataType);
+                                short s = GetOleDbTypeCode(sourceColumn.DataType),
+                                      d = GetOleDbTypeCode(destinationColumn.DataType);
                                 // Under OLE DB, two SSIS types that map to the same OleDbType need
                                 // no conversion. IUnknown is excluded because unmapped types all
                                 // fall back to it and would wrongly look equal.
@@ -243,7 +243,7 @@ namespace WelreRio.SqlServer.SSIS
             if (sortedSet.Count == 0)
                 return;
             string s2 = string.Join(Environment.NewLine, sortedSet);
-            _componentHelper.FireWarning(Res.DatabaseDestination.RuntimeTypeConversions_3P, _databaseRecognize.IsOleDb ? Res.DatabaseDestination.OLEDB : Res.DatabaseDestination.ODBC, sortedSet.Count, s2);
+            componentHelper.FireWarning(Res.DatabaseDestination.RuntimeTypeConversions_3P, databaseRecognize.IsOleDb ? Res.DatabaseDestination.OLEDB : Res.DatabaseDestination.ODBC, sortedSet.Count, s2);
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace WelreRio.SqlServer.SSIS
         private bool ValidateOleDbMappings(DatabaseDestinationMappings stagingMappings)
         {
             // OpenRowset is used only for OLE DB connection managers (not for ADO.NET and ODBC.)
-            if (_connection == null || _databaseRecognize == null || !_databaseRecognize.IsOleDb || BatchSize == 1)
+            if (connection == null || databaseRecognize == null || !databaseRecognize.IsOleDb || BatchSize == 1)
                 return true;
 
             bool bValidateOleDb = true;
@@ -264,7 +264,7 @@ namespace WelreRio.SqlServer.SSIS
             try
             {
                 // Setup the schema only
-                cmd = _connection.CreateCommand();
+                cmd = connection.CreateCommand();
                 // TableDirect with SchemaOnly returns the table's column schema without reading
                 // rows.
                 cmd.CommandType = CommandType.TableDirect;
@@ -277,18 +277,18 @@ namespace WelreRio.SqlServer.SSIS
                 // match any.
                 Match qualifiedTable = Regex.Match(Table, @"\[(.+)\]\.\[(.+)\]");
                 object[] restrictions = new object[] { null, qualifiedTable.Groups[1].Value, qualifiedTable.Groups[2].Value, null };
-                using (DataTable dt = (_connection as OleDbConnection).GetOleDbSchemaTable(OleDbSchemaGuid.Columns, restrictions))
+                using (DataTable dt = (connection as OleDbConnection).GetOleDbSchemaTable(OleDbSchemaGuid.Columns, restrictions))
                 {
                     // Code pages are only looked up when the provider's column schema has no
                     // DESCRIPTION column. Failing to get them is only a warning.
                     if (!dt.Columns.Contains("DESCRIPTION"))
                     {
                         Dictionary<string, int> codePageDict;
-                        if (!getCodePageColumns(cmd, rdr, out codePageDict))
-                            _componentHelper.FireWarning(Res.DatabaseDestination.CannotRetrieveCodePage);
+                        if (!GetOleDbReader(cmd, rdr, out codePageDict))
+                            componentHelper.FireWarning(Res.DatabaseDestination.CannotRetrieveCodePage);
                     }
 
-                    if (!validateOleDb(restrictions, stagingMappings))
+                    if (!GetColumnInfo(restrictions, stagingMappings))
                         bValidateOleDb = false;
                 }
             }
@@ -319,15 +319,15 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         bool ValidateOdbcMappings(DatabaseDestinationMappings stagingMappings, IDTSInput100 input)
         {
-            if (_connection == null || _databaseRecognize == null || !_databaseRecognize.IsOdbc || BatchSize == 1)
+            if (connection == null || databaseRecognize == null || !databaseRecognize.IsOdbc || BatchSize == 1)
                 return true;
 
             bool bValidateOdbc = true;
             Dictionary<string, IDTSInputColumn100> sourceColumnsDic;
             Dictionary<string, IDTSExternalMetadataColumn100> destinationColumnsDic;
-            GetColumnDictionaries(input, out sourceColumnsDic, out destinationColumnsDic);
+            GetInputColumns(input, out sourceColumnsDic, out destinationColumnsDic);
 
-            OdbcConnection odbcConnection = (OdbcConnection)_connection;
+            OdbcConnection odbcConnection = (OdbcConnection)connection;
             IntPtr connectionHandle = OdbcBulkCopy.GetConnectionHandle(odbcConnection);
             string quoteChar = OdbcBulkCopy.GetQuoteChar(odbcConnection);
 
@@ -342,7 +342,7 @@ namespace WelreRio.SqlServer.SSIS
 
                     // The check runs before the && so every column is validated and reported,
                     // rather than stopping at the first failure.
-                    bValidateOdbc = UtilsDB.ValidateOdbcConversion(odbcConnection, connectionHandle, Table, Res.DatabaseDestination.InsertColumn, sourceColumn, destinationColumn, _componentHelper, quoteChar, false) && bValidateOdbc;
+                    bValidateOdbc = UtilsDB.ValidateOdbcConversion(odbcConnection, connectionHandle, Table, Res.DatabaseDestination.InsertColumn, sourceColumn, destinationColumn, componentHelper, quoteChar, false) && bValidateOdbc;
                 }
             }
             if (Action == ActionTypes.Update || Action == ActionTypes.Upsert || Action == ActionTypes.Merge)
@@ -352,7 +352,7 @@ namespace WelreRio.SqlServer.SSIS
                     IDTSInputColumn100 sourceColumn = sourceColumnsDic[pair.Value];
                     IDTSExternalMetadataColumn100 destinationColumn = destinationColumnsDic[pair.Key];
 
-                    bValidateOdbc = UtilsDB.ValidateOdbcConversion(odbcConnection, connectionHandle, Table, Res.DatabaseDestination.UpdateColumn, sourceColumn, destinationColumn, _componentHelper, quoteChar, false) && bValidateOdbc;
+                    bValidateOdbc = UtilsDB.ValidateOdbcConversion(odbcConnection, connectionHandle, Table, Res.DatabaseDestination.UpdateColumn, sourceColumn, destinationColumn, componentHelper, quoteChar, false) && bValidateOdbc;
                 }
             }
             if (Action == ActionTypes.Update || Action == ActionTypes.Upsert || Action == ActionTypes.Merge || Action == ActionTypes.Delete)
@@ -362,7 +362,7 @@ namespace WelreRio.SqlServer.SSIS
                     IDTSInputColumn100 sourceColumn = sourceColumnsDic[pair.Value];
                     IDTSExternalMetadataColumn100 destinationColumn = destinationColumnsDic[pair.Key];
 
-                    bValidateOdbc = UtilsDB.ValidateOdbcConversion(odbcConnection, connectionHandle, Table, Res.DatabaseDestination.MatchColumn, sourceColumn, destinationColumn, _componentHelper, quoteChar, false) && bValidateOdbc;
+                    bValidateOdbc = UtilsDB.ValidateOdbcConversion(odbcConnection, connectionHandle, Table, Res.DatabaseDestination.MatchColumn, sourceColumn, destinationColumn, componentHelper, quoteChar, false) && bValidateOdbc;
                 }
             }
 
@@ -482,7 +482,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             Dictionary<string, RefreshColumn> refs = null;
             // For PostgreSQL, sizes read from the database widen the adjusted metadata.
-            if (_databaseRecognize.Odbc.IsPostgre)
+            if (databaseRecognize.Odbc.IsPostgre)
             {
                 var colNames = origMetadata.Select(i => i.Name).ToList();
                 refs = PostrgeDatabaseCommands.GetColumnsStructure(Connection, Table, colNames);
@@ -534,10 +534,10 @@ namespace WelreRio.SqlServer.SSIS
             listInputColumn = new List<string>();
 
             IDTSInput100 input = ComponentMetaData.InputCollection[0];
-            if (_databaseRecognize.OleDb.IsSqlServer)
+            if (databaseRecognize.OleDb.IsSqlServer)
                 _name4Identity = new Dictionary<string, string>();
 
-            if (_databaseRecognize.IsOleDb)
+            if (databaseRecognize.IsOleDb)
                 DicNameInput = new Dictionary<string, IDTSInputColumn100>(); 
 
             // The column count is read once before the loop starts.
@@ -551,7 +551,7 @@ namespace WelreRio.SqlServer.SSIS
                 var key = externalColumn.Name;
                 // For IBM i DB2, the buffer-index key is rewritten, while listInputColumn keeps
                 // the unchanged external name.
-                if (_databaseRecognize.OleDb.IsIBMiDB2)
+                if (databaseRecognize.OleDb.IsIBMiDB2)
                     key = DatabaseCommands.ReplaceNotAllowedAt(key);
                 
                 mapInputColumnIndex[key] = columnIndex;
@@ -559,7 +559,7 @@ namespace WelreRio.SqlServer.SSIS
                 
                 listInputColumn.Add(externalColumn.Name);
 
-                if (_databaseRecognize.OleDb.IsSqlServer)
+                if (databaseRecognize.OleDb.IsSqlServer)
                 {
                     var name4identity = DatabaseDestinationMappings.GetExtColumnName(externalColumn.Name);
                     // Both the external name and its derived form map to the derived form, so a
@@ -568,7 +568,7 @@ namespace WelreRio.SqlServer.SSIS
                     _name4Identity[name4identity] = name4identity;
                 }
 
-                if (_databaseRecognize.IsOleDb)
+                if (databaseRecognize.IsOleDb)
                     DicNameInput[externalColumn.Name] = column;
             }
         }
@@ -576,16 +576,16 @@ namespace WelreRio.SqlServer.SSIS
         void LoadColumnTypes()
         {
             // Column types are only loaded for SQL Server over OLE DB.
-            if (_databaseRecognize.OleDb.IsSqlServer)
+            if (databaseRecognize.OleDb.IsSqlServer)
             {
-                _columnTypes = SqlServerCommands.GetColumnTypes(_connection, Table);
+                _columnTypes = SqlServerCommands.GetColumnTypes(connection, Table);
             }
         }
 
         void SetupQuotedIdentifier()
         {
             // Applies to Sybase over ODBC, OLE DB or ADO.NET.
-            if (_databaseRecognize.Odbc.IsSybase || _databaseRecognize.OleDb.IsSybase || _databaseRecognize.AdoNet.IsSybase)
+            if (databaseRecognize.Odbc.IsSybase || databaseRecognize.OleDb.IsSybase || databaseRecognize.AdoNet.IsSybase)
             {
                 // Setup SET QUOTED_IDENTIFIER ON (if table need it)
                 using (var cmd = AseCommands.SetupSetQuotedIdentifierOnCommand(this))
@@ -603,7 +603,7 @@ namespace WelreRio.SqlServer.SSIS
             for (int i = output.OutputColumnCollection.Count, j = 0; j < i; j++)
             {
                 IDTSOutputColumn100 column = output.OutputColumnCollection[j];
-                bufferColumIndexMap[column.Name] = _componentHelper.GetColumnBufferIndex(output.Buffer, output, column.Name);
+                bufferColumIndexMap[column.Name] = componentHelper.GetColumnBufferIndex(output.Buffer, output, column.Name);
             }
             return bufferColumIndexMap;
         }
@@ -619,23 +619,23 @@ namespace WelreRio.SqlServer.SSIS
             {
                 IDTSOutputColumn100 column = output.OutputColumnCollection[j];
                 var name = "Error_" + column.Name;
-                bufferColumIndexMap[name] = _componentHelper.GetColumnBufferIndex(output.Buffer, output, column.Name);
+                bufferColumIndexMap[name] = componentHelper.GetColumnBufferIndex(output.Buffer, output, column.Name);
             }
             return bufferColumIndexMap;
         }
 
         void PrepareInsert()
         {
-            _insertedAttached = IsAttachedOutput(Res.DatabaseDestination.InsertedRecordsOutput);
+            IsEmitInsertedRecords = IsAttachedOutput(Res.DatabaseDestination.InsertedRecordsOutput);
             
             // Turn on identity insert.
             if (IdentityInsert) 
-                IdentityInsertOn(Table, null);
+                TurnOnIdentityInsert(Table, null);
 
             if (BatchSize == 1)
             {
-                if (_insertedAttached)
-                    SetupInsertWithOutputCommand();
+                if (IsEmitInsertedRecords)
+                    SetupInsertResultsCommand();
                 else
                     SetupInsertCommand();
             }
@@ -644,128 +644,128 @@ namespace WelreRio.SqlServer.SSIS
                 // Without an inserted-rows output, and when not on Teradata, rows are bulk loaded
                 // straight into the target with the identity and fast-load options. Otherwise they
                 // go to a staging table first.
-                if (_insertedAttached || this._databaseRecognize.Odbc.IsTeradata)
-                    CreateStagingTables();
+                if (IsEmitInsertedRecords || this.databaseRecognize.Odbc.IsTeradata)
+                    CreateTempTable();
 
                 // Load staging table using fast (bulk) load.
-                if (_insertedAttached)
-                    SetupFastLoad(_tempTable4Insert, false, string.Empty, true, KeepNulls);
+                if (IsEmitInsertedRecords)
+                    SetupBulkWriter(tempTable, false, string.Empty, true, KeepNulls);
                 else
-                    SetupFastLoad(Table, IdentityInsert, FastLoadOptions, false, KeepNulls);
+                    SetupBulkWriter(Table, IdentityInsert, FastLoadOptions, false, KeepNulls);
 
-                if (_databaseRecognize.BatchRedirect)
-                    SetupInsertRedirect();
+                if (databaseRecognize.BatchRedirect)
+                    SetupInsertCommands();
             }
         }
 
         void PrepareUpdate()
         {
-            _updatedAttached = IsAttachedOutput(Res.DatabaseDestination.UpdatedRecordsOutput);
+            IsEmitUpdatedRecords = IsAttachedOutput(Res.DatabaseDestination.UpdatedRecordsOutput);
 
             if (BatchSize == 1)
             {
-                if (_updatedAttached)
-                    SetupUpdateWithOutputCommand();
+                if (IsEmitUpdatedRecords)
+                    SetupUpdateResultsCommand();
                 else
                     SetupUpdateCommand();
 
                 // With a batch size of 1, identity columns need their own update setup.
                 if (IdentityInsert) 
-                    SetupIdentityUpdate(Table);
+                    TurnOnIdentityUpdate(Table);
             }
             else
             {
                 // With batches, rows are bulk loaded into the staging table and applied to the
                 // target from there.
-                CreateStagingTables();
+                CreateTempTable();
 
-                SetupFastLoad(_tempTable4Insert, false, string.Empty, true, KeepNulls);
+                SetupBulkWriter(tempTable, false, string.Empty, true, KeepNulls);
 
-                if (_databaseRecognize.BatchRedirect)
-                    SetupUpdateRedirect();
+                if (databaseRecognize.BatchRedirect)
+                    SetupUpdateCommands();
             }
         }
 
         void PrepareDelete()
         {
-            _deletedAttached = IsAttachedOutput(Res.DatabaseDestination.DeletedRecordsOutput);
+            IsEmitDeletedRecords = IsAttachedOutput(Res.DatabaseDestination.DeletedRecordsOutput);
 
             if (BatchSize == 1)
             {
-                if (_deletedAttached)
-                    SetupDeleteWithOutputCommand();
+                if (IsEmitDeletedRecords)
+                    SetupDeleteResultsCommand();
                 else
                     SetupDeleteCommand();
             }
             else
             {
-                CreateStagingTables();
+                CreateTempTable();
 
-                SetupFastLoad(_tempTable4Insert, false, string.Empty, true, KeepNulls);
+                SetupBulkWriter(tempTable, false, string.Empty, true, KeepNulls);
 
-                if (_databaseRecognize.BatchRedirect)
-                    SetupDeleteRedirect();
+                if (databaseRecognize.BatchRedirect)
+                    SetupDeleteCommands();
             }
         }
 
         private void PrepareUpsert()
         {
-            _insertedAttached = IsAttachedOutput(Res.DatabaseDestination.InsertedRecordsOutput);
-            _updatedAttached = IsAttachedOutput(Res.DatabaseDestination.UpdatedRecordsOutput);
+            IsEmitInsertedRecords = IsAttachedOutput(Res.DatabaseDestination.InsertedRecordsOutput);
+            IsEmitUpdatedRecords = IsAttachedOutput(Res.DatabaseDestination.UpdatedRecordsOutput);
 
             if (BatchSize == 1)
             {
                 // The row-by-row upsert first drops the exec table.
                 DropExecTable();
 
-                if (_insertedAttached)
-                    SetupInsertWithOutputCommand();
+                if (IsEmitInsertedRecords)
+                    SetupInsertResultsCommand();
                 else
                     SetupInsertCommand();
 
-                if (_updatedAttached)
-                    SetupUpdateWithOutputCommand();
+                if (IsEmitUpdatedRecords)
+                    SetupUpdateResultsCommand();
                 else
                     SetupUpdateCommand();
 
                 if (IdentityInsert)
                 {
-                    IdentityInsertOn(Table, null);
-                    SetupIdentityUpdate(Table);
+                    TurnOnIdentityInsert(Table, null);
+                    TurnOnIdentityUpdate(Table);
                 }
             }
             else
             {
-                CreateStagingTables();
+                CreateTempTable();
 
-                SetupFastLoad(_tempTable4Insert, false, string.Empty, true, KeepNulls);
+                SetupBulkWriter(tempTable, false, string.Empty, true, KeepNulls);
 
-                if (_databaseRecognize.BatchRedirect)
-                    SetupUpsertRedirect();
+                if (databaseRecognize.BatchRedirect)
+                    InitsResourceCommands();
             }
         }
 
         private void PrepareMerge()
         {
-            _insertedAttached = IsAttachedOutput(Res.DatabaseDestination.InsertedRecordsOutput);
-            _updatedAttached = IsAttachedOutput(Res.DatabaseDestination.UpdatedRecordsOutput);
-            _deletedAttached = IsAttachedOutput(Res.DatabaseDestination.DeletedRecordsOutput);
+            IsEmitInsertedRecords = IsAttachedOutput(Res.DatabaseDestination.InsertedRecordsOutput);
+            IsEmitUpdatedRecords = IsAttachedOutput(Res.DatabaseDestination.UpdatedRecordsOutput);
+            IsEmitDeletedRecords = IsAttachedOutput(Res.DatabaseDestination.DeletedRecordsOutput);
 
             // Merge always uses staging tables, whatever the batch size.
-            CreateStagingTables();
+            CreateTempTable();
 
-            if (_databaseRecognize.BatchRedirect)
-                CreateRedirectTables();
+            if (databaseRecognize.BatchRedirect)
+                CreateResultsTempTable();
 
-            SetupFastLoad(_tempTable4Insert, false, string.Empty, true, KeepNulls);
+            SetupBulkWriter(tempTable, false, string.Empty, true, KeepNulls);
 
-            if (_databaseRecognize.BatchRedirect)
-                SetupMergeRedirect();
+            if (databaseRecognize.BatchRedirect)
+                InitdResourceCommands();
         }
 
         public bool IsAttachedOutput(string outputName)
         {
-            return IsAttachedOutput(outputName, _databaseRecognize);
+            return IsAttachedOutput(outputName, databaseRecognize);
         }
 
         public bool IsAttachedOutput(string outputName, DatabaseRecognize databaseRecognize)
@@ -792,265 +792,57 @@ namespace WelreRio.SqlServer.SSIS
                 // This sits in finally so identity insert is turned off and temp tables are
                 // dropped even if CompleteExecution throws.
                 if (IdentityInsert)
-                    IdentityInsertOff(Table);
-
-                // Dispose all DbCommands
-                if (cmdFastLoad != null)
-                    cmdFastLoad.Dispose();
-                if (cmdInsert != null)
-                    cmdInsert.Dispose();
-                if (_cmdDelete!=null)
-                    _cmdDelete.Dispose();
-                if (cmdUpdate != null)
-                    cmdUpdate.Dispose();
+                    TurnOffIdentityInsert(Table);
 
                 // Temp tables are dropped while the connection is still open, because it is closed
                 // at the end.
-                if (string.IsNullOrWhiteSpace(_tempTable4Insert) == false)
-                    DropTempTable(_tempTable4Insert);
-                if (string.IsNullOrWhiteSpace(_tempTable4Update) == false)
-                    DropTempTable(_tempTable4Update);
-                if (string.IsNullOrWhiteSpace(_tempTable4Delete) == false)
-                    DropTempTable(_tempTable4Delete);
+                if (string.IsNullOrWhiteSpace(tempTable) == false)
+                    TableDrop(tempTable);
+                if (string.IsNullOrWhiteSpace(tempTableToDelete) == false)
+                    TableDrop(tempTableToDelete);
 
                 // Drop the deferred table if it is necessary.
-                if (string.IsNullOrWhiteSpace(_tempTable4Exec) == false)
+                if (string.IsNullOrWhiteSpace(oracleObjectName) == false)
                 {
                     // The deferred object is dropped twice, first with the flag true and then with
                     // false.
-                    using (var cmd = OracleCommands.SetupDropObjectCommand(this, _tempTable4Exec, true))
+                    using (var cmd = OracleCommands.SetupDropObjectCommand(this, oracleObjectName, true))
                         cmd.ExecuteNonQuery();
 
-                    using (var cmd = OracleCommands.SetupDropObjectCommand(this, _tempTable4Exec, false))
+                    using (var cmd = OracleCommands.SetupDropObjectCommand(this, oracleObjectName, false))
                         cmd.ExecuteNonQuery();
                 }
 
-                if (_cmdDelay != null)
-                    _cmdDelay.Dispose();
-
-                if (_cmdInsDelay != null)
-                    _cmdInsDelay.Dispose();
-
-                if (_cmdUpdDelay != null)
-                    _cmdUpdDelay.Dispose();
-
-                if (cmdGetByMatch != null)
-                    cmdGetByMatch.Dispose();
-
-                if (_cmdGetById != null)
-                    _cmdGetById.Dispose();
-
-                if (_cmdGetInsByMatch != null)
-                    _cmdGetInsByMatch.Dispose();
-
-                if (_cmdGetInsById != null)
-                    _cmdGetInsById.Dispose();
-
-                if (_cmdGetUpdByMatch != null)
-                    _cmdGetUpdByMatch.Dispose();
-
-                if (_cmdGetUpdById != null)
-                    _cmdGetUpdById.Dispose();
-
-                if (_cmdGetUpdByDif != null)
-                    _cmdGetUpdByDif.Dispose();
-
-                if (_cmdGetDelDif != null)
-                    _cmdGetDelDif.Dispose();
-
-                if (_cmdGetDelById != null)
-                    _cmdGetDelById.Dispose();
-
-                if (_cmdGetInsUpdId != null)
-                    _cmdGetInsUpdId.Dispose();
-
-                if (_cmdGetInsUpdDif != null)
-                    _cmdGetInsUpdDif.Dispose();
-
-                if (_resource1 != null)
-                    _resource1.Dispose();
-
-                if (_resource2 != null)
-                    _resource2.Dispose();
-
-                if (_cmdInitCntBatchRedirect != null)
-                {
-                    foreach (var c in _cmdInitCntBatchRedirect)
-                        c.Dispose();
-                }
-
-                if (_cmdSelect != null)
-                    _cmdSelect.Dispose();
-
-                if (_cmdClear != null)
-                    _cmdClear.Dispose();
-
-                if (_cmdClearInsert != null)
-                    _cmdClearInsert.Dispose();
-
-                if (_cmdClearUpdate != null)
-                    _cmdClearUpdate.Dispose();
-
-                if (_cmdClearDelete != null)
-                    _cmdClearDelete.Dispose();
-
-                if (_cmdInitInsert != null)
-                    _cmdInitInsert.Dispose();
-
-                if (_cmdInitUpdate != null)
-                    _cmdInitUpdate.Dispose();
-
-                if (_cmdInitDelete != null)
-                    _cmdInitDelete.Dispose();
-
-                if (_cmdInitCntBatch != null)
-                    _cmdInitCntBatch.Dispose();
-
-                if (_cmdInitInsertInto != null)
-                    _cmdInitInsertInto.Dispose();
-
-                if (_resource3 != null)
-                    _resource3.Dispose();
-
-                if (_resource4 != null)
-                    _resource4.Dispose();
-
-                if (_resource5 != null)
-                    _resource5.Dispose();
-
-                if (_resource6 != null)
-                    _resource6.Dispose();
-
-                if (_resource7 != null)
-                    _resource7.Dispose();
-
-                _resource8.Dispose();
-
-                if (_resource9 != null)
-                    _resource9.Dispose();
-
-                if (_resource10 != null)
-                    _resource10.Dispose();
-
-                if (_resource11 != null)
-                    _resource11.Dispose();
-
-                if (_resource12 != null)
-                    _resource12.Dispose();
-
-                _resource13.Dispose();
-
-                if (_resource14 != null)
-                    _resource14.Dispose();
-
-                if (_resource15 != null)
-                    _resource15.Dispose();
-
-                if (_resource16 != null)
-                    _resource16.Dispose();
-
-                if (_resource17 != null)
-                    _resource17.Dispose();
-
-                if (_resource18 != null)
-                    _resource18.Dispose();
-
-                if (_resource19 != null)
-                    _resource19.Dispose();
-
-                if (_resource20 != null)
-                    _resource20.Dispose();
-
-                if (_resource21 != null)
-                    _resource21.Dispose();
-
-                if (_resource22 != null)
-                    _resource22.Dispose();
-
-                if (_resource23 != null)
-                    _resource23.Dispose();
-
-                if (_resource24 != null)
-                    _resource24.Dispose();
-
-                if (_resource25 != null)
-                    _resource25.Dispose();
-
-                if (_resource26 != null)
-                    _resource26.Dispose();
-
-                if (_resource27 != null)
-                    _resource27.Dispose();
-
-                if (_resource28 != null)
-                    _resource28.Dispose();
-
-                if (_resource29 != null)
-                    _resource29.Dispose();
-
-                if (_resource30 != null)
-                    _resource30.Dispose();
-
-                if (_resource31 != null)
-                    _resource31.Dispose();
+                // Dispose all DbCommands
+                foreach (var command in new DbCommand[] { insertCommand, updateCommand, deleteCommand, _selectTableCommand, _fastLoadCommand,
+                    oleDbInsertCommand, oleDbUpdateCommand, oleDbDeleteCommand, oleDbSelectCommand, oleDbClearTempCommand, oleDbMergeUpdateCommand,
+                    oleDbMergeDeleteCommand, oleDbAuxCommand2, oleDbAuxCommand3, odbcInsertCommand, odbcUpdateCommand, odbcDeleteCommand,
+                    odbcSelectCommand, odbcClearTempCommand, odbcMergeUpdateCommand, odbcMergeDeleteCommand, odbcAuxCommand5, sqlInsertCommand,
+                    sqlUpdateCommand, sqlDeleteCommand, sqlSelectCommand, oracleInsertCommand, oracleUpdateCommand, oracleDeleteCommand,
+                    oracleSelectCommand, mySqlInsertCommand, mySqlUpdateCommand, mySqlDeleteCommand, mySqlSelectCommand, db2InsertCommand,
+                    db2UpdateCommand, db2DeleteCommand, db2SelectCommand, ifxInsertCommand, ifxUpdateCommand, ifxDeleteCommand, ifxSelectCommand,
+                    aseInsertCommand, aseUpdateCommand, aseDeleteCommand, aseSelectCommand, teradataInsertCommand, teradataUpdateCommand,
+                    teradataDeleteCommand, teradataSelectCommand, pgInsertCommand, pgUpdateCommand, pgDeleteCommand, pgSelectCommand,
+                    clearBulkResultsCommand, clearTempCommand, _deleteResultUpdateTableCommand, _dropSecondTempTableCommand, mergeUpdateCommand,
+                    mergeDeleteCommand, _fillTempUpdateCommand, _tempInsertCommand, _mergeResultCommand, _beforeScriptCommands, _afterScriptCommands })
+                    if (command != null)
+                        command.Dispose();
+                foreach (var commands in new List<DbCommand>[] { batchCommands, odbcBatchCommands })
+                    if (commands != null)
+                        foreach (var c in commands)
+                            c.Dispose();
 
                 PostrgeDatabaseCommands.DisposeSecondConnection();
 
-                if (_optimizeCommand != null)
-                    _optimizeCommand.Dispose();
-
-                if (_bulkResetSequenceCommand != null)
-                    _bulkResetSequenceCommand.Dispose();
-
-                if (_setFromDateCommand != null)
-                    _setFromDateCommand.Dispose();
-
-                if (_regenerateIndexOnExitCommand != null)
-                    _regenerateIndexOnExitCommand.Dispose();
-
-                if (_resource32 != null)
-                    _resource32.Dispose();
-
-                if (_resource33 != null)
-                    _resource33.Dispose();
-
-                if (_auxCommandList != null)
-                    foreach (var c in _auxCommandList)
-                        c.Dispose();
-
-                if (_cmdPipelineFillInputColumn != null)
-                    _cmdPipelineFillInputColumn.Dispose();
-
-                if (_cmdPipelineFillParameterColumn != null)
-                    _cmdPipelineFillParameterColumn.Dispose();
-
-                if (_cmdPipelineSearchWhenMatchField != null)
-                    _cmdPipelineSearchWhenMatchField.Dispose();
-
-                if (_cmdPipelineMatchCriteriaName != null)
-                    _cmdPipelineMatchCriteriaName.Dispose();
-
-                if (_resource34 != null)
-                    _resource34.Dispose();
-
-                if (_resource35 != null)
-                    _resource35.Dispose();
-
-                if (_resource36 != null)
-                    _resource36.Dispose();
-
-                if (_resource37 != null)
-                    _resource37.Dispose();
-
                 // The connection is closed last, because the drop commands above run on it.
-                _connection.Close();
-                _connection.Dispose();
+                connection.Close();
+                connection.Dispose();
 
                 // clear to detect incorrect component usage
                 mapInputColumnIndex = null;
                 mapColumnNames = null;
                 listInputColumn = null;
-                _stagingMappings = null;
+                executionMappings = null;
                 DicNameInput = null;
             }
         }

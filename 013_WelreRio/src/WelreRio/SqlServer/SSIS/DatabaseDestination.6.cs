@@ -44,7 +44,7 @@ namespace WelreRio.SqlServer.SSIS
 					// execute batch redirect insert procedure
 					}
 					else
-						if (dbRecognize.BatchRedirect)
+						if (databaseRecognize.BatchRedirect)
 						{
 							if (IsEmitInsertedRecords)
 								BatchInsertWithResults(buffer_ws);
@@ -56,7 +56,7 @@ namespace WelreRio.SqlServer.SSIS
 						{
 							if (IsEmitInsertedRecords)
 							{
-								BulkWrite(buffer_ws, tempTblName, false);
+								BulkWrite(buffer_ws, tempTable, false);
 								BulkInsertWithResults(buffer_ws);
 							}
 							else
@@ -75,7 +75,7 @@ namespace WelreRio.SqlServer.SSIS
 						// execute batch redirect update procedure
 					}
 					else
-						if (dbRecognize.BatchRedirect)
+						if (databaseRecognize.BatchRedirect)
 						{
 							if (IsEmitUpdatedRecords)
 								BatchUpdateWithResults(buffer_ws);
@@ -87,12 +87,12 @@ namespace WelreRio.SqlServer.SSIS
 						{
 							if (IsEmitUpdatedRecords)
 							{
-								BulkWrite(buffer_ws, tempTblName, true);
+								BulkWrite(buffer_ws, tempTable, true);
 								BulkUpdateWithResults(buffer_ws);
 							}
 							else
 							{
-								BulkWrite(buffer_ws, tempTblName, true);
+								BulkWrite(buffer_ws, tempTable, true);
 								BulkUpdate(buffer_ws);
 							}
 						}
@@ -109,7 +109,7 @@ namespace WelreRio.SqlServer.SSIS
 						// execute batch redirect delete procedure
 					}
 					else
-						if (dbRecognize.BatchRedirect)
+						if (databaseRecognize.BatchRedirect)
 						{
 							if (IsEmitDeletedRecords)
 								BatchDeleteWithResults(buffer_ws);
@@ -121,12 +121,12 @@ namespace WelreRio.SqlServer.SSIS
 						{
 							if (IsEmitDeletedRecords)
 							{
-								BulkWrite(buffer_ws, tempTblName, true);
+								BulkWrite(buffer_ws, tempTable, true);
 								BulkDeleteWithResults(buffer_ws);
 							}
 							else
 							{
-								BulkWrite(buffer_ws, tempTblName, true);
+								BulkWrite(buffer_ws, tempTable, true);
 								BulkDelete(buffer_ws);
 							}
 						}
@@ -144,7 +144,7 @@ namespace WelreRio.SqlServer.SSIS
 					// execute batch redirect upsert procedure
 					}
 					else
-						if (dbRecognize.BatchRedirect)
+						if (databaseRecognize.BatchRedirect)
 						{
 							if (IsEmitInsertedRecords ||
 								IsEmitUpdatedRecords)
@@ -158,12 +158,12 @@ namespace WelreRio.SqlServer.SSIS
 							if (IsEmitInsertedRecords ||
 								IsEmitUpdatedRecords)
 							{
-								BulkWrite(buffer_ws, tempTblName, true);
+								BulkWrite(buffer_ws, tempTable, true);
 								BulkUpsertWithResults(buffer_ws);
 							}
 							else
 							{
-								BulkWrite(buffer_ws, tempTblName, true);
+								BulkWrite(buffer_ws, tempTable, true);
 								BulkUpsert(buffer_ws);
 							}
 						}
@@ -171,7 +171,7 @@ namespace WelreRio.SqlServer.SSIS
 
 				case ActionTypes.Merge:
 					// execute batch redirect merge procedure
-					if (dbRecognize.BatchRedirect)
+					if (databaseRecognize.BatchRedirect)
 					{
 						if (IsEmitInsertedRecords ||
 							IsEmitUpdatedRecords ||
@@ -187,12 +187,12 @@ namespace WelreRio.SqlServer.SSIS
 							IsEmitUpdatedRecords ||
 							IsEmitDeletedRecords)
 						{
-							BulkWrite(buffer_ws, tempTblName, true);
+							BulkWrite(buffer_ws, tempTable, true);
 							BulkMergeWithResults(buffer_ws);
 						}
 						else
 						{
-							BulkWrite(buffer_ws, tempTblName, true);
+							BulkWrite(buffer_ws, tempTable, true);
 							BulkMerge(buffer_ws);
 						}
 					}
@@ -234,7 +234,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		public void ReportWarning(string msg)
 		{
-			fireManager.FireWarning(msg);
+			componentHelper.FireWarning(msg);
 		}
 
 		#endregion
@@ -258,10 +258,10 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			catch (Exception ex)
 			{
-				fireManager.HandleAcquireConnectionError(ex);
+				componentHelper.HandleAcquireConnectionError(ex);
 			}
 
-			dbRecognize = new DatabaseRecognize(this, cnn);
+			databaseRecognize = new DatabaseRecognize(this, cnn);
 
 			try
 			{
@@ -279,9 +279,9 @@ namespace WelreRio.SqlServer.SSIS
 				}
 
 				// special case for Sybase which requires special treatment
-				if (dbRecognize.Odbc.IsSybase ||
-					dbRecognize.OleDb.IsSybase ||
-					dbRecognize.AdoNet.IsSybase)
+				if (databaseRecognize.Odbc.IsSybase ||
+					databaseRecognize.OleDb.IsSybase ||
+					databaseRecognize.AdoNet.IsSybase)
 				{
 					foreach (DataRow dr in cnn.GetSchema("TABLES").Rows)
 					{
@@ -371,8 +371,8 @@ namespace WelreRio.SqlServer.SSIS
 
 		internal object GetBufferValue(PipelineBufferWS buffer, string columnName)
 		{
-			var bufferIndex = cmIdxMapSrcNames[columnName];
-			return PrepareBufferValue(buffer, bufferIndex, columnName);
+			var bufferIndex = mapInputColumnIndex[columnName];
+			return GetValue(buffer, bufferIndex, columnName);
 		}
 
 		internal object GetPostgreBufferValue(PipelineBuffer buffer, DataType inputType, int bufferIndex, string columnName)
@@ -382,10 +382,10 @@ namespace WelreRio.SqlServer.SSIS
 
 		internal object GetInputBufferValue(PipelineBufferWS buffer, string columnName)
 		{
-			var inputBufferIndex = icIdxMapSrcNames[columnName];
-			if (dbRecognize.AdoNet.IsPostgre)
-				return GetPostgreBufferValue(buffer.Wrapped, buffer.GetColumnType(inputBufferIndex), inputBufferIndex, dsInput.InputExtAll[columnName], destTblColTypesInput);
-			return PrepareBufferValue(buffer, inputBufferIndex, dsInput.InputExtAll[columnName]);
+			var inputBufferIndex = mapColumnNames[columnName];
+			if (databaseRecognize.AdoNet.IsPostgre)
+				return GetPostgreBufferValue(buffer.Wrapped, buffer.GetColumnType(inputBufferIndex), inputBufferIndex, executionMappings.InputExtAll[columnName], destTblColTypesInput);
+			return GetValue(buffer, inputBufferIndex, executionMappings.InputExtAll[columnName]);
 		}
 
 		internal object GetPostgreBufferValue(PipelineBuffer buffer, DataType inputType, int bufferIndex, string columnName, Dictionary<string, string> colTypes)
@@ -409,7 +409,7 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 			}
 
-			return PostrgeDatabaseCommands.PrepareNpgsqlValue(dbConnection, value, colTypes[columnName]);
+			return PostrgeDatabaseCommands.PrepareNpgsqlValue(connection, value, colTypes[columnName]);
 		}
 
 		private DbCommand CreateCommand(string commandText)
@@ -450,98 +450,98 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void SetupInsertCommand()
 		{
-			if (dbRecognize.IsOleDb)
+			if (databaseRecognize.IsOleDb)
 				oleDbInsertCommand = OleDbCommands.SetupInsertCommand(this);
-			else if (dbRecognize.IsOdbc)
+			else if (databaseRecognize.IsOdbc)
 				odbcInsertCommand = OdbcCommands.SetupInsertCommand(this);
-			else if (dbRecognize.AdoNet.IsSqlServer)
+			else if (databaseRecognize.AdoNet.IsSqlServer)
 				sqlInsertCommand = SqlServerCommands.SetupInsertCommand(this, false);
-			else if (dbRecognize.AdoNet.IsOracle)
+			else if (databaseRecognize.AdoNet.IsOracle)
 				oracleInsertCommand = OracleCommands.SetupInsertCommand(this);
-			else if (dbRecognize.AdoNet.IsMySql)
+			else if (databaseRecognize.AdoNet.IsMySql)
 				mySqlInsertCommand = MySqlCommands.SetupInsertCommand(this);
-			else if (dbRecognize.AdoNet.IsDB2)
+			else if (databaseRecognize.AdoNet.IsDB2)
 				db2InsertCommand = DB2DatabaseCommands.SetupInsertCommand(this);
-			else if (dbRecognize.AdoNet.IsInformix)
+			else if (databaseRecognize.AdoNet.IsInformix)
 				ifxInsertCommand = IfxDatabaseCommands.SetupInsertCommand(this);
-			else if (dbRecognize.AdoNet.IsSybase)
+			else if (databaseRecognize.AdoNet.IsSybase)
 				aseInsertCommand = AseCommands.SetupInsertCommand(this);
-			else if (dbRecognize.AdoNet.IsTeradata)
+			else if (databaseRecognize.AdoNet.IsTeradata)
 				teradataInsertCommand = TeradataCommands.SetupInsertCommand(this);
-			else if (dbRecognize.AdoNet.IsPostgre)
+			else if (databaseRecognize.AdoNet.IsPostgre)
 			{
 				pgInsertCommand = PostrgeDatabaseCommands.SetupInsertCommand(this);
-				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(dbConnection, Table);
+				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
 			}
 		}
 
 		private void SetupInsertResultsCommand()
 		{
-			if (dbRecognize.AdoNet.IsSqlServer)
+			if (databaseRecognize.AdoNet.IsSqlServer)
 				sqlInsertCommand = SqlServerCommands.SetupInsertCommand(this, true);
-			else if (dbRecognize.OleDb.IsSqlServer)
+			else if (databaseRecognize.OleDb.IsSqlServer)
 				oleDbInsertCommand = OleDbCommands.SetupSqlServerInsertResultsCommand(this);
-			else if (dbRecognize.AdoNet.IsOracle)
+			else if (databaseRecognize.AdoNet.IsOracle)
 				oracleInsertCommand = OracleCommands.SetupInsertResultCommand(this);
-			else if (dbRecognize.AdoNet.IsPostgre)
+			else if (databaseRecognize.AdoNet.IsPostgre)
 			{
 				pgInsertCommand = PostrgeDatabaseCommands.SetupInsertResultCommand(this);
-				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(dbConnection, Table);
+				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
 			}
-			else if (dbRecognize.Odbc.IsPostgre)
+			else if (databaseRecognize.Odbc.IsPostgre)
 				odbcInsertCommand = PostrgeDatabaseCommands.SetupInsertResultCommand(this) as OdbcCommand;
-			else if (dbRecognize.AdoNet.IsDB2)
+			else if (databaseRecognize.AdoNet.IsDB2)
 				db2InsertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
-			else if (dbRecognize.OleDb.IsMSDB2)
+			else if (databaseRecognize.OleDb.IsMSDB2)
 				oleDbInsertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
-			else if (dbRecognize.Odbc.IsDB2)
+			else if (databaseRecognize.Odbc.IsDB2)
 				odbcInsertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this) as OdbcCommand;
 		}
 
 		private void SetupBulkWriter(string tableName, bool keepIdentity, string identityColumn, bool isTempTable, bool fireTriggers)
 		{
-			if (dbRecognize.IsOleDb)
+			if (databaseRecognize.IsOleDb)
 			{
-				oleDbBulkCopy = new OleDbBulkCopy(this, cmIdxMapSrcNames, bulkCopyColumns, tableName, keepIdentity, identityColumn, isTempTable, dbRecognize.OleDb.IsIBMiDB2, fireTriggers, CultureInfo.GetCultureInfo(ComponentMetaData.LocaleID));
+				oleDbBulkCopy = new OleDbBulkCopy(this, mapInputColumnIndex, DicNameInput, tableName, keepIdentity, identityColumn, isTempTable, databaseRecognize.OleDb.IsIBMiDB2, fireTriggers, CultureInfo.GetCultureInfo(ComponentMetaData.LocaleID));
 				return;
 			}
 
-			if (dbRecognize.IsOdbc)
+			if (databaseRecognize.IsOdbc)
 			{
 				bool odbcOption = false;
 
-				if (dbRecognize.Odbc.IsTeradata)
+				if (databaseRecognize.Odbc.IsTeradata)
 				{
-					teradataBulkCopy = new TeradataBulkCopy(this, tempTblName, isTempTable);
+					teradataBulkCopy = new TeradataBulkCopy(this, tempTable, isTempTable);
 					return;
 				}
 
-				if (dbRecognize.Odbc.IsSybase)
+				if (databaseRecognize.Odbc.IsSybase)
 					odbcOption = isTempTable;
-				else if (dbRecognize.Odbc.IsIBMiDB2)
+				else if (databaseRecognize.Odbc.IsIBMiDB2)
 					odbcOption = true;
 
-				odbcBulkWriter.Init(this, tableName, keepIdentity && odbcIdentityInsertOn, odbcOption);
+				odbcWriter.Init(this, tableName, keepIdentity && odbcIdentityInsertOn, odbcOption);
 				return;
 			}
 
-			if (dbRecognize.AdoNet.IsSqlServer)
+			if (databaseRecognize.AdoNet.IsSqlServer)
 			{
-				if (dbRecognize.AdoNet.BatchRedirect)
+				if (databaseRecognize.AdoNet.BatchRedirect)
 				{
-					sqlBatchReader = new SqlBatchReader(this, fireManager.GetMappedColumns(ComponentMetaData.InputCollection[0]), tableName, keepIdentity);
+					sqlBatchReader = new SqlBatchReader(this, componentHelper.GetMappedColumns(ComponentMetaData.InputCollection[0]), tableName, keepIdentity);
 					sqlBatchReader.InitReader(this, BatchSize, false);
 					return;
 				}
 
-				sqlDataReader = new ComponentDataReader();
-				sqlDataReader.InitReader(this, BatchSize, false);
+				componentDataReader = new ComponentDataReader();
+				componentDataReader.InitReader(this, BatchSize, false);
 				return;
 			}
 
-			if (dbRecognize.AdoNet.IsOracle)
+			if (databaseRecognize.AdoNet.IsOracle)
 			{
-				if (dbRecognize.AdoNet.BatchRedirect)
+				if (databaseRecognize.AdoNet.BatchRedirect)
 					oracleWriter = new OracleBatchWriter();
 				else
 					oracleWriter = new OracleDatabaseWriter();
@@ -550,9 +550,9 @@ namespace WelreRio.SqlServer.SSIS
 				return;
 			}
 
-			if (dbRecognize.AdoNet.IsSybase)
+			if (databaseRecognize.AdoNet.IsSybase)
 			{
-				if (dbRecognize.AdoNet.BatchRedirect)
+				if (databaseRecognize.AdoNet.BatchRedirect)
 				{
 					sybaseBatchWriter = new SybaseDatabaseBatchWriter();
 					sybaseBatchWriter.Init(this, tableName);
@@ -564,12 +564,12 @@ namespace WelreRio.SqlServer.SSIS
 				return;
 			}
 
-			if (dbRecognize.AdoNet.IsPostgre)
+			if (databaseRecognize.AdoNet.IsPostgre)
 			{
-				destTblColTypesNpg = PostrgeDatabaseCommands.GetColumnTypes(dbConnection, tableName);
+				destTblColTypesNpg = PostrgeDatabaseCommands.GetColumnTypes(connection, tableName);
 
 				int? writerBatchSize = null;
-				if (dbRecognize.AdoNet.BatchRedirect)
+				if (databaseRecognize.AdoNet.BatchRedirect)
 					writerBatchSize = BatchSize;
 
 				pgsqlWriter = new PgsqlDataWriter(writerBatchSize);
@@ -582,139 +582,139 @@ namespace WelreRio.SqlServer.SSIS
 			if (!HasUpdateMappings)
 				return;
 
-			if (dbRecognize.IsOleDb)
-				oleDbUpdateCommand = OleDbCommands.SetupUpdateCommand(this, dbRecognize.OleDb.IsSqlServer);
-			else if (dbRecognize.IsOdbc)
-				odbcUpdateCommand = OdbcCommands.SetupUpdateCommand(this, dbRecognize.Odbc.IsSqlServer);
-			else if (dbRecognize.AdoNet.IsSqlServer)
+			if (databaseRecognize.IsOleDb)
+				oleDbUpdateCommand = OleDbCommands.SetupUpdateCommand(this, databaseRecognize.OleDb.IsSqlServer);
+			else if (databaseRecognize.IsOdbc)
+				odbcUpdateCommand = OdbcCommands.SetupUpdateCommand(this, databaseRecognize.Odbc.IsSqlServer);
+			else if (databaseRecognize.AdoNet.IsSqlServer)
 				sqlUpdateCommand = SqlServerCommands.SetupUpdateCommand(this, false);
-			else if (dbRecognize.AdoNet.IsOracle)
+			else if (databaseRecognize.AdoNet.IsOracle)
 				oracleUpdateCommand = OracleCommands.SetupUpdateCommand(this);
-			else if (dbRecognize.AdoNet.IsMySql)
+			else if (databaseRecognize.AdoNet.IsMySql)
 				mySqlUpdateCommand = MySqlCommands.SetupUpdateCommand(this);
-			else if (dbRecognize.AdoNet.IsDB2)
+			else if (databaseRecognize.AdoNet.IsDB2)
 				db2UpdateCommand = DB2DatabaseCommands.SetupUpdateCommand(this);
-			else if (dbRecognize.AdoNet.IsInformix)
+			else if (databaseRecognize.AdoNet.IsInformix)
 				ifxUpdateCommand = IfxDatabaseCommands.SetupUpdateCommand(this);
-			else if (dbRecognize.AdoNet.IsSybase)
+			else if (databaseRecognize.AdoNet.IsSybase)
 				aseUpdateCommand = AseCommands.SetupUpdateCommand(this);
-			else if (dbRecognize.AdoNet.IsTeradata)
+			else if (databaseRecognize.AdoNet.IsTeradata)
 				teradataUpdateCommand = TeradataCommands.SetupUpdateCommand(this);
-			else if (dbRecognize.AdoNet.IsPostgre)
+			else if (databaseRecognize.AdoNet.IsPostgre)
 			{
 				pgUpdateCommand = PostrgeDatabaseCommands.SetupUpdateCommand(this);
-				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(dbConnection, Table);
+				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
 			}
 		}
 
 		private void SetupUpdateResultsCommand()
 		{
-			if (dbRecognize.AdoNet.IsSqlServer)
+			if (databaseRecognize.AdoNet.IsSqlServer)
 				sqlUpdateCommand = SqlServerCommands.SetupUpdateCommand(this, true);
-			else if (dbRecognize.OleDb.IsSqlServer)
+			else if (databaseRecognize.OleDb.IsSqlServer)
 				oleDbUpdateCommand = OleDbCommands.SetupSqlServerUpdateResultsCommand(this);
-			else if (dbRecognize.AdoNet.IsOracle)
+			else if (databaseRecognize.AdoNet.IsOracle)
 			{
 				string resultColumns;
 				using (DbCommand createCommand = OracleCommands.SetupCreateTempUpdateResultsTableCommand(this, out resultsTableName, out resultColumns))
 					createCommand.ExecuteNonQuery();
 
-				truncateTempTableCommand = DatabaseCommands.SetupTruncateTableCommand(this, resultsTableName);
+				clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this, resultsTableName);
 				oracleUpdateCommand = OracleCommands.SetupUpdateResultCommand(this, resultsTableName, resultColumns);
 			}
-			else if (dbRecognize.AdoNet.IsPostgre)
+			else if (databaseRecognize.AdoNet.IsPostgre)
 			{
 				pgUpdateCommand = PostrgeDatabaseCommands.SetupUpdateResultCommand(this);
-				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(dbConnection, Table);
+				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
 			}
-			else if (dbRecognize.Odbc.IsPostgre)
+			else if (databaseRecognize.Odbc.IsPostgre)
 				odbcUpdateCommand = PostrgeDatabaseCommands.SetupUpdateResultCommand(this) as OdbcCommand;
-			else if (dbRecognize.AdoNet.IsDB2)
+			else if (databaseRecognize.AdoNet.IsDB2)
 				db2UpdateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
-			else if (dbRecognize.OleDb.IsMSDB2)
+			else if (databaseRecognize.OleDb.IsMSDB2)
 				oleDbUpdateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
-			else if (dbRecognize.Odbc.IsDB2)
+			else if (databaseRecognize.Odbc.IsDB2)
 				odbcUpdateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this) as OdbcCommand;
 		}
 
 		private void SetupDeleteCommand()
 		{
-			if (dbRecognize.IsOleDb)
-				oleDbDeleteCommand = OleDbCommands.SetupDeleteCommand(this, dbRecognize.OleDb.IsSqlServer);
-			else if (dbRecognize.IsOdbc)
-				odbcDeleteCommand = OdbcCommands.SetupDeleteCommand(this, dbRecognize.Odbc.IsSqlServer);
-			else if (dbRecognize.AdoNet.IsSqlServer)
+			if (databaseRecognize.IsOleDb)
+				oleDbDeleteCommand = OleDbCommands.SetupDeleteCommand(this, databaseRecognize.OleDb.IsSqlServer);
+			else if (databaseRecognize.IsOdbc)
+				odbcDeleteCommand = OdbcCommands.SetupDeleteCommand(this, databaseRecognize.Odbc.IsSqlServer);
+			else if (databaseRecognize.AdoNet.IsSqlServer)
 				sqlDeleteCommand = SqlServerCommands.SetupDeleteCommand(this, false);
-			else if (dbRecognize.AdoNet.IsOracle)
+			else if (databaseRecognize.AdoNet.IsOracle)
 				oracleDeleteCommand = OracleCommands.SetupDeleteCommand(this);
-			else if (dbRecognize.AdoNet.IsMySql)
+			else if (databaseRecognize.AdoNet.IsMySql)
 				mySqlDeleteCommand = MySqlCommands.SetupDeleteCommand(this);
-			else if (dbRecognize.AdoNet.IsDB2)
+			else if (databaseRecognize.AdoNet.IsDB2)
 				db2DeleteCommand = DB2DatabaseCommands.SetupDeleteCommand(this);
-			else if (dbRecognize.AdoNet.IsInformix)
+			else if (databaseRecognize.AdoNet.IsInformix)
 				ifxDeleteCommand = IfxDatabaseCommands.SetupDeleteCommand(this);
-			else if (dbRecognize.AdoNet.IsSybase)
+			else if (databaseRecognize.AdoNet.IsSybase)
 				aseDeleteCommand = AseCommands.SetupDeleteCommand(this);
-			else if (dbRecognize.AdoNet.IsTeradata)
+			else if (databaseRecognize.AdoNet.IsTeradata)
 				teradataDeleteCommand = TeradataCommands.SetupDeleteCommand(this);
-			else if (dbRecognize.AdoNet.IsPostgre)
+			else if (databaseRecognize.AdoNet.IsPostgre)
 			{
 				pgDeleteCommand = PostrgeDatabaseCommands.SetupDeleteCommand(this);
-				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(dbConnection, Table);
+				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
 			}
 		}
 
 		private void SetupDeleteResultsCommand()
 		{
-			if (dbRecognize.AdoNet.IsSqlServer)
+			if (databaseRecognize.AdoNet.IsSqlServer)
 				sqlDeleteCommand = SqlServerCommands.SetupDeleteCommand(this, true);
-			else if (dbRecognize.OleDb.IsSqlServer)
+			else if (databaseRecognize.OleDb.IsSqlServer)
 				oleDbDeleteCommand = OleDbCommands.SetupSqlServerDeleteResultsCommand(this);
-			else if (dbRecognize.AdoNet.IsOracle)
+			else if (databaseRecognize.AdoNet.IsOracle)
 			{
 				string resultColumns;
 				using (DbCommand createCommand = OracleCommands.SetupCreateTempResultsTableCommand(this, Res.DatabaseDestination.DeletedRecordsOutput, out resultsTableName, out resultColumns))
 					createCommand.ExecuteNonQuery();
 
-				truncateTempTableCommand = DatabaseCommands.SetupTruncateTableCommand(this, resultsTableName);
+				clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this, resultsTableName);
 				oracleDeleteCommand = OracleCommands.SetupDeleteResultCommand(this, resultsTableName, resultColumns);
 			}
-			else if (dbRecognize.AdoNet.IsPostgre)
+			else if (databaseRecognize.AdoNet.IsPostgre)
 			{
 				pgDeleteCommand = PostrgeDatabaseCommands.SetupDeleteResultCommand(this);
-				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(dbConnection, Table);
+				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
 			}
-			else if (dbRecognize.Odbc.IsPostgre)
+			else if (databaseRecognize.Odbc.IsPostgre)
 				odbcDeleteCommand = PostrgeDatabaseCommands.SetupDeleteResultCommand(this) as OdbcCommand;
-			else if (dbRecognize.AdoNet.IsDB2)
+			else if (databaseRecognize.AdoNet.IsDB2)
 				db2DeleteCommand = DB2DatabaseCommands.SetupDeleteResultCommand(this);
-			else if (dbRecognize.OleDb.IsMSDB2)
+			else if (databaseRecognize.OleDb.IsMSDB2)
 				oleDbDeleteCommand = DB2DatabaseCommands.SetupDeleteResultCommand(this);
-			else if (dbRecognize.Odbc.IsDB2)
+			else if (databaseRecognize.Odbc.IsDB2)
 				odbcDeleteCommand = DB2DatabaseCommands.SetupDeleteResultCommand(this) as OdbcCommand;
 		}
 
 		private void SetupSelectCommand()
 		{
-			if (dbRecognize.IsOleDb)
-				oleDbSelectCommand = OleDbCommands.SetupSelectCommand(this, dbRecognize.OleDb.IsSqlServer);
-			else if (dbRecognize.IsOdbc)
-				odbcSelectCommand = OdbcCommands.SetupSelectCommand(this, dbRecognize.Odbc.IsSqlServer);
-			else if (dbRecognize.AdoNet.IsSqlServer)
+			if (databaseRecognize.IsOleDb)
+				oleDbSelectCommand = OleDbCommands.SetupSelectCommand(this, databaseRecognize.OleDb.IsSqlServer);
+			else if (databaseRecognize.IsOdbc)
+				odbcSelectCommand = OdbcCommands.SetupSelectCommand(this, databaseRecognize.Odbc.IsSqlServer);
+			else if (databaseRecognize.AdoNet.IsSqlServer)
 				sqlSelectCommand = SqlServerCommands.SetupSelectCommand(this);
-			else if (dbRecognize.AdoNet.IsOracle)
+			else if (databaseRecognize.AdoNet.IsOracle)
 				oracleSelectCommand = OracleCommands.SetupSelectCommand(this);
-			else if (dbRecognize.AdoNet.IsMySql)
+			else if (databaseRecognize.AdoNet.IsMySql)
 				mySqlSelectCommand = MySqlCommands.SetupSelectCommand(this);
-			else if (dbRecognize.AdoNet.IsDB2)
+			else if (databaseRecognize.AdoNet.IsDB2)
 				db2SelectCommand = DB2DatabaseCommands.SetupSelectCommand(this);
-			else if (dbRecognize.AdoNet.IsInformix)
+			else if (databaseRecognize.AdoNet.IsInformix)
 				ifxSelectCommand = IfxDatabaseCommands.SetupSelectCommand(this);
-			else if (dbRecognize.AdoNet.IsSybase)
+			else if (databaseRecognize.AdoNet.IsSybase)
 				aseSelectCommand = AseCommands.SetupSelectCommand(this);
-			else if (dbRecognize.AdoNet.IsTeradata)
+			else if (databaseRecognize.AdoNet.IsTeradata)
 				teradataSelectCommand = TeradataCommands.SetupSelectCommand(this);
-			else if (dbRecognize.AdoNet.IsPostgre)
+			else if (databaseRecognize.AdoNet.IsPostgre)
 				pgSelectCommand = PostrgeDatabaseCommands.SetupSelectCommand(this);
 		}
 
@@ -722,44 +722,44 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			DbCommand command = null;
 
-			if (dbRecognize.IsOleDb)
+			if (databaseRecognize.IsOleDb)
 			{
-				if (dbRecognize.OleDb.IsMSDB2 || dbRecognize.OleDb.IsIBMiDB2)
-					command = DB2DatabaseCommands.SetupCreateTempTableCommand(this, tempTableColumns, dbRecognize.OleDb.IsIBMiDB2, out tempTblName);
-				else if (dbRecognize.OleDb.IsOracle)
-					command = OracleCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
-				else if (dbRecognize.OleDb.IsSqlServer)
-					command = SqlServerCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
+				if (databaseRecognize.OleDb.IsMSDB2 || databaseRecognize.OleDb.IsIBMiDB2)
+					command = DB2DatabaseCommands.SetupCreateTempTableCommand(this, listInputColumn, databaseRecognize.OleDb.IsIBMiDB2, out tempTable);
+				else if (databaseRecognize.OleDb.IsOracle)
+					command = OracleCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
+				else if (databaseRecognize.OleDb.IsSqlServer)
+					command = SqlServerCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
 			}
-			else if (dbRecognize.IsOdbc)
+			else if (databaseRecognize.IsOdbc)
 			{
-				if (dbRecognize.Odbc.IsSqlServer)
-					command = SqlServerCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
-				else if (dbRecognize.Odbc.IsMySql)
-					command = MySqlCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
-				else if (dbRecognize.Odbc.IsDB2 || dbRecognize.Odbc.IsInformix)
-					command = DB2DatabaseCommands.SetupCreateTempTableCommand(this, tempTableColumns, false, out tempTblName);
-				else if (dbRecognize.Odbc.IsIBMiDB2)
-					command = DB2DatabaseCommands.SetupCreateTempTableCommand(this, tempTableColumns, true, out tempTblName);
-				else if (dbRecognize.Odbc.IsPostgre)
-					command = PostrgeDatabaseCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
-				else if (dbRecognize.Odbc.IsSybase)
-					command = AseCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
-				else if (dbRecognize.Odbc.IsOracle)
-					command = OracleCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
-				else if (dbRecognize.Odbc.IsTeradata)
-					command = TeradataCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
+				if (databaseRecognize.Odbc.IsSqlServer)
+					command = SqlServerCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
+				else if (databaseRecognize.Odbc.IsMySql)
+					command = MySqlCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
+				else if (databaseRecognize.Odbc.IsDB2 || databaseRecognize.Odbc.IsInformix)
+					command = DB2DatabaseCommands.SetupCreateTempTableCommand(this, listInputColumn, false, out tempTable);
+				else if (databaseRecognize.Odbc.IsIBMiDB2)
+					command = DB2DatabaseCommands.SetupCreateTempTableCommand(this, listInputColumn, true, out tempTable);
+				else if (databaseRecognize.Odbc.IsPostgre)
+					command = PostrgeDatabaseCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
+				else if (databaseRecognize.Odbc.IsSybase)
+					command = AseCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
+				else if (databaseRecognize.Odbc.IsOracle)
+					command = OracleCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
+				else if (databaseRecognize.Odbc.IsTeradata)
+					command = TeradataCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
 			}
-			else if (dbRecognize.AdoNet.IsSqlServer)
-				command = SqlServerCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
-			else if (dbRecognize.AdoNet.IsOracle)
-				command = OracleCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
-			else if (dbRecognize.AdoNet.IsDB2 || dbRecognize.AdoNet.IsInformix)
-				command = DB2DatabaseCommands.SetupCreateTempTableCommand(this, tempTableColumns, false, out tempTblName);
-			else if (dbRecognize.AdoNet.IsSybase)
-				command = AseCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
-			else if (dbRecognize.AdoNet.IsPostgre)
-				command = PostrgeDatabaseCommands.SetupCreateTempTableCommand(this, tempTableColumns, out tempTblName);
+			else if (databaseRecognize.AdoNet.IsSqlServer)
+				command = SqlServerCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
+			else if (databaseRecognize.AdoNet.IsOracle)
+				command = OracleCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
+			else if (databaseRecognize.AdoNet.IsDB2 || databaseRecognize.AdoNet.IsInformix)
+				command = DB2DatabaseCommands.SetupCreateTempTableCommand(this, listInputColumn, false, out tempTable);
+			else if (databaseRecognize.AdoNet.IsSybase)
+				command = AseCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
+			else if (databaseRecognize.AdoNet.IsPostgre)
+				command = PostrgeDatabaseCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTable);
 
 			if (command != null)
 			{
@@ -772,8 +772,8 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			DbCommand command = null;
 
-			if (dbRecognize.OleDb.IsSqlServer || dbRecognize.Odbc.IsSqlServer || dbRecognize.AdoNet.IsSqlServer)
-				command = SqlServerCommands.SetupCreateTempTableCommand(this, tempTableColumns, out resultsTempTblName);
+			if (databaseRecognize.OleDb.IsSqlServer || databaseRecognize.Odbc.IsSqlServer || databaseRecognize.AdoNet.IsSqlServer)
+				command = SqlServerCommands.SetupCreateTempTableCommand(this, listInputColumn, out tempTableToDelete);
 
 			if (command != null)
 			{
@@ -784,34 +784,34 @@ namespace WelreRio.SqlServer.SSIS
 
 		private bool TurnOnIdentityInsert(string identityColumn, string[] columns)
 		{
-			if (dbRecognize.IsOleDb)
+			if (databaseRecognize.IsOleDb)
 			{
-				if (dbRecognize.OleDb.IsSqlServer)
-					return SqlServerCommands.TurnOnIdentityInsert(dbConnection, Table, identityColumn, columns);
-				if (dbRecognize.OleDb.IsSybase)
-					return AseCommands.TurnOnIdentityInsert(dbConnection, Table, identityColumn, columns);
+				if (databaseRecognize.OleDb.IsSqlServer)
+					return SqlServerCommands.TurnOnIdentityInsert(connection, Table, identityColumn, columns);
+				if (databaseRecognize.OleDb.IsSybase)
+					return AseCommands.TurnOnIdentityInsert(connection, Table, identityColumn, columns);
 			}
-			else if (dbRecognize.IsOdbc)
+			else if (databaseRecognize.IsOdbc)
 			{
 				odbcIdentityInsertOn = true;
 
-				if (dbRecognize.Odbc.IsSqlServer)
+				if (databaseRecognize.Odbc.IsSqlServer)
 				{
-					odbcIdentityInsertOn = SqlServerCommands.TurnOnIdentityInsert(dbConnection, Table, identityColumn, columns);
+					odbcIdentityInsertOn = SqlServerCommands.TurnOnIdentityInsert(connection, Table, identityColumn, columns);
 					return odbcIdentityInsertOn;
 				}
-				if (dbRecognize.Odbc.IsSybase)
+				if (databaseRecognize.Odbc.IsSybase)
 				{
-					odbcIdentityInsertOn = AseCommands.TurnOnIdentityInsert(dbConnection, Table, identityColumn, columns);
+					odbcIdentityInsertOn = AseCommands.TurnOnIdentityInsert(connection, Table, identityColumn, columns);
 					return odbcIdentityInsertOn;
 				}
 			}
 			else
 			{
-				if (dbRecognize.AdoNet.IsSqlServer)
-					return SqlServerCommands.TurnOnIdentityInsert(dbConnection, Table, identityColumn, columns);
-				if (dbRecognize.AdoNet.IsSybase)
-					return AseCommands.TurnOnIdentityInsert(dbConnection, Table, identityColumn, columns);
+				if (databaseRecognize.AdoNet.IsSqlServer)
+					return SqlServerCommands.TurnOnIdentityInsert(connection, Table, identityColumn, columns);
+				if (databaseRecognize.AdoNet.IsSybase)
+					return AseCommands.TurnOnIdentityInsert(connection, Table, identityColumn, columns);
 			}
 
 			return false;
@@ -819,57 +819,57 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void TurnOffIdentityInsert(string identityColumn)
 		{
-			if (dbRecognize.IsOleDb)
+			if (databaseRecognize.IsOleDb)
 			{
-				if (dbRecognize.OleDb.IsSqlServer)
-					SqlServerCommands.TurnOffIdentityInsert(dbConnection, Table, identityColumn);
-				else if (dbRecognize.OleDb.IsSybase)
-					AseCommands.TurnOffIdentityInsert(dbConnection, Table, identityColumn);
+				if (databaseRecognize.OleDb.IsSqlServer)
+					SqlServerCommands.TurnOffIdentityInsert(connection, Table, identityColumn);
+				else if (databaseRecognize.OleDb.IsSybase)
+					AseCommands.TurnOffIdentityInsert(connection, Table, identityColumn);
 			}
-			else if (dbRecognize.IsOdbc)
+			else if (databaseRecognize.IsOdbc)
 			{
-				if (dbRecognize.Odbc.IsSqlServer)
-					SqlServerCommands.TurnOffIdentityInsert(dbConnection, Table, identityColumn);
-				else if (dbRecognize.Odbc.IsSybase)
-					AseCommands.TurnOffIdentityInsert(dbConnection, Table, identityColumn);
+				if (databaseRecognize.Odbc.IsSqlServer)
+					SqlServerCommands.TurnOffIdentityInsert(connection, Table, identityColumn);
+				else if (databaseRecognize.Odbc.IsSybase)
+					AseCommands.TurnOffIdentityInsert(connection, Table, identityColumn);
 			}
 			else
 			{
-				if (dbRecognize.AdoNet.IsSqlServer)
-					SqlServerCommands.TurnOffIdentityInsert(dbConnection, Table, identityColumn);
-				else if (dbRecognize.AdoNet.IsSybase)
-					AseCommands.TurnOffIdentityInsert(dbConnection, Table, identityColumn);
+				if (databaseRecognize.AdoNet.IsSqlServer)
+					SqlServerCommands.TurnOffIdentityInsert(connection, Table, identityColumn);
+				else if (databaseRecognize.AdoNet.IsSybase)
+					AseCommands.TurnOffIdentityInsert(connection, Table, identityColumn);
 			}
 		}
 
 		private void TurnOnIdentityUpdate(string identityColumn)
 		{
-			if (dbRecognize.OleDb.IsSybase || dbRecognize.Odbc.IsSybase || dbRecognize.AdoNet.IsSybase)
-				AseCommands.TurnOnIdentityUpdate(dbConnection, Table, identityColumn);
+			if (databaseRecognize.OleDb.IsSybase || databaseRecognize.Odbc.IsSybase || databaseRecognize.AdoNet.IsSybase)
+				AseCommands.TurnOnIdentityUpdate(connection, Table, identityColumn);
 		}
 
 		private void InsertRow(PipelineBufferWS buffer)
 		{
-			if (dbRecognize.IsOleDb)
-				ExecuteRowCommand(buffer, oleDbInsertCommand);
-			else if (dbRecognize.IsOdbc)
-				ExecuteRowCommand(buffer, odbcInsertCommand);
-			else if (dbRecognize.AdoNet.IsSqlServer)
-				ExecuteRowCommand(buffer, sqlInsertCommand);
-			else if (dbRecognize.AdoNet.IsOracle)
-				ExecuteRowCommand(buffer, oracleInsertCommand);
-			else if (dbRecognize.AdoNet.IsMySql)
-				ExecuteRowCommand(buffer, mySqlInsertCommand);
-			else if (dbRecognize.AdoNet.IsDB2)
-				ExecuteRowCommand(buffer, db2InsertCommand);
-			else if (dbRecognize.AdoNet.IsInformix)
-				ExecuteRowCommand(buffer, ifxInsertCommand);
-			else if (dbRecognize.AdoNet.IsSybase)
-				ExecuteAseRowCommand(buffer, ref aseInsertCommand);
-			else if (dbRecognize.AdoNet.IsTeradata)
-				ExecuteRowCommand(buffer, teradataInsertCommand);
-			else if (dbRecognize.AdoNet.IsPostgre)
-				ExecuteRowCommand(buffer, pgInsertCommand);
+			if (databaseRecognize.IsOleDb)
+				Pipeline_ExecuteCommand(buffer, oleDbInsertCommand);
+			else if (databaseRecognize.IsOdbc)
+				Pipeline_ExecuteCommand(buffer, odbcInsertCommand);
+			else if (databaseRecognize.AdoNet.IsSqlServer)
+				Pipeline_ExecuteCommand(buffer, sqlInsertCommand);
+			else if (databaseRecognize.AdoNet.IsOracle)
+				Pipeline_ExecuteCommand(buffer, oracleInsertCommand);
+			else if (databaseRecognize.AdoNet.IsMySql)
+				Pipeline_ExecuteCommand(buffer, mySqlInsertCommand);
+			else if (databaseRecognize.AdoNet.IsDB2)
+				Pipeline_ExecuteCommand(buffer, db2InsertCommand);
+			else if (databaseRecognize.AdoNet.IsInformix)
+				Pipeline_ExecuteCommand(buffer, ifxInsertCommand);
+			else if (databaseRecognize.AdoNet.IsSybase)
+				Pipeline_MergeCommand(buffer, ref aseInsertCommand);
+			else if (databaseRecognize.AdoNet.IsTeradata)
+				Pipeline_ExecuteCommand(buffer, teradataInsertCommand);
+			else if (databaseRecognize.AdoNet.IsPostgre)
+				Pipeline_ExecuteCommand(buffer, pgInsertCommand);
 		}
 	}
 }

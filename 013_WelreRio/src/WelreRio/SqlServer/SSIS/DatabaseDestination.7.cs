@@ -19,46 +19,46 @@ namespace WelreRio.SqlServer.SSIS
         /// never gets two handlers. Oracle uses its own routine because the returned row comes back
         /// through a parameter.
         /// </summary>
-        private void gkw(PipelineBufferWS bufferWS)
+        private void InsertRowWithResults(PipelineBufferWS bufferWS)
         {
-            if (gdh.AdoNet.IsSqlServer)
+            if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                gmf(bufferWS, gei, ggu, ggr);
+                Pipeline_InsertCommand(bufferWS, sqlInsertCommand, _insertedColumnMap, outTableInsertResultsBuffer);
                 return;
             }
-            if (gdh.OleDb.IsSqlServer)
+            if (databaseRecognize.OleDb.IsSqlServer)
             {
-                gmf(bufferWS, gdm, ggu, ggr);
+                Pipeline_InsertCommand(bufferWS, oleDbInsertCommand, _insertedColumnMap, outTableInsertResultsBuffer);
                 return;
             }
-            if (gdh.AdoNet.IsOracle)
+            if (databaseRecognize.AdoNet.IsOracle)
             {
-                gmh(bufferWS, gen, ggu, ggr, false);
+                Pipeline_MergeCommand(bufferWS, oracleInsertCommand, _insertedColumnMap, outTableInsertResultsBuffer, false);
                 return;
             }
-            if (gdh.AdoNet.IsPostgre)
+            if (databaseRecognize.AdoNet.IsPostgre)
             {
-                gmf(bufferWS, gfy, ggu, ggr);
+                Pipeline_InsertCommand(bufferWS, pgInsertCommand, _insertedColumnMap, outTableInsertResultsBuffer);
                 return;
             }
-            if (gdh.Odbc.IsPostgre)
+            if (databaseRecognize.Odbc.IsPostgre)
             {
-                gmf(bufferWS, gdw, ggu, ggr);
+                Pipeline_InsertCommand(bufferWS, odbcInsertCommand, _insertedColumnMap, outTableInsertResultsBuffer);
                 return;
             }
-            if (gdh.AdoNet.IsDB2)
+            if (databaseRecognize.AdoNet.IsDB2)
             {
-                gmf(bufferWS, gex, ggu, ggr);
+                Pipeline_InsertCommand(bufferWS, db2InsertCommand, _insertedColumnMap, outTableInsertResultsBuffer);
                 return;
             }
-            if (gdh.OleDb.IsMSDB2)
+            if (databaseRecognize.OleDb.IsMSDB2)
             {
-                gmf(bufferWS, gdm, ggu, ggr);
+                Pipeline_InsertCommand(bufferWS, oleDbInsertCommand, _insertedColumnMap, outTableInsertResultsBuffer);
                 return;
             }
-            if (gdh.Odbc.IsDB2)
+            if (databaseRecognize.Odbc.IsDB2)
             {
-                gmf(bufferWS, gdw, ggu, ggr);
+                Pipeline_InsertCommand(bufferWS, odbcInsertCommand, _insertedColumnMap, outTableInsertResultsBuffer);
             }
         }
         /// <summary>
@@ -67,22 +67,22 @@ namespace WelreRio.SqlServer.SSIS
         /// branch counts the rows it writes, apart from the DB2 and Informix ADO.NET branches,
         /// which count none here.
         /// </summary>
-        private void gkx(PipelineBufferWS bufferWS, string U_table, bool U_fillingWorkTable)
+        private void BulkWrite(PipelineBufferWS bufferWS, string U_table, bool U_fillingWorkTable)
         {
-            if (gdh.IsOleDb)
+            if (databaseRecognize.IsOleDb)
             {
-                gdl.Insert(bufferWS);
+                oleDbBulkCopy.Insert(bufferWS);
                 return;
             }
-            if (gdh.IsOdbc)
+            if (databaseRecognize.IsOdbc)
             {
-                if (gdh.Odbc.IsTeradata)
+                if (databaseRecognize.Odbc.IsTeradata)
                 {
                     // The Teradata ODBC loader takes rows one at a time and counts each as it
                     // goes.
                     while (bufferWS.Wrapped.NextRow())
                     {
-                        gfq.SendRow(bufferWS.Wrapped);
+                        teradataBulkCopy.SendRow(bufferWS.Wrapped);
                         base.IncrementRowsWritten(1);
                     }
                     // The work table is copied into the target only once, at end of rowset, and
@@ -90,8 +90,8 @@ namespace WelreRio.SqlServer.SSIS
                     // is disposed and cleared first, so the copy runs after the loader is closed.
                     if (bufferWS.Wrapped.EndOfRowset && U_table == this.Table)
                     {
-                        this.gfq?.Dispose();
-                        this.gfq = null;
+                        this.teradataBulkCopy?.Dispose();
+                        this.teradataBulkCopy = null;
                         using (DbCommand dbCommand = TeradataCommands.SetupTempInsertCommand(this))
                         {
                             dbCommand.ExecuteNonQuery();
@@ -101,14 +101,14 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else
                 {
-                    int changes = (int)this.gdv.Process(bufferWS.Wrapped);
+                    int changes = (int)this.odbcWriter.Process(bufferWS.Wrapped);
                     base.IncrementRowsWritten(changes);
                     return;
                 }
             }
             else
             {
-                if (gdh.AdoNet.IsSqlServer)
+                if (databaseRecognize.AdoNet.IsSqlServer)
                 {
                     // A buffer marked end of rowset is skipped here, so no bulk copy is opened for
                     // the final call.
@@ -120,7 +120,7 @@ namespace WelreRio.SqlServer.SSIS
                         // real table. A work table gets a plain bulk copy without them.
                         if (!U_fillingWorkTable)
                         {
-                            if (base.IdentityInsert)
+                            if (this.IdentityInsert)
                             {
                                 flag = true;
                             }
@@ -129,14 +129,14 @@ namespace WelreRio.SqlServer.SSIS
                                 flag2 = true;
                             }
                         }
-                        using (SqlServerBulkCopyAdapter sqlServerBulkCopyAdapter = SqlServerCommands.CreateBulkCopy(this.gcv, flag, this.KeepNulls, flag2))
+                        using (SqlServerBulkCopyAdapter sqlServerBulkCopyAdapter = SqlServerCommands.CreateBulkCopy(this.connection, flag, this.KeepNulls, flag2))
                         {
                             sqlServerBulkCopyAdapter.DestinationTableName = U_table;
                             sqlServerBulkCopyAdapter.BatchSize = this.BatchSize;
                             // Buffer column i is mapped to the i-th mapped destination column. The
                             // bulk copy therefore depends on the order of GetMappedColumns
                             // matching the buffer column order.
-                            string[] mappedColumns = this.gcu.GetMappedColumns(base.ComponentMetaData.InputCollection[0]);
+                            string[] mappedColumns = this.componentHelper.GetMappedColumns(base.ComponentMetaData.InputCollection[0]);
                             for (int i = 0; i < mappedColumns.Length; i++)
                             {
                                 sqlServerBulkCopyAdapter.AddColumnMapping(i, mappedColumns[i]);
@@ -144,43 +144,43 @@ namespace WelreRio.SqlServer.SSIS
                             // The reader wrapper is pointed at the current buffer before each
                             // write. The count it reports afterwards is the number of rows this
                             // copy sent.
-                            this.geh.InitBuffer(bufferWS.Wrapped);
-                            sqlServerBulkCopyAdapter.WriteToServer(this.geh);
-                            base.IncrementRowsWritten(this.geh.RowsWritten);
+                            this.componentDataReader.InitBuffer(bufferWS.Wrapped);
+                            sqlServerBulkCopyAdapter.WriteToServer(this.componentDataReader);
+                            base.IncrementRowsWritten(this.componentDataReader.RowsWritten);
                             return;
                         }
                     }
                 }
                 else
                 {
-                    if (gdh.AdoNet.IsOracle)
+                    if (databaseRecognize.AdoNet.IsOracle)
                     {
-                        this.gem.Process(bufferWS.Wrapped);
+                        this.oracleWriter.Process(bufferWS.Wrapped);
                         base.IncrementRowsWritten(bufferWS.Wrapped.RowCount);
                         return;
                     }
-                    if (gdh.AdoNet.IsDB2)
+                    if (databaseRecognize.AdoNet.IsDB2)
                     {
-                        this.gew.Init(this, bufferWS.Wrapped, U_table, null);
-                        this.gew.Process();
+                        this.db2Writer.Init(this, bufferWS.Wrapped, U_table, null);
+                        this.db2Writer.Process();
                         return;
                     }
-                    if (gdh.AdoNet.IsInformix)
+                    if (databaseRecognize.AdoNet.IsInformix)
                     {
-                        this.gfb.Init(this, bufferWS.Wrapped, U_table, null);
-                        this.gfb.Process();
+                        this.informixWriter.Init(this, bufferWS.Wrapped, U_table, null);
+                        this.informixWriter.Process();
                         return;
                     }
-                    if (gdh.AdoNet.IsSybase)
+                    if (databaseRecognize.AdoNet.IsSybase)
                     {
-                        this.gfk.Process(bufferWS.Wrapped);
+                        this.sybaseWriter.Process(bufferWS.Wrapped);
                         base.IncrementRowsWritten(bufferWS.Wrapped.RowCount);
                         return;
                     }
-                    if (gdh.AdoNet.IsPostgre)
+                    if (databaseRecognize.AdoNet.IsPostgre)
                     {
-                        this.gfv.Process(bufferWS.Wrapped);
-                        this.gcu.IncrementRowsWritten(bufferWS.Wrapped.RowCount);
+                        this.pgsqlWriter.Process(bufferWS.Wrapped);
+                        this.componentHelper.IncrementRowsWritten(bufferWS.Wrapped.RowCount);
                     }
                 }
             }
@@ -190,20 +190,20 @@ namespace WelreRio.SqlServer.SSIS
         /// does nothing on earlier buffers. The inserted output is always marked end of rowset,
         /// even when no provider branch matches.
         /// </summary>
-        private void gky(PipelineBufferWS bufferWS)
+        private void BulkInsertWithResults(PipelineBufferWS bufferWS)
         {
             if (!bufferWS.Wrapped.EndOfRowset)
             {
                 return;
             }
-            if (gdh.AdoNet.IsSqlServer || gdh.OleDb.IsSqlServer)
+            if (databaseRecognize.AdoNet.IsSqlServer || databaseRecognize.OleDb.IsSqlServer)
             {
                 using (DbCommand dbCommand = DatabaseCommands.SetupInsertResultCommand(this))
                 {
-                    glt(dbCommand.ExecuteReader(), this.ggu, this.ggr);
+                    Pipeline_GetInsertedKeys(dbCommand.ExecuteReader(), this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
             }
-            else if (gdh.AdoNet.IsOracle)
+            else if (databaseRecognize.AdoNet.IsOracle)
             {
                 // Each run builds its Oracle object types under a new GUID-based name, so runs at
                 // the same time do not collide on names.
@@ -231,7 +231,7 @@ namespace WelreRio.SqlServer.SSIS
                         object value = dbCommand4.Parameters[0].Value;
                         using (DbDataReader dbDataReader = (value.GetType().GetMethod(bme(-516235097)).Invoke(value, null) as DbDataReader))
                         {
-                            glt(dbDataReader, this.ggu, this.ggr);
+                            Pipeline_GetInsertedKeys(dbDataReader, this._insertedColumnMap, this.outTableInsertResultsBuffer);
                         }
                     }
                 }
@@ -247,291 +247,291 @@ namespace WelreRio.SqlServer.SSIS
                     }
                 }
             }
-            else if (gdh.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
                 // The Postgres bulk loader is disposed before the read-back, so the read-back runs
                 // only after the loader is closed.
-                this.gfv?.Dispose();
-                this.gfv = null;
+                this.pgsqlWriter?.Dispose();
+                this.pgsqlWriter = null;
                 using (DbCommand dbCommand7 = PostrgeDatabaseCommands.SetupBulkInsertResultCommand(this))
                 {
-                    glt(dbCommand7.ExecuteReader(), this.ggu, this.ggr);
+                    Pipeline_GetInsertedKeys(dbCommand7.ExecuteReader(), this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
             }
-            else if (gdh.Odbc.IsPostgre)
+            else if (databaseRecognize.Odbc.IsPostgre)
             {
                 using (DbCommand dbCommand8 = PostrgeDatabaseCommands.SetupBulkInsertResultCommand(this))
                 {
-                    glt(dbCommand8.ExecuteReader(), this.ggu, this.ggr);
+                    Pipeline_GetInsertedKeys(dbCommand8.ExecuteReader(), this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
             }
-            else if (gdh.AdoNet.IsDB2 || gdh.OleDb.IsMSDB2 || gdh.Odbc.IsDB2)
+            else if (databaseRecognize.AdoNet.IsDB2 || databaseRecognize.OleDb.IsMSDB2 || databaseRecognize.Odbc.IsDB2)
             {
                 using (DbCommand dbCommand9 = DB2DatabaseCommands.SetupBulkInsertResultCommand(this))
                 {
-                    glt(dbCommand9.ExecuteReader(), this.ggu, this.ggr);
+                    Pipeline_GetInsertedKeys(dbCommand9.ExecuteReader(), this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
             }
-            this.ggr.SetEndOfRowset();
+            this.outTableInsertResultsBuffer.SetEndOfRowset();
         }
         /// <summary>
         /// Runs the per-row update command for the active provider. Sybase passes its command by
         /// ref so the shared helper can replace it.
         /// </summary>
-        private void gkz(PipelineBufferWS bufferWS)
+        private void UpdateRow(PipelineBufferWS bufferWS)
         {
-            if (gdh.IsOleDb)
+            if (databaseRecognize.IsOleDb)
             {
-                gme(bufferWS, gdn);
+                Pipeline_ExecuteCommand(bufferWS, oleDbUpdateCommand);
                 return;
             }
-            if (gdh.IsOdbc)
+            if (databaseRecognize.IsOdbc)
             {
-                gme(bufferWS, gdx);
+                Pipeline_ExecuteCommand(bufferWS, odbcUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsSqlServer)
+            if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                gme(bufferWS, gej);
+                Pipeline_ExecuteCommand(bufferWS, sqlUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsOracle)
+            if (databaseRecognize.AdoNet.IsOracle)
             {
-                gme(bufferWS, geo);
+                Pipeline_ExecuteCommand(bufferWS, oracleUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsMySql)
+            if (databaseRecognize.AdoNet.IsMySql)
             {
-                gme(bufferWS, ges);
+                Pipeline_ExecuteCommand(bufferWS, mySqlUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsDB2)
+            if (databaseRecognize.AdoNet.IsDB2)
             {
-                gme(bufferWS, gey);
+                Pipeline_ExecuteCommand(bufferWS, db2UpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsInformix)
+            if (databaseRecognize.AdoNet.IsInformix)
             {
-                gme(bufferWS, gfd);
+                Pipeline_ExecuteCommand(bufferWS, ifxUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsSybase)
+            if (databaseRecognize.AdoNet.IsSybase)
             {
-                gmi(bufferWS, ref gfn);
+                Pipeline_MergeCommand(bufferWS, ref aseUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsTeradata)
+            if (databaseRecognize.AdoNet.IsTeradata)
             {
-                gme(bufferWS, gfs);
+                Pipeline_ExecuteCommand(bufferWS, teradataUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsPostgre)
+            if (databaseRecognize.AdoNet.IsPostgre)
             {
-                gme(bufferWS, gfz);
+                Pipeline_ExecuteCommand(bufferWS, pgUpdateCommand);
             }
         }
         /// <summary>
         /// Runs the update with an output of updated records. Oracle is called with true here, and
         /// the insert path passes false. OLE DB DB2 goes through a helper that can replace the
-        /// command held in gdn.
+        /// command held in oleDbUpdateCommand.
         /// </summary>
-        private void gla(PipelineBufferWS bufferWS)
+        private void UpdateRowWithResults(PipelineBufferWS bufferWS)
         {
-            if (gdh.AdoNet.IsSqlServer)
+            if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                gmf(bufferWS, gej, ggv, ggs);
+                Pipeline_InsertCommand(bufferWS, sqlUpdateCommand, _updatedColumnMap, outTableUpdateResultsBuffer);
                 return;
             }
-            if (gdh.OleDb.IsSqlServer)
+            if (databaseRecognize.OleDb.IsSqlServer)
             {
-                gmf(bufferWS, gdn, ggv, ggs);
+                Pipeline_InsertCommand(bufferWS, oleDbUpdateCommand, _updatedColumnMap, outTableUpdateResultsBuffer);
                 return;
             }
-            if (gdh.AdoNet.IsOracle)
+            if (databaseRecognize.AdoNet.IsOracle)
             {
-                gmh(bufferWS, geo, ggv, ggs, true);
+                Pipeline_MergeCommand(bufferWS, oracleUpdateCommand, _updatedColumnMap, outTableUpdateResultsBuffer, true);
                 return;
             }
-            if (gdh.AdoNet.IsPostgre)
+            if (databaseRecognize.AdoNet.IsPostgre)
             {
-                gmf(bufferWS, gfz, ggv, ggs);
+                Pipeline_InsertCommand(bufferWS, pgUpdateCommand, _updatedColumnMap, outTableUpdateResultsBuffer);
                 return;
             }
-            if (gdh.Odbc.IsPostgre)
+            if (databaseRecognize.Odbc.IsPostgre)
             {
-                gmf(bufferWS, gdx, ggv, ggs);
+                Pipeline_InsertCommand(bufferWS, odbcUpdateCommand, _updatedColumnMap, outTableUpdateResultsBuffer);
                 return;
             }
-            if (gdh.AdoNet.IsDB2)
+            if (databaseRecognize.AdoNet.IsDB2)
             {
-                gmf(bufferWS, gey, ggv, ggs);
+                Pipeline_InsertCommand(bufferWS, db2UpdateCommand, _updatedColumnMap, outTableUpdateResultsBuffer);
                 return;
             }
-            if (gdh.OleDb.IsMSDB2)
+            if (databaseRecognize.OleDb.IsMSDB2)
             {
-                gmg(bufferWS, ref this.gdn, ggv, ggs);
+                Pipeline_UpdateCommand(bufferWS, ref this.oleDbUpdateCommand, _updatedColumnMap, outTableUpdateResultsBuffer);
                 return;
             }
-            if (gdh.Odbc.IsDB2)
+            if (databaseRecognize.Odbc.IsDB2)
             {
-                gmf(bufferWS, gdx, ggv, ggs);
+                Pipeline_InsertCommand(bufferWS, odbcUpdateCommand, _updatedColumnMap, outTableUpdateResultsBuffer);
             }
         }
         /// <summary>
         /// Runs the per-row delete command for the active provider, in the same order of checks as
         /// the update dispatch.
         /// </summary>
-        private void glb(PipelineBufferWS bufferWS)
+        private void DeleteRow(PipelineBufferWS bufferWS)
         {
-            if (gdh.IsOleDb)
+            if (databaseRecognize.IsOleDb)
             {
-                gme(bufferWS, gdo);
+                Pipeline_ExecuteCommand(bufferWS, oleDbDeleteCommand);
                 return;
             }
-            if (gdh.IsOdbc)
+            if (databaseRecognize.IsOdbc)
             {
-                gme(bufferWS, gdy);
+                Pipeline_ExecuteCommand(bufferWS, odbcDeleteCommand);
                 return;
             }
-            if (gdh.AdoNet.IsSqlServer)
+            if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                gme(bufferWS, gek);
+                Pipeline_ExecuteCommand(bufferWS, sqlDeleteCommand);
                 return;
             }
-            if (gdh.AdoNet.IsOracle)
+            if (databaseRecognize.AdoNet.IsOracle)
             {
-                gme(bufferWS, gep);
+                Pipeline_ExecuteCommand(bufferWS, oracleDeleteCommand);
                 return;
             }
-            if (gdh.AdoNet.IsMySql)
+            if (databaseRecognize.AdoNet.IsMySql)
             {
-                gme(bufferWS, geu);
+                Pipeline_ExecuteCommand(bufferWS, mySqlDeleteCommand);
                 return;
             }
-            if (gdh.AdoNet.IsDB2)
+            if (databaseRecognize.AdoNet.IsDB2)
             {
-                gme(bufferWS, gez);
+                Pipeline_ExecuteCommand(bufferWS, db2DeleteCommand);
                 return;
             }
-            if (gdh.AdoNet.IsInformix)
+            if (databaseRecognize.AdoNet.IsInformix)
             {
-                gme(bufferWS, gfe);
+                Pipeline_ExecuteCommand(bufferWS, ifxDeleteCommand);
                 return;
             }
-            if (gdh.AdoNet.IsSybase)
+            if (databaseRecognize.AdoNet.IsSybase)
             {
-                gmi(bufferWS, ref gfo);
+                Pipeline_MergeCommand(bufferWS, ref aseDeleteCommand);
                 return;
             }
-            if (gdh.AdoNet.IsTeradata)
+            if (databaseRecognize.AdoNet.IsTeradata)
             {
-                gme(bufferWS, gft);
+                Pipeline_ExecuteCommand(bufferWS, teradataDeleteCommand);
                 return;
             }
-            if (gdh.AdoNet.IsPostgre)
+            if (databaseRecognize.AdoNet.IsPostgre)
             {
-                gme(bufferWS, gga);
+                Pipeline_ExecuteCommand(bufferWS, pgDeleteCommand);
             }
         }
         /// <summary>
         /// Runs the delete with an output of deleted records.
         /// </summary>
-        private void glc(PipelineBufferWS bufferWS)
+        private void DeleteRowWithResults(PipelineBufferWS bufferWS)
         {
-            if (gdh.AdoNet.IsSqlServer)
+            if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                gmf(bufferWS, gek, ggw, ggt);
+                Pipeline_InsertCommand(bufferWS, sqlDeleteCommand, _deletedColumnMap, outTableDeleteResultsBuffer);
                 return;
             }
-            if (gdh.OleDb.IsSqlServer)
+            if (databaseRecognize.OleDb.IsSqlServer)
             {
-                gmf(bufferWS, gdo, ggw, ggt);
+                Pipeline_InsertCommand(bufferWS, oleDbDeleteCommand, _deletedColumnMap, outTableDeleteResultsBuffer);
                 return;
             }
-            if (gdh.AdoNet.IsOracle)
+            if (databaseRecognize.AdoNet.IsOracle)
             {
-                gmh(bufferWS, gep, ggw, ggt, true);
+                Pipeline_MergeCommand(bufferWS, oracleDeleteCommand, _deletedColumnMap, outTableDeleteResultsBuffer, true);
                 return;
             }
-            if (gdh.AdoNet.IsPostgre)
+            if (databaseRecognize.AdoNet.IsPostgre)
             {
-                gmf(bufferWS, gga, ggw, ggt);
+                Pipeline_InsertCommand(bufferWS, pgDeleteCommand, _deletedColumnMap, outTableDeleteResultsBuffer);
                 return;
             }
-            if (gdh.Odbc.IsPostgre)
+            if (databaseRecognize.Odbc.IsPostgre)
             {
-                gmf(bufferWS, gdy, ggw, ggt);
+                Pipeline_InsertCommand(bufferWS, odbcDeleteCommand, _deletedColumnMap, outTableDeleteResultsBuffer);
                 return;
             }
-            if (gdh.AdoNet.IsDB2)
+            if (databaseRecognize.AdoNet.IsDB2)
             {
-                gmf(bufferWS, gez, ggw, ggt);
+                Pipeline_InsertCommand(bufferWS, db2DeleteCommand, _deletedColumnMap, outTableDeleteResultsBuffer);
                 return;
             }
-            if (gdh.OleDb.IsMSDB2)
+            if (databaseRecognize.OleDb.IsMSDB2)
             {
-                gmf(bufferWS, gdo, ggw, ggt);
+                Pipeline_InsertCommand(bufferWS, oleDbDeleteCommand, _deletedColumnMap, outTableDeleteResultsBuffer);
                 return;
             }
-            if (gdh.Odbc.IsDB2)
+            if (databaseRecognize.Odbc.IsDB2)
             {
-                gmf(bufferWS, gdy, ggw, ggt);
+                Pipeline_InsertCommand(bufferWS, odbcDeleteCommand, _deletedColumnMap, outTableDeleteResultsBuffer);
             }
         }
         /// <summary>
         /// Does a row-by-row upsert: an existence query first, then an update or an insert. Each
         /// provider passes its existence, insert and update commands, in that order.
         /// </summary>
-        private void gld(PipelineBufferWS bufferWS)
+        private void UpsertRow(PipelineBufferWS bufferWS)
         {
-            if (gdh.IsOleDb)
+            if (databaseRecognize.IsOleDb)
             {
-                glf(bufferWS, gdp, gdm, gdn);
+                glf(bufferWS, oleDbSelectCommand, oleDbInsertCommand, oleDbUpdateCommand);
                 return;
             }
-            if (gdh.IsOdbc)
+            if (databaseRecognize.IsOdbc)
             {
-                glf(bufferWS, gdz, gdw, gdx);
+                glf(bufferWS, odbcSelectCommand, odbcInsertCommand, odbcUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsSqlServer)
+            if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                glf(bufferWS, gel, gei, gej);
+                glf(bufferWS, sqlSelectCommand, sqlInsertCommand, sqlUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsOracle)
+            if (databaseRecognize.AdoNet.IsOracle)
             {
-                glf(bufferWS, geq, gen, geo);
+                glf(bufferWS, oracleSelectCommand, oracleInsertCommand, oracleUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsMySql)
+            if (databaseRecognize.AdoNet.IsMySql)
             {
-                glf(bufferWS, gev, ger, ges);
+                glf(bufferWS, mySqlSelectCommand, mySqlInsertCommand, mySqlUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsDB2)
+            if (databaseRecognize.AdoNet.IsDB2)
             {
-                glf(bufferWS, gfa, gex, gey);
+                glf(bufferWS, db2SelectCommand, db2InsertCommand, db2UpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsInformix)
+            if (databaseRecognize.AdoNet.IsInformix)
             {
-                glf(bufferWS, gff, gfc, gfd);
+                glf(bufferWS, ifxSelectCommand, ifxInsertCommand, ifxUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsSybase)
+            if (databaseRecognize.AdoNet.IsSybase)
             {
-                glj(bufferWS, ref gfp, ref gfm, ref gfn);
+                glj(bufferWS, ref aseSelectCommand, ref aseInsertCommand, ref aseUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsTeradata)
+            if (databaseRecognize.AdoNet.IsTeradata)
             {
-                glf(bufferWS, gfu, gfr, gfs);
+                glf(bufferWS, teradataSelectCommand, teradataInsertCommand, teradataUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsPostgre)
+            if (databaseRecognize.AdoNet.IsPostgre)
             {
-                glf(bufferWS, ggb, gfy, gfz);
+                glf(bufferWS, pgSelectCommand, pgInsertCommand, pgUpdateCommand);
             }
         }
         /// <summary>
@@ -539,46 +539,46 @@ namespace WelreRio.SqlServer.SSIS
         /// OLE DB DB2 passes its insert and update fields by ref so that rebuilt commands replace
         /// them.
         /// </summary>
-        private void gle(PipelineBufferWS bufferWS)
+        private void UpsertRowWithResults(PipelineBufferWS bufferWS)
         {
-            if (gdh.AdoNet.IsSqlServer)
+            if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                glg(bufferWS, gel, gei, gej);
+                glg(bufferWS, sqlSelectCommand, sqlInsertCommand, sqlUpdateCommand);
                 return;
             }
-            if (gdh.OleDb.IsSqlServer)
+            if (databaseRecognize.OleDb.IsSqlServer)
             {
-                glg(bufferWS, gdp, gdm, gdn);
+                glg(bufferWS, oleDbSelectCommand, oleDbInsertCommand, oleDbUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsOracle)
+            if (databaseRecognize.AdoNet.IsOracle)
             {
-                gli(bufferWS, geq, gen, geo);
+                gli(bufferWS, oracleSelectCommand, oracleInsertCommand, oracleUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsPostgre)
+            if (databaseRecognize.AdoNet.IsPostgre)
             {
-                glg(bufferWS, ggb, gfy, gfz);
+                glg(bufferWS, pgSelectCommand, pgInsertCommand, pgUpdateCommand);
                 return;
             }
-            if (gdh.Odbc.IsPostgre)
+            if (databaseRecognize.Odbc.IsPostgre)
             {
-                glg(bufferWS, gdz, gdw, gdx);
+                glg(bufferWS, odbcSelectCommand, odbcInsertCommand, odbcUpdateCommand);
                 return;
             }
-            if (gdh.AdoNet.IsDB2)
+            if (databaseRecognize.AdoNet.IsDB2)
             {
-                glg(bufferWS, gfa, gex, gey);
+                glg(bufferWS, db2SelectCommand, db2InsertCommand, db2UpdateCommand);
                 return;
             }
-            if (gdh.OleDb.IsMSDB2)
+            if (databaseRecognize.OleDb.IsMSDB2)
             {
-                glh(bufferWS, gdp, ref this.gdm, ref this.gdn);
+                glh(bufferWS, oleDbSelectCommand, ref this.oleDbInsertCommand, ref this.oleDbUpdateCommand);
                 return;
             }
-            if (gdh.Odbc.IsDB2)
+            if (databaseRecognize.Odbc.IsDB2)
             {
-                glg(bufferWS, gdz, gdw, gdx);
+                glg(bufferWS, odbcSelectCommand, odbcInsertCommand, odbcUpdateCommand);
             }
         }
         /// <summary>
@@ -592,23 +592,23 @@ namespace WelreRio.SqlServer.SSIS
             // ODBC Postgres runs under the invariant culture, so numbers and dates are formatted
             // the same whatever the thread culture is. prevCulture stays null for other providers,
             // so the culture is restored only when it was changed here.
-            if (gdh.Odbc.IsPostgre)
+            if (databaseRecognize.Odbc.IsPostgre)
             {
                 prevCulture = Thread.CurrentThread.CurrentCulture;
                 Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             }
             while (bufferWS.Wrapped.NextRow())
             {
-                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, gdb) > 0)
+                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, errorColumnIndex) > 0)
                 {
-                    if (base.HasUpdateMappings)
+                    if (this.HasUpdateMappings)
                     {
-                        DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, gdb);
+                        DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, errorColumnIndex);
                     }
                 }
                 else
                 {
-                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, gdb);
+                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, errorColumnIndex);
                 }
                 base.IncrementRowsWritten(1);
             }
@@ -618,37 +618,37 @@ namespace WelreRio.SqlServer.SSIS
             }
         }
         /// <summary>
-        /// Upsert that can read back the written row. With ggp set, the update runs as a reader
-        /// whose row goes to the updated output. With ggo set, the insert does the same for the
+        /// Upsert that can read back the written row. With IsEmitUpdatedRecords set, the update runs as a reader
+        /// whose row goes to the updated output. With IsEmitInsertedRecords set, the insert does the same for the
         /// inserted output. Otherwise plain scalar commands are used.
         /// </summary>
         private void glg(PipelineBufferWS bufferWS, DbCommand dbcommand_0, DbCommand dbcommand_1, DbCommand dbcommand_2)
         {
             while (bufferWS.Wrapped.NextRow())
             {
-                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, gdb) > 0)
+                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, errorColumnIndex) > 0)
                 {
-                    if (base.HasUpdateMappings)
+                    if (this.HasUpdateMappings)
                     {
-                        if (this.ggp)
+                        if (this.IsEmitUpdatedRecords)
                         {
-                            DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_2, gdb);
-                            this.glv(dbDataReader, this.ggv, this.ggs);
+                            DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_2, errorColumnIndex);
+                            this.Pipeline_BulkInsertResult(dbDataReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                         }
                         else
                         {
-                            DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, gdb);
+                            DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, errorColumnIndex);
                         }
                     }
                 }
-                else if (this.ggo)
+                else if (this.IsEmitInsertedRecords)
                 {
-                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_1, gdb);
-                    this.glv(dbDataReader2, this.ggu, this.ggr);
+                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_1, errorColumnIndex);
+                    this.Pipeline_BulkInsertResult(dbDataReader2, this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
                 else
                 {
-                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, gdb);
+                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, errorColumnIndex);
                 }
                 base.IncrementRowsWritten(1);
             }
@@ -656,13 +656,13 @@ namespace WelreRio.SqlServer.SSIS
             // earlier would end the downstream flow too soon.
             if (bufferWS.Wrapped.EndOfRowset)
             {
-                if (this.ggo)
+                if (this.IsEmitInsertedRecords)
                 {
-                    this.ggr.SetEndOfRowset();
+                    this.outTableInsertResultsBuffer.SetEndOfRowset();
                 }
-                if (this.ggp)
+                if (this.IsEmitUpdatedRecords)
                 {
-                    this.ggs.SetEndOfRowset();
+                    this.outTableUpdateResultsBuffer.SetEndOfRowset();
                 }
             }
         }
@@ -675,13 +675,13 @@ namespace WelreRio.SqlServer.SSIS
         {
             while (bufferWS.Wrapped.NextRow())
             {
-                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, this.gdb) > 0)
+                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, this.errorColumnIndex) > 0)
                 {
-                    if (base.HasUpdateMappings)
+                    if (this.HasUpdateMappings)
                     {
-                        if (this.ggp)
+                        if (this.IsEmitUpdatedRecords)
                         {
-                            DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_2, this.gdb);
+                            DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_2, this.errorColumnIndex);
                             // The null reader is still passed on after the rebuild, so this row
                             // produces no updated-output record.
                             if (dbDataReader == null)
@@ -689,26 +689,26 @@ namespace WelreRio.SqlServer.SSIS
                                 dbcommand_2.Dispose();
                                 dbcommand_2 = DB2DatabaseCommands.SetupUpdateResultCommand(this);
                             }
-                            this.glv(dbDataReader, this.ggv, this.ggs);
+                            this.Pipeline_BulkInsertResult(dbDataReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                         }
-                        else if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, this.gdb) == -1)
+                        else if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, this.errorColumnIndex) == -1)
                         {
                             dbcommand_2.Dispose();
                             dbcommand_2 = OleDbCommands.SetupUpdateCommand(this, false);
                         }
                     }
                 }
-                else if (this.ggo)
+                else if (this.IsEmitInsertedRecords)
                 {
-                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_1, this.gdb);
+                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_1, this.errorColumnIndex);
                     if (dbDataReader2 == null)
                     {
                         dbcommand_1.Dispose();
                         dbcommand_1 = DB2DatabaseCommands.SetupInsertResultCommand(this);
                     }
-                    this.glv(dbDataReader2, this.ggu, this.ggr);
+                    this.Pipeline_BulkInsertResult(dbDataReader2, this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
-                else if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, this.gdb) == -1)
+                else if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, this.errorColumnIndex) == -1)
                 {
                     dbcommand_1.Dispose();
                     dbcommand_1 = OleDbCommands.SetupInsertCommand(this);
@@ -717,13 +717,13 @@ namespace WelreRio.SqlServer.SSIS
             }
             if (bufferWS.Wrapped.EndOfRowset)
             {
-                if (this.ggo)
+                if (this.IsEmitInsertedRecords)
                 {
-                    this.ggr.SetEndOfRowset();
+                    this.outTableInsertResultsBuffer.SetEndOfRowset();
                 }
-                if (this.ggp)
+                if (this.IsEmitUpdatedRecords)
                 {
-                    this.ggs.SetEndOfRowset();
+                    this.outTableUpdateResultsBuffer.SetEndOfRowset();
                 }
             }
         }
@@ -735,13 +735,13 @@ namespace WelreRio.SqlServer.SSIS
         {
             while (bufferWS.Wrapped.NextRow())
             {
-                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, this.gdb) > 0)
+                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, this.errorColumnIndex) > 0)
                 {
-                    if (base.HasUpdateMappings)
+                    if (this.HasUpdateMappings)
                     {
-                        if (this.ggp)
+                        if (this.IsEmitUpdatedRecords)
                         {
-                            DbDataReader dbDataReader = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref dbcommand_2, this.gdb, delegate (DbCommand DbCommand2)
+                            DbDataReader dbDataReader = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref dbcommand_2, this.errorColumnIndex, delegate (DbCommand DbCommand2)
                             {
                                 DbCommand2.ExecuteNonQuery();
                                 object value2 = DbCommand2.Parameters[DbCommand2.Parameters.Count - 1].Value;
@@ -755,20 +755,20 @@ namespace WelreRio.SqlServer.SSIS
                                 dbDataReader2.Dispose();
                                 return null;
                             });
-                            this.glv(dbDataReader, this.ggv, this.ggs);
-                            // ggd runs after each returned update row has been forwarded, once per
+                            this.Pipeline_BulkInsertResult(dbDataReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
+                            // clearTempCommand runs after each returned update row has been forwarded, once per
                             // updated row.
-                            this.ggd.ExecuteNonQuery();
+                            this.clearTempCommand.ExecuteNonQuery();
                         }
                         else
                         {
-                            DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, this.gdb);
+                            DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, this.errorColumnIndex);
                         }
                     }
                 }
-                else if (this.ggo)
+                else if (this.IsEmitInsertedRecords)
                 {
-                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref dbcommand_1, this.gdb, delegate (DbCommand DbCommand1)
+                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref dbcommand_1, this.errorColumnIndex, delegate (DbCommand DbCommand1)
                     {
                         DbCommand1.ExecuteNonQuery();
                         object value3 = DbCommand1.Parameters[DbCommand1.Parameters.Count - 1].Value;
@@ -780,23 +780,23 @@ namespace WelreRio.SqlServer.SSIS
                         dbDataReader3.Dispose();
                         return null;
                     });
-                    this.glv(dbDataReader2, this.ggu, this.ggr);
+                    this.Pipeline_BulkInsertResult(dbDataReader2, this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
                 else
                 {
-                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, this.gdb);
+                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, this.errorColumnIndex);
                 }
                 base.IncrementRowsWritten(1);
             }
             if (bufferWS.Wrapped.EndOfRowset)
             {
-                if (this.ggo)
+                if (this.IsEmitInsertedRecords)
                 {
-                    this.ggr.SetEndOfRowset();
+                    this.outTableInsertResultsBuffer.SetEndOfRowset();
                 }
-                if (this.ggp)
+                if (this.IsEmitUpdatedRecords)
                 {
-                    this.ggs.SetEndOfRowset();
+                    this.outTableUpdateResultsBuffer.SetEndOfRowset();
                 }
             }
         }
@@ -808,16 +808,16 @@ namespace WelreRio.SqlServer.SSIS
         {
             while (bufferWS.Wrapped.NextRow())
             {
-                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, this.gdb) > 0)
+                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, this.errorColumnIndex) > 0)
                 {
-                    if (base.HasUpdateMappings)
+                    if (this.HasUpdateMappings)
                     {
-                        DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, gdb);
+                        DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, errorColumnIndex);
                     }
                 }
                 else
                 {
-                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, this.gdb);
+                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, this.errorColumnIndex);
                 }
                 base.IncrementRowsWritten(1);
             }
@@ -826,34 +826,34 @@ namespace WelreRio.SqlServer.SSIS
         /// At end of rowset, updates the target from the work table with one set-based statement.
         /// Earlier buffers only load rows.
         /// </summary>
-        private void glk(PipelineBufferWS bufferWS)
+        private void BulkUpdate(PipelineBufferWS bufferWS)
         {
             if (!bufferWS.Wrapped.EndOfRowset)
             {
                 return;
             }
-            // When identity insert is on, gku is called for the table before the update runs.
-            if (base.IdentityInsert)
+            // When identity insert is on, TurnOnIdentityUpdate is called for the table before the update runs.
+            if (this.IdentityInsert)
             {
-                this.gku(this.Table);
+                this.TurnOnIdentityUpdate(this.Table);
             }
             DbCommand dbCommand = null;
             // The OLE DB loader is disposed before the statement runs. Unlike the merge path, this
-            // dispose is not null-checked, so gdl must still be set here.
-            if (gdh.IsOleDb)
+            // dispose is not null-checked, so oleDbBulkCopy must still be set here.
+            if (databaseRecognize.IsOleDb)
             {
-                this.gdl.Dispose();
-                this.gdl = null;
+                this.oleDbBulkCopy.Dispose();
+                this.oleDbBulkCopy = null;
                 // The flags depend on the provider. For OLE DB, IBM i DB2 and Oracle take false
                 // for the first flag, and only SQL Server takes true for the third.
-                dbCommand = DatabaseCommands.SetupMergeUpdateCommand(this, !gdh.OleDb.IsIBMiDB2 && !gdh.OleDb.IsOracle, gdh.OleDb.IsIBMiDB2, gdh.OleDb.IsSqlServer);
+                dbCommand = DatabaseCommands.SetupMergeUpdateCommand(this, !databaseRecognize.OleDb.IsIBMiDB2 && !databaseRecognize.OleDb.IsOracle, databaseRecognize.OleDb.IsIBMiDB2, databaseRecognize.OleDb.IsSqlServer);
             }
-            else if (gdh.IsOdbc)
+            else if (databaseRecognize.IsOdbc)
             {
-                if (gdh.Odbc.IsTeradata)
+                if (databaseRecognize.Odbc.IsTeradata)
                 {
-                    this.gfq?.Dispose();
-                    this.gfq = null;
+                    this.teradataBulkCopy?.Dispose();
+                    this.teradataBulkCopy = null;
                     dbCommand = TeradataCommands.SetupMergeUpdateCommand(this);
                 }
                 else
@@ -861,26 +861,26 @@ namespace WelreRio.SqlServer.SSIS
                     dbCommand = OdbcCommands.SetupTempUpdateCommand(this);
                 }
             }
-            else if (gdh.AdoNet.IsSqlServer)
+            else if (databaseRecognize.AdoNet.IsSqlServer)
             {
                 dbCommand = DatabaseCommands.SetupMergeUpdateCommand(this, true, false, true);
             }
-            else if (gdh.AdoNet.IsOracle)
+            else if (databaseRecognize.AdoNet.IsOracle)
             {
                 dbCommand = DatabaseCommands.SetupMergeUpdateCommand(this, false, false, false);
             }
-            else if (gdh.AdoNet.IsDB2 || gdh.AdoNet.IsInformix)
+            else if (databaseRecognize.AdoNet.IsDB2 || databaseRecognize.AdoNet.IsInformix)
             {
                 dbCommand = DatabaseCommands.SetupMergeUpdateCommand(this, true, false, false);
             }
-            else if (gdh.AdoNet.IsSybase)
+            else if (databaseRecognize.AdoNet.IsSybase)
             {
                 dbCommand = AseCommands.SetupMergeUpdateCommand(this);
             }
-            else if (gdh.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                this.gfv?.Dispose();
-                this.gfv = null;
+                this.pgsqlWriter?.Dispose();
+                this.pgsqlWriter = null;
                 dbCommand = PostrgeDatabaseCommands.SetupTempUpdateCommand(this);
             }
             // A provider with no branch leaves dbCommand null, and then nothing runs.
@@ -894,54 +894,54 @@ namespace WelreRio.SqlServer.SSIS
         /// At end of rowset, reads the updated records back to the updated output and then closes
         /// that output, whichever provider is in use.
         /// </summary>
-        private void gll(PipelineBufferWS bufferWS)
+        private void BulkUpdateWithResults(PipelineBufferWS bufferWS)
         {
             if (!bufferWS.Wrapped.EndOfRowset)
             {
                 return;
             }
-            if (gdh.AdoNet.IsSqlServer || gdh.OleDb.IsSqlServer)
+            if (databaseRecognize.AdoNet.IsSqlServer || databaseRecognize.OleDb.IsSqlServer)
             {
                 using (DbCommand dbCommand = DatabaseCommands.SetupMergeUpdateResultCommand(this))
                 {
-                    glt(dbCommand.ExecuteReader(), this.ggv, this.ggs);
+                    Pipeline_GetInsertedKeys(dbCommand.ExecuteReader(), this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                 }
             }
-            else if (gdh.AdoNet.IsOracle || gdh.OleDb.IsOracle)
+            else if (databaseRecognize.AdoNet.IsOracle || databaseRecognize.OleDb.IsOracle)
             {
-                glm();
+                OleDbBC_BulkUpdateResult();
             }
-            else if (gdh.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                this.gfv?.Dispose();
-                this.gfv = null;
+                this.pgsqlWriter?.Dispose();
+                this.pgsqlWriter = null;
                 using (DbCommand dbCommand2 = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this))
                 {
-                    glt(dbCommand2.ExecuteReader(), this.ggv, this.ggs);
+                    Pipeline_GetInsertedKeys(dbCommand2.ExecuteReader(), this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                 }
             }
-            else if (gdh.Odbc.IsPostgre)
+            else if (databaseRecognize.Odbc.IsPostgre)
             {
                 using (DbCommand dbCommand3 = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this))
                 {
-                    glt(dbCommand3.ExecuteReader(), this.ggv, this.ggs);
+                    Pipeline_GetInsertedKeys(dbCommand3.ExecuteReader(), this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                 }
             }
-            else if (gdh.AdoNet.IsDB2 || gdh.OleDb.IsMSDB2 || gdh.Odbc.IsDB2)
+            else if (databaseRecognize.AdoNet.IsDB2 || databaseRecognize.OleDb.IsMSDB2 || databaseRecognize.Odbc.IsDB2)
             {
                 using (DbCommand dbCommand4 = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this))
                 {
-                    glt(dbCommand4.ExecuteReader(), this.ggv, this.ggs);
+                    Pipeline_GetInsertedKeys(dbCommand4.ExecuteReader(), this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                 }
             }
-            this.ggs.SetEndOfRowset();
+            this.outTableUpdateResultsBuffer.SetEndOfRowset();
         }
         /// <summary>
         /// Oracle read-back of updated rows through a temporary results table. The table name and
         /// its identity column come from the create call. The table is truncated and then dropped
         /// in finally, even if the read-back fails.
         /// </summary>
-        private void glm()
+        private void OleDbBC_BulkUpdateResult()
         {
             string U_table_name;
             string U_identity_column_name;
@@ -957,7 +957,7 @@ namespace WelreRio.SqlServer.SSIS
                     object value = dbCommand2.Parameters[0].Value;
                     using (DbDataReader dbDataReader = (value.GetType().GetMethod(bme(-516235097)).Invoke(value, null) as DbDataReader))
                     {
-                        glt(dbDataReader, this.ggv, this.ggs);
+                        Pipeline_GetInsertedKeys(dbDataReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                     }
                 }
             }
@@ -977,18 +977,18 @@ namespace WelreRio.SqlServer.SSIS
         /// At end of rowset, deletes the target rows that match the work table with one statement.
         /// Loaders are released first, as in the update path.
         /// </summary>
-        private void gln(PipelineBufferWS bufferWS)
+        private void BulkDelete(PipelineBufferWS bufferWS)
         {
             if (!bufferWS.Wrapped.EndOfRowset)
             {
                 return;
             }
             DbCommand dbCommand = null;
-            if (gdh.IsOleDb)
+            if (databaseRecognize.IsOleDb)
             {
-                this.gdl.Dispose();
-                this.gdl = null;
-                if (gdh.OleDb.IsOracle)
+                this.oleDbBulkCopy.Dispose();
+                this.oleDbBulkCopy = null;
+                if (databaseRecognize.OleDb.IsOracle)
                 {
                     dbCommand = OracleCommands.SetupMergeDeleteCommand(this);
                 }
@@ -996,15 +996,15 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     // IBM i DB2 takes false for the first flag and true for the second. Only SQL
                     // Server takes true for the third.
-                    dbCommand = DatabaseCommands.SetupMergeDeleteCommand(this, !gdh.OleDb.IsIBMiDB2, gdh.OleDb.IsIBMiDB2, gdh.OleDb.IsSqlServer);
+                    dbCommand = DatabaseCommands.SetupMergeDeleteCommand(this, !databaseRecognize.OleDb.IsIBMiDB2, databaseRecognize.OleDb.IsIBMiDB2, databaseRecognize.OleDb.IsSqlServer);
                 }
             }
-            else if (gdh.IsOdbc)
+            else if (databaseRecognize.IsOdbc)
             {
-                if (gdh.Odbc.IsTeradata)
+                if (databaseRecognize.Odbc.IsTeradata)
                 {
-                    this.gfq?.Dispose();
-                    this.gfq = null;
+                    this.teradataBulkCopy?.Dispose();
+                    this.teradataBulkCopy = null;
                     dbCommand = TeradataCommands.SetupMergeDeleteCommand(this);
                 }
                 else
@@ -1012,26 +1012,26 @@ namespace WelreRio.SqlServer.SSIS
                     dbCommand = OdbcCommands.SetupTempDeleteCommand(this);
                 }
             }
-            else if (gdh.AdoNet.IsSqlServer)
+            else if (databaseRecognize.AdoNet.IsSqlServer)
             {
                 dbCommand = DatabaseCommands.SetupMergeDeleteCommand(this, true, false, true);
             }
-            else if (gdh.AdoNet.IsOracle)
+            else if (databaseRecognize.AdoNet.IsOracle)
             {
                 dbCommand = OracleCommands.SetupMergeDeleteCommand(this);
             }
-            else if (gdh.AdoNet.IsDB2 || gdh.AdoNet.IsInformix)
+            else if (databaseRecognize.AdoNet.IsDB2 || databaseRecognize.AdoNet.IsInformix)
             {
                 dbCommand = DatabaseCommands.SetupMergeDeleteCommand(this, true, false, false);
             }
-            else if (gdh.AdoNet.IsSybase)
+            else if (databaseRecognize.AdoNet.IsSybase)
             {
                 dbCommand = AseCommands.SetupTempDeleteCommand(this);
             }
-            else if (gdh.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                this.gfv?.Dispose();
-                this.gfv = null;
+                this.pgsqlWriter?.Dispose();
+                this.pgsqlWriter = null;
                 dbCommand = PostrgeDatabaseCommands.SetupTempDeleteCommand(this);
             }
             if (dbCommand != null)
@@ -1044,20 +1044,20 @@ namespace WelreRio.SqlServer.SSIS
         /// At end of rowset, reads the deleted records back to the deleted output and then always
         /// closes that output.
         /// </summary>
-        private void glo(PipelineBufferWS bufferWS)
+        private void BulkDeleteWithResults(PipelineBufferWS bufferWS)
         {
             if (!bufferWS.Wrapped.EndOfRowset)
             {
                 return;
             }
-            if (gdh.AdoNet.IsSqlServer || gdh.OleDb.IsSqlServer)
+            if (databaseRecognize.AdoNet.IsSqlServer || databaseRecognize.OleDb.IsSqlServer)
             {
                 using (DbCommand dbCommand = DatabaseCommands.SetupMergeDeleteResultCommand(this))
                 {
-                    glt(dbCommand.ExecuteReader(), this.ggw, this.ggt);
+                    Pipeline_GetInsertedKeys(dbCommand.ExecuteReader(), this._deletedColumnMap, this.outTableDeleteResultsBuffer);
                 }
             }
-            else if (gdh.AdoNet.IsOracle || gdh.OleDb.IsOracle)
+            else if (databaseRecognize.AdoNet.IsOracle || databaseRecognize.OleDb.IsOracle)
             {
                 // Oracle builds a temporary results table named for the deleted-records output. It
                 // is truncated and dropped in finally.
@@ -1075,7 +1075,7 @@ namespace WelreRio.SqlServer.SSIS
                         object value = dbCommand3.Parameters[0].Value;
                         using (DbDataReader dbDataReader = (value.GetType().GetMethod(bme(-516235097)).Invoke(value, null) as DbDataReader))
                         {
-                            glt(dbDataReader, this.ggw, this.ggt);
+                            Pipeline_GetInsertedKeys(dbDataReader, this._deletedColumnMap, this.outTableDeleteResultsBuffer);
                         }
                     }
                 }
@@ -1091,97 +1091,97 @@ namespace WelreRio.SqlServer.SSIS
                     }
                 }
             }
-            else if (gdh.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                this.gfv?.Dispose();
-                this.gfv = null;
+                this.pgsqlWriter?.Dispose();
+                this.pgsqlWriter = null;
                 using (DbCommand dbCommand6 = PostrgeDatabaseCommands.SetupBulkDeleteResultCommand(this))
                 {
-                    glt(dbCommand6.ExecuteReader(), this.ggw, this.ggt);
+                    Pipeline_GetInsertedKeys(dbCommand6.ExecuteReader(), this._deletedColumnMap, this.outTableDeleteResultsBuffer);
                 }
             }
-            else if (gdh.Odbc.IsPostgre)
+            else if (databaseRecognize.Odbc.IsPostgre)
             {
                 using (DbCommand dbCommand7 = PostrgeDatabaseCommands.SetupBulkDeleteResultCommand(this))
                 {
-                    glt(dbCommand7.ExecuteReader(), this.ggw, this.ggt);
+                    Pipeline_GetInsertedKeys(dbCommand7.ExecuteReader(), this._deletedColumnMap, this.outTableDeleteResultsBuffer);
                 }
             }
-            else if (gdh.AdoNet.IsDB2 || gdh.OleDb.IsMSDB2 || gdh.Odbc.IsDB2)
+            else if (databaseRecognize.AdoNet.IsDB2 || databaseRecognize.OleDb.IsMSDB2 || databaseRecognize.Odbc.IsDB2)
             {
                 using (DbCommand dbCommand8 = DB2DatabaseCommands.SetupBulkDeleteResultCommand(this))
                 {
-                    glt(dbCommand8.ExecuteReader(), this.ggw, this.ggt);
+                    Pipeline_GetInsertedKeys(dbCommand8.ExecuteReader(), this._deletedColumnMap, this.outTableDeleteResultsBuffer);
                 }
             }
-            this.ggt.SetEndOfRowset();
+            this.outTableDeleteResultsBuffer.SetEndOfRowset();
         }
         /// <summary>
         /// At end of rowset, merges the work table into the target. Non-Teradata ODBC runs a
-        /// sequence of statements from gmc, each disposed after it runs. Other providers run a
+        /// sequence of statements from SetupTempCommands, each disposed after it runs. Other providers run a
         /// single statement.
         /// </summary>
-        private void glp(PipelineBufferWS bufferWS)
+        private void BulkUpsert(PipelineBufferWS bufferWS)
         {
             if (!bufferWS.Wrapped.EndOfRowset)
             {
                 return;
             }
-            this.gdl?.Dispose();
-            this.gdl = null;
-            // When identity insert is on, gks and then gku are called for the table before the
+            this.oleDbBulkCopy?.Dispose();
+            this.oleDbBulkCopy = null;
+            // When identity insert is on, TurnOnIdentityInsert and then TurnOnIdentityUpdate are called for the table before the
             // merge runs.
             if (IdentityInsert)
             {
-                this.gks(Table, null);
-                this.gku(Table);
+                this.TurnOnIdentityInsert(Table, null);
+                this.TurnOnIdentityUpdate(Table);
             }
             DbCommand dbCommand = null;
-            if (gdh.IsOleDb)
+            if (databaseRecognize.IsOleDb)
             {
-                dbCommand = DatabaseCommands.SetupMergeCommand(this, !gdh.OleDb.IsIBMiDB2 && !gdh.OleDb.IsOracle, gdh.OleDb.IsIBMiDB2, gdh.OleDb.IsSqlServer);
+                dbCommand = DatabaseCommands.SetupMergeCommand(this, !databaseRecognize.OleDb.IsIBMiDB2 && !databaseRecognize.OleDb.IsOracle, databaseRecognize.OleDb.IsIBMiDB2, databaseRecognize.OleDb.IsSqlServer);
             }
-            else if (gdh.IsOdbc)
+            else if (databaseRecognize.IsOdbc)
             {
-                if (gdh.Odbc.IsTeradata)
+                if (databaseRecognize.Odbc.IsTeradata)
                 {
-                    this.gfq?.Dispose();
-                    this.gfq = null;
+                    this.teradataBulkCopy?.Dispose();
+                    this.teradataBulkCopy = null;
                     dbCommand = TeradataCommands.SetupMergeCommand(this);
                 }
                 else
                 {
-                    foreach (DbCommand dbCommand2 in this.gmc())
+                    foreach (DbCommand dbCommand2 in this.SetupTempCommands())
                     {
                         dbCommand2.ExecuteNonQuery();
                         dbCommand2.Dispose();
                     }
                 }
             }
-            else if (gdh.AdoNet.IsSqlServer)
+            else if (databaseRecognize.AdoNet.IsSqlServer)
             {
                 dbCommand = DatabaseCommands.SetupMergeCommand(this, true, false, true);
             }
-            else if (gdh.AdoNet.IsOracle)
+            else if (databaseRecognize.AdoNet.IsOracle)
             {
                 dbCommand = DatabaseCommands.SetupMergeCommand(this, false, false, false);
             }
-            else if (gdh.AdoNet.IsDB2 || gdh.AdoNet.IsInformix)
+            else if (databaseRecognize.AdoNet.IsDB2 || databaseRecognize.AdoNet.IsInformix)
             {
                 dbCommand = DatabaseCommands.SetupMergeCommand(this, true, false, false);
             }
-            else if (gdh.AdoNet.IsSybase)
+            else if (databaseRecognize.AdoNet.IsSybase)
             {
                 dbCommand = AseCommands.SetupMergeCommand(this);
             }
-            else if (gdh.AdoNet.IsPostgre)
+            else if (databaseRecognize.AdoNet.IsPostgre)
             {
-                this.gfv?.Dispose();
-                this.gfv = null;
+                this.pgsqlWriter?.Dispose();
+                this.pgsqlWriter = null;
                 // When the primary key itself is updated, changed rows are first copied to a
                 // second temp table. The insert step is told about this through the flag, and that
                 // table is dropped at the end, using the second-temp-table suffix.
-                bool flag = this.gdg.UpdatingPK();
+                bool flag = this.executionMappings.UpdatingPK();
                 if (flag)
                 {
                     using (DbCommand dbCommand3 = PostrgeDatabaseCommands.SetupFillTempUpdateCommand(this))

@@ -29,25 +29,25 @@ namespace WelreRio.SqlServer.SSIS
 		/// and one set-based statement per server type applies them and, where requested, returns
 		/// the affected keys.
 		/// </summary>
-		void OnEndOfBatchOption(PipelineBufferWS input)
+		void BulkUpsertWithResults(PipelineBufferWS input)
 		{
 			if (!input.Wrapped.EndOfRowset)
 				return;
 
 			// Finish merge process
 
-			if (gdh.AdoNet.IsSqlServer || gdh.OleDb.IsSqlServer)
+			if (databaseRecognize.AdoNet.IsSqlServer || databaseRecognize.OleDb.IsSqlServer)
 			{
-				using (DbCommand cmdResult = DatabaseCommands.SetupMergeResultCommand(this, ggp))
+				using (DbCommand cmdResult = DatabaseCommands.SetupMergeResultCommand(this, IsEmitUpdatedRecords))
 					Pipeline_BulkInsertUpdateResult(cmdResult.ExecuteReader(),
-						ggu, ggv, ggr, ggs);
+						_insertedColumnMap, _updatedColumnMap, outTableInsertResultsBuffer, outTableUpdateResultsBuffer);
 			}
-			else if (gdh.AdoNet.IsOracle || gdh.OleDb.IsOracle)
+			else if (databaseRecognize.AdoNet.IsOracle || databaseRecognize.OleDb.IsOracle)
 			{
 				// When primary-key columns are among the updated ones, a second temp table is
 				// filled first, so the later update and insert can still match rows by their old
 				// key values.
-				bool updatingPK = gdg.UpdatingPK();
+				bool updatingPK = executionMappings.UpdatingPK();
 				if (updatingPK && HasBulkUpdateMappings)
 				{
 					using (DbCommand cmdTemp = OracleCommands.SetupFillTempUpdateCommand(this))
@@ -58,7 +58,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					if (HasBulkUpdateMappings)
 					{
-						if (ggp)
+						if (IsEmitUpdatedRecords)
 							OleDbBC_BulkUpdateResult();
 						else
 						{
@@ -67,7 +67,7 @@ namespace WelreRio.SqlServer.SSIS
 						}
 					}
 
-					if ( ggo )
+					if ( IsEmitInsertedRecords )
 					{
 						// A fresh "N" GUID (32 hex digits, no dashes) makes the object names
 						// unique per batch, so concurrent runs do not collide.
@@ -84,16 +84,16 @@ namespace WelreRio.SqlServer.SSIS
 						{
 							using ( DbCommand cmdBulk = OracleCommands.SetupInsertTempResultCommand(this, objectId, pkStr, HasBulkUpdateMappings && updatingPK) )
 							{
-								// ggy is executed before reading the first parameter of cmdBulk,
+								// _tempInsertCommand is executed before reading the first parameter of cmdBulk,
 								// so the inserted-key reader depends on that statement having run
 								// first.
-								ggy.ExecuteNonQuery();
+								_tempInsertCommand.ExecuteNonQuery();
 								object rdr = cmdBulk.Parameters[0].Value;
 								// The Oracle command returns its result set as a provider-specific
 								// object in the first parameter; GetDataReader is found by
 								// reflection so no provider assembly reference is needed.
 								using ( System.Data.Common.DbDataReader dbRdr = rdr.GetType().GetMethod("GetDataReader").Invoke(rdr, null) as DbDataReader )
-									Pipeline_GetInsertedKeys(dbRdr, ggu, ggr);
+									Pipeline_GetInsertedKeys(dbRdr, _insertedColumnMap, outTableInsertResultsBuffer);
 							}
 						}
 						finally
@@ -101,10 +101,10 @@ namespace WelreRio.SqlServer.SSIS
 							// Both the suffixed and the unsuffixed object are dropped in finally,
 							// so a failed insert still leaves no per-batch objects behind in the
 							// schema.
-							using ( DbCommand cmdDrop = OracleCommands.SetupDropObjectCommand(this, objectId, addSuffixToObjectName: true) )
+							using ( DbCommand cmdDrop = OracleCommands.SetupDropObjectCommand(this, objectId, isTable: true) )
 								cmdDrop.ExecuteNonQuery();
 
-							using ( DbCommand cmdDrop = OracleCommands.SetupDropObjectCommand(this, objectId, addSuffixToObjectName: false) )
+							using ( DbCommand cmdDrop = OracleCommands.SetupDropObjectCommand(this, objectId, isTable: false) )
 								cmdDrop.ExecuteNonQuery();
 						}
 					}
@@ -125,17 +125,17 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				}
 			}
-			else if (gdh.AdoNet.IsPostgre || gdh.Odbc.IsPostgre)
+			else if (databaseRecognize.AdoNet.IsPostgre || databaseRecognize.Odbc.IsPostgre)
 			{
-				if (gdh.AdoNet.IsPostgre)
+				if (databaseRecognize.AdoNet.IsPostgre)
 				{
 					// The open ADO.NET Postgre object must be disposed before the temp-table
 					// commands run on the same connection.
-					this.gfv?.Dispose();
-					this.gfv = null;
+					this.pgsqlWriter?.Dispose();
+					this.pgsqlWriter = null;
 				}
 
-				bool updatingPK = gdg.UpdatingPK();
+				bool updatingPK = executionMappings.UpdatingPK();
 				if (updatingPK)
 				{
 					using (DbCommand cmdTemp = PostrgeDatabaseCommands.SetupFillTempUpdateCommand(this))
@@ -144,10 +144,10 @@ namespace WelreRio.SqlServer.SSIS
 
 				if (HasBulkUpdateMappings)
 				{
-					if (ggp)
+					if (IsEmitUpdatedRecords)
 					{
 						using (DbCommand dbUpdate = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this))
-							Pipeline_GetInsertedKeys(dbUpdate.ExecuteReader(), ggv, ggs);
+							Pipeline_GetInsertedKeys(dbUpdate.ExecuteReader(), _updatedColumnMap, outTableUpdateResultsBuffer);
 					}
 					else
 					{
@@ -156,10 +156,10 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				}
 
-				if ( ggo )
+				if ( IsEmitInsertedRecords )
 				{
 					using ( DbCommand dbInsert = PostrgeDatabaseCommands.SetupTempInsertResultCommand(this, updatingPK) )
-						Pipeline_GetInsertedKeys(dbInsert.ExecuteReader(), ggu, ggr);
+						Pipeline_GetInsertedKeys(dbInsert.ExecuteReader(), _insertedColumnMap, outTableInsertResultsBuffer);
 				}
 				else
 				{
@@ -173,10 +173,10 @@ namespace WelreRio.SqlServer.SSIS
 						cmdDrop.ExecuteNonQuery();
 				}
 			}
-			else if (gdh.AdoNet.IsDB2 || gdh.OleDb.IsMSDB2 ||
-				 gdh.Odbc.IsDB2 )
+			else if (databaseRecognize.AdoNet.IsDB2 || databaseRecognize.OleDb.IsMSDB2 ||
+				 databaseRecognize.Odbc.IsDB2 )
 			{
-				bool updatingPK = gdg.UpdatingPK();
+				bool updatingPK = executionMappings.UpdatingPK();
 				if (updatingPK)
 				{
 					using (DbCommand cmdTemp = DB2DatabaseCommands.SetupFillTempUpdateCommand(this))
@@ -185,10 +185,10 @@ namespace WelreRio.SqlServer.SSIS
 
 				if (HasBulkUpdateMappings)
 				{
-					if (ggp)
+					if (IsEmitUpdatedRecords)
 					{
 						using (DbCommand cmdUpdate = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this))
-							Pipeline_GetInsertedKeys(cmdUpdate.ExecuteReader(), ggv, ggs);
+							Pipeline_GetInsertedKeys(cmdUpdate.ExecuteReader(), _updatedColumnMap, outTableUpdateResultsBuffer);
 					}
 					else
 					{
@@ -198,10 +198,10 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				}
 
-				if ( ggo )
+				if ( IsEmitInsertedRecords )
 				{
 					using ( DbCommand cmdInsert = DB2DatabaseCommands.SetupTempInsertCommand(this, updatingPK, true) )
-						Pipeline_GetInsertedKeys(cmdInsert.ExecuteReader(), ggu, ggr);
+						Pipeline_GetInsertedKeys(cmdInsert.ExecuteReader(), _insertedColumnMap, outTableInsertResultsBuffer);
 				}
 				else
 				{
@@ -223,58 +223,58 @@ namespace WelreRio.SqlServer.SSIS
 
 			// Output buffers receive end-of-rowset only after all key rows have been added, and
 			// only for the outputs that are enabled.
-			if (ggo)
-				ggr.SetEndOfRowset();
+			if (IsEmitInsertedRecords)
+				outTableInsertResultsBuffer.SetEndOfRowset();
 
-			if (ggp)
-				ggs.SetEndOfRowset();
+			if (IsEmitUpdatedRecords)
+				outTableUpdateResultsBuffer.SetEndOfRowset();
 		}
 
-		void OnEndOfBatchOption_bulk(PipelineBufferWS input)
+		void BulkMerge(PipelineBufferWS input)
 		{
 			if (!input.Wrapped.EndOfRowset)
 				return;
 
-			// gdl is disposed before the merge, so everything it buffered is in the temp table
+			// oleDbBulkCopy is disposed before the merge, so everything it buffered is in the temp table
 			// when the merge reads it.
-			gdl?.Dispose();
-			gdl = null;
+			oleDbBulkCopy?.Dispose();
+			oleDbBulkCopy = null;
 
-			// With identity insert on, SetNoCountStatement and SetIdentityInsert run before the
+			// With identity insert on, TurnOnIdentityInsert and TurnOnIdentityUpdate run before the
 			// merge, so explicit identity values can be written.
 			if ( IdentityInsert )
 			{
-				SetNoCountStatement(Table, null);
-				SetIdentityInsert(Table);
+				TurnOnIdentityInsert(Table, null);
+				TurnOnIdentityUpdate(Table);
 			}
 			using (DbCommand cmdMerge = DatabaseCommands.SetupMergeWithDeleteCommand(this,
 				true, false, true))
 				cmdMerge.ExecuteNonQuery();
 		}
 
-		void OnEndOfBatchOption_all(PipelineBufferWS input)
+		void BulkMergeWithResults(PipelineBufferWS input)
 		{
 			if (!input.Wrapped.EndOfRowset)
 				return;
 
 			// Only SQL Server gets the merge-with-delete result; for other servers only the
 			// outputs are closed.
-			if (gdh.AdoNet.IsSqlServer || gdh.OleDb.IsSqlServer)
+			if (databaseRecognize.AdoNet.IsSqlServer || databaseRecognize.OleDb.IsSqlServer)
 			{
-				using ( DbCommand cmd = DatabaseCommands.SetupMergeWithDeleteResultCommand(this, ggp, ggq) )
+				using ( DbCommand cmd = DatabaseCommands.SetupMergeWithDeleteResultCommand(this, IsEmitUpdatedRecords, IsEmitDeletedRecords) )
 					Pipeline_BulkInsertUpdateDeleteResult(cmd.ExecuteReader(),
-						ggu, ggv, ggw,
-						ggr, ggs, ggt);
+						_insertedColumnMap, _updatedColumnMap, _deletedColumnMap,
+						outTableInsertResultsBuffer, outTableUpdateResultsBuffer, outTableDeleteResultsBuffer);
 			}
 
-			if ( ggo )
-				ggr.SetEndOfRowset();
+			if ( IsEmitInsertedRecords )
+				outTableInsertResultsBuffer.SetEndOfRowset();
 
-			if ( ggp )
-				ggs.SetEndOfRowset();
+			if ( IsEmitUpdatedRecords )
+				outTableUpdateResultsBuffer.SetEndOfRowset();
 
-			if ( ggq )
-				ggt.SetEndOfRowset();
+			if ( IsEmitDeletedRecords )
+				outTableDeleteResultsBuffer.SetEndOfRowset();
 		}
 
 		void Pipeline_GetInsertedKeys(DbDataReader insert_dr, Hashtable insertColMap,
@@ -369,7 +369,7 @@ namespace WelreRio.SqlServer.SSIS
 			try
 			{
 				Dictionary<int, int> mapIns = new Dictionary<int, int>();
-				if ( ggo )
+				if ( IsEmitInsertedRecords )
 				{
 					foreach ( DictionaryEntry pair in insertColMap )
 					{
@@ -380,7 +380,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 
 				Dictionary<int, int> mapUpd = new Dictionary<int, int>();
-				if ( ggp )
+				if ( IsEmitUpdatedRecords )
 				{
 					foreach ( DictionaryEntry pair in updateColMap )
 					{
@@ -398,12 +398,12 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					if ( insert_update_dr.GetString(opOrdinal) == "INSERT" )
 					{
-						if ( ggo )
+						if ( IsEmitInsertedRecords )
 							FillResultRow(insertResult, insert_update_dr, mapIns);
 					}
 					else
 					{
-						if ( ggp )
+						if ( IsEmitUpdatedRecords )
 							FillResultRow(updateResult, insert_update_dr, mapUpd);
 					}
 				}
@@ -421,7 +421,7 @@ namespace WelreRio.SqlServer.SSIS
 			try
 			{
 				Dictionary<int, int> mapIns = new Dictionary<int, int>();
-				if ( ggo )
+				if ( IsEmitInsertedRecords )
 				{
 					foreach ( DictionaryEntry pair in insertColMap )
 					{
@@ -432,7 +432,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 
 				Dictionary<int, int> mapUpd = new Dictionary<int, int>();
-				if ( ggp )
+				if ( IsEmitUpdatedRecords )
 				{
 					foreach ( DictionaryEntry pair in updateColMap )
 					{
@@ -450,20 +450,20 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					if ( insert_update_dr.GetString(opOrdinal) == "INSERT" )
 					{
-						if (ggo)
+						if (IsEmitInsertedRecords)
 							FillResultRows(insert_update_dr, mapIns, insertResults);
 					}
 					else
 					{
-						if (ggp)
+						if (IsEmitUpdatedRecords)
 							FillResultRows(insert_update_dr, mapUpd, updateResults);
 					}
 				}
 
-				if ( ggo )
+				if ( IsEmitInsertedRecords )
 					FillResultKeys(insertResult, mapIns, insertResults);
 
-				if (ggp)
+				if (IsEmitUpdatedRecords)
 					FillResultKeys(updateResult, mapUpd, updateResults);
 			}
 			finally
@@ -479,7 +479,7 @@ namespace WelreRio.SqlServer.SSIS
 			try
 			{
 				Dictionary<int, int> mapIns = new Dictionary<int, int>();
-				if ( ggo )
+				if ( IsEmitInsertedRecords )
 				{
 					foreach ( DictionaryEntry pair in insertColMap )
 					{
@@ -490,7 +490,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 
 				Dictionary<int, int> mapUpd = new Dictionary<int, int>();
-				if ( ggp )
+				if ( IsEmitUpdatedRecords )
 				{
 					foreach ( DictionaryEntry pair in updateColMap )
 					{
@@ -501,7 +501,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 
 				Dictionary<int, int> mapDel = new Dictionary<int, int>();
-				if ( ggq )
+				if ( IsEmitDeletedRecords )
 				{
 					foreach ( DictionaryEntry pair in deleteColMap )
 					{
@@ -516,17 +516,17 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					if ( insert_update_delete_dr.GetString(opOrdinal) == "INSERT" )
 					{
-						if ( ggo )
+						if ( IsEmitInsertedRecords )
 							FillResultRow(insertResult, insert_update_delete_dr, mapIns);
 					}
 					else if ( insert_update_delete_dr.GetString(opOrdinal) == "UPDATE" )
 					{
-						if ( ggp )
+						if ( IsEmitUpdatedRecords )
 							FillResultRow(updateResult, insert_update_delete_dr, mapUpd);
 					}
 					else
 					{
-						if ( ggq )
+						if ( IsEmitDeletedRecords )
 							FillResultRow(deleteResult, insert_update_delete_dr, mapDel);
 					}
 				}
@@ -558,7 +558,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				else
 				{
-					if (gdh.AdoNet.IsPostgre)
+					if (databaseRecognize.AdoNet.IsPostgre)
 					{
 						string typeName = val.GetType().Name;
 						if (typeName.StartsWith(_3("D7B5A29BB0E58495B1A3BDAF8F8A86BFF186C7846A9AE0E8CE2AF4E9FB81739A")) ||
@@ -584,7 +584,7 @@ namespace WelreRio.SqlServer.SSIS
 					}
 					// With OLE DB on SQL Server, time-offset and time2 values can come back as
 					// strings and are parsed with a fixed format under the invariant culture.
-					if ( gdh.OleDb.IsSqlServer )
+					if ( databaseRecognize.OleDb.IsSqlServer )
 					{
 						if ( dest.GetColumnInfo(ord.Value).DataType == DataType.DT_DBTIMESTAMPOFFSET )
 						{
@@ -646,47 +646,47 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			List<DbCommand> list = new List<DbCommand>();
 
-			if (gdh.Odbc.IsSqlServer)
+			if (databaseRecognize.Odbc.IsSqlServer)
 				list.Add(DatabaseCommands.SetupMergeCommand(this, true, false, true));
-			else if (gdh.Odbc.IsOracle)
+			else if (databaseRecognize.Odbc.IsOracle)
 				list.Add(DatabaseCommands.SetupMergeCommand(this, false, false, false));
-			else if (gdh.Odbc.IsTeradata)
+			else if (databaseRecognize.Odbc.IsTeradata)
 				list.Add(TeradataCommands.SetupMergeCommand(this));
-			else if ( gdh.Odbc.IsPostgre )
+			else if ( databaseRecognize.Odbc.IsPostgre )
 			{
-				bool updatingPK = gdg.UpdatingPK();
+				bool updatingPK = executionMappings.UpdatingPK();
 				if (updatingPK)
 					list.Add(PostrgeDatabaseCommands.SetupFillTempUpdateCommand(this));
 
 				if (HasBulkUpdateMappings)
 					list.Add(PostrgeDatabaseCommands.SetupTempUpdateCommand(this));
 
-				// gdg.UpdatingPK() is called again here, so it must return the same value as the
+				// executionMappings.UpdatingPK() is called again here, so it must return the same value as the
 				// one stored in updatingPK above.
-				list.Add(PostrgeDatabaseCommands.SetupTempInsertCommand(this, gdg.UpdatingPK()));
+				list.Add(PostrgeDatabaseCommands.SetupTempInsertCommand(this, executionMappings.UpdatingPK()));
 
 				if (updatingPK)
 					list.Add(DatabaseCommands.SetupDropTableCommand(this, DatabaseCommands.SecondTempTableSuffix, null));
 			}
-			else if ( gdh.Odbc.IsDB2 || gdh.Odbc.IsInformix )
+			else if ( databaseRecognize.Odbc.IsDB2 || databaseRecognize.Odbc.IsInformix )
 				list.Add(DatabaseCommands.SetupMergeCommand(this, true, false, false));
-			else if ( gdh.Odbc.IsIBMiDB2 )
+			else if ( databaseRecognize.Odbc.IsIBMiDB2 )
 				list.Add(DatabaseCommands.SetupMergeCommand(this, false, true, false));
-			else if (gdh.Odbc.IsMySql)
+			else if (databaseRecognize.Odbc.IsMySql)
 			{
-				bool updatingPK = gdg.UpdatingPK();
+				bool updatingPK = executionMappings.UpdatingPK();
 				if ( updatingPK )
 					list.Add(MySqlCommands.SetupFillTempUpdateCommand(this));
 
 				if (HasBulkUpdateMappings)
 					list.Add(MySqlCommands.SetupTempUpdateCommand(this));
 
-				list.Add(MySqlCommands.SetupTempInsertCommand(this, gdg.UpdatingPK()));
+				list.Add(MySqlCommands.SetupTempInsertCommand(this, executionMappings.UpdatingPK()));
 
 				if ( updatingPK )
 					list.Add(DatabaseCommands.SetupDropTableCommand(this, DatabaseCommands.SecondTempTableSuffix, null));
 			}
-			else if (gdh.Odbc.IsSybase)
+			else if (databaseRecognize.Odbc.IsSybase)
 				list.Add(AseCommands.SetupMergeCommand(this));
 
 			return list;
@@ -696,11 +696,11 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			List<DbCommand> list = new List<DbCommand>();
 
-			if ( gdh.AdoNet.IsSybase )
+			if ( databaseRecognize.AdoNet.IsSybase )
 				list.Add(AseCommands.SetupMergeCommand(this));
-			else if (gdh.AdoNet.IsPostgre)
+			else if (databaseRecognize.AdoNet.IsPostgre)
 			{
-				bool updatingPK = gdg.UpdatingPK();
+				bool updatingPK = executionMappings.UpdatingPK();
 				if ( updatingPK )
 					list.Add(PostrgeDatabaseCommands.SetupFillTempUpdateCommand(this));
 
@@ -713,7 +713,7 @@ namespace WelreRio.SqlServer.SSIS
 					list.Add(DatabaseCommands.SetupDropTableCommand(this, DatabaseCommands.SecondTempTableSuffix, null));
 			}
 			else
-				list.Add(DatabaseCommands.SetupMergeCommand(this, !gdh.AdoNet.IsOracle, false, gdh.AdoNet.IsSqlServer));
+				list.Add(DatabaseCommands.SetupMergeCommand(this, !databaseRecognize.AdoNet.IsOracle, false, databaseRecognize.AdoNet.IsSqlServer));
 
 			return list;
 		}
@@ -724,13 +724,13 @@ namespace WelreRio.SqlServer.SSIS
 			// The Postgre ODBC path switches the thread to invariant culture while the command
 			// runs, so numbers and dates are formatted the same way on every machine, then puts
 			// the old culture back.
-			if (gdh.Odbc.IsPostgre)
+			if (databaseRecognize.Odbc.IsPostgre)
 			{
 				culture = Thread.CurrentThread.CurrentCulture;
 				Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 			}
 
-			int rowsWritten = DatabaseCommands.ExecuteNonQueryDbCommand(this, input, ref command, gdb);
+			int rowsWritten = DatabaseCommands.ExecuteNonQueryDbCommand(this, input, ref command, errorColumnIndex);
 
 			// This restore is skipped if the command throws, which leaves the thread on invariant
 			// culture.
@@ -745,7 +745,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			while ( input.Wrapped.NextRow() )
 			{
-				DbDataReader dr = DatabaseCommands.ExecuteReaderDbCommand(this, input, ref command, gdb);
+				DbDataReader dr = DatabaseCommands.ExecuteReaderDbCommand(this, input, ref command, errorColumnIndex);
 				Pipeline_BulkInsertResult(dr, insertColMap, insertResult);
 				IncrementRowsWritten(1);
 			}
@@ -759,7 +759,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			while ( input.Wrapped.NextRow() )
 			{
-				DbDataReader dr = DatabaseCommands.ExecuteReaderDbCommand(this, input, ref command, gdb);
+				DbDataReader dr = DatabaseCommands.ExecuteReaderDbCommand(this, input, ref command, errorColumnIndex);
 				// A null reader for an update means nothing came back; the command is rebuilt as
 				// the DB2 update-result command for the following rows, and the null is still
 				// passed on and ignored.
@@ -798,11 +798,11 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				};
 
-				DbDataReader dr = DatabaseCommands.ExecuteActonDbCommand(this, input, ref command, gdb, func);
+				DbDataReader dr = DatabaseCommands.ExecuteActonDbCommand(this, input, ref command, errorColumnIndex, func);
 				Pipeline_BulkInsertResult(dr, mergeColMap, mergeResult);
 
 				if (executeNonQuery)
-					ggd.ExecuteNonQuery();
+					clearTempCommand.ExecuteNonQuery();
 
 				IncrementRowsWritten(1);
 			}
@@ -813,14 +813,14 @@ namespace WelreRio.SqlServer.SSIS
 
 		void Pipeline_MergeCommand(PipelineBufferWS input, ref DbCommand command)
 		{
-			int rowsWritten = DatabaseCommands.ExecuteNonQueryDbCommand(this, input, ref command, gdb);
+			int rowsWritten = DatabaseCommands.ExecuteNonQueryDbCommand(this, input, ref command, errorColumnIndex);
 			IncrementRowsWritten(rowsWritten);
 		}
 
 		void TableDrop(string table)
 		{
 			// On Oracle the table is truncated before it is dropped.
-			if ( gdh.OleDb.IsOracle || gdh.Odbc.IsOracle || gdh.AdoNet.IsOracle )
+			if ( databaseRecognize.OleDb.IsOracle || databaseRecognize.Odbc.IsOracle || databaseRecognize.AdoNet.IsOracle )
 			{
 				using ( DbCommand cmdPre = DatabaseCommands.SetupTruncateTableCommand(this, table) )
 					cmdPre.ExecuteNonQuery();
@@ -856,14 +856,14 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 			}
 
-			if ( gdh.OleDb.IsSqlServer )
+			if ( databaseRecognize.OleDb.IsSqlServer )
 			{
-				string outname = gdj[columnname];
-				if ( gdi.ContainsKey(outname) )
+				string outname = _name4Identity[columnname];
+				if ( _columnTypes.ContainsKey(outname) )
 				{
-					if ( gdi[outname] == "datetime" ||
-					     gdi[outname] == "smalldatetime" ||
-					     gdi[outname] == "date")
+					if ( _columnTypes[outname] == "datetime" ||
+					     _columnTypes[outname] == "smalldatetime" ||
+					     _columnTypes[outname] == "date")
 					{
 						if ( val is DateTime )
 						{
@@ -881,14 +881,14 @@ namespace WelreRio.SqlServer.SSIS
 					val = ((DateTimeOffset)val).ToString("yyyy-MM-dd HH:mm:ss.fffffff zzz");
 				}
 			}
-			else if ( gdh.OleDb.IsMSDB2 ||
-			          gdh.OleDb.IsIBMiDB2 )
+			else if ( databaseRecognize.OleDb.IsMSDB2 ||
+			          databaseRecognize.OleDb.IsIBMiDB2 )
 			{
-				if (!gdh.IsBulk)
+				if (!databaseRecognize.IsBulk)
 					if (input.GetColumnType(col) == DataType.DT_DBTIME2)
 						val = val.ToString().Split('.')[0];
 			}
-			else if ( gdh.Odbc.IsTeradata )
+			else if ( databaseRecognize.Odbc.IsTeradata )
 			{
 				switch (input.GetColumnType(col))
 				{
@@ -910,7 +910,7 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 				}
 			}
-			else if ( gdh.IsOdbc && !gdh.IsBulk )
+			else if ( databaseRecognize.IsOdbc && !databaseRecognize.IsBulk )
 			{
 				if ( val is TimeSpan )
 				{
@@ -969,7 +969,7 @@ namespace WelreRio.SqlServer.SSIS
 			if ( hr < 0 )
 				OleDbBulkCopy.HandleError(hr);
 
-			// The private constructor builds a reader over gcv and command; QueryComplete,
+			// The private constructor builds a reader over connection and command; QueryComplete,
 			// BuildMetaInfo and PrepareForNextResult must be called in this order before Read is
 			// used.
 			OleDbDataReader rowsetReader = type.GetConstructor(
@@ -977,7 +977,7 @@ namespace WelreRio.SqlServer.SSIS
 			null,
 			new Type[] { typeof(OleDbConnection), typeof(OleDbCommand), typeof(int), typeof(CommandBehavior) },
 			null).
-			Invoke(new object[] { gcv, command, int.MinValue, CommandBehavior.Default }) as OleDbDataReader;
+			Invoke(new object[] { connection, command, int.MinValue, CommandBehavior.Default }) as OleDbDataReader;
 
 			Type cmdBehaviorType = type.Assembly.
 				GetType("System.Data.ADP+CommandBehavior");

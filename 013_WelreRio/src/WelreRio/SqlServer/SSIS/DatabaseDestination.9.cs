@@ -25,12 +25,12 @@ namespace WelreRio.SqlServer.SSIS
       // failure raises its own error.
       var hasErrors = true;
 
-      object db = ReflectionHelper.GetField(gcv.GetType(), gcv, PipelineResources.CONNECTION_ADO_OBJECT);
+      object db = ReflectionHelper.GetField(connection.GetType(), connection, PipelineResources.CONNECTION_ADO_OBJECT);
       object que = ReflectionHelper.CallPriv(db.GetType(), db, PipelineResources.METHOD_DBINFO, new object[] { });
       IDBSchemaRowset dbRowset = ReflectionHelper.GetPrivProp(que.GetType(), que, PipelineResources.PROPERTY_SCHEMA_ROWSET) as IDBSchemaRowset;
       if (dbRowset == null)
       {
-        gcu.FireWarning(Res.DatabaseDestination.NotSupportedTypeConvInfo);
+        componentHelper.FireWarning(Res.DatabaseDestination.NotSupportedTypeConvInfo);
         // When the provider offers no schema rowset, type checking is skipped with a warning and
         // the method reports success.
         return true;
@@ -49,7 +49,7 @@ namespace WelreRio.SqlServer.SSIS
       var convert = pRowset as IConvertType;
       if (convert == null)
       {
-        gcu.FireWarning(Res.DatabaseDestination.NotSupportedTypeConvInfo);
+        componentHelper.FireWarning(Res.DatabaseDestination.NotSupportedTypeConvInfo);
       }
       else
       {
@@ -115,7 +115,7 @@ namespace WelreRio.SqlServer.SSIS
         if (convert.CanConvert(toDataType, fromDataType, 0) == 0)
           return true;
 
-        gcu.FireError(Res.DatabaseDestination.NotSupportedTypeConversion_5P
+        componentHelper.FireError(Res.DatabaseDestination.NotSupportedTypeConversion_5P
           , Res.DatabaseDestination.OLEDB
           , inputColumn.DataType
           , externalMetadataColumn.DataType
@@ -131,7 +131,7 @@ namespace WelreRio.SqlServer.SSIS
       {
         if (inputColumn.CodePage != externalMetadataColumn.CodePage)
         {
-          gcu.FireError(Res.DatabaseDestination.NotSupportedCodePageConversion_4P, keyword, externalMetadataColumn.Name, inputColumn.CodePage, externalMetadataColumn.CodePage);
+          componentHelper.FireError(Res.DatabaseDestination.NotSupportedCodePageConversion_4P, keyword, externalMetadataColumn.Name, inputColumn.CodePage, externalMetadataColumn.CodePage);
           return false;
         }
       }
@@ -450,10 +450,10 @@ namespace WelreRio.SqlServer.SSIS
         Utils.GetDtsTypeFromDataRow(dr, out dtstype, out length, out precision, out scale, out codepage);
     }
 
-    internal ManualResetEvent EventRead { get { return gfg; } }
-    internal AutoResetEvent EventFinished { get { return gfh; } }
-    internal AutoResetEvent EventAdvance { get { return gfi; } }
-    internal Queue BufferQueue { get { return gfj; } }
+    internal ManualResetEvent EventRead { get { return threadDoneEvent; } }
+    internal AutoResetEvent EventFinished { get { return threadSignal1; } }
+    internal AutoResetEvent EventAdvance { get { return threadSignal2; } }
+    internal Queue BufferQueue { get { return workQueue; } }
 
     #region Manage Database Table Structure
 
@@ -553,13 +553,13 @@ namespace WelreRio.SqlServer.SSIS
     {
       // Creating and altering are supported only on SQL Server. Any other database throws, but
       // only when the matching option is enabled.
-      if (gdh.IsSqlServer)
+      if (databaseRecognize.IsSqlServer)
       {
-        if (!SqlServerCommands.CheckIfTableExists(gcv, Table))
+        if (!SqlServerCommands.CheckIfTableExists(connection, Table))
         {
           var sqlCreate = SqlServerCommands.BuildCreateTableStatement(Table, desiredColumns);
           DynamicLog?.Invoke(string.Format(Res.DatabaseDestination.ExecuteStatementMessage_1P, sqlCreate));
-          using (var dbCommand = gcv.CreateCommand())
+          using (var dbCommand = connection.CreateCommand())
           {
             dbCommand.CommandText = sqlCreate;
             dbCommand.ExecuteNonQuery();
@@ -575,9 +575,9 @@ namespace WelreRio.SqlServer.SSIS
 
     private void AlterTableForMissingColumns(List<RefreshColumn> desiredColumns)
     {
-      if (gdh.IsSqlServer)
+      if (databaseRecognize.IsSqlServer)
       {
-        var currentColumns = SqlServerCommands.GetTableColumns(gcv, Table);
+        var currentColumns = SqlServerCommands.GetTableColumns(connection, Table);
         // Existing columns are compared case-insensitively. A desired column that differs only by
         // case is not added again.
         var missingColumns = desiredColumns.Where(c => !currentColumns.Any(col => string.Equals(c.Name, col, StringComparison.OrdinalIgnoreCase))).ToList();
@@ -588,7 +588,7 @@ namespace WelreRio.SqlServer.SSIS
           // even if their type differs.
           var sqlAlter = SqlServerCommands.BuildAlterTableStatement(this.Table, missingColumns);
           DynamicLog?.Invoke(string.Format(Res.DatabaseDestination.ExecuteStatementMessage_1P, sqlAlter));
-          using (var dbCommand = gcv.CreateCommand())
+          using (var dbCommand = connection.CreateCommand())
           {
             dbCommand.CommandText = sqlAlter;
             dbCommand.ExecuteNonQuery();

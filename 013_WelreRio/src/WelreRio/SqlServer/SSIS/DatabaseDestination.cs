@@ -27,43 +27,43 @@ namespace WelreRio.SqlServer.SSIS
 
 		private OdbcDatabaseWriter odbcWriter = new OdbcDatabaseWriter();
 
-		private List<string> columnNames;
+		private List<string> listInputColumn;
 
-		private Dictionary<string, int> inputColumnIndexes;
+		private Dictionary<string, int> mapInputColumnIndex;
 
-		private Dictionary<string, int> outputColumnIndexes;
+		private Dictionary<string, int> mapColumnNames;
 
 		private List<string> keyColumns;
 
-		private int batchSize;
+		private int errorColumnIndex;
 
 		private DbCommand auxCommandA;
 
 		private DbCommand auxCommandB;
 
-		private string tableName;
+		private string tempTable;
 
 		private string auxTableName;
 
-		private DatabaseDestinationMappings mappings;
+		private DatabaseDestinationMappings executionMappings;
 
 		private DatabaseRecognize databaseRecognize;
 
-		private Dictionary<string, string> nameMap1;
+		private Dictionary<string, string> _columnTypes;
 
-		private Dictionary<string, string> nameMap2;
+		private Dictionary<string, string> _name4Identity;
 
-		private Dictionary<string, IDTSInputColumn100> inputColumns;
+		private Dictionary<string, IDTSInputColumn100> DicNameInput;
 
 		private OleDbBulkCopy oleDbBulkCopy;
 
-		private DbCommand oleDbInsertResultsCommand;
+		private DbCommand oleDbInsertCommand;
 
-		private DbCommand oleDbUpdateResultsCommand;
+		private DbCommand oleDbUpdateCommand;
 
-		private DbCommand oleDbDeleteResultsCommand;
+		private DbCommand oleDbDeleteCommand;
 
-		private DbCommand oleDbAuxCommand1;
+		private DbCommand oleDbSelectCommand;
 
 		private DbCommand oleDbClearTempCommand;
 
@@ -75,13 +75,13 @@ namespace WelreRio.SqlServer.SSIS
 
 		private DbCommand oleDbAuxCommand3;
 
-		private OdbcCommand odbcAuxCommand1;
+		private OdbcCommand odbcInsertCommand;
 
-		private OdbcCommand odbcAuxCommand2;
+		private OdbcCommand odbcUpdateCommand;
 
-		private OdbcCommand odbcAuxCommand3;
+		private OdbcCommand odbcDeleteCommand;
 
-		private OdbcCommand odbcAuxCommand4;
+		private OdbcCommand odbcSelectCommand;
 
 		private OdbcCommand odbcClearTempCommand;
 
@@ -101,47 +101,47 @@ namespace WelreRio.SqlServer.SSIS
 
 		private ComponentDataReader componentDataReader;
 
-		private DbCommand sqlAuxCommand1;
+		private DbCommand sqlInsertCommand;
 
-		private DbCommand sqlAuxCommand2;
+		private DbCommand sqlUpdateCommand;
 
-		private DbCommand sqlAuxCommand3;
+		private DbCommand sqlDeleteCommand;
 
-		private DbCommand sqlAuxCommand4;
+		private DbCommand sqlSelectCommand;
 
 		private OracleDatabaseWriter oracleWriter;
 
-		private DbCommand oracleInsertResultCommand;
+		private DbCommand oracleInsertCommand;
 
-		private DbCommand oracleUpdateResultCommand;
+		private DbCommand oracleUpdateCommand;
 
-		private DbCommand oracleDeleteResultCommand;
+		private DbCommand oracleDeleteCommand;
 
-		private DbCommand oracleAuxCommand1;
+		private DbCommand oracleSelectCommand;
 
-		private DbCommand oracleAuxCommand2;
+		private DbCommand mySqlInsertCommand;
 
-		private DbCommand oracleAuxCommand3;
+		private DbCommand mySqlUpdateCommand;
 
-		private DbCommand oracleAuxCommand4;
+		private DbCommand mySqlDeleteCommand;
 
-		private DbCommand oracleAuxCommand5;
+		private DbCommand mySqlSelectCommand;
 
-		private DbCommand db2AuxCommand1;
+		private DbCommand db2InsertCommand;
 
-		private DbCommand db2AuxCommand2;
+		private DbCommand db2UpdateCommand;
 
-		private DbCommand db2AuxCommand3;
+		private DbCommand db2DeleteCommand;
 
-		private DbCommand db2AuxCommand4;
+		private DbCommand db2SelectCommand;
 
-		private DbCommand informixAuxCommand1;
+		private DbCommand ifxInsertCommand;
 
-		private DbCommand informixAuxCommand2;
+		private DbCommand ifxUpdateCommand;
 
-		private DbCommand informixAuxCommand3;
+		private DbCommand ifxDeleteCommand;
 
-		private DbCommand informixAuxCommand4;
+		private DbCommand ifxSelectCommand;
 
 		private ManualResetEvent threadDoneEvent;
 
@@ -157,45 +157,45 @@ namespace WelreRio.SqlServer.SSIS
 
 		private SybaseDatabaseBatchWriter sybaseBatchWriter;
 
-		private DbCommand sybaseAuxCommand1;
+		private DbCommand aseInsertCommand;
 
-		private DbCommand sybaseAuxCommand2;
+		private DbCommand aseUpdateCommand;
 
-		private DbCommand sybaseAuxCommand3;
+		private DbCommand aseDeleteCommand;
 
-		private DbCommand sybaseAuxCommand4;
+		private DbCommand aseSelectCommand;
 
 		private TeradataBulkCopy teradataBulkCopy;
 
-		private DbCommand teradataAuxCommand1;
+		private DbCommand teradataInsertCommand;
 
-		private DbCommand teradataAuxCommand2;
+		private DbCommand teradataUpdateCommand;
 
-		private DbCommand teradataAuxCommand3;
+		private DbCommand teradataDeleteCommand;
 
-		private DbCommand teradataAuxCommand4;
+		private DbCommand teradataSelectCommand;
 
 		private PgsqlDataWriter pgsqlWriter;
 
-		private Dictionary<string, string> postgreColumnNames;
+		private Dictionary<string, string> destTblColTypesNpg;
 
-		private Dictionary<string, string> postgreColumnTypes;
+		private Dictionary<string, string> destTblColTypesInput;
 
-		private DbCommand postgreAuxCommand1;
+		private DbCommand pgInsertCommand;
 
-		private DbCommand postgreAuxCommand2;
+		private DbCommand pgUpdateCommand;
 
-		private DbCommand postgreAuxCommand3;
+		private DbCommand pgDeleteCommand;
 
-		private DbCommand postgreAuxCommand4;
+		private DbCommand pgSelectCommand;
 
 		private DbCommand clearBulkResultsCommand;
 
 		private DbCommand clearTempCommand;
 
-		private DbCommand auxCommand1;
+		private DbCommand _deleteResultUpdateTableCommand;
 
-		private DbCommand auxCommand2;
+		private DbCommand _dropSecondTempTableCommand;
 
 		private DbCommand mergeUpdateCommand;
 
@@ -209,47 +209,39 @@ namespace WelreRio.SqlServer.SSIS
 
 		private DbCommand deleteCommand;
 
-		private DbCommand auxCommand3;
+		private DbCommand _selectTableCommand;
 
-		private DbCommand auxCommand4;
+		private DbCommand _fastLoadCommand;
 
-		private bool insertResultsEnabled;
+		private bool IsEmitInsertedRecords;
 
-		private bool updateResultsEnabled;
+		private bool IsEmitUpdatedRecords;
 
-		private bool deleteResultsEnabled;
+		private bool IsEmitDeletedRecords;
 
-		private PipelineBuffer insertedBuffer;
+		private PipelineBuffer outTableInsertResultsBuffer;
 
-		private PipelineBuffer updatedBuffer;
+		private PipelineBuffer outTableUpdateResultsBuffer;
 
-		private PipelineBuffer deletedBuffer;
+		private PipelineBuffer outTableDeleteResultsBuffer;
 
-		private Hashtable lookupTable1;
+		private Hashtable _insertedColumnMap;
 
-		private Hashtable lookupTable2;
+		private Hashtable _updatedColumnMap;
 
-		private Hashtable lookupTable3;
+		private Hashtable _deletedColumnMap;
 
-		private DbCommand auxResultCommand1;
+		private DbCommand _fillTempUpdateCommand;
 
-		private DbCommand bulkInsertResultCommand;
+		private DbCommand _tempInsertCommand;
 
-		private DbCommand auxResultCommand2;
+		private DbCommand _mergeResultCommand;
 
 		private string bulkResultsTableName;
 
 		private string resultsTableName;
 
 		private string oracleObjectName;
-
-		internal string Table
-		{
-			get
-			{
-				return tableName;
-			}
-		}
 
 		public DatabaseDestination()
 		{
@@ -269,27 +261,27 @@ namespace WelreRio.SqlServer.SSIS
 			// any other ODBC database leaves the insert fields unset.
 			if (databaseRecognize.Odbc.BatchRedirect)
 			{
-				if (insertResultsEnabled)
+				if (IsEmitInsertedRecords)
 				{
 					if (databaseRecognize.Odbc.IsPostgre)
 					{
 						insertCommand = PostrgeDatabaseCommands.SetupInsertResultCommand(this);
 						clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
-						bulkInsertResultCommand = PostrgeDatabaseCommands.SetupBulkInsertResultCommand(this);
+						_tempInsertCommand = PostrgeDatabaseCommands.SetupBulkInsertResultCommand(this);
 					}
 					else if (databaseRecognize.Odbc.IsDB2)
 					{
 						insertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
 						clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
-						bulkInsertResultCommand = DB2DatabaseCommands.SetupBulkInsertResultCommand(this);
+						_tempInsertCommand = DB2DatabaseCommands.SetupBulkInsertResultCommand(this);
 					}
 				}
 				else
 				{
-					// Without results, the insert setup is done by gki(); Teradata also needs its
+					// Without results, the insert setup is done by SetupInsertCommand(); Teradata also needs its
 					// own temp-clearing command, which this method assigns over the ODBC clear
 					// field.
-					gki();
+					SetupInsertCommand();
 					if (databaseRecognize.Odbc.IsTeradata)
 					{
 						odbcClearTempCommand = TeradataCommands.SetupDeleteTempCommand(this) as OdbcCommand;
@@ -298,24 +290,24 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			else if (databaseRecognize.OleDb.BatchRedirect)
 			{
-				if (insertResultsEnabled)
+				if (IsEmitInsertedRecords)
 				{
 					if (databaseRecognize.OleDb.IsSqlServer)
 					{
-						oleDbInsertResultsCommand = OleDbCommands.SetupSqlServerInsertResultsCommand(this);
+						oleDbInsertCommand = OleDbCommands.SetupSqlServerInsertResultsCommand(this);
 						oleDbClearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this, null);
-						bulkInsertResultCommand = DatabaseCommands.SetupInsertResultCommand(this);
+						_tempInsertCommand = DatabaseCommands.SetupInsertResultCommand(this);
 					}
 					else if (databaseRecognize.OleDb.IsMSDB2)
 					{
-						oleDbInsertResultsCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
+						oleDbInsertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
 						oleDbClearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
-						bulkInsertResultCommand = DB2DatabaseCommands.SetupBulkInsertResultCommand(this);
+						_tempInsertCommand = DB2DatabaseCommands.SetupBulkInsertResultCommand(this);
 					}
 				}
 				else
 				{
-					gki();
+					SetupInsertCommand();
 				}
 			}
 			else if (databaseRecognize.AdoNet.IsSybase)
@@ -326,16 +318,16 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// The SQL Server insert command is built differently when results are captured, so
 				// the flag is passed in instead of choosing between two builders.
-				insertCommand = SqlServerCommands.SetupInsertCommand(this, insertResultsEnabled);
-				if (insertResultsEnabled)
+				insertCommand = SqlServerCommands.SetupInsertCommand(this, IsEmitInsertedRecords);
+				if (IsEmitInsertedRecords)
 				{
 					clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this, null);
-					bulkInsertResultCommand = DatabaseCommands.SetupInsertResultCommand(this);
+					_tempInsertCommand = DatabaseCommands.SetupInsertResultCommand(this);
 				}
 			}
 			else if (databaseRecognize.AdoNet.IsOracle)
 			{
-				if (insertResultsEnabled)
+				if (IsEmitInsertedRecords)
 				{
 					// A fresh GUID in "N" format (32 hex digits, no hyphens) gives each run its
 					// own object name, so two packages writing at once do not collide on the
@@ -350,9 +342,9 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						dbCommand.ExecuteNonQuery();
 					}
-					bulkInsertResultCommand = OracleCommands.SetupBulkInsertResultCommand(this, oracleObjectName, nParamSql);
+					_tempInsertCommand = OracleCommands.SetupBulkInsertResultCommand(this, oracleObjectName, nParamSql);
 					clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this, null);
-					oracleInsertResultCommand = OracleCommands.SetupInsertResultCommand(this);
+					oracleInsertCommand = OracleCommands.SetupInsertResultCommand(this);
 				}
 				else
 				{
@@ -363,23 +355,23 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// Column types are read from the live table before any PostgreSQL command is
 				// built, so the connection must already be open and Table set.
-				postgreColumnTypes = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
-				if (insertResultsEnabled)
+				destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
+				if (IsEmitInsertedRecords)
 				{
 					insertCommand = PostrgeDatabaseCommands.SetupInsertResultCommand(this);
 					clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
-					bulkInsertResultCommand = PostrgeDatabaseCommands.SetupBulkInsertResultCommand(this);
+					_tempInsertCommand = PostrgeDatabaseCommands.SetupBulkInsertResultCommand(this);
 				}
 				else
 				{
 					insertCommand = PostrgeDatabaseCommands.SetupInsertCommand(this);
 				}
 			}
-			else if (databaseRecognize.AdoNet.IsDB2 && insertResultsEnabled)
+			else if (databaseRecognize.AdoNet.IsDB2 && IsEmitInsertedRecords)
 			{
 				insertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
 				clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
-				bulkInsertResultCommand = DB2DatabaseCommands.SetupBulkInsertResultCommand(this);
+				_tempInsertCommand = DB2DatabaseCommands.SetupBulkInsertResultCommand(this);
 			}
 		}
 
@@ -392,7 +384,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			if (databaseRecognize.Odbc.BatchRedirect)
 			{
-				if (updateResultsEnabled)
+				if (IsEmitUpdatedRecords)
 				{
 					if (databaseRecognize.Odbc.IsPostgre)
 					{
@@ -409,7 +401,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				else
 				{
-					gkl();
+					SetupUpdateCommand();
 					// The DB2 variants empty the temp table with DELETE FROM, Teradata uses its
 					// own command and the others use TRUNCATE; the "as OdbcCommand" cast gives
 					// null if the builder returns a different command type.
@@ -437,24 +429,24 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			else if (databaseRecognize.OleDb.BatchRedirect)
 			{
-				if (updateResultsEnabled)
+				if (IsEmitUpdatedRecords)
 				{
 					if (databaseRecognize.OleDb.IsSqlServer)
 					{
-						oleDbUpdateResultsCommand = OleDbCommands.SetupSqlServerUpdateResultsCommand(this);
+						oleDbUpdateCommand = OleDbCommands.SetupSqlServerUpdateResultsCommand(this);
 						oleDbClearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this, null);
 						oleDbMergeUpdateCommand = DatabaseCommands.SetupMergeUpdateResultCommand(this);
 					}
 					else if (databaseRecognize.OleDb.IsMSDB2)
 					{
-						oleDbUpdateResultsCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
+						oleDbUpdateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
 						oleDbClearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
 						oleDbMergeUpdateCommand = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this);
 					}
 				}
 				else
 				{
-					gkl();
+					SetupUpdateCommand();
 					if (databaseRecognize.OleDb.IsMSDB2 || databaseRecognize.OleDb.IsIBMiDB2)
 					{
 						oleDbClearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
@@ -480,9 +472,9 @@ namespace WelreRio.SqlServer.SSIS
 				// not listed here leaves updateCommand unset.
 				if (databaseRecognize.AdoNet.IsSqlServer)
 				{
-					updateCommand = SqlServerCommands.SetupUpdateCommand(this, updateResultsEnabled);
+					updateCommand = SqlServerCommands.SetupUpdateCommand(this, IsEmitUpdatedRecords);
 					clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this, null);
-					if (updateResultsEnabled)
+					if (IsEmitUpdatedRecords)
 					{
 						mergeUpdateCommand = DatabaseCommands.SetupMergeUpdateResultCommand(this);
 						return;
@@ -497,7 +489,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					if (databaseRecognize.AdoNet.IsOracle)
 					{
-						if (updateResultsEnabled)
+						if (IsEmitUpdatedRecords)
 						{
 							string nParamSql;
 							// Two separate temporary tables are created here: one receives the
@@ -518,7 +510,7 @@ namespace WelreRio.SqlServer.SSIS
 								dbCommand.ExecuteNonQuery();
 							}
 							clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this, resultsTableName);
-							oracleUpdateResultCommand = OracleCommands.SetupUpdateResultCommand(this, resultsTableName, nParamSql);
+							oracleUpdateCommand = OracleCommands.SetupUpdateResultCommand(this, resultsTableName, nParamSql);
 							return;
 						}
 						updateCommand = OracleCommands.SetupUpdateCommand(this);
@@ -531,7 +523,7 @@ namespace WelreRio.SqlServer.SSIS
 						if (databaseRecognize.AdoNet.IsDB2)
 						{
 							clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
-							if (updateResultsEnabled)
+							if (IsEmitUpdatedRecords)
 							{
 								updateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
 								mergeUpdateCommand = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this);
@@ -555,8 +547,8 @@ namespace WelreRio.SqlServer.SSIS
 								clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
 								// This reads the column types again even if the insert setup
 								// already did, so the field always matches the current table.
-								postgreColumnTypes = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
-								if (updateResultsEnabled)
+								destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
+								if (IsEmitUpdatedRecords)
 								{
 									updateCommand = PostrgeDatabaseCommands.SetupUpdateResultCommand(this);
 									mergeUpdateCommand = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this);
@@ -580,7 +572,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			if (databaseRecognize.Odbc.BatchRedirect)
 			{
-				if (deleteResultsEnabled)
+				if (IsEmitDeletedRecords)
 				{
 					if (databaseRecognize.Odbc.IsPostgre)
 					{
@@ -597,7 +589,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				else
 				{
-					gkn();
+					SetupDeleteCommand();
 					if (databaseRecognize.Odbc.IsDB2 || databaseRecognize.Odbc.IsIBMiDB2)
 					{
 						odbcClearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this) as OdbcCommand;
@@ -622,24 +614,24 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			else if (databaseRecognize.OleDb.BatchRedirect)
 			{
-				if (deleteResultsEnabled)
+				if (IsEmitDeletedRecords)
 				{
 					if (databaseRecognize.OleDb.IsSqlServer)
 					{
-						oleDbDeleteResultsCommand = OleDbCommands.SetupSqlServerDeleteResultsCommand(this);
+						oleDbDeleteCommand = OleDbCommands.SetupSqlServerDeleteResultsCommand(this);
 						oleDbClearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this, null);
 						oleDbMergeDeleteCommand = DatabaseCommands.SetupMergeDeleteResultCommand(this);
 					}
 					else if (databaseRecognize.OleDb.IsMSDB2)
 					{
-						oleDbDeleteResultsCommand = DB2DatabaseCommands.SetupDeleteResultCommand(this);
+						oleDbDeleteCommand = DB2DatabaseCommands.SetupDeleteResultCommand(this);
 						oleDbClearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
 						oleDbMergeDeleteCommand = DB2DatabaseCommands.SetupBulkDeleteResultCommand(this);
 					}
 				}
 				else
 				{
-					gkn();
+					SetupDeleteCommand();
 					if (databaseRecognize.OleDb.IsMSDB2 || databaseRecognize.OleDb.IsIBMiDB2)
 					{
 						oleDbClearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
@@ -661,9 +653,9 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				if (databaseRecognize.AdoNet.IsSqlServer)
 				{
-					deleteCommand = SqlServerCommands.SetupDeleteCommand(this, deleteResultsEnabled);
+					deleteCommand = SqlServerCommands.SetupDeleteCommand(this, IsEmitDeletedRecords);
 					clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this, null);
-					if (deleteResultsEnabled)
+					if (IsEmitDeletedRecords)
 					{
 						mergeDeleteCommand = DatabaseCommands.SetupMergeDeleteResultCommand(this);
 						return;
@@ -675,7 +667,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					if (databaseRecognize.AdoNet.IsOracle)
 					{
-						if (deleteResultsEnabled)
+						if (IsEmitDeletedRecords)
 						{
 							string nParamSql;
 							using (DbCommand dbCommand = OracleCommands.SetupCreateTempResultsTableCommand(this, Res.DatabaseDestination.DeletedRecordsOutput, out bulkResultsTableName, out nParamSql))
@@ -697,7 +689,7 @@ namespace WelreRio.SqlServer.SSIS
 								dbCommand.ExecuteNonQuery();
 							}
 							clearTempCommand = DatabaseCommands.SetupTruncateTableCommand(this, resultsTableName);
-							oracleDeleteResultCommand = OracleCommands.SetupDeleteResultCommand(this, resultsTableName, nParamSql);
+							oracleDeleteCommand = OracleCommands.SetupDeleteResultCommand(this, resultsTableName, nParamSql);
 							return;
 						}
 						deleteCommand = OracleCommands.SetupDeleteCommand(this);
@@ -710,7 +702,7 @@ namespace WelreRio.SqlServer.SSIS
 						if (databaseRecognize.AdoNet.IsDB2)
 						{
 							clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
-							if (deleteResultsEnabled)
+							if (IsEmitDeletedRecords)
 							{
 								deleteCommand = DB2DatabaseCommands.SetupDeleteResultCommand(this);
 								mergeDeleteCommand = DB2DatabaseCommands.SetupBulkDeleteResultCommand(this);
@@ -734,8 +726,8 @@ namespace WelreRio.SqlServer.SSIS
 							if (databaseRecognize.AdoNet.IsPostgre)
 							{
 								clearTempCommand = DatabaseCommands.SetupDeleteFromTableCommand(this);
-								postgreColumnTypes = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
-								if (deleteResultsEnabled)
+								destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
+								if (IsEmitDeletedRecords)
 								{
 									deleteCommand = PostrgeDatabaseCommands.SetupDeleteResultCommand(this);
 									mergeDeleteCommand = PostrgeDatabaseCommands.SetupBulkDeleteResultCommand(this);

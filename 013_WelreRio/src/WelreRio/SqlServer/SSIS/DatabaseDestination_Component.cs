@@ -26,26 +26,26 @@ namespace WelreRio.SqlServer.SSIS
 			base.ProvideComponentProperties();
 			RemoveAllInputsOutputsAndCustomProperties();
 
-			gcu.SetDescriptionAndContactInfo(Res.DatabaseDestination.Description);
+			componentHelper.SetDescriptionAndContactInfo(Res.DatabaseDestination.Description);
 
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.Action, Res.DatabaseDestination.ActionDescription, ActionTypes.Insert, VS.DTSCustomPropertyExpressionType.CPET_NONE, VS.DTSPersistState.PS_DEFAULT).TypeConverter = typeof(ActionTypes).AssemblyQualifiedName;
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.Table, Res.DatabaseDestination.TableDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT).TypeConverter = Utils.GetTableEditor();
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.BatchSize, Res.DatabaseDestination.BatchSizeDescription, 1000, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.Timeout, Res.DatabaseDestination.TimeoutDescription, 60, VS.DTSCustomPropertyExpressionType.CPET_NONE, VS.DTSPersistState.PS_DEFAULT);
+			ComponentMetaData.CustomPropertyCollection.New(Consts.Action, Res.DatabaseDestination.ActionDescription, ActionTypes.Insert, VS.DTSCustomPropertyExpressionType.CPET_NONE, VS.DTSPersistState.PS_DEFAULT).TypeConverter = typeof(ActionTypes).AssemblyQualifiedName;
+			ComponentMetaData.CustomPropertyCollection.New(Consts.Table, Res.DatabaseDestination.TableDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT).TypeConverter = Utils.GetTableEditor();
+			ComponentMetaData.CustomPropertyCollection.New(Consts.BatchSize, Res.DatabaseDestination.BatchSizeDescription, 1000, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
+			ComponentMetaData.CustomPropertyCollection.New(Consts.Timeout, Res.DatabaseDestination.TimeoutDescription, 60, VS.DTSCustomPropertyExpressionType.CPET_NONE, VS.DTSPersistState.PS_DEFAULT);
 
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.ObjectColumnsNames, Res.DatabaseDestination.ObjectColumnsNamesDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NONE, VS.DTSPersistState.PS_DEFAULT).Hide();
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.BeforeScript, Res.DatabaseDestination.BeforeScriptDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.AfterScript, Res.DatabaseDestination.AfterScriptDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.IdentityInsert, Res.DatabaseDestination.IdentityInsertDescription, false, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.KeepNulls, Res.DatabaseDestination.KeepNullsDescription, false, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.CustomSettings, Res.DatabaseDestination.CustomSettingsDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.TempSchema, Res.DatabaseDestination.TempSchemaDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NONE, VS.DTSPersistState.PS_DEFAULT);
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.OverrideMatchClause, Res.DatabaseDestination.OverrideMatchClauseDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.FastLoadOptions, Res.DatabaseDestination.FastLoadOptionsDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
-			ComponentMetaData.CustomPropertyCollection.New(CustomProperties.DefaultCodePage, Res.DatabaseDestination.DefaultCodePageDescription, new System.Globalization.CultureInfo(ComponentMetaData.LocaleID).TextInfo.ANSICodePage, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
+			ComponentMetaData.CustomPropertyCollection.New(Consts.ObjectColumnsNames, Res.DatabaseDestination.ObjectColumnsNamesDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NONE, VS.DTSPersistState.PS_DEFAULT).Hide();
+			ComponentMetaData.CustomPropertyCollection.New(Consts.BeforeScript, Res.DatabaseDestination.BeforeScriptDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
+			ComponentMetaData.CustomPropertyCollection.New(Consts.AfterScript, Res.DatabaseDestination.AfterScriptDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
+			ComponentMetaData.CustomPropertyCollection.New(Consts.IdentityInsert, Res.DatabaseDestination.IdentityInsertDescription, false, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
+			ComponentMetaData.CustomPropertyCollection.New(Consts.KeepNulls, Res.DatabaseDestination.KeepNullsDescription, false, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
+			ComponentMetaData.CustomPropertyCollection.New(Consts.CustomSettings, Res.DatabaseDestination.CustomSettingsDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
+			ComponentMetaData.CustomPropertyCollection.New(Consts.TempSchema, Res.DatabaseDestination.TempSchemaDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NONE, VS.DTSPersistState.PS_DEFAULT);
+			ComponentMetaData.CustomPropertyCollection.New(Consts.OverrideMatchClause, Res.DatabaseDestination.OverrideMatchClauseDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
+			ComponentMetaData.CustomPropertyCollection.New(Consts.FastLoadOptions, Res.DatabaseDestination.FastLoadOptionsDescription, string.Empty, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
+			ComponentMetaData.CustomPropertyCollection.New(Consts.DefaultCodePage, Res.DatabaseDestination.DefaultCodePageDescription, new System.Globalization.CultureInfo(ComponentMetaData.LocaleID).TextInfo.ANSICodePage, VS.DTSCustomPropertyExpressionType.CPET_NOTIFY, VS.DTSPersistState.PS_DEFAULT);
 
-			gcu.SetRuntimeConnection(ConnectionName.Destination, Res.DatabaseDestination.ConnectionDescription);
-			gcu.SetComponentObjectReference();
+			componentHelper.SetRuntimeConnection(ConnectionName.Destination, Res.DatabaseDestination.ConnectionDescription);
+			componentHelper.SetComponentObjectReference();
 
 			var input = ComponentMetaData.InputCollection.New();
 			{
@@ -58,7 +58,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			ComponentMetaData.UsesDispositions = true;
 			AddErrorOutput(Res.DatabaseDestination.ErrorOutput, input.ID, 1);
-			gcu.AddErrorDescriptionToErrorOutput(ComponentMetaData.OutputCollection[(Constants.ZERO)]);
+			componentHelper.AddErrorDescriptionToErrorOutput(ComponentMetaData.OutputCollection[(Constants.ZERO)]);
 		}
 
 		#endregion //Messages
@@ -113,7 +113,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		public override void AcquireConnections(object transaction)
 		{
-			if (gcv != null)
+			if (connection != null)
 			{
 				bool bCancel;
 				ErrorSupport.FireError(-1071636470, out bCancel);
@@ -149,8 +149,8 @@ namespace WelreRio.SqlServer.SSIS
 					IDTSConnectionManagerDatabaseParameters100 databaseParameters = objectHost.InnerObject as IDTSConnectionManagerDatabaseParameters100;
 					if (databaseParameters != null)
 					{
-						gcv = databaseParameters.GetConnectionForSchema() as DbConnection;
-						gdh = new DatabaseRecognize(this, gcv);
+						connection = databaseParameters.GetConnectionForSchema() as DbConnection;
+						databaseRecognize = new DatabaseRecognize(this, connection);
 						return;
 					}
 				}
@@ -159,38 +159,38 @@ namespace WelreRio.SqlServer.SSIS
 				WelreRio.PostgreSQL.Connection npgsqlConn = (WelreRio.PostgreSQL.Connection)connectionManager.AcquireConnection(null);
 				if (npgsqlConn != null)
 				{
-					gcv = npgsqlConn.Connect(!Utils.IsRunningInDesignMode()) as DbConnection;
-					gdh = new DatabaseRecognize(this, gcv);
+					connection = npgsqlConn.Connect(!Utils.IsRunningInDesignMode()) as DbConnection;
+					databaseRecognize = new DatabaseRecognize(this, connection);
 					return;
 				}
 
 			}
 			catch (Exception e)
 			{
-				gcu.HandleAcquireConnectionError(e);
+				componentHelper.HandleAcquireConnectionError(e);
 			}
 		}
 
 		public override void ReleaseConnections()
 		{
-			if (gcv != null)
+			if (connection != null)
 			{
-				gcv.Dispose();
-				gcv = null;
+				connection.Dispose();
+				connection = null;
 			}
 		}
 
 		/// <summary>
 		/// Deletes rows and streams each deleted row to the deleted-records output. It first tries
 		/// one set-based command; if that throws, it falls back to selecting the rows to delete and
-		/// deleting them one at a time. ggt always gets end-of-rowset, on either path.
+		/// deleting them one at a time. outTableDeleteResultsBuffer always gets end-of-rowset, on either path.
 		/// </summary>
 		private void BulkDelete2()
 		{
 			try
 			{
 				using (DbCommand command = DatabaseCommands.SetupMergeOnlyDeleteResultCommand(this, true, false, true))
-					ProcessReader(command.ExecuteReader(), ggw, ggt);
+					Pipeline_GetInsertedKeys(command.ExecuteReader(), _deletedColumnMap, outTableDeleteResultsBuffer);
 			}
 			catch
 			{
@@ -200,15 +200,15 @@ namespace WelreRio.SqlServer.SSIS
 				// Only the OLE DB and ADO.NET SQL Server cases build a command here. For any other
 				// provider, command stays null, and the parameter loop and Dispose below would
 				// throw out of the catch block.
-				if (gdh.OleDb.IsSqlServer)
+				if (databaseRecognize.OleDb.IsSqlServer)
 					command = OleDbCommands.SetupSqlServerDeleteResultsCommand(this);
-				else if (gdh.AdoNet.IsSqlServer)
+				else if (databaseRecognize.AdoNet.IsSqlServer)
 					command = SqlServerCommands.SetupDeleteCommand(this, true);
 
 				// For ADO.NET, every row to delete is read into memory first, so the select reader
 				// is closed before the delete command runs. Without that, the single connection
 				// would have two open readers at once.
-				if (gdh.AdoNet.IsSqlServer)
+				if (databaseRecognize.AdoNet.IsSqlServer)
 				{
 					List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
 					using (DbCommand cmd = SqlServerCommands.SetupSelectToDelete(this))
@@ -261,7 +261,7 @@ namespace WelreRio.SqlServer.SSIS
 							using (DbDataReader reader = command.ExecuteReader())
 							{
 								if (reader.Read())
-									ProcessCurrentRow(reader, ggw, ggt);
+									Pipeline_BulkInsertResult(reader, _deletedColumnMap, outTableDeleteResultsBuffer);
 							}
 						}
 						catch
@@ -295,7 +295,7 @@ namespace WelreRio.SqlServer.SSIS
 								using (DbDataReader resultReader = command.ExecuteReader())
 								{
 									if (resultReader.Read())
-										ProcessCurrentRow(resultReader, ggw, ggt);
+										Pipeline_BulkInsertResult(resultReader, _deletedColumnMap, outTableDeleteResultsBuffer);
 								}
 							}
 							catch
@@ -307,11 +307,11 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				command.Dispose();
 				if (bError)
-					gcu.FireWarning(Res.DatabaseDestination.RowsCouldNotBeDeleted);
+					componentHelper.FireWarning(Res.DatabaseDestination.RowsCouldNotBeDeleted);
 			}
 			// The downstream output must be closed even when no rows were deleted, or the data
 			// flow would wait for more rows.
-			ggt.SetEndOfRowset();
+			outTableDeleteResultsBuffer.SetEndOfRowset();
 		}
 
 		#endregion //Runtime
@@ -325,7 +325,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		public override DTSValidationStatus Validate()
 		{
-			gcu.VerifyLicensed();
+			componentHelper.VerifyLicensed();
 			var status = base.Validate();
 			if (status == DTSValidationStatus.VS_ISCORRUPT)
 				return status;
@@ -348,11 +348,11 @@ namespace WelreRio.SqlServer.SSIS
 				//validate the target connection is a db we support
 				if (Action == ActionTypes.Update || Action == ActionTypes.Upsert || Action == ActionTypes.Delete)
 				{
-					if (gcv != null && gdh != null && !gdh.IsDatabaseRecognized)
+					if (connection != null && databaseRecognize != null && !databaseRecognize.IsDatabaseRecognized)
 					{
 						bool bCancel;
 						ErrorSupport.FireErrorWithArgs(-1073548540, out bCancel,
-							CustomProperties.Action + Constants.SPACES_3 + Action +
+							Consts.Action + Constants.SPACES_3 + Action +
 							Constants.SPACES_3 + Res.DatabaseDestination.UnsupportedDatabase);
 						return DTSValidationStatus.VS_ISBROKEN;
 					}
@@ -369,7 +369,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// A live connection with no external columns yet asks the designer to call
 			// ReinitializeMetaData.
-			if (gcv != null && ComponentMetaData.ValidateExternalMetadata &&
+			if (connection != null && ComponentMetaData.ValidateExternalMetadata &&
 				ComponentMetaData.InputCollection[Constants.ZERO].ExternalMetadataColumnCollection.Count == 0)
 			{
 				return DTSValidationStatus.VS_NEEDSNEWMETADATA;
@@ -394,9 +394,9 @@ namespace WelreRio.SqlServer.SSIS
 
 				if (!VerifyColumns(wrpInput, stgMappings))
 					status = DTSValidationStatus.VS_ISBROKEN;
-				if (!VerifyMappings(stgMappings))
+				if (!ValidateOleDbMappings(stgMappings))
 					status = DTSValidationStatus.VS_ISBROKEN;
-				if (!VerifyMappingCollisions(stgMappings, wrpInput))
+				if (!ValidateOdbcMappings(stgMappings, wrpInput))
 					status = DTSValidationStatus.VS_ISBROKEN;
 			}
 
@@ -409,11 +409,11 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		private bool VerifyMergeRestrictions()
 		{
-			if (Action != ActionTypes.Merge || gdh == null)
+			if (Action != ActionTypes.Merge || databaseRecognize == null)
 				return true;
 
 			bool invalid = true;
-			if (gdh.OleDb.IsSqlServer || gdh.Odbc.IsSqlServer || gdh.AdoNet.IsSqlServer)
+			if (databaseRecognize.OleDb.IsSqlServer || databaseRecognize.Odbc.IsSqlServer || databaseRecognize.AdoNet.IsSqlServer)
 			{
 				invalid = BatchSize == 1;
 			}
@@ -465,7 +465,7 @@ namespace WelreRio.SqlServer.SSIS
 					if (Action == ActionTypes.Merge && input.ErrorRowDisposition != Wrapper.DTSRowDisposition.RD_FailComponent)
 					{
 						// to use when ErrorRowDisposition!=RD_FailComponent
-						if (!VerifyUniqueConstraints(stgMappings))
+						if (!ValidateMergeMappings(stgMappings))
 							bRes = false;
 					}
 				}
@@ -479,7 +479,7 @@ namespace WelreRio.SqlServer.SSIS
 						// to use when ErrorRowDisposition!=RD_FailComponent
 						dstInsertMappings = stgMappings.InsertMappingsExec;
 						dstUpdateMappings = stgMappings.UpdateMappingsExec;
-						gcu.FireWarning(Res.DatabaseDestination.InsertColumnsMustMatchWarning);
+						componentHelper.FireWarning(Res.DatabaseDestination.InsertColumnsMustMatchWarning);
 					}
 					foreach (string vixError in stgMappings.GetCustomClauseErrors(
 						this, matchClause, ExternalColumns, dstInsertMappings, dstUpdateMappings))
@@ -501,10 +501,10 @@ namespace WelreRio.SqlServer.SSIS
 		private bool VerifyOutputs()
 		{
 			// Verify output count.
-			if (gdh == null)
+			if (databaseRecognize == null)
 				return true;
 			int outCountRequired = 1;
-			if (gdh.IsResultComponent)
+			if (databaseRecognize.IsResultComponent)
 			{
 				switch (Action)
 				{
@@ -567,7 +567,7 @@ namespace WelreRio.SqlServer.SSIS
 			string dstTable = Table;
 			if (string.IsNullOrEmpty(dstTable))
 				throw new PipelineComponentHResultException(Res.Common.DestinationTableNotSpecified, -1071628250);
-			if (gcv == null)
+			if (connection == null)
 				throw new PipelineComponentHResultException(Res.Common.NoConnectionForMetadata, -1071628250);
 
 			DataTable schema = null;
@@ -575,10 +575,10 @@ namespace WelreRio.SqlServer.SSIS
 			DbDataReader reader = null;
 			try
 			{
-				if (!gdh.IsOdbc)
+				if (!databaseRecognize.IsOdbc)
 				{
-					cmd = gcv.CreateCommand();
-					if (gcv is System.Data.OleDb.OleDbConnection)
+					cmd = connection.CreateCommand();
+					if (connection is System.Data.OleDb.OleDbConnection)
 					{
 						// OLE DB opens the table directly by name. Other providers read the schema
 						// through a SELECT *, with the table name added to the text as it is.
@@ -603,7 +603,7 @@ namespace WelreRio.SqlServer.SSIS
 				List<string> wrpInCols = new List<string>();
 				List<string> objectColumns = new List<string>();
 				RefreshColumn[] extColumns;
-				if (gdh.IsOleDb)
+				if (databaseRecognize.IsOleDb)
 				{
 					ArrayList columns = new ArrayList();
 
@@ -612,11 +612,11 @@ namespace WelreRio.SqlServer.SSIS
 					// schema group empty.
 					Match m = Regex.Match(dstTable, @"^((\[(?<schema>[^\]]+)\]\s*\.\s*)?\[(?<table>[^\]]+)\]|((?<schema>[^\.]+?)\.)??(?<table>[^\.]+?))$");
 					using (DataTable colsSchema =
-						((System.Data.OleDb.OleDbConnection)gcv).GetOleDbSchemaTable(
+						((System.Data.OleDb.OleDbConnection)connection).GetOleDbSchemaTable(
 							System.Data.OleDb.OleDbSchemaGuid.Columns, new object[] { null, m.Groups["schema"].Value, m.Groups["table"].Value, null }))
 					{
 						Dictionary<string, int> colIndex;
-						PrepareOleDbGetTypeInfo(cmd, reader, out colIndex);
+						GetOleDbReader(cmd, reader, out colIndex);
 
 						foreach (DataRow oSchemaInfo in schema.Rows)
 						{
@@ -624,10 +624,10 @@ namespace WelreRio.SqlServer.SSIS
 							int length, precision = 0, scale = 0, codepage = 0;
 							string name = (string)oSchemaInfo["ColumnName"];
 
-							GetOleDbColumnTypeInfo(colsSchema, colIndex, name, oSchemaInfo, out dataType, out length, out precision, out scale, out codepage);
+							GetDtsTypeFromDataRow(colsSchema, colIndex, name, oSchemaInfo, out dataType, out length, out precision, out scale, out codepage);
 
 							int size = (int)oSchemaInfo["ColumnSize"];
-							UtilsDB.AdjustColumnType(ref dataType, gdh, oSchemaInfo, size);
+							UtilsDB.AdjustColumnType(ref dataType, databaseRecognize, oSchemaInfo, size);
 
 							RefreshColumn extCol = new RefreshColumn
 							{
@@ -644,9 +644,9 @@ namespace WelreRio.SqlServer.SSIS
 					}
 					extColumns = (RefreshColumn[])columns.ToArray(typeof(RefreshColumn));
 				}
-				else if (gdh.IsOdbc)
+				else if (databaseRecognize.IsOdbc)
 				{
-					extColumns = UtilsDB.GetOdbcExternalColumns((System.Data.Odbc.OdbcConnection)gcv, gdh,
+					extColumns = UtilsDB.GetOdbcExternalColumns((System.Data.Odbc.OdbcConnection)connection, databaseRecognize,
 						dstTable, DefaultCodePage, allExtColumns);
 				}
 				else
@@ -664,9 +664,9 @@ namespace WelreRio.SqlServer.SSIS
 								int precision = 0, scale = 0, codepage = 0;
 								try
 								{
-									if (gdh.AdoNet.IsPostgre)
+									if (databaseRecognize.AdoNet.IsPostgre)
 									{
-										GetPostgreSQLColumnTypeInfo(sRow, out dataType, out length, out precision, out scale, out codepage);
+										CDCHelper.GetDtsTypeFromNpgsqlDataRow(sRow, out dataType, out length, out precision, out scale, out codepage);
 									}
 									else
 									{
@@ -696,7 +696,7 @@ namespace WelreRio.SqlServer.SSIS
 								int size = (int) sRow[DbFields.SchemaSize];
 								// A Teradata size fix changes the size, and the fixed size is also
 								// stored as a column property.
-								if (gdh.Odbc.IsTeradata)
+								if (databaseRecognize.Odbc.IsTeradata)
 								{
 									TdUtils.FixColumnSize(col.Precision, ref col.DataType, ref size);
 									col.Properties = new[]
@@ -708,7 +708,7 @@ namespace WelreRio.SqlServer.SSIS
 										}
 									};
 								}
-								UtilsDB.AdjustColumnType(ref col.DataType, gdh, sRow, size);
+								UtilsDB.AdjustColumnType(ref col.DataType, databaseRecognize, sRow, size);
 							
 								allExtColumns.Add(name);
 							
@@ -717,10 +717,10 @@ namespace WelreRio.SqlServer.SSIS
 					extColumns = extCols.ToArray();
 				}
 
-				gcu.RefreshExternalColumns(extColumns, false);
+				componentHelper.RefreshExternalColumns(extColumns, false);
 
 				// The names are saved joined by ";". An empty list saves an empty string.
-				ComponentMetaData.CustomPropertyCollection[CustomProperties.ObjectColumnsNames].Value = string.Join(";", objectColumns);
+				ComponentMetaData.CustomPropertyCollection[Consts.ObjectColumnsNames].Value = string.Join(";", objectColumns);
 
 				foreach (IDTSVirtualInputColumn100 vImpCol in ComponentMetaData.InputCollection[Constants.ZERO].GetVirtualInput().VirtualInputColumnCollection)
 					wrpInCols.Add(vImpCol.Name);
@@ -729,29 +729,29 @@ namespace WelreRio.SqlServer.SSIS
 				mappings.SaveMappings(Action);
 
 				// The error output is always kept. The other outputs are listed only for result
-				// components, with the names tied to the action, and CheckOutputsNames checks the
+				// components, with the names tied to the action, and UpdateOutputs checks the
 				// output set against these names.
 				Hashtable outputsNameValues = new Hashtable {{Res.DatabaseDestination.ErrorOutput, null}};
-				if (gdh.IsResultComponent)
+				if (databaseRecognize.IsResultComponent)
 				{
-					var outColumns = UpdateResultComponentOutput(extColumns);
+					var outColumns = AdjustRefreshColumns(extColumns);
 					switch (Action)
 					{
 						case ActionTypes.Insert:
 							outputsNameValues[Res.DatabaseDestination.InsertedRecordsOutput] = outColumns;
 							break;
 						case ActionTypes.Update:
-							// Updated-records columns go through AddPlusToArray, while the
+							// Updated-records columns go through AddErrorColumns, while the
 							// inserted and deleted outputs take the plain column list.
-							outputsNameValues[Res.DatabaseDestination.UpdatedRecordsOutput] = AddPlusToArray(outColumns);
+							outputsNameValues[Res.DatabaseDestination.UpdatedRecordsOutput] = AddErrorColumns(outColumns);
 							break;
 						case ActionTypes.Upsert:
 							outputsNameValues[Res.DatabaseDestination.InsertedRecordsOutput] = outColumns;
-							outputsNameValues[Res.DatabaseDestination.UpdatedRecordsOutput] = AddPlusToArray(outColumns);
+							outputsNameValues[Res.DatabaseDestination.UpdatedRecordsOutput] = AddErrorColumns(outColumns);
 							break;
 						case ActionTypes.Merge:
 							outputsNameValues[Res.DatabaseDestination.InsertedRecordsOutput] = outColumns;
-							outputsNameValues[Res.DatabaseDestination.UpdatedRecordsOutput] = AddPlusToArray(outColumns);
+							outputsNameValues[Res.DatabaseDestination.UpdatedRecordsOutput] = AddErrorColumns(outColumns);
 							outputsNameValues[Res.DatabaseDestination.DeletedRecordsOutput] = outColumns;
 							break;
 						case ActionTypes.Delete:
@@ -760,7 +760,7 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				}
 
-				CheckOutputsNames(new ArrayList(outputsNameValues.Keys));
+				UpdateOutputs(new ArrayList(outputsNameValues.Keys));
 
 				foreach (DictionaryEntry item in outputsNameValues)
 				{

@@ -936,9 +936,9 @@ namespace WelreRio.SqlServer.SSIS
 
 			// DBID bason on table name
 			tagDBID dbID = new tagDBID();
-			dbID.uGuid = Guid.Empty;
+			dbID.uGuid = IntPtr.Zero;
 			dbID.eKind = 2;
-			dbID.ulPropid = safeHandle.DangerousGetHandle();
+			dbID.pwszName = safeHandle.DangerousGetHandle();
 
 			Type tPropSet = System.Type.GetType("System.Data.OleDb.DBPropSet+DBPropSetHandle, " + connection.GetType().Assembly.FullName);
 

@@ -388,10 +388,10 @@ namespace WelreRio.SqlServer.SSIS
 				// A custom clause is rewritten with "?" markers; qcols and parameters come back as
 				// parallel lists in marker order, and matchNull is not applied here.
 				pars = dm.GetCustomClauseStatement(customClause, dest.ExternalColumns,
-					parameterMarkerProvider: "?", parameterMarker: "?", enclosingBrackets: false,
-					otherClause: string.Empty,
-					qcols: out qcols,
-					parameters: out parameters);
+					quotingChar: "\"", parameterChar: "?", namedParameter: false,
+					alias: string.Empty,
+					parExternalColumns: out qcols,
+					parInputColumns: out parameters);
 
 				for (int i = 0; i < qcols.Count; i++)
 				{

@@ -264,7 +264,7 @@ namespace WelreRio.SqlServer.SSIS
             // The Add(string, OracleDbType, object, ParameterDirection) overload is found by
             // reflection. The name "rs_c" must match the :rs_c bind in the block.
             cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", OracleDbType.RefCursor, DBNull.Value, ParameterDirection.Output });
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -336,7 +336,7 @@ namespace WelreRio.SqlServer.SSIS
                 clause, dest.Table, valuesClause, selectClause, updateClause, selectClause1);
             cmd.CommandType = CommandType.Text;
             cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", OracleDbType.RefCursor, DBNull.Value, ParameterDirection.Output });
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -407,7 +407,7 @@ namespace WelreRio.SqlServer.SSIS
 
             cmd.CommandType = CommandType.Text;
             cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", OracleDbType.RefCursor, DBNull.Value, ParameterDirection.Output });
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -487,7 +487,7 @@ namespace WelreRio.SqlServer.SSIS
 
             cmd.CommandType = CommandType.Text;
             cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", OracleDbType.RefCursor, DBNull.Value, ParameterDirection.Output });
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -564,7 +564,7 @@ namespace WelreRio.SqlServer.SSIS
 
             cmd.CommandType = CommandType.Text;
             cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", OracleDbType.RefCursor, DBNull.Value, ParameterDirection.Output });
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -678,7 +678,7 @@ namespace WelreRio.SqlServer.SSIS
 
             cmd.CommandType = CommandType.Text;
             cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", OracleDbType.RefCursor, DBNull.Value, ParameterDirection.Output });
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -722,7 +722,7 @@ namespace WelreRio.SqlServer.SSIS
 
             cmd.CommandType = CommandType.Text;
             cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", OracleDbType.RefCursor, DBNull.Value, ParameterDirection.Output });
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }

@@ -179,7 +179,7 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     var writerType = writer.GetType();
 
-                    writerWriteValue = writerType.GetMethod("Write").GetMethodInvoker();
+                    writerWriteValue = ReflectionFastCall.GetMethodInvoker(writerType.GetMethod("Write"));
 
                     // Picks the two-parameter Write overload whose second parameter is a string
                     // type name. Single throws if none or several match.
@@ -189,7 +189,7 @@ namespace WelreRio.SqlServer.SSIS
                                           where args.Length == 2 && args[1].ParameterType == typeof(string)
                                           select mi).Single();
 
-                    writerWriteValueNull = writerType.GetMethod("WriteNull").GetMethodInvoker();
+                    writerWriteValueNull = ReflectionFastCall.GetMethodInvoker(writerType.GetMethod("WriteNull"));
                 }
             }
 
@@ -264,7 +264,7 @@ namespace WelreRio.SqlServer.SSIS
                             if (!writeValueMethodHandlerDic.TryGetValue(type, out ReflectionFastCall.FastInvokeHandler handler))
                             {
                                 var methodInfo = writerWriteValueMi.MakeGenericMethod(type);
-                                handler = methodInfo.GetMethodInvoker();
+                                handler = ReflectionFastCall.GetMethodInvoker(methodInfo);
                                 writeValueMethodHandlerDic[type] = handler;
                             }
 

@@ -119,9 +119,9 @@ namespace WelreRio.SqlServer.SSIS
 				bool fitManaged = false;
 				// fitManaged marks columns held as blobs. GetBytes relies on it to choose the blob
 				// path, and the schema reports it as IsLong.
-				DataType mtype = SybaseDestination.ConvertBufferDataTypeToFitManaged(bufferType, ref fitManaged);
+				DataType mtype = PipelineComponent.ConvertBufferDataTypeToFitManaged(bufferType, ref fitManaged);
 
-				_currentTypes[colIndex] = SybaseDestination.BufferTypeToDataRecordType(mtype);
+				_currentTypes[colIndex] = PipelineComponent.BufferTypeToDataRecordType(mtype);
 				_fitManaged[colIndex] = fitManaged;
 
 				// When there is no BufferManager, _outputCols stays all zeros and every field
@@ -220,10 +220,10 @@ namespace WelreRio.SqlServer.SSIS
 				DataType bufferType = (DataType)externalColumn.DataType;
 
 				bool fitManaged = false;
-				DataType mtype = SybaseDestination.ConvertBufferDataTypeToFitManaged(bufferType, ref fitManaged);
+				DataType mtype = PipelineComponent.ConvertBufferDataTypeToFitManaged(bufferType, ref fitManaged);
 
 				row["IsLong"] = fitManaged;
-				row["DataType"] = SybaseDestination.BufferTypeToDataRecordType(mtype);
+				row["DataType"] = PipelineComponent.BufferTypeToDataRecordType(mtype);
 
 				schemaTable.Rows.Add(row);
 

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 
 namespace WelreRio.SqlServer.SSIS
 {
-    internal static class MySqlCommands
+    internal static partial class MySqlCommands
     {
         public static DbCommand SetupInsertCommand(DatabaseDestination destination)
         {

@@ -3,7 +3,7 @@ namespace WelreRio.SqlServer.SSIS
 	/// <summary>
 	/// Values shared by the tasks, components and connection managers.
 	/// </summary>
-	internal static class Constants
+	internal static partial class Constants
 	{
 		public const int ZERO = 0;
 		public const int ONE = 1;

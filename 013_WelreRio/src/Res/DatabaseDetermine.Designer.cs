@@ -83,6 +83,12 @@ namespace Res {
             }
         }
 
+        internal static string MariaDbOdbcDriver {
+            get {
+                return ResourceManager.GetString("MariaDbOdbcDriver", resourceCulture);
+            }
+        }
+
         internal static string MySqlOdbcDriver {
             get {
                 return ResourceManager.GetString("MySqlOdbcDriver", resourceCulture);

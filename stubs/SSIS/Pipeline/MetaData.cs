@@ -115,7 +115,8 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
             Items.Insert(value, o);
         }
 
-        public IEnumerator GetEnumerator() { return Items.Cast<TItf>().GetEnumerator(); }
+        /// <summary>Enumerates the objects the collection holds when the loop starts, so a loop may add to it (as the COM collection allows).</summary>
+        public IEnumerator GetEnumerator() { return Items.Cast<TItf>().ToList().GetEnumerator(); }
     }
 
     internal sealed class CustomProperty : MetaObject, IDTSCustomProperty100

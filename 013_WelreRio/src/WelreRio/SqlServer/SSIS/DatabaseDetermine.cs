@@ -47,7 +47,7 @@ namespace WelreRio.SqlServer.SSIS
                 Odbc.IsDB2 = odbcDriver.StartsWith(Res.DatabaseDetermine.Db2OdbcDriver);
                 Odbc.IsIBMiDB2 = odbcDriver.StartsWith(Res.DatabaseDetermine.IBMiDB2OdbcDriver);
                 Odbc.IsInformix = odbcDriver.StartsWith(Res.DatabaseDetermine.InformixOdbcDriver);
-                Odbc.IsMySql = odbcDriver.StartsWith(Res.DatabaseDetermine.MySqlOdbcDriver);
+                Odbc.IsMySql = odbcDriver.StartsWith(Res.DatabaseDetermine.MySqlOdbcDriver) || odbcDriver.StartsWith(Res.DatabaseDetermine.MariaDbOdbcDriver);
                 Odbc.IsSybase = odbcDriver.StartsWith(Res.DatabaseDetermine.SybaseOdbcDriver);
             } else if ((ocon2 = connection as OleDbConnection) != null) {
                 // Ole Db provider test.

@@ -211,7 +211,7 @@ namespace WelreRio.SqlServer.SSIS
       // GetWhereList adds parameters to zcmd as a side effect, so it has to run after the SET
       // loop.
       zcmd.CommandText = string.Format(
-        "update {0} set \r\n{1} \r\n{2}",
+        "update {0} set \r\n{1} \r\nwhere {2}",
         cmp.Table, fieldList, OdbcCommands.GetWhereList(
         cmp, zcmd, qch, isdb2, string.Empty));
 
@@ -237,7 +237,7 @@ namespace WelreRio.SqlServer.SSIS
       // delete command
       zcmd.CommandType = CommandType.Text;
       zcmd.CommandText = string.Format(
-        "delete from {0} \r\n{1}",
+        "delete from {0} \r\nwhere {1}",
         cmp.Table, OdbcCommands.GetWhereList(
         cmp, zcmd, qch, isdb2, string.Empty));
 
@@ -261,7 +261,7 @@ namespace WelreRio.SqlServer.SSIS
       // SELECT command
       zcmd.CommandType = CommandType.Text;
       zcmd.CommandText = string.Format(
-        "select * from {0} \r\n{1}",
+        "select * from {0} \r\nwhere {1}",
         cmp.Table, OdbcCommands.GetWhereList(
         cmp, zcmd, qch, isdb2, string.Empty));
 

@@ -179,7 +179,7 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     var writerType = writer.GetType();
 
-                    writerWriteValue = ReflectionFastCall.GetMethodInvoker(writerType.GetMethod("Write"));
+                    writerWriteValue = ReflectionFastCall.GetMethodInvoker(writerType.GetMethod("StartRow"));
 
                     // Picks the two-parameter Write overload whose second parameter is a string
                     // type name. Single throws if none or several match.

@@ -81,7 +81,7 @@ namespace WelreRio.SqlServer.SSIS
             if (type == DatabaseType.Postgre)
             {
                 postgreTypes = PostrgeDatabaseCommands.GetColumnTypes(conn, dest.Table);
-                postgreTypesSetter = cmdType.GetProperty("NpgsqlDbType");
+                postgreTypesSetter = cmdType.GetProperty("DataTypeName");
             }
             else
             {
@@ -159,7 +159,7 @@ namespace WelreRio.SqlServer.SSIS
 
             if (type == DatabaseType.Postgre)
             {
-                postgreTypesSetter = cmdType.GetProperty("NpgsqlDbType");
+                postgreTypesSetter = cmdType.GetProperty("DataTypeName");
             }
             else
             {
@@ -224,7 +224,7 @@ namespace WelreRio.SqlServer.SSIS
 
             if (type == DatabaseType.Postgre)
             {
-                postgreTypesSetter = cmdType.GetProperty("NpgsqlDbType");
+                postgreTypesSetter = cmdType.GetProperty("DataTypeName");
             }
             else
             {
@@ -258,7 +258,7 @@ namespace WelreRio.SqlServer.SSIS
 
             if (type == DatabaseType.Postgre)
             {
-                postgreTypesSetter = cmdType.GetProperty("NpgsqlDbType");
+                postgreTypesSetter = cmdType.GetProperty("DataTypeName");
             }
             else
             {

@@ -56,7 +56,7 @@ namespace WelreRio.SqlServer.SSIS
 				// The query runs with SchemaOnly, so it returns column metadata and reads no rows.
 				command.CommandText = "SELECT * FROM " + tableName;
 
-				using (DbDataReader reader = command.ExecuteReader(CommandBehavior.SchemaOnly))
+				using (DbDataReader reader = command.ExecuteReader(CommandBehavior.SchemaOnly | CommandBehavior.KeyInfo))
 				{
 					using (DataTable schemaTable = reader.GetSchemaTable())
 					{
@@ -838,8 +838,8 @@ namespace WelreRio.SqlServer.SSIS
 		internal static WelreRio.PostgreSQL.Connection TryGetPostgreSqlConnection(DatabaseDestination destination)
 		{
 			// Returns null when the acquired connection is not of the expected type; a missing
-			// "POSTGRE" runtime connection throws.
-			WelreRio.PostgreSQL.Connection connection = destination.ComponentMetaData.RuntimeConnectionCollection["POSTGRE"].ConnectionManager.AcquireConnection(null) as WelreRio.PostgreSQL.Connection;
+			// destination runtime connection throws.
+			WelreRio.PostgreSQL.Connection connection = destination.ComponentMetaData.RuntimeConnectionCollection[DatabaseDestination.ConnectionName.Destination].ConnectionManager.AcquireConnection(null) as WelreRio.PostgreSQL.Connection;
 			if (connection != null)
 				return connection;
 
@@ -1015,7 +1015,7 @@ namespace WelreRio.SqlServer.SSIS
 				case int32GenericType:
 				case int64GenericType:
 				{
-					return GetPostgreFlieTypeConstructor(conn, postgreType).Invoke(null, new object[] { value });
+					return GetPostgreFlieTypeConstructor(conn, postgreType)?.Invoke(null, new object[] { value }) ?? value;
 				}
 				case decimalGenericType:
 				{
@@ -1027,7 +1027,7 @@ namespace WelreRio.SqlServer.SSIS
 					// culture that uses ',' as the decimal separator does not change how the value
 					// is parsed. If the call throws, the culture is not restored.
 					Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-					object result = GetPostgreFlieTypeConstructor(conn, postgreType).Invoke(null, new object[] { value });
+					object result = GetPostgreFlieTypeConstructor(conn, postgreType)?.Invoke(null, new object[] { value }) ?? value;
 					Thread.CurrentThread.CurrentCulture = curCulture;
 
 					return result;
@@ -1075,8 +1075,12 @@ namespace WelreRio.SqlServer.SSIS
 			ReflectionFastCall.FastInvokeHandler constructorMethod;
 			// A constructor found here is not added to postgreTypeConstructors, so this lookup
 			// runs through reflection on every call.
+			// A driver without the value type (Npgsql 3 and later) gives none: the value is written as it is.
 			if (!postgreTypeConstructors.TryGetValue(postgreType, out constructorMethod))
-				constructorMethod = ReflectionFastCall.GetMethodInvoker(GetNetType(conn, postgreType).GetMethod("NpgsqlValue"));
+			{
+				MethodInfo method = GetNetType(conn, postgreType)?.GetMethod("NpgsqlValue");
+				constructorMethod = method == null ? null : ReflectionFastCall.GetMethodInvoker(method);
+			}
 
 			return constructorMethod;
 		}
@@ -1277,9 +1281,19 @@ namespace WelreRio.SqlServer.SSIS
 
 			using (DbCommand cmd = connection.CreateCommand())
 			{
-				// The table name is split by the pattern into schema and table, and the 1=2 filter
-				// returns no rows. If the pattern does not match, both groups are empty strings.
-				cmd.CommandText = string.Format("select * from {0}.{1} where 1=2", match.Groups[1].Value, match.Groups[2].Value);
+				// The table name is split by the pattern into schema and table, whose column rows are read from
+				// information_schema. If the pattern does not match, both groups are empty strings.
+				bool positional = connection is OdbcConnection;
+				cmd.CommandText = positional
+					? "select * from information_schema.columns where table_schema = ? and table_name = ?"
+					: "select * from information_schema.columns where table_schema = @schema and table_name = @table";
+				foreach (Group group in new[] { match.Groups[1], match.Groups[2] })
+				{
+					DbParameter parameter = cmd.CreateParameter();
+					parameter.ParameterName = group == match.Groups[1] ? "schema" : "table";
+					parameter.Value = group.Value;
+					cmd.Parameters.Add(parameter);
+				}
 
 				using (DataTable schemaTable = new DataTable())
 				{

@@ -672,6 +672,24 @@ namespace Res {
         /// <summary>
         ///   Looks up a localized string similar to Invalid parameter collection index {0}, parameter collection contains only {1} parameters. Valid values are {2} - {3}. .
         /// </summary>
+        internal static string PropertyConfigurationVariable {
+            get {
+                return ResourceManager.GetString("PropertyConfigurationVariable", resourceCulture);
+            }
+        }
+        
+        internal static string ExpectedThreeColumns {
+            get {
+                return ResourceManager.GetString("ExpectedThreeColumns", resourceCulture);
+            }
+        }
+        
+        internal static string ExpectedTwoParameter {
+            get {
+                return ResourceManager.GetString("ExpectedTwoParameter", resourceCulture);
+            }
+        }
+        
         internal static string InvalidParameter_4P {
             get {
                 return ResourceManager.GetString("InvalidParameter_4P", resourceCulture);

@@ -111,7 +111,7 @@ namespace WelreRio.SqlServer.SSIS
 				if (createTableIfMissing || addMissingColumns)
 				{
 					var dbDest = (DatabaseDestination)
-						ComponentMetaData.CustomPropertyCollection[DatabaseDestination.Constants.ConfigurationParameters].Value;
+						ComponentMetaData.CustomPropertyCollection[DatabaseDestination.Consts.ConfigurationParameters].Value;
 
 					// The log callback is attached only for this call and detached right after, so
 					// the configuration object keeps no reference to this component.
@@ -260,13 +260,13 @@ namespace WelreRio.SqlServer.SSIS
 						IDTSOutputColumn100 define = null;
 						try
 						{
-							define = output.OutputColumnCollection[DatabaseDestination.Constants.FlowRowType];
+							define = output.OutputColumnCollection[DatabaseDestination.Consts.FlowRowType];
 							success = true;
 						}
 						catch
 						{
 							define = output.OutputColumnCollection.New();
-							define.Name = DatabaseDestination.Constants.FlowRowType;
+							define.Name = DatabaseDestination.Consts.FlowRowType;
 							define.SetDataTypeProperties(DataType.DT_BOOL, 0, 0, 0, 0);
 							success = true;
 						}

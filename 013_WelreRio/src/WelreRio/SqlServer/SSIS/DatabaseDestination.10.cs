@@ -73,6 +73,9 @@ namespace WelreRio.SqlServer.SSIS
             public const string OverrideMatchClause = "OverrideMatchClause";
             public const string FastLoadOptions = "FastLoadOptions";
             public const string DefaultCodePage = "DefaultCodePage";
+            // read by DataFlowTaskPlus's dynamic Database Destination: the property holding the configured destination, the row-kind column
+            public const string ConfigurationParameters = "ConfigurationParameters";
+            public const string FlowRowType = "FlowRowType";
 
             public const string ColumnNameInOleDbSchema = "COLUMN_NAME";
             public const string DbTypeInOleDbSchema = "DATA_TYPE";

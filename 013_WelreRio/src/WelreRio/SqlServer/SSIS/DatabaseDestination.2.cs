@@ -479,7 +479,7 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     // PostgreSQL column types are read once from the target table before any
                     // command is built.
-                    _columnTypes = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
+                    destTblColTypesInput = PostrgeDatabaseCommands.GetColumnTypes(connection, Table);
 
                     _selectTableCommand = PostrgeDatabaseCommands.SetupSelectCommand(this);
 

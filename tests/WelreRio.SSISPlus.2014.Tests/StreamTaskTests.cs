@@ -1,14 +1,15 @@
-using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Text;
+using System;
 using Microsoft.SqlServer.Dts.Runtime;
 using WelreRio.SqlServer.SSIS;
 using Xunit;
 
 namespace WelreRio.SSISPlus.Tests
 {
-    /// <summary>The Stream task: a transfer stream in an Object variable, written and read back up to a terminator.</summary>
+    /// <summary>The Stream task: a transfer stream in an Object variable, written and read back up to a terminator; its virtual file.</summary>
     public class StreamTaskTests
     {
         sealed class Events : IDTSComponentEvents
@@ -53,6 +54,51 @@ namespace WelreRio.SSISPlus.Tests
             Assert.True(run(), string.Join("; ", events.Errors));
 
             Assert.Equal("first line", Encoding.UTF8.GetString((byte[])package.Variables["User::Result"].Value));
+        }
+
+        /// <summary>Behind the licence check: a memory stream set up for reading is what a FILE connection on its name reads.</summary>
+        [Fact]
+        public void SetupVirtual_ForReading_TheNameOpensAsAFileWithTheStreamsRows()
+        {
+            var package = new Package();
+            package.Variables.Add("Stream", false, "User", null);
+            package.Variables.Add("Name", false, "User", string.Empty);
+            var task = (StreamTask)((TaskHost)package.Executables.Add(typeof(StreamTask).AssemblyQualifiedName)).InnerObject;
+            var events = new Events();
+            var helper = (TaskHelper)typeof(StreamTask).GetField("task", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
+            Func<bool> run = () => (bool)typeof(StreamTask).GetMethod("ExecuteAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, null);
+            Assert.ThrowsAny<Exception>(() => helper.Init(package.Connections, package.VariableDispenser, events, null, true));
+            task.StreamVariable = "User::Stream";
+            task.Action = StreamTask.ActionTypes.Create;
+            task.CreateStreamType = StreamTask.CreateStreamTypes.Memory;
+            Assert.True(run(), string.Join("; ", events.Errors));
+            task.Action = StreamTask.ActionTypes.Write;
+            task.WriteType = StreamTask.WriteTypes.Text;
+            task.CloseAtEnd = false;
+            task.Parameter1 = "id,name\n1,alice\n2,bob\n";
+            Assert.True(run(), string.Join("; ", events.Errors));
+
+            var folder = Path.Combine(Path.GetTempPath(), "virtual-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = folder;
+            try
+            {
+                task.Action = StreamTask.ActionTypes.SetupVirtual;
+                task.VirtualType = StreamTask.VirtualTypes.Read;
+                task.Parameter1 = "false";
+                task.ResultVariable = "User::Name";
+                Assert.True(run(), string.Join("; ", events.Errors));
+
+                var file = package.Connections.Add("FILE");
+                file.ConnectionString = (string)package.Variables["User::Name"].Value;
+                Assert.Equal("id,name\n1,alice\n2,bob\n", File.ReadAllText((string)file.AcquireConnection(null)));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the maker's native Teradata loader CZSSISPlus.TdBulkCopy100 (over Teradata's parallel transporter, not in
-// the tree): the members TeradataBulkCopy sets and calls. No Teradata client or server exists here, so Init ends at the
+// the tree): the members TeradataBulkCopy (load side) and TeradataSource (export side) set and call. No Teradata client or server exists here, so Init ends at the
 // connection error.
 using System;
 
@@ -9,7 +9,8 @@ namespace CZSSISPlus
 	{
 		Load,
 		Update,
-		Stream
+		Stream,
+		Export
 	}
 
 	public interface TdBulkCopy100
@@ -33,11 +34,14 @@ namespace CZSSISPlus
 		int TenacityHours { get; set; }
 		int TenacitySleep { get; set; }
 		bool AppendErrorTable { get; set; }
+		string SelectStatement { get; set; }
+		int BlockSize { get; set; }
 		void AddColumn(string name, AlroRa.TdColumnTypes type, uint size, uint precision, uint scale);
 		void IgnoreColumn(string name, string value);
 		void Init();
 		void SendRow(ref byte[] data, uint size);
 		void Done();
+		byte[] GetRow();
 	}
 
 	public class TdBulkCopy100Class : TdBulkCopy100
@@ -61,6 +65,8 @@ namespace CZSSISPlus
 		public int TenacityHours { get; set; }
 		public int TenacitySleep { get; set; }
 		public bool AppendErrorTable { get; set; }
+		public string SelectStatement { get; set; }
+		public int BlockSize { get; set; }
 
 		public void AddColumn(string name, AlroRa.TdColumnTypes type, uint size, uint precision, uint scale)
 		{
@@ -82,6 +88,11 @@ namespace CZSSISPlus
 
 		public void Done()
 		{
+		}
+
+		public byte[] GetRow()
+		{
+			throw new InvalidOperationException("The Teradata loader is not initialized.");
 		}
 	}
 }

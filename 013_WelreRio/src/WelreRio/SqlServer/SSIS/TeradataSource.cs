@@ -5,6 +5,7 @@ namespace WelreRio.SqlServer.SSIS
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Data;
+    using System.Data.Common;
     using System.Data.Odbc;
     using System.IO;
     using System.Reflection;

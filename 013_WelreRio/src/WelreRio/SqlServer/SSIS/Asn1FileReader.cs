@@ -95,7 +95,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // SEQUENCE and SEQUENCE OF nodes are containers only. Dropping them leaves just the
             // value-carrying fields.
-            var exploredArray1 = exploredArray.Where(z => z.Type != "SEQUENCE OF" && z.Type != "SEQUENCE");
+            var exploredArray1 = exploredArray.Where(z => z.Type != "SequenceOf" && z.Type != "Sequence");
 
             var asn1Metadata = new List<Asn1Metadata>();
             asn1Metadata.Add(deserializedResult.Structure);
@@ -317,7 +317,7 @@ namespace WelreRio.SqlServer.SSIS
                     // just before it, but only when that entry is a SEQUENCE or SEQUENCE OF.
                     if (item.GroupName == null)
                     {
-                        if (previousParent.Type == "SEQUENCE" || previousParent.Type == "SEQUENCE OF")
+                        if (previousParent?.Type == "Sequence" || previousParent?.Type == "SequenceOf")
                         {
                             groupName = previousParent.GroupName;
                         }

@@ -34,6 +34,14 @@ namespace WelreRio.SSISPlus.Tests
             Component = (T)Design.GetType().GetField("Component", Private).GetValue(Design);
         }
 
+        public void Set(string field, object value) { typeof(T).GetField(field, Private).SetValue(Component, value); }
+
+        public static object Inner(Package package, string connection, string field)
+        {
+            var manager = package.Connections[connection].InnerObject;
+            return manager.GetType().GetField(field, Private).GetValue(manager);
+        }
+
         public static string Type<TT>() { return SecurityElement.Escape(typeof(TT).AssemblyQualifiedName); }
 
         /// <summary>Attaches an upstream output of the given columns ("Name:DT_WSTR:50") to the component's input, selects
@@ -68,9 +76,9 @@ namespace WelreRio.SSISPlus.Tests
         }
 
         /// <summary>Runs the component over the rows of Input as the engine does.</summary>
-        public void Write(PipelineBuffer rows)
+        public void Write(PipelineBuffer rows, bool acquire = true)
         {
-            Component.AcquireConnections(null);
+            if (acquire) Component.AcquireConnections(null);
             Component.PreExecute();
             Component.ProcessInput(Md.InputCollection[0].ID, rows);
             Component.PostExecute();
@@ -78,12 +86,12 @@ namespace WelreRio.SSISPlus.Tests
         }
 
         /// <summary>Runs the source (its first output attached downstream) and gives the rows it puts into that output.</summary>
-        public List<object[]> Read(int outputIndex = 0)
+        public List<object[]> Read(int outputIndex = 0, bool acquire = true)
         {
             var output = Md.OutputCollection[outputIndex];
             Pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, Pipe.ComponentMetaDataCollection.New().InputCollection.New());
             var buffer = OutputBuffers.NewOutputBuffer(Pipe, Component, output);
-            Component.AcquireConnections(null);
+            if (acquire) Component.AcquireConnections(null);
             Component.PreExecute();
             Component.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
             Component.PostExecute();

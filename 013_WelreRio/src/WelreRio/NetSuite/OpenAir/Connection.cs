@@ -508,7 +508,7 @@ namespace WelreRio.NetSuite.OpenAir
 		{
 			// The name is qualified with the service assembly so that Type.GetType searches that
 			// assembly and not only the calling one.
-			Type t = Type.GetType(string.Format("WelreRio.NetSuite.OpenAir.Service.{0}, {1}", association, typeof(oaBase).Assembly.FullName));
+			Type t = Type.GetType(string.Format("WelreRio.NetSuite.OpenAir.Service.oa{0}, {1}", association, typeof(oaBase).Assembly.FullName));
 			if (t == null)
 			{
 				// An unknown association surfaces as an exception rather than a null type.

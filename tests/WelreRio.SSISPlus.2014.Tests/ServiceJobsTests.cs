@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using Microsoft.SqlServer.Dts.Runtime;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>The connection managers and destinations of the web services, against their loopback stand-ins in stubs/.</summary>
+    public class ServiceJobsTests
+    {
+        static string Manager<TM>(string name, string connectionString, params string[] properties)
+        {
+            return "<Connection Name='" + name + "' Type='" + Flow<OpenAirDestination>.Type<TM>() + "' ConnectionString='" + System.Security.SecurityElement.Escape(connectionString) + "'>" +
+                string.Concat(properties.Select(p => "<Property Name='" + p.Split('=')[0] + "' Value='" + p.Substring(p.IndexOf('=') + 1) + "'/>")) + "</Connection>";
+        }
+
+        // The manager refuses at the licence check; behind it, its own connection signs in over https and the destination
+        // designs its columns from a read of the type and adds a record per row.
+        [Fact]
+        public void OpenAir_ManagerConnects_AndTheDestinationAddsARecordPerRow()
+        {
+            var trusted = ServicePointManager.ServerCertificateValidationCallback;
+            ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true; // the loopback server's self-signed certificate
+            try
+            {
+                using (var server = new OpenAirServer.OpenAirServer("acme", "jo", "pw", https: true))
+                {
+                    var flow = new Flow<OpenAirDestination>(Manager<OpenAirConnectionManager>("oa", "server=" + server.Host + ";user=jo;organization=acme;namespace=default;", "ServerPassword=pw", "APIKey=key"),
+                        "<Property Name='DestinationType' Value='Customer'/><Property Name='BatchSize' Value='1'/><Connection Manager='oa'/>");
+                    Assert.ThrowsAny<Exception>(() => flow.Package.Connections["oa"].AcquireConnection(null));
+
+                    var connection = (WelreRio.NetSuite.OpenAir.IConnection)Flow<OpenAirDestination>.Inner(flow.Package, "oa", "in_con");
+                    var service = (WelreRio.NetSuite.OpenAir.Service.OpenAirServiceEx)connection.Connect();
+                    Assert.False(string.IsNullOrEmpty(service.SessionHeaderValue.sessionId));
+                    flow.Set("connMan", connection);
+                    flow.Set("service", service);
+                    flow.Design.ReinitializeMetaData();
+                    flow.Write(flow.Input(new[] { "name:DT_WSTR:50", "code:DT_WSTR:10" }, new object[] { "North", "N" }, new object[] { "South", "S" }), acquire: false);
+
+                    Assert.Equal(new[] { "North:N", "South:S" }, server.Records("Customer").Select(r => r["name"] + ":" + r["code"]).ToArray());
+                }
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
+    }
+}

@@ -48,5 +48,28 @@ namespace WelreRio.SSISPlus.Tests
                 ServicePointManager.ServerCertificateValidationCallback = trusted;
             }
         }
+
+        // The manager refuses at the licence check; behind it, its connection logs in, and the destination designs its
+        // columns from the module's fields and sets an entry per row.
+        [Fact]
+        public void SugarCrm_ManagerConnects_AndTheDestinationSetsAnEntryPerRow()
+        {
+            var modules = new Dictionary<string, string[][]> { { "Accounts", new[] { new[] { "name", "varchar" }, new[] { "employees", "int" } } } };
+            using (var server = new SugarCrmServer.SugarCrmServer("admin", "secret", modules))
+            {
+                var flow = new Flow<SugarCrmDestination>(Manager<SugarCrmConnectionManager>("crm", "ServerHost=" + server.Host + ";ServerUser=admin;ServerPassword=secret;"),
+                    "<Property Name='DestinationModule' Value='Accounts'/><Connection Manager='crm'/>");
+                Assert.ThrowsAny<Exception>(() => flow.Package.Connections["crm"].AcquireConnection(null));
+
+                var connection = (ISugarCrmConnection)Flow<SugarCrmDestination>.Inner(flow.Package, "crm", "m_connection");
+                flow.Set("m_service", connection.Connect());
+                Assert.True(connection.IsConnected());
+                flow.Set("m_connection", connection);
+                flow.Design.ReinitializeMetaData();
+                flow.Write(flow.Input(new[] { "name:DT_WSTR:50", "employees:DT_I4" }, new object[] { "Acme", 12 }, new object[] { "Globex", 40 }), acquire: false);
+
+                Assert.Equal(new[] { "Acme:12", "Globex:40" }, server.Records("Accounts").Select(r => r["name"] + ":" + r["employees"]).ToArray());
+            }
+        }
     }
 }

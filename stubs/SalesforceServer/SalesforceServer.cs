@@ -1,4 +1,4 @@
-// Loopback stand-in for the Salesforce partner SOAP API (document/literal): login, describeSObject and query/queryAll/queryMore over in-memory records.
+// Loopback stand-in for the Salesforce partner SOAP API (document/literal): login, describeSObject, query/queryAll/queryMore and create over in-memory records.
 namespace SalesforceServer
 {
     using System;
@@ -65,6 +65,13 @@ namespace SalesforceServer
         {
             lock (objects)
                 objects[name] = new SObjectType { Name = name, Prefix = idPrefix, Fields = new[] { new[] { "Id", "id", "tns:ID", "18" } }.Concat(fields).ToArray() };
+        }
+
+        /// <summary>The stored records of an object.</summary>
+        public List<Dictionary<string, string>> Records(string name)
+        {
+            lock (objects)
+                return Type(name).Rows.ToList();
         }
 
         /// <summary>Stores a record and returns its new Id.</summary>
@@ -173,6 +180,7 @@ namespace SalesforceServer
                     {
                         SObjectType type = Type((string)call.Element(Tns + "sObjectType"));
                         response.Add(new XElement(Tns + "result", type.Fields.Select(f => new XElement(Tns + "fields",
+                            new XElement(Tns + "createable", f[0] != "Id" ? "true" : "false"),
                             new XElement(Tns + "length", f[1] == "string" || f[1] == "id" ? f[3] : "0"),
                             new XElement(Tns + "name", f[0]),
                             new XElement(Tns + "precision", f[1] == "double" ? f[3] : "0"),
@@ -193,6 +201,15 @@ namespace SalesforceServer
                         response.Add(Page(locator));
                         break;
                     }
+                case "create":
+                    foreach (XElement o in call.Elements(Tns + "sObjects"))
+                    {
+                        var values = o.Elements().Where(e => e.Name.LocalName != "type" && e.Name.LocalName != "Id" && e.Name.LocalName != "fieldsToNull")
+                            .ToDictionary(e => e.Name.LocalName, e => e.Value);
+                        response.Add(new XElement(Tns + "result", new XElement(Tns + "id", Insert((string)o.Elements().First(e => e.Name.LocalName == "type"), values)),
+                            new XElement(Tns + "success", "true")));
+                    }
+                    break;
                 default:
                     throw new SoapFault("UNKNOWN_EXCEPTION", "Unknown method " + method);
             }

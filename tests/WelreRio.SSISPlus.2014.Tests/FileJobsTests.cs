@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Formats.Asn1;
 using System.IO;
 using System.Linq;
@@ -20,14 +21,6 @@ namespace WelreRio.SSISPlus.Tests
 
         static string FileConnection(string path) { return "<Connection Name='f' Type='FILE' ConnectionString='" + System.Security.SecurityElement.Escape(path) + "'/>"; }
 
-        static DataFileRow Row(params object[] namesAndValues)
-        {
-            var row = new DataFileRow();
-            for (int i = 0; i < namesAndValues.Length; i += 2)
-                row.DataFields.Add(new DataFileField { Name = (string)namesAndValues[i], ColumnName = (string)namesAndValues[i], Value = namesAndValues[i + 1] });
-            return row;
-        }
-
         [Fact]
         public void AvroDestination_WritesTheInputRowsAsRecordsOfTheSchemaItMadeFromTheInput()
         {
@@ -35,14 +28,11 @@ namespace WelreRio.SSISPlus.Tests
             var flow = new Flow<AvroDestination>(FileConnection(file), "<Connection Manager='f'/>");
             Assert.False(File.Exists(file));
 
-            // The schema it made from the attached input gives the writer it opens before the first buffer; rows are queued to it
-            // through the host's native buffer, which the SSIS stand-in does not have, so they are handed to that writer here.
-            flow.Input(new[] { "Name:DT_WSTR:50", "Age:DT_I4" });
+            var rows = flow.Input(new[] { "Name:DT_WSTR:50", "Age:DT_I4" }, new object[] { "Ann", 31 }, new object[] { "Bob", 42 });
             flow.Component.AcquireConnections(null);
             flow.Component.PreExecute();
-            var writer = (IDataFileWriter)typeof(DataFileDestination).GetField("m_writer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flow.Component);
-            writer.WriteData(new DataFileRowGroup { DataRows = new[] { Row("Name", "Ann", "Age", 31), Row("Name", "Bob", "Age", 42) } });
-            writer.Dispose();
+            Flow<AvroDestination>.Enqueue(((Hashtable)typeof(DataFileDestination).GetField("m_procs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flow.Component))[flow.Md.InputCollection[0].ID], rows);
+            flow.Component.PostExecute();
 
             using (var reader = DataFileReader<GenericRecord>.OpenReader(file))
                 Assert.Equal(new[] { "Ann:31", "Bob:42" }, reader.NextEntries.Select(r => r["Name"] + ":" + r["Age"]).ToArray());

@@ -71,5 +71,29 @@ namespace WelreRio.SSISPlus.Tests
                 Assert.Equal(new[] { "Acme:12", "Globex:40" }, server.Records("Accounts").Select(r => r["name"] + ":" + r["employees"]).ToArray());
             }
         }
+
+        // Behind the manager's licence check, the destination designs its columns from describeSObject and creates a record per row.
+        [Fact]
+        public void SforceDestination_CreatesARecordPerRow()
+        {
+            using (var server = new SalesforceServer.SalesforceServer("ann@example.com", "secret"))
+            {
+                server.AddObject("Account", "001", new[] { "Name", "string", "xsd:string", "80" }, new[] { "Site", "string", "xsd:string", "80" });
+                var flow = new Flow<SforceDestination>(Manager<SforceConnectionManager>("sf", "URL=" + server.LoginUrl + ";User=ann@example.com;RetainSameConnection=True;", "ServerPassword=secret"),
+                    "<Property Name='DestinationObject' Value='Account'/><Connection Manager='sf'/>");
+                var connection = (SforceConnection)Flow<SforceDestination>.Inner(flow.Package, "sf", "connection");
+                flow.Set("m_sforceService", connection.Connect());
+                flow.Set("m_sforceConnection", connection);
+                flow.Design.ReinitializeMetaData();
+                var rows = flow.Input(new[] { "Name:DT_WSTR:80", "Site:DT_WSTR:80" }, new object[] { "Acme", "North" }, new object[] { "Globex", "South" });
+                flow.Component.PreExecute();
+                // ProcessInput's queueing of the rows for the result output, then its upload of them.
+                Flow<SforceDestination>.Enqueue(typeof(SforceDestination).GetField("_in", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(flow.Component), rows);
+                var wrapped = Activator.CreateInstance(typeof(SforceDestination).Assembly.GetType("WelreRio.SqlServer.SSIS.PipelineBufferWS"), rows, System.Globalization.CultureInfo.InvariantCulture);
+                typeof(SforceDestination).GetMethod("_uploadRecordsNormal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(flow.Component, new[] { wrapped });
+
+                Assert.Equal(new[] { "Acme:North", "Globex:South" }, server.Records("Account").Select(r => r["Name"] + ":" + r["Site"]).ToArray());
+            }
+        }
     }
 }

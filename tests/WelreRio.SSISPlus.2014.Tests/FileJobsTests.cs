@@ -57,5 +57,37 @@ namespace WelreRio.SSISPlus.Tests
                 .Select(r => string.Join("|", r.DataFields.Select(f => f.ColumnName + "=" + f.Value))).ToArray();
             Assert.Equal(new[] { "UTF8String=Ann|Integer=31", "UTF8String=Bob|Integer=42" }, rows);
         }
+
+        const string EdiMapping = "<medi:edimap xmlns:medi='http://www.milyn.org/schema/edi-message-mapping-1.0.xsd'><medi:description name='Orders' version='1.0'/>" +
+            "<medi:delimiters segment='&apos;' field='+' component=':' sub-component='~'/><medi:segments xmltag='Order'>" +
+            "<medi:segment segcode='HDR' xmltag='Header'><medi:field xmltag='Number'/><medi:field xmltag='Customer'/></medi:segment>" +
+            "<medi:segment segcode='ITM' xmltag='Item' minOccurs='0' maxOccurs='-1'><medi:field xmltag='Sku'/><medi:field xmltag='Quantity'/></medi:segment>" +
+            "</medi:segments></medi:edimap>";
+
+        /// <summary>The EDI connection manager of the flow, loaded from its saved form with the mapping; behind its licence
+        /// check, the connection it hands out (the mapping and file path it holds).</summary>
+        static WelreRio.EDI.IConnection EdiConnection<T>(Flow<T> flow, string file) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent
+        {
+            var manager = (EDIConnectionManager)flow.Package.Connections["edi"].InnerObject;
+            var saved = new System.Xml.XmlDocument();
+            saved.LoadXml("<EDIConnection FilePath='" + System.Security.SecurityElement.Escape(file) + "' Configuration='" + System.Security.SecurityElement.Escape(EdiMapping) + "'/>");
+            manager.LoadFromXML(saved.DocumentElement, null);
+            Assert.ThrowsAny<Exception>(() => manager.AcquireConnection(null));
+            return (WelreRio.EDI.IConnection)typeof(EDIConnectionManager).GetField("connection", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+        }
+
+        [Fact]
+        public void EdiSource_ReadsARowPerRepeatedSegmentOfTheMapping()
+        {
+            var file = TempFile("order.edi");
+            File.WriteAllText(file, "HDR+1001+Acme'ITM+A1+2'ITM+B2+5'");
+            var flow = new Flow<EDISource>("<Connection Name='edi' Type='" + Flow<EDISource>.Type<EDIConnectionManager>() + "'/>", "<Connection Manager='edi'/>");
+            flow.Set("connection", EdiConnection(flow, file));
+            flow.Design.ReinitializeMetaData();
+
+            int item = flow.Md.OutputCollection.Cast<Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSOutput100>().ToList().FindIndex(o => o.Name == "Item");
+            var rows = flow.Read(item, acquire: false).Select(r => string.Join("|", r)).ToArray();
+            Assert.Equal(new[] { "A1|2", "B2|5" }, rows);
+        }
     }
 }

@@ -89,5 +89,24 @@ namespace WelreRio.SSISPlus.Tests
             var rows = flow.Read(item, acquire: false).Select(r => string.Join("|", r)).ToArray();
             Assert.Equal(new[] { "A1|2", "B2|5" }, rows);
         }
+
+        [Fact]
+        public void EdiDestination_WritesASegmentPerRowOfItsInput()
+        {
+            var file = TempFile("order.edi");
+            var flow = new Flow<EDIDestination>("<Connection Name='edi' Type='" + Flow<EDIDestination>.Type<EDIConnectionManager>() + "'/>", "<Connection Manager='edi'/>");
+            flow.Set("m_connection", EdiConnection(flow, file));
+            flow.Design.ReinitializeMetaData();
+            var inputs = flow.Md.InputCollection.Cast<Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSInput100>().ToDictionary(i => i.Name);
+            var header = flow.Input(inputs["Header"], new[] { "Number:DT_WSTR:10", "Customer:DT_WSTR:20" }, new object[] { "1001", "Acme" });
+            var items = flow.Input(inputs["Item"], new[] { "Sku:DT_WSTR:10", "Quantity:DT_WSTR:5" }, new object[] { "A1", "2" }, new object[] { "B2", "5" });
+            flow.Component.PreExecute();
+            var processors = (Hashtable)typeof(EDIDestination).GetField("m_children", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flow.Component);
+            Flow<EDIDestination>.Enqueue(processors[inputs["Header"].ID], header);
+            Flow<EDIDestination>.Enqueue(processors[inputs["Item"].ID], items);
+            flow.Component.PostExecute();
+
+            Assert.Equal("HDR+1001+Acme'ITM+A1+2'ITM+B2+5'", File.ReadAllText(file).Replace("\r", "").Replace("\n", ""));
+        }
     }
 }

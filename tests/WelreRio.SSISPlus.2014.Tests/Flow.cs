@@ -46,7 +46,9 @@ namespace WelreRio.SSISPlus.Tests
 
         /// <summary>Attaches an upstream output of the given columns ("Name:DT_WSTR:50") to the component's input, selects
         /// each column (mapped to the external column of its name when there is one) and returns the rows as the input's buffer.</summary>
-        public PipelineBuffer Input(string[] columns, params object[][] rows)
+        public PipelineBuffer Input(string[] columns, params object[][] rows) { return Input(Md.InputCollection[0], columns, rows); }
+
+        public PipelineBuffer Input(IDTSInput100 input, string[] columns, params object[][] rows)
         {
             var upstream = Pipe.ComponentMetaDataCollection.New().OutputCollection.New();
             foreach (var spec in columns.Select(c => c.Split(':')))
@@ -56,7 +58,6 @@ namespace WelreRio.SSISPlus.Tests
                 var type = (DataType)Enum.Parse(typeof(DataType), spec[1]);
                 column.SetDataTypeProperties(type, spec.Length > 2 ? int.Parse(spec[2]) : 0, type == DataType.DT_NUMERIC ? 18 : 0, type == DataType.DT_NUMERIC ? 2 : 0, type == DataType.DT_STR ? 1252 : 0);
             }
-            var input = Md.InputCollection[0];
             Pipe.PathCollection.New().AttachPathAndPropagateNotifications(upstream, input);
             var virtualInput = input.GetVirtualInput();
             foreach (IDTSVirtualInputColumn100 upstreamColumn in virtualInput.VirtualInputColumnCollection)

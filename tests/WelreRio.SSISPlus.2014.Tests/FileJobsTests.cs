@@ -108,5 +108,18 @@ namespace WelreRio.SSISPlus.Tests
 
             Assert.Equal("HDR+1001+Acme'ITM+A1+2'ITM+B2+5'", File.ReadAllText(file).Replace("\r", "").Replace("\n", ""));
         }
+
+        [Fact]
+        public void SasDataDestination_WritesAnObservationPerRow()
+        {
+            var file = TempFile("people.sas7bdat");
+            var flow = new Flow<SasDataDestination>(FileConnection(file), "<Connection Manager='f'/>");
+
+            flow.Write(flow.Input(new[] { "name:DT_WSTR:12", "age:DT_R8" }, new object[] { "Ann", 34d }, new object[] { "Bob", 27d }));
+
+            var written = new WelreRio.Sas.SasDataSet();
+            written.Load(file);
+            Assert.Equal(new[] { "Ann:34", "Bob:27" }, written.Observations.Select(o => ((string)o["name"].Value).Trim() + ":" + o["age"].Value).ToArray());
+        }
     }
 }

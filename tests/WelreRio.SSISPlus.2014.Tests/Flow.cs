@@ -66,7 +66,19 @@ namespace WelreRio.SSISPlus.Tests
                 var external = input.ExternalMetadataColumnCollection.Cast<IDTSExternalMetadataColumn100>().FirstOrDefault(e => e.Name == column.Name);
                 if (external != null) column.ExternalMetadataColumnID = external.ID;
             }
-            var buffer = OutputBuffers.NewOutputBuffer(Pipe, Component, upstream);
+            // The rows carry the upstream columns, then those of the component's outputs synchronous to the input (as the engine's buffer does).
+            var setType = typeof(PipelineBuffer).Assembly.GetType("Microsoft.SqlServer.Dts.Pipeline.StoredRowSet");
+            var set = Activator.CreateInstance(setType);
+            var all = upstream.OutputColumnCollection.Cast<object>().Concat(Md.OutputCollection.Cast<IDTSOutput100>().Where(o => o.SynchronousInputID == input.ID)
+                .SelectMany(o => o.OutputColumnCollection.Cast<object>())).ToArray();
+            var bufferColumns = Array.CreateInstance(all[0].GetType(), all.Length);
+            Array.Copy(all, bufferColumns, all.Length);
+            setType.GetField("BufferId").SetValue(set, upstream.ID);
+            setType.GetField("Columns").SetValue(set, bufferColumns);
+            var manager = Pipe.BufferManager;
+            ((System.Collections.IDictionary)manager.GetType().GetField("Sets", Private).GetValue(manager))[upstream.ID] = set;
+            typeof(PipelineComponent).GetProperty("BufferManager").SetValue(Component, manager);
+            var buffer = (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new[] { set, PipelineBufferMode.Output, upstream.ID, null }, null);
             foreach (var row in rows)
             {
                 buffer.AddRow();
@@ -74,6 +86,14 @@ namespace WelreRio.SSISPlus.Tests
                     if (row[i] == null) buffer.SetNull(i); else buffer[i] = row[i];
             }
             return (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new[] { typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer), PipelineBufferMode.Input, upstream.ID, null }, null);
+        }
+
+        /// <summary>The value of the named column in the current row of the buffer.</summary>
+        public static object Value(PipelineBuffer buffer, string column)
+        {
+            var set = typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer);
+            var columns = (Array)set.GetType().GetField("Columns").GetValue(set);
+            return buffer[Array.FindIndex(columns.Cast<IDTSOutputColumn100>().ToArray(), c => c.Name == column)];
         }
 
         /// <summary>Runs the component over the rows of Input as the engine does.</summary>

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Data.Odbc;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using WelreRio.SqlServer.SSIS;
 using Xunit;
 
@@ -23,6 +27,63 @@ namespace WelreRio.SSISPlus.Tests
             rows.CurrentRow = 0;
             Assert.Equal("123 N MAIN ST APT 4, SPRINGFIELD IL 62701", Flow<AddressParse>.Value(rows, "StandardizedAddress"));
             Assert.Equal("62701", Flow<AddressParse>.Value(rows, "Zip"));
+        }
+
+        static string SqliteDb(params string[] statements)
+        {
+            var db = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "transforms-" + Guid.NewGuid().ToString("N"))).FullName, "test.db");
+            using (var connection = new OdbcConnection("Driver=SQLite3;Database=" + db))
+            {
+                connection.Open();
+                foreach (var sql in statements)
+                    using (var command = new OdbcCommand(sql, connection)) command.ExecuteNonQuery();
+            }
+            return "<Connection Name='db' Type='ADO.NET:" + System.Security.SecurityElement.Escape(typeof(OdbcConnection).AssemblyQualifiedName) + "' ConnectionString='Driver=SQLite3;Database=" + System.Security.SecurityElement.Escape(db) + "'/>";
+        }
+
+        /// <summary>An output column per external column of the output, as the component's editor makes them.</summary>
+        static IDTSOutput100 MapOutputColumns(IDTSOutput100 output)
+        {
+            foreach (IDTSExternalMetadataColumn100 external in output.ExternalMetadataColumnCollection)
+            {
+                var column = output.OutputColumnCollection.New();
+                column.Name = external.Name;
+                column.SetDataTypeProperties(external.DataType, external.Length, external.Precision, external.Scale, external.CodePage);
+                column.ExternalMetadataColumnID = external.ID;
+            }
+            return output;
+        }
+
+        // SQLite over ODBC (Debian's libsqliteodbc): the query runs once per input row, filtered on the row's key column.
+        [Fact]
+        public void Query_RunsTheCommandForEachInputRowOnItsKey()
+        {
+            var flow = new Flow<Query>(SqliteDb("create table people (id integer, name varchar(20))", "insert into people values (1, 'Ann')", "insert into people values (2, 'Bob')", "insert into people values (3, 'Cy')"),
+                "<Property Name='SqlCommand' Value='select id, name from people order by name'/><Connection Manager='db'/>");
+            // SsisConnection maps a manager to its statement proxy by the manager's name, and knows no ADO.NET ODBC one (as the
+            // stand-in names it); it is given the ODBC proxy over the manager's open connection, as its prepareConnection does.
+            var connection = new SsisConnection();
+            var odbc = flow.Package.Connections["db"].AcquireConnection(null);
+            var proxy = new Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections.SQLTaskConnectionODBCClass();
+            proxy.SetDBConnection(odbc);
+            typeof(SsisConnection).GetField("connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(connection, odbc);
+            typeof(SsisConnection).GetField("taskConnection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(connection, proxy);
+            flow.Set("connection", connection);
+            flow.Design.ReinitializeMetaData();
+            var output = MapOutputColumns(flow.Md.OutputCollection[0]);
+            flow.Pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, flow.Pipe.ComponentMetaDataCollection.New().InputCollection.New());
+            var rows = flow.Input(new[] { "id:DT_I4" }, new object[] { 3 }, new object[] { 1 });
+            var results = OutputBuffers.NewOutputBuffer(flow.Pipe, flow.Component, output);
+
+            flow.Component.PreExecute();
+            flow.Component.PrimeOutput(1, new[] { output.ID }, new[] { results });
+            flow.Component.ProcessInput(flow.Md.InputCollection[0].ID, rows);
+
+            var names = new List<string>();
+            for (results.CurrentRow = 0; results.CurrentRow < results.RowCount; results.CurrentRow++)
+                names.Add(Flow<Query>.Value(results, "name") + "#" + Flow<Query>.Value(results, "id"));
+            // each row's results are followed by the sequence separator, a row of nulls
+            Assert.Equal(new[] { "Cy#3", "#", "Ann#1", "#" }, names);
         }
     }
 }

@@ -290,6 +290,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 
         static DataType ConvertTypeToDataType(Type type) { return DataRecordTypeToBufferType(type); }
         static DataType BestMatchingType(Type type) { return DataRecordTypeToBufferType(type); }
+        static DataType BindingTypeEnumFromManaged(Type type) { return DataRecordTypeToBufferType(type); }
 
         public static DataType DataRecordTypeToBufferType(Type type)
         {

@@ -110,14 +110,13 @@ namespace WelreRio.SqlServer.SSIS
 								{
 									string p1 = m.Groups[1].Value;
 									string p2 = m.Groups[2].Value;
-									sql = string.Format("{0}{1}", string.Format(Consts.SelectTemplate_1P, p1), paramSql, p2);
+									sql = string.Format("SELECT * FROM {0} WHERE {1} {2}", string.Format(Consts.SelectTemplate_1P, p1), paramSql, p2);
 								}
 								else
 								{
 									// Used when the text does not match the SELECT pattern. All of
-									// it becomes the derived table, and the filter follows after a
-									// space.
-									sql = string.Format("{0} {1}", string.Format(Consts.SelectTemplate_1P, sql), paramSql);
+									// it becomes the derived table, and the filter follows.
+									sql = string.Format("SELECT * FROM {0} WHERE {1}", string.Format(Consts.SelectTemplate_1P, sql), paramSql);
 								}
 							}
 						}
@@ -295,10 +294,11 @@ namespace WelreRio.SqlServer.SSIS
 
 				IDTSExternalMetadataColumn100 sci = input.ExternalMetadataColumnCollection.GetObjectByID(column.ExternalMetadataColumnID);
 				// Conditions are joined with " and ". For two columns A and B the result is
-				// "<A>=@P1 and <B>=@P2", with each name wrapped by SsisConnection.FormatName.
+				// "<A>={1} and <B>={2}", with each name wrapped by SsisConnection.FormatName; the
+				// connection turns {n} into its parameter marker.
 				if(!string.IsNullOrEmpty(paramSql))
 					paramSql += " and ";
-				paramSql += string.Format("{0}=@P{1}", string.Format(SsisConnection.FormatName, sci.Name), 1+x);
+				paramSql += string.Format("{0}={{{1}}}", string.Format(SsisConnection.FormatName, sci.Name), 1+x);
 			}
 
 			// An empty name leaves paramSqlCol at -1, which makes ProcessInput use the SqlCommand

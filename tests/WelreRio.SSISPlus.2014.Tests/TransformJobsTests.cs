@@ -85,5 +85,33 @@ namespace WelreRio.SSISPlus.Tests
             // each row's results are followed by the sequence separator, a row of nulls
             Assert.Equal(new[] { "Cy#3", "#", "Ann#1", "#" }, names);
         }
+
+        // The reference rows come from a variable holding a DataSet (key, value); a key with no match gets the no-match text.
+        [Fact]
+        public void LookupPlus_PutsTheReferenceValueOfEachRowsKeyIntoItsOutputColumn()
+        {
+            const string lookups = "&lt;lookups&gt;&lt;lookup inputColumnName='id' onNull='' noMatch='none'&gt;&lt;result columnName='name'/&gt;" +
+                "&lt;reference connectionType='OLEDB' sourceType='FromVariable' source='User::People' keyColumn='' valueColumn=''/&gt;&lt;/lookup&gt;&lt;/lookups&gt;";
+            var flow = new Flow<LookupPlus>("<Variable Name='People' Type='Object' Value=''/>", "<Property Name='LookupMetadataXml' Value=\"" + lookups + "\"/>");
+            var people = new System.Data.DataTable();
+            people.Columns.Add("id", typeof(int));
+            people.Columns.Add("name", typeof(string));
+            people.Rows.Add(1, "Ann");
+            people.Rows.Add(2, "Bob");
+            var set = new System.Data.DataSet();
+            set.Tables.Add(people);
+            flow.Package.Variables["User::People"].Value = set;
+            var name = flow.Md.OutputCollection[0].OutputColumnCollection.New();
+            name.Name = "name";
+            name.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR, 50, 0, 0, 0);
+            var rows = flow.Input(new[] { "id:DT_I4" }, new object[] { 2 }, new object[] { 1 }, new object[] { 9 });
+
+            flow.Write(rows);
+
+            var names = new List<object>();
+            for (rows.CurrentRow = 0; rows.CurrentRow < rows.RowCount; rows.CurrentRow++)
+                names.Add(Flow<LookupPlus>.Value(rows, "name"));
+            Assert.Equal(new object[] { "Bob", "Ann", "none" }, names);
+        }
     }
 }

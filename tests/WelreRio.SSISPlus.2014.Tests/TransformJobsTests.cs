@@ -113,5 +113,29 @@ namespace WelreRio.SSISPlus.Tests
                 names.Add(Flow<LookupPlus>.Value(rows, "name"));
             Assert.Equal(new object[] { "Bob", "Ann", "none" }, names);
         }
+
+        // The script's ProcessData hook (looked for on the ComponentMetadata global, run as component.outputCollection.processData)
+        // doubles each row's value into the synchronous output's column.
+        [Fact]
+        public void JavaScriptComponent_RunsItsScriptOverEachRow()
+        {
+            const string script = "var component = { outputCollection: { processData: function (input, outputs) { while (input.nextRow()) outputs.sync[0].set('twice', input.get('n') * 2); } } };" +
+                " ComponentMetadata.ProcessData = component.outputCollection.processData;";
+            var flow = new Flow<JavaScriptComponent>("", "<Property Name='JavaScriptCode' Value=\"" + script + "\"/>");
+            var twice = flow.Md.OutputCollection[0].OutputColumnCollection.New();
+            twice.Name = "twice";
+            twice.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I4, 0, 0, 0, 0);
+            var rows = flow.Input(new[] { "n:DT_I4" }, new object[] { 2 }, new object[] { 5 });
+
+            // Behind the licence check, Validate loads the script as InitScript does.
+            typeof(JavaScriptComponent).GetMethod("InitScript", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(flow.Component, null);
+            flow.Component.PrepareForExecute();
+            flow.Write(rows);
+
+            var values = new List<object>();
+            for (rows.CurrentRow = 0; rows.CurrentRow < rows.RowCount; rows.CurrentRow++)
+                values.Add(Flow<JavaScriptComponent>.Value(rows, "twice"));
+            Assert.Equal(new object[] { 4, 10 }, values);
+        }
     }
 }

@@ -164,6 +164,9 @@ namespace Microsoft.SqlServer.Dts.Runtime
 
         internal VariableDispenser(DtsContainer container) { this.container = container; }
 
+        /// <summary>A managed dispenser over a wrapper one (the code reaches it by reflection): the same variables.</summary>
+        internal VariableDispenser(IDTSVariableDispenser100 dispenser, int reserved) : this(((VariableDispenser)dispenser).container) { }
+
         internal Variable Resolve(string name)
         {
             name = name.Trim();

@@ -96,12 +96,19 @@ namespace WelreRio.SSISPlus.Tests
             return buffer[Array.FindIndex(columns.Cast<IDTSOutputColumn100>().ToArray(), c => c.Name == column)];
         }
 
+        /// <summary>Runs a step of the component; a failure names the errors it fired.</summary>
+        void Run(Action step)
+        {
+            try { step(); }
+            catch (PipelineComponentHResultException e) { throw new InvalidOperationException(string.Join("; ", (IEnumerable<string>)Pipe.GetType().GetField("DesignEvents", Private).GetValue(Pipe)), e); }
+        }
+
         /// <summary>Runs the component over the rows of Input as the engine does.</summary>
         public void Write(PipelineBuffer rows, bool acquire = true)
         {
             if (acquire) Component.AcquireConnections(null);
             Component.PreExecute();
-            Component.ProcessInput(Md.InputCollection[0].ID, rows);
+            Run(() => Component.ProcessInput(Md.InputCollection[0].ID, rows));
             Component.PostExecute();
             Component.ReleaseConnections();
         }
@@ -128,7 +135,7 @@ namespace WelreRio.SSISPlus.Tests
             var buffer = OutputBuffers.NewOutputBuffer(Pipe, Component, output);
             if (acquire) Component.AcquireConnections(null);
             Component.PreExecute();
-            Component.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
+            Run(() => Component.PrimeOutput(1, new[] { output.ID }, new[] { buffer }));
             Component.PostExecute();
             Component.ReleaseConnections();
             var rows = new List<object[]>();

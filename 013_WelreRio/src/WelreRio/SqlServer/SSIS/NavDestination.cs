@@ -528,7 +528,7 @@ namespace WelreRio.SqlServer.SSIS
                     // column separator. A null input value is sent as an empty string.
                     foreach (DictionaryEntry entry in columnList)
                     {
-                        s_cols.Append(string.Format("{0}{1}{2}{3}", entry.Key, "VALUE_SEPARATOR_PLACEHOLDER",
+                        s_cols.Append(string.Format("{0}{1}{2}{3}", entry.Key, WelreRio.Dynamics.Nav.Connection.Consts.ValueSeparator,
                             GetColumnValue(buffer, (int)entry.Value), WelreRio.Dynamics.Nav.Connection.Consts.ColumnSeparator));
                     }
                     break;

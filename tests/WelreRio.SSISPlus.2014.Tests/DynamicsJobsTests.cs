@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>The Dynamics connection managers, sources and destinations, against the loopback stand-ins in stubs/.</summary>
+    public class DynamicsJobsTests
+    {
+        static string Manager<TM>(string connectionString)
+        {
+            return "<Connection Name='dyn' Type='" + Flow<NavSource>.Type<TM>() + "' ConnectionString='" + System.Security.SecurityElement.Escape(connectionString) + "'/>";
+        }
+
+        static WelreRio.Dynamics.Nav.IConnection NavConnection<T>(Flow<T> flow) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent
+        {
+            Assert.ThrowsAny<Exception>(() => flow.Package.Connections["dyn"].AcquireConnection(null));
+            var connection = (WelreRio.Dynamics.Nav.IConnection)Flow<T>.Inner(flow.Package, "dyn", "m_connection");
+            connection.Connect();
+            Assert.Equal(new[] { "CRONUS" }, connection.GetCompanies());
+            return connection;
+        }
+
+        // Behind the manager's licence check, its connection reads the company list; the source designs its columns from the
+        // page's metadata and reads it page by page (a set of two), on a filter.
+        [Fact]
+        public void Nav_ManagerConnects_AndTheSourceReadsThePageInSets()
+        {
+            using (var server = new NavServer.NavServer("CRONUS", "DynamicsNAV"))
+            {
+                server.AddPage("Customer", new[] { "No", "String" }, new[] { "Name", "String" }, new[] { "Credit", "Int" });
+                foreach (var c in new[] { "10000:Acme:5", "10001:Globex:7", "10002:Initech:9", "20000:Umbrella:1" })
+                    server.Insert("Customer", new Dictionary<string, string> { { "No", c.Split(':')[0] }, { "Name", c.Split(':')[1] }, { "Credit", c.Split(':')[2] } });
+                var flow = new Flow<NavSource>(Manager<NavConnectionManager>("NavWebService=" + server.Host + ";NavCompany=CRONUS;NavInstance=DynamicsNAV;"),
+                    "<Property Name='Page' Value='Customer'/><Property Name='PageFilter' Value='No:1*'/><Property Name='BatchSize' Value='2'/><Connection Manager='dyn'/>");
+                flow.Set("_connection", NavConnection(flow));
+                flow.Design.ReinitializeMetaData();
+
+                var rows = flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray();
+                // columns in name order: Credit, Name, No
+                Assert.Equal(new[] { "5|Acme|10000", "7|Globex|10001", "9|Initech|10002" }, rows);
+            }
+        }
+
+        [Fact]
+        public void NavDestination_CreatesARecordPerRow()
+        {
+            using (var server = new NavServer.NavServer("CRONUS", "DynamicsNAV"))
+            {
+                server.AddPage("Customer", new[] { "No", "String" }, new[] { "Name", "String" });
+                var flow = new Flow<NavDestination>(Manager<NavConnectionManager>("NavWebService=" + server.Host + ";NavCompany=CRONUS;NavInstance=DynamicsNAV;"),
+                    "<Property Name='DestinationPage' Value='Customer'/><Connection Manager='dyn'/>");
+                flow.Set("m_connection", NavConnection(flow));
+                flow.Design.ReinitializeMetaData();
+
+                flow.Write(flow.Input(new[] { "No:DT_WSTR:20", "Name:DT_WSTR:50" }, new object[] { "30000", "Acme" }, new object[] { "30001", "Globex" }), acquire: false);
+
+                Assert.Equal(new[] { "30000:Acme", "30001:Globex" }, server.Records("Customer").Select(r => r["No"] + ":" + r["Name"]).ToArray());
+            }
+        }
+    }
+}

@@ -60,5 +60,39 @@ namespace WelreRio.SSISPlus.Tests
                 Assert.Equal(new[] { "30000:Acme", "30001:Globex" }, server.Records("Customer").Select(r => r["No"] + ":" + r["Name"]).ToArray());
             }
         }
+
+        // Where the GP manager, and the destination through it, stop: the connection's settings are read under hidden-string
+        // names and the service address is built from hidden prefix and suffix, which the stand-in does not decode.
+        [Fact]
+        public void Gp_ManagerAndDestinationStopAtTheServiceAddressBuiltFromHiddenStrings()
+        {
+            using (var server = new DynamicsGpServer.DynamicsGpServer(new Dictionary<int, string> { { 1, "Fabrikam" } }))
+            {
+                var flow = new Flow<GpDestination>("<Connection Name='dyn' Type='" + Flow<GpDestination>.Type<GpConnectionManager>() + "'><Property Name='ServerHost' Value='" + server.Host + "'/></Connection>",
+                    "<Connection Manager='dyn'/>");
+                Assert.ThrowsAny<Exception>(() => flow.Package.Connections["dyn"].AcquireConnection(null));
+                var connection = (WelreRio.Dynamics.Gp.IConnection)Flow<GpDestination>.Inner(flow.Package, "dyn", "m_client");
+
+                var stop = Assert.ThrowsAny<Exception>(() => connection.Connect());
+                Assert.IsType<NotSupportedException>(stop);   // the address has the undecoded text for its scheme
+                Assert.False(connection.IsConnected());
+            }
+        }
+
+        // Where the AX manager, source and destination stop: the session is the Dynamics AX .NET Business Connector's, loaded
+        // by its strong name (a client of AX's object server that no registry serves), its types named by hidden strings.
+        [Fact]
+        public void Ax_ManagerSourceAndDestinationStopAtLoadingTheBusinessConnector()
+        {
+            var source = new Flow<AxSource>("<Connection Name='dyn' Type='" + Flow<AxSource>.Type<AxConnectionManager>() + "'/>", "<Connection Manager='dyn'/>");
+            var destination = new Flow<AxDestination>("<Connection Name='dyn' Type='" + Flow<AxDestination>.Type<AxConnectionManager>() + "'/>", "<Connection Manager='dyn'/>");
+            foreach (var package in new[] { source.Package, destination.Package })
+            {
+                Assert.ThrowsAny<Exception>(() => package.Connections["dyn"].AcquireConnection(null));
+                var connection = (WelreRio.Dynamics.AX.IConnection)Flow<AxSource>.Inner(package, "dyn", "m_connection");
+                var stop = Assert.ThrowsAny<Exception>(() => connection.Connect());
+                Assert.Contains("LoadAxConnectionInterop", stop.StackTrace);
+            }
+        }
     }
 }

@@ -121,5 +121,52 @@ namespace WelreRio.SSISPlus.Tests
             written.Load(file);
             Assert.Equal(new[] { "Ann:34", "Bob:27" }, written.Observations.Select(o => ((string)o["name"].Value).Trim() + ":" + o["age"].Value).ToArray());
         }
+
+        /// <summary>A flat file manager over the file with the given delimited columns, its names in the first row.</summary>
+        static Flow<T> FlatFileFlow<T>(string file, params string[] columns) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent
+        {
+            var flow = new Flow<T>("<Connection Name='f' Type='FLATFILE' ConnectionString='" + System.Security.SecurityElement.Escape(file) + "'/>", "<Connection Manager='f'/>");
+            var layout = (Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSConnectionManagerFlatFile100)flow.Package.Connections["f"].InnerObject;
+            layout.GetType().GetProperty("ColumnNamesInFirstDataRow").SetValue(layout, true);
+            foreach (var name in columns)
+            {
+                var column = layout.Columns.Add();
+                column.Name = name;
+                column.DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_STR;
+                column.MaximumWidth = 50;
+                column.ColumnDelimiter = name == columns.Last() ? "\r\n" : ",";
+                column.ColumnType = "Delimited";
+            }
+            return flow;
+        }
+
+        // The destination opens the file with the header of its manager's columns; its rows are written through the column
+        // pointers of the host's native buffer, which the SSIS stand-in does not have (README).
+        [Fact]
+        public void FlatFileDestination_WritesTheHeader_AndStopsAtTheNativeBuffersColumnPointers()
+        {
+            var file = TempFile("people.csv");
+            var flow = FlatFileFlow<FlatFileDestination>(file, "Name", "City");
+            flow.Component.AcquireConnections(null);
+            flow.Design.ReinitializeMetaData();
+            var rows = flow.Input(new[] { "Name:DT_STR:50", "City:DT_STR:50" }, new object[] { "Ann", "Oslo" });
+            flow.Component.PreExecute();
+
+            var stop = Assert.ThrowsAny<Exception>(() => flow.Component.ProcessInput(flow.Md.InputCollection[0].ID, rows));
+            flow.Component.PostExecute();
+            Assert.Contains("columnDataPointers", stop.ToString());
+            Assert.Equal("Name,City", File.ReadAllText(file).TrimEnd());
+        }
+
+        // Where the source stops: making its output columns asks Windows' kernel32 GetLocaleInfo for the locale's code page,
+        // which Mono does not have (the SSIS host stand-in's side, issue 24).
+        [Fact]
+        public void FlatFileSource_StopsAtTheLocalesCodePageFromKernel32()
+        {
+            var file = TempFile("people.csv");
+            File.WriteAllText(file, "Name,City\r\nAnn,Oslo\r\n");
+            var stop = Assert.ThrowsAny<Exception>(() => FlatFileFlow<FlatFileSource>(file, "Name", "City"));
+            Assert.Contains("GetLocaleInfo", stop.ToString());
+        }
     }
 }

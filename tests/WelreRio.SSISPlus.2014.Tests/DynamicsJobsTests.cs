@@ -94,5 +94,38 @@ namespace WelreRio.SSISPlus.Tests
                 Assert.Contains("LoadAxConnectionInterop", stop.StackTrace);
             }
         }
+
+        // CRM 3 over https (the loopback server's self-signed certificate is trusted here): behind the manager's licence check
+        // its connection connects; the source designs its columns from the entity's metadata and fetches it page by page.
+        [Fact]
+        public void Crm_ManagerConnects_AndTheSourceFetchesTheEntityPageByPage()
+        {
+            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            try
+            {
+                using (var server = new CrmServer.CrmServer())
+                {
+                    server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
+                    foreach (var a in new[] { "Acme:10", "Globex:20", "Initech:30" })
+                        server.Insert("account", new Dictionary<string, string> { { "name", a.Split(':')[0] }, { "numberofemployees", a.Split(':')[1] } });
+                    var flow = new Flow<CrmSource>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                        "<Property Name='Entity' Value='account'/><Property Name='BatchSize' Value='2'/><Connection Manager='dyn'/>");
+                    Assert.ThrowsAny<Exception>(() => flow.Package.Connections["dyn"].AcquireConnection(null));
+                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmSource>.Inner(flow.Package, "dyn", "m_legacyConnection");
+                    connection.Connect();
+                    Assert.True(connection.IsConnected());
+                    flow.Set("connection", connection);
+                    flow.Design.ReinitializeMetaData();
+
+                    var rows = flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray();
+                    Assert.Equal(new[] { "Acme|10", "Globex|20", "Initech|30" }, rows);
+                }
+            }
+            finally
+            {
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
     }
 }

@@ -1,6 +1,6 @@
 // Loopback stand-in for the Dynamics CRM 3.0 web services over https (the CRM 3 connection always speaks https): the
 // metadata service's RetrieveMetadata (the entity list) and RetrieveEntityMetadata and the CRM service's Fetch (FetchXML over in-memory records, paged by its
-// page and count), answering document/literal SOAP.
+// page and count) and Execute of a create request, answering document/literal SOAP.
 namespace CrmServer
 {
     using System;
@@ -57,6 +57,12 @@ namespace CrmServer
         {
             lock (records)
                 records[entity].Add(new Dictionary<string, string>(values));
+        }
+
+        public List<Dictionary<string, string>> Records(string entity)
+        {
+            lock (records)
+                return records[entity].ToList();
         }
 
         public void Dispose() { listener.Stop(); }
@@ -140,11 +146,28 @@ namespace CrmServer
                     case "RetrieveMetadata":
                         return new XElement(Crm + "RetrieveMetadataResponse", new XElement(Crm + "RetrieveMetadataResult", new XElement(Crm + "Entities",
                             entities.Keys.Select((name, i) => new XElement(Crm + "EntityMetadata", new XElement(Crm + "Name", name), new XElement(Crm + "ObjectTypeCode", i + 1))))));
+                    case "Execute":
+                        {
+                            // a CreateRequest: its target's dynamic entity, each property's name and value, becomes a record
+                            XElement properties = call.Descendants().First(e => e.Name.LocalName == "Properties");
+                            XElement entity = properties.Parent;
+                            string name = (string)entity.Attribute("Name") ?? (string)entity.Element(Crm + "Name");
+                            Insert(name, properties.Elements().ToDictionary(p => (string)p.Attribute("Name") ?? (string)p.Element(Crm + "Name"), p => ValueText(p.Element(Crm + "Value"))));
+                            XNamespace xsi = "http://www.w3.org/2001/XMLSchema-instance";
+                            return new XElement(Crm + "ExecuteResponse", new XElement(Crm + "ExecuteResult", new XAttribute(XNamespace.Xmlns + "xsi", xsi),
+                                new XAttribute(xsi + "type", "CreateResponse"), new XElement(Crm + "id", Guid.NewGuid())));
+                        }
                     case "Fetch":
                         return new XElement(Crm + "FetchResponse", new XElement(Crm + "FetchResult", Fetch(XElement.Parse((string)call.Element(Crm + "fetchXml"))).ToString(SaveOptions.DisableFormatting)));
                     default:
                         throw new InvalidOperationException("Unknown method " + call.Name.LocalName);
                 }
+        }
+
+        /// <summary>A property's value: its text, or a typed value's (CrmNumber, ...) own Value beside its flags.</summary>
+        static string ValueText(XElement value)
+        {
+            return value == null ? null : (string)value.Element(Crm + "Value") ?? (string)value;
         }
 
         /// <summary>The result set of a FetchXML query: the named attributes (all when none is named) of the entity's records,

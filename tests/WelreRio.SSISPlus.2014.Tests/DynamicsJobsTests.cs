@@ -127,5 +127,33 @@ namespace WelreRio.SSISPlus.Tests
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
             }
         }
+
+        [Fact]
+        public void CrmDestination_CreatesARecordPerRow()
+        {
+            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            try
+            {
+                using (var server = new CrmServer.CrmServer())
+                {
+                    server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
+                    var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                        "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
+                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmDestination>.Inner(flow.Package, "dyn", "m_legacyConnection");
+                    connection.Connect();
+                    flow.Set("m_connection", connection);
+                    flow.Design.ReinitializeMetaData();
+
+                    flow.Write(flow.Input(new[] { "name:DT_WSTR:50", "numberofemployees:DT_I4" }, new object[] { "Acme", 10 }, new object[] { "Globex", 20 }), acquire: false);
+
+                    Assert.Equal(new[] { "Acme:10", "Globex:20" }, server.Records("account").Select(r => r["name"] + ":" + r["numberofemployees"]).ToArray());
+                }
+            }
+            finally
+            {
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
     }
 }

@@ -137,5 +137,33 @@ namespace WelreRio.SSISPlus.Tests
                 values.Add(Flow<JavaScriptComponent>.Value(rows, "twice"));
             Assert.Equal(new object[] { 4, 10 }, values);
         }
+
+        // The script project's compiled assembly (kept with the component, as the host stores it) holds a ScriptComponentPlus
+        // that doubles each row's value into the synchronous output's column.
+        [Fact]
+        public void ScriptComponentHostPlus_RunsItsCompiledScriptOverEachRow()
+        {
+            var compiler = new Microsoft.CSharp.CSharpCodeProvider();
+            var options = new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll", typeof(ScriptComponentPlus).Assembly.Location, typeof(Microsoft.SqlServer.Dts.Pipeline.PipelineBuffer).Assembly.Location })
+            {
+                OutputAssembly = Path.Combine(Path.GetTempPath(), "script-" + Guid.NewGuid().ToString("N") + ".dll"),
+            };
+            var compiled = compiler.CompileAssemblyFromSource(options, "public class Doubler : WelreRio.SqlServer.SSIS.ScriptComponentPlus { public override void ProcessInput(int id, " +
+                "Microsoft.SqlServer.Dts.Pipeline.PipelineBuffer rows) { while (rows.NextRow()) rows[1] = (int)rows[0] * 2; } }");
+            Assert.False(compiled.Errors.HasErrors, string.Join("; ", compiled.Errors.Cast<System.CodeDom.Compiler.CompilerError>()));
+            var flow = new Flow<ScriptComponentHostPlus>("", "");
+            flow.Design.SetComponentProperty("SourceCode", new[] { "Doubler.dll", Convert.ToBase64String(File.ReadAllBytes(options.OutputAssembly)) });
+            var twice = flow.Md.OutputCollection[0].OutputColumnCollection.New();
+            twice.Name = "twice";
+            twice.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I4, 0, 0, 0, 0);
+            var rows = flow.Input(new[] { "n:DT_I4" }, new object[] { 3 }, new object[] { 7 });
+
+            flow.Write(rows);
+
+            var values = new List<object>();
+            for (rows.CurrentRow = 0; rows.CurrentRow < rows.RowCount; rows.CurrentRow++)
+                values.Add(Flow<ScriptComponentHostPlus>.Value(rows, "twice"));
+            Assert.Equal(new object[] { 6, 14 }, values);
+        }
     }
 }

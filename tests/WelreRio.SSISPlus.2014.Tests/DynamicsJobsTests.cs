@@ -7,6 +7,8 @@ using Xunit;
 namespace WelreRio.SSISPlus.Tests
 {
     /// <summary>The Dynamics connection managers, sources and destinations, against the loopback stand-ins in stubs/.</summary>
+    // one at a time with the other tests that trust the loopback certificate (a process-wide setting)
+    [Collection("loopback https")]
     public class DynamicsJobsTests
     {
         static string Manager<TM>(string connectionString)

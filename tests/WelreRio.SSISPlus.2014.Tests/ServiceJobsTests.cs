@@ -9,6 +9,8 @@ using Xunit;
 namespace WelreRio.SSISPlus.Tests
 {
     /// <summary>The connection managers and destinations of the web services, against their loopback stand-ins in stubs/.</summary>
+    // one at a time with the other tests that trust the loopback certificate (a process-wide setting)
+    [Collection("loopback https")]
     public class ServiceJobsTests
     {
         static string Manager<TM>(string name, string connectionString, params string[] properties)

@@ -4,6 +4,7 @@
 #   HKLM\SOFTWARE\Microsoft\CloudIntegration            DisableTelemetry = 0 (telemetry reads it at each Initialize)
 #   HKLM\SOFTWARE\WelreRio\SQL Server 2014 Integration Services+   InstallFolder = the install folder (its js/ holds
 #   the scripts the JavaScript task and component Include()); by default the runtime's build folder.
+#   ... AddressFolder = the same folder (it holds the address reference data, NetAddress.ref and zipdata.txt).
 # Usage: ./setup.sh [install folder]
 set -e
 cd "$(dirname "$0")"
@@ -11,5 +12,6 @@ WELRERIO_INSTALL_FOLDER=$(mkdir -p "${1:-013_WelreRio/bin/Debug/net48}" && cd "$
 export WELRERIO_INSTALL_FOLDER
 csharp -e '
 Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\CloudIntegration", "DisableTelemetry", 0);
-Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\WelreRio\SQL Server 2014 Integration Services+", "InstallFolder", System.Environment.GetEnvironmentVariable("WELRERIO_INSTALL_FOLDER"));'
-echo "registry: DisableTelemetry = 0, InstallFolder = $WELRERIO_INSTALL_FOLDER"
+Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\WelreRio\SQL Server 2014 Integration Services+", "InstallFolder", System.Environment.GetEnvironmentVariable("WELRERIO_INSTALL_FOLDER"));
+Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\WelreRio\SQL Server 2014 Integration Services+", "AddressFolder", System.Environment.GetEnvironmentVariable("WELRERIO_INSTALL_FOLDER"));'
+echo "registry: DisableTelemetry = 0, InstallFolder = AddressFolder = $WELRERIO_INSTALL_FOLDER"

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>The Dynamics connection managers, sources and destinations, against the loopback stand-ins in stubs/.</summary>
+    // one at a time with the other tests that trust the loopback certificate (a process-wide setting)
+    [Collection("loopback https")]
+    public class DynamicsJobsTests
+    {
+        static string Manager<TM>(string connectionString)
+        {
+            return "<Connection Name='dyn' Type='" + Flow<NavSource>.Type<TM>() + "' ConnectionString='" + System.Security.SecurityElement.Escape(connectionString) + "'/>";
+        }
+
+        static WelreRio.Dynamics.Nav.IConnection NavConnection<T>(Flow<T> flow) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent
+        {
+            Assert.ThrowsAny<Exception>(() => flow.Package.Connections["dyn"].AcquireConnection(null));
+            var connection = (WelreRio.Dynamics.Nav.IConnection)Flow<T>.Inner(flow.Package, "dyn", "m_connection");
+            connection.Connect();
+            Assert.Equal(new[] { "CRONUS" }, connection.GetCompanies());
+            return connection;
+        }
+
+        // Behind the manager's licence check, its connection reads the company list; the source designs its columns from the
+        // page's metadata and reads it page by page (a set of two), on a filter.
+        [Fact]
+        public void Nav_ManagerConnects_AndTheSourceReadsThePageInSets()
+        {
+            using (var server = new NavServer.NavServer("CRONUS", "DynamicsNAV"))
+            {
+                server.AddPage("Customer", new[] { "No", "String" }, new[] { "Name", "String" }, new[] { "Credit", "Int" });
+                foreach (var c in new[] { "10000:Acme:5", "10001:Globex:7", "10002:Initech:9", "20000:Umbrella:1" })
+                    server.Insert("Customer", new Dictionary<string, string> { { "No", c.Split(':')[0] }, { "Name", c.Split(':')[1] }, { "Credit", c.Split(':')[2] } });
+                var flow = new Flow<NavSource>(Manager<NavConnectionManager>("NavWebService=" + server.Host + ";NavCompany=CRONUS;NavInstance=DynamicsNAV;"),
+                    "<Property Name='Page' Value='Customer'/><Property Name='PageFilter' Value='No:1*'/><Property Name='BatchSize' Value='2'/><Connection Manager='dyn'/>");
+                flow.Set("_connection", NavConnection(flow));
+                flow.Design.ReinitializeMetaData();
+
+                var rows = flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray();
+                // columns in name order: Credit, Name, No
+                Assert.Equal(new[] { "5|Acme|10000", "7|Globex|10001", "9|Initech|10002" }, rows);
+            }
+        }
+
+        [Fact]
+        public void NavDestination_CreatesARecordPerRow()
+        {
+            using (var server = new NavServer.NavServer("CRONUS", "DynamicsNAV"))
+            {
+                server.AddPage("Customer", new[] { "No", "String" }, new[] { "Name", "String" });
+                var flow = new Flow<NavDestination>(Manager<NavConnectionManager>("NavWebService=" + server.Host + ";NavCompany=CRONUS;NavInstance=DynamicsNAV;"),
+                    "<Property Name='DestinationPage' Value='Customer'/><Connection Manager='dyn'/>");
+                flow.Set("m_connection", NavConnection(flow));
+                flow.Design.ReinitializeMetaData();
+
+                flow.Write(flow.Input(new[] { "No:DT_WSTR:20", "Name:DT_WSTR:50" }, new object[] { "30000", "Acme" }, new object[] { "30001", "Globex" }), acquire: false);
+
+                Assert.Equal(new[] { "30000:Acme", "30001:Globex" }, server.Records("Customer").Select(r => r["No"] + ":" + r["Name"]).ToArray());
+            }
+        }
+
+        // Where the GP manager, and the destination through it, stop: the connection's settings are read under hidden-string
+        // names and the service address is built from hidden prefix and suffix, which the stand-in does not decode.
+        [Fact]
+        public void Gp_ManagerAndDestinationStopAtTheServiceAddressBuiltFromHiddenStrings()
+        {
+            using (var server = new DynamicsGpServer.DynamicsGpServer(new Dictionary<int, string> { { 1, "Fabrikam" } }))
+            {
+                var flow = new Flow<GpDestination>("<Connection Name='dyn' Type='" + Flow<GpDestination>.Type<GpConnectionManager>() + "'><Property Name='ServerHost' Value='" + server.Host + "'/></Connection>",
+                    "<Connection Manager='dyn'/>");
+                Assert.ThrowsAny<Exception>(() => flow.Package.Connections["dyn"].AcquireConnection(null));
+                var connection = (WelreRio.Dynamics.Gp.IConnection)Flow<GpDestination>.Inner(flow.Package, "dyn", "m_client");
+
+                var stop = Assert.ThrowsAny<Exception>(() => connection.Connect());
+                Assert.IsType<NotSupportedException>(stop);   // the address has the undecoded text for its scheme
+                Assert.False(connection.IsConnected());
+            }
+        }
+
+        // Where the AX manager, source and destination stop: the session is the Dynamics AX .NET Business Connector's, loaded
+        // by its strong name (a client of AX's object server that no registry serves), its types named by hidden strings.
+        [Fact]
+        public void Ax_ManagerSourceAndDestinationStopAtLoadingTheBusinessConnector()
+        {
+            var source = new Flow<AxSource>("<Connection Name='dyn' Type='" + Flow<AxSource>.Type<AxConnectionManager>() + "'/>", "<Connection Manager='dyn'/>");
+            var destination = new Flow<AxDestination>("<Connection Name='dyn' Type='" + Flow<AxDestination>.Type<AxConnectionManager>() + "'/>", "<Connection Manager='dyn'/>");
+            foreach (var package in new[] { source.Package, destination.Package })
+            {
+                Assert.ThrowsAny<Exception>(() => package.Connections["dyn"].AcquireConnection(null));
+                var connection = (WelreRio.Dynamics.AX.IConnection)Flow<AxSource>.Inner(package, "dyn", "m_connection");
+                var stop = Assert.ThrowsAny<Exception>(() => connection.Connect());
+                Assert.Contains("LoadAxConnectionInterop", stop.StackTrace);
+            }
+        }
+
+        // CRM 3 over https (the loopback server's self-signed certificate is trusted here): behind the manager's licence check
+        // its connection connects; the source designs its columns from the entity's metadata and fetches it page by page.
+        [Fact]
+        public void Crm_ManagerConnects_AndTheSourceFetchesTheEntityPageByPage()
+        {
+            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            try
+            {
+                using (var server = new CrmServer.CrmServer())
+                {
+                    server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
+                    foreach (var a in new[] { "Acme:10", "Globex:20", "Initech:30" })
+                        server.Insert("account", new Dictionary<string, string> { { "name", a.Split(':')[0] }, { "numberofemployees", a.Split(':')[1] } });
+                    var flow = new Flow<CrmSource>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                        "<Property Name='Entity' Value='account'/><Property Name='BatchSize' Value='2'/><Connection Manager='dyn'/>");
+                    Assert.ThrowsAny<Exception>(() => flow.Package.Connections["dyn"].AcquireConnection(null));
+                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmSource>.Inner(flow.Package, "dyn", "m_legacyConnection");
+                    connection.Connect();
+                    Assert.True(connection.IsConnected());
+                    flow.Set("connection", connection);
+                    flow.Design.ReinitializeMetaData();
+
+                    var rows = flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray();
+                    Assert.Equal(new[] { "Acme|10", "Globex|20", "Initech|30" }, rows);
+                }
+            }
+            finally
+            {
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
+
+        [Fact]
+        public void CrmDestination_CreatesARecordPerRow()
+        {
+            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            try
+            {
+                using (var server = new CrmServer.CrmServer())
+                {
+                    server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
+                    var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                        "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
+                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmDestination>.Inner(flow.Package, "dyn", "m_legacyConnection");
+                    connection.Connect();
+                    flow.Set("m_connection", connection);
+                    flow.Design.ReinitializeMetaData();
+
+                    flow.Write(flow.Input(new[] { "name:DT_WSTR:50", "numberofemployees:DT_I4" }, new object[] { "Acme", 10 }, new object[] { "Globex", 20 }), acquire: false);
+
+                    Assert.Equal(new[] { "Acme:10", "Globex:20" }, server.Records("account").Select(r => r["name"] + ":" + r["numberofemployees"]).ToArray());
+                }
+            }
+            finally
+            {
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
+    }
+}

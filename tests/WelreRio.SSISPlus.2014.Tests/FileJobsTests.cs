@@ -1,0 +1,172 @@
+using System;
+using System.Collections;
+using System.Formats.Asn1;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Avro.File;
+using Avro.Generic;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>The file sources and destinations, on files the tests make and read back.</summary>
+    public class FileJobsTests
+    {
+        static string TempFile(string name)
+        {
+            return Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "filejobs-" + Guid.NewGuid().ToString("N"))).FullName, name);
+        }
+
+        static string FileConnection(string path) { return "<Connection Name='f' Type='FILE' ConnectionString='" + System.Security.SecurityElement.Escape(path) + "'/>"; }
+
+        [Fact]
+        public void AvroDestination_WritesTheInputRowsAsRecordsOfTheSchemaItMadeFromTheInput()
+        {
+            var file = TempFile("staff.avro");
+            var flow = new Flow<AvroDestination>(FileConnection(file), "<Connection Manager='f'/>");
+            Assert.False(File.Exists(file));
+
+            var rows = flow.Input(new[] { "Name:DT_WSTR:50", "Age:DT_I4" }, new object[] { "Ann", 31 }, new object[] { "Bob", 42 });
+            flow.Component.AcquireConnections(null);
+            flow.Component.PreExecute();
+            Flow<AvroDestination>.Enqueue(((Hashtable)typeof(DataFileDestination).GetField("m_procs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flow.Component))[flow.Md.InputCollection[0].ID], rows);
+            flow.Component.PostExecute();
+
+            using (var reader = DataFileReader<GenericRecord>.OpenReader(file))
+                Assert.Equal(new[] { "Ann:31", "Bob:42" }, reader.NextEntries.Select(r => r["Name"] + ":" + r["Age"]).ToArray());
+        }
+
+        [Fact]
+        public void Asn1Source_ReadsARowPerRecordOfABerFile()
+        {
+            var file = TempFile("people.ber");
+            var writer = new AsnWriter(AsnEncodingRules.BER);
+            using (writer.PushSequence())
+                foreach (var person in new[] { ("Ann", 31), ("Bob", 42) })
+                    using (writer.PushSequence())
+                    {
+                        writer.WriteCharacterString(UniversalTagNumber.UTF8String, person.Item1);
+                        writer.WriteInteger(person.Item2);
+                    }
+            File.WriteAllBytes(file, writer.Encode());
+            var flow = new Flow<Asn1Source>(FileConnection(file), "<Connection Manager='f'/>");
+
+            var rows = flow.Component.DataFileHelper.GetDataFileReaderInstance(file).ReadData()
+                .Select(r => string.Join("|", r.DataFields.Select(f => f.ColumnName + "=" + f.Value))).ToArray();
+            Assert.Equal(new[] { "UTF8String=Ann|Integer=31", "UTF8String=Bob|Integer=42" }, rows);
+        }
+
+        const string EdiMapping = "<medi:edimap xmlns:medi='http://www.milyn.org/schema/edi-message-mapping-1.0.xsd'><medi:description name='Orders' version='1.0'/>" +
+            "<medi:delimiters segment='&apos;' field='+' component=':' sub-component='~'/><medi:segments xmltag='Order'>" +
+            "<medi:segment segcode='HDR' xmltag='Header'><medi:field xmltag='Number'/><medi:field xmltag='Customer'/></medi:segment>" +
+            "<medi:segment segcode='ITM' xmltag='Item' minOccurs='0' maxOccurs='-1'><medi:field xmltag='Sku'/><medi:field xmltag='Quantity'/></medi:segment>" +
+            "</medi:segments></medi:edimap>";
+
+        /// <summary>The EDI connection manager of the flow, loaded from its saved form with the mapping; behind its licence
+        /// check, the connection it hands out (the mapping and file path it holds).</summary>
+        static WelreRio.EDI.IConnection EdiConnection<T>(Flow<T> flow, string file) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent
+        {
+            var manager = (EDIConnectionManager)flow.Package.Connections["edi"].InnerObject;
+            var saved = new System.Xml.XmlDocument();
+            saved.LoadXml("<EDIConnection FilePath='" + System.Security.SecurityElement.Escape(file) + "' Configuration='" + System.Security.SecurityElement.Escape(EdiMapping) + "'/>");
+            manager.LoadFromXML(saved.DocumentElement, null);
+            Assert.ThrowsAny<Exception>(() => manager.AcquireConnection(null));
+            return (WelreRio.EDI.IConnection)typeof(EDIConnectionManager).GetField("connection", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+        }
+
+        [Fact]
+        public void EdiSource_ReadsARowPerRepeatedSegmentOfTheMapping()
+        {
+            var file = TempFile("order.edi");
+            File.WriteAllText(file, "HDR+1001+Acme'ITM+A1+2'ITM+B2+5'");
+            var flow = new Flow<EDISource>("<Connection Name='edi' Type='" + Flow<EDISource>.Type<EDIConnectionManager>() + "'/>", "<Connection Manager='edi'/>");
+            flow.Set("connection", EdiConnection(flow, file));
+            flow.Design.ReinitializeMetaData();
+
+            int item = flow.Md.OutputCollection.Cast<Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSOutput100>().ToList().FindIndex(o => o.Name == "Item");
+            var rows = flow.Read(item, acquire: false).Select(r => string.Join("|", r)).ToArray();
+            Assert.Equal(new[] { "A1|2", "B2|5" }, rows);
+        }
+
+        [Fact]
+        public void EdiDestination_WritesASegmentPerRowOfItsInput()
+        {
+            var file = TempFile("order.edi");
+            var flow = new Flow<EDIDestination>("<Connection Name='edi' Type='" + Flow<EDIDestination>.Type<EDIConnectionManager>() + "'/>", "<Connection Manager='edi'/>");
+            flow.Set("m_connection", EdiConnection(flow, file));
+            flow.Design.ReinitializeMetaData();
+            var inputs = flow.Md.InputCollection.Cast<Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSInput100>().ToDictionary(i => i.Name);
+            var header = flow.Input(inputs["Header"], new[] { "Number:DT_WSTR:10", "Customer:DT_WSTR:20" }, new object[] { "1001", "Acme" });
+            var items = flow.Input(inputs["Item"], new[] { "Sku:DT_WSTR:10", "Quantity:DT_WSTR:5" }, new object[] { "A1", "2" }, new object[] { "B2", "5" });
+            flow.Component.PreExecute();
+            var processors = (Hashtable)typeof(EDIDestination).GetField("m_children", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flow.Component);
+            Flow<EDIDestination>.Enqueue(processors[inputs["Header"].ID], header);
+            Flow<EDIDestination>.Enqueue(processors[inputs["Item"].ID], items);
+            flow.Component.PostExecute();
+
+            Assert.Equal("HDR+1001+Acme'ITM+A1+2'ITM+B2+5'", File.ReadAllText(file).Replace("\r", "").Replace("\n", ""));
+        }
+
+        [Fact]
+        public void SasDataDestination_WritesAnObservationPerRow()
+        {
+            var file = TempFile("people.sas7bdat");
+            var flow = new Flow<SasDataDestination>(FileConnection(file), "<Connection Manager='f'/>");
+
+            flow.Write(flow.Input(new[] { "name:DT_WSTR:12", "age:DT_R8" }, new object[] { "Ann", 34d }, new object[] { "Bob", 27d }));
+
+            var written = new WelreRio.Sas.SasDataSet();
+            written.Load(file);
+            Assert.Equal(new[] { "Ann:34", "Bob:27" }, written.Observations.Select(o => ((string)o["name"].Value).Trim() + ":" + o["age"].Value).ToArray());
+        }
+
+        /// <summary>A flat file manager over the file with the given delimited columns, its names in the first row.</summary>
+        static Flow<T> FlatFileFlow<T>(string file, params string[] columns) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent
+        {
+            var flow = new Flow<T>("<Connection Name='f' Type='FLATFILE' ConnectionString='" + System.Security.SecurityElement.Escape(file) + "'/>", "<Connection Manager='f'/>");
+            var layout = (Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSConnectionManagerFlatFile100)flow.Package.Connections["f"].InnerObject;
+            layout.GetType().GetProperty("ColumnNamesInFirstDataRow").SetValue(layout, true);
+            foreach (var name in columns)
+            {
+                var column = layout.Columns.Add();
+                column.Name = name;
+                column.DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_STR;
+                column.MaximumWidth = 50;
+                column.ColumnDelimiter = name == columns.Last() ? "\r\n" : ",";
+                column.ColumnType = "Delimited";
+            }
+            return flow;
+        }
+
+        // The destination opens the file with the header of its manager's columns; its rows are written through the column
+        // pointers of the host's native buffer, which the SSIS stand-in does not have (README).
+        [Fact]
+        public void FlatFileDestination_WritesTheHeader_AndStopsAtTheNativeBuffersColumnPointers()
+        {
+            var file = TempFile("people.csv");
+            var flow = FlatFileFlow<FlatFileDestination>(file, "Name", "City");
+            flow.Component.AcquireConnections(null);
+            flow.Design.ReinitializeMetaData();
+            var rows = flow.Input(new[] { "Name:DT_STR:50", "City:DT_STR:50" }, new object[] { "Ann", "Oslo" });
+            flow.Component.PreExecute();
+
+            var stop = Assert.ThrowsAny<Exception>(() => flow.Component.ProcessInput(flow.Md.InputCollection[0].ID, rows));
+            flow.Component.PostExecute();
+            Assert.Contains("columnDataPointers", stop.ToString());
+            Assert.Equal("Name,City", File.ReadAllText(file).TrimEnd());
+        }
+
+        // Where the source stops: making its output columns asks Windows' kernel32 GetLocaleInfo for the locale's code page,
+        // which Mono does not have (the SSIS host stand-in's side, issue 24).
+        [Fact]
+        public void FlatFileSource_StopsAtTheLocalesCodePageFromKernel32()
+        {
+            var file = TempFile("people.csv");
+            File.WriteAllText(file, "Name,City\r\nAnn,Oslo\r\n");
+            var stop = Assert.ThrowsAny<Exception>(() => FlatFileFlow<FlatFileSource>(file, "Name", "City"));
+            Assert.Contains("GetLocaleInfo", stop.ToString());
+        }
+    }
+}

@@ -265,7 +265,9 @@ namespace jabber.client
             while (true)
             {
                 var e = ReadElement();
-                if (e.LocalName == "message")
+                if (e.LocalName == "iq")
+                    OnIQ?.Invoke(this, e);
+                else if (e.LocalName == "message")
                 {
                     var msg = new Message(Document);
                     foreach (XmlAttribute a in e.Attributes)
@@ -301,6 +303,15 @@ namespace jabber.client
             if (!string.IsNullOrEmpty(status)) p.AppendChild(Document.CreateElement("status", "jabber:client")).InnerText = status;
             p.AppendChild(Document.CreateElement("priority", "jabber:client")).InnerText = priority.ToString();
             Write(p);
+        }
+
+        /// <summary>Raised for each iq stanza the server sends after sign-in.</summary>
+        internal event Action<JabberClient, XmlElement> OnIQ;
+
+        /// <summary>Asks the server for the contact list (RFC 6121 roster get); the answer reaches the RosterManagers on this stream.</summary>
+        public void GetRoster()
+        {
+            Send("<iq type='get' id='roster_1'><query xmlns='jabber:iq:roster'/></iq>");
         }
 
         /// <summary>Ends the stream and the connection.</summary>

@@ -53,3 +53,4 @@ namespace Microsoft.PackageDesignerBase { internal static class NamespaceMarker 
 namespace Microsoft.VisualStudio.PackageDesignerBase { internal static class NamespaceMarker { } }
 namespace Microsoft.SqlServer.Dts.DataFlowUtility { internal static class NamespaceMarker { } }
 namespace Microsoft.SqlServer.Dts.TaskProviders { internal static class NamespaceMarker { } }
+namespace Microsoft.SqlServer.GridControl { internal static class NamespaceMarker { } }

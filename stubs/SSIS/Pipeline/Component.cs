@@ -127,7 +127,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
     }
 
     /// <summary>The design-time face of a managed component: each call goes to the component's own method.</summary>
-    internal sealed class ComponentWrapper : CManagedComponentWrapper
+    internal sealed class ComponentWrapper : CManagedComponentWrapper, IDTSManagedComponent100
     {
         internal readonly ComponentMetaData MetaData;
         internal readonly PipelineComponent Component;
@@ -139,6 +139,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
             component.Attach(metaData);
         }
 
+        public object InnerObject { get { return Component; } }
         public void ProvideComponentProperties() { Component.ProvideComponentProperties(); }
         public DTSValidationStatus Validate() { return Component.Validate(); }
         public void ReinitializeMetaData() { Component.ReinitializeMetaData(); }

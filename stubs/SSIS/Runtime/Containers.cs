@@ -107,6 +107,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
         }
 
         public object InnerObject { get; private set; }
+        /// <summary>The name of the task's type, as the designer names it in messages.</summary>
+        public string TypeName { get { return InnerObject == null ? CreationName : InnerObject.GetType().Name; } }
         public DtsProperties Properties { get; private set; }
         public object ExecutionValue { get; private set; }
 

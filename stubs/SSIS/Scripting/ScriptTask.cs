@@ -134,6 +134,8 @@ namespace Microsoft.SqlServer.Dts.Tasks.ScriptTask
         }
 
         public VSTAScriptProjectStorage ScriptStorage { get; private set; }
+        /// <summary>The engine that holds the task's script project.</summary>
+        public VSTAScriptingEngine ScriptingEngine { get { return taskHost; } }
         public string ReadOnlyVariables { get; set; }
         public string ReadWriteVariables { get; set; }
         public string EntryPoint { get; set; }

@@ -61,6 +61,9 @@ namespace Microsoft.SqlServer.VSTAHosting
 
         public Hashtable ScriptFiles { get; } = new Hashtable();
 
+        /// <summary>True when no file is stored.</summary>
+        public bool IsEmpty { get { return ScriptFiles.Count == 0; } }
+
         /// <summary>The compiled script: the stored file whose name ends in .dll (base64), or null when there is none.</summary>
         public byte[] AssemblyCode
         {

@@ -7,7 +7,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 {
     public enum DTSValidationStatus { VS_ISVALID = 0, VS_ISBROKEN = 1, VS_NEEDSNEWMETADATA = 2, VS_ISCORRUPT = 3, VS_NEEDSCANCEL = 4 }
     public enum DTSUsageType { UT_READONLY = 0, UT_READWRITE = 1, UT_IGNORED = 2 }
-    public enum DTSRowDisposition { RD_NotUsed = 0, RD_IgnoreFailure = 1, RD_RedirectRow = 2, RD_FailComponent = 3 }
+    public enum DTSRowDisposition { RD_NotUsed = 0, RD_IgnoreFailure = 1, RD_RedirectRow = 2, RD_FailComponent = 3, RD_NotificationOnly = 4 }
     public enum DTSInsertPlacement { IP_BEFORE = 0, IP_AFTER = 1 }
     public enum DTSCustomPropertyExpressionType { CPET_NONE = 0, CPET_NOTIFY = 1, CPET_DEFAULT = CPET_NONE, CPET_OTHER = 2 }
     public enum DTSPersistState { PS_DEFAULT = 0, PS_PERSISTASHEX = 1, PS_PERSISTASCDATA = 2, PS_PERSISTASTEXT = 3 }
@@ -417,6 +417,14 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         void SetExternalMetadataColumnDataTypeProperties(int iOutputID, int iExternalMetadataColumnID, DataType eDataType, int iLength, int iPrecision, int iScale, int iCodePage);
         void OnDeletingInputColumn(int lInputID, int lInputColumnID);
         void PerformUpgrade(int lPipelineVersion);
+        /// <summary>The component object itself.</summary>
+        object InnerObject { get; }
+    }
+
+    /// <summary>A design-time component that is managed code: the component object behind it.</summary>
+    public interface IDTSManagedComponent100
+    {
+        object InnerObject { get; }
     }
 
     public interface CManagedComponentWrapper : IDTSDesigntimeComponent100 { }

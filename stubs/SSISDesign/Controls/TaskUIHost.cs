@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace Microsoft.DataTransformationServices.Controls
 {
     /// <summary>A page of a task editor, shown in the editor's tree.</summary>
-    public interface IDTSTaskUIView
+    public interface IDTSTaskUIView : IDisposable
     {
         void OnInitialize(IDTSTaskUIHost treeHost, TreeNode viewNode, object taskHost, object connections);
         void OnValidate(ref bool bViewIsValid, ref string reason);
@@ -47,9 +47,11 @@ namespace Microsoft.DataTransformationServices.Controls
     /// <summary>The tree of views on the left and the selected view on the right.</summary>
     internal sealed class DTSTaskUIHostControl : UserControl, IDTSTaskUIHost
     {
-        readonly TreeView tree;
+        readonly TreeView _viewsTreeView;
         readonly Panel panel;
         readonly Dictionary<TreeNode, IDTSTaskUIView> views = new Dictionary<TreeNode, IDTSTaskUIView>();
+        // the same views by node, under the name the script task editor reads
+        readonly System.Collections.Hashtable _viewCache = new System.Collections.Hashtable();
         readonly object taskHost;
         readonly object connections;
         TreeNode current;
@@ -59,12 +61,12 @@ namespace Microsoft.DataTransformationServices.Controls
         {
             this.taskHost = taskHost;
             this.connections = connections;
-            tree = new TreeView { Name = "tvwTaskHost", Dock = DockStyle.Left, Width = 140, HideSelection = false };
+            _viewsTreeView = new TreeView { Name = "tvwTaskHost", Dock = DockStyle.Left, Width = 140, HideSelection = false };
             panel = new Panel { Name = "pnlTaskHost", Dock = DockStyle.Fill };
             Controls.Add(panel);
-            Controls.Add(tree);
-            tree.BeforeSelect += Tree_BeforeSelect;
-            tree.AfterSelect += (s, e) => Show(e.Node);
+            Controls.Add(_viewsTreeView);
+            _viewsTreeView.BeforeSelect += Tree_BeforeSelect;
+            _viewsTreeView.AfterSelect += (s, e) => Show(e.Node);
         }
 
         /// <summary>The editors of different designer versions look the tree up under other names.</summary>
@@ -79,7 +81,7 @@ namespace Microsoft.DataTransformationServices.Controls
         }
 
         internal IEnumerable<KeyValuePair<TreeNode, IDTSTaskUIView>> Views => views;
-        internal TreeView Tree => tree;
+        internal TreeView Tree => _viewsTreeView;
 
         public TreeNode AddView(string viewName, IDTSTaskUIView view, TreeNode parentNode) => AddView(viewName, -1, view, parentNode);
 
@@ -88,23 +90,24 @@ namespace Microsoft.DataTransformationServices.Controls
             TreeNode node = new TreeNode(viewName) { Name = viewName };
             if (imageIndex >= 0)
                 node.ImageIndex = node.SelectedImageIndex = imageIndex;
-            (parentNode == null ? tree.Nodes : parentNode.Nodes).Add(node);
+            (parentNode == null ? _viewsTreeView.Nodes : parentNode.Nodes).Add(node);
             views[node] = view;
+            _viewCache[node] = view;
             view.OnInitialize(this, node, taskHost, connections);
-            if (tree.SelectedNode == null)
-                tree.SelectedNode = node;
+            if (_viewsTreeView.SelectedNode == null)
+                _viewsTreeView.SelectedNode = node;
             return node;
         }
 
         public IDTSTaskUIView GetView(TreeNode viewNode) => viewNode != null && views.TryGetValue(viewNode, out var v) ? v : null;
 
-        public void SelectView(TreeNode viewNode) => tree.SelectedNode = viewNode;
+        public void SelectView(TreeNode viewNode) => _viewsTreeView.SelectedNode = viewNode;
 
         public void SelectView(IDTSTaskUIView view)
         {
             foreach (var kv in views)
                 if (kv.Value == view)
-                    tree.SelectedNode = kv.Key;
+                    _viewsTreeView.SelectedNode = kv.Key;
         }
 
         public void RemoveView(TreeNode viewNode)
@@ -112,6 +115,7 @@ namespace Microsoft.DataTransformationServices.Controls
             if (viewNode == null)
                 return;
             views.Remove(viewNode);
+            _viewCache.Remove(viewNode);
             viewNode.Remove();
         }
 
@@ -157,7 +161,7 @@ namespace Microsoft.DataTransformationServices.Controls
                 {
                     reason = r;
                     selecting = true;
-                    try { tree.SelectedNode = kv.Key; } finally { selecting = false; }
+                    try { _viewsTreeView.SelectedNode = kv.Key; } finally { selecting = false; }
                     return false;
                 }
             }

@@ -42,21 +42,6 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
                 form.AssociateF1Keyword(page, helpKeyword);
         }
 
-        /// <summary>The component's one non-error output, or null.</summary>
-        protected IDTSOutput100 GetSingleOutput()
-        {
-            IDTSOutput100 found = null;
-            foreach (IDTSOutput100 output in ComponentMetadata.OutputCollection)
-            {
-                if (output.IsErrorOut)
-                    continue;
-                if (found != null)
-                    return null;
-                found = output;
-            }
-            return found;
-        }
-
         protected void DeleteOutputColumn(IDTSOutput100 output, DataFlowObject column)
         {
             if (column?.Tag is IDTSOutputColumn100 c)
@@ -87,11 +72,29 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         {
             availableInputColumns.Clear();
             foreach (IDTSInput100 input in ComponentMetadata.InputCollection)
+                LoadAvailableInputColumns(input.GetVirtualInput());
+        }
+
+        /// <summary>Reads the columns one input can use, from its virtual input (the input whose upstream columns these are).</summary>
+        public void LoadAvailableInputColumns(IDTSVirtualInput100 virtualInput)
+        {
+            var columns = new List<DataFlowObject>();
+            var lineage = new List<int>();
+            foreach (IDTSVirtualInputColumn100 column in virtualInput.VirtualInputColumnCollection)
             {
-                var columns = new List<DataFlowObject>();
+                columns.Add(new DataFlowObject(column.Name, column));
+                lineage.Add(column.LineageID);
+            }
+            foreach (IDTSInput100 input in ComponentMetadata.InputCollection)
+            {
+                var own = new List<int>();
                 foreach (IDTSVirtualInputColumn100 column in input.GetVirtualInput().VirtualInputColumnCollection)
-                    columns.Add(new DataFlowObject(column.Name, column));
-                availableInputColumns[input.ID] = columns.ToArray();
+                    own.Add(column.LineageID);
+                if (own.Count == lineage.Count && own.TrueForAll(lineage.Contains))
+                {
+                    availableInputColumns[input.ID] = columns.ToArray();
+                    return;
+                }
             }
         }
 
@@ -186,21 +189,6 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
                 args.TooltipText = i.Name + " (" + i.DataType + ", " + i.Length + ")";
             else if (c is IDTSOutputColumn100 o)
                 args.TooltipText = o.Name + " (" + o.DataType + ", " + o.Length + ")";
-        }
-
-        protected void ReinitializeMetadata()
-        {
-            IDTSDesigntimeComponent100 dc = DesigntimeComponent;
-            dc.AcquireConnections(null);
-            try
-            {
-                if (dc.Validate() == DTSValidationStatus.VS_NEEDSNEWMETADATA)
-                    dc.ReinitializeMetaData();
-            }
-            finally
-            {
-                dc.ReleaseConnections();
-            }
         }
     }
 }

@@ -258,7 +258,7 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             error = new DialogErrorControl { Name = "_error_label", Location = new Point(12, 482), Size = new Size(440, 36), Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
             Button ok = new Button { Name = "_ok_button", Text = "OK", Location = new Point(470, 490), Size = new Size(75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
             Button cancel = new Button { Name = "_cancel_button", Text = "Cancel", Location = new Point(557, 490), Size = new Size(75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right, DialogResult = DialogResult.Cancel };
-            Button available = new Button { Name = "_available_button_panel", Visible = false };
+            Button available = new Button { Name = DataFlowComponentUIUtils.BUTTON_CONFIG, Visible = false, Location = new Point(12, 490), Size = new Size(26, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Left };
             ok.Click += (s, e) => OnOK();
             cancel.Click += (s, e) => { foreach (var p in pages) p.CancelPage(); };
             AcceptButton = ok;
@@ -282,8 +282,10 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             set => tree.Visible = !value;
         }
 
-        public void AddPage(string name, Control page)
+        /// <summary>Adds a page: a control, or an IDataFlowComponentPage (itself a control) as the editors hand either in.</summary>
+        public void AddPage(string name, object pageObject)
         {
+            Control page = (Control)pageObject;
             IDataFlowComponentPage p = page as IDataFlowComponentPage;
             TreeNode node = new TreeNode(name) { Tag = (object)p ?? page };
             tree.Nodes.Add(node);
@@ -363,6 +365,18 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         protected override void LoadData()
         {
             GetErrorDispositionInputsAndOutputs?.Invoke(this, new GetErrorDispositionInputsAndOutputsEventArgs());
+        }
+    }
+
+    /// <summary>Names the editors share with the component editor frame.</summary>
+    public static class DataFlowComponentUIUtils
+    {
+        /// <summary>The frame's button row control that editors place their own buttons beside.</summary>
+        public const string BUTTON_CONFIG = "_available_button_panel";
+
+        /// <summary>The main columns page of a source (its type name is the page's help keyword).</summary>
+        public class CustomMainPageFSS : DataFlowSourceColumnsPage
+        {
         }
     }
 }

@@ -44,64 +44,12 @@ namespace Microsoft.DataWarehouse.Controls
     using System.Data.Common;
     using System.Linq;
 
-    public enum TableInfoObjectType { Table, View, NamedQuery, Synonym }
-
-    /// <summary>A table or view a table combo box lists.</summary>
-    public struct TableInfo
-    {
-        public string name;
-        public TableInfoObjectType objectType;
-        public override string ToString() => name;
-    }
-
     /// <summary>A combo box whose items may carry images from its ImageList; RemoveAll clears it.</summary>
     public class ComboBoxWithImages : ComboBox
     {
         public ImageList ImageList { get; set; }
         public int Add(object item) => Items.Add(item);
         public void RemoveAll() => Items.Clear();
-    }
-
-    /// <summary>Lists the tables and views of a connection.</summary>
-    public class ComboBoxWithTables : ComboBoxWithImages
-    {
-        string lastConnectionString;
-
-        public bool WithNamedQueries { get; set; } = true;
-        public bool WithSynonyms { get; set; } = true;
-        public bool UpdateTableOrViewCombo { get; set; }
-        public IServiceProvider ServiceProvider { get; set; }
-
-        /// <summary>The tables and views of an open ADO.NET connection, as TableInfo items ("schema.name").</summary>
-        ArrayList GetTables(object connection, string connectionName)
-        {
-            ArrayList tables = new ArrayList();
-            if (!(connection is DbConnection db))
-                return tables;
-            lastConnectionString = db.ConnectionString;
-            if (db.State != ConnectionState.Open)
-                db.Open();
-            foreach (DataRow row in db.GetSchema("Tables").Rows)
-            {
-                string type = Convert.ToString(row[3]).ToUpperInvariant();
-                if (type != "TABLE" && type != "VIEW" && type != "BASE TABLE")
-                    continue;
-                string schema = Convert.ToString(row[1]);
-                tables.Add(new TableInfo
-                {
-                    name = (string.IsNullOrEmpty(schema) ? string.Empty : schema + ".") + Convert.ToString(row[2]),
-                    objectType = type == "VIEW" ? TableInfoObjectType.View : TableInfoObjectType.Table
-                });
-            }
-            return tables;
-        }
-
-        void Refresh(object connection, string connectionName)
-        {
-            RemoveAll();
-            foreach (object t in GetTables(connection, connectionName))
-                Items.Add(t);
-        }
     }
 
     /// <summary>A drop-down of checkable items; Text joins the checked items with ValueSeparator.</summary>
@@ -169,5 +117,82 @@ namespace Microsoft.DataWarehouse.Controls
     /// <summary>The tool bar drawn in Visual Studio's style above the designer's lists.</summary>
     public class VsStyleToolBar : ToolStrip
     {
+    }
+}
+
+namespace Microsoft.DataTransformationServices.Design
+{
+    using System;
+    using System.Collections;
+    using System.Data;
+    using System.Data.Common;
+
+    public enum TableInfoObjectType { Table, View, NamedQuery, Synonym }
+
+    /// <summary>A table or view a table combo box lists.</summary>
+    public struct TableInfo
+    {
+        public string name;
+        public TableInfoObjectType objectType;
+        public override string ToString() => name;
+    }
+
+    /// <summary>An open connection of a data source, as the designer hands it out (the manager's connection object).</summary>
+    public class DataSourceConnection
+    {
+        public DataSourceConnection(object connection) { Connection = connection; }
+
+        public object Connection { get; }
+    }
+
+    /// <summary>Lists the tables and views of a connection.</summary>
+    public class ComboBoxWithTables : Microsoft.DataWarehouse.Controls.ComboBoxWithImages
+    {
+        string lastConnectionString;
+        string lastFullyQualifiedName;
+
+        public bool WithNamedQueries { get; set; } = true;
+        public bool WithSynonyms { get; set; } = true;
+        public bool UpdateTableOrViewCombo { get; set; }
+        public IServiceProvider ServiceProvider { get; set; }
+
+        /// <summary>The tables and views of an open ADO.NET connection, as TableInfo items ("schema.name").</summary>
+        ArrayList GetTableInfos(object connection, string connectionName)
+        {
+            ArrayList tables = new ArrayList();
+            if (!((connection is DataSourceConnection ds ? ds.Connection : connection) is DbConnection db))
+                return tables;
+            lastConnectionString = db.ConnectionString;
+            if (db.State != ConnectionState.Open)
+                db.Open();
+            foreach (DataRow row in db.GetSchema("Tables").Rows)
+            {
+                string type = Convert.ToString(row[3]).ToUpperInvariant();
+                if (type != "TABLE" && type != "VIEW" && type != "BASE TABLE")
+                    continue;
+                string schema = Convert.ToString(row[1]);
+                tables.Add(new TableInfo
+                {
+                    name = (string.IsNullOrEmpty(schema) ? string.Empty : schema + ".") + Convert.ToString(row[2]),
+                    objectType = type == "VIEW" ? TableInfoObjectType.View : TableInfoObjectType.Table
+                });
+            }
+            return tables;
+        }
+
+        ArrayList GetTables(object connection, string connectionName) => GetTableInfos(connection, connectionName);
+
+        /// <summary>Shows the given tables; the selection is kept when its table is still listed.</summary>
+        void PopulateCombo(ArrayList tables)
+        {
+            lastFullyQualifiedName = Text;
+            RemoveAll();
+            foreach (object t in tables)
+                Items.Add(t);
+            if (!string.IsNullOrEmpty(lastFullyQualifiedName) && Items.Contains(new TableInfo { name = lastFullyQualifiedName }))
+                SelectedItem = new TableInfo { name = lastFullyQualifiedName };
+        }
+
+        void Refresh(ArrayList tables) => PopulateCombo(tables);
     }
 }

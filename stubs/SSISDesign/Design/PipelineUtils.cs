@@ -68,10 +68,10 @@ namespace Microsoft.DataTransformationServices.Design
         }
 
         /// <summary>The connection object the runtime connection's manager hands out.</summary>
-        public static object GetActiveConnection(IDTSRuntimeConnection100 connection, IServiceProvider serviceProvider)
-            => connection?.ConnectionManager?.AcquireConnection(null);
+        public static DataSourceConnection GetActiveConnection(IDTSRuntimeConnection100 connection, IServiceProvider serviceProvider)
+            => new DataSourceConnection(connection?.ConnectionManager?.AcquireConnection(null));
 
-        public static object GetActiveConnection(Microsoft.SqlServer.Dts.Runtime.ConnectionManager connection, IServiceProvider serviceProvider)
-            => connection?.AcquireConnection(null);
+        public static DataSourceConnection GetActiveConnection(Microsoft.SqlServer.Dts.Runtime.ConnectionManager connection, IServiceProvider serviceProvider)
+            => new DataSourceConnection(connection?.AcquireConnection(null));
     }
 }

@@ -27,10 +27,10 @@ namespace Microsoft.DataTransformationServices.Design
     {
         string errorMessage;
 
-        protected IDTSComponentMetaData100 ComponentObject { get; private set; }
-        protected IServiceProvider ServiceProvider { get; private set; }
-        protected Variables Variables { get; private set; }
-        protected Connections Connections { get; private set; }
+        public IDTSComponentMetaData100 ComponentObject { get; private set; }
+        public IServiceProvider ServiceProvider { get; private set; }
+        public Variables Variables { get; private set; }
+        public Connections Connections { get; private set; }
 
         IDTSDesigntimeComponent100 designtimeComponent;
 
@@ -83,7 +83,84 @@ namespace Microsoft.DataTransformationServices.Design
 
         protected abstract bool EditImpl(IWin32Window parentControl);
 
-        protected void ClearError() => errorMessage = null;
+        /// <summary>The component's design-time instance, as the editors that work on it directly name it.</summary>
+        public IDTSDesigntimeComponent100 Component => DesigntimeComponent;
+
+        /// <summary>The virtual input of the component's first input (the upstream columns it can use), or null without an input.</summary>
+        public IDTSVirtualInput100 VirtualInput => ComponentObject.InputCollection.Count > 0 ? ComponentObject.InputCollection[0].GetVirtualInput() : null;
+
+        /// <summary>Opens the component's connections; true when they must be released again.</summary>
+        public bool AcquireConnections()
+        {
+            DesigntimeComponent.AcquireConnections(null);
+            return true;
+        }
+
+        public void ReleaseConnections(bool release)
+        {
+            if (release)
+                DesigntimeComponent.ReleaseConnections();
+        }
+
+        /// <summary>The columns of the first input's virtual input: name, type and the column in tag.</summary>
+        public ColumnInfo[] GetVirtualInputColumnInfos()
+        {
+            var columns = new System.Collections.Generic.List<ColumnInfo>();
+            IDTSVirtualInput100 input = VirtualInput;
+            if (input != null)
+                foreach (IDTSVirtualInputColumn100 column in input.VirtualInputColumnCollection)
+                    columns.Add(new ColumnInfo(column.Name, column.DataType, column.Length, column.Precision, column.Scale, column.CodePage, column));
+            return columns.ToArray();
+        }
+
+        /// <summary>The first input's column with the lineage ID, or null when the input does not use it.</summary>
+        public IDTSInputColumn100 GetInputColumnObjectByLineageId(int lineageID)
+        {
+            foreach (IDTSInputColumn100 column in ComponentObject.InputCollection[0].InputColumnCollection)
+                if (column.LineageID == lineageID)
+                    return column;
+            return null;
+        }
+
+        /// <summary>Adds an output column with the name to the component's single output.</summary>
+        public IDTSOutputColumn100 CreateNewOutputColumn(string name)
+        {
+            IDTSOutput100 output = GetSingleOutput();
+            IDTSOutputColumn100 column = DesigntimeComponent.InsertOutputColumnAt(output.ID, output.OutputColumnCollection.Count, name, string.Empty);
+            return column;
+        }
+
+        /// <summary>The component's one non-error output, or null.</summary>
+        public IDTSOutput100 GetSingleOutput()
+        {
+            IDTSOutput100 found = null;
+            foreach (IDTSOutput100 output in ComponentObject.OutputCollection)
+            {
+                if (output.IsErrorOut)
+                    continue;
+                if (found != null)
+                    return null;
+                found = output;
+            }
+            return found;
+        }
+
+        public void ReinitializeMetadata()
+        {
+            IDTSDesigntimeComponent100 dc = DesigntimeComponent;
+            dc.AcquireConnections(null);
+            try
+            {
+                if (dc.Validate() == DTSValidationStatus.VS_NEEDSNEWMETADATA)
+                    dc.ReinitializeMetaData();
+            }
+            finally
+            {
+                dc.ReleaseConnections();
+            }
+        }
+
+        public void ClearError() => errorMessage = null;
 
         protected string GetErrorMessage() => errorMessage;
 
@@ -93,5 +170,31 @@ namespace Microsoft.DataTransformationServices.Design
             if (e != null)
                 MessageBox.Show(e.Message, ComponentObject?.Name ?? "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
+    }
+}
+
+namespace Microsoft.DataTransformationServices.Design
+{
+    /// <summary>A column as the component editors list it: name, data type and the column itself in tag.</summary>
+    public struct ColumnInfo
+    {
+        public ColumnInfo(string name, Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType dataType, int length, int precision, int scale, int codePage, object tag)
+        {
+            Name = name;
+            DataType = dataType;
+            Length = length;
+            Precision = precision;
+            Scale = scale;
+            CodePage = codePage;
+            this.tag = tag;
+        }
+
+        public string Name;
+        public Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType DataType;
+        public int Length;
+        public int Precision;
+        public int Scale;
+        public int CodePage;
+        public object tag;
     }
 }

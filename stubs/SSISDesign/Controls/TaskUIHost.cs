@@ -37,6 +37,20 @@ namespace Microsoft.DataTransformationServices.Controls
             StartPosition = FormStartPosition.CenterParent;
         }
 
+        /// <summary>Once shown (and after the handlers that place it), a dialog that lies outside the screen is centred on it.</summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            BeginInvoke(new MethodInvoker(KeepOnScreen));
+        }
+
+        void KeepOnScreen()
+        {
+            Rectangle area = Screen.FromPoint(Location).WorkingArea;
+            if (!area.Contains(Bounds))
+                Location = new Point(area.Left + Math.Max(0, (area.Width - Width) / 2), area.Top + Math.Max(0, (area.Height - Height) / 2));
+        }
+
         /// <summary>Tells the user that the help topic of the dialog could not be shown.</summary>
         protected void ShowF1HelpError(Exception e)
         {

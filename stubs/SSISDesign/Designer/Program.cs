@@ -13,6 +13,15 @@ namespace Microsoft.SqlServer.Dts.Design.Host
         [STAThread]
         static int Main(string[] args)
         {
+            // the process ends with the editor, whatever threads an editor left running (its "Loading..." splash)
+            int code = Run(args);
+            Console.Out.Flush();
+            Environment.Exit(code);
+            return code;
+        }
+
+        static int Run(string[] args)
+        {
             if (args.Length != 2)
             {
                 Console.Error.WriteLine("usage: DtsDesign <package file> <task, component or connection manager name>");
@@ -21,6 +30,7 @@ namespace Microsoft.SqlServer.Dts.Design.Host
             try
             {
                 Application.EnableVisualStyles();
+                Application.AddMessageFilter(new EscapeClosesMessageBox());
                 EditorHost host = EditorHost.Load(args[0], args[1]);
                 Console.WriteLine("Editor: " + host.EditorTypeName);
                 var before = host.Snapshot();
@@ -36,7 +46,24 @@ namespace Microsoft.SqlServer.Dts.Design.Host
             catch (Exception e)
             {
                 Console.Error.WriteLine(e.Message);
+                MessageBox.Show(e.Message, "DtsDesign", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return 3;
+            }
+        }
+
+        /// <summary>Escape closes a message box, as the designer's do; Mono's OK-only box has no cancel button.</summary>
+        sealed class EscapeClosesMessageBox : IMessageFilter
+        {
+            const int WM_KEYDOWN = 0x100;
+
+            public bool PreFilterMessage(ref Message m)
+            {
+                Form active = Form.ActiveForm;
+                if (m.Msg != WM_KEYDOWN || (Keys)(int)m.WParam != Keys.Escape || active == null || active.GetType().Name != "MessageBoxForm")
+                    return false;
+                active.DialogResult = DialogResult.Cancel;
+                active.Close();
+                return true;
             }
         }
     }

@@ -55,6 +55,9 @@ namespace VisualStudio
 
         public Window ActiveWindow { get; private set; }
 
+        /// <summary>The document opened last.</summary>
+        public Document ActiveDocument { get; private set; }
+
         readonly List<string> LoadedFrom = new List<string>();
 
         /// <summary>Loads a package class and sites it: the shell's services go in, then the package initializes.</summary>
@@ -103,9 +106,11 @@ namespace VisualStudio
         public Document OpenDocument(string caption, string language, object view, Project project)
         {
             var window = ComStandIn.Create<Window>(new WindowObject { Caption = caption, Object = view, Project = project });
-            var document = ComStandIn.Create<Document>(new DocumentObject { Name = caption, Language = language, ActiveWindow = window });
+            var item = ComStandIn.Create<ProjectItem>(new ProjectItemObject { Name = caption, ContainingProject = project });
+            var document = ComStandIn.Create<Document>(new DocumentObject { Name = caption, Language = language, ActiveWindow = window, ProjectItem = item });
             windows.Add(window);
             ActiveWindow = window;
+            ActiveDocument = document;
             documentOpened?.Invoke(document);
             return document;
         }
@@ -146,6 +151,7 @@ namespace VisualStudio
             public DteObject(Ide ide) { this.ide = ide; }
             public EnvDTE.Windows get_Windows() => ComStandIn.Create<EnvDTE.Windows>(new ListObject<Window>(ide.windows));
             public Window get_ActiveWindow() => ide.ActiveWindow;
+            public Document get_ActiveDocument() => ide.ActiveDocument;
             public SelectedItems get_SelectedItems() => ComStandIn.Create<SelectedItems>(new ListObject<SelectedItem>(ide.selection));
             public Events get_Events() => ComStandIn.Create<Events>(new EventsObject(ide));
         }
@@ -178,6 +184,16 @@ namespace VisualStudio
             public string get_UniqueName() => UniqueName;
             public string get_Name() => Path.GetFileNameWithoutExtension(UniqueName);
             public string get_Kind() => Kind;
+            public string get_FullName() => Path.GetFullPath(UniqueName);
+        }
+
+        /// <summary>A file of a project (the document's item).</summary>
+        public sealed class ProjectItemObject
+        {
+            public string Name;
+            public Project ContainingProject;
+            public string get_Name() => Name;
+            public Project get_ContainingProject() => ContainingProject;
         }
 
         public sealed class WindowObject
@@ -195,9 +211,11 @@ namespace VisualStudio
             public string Name;
             public string Language;
             public Window ActiveWindow;
+            public ProjectItem ProjectItem;
             public string get_Name() => Name;
             public string get_Language() => Language;
             public Window get_ActiveWindow() => ActiveWindow;
+            public ProjectItem get_ProjectItem() => ProjectItem;
         }
 
         public sealed class SelectedItemObject

@@ -12,6 +12,9 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         internal OutputCollection Outputs;
         internal ComponentWrapper Designer;
 
+        /// <summary>In the designer, the task host of the data flow holding the component, which hands out its variables.</summary>
+        internal DtsContainer VariableDispenser { get { return (Model.VariableDispenser as Microsoft.SqlServer.Dts.Runtime.VariableDispenser)?.Container; } }
+
         internal ComponentMetaData Init()
         {
             Inputs = new InputCollection(Model, this);

@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Xml;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("DtsDesign")]
+
 namespace Microsoft.SqlServer.Dts.Runtime
 {
     /// <summary>
@@ -33,6 +35,9 @@ namespace Microsoft.SqlServer.Dts.Runtime
     /// </summary>
     internal static class PackageFile
     {
+        /// <summary>Set by the designer while it loads a package: a designer acquires no connections, so no metadata is reinitialized.</summary>
+        [ThreadStatic] internal static bool DesignTime;
+
         public static Package Load(string fileName, IDTSEvents events) { return Load(fileName, false, events); }
 
         public static Package Load(string source, bool isText, IDTSEvents events)
@@ -200,7 +205,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
                     }
                 }
 
-                if (c.GetAttribute("Reinitialize") != "false")
+                if (!DesignTime && c.GetAttribute("Reinitialize") != "false")
                 {
                     w.AcquireConnections(null);
                     try { w.ReinitializeMetaData(); }

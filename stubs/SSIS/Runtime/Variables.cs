@@ -164,6 +164,9 @@ namespace Microsoft.SqlServer.Dts.Runtime
 
         internal VariableDispenser(DtsContainer container) { this.container = container; }
 
+        /// <summary>The container whose variables (and its parents') are handed out.</summary>
+        internal DtsContainer Container { get { return container; } }
+
         internal Variable Resolve(string name)
         {
             name = name.Trim();

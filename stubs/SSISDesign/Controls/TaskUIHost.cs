@@ -189,6 +189,23 @@ namespace Microsoft.DataTransformationServices.Controls
         }
     }
 
+    /// <summary>An empty control whose children, by any tree name the editors use, are the tree of views.</summary>
+    internal sealed class TreeAlias : Control
+    {
+        readonly TreeView tree;
+
+        internal TreeAlias(TreeView tree) { this.tree = tree; }
+
+        protected override ControlCollection CreateControlsInstance() => new Aliases(this);
+
+        sealed class Aliases : ControlCollection
+        {
+            public Aliases(Control owner) : base(owner) { }
+
+            public override Control this[string key] => key == "ssisUITreeView" || key == "tvwSelectionTree" || key == "tvTabList" || key == "leftTreeView" ? ((TreeAlias)Owner).tree : base[key];
+        }
+    }
+
     /// <summary>The frame of a task editor: header, tree of views, message area, OK / Cancel / Help.</summary>
     public class DTSBaseTaskUI : DtsForm
     {
@@ -238,7 +255,9 @@ namespace Microsoft.DataTransformationServices.Controls
             AcceptButton = ok;
             CancelButton = cancel;
 
-            Controls.AddRange(new Control[] { image, desc, host, panelMessages, grpBoxBottom, ok, cancel, help });
+            // editors of another designer version reach the tree through "splitContainer"
+            Control splitContainer = new TreeAlias(host.Tree) { Name = "splitContainer", Visible = false };
+            Controls.AddRange(new Control[] { image, desc, host, panelMessages, grpBoxBottom, ok, cancel, help, splitContainer });
         }
 
         /// <summary>The tree of views; also the control that holds them.</summary>

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Path = System.IO.Path;
 using Microsoft.DataWarehouse.Design;
 using Microsoft.SqlServer.Dts.Design;
 using Microsoft.SqlServer.Dts.Pipeline;
@@ -60,16 +61,47 @@ namespace Microsoft.SqlServer.Dts.Design.Host
 
         public Package Package { get; }
 
+        /// <summary>The package file, as the document open in Visual Studio.</summary>
+        public string PackageFileName { get; private set; }
+
+        global::VisualStudio.Ide ide;
+
+        /// <summary>Visual Studio around the designer: the package file open as a document of a project in its folder.</summary>
+        EnvDTE80.DTE2 Dte
+        {
+            get
+            {
+                if (ide == null)
+                {
+                    ide = new global::VisualStudio.Ide();
+                    string file = System.IO.Path.GetFullPath(PackageFileName ?? Package.Name + ".dtsx");
+                    string folder = System.IO.Path.GetDirectoryName(file);
+                    EnvDTE.Project project = ide.AutomationProject(System.IO.Path.Combine(folder, System.IO.Path.GetFileName(folder) + ".dtproj"), "SSIS");
+                    ide.OpenDocument(System.IO.Path.GetFileName(file), "SSIS", this, project);
+                }
+                return ide.Dte;
+            }
+        }
+
         /// <summary>The TaskHost, ConnectionManager or IDTSComponentMetaData100 being edited.</summary>
         public object Target { get; }
 
         /// <summary>Loads a package file of the runner's format and finds the named object in it.</summary>
         public static EditorHost Load(string packageFile, string objectName)
         {
-            Package package = new Microsoft.SqlServer.Dts.Runtime.Application().LoadPackage(packageFile, null);
+            Package package;
+            PackageFile.DesignTime = true;
+            try
+            {
+                package = new Microsoft.SqlServer.Dts.Runtime.Application().LoadPackage(packageFile, null);
+            }
+            finally
+            {
+                PackageFile.DesignTime = false;
+            }
             TaskHost container = null;
             object target = Find(package, objectName, ref container) ?? throw new ArgumentException("No task, component or connection manager named '" + objectName + "' in " + packageFile);
-            return new EditorHost(package, target, container);
+            return new EditorHost(package, target, container) { PackageFileName = packageFile };
         }
 
         static object Find(Package package, string name, ref TaskHost container)
@@ -187,6 +219,8 @@ namespace Microsoft.SqlServer.Dts.Design.Host
                 return errors;
             if (serviceType == typeof(TaskHost))
                 return Container ?? Target as TaskHost;
+            if (serviceType == typeof(EnvDTE.DTE))
+                return Dte;
             return null;
         }
 

@@ -45,7 +45,7 @@ namespace Microsoft.SqlServer.Dts.Design.Host
             }
             catch (Exception e)
             {
-                Console.Error.WriteLine(e.Message);
+                Console.Error.WriteLine(e);
                 MessageBox.Show(e.Message, "DtsDesign", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return 3;
             }

@@ -54,3 +54,4 @@ namespace Microsoft.VisualStudio.PackageDesignerBase { internal static class Nam
 namespace Microsoft.SqlServer.Dts.DataFlowUtility { internal static class NamespaceMarker { } }
 namespace Microsoft.SqlServer.Dts.TaskProviders { internal static class NamespaceMarker { } }
 namespace Microsoft.SqlServer.GridControl { internal static class NamespaceMarker { } }
+namespace Microsoft.SqlServer.Dts.Pipeline.ScriptComponentUI { internal static class NamespaceMarker { } }

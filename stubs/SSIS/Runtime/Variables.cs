@@ -166,6 +166,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
 
         /// <summary>A managed dispenser over a wrapper one (the code reaches it by reflection): the same variables.</summary>
         internal VariableDispenser(IDTSVariableDispenser100 dispenser, int reserved) : this(((VariableDispenser)dispenser).container) { }
+        /// <summary>The container whose variables (and its parents') are handed out.</summary>
+        internal DtsContainer Container { get { return container; } }
 
         internal Variable Resolve(string name)
         {

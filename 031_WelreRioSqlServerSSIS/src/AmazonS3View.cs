@@ -632,7 +632,7 @@ namespace WelreRio.SqlServer.SSIS
 			[LocalizablePropertyDescription(typeof(Res.AmazonS3), nameof(Res.AmazonS3.RemoteDescription))]
 			[LocalizablePropertyCategory(typeof(Res.AmazonS3), nameof(Res.AmazonS3.RemoteCategory))]
 			[FtpRemoteBrowserDialog("AmazonS3Connection",
-				Attributes.FtpBrowseMode.Local)]
+				Attributes.FtpBrowseMode.Mixed)]
 			[Editor(typeof(FtpBrowserEditor), typeof(UITypeEditor))]
 			public string OldName
 			{
@@ -680,7 +680,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			[LocalizablePropertyDescription(typeof(Res.AmazonS3), nameof(Res.AmazonS3.RemoteDescription))]
 			[LocalizablePropertyCategory(typeof(Res.AmazonS3), nameof(Res.AmazonS3.RemoteCategory))]
-			[FtpRemoteBrowserDialog("AmazonS3Connection", Attributes.FtpBrowseMode.Local)]
+			[FtpRemoteBrowserDialog("AmazonS3Connection", Attributes.FtpBrowseMode.Mixed)]
 			[Editor(typeof(FtpBrowserEditor), typeof(UITypeEditor))]
 			public string NewName
 			{
@@ -765,7 +765,7 @@ namespace WelreRio.SqlServer.SSIS
 			public string[] AmazonS3ConnectionType
 			{
 				// The remote side accepts only the connection type named here.
-				get { return new[] {Microsoft.SqlServer.Dts.Runtime.DtsConnection.CreationName}; }
+				get { return new[] {"AMAZON.S3"}; }
 			}
 
 			[Browsable(false)]
@@ -773,7 +773,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// Local accepts either a file connection or the connection type named on the left
 				// of this array.
-				get { return new[] {Microsoft.SqlServer.Dts.Runtime.DtsConnection.CreationName,"FILE"}; }
+				get { return new[] {"AMAZON.S3","FILE"}; }
 			}
 
 			[Browsable(false)]
@@ -785,8 +785,8 @@ namespace WelreRio.SqlServer.SSIS
 					// other action browses directories.
 					if (Action == Res.AmazonS3.ActionReceiveFile ||
 						Action == Res.AmazonS3.ActionRemoveRemoteFile)
-						return FtpBrowseMode.RemoteFilesOnly;
-					return FtpBrowseMode.RemoteDirectoriesOnly;
+						return FtpBrowseMode.Files;
+					return FtpBrowseMode.Folders;
 				}
 			}
 			#endregion
@@ -1002,7 +1002,7 @@ namespace WelreRio.SqlServer.SSIS
 						ret.Add(all.Find("IsRemoteFilterVariable", false));
 						ret.Add(RemoteFilter);
 						break;
-					case AmazonS3Task.ActionTypes.RenameRemoteFiles:
+					case AmazonS3Task.ActionTypes.RenameRemoteFile:
 						PropertyDescriptor OldName = IsOldNameVariable ? all.Find("OldNameVariable", false) : all.Find("OldName", false);
 						PropertyDescriptor NewName = IsNewNameVariable ? all.Find("NewNameVariable", false) : all.Find("NewName", false);
 						ret.Add(all.Find("IsOldNameVariable", false));

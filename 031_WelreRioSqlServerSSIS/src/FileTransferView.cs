@@ -12,7 +12,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using WelreRio.SqlServer.SSIS.Attributes;
-using Ciloci.Flee;
+using Flee.PublicTypes;
 
 namespace WelreRio.SqlServer.SSIS
 {
@@ -119,10 +119,10 @@ namespace WelreRio.SqlServer.SSIS
 			if (String.IsNullOrEmpty( node.Local ) && (
 				actionType == FileTransferTask.ActionTypes.SendFiles ||
 				actionType == FileTransferTask.ActionTypes.ReceiveFiles ||
-				actionType == FileTransferTask.ActionTypes.RenameRemoteFiles)) 
+				actionType == FileTransferTask.ActionTypes.RenameRemoteFile)) 
 			{
 				valid = false;
-				reason = (actionType == FileTransferTask.ActionTypes.RenameRemoteFiles) ?
+				reason = (actionType == FileTransferTask.ActionTypes.RenameRemoteFile) ?
 					Res.FileTransfer.OldNameInvalid : Res.FileTransfer.LocalInvalid;
 				return;
 			}
@@ -131,10 +131,10 @@ namespace WelreRio.SqlServer.SSIS
 				actionType == FileTransferTask.ActionTypes.CreateRemoteDir ||
 				actionType == FileTransferTask.ActionTypes.RemoveRemoteDir ||
 				actionType == FileTransferTask.ActionTypes.RemoveRemoteFiles ||
-				actionType == FileTransferTask.ActionTypes.RenameRemoteFiles))
+				actionType == FileTransferTask.ActionTypes.RenameRemoteFile))
 			{
 				valid = false;
-				reason = (actionType == FileTransferTask.ActionTypes.RenameRemoteFiles) ?
+				reason = (actionType == FileTransferTask.ActionTypes.RenameRemoteFile) ?
 					Res.FileTransfer.NewNameInvalid : Res.FileTransfer.RemoteInvalid;
 				return;
 			}
@@ -599,7 +599,7 @@ namespace WelreRio.SqlServer.SSIS
 						pdcl.Add(pdc.Find("IsRemoteFilterVariable", false));
 						pdcl.Add(remoteFilter);
 						break;
-					case FileTransferTask.ActionTypes.RenameRemoteFiles:
+					case FileTransferTask.ActionTypes.RenameRemoteFile:
 						PropertyDescriptor oldName = IsOldNameVariable ? pdc.Find("OldNameVariable", false) : pdc.Find("OldName", false);
 						PropertyDescriptor newName = IsNewNameVariable ? pdc.Find("NewNameVariable", false) : pdc.Find("NewName", false);
 						pdcl.Add(pdc.Find("IsOldNameVariable", false));
@@ -813,7 +813,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			[ LocalizablePropertyCategory( typeof( Res.FileTransfer ), "RemoteCategory" ),
 			LocalizablePropertyDescription(typeof(Res.FileTransfer),"RemoteDescription"),
-			FtpRemoteBrowserDialog("Connection", FtpBrowseMode.FilesOnly),
+			FtpRemoteBrowserDialog("Connection", FtpBrowseMode.Files),
 			System.ComponentModel.Editor(typeof(FtpBrowserEditor), typeof(UITypeEditor))]
 			public string OldName
 			{
@@ -843,7 +843,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			[ LocalizablePropertyCategory( typeof( Res.FileTransfer ), "RemoteCategory" ),
 			LocalizablePropertyDescription(typeof(Res.FileTransfer),"RemoteDescription"),
-			FtpRemoteBrowserDialog("Connection", FtpBrowseMode.FilesOnly),
+			FtpRemoteBrowserDialog("Connection", FtpBrowseMode.Files),
 			System.ComponentModel.Editor(typeof(FtpBrowserEditor), typeof(UITypeEditor))]
 			public string NewName
 			{
@@ -944,7 +944,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-					return new string[] { "FILE", ConnectionManagerType.Excel };
+					return new string[] { "FILE", "MULTIFILE" };
                 }
             }
 
@@ -957,7 +957,7 @@ namespace WelreRio.SqlServer.SSIS
 					// Receiving and removing act on remote files, so the browser lists files.
 					// Sending, directory actions and listing browse folders.
 					return Action == Res.FileTransfer.ActionReceiveFiles || Action == Res.FileTransfer.ActionRemoveRemoteFiles ?
-						FtpBrowseMode.FilesOnly : FtpBrowseMode.FoldersOnly;
+						FtpBrowseMode.Files : FtpBrowseMode.Folders;
 				}
 			}
 

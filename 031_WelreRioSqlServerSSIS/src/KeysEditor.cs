@@ -33,7 +33,8 @@ namespace WelreRio.SqlServer.SSIS
 
 			string s = string.Empty;
 
-			if (node.GetAction() == PgpTask.ActionTypes.Export)
+			// PgpTask's ActionTypes has no Export (no part's task exports keys): the name is compared, so this branch stays unused
+			if (node.GetAction().ToString() == "Export")
 			{
 				// In export mode the current value is split on '\n', and keys whose names match a
 				// part start out checked.

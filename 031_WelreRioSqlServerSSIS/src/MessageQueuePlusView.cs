@@ -32,17 +32,17 @@ namespace WelreRio.SqlServer.SSIS
             private MessageQueueTaskPlus.DestinationKeyTypes destinationKeyType = MessageQueueTaskPlus.DestinationKeyTypes.Variable;
 
             private MessageQueueTaskPlus.DestinationHeaderTypes destinationHeaderType =
-                MessageQueueTaskPlus.DestinationHeaderTypes.Custom;
+                MessageQueueTaskPlus.DestinationHeaderTypes.Variable;
 
             private MessageQueueTaskPlus.DestinationMessageContextTypes destinationMessageContextType =
-                MessageQueueTaskPlus.DestinationMessageContextTypes.Custom;
+                MessageQueueTaskPlus.DestinationMessageContextTypes.Variable;
 
             private MessageQueueTaskPlus.SourceMessageTypes sourceMessageType;
             private MessageQueueTaskPlus.SourceKeyTypes sourceKeyType = MessageQueueTaskPlus.SourceKeyTypes.Variable;
-            private MessageQueueTaskPlus.SourceHeaderTypes sourceHeaderType = MessageQueueTaskPlus.SourceHeaderTypes.Custom;
+            private MessageQueueTaskPlus.SourceHeaderTypes sourceHeaderType = MessageQueueTaskPlus.SourceHeaderTypes.Variable;
 
             private MessageQueueTaskPlus.SourceMessageContextTypes sourceMessageContextType =
-                MessageQueueTaskPlus.SourceMessageContextTypes.Custom;
+                MessageQueueTaskPlus.SourceMessageContextTypes.Variable;
 
             private MessageQueueTaskPlus.MessageContentTypes messageContentType;
             private string messageQueueConnection = string.Empty;
@@ -450,7 +450,7 @@ namespace WelreRio.SqlServer.SSIS
             [LocalizablePropertyDescription(typeof(Res.MessageQueue), "CloseConnectionDescription")]
             [SortedLocalizablePropertyCategory(typeof(Res.MessageQueue), "MessageQueueCategory", (ushort) 2, (ushort) 4)]
             [Browsable(true)]
-            [ActionType(MessageQueueTaskPlus.ActionTypes.TestConnection)]
+            [ActionType(MessageQueueTaskPlus.ActionTypes.ConfirmDelivery)]
             [LocalizablePropertyName(typeof(Res.MessageQueue), "CloseConnection")]
             public bool CloseConnection
             {
@@ -1339,56 +1339,52 @@ namespace WelreRio.SqlServer.SSIS
 
             private bool _IsKeyTargetNone()
             {
-                return this.destinationKeyType == MessageQueueTaskPlus.DestinationKeyTypes.Ignore;
+                return this.destinationKeyType == MessageQueueTaskPlus.DestinationKeyTypes.None;
             }
 
             private bool _IsKeySourceNone()
             {
-                return this.sourceKeyType == MessageQueueTaskPlus.SourceKeyTypes.Ignore;
+                return this.sourceKeyType == MessageQueueTaskPlus.SourceKeyTypes.None;
             }
 
-            /// <summary>
-            /// "Variable" in these helper names corresponds to the Custom enum value for headers
-            /// and message context.
-            /// </summary>
             private bool _IsHeaderSourceVariable()
             {
-                return this.sourceHeaderType == MessageQueueTaskPlus.SourceHeaderTypes.Custom;
+                return this.sourceHeaderType == MessageQueueTaskPlus.SourceHeaderTypes.Variable;
             }
 
             private bool _IsHeaderSourceNone()
             {
-                return this.sourceHeaderType == MessageQueueTaskPlus.SourceHeaderTypes.Ignore;
+                return this.sourceHeaderType == MessageQueueTaskPlus.SourceHeaderTypes.None;
             }
 
             private bool _IsHeaderTargetVariable()
             {
-                return this.destinationHeaderType == MessageQueueTaskPlus.DestinationHeaderTypes.Custom;
+                return this.destinationHeaderType == MessageQueueTaskPlus.DestinationHeaderTypes.Variable;
             }
 
             private bool _IsHeaderTargetNone()
             {
-                return this.destinationHeaderType == MessageQueueTaskPlus.DestinationHeaderTypes.Ignore;
+                return this.destinationHeaderType == MessageQueueTaskPlus.DestinationHeaderTypes.None;
             }
 
             private bool _IsMessageContextSourceVariable()
             {
-                return this.sourceMessageContextType == MessageQueueTaskPlus.SourceMessageContextTypes.Custom;
+                return this.sourceMessageContextType == MessageQueueTaskPlus.SourceMessageContextTypes.Variable;
             }
 
             private bool _IsMessageContextSourceNone()
             {
-                return this.sourceMessageContextType == MessageQueueTaskPlus.SourceMessageContextTypes.Ignore;
+                return this.sourceMessageContextType == MessageQueueTaskPlus.SourceMessageContextTypes.None;
             }
 
             private bool _IsMessageContextTargetVariable()
             {
-                return this.destinationMessageContextType == MessageQueueTaskPlus.DestinationMessageContextTypes.Custom;
+                return this.destinationMessageContextType == MessageQueueTaskPlus.DestinationMessageContextTypes.Variable;
             }
 
             private bool _IsMessageContextTargetNone()
             {
-                return this.destinationMessageContextType == MessageQueueTaskPlus.DestinationMessageContextTypes.Ignore;
+                return this.destinationMessageContextType == MessageQueueTaskPlus.DestinationMessageContextTypes.None;
             }
 
             /// <summary>

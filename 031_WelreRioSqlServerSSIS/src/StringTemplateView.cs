@@ -520,14 +520,14 @@ namespace WelreRio.SqlServer.SSIS
 
                     switch (tbp.SourceType)
                     {
-                        case SourceTypes.Direct:
+                        case SourceTypes.DirectInput:
                             pd = new ParameterPropertyDescriptor(tbp, ha(-1439871858), string.Format(Res.Template.ParamDirect_1P, name),
                                 new CategoryAttribute(Res.Template.ParametersCategory),
                                 new DescriptionAttribute(Res.Template.ParamDirectDescription),
                                 new TextDialogAttribute(Res.Template.ParamDirectDescription),
                                 new EditorAttribute(typeof(TextDialogEditor), typeof(UITypeEditor)));
                             break;
-                        case SourceTypes.File:
+                        case SourceTypes.FileConnection:
                             pd = new ParameterPropertyDescriptor(tbp, ha(-1439871858), string.Format(Res.Template.ParamFile_1P, name),
                                 new CategoryAttribute(Res.Template.ParametersCategory),
                                 new DescriptionAttribute(Res.Template.ParamFileDescription),
@@ -989,10 +989,10 @@ namespace WelreRio.SqlServer.SSIS
                     string s = null;
                     switch (tbp.SourceType)
                     {
-                        case SourceTypes.Direct:
+                        case SourceTypes.DirectInput:
                             s = Res.Template.ParamDirect_1P;
                             break;
-                        case SourceTypes.File:
+                        case SourceTypes.FileConnection:
                             s = Res.Template.ParamFile_1P;
                             break;
                         case SourceTypes.Variable:

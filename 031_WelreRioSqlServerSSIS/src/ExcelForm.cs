@@ -43,8 +43,7 @@ namespace WelreRio.SqlServer.SSIS
 			TreeNode generalNode = DTSTaskUIHost.AddView(Res.Excel.GeneralTab, new ExcelView(), null);
 
 
-			((TreeView)Controls[Constants.vGeneral].Controls[Constants.vTreeView]).SelectedNode =
-				generalNode;
+			DTSTaskUIHost.SelectView(generalNode);
 		}
 
 		/// <summary>

@@ -32,9 +32,7 @@ namespace WelreRio.SqlServer.SSIS
 			TreeNode generalNode = this.DTSTaskUIHost.AddView(WelreRio.SqlServer.SSIS.Res.MessageQueue.GeneralTab, new MessageQueuePlusView(), null);
 
 			// Selecting initially the general view node.
-			(this.Controls[0].Controls[1]    // TreeViewSplitContainer
-				   .Controls[0] 			 // TreeViewAndNavigationLabelContainer 
-				   .Controls[0] as TreeView).SelectedNode = generalNode;       // TreeView    
+			this.DTSTaskUIHost.SelectView(generalNode);
 
 
 		}

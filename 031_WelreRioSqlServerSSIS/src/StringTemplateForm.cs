@@ -27,7 +27,7 @@ namespace WelreRio.SqlServer.SSIS
 				new StringTemplateView(),
 				null);
 
-			((this.Controls[10] as System.Windows.Forms.Panel).Controls[0] as System.Windows.Forms.TreeView).SelectedNode = generalTab;
+			DTSTaskUIHost.SelectView(generalTab);
 		}
 
 		protected override void OnOK(object sender, EventArgs e)

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -12,35 +14,50 @@ namespace WelreRio.SSISPlus.UI.Tests
     /// <summary>The task editors: each opens on a package holding its task, a setting is changed in its grid, OK writes it back into the file.</summary>
     public class TaskEditorsTests
     {
-        static GridItem Find(GridItem item, string name) =>
-            item.PropertyDescriptor?.Name == name ? item : item.GridItems.Cast<GridItem>().Select(i => Find(i, name)).FirstOrDefault(i => i != null);
-
         static PropertyGrid FindGrid(Control parent) =>
             parent.Controls.OfType<PropertyGrid>().FirstOrDefault(g => g.Visible) ?? parent.Controls.Cast<Control>().Select(FindGrid).FirstOrDefault(g => g != null);
 
         [Theory]
         [InlineData("SendMailTask", "<Property Name=\"From\" Value=\"a@example.org\" /><Property Name=\"Delivery\" Value=\"File\" /><Property Name=\"Target\" Value=\"out.eml\" />", "From", "From", "b@example.org")]
+        [InlineData("ReceiveMailTask", "<Property Name=\"Action\" Value=\"Open\" />", "Subject", "Subject", "Invoice")]
+        [InlineData("ParallelLoopTask", "<Property Name=\"PackageConnection\" Value=\"child.dtsx\" /><Property Name=\"ForEachLoop\" Value=\"Loop\" /><Property Name=\"MaxExecutables\" Value=\"2\" />", "MaxExecutables", "MaxExecutables", "4")]
+        [InlineData("PgpTask", "<Property Name=\"Action\" Value=\"Encrypt\" /><Property Name=\"PublicKeyRing\" Value=\"pub.asc\" /><Property Name=\"Source\" Value=\"in.txt\" /><Property Name=\"Target\" Value=\"out.pgp\" />", "Source", "Source", "other.txt")]
+        [InlineData("TemplateTask", "<Property Name=\"Template\" Value=\"Hello\" /><Property Name=\"IsResultVariable\" Value=\"True\" /><Property Name=\"Result\" Value=\"User::R\" />", "Template", "Template", "Bye")]
+        [InlineData("MessageQueueTaskPlus", "<Property Name=\"Action\" Value=\"Send\" /><Property Name=\"SourceMessageVariable\" Value=\"User::M\" />", "SourceMessageVariable", "SourceMessageVariable", "User::N")]
+        [InlineData("FileTransferTask", "<Property Name=\"Connection\" Value=\"ftp\" /><Property Name=\"Action\" Value=\"ReceiveFiles\" /><Property Name=\"Local\" Value=\"dir\" /><Property Name=\"Remote\" Value=\"/in\" />", "Remote", "Remote", "/out")]
+        [InlineData("SftpTask", "<Property Name=\"Connection\" Value=\"sftp\" /><Property Name=\"Action\" Value=\"ReceiveFiles\" /><Property Name=\"Local\" Value=\"dir\" /><Property Name=\"Remote\" Value=\"/in\" />", "Remote", "Remote", "/out")]
+        [InlineData("AmazonS3Task", "<Property Name=\"AmazonS3Connection\" Value=\"s3\" /><Property Name=\"Action\" Value=\"ReceiveFile\" /><Property Name=\"Bucket\" Value=\"b\" /><Property Name=\"Local\" Value=\"dir\" /><Property Name=\"Remote\" Value=\"k1\" />", "Remote", "Remote", "k2")]
         public void EditorWritesChangedSettingBack(string task, string properties, string gridProperty, string taskProperty, string value)
         {
             string file = Path.Combine(Path.GetTempPath(), "ui-task-" + Path.GetRandomFileName() + ".xml");
             File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Task Name=\"T\" Type=\"WelreRio.SqlServer.SSIS." + task + ", WelreRio.SSISPlus.2014\">" + properties + "</Task></Package>");
             EditorHost host = EditorHost.Load(file, "T");
             var before = host.Snapshot();
+            // message boxes are closed and kept; the SFTP task's editor shows its trial notice once, which the user acknowledges
+            var boxes = new List<string>();
+            var timer = new Timer { Interval = 200, Enabled = true };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    if (box.Text != "Thanks for using WELRERIO Software!")
+                        boxes.Add(box.Text);
+                    box.Close();
+                }
+            };
+            using (timer)
             using (Form form = host.CreateTaskEditorForm())
             {
                 form.Show();
                 Application.DoEvents();
-                PropertyGrid grid = FindGrid(form);
-                GridItem root = grid.SelectedGridItem;
-                while (root.Parent != null)
-                    root = root.Parent;
-                GridItem item = Find(root, gridProperty);
-                Assert.NotNull(item);
-                object owner = ((ICustomTypeDescriptor)grid.SelectedObject).GetPropertyOwner(item.PropertyDescriptor);
-                item.PropertyDescriptor.SetValue(owner, item.PropertyDescriptor.Converter.ConvertFromInvariantString(value));
+                // the view's own node, as the grid holds it (some views list their grid rows under hidden-string names)
+                object node = ((ICustomTypeDescriptor)FindGrid(form).SelectedObject).GetPropertyOwner(null);
+                PropertyDescriptor property = TypeDescriptor.GetProperties(node, true)[gridProperty];
+                property.SetValue(node, TypeDescriptor.GetConverter(property.PropertyType).ConvertFromInvariantString(value));
                 ((Button)form.Controls["buttonOK"]).PerformClick();
                 Application.DoEvents();
-                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Empty(boxes);
+                Assert.True(form.DialogResult == DialogResult.OK, form.Controls.Find("_errorText", true).FirstOrDefault()?.Text);
             }
 
             Assert.True(host.SaveChanges(file, before) >= 1);

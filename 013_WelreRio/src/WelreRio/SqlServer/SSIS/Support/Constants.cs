@@ -10,11 +10,9 @@ namespace WelreRio.SqlServer.SSIS
 		public const string SPACES_3 = "   ";
 		public const string SEMICOLON = ";";
 
-		/// <summary>The task editors' parameter names, and the names of the designer frame's host panel and tree of views.</summary>
+		/// <summary>The task editors' parameter names (the Excel task's editor names them in its argument checks).</summary>
 		public const string vTaskHost = "taskHost";
 		public const string vServiceProvider = "serviceProvider";
-		public const string vGeneral = "innerPanel";
-		public const string vTreeView = "_treeView";
 
 		/// <summary>Separates the file specifications of one source, as in "C:\in\*.txt;C:\more\*.csv".</summary>
 		public static readonly string[] FILES_SEPARATOR = { ";" };

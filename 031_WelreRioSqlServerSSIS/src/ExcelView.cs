@@ -57,14 +57,14 @@ namespace WelreRio.SqlServer.SSIS
 				IDtsConnectionService connectionService = (IDtsConnectionService)serviceProvider;
 
 				if (connectionService == null)
-					throw new ArgumentNullException(string.Format(Res.Common.CantAccess, SSIS.Design.GetServiceTypeName(serviceProvider, typeof(IDtsConnectionService))));
+					throw new ArgumentNullException(string.Format(Res.Common.CantAccess, typeof(IDtsConnectionService).Name));
 
 				m_connectionService = connectionService;
 
 				m_variableService = taskHost.Site.GetService(typeof(IDtsVariableService)) as IDtsVariableService;
 
 				if (m_variableService == null)
-					throw new ArgumentNullException(string.Format(Res.Common.CantAccess, SSIS.Design.GetServiceTypeName(serviceProvider, typeof(IDtsVariableService))));
+					throw new ArgumentNullException(string.Format(Res.Common.CantAccess, typeof(IDtsVariableService).Name));
 			}		
 	
 			~ExcelNode()
@@ -467,12 +467,12 @@ namespace WelreRio.SqlServer.SSIS
 					// value there. Any action not listed reads false and ignores writes.
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteCols:
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.DeleteColumns:
+						case ExcelTask.ActionTypes.GetCell:
 							result = m_isValueVariable;
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 							result = m_isCountVariable;
 							break;
 					}
@@ -483,8 +483,8 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteCols:
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.DeleteColumns:
+						case ExcelTask.ActionTypes.GetCell:
 
 							if (m_isValueVariable != value) 
 							{
@@ -493,8 +493,8 @@ namespace WelreRio.SqlServer.SSIS
 							}
 						
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 							
 							if (m_isCountVariable != value) 
 							{
@@ -520,8 +520,8 @@ namespace WelreRio.SqlServer.SSIS
 					// never edits it.
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteCols:
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.DeleteColumns:
+						case ExcelTask.ActionTypes.GetCell:
 
 							if (string.IsNullOrEmpty(m_sourceStream))
 								m_sourceStream = "1";
@@ -529,8 +529,8 @@ namespace WelreRio.SqlServer.SSIS
 							column = m_sourceStream;
 						
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 
 							if (string.IsNullOrEmpty(m_count))
 								m_count = "1";
@@ -551,16 +551,16 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteCols:
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.DeleteColumns:
+						case ExcelTask.ActionTypes.GetCell:
 
 							// The number is stored as text because the task parameters are strings
 							// that can also hold a variable name.
 							m_sourceStream = value.ToString();
 						
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 							
 							m_count = value.ToString();
 
@@ -581,14 +581,14 @@ namespace WelreRio.SqlServer.SSIS
 
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteCols:
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.DeleteColumns:
+						case ExcelTask.ActionTypes.GetCell:
 							
 							column = m_sourceStream;
 						
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 						
 							column = m_count;
 
@@ -601,14 +601,14 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteCols:
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.DeleteColumns:
+						case ExcelTask.ActionTypes.GetCell:
 							
 							m_sourceStream = value;
 						
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 							
 							m_count = value;
 
@@ -633,14 +633,14 @@ namespace WelreRio.SqlServer.SSIS
 					// the column).
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteRows:
+						case ExcelTask.ActionTypes.DeleteRows:
 							result = m_isValueVariable;
 							break;
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.GetCell:
 							result = m_isCountVariable;
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 							result = m_isOpenPasswordVariable;
 							break;
 					}
@@ -651,7 +651,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteRows:
+						case ExcelTask.ActionTypes.DeleteRows:
 							
 							if (m_isValueVariable != value) 
 							{
@@ -660,7 +660,7 @@ namespace WelreRio.SqlServer.SSIS
 							}
 						
 							break;
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.GetCell:
 
 							if (m_isCountVariable != value) 
 							{
@@ -669,8 +669,8 @@ namespace WelreRio.SqlServer.SSIS
 							}
 
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 							
 							if (m_isOpenPasswordVariable != value) 
 							{
@@ -693,7 +693,7 @@ namespace WelreRio.SqlServer.SSIS
 
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteRows:
+						case ExcelTask.ActionTypes.DeleteRows:
 
 							if (string.IsNullOrEmpty(m_sourceStream))
 								m_sourceStream = "1";
@@ -701,7 +701,7 @@ namespace WelreRio.SqlServer.SSIS
 							row = m_sourceStream;
 						
 							break;
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.GetCell:
 							
 							if (string.IsNullOrEmpty(m_count))
 								m_count = "1";
@@ -709,8 +709,8 @@ namespace WelreRio.SqlServer.SSIS
 							row = m_count;
 
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 
 							// For find and setCells the row lives in Parameter3, the same field
 							// OpenPassword uses for setPwd. The Action setter empties it between
@@ -731,18 +731,18 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteRows:
+						case ExcelTask.ActionTypes.DeleteRows:
 
 							m_sourceStream = value.ToString();
 						
 							break;
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.GetCell:
 							
 							m_count = value.ToString();
 
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 
 							m_openPassword = value.ToString();
 
@@ -763,18 +763,18 @@ namespace WelreRio.SqlServer.SSIS
 
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteRows:
+						case ExcelTask.ActionTypes.DeleteRows:
 
 							row = m_sourceStream;
 
 							break;
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.GetCell:
 
 							row = m_count;
 
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 
 							row = m_openPassword;
 						   
@@ -787,18 +787,18 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					switch (GetAction())
 					{
-						case ExcelTask.ActionTypes.deleteRows:
+						case ExcelTask.ActionTypes.DeleteRows:
 
 							m_sourceStream = value;
 						
 							break;
-						case ExcelTask.ActionTypes.getCells:
+						case ExcelTask.ActionTypes.GetCell:
 							
 							m_count = value;
 
 							break;
-						case ExcelTask.ActionTypes.find:
-						case ExcelTask.ActionTypes.setCells:
+						case ExcelTask.ActionTypes.FindCell:
+						case ExcelTask.ActionTypes.SetCell:
 
 							m_openPassword = value;
 
@@ -1214,7 +1214,7 @@ namespace WelreRio.SqlServer.SSIS
 				// The action is stored as display text, and its position in ActionTypes is cast
 				// straight to the enum. The list order must therefore match ExcelTask.ActionTypes
 				// exactly. For example, the tenth entry, ActionFind at index 9, must map to
-				// ActionTypes.find. Text that matches no entry gives -1, which falls outside every
+				// ActionTypes.FindCell. Text that matches no entry gives -1, which falls outside every
 				// case in the switches below.
 				return (ExcelTask.ActionTypes)Array.FindIndex(ActionTypes, delegate(string name)
 				{ 
@@ -1291,33 +1291,33 @@ namespace WelreRio.SqlServer.SSIS
 				// common properties appear.
 				switch (GetAction())
 				{
-					case ExcelTask.ActionTypes.load:
+					case ExcelTask.ActionTypes.LoadStream:
 						propertyCollection.Add(properties.Find("SourceStream", false));
 						break;
-					case ExcelTask.ActionTypes.save:
+					case ExcelTask.ActionTypes.SaveStream:
 						propertyCollection.Add(properties.Find("TargetStream", false));
 						break;
-					case ExcelTask.ActionTypes.getSheets:
+					case ExcelTask.ActionTypes.GetSheetsList:
 						propertyCollection.Add(properties.Find("ResultVariable", false));
 						propertyCollection.Add(properties.Find("IncludeHidden", false));
 						break;
-					case ExcelTask.ActionTypes.newSheet:
-					case ExcelTask.ActionTypes.delete:
-					case ExcelTask.ActionTypes.clear:
+					case ExcelTask.ActionTypes.NewSheet:
+					case ExcelTask.ActionTypes.DeleteSheet:
+					case ExcelTask.ActionTypes.ClearSheet:
 						propertyCollection.Add(properties.Find("SaveAtEnd", false));
 						propertyCollection.Add(properties.Find("IsWorksheetVariable", false));
 						// Only one of the pair is shown, because both names read and write the
 						// same field.
 						propertyCollection.Add(IsWorksheetVariable ? properties.Find("WorksheetVariable", false) : properties.Find("Worksheet", false));
 						break;
-					case ExcelTask.ActionTypes.rename:
+					case ExcelTask.ActionTypes.RenameSheet:
 						propertyCollection.Add(properties.Find("SaveAtEnd", false));
 						propertyCollection.Add(properties.Find("IsOldNameVariable", false));
 						propertyCollection.Add(IsOldNameVariable ? properties.Find("OldNameVariable", false) : properties.Find("OldName", false));
 						propertyCollection.Add(properties.Find("IsNewNameVariable", false));
 						propertyCollection.Add(IsNewNameVariable ? properties.Find("NewNameVariable", false) : properties.Find("NewName", false));
 						break;
-					case ExcelTask.ActionTypes.deleteCols:
+					case ExcelTask.ActionTypes.DeleteColumns:
 						propertyCollection.Add(properties.Find("SaveAtEnd", false));
 						propertyCollection.Add(properties.Find("IsWorksheetVariable", false));
 						propertyCollection.Add(IsWorksheetVariable ? properties.Find("WorksheetVariable", false) : properties.Find("Worksheet", false));
@@ -1326,7 +1326,7 @@ namespace WelreRio.SqlServer.SSIS
 						propertyCollection.Add(properties.Find("IsCountVariable", false));
 						propertyCollection.Add(IsCountVariable ? properties.Find("CountVariable", false) : properties.Find("Count", false));
 						break;
-					case ExcelTask.ActionTypes.deleteRows:
+					case ExcelTask.ActionTypes.DeleteRows:
 						propertyCollection.Add(properties.Find("SaveAtEnd", false));
 						propertyCollection.Add(properties.Find("IsWorksheetVariable", false));
 						propertyCollection.Add(IsWorksheetVariable ? properties.Find("WorksheetVariable", false) : properties.Find("Worksheet", false));
@@ -1335,7 +1335,7 @@ namespace WelreRio.SqlServer.SSIS
 						propertyCollection.Add(properties.Find("IsCountVariable", false));
 						propertyCollection.Add(IsCountVariable ? properties.Find("CountVariable", false) : properties.Find("Count", false));
 						break;
-					case ExcelTask.ActionTypes.find:
+					case ExcelTask.ActionTypes.FindCell:
 						propertyCollection.Add(properties.Find("IsWorksheetVariable", false));
 						propertyCollection.Add(IsWorksheetVariable ? properties.Find("WorksheetVariable", false) : properties.Find("Worksheet", false));
 						propertyCollection.Add(properties.Find("IsValueVariable", false));
@@ -1347,7 +1347,7 @@ namespace WelreRio.SqlServer.SSIS
 						propertyCollection.Add(properties.Find("FoundColumnVariable", false));
 						propertyCollection.Add(properties.Find("FoundRowVariable", false));
 						break;
-					case ExcelTask.ActionTypes.replace:
+					case ExcelTask.ActionTypes.ReplaceCell:
 						propertyCollection.Add(properties.Find("SaveAtEnd", false));
 						propertyCollection.Add(properties.Find("IsWorksheetVariable", false));
 						propertyCollection.Add(IsWorksheetVariable ? properties.Find("WorksheetVariable", false) : properties.Find("Worksheet", false));
@@ -1357,14 +1357,14 @@ namespace WelreRio.SqlServer.SSIS
 						propertyCollection.Add(IsNewValueVariable ? properties.Find("NewValueVariable", false) : properties.Find("NewValue", false));
 						propertyCollection.Add(properties.Find("ReplaceCountVariable", false));
 						break;
-					case ExcelTask.ActionTypes.setPwd:
+					case ExcelTask.ActionTypes.SetPassword:
 						propertyCollection.Add(properties.Find("SaveAtEnd", false));
 						propertyCollection.Add(properties.Find("IsOpenPasswordVariable", false));
 						propertyCollection.Add(IsOpenPasswordVariable ? properties.Find("OpenPasswordVariable", false) : properties.Find("OpenPassword", false));
 						propertyCollection.Add(properties.Find("IsModifyPasswordVariable", false));
 						propertyCollection.Add(IsModifyPasswordVariable ? properties.Find("ModifyPasswordVariable", false) : properties.Find("ModifyPassword", false));
 						break;
-					case ExcelTask.ActionTypes.getCells:
+					case ExcelTask.ActionTypes.GetCell:
 						propertyCollection.Add(properties.Find("ResultVariable", false));
 						propertyCollection.Add(properties.Find("IsWorksheetVariable", false));
 						propertyCollection.Add(IsWorksheetVariable ? properties.Find("WorksheetVariable", false) : properties.Find("Worksheet", false));
@@ -1373,7 +1373,7 @@ namespace WelreRio.SqlServer.SSIS
 						propertyCollection.Add(properties.Find("IsStartRowVariable", false));
 						propertyCollection.Add(IsStartRowVariable ? properties.Find("StartRowVariable", false) : properties.Find("StartRow", false));
 						break;
-					case ExcelTask.ActionTypes.setCells:
+					case ExcelTask.ActionTypes.SetCell:
 						propertyCollection.Add(properties.Find("SaveAtEnd", false));
 						propertyCollection.Add(properties.Find("IsWorksheetVariable", false));
 						propertyCollection.Add(IsWorksheetVariable ? properties.Find("WorksheetVariable", false) : properties.Find("Worksheet", false));
@@ -1384,14 +1384,14 @@ namespace WelreRio.SqlServer.SSIS
 						propertyCollection.Add(properties.Find("IsStartRowVariable", false));
 						propertyCollection.Add(IsStartRowVariable ? properties.Find("StartRowVariable", false) : properties.Find("StartRow", false));
 						break;
-					case ExcelTask.ActionTypes.sheetVisible:
+					case ExcelTask.ActionTypes.SetSheetVisible:
 						propertyCollection.Add(properties.Find("SaveAtEnd", false));
 						propertyCollection.Add(properties.Find("IsWorksheetVariable", false));
 						propertyCollection.Add(IsWorksheetVariable ? properties.Find("WorksheetVariable", false) : properties.Find("Worksheet", false));
 						propertyCollection.Add(properties.Find("IsValueVariable", false));
 						propertyCollection.Add(IsValueVariable ? properties.Find("ValueVariable", false) : properties.Find("Value", false));
 						break;
-					case ExcelTask.ActionTypes.copy:
+					case ExcelTask.ActionTypes.CopySheet:
 						propertyCollection.Add(properties.Find("SaveAtEnd", false));
 						propertyCollection.Add(properties.Find("IsWorksheetVariable", false));
 						propertyCollection.Add(IsWorksheetVariable ? properties.Find("WorksheetVariable", false) : properties.Find("Worksheet", false));
@@ -1596,7 +1596,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// This check is skipped for every action other than load. It reads Parameter1, which
 			// holds other meanings for other actions.
-			if (string.IsNullOrEmpty(m_excelNode.SourceStream) && action == ExcelTask.ActionTypes.load)
+			if (string.IsNullOrEmpty(m_excelNode.SourceStream) && action == ExcelTask.ActionTypes.LoadStream)
 			{
 				bViewIsValid = false;
 				reason = Res.Excel.SourceInvalid;
@@ -1604,7 +1604,7 @@ namespace WelreRio.SqlServer.SSIS
 				return;
 			}
 
-			if (string.IsNullOrEmpty(m_excelNode.TargetStream) && action == ExcelTask.ActionTypes.save)
+			if (string.IsNullOrEmpty(m_excelNode.TargetStream) && action == ExcelTask.ActionTypes.SaveStream)
 			{
 				bViewIsValid = false;
 				reason = Res.Excel.TargetInvalid;
@@ -1612,7 +1612,7 @@ namespace WelreRio.SqlServer.SSIS
 				return;
 			}
 			
-			if (string.IsNullOrEmpty(m_excelNode.ResultVariable) && action == ExcelTask.ActionTypes.getSheets)
+			if (string.IsNullOrEmpty(m_excelNode.ResultVariable) && action == ExcelTask.ActionTypes.GetSheetsList)
 			{
 				bViewIsValid = false;
 				reason = Res.Excel.ResultInvalid;
@@ -1624,10 +1624,10 @@ namespace WelreRio.SqlServer.SSIS
 			// needs a sheet, given either as a name or as a variable.
 			if (string.IsNullOrEmpty(m_excelNode.Worksheet))
 			{
-				if (action != ExcelTask.ActionTypes.load
-					&& action != ExcelTask.ActionTypes.save
-					&& action != ExcelTask.ActionTypes.getSheets
-					&& action != ExcelTask.ActionTypes.setPwd)
+				if (action != ExcelTask.ActionTypes.LoadStream
+					&& action != ExcelTask.ActionTypes.SaveStream
+					&& action != ExcelTask.ActionTypes.GetSheetsList
+					&& action != ExcelTask.ActionTypes.SetPassword)
 				{
 					bViewIsValid = false;
 					reason = Res.Excel.WorksheetInvalid;
@@ -1639,7 +1639,7 @@ namespace WelreRio.SqlServer.SSIS
 			// For rename and copy the new name is Parameter1, which is where NewName reads from.
 			if (string.IsNullOrEmpty(m_excelNode.NewName))
 			{
-				if (action == ExcelTask.ActionTypes.rename || action == ExcelTask.ActionTypes.copy)
+				if (action == ExcelTask.ActionTypes.RenameSheet || action == ExcelTask.ActionTypes.CopySheet)
 				{
 					bViewIsValid = false;
 					reason = Res.Excel.NewNameInvalid;
@@ -1652,7 +1652,7 @@ namespace WelreRio.SqlServer.SSIS
 			// and replace needs it as the text to look for.
 			if (string.IsNullOrEmpty(m_excelNode.Value))
 			{
-				if (action == ExcelTask.ActionTypes.find || action == ExcelTask.ActionTypes.sheetVisible)
+				if (action == ExcelTask.ActionTypes.FindCell || action == ExcelTask.ActionTypes.SetSheetVisible)
 				{
 					bViewIsValid = false;
 					reason = Res.Excel.ValueInvalid;
@@ -1661,7 +1661,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 			}
 
-			if (string.IsNullOrEmpty(m_excelNode.OldValue) && action == ExcelTask.ActionTypes.replace)
+			if (string.IsNullOrEmpty(m_excelNode.OldValue) && action == ExcelTask.ActionTypes.ReplaceCell)
 			{
 				bViewIsValid = false;
 				reason = Res.Excel.OldValueInvalid;

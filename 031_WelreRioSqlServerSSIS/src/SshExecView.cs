@@ -439,10 +439,10 @@ namespace WelreRio.SqlServer.SSIS
 				// the list.
 				switch (GetCommand())
 				{
-					case SshExecTask.CommandTypes.Direct:
+					case SshExecTask.CommandTypes.DirectInput:
 						name = "CommandDirect";
 						break;
-					case SshExecTask.CommandTypes.File:
+					case SshExecTask.CommandTypes.FileConnection:
 						name = "CommandFile";
 						break;
 					case SshExecTask.CommandTypes.Variable:

@@ -27,6 +27,11 @@ namespace WelreRio.SSISPlus.UI.Tests
         [InlineData("FileTransferTask", "<Property Name=\"Connection\" Value=\"ftp\" /><Property Name=\"Action\" Value=\"ReceiveFiles\" /><Property Name=\"Local\" Value=\"dir\" /><Property Name=\"Remote\" Value=\"/in\" />", "Remote", "Remote", "/out")]
         [InlineData("SftpTask", "<Property Name=\"Connection\" Value=\"sftp\" /><Property Name=\"Action\" Value=\"ReceiveFiles\" /><Property Name=\"Local\" Value=\"dir\" /><Property Name=\"Remote\" Value=\"/in\" />", "Remote", "Remote", "/out")]
         [InlineData("AmazonS3Task", "<Property Name=\"AmazonS3Connection\" Value=\"s3\" /><Property Name=\"Action\" Value=\"ReceiveFile\" /><Property Name=\"Bucket\" Value=\"b\" /><Property Name=\"Local\" Value=\"dir\" /><Property Name=\"Remote\" Value=\"k1\" />", "Remote", "Remote", "k2")]
+        [InlineData("ExcelTask", "<Property Name=\"ExcelConnection\" Value=\"xl\" /><Property Name=\"Action\" Value=\"GetSheetsList\" /><Property Name=\"Result1\" Value=\"User::S\" />", "ResultVariable", "Result1", "User::T")]
+        [InlineData("SshExecTask", "<Property Name=\"ExecConnection\" Value=\"ssh\" /><Property Name=\"CommandType\" Value=\"DirectInput\" /><Property Name=\"Command\" Value=\"ls\" />", "CommandDirect", "Command", "pwd")]
+        [InlineData("StreamTask", "<Property Name=\"Action\" Value=\"Create\" /><Property Name=\"StreamVariable\" Value=\"User::S\" /><Property Name=\"Parameter1\" Value=\"out.bin\" />", "StreamVariable", "StreamVariable", "User::T")]
+        [InlineData("JabberTask", "<Property Name=\"JabberConnection\" Value=\"j\" /><Property Name=\"Action\" Value=\"SendMessage\" /><Property Name=\"Messenger\" Value=\"bob@localhost\" /><Property Name=\"Body\" Value=\"hi\" />", "Body", "Body", "hello")]
+        [InlineData("ScpTask", "<Property Name=\"ScpConnection\" Value=\"scp\" /><Property Name=\"Action\" Value=\"ReceiveFiles\" /><Property Name=\"Local\" Value=\"dir\" /><Property Name=\"Remote\" Value=\"/in\" />", "Remote", "Remote", "/out")]
         public void EditorWritesChangedSettingBack(string task, string properties, string gridProperty, string taskProperty, string value)
         {
             string file = Path.Combine(Path.GetTempPath(), "ui-task-" + Path.GetRandomFileName() + ".xml");

@@ -17,6 +17,29 @@ namespace WelreRio.SSISPlus.UI.Tests
         static PropertyGrid FindGrid(Control parent) =>
             parent.Controls.OfType<PropertyGrid>().FirstOrDefault(g => g.Visible) ?? parent.Controls.Cast<Control>().Select(FindGrid).FirstOrDefault(g => g != null);
 
+        static string WritePackage(string task, string properties)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-task-" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Task Name=\"T\" Type=\"WelreRio.SqlServer.SSIS." + task + ", WelreRio.SSISPlus.2014\">" + properties + "</Task></Package>");
+            return file;
+        }
+
+        /// <summary>The CDC task's editor needs a live SQL Server or PostgreSQL connection: without one OK is refused with its reason.</summary>
+        [Fact]
+        public void CdcEditorRefusesOkWithoutConnection()
+        {
+            string file = WritePackage("CDCTaskPlus", "<Property Name=\"Database\" Value=\"d\" /><Property Name=\"Operation\" Value=\"Mark CDC start\" /><Property Name=\"Variable\" Value=\"User::S\" />");
+            using (Form form = EditorHost.Load(file, "T").CreateTaskEditorForm())
+            {
+                form.Show();
+                Application.DoEvents();
+                ((Button)form.Controls["buttonOK"]).PerformClick();
+                Assert.NotEqual(DialogResult.OK, form.DialogResult);
+                Assert.Equal("ConnectionIsInvalid", form.Controls.Find("_errorText", true).Single().Text);
+            }
+            File.Delete(file);
+        }
+
         [Theory]
         [InlineData("SendMailTask", "<Property Name=\"From\" Value=\"a@example.org\" /><Property Name=\"Delivery\" Value=\"File\" /><Property Name=\"Target\" Value=\"out.eml\" />", "From", "From", "b@example.org")]
         [InlineData("ReceiveMailTask", "<Property Name=\"Action\" Value=\"Open\" />", "Subject", "Subject", "Invoice")]
@@ -34,8 +57,7 @@ namespace WelreRio.SSISPlus.UI.Tests
         [InlineData("ScpTask", "<Property Name=\"ScpConnection\" Value=\"scp\" /><Property Name=\"Action\" Value=\"ReceiveFiles\" /><Property Name=\"Local\" Value=\"dir\" /><Property Name=\"Remote\" Value=\"/in\" />", "Remote", "Remote", "/out")]
         public void EditorWritesChangedSettingBack(string task, string properties, string gridProperty, string taskProperty, string value)
         {
-            string file = Path.Combine(Path.GetTempPath(), "ui-task-" + Path.GetRandomFileName() + ".xml");
-            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Task Name=\"T\" Type=\"WelreRio.SqlServer.SSIS." + task + ", WelreRio.SSISPlus.2014\">" + properties + "</Task></Package>");
+            string file = WritePackage(task, properties);
             EditorHost host = EditorHost.Load(file, "T");
             var before = host.Snapshot();
             // message boxes are closed and kept; the SFTP task's editor shows its trial notice once, which the user acknowledges

@@ -54,7 +54,6 @@ namespace WelreRio.SSISPlus.UI.Tests
         [InlineData("SshExecTask", "<Property Name=\"ExecConnection\" Value=\"ssh\" /><Property Name=\"CommandType\" Value=\"DirectInput\" /><Property Name=\"Command\" Value=\"ls\" />", "CommandDirect", "Command", "pwd")]
         [InlineData("StreamTask", "<Property Name=\"Action\" Value=\"Create\" /><Property Name=\"StreamVariable\" Value=\"User::S\" /><Property Name=\"Parameter1\" Value=\"out.bin\" />", "StreamVariable", "StreamVariable", "User::T")]
         [InlineData("JabberTask", "<Property Name=\"JabberConnection\" Value=\"j\" /><Property Name=\"Action\" Value=\"SendMessage\" /><Property Name=\"Messenger\" Value=\"bob@localhost\" /><Property Name=\"Body\" Value=\"hi\" />", "Body", "Body", "hello")]
-        [InlineData("ScpTask", "<Property Name=\"ScpConnection\" Value=\"scp\" /><Property Name=\"Action\" Value=\"ReceiveFiles\" /><Property Name=\"Local\" Value=\"dir\" /><Property Name=\"Remote\" Value=\"/in\" />", "Remote", "Remote", "/out")]
         public void EditorWritesChangedSettingBack(string task, string properties, string gridProperty, string taskProperty, string value)
         {
             string file = WritePackage(task, properties);

@@ -10,6 +10,10 @@ namespace WelreRio.SqlServer.SSIS
 		public const string SPACES_3 = "   ";
 		public const string SEMICOLON = ";";
 
+		/// <summary>The task editors' parameter names (the Excel task's editor names them in its argument checks).</summary>
+		public const string vTaskHost = "taskHost";
+		public const string vServiceProvider = "serviceProvider";
+
 		/// <summary>Separates the file specifications of one source, as in "C:\in\*.txt;C:\more\*.csv".</summary>
 		public static readonly string[] FILES_SEPARATOR = { ";" };
 

@@ -44,14 +44,14 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Absent or unset property falls back to High, which matches the radio button
             // OnSavePage picks when Low is not checked.
-            get => (AddressParse.AddressQuality)GetPropertyAsInt(nameof(PropertyAddressQuality), (int)AddressParse.AddressQuality.High);
-            set => SetProperty(nameof(PropertyAddressQuality), value);
+            get => (AddressParse.AddressQuality)GetPropertyAsInt("AddressQuality", (int)AddressParse.AddressQuality.HighQuality);
+            set => SetProperty("AddressQuality", value);
         }
 
         bool PropertyUseReferenceTable
         {
-            get => GetPropertyAsBool(nameof(PropertyUseReferenceTable), false);
-            set => SetProperty(nameof(PropertyUseReferenceTable), value);
+            get => GetPropertyAsBool("CheckReferenceDatabase", false);
+            set => SetProperty("CheckReferenceDatabase", value);
         }
 
         enum NoParseBehaviorEnum
@@ -73,7 +73,7 @@ namespace WelreRio.SqlServer.SSIS
                 NoParseBehaviorEnum behaviorDefault = NoParseBehaviorEnum.Fail;
 
                 // ToNoParsed in the property wins over whatever disposition the output holds.
-                if (GetPropertyAsInt(nameof(PropertyHandleNoParse), 0) == (int)AddressParse.NoParseBehavior.ToNoParsed)
+                if (GetPropertyAsInt("NoParseBehavior", 0) == (int)AddressParse.NoParseBehavior.DirectToNoParseOutput)
                     return NoParseBehaviorEnum.ToNoParse;
 
                 // Without an output, Fail is reported.
@@ -111,13 +111,13 @@ namespace WelreRio.SqlServer.SSIS
                 // ToNoParse leaves the output disposition untouched; only the property changes.
                 if (value == NoParseBehaviorEnum.ToNoParse)
                 {
-                    SetProperty(nameof(PropertyHandleNoParse), AddressParse.NoParseBehavior.ToNoParsed);
+                    SetProperty("NoParseBehavior", AddressParse.NoParseBehavior.DirectToNoParseOutput);
                     return;
                 }
 
                 // Any other choice switches the property back to UseDisposition before the
                 // disposition is written.
-                SetProperty(nameof(PropertyHandleNoParse), AddressParse.NoParseBehavior.UseDisposition);
+                SetProperty("NoParseBehavior", AddressParse.NoParseBehavior.DirectToErrorOutput);
 
                 // The setter assumes output 0 exists; a null output throws here and OnSavePage
                 // reports it.
@@ -145,8 +145,8 @@ namespace WelreRio.SqlServer.SSIS
 
         bool PropertyUseUsStandard
         {
-            get => GetPropertyAsBool(nameof(PropertyUseUsStandard), false);
-            set => SetProperty(nameof(PropertyUseUsStandard), value);
+            get => GetPropertyAsBool("NewlineSeparate", false);
+            set => SetProperty("NewlineSeparate", value);
         }
 
         #endregion
@@ -272,10 +272,10 @@ namespace WelreRio.SqlServer.SSIS
                 // Any quality other than High or Standard leaves both radio buttons unchecked.
                 switch (PropertyAddressQuality)
                 {
-                    case AddressParse.AddressQuality.High:
+                    case AddressParse.AddressQuality.HighQuality:
                         optionHighQuality.Checked = true;
                         break;
-                    case AddressParse.AddressQuality.Standard:
+                    case AddressParse.AddressQuality.IncludeLowQuality:
                         optionLowQuality.Checked = true;
                         break;
                     default:
@@ -311,10 +311,10 @@ namespace WelreRio.SqlServer.SSIS
 
             try
             {
-                AddressParse.AddressQuality addressQuality = AddressParse.AddressQuality.High;
+                AddressParse.AddressQuality addressQuality = AddressParse.AddressQuality.HighQuality;
                 if (optionLowQuality.Checked)
                 {
-                    addressQuality = AddressParse.AddressQuality.Standard;
+                    addressQuality = AddressParse.AddressQuality.IncludeLowQuality;
                 }
                 PropertyAddressQuality = addressQuality;
 

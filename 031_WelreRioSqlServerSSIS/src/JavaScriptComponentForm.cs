@@ -542,7 +542,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             List<string> errors = new List<string>();
             string strErrors = string.Empty;
-            if (storage.PropertyError != JavaScriptComponentPropertyError.NoError)
+            if (storage.PropertyError != JavaScriptComponentPropertyError.None)
                 errors.Add(storage.PropertyErrorText);
             if (mainPanelView.Errors != null)
                 errors.AddRange(mainPanelView.Errors);

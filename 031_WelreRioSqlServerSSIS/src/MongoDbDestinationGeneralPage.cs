@@ -48,7 +48,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // The enum is stored as its int value, and the combo index is cast to the same enum,
             // so the combo order must match the enum order.
-            get { return (MongoDbDestination.ActionTypes)GetPropertyAsInt("ActionType", (int)MongoDbDestination.ActionTypes.BulkInsert); }
+            get { return (MongoDbDestination.ActionTypes)GetPropertyAsInt("ActionType", (int)MongoDbDestination.ActionTypes.Create); }
             set { SetProperty("ActionType", (int)value); }
         }
         
@@ -351,7 +351,7 @@ namespace WelreRio.SqlServer.SSIS
         private void cmbActionType_SelectedIndexChanged(object sender, EventArgs e)
         {
             MongoDbDestination.ActionTypes actionType = (MongoDbDestination.ActionTypes)cmbActionType.SelectedIndex;
-            bool isBulkInsert = actionType == MongoDbDestination.ActionTypes.BulkInsert;
+            bool isBulkInsert = actionType == MongoDbDestination.ActionTypes.Create;
             // The batch size applies only to bulk insert, and the BSON option is hidden for
             // delete, which writes no fields.
             lblActionBulkCommitSize.Visible = isBulkInsert;
@@ -379,7 +379,7 @@ namespace WelreRio.SqlServer.SSIS
         
         private void NewConnectionClick(object sender, EventArgs e)
         {
-            if (NewConnection(WelreRio_SSIS_MongoDbConnectionManager.ToString()) != null)
+            if (NewConnection(MongoDbConnectionManager.ConnectionTypeName) != null)
             {
                 UpdateConnections();
 
@@ -396,7 +396,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void UpdateConnections()
         {
-            cmbConnection.SetConnections(GetConnectionsWithStatus(WelreRio_SSIS_MongoDbConnectionManager.ToString()));
+            cmbConnection.SetConnections(GetConnectionsWithStatus(MongoDbConnectionManager.ConnectionTypeName));
         }
 
         private void InitializeControls()

@@ -57,7 +57,7 @@ namespace Asn1.Source
 			message = string.Empty;
 			// The schema text must pass the JSON syntax check for the page to be valid. An empty
 			// message means no error was reported.
-			if (!BsonHelper.IsValidJsonSyntax(txtSchema.Text, true, ref message))
+			if (!BsonHelper.IsValidJsonSyntax(txtSchema.Text, true, out message))
 			{
 				return InvalidStatus;
 			}

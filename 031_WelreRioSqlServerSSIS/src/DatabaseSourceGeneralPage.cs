@@ -68,7 +68,7 @@ namespace WelreRio.SqlServer.SSIS
 					// The PostgreSQL manager does not go through the schema-connection interface,
 					// so it is opened through its own connection type instead.
 					if(connMan.InnerObject.GetType() == typeof(PostgresConnectionManager))
-						return ((WelreRio.PostgreSQL.Connection)connMan.AcquireConnection(null)).Connect(false);
+						return (DbConnection)((WelreRio.PostgreSQL.Connection)connMan.AcquireConnection(null)).Connect(false);
 
 					// Returns null when the manager's inner object is not a DbConnection provider;
 					// failures are shown to the user and also yield null.
@@ -272,7 +272,7 @@ namespace WelreRio.SqlServer.SSIS
 
 						break;
 
-					case DatabaseSource.InputTypes.Sql:
+					case DatabaseSource.InputTypes.Statement:
 
 						__textBoxSql.Text = __sqlCommand;
 						__radioButtonSql.Checked = true;
@@ -352,7 +352,7 @@ namespace WelreRio.SqlServer.SSIS
 					}
 					else if (__radioButtonSql.Checked)
 					{
-						__connectionType = DatabaseSource.InputTypes.Sql;
+						__connectionType = DatabaseSource.InputTypes.Statement;
 						__sqlCommand = __textBoxSql.Text;
 					}
 
@@ -538,23 +538,26 @@ namespace WelreRio.SqlServer.SSIS
 			}
 		}
 
+		// a table is previewed as the runtime's source reads it
+		private const string PreviewSq_NonParameterized = "SELECT * FROM ";
+
 		private DatabaseSource.InputTypes __connectionType
 		{
 			// An unset InputType reads as 0.
-			get { return (DatabaseSource.InputTypes)GetPropertyAsInt(PropertyNames.InputType, 0); }
-			set { SetProperty(PropertyNames.InputType, value); }
+			get { return (DatabaseSource.InputTypes)GetPropertyAsInt(DatabaseSource.Consts.InputType, 0); }
+			set { SetProperty(DatabaseSource.Consts.InputType, value); }
 		}
 
 		private string __tableOrView
 		{
-			get { return GetPropertyAsString(PropertyNames.TableOrView); }
-			set { SetProperty(PropertyNames.TableOrView, value); }
+			get { return GetPropertyAsString(DatabaseSource.Consts.TableOrView); }
+			set { SetProperty(DatabaseSource.Consts.TableOrView, value); }
 		}
 
 		private string __sqlCommand
 		{
-			get { return GetPropertyAsString(PropertyNames.SqlCommand); }
-			set { SetProperty(PropertyNames.SqlCommand, value); }
+			get { return GetPropertyAsString(DatabaseSource.Consts.Statement); }
+			set { SetProperty(DatabaseSource.Consts.Statement, value); }
 		}
 	}
 }

@@ -293,7 +293,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void BtnNewConnection_Click(object sender, EventArgs e)
 		{
-			var connection = NewConnection(FlatFileConnectionManagerUtils.SsisFlatFileConnectionManager);
+			var connection = NewConnection(FlatFileSource.Consts.FileConnection);
 
 			if (connection != null)
 			{
@@ -313,7 +313,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (value == Res.Common.NEW_VARIABLE)
 			{
 				// Create new variable
-				var variable = (ServiceProvider.GetService(typeof(IDtsVariableService)) as IDtsVariableService).PromptAndCreateVariable(this, null, FlatFileSource.SsisFlatFileSource, "ssisFF_File", typeof(object));
+				var variable = (ServiceProvider.GetService(typeof(IDtsVariableService)) as IDtsVariableService).PromptAndCreateVariable(this, null, null, "ssisFF_File", typeof(object));
 				if (variable != null)
 				{
 					InitializeVariableList();
@@ -336,7 +336,7 @@ namespace WelreRio.SqlServer.SSIS
 		private void InitializeConnectionsList()
 		{
 			cbConnection.Items.Clear();
-			cbConnection.Items.AddRange(GetConnections(FlatFileConnectionManagerUtils.SsisFlatFileConnectionManager));
+			cbConnection.Items.AddRange(GetConnections(FlatFileSource.Consts.FileConnection));
 		}
 
 		public void ActivateVariableName()
@@ -422,29 +422,29 @@ namespace WelreRio.SqlServer.SSIS
 		private FlatFileSource.SourceTypes GetPropertySourceType()
 		{
 			// A missing property reads as 0, taken here as the default source type.
-			return (FlatFileSource.SourceTypes)GetPropertyAsInt(FlatFileSource.PropertyNameSourceType, 0);
+			return (FlatFileSource.SourceTypes)GetPropertyAsInt(ControlsSR.SourceTypeProperty, 0);
 		}
 		private void SetPropertySourceType(FlatFileSource.SourceTypes value)
 		{
-			SetProperty(FlatFileSource.PropertyNameSourceType, (int)value);
+			SetProperty(ControlsSR.SourceTypeProperty, (int)value);
 		}
 
 		private string GetPropertyVariable()
 		{
-			return GetPropertyAsString(FlatFileSource.PropertyNameVariable);
+			return GetPropertyAsString(ControlsSR.SourceVariableProperty);
 		}
 		private void SetPropertyVariable(string value)
 		{
-			SetProperty(FlatFileSource.PropertyNameVariable, value);
+			SetProperty(ControlsSR.SourceVariableProperty, value);
 		}
 
 		private bool GetUniqueFile()
 		{
-			return GetPropertyAsBool(FlatFileSource.PropertyNameUniqueFile, false);
+			// the runtime's flat file source keeps no design-time cache option: the box stays clear
+			return false;
 		}
 		private void SetUniqueFile(bool value)
 		{
-			SetProperty(FlatFileSource.PropertyNameUniqueFile, value);
 		}
 	}
 }

@@ -8,6 +8,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using WelreRio.SqlServer.SSIS.Properties;
 
 namespace WelreRio.SqlServer.SSIS
 {

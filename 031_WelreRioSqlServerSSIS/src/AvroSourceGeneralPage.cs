@@ -100,7 +100,7 @@ namespace WelreRio.SqlServer.SSIS
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.schemaEditBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.schemaEditBox.Format = WelreRio.SqlServer.SSIS.EditBox.JsonEditorFormat.Name;
+            this.schemaEditBox.Format = "Text"; // the edit box has no JSON format
             this.schemaEditBox.ImeMode = System.Windows.Forms.ImeMode.NoControl;
             this.schemaEditBox.Location = new System.Drawing.Point(80, -0);
             this.schemaEditBox.Margin = new System.Windows.Forms.Padding(0);
@@ -306,7 +306,7 @@ namespace WelreRio.SqlServer.SSIS
                 // overwrites it only when it is blank, but always records the file's schema for
                 // the save-time comparison.
                 schemaEditBox.Text = AvroFileHelper.GetSchema(GetSchemaProperty());
-                if (GetSourceType() == DataFileSource.DataFileSourceType.Connection)
+                if (GetSourceType() == DataFileSource.DataFileSourceType.File)
                 {
                     connectionTypeComboBox.SelectedItem = this.Connection;
                     if (!string.IsNullOrWhiteSpace(this.Connection))
@@ -384,7 +384,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private void SetVisibility(DataFileSource.DataFileSourceType type)
         {
-            var status = type == DataFileSource.DataFileSourceType.Connection;
+            var status = type == DataFileSource.DataFileSourceType.File;
             connectionNameLabel.Visible = status;
             connectionTypeComboBox.Visible = status;
             connectionNameMenuButton.Visible = status;
@@ -417,7 +417,7 @@ namespace WelreRio.SqlServer.SSIS
                 // This casts the selected index rather than the item, so it holds only while the
                 // combo lists the enum values in declaration order, each equal to its position.
                 SetSourceType((DataFileSource.DataFileSourceType)this.typeOfSourceComboBox.SelectedIndex);
-                if (GetSourceType() == DataFileSource.DataFileSourceType.Connection)
+                if (GetSourceType() == DataFileSource.DataFileSourceType.File)
                 {
                     Connection = connectionTypeComboBox.Text;
                     SetVariableName(string.Empty);
@@ -512,7 +512,7 @@ namespace WelreRio.SqlServer.SSIS
             if (this.ComponentMetadata == null || (type == this.GetSourceType()))
                 return;
 
-            if (type == DataFileSource.DataFileSourceType.Connection)
+            if (type == DataFileSource.DataFileSourceType.File)
             {
                 variableNameComboBox.SelectedItem = null;
             }
@@ -596,7 +596,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void button2_Click(object sender, EventArgs e)
         {
-            DocUtils.DisplayDocumentation(DocUtils.Pages.AVROSOURCE);
+            DocUtils.DisplayDocumentation("Avro-Source");
         }
 
         void SetComponentConnectionManager(bool isFileConnection)
@@ -687,7 +687,7 @@ namespace WelreRio.SqlServer.SSIS
         private DataFileSource.DataFileSourceType GetSourceType()
         {
             // A missing SourceType property defaults to Connection.
-            return (DataFileSource.DataFileSourceType)GetPropertyAsInt("SourceType", (int)DataFileSource.DataFileSourceType.Connection);
+            return (DataFileSource.DataFileSourceType)GetPropertyAsInt("SourceType", (int)DataFileSource.DataFileSourceType.File);
         }
 
         private void SetSourceType(DataFileSource.DataFileSourceType type)

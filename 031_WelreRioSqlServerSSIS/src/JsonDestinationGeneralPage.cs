@@ -37,7 +37,7 @@ namespace WelreRio.SqlServer.SSIS
                         // The stored connection is refreshed only while the saved type is still
                         // ConnectionManager, so it is copied before the type is overwritten by the
                         // combo selection.
-                        if (DestinationType == JsonDestination.JsonDestinationType.ConnectionManager)
+                        if (DestinationType == JsonDestination.JsonDestinationType.File)
                             Connection = _comboBoxCM.Text;
                         DestinationType = (JsonDestination.JsonDestinationType)_comboBoxDestinationType.SelectedItem;
                         DestinationVariable = _comboBoxVariable.Text;
@@ -78,26 +78,26 @@ namespace WelreRio.SqlServer.SSIS
 
         JsonDestination.JsonDestinationType DestinationType
         {
-            get { return (JsonDestination.JsonDestinationType)GetPropertyAsInt(JsonDestination.PropertyNames.DestinationType, 0); }
-            set { SetProperty(JsonDestination.PropertyNames.DestinationType, (int)value); }
+            get { return (JsonDestination.JsonDestinationType)GetPropertyAsInt(JsonDestination.Consts.JsonDestinationTypeProperty, 0); }
+            set { SetProperty(JsonDestination.Consts.JsonDestinationTypeProperty, (int)value); }
         }
 
         string DestinationVariable
         {
-            get { return GetPropertyAsString(JsonDestination.PropertyNames.DestinationVariable); }
-            set { SetProperty(JsonDestination.PropertyNames.DestinationVariable, value); }
+            get { return GetPropertyAsString(JsonDestination.Consts.DestinationVariableProperty); }
+            set { SetProperty(JsonDestination.Consts.DestinationVariableProperty, value); }
         }
 
         JsonDestination.JsonOutputFormat OutputFormat
         {
-            get { return (JsonDestination.JsonOutputFormat)GetPropertyAsInt(JsonDestination.PropertyNames.OutputFormat, 0); }
-            set { SetProperty(JsonDestination.PropertyNames.OutputFormat, (int)value); }
+            get { return (JsonDestination.JsonOutputFormat)GetPropertyAsInt(JsonDestination.Consts.JsonOutputFormat, 0); }
+            set { SetProperty(JsonDestination.Consts.JsonOutputFormat, (int)value); }
         }
 
         string Schema
         {
-            get { return GetPropertyAsString(JsonDestination.PropertyNames.Schema); }
-            set { SetProperty(JsonDestination.PropertyNames.Schema, value); }
+            get { return GetPropertyAsString(JsonDestination.Consts.JsonSampleProperty); }
+            set { SetProperty(JsonDestination.Consts.JsonSampleProperty, value); }
         }
 
         #endregion
@@ -121,7 +121,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // Only one target kind is kept selected, so the other combo is cleared and validation
             // no longer sees a stale choice.
-            if (_selectedDestinationType == JsonDestination.JsonDestinationType.ConnectionManager)
+            if (_selectedDestinationType == JsonDestination.JsonDestinationType.File)
                 _comboBoxVariable.SelectedItem = null;
             else _comboBoxCM.SelectedItem = null;
 
@@ -214,7 +214,7 @@ namespace WelreRio.SqlServer.SSIS
             // too.
             switch ((JsonDestination.JsonDestinationType)_comboBoxDestinationType.SelectedItem)
             {
-                case JsonDestination.JsonDestinationType.ConnectionManager:
+                case JsonDestination.JsonDestinationType.File:
                     if (string.IsNullOrWhiteSpace(_comboBoxCM.Text))
                     {
                         msg = Res.Common.ConnectionNotSpecified;
@@ -248,7 +248,7 @@ namespace WelreRio.SqlServer.SSIS
                 // Fills the combo for the stored type first, so the selection below can find its
                 // item.
                 DestinationTypeChanged(DestinationType);
-                if (DestinationType == JsonDestination.JsonDestinationType.ConnectionManager)
+                if (DestinationType == JsonDestination.JsonDestinationType.File)
                     _comboBoxCM.SelectedItem = Connection;
                 else
                 {
@@ -311,7 +311,7 @@ namespace WelreRio.SqlServer.SSIS
 
         void DestinationTypeChanged(JsonDestination.JsonDestinationType value)
         {
-            var isCMSelected = value == JsonDestination.JsonDestinationType.ConnectionManager;
+            var isCMSelected = value == JsonDestination.JsonDestinationType.File;
             _labelCM.Visible = isCMSelected;
             _comboBoxCM.Visible = isCMSelected;
             _buttonCreateCM.Visible = isCMSelected;

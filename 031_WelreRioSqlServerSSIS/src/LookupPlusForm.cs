@@ -649,7 +649,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // SQL references show a banner in the cell instead of the query text. The full details
             // are in the tooltip.
-            if (source.SourceType == LookupPlus.ReferenceDef.SourceTypes.Sql)
+            if (source.SourceType == LookupPlus.ReferenceDef.SourceTypes.Query)
                 return Res.LookupPlus.SqlBanner;
             else
                 return source.Source;
@@ -704,7 +704,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 default:
                     // Only the five known column indices are expected here.
-                    throw new ApplicationException(UtilsUI.BuildAppErrorString(Res.LookupPlus.ErrInvalidColumnIndex_2G, "cbCellValueChanged"));
+                    throw new ApplicationException(string.Format(Res.LookupPlus.ErrInvalidColumnIndex_2G, "cbCellValueChanged"));
             }
 
             DataGridViewCell cell = null;
@@ -968,12 +968,12 @@ namespace WelreRio.SqlServer.SSIS
                 case LookupPlus.ReferenceDef.SourceTypes.Table:
                     sql = source.Source;
                     break;
-                case LookupPlus.ReferenceDef.SourceTypes.Sql:
+                case LookupPlus.ReferenceDef.SourceTypes.Query:
                     // SQL references hold an expression, which is evaluated here using the package
                     // variables.
                     sql = mExpressionEvaluator.Evaluate(source.Source);
                     break;
-                case LookupPlus.ReferenceDef.SourceTypes.Ssis:
+                case LookupPlus.ReferenceDef.SourceTypes.FromVariable:
                     // Ssis sources produce no SQL text, so the refresh leaves them as they are.
                     break;
                 default:

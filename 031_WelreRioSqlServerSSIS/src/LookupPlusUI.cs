@@ -61,7 +61,7 @@ namespace WelreRio.SqlServer.SSIS
                         UpdateOutputColumns(lookups);
 
                         //Serialize lookup metadata back to the component instance
-                        Component.SetComponentProperty(LookupPlus.CustomPropertyName, LookupPlus.SerializeLookupMetadata(lookups));
+                        Component.SetComponentProperty(LookupPlus.Consts.LookupMetadata, LookupPlus.SerializeLookupMetadata(lookups));
                     }
                 }
             }
@@ -241,9 +241,6 @@ namespace WelreRio.SqlServer.SSIS
                                                             r.Scale,
                                                             r.CodePage);
 
-                // This runs after the type properties are set, so both reflect the same result
-                // definition.
-                SetOutputColumnDataType(outCol, r.DataType);
             }
 
             // Unused columns are deleted only after the update loop. Columns just created for new

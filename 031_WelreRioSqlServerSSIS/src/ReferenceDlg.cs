@@ -303,11 +303,11 @@ namespace WelreRio.SqlServer.SSIS
                     // filled in would make it load metadata for an empty source.
                     rbTable.Checked = true; // needs to be set at the end to enable the control
                     break;
-                case LookupPlus.ReferenceDef.SourceTypes.SQL:
+                case LookupPlus.ReferenceDef.SourceTypes.Query:
                     edSql.Text = Lookup.Reference.Source;
                     rbSql.Checked = true; // needs to be set at the end to enable the control
                     break;
-                case LookupPlus.ReferenceDef.SourceTypes.Variable:
+                case LookupPlus.ReferenceDef.SourceTypes.FromVariable:
                     cmbVariable.Text = Lookup.Reference.Source;
                     rbVariable.Checked = true; // needs to be set at the end to enable the control
                     break;
@@ -483,6 +483,13 @@ namespace WelreRio.SqlServer.SSIS
         }
 
 
+        private void OnTableSelectedIndexChanged(object sender, EventArgs e)
+        {
+            // another table: its columns are read again
+            nvCache = null;
+            OnRefreshMetadata();
+        }
+
         private void OnTableTextChanged(object sender, EventArgs e)
         {
             if (this.twConnTable.UpdateTableOrViewCombo)
@@ -640,12 +647,12 @@ namespace WelreRio.SqlServer.SSIS
             }
             else if (rbSql.Checked)
             {
-                Lookup.Reference.SourceType = LookupPlus.ReferenceDef.SourceTypes.SQL;
+                Lookup.Reference.SourceType = LookupPlus.ReferenceDef.SourceTypes.Query;
                 Lookup.Reference.Source = edSql.Text;
             }
             else if (rbVariable.Checked)
             {
-                Lookup.Reference.SourceType = LookupPlus.ReferenceDef.SourceTypes.Variable;
+                Lookup.Reference.SourceType = LookupPlus.ReferenceDef.SourceTypes.FromVariable;
                 Lookup.Reference.Source = cmbVariable.Text;
             }
 

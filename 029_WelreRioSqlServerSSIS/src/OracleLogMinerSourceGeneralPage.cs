@@ -7,7 +7,6 @@ using Microsoft.DataWarehouse.Controls;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Design;
 
-using Res = GenericResources.WelreRio.SqlServer.SSIS.Res;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Microsoft.DataTransformationServices.DataFlowUI;
 using Microsoft.SqlServer.Dts.Runtime;
 
-using Res = GenericResources.WelreRio.SqlServer.SSIS.Res;
 
 namespace WelreRio.SqlServer.SSIS
 {

@@ -114,9 +114,9 @@ namespace WelreRio.SqlServer.SSIS
             // Init error handling
             m_errControl = new DialogErrorControl();
             m_errControl.AdjustUnderLabel(m_errUnderLbl);
-            // Raised by the height of the buttons panel so the error area sits above the OK,
-            // Cancel and Help buttons, not behind them.
-            m_errControl.Top -= Controls["buttonsPanel"].Height;
+            // Raised by the height of the buttons so the error area sits above the OK,
+            // Cancel and Help buttons (placed on the form itself), not behind them.
+            m_errControl.Top -= m_okButton.Height;
             ErrorRichTextBox.AddTo(m_errControl);
         }
 
@@ -514,7 +514,8 @@ namespace WelreRio.SqlServer.SSIS
         }
         private void OnRowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
         {
-            if (mInLoadMode)
+            // the grid clears its rows when the closed form is disposed (Mono): the lookups stay
+            if (mInLoadMode || Disposing)
                 return;
 
             // Refresh list

@@ -23,7 +23,7 @@ namespace Microsoft.DataTransformationServices.Design
     using Microsoft.SqlServer.Dts.Pipeline.Design;
 
     /// <summary>Base of a component's editor: keeps the component, the designer's services and the last error.</summary>
-    public abstract class DtsComponentUI : IDtsComponentUI
+    public abstract partial class DtsComponentUI : IDtsComponentUI
     {
         string errorMessage;
 

@@ -6,7 +6,7 @@ namespace WelreRio.SqlServer.SSIS
     using System.Windows.Forms;
     using Microsoft.SqlServer.Dts.Design;
     using Microsoft.DataTransformationServices.Design;
-    using Res = WelreRio.SqlServer.SSIS.Res.TableDifference;
+    using TableDifferenceRes = WelreRio.SqlServer.SSIS.Res.TableDifference;
     using System.Drawing;
     using System.Data;
 
@@ -70,7 +70,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         /// <param name="customUI">Custom component UI</param>
         public TableDifferenceForm(DtsComponentUI customUI)
-            : base(Res.Icon, Res.TabInputDesc, BaseForm.OnLoadHandling.None)
+            : base(TableDifferenceRes.Icon, TableDifferenceRes.TabInputDesc, BaseForm.OnLoadHandling.None)
         {
             InitializeComponent();
 
@@ -111,23 +111,12 @@ namespace WelreRio.SqlServer.SSIS
             switch (colIndex)
             {
                 case 2:
-                    // Cell 1 holds the row's check option as its Id value. The CheckInput cell can
-                    // only be edited when the option is CompareToInput. Otherwise it is locked,
-                    // and CellEndEdit has already reset it to 0.
-                    TableDifference.Configuration.CheckOptionType checkOrder = (TableDifference.Configuration.CheckOptionType)(row.Cells[1].Value);
-                    if (checkOrder == TableDifference.Configuration.CheckOptionType.CompareToInput)
-                        row.Cells[2].ReadOnly = false;
-                    else
-                        row.Cells[2].ReadOnly = true;
+                    // The CheckInput cell stays locked (CellEndEdit has already reset it to 0): the runtime's check options (key, compare, use old, use new) have no input comparison
+                    row.Cells[2].ReadOnly = true;
                     break;
                 case 3:
-                    // The Value cell can only be edited when the option is ValueComparison. This
-                    // pairs with CellEndEdit, which resets it to 0 for any other option.
-                    TableDifference.Configuration.CheckOptionType checkNew = (TableDifference.Configuration.CheckOptionType)(row.Cells[1].Value);
-                    if (checkNew == TableDifference.Configuration.CheckOptionType.ValueComparison)
-                        row.Cells[3].ReadOnly = false;
-                    else
-                        row.Cells[3].ReadOnly = true;
+                    // The Value cell too: no runtime check option compares with a value
+                    row.Cells[3].ReadOnly = true;
                     break;
                 default:
                     break;
@@ -202,7 +191,7 @@ namespace WelreRio.SqlServer.SSIS
 
             DataGridViewTextBoxColumn nameColumn = new DataGridViewTextBoxColumn();
             {
-                nameColumn.HeaderText = Res.Name;
+                nameColumn.HeaderText = TableDifferenceRes.Name;
                 nameColumn.DataPropertyName = "Name";
                 // The fill weights are relative: 50, 20, 15 and 15 give the name column half of
                 // the width.
@@ -214,7 +203,7 @@ namespace WelreRio.SqlServer.SSIS
 
             DataGridViewComboBoxColumn checkComboboxColumn = new DataGridViewComboBoxColumn();
             {
-                checkComboboxColumn.HeaderText = Res.Check;
+                checkComboboxColumn.HeaderText = TableDifferenceRes.Check;
                 checkComboboxColumn.DataPropertyName = "CheckId";
                 // The combo stores the option Id in the row's CheckId property and shows the
                 // option's Name. A stored Id missing from CheckOptions raises a grid data error.
@@ -230,7 +219,7 @@ namespace WelreRio.SqlServer.SSIS
 
             DataGridViewTextBoxColumn checkInputColumn = new DataGridViewTextBoxColumn();
             {
-                checkInputColumn.HeaderText = Res.CheckInput;
+                checkInputColumn.HeaderText = TableDifferenceRes.CheckInput;
                 checkInputColumn.DataPropertyName = "CheckInput";
                 checkInputColumn.FillWeight = 15;
                 checkInputColumn.ReadOnly = false;
@@ -240,7 +229,7 @@ namespace WelreRio.SqlServer.SSIS
 
             DataGridViewTextBoxColumn valueColumn = new DataGridViewTextBoxColumn();
             {
-                valueColumn.HeaderText = Res.Value;
+                valueColumn.HeaderText = TableDifferenceRes.Value;
                 valueColumn.DataPropertyName = "Value";
                 valueColumn.FillWeight = 15;
                 valueColumn.ReadOnly = false;
@@ -262,7 +251,7 @@ namespace WelreRio.SqlServer.SSIS
 
             DataGridViewTextBoxColumn col11 = new DataGridViewTextBoxColumn();
             {
-                col11.HeaderText = Res.Message;
+                col11.HeaderText = TableDifferenceRes.Message;
                 col11.DataPropertyName = "Message";
                 col11.FillWeight = 100;
                 col11.ReadOnly = true;
@@ -282,10 +271,6 @@ namespace WelreRio.SqlServer.SSIS
 
             foreach (TableDifference.Configuration.OutputFlow flow in configuration.OutputFlows)
             {
-                // Error flows are never listed, so their columns cannot be chosen on this tab.
-                if (flow.Type == TableDifference.Configuration.OutputType.ErrorFlow)
-                    continue;
-
                 comboBoxOutput.Items.Add(flow);
             }
 
@@ -324,7 +309,7 @@ namespace WelreRio.SqlServer.SSIS
 
             DataGridViewTextBoxColumn col1 = new DataGridViewTextBoxColumn();
             {
-                col1.HeaderText = Res.Name;
+                col1.HeaderText = TableDifferenceRes.Name;
                 col1.DataPropertyName = "Name";
                 col1.FillWeight = 40;
                 col1.ReadOnly = false;
@@ -334,7 +319,7 @@ namespace WelreRio.SqlServer.SSIS
 
             DataGridViewTextBoxColumn col3 = new DataGridViewTextBoxColumn();
             {
-                col3.HeaderText = Res.Description;
+                col3.HeaderText = TableDifferenceRes.Description;
                 col3.DataPropertyName = "TypeCaption";
                 col3.FillWeight = 40;
                 col3.ReadOnly = true;
@@ -363,7 +348,7 @@ namespace WelreRio.SqlServer.SSIS
 
             DataGridViewCheckBoxColumn col1 = new DataGridViewCheckBoxColumn();
             {
-                col1.HeaderText = Res.Enabled;
+                col1.HeaderText = TableDifferenceRes.Enabled;
                 col1.DataPropertyName = "Enabled";
                 col1.FillWeight = 10;
                 col1.ReadOnly = false;
@@ -373,7 +358,7 @@ namespace WelreRio.SqlServer.SSIS
 
             DataGridViewTextBoxColumn col2 = new DataGridViewTextBoxColumn();
             {
-                col2.HeaderText = Res.Type;
+                col2.HeaderText = TableDifferenceRes.Type;
                 col2.DataPropertyName = "TypeCaption";
                 col2.FillWeight = 22;
                 col2.ReadOnly = false;
@@ -383,7 +368,7 @@ namespace WelreRio.SqlServer.SSIS
 
             DataGridViewTextBoxColumn col3 = new DataGridViewTextBoxColumn();
             {
-                col3.HeaderText = Res.Name;
+                col3.HeaderText = TableDifferenceRes.Name;
                 col3.DataPropertyName = "Name";
                 col3.FillWeight = 50;
                 col3.ReadOnly = false;
@@ -393,7 +378,7 @@ namespace WelreRio.SqlServer.SSIS
 
             DataGridViewTextBoxColumn col4 = new DataGridViewTextBoxColumn();
             {
-                col4.HeaderText = Res.Limit;
+                col4.HeaderText = TableDifferenceRes.Limit;
                 col4.DataPropertyName = "Limit";
                 col4.FillWeight = 8;
                 // The limit column is shown for reference only and cannot be edited here.
@@ -845,27 +830,27 @@ namespace WelreRio.SqlServer.SSIS
                 switch (ee.TabPageIndex)
                 {
                     case 0:
-                        note = Res.TabInputDesc;
+                        note = TableDifferenceRes.TabInputDesc;
                         break;
 
                     case 1:
-                        note = Res.TabOutputsDesc;
+                        note = TableDifferenceRes.TabOutputsDesc;
                         break;
 
                     case 2:
-                        note = Res.TabOutColumnsDesc;
+                        note = TableDifferenceRes.TabOutColumnsDesc;
                         break;
                         
                     case 3:
-                        note = Res.TabMiscDesc;
+                        note = TableDifferenceRes.TabMiscDesc;
                         break;
 
                     case 4:
-                        note = Res.TabWarnDesc;
+                        note = TableDifferenceRes.TabWarnDesc;
                         break;
                 }
 
-                Controls["splitContainer1"].Controls["labelDescription"].Text = note;            
+                DescriptionHeader = note;
             });
             // 
             // tabPageInput
@@ -901,13 +886,10 @@ namespace WelreRio.SqlServer.SSIS
                 if (ee.ColumnIndex == 1 && ee.RowIndex >= 0)
                 {
                     DataGridViewRow row = dataGridViewOutputColumns.Rows[ee.RowIndex];
-                    TableDifference.Configuration.CheckOptionType checkOption = (TableDifference.Configuration.CheckOptionType)(row.Cells[1].Value);
 
-                    if (checkOption != TableDifference.Configuration.CheckOptionType.CompareToInput)
-                        row.Cells[2].Value = 0;
-
-                    if (checkOption != TableDifference.Configuration.CheckOptionType.ValueComparison)
-                        row.Cells[3].Value = 0;
+                    // no runtime check option compares to an input or a value
+                    row.Cells[2].Value = 0;
+                    row.Cells[3].Value = 0;
                 }
             });
             this.dataGridViewOutputColumns.CellEnter += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridViewOutputColumns_CellEnter);

@@ -32,16 +32,19 @@ namespace WelreRio.SSISPlus.UI.Tests
             return file;
         }
 
-        // A package whose data flow reads the Avro file into the component under test.
-        static string PackageWithInput(string componentType)
+        // A package whose data flow reads Avro files (one source per input) into the component under test.
+        static string PackageWithInput(string componentType, int inputs = 1)
         {
             string file = TempFile("package.xml");
-            File.WriteAllText(file,
-                "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
-                "<Connection Name=\"f\" Type=\"FILE\" ConnectionString=\"" + WriteAvroPeople() + "\" />" +
-                "<DataFlow Name=\"df\"><Component Name=\"src\" Type=\"WelreRio.SqlServer.SSIS.AvroSource, WelreRio.SSISPlus.2014\"><Connection Manager=\"f\" /></Component>" +
-                "<Component Name=\"c\" Type=\"WelreRio.SqlServer.SSIS." + componentType + ", WelreRio.SSISPlus.2014\" />" +
-                "<Path From=\"src\" To=\"c\" /></DataFlow></Package>");
+            string sources = "", paths = "";
+            for (int i = 0; i < inputs; i++)
+            {
+                sources += "<Connection Name=\"f" + i + "\" Type=\"FILE\" ConnectionString=\"" + WriteAvroPeople() + "\" />";
+                paths += "<Component Name=\"src" + i + "\" Type=\"WelreRio.SqlServer.SSIS.AvroSource, WelreRio.SSISPlus.2014\"><Connection Manager=\"f" + i + "\" /></Component>";
+            }
+            for (int i = 0; i < inputs; i++)
+                paths += (i == 0 ? "<Component Name=\"c\" Type=\"WelreRio.SqlServer.SSIS." + componentType + ", WelreRio.SSISPlus.2014\" />" : "") + "<Path From=\"src" + i + "\" To=\"c\" />";
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" + sources + "<DataFlow Name=\"df\">" + paths + "</DataFlow></Package>");
             return file;
         }
 
@@ -110,6 +113,27 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Equal("Customers by id", md.Description);
             Assert.Equal(1, host.SaveChanges(file, before));
             Assert.Equal("<lookups />", SavedProperty(file, "c", "LookupMetadataXml"));
+        }
+
+        [Fact]
+        public void TableDifferenceEditorWritesAComparisonOptionBack()
+        {
+            string file = PackageWithInput("TableDifference", 2);
+            EditorHost host = EditorHost.Load(file, "c");
+            var before = host.Snapshot();
+
+            bool edited = Edit(host, "TableDifferenceForm", form =>
+            {
+                var tabs = (TabControl)form.Controls.Find("tabControl", true)[0];
+                tabs.SelectedIndex = 3;
+                ((CheckBox)form.Controls.Find("checkBoxStringCompareIgnoreCase", true)[0]).Checked = true;
+            }, out string error);
+
+            Assert.Null(error);
+            Assert.True(edited);
+            Assert.Equal(true, ((IDTSComponentMetaData100)host.Target).CustomPropertyCollection["TDIgnoreCase"].Value);
+            Assert.True(host.SaveChanges(file, before) > 0);
+            Assert.Equal("True", SavedProperty(file, "c", "TDIgnoreCase"));
         }
     }
 }

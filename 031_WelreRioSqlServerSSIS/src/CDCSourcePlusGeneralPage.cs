@@ -680,33 +680,33 @@ namespace WelreRio.SqlServer.SSIS
 
         private string Table
         {
-            get { return GetPropertyAsString(Const.PropTable); }
-            set { SetProperty(Const.PropTable, value); }
+            get { return GetPropertyAsString(CDCSourcePlus.Consts.CDCTable); }
+            set { SetProperty(CDCSourcePlus.Consts.CDCTable, value); }
         }
 
         private CDCSourcePlus.CDCProcessingMode ProcessingMode
         {
             // An unset property reads as mode 0.
-            get { return (CDCSourcePlus.CDCProcessingMode)GetPropertyAsInt(Const.PropProcessingMode, 0); }
-            set { SetProperty(Const.PropProcessingMode, value); }
+            get { return (CDCSourcePlus.CDCProcessingMode)GetPropertyAsInt(CDCSourcePlus.Consts.ProcessingMode, 0); }
+            set { SetProperty(CDCSourcePlus.Consts.ProcessingMode, value); }
         }
 
         private string StateVariable
         {
-            get { return GetPropertyAsString(Const.PropStateVariable); }
-            set { SetProperty(Const.PropStateVariable, value); }
+            get { return GetPropertyAsString(CDCSourcePlus.Consts.CDCStateVariable); }
+            set { SetProperty(CDCSourcePlus.Consts.CDCStateVariable, value); }
         }
 
         private string ReplicationSlot
         {
-            get { return GetPropertyAsString(Const.PropReplicationSlot); }
-            set { SetProperty(Const.PropReplicationSlot, value); }
+            get { return GetPropertyAsString(CDCSourcePlus.Consts.ReplicationSlot); }
+            set { SetProperty(CDCSourcePlus.Consts.ReplicationSlot, value); }
         }
 
         private string CaptureInstance
         {
-            get { return GetPropertyAsString(Const.PropCaptureInstance); }
-            set { SetProperty(Const.PropCaptureInstance, value); }
+            get { return GetPropertyAsString(CDCSourcePlus.Consts.CaptureInstance); }
+            set { SetProperty(CDCSourcePlus.Consts.CaptureInstance, value); }
         }
     }
 }

@@ -49,42 +49,42 @@ namespace WelreRio.SqlServer.SSIS
 
         private string GetSchema()
         {
-            return GetPropertyAsString(Constants.PROPERTY_Schema);
+            return GetPropertyAsString(Const.Schema);
         }
 
         private void SetSchema(string value)
         {
-            SetProperty(Constants.PROPERTY_Schema, value);
+            SetProperty(Const.Schema, value);
         }
 
         private DataFileDestination.DataFileDestinationType GetDestinationType()
         {
-            return (DataFileDestination.DataFileDestinationType)GetPropertyAsInt(Constants.PROPERTY_DestinationType, 0);
+            return (DataFileDestination.DataFileDestinationType)GetPropertyAsInt("DestinationType", 0);
         }
 
         private void SetDestinationType(DataFileDestination.DataFileDestinationType value)
         {
-            SetProperty(Constants.PROPERTY_DestinationType, (int)value);
+            SetProperty("DestinationType", (int)value);
         }
 
         private string GetDestinationVariable()
         {
-            return GetPropertyAsString(Constants.PROPERTY_DestinationVariable);
+            return GetPropertyAsString("DestinationVariable");
         }
 
         private void SetDestinationVariable(string value)
         {
-            SetProperty(Constants.PROPERTY_DestinationVariable, value);
+            SetProperty("DestinationVariable", value);
         }
 
         private AvroDestination.CodecType GetCodec()
         {
-            return (AvroDestination.CodecType)GetPropertyAsInt(Constants.PROPERTY_Codec, 0);
+            return (AvroDestination.CodecType)GetPropertyAsInt(AvroDestination.CodecProperty, 0);
         }
 
         private void SetCodec(AvroDestination.CodecType value)
         {
-            SetProperty(Constants.PROPERTY_Codec, (int)value);
+            SetProperty(AvroDestination.CodecProperty, (int)value);
         }
 
         // ── UI initialization ───────────────────────────── 
@@ -353,10 +353,10 @@ namespace WelreRio.SqlServer.SSIS
                     SetSchema(txtSchema.Text.Replace("\r\n", "\n"));
                     SetDestinationType((DataFileDestination.DataFileDestinationType)cmbDestType.SelectedItem);
                     SetCodec((AvroDestination.CodecType)cmbCodec.SelectedItem);
-                    // The variable name is kept only when the destination type is fcContent; for a
+                    // The variable name is kept only when the destination type is Variable; for a
                     // file destination it is cleared so a stale variable never stays on the
                     // component.
-                    SetDestinationVariable(GetDestinationType() == DataFileDestination.DataFileDestinationType.fcContent ? cmbVariable.Text : string.Empty);
+                    SetDestinationVariable(GetDestinationType() == DataFileDestination.DataFileDestinationType.Variable ? cmbVariable.Text : string.Empty);
 
                     // The schema text is read back from the stored property after SetSchema, so
                     // this compares what was saved, not the raw editor text.
@@ -390,7 +390,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // A variable destination needs a chosen variable and a file destination needs a
             // connection; the schema is checked in either case.
-            if ((DataFileDestination.DataFileDestinationType)cmbDestType.SelectedItem == DataFileDestination.DataFileDestinationType.fcContent)
+            if ((DataFileDestination.DataFileDestinationType)cmbDestType.SelectedItem == DataFileDestination.DataFileDestinationType.Variable)
             {
                 if (cmbVariable.SelectedIndex == -1)
                 {
@@ -435,7 +435,7 @@ namespace WelreRio.SqlServer.SSIS
                 // saved variable is selected below.
                 RefreshDisplay(GetDestinationType());
 
-                if (GetDestinationType() == DataFileDestination.DataFileDestinationType.fcFile)
+                if (GetDestinationType() == DataFileDestination.DataFileDestinationType.File)
                     cmbConnection.SelectedItem = Connection;
                 else
                     cmbVariable.SelectedItem = GetDestinationVariable();               
@@ -493,7 +493,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void RefreshDisplay(DataFileDestination.DataFileDestinationType destType)
         {
-            bool fileType = destType == DataFileDestination.DataFileDestinationType.fcFile;
+            bool fileType = destType == DataFileDestination.DataFileDestinationType.File;
 
             lblConnType.Visible = fileType;
             cmbConnection.Visible = fileType;
@@ -502,7 +502,7 @@ namespace WelreRio.SqlServer.SSIS
             lblVariable.Visible = !fileType;
             cmbVariable.Visible = !fileType;
 
-            if (destType == DataFileDestination.DataFileDestinationType.fcContent)
+            if (destType == DataFileDestination.DataFileDestinationType.Variable)
                 LoadVariables();
         }
 
@@ -547,7 +547,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // Clearing the selection for the mode being left stops a hidden connection or variable
             // from still looking valid.
-            if (destType == DataFileDestination.DataFileDestinationType.fcContent)
+            if (destType == DataFileDestination.DataFileDestinationType.Variable)
                 cmbConnection.SelectedItem = null;
             else
                 cmbVariable.SelectedItem = null;
@@ -612,7 +612,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void btnHelp_Click(object sender, EventArgs e)
         {
-            DocUtils.DisplayDocumentation(WelreRio.SqlServer.SSIS.Properties.Constants.DOCS_AvroDestination);
+            DocUtils.DisplayDocumentation("Avro-Destination");
         }
     }
 }

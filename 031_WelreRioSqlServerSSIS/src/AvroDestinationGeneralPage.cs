@@ -431,7 +431,7 @@ namespace WelreRio.SqlServer.SSIS
                 cmbDestType.SelectedItem = GetDestinationType();
                 cmbCodec.SelectedItem = GetCodec();
 
-                // RefreshDisplay loads the variable list for fcContent, so it must run before the
+                // RefreshDisplay loads the variable list for Variable, so it must run before the
                 // saved variable is selected below.
                 RefreshDisplay(GetDestinationType());
 

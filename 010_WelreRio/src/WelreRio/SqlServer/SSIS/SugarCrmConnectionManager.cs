@@ -9,7 +9,7 @@ namespace WelreRio.SqlServer.SSIS
         LocalizationType = typeof(SugarCrmConnectionManager),
         ConnectionContact = "WELRERIO LLC",
         IconResource = "Connections.SugarCRM.ico"
-    , UITypeName = "WelreRio.SqlServer.SSIS.SugarCrmConnectionManagerUI, WelreRio.SSISPlus.UI, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea"
+    , UITypeName = "WelreRio.SqlServer.SSIS.SugarCrmConnectionManagerUI, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea"
     )]
     [EditorBrowsable(EditorBrowsableState.Never)]
     public class SugarCrmConnectionManager : ConnectionManagerBase, IDTSComponentPersist

@@ -1,0 +1,172 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+using Microsoft.SqlServer.Dts.Runtime;
+
+namespace WelreRio.SqlServer.SSIS
+{
+    /// <summary>
+    /// The editor form of the connection managers whose own form is in no part: one field for each
+    /// setting of the manager's runtime class (text, number, check box or list), stored into the
+    /// connection manager on OK. Write-only passwords start empty and are stored only when typed.
+    /// </summary>
+    internal sealed class ConnectionPropertiesForm : BaseConnectionForm<ConnectionManager>
+    {
+        private System.Windows.Forms.Button btnOK;
+        private System.Windows.Forms.Button btnCancel;
+        private System.Windows.Forms.Button btnHelp;
+        private System.Windows.Forms.TableLayoutPanel tblProperties;
+        private readonly PropertyInfo[] properties;
+
+        public ConnectionPropertiesForm(ConnectionManager cm, System.IServiceProvider sp) : base(null, cm.Name, BaseForm.OnLoadHandling.None, cm, sp)
+        {
+            m_connection = cm;
+            properties = cm.InnerObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(p => p.CanWrite && p.Name != "ConnectionString" && p.GetCustomAttribute<BrowsableAttribute>()?.Browsable != false
+                    && (p.PropertyType == typeof(string) || p.PropertyType == typeof(int) || p.PropertyType == typeof(bool) || p.PropertyType.IsEnum))
+                .ToArray();
+            InitializeComponent();
+            ScaleByDpi();
+        }
+
+        private void InitializeComponent()
+        {
+            this.btnOK = new System.Windows.Forms.Button();
+            this.btnCancel = new System.Windows.Forms.Button();
+            this.btnHelp = new System.Windows.Forms.Button();
+            this.tblProperties = new System.Windows.Forms.TableLayoutPanel();
+            this.SuspendLayout();
+            // 
+            // tblProperties
+            // 
+            this.tblProperties.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right)));
+            this.tblProperties.AutoScroll = true;
+            this.tblProperties.ColumnCount = 2;
+            this.tblProperties.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 150F));
+            this.tblProperties.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tblProperties.Location = new System.Drawing.Point(12, 12);
+            this.tblProperties.Name = "tblProperties";
+            this.tblProperties.Size = new System.Drawing.Size(419, 380);
+            this.tblProperties.TabIndex = 0;
+            foreach (PropertyInfo property in properties)
+            {
+                this.tblProperties.Controls.Add(new Label { Name = "lbl" + property.Name, Text = property.Name, AutoSize = true, Anchor = AnchorStyles.Left });
+                this.tblProperties.Controls.Add(CreateField(property));
+            }
+            // 
+            // btnOK
+            // 
+            this.btnOK.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.btnOK.Location = new System.Drawing.Point(277, 403);
+            this.btnOK.Name = "btnOK";
+            this.btnOK.Size = new System.Drawing.Size(75, 23);
+            this.btnOK.TabIndex = 102;
+            this.btnOK.Text = "OK";
+            this.btnOK.UseVisualStyleBackColor = true;
+            this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
+            // 
+            // btnCancel
+            // 
+            this.btnCancel.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnCancel.Location = new System.Drawing.Point(358, 403);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new System.Drawing.Size(75, 23);
+            this.btnCancel.TabIndex = 103;
+            this.btnCancel.Text = "Cancel";
+            this.btnCancel.UseVisualStyleBackColor = true;
+            this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
+            // 
+            // btnHelp
+            // 
+            this.btnHelp.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.btnHelp.Location = new System.Drawing.Point(12, 403);
+            this.btnHelp.Name = "btnHelp";
+            this.btnHelp.Size = new System.Drawing.Size(75, 23);
+            this.btnHelp.TabIndex = 100;
+            this.btnHelp.Text = "Help";
+            this.btnHelp.UseVisualStyleBackColor = true;
+            this.btnHelp.Click += new System.EventHandler(this.btnHelp_Click);
+            // 
+            // ConnectionPropertiesForm
+            // 
+            this.AcceptButton = this.btnOK;
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.CancelButton = this.btnCancel;
+            this.ClientSize = new System.Drawing.Size(443, 432);
+            this.Controls.Add(this.tblProperties);
+            this.Controls.Add(this.btnOK);
+            this.Controls.Add(this.btnCancel);
+            this.Controls.Add(this.btnHelp);
+            this.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.MinimizeBox = false;
+            this.Name = "ConnectionPropertiesForm";
+            this.Text = DisplayName;
+            this.ResumeLayout(false);
+        }
+
+        // One field per setting, loaded with the connection manager's value
+        private Control CreateField(PropertyInfo property)
+        {
+            object value = property.CanRead ? property.GetValue(m_connection.InnerObject) : null;
+            Control field;
+            if (property.PropertyType == typeof(bool))
+            {
+                field = new CheckBox { Checked = (bool)value };
+            }
+            else if (property.PropertyType == typeof(int))
+            {
+                field = new NumericUpDown { Minimum = int.MinValue, Maximum = int.MaxValue, Value = (int)value };
+            }
+            else if (property.PropertyType.IsEnum)
+            {
+                var list = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+                list.Items.AddRange(Enum.GetNames(property.PropertyType));
+                list.SelectedItem = value.ToString();
+                field = list;
+            }
+            else
+            {
+                field = new TextBox { Text = (string)value, UseSystemPasswordChar = !property.CanRead || property.GetCustomAttribute<PasswordPropertyTextAttribute>()?.Password == true };
+            }
+            field.Name = "fld" + property.Name;
+            field.Anchor = AnchorStyles.Left | AnchorStyles.Right;
+            // the loaded value, so only the settings changed here are stored
+            field.Tag = ReadField(field, property);
+            return field;
+        }
+
+        protected override bool IsValid()
+        {
+            return true;
+        }
+
+        private static object ReadField(Control field, PropertyInfo property)
+        {
+            if (field is CheckBox check)
+                return check.Checked;
+            if (field is NumericUpDown number)
+                return Convert.ToInt32(number.Value);
+            if (field is ComboBox list)
+                return Enum.Parse(property.PropertyType, (string)list.SelectedItem);
+            return field.Text;
+        }
+
+        // Saves the changed settings to the connection manager
+        protected override void StoreProps()
+        {
+            foreach (PropertyInfo property in properties)
+            {
+                Control field = tblProperties.Controls["fld" + property.Name];
+                object value = ReadField(field, property);
+                if (!Equals(field.Tag, value))
+                    m_connectionManager.Properties[property.Name].SetValue(m_connectionManager, value);
+            }
+        }
+    }
+}

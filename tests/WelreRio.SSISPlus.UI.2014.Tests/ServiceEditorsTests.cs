@@ -1,0 +1,75 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Microsoft.SqlServer.Dts.Design.Host;
+using Microsoft.SqlServer.Dts.Runtime;
+using Xunit;
+using Application = System.Windows.Forms.Application;
+
+namespace WelreRio.SSISPlus.UI.Tests
+{
+    public class ServiceEditorsTests
+    {
+        static Control FindControl(Control parent, string name) =>
+            parent.Controls.Cast<Control>().FirstOrDefault(c => c.Name == name) ?? parent.Controls.Cast<Control>().Select(c => FindControl(c, name)).FirstOrDefault(c => c != null);
+
+        // The connection editors that no part holds: each opens on its manager's settings, stores the one changed and the designer writes it back.
+        [Theory]
+        [InlineData("AMQP", "Username", "Host=127.0.0.1")]
+        [InlineData("MQTT", "Host", "Host=127.0.0.1")]
+        [InlineData("AMAZON.S3", "ServerHost", "")]
+        [InlineData("EXCEL+", "ExcelFilePath", "")]
+        [InlineData("QUICKBOOKS", "ServerHost", "")]
+        [InlineData("SUGARCRM", "ServerHost", "")]
+        [InlineData("CACHE+", "Region", "")]
+        public void ConnectionEditorStoresTheChangedSettingAndDesignerWritesItBack(string connectionType, string property, string connectionString)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-service-" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file,
+                "<Package Name=\"P\">" +
+                "<Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
+                "<Connection Name=\"C\" Type=\"" + connectionType + "\" ConnectionString=\"" + connectionString + "\" />" +
+                "</Package>");
+            EditorHost host = EditorHost.Load(file, "C");
+            var before = host.Snapshot();
+            string error = null;
+
+            // The editor is modal, as the designer opens it: a timer plays the user once it shows.
+            var timer = new Timer { Interval = 200 };
+            int ticks = 0;
+            timer.Tick += (s, e) =>
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && FindControl(f, "fld" + property) != null);
+                if (form == null && ++ticks < 50)
+                    return;
+                timer.Stop();
+                try
+                {
+                    FindControl(form, "fld" + property).Text = "changed.local";
+                    ((Button)form.AcceptButton).PerformClick();
+                }
+                catch (System.Exception ex)
+                {
+                    error = ex.ToString();
+                }
+                if (form != null && form.Visible)
+                    form.Close();
+            };
+            timer.Start();
+            bool edited = host.Edit(null);
+            timer.Dispose();
+
+            Assert.Null(error);
+            Assert.True(edited);
+            var cm = (ConnectionManager)host.Target;
+            Assert.Equal("changed.local", cm.Properties[property].GetValue(cm));
+
+            host.SaveChanges(file, before);
+            var doc = new XmlDocument();
+            doc.Load(file);
+            Assert.Equal("changed.local", ((XmlElement)doc.SelectSingleNode("//Connection[@Name='C']/Property[@Name='" + property + "']")).GetAttribute("Value"));
+            File.Delete(file);
+        }
+    }
+}

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Reflection;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
@@ -70,6 +72,39 @@ namespace WelreRio.SSISPlus.UI.Tests
             doc.Load(file);
             Assert.Equal("changed.local", ((XmlElement)doc.SelectSingleNode("//Connection[@Name='C']/Property[@Name='" + property + "']")).GetAttribute("Value"));
             File.Delete(file);
+        }
+
+        // Behind the licence check: the Dynamics GP editor gets the connection that AcquireConnection hands its
+        // ConnectionManagerUI, built here directly.
+        [Fact]
+        public void GpConnectionEditorStoresTheChangedSettingIntoItsConnection()
+        {
+            Type connectionType = typeof(WelreRio.SqlServer.SSIS.GpConnectionManager).Assembly.GetType("WelreRio.Dynamics.Gp.Connection", true);
+            object connection = Activator.CreateInstance(connectionType, true);
+            connectionType.GetProperty("ServerHost").SetValue(connection, "gp.local");
+            connectionType.GetProperty("CompanyName").SetValue(connection, "Fabrikam");
+            PropertyInfo currency = connectionType.GetProperty("CurrencyType");
+            currency.SetValue(connection, Enum.Parse(currency.PropertyType, "Functional"));
+
+            string file = Path.Combine(Path.GetTempPath(), "ui-gp-" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"GP\" Type=\"DYNAMICS-GP\" ConnectionString=\"\" /></Package>");
+            EditorHost host = EditorHost.Load(file, "GP");
+            File.Delete(file);
+            Type formType = typeof(WelreRio.SqlServer.SSIS.GpConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS.GpConnectionManagerForm", true);
+            using (Form form = (Form)Activator.CreateInstance(formType, new object[] { host.Target, host }))
+            {
+                formType.GetProperty("Connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, connection);
+                form.Show();
+                Application.DoEvents();
+
+                FindControl(form, "txtRole").Text = "clerk";
+                ((Button)FindControl(form, "btnOK")).PerformClick();
+                Application.DoEvents();
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+
+            Assert.Equal("clerk", connectionType.GetProperty("RoleId").GetValue(connection));
+            Assert.Equal("Fabrikam", connectionType.GetProperty("CompanyName").GetValue(connection));
         }
     }
 }

@@ -14,6 +14,7 @@ namespace WelreRio.SqlServer.SSIS.Res
         // the token cell's button texts are case labels of a switch (RestConnectionManagerForm): constants
         internal const string Authorize = "Authorize";
         internal static string AxBanner => ResourceManager.GetString("AxBanner", Culture);
+        internal static string GpBanner => ResourceManager.GetString("GpBanner", Culture);
         internal static string AxDisplayName => ResourceManager.GetString("AxDisplayName", Culture);
         internal const string Browse = "Browse";
         internal static string CannotDetectRestResult => ResourceManager.GetString("CannotDetectRestResult", Culture);

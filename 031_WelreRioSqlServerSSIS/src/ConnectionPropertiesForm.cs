@@ -9,27 +9,44 @@ using Microsoft.SqlServer.Dts.Runtime;
 namespace WelreRio.SqlServer.SSIS
 {
     /// <summary>
-    /// The editor form of the connection managers whose own form is in no part: one field for each
-    /// setting of the manager's runtime class (text, number, check box or list), stored into the
-    /// connection manager on OK. Write-only passwords start empty and are stored only when typed.
+    /// The editor form of the connections whose own form is in no part: one field for each setting
+    /// of the edited object (the connection manager's runtime class, or the connection its editor
+    /// acquired) as text, number, check box or list, stored into it on OK. Write-only passwords
+    /// start empty and are stored only when typed.
     /// </summary>
-    internal sealed class ConnectionPropertiesForm : BaseConnectionForm<ConnectionManager>
+    internal class ConnectionPropertiesForm<T> : BaseConnectionForm<T>
     {
         private System.Windows.Forms.Button btnOK;
         private System.Windows.Forms.Button btnCancel;
         private System.Windows.Forms.Button btnHelp;
         private System.Windows.Forms.TableLayoutPanel tblProperties;
-        private readonly PropertyInfo[] properties;
+        private PropertyInfo[] properties;
 
         public ConnectionPropertiesForm(ConnectionManager cm, System.IServiceProvider sp) : base(null, cm.Name, BaseForm.OnLoadHandling.None, cm, sp)
         {
-            m_connection = cm;
-            properties = cm.InnerObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
-                .Where(p => p.CanWrite && p.Name != "ConnectionString" && p.GetCustomAttribute<BrowsableAttribute>()?.Browsable != false
-                    && (p.PropertyType == typeof(string) || p.PropertyType == typeof(int) || p.PropertyType == typeof(bool) || p.PropertyType.IsEnum))
-                .ToArray();
+            // a connection manager edits itself; the editor hands any other connection in before the form shows
+            if (cm is T self)
+                m_connection = self;
             InitializeComponent();
-            ScaleByDpi();
+            this.Load += new System.EventHandler(this.ConnectionPropertiesForm_Load);
+        }
+
+        // The settings of the edited object: its runtime class's own properties
+        private object Settings => m_connection is ConnectionManager cm ? cm.InnerObject : (object)m_connection;
+
+        private void ConnectionPropertiesForm_Load(object sender, EventArgs e)
+        {
+            properties = Settings.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(p => p.CanWrite && p.Name != "ConnectionString" && p.GetCustomAttribute<BrowsableAttribute>()?.Browsable != false
+                    && (p.PropertyType == typeof(string) || p.PropertyType == typeof(int) || p.PropertyType == typeof(bool) || p.PropertyType.IsEnum || Parser(p) != null))
+                .ToArray();
+            SuspendLayout();
+            foreach (PropertyInfo property in properties)
+            {
+                this.tblProperties.Controls.Add(new Label { Name = "lbl" + property.Name, Text = property.Name, AutoSize = true, Anchor = AnchorStyles.Left });
+                this.tblProperties.Controls.Add(CreateField(property));
+            }
+            ResumeLayout();
         }
 
         private void InitializeComponent()
@@ -51,11 +68,6 @@ namespace WelreRio.SqlServer.SSIS
             this.tblProperties.Name = "tblProperties";
             this.tblProperties.Size = new System.Drawing.Size(419, 380);
             this.tblProperties.TabIndex = 0;
-            foreach (PropertyInfo property in properties)
-            {
-                this.tblProperties.Controls.Add(new Label { Name = "lbl" + property.Name, Text = property.Name, AutoSize = true, Anchor = AnchorStyles.Left });
-                this.tblProperties.Controls.Add(CreateField(property));
-            }
             // 
             // btnOK
             // 
@@ -108,12 +120,13 @@ namespace WelreRio.SqlServer.SSIS
             this.Name = "ConnectionPropertiesForm";
             this.Text = DisplayName;
             this.ResumeLayout(false);
+            ScaleByDpi();
         }
 
         // One field per setting, loaded with the connection manager's value
         private Control CreateField(PropertyInfo property)
         {
-            object value = property.CanRead ? property.GetValue(m_connection.InnerObject) : null;
+            object value = property.CanRead ? property.GetValue(Settings) : null;
             Control field;
             if (property.PropertyType == typeof(bool))
             {
@@ -132,7 +145,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             else
             {
-                field = new TextBox { Text = (string)value, UseSystemPasswordChar = !property.CanRead || property.GetCustomAttribute<PasswordPropertyTextAttribute>()?.Password == true };
+                field = new TextBox { Text = value?.ToString(), UseSystemPasswordChar = !property.CanRead || property.GetCustomAttribute<PasswordPropertyTextAttribute>()?.Password == true };
             }
             field.Name = "fld" + property.Name;
             field.Anchor = AnchorStyles.Left | AnchorStyles.Right;
@@ -154,7 +167,15 @@ namespace WelreRio.SqlServer.SSIS
                 return Convert.ToInt32(number.Value);
             if (field is ComboBox list)
                 return Enum.Parse(property.PropertyType, (string)list.SelectedItem);
-            return field.Text;
+            if (property.PropertyType == typeof(string))
+                return field.Text;
+            // other values (an IP address) are typed as text and parsed by their type
+            return field.Text.Length == 0 ? null : Parser(property).Invoke(null, new object[] { field.Text });
+        }
+
+        private static MethodInfo Parser(PropertyInfo property)
+        {
+            return property.PropertyType.GetMethod("Parse", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string) }, null);
         }
 
         // Saves the changed settings to the connection manager
@@ -165,8 +186,10 @@ namespace WelreRio.SqlServer.SSIS
                 Control field = tblProperties.Controls["fld" + property.Name];
                 object value = ReadField(field, property);
                 if (!Equals(field.Tag, value))
-                    m_connectionManager.Properties[property.Name].SetValue(m_connectionManager, value);
+                    property.SetValue(Settings, value);
             }
+            // the connection string is built by its getter
+            var connectionString = Settings.GetType().GetProperty("ConnectionString")?.GetValue(Settings);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace WelreRio.SqlServer.SSIS
         // Creates and displays the form; on OK it has stored the settings into the connection manager
         private bool Init(IWin32Window parentWindow)
         {
-            using (var dialog = new ConnectionPropertiesForm(this.ConnectionManager, this.ServiceProvider))
+            using (var dialog = new ConnectionPropertiesForm<ConnectionManager>(this.ConnectionManager, this.ServiceProvider))
             {
                 return DesignUtils.ShowDialog(dialog, parentWindow, this.ServiceProvider) == DialogResult.OK;
             }

@@ -106,5 +106,35 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Equal("clerk", connectionType.GetProperty("RoleId").GetValue(connection));
             Assert.Equal("Fabrikam", connectionType.GetProperty("CompanyName").GetValue(connection));
         }
+
+        // Behind the licence check: the MongoDB and OFTP editors (their forms in no part) get the connection that
+        // AcquireConnection hands their ConnectionManagerUI, built here directly; OK stores the changed setting into it.
+        [Theory]
+        [InlineData("MONGODB", "WelreRio.MongoDb.Connection", "MongoDbConnectionManagerForm", "Host", "mongo.local")]
+        [InlineData("OFTP", "WelreRio.SqlServer.SSIS.OftpConnection", "OftpConnectionManagerForm", "ServerHost", "127.0.0.2")]
+        public void ConnectionFormStoresTheChangedSettingIntoItsConnection(string connectionType, string connectionClass, string formClass, string property, string typed)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-service-" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"C\" Type=\"" + connectionType + "\" ConnectionString=\"\" /></Package>");
+            EditorHost host = EditorHost.Load(file, "C");
+            File.Delete(file);
+            Type type = typeof(WelreRio.SqlServer.SSIS.GpConnectionManager).Assembly.GetType(connectionClass, true);
+            object connection = Activator.CreateInstance(type, true);
+
+            Type formType = typeof(WelreRio.SqlServer.SSIS.GpConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS." + formClass, true);
+            using (Form form = (Form)Activator.CreateInstance(formType, new object[] { host.Target, host }))
+            {
+                formType.GetProperty("Connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, connection);
+                form.Show();
+                Application.DoEvents();
+
+                FindControl(form, "fld" + property).Text = typed;
+                ((Button)FindControl(form, "btnOK")).PerformClick();
+                Application.DoEvents();
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+
+            Assert.Equal(typed, type.GetProperty(property).GetValue(connection).ToString());
+        }
     }
 }

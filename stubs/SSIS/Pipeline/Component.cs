@@ -12,6 +12,9 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         internal OutputCollection Outputs;
         internal ComponentWrapper Designer;
 
+        /// <summary>In the designer, the task host of the data flow holding the component, which hands out its variables.</summary>
+        internal DtsContainer VariableDispenser { get { return (Model.VariableDispenser as Microsoft.SqlServer.Dts.Runtime.VariableDispenser)?.Container; } }
+
         internal ComponentMetaData Init()
         {
             Inputs = new InputCollection(Model, this);
@@ -127,7 +130,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
     }
 
     /// <summary>The design-time face of a managed component: each call goes to the component's own method.</summary>
-    internal sealed class ComponentWrapper : CManagedComponentWrapper
+    internal sealed class ComponentWrapper : CManagedComponentWrapper, IDTSManagedComponent100
     {
         internal readonly ComponentMetaData MetaData;
         internal readonly PipelineComponent Component;
@@ -139,6 +142,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
             component.Attach(metaData);
         }
 
+        public object InnerObject { get { return Component; } }
         public void ProvideComponentProperties() { Component.ProvideComponentProperties(); }
         public DTSValidationStatus Validate() { return Component.Validate(); }
         public void ReinitializeMetaData() { Component.ReinitializeMetaData(); }

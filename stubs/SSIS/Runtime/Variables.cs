@@ -164,13 +164,10 @@ namespace Microsoft.SqlServer.Dts.Runtime
 
         internal VariableDispenser(DtsContainer container) { this.container = container; }
 
-<<<<<<< HEAD
         /// <summary>A managed dispenser over a wrapper one (the code reaches it by reflection): the same variables.</summary>
         internal VariableDispenser(IDTSVariableDispenser100 dispenser, int reserved) : this(((VariableDispenser)dispenser).container) { }
-=======
         /// <summary>The container whose variables (and its parents') are handed out.</summary>
         internal DtsContainer Container { get { return container; } }
->>>>>>> h19
 
         internal Variable Resolve(string name)
         {

@@ -131,7 +131,7 @@ namespace WelreRio.SqlServer.SSIS
 
             try
             {
-                using (Connection conn = new Connection())
+                using (SsisConnection conn = new SsisConnection())
                 {
                     conn.ConnectionManager = manager;
                     if (conn.Init(false))

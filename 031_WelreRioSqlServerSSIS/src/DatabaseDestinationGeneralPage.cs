@@ -50,20 +50,20 @@ namespace WelreRio.SqlServer.SSIS
         public DatabaseDestinationGeneralPage()
         {
             InitializeComponent();
-            _contextMenu.Items.Add(Res.GeneralPage_ContextMenu_AdoNetConnection);
-            _contextMenu.Items.Add(Res.GeneralPage_ContextMenu_OleDbConnection);
-            _contextMenu.Items.Add(Res.GeneralPage_ContextMenu_OdbcConnection);
-            _contextMenu.Items.Add(Res.GeneralPage_ContextMenu_UserConnection);
+            _contextMenu.Items.Add(Res.DatabaseDestination.GeneralPage_ContextMenu_AdoNetConnection);
+            _contextMenu.Items.Add(Res.DatabaseDestination.GeneralPage_ContextMenu_OleDbConnection);
+            _contextMenu.Items.Add(Res.DatabaseDestination.GeneralPage_ContextMenu_OdbcConnection);
+            _contextMenu.Items.Add(Res.DatabaseDestination.GeneralPage_ContextMenu_UserConnection);
             _contextMenu.ItemClicked += (sender, e) =>
             {
                 // The clicked item's position indexes the array below, so the array must list the
                 // entries in the same order as the Items.Add calls above.
                 var item = e.ClickedItem.Owner.Items.IndexOf(e.ClickedItem);
                 var connectionType = new[] {
-                        Res.GeneralPage_ContextMenu_AdoNetConnection,
-                        Res.GeneralPage_ContextMenu_OleDbConnection,
-                        Res.GeneralPage_ContextMenu_OdbcConnection,
-                        Res.GeneralPage_ContextMenu_UserConnection
+                        Res.DatabaseDestination.GeneralPage_ContextMenu_AdoNetConnection,
+                        Res.DatabaseDestination.GeneralPage_ContextMenu_OleDbConnection,
+                        Res.DatabaseDestination.GeneralPage_ContextMenu_OdbcConnection,
+                        Res.DatabaseDestination.GeneralPage_ContextMenu_UserConnection
             }[item];
                 var cm = NewConnection(connectionType);
                 if (cm != null)
@@ -153,10 +153,10 @@ namespace WelreRio.SqlServer.SSIS
             public const string MergeAction = "Merge";
 
             public static readonly string[] Actions = new[] { 
-                Res.GeneralPage_ActionType_Insert, 
-                Res.GeneralPage_ActionType_Update, 
-                Res.GeneralPage_ActionType_Upsert, 
-                Res.GeneralPage_ActionType_Increment_Update
+                Res.DatabaseDestination.GeneralPage_ActionType_Insert, 
+                Res.DatabaseDestination.GeneralPage_ActionType_Update, 
+                Res.DatabaseDestination.GeneralPage_ActionType_Upsert, 
+                Res.DatabaseDestination.GeneralPage_ActionType_Increment_Update
             };
         }
 
@@ -212,28 +212,28 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Defaults to 1 when the property is missing, and is then cast to the ActionTypes
             // enum.
-            get { return (DatabaseDestination.ActionTypes)GetPropertyAsInt("ActionType", 1); }
-            private set { SetProperty("ActionType", value); }
+            get { return (DatabaseDestination.ActionTypes)GetPropertyAsInt(DatabaseDestination.Consts.Action, 1); }
+            private set { SetProperty(DatabaseDestination.Consts.Action, value); }
         }
         private string Table
         {
-            get { return (GetPropertyAsString("TableName")); }
-            set { SetProperty("TableName", value); }
+            get { return (GetPropertyAsString(DatabaseDestination.Consts.Table)); }
+            set { SetProperty(DatabaseDestination.Consts.Table, value); }
         }
         private int RowsPerBatch
         {
-            get { return (GetPropertyAsInt("RowsPerBatch", 1)); }
-            set { SetProperty("RowsPerBatch", value); }
+            get { return (GetPropertyAsInt(DatabaseDestination.Consts.BatchSize, 1)); }
+            set { SetProperty(DatabaseDestination.Consts.BatchSize, value); }
         }
         private bool EnableIdentityInsert
         {
-            get { return (GetPropertyAsBool("EnableIdentityInsert", false)); }
-            set { SetProperty("EnableIdentityInsert", value); }
+            get { return (GetPropertyAsBool(DatabaseDestination.Consts.IdentityInsert, false)); }
+            set { SetProperty(DatabaseDestination.Consts.IdentityInsert, value); }
         }
         private string DestinationSettingsProperty
         {
-            get { return (GetPropertyAsString("DestinationSettings")); }
-            set { SetProperty("DestinationSettings", value); }
+            get { return (GetPropertyAsString(DatabaseDestination.Consts.CustomSettings)); }
+            set { SetProperty(DatabaseDestination.Consts.CustomSettings, value); }
         }
         internal string IdentityColumn => identityColumn;
 
@@ -318,8 +318,8 @@ namespace WelreRio.SqlServer.SSIS
             this._action.Items.AddRange(new object[] {
             "Insert",
             "Update",
-            "Upsert",
-            "Incremental Update"});
+            "Delete",
+            "Upsert"});
             this._action.Location = new System.Drawing.Point(85, 23);
             this._action.Name = "_action";
             this._action.Size = new System.Drawing.Size(55, 21);
@@ -611,12 +611,12 @@ namespace WelreRio.SqlServer.SSIS
         private void PopulateConnections()
         {
             var connTypes = new List<ConnectionItem>();
-            connTypes.AddRange(GetConnectionsWithStatus(Res.GeneralPage_ContextMenu_AdoNetConnection));
-            connTypes.AddRange(GetConnectionsWithStatus(Res.GeneralPage_ContextMenu_OdbcConnection));
+            connTypes.AddRange(GetConnectionsWithStatus(Res.DatabaseDestination.GeneralPage_ContextMenu_AdoNetConnection));
+            connTypes.AddRange(GetConnectionsWithStatus(Res.DatabaseDestination.GeneralPage_ContextMenu_OdbcConnection));
             // This order differs from the Add menu. Only the list shown in the selector is
             // affected.
-            connTypes.AddRange(GetConnectionsWithStatus(Res.GeneralPage_ContextMenu_OleDbConnection));
-            connTypes.AddRange(GetConnectionsWithStatus(Res.GeneralPage_ContextMenu_UserConnection));
+            connTypes.AddRange(GetConnectionsWithStatus(Res.DatabaseDestination.GeneralPage_ContextMenu_OleDbConnection));
+            connTypes.AddRange(GetConnectionsWithStatus(Res.DatabaseDestination.GeneralPage_ContextMenu_UserConnection));
             _connection.SetConnections(connTypes.ToArray());
         }
 
@@ -628,7 +628,7 @@ namespace WelreRio.SqlServer.SSIS
             if (dest == null)
             {
                 // With no connection the engine is unknown, so Merge is not offered.
-                _action.Items.Remove(Res.GeneralPage_ActionType_Merge);
+                _action.Items.Remove(Res.DatabaseDestination.GeneralPage_ActionType_Merge);
                 return;
             }
 
@@ -637,18 +637,18 @@ namespace WelreRio.SqlServer.SSIS
                 || dest.Odbc.IsSqlServer
                 || dest.AdoNet.IsSqlServer)
             {
-                if (!_action.Items.Contains(Res.GeneralPage_ActionType_Merge))
+                if (!_action.Items.Contains(Res.DatabaseDestination.GeneralPage_ActionType_Merge))
                 {
-                    _action.Items.Add(Res.GeneralPage_ActionType_Merge);
+                    _action.Items.Add(Res.DatabaseDestination.GeneralPage_ActionType_Merge);
                 }
             }
             else
             {
                 // The selection is moved to the first entry before the Merge item is removed, so
                 // the combo is never left with a removed selection.
-                if (_action.SelectedIndex == (int)DatabaseDestination.ActionTypes.MERGE)
+                if (_action.SelectedIndex == (int)DatabaseDestination.ActionTypes.Merge)
                     _action.SelectedIndex = 0;
-                _action.Items.Remove(Res.GeneralPage_ActionType_Merge);
+                _action.Items.Remove(Res.DatabaseDestination.GeneralPage_ActionType_Merge);
             }
         }
         private void PopulateTables()
@@ -677,7 +677,7 @@ namespace WelreRio.SqlServer.SSIS
                         // On SQL Server, Identity Insert only applies to actions that insert rows:
                         // Insert, Upsert and Merge. Update-only actions hide it.
                         identityInsertVisibile =
-                            (ActionType == DatabaseDestination.ActionTypes.INSERT || ActionType == DatabaseDestination.ActionTypes.UPSERT || ActionType == DatabaseDestination.ActionTypes.MERGE) &&
+                            (ActionType == DatabaseDestination.ActionTypes.Insert || ActionType == DatabaseDestination.ActionTypes.Upsert || ActionType == DatabaseDestination.ActionTypes.Merge) &&
                             !string.IsNullOrWhiteSpace(identityColumn);
                     }
                     else if (dest.OleDb.IsOracle)
@@ -704,7 +704,7 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         identityColumn = SqlServerCommands.GetIdentityColumn(conn, Table);
                         identityInsertVisibile =
-                            (ActionType == DatabaseDestination.ActionTypes.INSERT || ActionType == DatabaseDestination.ActionTypes.UPSERT || ActionType == DatabaseDestination.ActionTypes.MERGE) &&
+                            (ActionType == DatabaseDestination.ActionTypes.Insert || ActionType == DatabaseDestination.ActionTypes.Upsert || ActionType == DatabaseDestination.ActionTypes.Merge) &&
                             !string.IsNullOrWhiteSpace(identityColumn);
                     }
                     else if (dest.Odbc.IsOracle)
@@ -736,7 +736,7 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         identityColumn = SqlServerCommands.GetIdentityColumn(conn, Table);
                         identityInsertVisibile =
-                            (ActionType == DatabaseDestination.ActionTypes.INSERT || ActionType == DatabaseDestination.ActionTypes.UPSERT || ActionType == DatabaseDestination.ActionTypes.MERGE) &&
+                            (ActionType == DatabaseDestination.ActionTypes.Insert || ActionType == DatabaseDestination.ActionTypes.Upsert || ActionType == DatabaseDestination.ActionTypes.Merge) &&
                             !string.IsNullOrWhiteSpace(identityColumn);
                     }
                     else if (dest.AdoNet.IsOracle)

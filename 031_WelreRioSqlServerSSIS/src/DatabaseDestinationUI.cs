@@ -100,9 +100,9 @@ namespace WelreRio.SqlServer.SSIS
 				_pageGeneral.AfterRefreshMetadata += _OnPageGeneralAfterRefreshMetadata;
 
 				// create mapping control
-				TabbedMappingControl mappingInsert = new TabbedMappingControl(DatabaseDestinationMappings.MappingMode.Insert);
-				TabbedMappingControl mappingUpdate = new TabbedMappingControl(DatabaseDestinationMappings.MappingMode.Update);
-				TabbedMappingControl mappingMerge = new TabbedMappingControl(DatabaseDestinationMappings.MappingMode.Merge);
+				TabbedMappingControl mappingInsert = new TabbedMappingControl(DatabaseDestinationMappings.MappingMode.InsertMappings);
+				TabbedMappingControl mappingUpdate = new TabbedMappingControl(DatabaseDestinationMappings.MappingMode.UpdateMappings);
+				TabbedMappingControl mappingMerge = new TabbedMappingControl(DatabaseDestinationMappings.MappingMode.WhereMappings);
 				MatchClauseControl controlMatchClause = new MatchClauseControl();
 
 				// attach to events
@@ -172,7 +172,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			// UI mappings are saved against the connection string picked on the general page, so a
 			// change of connection on that page is reflected here.
-			_mappingsUI.SaveUIMappings(_pageGeneral.GetDbConnectionString());
+			_mappingsUI.SaveUIMappings(_pageGeneral.ActionType);
 
 			return true;
 		}
@@ -574,7 +574,7 @@ namespace WelreRio.SqlServer.SSIS
 
 				// Unmapping needs the connection string because the mapping set can depend on the
 				// target table.
-				_mappingsUI.UnmapColumns(_pageGeneral.GetDbConnectionString(), tabControl.MappingMode, extColumn.Name, virColumn.Name);
+				_mappingsUI.UnmapColumns(_pageGeneral.ActionType, tabControl.MappingMode, extColumn.Name, virColumn.Name);
 			}
 			catch (Exception exc)
 			{
@@ -589,7 +589,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// Skip identity column when generating mappings
 			if (tabControl.GeneratingMappings &&
-				tabControl.MappingMode != DatabaseDestinationMappings.MappingMode.Merge &&
+				tabControl.MappingMode != DatabaseDestinationMappings.MappingMode.WhereMappings &&
 				e.DestinationColumn.Tag != null &&
 				extColumn.Name == _pageGeneral.IdentityColumn)
 				return false;
@@ -600,7 +600,7 @@ namespace WelreRio.SqlServer.SSIS
 				string sDestinationColumn = (e.DestinationColumn.Tag as IDTSVirtualInputColumn100).Name;
 				string sExternalColumn = extColumn.Name;
 
-				bool bIsInputColumnMapped = _mappingsUI.IsInputColumnMapped(_pageGeneral.GetDbConnectionString(), tabControl.MappingMode, sExternalColumn, sDestinationColumn);
+				bool bIsInputColumnMapped = _mappingsUI.IsInputColumnMapped(_pageGeneral.ActionType, tabControl.MappingMode, sExternalColumn, sDestinationColumn);
 				// Each input column may be mapped once per mode. Automatic generation silently
 				// skips a taken column; a manual drop asks the user, and on Yes the old mapping is
 				// removed before the new one is allowed.
@@ -612,12 +612,12 @@ namespace WelreRio.SqlServer.SSIS
 					string sMessage = Res.DatabaseDestination.AskInputColumnMapped;
 					DialogResult dr = MessageBox.Show(sMessage, Res.DatabaseDestination.DisplayName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 					if (dr == DialogResult.Yes)
-						_mappingsUI.UnmapInputColumn(_pageGeneral.GetDbConnectionString(), tabControl.MappingMode, sExternalColumn, sDestinationColumn);
+						_mappingsUI.UnmapInputColumn(_pageGeneral.ActionType, tabControl.MappingMode, sExternalColumn, sDestinationColumn);
 
 					return dr == DialogResult.Yes;
 				}
 
-				bool bIsSameMappingUpdateMatch = _mappingsUI.IsSameMappingUpdateMatch(_pageGeneral.GetDbConnectionString(), tabControl.MappingMode, sExternalColumn, sDestinationColumn);
+				bool bIsSameMappingUpdateMatch = _mappingsUI.IsSameMappingUpdateMatch(_pageGeneral.ActionType, tabControl.MappingMode, sExternalColumn, sDestinationColumn);
 				// A mapping already used for the update match is refused; a manual drop also shows
 				// an error, while generation just skips it.
 				if (bIsSameMappingUpdateMatch)
@@ -668,14 +668,14 @@ namespace WelreRio.SqlServer.SSIS
 			_clearUIMappings = true;
 
 			// remember the old mappings
-			_mappingsUI.RememberMappings((sender as DatabaseDestinationGeneralPage).GetDbConnectionString());
+			_mappingsUI.RememberMappings((sender as DatabaseDestinationGeneralPage).ActionType);
 		}
 
 		private void _OnPageGeneralBeforeSave(object sender, EventArgs e)
 		{
 			// If remembered mappings were put back, or the component is flagged as old, UI
 			// mappings are saved now because the mapping page's own save may never run.
-			bool restored = _mappingsUI.RestoreMappings((sender as DatabaseDestinationGeneralPage).GetDbConnectionString());
+			bool restored = _mappingsUI.RestoreMappings((sender as DatabaseDestinationGeneralPage).ActionType);
 			if (restored || _mappingsUI.OldComponent)
 				SavePageState(); // force save UI mappings as well
 		}

@@ -96,11 +96,11 @@ namespace WelreRio.SqlServer.SSIS
 
 			var action_type = GetActionType();
 
-			// Insert only shows Set; insert-update shows Update, Where and Match; insert-delete
+			// Insert shows Set only; update shows Update, Where and Match; delete
 			// shows Where and Match; any other value shows all four tabs.
 			switch(action_type)
 			{
-				case DatabaseDestination.ActionTypes.InsertOnly:
+				case DatabaseDestination.ActionTypes.Insert:
 
 					tab_pages = new[]
 					{
@@ -109,7 +109,7 @@ namespace WelreRio.SqlServer.SSIS
 
 					break;
 
-				case DatabaseDestination.ActionTypes.InsertUpdate:
+				case DatabaseDestination.ActionTypes.Update:
 
 					tab_pages = new[]
 					{
@@ -120,7 +120,7 @@ namespace WelreRio.SqlServer.SSIS
 
 					break;
 
-				case DatabaseDestination.ActionTypes.InsertDelete:
+				case DatabaseDestination.ActionTypes.Delete:
 
 					tab_pages = new[]
 					{
@@ -365,10 +365,10 @@ namespace WelreRio.SqlServer.SSIS
 
 		private DatabaseDestination.ActionTypes GetActionType()
 		{
-			// A missing ActionType property is treated as insert only, so a new component shows
+			// A missing Action property is treated as insert, so a new component shows
 			// just the Set tab.
-			var val = PipelineUtils.GetComponentPropertyValue(__componentMetadata, PropertyNames.ActionType);
-			return val == null ? DatabaseDestination.ActionTypes.InsertOnly : (DatabaseDestination.ActionTypes) val;
+			var val = PipelineUtils.GetComponentPropertyValue(__componentMetadata, DatabaseDestination.Consts.Action);
+			return val == null ? DatabaseDestination.ActionTypes.Insert : (DatabaseDestination.ActionTypes) val;
 		}
 	}
 }

@@ -3,7 +3,7 @@ using Microsoft.DataWarehouse.Controls;
 namespace WelreRio.SqlServer.SSIS
 {
     /// <summary>
-    /// Mapping control that does not generate mappings when working in EmptyMode.
+    /// Mapping control of one mapping mode (insert, update or where) of the Database Destination.
     /// </summary>
     public class TabbedMappingControl : DataFlowMappingControl
     {
@@ -16,13 +16,13 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Returning false in EmptyMode keeps the base control from generating automatic mappings.
+        /// The base control generates automatic mappings in every mode (the component has no empty mode).
         /// </summary>
         protected override bool _ShouldGenerateMappings
         {
             get
             {
-                return MappingMode != DatabaseDestinationMappings.MappingMode.EmptyMode;
+                return true;
             }
         }
 

@@ -20,5 +20,15 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string TeradataSettings => ResourceManager.GetString("TeradataSettings", Culture);
         internal static string Title => ResourceManager.GetString("Title", Culture);
         internal static string TraceFileDescription => ResourceManager.GetString("TraceFileDescription", Culture);
+        // the general page's action names (the runtime's ActionTypes) and connection creation names (its Consts.*ConnectionType)
+        internal static string GeneralPage_ActionType_Insert => ResourceManager.GetString("GeneralPage_ActionType_Insert", Culture);
+        internal static string GeneralPage_ActionType_Update => ResourceManager.GetString("GeneralPage_ActionType_Update", Culture);
+        internal static string GeneralPage_ActionType_Upsert => ResourceManager.GetString("GeneralPage_ActionType_Upsert", Culture);
+        internal static string GeneralPage_ActionType_Increment_Update => ResourceManager.GetString("GeneralPage_ActionType_Increment_Update", Culture);
+        internal static string GeneralPage_ActionType_Merge => ResourceManager.GetString("GeneralPage_ActionType_Merge", Culture);
+        internal static string GeneralPage_ContextMenu_AdoNetConnection => ResourceManager.GetString("GeneralPage_ContextMenu_AdoNetConnection", Culture);
+        internal static string GeneralPage_ContextMenu_OleDbConnection => ResourceManager.GetString("GeneralPage_ContextMenu_OleDbConnection", Culture);
+        internal static string GeneralPage_ContextMenu_OdbcConnection => ResourceManager.GetString("GeneralPage_ContextMenu_OdbcConnection", Culture);
+        internal static string GeneralPage_ContextMenu_UserConnection => ResourceManager.GetString("GeneralPage_ContextMenu_UserConnection", Culture);
     }
 }

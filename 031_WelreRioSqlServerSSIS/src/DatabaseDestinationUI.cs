@@ -90,7 +90,7 @@ namespace WelreRio.SqlServer.SSIS
 				// add general page
 				_pageGeneral = new DatabaseDestinationGeneralPage();
 				// The general page owns the connection and table; the mapping handlers ask it for
-				// the connection string and identity column.
+				// the action and identity column.
 				_pageGeneral.Initialize(GetTaskHost(), ComponentMetadata, DesigntimeComponent, ServiceProvider);
 				form.AddPage(Res.DatabaseDestination.GeneralTab, _pageGeneral);
 
@@ -170,8 +170,8 @@ namespace WelreRio.SqlServer.SSIS
 
 		protected override bool SavePageState()
 		{
-			// UI mappings are saved against the connection string picked on the general page, so a
-			// change of connection on that page is reflected here.
+			// UI mappings are saved for the action picked on the general page, so a change of
+			// action on that page is reflected here.
 			_mappingsUI.SaveUIMappings(_pageGeneral.ActionType);
 
 			return true;
@@ -572,8 +572,7 @@ namespace WelreRio.SqlServer.SSIS
 				if (extColumn == null || virColumn == null)
 					return;
 
-				// Unmapping needs the connection string because the mapping set can depend on the
-				// target table.
+				// Unmapping needs the action because the mapping set depends on it.
 				_mappingsUI.UnmapColumns(_pageGeneral.ActionType, tabControl.MappingMode, extColumn.Name, virColumn.Name);
 			}
 			catch (Exception exc)

@@ -270,6 +270,7 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             };
             tree.AfterSelect += (s, e) => ShowPageOf(e.Node);
             Controls.AddRange(new Control[] { outer, separator, error, ok, cancel, available });
+            Controls.Add(new ComponentTreePane(tree));
         }
 
         /// <summary>Text shown above the pages.</summary>

@@ -9,6 +9,7 @@
 set -e
 cd "$(dirname "$0")"
 WELRERIO_INSTALL_FOLDER=$(mkdir -p "${1:-013_WelreRio/bin/Debug/net48}" && cd "${1:-013_WelreRio/bin/Debug/net48}" && pwd)
+mkdir -p "$WELRERIO_INSTALL_FOLDER/REST"   # the REST connection's configuration folder, which it watches
 export WELRERIO_INSTALL_FOLDER
 csharp -e '
 Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\CloudIntegration", "DisableTelemetry", 0);

@@ -158,15 +158,20 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("Name,City", File.ReadAllText(file).TrimEnd());
         }
 
-        // Where the source stops: making its output columns asks Windows' kernel32 GetLocaleInfo for the locale's code page,
-        // which Mono does not have (the SSIS host stand-in's side, issue 24).
+        // The source designs its output from its flat file connection's columns (the locale's code page comes from
+        // kernel32's GetLocaleInfo, which the host's native stand-in, stubs/Win32, answers under Mono); its read stops in
+        // PrimeOutput (0xC02090F5, see the README).
         [Fact]
-        public void FlatFileSource_StopsAtTheLocalesCodePageFromKernel32()
+        public void FlatFileSource_DesignsItsOutputFromTheConnectionsColumns()
         {
             var file = TempFile("people.csv");
             File.WriteAllText(file, "Name,City\r\nAnn,Oslo\r\n");
-            var stop = Assert.ThrowsAny<Exception>(() => FlatFileFlow<FlatFileSource>(file, "Name", "City"));
-            Assert.Contains("GetLocaleInfo", stop.ToString());
+            var flow = FlatFileFlow<FlatFileSource>(file, "Name", "City");
+            flow.Component.AcquireConnections(null);
+            flow.Design.ReinitializeMetaData();
+
+            Assert.Equal(new[] { "Name", "City" }, flow.Md.OutputCollection[0].OutputColumnCollection.Cast<Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSOutputColumn100>().Select(c => c.Name).ToArray());
+            Assert.Contains("0xC02090F5", Assert.Throws<InvalidOperationException>(() => flow.Read()).InnerException.Message);
         }
     }
 }

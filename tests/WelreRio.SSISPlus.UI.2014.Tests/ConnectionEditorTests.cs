@@ -1,7 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using WelreRio.SqlServer.SSIS;
+using Microsoft.SqlServer.Dts.Design.Host;
+using Microsoft.SqlServer.Dts.Runtime;
 using Xunit;
 using Application = System.Windows.Forms.Application;
 using AuthMode = WelreRio.SqlServer.SSIS.PostgresConnectionManager.PostgresAuthMode;
@@ -49,5 +53,62 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Equal("tenant", Get("TenantID"));
             Assert.Equal("client-secret", Get("Password"));
         }
+
+        // The connection editors that end at the licence refusal in the designer, behind the check: the
+        // form gets a connection made here (as AcquireConnection would hand it), with the fields its
+        // validation needs; the field changed in the form reaches the connection on OK.
+        [Theory]
+        [InlineData("Ax", "ServerUser=ax-user", "ServerUser")]
+        [InlineData("Crm", "ServerHost=crm.local;OrganizationName=sales", "ServerHost")]
+        [InlineData("Exchange", "ServerUser=ex-user", "ServerUser")]
+        [InlineData("Jabber", "ServerUser=alice@xmpp.local;ServerPassword=secret;NetworkHost=xmpp.local", "NetworkHost")]
+        [InlineData("Ldap", "ServerHost=ldap.local", "ServerHost")]
+        [InlineData("Nav", "ServerHost=nav.local;CompanyName=Cronus", "ServerHost")]
+        [InlineData("NetSuite", "AccountId=acct;ConsumerKey=ck;ConsumerSecret=cs;TokenId=tid;TokenSecret=ts", "AccountId")]
+        [InlineData("OpenAir", "ServerUser=oa-user;ServerPassword=secret;Company=acme;APIKey=key", "Company")]
+        [InlineData("Pop3", "ServerHost=pop.local;ServerUser=pop-user", "ServerHost")]
+        [InlineData("RabbitMq", "Host=mq.local", "Host")]
+        [InlineData("Smtp", "ServerHost=smtp.local", "ServerHost")]
+        public void ConnectionEditorStoresTheChangedFieldInTheConnection(string kind, string fields, string changed)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-cm-" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"C\" Type=\"WelreRio.SqlServer.SSIS." + kind + "ConnectionManager, WelreRio.SSISPlus.2014\" /></Package>");
+            EditorHost host = EditorHost.Load(file, "C");
+            Type formType = typeof(PostgreSQLConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS." + kind + "ConnectionManagerForm", true);
+            Type connectionType = formType.BaseType.GetGenericArguments()[0];
+            object connection = Activator.CreateInstance(connectionType, true);
+            foreach (string[] field in fields.Split(';').Select(f => f.Split('=')))
+                connectionType.GetProperty(field[0]).SetValue(connection, field[1]);
+            string old = (string)connectionType.GetProperty(changed).GetValue(connection);
+
+            using (Form form = (Form)Activator.CreateInstance(formType, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { host.Target, host }, null))
+            {
+                formType.GetProperty("Connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, connection);
+                string message = null;
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
+                    message = message ?? (string)box?.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box) ?? box?.Text;
+                    box?.Close();
+                };
+                timer.Start();
+                form.Show();
+                Application.DoEvents();
+
+                All(form).OfType<TextBox>().Single(t => t.Text == old).Text = old + "2";
+                ((Button)form.AcceptButton).PerformClick();
+                Application.DoEvents();
+                timer.Dispose();
+                Assert.Null(message);
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+
+            Assert.Equal(old + "2", connectionType.GetProperty(changed).GetValue(connection));
+            File.Delete(file);
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 }

@@ -49,7 +49,7 @@ namespace WelreRio.SSISPlus.UI.Tests
         }
 
         /// <summary>Opens the editor; once the form named formType shows, play runs on it, then OK is pressed. Message boxes fail the test.</summary>
-        static bool Edit(EditorHost host, string formType, Action<Form> play, out string error)
+        internal static bool Edit(EditorHost host, string formType, Action<Form> play, out string error)
         {
             string failure = null;
             var timer = new Timer { Interval = 200 };

@@ -61,6 +61,92 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.Delete(file);
         }
 
+        // The DB Partitions editor (a SQL Server task: its OK looks the database up in the server's
+        // catalog, so a write-back needs a SQL Server, which CI has not): with no server that lists the
+        // database, OK is refused with the invalid-database message and nothing reaches the package file.
+        [Fact]
+        public void DBPartitionsEditorRefusesOkWhenNoServerListsTheDatabase()
+        {
+            string file = WritePackage("<Task Name=\"T\" Type=\"WelreRio.SqlServer.SSIS.DBPartitions, WelreRio.SSISPlus.2014\"><Property Name=\"Database\" Value=\"sales\" /></Task>");
+            EditorHost host = EditorHost.Load(file, "T");
+            var before = host.Snapshot();
+            using (Form form = host.CreateTaskEditorForm())
+            {
+                form.Show();
+                Application.DoEvents();
+
+                PropertyGrid grid = FindGrid(form);
+                GridItem root = grid.SelectedGridItem;
+                while (root.Parent != null)
+                    root = root.Parent;
+                PropertyDescriptor description = Find(root, "Description").PropertyDescriptor;
+                description.SetValue(grid.SelectedObject is ICustomTypeDescriptor d ? d.GetPropertyOwner(description) : grid.SelectedObject, "monthly");
+                ((Button)form.Controls.Find("buttonOK", true)[0]).PerformClick();
+                Application.DoEvents();
+
+                Assert.NotEqual(DialogResult.OK, form.DialogResult);
+                var strings = new System.Resources.ResourceManager("WelreRio.SqlServer.SSIS.Res.Common", typeof(WelreRio.SqlServer.SSIS.DBPartitionsUI).Assembly);
+                Assert.Equal(strings.GetString("InvalidDatabase"), form.Controls.Find("_errorText", true)[0].Text);
+            }
+            Assert.Equal(0, host.SaveChanges(file, before));
+            File.Delete(file);
+        }
+
+        // The package connection's editor: the path changed in its form reaches the manager on OK and
+        // the designer writes it into the package file.
+        [Fact]
+        public void PackageConnectionEditorWritesTheChangedPackagePathBack()
+        {
+            string child = WritePackage(""), other = WritePackage("");
+            string file = WritePackage("<Connection Name=\"C\" Type=\"WelreRio.SqlServer.SSIS.PackageConnectionManager, WelreRio.SSISPlus.2014\">" +
+                "<Property Name=\"Location\" Value=\"File\" /><Property Name=\"PathToPackage\" Value=\"" + child + "\" /></Connection>");
+            EditorHost host = EditorHost.Load(file, "C");
+            var before = host.Snapshot();
+
+            bool edited = DataFlowEditorsTests.Edit(host, "PackageConnectionManagerForm",
+                form =>
+                {
+                    Control location = form.Controls.Find("packageLocationControlEx", true)[0];
+                    location.GetType().GetProperty("PackagePath").SetValue(location, other);
+                }, out string error);
+
+            Assert.Null(error);
+            Assert.True(edited);
+            Assert.True(host.SaveChanges(file, before) > 0);
+            var doc = new XmlDocument();
+            doc.Load(file);
+            Assert.Equal(other, ((XmlElement)doc.SelectSingleNode("//Connection[@Name='C']/Property[@Name='PathToPackage']")).GetAttribute("Value"));
+            File.Delete(file);
+        }
+
+        // The Sort editor's page: a setting changed in its grid reaches the component on OK and the
+        // designer writes it into the package file.
+        [Fact]
+        public void SortEditorWritesTheChangedSettingBack()
+        {
+            string file = WritePackage("<DataFlow Name=\"df\"><Component Name=\"c\" Type=\"WelreRio.SqlServer.SSIS.SortPlus, WelreRio.SSISPlus.2014\" /></DataFlow>");
+            EditorHost host = EditorHost.Load(file, "c");
+            var before = host.Snapshot();
+
+            bool edited = DataFlowEditorsTests.Edit(host, "BaseComponentForm", form =>
+            {
+                PropertyGrid grid = FindGrid(form);
+                GridItem root = grid.SelectedGridItem;
+                while (root.Parent != null)
+                    root = root.Parent;
+                PropertyDescriptor setting = Find(root, "RemoveDuplicateEntries").PropertyDescriptor;
+                setting.SetValue(((ICustomTypeDescriptor)grid.SelectedObject).GetPropertyOwner(setting), true);
+            }, out string error);
+
+            Assert.Null(error);
+            Assert.True(edited);
+            Assert.Equal(1, host.SaveChanges(file, before));
+            var doc = new XmlDocument();
+            doc.Load(file);
+            Assert.Equal("True", ((XmlElement)doc.SelectSingleNode("//Component[@Name='c']/Property[@Name='RemoveDuplicates']")).GetAttribute("Value"));
+            File.Delete(file);
+        }
+
         // The connection editors that acquire their connection before showing it stop at the licence
         // refusal, with the error out of the editor (the designer shows it and goes on).
         [Theory]

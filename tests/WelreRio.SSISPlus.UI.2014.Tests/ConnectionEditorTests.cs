@@ -69,6 +69,10 @@ namespace WelreRio.SSISPlus.UI.Tests
         [InlineData("Pop3", "ServerHost=pop.local;ServerUser=pop-user", "ServerHost")]
         [InlineData("RabbitMq", "Host=mq.local", "Host")]
         [InlineData("Smtp", "ServerHost=smtp.local", "ServerHost")]
+        [InlineData("Ftps", "ServerHost=ftp.local;ServerUser=ftp-user;ServerPassword=secret", "ServerHost")]
+        [InlineData("Ssh", "ServerHost=ssh.local;ServerUser=ssh-user;ServerPassword=secret", "ServerHost")]
+        [InlineData("Sforce", "ServerUser=sf-user;ServerPassword=secret", "ServerUser")]
+        [InlineData("SharePoint", "ServerHost=sp.local", "ServerHost")]
         public void ConnectionEditorStoresTheChangedFieldInTheConnection(string kind, string fields, string changed)
         {
             string file = Path.Combine(Path.GetTempPath(), "ui-cm-" + Path.GetRandomFileName() + ".xml");

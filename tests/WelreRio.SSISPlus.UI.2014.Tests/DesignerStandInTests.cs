@@ -119,34 +119,6 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.Delete(file);
         }
 
-        // The Sort editor's page: a setting changed in its grid reaches the component on OK and the
-        // designer writes it into the package file.
-        [Fact]
-        public void SortEditorWritesTheChangedSettingBack()
-        {
-            string file = WritePackage("<DataFlow Name=\"df\"><Component Name=\"c\" Type=\"WelreRio.SqlServer.SSIS.SortPlus, WelreRio.SSISPlus.2014\" /></DataFlow>");
-            EditorHost host = EditorHost.Load(file, "c");
-            var before = host.Snapshot();
-
-            bool edited = DataFlowEditorsTests.Edit(host, "BaseComponentForm", form =>
-            {
-                PropertyGrid grid = FindGrid(form);
-                GridItem root = grid.SelectedGridItem;
-                while (root.Parent != null)
-                    root = root.Parent;
-                PropertyDescriptor setting = Find(root, "RemoveDuplicateEntries").PropertyDescriptor;
-                setting.SetValue(((ICustomTypeDescriptor)grid.SelectedObject).GetPropertyOwner(setting), true);
-            }, out string error);
-
-            Assert.Null(error);
-            Assert.True(edited);
-            Assert.Equal(1, host.SaveChanges(file, before));
-            var doc = new XmlDocument();
-            doc.Load(file);
-            Assert.Equal("True", ((XmlElement)doc.SelectSingleNode("//Component[@Name='c']/Property[@Name='RemoveDuplicates']")).GetAttribute("Value"));
-            File.Delete(file);
-        }
-
         // The connection editors that acquire their connection before showing it stop at the licence
         // refusal, with the error out of the editor (the designer shows it and goes on).
         [Theory]

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 
 using Microsoft.SqlServer.Dts.Runtime;
+using Microsoft.SqlServer.Dts.Runtime.Design;
 
 namespace WelreRio.SqlServer.SSIS
 {
@@ -190,6 +191,52 @@ namespace WelreRio.SqlServer.SSIS
             }
             // the connection string is built by its getter
             var connectionString = Settings.GetType().GetProperty("ConnectionString")?.GetValue(Settings);
+        }
+    }
+
+    /// <summary>
+    /// The editor of a connection manager whose own form is in no part: names a new manager after its kind, then
+    /// shows the plain settings form over it.
+    /// </summary>
+    [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+    public abstract class ConnectionPropertiesUI : Microsoft.DataTransformationServices.Design.ConnectionManagerUI
+    {
+        readonly string displayName;
+
+        protected ConnectionPropertiesUI(string displayName)
+        {
+            this.displayName = displayName;
+        }
+
+        // Method to create and launch form to create new connection
+        // Called from UI when user clicks in add new connection and selects type
+        public override bool New(IWin32Window parentWindow, Connections connections, ConnectionManagerUIArgs connectionUIArg)
+        {
+            if (UtilsUI.IsPasteActive(this.ServiceProvider))
+            {
+                return true;
+            }
+
+            // Set the name of the new connection
+            UtilsUI.SetConnectionName(connections, this.ConnectionManager, displayName);
+            // create the form and finish the job
+            return Init(parentWindow);
+        }
+
+        // Method to create and launch form for editing existing connection
+        // Called from UI when user double-clicks on connection in Connection Managers pane
+        public override bool Edit(IWin32Window parentWindow, Connections connections, ConnectionManagerUIArgs connectionUIArg)
+        {
+            return Init(parentWindow);
+        }
+
+        // Creates and displays the form; on OK it has stored the settings into the connection manager
+        private bool Init(IWin32Window parentWindow)
+        {
+            using (var dialog = new ConnectionPropertiesForm<ConnectionManager>(this.ConnectionManager, this.ServiceProvider))
+            {
+                return Microsoft.DataTransformationServices.Design.DesignUtils.ShowDialog(dialog, parentWindow, this.ServiceProvider) == DialogResult.OK;
+            }
         }
     }
 }

@@ -83,7 +83,7 @@ namespace WelreRio.SSISPlus.Tests
         /// the rows. Returns the rows the destination sent to its error output.
         /// </summary>
         static List<object[]> Write(Type connectionType, string connectionString, string table, DatabaseDestination.ActionTypes action,
-            int batchSize, bool redirectErrors, params object[][] rows)
+            int batchSize, bool redirectErrors, DataType nameType, params object[][] rows)
         {
             var package = new Package();
             package.LoadFromXML(
@@ -108,7 +108,7 @@ namespace WelreRio.SSISPlus.Tests
             {
                 var column = upstream.OutputColumnCollection.New();
                 column.Name = name;
-                column.SetDataTypeProperties(name == "id" ? DataType.DT_I4 : DataType.DT_WSTR, name == "id" ? 0 : 20, 0, 0, 0);
+                column.SetDataTypeProperties(name == "id" ? DataType.DT_I4 : nameType, name == "id" ? 0 : 20, 0, 0, name == "id" || nameType == DataType.DT_WSTR ? 0 : 1252);
             }
             var mainInput = md.InputCollection[0];
             pipe.PathCollection.New().AttachPathAndPropagateNotifications(upstream, mainInput);
@@ -174,20 +174,20 @@ namespace WelreRio.SSISPlus.Tests
         /// <summary>Update, upsert and delete by key row by row, then a key violation sent to the error output.</summary>
         static void UpdateUpsertDelete(Type type, string connectionString, string table)
         {
-            Write(type, connectionString, table, DatabaseDestination.ActionTypes.Update, 1, false,
+            Write(type, connectionString, table, DatabaseDestination.ActionTypes.Update, 1, false, DataType.DT_WSTR,
                 new object[] { 2, "Bobby" }, new object[] { 9, "Nobody" });
             Assert.Equal(new[] { "1=Ann", "2=Bobby", "3=Cy" }, Rows(type, connectionString, table));
 
-            Write(type, connectionString, table, DatabaseDestination.ActionTypes.Upsert, 1, false,
+            Write(type, connectionString, table, DatabaseDestination.ActionTypes.Upsert, 1, false, DataType.DT_WSTR,
                 new object[] { 3, "Cyril" }, new object[] { 4, "Dee" });
             Assert.Equal(new[] { "1=Ann", "2=Bobby", "3=Cyril", "4=Dee" }, Rows(type, connectionString, table));
 
-            Write(type, connectionString, table, DatabaseDestination.ActionTypes.Delete, 1, false,
+            Write(type, connectionString, table, DatabaseDestination.ActionTypes.Delete, 1, false, DataType.DT_WSTR,
                 new object[] { 1, null }, new object[] { 4, null });
             Assert.Equal(new[] { "2=Bobby", "3=Cyril" }, Rows(type, connectionString, table));
 
             // The second row breaks the key: with redirection the others are written and it goes to the error output.
-            var redirected = Write(type, connectionString, table, DatabaseDestination.ActionTypes.Insert, 1, true,
+            var redirected = Write(type, connectionString, table, DatabaseDestination.ActionTypes.Insert, 1, true, DataType.DT_WSTR,
                 new object[] { 5, "Eve" }, new object[] { 2, "Twice" }, new object[] { 6, "Fay" });
             Assert.Equal(new[] { "2=Bobby", "3=Cyril", "5=Eve", "6=Fay" }, Rows(type, connectionString, table));
             Assert.Equal(new object[] { 2 }, redirected.Select(r => r[0]).ToArray());
@@ -199,20 +199,26 @@ namespace WelreRio.SSISPlus.Tests
         {
             Execute(typeof(NpgsqlConnection), Postgres, "DROP TABLE IF EXISTS dd_people");
             Execute(typeof(NpgsqlConnection), Postgres, "CREATE TABLE dd_people (id bigint PRIMARY KEY, name varchar(20))");
-            Write(typeof(NpgsqlConnection), Postgres, "public.dd_people", DatabaseDestination.ActionTypes.Insert, 2, false,
+            Write(typeof(NpgsqlConnection), Postgres, "public.dd_people", DatabaseDestination.ActionTypes.Insert, 2, false, DataType.DT_WSTR,
                 new object[] { 1, "Ann" }, new object[] { 2, "Bob" }, new object[] { 3, "Cy" });
             Assert.Equal(new[] { "1=Ann", "2=Bob", "3=Cy" }, Rows(typeof(NpgsqlConnection), Postgres, "dd_people"));
 
             UpdateUpsertDelete(typeof(OdbcConnection), PostgresOdbc, "public.dd_people");
+
+            // In batches of two through psqlODBC: the rows go from the input buffer's native memory (OdbcBulkCopy).
+            Write(typeof(OdbcConnection), PostgresOdbc, "public.dd_people", DatabaseDestination.ActionTypes.Insert, 2, false, DataType.DT_STR,
+                new object[] { 7, "Gus" }, new object[] { 8, "Hal" }, new object[] { 9, "Ida" });
+            Assert.Equal(new[] { "2=Bobby", "3=Cyril", "5=Eve", "6=Fay", "7=Gus", "8=Hal", "9=Ida" }, Rows(typeof(NpgsqlConnection), Postgres, "dd_people"));
         }
 
-        // Through MariaDB's ODBC driver, row by row.
+        // Through MariaDB's ODBC driver: the insert in batches of two from the input buffer's native memory (OdbcBulkCopy),
+        // the other actions row by row.
         [Fact]
         public void MariaDb_InsertUpdateUpsertDeleteByKey_AndAKeyViolationIsRedirected()
         {
             Execute(typeof(OdbcConnection), MariaDb, "DROP TABLE IF EXISTS dd_people");
             Execute(typeof(OdbcConnection), MariaDb, "CREATE TABLE dd_people (id integer PRIMARY KEY, name varchar(20))");
-            Write(typeof(OdbcConnection), MariaDb, "dd_people", DatabaseDestination.ActionTypes.Insert, 1, false,
+            Write(typeof(OdbcConnection), MariaDb, "dd_people", DatabaseDestination.ActionTypes.Insert, 2, false, DataType.DT_STR,
                 new object[] { 1, "Ann" }, new object[] { 2, "Bob" }, new object[] { 3, "Cy" });
             Assert.Equal(new[] { "1=Ann", "2=Bob", "3=Cy" }, Rows(typeof(OdbcConnection), MariaDb, "dd_people"));
 

@@ -29,10 +29,8 @@ namespace WelreRio.SSISPlus.Tests
             Assert.False(File.Exists(file));
 
             var rows = flow.Input(new[] { "Name:DT_WSTR:50", "Age:DT_I4" }, new object[] { "Ann", 31 }, new object[] { "Bob", 42 });
-            flow.Component.AcquireConnections(null);
-            flow.Component.PreExecute();
-            Flow<AvroDestination>.Enqueue(((Hashtable)typeof(DataFileDestination).GetField("m_procs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flow.Component))[flow.Md.InputCollection[0].ID], rows);
-            flow.Component.PostExecute();
+            rows.SetEndOfRowset();
+            flow.Write(rows);
 
             using (var reader = DataFileReader<GenericRecord>.OpenReader(file))
                 Assert.Equal(new[] { "Ann:31", "Bob:42" }, reader.NextEntries.Select(r => r["Name"] + ":" + r["Age"]).ToArray());
@@ -100,10 +98,11 @@ namespace WelreRio.SSISPlus.Tests
             var inputs = flow.Md.InputCollection.Cast<Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSInput100>().ToDictionary(i => i.Name);
             var header = flow.Input(inputs["Header"], new[] { "Number:DT_WSTR:10", "Customer:DT_WSTR:20" }, new object[] { "1001", "Acme" });
             var items = flow.Input(inputs["Item"], new[] { "Sku:DT_WSTR:10", "Quantity:DT_WSTR:5" }, new object[] { "A1", "2" }, new object[] { "B2", "5" });
+            header.SetEndOfRowset();
+            items.SetEndOfRowset();
             flow.Component.PreExecute();
-            var processors = (Hashtable)typeof(EDIDestination).GetField("m_children", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flow.Component);
-            Flow<EDIDestination>.Enqueue(processors[inputs["Header"].ID], header);
-            Flow<EDIDestination>.Enqueue(processors[inputs["Item"].ID], items);
+            flow.Component.ProcessInput(inputs["Header"].ID, header);
+            flow.Component.ProcessInput(inputs["Item"].ID, items);
             flow.Component.PostExecute();
 
             Assert.Equal("HDR+1001+Acme'ITM+A1+2'ITM+B2+5'", File.ReadAllText(file).Replace("\r", "").Replace("\n", ""));
@@ -140,38 +139,37 @@ namespace WelreRio.SSISPlus.Tests
             return flow;
         }
 
-        // The destination opens the file with the header of its manager's columns; its rows are written through the column
-        // pointers of the host's native buffer, which the SSIS stand-in does not have (README).
+        // The destination writes the header of its manager's columns, then each row from the input buffer's native memory
+        // (its column pointers and descriptors).
         [Fact]
-        public void FlatFileDestination_WritesTheHeader_AndStopsAtTheNativeBuffersColumnPointers()
+        public void FlatFileDestination_WritesTheHeaderAndARowPerInputRow()
         {
             var file = TempFile("people.csv");
             var flow = FlatFileFlow<FlatFileDestination>(file, "Name", "City");
             flow.Component.AcquireConnections(null);
             flow.Design.ReinitializeMetaData();
-            var rows = flow.Input(new[] { "Name:DT_STR:50", "City:DT_STR:50" }, new object[] { "Ann", "Oslo" });
+            var rows = flow.Input(new[] { "Name:DT_STR:50", "City:DT_STR:50" }, new object[] { "Ann", "Oslo" }, new object[] { "Bob", "Bergen" });
             flow.Component.PreExecute();
-
-            var stop = Assert.ThrowsAny<Exception>(() => flow.Component.ProcessInput(flow.Md.InputCollection[0].ID, rows));
+            flow.Component.ProcessInput(flow.Md.InputCollection[0].ID, rows);
             flow.Component.PostExecute();
-            Assert.Contains("columnDataPointers", stop.ToString());
-            Assert.Equal("Name,City", File.ReadAllText(file).TrimEnd());
+
+            Assert.Equal("Name,City\r\n\"Ann\",\"Oslo\"\r\n\"Bob\",\"Bergen\"", File.ReadAllText(file).TrimEnd());
         }
 
         // The source designs its output from its flat file connection's columns (the locale's code page comes from
-        // kernel32's GetLocaleInfo, which the host's native stand-in, stubs/Win32, answers under Mono); its read stops in
-        // PrimeOutput (0xC02090F5, see the README).
+        // kernel32's GetLocaleInfo, which the host's native stand-in, stubs/Win32, answers under Mono), then writes each
+        // row it reads into the output buffer's native rows (its fast reader).
         [Fact]
-        public void FlatFileSource_DesignsItsOutputFromTheConnectionsColumns()
+        public void FlatFileSource_DesignsItsOutputFromTheConnectionsColumns_AndReadsARowPerLine()
         {
             var file = TempFile("people.csv");
-            File.WriteAllText(file, "Name,City\r\nAnn,Oslo\r\n");
+            File.WriteAllText(file, "Name,City\r\nAnn,Oslo\r\nBob,Bergen\r\n");
             var flow = FlatFileFlow<FlatFileSource>(file, "Name", "City");
             flow.Component.AcquireConnections(null);
             flow.Design.ReinitializeMetaData();
 
             Assert.Equal(new[] { "Name", "City" }, flow.Md.OutputCollection[0].OutputColumnCollection.Cast<Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSOutputColumn100>().Select(c => c.Name).ToArray());
-            Assert.Contains("0xC02090F5", Assert.Throws<InvalidOperationException>(() => flow.Read()).InnerException.Message);
+            Assert.Equal(new[] { "Ann|Oslo", "Bob|Bergen" }, flow.Read().Select(r => string.Join("|", r)).ToArray());
         }
     }
 }

@@ -113,20 +113,6 @@ namespace WelreRio.SSISPlus.Tests
             Component.ReleaseConnections();
         }
 
-        /// <summary>What ProcessInput does for a composite input processor, whose copy of the buffer (QueueBuffer) goes through the
-        /// host's native buffer, which the SSIS stand-in does not have: a copy over the same rows is queued as that copy holds
-        /// them, and the queue is closed after this last buffer.</summary>
-        public static void Enqueue(object inputProcessor, PipelineBuffer rows)
-        {
-            var copy = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(WelreRio.SqlServer.SSIS.ComponentHelper).Assembly.GetType("WelreRio.SqlServer.SSIS.QueueBuffer"));
-            copy.GetType().GetField("pbuffer", Private).SetValue(copy, Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new[] { typeof(PipelineBuffer).GetField("Set", Private).GetValue(rows), PipelineBufferMode.Input, 0, null }, null));
-            copy.GetType().GetField("rowStarts", Private).SetValue(copy, System.Runtime.InteropServices.GCHandle.Alloc(0));
-            copy.GetType().GetField("columnInfo", Private).SetValue(copy, System.Runtime.InteropServices.GCHandle.Alloc(0));
-            var queue = typeof(WelreRio.SqlServer.SSIS.ComponentHelper).Assembly.GetType("WelreRio.SqlServer.SSIS.CompositeInputProcessor").GetField("queue", Private).GetValue(inputProcessor);
-            queue.GetType().GetMethod("Enqueue").Invoke(queue, new[] { copy });
-            queue.GetType().GetMethod("Close").Invoke(queue, new object[] { null });
-        }
-
         /// <summary>Runs the source (its first output attached downstream) and gives the rows it puts into that output.</summary>
         public List<object[]> Read(int outputIndex = 0, bool acquire = true)
         {

@@ -88,11 +88,9 @@ namespace WelreRio.SSISPlus.Tests
                 flow.Set("m_sforceConnection", connection);
                 flow.Design.ReinitializeMetaData();
                 var rows = flow.Input(new[] { "Name:DT_WSTR:80", "Site:DT_WSTR:80" }, new object[] { "Acme", "North" }, new object[] { "Globex", "South" });
+                rows.SetEndOfRowset();
                 flow.Component.PreExecute();
-                // ProcessInput's queueing of the rows for the result output, then its upload of them.
-                Flow<SforceDestination>.Enqueue(typeof(SforceDestination).GetField("_in", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(flow.Component), rows);
-                var wrapped = Activator.CreateInstance(typeof(SforceDestination).Assembly.GetType("WelreRio.SqlServer.SSIS.PipelineBufferWS"), rows, System.Globalization.CultureInfo.InvariantCulture);
-                typeof(SforceDestination).GetMethod("_uploadRecordsNormal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(flow.Component, new[] { wrapped });
+                flow.Component.ProcessInput(flow.Md.InputCollection[0].ID, rows);
 
                 Assert.Equal(new[] { "Acme:North", "Globex:South" }, server.Records("Account").Select(r => r["Name"] + ":" + r["Site"]).ToArray());
             }

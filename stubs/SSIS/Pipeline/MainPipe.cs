@@ -253,6 +253,8 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
                         w.Component.ProcessInput(input.ID, buffer);
                     last.SetEndOfRowset();
                     w.Component.ProcessInput(input.ID, last);
+                    buffer.Dispose();
+                    last.Dispose();
                 }
                 catch (Exception ex) { return pipe.Fail(HResults.DTS_E_PROCESSINPUTFAILED, md, ex); }
 

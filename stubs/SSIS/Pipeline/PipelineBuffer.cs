@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
@@ -49,9 +50,19 @@ namespace Microsoft.SqlServer.Dts.Pipeline
     {
         internal readonly StoredRowSet Set;
         readonly int outputId;
-        int current = -1;
+        int currentRow = -1;
         bool ended;
         List<StoredRow> view;
+
+        // The host's native side of the buffer (NativeBuffer), under the names its callers read by reflection (the host's
+        // versions name one member differently): the wrapper of the component and the buffer object (QueueBuffer clones it),
+        // the buffer as a COM object, the start of each row in native memory (IntPtr*) and the column descriptors
+        // (DTP_BUFFCOL*). The pointers are held boxed, as reflection hands out a pointer field (Mono's cannot read one).
+        internal NativeBuffer Native;
+        IDTSManagedComponentWrapper100 wrapper = ManagedComponentWrapper.Instance;
+        IDTSBuffer100 bufferWrapper, m_bufferR, m_pbuffer, get_RawBuffer, dtspBufferInternal;
+        object columnDataPointers, bufferColP, columnDescriptors, dtpCols;
+        IDTSBuffer100 handedOver;
 
         internal PipelineBuffer(StoredRowSet set, PipelineBufferMode mode, int outputId, List<StoredRow> rows = null)
         {
@@ -59,12 +70,64 @@ namespace Microsoft.SqlServer.Dts.Pipeline
             Mode = mode;
             this.outputId = outputId;
             view = rows ?? set.Rows;
+            Attach();
+        }
+
+        /// <summary>A buffer over the rows of a wire packet (QueueBuffer's copy): its column descriptors and row starts point
+        /// into the native memory of the given buffer, from which the values are read (BLOBs through the component's wrapper).</summary>
+        unsafe PipelineBuffer(IDTSManagedComponentWrapper100 comp, IDTSBuffer100 buffer, IntPtr packet, PipelineBufferMode mode)
+        {
+            var wire = (BUFFER_WIRE_PACKET)Marshal.PtrToStructure(packet, typeof(BUFFER_WIRE_PACKET));
+            var layout = (DTP_BUFFCOL*)wire.pColInfo;
+            Set = new StoredRowSet { Columns = new OutputColumn[wire.dwColCount], Ended = wire.vbIsEndOfRowset != 0 };
+            for (int c = 0; c < Set.Columns.Length; c++)
+            {
+                Set.Columns[c] = new OutputColumn { LineageID = layout[c].lLineageID };
+                Set.Columns[c].SetDataTypeProperties(layout[c].type, layout[c].lMaxLength, layout[c].lPrecision, layout[c].lScale, layout[c].lCodePage);
+            }
+            for (int r = 0; r < wire.dwRowCount; r++)
+            {
+                var row = new StoredRow(Set.Columns.Length);
+                byte* start = (byte*)((IntPtr*)wire.ppvRowStarts)[r];
+                for (int c = 0; c < Set.Columns.Length; c++)
+                {
+                    var d = layout[c];
+                    if (!IsBlob(d.type)) row.Values[c] = NativeBuffer.Value(d, start);
+                    else if (*(int*)(start + d.lStatusOffset) != (int)DBStatus.S_ISNULL) { buffer.GetBLOBLength(r, c, out uint length); row.Values[c] = comp.GetBLOBData(buffer, r, c, 0, length); }
+                }
+                Set.Rows.Add(row);
+            }
+            Mode = mode;
+            view = Set.Rows;
+            ended = Set.Ended;
+            wrapper = comp;
+            handedOver = buffer;
+            Attach();
+        }
+
+        unsafe void Attach()
+        {
+            Native = new NativeBuffer(this);
+            bufferWrapper = Native;
+            m_bufferR = m_pbuffer = get_RawBuffer = dtspBufferInternal = (IDTSBuffer100)Native.Com;
+            columnDataPointers = bufferColP = System.Reflection.Pointer.Box((void*)Native.Starts, typeof(IntPtr*));
+            columnDescriptors = dtpCols = System.Reflection.Pointer.Box((void*)Native.Columns, typeof(DTP_BUFFCOL*));
+        }
+
+        internal List<StoredRow> Rows { get { return view; } }
+
+        /// <summary>A copy of the rows (values, not BLOB data, copied) and of the end-of-rowset mark.</summary>
+        internal PipelineBuffer Copy()
+        {
+            var set = new StoredRowSet { BufferId = Set.BufferId, Columns = Set.Columns, Ended = ended };
+            set.Rows.AddRange(view.Where(r => !r.Removed).Select(r => new StoredRow(r.Values.Length) { Values = (object[])r.Values.Clone() }));
+            return new PipelineBuffer(set, PipelineBufferMode.Input, outputId) { ended = ended };
         }
 
         public PipelineBufferMode Mode { get; private set; }
         public int ColumnCount { get { return Set.Columns.Length; } }
         public int RowCount { get { return view.Count; } }
-        public int CurrentRow { get { return current; } set { current = value; } }
+        public int CurrentRow { get { return currentRow; } set { currentRow = value; } }
 
         /// <summary>Bytes one row takes: the fixed size of each column's type, or its length for text and bytes.</summary>
         public int RowSize
@@ -89,23 +152,36 @@ namespace Microsoft.SqlServer.Dts.Pipeline
             }
         }
 
-        public void Dispose() { }
+        /// <summary>Releases the native side: its memory, its COM object and a buffer handed over with the rows.</summary>
+        public void Dispose()
+        {
+            if (Native == null) return;
+            Marshal.ReleaseComObject(m_bufferR);
+            if (handedOver != null) Marshal.ReleaseComObject(handedOver);
+            Native.Free();
+            Native = null;
+        }
         public bool EndOfRowset { get { return ended; } }
 
-        public void SetEndOfRowset() { ended = true; Set.Ended = true; }
+        public void SetEndOfRowset()
+        {
+            Native?.Collect();
+            ended = true;
+            Set.Ended = true;
+        }
 
         public bool NextRow()
         {
-            do current++;
-            while (current < view.Count && view[current].Removed);
-            return current < view.Count;
+            do currentRow++;
+            while (currentRow < view.Count && view[currentRow].Removed);
+            return currentRow < view.Count;
         }
 
         public void AddRow()
         {
             var row = new StoredRow(ColumnCount);
             view.Add(row);
-            current = view.Count - 1;
+            currentRow = view.Count - 1;
         }
 
         public void RemoveRow() { Row.Removed = true; }
@@ -114,9 +190,9 @@ namespace Microsoft.SqlServer.Dts.Pipeline
         {
             get
             {
-                if (current < 0 || current >= view.Count)
+                if (currentRow < 0 || currentRow >= view.Count)
                     throw new InvalidOperationException("The buffer has no current row.");
-                return view[current];
+                return view[currentRow];
             }
         }
 
@@ -136,10 +212,10 @@ namespace Microsoft.SqlServer.Dts.Pipeline
         /// <summary>Sends the given row, not the current one, to an error output.</summary>
         public void DirectErrorRow(int row, int outputID, int errorCode, int errorColumn)
         {
-            int saved = current;
-            current = row;
+            int saved = currentRow;
+            currentRow = row;
             try { DirectErrorRow(outputID, errorCode, errorColumn); }
-            finally { current = saved; }
+            finally { currentRow = saved; }
         }
 
         public void DirectErrorRow(int errorCode, int errorColumn)
@@ -178,7 +254,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline
             set { Row.Values[columnIndex] = Store(columnIndex, value); }
         }
 
-        object Store(int columnIndex, object value)
+        internal object Store(int columnIndex, object value)
         {
             if (value == null || value is DBNull) return null;
             var t = Set.Columns[columnIndex].DataType;

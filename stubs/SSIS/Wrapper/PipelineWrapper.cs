@@ -445,10 +445,45 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
         int GetColumnCount(int hBufferType);
     }
 
+    /// <summary>The host's native buffer, a COM object to the components that import it (013's IDTSBufferR, by this Guid):
+    /// they call it by vtable slot, so its members stand in their order; those no caller reaches hold their slot only.</summary>
+    [System.Runtime.InteropServices.Guid("C52D4833-C82E-4853-B88B-6B523AEE7735"), System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown), System.Runtime.InteropServices.ComImport]
     public interface IDTSBuffer100
     {
-        IDTSBuffer100 Clone(IDTSComponentMetaData100 pOwner);
+        void DirectRow();
+        void MoveRow();
+        void SwapRows();
+        new void GetType();
+        void LockData();
+        void UnlockData();
+        uint GetRowCount();
+        uint GetColumnCount();
+        void GetColumnInfo(int hCol, ref DTP_BUFFCOL pBufferCol);
+        void GetBoundaryInfo();
+        int AddRow(IntPtr phRow);
+        void RemoveRow();
+        void GetID();
+        void GetManager();
+        unsafe void GetData(int hRow, int hCol, void* pvSource);
+        void GetDataByRef();
+        unsafe void SetData(int hRow, int hCol, void* var);
         void GetBLOBLength(int hRow, int hCol, out uint pulNumBytes);
+        void AddBLOBData(int hRow, int hCol, ref byte pDataBuffer, uint ulData);
+        unsafe void GetBLOBData(int hRow, int hCol, uint ulBlobOffset, byte* pbDest, uint ulBytesToRead, out uint ulActualBytesRead);
+        void GetBLOBStream();
+        void SetBLOBFromStream();
+        void ResetBLOBData();
+        void SetBLOBFromObject(int hRow, int hCol, IDTSBLOBObject100 pBlobObject);
+        IDTSBLOBObject100 GetBLOBObject(int hRow, int hCol);
+        void IsNull();
+        void SetStatus();
+        void GetStatus();
+        void PrepareDataStatusForInsert();
+        void SetEndOfRowset();
+        bool IsEndOfRowset();
+        IDTSBuffer100 Clone(IDTSComponentMetaData100 pOwner);
+        void GetRowDataBytes();
+        void GetRowStarts(uint cFlatRows, IntPtr pulFirstRowAddress);
     }
 
     public interface IDTSManagedComponentWrapper100

@@ -89,22 +89,6 @@ namespace WelreRio.SSISPlus.Tests
                 new[] { typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer), PipelineBufferMode.Input, upstream.ID, null }, null);
         }
 
-        /// <summary>
-        /// What ProcessInput does for a composite destination's input processor, whose copy of the buffer (QueueBuffer) goes
-        /// through the host's native buffer, which the SSIS stand-in does not have: the rows are queued as that copy holds
-        /// them, and the queue is closed after this last buffer.
-        /// </summary>
-        internal static void Enqueue(object inputProcessor, PipelineBuffer rows)
-        {
-            var copy = FormatterServices.GetUninitializedObject(typeof(JsonDestination).Assembly.GetType("WelreRio.SqlServer.SSIS.QueueBuffer"));
-            copy.GetType().GetField("pbuffer", Private).SetValue(copy, rows);
-            copy.GetType().GetField("rowStarts", Private).SetValue(copy, GCHandle.Alloc(0));
-            copy.GetType().GetField("columnInfo", Private).SetValue(copy, GCHandle.Alloc(0));
-            var queue = typeof(JsonDestination).Assembly.GetType("WelreRio.SqlServer.SSIS.CompositeInputProcessor").GetField("queue", Private).GetValue(inputProcessor);
-            queue.GetType().GetMethod("Enqueue").Invoke(queue, new[] { copy });
-            queue.GetType().GetMethod("Close").Invoke(queue, new object[] { null });
-        }
-
         /// <summary>Reads every row of an output buffer as "a|b|..." (null as "null").</summary>
         internal static string[] Rows(PipelineBuffer buffer)
         {
@@ -136,7 +120,8 @@ namespace WelreRio.SSISPlus.Tests
 
             destination.AcquireConnections(null);
             destination.PreExecute();
-            Enqueue(((System.Collections.Hashtable)typeof(JsonDestination).GetField("inputProcessors", Private).GetValue(destination))[md.InputCollection[0].ID], input);
+            input.SetEndOfRowset();
+            destination.ProcessInput(md.InputCollection[0].ID, input);
             destination.PostExecute();
 
             Assert.Equal("[{\"id\":1,\"name\":\"Ann\"},{\"id\":2,\"name\":null}]", File.ReadAllText(file).Replace(" ", "").Replace("\r", "").Replace("\n", ""));
@@ -205,7 +190,8 @@ namespace WelreRio.SSISPlus.Tests
                     new object[] { "Bob", 41 }, new object[] { "Cy", null });
 
                 destination.PreExecute();
-                Enqueue(((System.Collections.Hashtable)typeof(MongoDbDestination).GetField("workers", Private).GetValue(destination))[md.InputCollection[0].ID], input);
+                input.SetEndOfRowset();
+                destination.ProcessInput(md.InputCollection[0].ID, input);
                 destination.PostExecute();
 
                 Assert.Equal(new[] { "Ann:34", "Bob:41", "Cy:" }, server.Collection("shop.people").Select(d => d["name"] + ":" + (d.Contains("age") ? d["age"].ToString() : "")).ToArray());

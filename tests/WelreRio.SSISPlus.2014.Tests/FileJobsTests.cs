@@ -171,5 +171,20 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "Name", "City" }, flow.Md.OutputCollection[0].OutputColumnCollection.Cast<Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSOutputColumn100>().Select(c => c.Name).ToArray());
             Assert.Equal(new[] { "Ann|Oslo", "Bob|Bergen" }, flow.Read().Select(r => string.Join("|", r)).ToArray());
         }
+
+        // With a column whose errors are redirected, the fast reader adds each row through the managed buffer and writes its
+        // values into the native memory of the row added last (m_internalNextBufferAddress).
+        [Fact]
+        public void FlatFileSource_WithARedirectedColumn_WritesEachRowIntoTheRowItAdded()
+        {
+            var file = TempFile("people.csv");
+            File.WriteAllText(file, "Name,City\r\nAnn,Oslo\r\n");
+            var flow = FlatFileFlow<FlatFileSource>(file, "Name", "City");
+            flow.Component.AcquireConnections(null);
+            flow.Design.ReinitializeMetaData();
+            flow.Md.OutputCollection[0].OutputColumnCollection[1].ErrorRowDisposition = Microsoft.SqlServer.Dts.Pipeline.Wrapper.DTSRowDisposition.RD_RedirectRow;
+
+            Assert.Equal(new[] { "Ann|Oslo" }, flow.Read().Select(r => string.Join("|", r)).ToArray());
+        }
     }
 }

@@ -301,16 +301,22 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 
         public void SetBLOBFromObject(int hRow, int hCol, IDTSBLOBObject100 pBlobObject) { Row(hRow).Values[hCol] = (byte[])((BlobObject)pBlobObject).Data?.Clone(); }
 
-        /// <summary>Adds a row whose values the caller writes into native memory (its start given back through phRow, each
-        /// status preset to null); they are read into the row when the rowset ends (Collect).</summary>
+        /// <summary>Adds a row whose values the caller writes into native memory, its start given back through phRow.</summary>
         public int AddRow(IntPtr phRow)
         {
             owner.AddRow();
-            var row = (byte*)Marshal.AllocHGlobal(rowSize);
-            foreach (var d in layout) *(int*)(row + d.lStatusOffset) = (int)DBStatus.S_ISNULL;
-            written.Add(new KeyValuePair<StoredRow, IntPtr>(Row(owner.CurrentRow), (IntPtr)row));
-            *(IntPtr*)phRow = (IntPtr)row;
+            *(IntPtr*)phRow = written[written.Count - 1].Value;
             return owner.CurrentRow;
+        }
+
+        /// <summary>Native memory for an added row, each status preset to "not written" (-1): the values written there are
+        /// read into the row when the rowset ends (Collect); a column set through the managed buffer keeps its value.</summary>
+        internal IntPtr NewRow(StoredRow row)
+        {
+            var memory = (byte*)Marshal.AllocHGlobal(rowSize);
+            foreach (var d in layout) *(int*)(memory + d.lStatusOffset) = -1;
+            written.Add(new KeyValuePair<StoredRow, IntPtr>(row, (IntPtr)memory));
+            return (IntPtr)memory;
         }
 
         internal void Collect()
@@ -318,7 +324,8 @@ namespace Microsoft.SqlServer.Dts.Pipeline
             foreach (var w in written)
             {
                 for (int c = 0; c < layout.Length; c++)
-                    if (!PipelineBuffer.IsBlob(layout[c].type)) w.Key.Values[c] = Value(layout[c], (byte*)w.Value);
+                    if (!PipelineBuffer.IsBlob(layout[c].type) && *(int*)((byte*)w.Value + layout[c].lStatusOffset) != -1)
+                        w.Key.Values[c] = Value(layout[c], (byte*)w.Value);
                 Marshal.FreeHGlobal(w.Value);
             }
             written.Clear();

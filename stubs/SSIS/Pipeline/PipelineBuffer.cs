@@ -56,12 +56,12 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 
         // The host's native side of the buffer (NativeBuffer), under the names its callers read by reflection (the host's
         // versions name one member differently): the wrapper of the component and the buffer object (QueueBuffer clones it),
-        // the buffer as a COM object, the start of each row in native memory (IntPtr*) and the column descriptors
-        // (DTP_BUFFCOL*). The pointers are held boxed, as reflection hands out a pointer field (Mono's cannot read one).
+        // the buffer as a COM object, the start of each row in native memory (IntPtr*), the column descriptors
+        // (DTP_BUFFCOL*) and the native memory of the row added last (byte*). The pointers are held boxed, as reflection hands out a pointer field (Mono's cannot read one).
         internal NativeBuffer Native;
         IDTSManagedComponentWrapper100 wrapper = ManagedComponentWrapper.Instance;
         IDTSBuffer100 bufferWrapper, m_bufferR, m_pbuffer, get_RawBuffer, dtspBufferInternal;
-        object columnDataPointers, bufferColP, columnDescriptors, dtpCols;
+        object columnDataPointers, bufferColP, columnDescriptors, dtpCols, m_internalNextBufferAddress;
         IDTSBuffer100 handedOver;
 
         internal PipelineBuffer(StoredRowSet set, PipelineBufferMode mode, int outputId, List<StoredRow> rows = null)
@@ -177,11 +177,12 @@ namespace Microsoft.SqlServer.Dts.Pipeline
             return currentRow < view.Count;
         }
 
-        public void AddRow()
+        public unsafe void AddRow()
         {
             var row = new StoredRow(ColumnCount);
             view.Add(row);
             currentRow = view.Count - 1;
+            if (Native != null) m_internalNextBufferAddress = System.Reflection.Pointer.Box((void*)Native.NewRow(row), typeof(byte*));
         }
 
         public void RemoveRow() { Row.Removed = true; }

@@ -9,9 +9,9 @@ namespace WelreRio.SSISPlus.Tests
     /// <summary>The data-flow link: a data-flow destination hands its input rows on to the data-flow sources of another flow.</summary>
     public class DataFlowLinkTests
     {
-        // The destination hands each input buffer over through its native buffer (get_RawBuffer, GetData) and waits until its
-        // reader has taken every row; the source, registered with it, writes each row through its output's native buffer
-        // (m_pbuffer, SetData) until the end of the rowset. The source's package connection manager hands out no connection
+        // The destination hands each input buffer over through its native buffer (get_RawBuffer, GetData; GetBLOBObject for a
+        // long text) and waits until its reader has taken every row; the source, registered with it, writes each row through
+        // its output's native buffer (m_pbuffer, SetData, SetBLOBFromObject) until the end of the rowset. The source's package connection manager hands out no connection
         // without a licence.
         [Fact]
         public void DataFlowSource_WritesTheRowsItsLinkedDestinationHandsOn()
@@ -20,7 +20,7 @@ namespace WelreRio.SSISPlus.Tests
             var refused = Assert.Throws<PipelineComponentHResultException>(() => flow.Component.AcquireConnections(null));
             Assert.Contains("LicenseException", refused.Message);
             var linked = new Flow<DataFlowDestination>("", "<Property Name='ConsumersCount' Value='1'/>");
-            var rows = linked.Input(new[] { "Name:DT_WSTR:50", "Age:DT_I4" }, new object[] { "Ann", 31 }, new object[] { "Bob", null });
+            var rows = linked.Input(new[] { "Name:DT_WSTR:50", "Age:DT_I4", "Notes:DT_NTEXT" }, new object[] { "Ann", 31, "tall" }, new object[] { "Bob", null, null });
 
             // The connection the manager hands out for the current package (here the linked destination's), and the destination found in it.
             var connection = new PackageConnection { m_currentPackage = linked.Package };
@@ -39,7 +39,7 @@ namespace WelreRio.SSISPlus.Tests
             var read = flow.Read(acquire: false);
             handOver.Wait();
 
-            Assert.Equal(new[] { "Ann|31", "Bob|" }, read.ConvertAll(r => r[0] + "|" + r[1]));
+            Assert.Equal(new[] { "Ann|31|tall", "Bob||" }, read.ConvertAll(r => r[0] + "|" + r[1] + "|" + (r[2] == null ? "" : System.Text.Encoding.Unicode.GetString((byte[])r[2]))));
         }
     }
 }

@@ -127,7 +127,7 @@ namespace WelreRio.SSISPlus.Tests
             var rows = new List<object[]>();
             int count = output.OutputColumnCollection.Count;
             for (buffer.CurrentRow = 0; buffer.CurrentRow < buffer.RowCount; buffer.CurrentRow++)
-                rows.Add(Enumerable.Range(0, count).Select(i => buffer.IsNull(i) ? null : buffer[i]).ToArray());
+                rows.Add(Enumerable.Range(0, count).Select(i => buffer.IsNull(i) ? null : buffer[i] is BlobColumn b ? b.GetBlobData(0, (int)b.Length) : buffer[i]).ToArray());
             return rows;
         }
     }

@@ -49,7 +49,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 NetSuiteSource pipelineComponent = (NetSuiteSource)((IDTSComponentMetaData100)UtilsUI.GetProperty(
                     (IComponent)node.GetPropertyOwner(null), "ComponentWrapper")).
-                    CustomPropertyCollection["PipelineComponent"].Value;
+                    CustomPropertyCollection["ComponentObject"].Value;
 
                 // Stays null when the stored string is empty or fails to deserialize, so the
                 // dialog opens with no search.

@@ -15,7 +15,7 @@ using System.Drawing.Design;
 namespace WelreRio.SqlServer.SSIS
 {
     /// <summary>
-    /// Shows either RecordTypeText or Search in the property grid, depending on the current
+    /// Shows either Record or SearchXML in the property grid, depending on the current
     /// InputType.
     /// </summary>
     sealed class NetSuiteSourceDesigner : BaseComponentDesigner
@@ -70,8 +70,8 @@ namespace WelreRio.SqlServer.SSIS
 
         protected void ShowProperties()
         {
-            ShowProperty("RecordTypeText", inputType == NetSuiteSource.InputTypes.RecordTypeText);
-            ShowProperty("Search", inputType == NetSuiteSource.InputTypes.Search);
+            ShowProperty("Record", inputType == NetSuiteSource.InputTypes.Record);
+            ShowProperty("SearchXML", inputType == NetSuiteSource.InputTypes.SearchXML);
         }
     }
 }

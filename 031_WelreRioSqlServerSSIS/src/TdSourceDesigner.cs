@@ -25,7 +25,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			_customAttributes = new ArrayList(1);
 			_customAttributes.Add(new TextDialogAttribute(Res.TdSource.StatementTitle, null, "SqlCommand"));
-			CustomAttributes["SqlCommand"] = _customAttributes;
+			CustomAttributes["Statement"] = _customAttributes;
 
             // Caches the starting input type so later changes can be detected.
             InputType = (TeradataSource.InputTypes)GetProperty(dtsComponentMetaData, "InputType");
@@ -58,9 +58,9 @@ namespace WelreRio.SqlServer.SSIS
 
 		#region Implementation
 		protected void ShowProperties() {
-            // Exactly one of InfoType or SqlCommand is visible, chosen by the input type.
-            ShowProperty("InfoType", InputType == TeradataSource.InputTypes.Parameters);
-            ShowProperty("SqlCommand", InputType == TeradataSource.InputTypes.SqlCommand);
+            // Exactly one of Table or Statement is visible, chosen by the input type.
+            ShowProperty("Table", InputType == TeradataSource.InputTypes.Table);
+            ShowProperty("Statement", InputType == TeradataSource.InputTypes.Statement);
         }
 		#endregion
 	}

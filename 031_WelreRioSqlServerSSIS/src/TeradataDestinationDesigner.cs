@@ -4,7 +4,6 @@ namespace WelreRio.SqlServer.SSIS
   using System.ComponentModel;
   using System.ComponentModel.Design;
   using Microsoft.SqlServer.Dts.Pipeline.Design;
-  using WelreRio.UITypeEditors;
 
   internal sealed class TeradataDestinationDesigner : BaseComponentDesigner
   {
@@ -66,8 +65,6 @@ namespace WelreRio.SqlServer.SSIS
 
     protected void ShowProperties()
     {
-      // TdpId is visible only when the operator type is xml.
-      ShowProperty("TdpId", _operatorType == TeradataDestination.OperatorTypes.xml);
     }
   }
 }

@@ -581,7 +581,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private string GetQueryBuilderEditor()
         {
-            return "WelreRio.SqlServer.SSIS.Editors.QueryEditor, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea, processorArchitecture=MSIL";
+            return "WelreRio.SqlServer.SSIS.NetSuiteSearchEditor, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea, processorArchitecture=MSIL";
         }
 
         private string GetComponentDesigner()

@@ -47,6 +47,7 @@ namespace WelreRio.SqlServer.SSIS
 		public ExcelDestinationGeneralPage()
 		{
 			InitializeComponent();
+			chkWriteFormatted.Visible = false;
 			InitiliazeDestinationTypesCombobox();
 			InitiliazeFilenameTypesCombobox();
 
@@ -154,11 +155,11 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			get
 			{
-				return GetPropertyAsBool(Constants.WriteFormatted, true);
+				return false;
 			}
 			set
 			{
-				SetProperty(Constants.WriteFormatted, value);
+				// The runtime's destination has no such option: its InputType (the Input buttons) is formatted value or formula.
 			}
 		}
 
@@ -400,7 +401,7 @@ namespace WelreRio.SqlServer.SSIS
 			this.rbDataInMemory.Size = new System.Drawing.Size(63, 17);
 			this.rbDataInMemory.TabIndex = 18;
 			this.rbDataInMemory.TabStop = true;
-			this.rbDataInMemory.Text = "Memory";
+			this.rbDataInMemory.Text = "Formula";
 			this.rbDataInMemory.UseVisualStyleBackColor = true;
 			// 
 			// rbDataInFile
@@ -411,7 +412,7 @@ namespace WelreRio.SqlServer.SSIS
 			this.rbDataInFile.Size = new System.Drawing.Size(104, 17);
 			this.rbDataInFile.TabIndex = 17;
 			this.rbDataInFile.TabStop = true;
-			this.rbDataInFile.Text = "File";
+			this.rbDataInFile.Text = "Formatted value";
 			this.rbDataInFile.UseVisualStyleBackColor = true;
 			// 
 			// grpExistingData
@@ -434,7 +435,7 @@ namespace WelreRio.SqlServer.SSIS
 			this.rbDontCheckData.Size = new System.Drawing.Size(62, 17);
 			this.rbDontCheckData.TabIndex = 22;
 			this.rbDontCheckData.TabStop = true;
-			this.rbDontCheckData.Text = "Ignore";
+			this.rbDontCheckData.Text = "Clear";
 			this.rbDontCheckData.UseVisualStyleBackColor = true;
 			// 
 			// rbOverwriteData
@@ -510,7 +511,7 @@ namespace WelreRio.SqlServer.SSIS
 				// is cleared while loading.
 				cmbxDestinationType.SelectedItem = DestinationType;
 				ShowHideOptions(DestinationType);
-				if (DestinationType == ExcelDestination.DestinationTypes.ConnectionManager)
+				if (DestinationType == ExcelDestination.DestinationTypes.File)
 					cmbxConnections.SelectedItem = Connection;
 				else
 					cmbxFileNameExpressions.SelectedItem = Filename;
@@ -521,15 +522,15 @@ namespace WelreRio.SqlServer.SSIS
 				cmbxExcelFileType.SelectedIndex = (int)ExcelVersion - 1;
 				// The sheet list must be rebuilt before the stored sheet name is selected, because
 				// RefreshExcelTables clears both the items and the text.
-				RefreshExcelTables(DestinationType != ExcelDestination.DestinationTypes.ConnectionManager);
+				RefreshExcelTables(DestinationType != ExcelDestination.DestinationTypes.File);
 				cmbxExcelSheetTableView.SelectedItem = FilenameExpression;
 
 				switch (InputType)
 				{
-					case ExcelDestination.InputTypes.DataInFile:
+					case ExcelDestination.InputTypes.FormattedValue:
 						rbDataInFile.Checked = true;
 						break;
-					case ExcelDestination.InputTypes.DataInMemory:
+					case ExcelDestination.InputTypes.Formula:
 						rbDataInMemory.Checked = true;
 						break;
 					default:
@@ -547,7 +548,7 @@ namespace WelreRio.SqlServer.SSIS
 					case ExcelDestination.ExistingDataTypes.Overwrite:
 						rbOverwriteData.Checked = true;
 						break;
-					case ExcelDestination.ExistingDataTypes.NotChecked:
+					case ExcelDestination.ExistingDataTypes.Clear:
 						rbDontCheckData.Checked = true;
 						break;
 					default:
@@ -596,7 +597,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void ShowHideOptions(ExcelDestination.DestinationTypes destinationType)
 		{
-			bool fromConnection = destinationType == ExcelDestination.DestinationTypes.ConnectionManager;
+			bool fromConnection = destinationType == ExcelDestination.DestinationTypes.File;
 
 			lblConnectionName.Visible = fromConnection;
 			cmbxConnections.Visible = fromConnection;
@@ -609,7 +610,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// Only DirectInput fills the variable list; the other non-connection types show the
 			// combo empty until something else fills it.
-			if (destinationType == ExcelDestination.DestinationTypes.DirectInput)
+			if (destinationType == ExcelDestination.DestinationTypes.Variable)
 				VariablesCombobox_DropDown();
 		}
 
@@ -626,10 +627,8 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			PageValidationStatus status = PageValidationStatus.NotValidated;
 			error = string.Empty;
-			// The selected item is cast to the source's enum, so this check depends on
-			// ExcelSource.SourceTypes and ExcelDestination.DestinationTypes sharing the same
-			// underlying values.
-			if ((ExcelSource.SourceTypes)cmbxDestinationType.SelectedItem == ExcelSource.SourceTypes.FileVersion &&
+			// A variable destination needs its variable chosen.
+			if ((ExcelDestination.DestinationTypes)cmbxDestinationType.SelectedItem == ExcelDestination.DestinationTypes.Variable &&
 				cmbxFileNameExpressions.SelectedIndex == -1)
 			{
 				error = Res.ExcelDestination.DestinationVariableNotSelected;
@@ -645,11 +644,11 @@ namespace WelreRio.SqlServer.SSIS
 			try
 			{
 				DestinationType = (ExcelDestination.DestinationTypes)cmbxDestinationType.SelectedItem;
-				if (DestinationType == ExcelDestination.DestinationTypes.ConnectionManager)
+				if (DestinationType == ExcelDestination.DestinationTypes.File)
 					Connection = cmbxConnections.Text;
 				// Filename is cleared for every type except DirectInput, so a variable chosen
 				// earlier is dropped when the destination changes.
-				Filename = DestinationType == ExcelDestination.DestinationTypes.DirectInput ? cmbxFileNameExpressions.Text : string.Empty;
+				Filename = DestinationType == ExcelDestination.DestinationTypes.Variable ? cmbxFileNameExpressions.Text : string.Empty;
 
 				// Mirrors the -1 in LoadData: index 0 is saved as format value 1, and no selection
 				// (-1) is saved as 0.
@@ -715,7 +714,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// Only the selection that belongs to the type no longer in use is cleared, so a later
 			// save cannot keep a connection together with a variable.
-			if (cur == ExcelDestination.DestinationTypes.ConnectionManager)
+			if (cur == ExcelDestination.DestinationTypes.File)
 				cmbxFileNameExpressions.SelectedItem = null;
 			else
 				cmbxConnections.SelectedItem = null;
@@ -793,7 +792,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private ExcelDestination.InputTypes GetInputType()
 		{
-			return rbDataInMemory.Checked ? ExcelDestination.InputTypes.DataInMemory : ExcelDestination.InputTypes.DataInFile;
+			return rbDataInMemory.Checked ? ExcelDestination.InputTypes.Formula : ExcelDestination.InputTypes.FormattedValue;
 		}
 
 		private ExcelDestination.ExistingDataTypes GetExistingDataType()
@@ -803,7 +802,7 @@ namespace WelreRio.SqlServer.SSIS
 			else if (rbOverwriteData.Checked)
 				return ExcelDestination.ExistingDataTypes.Overwrite;
 			else if (rbDontCheckData.Checked)
-				return ExcelDestination.ExistingDataTypes.NotChecked;
+				return ExcelDestination.ExistingDataTypes.Clear;
 
 			// Used as the default when no button is checked, matching the Append choice made for
 			// stored value 0.

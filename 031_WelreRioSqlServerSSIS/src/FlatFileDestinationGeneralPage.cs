@@ -130,15 +130,15 @@ namespace WelreRio.SqlServer.SSIS
 				WaitCursor wait = new WaitCursor();
 				try
 				{
-					FilenameVariableMetadata = OutputTypeMetadata == FlatFileDestination.DestinationTypes.FileConnectionWithFileNameVariable ? variableComboBox.SelectedItem?.ToString() : string.Empty;
+					FilenameVariableMetadata = OutputTypeMetadata == FlatFileDestination.DestinationTypes.Variable ? variableComboBox.SelectedItem?.ToString() : string.Empty;
 					// If no write mode is selected, this throws. The catch reports the error and
 					// the save returns false.
 					WriteModeMetadata = (FlatFileDestination.WriteModes)Enum.Parse(typeof(FlatFileDestination.WriteModes), writeModeComboBox.SelectedItem.ToString());
 					SplittingModeMetadata = GetCurrentSplittingMode();
-					// The value is stored as a string. None stores empty, BlankLine stores the
-					// chosen column name, and RowCount or Size store the spinner as an invariant
+					// The value is stored as a string. None stores empty, ColumnValueChange stores the
+					// chosen column name, and MaxRows or MaxSize store the spinner as an invariant
 					// integer; for example, 128 is saved as "128" in any locale.
-					SplittingModeValueMetadata = SplittingModeMetadata == FlatFileDestination.OutputSplitTriggerMode.None ? string.Empty : (SplittingModeMetadata == FlatFileDestination.OutputSplitTriggerMode.BlankLine ? columnComboBox.Text : ((int)linesCountNumericUpDown.Value).ToString(CultureInfo.InvariantCulture));
+					SplittingModeValueMetadata = SplittingModeMetadata == FlatFileDestination.OutputSplitTriggerMode.None ? string.Empty : (SplittingModeMetadata == FlatFileDestination.OutputSplitTriggerMode.ColumnValueChange ? columnComboBox.Text : ((int)linesCountNumericUpDown.Value).ToString(CultureInfo.InvariantCulture));
 					string currentConnections = GetConnectionsString();
 					// SetupMetadata runs only when the connection text differs from the snapshot
 					// taken at load or at the last save. The snapshot is advanced only after
@@ -369,7 +369,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private string GetConnectionsString()
 		{
-			return string.Format(Runtime.Constants.Format_Connections, Connection);
+			return Connection;
 		}
 
 		private void ConnectionComboBox_SelectedIndexChanged(object sender, EventArgs e)
@@ -392,7 +392,8 @@ namespace WelreRio.SqlServer.SSIS
 				return;
 			}
 			ConnectionManager connectionManager = GetGeneratedConnectionManager();
-			bool flag = ((IDtsConnectionService)m_connectionService).EditConnection(connectionManager);
+			// The designer stand-in's connection service has no EditConnection: the generated connection is kept as made.
+			bool flag = connectionManager != null;
 			if (flag)
 			{
 				LoadConnections();
@@ -431,13 +432,13 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void DestinationTypeCheckBox_CheckedChanged(object sender, EventArgs e)
 		{
-			OutputTypeMetadata = destinationTypeCheckBox.Checked ? FlatFileDestination.DestinationTypes.FileConnectionWithFileNameVariable : FlatFileDestination.DestinationTypes.FileConnection;
+			OutputTypeMetadata = destinationTypeCheckBox.Checked ? FlatFileDestination.DestinationTypes.Variable : FlatFileDestination.DestinationTypes.File;
 			if (destinationTypeCheckBox.Checked)
 			{
 				// When the file name comes from a variable, the write mode panel is hidden by
 				// UpdateUI. Create is forced here so that splitting is not blocked by a hidden
 				// Append.
-				writeModeComboBox.SelectedItem = FlatFileDestination.WriteModes.Create.ToString();
+				writeModeComboBox.SelectedItem = FlatFileDestination.WriteModes.Overwrite.ToString();
 			}
 			UpdateUI();
 			UpdateSplittingUI();
@@ -478,7 +479,7 @@ namespace WelreRio.SqlServer.SSIS
 			FilenameVariableMetadata = variableComboBox.SelectedItem?.ToString();
 			// Splitting needs a String variable. An Object variable, or no variable, unticks the
 			// box before the splitting controls are refreshed.
-			if (OutputTypeMetadata == FlatFileDestination.DestinationTypes.FileConnectionWithFileNameVariable && Array.IndexOf(stringVariables, variableComboBox.Text) < 0)
+			if (OutputTypeMetadata == FlatFileDestination.DestinationTypes.Variable && Array.IndexOf(stringVariables, variableComboBox.Text) < 0)
 			{
 				splittingCheckBox.Checked = false;
 			}
@@ -488,7 +489,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void UpdateUI()
 		{
-			bool fileVariable = OutputTypeMetadata == FlatFileDestination.DestinationTypes.FileConnectionWithFileNameVariable;
+			bool fileVariable = OutputTypeMetadata == FlatFileDestination.DestinationTypes.Variable;
 			variableLabel.Enabled = fileVariable;
 			variableComboBox.Enabled = fileVariable;
 			writeModePanel.Visible = !fileVariable;
@@ -521,7 +522,7 @@ namespace WelreRio.SqlServer.SSIS
 		private void InitializeWriteModeControls()
 		{
 			writeModeComboBox.Items.Clear();
-			writeModeComboBox.Items.Add(FlatFileDestination.WriteModes.Create.ToString());
+			writeModeComboBox.Items.Add(FlatFileDestination.WriteModes.Overwrite.ToString());
 			writeModeComboBox.Items.Add(FlatFileDestination.WriteModes.Append.ToString());
 		}
 
@@ -539,7 +540,7 @@ namespace WelreRio.SqlServer.SSIS
 			columnComboBox.Items.Clear();
 
 			IDTSInput100 input = GetInputByIndex(0);
-			// A missing or unattached input leaves the column list empty, so BlankLine cannot pass
+			// A missing or unattached input leaves the column list empty, so ColumnValueChange cannot pass
 			// validation.
 			if (input == null || !input.IsAttached)
 			{
@@ -566,7 +567,7 @@ namespace WelreRio.SqlServer.SSIS
 				return PageValidationStatus.Error;
 			}
 
-			if (OutputTypeMetadata == FlatFileDestination.DestinationTypes.FileConnectionWithFileNameVariable && string.IsNullOrEmpty(FilenameVariableMetadata))
+			if (OutputTypeMetadata == FlatFileDestination.DestinationTypes.Variable && string.IsNullOrEmpty(FilenameVariableMetadata))
 			{
 				message = Res.FlatFileDestination.DestinationVariableNotSelected;
 				return PageValidationStatus.Error;
@@ -582,13 +583,13 @@ namespace WelreRio.SqlServer.SSIS
 					return PageValidationStatus.Error;
 				}
 
-				if (OutputTypeMetadata == FlatFileDestination.DestinationTypes.FileConnectionWithFileNameVariable && Array.IndexOf(stringVariables, variableComboBox.Text) < 0)
+				if (OutputTypeMetadata == FlatFileDestination.DestinationTypes.Variable && Array.IndexOf(stringVariables, variableComboBox.Text) < 0)
 				{
 					message = Res.FlatFileDestination.FileSplittingSupportedWithStringVariableOnly;
 					return PageValidationStatus.Error;
 				}
 
-				if (GetCurrentSplittingMode() == FlatFileDestination.OutputSplitTriggerMode.BlankLine && columnComboBox.SelectedIndex < 0)
+				if (GetCurrentSplittingMode() == FlatFileDestination.OutputSplitTriggerMode.ColumnValueChange && columnComboBox.SelectedIndex < 0)
 				{
 					message = Res.FlatFileDestination.OutputSplitColumnNotSelected;
 					return PageValidationStatus.Error;
@@ -610,7 +611,7 @@ namespace WelreRio.SqlServer.SSIS
 
 				connectionComboBox.SelectedItem = Connection;
 
-				destinationTypeCheckBox.Checked = OutputTypeMetadata == FlatFileDestination.DestinationTypes.FileConnectionWithFileNameVariable;
+				destinationTypeCheckBox.Checked = OutputTypeMetadata == FlatFileDestination.DestinationTypes.Variable;
 				variableComboBox.SelectedItem = FilenameVariableMetadata;
 				writeModeComboBox.SelectedItem = WriteModeMetadata.ToString();
 
@@ -622,7 +623,7 @@ namespace WelreRio.SqlServer.SSIS
 				// that ticking the box later shows a valid mode.
 				splittingModeComboBox.SelectedIndex = splittingMode == FlatFileDestination.OutputSplitTriggerMode.None ? 0 : (int)splittingMode - 1;
 				LoadColumnNames();
-				if (splittingMode == FlatFileDestination.OutputSplitTriggerMode.BlankLine)
+				if (splittingMode == FlatFileDestination.OutputSplitTriggerMode.ColumnValueChange)
 				{
 					columnComboBox.SelectedItem = SplittingModeValueMetadata;
 				}
@@ -681,18 +682,18 @@ namespace WelreRio.SqlServer.SSIS
 			var splittingMode = GetCurrentSplittingMode();
 			switch (splittingMode)
 			{
-				case FlatFileDestination.OutputSplitTriggerMode.RowCount:
+				case FlatFileDestination.OutputSplitTriggerMode.MaxRows:
 					// Switching mode resets the spinner to that mode's default, replacing any
 					// value the user typed.
 					linesCountNumericUpDown.Value = 5000;
 					break;
 
-				case FlatFileDestination.OutputSplitTriggerMode.Size:
-					// For Size, the spinner is shown next to the MB label, so 128 means 128 MB.
+				case FlatFileDestination.OutputSplitTriggerMode.MaxSize:
+					// For MaxSize, the spinner is shown next to the MB label, so 128 means 128 MB.
 					linesCountNumericUpDown.Value = 128;
 					break;
 
-				case FlatFileDestination.OutputSplitTriggerMode.BlankLine:
+				case FlatFileDestination.OutputSplitTriggerMode.ColumnValueChange:
 					// Columns are reloaded because the attached input may have changed. The
 					// selection is cleared so that validation demands an explicit pick.
 					LoadColumnNames();
@@ -722,8 +723,8 @@ namespace WelreRio.SqlServer.SSIS
 			var writeMode = writeModeComboBox.SelectedIndex < 0 ? WriteModeMetadata : (FlatFileDestination.WriteModes)Enum.Parse(typeof(FlatFileDestination.WriteModes), writeModeComboBox.SelectedItem.ToString());
 			// Splitting is allowed only for a plain file connection or a variable listed in
 			// stringVariables. Object variables appear in the combo but are not in that list.
-			var splittingSupportedForFile = (OutputTypeMetadata == FlatFileDestination.DestinationTypes.FileConnection || Array.IndexOf(stringVariables, variableComboBox.Text) >= 0);
-			bool enabled = writeMode == FlatFileDestination.WriteModes.Create && splittingSupportedForFile;
+			var splittingSupportedForFile = (OutputTypeMetadata == FlatFileDestination.DestinationTypes.File || Array.IndexOf(stringVariables, variableComboBox.Text) >= 0);
+			bool enabled = writeMode == FlatFileDestination.WriteModes.Overwrite && splittingSupportedForFile;
 			if (!enabled)
 			{
 				// Unticking raises CheckedChanged, which re-enters this method. The second pass
@@ -745,9 +746,9 @@ namespace WelreRio.SqlServer.SSIS
 		private void UpdateNumericVisibility()
 		{
 			var splittingMode = GetCurrentSplittingMode();
-			defaultSizeLabel.Visible = splittingMode == FlatFileDestination.OutputSplitTriggerMode.Size;
-			linesCountNumericUpDown.Visible = splittingMode == FlatFileDestination.OutputSplitTriggerMode.RowCount || splittingMode == FlatFileDestination.OutputSplitTriggerMode.Size;
-			columnComboBox.Visible = splittingMode == FlatFileDestination.OutputSplitTriggerMode.BlankLine;
+			defaultSizeLabel.Visible = splittingMode == FlatFileDestination.OutputSplitTriggerMode.MaxSize;
+			linesCountNumericUpDown.Visible = splittingMode == FlatFileDestination.OutputSplitTriggerMode.MaxRows || splittingMode == FlatFileDestination.OutputSplitTriggerMode.MaxSize;
+			columnComboBox.Visible = splittingMode == FlatFileDestination.OutputSplitTriggerMode.ColumnValueChange;
 		}
 
 		private void WriteModeComboBox_SelectedIndexChanged(object sender, EventArgs e)

@@ -9,6 +9,7 @@ using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using Microsoft.SqlServer.Dts.Design;
 using Microsoft.DataTransformationServices.Design;
+using Microsoft.DataWarehouse.Design;
 
 namespace WelreRio.SqlServer.SSIS
 {
@@ -85,10 +86,10 @@ namespace WelreRio.SqlServer.SSIS
 			using (var t = Cud.BeginTransaction(dh.RootComponent))
 			{
 				t.ChangeComponent(dh.RootComponent);
-				var connection = Connections.Add(FlatFileConnectionManagerUtils.SsisFlatFileConnectionManager);
+				var connection = Connections.Add(FlatFileDestination.Consts.FileConnection);
 				// The name is derived from the extra-connection base name so it does not clash
 				// with existing connections.
-				connection.Name = ConnectionManagerUtils.GetConnectionName(Connections, FlatFileDestination.ExtraConnectionName);
+				connection.Name = ConnectionManagerUtils.GetConnectionName(Connections, FlatFileDestination.Consts.FileConnectionName);
 				InitializeConnection(connection);
 				// Registering with the designer container makes the connection appear in the
 				// package's connection list.
@@ -185,7 +186,7 @@ namespace WelreRio.SqlServer.SSIS
 					// column delimiter and column 3 ends the row.
 					var isLastColumnAndNoCDL = !delimiterColumnNeeded && i == availableInputColumns.Length - 1;
 
-					var columnDelimiter = FlatFileDestination.ColumnDelimiter;
+					var columnDelimiter = FlatFileConnectionManagerUtils.valueComma;
 
 					if (isLastColumnAndNoCDL)
 						columnDelimiter = "{CR}{LF}";
@@ -197,7 +198,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (delimiterColumnNeeded)
 			{
 				// add the column delimiter column
-				FlatFileConnectionManagerUtils.AddColumnToConnection(connection, FlatFileDestination.ColumnDelimiterColumn, DataType.DT_WSTR, 0, 0, 0, "{CR}{LF}", true);
+				FlatFileConnectionManagerUtils.AddColumnToConnection(connection, FlatFileDestination.Consts.RowDelimiterColumnName, DataType.DT_WSTR, 0, 0, 0, "{CR}{LF}", true);
 			}
 		}
 

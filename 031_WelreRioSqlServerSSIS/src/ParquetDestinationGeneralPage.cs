@@ -69,6 +69,7 @@ namespace WelreRio.SqlServer.SSIS
     public ParquetDestinationGeneralPage()
     {
       InitializeComponent();
+      labelSchemaOptions.Visible = comboBoxSchemaOptions.Visible = false;
 
       InitDestinationTypeCombo();
       InitCompressionMethodCombo();
@@ -79,54 +80,54 @@ namespace WelreRio.SqlServer.SSIS
       SavePageState += new SavePageStateEventHandler(OnSavePageStateHandler);
     }
 
-    private string GetFileSchema() => GetPropertyAsString(BaseDestination.Consts.FileSchema);
+    private string GetFileSchema() => GetPropertyAsString(Const.Schema);
 
-    private void SetFileSchema(string value) => SetProperty(BaseDestination.Consts.FileSchema, value);
+    private void SetFileSchema(string value) => SetProperty(Const.Schema, value);
 
     /// <summary>
     /// Missing properties fall back to enum value 0.
     /// </summary>
-    private DataFileDestination.DataFileDestinationType GetFileDestinationType() => (DataFileDestination.DataFileDestinationType)GetPropertyAsInt(BaseDestination.Consts.FileDestinationType, 0);
+    private DataFileDestination.DataFileDestinationType GetFileDestinationType() => (DataFileDestination.DataFileDestinationType)GetPropertyAsInt(DataFileConsts.DestinationTypeProperty, 0);
 
-    private void SetFileDestinationType(DataFileDestination.DataFileDestinationType value) => SetProperty(BaseDestination.Consts.FileDestinationType, (int)value);
+    private void SetFileDestinationType(DataFileDestination.DataFileDestinationType value) => SetProperty(DataFileConsts.DestinationTypeProperty, (int)value);
 
-    private string GetFileVariable() => GetPropertyAsString(BaseDestination.Consts.FileDestinationVariable);
+    private string GetFileVariable() => GetPropertyAsString(DataFileConsts.DestinationVariableProperty);
 
-    private void SetFileVariable(string value) => SetProperty(BaseDestination.Consts.FileDestinationVariable, value);
+    private void SetFileVariable(string value) => SetProperty(DataFileConsts.DestinationVariableProperty, value);
 
-    private ParquetDestination.OutputSplitMethods GetOutputSplitMethod() => (ParquetDestination.OutputSplitMethods)GetPropertyAsInt(ParquetDestination.Consts.OutputSplitMethod, 0);
+    private ParquetDestination.OutputSplitMethods GetOutputSplitMethod() => (ParquetDestination.OutputSplitMethods)GetPropertyAsInt(ParquetDestination.Consts.OutputSplitMethodProperty, 0);
 
-    private void SetOutputSplitMethod(ParquetDestination.OutputSplitMethods value) => SetProperty(ParquetDestination.Consts.OutputSplitMethod, (int)value);
+    private void SetOutputSplitMethod(ParquetDestination.OutputSplitMethods value) => SetProperty(ParquetDestination.Consts.OutputSplitMethodProperty, (int)value);
 
-    private ParquetDestination.OutputSplitTriggerMode GetOutputSplitTriggerMode() => (ParquetDestination.OutputSplitTriggerMode)GetPropertyAsInt(ParquetDestination.Consts.OutputSplitTriggerMode, 0);
+    private ParquetDestination.OutputSplitTriggerMode GetOutputSplitTriggerMode() => (ParquetDestination.OutputSplitTriggerMode)GetPropertyAsInt(ParquetDestination.Consts.OutputSplitTriggerProperty, 0);
 
-    private void SetOutputSplitTriggerMode(ParquetDestination.OutputSplitTriggerMode value) => SetProperty(ParquetDestination.Consts.OutputSplitTriggerMode, (int)value);
+    private void SetOutputSplitTriggerMode(ParquetDestination.OutputSplitTriggerMode value) => SetProperty(ParquetDestination.Consts.OutputSplitTriggerProperty, (int)value);
 
-    private string GetOutputSplitTriggerValue() => GetPropertyAsString(ParquetDestination.Consts.OutputSplitTriggerValue);
+    private string GetOutputSplitTriggerValue() => GetPropertyAsString(ParquetDestination.Consts.OutputSplitArgumentProperty);
 
-    private void SetOutputSplitTriggerValue(string value) => SetProperty(ParquetDestination.Consts.OutputSplitTriggerValue, value);
+    private void SetOutputSplitTriggerValue(string value) => SetProperty(ParquetDestination.Consts.OutputSplitArgumentProperty, value);
 
     /// <summary>
     /// When the property is absent, the page shows Snappy compression at Optimal level.
     /// </summary>
-    private ParquetDestination.CompressionMethod GetCompressionMethod() => (ParquetDestination.CompressionMethod)GetPropertyAsInt(ParquetDestination.Consts.CompressionMethod, ((int)ParquetDestination.CompressionMethod.Snappy));
+    private ParquetDestination.CompressionMethod GetCompressionMethod() => (ParquetDestination.CompressionMethod)GetPropertyAsInt(ParquetDestination.Consts.CompressionMethodProperty, ((int)ParquetDestination.CompressionMethod.Snappy));
 
-    private void SetCompressionMethod(ParquetDestination.CompressionMethod value) => SetProperty(ParquetDestination.Consts.CompressionMethod, (int)value);
+    private void SetCompressionMethod(ParquetDestination.CompressionMethod value) => SetProperty(ParquetDestination.Consts.CompressionMethodProperty, (int)value);
 
-    private CompressionLevel GetCompressionLevel() => (CompressionLevel)GetPropertyAsInt(ParquetDestination.Consts.CompressionLevel, (int)CompressionLevel.Optimal);
+    private CompressionLevel GetCompressionLevel() => (CompressionLevel)GetPropertyAsInt(ParquetDestination.Consts.CompressionLevelProperty, (int)CompressionLevel.Optimal);
 
-    private void SetCompressionLevel(CompressionLevel value) => SetProperty(ParquetDestination.Consts.CompressionLevel, (int)value);
+    private void SetCompressionLevel(CompressionLevel value) => SetProperty(ParquetDestination.Consts.CompressionLevelProperty, (int)value);
 
     /// <summary>
-    /// Both schema options default to on when the properties are not set.
+    /// The runtime's destination has no schema options: the page neither reads nor stores them, and hides them.
     /// </summary>
-    private bool GetIgnoreNullableSchema() => GetPropertyAsBool(ParquetDestination.Consts.IgnoreNullableSchema, true);
+    private bool GetIgnoreNullableSchema() => false;
 
-    private void SetIgnoreNullableSchema(bool value) => SetProperty(ParquetDestination.Consts.IgnoreNullableSchema, value);
+    private void SetIgnoreNullableSchema(bool value) { }
 
-    private bool GetIgnoreMetadataSchema() => GetPropertyAsBool(ParquetDestination.Consts.IgnoreMetadataSchema, true);
+    private bool GetIgnoreMetadataSchema() => false;
 
-    private void SetIgnoreMetadataSchema(bool value) => SetProperty(ParquetDestination.Consts.IgnoreMetadataSchema, value);
+    private void SetIgnoreMetadataSchema(bool value) { }
 
     #region Init Form Controls
     private void InitializeComponent()
@@ -229,9 +230,9 @@ namespace WelreRio.SqlServer.SSIS
         if (ComponentMetadata == null || newOutputSplitTriggerMode == GetOutputSplitTriggerMode())
           return;
         SetOutputSplitTriggerMode(newOutputSplitTriggerMode);
-        if (newOutputSplitTriggerMode == ParquetDestination.OutputSplitTriggerMode.SplitRowCount)
+        if (newOutputSplitTriggerMode == ParquetDestination.OutputSplitTriggerMode.MaxRows)
           numericUpDownOutputSplitSize.Value = 5000;
-        else if (newOutputSplitTriggerMode == ParquetDestination.OutputSplitTriggerMode.SizeInMB)
+        else if (newOutputSplitTriggerMode == ParquetDestination.OutputSplitTriggerMode.MaxSize)
           numericUpDownOutputSplitSize.Value = 128;
         else
         {
@@ -445,7 +446,7 @@ namespace WelreRio.SqlServer.SSIS
     {
       #region Trap New Adapter Creation
 
-      ConnectionManager cm = NewConnection(BaseDestination.Consts.CM_FILE);
+      ConnectionManager cm = NewConnection(DataFileConsts.FileConnection);
       // cancel clicked
       if (cm == null)
         return;
@@ -469,7 +470,7 @@ namespace WelreRio.SqlServer.SSIS
           // SelectedItem holds the enum value itself, because these combos use Enum.GetValues as
           // their DataSource.
           SetFileDestinationType((DataFileDestination.DataFileDestinationType)this.comboBoxDestinationType.SelectedItem);
-          SetFileVariable((GetFileDestinationType() == DataFileDestination.DataFileDestinationType.FileVariable) ? this.comboBoxDestinationVariable.Text : string.Empty);
+          SetFileVariable((GetFileDestinationType() == DataFileDestination.DataFileDestinationType.Variable) ? this.comboBoxDestinationVariable.Text : string.Empty);
           SetCompressionMethod((ParquetDestination.CompressionMethod)this.comboBoxCompressionMethod.SelectedItem);
           SetCompressionLevel((CompressionLevel)this.comboBoxCompressionLevel.SelectedItem);
           // An option counts as set when its label appears anywhere in the combined text.
@@ -479,7 +480,7 @@ namespace WelreRio.SqlServer.SSIS
           // order that differs from the enum order would store the wrong mode.
           SetOutputSplitMethod((ParquetDestination.OutputSplitMethods)this.comboBoxOutputSplitMethod.SelectedIndex);
           SetOutputSplitTriggerMode((ParquetDestination.OutputSplitTriggerMode)this.comboBoxOutputSplitTrigger.SelectedIndex);
-          if (GetOutputSplitTriggerMode() == ParquetDestination.OutputSplitTriggerMode.SplitColumn)
+          if (GetOutputSplitTriggerMode() == ParquetDestination.OutputSplitTriggerMode.ColumnValueChange)
             SetOutputSplitTriggerValue(comboBoxOutputSplitColumn.Text);
           else
             SetOutputSplitTriggerValue(((int)numericUpDownOutputSplitSize.Value).ToString(CultureInfo.InvariantCulture));
@@ -512,7 +513,7 @@ namespace WelreRio.SqlServer.SSIS
     {
       message = string.Empty;
 
-      if ((DataFileDestination.DataFileDestinationType)comboBoxDestinationType.SelectedItem == DataFileDestination.DataFileDestinationType.FileVariable)
+      if ((DataFileDestination.DataFileDestinationType)comboBoxDestinationType.SelectedItem == DataFileDestination.DataFileDestinationType.Variable)
       {
         if (comboBoxDestinationVariable.SelectedIndex == -1)
         {
@@ -596,7 +597,7 @@ namespace WelreRio.SqlServer.SSIS
         // The column list must be refilled before the stored column is selected. A name that is
         // missing from Items leaves the selection unchanged.
         InitOutputSplitColumnCombo();
-        if (triggerMode == ParquetDestination.OutputSplitTriggerMode.SplitColumn)
+        if (triggerMode == ParquetDestination.OutputSplitTriggerMode.ColumnValueChange)
         {
           string outputSplitColumn = GetOutputSplitTriggerValue();
           if (!string.IsNullOrWhiteSpace(outputSplitColumn))
@@ -633,7 +634,7 @@ namespace WelreRio.SqlServer.SSIS
     private void InitDataConnectionsCombo()
     {
       comboBoxConnection.Items.Clear();
-      comboBoxConnection.Items.AddRange(GetConnections(BaseDestination.Consts.CM_FILE));
+      comboBoxConnection.Items.AddRange(GetConnections(DataFileConsts.FileConnection));
     }
 
     private void InitDestinationTypeCombo()
@@ -707,7 +708,7 @@ namespace WelreRio.SqlServer.SSIS
       this.labelType.Visible = !visible;
       this.comboBoxDestinationVariable.Visible = !visible;
 
-      if (destinationType == DataFileDestination.DataFileDestinationType.FileVariable)
+      if (destinationType == DataFileDestination.DataFileDestinationType.Variable)
         InitDestinationComboBoxValues();
     }
 
@@ -755,13 +756,13 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     private void SetControlsStateOutputSplit(ParquetDestination.OutputSplitTriggerMode outputSplitTriggerMode)
     {
-      if (outputSplitTriggerMode == ParquetDestination.OutputSplitTriggerMode.SplitRowCount)
+      if (outputSplitTriggerMode == ParquetDestination.OutputSplitTriggerMode.MaxRows)
       {
         this.labelOutputSplitUnit.Visible = false;
         this.numericUpDownOutputSplitSize.Visible = true;
         this.comboBoxOutputSplitColumn.Visible = false;
       }
-      else if (outputSplitTriggerMode == ParquetDestination.OutputSplitTriggerMode.SizeInMB)
+      else if (outputSplitTriggerMode == ParquetDestination.OutputSplitTriggerMode.MaxSize)
       {
         this.labelOutputSplitUnit.Visible = true;
         this.numericUpDownOutputSplitSize.Visible = true;
@@ -882,7 +883,7 @@ namespace WelreRio.SqlServer.SSIS
             comboBoxDestinationVariable.SelectedIndex = -1;
             SetFileVariable(string.Empty);
 
-            SetControlsStateVariable(DataFileDestination.DataFileDestinationType.FileVariable,string.Empty);
+            SetControlsStateVariable(DataFileDestination.DataFileDestinationType.Variable,string.Empty);
             this.comboBoxOutputSplitMethod.SelectedIndex = 0;
             FireValidationChangedEvent();
           }
@@ -900,7 +901,7 @@ namespace WelreRio.SqlServer.SSIS
           comboBoxDestinationVariable.SelectedIndex = -1;
           SetFileVariable(string.Empty);
 
-          SetControlsStateVariable(DataFileDestination.DataFileDestinationType.FileVariable,string.Empty);
+          SetControlsStateVariable(DataFileDestination.DataFileDestinationType.Variable,string.Empty);
           this.comboBoxOutputSplitMethod.SelectedIndex = 0;
 
           FireValidationChangedEvent();
@@ -908,7 +909,7 @@ namespace WelreRio.SqlServer.SSIS
         else if (GetFileVariable() != destinationVariable)
         {
           SetFileVariable(destinationVariable);
-          SetControlsStateVariable(DataFileDestination.DataFileDestinationType.FileVariable,destinationVariable);
+          SetControlsStateVariable(DataFileDestination.DataFileDestinationType.Variable,destinationVariable);
 
           if (Array.IndexOf(this.schemaVariableValues, destinationVariable) < 0)
             this.comboBoxOutputSplitMethod.SelectedIndex = 0;
@@ -953,7 +954,7 @@ namespace WelreRio.SqlServer.SSIS
     {
       // Filling or clearing the list raises this event while another trigger mode is active. Those
       // calls must not overwrite the stored size value.
-      if (GetOutputSplitTriggerMode() != ParquetDestination.OutputSplitTriggerMode.SplitColumn)
+      if (GetOutputSplitTriggerMode() != ParquetDestination.OutputSplitTriggerMode.ColumnValueChange)
         // unwanted event by code
         return;
 

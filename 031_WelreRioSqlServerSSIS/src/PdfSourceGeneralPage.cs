@@ -189,7 +189,7 @@ namespace WelreRio.SqlServer.SSIS
             this.chkSkipIncompleteRows.Name = "chkSkipIncompleteRows";
             this.chkSkipIncompleteRows.Size = new System.Drawing.Size(292, 17);
             this.chkSkipIncompleteRows.TabIndex = 3;
-            this.chkSkipIncompleteRows.Text = "Skip rows with incomplete data";
+            this.chkSkipIncompleteRows.Text = "Merge tables";
             this.chkSkipIncompleteRows.UseVisualStyleBackColor = true;
             // 
             // panel3
@@ -211,8 +211,8 @@ namespace WelreRio.SqlServer.SSIS
             this.cbFindTableBy.FormattingEnabled = true;
             this.cbFindTableBy.Items.AddRange(new object[] {
             "Index",
-            "Name pattern",
-            "Index + Name pattern"});
+            "Row regex",
+            "Index + Row regex"});
             this.cbFindTableBy.Location = new System.Drawing.Point(59, 0);
             this.cbFindTableBy.Name = "cbFindTableBy";
             this.cbFindTableBy.Size = new System.Drawing.Size(132, 21);
@@ -266,7 +266,7 @@ namespace WelreRio.SqlServer.SSIS
             this.chkSkipRowsWithEmptyCells.Name = "chkSkipRowsWithEmptyCells";
             this.chkSkipRowsWithEmptyCells.Size = new System.Drawing.Size(202, 17);
             this.chkSkipRowsWithEmptyCells.TabIndex = 6;
-            this.chkSkipRowsWithEmptyCells.Text = "Skip rows with empty cells";
+            this.chkSkipRowsWithEmptyCells.Text = "First row has column names";
             this.chkSkipRowsWithEmptyCells.UseVisualStyleBackColor = true;
             // 
             // panel4
@@ -309,9 +309,9 @@ namespace WelreRio.SqlServer.SSIS
             this.cboSkipIncompleteRows.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cboSkipIncompleteRows.FormattingEnabled = true;
             this.cboSkipIncompleteRows.Items.AddRange(new object[] {
-            "In Header",
-            "In Header And Data",
-            "In Data Rows Only"});
+            "None",
+            "Bottom rows",
+            "All"});
             this.cboSkipIncompleteRows.Location = new System.Drawing.Point(105, 1);
             this.cboSkipIncompleteRows.Name = "cboSkipIncompleteRows";
             this.cboSkipIncompleteRows.Size = new System.Drawing.Size(83, 21);
@@ -473,7 +473,7 @@ namespace WelreRio.SqlServer.SSIS
         private void RefreshConnectionComboBox()
         {
             _connectionComboBox.Items.Clear();
-            _connectionComboBox.Items.AddRange(GetConnections("XLS"));
+            _connectionComboBox.Items.AddRange(GetConnections(PdfSource.Consts.FileConnection));
         }
 
         #region MovableComponentPage implementation
@@ -510,10 +510,10 @@ namespace WelreRio.SqlServer.SSIS
                     case PdfSource.FindTableBy.Index:
                         TableFindCriteria = numericUpDownTableIndex.Value.ToString();
                         break;
-                    case PdfSource.FindTableBy.NamePattern:
+                    case PdfSource.FindTableBy.RowRegex:
                         TableFindCriteria = txtTableNamePattern.Text;
                         break;
-                    case PdfSource.FindTableBy.IndexAndNamePattern:
+                    case PdfSource.FindTableBy.IndexAndRowRegex:
                         // Stored as "index;pattern", e.g. 2 and "Total*" give "2;Total*";
                         // ParseFindCriteria must read the same layout back.
                         TableFindCriteria = numericUpDownTableIndex.Value + ";" + txtTableNamePattern.Text;
@@ -559,7 +559,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void _newConnectionButton_Click(object sender, EventArgs e)
         {
-            ConnectionManager connectionManager = NewConnection("XLS");
+            ConnectionManager connectionManager = NewConnection(PdfSource.Consts.FileConnection);
             if (connectionManager != null)
             {
                 RefreshConnectionComboBox();
@@ -609,8 +609,8 @@ namespace WelreRio.SqlServer.SSIS
 
                 string[] headerRow = table.HeaderRow;
                 int columnNumber = 0;
-                // Header text is used for column names only when rows with empty cells are
-                // skipped; otherwise columns get numbered names, since header cells may be blank.
+                // Header text is used for column names only when the first row holds column names;
+                // otherwise columns get numbered names.
                 foreach (string h in headerRow)
                 {
                     if (SkipRowsWithEmptyCells)
@@ -657,44 +657,44 @@ namespace WelreRio.SqlServer.SSIS
 
         private string Password
         {
-            get { return GetPropertyAsString(PdfSource.NameProperty_Password); }
-            set { SetProperty(PdfSource.NameProperty_Password, value); }
+            get { return GetPropertyAsString(PdfSource.Consts.PasswordProperty); }
+            set { SetProperty(PdfSource.Consts.PasswordProperty, value); }
         }
 
         private bool SkipRowsWithIncompleteData
         {
-            get { return GetPropertyAsBool(PdfSource.NameProperty_SkipIncompleteRows, false); }
-            set { SetProperty(PdfSource.NameProperty_SkipIncompleteRows, value); }
+            get { return GetPropertyAsBool(PdfSource.Consts.MergeTablesProperty, false); }
+            set { SetProperty(PdfSource.Consts.MergeTablesProperty, value); }
         }
 
         private bool SkipRowsWithEmptyCells
         {
-            get { return GetPropertyAsBool(PdfSource.NameProperty_SkipEmptyCells, false); }
-            set { SetProperty(PdfSource.NameProperty_SkipEmptyCells, value); }
+            get { return GetPropertyAsBool(PdfSource.Consts.ContainsColumnNamesProperty, false); }
+            set { SetProperty(PdfSource.Consts.ContainsColumnNamesProperty, value); }
         }
 
         private PdfSource.FindTableBy TableFindBy
         {
-            get { return (PdfSource.FindTableBy) GetProperty(PdfSource.NameProperty_TableFindBy); }
-            set { SetProperty(PdfSource.NameProperty_TableFindBy, value); }
+            get { return (PdfSource.FindTableBy) GetProperty(PdfSource.Consts.TableFindTypeProperty); }
+            set { SetProperty(PdfSource.Consts.TableFindTypeProperty, value); }
         }
 
         private string TableFindCriteria
         {
-            get { return GetPropertyAsString(PdfSource.NameProperty_TableFindCriteria); }
-            set { SetProperty(PdfSource.NameProperty_TableFindCriteria, value); }
+            get { return GetPropertyAsString(PdfSource.Consts.TableFindProperty); }
+            set { SetProperty(PdfSource.Consts.TableFindProperty, value); }
         }
 
         private int SkipNumberOfRejectedRows
         {
-            get { return GetPropertyAsInt(PdfSource.NameProperty_SkipNumberOfRejectedRows, 0); }
-            set { SetProperty(PdfSource.NameProperty_SkipNumberOfRejectedRows, value); }
+            get { return GetPropertyAsInt(PdfSource.Consts.LastRowsToSkipProperty, 0); }
+            set { SetProperty(PdfSource.Consts.LastRowsToSkipProperty, value); }
         }
 
         private PdfSource.SkipIncompleteRowsScope SkipRowsScope
         {
-            get { return (PdfSource.SkipIncompleteRowsScope) GetProperty(PdfSource.NameProperty_SkipIncompleteRowsScope); }
-            set { SetProperty(PdfSource.NameProperty_SkipIncompleteRowsScope, value); }
+            get { return (PdfSource.SkipIncompleteRowsScope) GetProperty(PdfSource.Consts.SkipIncompleteRowsProperty); }
+            set { SetProperty(PdfSource.Consts.SkipIncompleteRowsProperty, value); }
         }
 
         #endregion
@@ -705,11 +705,11 @@ namespace WelreRio.SqlServer.SSIS
         private void cbFindTableBy_SelectedIndexChanged(object sender, EventArgs e)
         {
             PdfSource.FindTableBy tableFindBy = (PdfSource.FindTableBy) cbFindTableBy.SelectedIndex;
-            numericUpDownTableIndex.Visible = tableFindBy != PdfSource.FindTableBy.NamePattern;
-            label5.Visible = tableFindBy == PdfSource.FindTableBy.IndexAndNamePattern;
+            numericUpDownTableIndex.Visible = tableFindBy != PdfSource.FindTableBy.RowRegex;
+            label5.Visible = tableFindBy == PdfSource.FindTableBy.IndexAndRowRegex;
             txtTableNamePattern.Visible = tableFindBy != PdfSource.FindTableBy.Index;
 
-            if (tableFindBy == PdfSource.FindTableBy.IndexAndNamePattern)
+            if (tableFindBy == PdfSource.FindTableBy.IndexAndRowRegex)
             {
                 // With both criteria the pattern box sits after its label at original width; alone
                 // it moves next to the combo and grows by 100 to use the freed space.

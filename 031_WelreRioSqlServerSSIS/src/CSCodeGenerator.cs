@@ -733,8 +733,8 @@ namespace WelreRio.SqlServer.SSIS
         {
             AddSnippet(
 @"        #region Variable Helpers");
-            string vars = new Property(ComponentMetaData.CustomPropertyCollection, WelreRio.SqlServer.SSIS.Properties.ReadOnlyVariables).As<string>();
-            string varsRW = new Property(ComponentMetaData.CustomPropertyCollection, WelreRio.SqlServer.SSIS.Properties.ReadWriteVariables).As<string>();
+            string vars = (string)ComponentMetaData.CustomPropertyCollection["ReadOnlyVariables"].Value;
+            string varsRW = (string)ComponentMetaData.CustomPropertyCollection["ReadWriteVariables"].Value;
             IDTSVariables100 vItem = null;
             if (!string.IsNullOrEmpty(vars))
             {

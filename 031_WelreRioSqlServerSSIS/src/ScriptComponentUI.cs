@@ -545,10 +545,10 @@ namespace WelreRio.SqlServer.SSIS
             // initializes the code generator class
             switch (lang)
             {
-                case Constants.VB_NET: //VB
+                case VSTAScriptLanguages.VisualBasic: //VB
                     m_CodeGenerator = new VBCodeGenerator();
                     break;
-                case Constants.C_SHARP: //C#
+                case VSTAScriptLanguages.CSharp: //C#
                     m_CodeGenerator = new CSCodeGenerator();
                     break;
                 default:

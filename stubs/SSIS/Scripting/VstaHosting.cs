@@ -51,6 +51,7 @@ namespace Microsoft.SqlServer.VSTAHosting
     /// <summary>The files of a script project, by name; a file's data is text, a binary file's is base64.</summary>
     public class VSTAScriptProjectStorage
     {
+        public static class Encoding { public const string UTF8 = "UTF8"; }
         public class VSTAScriptFile
         {
             public VSTAScriptFile() { }

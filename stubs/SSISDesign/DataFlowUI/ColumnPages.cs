@@ -235,7 +235,7 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
 namespace Microsoft.DataTransformationServices.DataFlowUI
 {
     /// <summary>The advanced page that sets how each input column is used: an input list and the columns of the chosen input.</summary>
-    public class DataFlowUsageTypePage : DataFlowComponentPage
+    public partial class DataFlowUsageTypePage : DataFlowComponentPage
     {
         readonly ComboBox inputColumnCombo = new ComboBox { Name = "inputColumnCombo", Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
 

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using Avro;
+using Avro.File;
+using Avro.Generic;
+using Microsoft.SqlServer.Dts.Runtime;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+using Xunit;
+
+namespace WelreRio.SSISPlus.UI.Tests
+{
+    // The script component's editor rests on its code generators: they write the script project's code from the component's columns.
+    public class ScriptComponentEditorTests
+    {
+        // A package whose Avro source (columns id and name) feeds the runtime's script component.
+        static string PackageWithScriptComponent()
+        {
+            string avro = Path.Combine(Path.GetTempPath(), "ui-script-" + Path.GetRandomFileName() + ".avro");
+            var schema = (RecordSchema)Schema.Parse("{\"type\":\"record\",\"name\":\"person\",\"fields\":[{\"name\":\"id\",\"type\":\"int\"},{\"name\":\"full_name\",\"type\":\"string\"}]}");
+            using (var writer = DataFileWriter<GenericRecord>.OpenWriter(new GenericDatumWriter<GenericRecord>(schema), avro))
+            {
+                var record = new GenericRecord(schema);
+                record.Add("id", 1);
+                record.Add("full_name", "Ann");
+                writer.Append(record);
+            }
+            string file = Path.ChangeExtension(avro, ".xml");
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"f\" Type=\"FILE\" ConnectionString=\"" + avro + "\" />" +
+                "<DataFlow Name=\"df\"><Component Name=\"src\" Type=\"WelreRio.SqlServer.SSIS.AvroSource, WelreRio.SSISPlus.2014\"><Connection Manager=\"f\" /></Component>" +
+                "<Component Name=\"sc\" Type=\"WelreRio.SqlServer.SSIS.ScriptComponentHostPlus, WelreRio.SSISPlus.2014\"><Input><Column Name=\"id\" /><Column Name=\"full_name\" Usage=\"ReadWrite\" /></Input></Component><Path From=\"src\" To=\"sc\" /></DataFlow></Package>");
+            return file;
+        }
+
+        [Fact]
+        public void CSharpCodeGeneratorWritesTheInputColumnsIntoTheBufferWrapper()
+        {
+            // Loaded as the runner loads it, so the source reads its columns and the script component uses them.
+            Package package = new Application().LoadPackage(PackageWithScriptComponent(), null);
+            var pipe = (IDTSPipeline100)((TaskHost)package.Executables[0]).InnerObject;
+            IDTSComponentMetaData100 md = pipe.ComponentMetaDataCollection.Cast<IDTSComponentMetaData100>().First(c => c.Name == "sc");
+            IDTSInput100 input = md.InputCollection[0];
+
+            // The generator is internal to the editors' assembly, as the editor creates it.
+            Type type = Type.GetType("WelreRio.SqlServer.SSIS.CSCodeGenerator, WelreRio.SSISPlus.UI.2014", true);
+            object generator = Activator.CreateInstance(type, true);
+            type.GetMethod("InitializeCodeGenerator").Invoke(generator, new object[] { md, null });
+            var modules = new object[2];
+            type.GetMethod("GenerateCodeModules").Invoke(generator, modules);
+            string[] files = (string[])modules[0], codes = (string[])modules[1];
+
+            Assert.Equal(new[] { "BufferWrapper", "ComponentWrapper" }, files);
+            Assert.Contains("_inputObjects[row].id = (Int32)row[0];", codes[0]);
+            Assert.Contains("if (buffer.IsNull(1))", codes[0]);
+            Assert.Contains("_inputObjects[row].fullname = (String)row[1];", codes[0]);
+            Assert.Contains("NotifyAddedRow(\"id\", \"full_name\");", codes[0]);
+            Assert.Contains("public override void Input" + input.Name.Replace(" ", "") + "_ProcessInput(", codes[1]);
+        }
+    }
+}

@@ -32,22 +32,27 @@ namespace WelreRio.SSISPlus.UI.Tests
             return file;
         }
 
-        [Fact]
-        public void CSharpCodeGeneratorWritesTheInputColumnsIntoTheBufferWrapper()
+        // The runtime's script component as the runner loads it (the source reads its columns, the component uses them),
+        // given to the editor's code generator: gives the generated modules' names and code.
+        static (string[] files, string[] codes, IDTSInput100 input) Generate(string generator)
         {
-            // Loaded as the runner loads it, so the source reads its columns and the script component uses them.
             Package package = new Application().LoadPackage(PackageWithScriptComponent(), null);
             var pipe = (IDTSPipeline100)((TaskHost)package.Executables[0]).InnerObject;
             IDTSComponentMetaData100 md = pipe.ComponentMetaDataCollection.Cast<IDTSComponentMetaData100>().First(c => c.Name == "sc");
-            IDTSInput100 input = md.InputCollection[0];
 
-            // The generator is internal to the editors' assembly, as the editor creates it.
-            Type type = Type.GetType("WelreRio.SqlServer.SSIS.CSCodeGenerator, WelreRio.SSISPlus.UI.2014", true);
-            object generator = Activator.CreateInstance(type, true);
-            type.GetMethod("InitializeCodeGenerator").Invoke(generator, new object[] { md, null });
+            // The generators are internal to the editors' assembly, as the editor creates them.
+            Type type = Type.GetType("WelreRio.SqlServer.SSIS." + generator + ", WelreRio.SSISPlus.UI.2014", true);
+            object instance = Activator.CreateInstance(type, true);
+            type.GetMethod("InitializeCodeGenerator").Invoke(instance, new object[] { md, null });
             var modules = new object[2];
-            type.GetMethod("GenerateCodeModules").Invoke(generator, modules);
-            string[] files = (string[])modules[0], codes = (string[])modules[1];
+            type.GetMethod("GenerateCodeModules").Invoke(instance, modules);
+            return ((string[])modules[0], (string[])modules[1], md.InputCollection[0]);
+        }
+
+        [Fact]
+        public void CSharpCodeGeneratorWritesTheInputColumnsIntoTheBufferWrapper()
+        {
+            var (files, codes, input) = Generate("CSCodeGenerator");
 
             Assert.Equal(new[] { "BufferWrapper", "ComponentWrapper" }, files);
             Assert.Contains("_inputObjects[row].id = (Int32)row[0];", codes[0]);

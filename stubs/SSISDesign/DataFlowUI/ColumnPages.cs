@@ -242,6 +242,7 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         public DataFlowUsageTypePage()
         {
             Controls.Add(inputColumnCombo);
+            InitializeUsageGrid();
         }
 
         /// <summary>The names of the component's inputs, listed in the input combo.</summary>

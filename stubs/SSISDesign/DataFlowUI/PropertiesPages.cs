@@ -294,7 +294,8 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         public event UseInputColumnEventHandler GetUsageType;
         public event CreateAndMapOutputColumnEventHandler CreateAndMapOutputColumn;
 
-        protected override void DoInitializePage()
+        /// <summary>Builds the grid of columns and its usage-type editor (the page's constructor calls it).</summary>
+        void InitializeUsageGrid()
         {
             usageGrid.Columns.Add(new DataGridViewCheckBoxColumn { Name = "Use", HeaderText = "", Width = 30 });
             usageGrid.Columns.Add(new DataGridViewTextBoxColumn { Name = "Name", HeaderText = "Input Column", ReadOnly = true, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
@@ -309,7 +310,6 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             inputColumnCombo.SelectedIndexChanged += (s, e) => { if (shownInput >= 0 && inputColumnCombo.SelectedIndex != shownInput && SaveRows()) LoadData(); };
             Controls.Add(usageGrid);
             usageGrid.BringToFront();
-            base.DoInitializePage();
         }
 
         /// <summary>Shows the usage editor over the current row's usage cell when the row's column is used.</summary>

@@ -6,7 +6,7 @@ using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 namespace Microsoft.DataTransformationServices
 {
     /// <summary>The design-time object of a data-flow component inside its data flow task; the designer sites it as a component.</summary>
-    public class PipelineDesignTimeObject : IComponent
+    public partial class PipelineDesignTimeObject : IComponent
     {
         public event EventHandler Disposed;
 

@@ -1,6 +1,7 @@
 // Stand-in for the SSIS designer: the script component editor's host pieces with no script IDE (the script-language
-// error, the exception box's help context, the pipeline's XML serializer that exports a component, the design mode of
-// an editor) and the members of the SSIS script host's types that the editors call and stubs/SSIS does not hold yet.
+// error, the exception box's help context, the pipeline's XML serializer that exports a component, an editor's design mode and
+// design-time wrapper, the metadata a page edits) and the members of the SSIS script host's types that the editors call and
+// stubs/SSIS does not hold yet (project storage copy, the variable's value in a context, the host's IDE close).
 using System;
 using System.Collections;
 using System.Xml;
@@ -67,6 +68,9 @@ namespace Microsoft.DataTransformationServices.Design
         /// <summary>Whether the package is being designed (not run): the designer example never runs a package.</summary>
         protected bool DesignMode => true;
 
+        /// <summary>The component's design-time interface, as the editors reach it by name.</summary>
+        protected IDTSDesigntimeComponent100 DesigntimeObjectWrapper => DesigntimeComponent;
+
         /// <summary>The columns the input uses.</summary>
         protected DataFlowObject[] GetInputColumnInfos(IDTSInput100 input)
         {
@@ -75,6 +79,18 @@ namespace Microsoft.DataTransformationServices.Design
                 columns.Add(new DataFlowObject(column.Name, column));
             return columns.ToArray();
         }
+    }
+}
+
+namespace Microsoft.DataTransformationServices
+{
+    public partial class PipelineDesignTimeObject
+    {
+        IDTSComponentMetaData100 _componentMetadata;
+
+        /// <summary>The metadata the designer's pages edit: the component's own, unless an editor put another in its place (_componentMetadata).</summary>
+        [System.ComponentModel.Browsable(false)]
+        public IDTSComponentMetaData100 ComponentMetaData => _componentMetadata ?? Component;
     }
 }
 

@@ -155,60 +155,196 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
     }
 
     /// <summary>
-    /// Mappings page: a grid of the internal columns (inputs of a destination, outputs of a source), each with the
-    /// external column it maps to, chosen from a list. Saving maps and unmaps through the editor's events.
+    /// Mappings page: the external columns and the internal columns (inputs of a destination, outputs of a source) as two
+    /// tables on a mapping surface, a line from each external column to the internal column it maps to, and below them
+    /// a grid of columns and the names they get (for the pages that fill it). The user draws a line by dragging a row onto
+    /// a row of the other table; each line drawn or removed maps or unmaps at once through the editor's events.
     /// </summary>
     public class DataFlowMappingPageBase : DataFlowComponentPage
     {
-        readonly DataGridView grid;
-        readonly DataGridViewComboBoxColumn externalColumn;
-        DataFlowObject[] internals = new DataFlowObject[0];
-        DataFlowObject[] externals = new DataFlowObject[0];
-        DataFlowObject[] mapped = new DataFlowObject[0];
+        // The tables' and the grid's columns, under the names the editors' pages reach them by (QueryColumnsPage reads
+        // and swaps them by name): the internal table's name column, the external table's name column, and the grid's
+        // chosen column and its new name.
+        DataFlowColumnNameGridColumn colExternalColumnName = new DataFlowColumnNameGridColumn("Input Column", 100);
+        DataFlowColumnNameGridColumn colInternalColumnName = new DataFlowColumnNameGridColumn("Column", 100);
+        DataFlowInputColumnGridColumn colInternalColumnInputColumn = new DataFlowInputColumnGridColumn("Column", 50);
+        DataFlowColumnNameGridColumn colDestinationColumnName = new DataFlowColumnNameGridColumn("Output Alias", 50);
+        // set while the page itself draws the lines of the mappings it loaded: those map nothing
+        bool bInternalLoad;
 
         public DataFlowMappingPageBase()
         {
-            grid = new DataGridView { Name = "mappingsGrid", Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false };
-            grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "Internal", HeaderText = "Column", ReadOnly = true, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
-            externalColumn = new DataGridViewComboBoxColumn { Name = "External", HeaderText = "Mapped to", AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill };
-            grid.Columns.Add(externalColumn);
-            Controls.Add(grid);
+            MainGrid = new DataFlowComponentGrid { Name = "mainGrid", Dock = DockStyle.Bottom, Height = 130 };
+            MappingSurface = new DataFlowMappingSurface { Name = "mappingSurface", Dock = DockStyle.Fill };
+            Controls.Add(MappingSurface);
+            Controls.Add(new Splitter { Dock = DockStyle.Bottom });
+            Controls.Add(MainGrid);
+            MappingSurface.SurfaceConnectionAdded += (s, e) => OnConnectionDrawn(e.Connection);
+            MappingSurface.SurfaceConnectionRemoved += (s, e) =>
+            {
+                if (!bInternalLoad)
+                    DoUnmapColumns(InputIndex, (DataFlowObject)e.Connection.SourceConnectorObject, InputIndex, (DataFlowObject)e.Connection.DestinationConnectorObject);
+            };
+            MappingSurface.GenerateMappings += (s, e) => GenereateMappings(true);
         }
 
         public int InputIndex { get; set; }
 
-        protected override void LoadData()
+        public string ExternalTableTitle { get; set; } = "Available External Columns";
+        public string InternalTableTitle { get; set; } = "Available Input Columns";
+        public string ExternalColumnTitle { get; set; } = "Output Alias";
+        public string InternalColumnTitle { get; set; } = "Column";
+
+        protected DataFlowMappingSurface MappingSurface { get; }
+        protected DataFlowComponentGrid MainGrid { get; }
+        protected DataFlowComponentMetadataTable ExternalTable { get; private set; }
+        protected DataFlowComponentMetadataTable InternalTable { get; private set; }
+
+        public event GetColumnsEventHandler GetOutputColumns;
+        public event CreateAndMapOutputColumnEventHandler CreateAndMapOutputColumn;
+        public event ChangeOutputColumnNameEventHandler ChangeOutputColumnName;
+        public event DeleteOutputColumnEventHandler DeleteOutputColumn;
+
+        /// <summary>Makes the two tables (internal on the left) and the grid's columns, with the titles the page set.</summary>
+        protected override void DoInitializePage()
         {
-            internals = LoadInternalColumns(InputIndex);
-            externals = LoadExternalColumns(InputIndex);
-            mapped = LoadMappedColumns(InputIndex, internals);
-            externalColumn.Items.Clear();
-            externalColumn.Items.Add(string.Empty);
-            foreach (var x in externals)
-                externalColumn.Items.Add(x.Name);
-            grid.Rows.Clear();
-            for (int n = 0; n < internals.Length; n++)
-                grid.Rows.Add(internals[n].Name, n < mapped.Length && mapped[n]?.Tag != null ? mapped[n].Name : string.Empty);
+            base.DoInitializePage();
+            colExternalColumnName.ColumnTitle = InternalTableTitle;
+            colInternalColumnName.ColumnTitle = ExternalTableTitle;
+            colInternalColumnInputColumn.ColumnTitle = InternalColumnTitle;
+            InternalTable = NewTable(InternalTableTitle, colExternalColumnName);
+            ExternalTable = NewTable(ExternalTableTitle, colInternalColumnName);
+            MainGrid.AddDataFlowGridColumn(colInternalColumnInputColumn);
+            MainGrid.AddDataFlowGridColumn(colDestinationColumnName);
+            MainGrid.InitializeColumns();
         }
 
-        protected override bool SavePageInternal()
+        DataFlowComponentMetadataTable NewTable(string title, DataFlowGridColumn nameColumn)
         {
-            for (int n = 0; n < internals.Length && n < grid.Rows.Count; n++)
+            var table = new DataFlowComponentMetadataTable(title) { IndexingColumn = nameColumn };
+            table.GridControl.AddDataFlowGridColumn(nameColumn);
+            table.GridControl.InitializeColumns();
+            MappingSurface.AddTable(table);
+            return table;
+        }
+
+        protected override void LoadData()
+        {
+            Fill(InternalTable, colExternalColumnName, LoadInternalColumns(InputIndex));
+            DataFlowObject[] externals = LoadExternalColumns(InputIndex);
+            Fill(ExternalTable, colInternalColumnName, externals);
+            DataFlowObject[] mapped = LoadMappedColumns(InputIndex, externals);
+            bInternalLoad = true;
+            try
             {
-                string target = Convert.ToString(grid.Rows[n].Cells[1].Value);
-                DataFlowObject current = n < mapped.Length ? mapped[n] : null;
-                string currentName = current?.Tag != null ? current.Name : string.Empty;
-                if (target == currentName)
-                    continue;
-                if (current?.Tag != null)
-                    DoUnmapColumns(InputIndex, internals[n], InputIndex, current);
-                DataFlowObject external = externals.FirstOrDefault(x => x.Name == target);
-                if (external == null)
-                    continue;
-                if (AskCanMapColumns(InputIndex, internals[n], InputIndex, external))
-                    DoMapColumns(InputIndex, internals[n], InputIndex, external);
+                MappingSurface.Connections.Clear();
+                for (int i = 0; i < externals.Length && i < mapped.Length; i++)
+                    if (mapped[i] != null && !string.IsNullOrEmpty(mapped[i].Name))
+                        MappingSurface.AddConnectorLine(externals[i], ExternalTable, mapped[i], InternalTable);
             }
-            return base.SavePageInternal();
+            finally
+            {
+                bInternalLoad = false;
+            }
+        }
+
+        static void Fill(DataFlowComponentMetadataTable table, DataFlowGridColumn column, DataFlowObject[] rows)
+        {
+            table.GridControl.BeginInit();
+            try
+            {
+                table.GridControl.DeleteAllRows();
+                for (int i = 0; i < rows.Length; i++)
+                {
+                    table.GridControl.AddDefaultRow();
+                    column.FillCellData(i, rows[i]);
+                }
+            }
+            finally
+            {
+                table.GridControl.EndInit();
+            }
+        }
+
+        /// <summary>A line the user drew maps its two columns when the editor allows it (an external column keeps one line);
+        /// otherwise it goes again.</summary>
+        void OnConnectionDrawn(SurfaceConnection connection)
+        {
+            if (bInternalLoad)
+                return;
+            var external = (DataFlowObject)connection.SourceConnectorObject;
+            var internalColumn = (DataFlowObject)connection.DestinationConnectorObject;
+            if (connection.SourceTable != ExternalTable)
+            {
+                // drawn from the internal table: the same line the other way round
+                bInternalLoad = true;
+                try { MappingSurface.Connections.Remove(connection); }
+                finally { bInternalLoad = false; }
+                MappingSurface.AddConnectorLine(internalColumn, ExternalTable, external, InternalTable);
+                return;
+            }
+            foreach (SurfaceConnection old in MappingSurface.Connections.Where(c => c != connection && c.SourceConnectorObject == external).ToList())
+                MappingSurface.Connections.Remove(old);
+            if (!AskCanMapColumns(InputIndex, external, InputIndex, internalColumn) || !DoMapColumns(InputIndex, external, InputIndex, internalColumn))
+            {
+                bInternalLoad = true;
+                try { MappingSurface.Connections.Remove(connection); }
+                finally { bInternalLoad = false; }
+            }
+            FireValidationChangedEvent();
+        }
+
+        /// <summary>Draws a line from each unmapped external column to the internal column of the same name (case aside) that the
+        /// editor lets it map to; with replace, the old lines go first.</summary>
+        protected void GenereateMappings(bool replace)
+        {
+            if (replace)
+                MappingSurface.Connections.Clear();
+            for (int i = 0; i < ExternalTable.GridControl.RowsNumber; i++)
+            {
+                DataFlowObject external = ExternalTable.IndexingColumn.GetCellData(i);
+                if (external.Tag == null || MappingSurface.Connections.Any(c => c.SourceConnectorObject == external))
+                    continue;
+                for (int j = 0; j < InternalTable.GridControl.RowsNumber; j++)
+                {
+                    DataFlowObject internalColumn = InternalTable.IndexingColumn.GetCellData(j);
+                    if (string.Equals(internalColumn.Name, external.Name, StringComparison.OrdinalIgnoreCase) && AskCanMapColumns(InputIndex, external, InputIndex, internalColumn))
+                    {
+                        MappingSurface.AddConnectorLine(external, ExternalTable, internalColumn, InternalTable);
+                        break;
+                    }
+                }
+            }
+        }
+
+        protected DataFlowObject[] LoadOutputColumns(int index)
+        {
+            var args = new GetColumnsEventArgs { Index = index };
+            GetOutputColumns?.Invoke(this, args);
+            return args.Columns ?? new DataFlowObject[0];
+        }
+
+        /// <summary>Asks the editor for an output column named newName that takes the given column; null when it made none.</summary>
+        protected DataFlowObject DoCreateAndMapOutputColumn(int outputIndex, string newName, DataFlowObject column)
+        {
+            var args = new CreateAndMapOutputColumnEventArgs { OutputIndex = outputIndex, NewName = newName, DataFlowColumn = column };
+            CreateAndMapOutputColumn?.Invoke(this, args);
+            return args.OutputColumn;
+        }
+
+        /// <summary>Renames an output column through the editor; the object shows the new name.</summary>
+        protected void DoChangeOutputColumnName(string newName, DataFlowObject column)
+        {
+            if (column?.Tag == null)
+                return;
+            ChangeOutputColumnName?.Invoke(this, new ChangeOutputColumnNameEventArgs { OutputIndex = InputIndex, DataFlowColumn = column, NewName = newName });
+            column.Name = newName;
+        }
+
+        protected void DoDeleteOutputColumn(int outputIndex, DataFlowObject column)
+        {
+            if (column?.Tag != null)
+                DeleteOutputColumn?.Invoke(this, new DeleteOutputColumnEventArgs { OutputIndex = outputIndex, DataFlowColumn = column });
         }
     }
 

@@ -67,6 +67,13 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             return index >= 0 && index < inputs.Count ? inputs[index] : null;
         }
 
+        /// <summary>The component's output at the index, or null when it has no such output.</summary>
+        protected IDTSOutput100 GetOutputByIndex(int index)
+        {
+            IDTSOutputCollection100 outputs = ComponentMetadata.OutputCollection;
+            return index >= 0 && index < outputs.Count ? outputs[index] : null;
+        }
+
         /// <summary>Reads the columns each input can use (its virtual input) for GetAvailableInputColumns.</summary>
         protected void LoadAvailableInputColumns()
         {

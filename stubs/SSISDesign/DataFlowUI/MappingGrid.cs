@@ -35,7 +35,40 @@ namespace Microsoft.SqlServer.Management.UI.Grid
         public int ColumnType { get; set; } = GridColumnType.Text;
         public GridColumnHeaderType HeaderType { get; set; }
         public bool IsUserResizable { get; set; } = true;
+        public HorizontalAlignment ColumnAlignment { get; set; }
+        public HorizontalAlignment HeaderAlignment { get; set; }
     }
+
+    /// <summary>The control a grid puts over a cell while the user edits it: a text box with a list of choices.</summary>
+    public class GridEmbeddedComboBox : ComboBox
+    {
+        public void AddDataAsString(string text) => Items.Add(text);
+        public void SetCurSelectionAsString(string text) => Text = text;
+        public string GetCurSelectionAsString() => Text;
+    }
+
+    public class FillControlWithDataEventArgs : EventArgs
+    {
+        public FillControlWithDataEventArgs(int rowIndex, int columnIndex, GridEmbeddedComboBox control)
+        {
+            RowIndex = rowIndex;
+            ColumnIndex = columnIndex;
+            Control = control;
+        }
+
+        public int RowIndex { get; }
+        public int ColumnIndex { get; }
+        public GridEmbeddedComboBox Control { get; }
+    }
+
+    public delegate void FillControlWithDataEventHandler(object sender, FillControlWithDataEventArgs e);
+
+    public class SetCellDataFromControlEventArgs : FillControlWithDataEventArgs
+    {
+        public SetCellDataFromControlEventArgs(int rowIndex, int columnIndex, GridEmbeddedComboBox control) : base(rowIndex, columnIndex, control) { }
+    }
+
+    public delegate void SetCellDataFromControlEventHandler(object sender, SetCellDataFromControlEventArgs e);
 
     /// <summary>One cell: its kind, its text and the object behind it.</summary>
     public class GridCell
@@ -103,8 +136,18 @@ namespace Microsoft.SqlServer.Management.UI.Grid
         };
 
         readonly List<GridColumnInfo> columns = new List<GridColumnInfo>();
+        readonly List<GridCheckBoxState> headerStates = new List<GridCheckBoxState>();
         readonly List<GridCell[]> rows = new List<GridCell[]>();
         int initDepth;
+        GridEmbeddedComboBox editor;
+        int editRow, editColumn;
+
+        /// <summary>Asks for the choices and the text of the control the user edits a cell with.</summary>
+        public event FillControlWithDataEventHandler FillControlWithData;
+        /// <summary>Tells that the user ended editing a cell: the cell takes what the control holds.</summary>
+        public event SetCellDataFromControlEventHandler SetCellDataFromControl;
+        /// <summary>A check box cell was clicked and turned (row, column).</summary>
+        internal event Action<int, int> CheckBoxClicked;
 
         public event KeyPressedOnCellEventHandler KeyPressedOnCell;
         public event MouseButtonDoubleClickedEventHandler MouseButtonDoubleClicked;
@@ -122,9 +165,18 @@ namespace Microsoft.SqlServer.Management.UI.Grid
             {
                 if (e.RowIndex >= 0)
                     MouseButtonDoubleClicked?.Invoke(this, new MouseButtonDoubleClickedEventArgs(e.RowIndex, e.ColumnIndex));
+                if (e.RowIndex >= 0 && e.ColumnIndex >= 0)
+                    StartCellEdit(e.RowIndex, e.ColumnIndex);
             };
             m_grid.CellContentClick += (s, e) =>
             {
+                if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && columns[e.ColumnIndex].ColumnType == GridColumnType.Checkbox && rows[e.RowIndex][e.ColumnIndex] != null)
+                {
+                    GridCell cell = rows[e.RowIndex][e.ColumnIndex];
+                    cell.Text = cell.Text == "1" ? "0" : "1";
+                    ShowCell(e.RowIndex, e.ColumnIndex);
+                    CheckBoxClicked?.Invoke(e.RowIndex, e.ColumnIndex);
+                }
                 if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && columns[e.ColumnIndex].ColumnType == GridColumnType.Hyperlink)
                     GridSpecialEvent?.Invoke(this, new MouseButtonDoubleClickedEventArgs(e.RowIndex, e.ColumnIndex));
             };
@@ -139,6 +191,8 @@ namespace Microsoft.SqlServer.Management.UI.Grid
 
         public int ColumnsNumber => columns.Count;
 
+        internal DataGridView Grid => m_grid;
+
         public void BeginInit() { initDepth++; }
 
         public void EndInit()
@@ -149,9 +203,13 @@ namespace Microsoft.SqlServer.Management.UI.Grid
                 Redraw();
         }
 
-        public void AddColumn(GridColumnInfo info)
+        public void AddColumn(GridColumnInfo info) => InsertColumn(columns.Count, info);
+
+        /// <summary>Puts a column at an index; the cells of the rows move right with the columns after it.</summary>
+        public void InsertColumn(int index, GridColumnInfo info)
         {
-            columns.Add(info);
+            columns.Insert(index, info);
+            headerStates.Insert(index, GridCheckBoxState.None);
             DataGridViewColumn column = info.ColumnType == GridColumnType.Checkbox ? new DataGridViewCheckBoxColumn()
                 : info.ColumnType == GridColumnType.Hyperlink ? new DataGridViewLinkColumn()
                 : (DataGridViewColumn)new DataGridViewTextBoxColumn();
@@ -160,14 +218,41 @@ namespace Microsoft.SqlServer.Management.UI.Grid
             else
                 column.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
             column.Resizable = info.IsUserResizable ? DataGridViewTriState.True : DataGridViewTriState.False;
-            m_grid.Columns.Add(column);
-            foreach (var row in rows.ToList())
-                rows[rows.IndexOf(row)] = row.Concat(new GridCell[1]).ToArray();
+            column.DefaultCellStyle.Alignment = info.ColumnAlignment == HorizontalAlignment.Center ? DataGridViewContentAlignment.MiddleCenter
+                : info.ColumnAlignment == HorizontalAlignment.Right ? DataGridViewContentAlignment.MiddleRight : DataGridViewContentAlignment.MiddleLeft;
+            m_grid.Columns.Insert(index, column);
+            for (int r = 0; r < rows.Count; r++)
+            {
+                var cells = rows[r].ToList();
+                cells.Insert(Math.Min(index, cells.Count), null);
+                rows[r] = cells.ToArray();
+            }
+            Redraw();
         }
 
+        /// <summary>Sets a column's header: its text and, for a check box header, its state (shown as a mark before the text).</summary>
         public void SetHeaderInfo(int columnIndex, string text, GridCheckBoxState checkboxState)
         {
-            m_grid.Columns[columnIndex].HeaderText = text;
+            headerStates[columnIndex] = checkboxState;
+            string mark = checkboxState == GridCheckBoxState.Checked ? "[x] " : checkboxState == GridCheckBoxState.Unchecked ? "[ ] "
+                : checkboxState == GridCheckBoxState.Indeterminate ? "[-] " : string.Empty;
+            m_grid.Columns[columnIndex].HeaderText = mark + text;
+        }
+
+        /// <summary>The state of a check box cell; None where the cell is no check box.</summary>
+        public GridCheckBoxState GetCheckBoxState(int rowIndex, int columnIndex)
+        {
+            GridCell cell = rows[rowIndex][columnIndex];
+            if (cell == null || cell.CellType != GridColumnType.Checkbox)
+                return GridCheckBoxState.None;
+            return cell.Text == "1" ? GridCheckBoxState.Checked : GridCheckBoxState.Unchecked;
+        }
+
+        public void UpdateGrid(bool recalcRows)
+        {
+            if (recalcRows)
+                Redraw();
+            m_grid.Invalidate();
         }
 
         public void AddRow(GridCell[] cells)
@@ -191,7 +276,15 @@ namespace Microsoft.SqlServer.Management.UI.Grid
         public void SetCellInfo(int rowIndex, int columnIndex, GridCell cell)
         {
             rows[rowIndex][columnIndex] = cell;
-            Redraw();
+            ShowCell(rowIndex, columnIndex);
+        }
+
+        void ShowCell(int rowIndex, int columnIndex)
+        {
+            if (initDepth > 0 || rowIndex >= m_grid.Rows.Count || columnIndex >= m_grid.Columns.Count)
+                return;
+            GridCell cell = rows[rowIndex][columnIndex];
+            m_grid.Rows[rowIndex].Cells[columnIndex].Value = columns[columnIndex].ColumnType == GridColumnType.Checkbox ? (object)(cell?.Text == "1") : cell?.Text;
         }
 
         public GridCell GetCellInfo(int rowIndex, int columnIndex) => rows[rowIndex][columnIndex];
@@ -219,18 +312,50 @@ namespace Microsoft.SqlServer.Management.UI.Grid
                 m_grid.CurrentCell = m_grid.Rows[rowIndex].Cells[columnIndex];
         }
 
+        /// <summary>Puts the edit control over a text cell, filled by the FillControlWithData handlers; without any, the cell is not editable.</summary>
         public void StartCellEdit(int rowIndex, int columnIndex)
         {
             SetSelectedCell(rowIndex, columnIndex);
-            m_grid.BeginEdit(true);
+            StopCellEdit(true);
+            if (FillControlWithData == null || columns[columnIndex].ColumnType != GridColumnType.Text)
+                return;
+            editor = new GridEmbeddedComboBox { DropDownStyle = ComboBoxStyle.DropDown };
+            editRow = rowIndex;
+            editColumn = columnIndex;
+            FillControlWithData(this, new FillControlWithDataEventArgs(rowIndex, columnIndex, editor));
+            Rectangle r = m_grid.GetCellDisplayRectangle(columnIndex, rowIndex, false);
+            editor.SetBounds(r.Left, r.Top, Math.Max(r.Width, 60), r.Height);
+            editor.KeyDown += (s, e) =>
+            {
+                if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Escape)
+                {
+                    StopCellEdit(e.KeyCode == Keys.Enter);
+                    e.Handled = e.SuppressKeyPress = true;
+                }
+            };
+            editor.Leave += (s, e) => StopCellEdit(true);
+            m_grid.Controls.Add(editor);
+            editor.Focus();
         }
 
+        /// <summary>Ends editing a cell; on commit the SetCellDataFromControl handlers take the control's value, and a cell that shows a
+        /// data-flow object shows its (new) name.</summary>
         public void StopCellEdit(bool commit)
         {
-            if (commit)
-                m_grid.EndEdit();
-            else
-                m_grid.CancelEdit();
+            GridEmbeddedComboBox control = editor;
+            if (control == null)
+                return;
+            editor = null;
+            if (commit && editRow < rows.Count)
+            {
+                SetCellDataFromControl?.Invoke(this, new SetCellDataFromControlEventArgs(editRow, editColumn, control));
+                GridCell cell = rows[editRow][editColumn];
+                if (cell != null)
+                    cell.Text = cell.Tag is DataFlowObject o ? o.Name : control.GetCurSelectionAsString();
+                ShowCell(editRow, editColumn);
+            }
+            m_grid.Controls.Remove(control);
+            control.Dispose();
         }
 
         /// <summary>The rows of the selected cells, each once, in ascending order.</summary>
@@ -311,14 +436,16 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
 
     public class ControlContentsChangedEventArgs : EventArgs
     {
-        public ControlContentsChangedEventArgs(int rowIndex, DataFlowObject newColumn)
+        public ControlContentsChangedEventArgs(int rowIndex, DataFlowObject newColumn, DataFlowObject oldColumn = null)
         {
             RowIndex = rowIndex;
             NewColumn = newColumn;
+            OldColumn = oldColumn ?? new DataFlowObject();
         }
 
         public int RowIndex { get; }
         public DataFlowObject NewColumn { get; }
+        public DataFlowObject OldColumn { get; }
 
         /// <summary>Set by a handler to keep the cell's old value.</summary>
         public bool CancelAction { get; set; }
@@ -329,25 +456,26 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
     /// <summary>The grid of a column page; its columns are DataFlowGridColumn objects that fill their own cells.</summary>
     public class DataFlowComponentGrid : DlgGridControl
     {
-        readonly List<DataFlowGridColumn> dataFlowColumns = new List<DataFlowGridColumn>();
+        // the grid's columns in their order (a page that inserts a column of its own puts it in here too)
+        readonly ArrayList columns = new ArrayList();
 
         public void AddDataFlowGridColumn(DataFlowGridColumn column)
         {
+            column.ColumnIndex = columns.Count;
+            columns.Add(column);
             column.HostGrid = this;
-            column.ColumnIndex = dataFlowColumns.Count;
-            dataFlowColumns.Add(column);
         }
 
         public void InitializeColumns()
         {
-            foreach (var column in dataFlowColumns)
+            foreach (DataFlowGridColumn column in columns)
                 column.InitializeColumn();
         }
 
         /// <summary>Adds a row of the columns' default cells.</summary>
         public void AddDefaultRow()
         {
-            AddRow(dataFlowColumns.Select(c => c.GetDefaultCell()).ToArray());
+            AddRow(columns.Cast<DataFlowGridColumn>().Select(c => c.GetDefaultCell()).ToArray());
         }
 
         public void DeleteGridRow(int rowIndex) { DeleteRow(rowIndex); }
@@ -388,8 +516,25 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         }
 
         public int ColumnWidth { get; }
-        public int ColumnIndex { get; internal set; }
-        public DataFlowComponentGrid HostGrid { get; internal set; }
+        public int ColumnIndex { get; set; }
+
+        DataFlowComponentGrid hostGrid;
+
+        /// <summary>The grid the column is in; once set, the column hooks the grid's events it needs.</summary>
+        public DataFlowComponentGrid HostGrid
+        {
+            get { return hostGrid; }
+            set
+            {
+                hostGrid = value;
+                if (value != null)
+                    HookupHostEvents();
+            }
+        }
+
+        protected virtual void HookupHostEvents()
+        {
+        }
         public int FromDragDropID { get; set; }
         public int ToDragDropId { get; set; }
 
@@ -409,7 +554,7 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
 
         public DataFlowObject GetCellData(int rowIndex) => HostGrid.GetCellData(rowIndex, ColumnIndex);
 
-        public int FindCellContainingString(int startRow, string text) => HostGrid.FindCellContainingString(ColumnIndex, startRow, text);
+        public virtual int FindCellContainingString(int startRow, string text) => HostGrid.FindCellContainingString(ColumnIndex, startRow, text);
 
         /// <summary>Rows are found by the text of their cells; nothing is cached to rebuild.</summary>
         public void RebuildLookupHashtable() { }
@@ -432,7 +577,7 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
 
         protected bool OnControlContentsChanged(int rowIndex, DataFlowObject newColumn)
         {
-            var args = new ControlContentsChangedEventArgs(rowIndex, newColumn);
+            var args = new ControlContentsChangedEventArgs(rowIndex, newColumn, GetCellData(rowIndex));
             ControlContentsChanged?.Invoke(this, args);
             return !args.CancelAction;
         }
@@ -460,6 +605,33 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         public bool ShowEmptyValue { get; set; }
         public IList AvailableInputColumns { get; set; }
 
+        /// <summary>The user picks a row's column in the cell's edit control, from the available columns (with UniqueNames, those no other row has).</summary>
+        protected override void HookupHostEvents()
+        {
+            base.HookupHostEvents();
+            HostGrid.FillControlWithData += (s, e) =>
+            {
+                if (e.ColumnIndex != ColumnIndex)
+                    return;
+                e.Control.DropDownStyle = ComboBoxStyle.DropDownList;
+                if (ShowEmptyValue)
+                    e.Control.AddDataAsString(string.Empty);
+                foreach (DataFlowObject column in AvailableInputColumns ?? new DataFlowObject[0])
+                    if (!UniqueNames || FindCellContainingString(0, column.Name) < 0 || GetCellData(e.RowIndex).Name == column.Name)
+                        e.Control.AddDataAsString(column.Name);
+                e.Control.SetCurSelectionAsString(GetCellData(e.RowIndex).Name);
+            };
+            HostGrid.SetCellDataFromControl += (s, e) =>
+            {
+                if (e.ColumnIndex != ColumnIndex)
+                    return;
+                string name = e.Control.GetCurSelectionAsString();
+                DataFlowObject column = (AvailableInputColumns ?? new DataFlowObject[0]).Cast<DataFlowObject>().FirstOrDefault(c => c.Name == name);
+                if (column != null && name != GetCellData(e.RowIndex).Name)
+                    ChooseInputColumn(e.RowIndex, column);
+            };
+        }
+
         /// <summary>Puts the chosen input column into a row, unless a handler cancels the change.</summary>
         public void ChooseInputColumn(int rowIndex, DataFlowObject column)
         {
@@ -467,6 +639,60 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
                 FillCellData(rowIndex, column);
         }
     }
+
+    public class CheckBoxStateChangedEventArgs : EventArgs
+    {
+        public CheckBoxStateChangedEventArgs(int rowIndex, bool isChecked)
+        {
+            RowIndex = rowIndex;
+            IsChecked = isChecked;
+        }
+
+        public int RowIndex { get; }
+        public bool IsChecked { get; }
+    }
+
+    public delegate void CheckBoxStateChangedEventHandler(object sender, CheckBoxStateChangedEventArgs e);
+
+    /// <summary>A column of check boxes that select their rows; a click on one tells the new state.</summary>
+    public class SelectionCheckboxGridColumn : DataFlowGridColumn
+    {
+        public SelectionCheckboxGridColumn(string title, int width) : base(title, width) { }
+
+        public event CheckBoxStateChangedEventHandler CheckBoxStateChanged;
+
+        public override GridCell GetDefaultCell() => new GridCell(GridColumnType.Checkbox, "0");
+
+        public override void InitializeColumn()
+        {
+            HostGrid.AddColumn(new GridColumnInfo { WidthType = GridColumnWidthType.InPixels, ColumnWidth = ColumnWidth, ColumnType = GridColumnType.Checkbox, IsUserResizable = false });
+        }
+
+        protected override void HookupHostEvents()
+        {
+            base.HookupHostEvents();
+            HostGrid.CheckBoxClicked += (row, column) =>
+            {
+                if (column == ColumnIndex)
+                    CheckBoxStateChanged?.Invoke(this, new CheckBoxStateChangedEventArgs(row, HostGrid.GetCheckBoxState(row, column) == GridCheckBoxState.Checked));
+            };
+        }
+
+        /// <summary>Checks or clears a row's box without telling it as a click.</summary>
+        public void SetCheckBoxState(int rowIndex, bool isChecked)
+        {
+            HostGrid.SetCellInfo(rowIndex, ColumnIndex, new GridCell(GridColumnType.Checkbox, isChecked ? "1" : "0"));
+        }
+    }
+
+    public class NameChangedEventArgs : EventArgs
+    {
+        public int RowIndex { get; set; }
+        public DataFlowObject DataFlowColumn { get; set; }
+        public string NewName { get; set; }
+    }
+
+    public delegate void NameChangedEventHandler(object sender, NameChangedEventArgs e);
 
     /// <summary>A titled table of one column of data-flow objects, shown on a mapping surface.</summary>
     public class DataFlowComponentMetadataTable
@@ -562,10 +788,28 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             set { mapColumnsMenuItem.Visible = value; }
         }
 
+        /// <summary>Adds a table; the user connects two rows by dragging one onto a row of another table.</summary>
         public void AddTable(DataFlowComponentMetadataTable table)
         {
             tables.Add(table);
             Controls.Add(table.GridControl);
+            DataGridView grid = table.GridControl.Grid;
+            grid.AllowDrop = true;
+            grid.MouseDown += (s, e) =>
+            {
+                var hit = grid.HitTest(e.X, e.Y);
+                if (e.Button == MouseButtons.Left && hit.RowIndex >= 0 && table.IndexingColumn != null && hit.ColumnIndex == table.IndexingColumn.ColumnIndex)
+                    grid.DoDragDrop(new object[] { table, table.IndexingColumn.GetCellData(hit.RowIndex) }, DragDropEffects.Link);
+            };
+            grid.DragOver += (s, e) => e.Effect = e.Data.GetData(typeof(object[])) is object[] d && d[0] != table ? DragDropEffects.Link : DragDropEffects.None;
+            grid.DragDrop += (s, e) =>
+            {
+                var dragged = (object[])e.Data.GetData(typeof(object[]));
+                Point p = grid.PointToClient(new Point(e.X, e.Y));
+                int row = grid.HitTest(p.X, p.Y).RowIndex;
+                if (row >= 0 && table.IndexingColumn != null)
+                    AddConnectorLine((DataFlowObject)dragged[1], (DataFlowComponentMetadataTable)dragged[0], table.IndexingColumn.GetCellData(row), table);
+            };
             LayoutTables();
         }
 
@@ -613,8 +857,9 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             base.OnPaint(e);
             foreach (SurfaceConnection c in Connections)
             {
-                Point? from = RowPoint(c.SourceTable, c.SourceConnectorObject, true);
-                Point? to = RowPoint(c.DestinationTable, c.DestinationConnectorObject, false);
+                bool sourceLeft = c.SourceTable.GridControl.Left <= c.DestinationTable.GridControl.Left;
+                Point? from = RowPoint(c.SourceTable, c.SourceConnectorObject, sourceLeft);
+                Point? to = RowPoint(c.DestinationTable, c.DestinationConnectorObject, !sourceLeft);
                 if (from.HasValue && to.HasValue)
                     e.Graphics.DrawLine(Pens.Black, from.Value, to.Value);
             }

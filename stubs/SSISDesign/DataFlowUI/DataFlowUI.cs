@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.DataTransformationServices.Controls;
 using Microsoft.DataTransformationServices.Design;
@@ -242,12 +243,15 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         readonly List<IDataFlowComponentPage> pages = new List<IDataFlowComponentPage>();
         readonly Dictionary<Control, string> keywords = new Dictionary<Control, string>();
         IDataFlowComponentPage current;
+        Rectangle bodyBounds = new Rectangle(16, 60, 612, 410);
 
         public DataFlowComponentForm()
         {
             ClientSize = new Size(640, 520);
             ShowInTaskbar = false;
             outer = new Panel { Name = "_outer_panel", Location = new Point(16, 60), Size = new Size(612, 410), Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
+            outer.LocationChanged += (s, e) => { if (outer.Parent == this) bodyBounds = outer.Bounds; };
+            outer.SizeChanged += (s, e) => { if (outer.Parent == this) bodyBounds = outer.Bounds; };
             tree = new TreeView { Name = "_component_tree", Dock = DockStyle.Left, Width = 110, HideSelection = false };
             Splitter splitter = new Splitter { Name = "label3", Dock = DockStyle.Left, Width = 3 };
             editor = new Panel { Name = "_editor_panel", Dock = DockStyle.Fill };
@@ -271,6 +275,23 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             tree.AfterSelect += (s, e) => ShowPageOf(e.Node);
             Controls.AddRange(new Control[] { outer, separator, error, ok, cancel, available });
             Controls.Add(new ComponentTreePane(tree));
+            outer.ParentChanged += (s, e) => KeepPagesInBody(outer);
+        }
+
+        /// <summary>
+        /// An editor whose header takes the frame's outer panel (as the band beside its icon) gets the description there,
+        /// while the tree and the pages stay in the body, in a panel of the same name and place that takes the old one's.
+        /// </summary>
+        void KeepPagesInBody(Panel moved)
+        {
+            if (moved.Parent == this || moved.Parent == null || !moved.Controls.Contains(editor))
+                return;
+            Panel body = new Panel { Name = moved.Name, Bounds = bodyBounds, Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
+            Control[] parts = moved.Controls.Cast<Control>().ToArray();
+            moved.Controls.Clear();
+            body.Controls.AddRange(parts);
+            Controls.Add(body);
+            moved.Controls.Add(new Label { Name = "_description", Text = Description, Dock = DockStyle.Fill, AutoEllipsis = true });
         }
 
         /// <summary>Text shown above the pages.</summary>

@@ -48,9 +48,13 @@ namespace Microsoft.SqlServer.Dts.Design.Host
             }
         }
 
-        static string Text(object value) => value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
+        // an array's text is its items' text, one a line, so that a change of an item is seen as a change
+        static string Text(object value) => value is Array items ? string.Join("\n", items.Cast<object>().Select(Text))
+            : value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
 
-        /// <summary>Writes each changed value as &lt;Property Name Value&gt; of the object's element; returns how many changed.</summary>
+        /// <summary>Writes each changed value as &lt;Property Name Value&gt; of the object's element; returns how many changed.
+        /// A component's custom property also gets its value's Type (the editors add properties the component did not have,
+        /// of their own type); an array's items are written as &lt;Item&gt; elements of the property, in order.</summary>
         internal static int Save(string packageFile, object target, Dictionary<string, string> before)
         {
             Dictionary<string, string> after = ReadProperties(target);
@@ -77,6 +81,18 @@ namespace Microsoft.SqlServer.Dts.Design.Host
                     prop = doc.CreateElement("Property");
                     prop.SetAttribute("Name", kv.Key);
                     element.AppendChild(prop);
+                }
+                object value = (target as IDTSComponentMetaData100)?.CustomPropertyCollection[kv.Key].Value;
+                if (value != null)
+                    prop.SetAttribute("Type", value.GetType().FullName);
+                foreach (XmlElement old in prop.SelectNodes("Item").Cast<XmlElement>().ToList())
+                    prop.RemoveChild(old);
+                if (value is Array items)
+                {
+                    prop.RemoveAttribute("Value");
+                    foreach (object item in items)
+                        prop.AppendChild(doc.CreateElement("Item")).InnerText = Text(item) ?? string.Empty;
+                    continue;
                 }
                 prop.SetAttribute("Value", kv.Value ?? string.Empty);
             }

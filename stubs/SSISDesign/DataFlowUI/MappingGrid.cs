@@ -42,6 +42,10 @@ namespace Microsoft.SqlServer.Management.UI.Grid
     /// <summary>The control a grid puts over a cell while the user edits it: a text box with a list of choices.</summary>
     public class GridEmbeddedComboBox : ComboBox
     {
+        /// <summary>The cell the control edits.</summary>
+        public long RowIndex { get; internal set; }
+        public int ColumnIndex { get; internal set; }
+
         public void AddDataAsString(string text) => Items.Add(text);
         public void SetCurSelectionAsString(string text) => Text = text;
         public string GetCurSelectionAsString() => Text;
@@ -99,9 +103,14 @@ namespace Microsoft.SqlServer.Management.UI.Grid
 
     public delegate void GridSpecialEventHandler(object sender, GridSpecialEventArgs e);
 
+    /// <summary>Where on the grid a mouse event fell.</summary>
+    public enum HitTestResult { Nothing, TextCell, HeaderButton, ColumnResize, CustomCell, ButtonCell, BitmapCell }
+
     public class MouseButtonDoubleClickedEventArgs : GridSpecialEventArgs
     {
         public MouseButtonDoubleClickedEventArgs(long rowIndex, int columnIndex) : base(rowIndex, columnIndex) { }
+
+        public HitTestResult HitTest { get; set; } = HitTestResult.TextCell;
     }
 
     public delegate void MouseButtonDoubleClickedEventHandler(object sender, MouseButtonDoubleClickedEventArgs e);
@@ -118,6 +127,7 @@ namespace Microsoft.SqlServer.Management.UI.Grid
         public long RowIndex { get; }
         public int ColumnIndex { get; }
         public Keys Key { get; }
+        public Keys Modifiers { get; set; }
     }
 
     public delegate void KeyPressedOnCellEventHandler(object sender, KeyPressedOnCellEventArgs e);
@@ -159,7 +169,7 @@ namespace Microsoft.SqlServer.Management.UI.Grid
             m_grid.KeyDown += (s, e) =>
             {
                 if (m_grid.CurrentCell != null)
-                    KeyPressedOnCell?.Invoke(this, new KeyPressedOnCellEventArgs(m_grid.CurrentCell.RowIndex, m_grid.CurrentCell.ColumnIndex, e.KeyCode));
+                    KeyPressedOnCell?.Invoke(this, new KeyPressedOnCellEventArgs(m_grid.CurrentCell.RowIndex, m_grid.CurrentCell.ColumnIndex, e.KeyCode) { Modifiers = e.Modifiers });
             };
             m_grid.CellDoubleClick += (s, e) =>
             {
@@ -168,6 +178,8 @@ namespace Microsoft.SqlServer.Management.UI.Grid
                 if (e.RowIndex >= 0 && e.ColumnIndex >= 0)
                     StartCellEdit(e.RowIndex, e.ColumnIndex);
             };
+            m_grid.ColumnHeaderMouseDoubleClick += (s, e) =>
+                MouseButtonDoubleClicked?.Invoke(this, new MouseButtonDoubleClickedEventArgs(-1, e.ColumnIndex) { HitTest = HitTestResult.HeaderButton });
             m_grid.CellContentClick += (s, e) =>
             {
                 if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && columns[e.ColumnIndex].ColumnType == GridColumnType.Checkbox && rows[e.RowIndex][e.ColumnIndex] != null)
@@ -319,7 +331,7 @@ namespace Microsoft.SqlServer.Management.UI.Grid
             StopCellEdit(true);
             if (FillControlWithData == null || columns[columnIndex].ColumnType != GridColumnType.Text)
                 return;
-            editor = new GridEmbeddedComboBox { DropDownStyle = ComboBoxStyle.DropDown };
+            editor = new GridEmbeddedComboBox { DropDownStyle = EditStyle(columnIndex), RowIndex = rowIndex, ColumnIndex = columnIndex };
             editRow = rowIndex;
             editColumn = columnIndex;
             FillControlWithData(this, new FillControlWithDataEventArgs(rowIndex, columnIndex, editor));
@@ -334,8 +346,28 @@ namespace Microsoft.SqlServer.Management.UI.Grid
                 }
             };
             editor.Leave += (s, e) => StopCellEdit(true);
+            OnEditStarted(editor);
             m_grid.Controls.Add(editor);
             editor.Focus();
+        }
+
+        /// <summary>How the edit control of a column takes its value: typed (the default) or chosen from its list.</summary>
+        protected virtual ComboBoxStyle EditStyle(int columnIndex) => ComboBoxStyle.DropDown;
+
+        protected virtual void OnEditStarted(GridEmbeddedComboBox control) { }
+
+        /// <summary>The grid's column settings.</summary>
+        public GridColumnInfo GetGridColumnInfo(int columnIndex) => columns[columnIndex];
+
+        /// <summary>Takes all columns (and their cells) away.</summary>
+        protected void RemoveAllColumns()
+        {
+            StopCellEdit(false);
+            columns.Clear();
+            headerStates.Clear();
+            m_grid.Columns.Clear();
+            for (int r = 0; r < rows.Count; r++)
+                rows[r] = new GridCell[0];
         }
 
         /// <summary>Ends editing a cell; on commit the SetCellDataFromControl handlers take the control's value, and a cell that shows a

@@ -172,6 +172,18 @@ namespace Res {
             }
         }
         
+        internal static string IncludeCustomFields {
+            get {
+                return ResourceManager.GetString("IncludeCustomFields", resourceCulture);
+            }
+        }
+        
+        internal static string IncludeDeleted {
+            get {
+                return ResourceManager.GetString("IncludeDeleted", resourceCulture);
+            }
+        }
+        
         internal static string TypeNotSpecified {
             get {
                 return ResourceManager.GetString(af.S.A.bme(-516349038), resourceCulture);

@@ -35,6 +35,9 @@ namespace WelreRio.NetSuite.OpenAir
 			public static string[] IgnoreTypes = { "ReadNSRequest", "ReadNSResult", "oaCustField", "WriteRequest", "WriteResult", "ReadResult" };
 		}
 
+		// A criteria value that stands for no value: the source leaves that field out of the request.
+		internal const string NotAvailable = "N/A";
+
 		internal string m_connectionString = string.Empty;
 
 		bool bUseCompression = false;

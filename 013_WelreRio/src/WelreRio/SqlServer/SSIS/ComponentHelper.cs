@@ -26,6 +26,22 @@ namespace WelreRio.SqlServer.SSIS
         private const int DTS_E_INDUCEDTRANSFORMFAILURE = -1071607767;
         private const int DTS_E_PRIMEOUTPUTFAILED = -1071607563;
         private const int DTS_E_ACQUIRECONNECTIONSFAILED = -1071611876;
+        // The codes the older components (016's OpenAirSource) fire and throw by name: the values the runtime's other
+        // components use for the same errors.
+        public const int ErrSupportCode_Custom = DTS_E_OUTPUTTRUNCATED;
+        public const int ErrSupportCode_FailedToProcess = -1071607559;
+        public const int ErrSupportCode_ConnectionAlreadyActive = -1071636470;
+        public const int ErrSupportCode_RuntimeConnectionNotFound = -1071611878;
+        public const int ErrSupportCode_ConnectionManagerNotFound = -1071611877;
+        public const int ErrSupportCode_ArgMustBeGreaterOrEqualToZeroNotLargerThanXButIWas = -1071636447;
+        public const int ErrSupportCode_NotApplicable = -1071611890;
+        public const int ComponentExceptionCode_FailedBehavingAsExpected = LicenseCheckFailedHResult;
+        public const int ComponentExceptionCode_FailedToProcess = ErrSupportCode_FailedToProcess;
+        public const int ComponentExceptionCode_ConnectionAlreadyActive = ErrSupportCode_ConnectionAlreadyActive;
+        public const int ComponentExceptionCode_RuntimeConnectionNotFound = ErrSupportCode_RuntimeConnectionNotFound;
+        public const int ComponentExceptionCode_ConnectionManagerNotFound = ErrSupportCode_ConnectionManagerNotFound;
+        public const int ComponentExceptionCode_ReInitializeMetaDataFailed = -1071628250;
+        public const int ComponentExceptionCode_ErrorSupportFired = ErrSupportCode_NotApplicable;
 
         private readonly PipelineComponent component;
 

@@ -114,6 +114,11 @@ namespace WelreRio.SqlServer.SSIS
             return properties.New(name, string.Empty, value).Hide();
         }
 
+        public static Microsoft.SqlServer.Dts.ManagedMsg.ErrorSupport ErrorSupport(this IDTSComponentMetaData100 metaData)
+        {
+            return new Microsoft.SqlServer.Dts.ManagedMsg.ErrorSupport(metaData);
+        }
+
         public static IDTSCustomProperty100 Hide(this IDTSCustomProperty100 prop)
         {
             prop.TypeConverter = "WelreRio.SqlServer.SSIS.TypeConverters.ConnectionManagerProvider, WelreRio.SSISPlusTypeConvertersV10, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea";

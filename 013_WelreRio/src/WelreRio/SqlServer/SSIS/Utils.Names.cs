@@ -44,6 +44,9 @@ namespace WelreRio.SqlServer.SSIS
         // SASL XOAUTH2 text: user, ^A separator, token
         internal const string TAG_AUTHPLAIN = "user={0}{1}auth=Bearer {2}{1}{1}";
 
+        // The SQL parameter marker: a service value that starts with it is a placeholder, not data (the OpenAir source reads it as NULL).
+        internal const string ParameterMarker = "?";
+
         // The plain type converter: no editor and no value list, for a property that is not in use (EDI Source's
         // input file while it reads a variable, and the other way round).
         internal static readonly string EmptyTypeConverter = typeof(System.ComponentModel.TypeConverter).AssemblyQualifiedName;

@@ -643,7 +643,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private string GetComponentDesigner()
 		{
-			return Consts.DtsComponentDesigner;
+			return "OpenAirSourceDesigner";
 		}
 
 		private string GetCriteriaEditor()
@@ -653,7 +653,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private string GetFilterEditor()
 		{
-			return "System.Windows.Forms.Design.StringEditor, System.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a";
+			return "WelreRio.SqlServer.SSIS.OpenAirFilterEditor, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea, processorArchitecture=MSIL";
 		}
 
 		/// <summary>

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+using WelreRio.SqlServer.SSIS;
+using Xunit;
+
+namespace WelreRio.SSISPlus.Tests
+{
+    /// <summary>016's OpenAir source, on the runtime's OpenAir connection manager, against the loopback OpenAir stand-in.</summary>
+    // one at a time with the other tests that trust the loopback certificate (a process-wide setting)
+    [Collection("loopback https")]
+    public class OpenAirSourceTests
+    {
+        // The manager refuses at the licence check; behind it, the source designs its columns from one record of the type
+        // and reads every record of it, a row each.
+        [Fact]
+        public void OpenAirSource_ReadsARowPerRecordBehindTheLicenceCheck()
+        {
+            var trusted = ServicePointManager.ServerCertificateValidationCallback;
+            ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true; // the loopback server's self-signed certificate
+            try
+            {
+                using (var server = new OpenAirServer.OpenAirServer("acme", "jo", "pw", https: true))
+                {
+                    string north = server.Seed("Customer", new Dictionary<string, string> { { "name", "North" }, { "code", "N" } });
+                    string south = server.Seed("Customer", new Dictionary<string, string> { { "name", "South" }, { "code", "S" } });
+                    var flow = new Flow<OpenAirSource>("<Connection Name='oa' Type='" + Flow<OpenAirSource>.Type<OpenAirConnectionManager>() +
+                        "' ConnectionString='server=" + server.Host + ";user=jo;organization=acme;namespace=default;'><Property Name='ServerPassword' Value='pw'/><Property Name='APIKey' Value='key'/></Connection>",
+                        "<Property Name='InputType' Value='Customer'/><Connection Manager='oa'/>");
+                    Assert.ThrowsAny<Exception>(() => flow.Package.Connections["oa"].AcquireConnection(null));
+
+                    var connection = (WelreRio.NetSuite.OpenAir.IConnection)Flow<OpenAirSource>.Inner(flow.Package, "oa", "in_con");
+                    flow.Set("openAirService", connection.Connect());
+                    flow.Set("oaConnection", connection);
+                    flow.Design.ReinitializeMetaData();
+                    List<object[]> rows = flow.Read(acquire: false);
+
+                    var columns = flow.Md.OutputCollection[0].OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToList();
+                    int id = columns.IndexOf("id"), code = columns.IndexOf("code");
+                    Assert.Equal(new[] { north + ":N", south + ":S" }, rows.Select(r => r[id] + ":" + r[code]).ToArray());
+                }
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
+    }
+}

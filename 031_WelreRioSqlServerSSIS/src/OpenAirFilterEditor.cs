@@ -33,7 +33,7 @@ namespace WelreRio.SqlServer.SSIS
 					return value;
 				}
 				UtilsEditor.PipelineComponentNode pipelineComponentNode = (UtilsEditor.PipelineComponentNode)UtilsEditor.GetSpecializedObject(context);
-				OpenAirSource openAirSource = (OpenAirSource)((IDTSComponentMetaData100)UtilsUI.GetProperty((IComponent)pipelineComponentNode.GetPropertyOwner(null), "CustomComponent")).CustomPropertyCollection["WrappedObject"].Value;
+				OpenAirSource openAirSource = (OpenAirSource)((IDTSComponentMetaData100)UtilsUI.GetProperty((IComponent)pipelineComponentNode.GetPropertyOwner(null), "Component")).CustomPropertyCollection["ComponentObject"].Value;
 				// The field list depends on the record type, so editing stops here until one is
 				// chosen.
 				if (string.IsNullOrEmpty(openAirSource.InputType))

@@ -17,16 +17,16 @@ namespace WelreRio.SqlServer.SSIS
 		protected override void Initialize(IDTSComponentMetaData100 metaData)
 		{
 			base.Initialize(metaData);
-			// RefreshProperties.All on MethodType makes the grid re-query properties when it
-			// changes, so Filter can appear or disappear.
+			// RefreshProperties.All on Method makes the grid re-query properties when it
+			// changes, so MethodCriteria can appear or disappear.
 			ArrayList arrayList = new ArrayList(1);
 			arrayList.Add(RefreshPropertiesAttribute.All);
-			base.CustomAttributes["MethodType"] = arrayList;
+			base.CustomAttributes["Method"] = arrayList;
 			arrayList = new ArrayList(1);
 			arrayList.Add(new TextDialogAttribute(Res.OpenAirSource.FilterTitle, null, "Filter"));
 			base.CustomAttributes["Filter"] = arrayList;
 			// The cached method type lets OnComponentChanged detect a real change.
-			this.methodType = (OpenAirSource.MethodTypes)base.GetProperty(metaData, "MethodType");
+			this.methodType = (OpenAirSource.MethodTypes)base.GetProperty(metaData, "Method");
 		}
 
 		protected override void OnComponentChanged(object sender, ComponentChangedEventArgs e)
@@ -34,7 +34,7 @@ namespace WelreRio.SqlServer.SSIS
 			base.OnComponentChanged(sender, e);
 			if (e.Component == base.Component)
 			{
-				OpenAirSource.MethodTypes methodTypes = (OpenAirSource.MethodTypes)base.GetProperty(base.DtsComponentObject, "MethodType");
+				OpenAirSource.MethodTypes methodTypes = (OpenAirSource.MethodTypes)base.GetProperty(base.DtsComponentObject, "Method");
 				// The refresh runs only on an actual method type change, not on every component
 				// edit.
 				if (this.methodType != methodTypes)
@@ -49,15 +49,15 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			// Re-read here so visibility matches the current value even if no change event was
 			// seen.
-			this.methodType = (OpenAirSource.MethodTypes)base.GetProperty(base.DtsComponentObject, "MethodType");
+			this.methodType = (OpenAirSource.MethodTypes)base.GetProperty(base.DtsComponentObject, "Method");
 			this.ShowProperties();
 			base.PreFilterProperties(properties);
 		}
 
 		protected void ShowProperties()
 		{
-			// Filter applies only to Query and QueryAll; every other method type hides it.
-			base.ShowProperty("Filter", this.methodType == OpenAirSource.MethodTypes.Query || this.methodType == OpenAirSource.MethodTypes.QueryAll);
+			// The criteria apply only to EqualTo and NotEqualTo; fetching all hides them.
+			base.ShowProperty("MethodCriteria", this.methodType != OpenAirSource.MethodTypes.All);
 		}
 
 		private OpenAirSource.MethodTypes methodType;

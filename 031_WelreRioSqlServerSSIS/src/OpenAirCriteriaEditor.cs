@@ -34,8 +34,8 @@ namespace WelreRio.SqlServer.SSIS
 				}
 
 				UtilsEditor.PipelineComponentNode node = (UtilsEditor.PipelineComponentNode)UtilsEditor.GetSpecializedObject(context);
-				IDTSComponentMetaData100 mdComponent = (IDTSComponentMetaData100)UtilsUI.GetProperty(node.GetPropertyOwner(null), "ComponentMetaData");
-				OpenAirSource comp = (OpenAirSource)mdComponent.CustomPropertyCollection["UserComponent"].Value;
+				IDTSComponentMetaData100 mdComponent = (IDTSComponentMetaData100)UtilsUI.GetProperty(node.GetPropertyOwner(null), "Component");
+				OpenAirSource comp = (OpenAirSource)mdComponent.CustomPropertyCollection["ComponentObject"].Value;
 
 				// The field list depends on the record type, so editing is refused until InputType
 				// is set.

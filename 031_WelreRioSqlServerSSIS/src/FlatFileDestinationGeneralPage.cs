@@ -392,8 +392,7 @@ namespace WelreRio.SqlServer.SSIS
 				return;
 			}
 			ConnectionManager connectionManager = GetGeneratedConnectionManager();
-			// The designer stand-in's connection service has no EditConnection: the generated connection is kept as made.
-			bool flag = connectionManager != null;
+			bool flag = ((IDtsConnectionService)m_connectionService).EditConnection(connectionManager);
 			if (flag)
 			{
 				LoadConnections();

@@ -237,6 +237,9 @@ namespace Microsoft.SqlServer.Dts.Design.Host
             return new ArrayList { cm };
         }
 
+        public bool EditConnection(ConnectionManager connectionManager)
+            => new EditorHost(Package, connectionManager).Edit(null);
+
         string ConnectionManagerUtilsName(string type)
         {
             string name = type;

@@ -39,6 +39,8 @@ namespace Microsoft.SqlServer.Dts.Runtime.Design
     /// <summary>The connection service the designer hands to editors.</summary>
     public interface IDtsConnectionService : IDtsConnectionBaseService
     {
+        /// <summary>Opens the connection manager's own editor; true when the user confirmed it.</summary>
+        bool EditConnection(ConnectionManager connectionManager);
     }
 
     /// <summary>The designer's dialog that creates a package variable.</summary>

@@ -38,7 +38,7 @@ namespace WelreRio.SqlServer.SSIS
 			comboBox.DataSource = Utils.GetEnumsWithDescriptionNames(typeof(TEnum));
 		}
 
-		public static void BindEncodingCodePages(ComboBox comboEncoding)
+		public static void BindEncodingCodePages(this ComboBox comboEncoding)
 		{
 			// Clearing the data source first detaches the old binding before the new one is set.
 			comboEncoding.DataSource = null;

@@ -40,7 +40,6 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private string UIPipelineContent { get { return GetPropertyAsString(C.PipelineTemplatePath); } set { SetProperty(C.PipelineTemplatePath, value); } }
         private string UIPipelinePath { get { return GetPropertyAsString(C.PipelineTemplatePath); } set { SetProperty(C.PipelineTemplatePath, value); } }
-        private int UILogLevel { get { return GetPropertyAsInt(C.LogLevel, 0); } set { SetProperty(C.LogLevel, value); } }
         private int UIBatchSize { get { return GetPropertyAsInt(C.CursorBatchSize, 500); } set { SetProperty(C.CursorBatchSize, value); } }
         private MongoDbSource.TimezoneProcessingMode UITimezoneProcessingMode { get { return (MongoDbSource.TimezoneProcessingMode)GetPropertyAsInt(C.TimezoneProcessingMode, 0); } set { SetProperty(C.TimezoneProcessingMode, (int)value); } }
         #endregion
@@ -84,7 +83,6 @@ namespace WelreRio.SqlServer.SSIS
                             UIPipelinePath = String.Empty;
                         }
 
-                        UILogLevel = (int)uiLogLevel.Value;
                         UIBatchSize = (int)uiBatchSize.Value;
                         // Relies on the combo items being in enum order, as
                         // InitTimezoneProcessingMode adds them.
@@ -286,8 +284,6 @@ namespace WelreRio.SqlServer.SSIS
             this.Controls.Add(this.uiTimezoneLabel);
             this.Controls.Add(this.uiBatchSize);
             this.Controls.Add(this.uiBatchSizeLabel);
-            this.Controls.Add(this.uiLogLevel);
-            this.Controls.Add(this.uiLogLevelLabel);
             this.Controls.Add(this.uiEditBox);
             this.Controls.Add(this.uiEditBoxLabel);
             this.Controls.Add(this.uiTable);
@@ -399,7 +395,6 @@ namespace WelreRio.SqlServer.SSIS
                 else
                     uiEditBox.Text = UIFilter;
                 
-                uiLogLevel.Value = UILogLevel;
                 uiBatchSize.Value = UIBatchSize;
 
                 uiTimezoneProcessingMode.SelectedIndex = (int)UITimezoneProcessingMode;

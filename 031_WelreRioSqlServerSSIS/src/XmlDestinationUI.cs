@@ -44,10 +44,6 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     try
                     {
-                        FileName = edFileName.Text;
-                        OverwriteDestination = cbOverwriteDestination.Checked;
-                        SuppressTablesResult= cbSuppressTablesResult.Checked;
-                        Split = cbSplit.Checked;
                         // This throws if no encoding is selected, for example when the stored code
                         // page is missing from the bound list. The catch turns that into a failed
                         // save and shows this page again.
@@ -95,55 +91,6 @@ namespace WelreRio.SqlServer.SSIS
                 SetProperty(PropertyNames.Encoding, value);
             }
         }
-        string FileName
-        {
-            get
-            {
-                // The stored suffix passes through GetDateFormat, so an empty value shows as the
-                // locale date pattern and is saved back on the next save.
-                return GetDateFormat(GetPropertyAsString(PropertyNames.FileName));
-            }
-            set
-            {
-                SetProperty(PropertyNames.FileName, value);
-            }
-        }
-        bool Split
-        {
-            get
-            {
-                return GetPropertyAsBool(PropertyNames.Split, false);
-            }
-            set
-            {
-                SetProperty(PropertyNames.Split, value);
-            }
-        }
-        bool OverwriteDestination
-        {
-            get
-            {
-                // Overwrite defaults to true when the property is absent, and the other options
-                // default to false.
-                return GetPropertyAsBool(PropertyNames.OverwriteDestination, true);
-            }
-            set
-            {
-                SetProperty(PropertyNames.OverwriteDestination, value);
-            }
-        }
-        bool SuppressTablesResult
-        {
-            get
-            {
-                return GetPropertyAsBool(PropertyNames.SuppressTablesResult, false);
-            }
-            set
-            {
-                SetProperty(PropertyNames.SuppressTablesResult, value);
-            }
-        }
-
         void InitializeComponent()
         {
             this.lblEncoding = new System.Windows.Forms.Label();
@@ -227,11 +174,6 @@ namespace WelreRio.SqlServer.SSIS
             // XmlDestinationFileOptionsPage
             // 
             this.Controls.Add(this.cbEncoding);
-            this.Controls.Add(this.cbSuppressTablesResult);
-            this.Controls.Add(this.cbSplit);
-            this.Controls.Add(this.cbOverwriteDestination);
-            this.Controls.Add(this.lblFileName);
-            this.Controls.Add(this.edFileName);
             this.Controls.Add(this.lblEncoding);
             this.Font = new System.Drawing.Font("Segoe UI", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.MinimumSize = new System.Drawing.Size(401, 419);
@@ -246,11 +188,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             try
             {
-                edFileName.Text = FileName;
                 cbEncoding.SelectedValue = Encoding;
-                cbOverwriteDestination.Checked = OverwriteDestination;
-                cbSuppressTablesResult.Checked = SuppressTablesResult;
-                cbSplit.Checked = Split;
                 FireValidationChangedEvent();
             }
             catch (Exception ex)
@@ -292,7 +230,7 @@ namespace WelreRio.SqlServer.SSIS
 
         XmlDestination.XmlDestinationType CurrentType
         {
-            get { return (XmlDestination.XmlDestinationType)GetPropertyAsInt(PropertyNames.Type, (int)XmlDestination.XmlDestinationType.FileConnection); }
+            get { return (XmlDestination.XmlDestinationType)GetPropertyAsInt(PropertyNames.Type, (int)XmlDestination.XmlDestinationType.File); }
             set { SetProperty(PropertyNames.Type, (int)value); }
         }
 
@@ -328,7 +266,7 @@ namespace WelreRio.SqlServer.SSIS
                         // the value just stored.
                         CurrentType = (XmlDestination.XmlDestinationType)cbCurrentType.SelectedItem;
 
-                        if (CurrentType == XmlDestination.XmlDestinationType.FileConnection)
+                        if (CurrentType == XmlDestination.XmlDestinationType.File)
                         {
                             Connection = cbFileConnection.Text;
                         }
@@ -489,7 +427,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // if this is a file connection and no connection has been specified, return an error
             var type = (XmlDestination.XmlDestinationType)cbCurrentType.SelectedItem;
-            if(type == XmlDestination.XmlDestinationType.FileConnection)
+            if(type == XmlDestination.XmlDestinationType.File)
             {
                 if (String.IsNullOrWhiteSpace(cbFileConnection.Text))
                 {
@@ -542,7 +480,7 @@ namespace WelreRio.SqlServer.SSIS
                 xsdEditor.InitializeVariablesCombo();
 
                 xsdEditor.LocaleId = ComponentMetadata.LocaleID;
-                xsdEditor.Mode = ComponentMode.Padded;
+                xsdEditor.Mode = ComponentMode.Destination;
                 // LocaleId and Mode are set before Model, so the model is loaded with those
                 // settings already in place.
                 xsdEditor.Model = Model;
@@ -555,7 +493,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 // The list for the current type is filled by OnTypeChanged just above, so this
                 // selection finds the stored name among its items.
-                if (CurrentType == XmlDestination.XmlDestinationType.FileConnection)
+                if (CurrentType == XmlDestination.XmlDestinationType.File)
                     cbFileConnection.SelectedItem = Connection;
                 else
                     cbFileVariable.SelectedItem = XmlDestinationVariable;
@@ -584,7 +522,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // A null result means no connection was created. The list is reloaded before selecting
             // so that the new name is already among the items.
-            ConnectionManager conn = NewConnection(DtsConvert.GetExtendedInsertionString(ConnectionManagerCategories.File));
+            ConnectionManager conn = NewConnection("FILE");
             if (conn != null)
             {
                 LoadConnections();
@@ -602,7 +540,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // Only one destination is kept. Switching type clears the selection of the other combo
             // so that a stale connection or variable is not left selected.
-            if (type == XmlDestination.XmlDestinationType.FileConnection)
+            if (type == XmlDestination.XmlDestinationType.File)
             {
                 cbFileVariable.SelectedItem = null;
             }
@@ -693,7 +631,7 @@ namespace WelreRio.SqlServer.SSIS
             // Clearing first prevents duplicate names when the list is reloaded after a new
             // connection is created.
             cbFileConnection.Items.Clear();
-            cbFileConnection.Items.AddRange(GetConnections(DtsConvert.GetExtendedInsertionString(ConnectionManagerCategories.File)));
+            cbFileConnection.Items.AddRange(GetConnections("FILE"));
         }
 
         void LoadVariables()
@@ -709,7 +647,7 @@ namespace WelreRio.SqlServer.SSIS
 
         void OnTypeChanged(XmlDestination.XmlDestinationType type)
         {
-            if(type == XmlDestination.XmlDestinationType.FileConnection)
+            if(type == XmlDestination.XmlDestinationType.File)
             {
                 lblFileConnection.Visible = true;
                 cbFileConnection.Visible = true;

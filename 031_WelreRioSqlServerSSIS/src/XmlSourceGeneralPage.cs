@@ -173,7 +173,7 @@ namespace WelreRio.SqlServer.SSIS
                 schemaEditor.InitializeVariablesCombo();
 
                 schemaEditor.LocaleId = ComponentMetadata.LocaleID;
-                schemaEditor.Mode = ComponentMode.Output;
+                schemaEditor.Mode = ComponentMode.Source;
                 schemaEditor.Model = PropertyDataModel;
                 schemaEditor.SetReadOnlyMode();
 

@@ -1082,9 +1082,9 @@ namespace WelreRio.SqlServer.SSIS
             {
                 TreeNode node = new TreeNode
                 {
-                    Tag = new ElementWrapper (element, loadedInput, ElementWrapper.NodeType.Element),
+                    Tag = new ElementWrapper (element, loadedInput, ElementWrapper.NodeType.InputElement),
                     Text = element.Name,
-                    ImageKey = XsdSchemaImporter.GetImageKey(ElementWrapper.NodeType.Element)
+                    ImageKey = XsdSchemaImporter.GetImageKey(ElementWrapper.NodeType.InputElement)
                 };
 
                 node.SelectedImageKey = node.ImageKey;
@@ -1102,9 +1102,9 @@ namespace WelreRio.SqlServer.SSIS
         {
             TreeNode complexNode = new TreeNode
             {
-                Tag = new ElementWrapper(element, null, ElementWrapper.NodeType.Complex),
+                Tag = new ElementWrapper(element, null, ElementWrapper.NodeType.ComplexElement),
                 Text = XmlExtensions.GetName(element),
-                ImageKey = XsdSchemaImporter.GetImageKey(ElementWrapper.NodeType.Complex)
+                ImageKey = XsdSchemaImporter.GetImageKey(ElementWrapper.NodeType.ComplexElement)
             };
 
             complexNode.SelectedImageKey = complexNode.ImageKey;
@@ -1137,11 +1137,11 @@ namespace WelreRio.SqlServer.SSIS
             }
 
             TreeNode elementNode = new TreeNode();
-            ElementWrapper.NodeType type = ElementWrapper.NodeType.Value;
+            ElementWrapper.NodeType type = ElementWrapper.NodeType.SimpleElement;
             if (element is XmlSchemaElement el)
             {
                 elementNode.Text = el.Name;
-                type = ElementWrapper.NodeType.Value;
+                type = ElementWrapper.NodeType.SimpleElement;
             }
             else if (element is XmlSchemaAttribute a)
             {
@@ -1263,7 +1263,7 @@ namespace WelreRio.SqlServer.SSIS
         private static List<RefreshColumn> GetAttributeColumns(TreeNode complexNode)
         {
             var el = complexNode;
-            return complexNode.GetAllNodes(ElementWrapper.ModelElementType.Value).Where(n => GetComplexNode(n) == el)
+            return complexNode.GetAllNodes(ElementWrapper.ModelElementType.Column).Where(n => GetComplexNode(n) == el)
                 .Select(n => n.GetElementWrapper().Column).ToList();
         }
 
@@ -1283,7 +1283,7 @@ namespace WelreRio.SqlServer.SSIS
             initializing = true;
 
             textBoxElementName.Text = node.Text;
-            if (wrapper.Type == ElementWrapper.NodeType.Value || wrapper.Type == ElementWrapper.NodeType.Attribute)
+            if (wrapper.Type == ElementWrapper.NodeType.SimpleElement || wrapper.Type == ElementWrapper.NodeType.Attribute)
             {
                 System.Xml.XmlQualifiedName name = xsdSchemaImporter.GetXmlTypeName(wrapper.XmlSchemaObject);
                 // FindStringExact returns -1 when the XML type name is not listed. The combo is
@@ -1316,7 +1316,7 @@ namespace WelreRio.SqlServer.SSIS
             var modelType = wrapper.ModelType;
             switch (modelType)
             {
-                case ElementWrapper.ModelElementType.Value:
+                case ElementWrapper.ModelElementType.Column:
                     grpElementValue.Visible = true;
 
                     panelDataSource.Visible = true;
@@ -1341,7 +1341,7 @@ namespace WelreRio.SqlServer.SSIS
                     tbScale.Enabled = dataType.HasScale;
                     tbScale.Text = dataType.HasScale ? column.Scale.ToString() : string.Empty;
                     break;
-                case ElementWrapper.ModelElementType.Attribute:
+                case ElementWrapper.ModelElementType.ValueBinding:
                     grpElementValue.Visible = true;
 
                     panelDataSource.Visible = false;
@@ -1378,7 +1378,7 @@ namespace WelreRio.SqlServer.SSIS
             xmlStr.Append(spaces + "Name=\"" + treeView1.SelectedNode.Text + "\"" + Environment.NewLine);
             xmlStr.Append(spaces + "NodeType=\"" + GetNodeType(wrapper) + "\"" + Environment.NewLine);
 
-            if (wrapper.ModelType == ElementWrapper.ModelElementType.Value)
+            if (wrapper.ModelType == ElementWrapper.ModelElementType.Column)
             {
                 xmlStr.Append(spaces + "DataType=\"" + wrapper.Column.DataType + "\"" + Environment.NewLine);
 
@@ -1809,7 +1809,7 @@ namespace WelreRio.SqlServer.SSIS
                     // Switching to Column retires the node's value binding and attaches it to a
                     // new column. That column must belong to the nearest ancestor that is an
                     // input, so the column list of that input is rebuilt below.
-                    node.Tag = new ElementWrapper(wrapper.XmlSchemaObject, column, ElementWrapper.NodeType.Value); 
+                    node.Tag = new ElementWrapper(wrapper.XmlSchemaObject, column, ElementWrapper.NodeType.SimpleElement); 
 
                     var parent = GetComplexNode(node);
                     // No ancestor is an input yet, so the root becomes one. Its input is inserted
@@ -1858,7 +1858,7 @@ namespace WelreRio.SqlServer.SSIS
                     // NotSelectedVarsPaths until a variable is chosen.
                     var valueBinding = new XmlDestination.ValueBinding { XPath = wrapper.XmlSchemaObject.GetXPath(), IsVariable = (ElementWrapper.ModelSourceType)cbSourceType.SelectedItem == ElementWrapper.ModelSourceType.Variable };
 
-                    node.Tag = new ElementWrapper (wrapper.XmlSchemaObject, valueBinding, ElementWrapper.NodeType.Value);
+                    node.Tag = new ElementWrapper (wrapper.XmlSchemaObject, valueBinding, ElementWrapper.NodeType.SimpleElement);
                     
                     xsdSchemaImporter.ValueBindings.Add(valueBinding);
                     break;

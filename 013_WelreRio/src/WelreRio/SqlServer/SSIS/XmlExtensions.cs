@@ -24,6 +24,18 @@ namespace WelreRio.SqlServer.SSIS
             return node.Tag as ElementWrapper;
         }
 
+        // The nodes below a node of the importer's tree (at any depth) whose schema object is bound to a model object of that type.
+        internal static IEnumerable<System.Windows.Forms.TreeNode> GetAllNodes(this System.Windows.Forms.TreeNode node, ElementWrapper.ModelElementType type)
+        {
+            foreach (System.Windows.Forms.TreeNode child in node.Nodes)
+            {
+                if (child.GetElementWrapper()?.ModelType == type)
+                    yield return child;
+                foreach (System.Windows.Forms.TreeNode descendant in child.GetAllNodes(type))
+                    yield return descendant;
+            }
+        }
+
         public static string GetXPath(this XmlSchemaObject xmlSchemaObject)
         {
             return GetParentPath(xmlSchemaObject, new List<string>());

@@ -71,46 +71,46 @@ namespace WelreRio.SqlServer.SSIS
 
         private JsonSource.JsonContentSource JsonContentSource
         {
-            get => (JsonSource.JsonContentSource)GetPropertyAsInt(Properties.JsonContentSource, (int)JsonSource.JsonContentSource.Content);
+            get => (JsonSource.JsonContentSource)GetPropertyAsInt(JsonSource.Consts.JsonSourceProperty, (int)JsonSource.JsonContentSource.Direct);
 
-            set => SetProperty(Properties.JsonContentSource, (int)value);
+            set => SetProperty(JsonSource.Consts.JsonSourceProperty, (int)value);
         }
 
         private string JsonFileLocation
         {
-            get => GetPropertyAsString(Properties.JsonFileLocation);
+            get => GetPropertyAsString(JsonSource.Consts.JsonFileProperty);
 
-            set => SetProperty(Properties.JsonFileLocation, value);
+            set => SetProperty(JsonSource.Consts.JsonFileProperty, value);
         }
 
         private int FileCodepage
         {
             // 65001 is the default used when the component has no codepage set.
-            get => GetPropertyAsInt(Properties.FileCodepage, 65001);
+            get => GetPropertyAsInt(JsonSource.Consts.JsonEncodingCodePageProperty, 65001);
 
-            set => SetProperty(Properties.FileCodepage, value);
+            set => SetProperty(JsonSource.Consts.JsonEncodingCodePageProperty, value);
         }
 
         private JsonSource.JsonFileFormat FileFormat
         {
-            get => (JsonSource.JsonFileFormat)GetPropertyAsInt(Properties.FileFormat,
-                (int)JsonSource.JsonFileFormat.MultiLine);
+            get => (JsonSource.JsonFileFormat)GetPropertyAsInt(JsonSource.Consts.JsonFileFormat,
+                (int)JsonSource.JsonFileFormat.LineDelimitedJson);
 
-            set => SetProperty(Properties.FileFormat, (int)value);
+            set => SetProperty(JsonSource.Consts.JsonFileFormat, (int)value);
         }
 
         private string JsonStringVariable
         {
-            get => GetPropertyAsString(Properties.JsonStringVariable);
+            get => GetPropertyAsString(JsonSource.Consts.JsonStringVariableProperty);
 
-            set => SetProperty(Properties.JsonStringVariable, value);
+            set => SetProperty(JsonSource.Consts.JsonStringVariableProperty, value);
         }
 
         private string JsonString
         {
-            get => GetPropertyAsString(Properties.JsonString);
+            get => GetPropertyAsString(JsonSource.Consts.JsonStringProperty);
 
-            set => SetProperty(Properties.JsonString, value);
+            set => SetProperty(JsonSource.Consts.JsonStringProperty, value);
         }
 
         private void InitializeComponent()
@@ -263,7 +263,7 @@ namespace WelreRio.SqlServer.SSIS
                     _txtFileLocation.Text = dlg.FileName;
 
                     if (Path.GetExtension(dlg.FileName).ToLower() == ".json")
-                        _cboFileFormat.SelectedValue = JsonSource.JsonFileFormat.OneLiner;
+                        _cboFileFormat.SelectedValue = JsonSource.JsonFileFormat.Json;
                 }
 
                 FireValidationChangedEvent();
@@ -417,7 +417,7 @@ namespace WelreRio.SqlServer.SSIS
                 if (selectedValue == Res.Common.NEW_VARIABLE)
                 {
                     var vs = ServiceProvider.GetService(typeof(IDtsVariableService)) as IDtsVariableService;
-                    var newVar = vs.PromptAndCreateVariable(this, null, Properties.JsonString, "NewVariable",
+                    var newVar = vs.PromptAndCreateVariable(this, null, JsonSource.Consts.JsonStringProperty, "NewVariable",
                         typeof(string));
                     if (newVar != null)
                     {
@@ -543,7 +543,7 @@ namespace WelreRio.SqlServer.SSIS
 
             switch ((JsonSource.JsonContentSource) _cboContentSource.SelectedItem)
             {
-                case JsonSource.JsonContentSource.Content:
+                case JsonSource.JsonContentSource.Direct:
                 {
                     if (string.IsNullOrWhiteSpace(_txtContent.Text))
                     {
@@ -554,7 +554,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 }
 
-                case JsonSource.JsonContentSource.StringVariable:
+                case JsonSource.JsonContentSource.Variable:
                 {
                     if (_cboVariable.SelectedIndex == -1)
                     {
@@ -595,7 +595,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 // Only the typed-in source keeps its text as is; for the other sources the stored
                 // string is reduced to its schema part before it is shown.
-                if (JsonContentSource == JsonSource.JsonContentSource.Content)
+                if (JsonContentSource == JsonSource.JsonContentSource.Direct)
                     _txtContent.Text = JsonString;
                 else
                     _txtContent.Text = JsonFileHelper.GetSchema(JsonString);
@@ -729,7 +729,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // In legacy mode SelectedItem is a string, so the source is forced to FileConnection
             // instead of being cast.
-            var jsonContentSource = _legacy ? JsonSource.JsonContentSource.FileConnection : (JsonSource.JsonContentSource) _cboContentSource.SelectedItem;
+            var jsonContentSource = _legacy ? JsonSource.JsonContentSource.File : (JsonSource.JsonContentSource) _cboContentSource.SelectedItem;
 
             if (ComponentMetadata == null || jsonContentSource == JsonContentSource)
                 return;
@@ -747,9 +747,9 @@ namespace WelreRio.SqlServer.SSIS
                 _legacy = false;
                 FillContentCombo();
 
-                _cboContentSource.SelectedItem = JsonSource.JsonContentSource.FileConnection;
+                _cboContentSource.SelectedItem = JsonSource.JsonContentSource.File;
 
-                ChangeJsonContentSource(JsonSource.JsonContentSource.FileConnection);
+                ChangeJsonContentSource(JsonSource.JsonContentSource.File);
             }
         }
 
@@ -823,9 +823,9 @@ namespace WelreRio.SqlServer.SSIS
 
         private void InitializeContentSource()
         {
-            var cp = ComponentMetadata.CustomPropertyCollection.FindByName(Properties.JsonFileLocation);
+            var cp = ComponentMetadata.CustomPropertyCollection.FindByName(JsonSource.Consts.JsonFileProperty);
 
-            if (JsonContentSource == JsonSource.JsonContentSource.FileConnection)
+            if (JsonContentSource == JsonSource.JsonContentSource.File)
             {
                 if (cp == null)
                 {
@@ -867,7 +867,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Switching to file connections clears the variable, and any other source clears the
             // file path, so values from the previous source are not kept.
-            if (csp == JsonSource.JsonContentSource.FileConnection)
+            if (csp == JsonSource.JsonContentSource.File)
                 _cboVariable.SelectedItem = null;
             else
                 _txtFileLocation.Text = string.Empty;
@@ -926,7 +926,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 switch (csp)
                 {
-                    case JsonSource.JsonContentSource.Content:
+                    case JsonSource.JsonContentSource.Direct:
                         _cbcFileProps.Visible = false;
                         _cbcMultiFileProps.Visible = false;
                         _cbcFileCodepage.Visible = false;
@@ -941,7 +941,7 @@ namespace WelreRio.SqlServer.SSIS
                         _txtContent.ShowLineNumbers = true;
                         _btnHelp.Visible = false;
                         break;
-                    case JsonSource.JsonContentSource.StringVariable:
+                    case JsonSource.JsonContentSource.Variable:
                         _cbcFileProps.Visible = false;
                         _cbcMultiFileProps.Visible = false;
                         _cbcFileCodepage.Visible = true;
@@ -955,7 +955,7 @@ namespace WelreRio.SqlServer.SSIS
                         _txtContent.CollapseVariables();
                         _btnHelp.Visible = true;
                         break;
-                    case JsonSource.JsonContentSource.FileConnection:
+                    case JsonSource.JsonContentSource.File:
                         _cbcFileProps.Visible = false;
                         _cbcMultiFileProps.Visible = true;
                         _cbcFileCodepage.Visible = true;

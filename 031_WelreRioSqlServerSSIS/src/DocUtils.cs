@@ -6,6 +6,12 @@ namespace WelreRio.SqlServer.SSIS
 {
 	static class DocUtils
 	{
+		/// <summary>The documentation pages the editors' help buttons open.</summary>
+		internal static class OnlineDoc
+		{
+			internal const string JSON_SOURCE_EDITOR = "Json-Source";
+		}
+
 		/// <summary>
 		/// Display documentation(s) to the user. 
 		/// Each URL (separated by separator) is opened in a separate process.

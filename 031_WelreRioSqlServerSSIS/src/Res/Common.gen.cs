@@ -40,6 +40,7 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string FailedSetProperty_1P => ResourceManager.GetString("FailedSetProperty_1P", Culture);
         internal static string FollowOnTwitterTT => ResourceManager.GetString("FollowOnTwitterTT", Culture);
         internal static string GeneralCategory => ResourceManager.GetString("GeneralCategory", Culture);
+        internal static string HelpToolTip => ResourceManager.GetString("HelpToolTip", Culture);
         internal static string HostIsNotComponent => ResourceManager.GetString("HostIsNotComponent", Culture);
         internal static string HostNameCannotBeEmpty => ResourceManager.GetString("HostNameCannotBeEmpty", Culture);
         internal static string InfoNoDocumentation => ResourceManager.GetString("InfoNoDocumentation", Culture);
@@ -47,6 +48,7 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string InvalidConnectionType => ResourceManager.GetString("InvalidConnectionType", Culture);
         internal static string InvalidDBConnection => ResourceManager.GetString("InvalidDBConnection", Culture);
         internal static string InvalidDatabase => ResourceManager.GetString("InvalidDatabase", Culture);
+        internal static string JsonFileFilter => ResourceManager.GetString("JsonFileFilter", Culture);
         internal static string MailQuestionTT => ResourceManager.GetString("MailQuestionTT", Culture);
         internal static string MappingTab => ResourceManager.GetString("MappingTab", Culture);
         internal static string MenuDelete => ResourceManager.GetString("MenuDelete", Culture);

@@ -13,7 +13,9 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string DescriptionUI => ResourceManager.GetString("DescriptionUI", Culture);
         internal static string EnterSchema => ResourceManager.GetString("EnterSchema", Culture);
         internal static string GeneralTab => ResourceManager.GetString("GeneralTab", Culture);
+        internal static string GenerateJsonSchemaFromSample => ResourceManager.GetString("GenerateJsonSchemaFromSample", Culture);
         internal static string JsonStringNotSpecified => ResourceManager.GetString("JsonStringNotSpecified", Culture);
+        internal static string JsonString => ResourceManager.GetString("JsonString", Culture);
         internal static string JsonStringVariableNotSelected => ResourceManager.GetString("JsonStringVariableNotSelected", Culture);
         internal static string LegacyFileDeprecated => ResourceManager.GetString("LegacyFileDeprecated", Culture);
         internal static string Title => ResourceManager.GetString("Title", Culture);

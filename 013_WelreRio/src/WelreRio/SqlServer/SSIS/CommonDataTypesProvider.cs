@@ -83,10 +83,10 @@ namespace WelreRio.SqlServer.SSIS
             _types.First(c => c.DataType == dataType).ApplyLocaleIfNeeded(localeId);
 
         /// <summary>
-        /// Returns null for an unknown XML type. "String" resolves to DT_WSTR, and "Char" and
-        /// "Character" do too, because they first appear in the list under that type.
+        /// Returns null for an unknown XML type. The schema's names ("string", "int") match the list's in any case.
+        /// "String" resolves to DT_WSTR, and "Char" and "Character" do too, because they first appear in the list under that type.
         /// </summary>
         public static CommonDataType GetByXmlType(string xmlType, int localeId = 0) =>
-            _types.FirstOrDefault(c => c.XmlDataType == xmlType)?.ApplyLocaleIfNeeded(localeId);
+            _types.FirstOrDefault(c => string.Equals(c.XmlDataType, xmlType, System.StringComparison.OrdinalIgnoreCase))?.ApplyLocaleIfNeeded(localeId);
     }
 }

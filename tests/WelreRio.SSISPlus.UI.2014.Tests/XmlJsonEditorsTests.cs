@@ -43,6 +43,7 @@ namespace WelreRio.SSISPlus.UI.Tests
         [InlineData("xmlsrc", "Prop")]
         [InlineData("mongo", "C")]
         [InlineData("json", null)]
+        [InlineData("address", null)]
         public void EditorStopsAtTheHiddenServiceTypesAndNamesTheRuntimesProperties(string component, string constants)
         {
             string file = Package(
@@ -55,6 +56,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 "<Component Name=\"xmldst\" Type=\"WelreRio.SqlServer.SSIS.XmlDestination, WelreRio.SSISPlus.2014\"><Connection Manager=\"out\" /></Component>" +
                 "<Component Name=\"mongo\" Type=\"WelreRio.SqlServer.SSIS.MongoDbSource, WelreRio.SSISPlus.2014\"><Connection Manager=\"m\" /></Component>" +
                 "<Component Name=\"json\" Type=\"WelreRio.SqlServer.SSIS.JsonSource, WelreRio.SSISPlus.2014\"><Property Name=\"JsonString\" Value=\"[{&quot;name&quot;:&quot;Ann&quot;}]\" /></Component>" +
+                "<Component Name=\"address\" Type=\"WelreRio.SqlServer.SSIS.AddressParse, WelreRio.SSISPlus.2014\" />" +
                 "<Path From=\"xmlsrc\" To=\"xmldst\" /></DataFlow>");
             string before = File.ReadAllText(file);
             EditorHost host = EditorHost.Load(file, component);

@@ -1,7 +1,9 @@
 /* Stand-in for the Windows calls of the runtime that Mono does not answer (win32.targets maps kernel32.dll and oleaut32.dll
    here; Mono's own map of kernel32 covers only the memory calls): kernel32's system locale as a Windows locale id, taken
    from the C library's locale environment, and a locale's default ANSI code page, as Windows gives them for the language
-   of the locale; oleaut32's error object of the thread, which nothing sets here. */
+   of the locale; oleaut32's error object of the thread, which nothing sets here; msvcrt's wcslen, of Windows' 2-byte
+   characters (Mono maps msvcrt to the C library, whose wcslen counts 4-byte ones; msvcrt's other calls, strlen, are
+   found in the C library this one loads). */
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -64,4 +66,13 @@ int32_t GetErrorInfo(int32_t reserved, void **info)
     if (info)
         *info = NULL;
     return 1;
+}
+
+/* The characters before the first zero of a string of 2-byte (UTF-16) characters. */
+int32_t wcslen(const uint16_t *text)
+{
+    const uint16_t *end = text;
+    while (*end)
+        end++;
+    return (int32_t)(end - text);
 }

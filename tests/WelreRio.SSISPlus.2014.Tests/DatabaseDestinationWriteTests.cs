@@ -205,8 +205,9 @@ namespace WelreRio.SSISPlus.Tests
 
             UpdateUpsertDelete(typeof(OdbcConnection), PostgresOdbc, "public.dd_people");
 
-            // In batches of two through psqlODBC: the rows go from the input buffer's native memory (OdbcBulkCopy).
-            Write(typeof(OdbcConnection), PostgresOdbc, "public.dd_people", DatabaseDestination.ActionTypes.Insert, 2, false, DataType.DT_STR,
+            // In batches of two through psqlODBC: the rows go from the input buffer's native memory (OdbcBulkCopy), the
+            // DT_WSTR text whole (its length counted in 2-byte characters).
+            Write(typeof(OdbcConnection), PostgresOdbc, "public.dd_people", DatabaseDestination.ActionTypes.Insert, 2, false, DataType.DT_WSTR,
                 new object[] { 7, "Gus" }, new object[] { 8, "Hal" }, new object[] { 9, "Ida" });
             Assert.Equal(new[] { "2=Bobby", "3=Cyril", "5=Eve", "6=Fay", "7=Gus", "8=Hal", "9=Ida" }, Rows(typeof(NpgsqlConnection), Postgres, "dd_people"));
         }

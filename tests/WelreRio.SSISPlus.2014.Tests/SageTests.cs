@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
-using System.Runtime.Serialization;
 using System.Security;
 using System.Xml.Linq;
 using Microsoft.SqlServer.Dts.Pipeline;
@@ -91,21 +89,14 @@ namespace WelreRio.SSISPlus.Tests
                 // The destination takes an external column per value it can write, beside the key.
                 Assert.Equal(new[] { "Key", "city", "name" }, external.Select(c => c.Name).OrderBy(n => n, StringComparer.Ordinal).ToArray());
 
-                // Writing: the rows reach the destination's input processor (as ProcessInput queues them, the SSIS stand-in
-                // having no native buffer for QueueBuffer to copy) and are created in one batch, each with a new key.
+                // Writing: ProcessInput copies the input buffer for the writer thread (QueueBuffer, through the stand-in's native
+                // buffer), which creates the rows in one batch, each with a new key.
                 typeof(PipelineComponent).GetProperty("BufferManager").SetValue(destination, pipe.BufferManager);
-                buffer.SetEndOfRowset();
                 var rowsIn = (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null,
                     new[] { typeof(PipelineBuffer).GetField("Set", Private).GetValue(buffer), PipelineBufferMode.Input, output.ID, null }, null);
+                rowsIn.SetEndOfRowset();
                 destination.PreExecute();
-                var processor = ((System.Collections.Hashtable)typeof(SageDestination).GetField("m_inputs", Private).GetValue(destination))[input.ID];
-                var copy = FormatterServices.GetUninitializedObject(typeof(SageDestination).Assembly.GetType("WelreRio.SqlServer.SSIS.QueueBuffer"));
-                copy.GetType().GetField("pbuffer", Private).SetValue(copy, rowsIn);
-                copy.GetType().GetField("rowStarts", Private).SetValue(copy, GCHandle.Alloc(0));
-                copy.GetType().GetField("columnInfo", Private).SetValue(copy, GCHandle.Alloc(0));
-                var queue = typeof(SageDestination).Assembly.GetType("WelreRio.SqlServer.SSIS.CompositeInputProcessor").GetField("queue", Private).GetValue(processor);
-                queue.GetType().GetMethod("Enqueue").Invoke(queue, new[] { copy });
-                queue.GetType().GetMethod("Close").Invoke(queue, new object[] { null });
+                destination.ProcessInput(input.ID, rowsIn);
                 destination.PostExecute();
                 var stored = server.Records("tradingAccounts");
                 Assert.Equal(new[] { "Acme", "Bolt", "Crane", "Acme", "Bolt", "Crane" }, stored.Select(r => (string)r.Element(Contract + "name")).ToArray());

@@ -26,6 +26,7 @@ namespace WelreRio.SqlServer.SSIS
             "WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea")]
     [ComVisible(false)]
     [SpecialColumn(Consts.ErrorId, true)]
+    [SpecialColumn(Consts.ErrorId + "_line", true)]
     [EditorBrowsable(EditorBrowsableState.Never)]
     public class SageDestination : PipelineComponentEx, ITableNamesProvider
     {
@@ -414,6 +415,13 @@ namespace WelreRio.SqlServer.SSIS
             // ErrorCode is a 20-character Unicode string that receives the value the service
             // returns for written rows.
             colError.SetDataTypeProperties(DataType.DT_WSTR, 20, 0, 0, 0);
+            // The error text of a failed row and its error code (-1 for a written row), as the results step writes them.
+            IDTSOutputColumn100 colId = output.OutputColumnCollection.New();
+            colId.Name = Consts.ErrorId;
+            colId.SetDataTypeProperties(DataType.DT_WSTR, 20, 0, 0, 0);
+            IDTSOutputColumn100 colLine = output.OutputColumnCollection.New();
+            colLine.Name = Consts.ErrorId + "_line";
+            colLine.SetDataTypeProperties(DataType.DT_I4, 0, 0, 0, 0);
             m_helper.AddErrorDescriptionToErrorOutput(output);
         }
 

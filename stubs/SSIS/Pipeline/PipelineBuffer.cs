@@ -50,7 +50,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline
     {
         internal readonly StoredRowSet Set;
         readonly int outputId;
-        int currentRow = -1;
+        int PIPELINE_BUFFER_ROW_FIELD = -1;
         bool ended;
         List<StoredRow> view;
 
@@ -58,9 +58,11 @@ namespace Microsoft.SqlServer.Dts.Pipeline
         // versions name one member differently): the wrapper of the component and the buffer object (QueueBuffer clones it),
         // the buffer as a COM object, the start of each row in native memory (IntPtr*), the column descriptors
         // (DTP_BUFFCOL*) and the native memory of the row added last (byte*). The pointers are held boxed, as reflection hands out a pointer field (Mono's cannot read one).
+        // BlobStream reads the current row (PIPELINE_BUFFER_ROW_FIELD) with the wrapper and the buffer object; Table
+        // Difference wraps the buffer object of an input anew (outPipelineBuffersRow).
         internal NativeBuffer Native;
-        IDTSManagedComponentWrapper100 wrapper = ManagedComponentWrapper.Instance;
-        IDTSBuffer100 bufferWrapper, m_bufferR, m_pbuffer, get_RawBuffer, dtspBufferInternal;
+        IDTSManagedComponentWrapper100 wrapper = ManagedComponentWrapper.Instance, PIPELINE_BUFFER_WRAPPER_FIELD;
+        IDTSBuffer100 bufferWrapper, m_bufferR, m_pbuffer, get_RawBuffer, dtspBufferInternal, outPipelineBuffersRow, PIPELINE_BUFFER_NATIVE_BUFFER_FIELD;
         object columnDataPointers, bufferColP, columnDescriptors, dtpCols, m_internalNextBufferAddress;
         IDTSBuffer100 handedOver;
 
@@ -109,7 +111,8 @@ namespace Microsoft.SqlServer.Dts.Pipeline
         {
             Native = new NativeBuffer(this);
             bufferWrapper = Native;
-            m_bufferR = m_pbuffer = get_RawBuffer = dtspBufferInternal = (IDTSBuffer100)Native.Com;
+            m_bufferR = m_pbuffer = get_RawBuffer = dtspBufferInternal = outPipelineBuffersRow = PIPELINE_BUFFER_NATIVE_BUFFER_FIELD = (IDTSBuffer100)Native.Com;
+            PIPELINE_BUFFER_WRAPPER_FIELD = wrapper;
             columnDataPointers = bufferColP = System.Reflection.Pointer.Box((void*)Native.Starts, typeof(IntPtr*));
             columnDescriptors = dtpCols = System.Reflection.Pointer.Box((void*)Native.Columns, typeof(DTP_BUFFCOL*));
         }
@@ -127,7 +130,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline
         public PipelineBufferMode Mode { get; private set; }
         public int ColumnCount { get { return Set.Columns.Length; } }
         public int RowCount { get { return view.Count; } }
-        public int CurrentRow { get { return currentRow; } set { currentRow = value; } }
+        public int CurrentRow { get { return PIPELINE_BUFFER_ROW_FIELD; } set { PIPELINE_BUFFER_ROW_FIELD = value; } }
 
         /// <summary>Bytes one row takes: the fixed size of each column's type, or its length for text and bytes.</summary>
         public int RowSize
@@ -172,16 +175,16 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 
         public bool NextRow()
         {
-            do currentRow++;
-            while (currentRow < view.Count && view[currentRow].Removed);
-            return currentRow < view.Count;
+            do PIPELINE_BUFFER_ROW_FIELD++;
+            while (PIPELINE_BUFFER_ROW_FIELD < view.Count && view[PIPELINE_BUFFER_ROW_FIELD].Removed);
+            return PIPELINE_BUFFER_ROW_FIELD < view.Count;
         }
 
         public unsafe void AddRow()
         {
             var row = new StoredRow(ColumnCount);
             view.Add(row);
-            currentRow = view.Count - 1;
+            PIPELINE_BUFFER_ROW_FIELD = view.Count - 1;
             if (Native != null) m_internalNextBufferAddress = System.Reflection.Pointer.Box((void*)Native.NewRow(row), typeof(byte*));
         }
 
@@ -191,9 +194,9 @@ namespace Microsoft.SqlServer.Dts.Pipeline
         {
             get
             {
-                if (currentRow < 0 || currentRow >= view.Count)
+                if (PIPELINE_BUFFER_ROW_FIELD < 0 || PIPELINE_BUFFER_ROW_FIELD >= view.Count)
                     throw new InvalidOperationException("The buffer has no current row.");
-                return view[currentRow];
+                return view[PIPELINE_BUFFER_ROW_FIELD];
             }
         }
 
@@ -213,10 +216,10 @@ namespace Microsoft.SqlServer.Dts.Pipeline
         /// <summary>Sends the given row, not the current one, to an error output.</summary>
         public void DirectErrorRow(int row, int outputID, int errorCode, int errorColumn)
         {
-            int saved = currentRow;
-            currentRow = row;
+            int saved = PIPELINE_BUFFER_ROW_FIELD;
+            PIPELINE_BUFFER_ROW_FIELD = row;
             try { DirectErrorRow(outputID, errorCode, errorColumn); }
-            finally { currentRow = saved; }
+            finally { PIPELINE_BUFFER_ROW_FIELD = saved; }
         }
 
         public void DirectErrorRow(int errorCode, int errorColumn)
@@ -378,25 +381,26 @@ namespace Microsoft.SqlServer.Dts.Pipeline
         public void ResetBlobData(int columnIndex) { Row.Values[columnIndex] = null; }
     }
 
+    /// <summary>A BLOB column of the current row; BlobStream reads its buffer and index (BLOB_COLUMN_*).</summary>
     public sealed class BlobColumn
     {
-        readonly PipelineBuffer buffer;
-        readonly int column;
+        readonly PipelineBuffer BLOB_COLUMN_BUFFER_FIELD;
+        readonly int BLOB_COLUMN_INDEX_FIELD;
 
         internal BlobColumn(PipelineBuffer buffer, int column)
         {
-            this.buffer = buffer;
-            this.column = column;
+            BLOB_COLUMN_BUFFER_FIELD = buffer;
+            BLOB_COLUMN_INDEX_FIELD = column;
         }
 
-        public uint Length { get { return buffer.GetBlobLength(column); } }
-        public bool IsNull { get { return buffer.IsNull(column); } }
-        public BufferColumn ColumnInfo { get { return buffer.GetColumnInfo(column); } }
-        public byte[] GetBlobData(int offset, int count) { return buffer.GetBlobData(column, offset, count); }
-        public void AddBlobData(byte[] data) { buffer.AddBlobData(column, data); }
-        public void AddBlobData(byte[] data, int count) { buffer.AddBlobData(column, data, count); }
-        public void ResetBlobData() { buffer.ResetBlobData(column); }
-        public void SetNull() { buffer.SetNull(column); }
+        public uint Length { get { return BLOB_COLUMN_BUFFER_FIELD.GetBlobLength(BLOB_COLUMN_INDEX_FIELD); } }
+        public bool IsNull { get { return BLOB_COLUMN_BUFFER_FIELD.IsNull(BLOB_COLUMN_INDEX_FIELD); } }
+        public BufferColumn ColumnInfo { get { return BLOB_COLUMN_BUFFER_FIELD.GetColumnInfo(BLOB_COLUMN_INDEX_FIELD); } }
+        public byte[] GetBlobData(int offset, int count) { return BLOB_COLUMN_BUFFER_FIELD.GetBlobData(BLOB_COLUMN_INDEX_FIELD, offset, count); }
+        public void AddBlobData(byte[] data) { BLOB_COLUMN_BUFFER_FIELD.AddBlobData(BLOB_COLUMN_INDEX_FIELD, data); }
+        public void AddBlobData(byte[] data, int count) { BLOB_COLUMN_BUFFER_FIELD.AddBlobData(BLOB_COLUMN_INDEX_FIELD, data, count); }
+        public void ResetBlobData() { BLOB_COLUMN_BUFFER_FIELD.ResetBlobData(BLOB_COLUMN_INDEX_FIELD); }
+        public void SetNull() { BLOB_COLUMN_BUFFER_FIELD.SetNull(BLOB_COLUMN_INDEX_FIELD); }
     }
 
     /// <summary>Finds the buffer index of a column by its lineage ID within a buffer type.</summary>

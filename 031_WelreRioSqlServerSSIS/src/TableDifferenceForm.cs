@@ -421,7 +421,8 @@ namespace WelreRio.SqlServer.SSIS
 
             foreach (DataGridViewRow row in dataGridViewInputColumns.Rows)
             {
-                if ((bool)row.Cells[0].Value)
+                // Mono's grid gives this bound cell null while the form is built (constructor): such a row counts as unselected.
+                if (true.Equals(row.Cells[0].Value))
                 {
                     nSelectedItems += 1;
                 }

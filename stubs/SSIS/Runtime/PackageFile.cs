@@ -24,6 +24,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
     ///   &lt;DataFlow Name="df" [Type="a data flow task; default the stock one"]&gt;
     ///     &lt;Component Name="src" Type="..." [Reinitialize="false"]&gt;
     ///       &lt;Property Name="P" Value="v"/&gt;  &lt;Connection [Index="0"|Name="..."] Manager="out"/&gt;
+    ///       &lt;Property Name="A" Type="System.Int32[]"&gt;&lt;Item&gt;1&lt;/Item&gt;&lt;/Property&gt;   (with a Type, made if the component lacks it)
     ///       &lt;Input [Name="..."]&gt;&lt;Column Name="c" [Usage="ReadWrite"]/&gt;&lt;Map Column="c" External="C"/&gt;&lt;/Input&gt;
     ///     &lt;/Component&gt;
     ///     &lt;Path From="src" [Output="..."] To="dst" [Input="..."]/&gt;   (without Column elements, all columns are read)
@@ -191,10 +192,27 @@ namespace Microsoft.SqlServer.Dts.Runtime
 
                 foreach (XmlElement p in c.SelectNodes("Property"))
                 {
-                    object current = null;
-                    foreach (IDTSCustomProperty100 cp in md.CustomPropertyCollection)
-                        if (cp.Name == p.GetAttribute("Name")) current = cp.Value;
-                    w.SetComponentProperty(p.GetAttribute("Name"), ConvertLike(current, p.GetAttribute("Value")));
+                    IDTSCustomProperty100 found = md.CustomPropertyCollection.Cast<IDTSCustomProperty100>().FirstOrDefault(cp => cp.Name == p.GetAttribute("Name"));
+                    Type type = p.HasAttribute("Type") ? Application.ResolveType(p.GetAttribute("Type")) ?? throw new InvalidOperationException("Property type not found: " + p.GetAttribute("Type")) : null;
+                    // As SSIS keeps a component's custom properties in the package, one the file holds with its type and the
+                    // component lacks (an editor added it) is created.
+                    if (found == null && type != null)
+                    {
+                        found = md.CustomPropertyCollection.New();
+                        found.Name = p.GetAttribute("Name");
+                    }
+                    object value;
+                    if (type != null && type.IsArray)
+                    {
+                        var items = p.SelectNodes("Item").Cast<XmlElement>().ToList();
+                        var array = Array.CreateInstance(type.GetElementType(), items.Count);
+                        for (int i = 0; i < items.Count; i++)
+                            array.SetValue(ConvertTo(type.GetElementType(), items[i].InnerText), i);
+                        value = array;
+                    }
+                    else
+                        value = ConvertTo(type ?? found?.Value?.GetType(), p.GetAttribute("Value"));
+                    w.SetComponentProperty(p.GetAttribute("Name"), value);
                 }
 
                 foreach (XmlElement pe in x.SelectNodes("Path[@To='" + md.Name + "']"))
@@ -234,11 +252,10 @@ namespace Microsoft.SqlServer.Dts.Runtime
             }
         }
 
-        /// <summary>Turns the text of a property into the type of the value it replaces.</summary>
-        static object ConvertLike(object current, string text)
+        /// <summary>Turns the text of a property into its type (the file's, else that of the value it replaces).</summary>
+        static object ConvertTo(Type t, string text)
         {
-            if (current == null || current is string) return text;
-            var t = current.GetType();
+            if (t == null || t == typeof(string)) return text;
             if (t.IsEnum) return Enum.Parse(t, text, true);
             return Convert.ChangeType(text, t, CultureInfo.InvariantCulture);
         }

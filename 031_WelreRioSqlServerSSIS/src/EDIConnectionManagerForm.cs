@@ -521,7 +521,7 @@ namespace WelreRio.SqlServer.SSIS
 				Text = "EDI Configuration",
 				Width = 800,
 				Height = 600,
-				Format = Res.XMLToEDIConvert_EDIConfigurationMapFormat,
+				Format = Res.EDI.XMLToEDIConvert_EDIConfigurationMapFormat,
 				TextResult = Connection?.Configuration == null ? string.Empty : Connection.ConfigurationAsString()
 			};
 			dlg.OnTextValidate += ValidateEDIMapText;
@@ -529,10 +529,10 @@ namespace WelreRio.SqlServer.SSIS
 			// The extra load button copies the accept button's row and size so both stay aligned
 			// on the bottom edge.
 			var acceptButton = (Button)dlg.AcceptButton;
-			acceptButton.Text = Res.EDIConnectionManager_EDIConfigurationLoad;
+			acceptButton.Text = Res.EDI.EDIConnectionManager_EDIConfigurationLoad;
 			var buttonLoadFile = new Button
 			{
-				Text = Res.EDIConnectionManager_EDIConfigurationLoadFromFile,
+				Text = Res.EDI.EDIConnectionManager_EDIConfigurationLoadFromFile,
 				AccessibleName = "Load EDI Configuration from disk",
 				Anchor = AnchorStyles.Left | AnchorStyles.Bottom,
 				Location = new Point(12, acceptButton.Top),

@@ -626,8 +626,8 @@ namespace WelreRio.SqlServer.SSIS
             // The cast assumes an item is selected. The items are the boxed enum values added in
             // the load handler.
             var authenticationType = (ImapConnectionManager.AuthenticationTypes)cbAuthentication.SelectedItem;
-            bool isTokenAuth = authenticationType == ImapConnectionManager.AuthenticationTypes.OAuth2
-                || authenticationType == ImapConnectionManager.AuthenticationTypes.EntraID;
+            bool isTokenAuth = authenticationType == ImapConnectionManager.AuthenticationTypes.GoogleOAuth2
+                || authenticationType == ImapConnectionManager.AuthenticationTypes.MicrosoftOAuth2;
             // The credentials group and the token group sit at the same location and size, so
             // exactly one of them is shown at a time.
             grpAuthentication.Visible = !isTokenAuth;
@@ -667,11 +667,11 @@ namespace WelreRio.SqlServer.SSIS
             }
             else
             {
-                // The token fields are checked only for OAuth2 and EntraID. For other types the
+                // The token fields are checked only for GoogleOAuth2 and MicrosoftOAuth2. For other types the
                 // user name and password are not required.
                 var authenticationType = (ImapConnectionManager.AuthenticationTypes)cbAuthentication.SelectedItem;
-                if (authenticationType == ImapConnectionManager.AuthenticationTypes.OAuth2
-                    || authenticationType == ImapConnectionManager.AuthenticationTypes.EntraID)
+                if (authenticationType == ImapConnectionManager.AuthenticationTypes.GoogleOAuth2
+                    || authenticationType == ImapConnectionManager.AuthenticationTypes.MicrosoftOAuth2)
                 {
                     if (string.IsNullOrEmpty(tokenBox.FileOrId))
                     {
@@ -710,8 +710,6 @@ namespace WelreRio.SqlServer.SSIS
             // Create independant connection to avoid transaction issues.
             var independentConnection = new ImapConnection
             {
-                ServiceProvider = null,
-                Connections = null
             };
             try
             {
@@ -726,10 +724,6 @@ namespace WelreRio.SqlServer.SSIS
                 // Wait a little so the socket is created and port is known.
                 await Task.Delay(TimeSpan.FromSeconds(4));
 
-                // AuthURL is read only after the delay above. This relies on Connect having set it
-                // by then on the background task.
-                Process.Start(independentConnection.AuthURL);
-
                 // Wait for OAuth to finish.
                 await task;
 
@@ -738,13 +732,13 @@ namespace WelreRio.SqlServer.SSIS
                 tbServerUser.Text = independentConnection.ServerUser;
                 tbServerPassword.Text = independentConnection.ServerPassword;
 
-                LogMessage(false, string.Format($"Authenticated.\nUser: ({independentConnection.ServerUser})"));
+                UtilsUI.ShowInfo(string.Format($"Authenticated.\nUser: ({independentConnection.ServerUser})"));
             }
             catch (Exception ex)
             {
 	            // Any failure, from the background Connect or from starting the browser, ends up
 	            // here as a logged error.
-	            LogMessage(true, Utils.DetailedErrorMessage(ex));
+	            UtilsUI.ShowException(ex);
             }
         }
 
@@ -763,8 +757,8 @@ namespace WelreRio.SqlServer.SSIS
             cbConnectionType.Text = m_connection.ConnectionType.ToString();
             tbServerHost.Text = m_connection.ServerHost;
             tbServerPort.Text = m_connection.ServerPort.ToString();
-            if (m_connection.AuthenticationType == ImapConnectionManager.AuthenticationTypes.OAuth2
-                || m_connection.AuthenticationType == ImapConnectionManager.AuthenticationTypes.EntraID)
+            if (m_connection.AuthenticationType == ImapConnectionManager.AuthenticationTypes.GoogleOAuth2
+                || m_connection.AuthenticationType == ImapConnectionManager.AuthenticationTypes.MicrosoftOAuth2)
             {
                 tokenBox.TokenStoreType = m_connection.TokenStoreType;
                 // For a file token store, ServerUser holds the token file path. For other stores,
@@ -827,8 +821,8 @@ namespace WelreRio.SqlServer.SSIS
                 // The branch below is chosen from SelectedItem, while AuthenticationType further
                 // down is taken from the combo box Text. Both come from the same selection.
                 var authenticationType = (ImapConnectionManager.AuthenticationTypes)cbAuthentication.SelectedItem;
-                if (authenticationType == ImapConnectionManager.AuthenticationTypes.OAuth2
-                    || authenticationType == ImapConnectionManager.AuthenticationTypes.EntraID)
+                if (authenticationType == ImapConnectionManager.AuthenticationTypes.GoogleOAuth2
+                    || authenticationType == ImapConnectionManager.AuthenticationTypes.MicrosoftOAuth2)
                 {
                     m_connection.TokenStoreType = tokenBox.TokenStoreType;
                     if (tokenBox.TokenStoreType == WelreRio.SqlServer.SSIS.Res.TokenStoreType.File)
@@ -877,9 +871,9 @@ namespace WelreRio.SqlServer.SSIS
         /// <returns></returns>
         private ImapConnectionManager.ConnectionTypes GetConnectionTypesControl()
         {
-            // If the combo box has no text, the result is Unencrypted. Otherwise the text must be
+            // If the combo box has no text, the result is Unsecure. Otherwise the text must be
             // an exact enum name, or Enum.Parse throws.
-            ImapConnectionManager.ConnectionTypes connectionType = ImapConnectionManager.ConnectionTypes.Unencrypted;
+            ImapConnectionManager.ConnectionTypes connectionType = ImapConnectionManager.ConnectionTypes.Unsecure;
 
             if (!string.IsNullOrEmpty(cbConnectionType.Text))
                 connectionType = (ImapConnectionManager.ConnectionTypes)Enum.Parse(typeof(ImapConnectionManager.ConnectionTypes), cbConnectionType.Text);
@@ -893,8 +887,8 @@ namespace WelreRio.SqlServer.SSIS
         /// <returns></returns>
         private ImapConnectionManager.AuthenticationTypes GetAuthenticationTypesControl()
         {
-            // If the combo box has no text, the result is Logon.
-            ImapConnectionManager.AuthenticationTypes authenticationType = ImapConnectionManager.AuthenticationTypes.Logon;
+            // If the combo box has no text, the result is Auto.
+            ImapConnectionManager.AuthenticationTypes authenticationType = ImapConnectionManager.AuthenticationTypes.Auto;
 
             if (!string.IsNullOrEmpty(cbAuthentication.Text))
                 authenticationType = (ImapConnectionManager.AuthenticationTypes)Enum.Parse(typeof(ImapConnectionManager.AuthenticationTypes), cbAuthentication.Text);

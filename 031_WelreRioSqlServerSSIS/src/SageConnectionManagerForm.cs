@@ -76,11 +76,11 @@ namespace WelreRio.SqlServer.SSIS
       try
       {
         await System.Threading.Tasks.Task.Run(() => independentConnection.Connect());
-        MessageBoxEx.Show(this, Res.Connections.TestSuccess, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        MessageBox.Show(this, Res.Connections.TestSuccess, System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
       }
       catch (Exception ex)
       {
-        MessageBoxEx.Show(this, ex.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+        MessageBox.Show(this, ex.Message, System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
       }
     }
     #endregion

@@ -34,7 +34,7 @@ namespace WelreRio.SqlServer.SSIS.Res
         internal static string CustomConfiguration => ResourceManager.GetString("CustomConfiguration", Culture);
         internal static string DifferentConfigurationInTokenFile_2P => ResourceManager.GetString("DifferentConfigurationInTokenFile_2P", Culture);
         internal static global::System.Drawing.Icon DynamicsIcon => (global::System.Drawing.Icon)ResourceManager.GetObject("DynamicsIcon", Culture);
-        internal static string EDI => ResourceManager.GetString("EDI", Culture);
+        internal static global::System.Drawing.Icon EDI => (global::System.Drawing.Icon)ResourceManager.GetObject("EDI", Culture);
         internal static string EDIBanner => ResourceManager.GetString("EDIBanner", Culture);
         internal static string EDIComponentsNode => ResourceManager.GetString("EDIComponentsNode", Culture);
         internal static string EDIDisplayName => ResourceManager.GetString("EDIDisplayName", Culture);

@@ -12,5 +12,8 @@ namespace WelreRio.SqlServer.SSIS.Res
 
         internal static string ConfigFilter => ResourceManager.GetString("ConfigFilter", Culture);
         internal static string LoadConfigSelection => ResourceManager.GetString("LoadConfigSelection", Culture);
+        internal static string EDIConnectionManager_EDIConfigurationLoad => ResourceManager.GetString("EDIConnectionManager_EDIConfigurationLoad", Culture);
+        internal static string EDIConnectionManager_EDIConfigurationLoadFromFile => ResourceManager.GetString("EDIConnectionManager_EDIConfigurationLoadFromFile", Culture);
+        internal static string XMLToEDIConvert_EDIConfigurationMapFormat => ResourceManager.GetString("XMLToEDIConvert_EDIConfigurationMapFormat", Culture);
     }
 }

@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using WelreRio.SqlServer.SSIS;
+using Microsoft.SqlServer.Dts.Design.Host;
+using Xunit;
+using Application = System.Windows.Forms.Application;
+
+namespace WelreRio.SSISPlus.UI.Tests
+{
+    public class ServiceEditorsRestSageTests
+    {
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        static EditorHost Load(string type, string connectionString)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-hg-" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"C\" Type=\"" + type + "\" ConnectionString=\"" + connectionString + "\" /></Package>");
+            return EditorHost.Load(file, "C");
+        }
+
+        // Behind the licence check: the connection editor's form gets a connection made here (as AcquireConnection
+        // hands it), one text box is changed and OK is pressed; returns the message a box showed, if any.
+        static string EditInForm(string formName, object[] args, object connection, string textBox, string text)
+        {
+            Type formType = typeof(PostgreSQLConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS." + formName, true);
+            string message = null;
+            using (Form form = (Form)Activator.CreateInstance(formType, Any, null, args, null))
+            {
+                formType.GetProperty("Connection", Any).SetValue(form, connection);
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
+                    message = message ?? (string)box?.GetType().GetField("msgbox_text", Any)?.GetValue(box) ?? box?.Text;
+                    box?.Close();
+                };
+                timer.Start();
+                form.Show();
+                Application.DoEvents();
+                All(form).Single(c => c.Name == textBox).Text = text;
+                ((Button)form.AcceptButton).PerformClick();
+                Application.DoEvents();
+                timer.Dispose();
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+            return message;
+        }
+
+        [Fact]
+        public void ImapEditorStoresTheChangedHostAndKeepsTheRuntimesAuthenticationType()
+        {
+            EditorHost host = Load("IMAP", "");
+            Type type = typeof(ImapConnectionManager).Assembly.GetType("WelreRio.SqlServer.SSIS.ImapConnection", true);
+            object connection = Activator.CreateInstance(type, true);
+            type.GetProperty("ServerHost").SetValue(connection, "mail.local");
+            type.GetProperty("ServerPort").SetValue(connection, 10143);
+            type.GetProperty("ServerUser").SetValue(connection, "imap");
+            type.GetProperty("AuthenticationType").SetValue(connection, ImapConnectionManager.AuthenticationTypes.Plain);
+
+            Assert.Null(EditInForm("ImapConnectionManagerForm", new object[] { host.Target, host }, connection, "tbServerHost", "127.0.0.1"));
+            Assert.Equal("127.0.0.1", type.GetProperty("ServerHost").GetValue(connection));
+            Assert.Equal(ImapConnectionManager.AuthenticationTypes.Plain, type.GetProperty("AuthenticationType").GetValue(connection));
+            Assert.Contains("serverHost=127.0.0.1", (string)type.GetField("m_connectionString", Any).GetValue(connection));
+        }
+
+        [Fact]
+        public void SageEditorStoresTheChangedApplicationInTheConnection()
+        {
+            EditorHost host = Load("SAGE", "");
+            Type type = typeof(SageConnectionManager).Assembly.GetType("WelreRio.Sage.Connection", true);
+            object connection = Activator.CreateInstance(type, true);
+            type.GetProperty("ServerHost").SetValue(connection, "127.0.0.1:5493");
+            type.GetProperty("ApplicationName").SetValue(connection, "accounts50");
+
+            Assert.Null(EditInForm("SageConnectionManagerForm", new object[] { host.Target, host }, connection, "tbApplication", "accounts51"));
+            Assert.Equal("accounts51", type.GetProperty("ApplicationName").GetValue(connection));
+            Assert.Equal("127.0.0.1:5493", type.GetProperty("ServerHost").GetValue(connection));
+        }
+
+        [Fact]
+        public void EdiEditorStoresTheChangedFilePathInTheConnection()
+        {
+            EditorHost host = Load("EDI", "");
+            Type type = typeof(ImapConnectionManager).Assembly.GetType("WelreRio.EDI.Connection", true);
+            object connection = Activator.CreateInstance(type, true);
+            string map = Path.Combine(Path.GetTempPath(), "ui-hg-edi.xml");
+
+            Assert.Null(EditInForm("EDIConnectionManagerForm", new object[] { host }, connection, "textBox_FilePath", map));
+            Assert.Equal(map, type.GetProperty("FilePath").GetValue(connection));
+        }
+    }
+}

@@ -12,6 +12,7 @@ using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
 using RestDestination = WelreRio.SqlServer.SSIS.RestDestination;
 using Microsoft.DataWarehouse.Controls;
+using Microsoft.DataTransformationServices.DataFlowUI;
 
 namespace WelreRio.SqlServer.SSIS
 {
@@ -43,7 +44,7 @@ namespace WelreRio.SqlServer.SSIS
 				form.AddPage(Res.RestDestination.GeneralTab, page);
 
 				// Input Columns
-				AddDestinationMappingsPageToForm(form, BaseDataFlowComponentPage.sInputColumns);
+				AddDestinationMappingsPageToForm(form, Res.Common.MappingTab);
 
 				// Error Output
 				AddErrorDispositionPage(form, UtilsUI.GetErrorDispositionPageHelp());

@@ -18,7 +18,6 @@ using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Design;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
-using WelreRio.SqlServer.SSIS.Rest.Utilities;
 
 namespace WelreRio.SqlServer.SSIS
 {
@@ -406,7 +405,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 // Use small batch size for single preview output
 
-                int previewBatchSize = previewOutputInfo.ResourceName.Contains(Constants.TableOutputNamePostfix) ? 5 : (int)numericUpDownBatchSize.Value;
+                int previewBatchSize = previewOutputInfo.ResourceName.Contains(RestStrings.ComposedSeparator) ? 5 : (int)numericUpDownBatchSize.Value;
 
                 // The main resource is read directly; any other output is a nested collection,
                 // reached by fetching the main resource and walking down its parents in
@@ -503,11 +502,11 @@ namespace WelreRio.SqlServer.SSIS
 
         private string getExtendMetadata()
         {
-            return GetPropertyAsString("ExtendMetadata");
+            return GetPropertyAsString(RestSource.Consts.ExtendMetadata);
         }
         private void setExtendMetadata(string value)
         {
-            SetProperty("ExtendMetadata", value);
+            SetProperty(RestSource.Consts.ExtendMetadata, value);
         }
 
         private int getBatchSize()
@@ -523,22 +522,22 @@ namespace WelreRio.SqlServer.SSIS
 
         private string getTableOutputColumn()
         {
-            return GetPropertyAsString("TableOutputColumn");
+            return GetPropertyAsString(RestSource.Consts.RootOutput);
         }
 
         private void setTableOutputColumn(string value)
         {
-            SetProperty("TableOutputColumn", value);
+            SetProperty(RestSource.Consts.RootOutput, value);
         }
 
         private string getUserParameters()
         {
-            return GetPropertyAsString("UserParameters").Replace(Constants.ParametersLineFeedEscaped, "");
+            return GetPropertyAsString(RestSource.Consts.Parameter);
         }
 
         private void setUserParameters(string value)
         {
-            SetProperty("UserParameters", value.Replace("", Constants.ParametersLineFeedEscaped));
+            SetProperty(RestSource.Consts.Parameter, value);
         }
 
         #endregion
@@ -724,7 +723,7 @@ namespace WelreRio.SqlServer.SSIS
             labelButtonViewURL.AutoSizeVertical = true;
             labelButtonViewURL.BackColor = SystemColors.Control;
             labelButtonViewURL.BorderColor = Color.Transparent;
-            labelButtonViewURL.BorderStyle = Alsing.Windows.Forms.BorderStyle.None;
+            labelButtonViewURL.BorderStyle = System.Windows.Forms.BorderStyle.None;
             labelButtonViewURL.Font = new Font("Tahoma", 7F, FontStyle.Italic);
             labelButtonViewURL.ForeColor = Color.Navy;
             labelButtonViewURL.ImageList = null;
@@ -898,7 +897,7 @@ namespace WelreRio.SqlServer.SSIS
                 // Deferred with BeginInvoke so the position is read after layout. It is recorded
                 // only once, so loadBatchSizeOption can later move the output selector back and
                 // forth between its designed place and the batch-size column.
-                BeginInvoke((Action)(() =>
+                BeginInvoke((System.Action)(() =>
                 {
                     if (!tableOutputVisibilitySynced)
                     {
@@ -1043,7 +1042,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void buttonNewConnection_Click(object sender, EventArgs e)
         {
-            ConnectionManager connectionManager = NewConnection("MSXML");
+            Microsoft.SqlServer.Dts.Runtime.ConnectionManager connectionManager = NewConnection("MSXML");
 
             if (connectionManager != null)
             {
@@ -1457,8 +1456,8 @@ namespace WelreRio.SqlServer.SSIS
             // Variable placeholders are resolved before the parameter string is split on the
             // escaped line-feed marker, and empty entries are dropped, so each remaining entry is
             // one parameter.
-            string userParameters = VariablesPlaceholdersHelper.ReplaceValues(parametersUserControl.GetParametersAsString(), component, null, null,(e) => e.Replace(Constants.ParametersLineFeedEscaped, ""));
-            result.SetParameters(userParameters.Split(new[] { Constants.ParametersLineFeedEscaped }, StringSplitOptions.RemoveEmptyEntries));
+            string userParameters = VariablesPlaceholdersHelper.ReplaceValues(parametersUserControl.GetParametersAsString(), component, null, null, WelreRio.Rest.Connection.EscapeRestParameterVariable(parametersUserControl.GetParametersAsString()));
+            result.SetParameters(WelreRio.Rest.Connection.GetParametersArray(userParameters));
 
             return result;
         }
@@ -1577,7 +1576,7 @@ namespace WelreRio.SqlServer.SSIS
         private string GetCollection(string resourceName)
         {
             return outputTables
-                .Where(s => resourceName.StartsWith(s + ResourceManager.Separator))
+                .Where(s => resourceName.StartsWith(s + RestStrings.ComposedSeparator))
                 .OrderByDescending(s => s.Length)
                 .FirstOrDefault();
         }
@@ -1591,11 +1590,11 @@ namespace WelreRio.SqlServer.SSIS
         {
             var resourceName = comboBoxTables.Text;
 
-            if (string.IsNullOrEmpty(resourceName) || !previewResource.StartsWith(resourceName + ResourceManager.Separator))
+            if (string.IsNullOrEmpty(resourceName) || !previewResource.StartsWith(resourceName + RestStrings.ComposedSeparator))
                 return new string[0];
 
-            var path = previewResource.Substring(resourceName.Length + ResourceManager.Separator.Length);
-            var index = path.IndexOf(ResourceManager.Separator);
+            var path = previewResource.Substring(resourceName.Length + RestStrings.ComposedSeparator.Length);
+            var index = path.IndexOf(RestStrings.ComposedSeparator);
             if (index >= 0)
                 path = path.Substring(0, index);
 
@@ -1742,7 +1741,7 @@ namespace WelreRio.SqlServer.SSIS
             // during a long load, then turns a pending cancellation into
             // OperationCanceledException, which PreviewPageAction catches and records as a
             // cancelled preview.
-            Application.DoEvents();
+            System.Windows.Forms.Application.DoEvents();
             if (previewPage.IsProgressCancellationRequested)
                 throw new OperationCanceledException();
         }
@@ -1868,7 +1867,7 @@ namespace WelreRio.SqlServer.SSIS
                 // Only nested selections, those containing the separator, are stored, with the
                 // separator swapped for the postfix selector form. Choosing a top-level table
                 // clears the selection.
-                var value = outputTableSelectorDlg.SelectedValue.Contains(ResourceManager.Separator) ? outputTableSelectorDlg.SelectedValue.Replace(ResourceManager.Separator, Constants.TableOutputNamePostfixSelector) : string.Empty;
+                var value = outputTableSelectorDlg.SelectedValue.Contains(RestStrings.ComposedSeparator) ? Utils.GetObjectName(outputTableSelectorDlg.SelectedValue) : string.Empty;
                 selectTableOutputTable(value);
                 updateLabelSize();
             }

@@ -35,8 +35,8 @@ namespace WelreRio.SqlServer.SSIS
         {
             // An unset action falls back to 0, the first member of ActionTypes, which is also the
             // first name in cbAction.
-            get { return (SageDestination.ActionTypes)GetPropertyAsInt(SageDestination.PropertyStrings.Action, 0); }
-            set { SetProperty(SageDestination.PropertyStrings.Action, (int)value); }
+            get { return (SageDestination.ActionTypes)GetPropertyAsInt(SageDestination.Consts.Action, 0); }
+            set { SetProperty(SageDestination.Consts.Action, (int)value); }
         }
 
         /// <summary>
@@ -44,8 +44,8 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private string EntityName
         {
-            get { return GetPropertyAsString(SageDestination.PropertyStrings.EntityName); }
-            set { SetProperty(SageDestination.PropertyStrings.EntityName, value); }
+            get { return GetPropertyAsString(SageDestination.Consts.Entity); }
+            set { SetProperty(SageDestination.Consts.Entity, value); }
         }
 
         /// <summary>
@@ -54,8 +54,8 @@ namespace WelreRio.SqlServer.SSIS
         private int BatchSize
         {
             // An unset batch size shows as 200 the first time the page is loaded.
-            get { return GetPropertyAsInt(SageDestination.PropertyStrings.BatchSize, 200); }
-            set { SetProperty(SageDestination.PropertyStrings.BatchSize, value); }
+            get { return GetPropertyAsInt(SageDestination.Consts.BatchSize, 200); }
+            set { SetProperty(SageDestination.Consts.BatchSize, value); }
         }
         #endregion
 
@@ -343,7 +343,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void btnNew_Click(object sender, EventArgs e)
         {
-            ConnectionManager connection = NewConnection(SageDestination.ConnectionType);
+            ConnectionManager connection = NewConnection(SageDestination.Consts.SageConnection);
             // A null connection means no new connection was created, and the current selection is
             // left as it is.
             if (connection != null)
@@ -359,7 +359,7 @@ namespace WelreRio.SqlServer.SSIS
         private void RefreshConnections()
         {
             cbConnection.Items.Clear();
-            cbConnection.Items.AddRange(GetConnections(SageDestination.ConnectionType));
+            cbConnection.Items.AddRange(GetConnections(SageDestination.Consts.SageConnection));
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace WelreRio.SqlServer.SSIS
 				form.AddPage(Res.SageDestination.GeneralTab, general);
 
 				// Mappings.
-				AddDestinationMappingsPageToForm(form, SageDestination.PageMappings);
+				AddDestinationMappingsPageToForm(form, Res.Common.MappingTab);
 
 				// Error disposition.
 				AddErrorDispositionPage(form, UtilsUI.GetErrorDispositionPageHelp());

@@ -94,5 +94,67 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Null(EditInForm("EDIConnectionManagerForm", new object[] { host }, connection, "textBox_FilePath", map));
             Assert.Equal(map, type.GetProperty("FilePath").GetValue(connection));
         }
+        // The component editors open their form; the general page then stops where it asks the designer for the services
+        // whose types it names by hidden strings (ErrorEditingServices), before the REST page reaches the connection's
+        // script engine. Returns the box's text and the form's type; the form is cancelled.
+        static string[] OpenComponentEditor(string component)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-hg-" + Path.GetRandomFileName() + ".xml");
+            Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(ImapConnectionManager).Assembly.Location), "REST"));
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
+                "<Connection Name=\"rest\" Type=\"REST\" ConnectionString=\"ServerHost=http://127.0.0.1:8080/api;\" />" +
+                "<Connection Name=\"sage\" Type=\"SAGE\" ConnectionString=\"ServerHost=127.0.0.1:5493;ApplicationName=accounts50;\" />" +
+                "<DataFlow Name=\"df\"><Component Name=\"c\" Type=\"WelreRio.SqlServer.SSIS." + component + ", WelreRio.SSISPlus.2014\" Reinitialize=\"false\">" +
+                "<Connection Manager=\"" + (component.StartsWith("Sage") ? "sage" : "rest") + "\" /></Component></DataFlow></Package>");
+            EditorHost host = EditorHost.Load(file, "c");
+            string boxText = null, formType = null;
+            var timer = new Timer { Interval = 200 };
+            int ticks = 0;
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                if (box != null)
+                {
+                    boxText = string.Join(" ", box.GetType().GetFields(Any).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)));
+                    box.Close();
+                    return;
+                }
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                if (form == null && ++ticks < 50)
+                    return;
+                timer.Stop();
+                formType = form?.GetType().Name;
+                form?.Close();
+            };
+            timer.Start();
+            Assert.False(host.Edit(null));
+            timer.Dispose();
+            File.Delete(file);
+            return new[] { boxText, formType };
+        }
+
+        [Fact]
+        public void RestSourceEditorOpensItsFormAndStopsAtTheHiddenServiceTypes()
+        {
+            string[] seen = OpenComponentEditor("RestSource");
+            Assert.Contains("ErrorEditingServices", seen[0]);
+            Assert.Equal("BaseComponentForm", seen[1]);
+        }
+
+        [Fact]
+        public void RestDestinationEditorOpensItsFormAndStopsAtTheHiddenServiceTypes()
+        {
+            string[] seen = OpenComponentEditor("RestDestination");
+            Assert.Contains("ErrorEditingServices", seen[0]);
+            Assert.Equal("BaseComponentForm", seen[1]);
+        }
+
+        [Fact]
+        public void SageDestinationEditorOpensItsFormAndStopsAtTheHiddenServiceTypes()
+        {
+            string[] seen = OpenComponentEditor("SageDestination");
+            Assert.Contains("ErrorEditingServices", seen[0]);
+            Assert.Equal("BaseComponentForm", seen[1]);
+        }
     }
 }

@@ -61,26 +61,40 @@ namespace WelreRio.SSISPlus.UI.Tests
             type.GetProperty("ServerHost").SetValue(connection, "mail.local");
             type.GetProperty("ServerPort").SetValue(connection, 10143);
             type.GetProperty("ServerUser").SetValue(connection, "imap");
+            type.GetProperty("ServerPassword").SetValue(connection, "secret");
+            type.GetProperty("ConnectionType").SetValue(connection, ImapConnectionManager.ConnectionTypes.Unsecure);
             type.GetProperty("AuthenticationType").SetValue(connection, ImapConnectionManager.AuthenticationTypes.Plain);
 
             Assert.Null(EditInForm("ImapConnectionManagerForm", new object[] { host.Target, host }, connection, "tbServerHost", "127.0.0.1"));
             Assert.Equal("127.0.0.1", type.GetProperty("ServerHost").GetValue(connection));
             Assert.Equal(ImapConnectionManager.AuthenticationTypes.Plain, type.GetProperty("AuthenticationType").GetValue(connection));
             Assert.Contains("serverHost=127.0.0.1", (string)type.GetField("m_connectionString", Any).GetValue(connection));
+
+            // the settings the form stored reach Dovecot on the loopback (127.0.0.1:10143, imap/secret)
+            type.GetMethod("Connect").Invoke(connection, null);
+            Assert.Contains("INBOX", ((string[])type.GetMethod("GetFolders").Invoke(connection, new object[] { "" })).Select(f => f.ToUpperInvariant()));
+            ((IDisposable)connection).Dispose();
         }
 
         [Fact]
-        public void SageEditorStoresTheChangedApplicationInTheConnection()
+        public void SageEditorStoresTheChangedApplicationAndTheConnectionReachesTheSDataService()
         {
-            EditorHost host = Load("SAGE", "");
-            Type type = typeof(SageConnectionManager).Assembly.GetType("WelreRio.Sage.Connection", true);
-            object connection = Activator.CreateInstance(type, true);
-            type.GetProperty("ServerHost").SetValue(connection, "127.0.0.1:5493");
-            type.GetProperty("ApplicationName").SetValue(connection, "accounts50");
+            const string schema = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema' xmlns:sme='http://schemas.sage.com/sdata/sme/2007' targetNamespace='urn:sage:gcrm'>" +
+                "<xs:element name='tradingAccount' type='tradingAccount--type' sme:role='resourceKind' sme:pluralName='tradingAccounts' sme:canGet='true'/>" +
+                "<xs:complexType name='tradingAccount--type'><xs:all><xs:element name='name' type='xs:string'/></xs:all></xs:complexType></xs:schema>";
+            using (var server = new SageSDataServer.SageSDataServer("sage", "secret", "accounts50", "GCRM", "-", schema))
+            {
+                EditorHost host = Load("SAGE", "");
+                Type type = typeof(SageConnectionManager).Assembly.GetType("WelreRio.Sage.Connection", true);
+                object connection = Activator.CreateInstance(type, true);
+                foreach (var setting in new[] { new[] { "ServerHost", server.Host }, new[] { "ApplicationName", "accounts" }, new[] { "ContractName", "GCRM" }, new[] { "DataSet", "-" }, new[] { "ServerUser", "sage" }, new[] { "ServerPassword", "secret" } })
+                    type.GetProperty(setting[0]).SetValue(connection, setting[1]);
 
-            Assert.Null(EditInForm("SageConnectionManagerForm", new object[] { host.Target, host }, connection, "tbApplication", "accounts51"));
-            Assert.Equal("accounts51", type.GetProperty("ApplicationName").GetValue(connection));
-            Assert.Equal("127.0.0.1:5493", type.GetProperty("ServerHost").GetValue(connection));
+                Assert.Null(EditInForm("SageConnectionManagerForm", new object[] { host.Target, host }, connection, "tbApplication", "accounts50"));
+                Assert.Equal("accounts50", type.GetProperty("ApplicationName").GetValue(connection));
+                type.GetMethod("Connect").Invoke(connection, null);
+                Assert.Equal(new[] { "tradingAccount" }, type.GetMethod("GetEntityList").Invoke(connection, new object[] { 0u }));
+            }
         }
 
         [Fact]

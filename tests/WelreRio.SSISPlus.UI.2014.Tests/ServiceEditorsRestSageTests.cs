@@ -36,7 +36,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 var timer = new Timer { Interval = 200 };
                 timer.Tick += (s, e) =>
                 {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
                     message = message ?? (string)box?.GetType().GetField("msgbox_text", Any)?.GetValue(box) ?? box?.Text;
                     box?.Close();
                 };
@@ -133,7 +133,8 @@ namespace WelreRio.SSISPlus.UI.Tests
                     box.Close();
                     return;
                 }
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                // the editor's own frame: an earlier editor's "Loading..." splash may still be open on its thread
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "BaseComponentForm");
                 if (form == null && ++ticks < 50)
                     return;
                 timer.Stop();

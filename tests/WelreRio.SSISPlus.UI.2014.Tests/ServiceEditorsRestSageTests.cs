@@ -1,0 +1,175 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using WelreRio.SqlServer.SSIS;
+using Microsoft.SqlServer.Dts.Design.Host;
+using Xunit;
+using Application = System.Windows.Forms.Application;
+
+namespace WelreRio.SSISPlus.UI.Tests
+{
+    public class ServiceEditorsRestSageTests
+    {
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        static EditorHost Load(string type, string connectionString)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-hg-" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"C\" Type=\"" + type + "\" ConnectionString=\"" + connectionString + "\" /></Package>");
+            return EditorHost.Load(file, "C");
+        }
+
+        // Behind the licence check: the connection editor's form gets a connection made here (as AcquireConnection
+        // hands it), one text box is changed and OK is pressed; returns the message a box showed, if any.
+        static string EditInForm(string formName, object[] args, object connection, string textBox, string text)
+        {
+            Type formType = typeof(PostgreSQLConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS." + formName, true);
+            string message = null;
+            using (Form form = (Form)Activator.CreateInstance(formType, Any, null, args, null))
+            {
+                formType.GetProperty("Connection", Any).SetValue(form, connection);
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                    message = message ?? (string)box?.GetType().GetField("msgbox_text", Any)?.GetValue(box) ?? box?.Text;
+                    box?.Close();
+                };
+                timer.Start();
+                form.Show();
+                Application.DoEvents();
+                All(form).Single(c => c.Name == textBox).Text = text;
+                ((Button)form.AcceptButton).PerformClick();
+                Application.DoEvents();
+                timer.Dispose();
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+            return message;
+        }
+
+        [Fact]
+        public void ImapEditorStoresTheChangedHostAndKeepsTheRuntimesAuthenticationType()
+        {
+            EditorHost host = Load("IMAP", "");
+            Type type = typeof(ImapConnectionManager).Assembly.GetType("WelreRio.SqlServer.SSIS.ImapConnection", true);
+            object connection = Activator.CreateInstance(type, true);
+            type.GetProperty("ServerHost").SetValue(connection, "mail.local");
+            type.GetProperty("ServerPort").SetValue(connection, 10143);
+            type.GetProperty("ServerUser").SetValue(connection, "imap");
+            type.GetProperty("ServerPassword").SetValue(connection, "secret");
+            type.GetProperty("ConnectionType").SetValue(connection, ImapConnectionManager.ConnectionTypes.Unsecure);
+            type.GetProperty("AuthenticationType").SetValue(connection, ImapConnectionManager.AuthenticationTypes.Plain);
+
+            Assert.Null(EditInForm("ImapConnectionManagerForm", new object[] { host.Target, host }, connection, "tbServerHost", "127.0.0.1"));
+            Assert.Equal("127.0.0.1", type.GetProperty("ServerHost").GetValue(connection));
+            Assert.Equal(ImapConnectionManager.AuthenticationTypes.Plain, type.GetProperty("AuthenticationType").GetValue(connection));
+            Assert.Contains("serverHost=127.0.0.1", (string)type.GetField("m_connectionString", Any).GetValue(connection));
+
+            // the settings the form stored reach Dovecot on the loopback (127.0.0.1:10143, imap/secret)
+            type.GetMethod("Connect").Invoke(connection, null);
+            Assert.Contains("INBOX", ((string[])type.GetMethod("GetFolders").Invoke(connection, new object[] { "" })).Select(f => f.ToUpperInvariant()));
+            ((IDisposable)connection).Dispose();
+        }
+
+        [Fact]
+        public void SageEditorStoresTheChangedApplicationAndTheConnectionReachesTheSDataService()
+        {
+            const string schema = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema' xmlns:sme='http://schemas.sage.com/sdata/sme/2007' targetNamespace='urn:sage:gcrm'>" +
+                "<xs:element name='tradingAccount' type='tradingAccount--type' sme:role='resourceKind' sme:pluralName='tradingAccounts' sme:canGet='true'/>" +
+                "<xs:complexType name='tradingAccount--type'><xs:all><xs:element name='name' type='xs:string'/></xs:all></xs:complexType></xs:schema>";
+            using (var server = new SageSDataServer.SageSDataServer("sage", "secret", "accounts50", "GCRM", "-", schema))
+            {
+                EditorHost host = Load("SAGE", "");
+                Type type = typeof(SageConnectionManager).Assembly.GetType("WelreRio.Sage.Connection", true);
+                object connection = Activator.CreateInstance(type, true);
+                foreach (var setting in new[] { new[] { "ServerHost", server.Host }, new[] { "ApplicationName", "accounts" }, new[] { "ContractName", "GCRM" }, new[] { "DataSet", "-" }, new[] { "ServerUser", "sage" }, new[] { "ServerPassword", "secret" } })
+                    type.GetProperty(setting[0]).SetValue(connection, setting[1]);
+
+                Assert.Null(EditInForm("SageConnectionManagerForm", new object[] { host.Target, host }, connection, "tbApplication", "accounts50"));
+                Assert.Equal("accounts50", type.GetProperty("ApplicationName").GetValue(connection));
+                type.GetMethod("Connect").Invoke(connection, null);
+                Assert.Equal(new[] { "tradingAccount" }, type.GetMethod("GetEntityList").Invoke(connection, new object[] { 0u }));
+            }
+        }
+
+        [Fact]
+        public void EdiEditorStoresTheChangedFilePathInTheConnection()
+        {
+            EditorHost host = Load("EDI", "");
+            Type type = typeof(ImapConnectionManager).Assembly.GetType("WelreRio.EDI.Connection", true);
+            object connection = Activator.CreateInstance(type, true);
+            string map = Path.Combine(Path.GetTempPath(), "ui-hg-edi.xml");
+
+            Assert.Null(EditInForm("EDIConnectionManagerForm", new object[] { host }, connection, "textBox_FilePath", map));
+            Assert.Equal(map, type.GetProperty("FilePath").GetValue(connection));
+        }
+        // The component editors open their form; the general page then stops where it asks the designer for the services
+        // whose types it names by hidden strings (ErrorEditingServices), before the REST page reaches the connection's
+        // script engine. Returns the box's text and the form's type; the form is cancelled.
+        static string[] OpenComponentEditor(string component)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-hg-" + Path.GetRandomFileName() + ".xml");
+            Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(ImapConnectionManager).Assembly.Location), "REST"));
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
+                "<Connection Name=\"rest\" Type=\"REST\" ConnectionString=\"ServerHost=http://127.0.0.1:8080/api;\" />" +
+                "<Connection Name=\"sage\" Type=\"SAGE\" ConnectionString=\"ServerHost=127.0.0.1:5493;ApplicationName=accounts50;\" />" +
+                "<DataFlow Name=\"df\"><Component Name=\"c\" Type=\"WelreRio.SqlServer.SSIS." + component + ", WelreRio.SSISPlus.2014\" Reinitialize=\"false\">" +
+                "<Connection Manager=\"" + (component.StartsWith("Sage") ? "sage" : "rest") + "\" /></Component></DataFlow></Package>");
+            EditorHost host = EditorHost.Load(file, "c");
+            string boxText = null, formType = null;
+            var timer = new Timer { Interval = 200 };
+            int ticks = 0;
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                if (box != null)
+                {
+                    boxText = string.Join(" ", box.GetType().GetFields(Any).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)));
+                    box.Close();
+                    return;
+                }
+                // the editor's own frame: an earlier editor's "Loading..." splash may still be open on its thread
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "BaseComponentForm");
+                if (form == null && ++ticks < 50)
+                    return;
+                timer.Stop();
+                formType = form?.GetType().Name;
+                form?.Close();
+            };
+            timer.Start();
+            Assert.False(host.Edit(null));
+            timer.Dispose();
+            File.Delete(file);
+            return new[] { boxText, formType };
+        }
+
+        [Fact]
+        public void RestSourceEditorOpensItsFormAndStopsAtTheHiddenServiceTypes()
+        {
+            string[] seen = OpenComponentEditor("RestSource");
+            Assert.Contains("ErrorEditingServices", seen[0]);
+            Assert.Equal("BaseComponentForm", seen[1]);
+        }
+
+        [Fact]
+        public void RestDestinationEditorOpensItsFormAndStopsAtTheHiddenServiceTypes()
+        {
+            string[] seen = OpenComponentEditor("RestDestination");
+            Assert.Contains("ErrorEditingServices", seen[0]);
+            Assert.Equal("BaseComponentForm", seen[1]);
+        }
+
+        [Fact]
+        public void SageDestinationEditorOpensItsFormAndStopsAtTheHiddenServiceTypes()
+        {
+            string[] seen = OpenComponentEditor("SageDestination");
+            Assert.Contains("ErrorEditingServices", seen[0]);
+            Assert.Equal("BaseComponentForm", seen[1]);
+        }
+    }
+}

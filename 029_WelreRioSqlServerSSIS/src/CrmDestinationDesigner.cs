@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
-using DTSComponentType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DTSComponentType;
 
 
 using WelreRio.SqlServer.SSIS.Attributes;
@@ -37,19 +36,19 @@ namespace WelreRio.SqlServer.SSIS
             // ActionType or MatchAttributes changes, so visibility updates at once.
             var refreshAttribute = new ArrayList(1);
             refreshAttribute.Add(RefreshPropertiesAttribute.All);
-            CustomAttributes["ActionType"] = refreshAttribute;
+            CustomAttributes[CrmDestination.Consts.Action] = refreshAttribute;
 
             refreshAttribute = new ArrayList(1);
             refreshAttribute.Add(RefreshPropertiesAttribute.All);
-            CustomAttributes["MatchAttributes"] = refreshAttribute;
+            CustomAttributes[CrmDestination.Consts.UpsertMatch] = refreshAttribute;
 
             refreshAttribute = new ArrayList(1);
             // MatchAttributesList is edited as a list filled from AllMatchAttributes.
             var listAttribute = new ListAttribute("AllMatchAttributes", true, false);
             refreshAttribute.Add(listAttribute);
-            CustomAttributes["MatchAttributesList"] = refreshAttribute;
+            CustomAttributes[CrmDestination.Consts.UpsertKeys] = refreshAttribute;
 
-            _actionType = (CrmDestination.ActionTypes)GetProperty(dtsComponentMetaData, "ActionType");
+            _actionType = (CrmDestination.ActionTypes)GetProperty(dtsComponentMetaData, CrmDestination.Consts.Action);
             _matchAttributes = GetMatchAttributes(dtsComponentMetaData);
         }
 
@@ -59,7 +58,7 @@ namespace WelreRio.SqlServer.SSIS
 
             if (e.Component == Component)
             {
-                CrmDestination.ActionTypes newActionType = (CrmDestination.ActionTypes)GetProperty(base.DtsComponentObject, "ActionType");
+                CrmDestination.ActionTypes newActionType = (CrmDestination.ActionTypes)GetProperty(base.DtsComponentObject, CrmDestination.Consts.Action);
                 if (_actionType != newActionType)
                 {
                     // Refresh runs only when the value changed, to avoid rebuilding the grid on
@@ -81,7 +80,7 @@ namespace WelreRio.SqlServer.SSIS
         protected override void PreFilterProperties(IDictionary properties)
         {
             // Values are re-read here since the grid may be built before any change event arrives.
-            _actionType = (CrmDestination.ActionTypes)GetProperty(base.DtsComponentObject, "ActionType");
+            _actionType = (CrmDestination.ActionTypes)GetProperty(base.DtsComponentObject, CrmDestination.Consts.Action);
             _matchAttributes = GetMatchAttributes(base.DtsComponentObject);
 
             ShowProperties();
@@ -96,10 +95,10 @@ namespace WelreRio.SqlServer.SSIS
             ShowProperty("RemoveLookupForMatchedField", _actionType == CrmDestination.ActionTypes.Create || _actionType == CrmDestination.ActionTypes.Update);
             // OverrideCreatedOnDateOnly appears only for Upsert with a matching mode other than
             // None.
-            ShowProperty("OverrideCreatedOnDateOnly", _actionType == CrmDestination.ActionTypes.Upsert && _matchAttributes != UpsertMatch.None);
+            ShowProperty("OverrideCreatedOnDateOnly", _actionType == CrmDestination.ActionTypes.Upsert && _matchAttributes != UpsertMatch.PrimaryKey);
             ShowProperty("RollbackOnError", _actionType == CrmDestination.ActionTypes.Update || _actionType == CrmDestination.ActionTypes.Upsert);
-            ShowProperty("MatchAttributes", _actionType == CrmDestination.ActionTypes.Upsert);
-            ShowProperty("MatchAttributesList", _actionType == CrmDestination.ActionTypes.Upsert && _matchAttributes == UpsertMatch.AllMatchAttributes);
+            ShowProperty(CrmDestination.Consts.UpsertMatch, _actionType == CrmDestination.ActionTypes.Upsert);
+            ShowProperty(CrmDestination.Consts.UpsertKeys, _actionType == CrmDestination.ActionTypes.Upsert && _matchAttributes == UpsertMatch.AlternateKeys);
         }
 
         private UpsertMatch GetMatchAttributes(Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSComponentMetaData100 dtsComponentMetaData)
@@ -109,7 +108,7 @@ namespace WelreRio.SqlServer.SSIS
             UpsertMatch matchAttributes = UpsertMatch.PrimaryKey;
             try
             {
-                matchAttributes = (UpsertMatch)GetProperty(dtsComponentMetaData, "MatchAttributes");
+                matchAttributes = (UpsertMatch)GetProperty(dtsComponentMetaData, CrmDestination.Consts.UpsertMatch);
             }
             catch { }
             return matchAttributes;

@@ -56,7 +56,7 @@ namespace WelreRio.SqlServer.SSIS
       {
         var pipelineComponentNode = (UtilsEditor.PipelineComponentNode)UtilsEditor.GetSpecializedObject(context);
         var metaData = (IDTSComponentMetaData100)UtilsUI.GetProperty(pipelineComponentNode.GetPropertyOwner(null), "ComponentMetaData");
-        SforceDestination sforceDestination = (SforceDestination)metaData.CustomPropertyCollection[SforceDestination.cPropertyMyself].Value;
+        SforceDestination sforceDestination = (SforceDestination)metaData.CustomPropertyCollection[ComponentHelper.Consts.ComponentObject].Value;
         // External fields can only be looked up once a target object is chosen.
         if (string.IsNullOrEmpty(sforceDestination.Object))
           throw new Exception(Res.SforceDestination.ObjectNotSpecified);

@@ -51,7 +51,7 @@ namespace WelreRio.SqlServer.SSIS
             m_action = (SforceDestination.ActionTypes)GetProperty(component, "Action");
             // If Mode has not been set yet, it is treated as BackOffice. The page and the
             // component-changed handler use this same default.
-            m_mode = (SforceDestination.ModeTypes)GetProperty(component, "Mode", SforceDestination.ModeTypes.BackOffice);
+            m_mode = (SforceDestination.ModeTypes)GetProperty(component, "Mode", SforceDestination.ModeTypes.Regular);
         }
 
         protected override void OnComponentChanged(object sender, ComponentChangedEventArgs e)
@@ -63,7 +63,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 var actionProperty = (SforceDestination.ActionTypes)GetProperty(DtsComponentObject, "Action");
 
-                var modeProperty = (SforceDestination.ModeTypes)GetProperty(DtsComponentObject, "Mode", SforceDestination.ModeTypes.BackOffice);
+                var modeProperty = (SforceDestination.ModeTypes)GetProperty(DtsComponentObject, "Mode", SforceDestination.ModeTypes.Regular);
 
                 // Refreshing on every change would rebuild the grid each time. Here it is rebuilt
                 // only when Action or Mode differs from the cached value.
@@ -82,7 +82,7 @@ namespace WelreRio.SqlServer.SSIS
             // The cache is re-read before filtering, so visibility follows the stored values even
             // if no change event arrived.
             m_action = (SforceDestination.ActionTypes)GetProperty(DtsComponentObject, "Action");
-            m_mode = (SforceDestination.ModeTypes)GetProperty(DtsComponentObject, "Mode", SforceDestination.ModeTypes.BackOffice);
+            m_mode = (SforceDestination.ModeTypes)GetProperty(DtsComponentObject, "Mode", SforceDestination.ModeTypes.Regular);
 
             ShowProperties();
 
@@ -95,9 +95,9 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         protected void ShowProperties()
         {
-            ShowProperty("ExternalIdFieldName", m_action == SforceDestination.ActionTypes.Upsert);
-            ShowProperty("SessionHeader", m_mode != SforceDestination.ModeTypes.BackOffice);
-            ShowProperty("ConcurrencyMode", m_mode != SforceDestination.ModeTypes.BackOffice);
+            ShowProperty(SforceDestination.Consts.ExternalId, m_action == SforceDestination.ActionTypes.Upsert);
+            ShowProperty(SforceDestination.Consts.JobIdVariable, m_mode != SforceDestination.ModeTypes.Regular);
+            ShowProperty(SforceDestination.Consts.Concurrency, m_mode != SforceDestination.ModeTypes.Regular);
         }
     }
 }

@@ -11,6 +11,7 @@ using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Design;
 using Microsoft.DataWarehouse.Controls;
 using Microsoft.SqlServer.GridControl;
+using Microsoft.SqlServer.Dts.Design;
 using Microsoft.DataTransformationServices.DataFlowUI;
 
 
@@ -61,11 +62,11 @@ namespace WelreRio.SqlServer.SSIS
                 // The stored value is the enum's integer. The page casts cmbAction.SelectedIndex
                 // straight to this enum, so the order of the combo items must match the enum
                 // order.
-                return (SforceDestination.ActionTypes)GetPropertyAsInt("Action", (int)SforceDestination.ActionTypes.Insert);
+                return (SforceDestination.ActionTypes)GetPropertyAsInt(SforceDestination.Consts.Action, (int)SforceDestination.ActionTypes.Create);
             }
             set
             {
-                SetProperty("Action", value);
+                SetProperty(SforceDestination.Consts.Action, value);
             }
         }
 
@@ -73,11 +74,11 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return GetPropertyAsString("ModuleName");
+                return GetPropertyAsString(SforceDestination.Consts.Object);
             }
             set
             {
-                SetProperty("ModuleName", value);
+                SetProperty(SforceDestination.Consts.Object, value);
             }
         }
 
@@ -97,11 +98,11 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return GetPropertyAsString("ExternalIdFieldName");
+                return GetPropertyAsString(SforceDestination.Consts.ExternalId);
             }
             set
             {
-                SetProperty("ExternalIdFieldName", value);
+                SetProperty(SforceDestination.Consts.ExternalId, value);
             }
         }
 
@@ -110,7 +111,7 @@ namespace WelreRio.SqlServer.SSIS
             get
             {
                 // If Mode is unset, it reads as BackOffice, the same as the designer's default.
-                return (SforceDestination.ModeTypes)GetPropertyAsInt("Mode", (int)SforceDestination.ModeTypes.BackOffice);
+                return (SforceDestination.ModeTypes)GetPropertyAsInt("Mode", (int)SforceDestination.ModeTypes.Regular);
             }
             set
             {
@@ -122,11 +123,11 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return GetPropertyAsString("SessionHeader");
+                return GetPropertyAsString(SforceDestination.Consts.JobIdVariable);
             }
             set
             {
-                SetProperty("SessionHeader", value);
+                SetProperty(SforceDestination.Consts.JobIdVariable, value);
             }
         }
 
@@ -136,11 +137,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // If ConcurrencyMode is unset, it reads as Parallel, which matches rbParallel
                 // being checked by default.
-                return (SforceDestination.ConcurrencyTypes)GetPropertyAsInt("ConcurrencyMode", (int)SforceDestination.ConcurrencyTypes.Parallel);
+                return (SforceDestination.ConcurrencyTypes)GetPropertyAsInt(SforceDestination.Consts.Concurrency, (int)SforceDestination.ConcurrencyTypes.Parallel);
             }
             set
             {
-                SetProperty("ConcurrencyMode", value);
+                SetProperty(SforceDestination.Consts.Concurrency, value);
             }
         }
 
@@ -148,11 +149,10 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return GetPropertyAsBool("FireAndForget", false);
+                return false; // the runtime's destination has no fire-and-forget option
             }
             set
             {
-                SetProperty("FireAndForget", value);
             }
         }
 
@@ -294,7 +294,7 @@ namespace WelreRio.SqlServer.SSIS
             // 
             cmbAction.DropDownStyle = ComboBoxStyle.DropDownList;
             cmbAction.FormattingEnabled = true;
-            cmbAction.Items.AddRange(new object[] { "Update", "Insert", "Delete", "Upsert" });
+            cmbAction.Items.AddRange(Enum.GetNames(typeof(SforceDestination.ActionTypes)));
             cmbAction.Location = new Point(37, 51);
             cmbAction.Name = "cmbAction";
             cmbAction.Size = new Size(121, 21);
@@ -407,6 +407,7 @@ namespace WelreRio.SqlServer.SSIS
             chkFireAndForget.Size = new Size(114, 17);
             chkFireAndForget.TabIndex = 17;
             chkFireAndForget.Text = "Fire and forget";
+            chkFireAndForget.Enabled = false;
             chkFireAndForget.UseVisualStyleBackColor = true;
             // 
             // lblExternalId
@@ -545,14 +546,14 @@ namespace WelreRio.SqlServer.SSIS
 
                 switch (PropMode)
                 {
-                    case SforceDestination.ModeTypes.BackOffice: rbBackOffice.Checked = true; break;
-                    case SforceDestination.ModeTypes.UserDefined:
-                    case SforceDestination.ModeTypes.JobBased:
+                    case SforceDestination.ModeTypes.Regular: rbBackOffice.Checked = true; break;
+                    case SforceDestination.ModeTypes.BulkData:
+                    case SforceDestination.ModeTypes.BulkBinary:
                         rbUserDefined.Checked = true;
 
                         // UserDefined and JobBased share the same radio button. The checkbox tells
                         // them apart.
-                        chkJobBased.Checked = PropMode == SforceDestination.ModeTypes.JobBased;
+                        chkJobBased.Checked = PropMode == SforceDestination.ModeTypes.BulkBinary;
 
                         switch (PropConcurrencyMode)
                         {
@@ -623,10 +624,10 @@ namespace WelreRio.SqlServer.SSIS
                     // In BackOffice mode, ConcurrencyMode and SessionHeader are not written, and
                     // they keep their previous stored values.
                     if (rbBackOffice.Checked)
-                        PropMode = SforceDestination.ModeTypes.BackOffice;
+                        PropMode = SforceDestination.ModeTypes.Regular;
                     else
                     {
-                        PropMode = chkJobBased.Checked ? SforceDestination.ModeTypes.JobBased : SforceDestination.ModeTypes.UserDefined;
+                        PropMode = chkJobBased.Checked ? SforceDestination.ModeTypes.BulkBinary : SforceDestination.ModeTypes.BulkData;
 
                         if (rbParallel.Checked)
                             PropConcurrencyMode = SforceDestination.ConcurrencyTypes.Parallel;

@@ -545,26 +545,26 @@ namespace WelreRio.SqlServer.SSIS
                             radioButtonAlternateKeys.Checked = true;
                             comboBoxAlternateKeys.Text = AlternatekKeys;
                             break;
-                        case WelreRio.Dynamics.Crm.UpsertMatch.PrimaryKeyField:
+                        case WelreRio.Dynamics.Crm.UpsertMatch.PrimaryKey:
                             radioButtonPrimaryKeyField.Checked = true;
                             break;
-                        case WelreRio.Dynamics.Crm.UpsertMatch.MatchFields:
+                        case WelreRio.Dynamics.Crm.UpsertMatch.DuplicateDetectionRules:
                             radioButtonMatchFields.Checked = true;
                             break;
                     }
 
                     switch (UpsertMulti)
                     {
-                        case WelreRio.Dynamics.Crm.UpsertMulti.Insert:
+                        case WelreRio.Dynamics.Crm.UpsertMulti.UpdateNone:
                             radioButtonMultiInsert.Checked = true;
                             break;
-                        case WelreRio.Dynamics.Crm.UpsertMulti.Update:
+                        case WelreRio.Dynamics.Crm.UpsertMulti.UpdateAll:
                             radioButtonMultiUpdate.Checked = true;
                             break;
-                        case WelreRio.Dynamics.Crm.UpsertMulti.Any:
+                        case WelreRio.Dynamics.Crm.UpsertMulti.UpdateFirst:
                             radioButtonMultiAny.Checked = true;
                             break;
-                        case WelreRio.Dynamics.Crm.UpsertMulti.Error:
+                        case WelreRio.Dynamics.Crm.UpsertMulti.Fail:
                             radioButtonMultiError.Checked = true;
                             break;
                     }
@@ -620,18 +620,18 @@ namespace WelreRio.SqlServer.SSIS
                         AlternatekKeys = comboBoxAlternateKeys.Text;
                     }
                     else if (radioButtonPrimaryKeyField.Checked)
-                        UpsertMatch = WelreRio.Dynamics.Crm.UpsertMatch.PrimaryKeyField;
+                        UpsertMatch = WelreRio.Dynamics.Crm.UpsertMatch.PrimaryKey;
                     else if (radioButtonMatchFields.Checked)
-                        UpsertMatch = WelreRio.Dynamics.Crm.UpsertMatch.MatchFields;
+                        UpsertMatch = WelreRio.Dynamics.Crm.UpsertMatch.DuplicateDetectionRules;
 
                     if (radioButtonMultiInsert.Checked)
-                        UpsertMulti = WelreRio.Dynamics.Crm.UpsertMulti.Insert;
+                        UpsertMulti = WelreRio.Dynamics.Crm.UpsertMulti.UpdateNone;
                     else if (radioButtonMultiUpdate.Checked)
-                        UpsertMulti = WelreRio.Dynamics.Crm.UpsertMulti.Update;
+                        UpsertMulti = WelreRio.Dynamics.Crm.UpsertMulti.UpdateAll;
                     else if (radioButtonMultiError.Checked)
-                        UpsertMulti = WelreRio.Dynamics.Crm.UpsertMulti.Error;
+                        UpsertMulti = WelreRio.Dynamics.Crm.UpsertMulti.Fail;
                     else if (radioButtonMultiAny.Checked)
-                        UpsertMulti = WelreRio.Dynamics.Crm.UpsertMulti.Any;
+                        UpsertMulti = WelreRio.Dynamics.Crm.UpsertMulti.UpdateFirst;
                 }
 
                 string newValue = Connection + ActionType.ToString() + Entity;

@@ -62,8 +62,8 @@ namespace WelreRio.SqlServer.SSIS
         
         protected void ShowProperties()
         {
-            ShowProperty(i.S.A.ha(-1439908193), inputType == CrmSource.InputTypes.SQL);
-            ShowProperty(i.S.A.ha(-1439908116), inputType == CrmSource.InputTypes.FetchXml);
+            ShowProperty(i.S.A.ha(-1439908193), inputType == CrmSource.InputTypes.Entity);
+            ShowProperty(i.S.A.ha(-1439908116), inputType == CrmSource.InputTypes.FetchXML);
         }
     }
 }

@@ -74,7 +74,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				try
 				{
-					string fetchXml = string.Format((string)InvokeComponentMethod(IM.S.A.a<I>("65692391476772810602513144832950830355962410161367910634309391")), 1, string.Empty);
+					string fetchXml = string.Format((string)InvokeComponentMethod(IM.S.A.a<I>("65692391476772810602513144832950830355962410161367910634309391"), null), 1, string.Empty);
 
 					IConnection crmConnection = (IConnection)GetConnection();
 
@@ -448,7 +448,7 @@ namespace WelreRio.SqlServer.SSIS
 							entityRB.Checked = true;
 							entityCB.SelectedItem = EntityName;
 							break;
-						case CrmSource.InputTypes.FetchXml:
+						case CrmSource.InputTypes.FetchXML:
 							fetchRB.Checked = true;
 							fetchTB.Text = Fetch;
 							break;
@@ -505,7 +505,7 @@ namespace WelreRio.SqlServer.SSIS
 					}
 					else if (fetchRB.Checked)
 					{
-						InputType = CrmSource.InputTypes.FetchXml;
+						InputType = CrmSource.InputTypes.FetchXML;
 						Fetch = fetchTB.Text;
 					}
 
@@ -546,7 +546,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		void refreshConnectionBtn_Click(object sender, EventArgs e)
 		{
-			Microsoft.SqlServer.Dts.Runtime.ConnectionManager connection = NewConnection(WelreRio.Dynamics.Crm.Connection.ConnectionManagerType);
+			Microsoft.SqlServer.Dts.Runtime.ConnectionManager connection = NewConnection(CrmSource.Consts.CrmConnection);
 
 			if (connection != null)
 			{
@@ -558,7 +558,7 @@ namespace WelreRio.SqlServer.SSIS
 		void RefreshConnections()
 		{
 			connectionCB.Items.Clear();
-			connectionCB.Items.AddRange(GetConnections(WelreRio.Dynamics.Crm.Connection.ConnectionManagerType));
+			connectionCB.Items.AddRange(GetConnections(CrmSource.Consts.CrmConnection));
 		}
 
 		void refreshEntities()

@@ -30,16 +30,16 @@ namespace WelreRio.SqlServer.SSIS
 			// input type changes, so PreFilterProperties runs again and visibility follows the new
 			// choice.
 			list.Add(RefreshPropertiesAttribute.All);
-			CustomAttributes[SforceSource.PROP_INPUT_TYPE] = list;
+			CustomAttributes[SforceSource.Consts.InputType] = list;
 
 			// add dynamic editor
             list = new System.Collections.ArrayList(1);
-			list.Add(new TextDialogAttribute(Res.SforceSource.StatementTitle, null, WelreRio.Sforce.SelectorBuilder.BuilderName));
-            CustomAttributes[SforceSource.PROP_STATEMENT] = list;
+			list.Add(new TextDialogAttribute(Res.SforceSource.StatementTitle, null, "SQL"));
+            CustomAttributes[SforceSource.Consts.Statement] = list;
 
             // These cached values are the baseline OnComponentChanged compares against to decide
             // whether a refresh is needed.
-            inputType = (SforceSource.InputTypes)GetProperty(data, SforceSource.PROP_INPUT_TYPE);
+            inputType = (SforceSource.InputTypes)GetProperty(data, SforceSource.Consts.InputType);
             modeType = GetModeType(data);
         }
         
@@ -62,7 +62,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 // check if input type is changed
-                SforceSource.InputTypes newInputType = (SforceSource.InputTypes)GetProperty(base.DtsComponentObject, SforceSource.PROP_INPUT_TYPE);
+                SforceSource.InputTypes newInputType = (SforceSource.InputTypes)GetProperty(base.DtsComponentObject, SforceSource.Consts.InputType);
                 if (inputType != newInputType)
                 {
                     // refresh properties
@@ -76,7 +76,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			// read current properties
             modeType = GetModeType(base.DtsComponentObject);
-            inputType = (SforceSource.InputTypes)GetProperty(base.DtsComponentObject, SforceSource.PROP_INPUT_TYPE);
+            inputType = (SforceSource.InputTypes)GetProperty(base.DtsComponentObject, SforceSource.Consts.InputType);
 
 			// customize properties to show
 			ShowProperties();
@@ -89,20 +89,20 @@ namespace WelreRio.SqlServer.SSIS
         {
             // The batch size property is visible only in Notify mode, which matches the general
             // page enabling its batch size box only for Notify.
-            ShowProperty(SforceSource.PrgCurrentRow, modeType == SforceSource.ModeTypes.Notify);
+            ShowProperty(SforceSource.Consts.BatchSize, modeType == SforceSource.ModeTypes.Regular);
 
-            ShowProperty(SforceSource.PROP_OBJECT, inputType == SforceSource.InputTypes.Standard);
-            ShowProperty(SforceSource.PROP_STATEMENT, inputType == SforceSource.InputTypes.Statement);
-            ShowProperty(SforceSource.PROP_MODIFIED_SCOPE, inputType == SforceSource.InputTypes.Standard);
+            ShowProperty(SforceSource.Consts.Object, inputType == SforceSource.InputTypes.Object);
+            ShowProperty(SforceSource.Consts.Statement, inputType == SforceSource.InputTypes.Statement);
+            ShowProperty(SforceSource.Consts.Filter, inputType == SforceSource.InputTypes.Object);
         }
         
         private SforceSource.ModeTypes GetModeType(IDTSComponentMetaData100 metaData)
         {
             // Notify is the fallback when the mode property is absent (null), the same default the
             // general page uses.
-            SforceSource.ModeTypes modeType = SforceSource.ModeTypes.Notify;
+            SforceSource.ModeTypes modeType = SforceSource.ModeTypes.Regular;
             
-            object obj = GetProperty(metaData, SforceSource.PRG_MODE);
+            object obj = GetProperty(metaData, SforceSource.Consts.Mode);
             if (obj != null)
             {
                 modeType = (SforceSource.ModeTypes)obj;

@@ -109,7 +109,7 @@ namespace WelreRio.SqlServer.SSIS
                 service.QueryOptionsValue.batchSizeSpecified = true;
 
                 // construct statement
-                string statement = (string)InvokeComponentMethod(SforceSource.METHOD_GET_STATEMENT);
+                string statement = (string)InvokeComponentMethod(nameof(SforceSource.GetQueryStatement), null);
                 statement = SforceSource.AddStatementLimit(statement, 200);
 
                 // run query
@@ -120,7 +120,7 @@ namespace WelreRio.SqlServer.SSIS
                     return;
 
                 // enum columns
-                List<Tuple<string, WelreRio.Sforce.Service.Field>> columnList = (List<Tuple<string, WelreRio.Sforce.Service.Field>>)InvokeComponentMethod(SforceSource.METHOD_GET_COLUMNS_AND_FIELDS, new object[] { result });
+                List<Tuple<string, WelreRio.Sforce.Service.Field>> columnList = (List<Tuple<string, WelreRio.Sforce.Service.Field>>)InvokeComponentMethod(nameof(SforceSource.GetQueryResultFields), new object[] { result });
 
                 // filter columns and compute indexer
                 List<string> columns = new List<string>();
@@ -129,9 +129,6 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     string column = columnList[i].Item1;
                     WelreRio.Sforce.Service.Field field = columnList[i].Item2;
-                    // Fields with soapType Item get no preview column.
-                    if (field.soapType == WelreRio.Sforce.Service.soapType.Item)
-                        continue;
                     
                     // The header uses the index in the full column list, so header numbers skip
                     // where fields were filtered out.
@@ -187,73 +184,73 @@ namespace WelreRio.SqlServer.SSIS
         
 		private SforceSource.InputTypes inputType()
         {
-            return (SforceSource.InputTypes)GetPropertyAsInt(SforceSource.PROP_INPUT_TYPE, (int)SforceSource.InputTypes.Standard);
+            return (SforceSource.InputTypes)GetPropertyAsInt(SforceSource.Consts.InputType, (int)SforceSource.InputTypes.Object);
         }
 
         private void inputType(SforceSource.InputTypes value)
         {
-            SetProperty(SforceSource.PROP_INPUT_TYPE, value);
+            SetProperty(SforceSource.Consts.InputType, value);
         }
 
         private string selectedObject()
         {
-            return GetPropertyAsString(SforceSource.PROP_OBJECT);
+            return GetPropertyAsString(SforceSource.Consts.Object);
         }
 
         private void selectedObject(string value)
         {
-			SetProperty(SforceSource.PROP_OBJECT, value);
+			SetProperty(SforceSource.Consts.Object, value);
         }
 
         private string statement()
         {
-            return GetPropertyAsString(SforceSource.PROP_STATEMENT);
+            return GetPropertyAsString(SforceSource.Consts.Statement);
         }
 
         private void statement(string value)
         {
-			SetProperty(SforceSource.PROP_STATEMENT, value);
+			SetProperty(SforceSource.Consts.Statement, value);
         }
 
         private int recordLimit()
         {
             // The default of 200 applies when the property has no value.
-            return GetPropertyAsInt(SforceSource.PrgCurrentRow, 200);
+            return GetPropertyAsInt(SforceSource.Consts.BatchSize, 200);
         }
 
         private void recordLimit(int value)
         {
-            SetProperty(SforceSource.PrgCurrentRow, value);
+            SetProperty(SforceSource.Consts.BatchSize, value);
         }
         
         private bool isArchived()
         {
-            return GetPropertyAsBool(SforceSource.PROP_IS_ARCHIVED, false);
+            return GetPropertyAsBool(SforceSource.Consts.IncludeDeleted, false);
         }
 
         private void isArchived(bool value)
         {
-            SetProperty(SforceSource.PROP_IS_ARCHIVED, value);
+            SetProperty(SforceSource.Consts.IncludeDeleted, value);
         }
 
         private string updateScope()
         {
-            return GetPropertyAsString(SforceSource.PROP_MODIFIED_SCOPE);
+            return GetPropertyAsString(SforceSource.Consts.Filter);
         }
 
         private void updateScope(string value)
         {
-            SetProperty(SforceSource.PROP_MODIFIED_SCOPE, value);
+            SetProperty(SforceSource.Consts.Filter, value);
         }
 
         private SforceSource.ModeTypes modeType()
         {
-            return (SforceSource.ModeTypes)GetPropertyAsInt(SforceSource.PRG_MODE, (int)SforceSource.ModeTypes.Notify);
+            return (SforceSource.ModeTypes)GetPropertyAsInt(SforceSource.Consts.Mode, (int)SforceSource.ModeTypes.Regular);
         }
 
         private void modeType(SforceSource.ModeTypes value)
         {
-            SetProperty(SforceSource.PRG_MODE, value);
+            SetProperty(SforceSource.Consts.Mode, value);
         }
 
         private void InitializeComponent()
@@ -560,10 +557,10 @@ namespace WelreRio.SqlServer.SSIS
 
                     switch (modeType())
                     {
-                        case SforceSource.ModeTypes.Notify:
+                        case SforceSource.ModeTypes.Regular:
                             rbNotifyMode.Checked = true;
                             break;
-                        case SforceSource.ModeTypes.Polling:
+                        case SforceSource.ModeTypes.Bulk:
                             rbPollingMode.Checked = true;
                             break;
                     }
@@ -577,7 +574,7 @@ namespace WelreRio.SqlServer.SSIS
 
                     switch (inputType())
                     {
-                        case SforceSource.InputTypes.Standard:
+                        case SforceSource.InputTypes.Object:
                             rbObject.Checked = true;
                             // If the stored object is not in the list, no item is selected.
                             cbObjects.SelectedItem = selectedObject();
@@ -626,9 +623,9 @@ namespace WelreRio.SqlServer.SSIS
 
                 // set mode
                 if (rbNotifyMode.Checked)
-                    modeType(SforceSource.ModeTypes.Notify);
+                    modeType(SforceSource.ModeTypes.Regular);
                 else if (rbPollingMode.Checked)
-                    modeType(SforceSource.ModeTypes.Polling);
+                    modeType(SforceSource.ModeTypes.Bulk);
 
                 // polling interval
                 recordLimit((int)numPollingInterval.Value);
@@ -646,7 +643,7 @@ namespace WelreRio.SqlServer.SSIS
                 // save main object
                 if (rbObject.Checked)
                 {
-                    inputType(SforceSource.InputTypes.Standard);
+                    inputType(SforceSource.InputTypes.Object);
                     selectedObject(cbObjects.Text);
                     // The scope is not part of the snapshot, so changing only the scope does not
                     // rebuild the metadata.
@@ -708,7 +705,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void NewConnection_Click(object sender, EventArgs e)
 		{
-			ConnectionManager cm = NewConnection(SforceConnectionManager.CreationName);
+			ConnectionManager cm = NewConnection(SforceSource.Consts.SforceConnection);
 			if(cm != null)
 			{
 				FillConnections();
@@ -718,7 +715,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void FillConnections()
 		{
-            connectionSelector.SetConnections(GetConnectionsWithStatus(SforceConnectionManager.CreationName));
+            connectionSelector.SetConnections(GetConnectionsWithStatus(SforceSource.Consts.SforceConnection));
         }
 
         private void FillTables()

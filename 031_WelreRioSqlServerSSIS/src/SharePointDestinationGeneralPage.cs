@@ -31,11 +31,11 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return (SharePointDestination.ActionTypes)GetPropertyAsInt(Constants.PropertyNameActionType, 1);
+                return (SharePointDestination.ActionTypes)GetPropertyAsInt(SharePointDestination.Consts.Action, 1);
             }
             set
             {
-                SetProperty(Constants.PropertyNameActionType, value);
+                SetProperty(SharePointDestination.Consts.Action, value);
             }
         }
 
@@ -43,11 +43,11 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return GetPropertyAsString(Constants.PropertyNameSpList);
+                return GetPropertyAsString(SharePointDestination.Consts.List);
             }
             set
             {
-                SetProperty(Constants.PropertyNameSpList, value);
+                SetProperty(SharePointDestination.Consts.List, value);
             }
         }
 
@@ -55,11 +55,11 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return GetPropertyAsInt(Constants.PropertyNameSpListBatchSize, 1000);
+                return GetPropertyAsInt(SharePointDestination.Consts.BatchSize, 1000);
             }
             set
             {
-                SetProperty(Constants.PropertyNameSpListBatchSize, value);
+                SetProperty(SharePointDestination.Consts.BatchSize, value);
             }
         }
 
@@ -67,11 +67,10 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return GetPropertyAsBool(Constants.PropertyNameContinueOnError, false);
+                return true; // the runtime's batches always go on after a failed item (OnError="Continue")
             }
             set
             {
-                SetProperty(Constants.PropertyNameContinueOnError, value);
             }
         }
         #endregion
@@ -103,7 +102,7 @@ namespace WelreRio.SqlServer.SSIS
             this.labelConnection.Name = "labelConnection";
             this.labelConnection.Size = new System.Drawing.Size(55, 19);
             this.labelConnection.TabIndex = 1;
-            this.labelConnection.Text = Microsoft.DataWarehouse.VsIntegration.Shell.Res.ADVANCED_EDITOR_TABLE_CONNECTION_MANAGER_LABEL;
+            this.labelConnection.Text = "Connection:";
 
             // comboBoxConnection
             this.comboBoxConnection.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
@@ -124,7 +123,7 @@ namespace WelreRio.SqlServer.SSIS
             this.buttonConnectionsN.Name = "buttonConnectionsN";
             this.buttonConnectionsN.Size = new System.Drawing.Size(60, 16);
             this.buttonConnectionsN.TabIndex = 3;
-            this.buttonConnectionsN.Text = Res.General.SharePointDestination.ConnectionsN;
+            this.buttonConnectionsN.Text = "New...";
             this.buttonConnectionsN.UseVisualStyleBackColor = true;
             this.buttonConnectionsN.Click += buttonConnectionsN_Click;
 
@@ -146,7 +145,7 @@ namespace WelreRio.SqlServer.SSIS
             this.labelBatchSize.Name = "labelBatchSize";
             this.labelBatchSize.Size = new System.Drawing.Size(60, 13);
             this.labelBatchSize.TabIndex = 17;
-            this.labelBatchSize.Text = Res.General.SharePointDestination.BatchSize;
+            this.labelBatchSize.Text = "Batch size:";
 
             // tableLayoutPanel1
             this.tableLayoutPanel1.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right)));
@@ -210,7 +209,7 @@ namespace WelreRio.SqlServer.SSIS
             this.labelAction.Name = "labelTable";
             this.labelAction.Size = new System.Drawing.Size(41, 13);
             this.labelAction.TabIndex = 19;
-            this.labelAction.Text = Microsoft.DataWarehouse.VsIntegration.Shell.Res.OleDBDest_DestModeLabel;
+            this.labelAction.Text = "Action:";
 
             // labelList
             this.labelList.AutoSize = true;
@@ -219,7 +218,7 @@ namespace WelreRio.SqlServer.SSIS
             this.labelList.Name = "labelList";
             this.labelList.Size = new System.Drawing.Size(27, 13);
             this.labelList.TabIndex = 21;
-            this.labelList.Text = Res.General.SharePointDestination.List;
+            this.labelList.Text = "List:";
 
             // comboBoxList
             this.comboBoxList.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
@@ -241,9 +240,9 @@ namespace WelreRio.SqlServer.SSIS
             this.checkBoxContinueOnError.Name = "checkBoxContinueOnError";
             this.checkBoxContinueOnError.Size = new System.Drawing.Size(107, 17);
             this.checkBoxContinueOnError.TabIndex = 23;
-            this.checkBoxContinueOnError.Text = Res.General.SharePointDestination.ContinueOnError;
+            this.checkBoxContinueOnError.Text = "Continue on error";
             this.checkBoxContinueOnError.UseVisualStyleBackColor = true;
-            this.checkBoxContinueOnError.CheckedChanged += checkBoxContinueOnError_CheckedChanged;
+            this.checkBoxContinueOnError.Enabled = false;
 
             // SharePointGeneralPage
             this.Controls.Add(this.tableLayoutPanel1);

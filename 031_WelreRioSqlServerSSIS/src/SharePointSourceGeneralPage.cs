@@ -40,8 +40,8 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 
 	private string Query
 	{
-		get { return this.GetPropertyAsString(SharePointSource.Consts.Query); }
-		set { this.SetProperty(SharePointSource.Consts.Query, value); }
+		get { return this.GetPropertyAsString(SharePointSource.Consts.Caml); }
+		set { this.SetProperty(SharePointSource.Consts.Caml, value); }
 	}
 
 	private bool IncludeFolders
@@ -58,14 +58,14 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 
 	private bool Recursive
 	{
-		get { return this.GetPropertyAsBool(SharePointSource.Consts.Recursive, false); }
-		set { this.SetProperty(SharePointSource.Consts.Recursive, value); }
+		get { return this.GetPropertyAsBool(SharePointSource.Consts.IsRecursive, false); }
+		set { this.SetProperty(SharePointSource.Consts.IsRecursive, value); }
 	}
 
 	private int PageSize
 	{
-		get { return this.GetPropertyAsInt(SharePointSource.Consts.PageSize, 1000); }
-		set { this.SetProperty(SharePointSource.Consts.PageSize, value); }
+		get { return this.GetPropertyAsInt(SharePointSource.Consts.BatchSize, 1000); }
+		set { this.SetProperty(SharePointSource.Consts.BatchSize, value); }
 	}
 
 	#endregion
@@ -116,7 +116,7 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 			// Snapshot taken after the properties are loaded, so opening and saving without edits
 			// does not rebuild metadata.
 			oldQueryIdentity = GetQueryIdentity();
-    	this.editBox1.Variables = GetVariables();
+    	this.editBox1.Variables = GetVariables(false);
 
 			FireValidationChangedEvent();
 		}
@@ -220,7 +220,7 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 
 	private void btnNewConnection_Click(object sender, System.EventArgs e)
 	{
-		ConnectionManager connection = NewConnection(DTSConnectionType.SHAREPOINT);
+		ConnectionManager connection = NewConnection(SharePointSource.Consts.SharePointConnection);
 
 		if (connection != null)
 		{
@@ -243,7 +243,7 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 		{
 			// Field loading failures are ignored, so choosing a list still works while the server
 			// is unreachable and the designer keeps its old fields.
-			camlDesigner.Fields = String.IsNullOrWhiteSpace(s) ? new ArrayList() : CamlEditor.GetListFields((SharePointSource)Component, ComponentMetadata, GetConnections());
+			camlDesigner.Fields = String.IsNullOrWhiteSpace(s) ? new ArrayList() : (ArrayList)InvokeComponentMethod(nameof(SharePointSource.GetListFields), null);
 		}
 		catch {}
 
@@ -362,7 +362,7 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 	{
 		// Update connections
 		this.cmbConnection.Items.Clear();
-		this.cmbConnection.Items.AddRange(GetConnections(DTSConnectionType.SHAREPOINT));
+		this.cmbConnection.Items.AddRange(GetConnections(SharePointSource.Consts.SharePointConnection));
 	}
 
 	private void LoadTables()
@@ -415,7 +415,7 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 		{
 			try
 			{
-				camlDesigner.Fields = CamlEditor.GetListFields((SharePointSource)Component, ComponentMetadata, GetConnections());
+				camlDesigner.Fields = (ArrayList)InvokeComponentMethod(nameof(SharePointSource.GetListFields), null);
 			}
 			catch {}
 		}
@@ -424,7 +424,7 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 	/// <summary>
 	/// Packs the two flags into the filter dropdown index: bit 0 is IncludeFolders and bit 1 is
 	/// Recursive. For example, recursive without folders gives 2. The order must match
-	/// DataSourceFilter entries 0 to 3.
+	/// filter entries 0 to 3.
 	/// </summary>
 	private int GetDataSourceFilter()
 	{
@@ -467,10 +467,10 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 	private void LoadDataSourceFilter()
 	{
 		cmbDataSourceFilter.Items.Clear();
-		cmbDataSourceFilter.Items.Add(SharePointSource.Consts.DataSourceFilter[0]);
-		cmbDataSourceFilter.Items.Add(SharePointSource.Consts.DataSourceFilter[1]);
-		cmbDataSourceFilter.Items.Add(SharePointSource.Consts.DataSourceFilter[2]);
-		cmbDataSourceFilter.Items.Add(SharePointSource.Consts.DataSourceFilter[3]);
+		cmbDataSourceFilter.Items.Add("Items");
+		cmbDataSourceFilter.Items.Add("Items and folders");
+		cmbDataSourceFilter.Items.Add("Items in subfolders");
+		cmbDataSourceFilter.Items.Add("Items and folders in subfolders");
 	}
 
 	#endregion

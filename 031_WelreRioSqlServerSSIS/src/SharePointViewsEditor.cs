@@ -72,12 +72,12 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					IDTSRuntimeConnection100 runtimeConnectionCollection = metadata.RuntimeConnectionCollection[0];
 
-					Connection acquireConnection = connections[runtimeConnectionCollection.ConnectionManagerID];
+					ConnectionManager acquireConnection = connections[runtimeConnectionCollection.ConnectionManagerID];
 
 					connection = (IConnection)acquireConnection.AcquireConnection(null);
 					connection.Connect();
 
-					foreach (XmlElement e in ((WelreRio.SharePoint.Views.Views)connection.GetService(Const.SVC_Views)).GetViewCollection(component.List).ChildNodes)
+					foreach (XmlElement e in ((WelreRio.SharePoint.Views.Views)connection.GetService(ServiceTypes.View)).GetViewCollection(component.List).ChildNodes)
 					{
 						views.Add(e.Attributes["DisplayName"].Value);
 					}

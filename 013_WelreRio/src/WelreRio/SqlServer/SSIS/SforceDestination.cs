@@ -1183,7 +1183,7 @@ namespace WelreRio.SqlServer.SSIS
 
     private string _getExternalIdsEditor()
     {
-      return typeof(ExternalIdsDescriptor).AssemblyQualifiedName;
+      return "WelreRio.SqlServer.SSIS.ExternalIdEditor, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea";
     }
 
     internal Service.Field[] GetObjectFields()

@@ -5,7 +5,7 @@ namespace WelreRio.SqlServer.SSIS
 	/// <summary>Type names of the designer editors the SharePoint source puts on its properties.</summary>
 	internal static class ResrcPaths
 	{
-		public const string SpSourceViewConverter = "WelreRio.SqlServer.SSIS.SharePointSourceViewTypeConverter";
+		public const string SpSourceViewConverter = "WelreRio.SqlServer.SSIS.SharePointViewsEditor, WelreRio.SSISPlus.UI.2014, Version=1.0.0.0, Culture=Neutral, PublicKeyToken=16cf490bb80c34ea";
 		public const string CamlExEditor = "WelreRio.SqlServer.SSIS.CamlBuilderEditor";
 	}
 

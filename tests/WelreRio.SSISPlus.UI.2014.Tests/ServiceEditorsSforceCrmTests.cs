@@ -1,0 +1,179 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using Microsoft.SqlServer.Dts.Design.Host;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+using Xunit;
+
+namespace WelreRio.SSISPlus.UI.Tests
+{
+    // The Salesforce, SharePoint and Dynamics CRM component editors (issue 22). Their general pages derive from
+    // BaseDataFlowComponentPage, which asks the designer for four services under hidden-string type names: in the
+    // designer example each editor ends at ErrorEditingServices (opened here for the Salesforce source; under Mono one
+    // process showing several of these editors in turn hung). Behind that point the page is made as the editor makes
+    // it, a control is changed, and the setting reaches the component and the package file.
+    public class ServiceEditorsSforceCrmTests
+    {
+        const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+        static readonly Assembly UI = typeof(WelreRio.SqlServer.SSIS.GpConnectionManagerUI).Assembly;
+
+        static string Package(string connectionType, string connectionString, string component)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-sfcrm-" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file,
+                "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
+                "<Connection Name=\"c\" Type=\"" + connectionType + "\" ConnectionString=\"" + connectionString + "\" />" +
+                "<DataFlow Name=\"df\"><Component Name=\"x\" Type=\"WelreRio.SqlServer.SSIS." + component + ", WelreRio.SSISPlus.2014\"><Connection Manager=\"c\" /></Component></DataFlow></Package>");
+            return file;
+        }
+
+        /// <summary>Opens the editor as the designer does; returns the text of the error box it ends with.</summary>
+        static string EditorStop(EditorHost host)
+        {
+            string boxText = null;
+            var timer = new Timer { Interval = 200 };
+            int ticks = 0;
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                if (box != null)
+                {
+                    // Mono's message box draws its text itself: it is one of the box's own fields
+                    boxText = boxText ?? string.Join(" ", box.GetType().GetFields(Private).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)));
+                    box.Close();
+                    return;
+                }
+                // then the editor's form, whatever it shows, is cancelled
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                if (form != null || ++ticks >= 50)
+                    form?.Close();
+            };
+            timer.Start();
+            Assert.False(host.Edit(null));
+            timer.Dispose();
+            return boxText;
+        }
+
+        /// <summary>The editor's general page, initialized as its editor does: that ends at the hidden service types.</summary>
+        static Control Page(string typeName, EditorHost host)
+        {
+            var md = (IDTSComponentMetaData100)host.Target;
+            var page = (Control)Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS." + typeName, true), true);
+            var init = page.GetType().GetMethod("Initialize", new[] { typeof(Microsoft.SqlServer.Dts.Runtime.TaskHost), typeof(IDTSComponentMetaData100), typeof(IDTSDesigntimeComponent100), typeof(IServiceProvider) });
+            var stop = Assert.Throws<TargetInvocationException>(() => init.Invoke(page, new object[] { host.Container, md, md.Instantiate(), host }));
+            Assert.Contains("ErrorEditingServices", stop.InnerException.Message);
+            return page;
+        }
+
+        static string Saved(string file, string property)
+        {
+            var doc = new XmlDocument();
+            doc.Load(file);
+            return ((XmlElement)doc.SelectSingleNode("//Component[@Name='x']/Property[@Name='" + property + "']"))?.GetAttribute("Value");
+        }
+
+        static bool Hidden(Hashtable attributes, string property) => ((ArrayList)attributes[property]).Contains(BrowsableAttribute.No);
+
+        static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, Private).GetValue(owner);
+
+        [Fact]
+        public void SforceSourceEditorStopsAtTheHiddenServicesAndItsDesignerShowsTheStatementOnlyForStatementInput()
+        {
+            string file = Package("SFORCE", "URL=http://127.0.0.1:1/Soap/u/59.0;User=ann@example.com;", "SforceSource");
+            EditorHost host = EditorHost.Load(file, "x");
+            Assert.Contains("ErrorEditingServices", EditorStop(host));
+
+            var md = (IDTSComponentMetaData100)host.Target;
+            md.CustomPropertyCollection["InputType"].Value = 1;
+            var designer = Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS.SforceSourceDesigner", true), true);
+            designer.GetType().GetMethod("Initialize", Private, null, new[] { typeof(IDTSComponentMetaData100) }, null).Invoke(designer, new object[] { md });
+            designer.GetType().GetMethod("PreFilterProperties", Private).Invoke(designer, new object[] { new Hashtable() });
+            var attributes = (Hashtable)designer.GetType().GetProperty("CustomAttributes", Private).GetValue(designer);
+            Assert.True(Hidden(attributes, "Object"));
+            Assert.True(Hidden(attributes, "ObjectFilter"));
+            Assert.False(Hidden(attributes, "Statement"));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void SforceDestinationEditorStopsAtTheHiddenServicesAndItsPageWritesTheActionBack()
+        {
+            string file = Package("SFORCE", "URL=http://127.0.0.1:1/Soap/u/59.0;User=ann@example.com;", "SforceDestination");
+            EditorHost host = EditorHost.Load(file, "x");
+            var before = host.Snapshot();
+
+            // the page then lists the new action's objects through the designer's connection service, which it never got
+            using (Control page = Page("SforceDestinationGeneralPage", host))
+            Assert.ThrowsAny<Exception>(() => Field<ComboBox>(page, "cmbAction").SelectedItem = "Upsert");
+
+            Assert.Equal(3, Convert.ToInt32(((IDTSComponentMetaData100)host.Target).CustomPropertyCollection["Action"].Value));
+            host.SaveChanges(file, before);
+            Assert.Contains(Saved(file, "Action"), new[] { "3", "Upsert" });
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void SharePointSourceEditorStopsAtTheHiddenServicesAndItsPageWritesThePageSizeBack()
+        {
+            string file = Package("SHAREPOINT", "deploymentType=Premise;serverHost=http://127.0.0.1:1/;", "SharePointSource");
+            EditorHost host = EditorHost.Load(file, "x");
+            var before = host.Snapshot();
+
+            using (Control page = Page("SharePointSourceGeneralPage", host))
+            Field<NumericUpDown>(page, "numPageSize").Value = 250;
+
+            host.SaveChanges(file, before);
+            Assert.Equal("250", Saved(file, "BatchSize"));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void SharePointDestinationEditorStopsAtTheHiddenServicesAndItsPageWritesTheBatchSizeBack()
+        {
+            string file = Package("SHAREPOINT", "deploymentType=Premise;serverHost=http://127.0.0.1:1/;", "SharePointDestination");
+            EditorHost host = EditorHost.Load(file, "x");
+            var before = host.Snapshot();
+
+            using (Control page = Page("SharePointDestinationGeneralPage", host))
+            Field<NumericUpDown>(page, "numericUpDownBatchSize").Value = 40;
+
+            host.SaveChanges(file, before);
+            Assert.Equal("40", Saved(file, "BatchSize"));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void CrmSourceEditorStopsAtTheHiddenServices()
+        {
+            string file = Package("DYNAMICS-CRM", "ServerType=Crm3;ServerHost=127.0.0.1:1;", "CrmSource");
+            EditorHost host = EditorHost.Load(file, "x");
+            // its page names every property by hidden strings too, so behind the stop it has nothing to write
+            Page("CrmSourceGeneralPage", host).Dispose();
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void CrmDestinationEditorStopsAtTheHiddenServicesAndItsDesignerShowsTheAlternateKeysOnlyForThatMatch()
+        {
+            string file = Package("DYNAMICS-CRM", "ServerType=Crm3;ServerHost=127.0.0.1:1;", "CrmDestination");
+            EditorHost host = EditorHost.Load(file, "x");
+            Page("CrmDestinationGeneralPage", host).Dispose();
+
+            var md = (IDTSComponentMetaData100)host.Target;
+            md.CustomPropertyCollection["Action"].Value = 3;
+            md.CustomPropertyCollection["UpsertMatch"].Value = 1;
+            var designer = Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS.CrmDestinationDesigner", true), true);
+            designer.GetType().GetMethod("Initialize", Private, null, new[] { typeof(IDTSComponentMetaData100) }, null).Invoke(designer, new object[] { md });
+            designer.GetType().GetMethod("PreFilterProperties", Private).Invoke(designer, new object[] { new Hashtable() });
+            var attributes = (Hashtable)designer.GetType().GetProperty("CustomAttributes", Private).GetValue(designer);
+            Assert.False(Hidden(attributes, "UpsertAlternateKeys"));
+            Assert.False(Hidden(attributes, "UpsertMatch"));
+            File.Delete(file);
+        }
+    }
+}

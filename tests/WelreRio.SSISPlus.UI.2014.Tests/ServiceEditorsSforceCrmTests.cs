@@ -4,7 +4,9 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.ComponentModel.Design;
 using System.Windows.Forms;
+using System.Windows.Forms.Design;
 using System.Xml;
 using Microsoft.SqlServer.Dts.Design.Host;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
@@ -173,6 +175,68 @@ namespace WelreRio.SSISPlus.UI.Tests
             var attributes = (Hashtable)designer.GetType().GetProperty("CustomAttributes", Private).GetValue(designer);
             Assert.False(Hidden(attributes, "UpsertAlternateKeys"));
             Assert.False(Hidden(attributes, "UpsertMatch"));
+            File.Delete(file);
+        }
+        // The property window's side of a property editor: its context (the designer host, the selected object) and the dialog service.
+        sealed class PropertyWindow : ITypeDescriptorContext, IWindowsFormsEditorService
+        {
+            public IDesignerHost Host;
+            public object Instance { get; set; }
+            public IContainer Container => Host as IContainer;
+            public PropertyDescriptor PropertyDescriptor => null;
+            public object GetService(Type serviceType) => serviceType == typeof(IWindowsFormsEditorService) ? this : Host.GetService(serviceType);
+            public bool OnComponentChanging() => true;
+            public void OnComponentChanged() { }
+            public void CloseDropDown() { }
+            public void DropDownControl(Control control) { }
+            public DialogResult ShowDialog(Form dialog) => dialog.ShowDialog();
+        }
+
+        // The FetchXML statement editor: it binds the source's connection (acquired only by the dialog's builder) and
+        // shows its dialog; the statement typed there is what it hands the property window, which stores it.
+        [Fact]
+        public void CrmStatementEditorHandsTheTypedFetchBackAndTheDesignerWritesIt()
+        {
+            string file = Package("DYNAMICS-CRM", "ServerType=Crm3;ServerHost=127.0.0.1:1;", "CrmSource");
+            EditorHost host = EditorHost.Load(file, "x");
+            var before = host.Snapshot();
+            var md = (IDTSComponentMetaData100)host.Target;
+            // the designer host hands on the designer's services (the connections among them)
+            var surface = new DesignSurface(host);
+            var window = new PropertyWindow { Host = (IDesignerHost)surface.GetService(typeof(IDesignerHost)) };
+            const string fetch = "<fetch mapping='logical'><entity name='account'><all-attributes/></entity></fetch>";
+            string boxText = null;
+
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                if (box != null)
+                {
+                    boxText = boxText ?? string.Join(" ", box.GetType().GetFields(Private).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)));
+                    box.Close();
+                    return;
+                }
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "FetchXmlDlg");
+                if (dialog != null)
+                {
+                    dialog.GetType().GetProperty("Statement").SetValue(dialog, fetch);
+                    Field<Button>(dialog, "btnOK").PerformClick();
+                }
+            };
+            timer.Start();
+            // the designer's node of the component reads its task host under a hidden-string property name: that error is shown, and it goes on
+            var node = Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS.UtilsEditor+PipelineComponentNode", true), window, new Microsoft.DataTransformationServices.PipelineComponentMetadata(md, host.Container));
+            window.Instance = new Microsoft.DataTransformationServices.Controls.DTSLocalizableTypeDescriptor(node, null);
+            var editor = (System.Drawing.Design.UITypeEditor)Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS.CrmStatementEditor", true), true);
+            object value = editor.EditValue(window, window, "");
+            timer.Dispose();
+
+            Assert.Contains("FailedGetProperty", boxText);
+            Assert.Equal(fetch, value);
+            md.CustomPropertyCollection["FetchXML"].Value = value;
+            host.SaveChanges(file, before);
+            Assert.Equal(fetch, Saved(file, "FetchXML"));
             File.Delete(file);
         }
     }

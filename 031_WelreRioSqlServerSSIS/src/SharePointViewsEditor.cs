@@ -115,9 +115,9 @@ namespace WelreRio.SqlServer.SSIS
 				try
 				{
 					var gridItem = (UtilsEditor.PipelineComponentNode)UtilsEditor.GetSpecializedObject(context);
-					IDTSComponentMetaData100 dtsComponentMetaData = (IDTSComponentMetaData100)UtilsUI.GetProperty((IComponent)gridItem.GetPropertyOwner(null), "Dts_Metadata");
+					IDTSComponentMetaData100 dtsComponentMetaData = (IDTSComponentMetaData100)UtilsUI.GetProperty((IComponent)gridItem.GetPropertyOwner(null), "DtsComponentMetadata");
 
-					SharePointSource component = (SharePointSource)dtsComponentMetaData.CustomPropertyCollection["Dts_Component"].Value;
+					SharePointSource component = (SharePointSource)dtsComponentMetaData.CustomPropertyCollection[ComponentHelper.Consts.ComponentObject].Value;
 
 					if (string.IsNullOrEmpty(component.List))
 						throw new ApplicationException(Res.SpSource.ListNotSpecified);

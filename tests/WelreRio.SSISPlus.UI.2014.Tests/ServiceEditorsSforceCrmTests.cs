@@ -239,5 +239,34 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Equal(fetch, Saved(file, "FetchXML"));
             File.Delete(file);
         }
+        // The SharePoint source's views editor (its InputView property) lists the list's views over the connection it
+        // acquires: that ends at the licence refusal, shown in a box, with no views.
+        [Fact]
+        public void SharePointViewsEditorEndsAtTheLicenceRefusal()
+        {
+            string file = Package("SHAREPOINT", "deploymentType=Premise;serverHost=http://127.0.0.1:1/;", "SharePointSource");
+            EditorHost host = EditorHost.Load(file, "x");
+            File.Delete(file);
+            var md = (IDTSComponentMetaData100)host.Target;
+            md.CustomPropertyCollection["InputList"].Value = "Tasks";
+            var window = new PropertyWindow { Host = (IDesignerHost)new DesignSurface(host).GetService(typeof(IDesignerHost)) };
+            var boxes = new System.Collections.Generic.List<string>();
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                boxes.Add(string.Join(" ", box?.GetType().GetFields(Private).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)) ?? new object[0]));
+                box?.Close();
+            };
+            timer.Start();
+            var node = Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS.UtilsEditor+PipelineComponentNode", true), window, new Microsoft.DataTransformationServices.PipelineComponentMetadata(md, host.Container));
+            window.Instance = new Microsoft.DataTransformationServices.Controls.DTSLocalizableTypeDescriptor(node, null);
+            var editor = (TypeConverter)Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS.SharePointViewsEditor", true), true);
+            var views = editor.GetStandardValues(window);
+            timer.Dispose();
+
+            Assert.Empty(views);
+            Assert.Contains(boxes, b => b.Contains("License.dat"));
+        }
     }
 }

@@ -49,7 +49,7 @@ namespace WelreRio.SqlServer.SSIS
             CustomAttributes["Mode"] = attributes;
 
             m_action = (SforceDestination.ActionTypes)GetProperty(component, "Action");
-            // If Mode has not been set yet, it is treated as BackOffice. The page and the
+            // If Mode has not been set yet, it is treated as Regular. The page and the
             // component-changed handler use this same default.
             m_mode = (SforceDestination.ModeTypes)GetProperty(component, "Mode", SforceDestination.ModeTypes.Regular);
         }
@@ -90,8 +90,8 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// ExternalIdFieldName is shown only for Upsert. SessionHeader and ConcurrencyMode are
-        /// shown only outside BackOffice mode.
+        /// ExternalId is shown only for Upsert. JobIdVariable and Concurrency are
+        /// shown only outside Regular mode.
         /// </summary>
         protected void ShowProperties()
         {

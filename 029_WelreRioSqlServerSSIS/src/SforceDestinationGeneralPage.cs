@@ -110,7 +110,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                // If Mode is unset, it reads as BackOffice, the same as the designer's default.
+                // If Mode is unset, it reads as Regular, the same as the designer's default.
                 return (SforceDestination.ModeTypes)GetPropertyAsInt("Mode", (int)SforceDestination.ModeTypes.Regular);
             }
             set
@@ -551,7 +551,7 @@ namespace WelreRio.SqlServer.SSIS
                     case SforceDestination.ModeTypes.BulkBinary:
                         rbUserDefined.Checked = true;
 
-                        // UserDefined and JobBased share the same radio button. The checkbox tells
+                        // BulkData and BulkBinary share the same radio button. The checkbox tells
                         // them apart.
                         chkJobBased.Checked = PropMode == SforceDestination.ModeTypes.BulkBinary;
 
@@ -621,7 +621,7 @@ namespace WelreRio.SqlServer.SSIS
                     PropFireAndForget = chkFireAndForget.Checked;
                     PropExternalIdFieldName = cmbExternalId.Text;
 
-                    // In BackOffice mode, ConcurrencyMode and SessionHeader are not written, and
+                    // In Regular mode, Concurrency and JobIdVariable are not written, and
                     // they keep their previous stored values.
                     if (rbBackOffice.Checked)
                         PropMode = SforceDestination.ModeTypes.Regular;

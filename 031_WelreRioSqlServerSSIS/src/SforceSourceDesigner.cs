@@ -87,8 +87,8 @@ namespace WelreRio.SqlServer.SSIS
 
         protected void ShowProperties()
         {
-            // The batch size property is visible only in Notify mode, which matches the general
-            // page enabling its batch size box only for Notify.
+            // The batch size property is visible only in Regular mode, which matches the general
+            // page enabling its batch size box only for Regular.
             ShowProperty(SforceSource.Consts.BatchSize, modeType == SforceSource.ModeTypes.Regular);
 
             ShowProperty(SforceSource.Consts.Object, inputType == SforceSource.InputTypes.Object);
@@ -98,7 +98,7 @@ namespace WelreRio.SqlServer.SSIS
         
         private SforceSource.ModeTypes GetModeType(IDTSComponentMetaData100 metaData)
         {
-            // Notify is the fallback when the mode property is absent (null), the same default the
+            // Regular is the fallback when the mode property is absent (null), the same default the
             // general page uses.
             SforceSource.ModeTypes modeType = SforceSource.ModeTypes.Regular;
             

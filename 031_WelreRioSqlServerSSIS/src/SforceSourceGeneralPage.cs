@@ -746,7 +746,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void ModeRadiosChanged(object sender, EventArgs e)
         {
-            // The batch size box is editable only in Notify mode, which matches the designer
+            // The batch size box is editable only in Regular mode, which matches the designer
             // showing the batch size property only then.
             numPollingInterval.Enabled = rbNotifyMode.Checked;
         }

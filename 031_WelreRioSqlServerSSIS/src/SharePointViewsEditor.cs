@@ -72,12 +72,12 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					IDTSRuntimeConnection100 runtimeConnectionCollection = metadata.RuntimeConnectionCollection[0];
 
-					Connection acquireConnection = connections[runtimeConnectionCollection.ConnectionManagerID];
+					ConnectionManager acquireConnection = connections[runtimeConnectionCollection.ConnectionManagerID];
 
 					connection = (IConnection)acquireConnection.AcquireConnection(null);
 					connection.Connect();
 
-					foreach (XmlElement e in ((WelreRio.SharePoint.Views.Views)connection.GetService(Const.SVC_Views)).GetViewCollection(component.List).ChildNodes)
+					foreach (XmlElement e in ((WelreRio.SharePoint.Views.Views)connection.GetService(ServiceTypes.View)).GetViewCollection(component.List).ChildNodes)
 					{
 						views.Add(e.Attributes["DisplayName"].Value);
 					}
@@ -115,9 +115,9 @@ namespace WelreRio.SqlServer.SSIS
 				try
 				{
 					var gridItem = (UtilsEditor.PipelineComponentNode)UtilsEditor.GetSpecializedObject(context);
-					IDTSComponentMetaData100 dtsComponentMetaData = (IDTSComponentMetaData100)UtilsUI.GetProperty((IComponent)gridItem.GetPropertyOwner(null), "Dts_Metadata");
+					IDTSComponentMetaData100 dtsComponentMetaData = (IDTSComponentMetaData100)UtilsUI.GetProperty((IComponent)gridItem.GetPropertyOwner(null), "DtsComponentMetadata");
 
-					SharePointSource component = (SharePointSource)dtsComponentMetaData.CustomPropertyCollection["Dts_Component"].Value;
+					SharePointSource component = (SharePointSource)dtsComponentMetaData.CustomPropertyCollection[ComponentHelper.Consts.ComponentObject].Value;
 
 					if (string.IsNullOrEmpty(component.List))
 						throw new ApplicationException(Res.SpSource.ListNotSpecified);

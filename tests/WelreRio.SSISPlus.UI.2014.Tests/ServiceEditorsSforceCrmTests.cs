@@ -239,16 +239,18 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Equal(fetch, Saved(file, "FetchXML"));
             File.Delete(file);
         }
-        // The SharePoint source's views editor (its InputView property) lists the list's views over the connection it
-        // acquires: that ends at the licence refusal, shown in a box, with no views.
-        [Fact]
-        public void SharePointViewsEditorEndsAtTheLicenceRefusal()
+        // The SharePoint source's views editor (its InputView property) and the Salesforce destination's external-id editor
+        // list the views / fields over the connection they acquire: that ends at the licence refusal, shown in a box, with none.
+        [Theory]
+        [InlineData("SHAREPOINT", "deploymentType=Premise;serverHost=http://127.0.0.1:1/;", "SharePointSource", "InputList", "Tasks", "SharePointViewsEditor")]
+        [InlineData("SFORCE", "URL=http://127.0.0.1:1/Soap/u/59.0;User=ann@example.com;", "SforceDestination", "DestinationObject", "Account", "ExternalIdEditor")]
+        public void PropertyListEditorsEndAtTheLicenceRefusal(string type, string connection, string component, string property, string value, string editorName)
         {
-            string file = Package("SHAREPOINT", "deploymentType=Premise;serverHost=http://127.0.0.1:1/;", "SharePointSource");
+            string file = Package(type, connection, component);
             EditorHost host = EditorHost.Load(file, "x");
             File.Delete(file);
             var md = (IDTSComponentMetaData100)host.Target;
-            md.CustomPropertyCollection["InputList"].Value = "Tasks";
+            md.CustomPropertyCollection[property].Value = value;
             var window = new PropertyWindow { Host = (IDesignerHost)new DesignSurface(host).GetService(typeof(IDesignerHost)) };
             var boxes = new System.Collections.Generic.List<string>();
             var timer = new Timer { Interval = 200 };
@@ -261,11 +263,11 @@ namespace WelreRio.SSISPlus.UI.Tests
             timer.Start();
             var node = Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS.UtilsEditor+PipelineComponentNode", true), window, new Microsoft.DataTransformationServices.PipelineComponentMetadata(md, host.Container));
             window.Instance = new Microsoft.DataTransformationServices.Controls.DTSLocalizableTypeDescriptor(node, null);
-            var editor = (TypeConverter)Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS.SharePointViewsEditor", true), true);
+            var editor = (TypeConverter)Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS." + editorName, true), true);
             var views = editor.GetStandardValues(window);
             timer.Dispose();
 
-            Assert.Empty(views);
+            Assert.True(views == null || views.Count == 0);
             Assert.Contains(boxes, b => b.Contains("License.dat"));
         }
     }

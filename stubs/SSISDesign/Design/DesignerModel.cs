@@ -21,6 +21,9 @@ namespace Microsoft.DataTransformationServices
 
         public IDTSComponentMetaData100 DtsComponentMetadata { get; }
 
+        /// <summary>The same metadata under the name the property-window editors read.</summary>
+        public IDTSComponentMetaData100 ComponentMetaData => DtsComponentMetadata;
+
         public TaskHost PipelineTask { get; }
     }
 

@@ -117,7 +117,7 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				}
 
-				AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {1} As Boolean:Get:For EachM in (new List<string>{{{0}}}):if IsNull(m)return True;if m.IndexOf(FieldName) &gt;= 0 Then return True:next m:Return False:End get:END Property",setNull));
+				AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {1} As Boolean:Get:For EachM in (new List<string>{{{0}}}):if IsNull(m)return True;if m.IndexOf(FieldName) &gt;= 0 Then return True:next m:Return False:End get:END Property",setNull, "HasNulls"));
 
 				// Generate other column wrapper properties
 				setNull = string.Empty;
@@ -168,7 +168,7 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				}
 
-				AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {1} As Boolean:Get:For EachM in (new List<string>{{{0}}}):If IsNull(m) Return True;if m.IndexOf(FieldName) >= 0 Then return True:next m:Return False:END get:End Property", setNull));
+				AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {1} As Boolean:Get:For EachM in (new List<string>{{{0}}}):If IsNull(m) Return True;if m.IndexOf(FieldName) >= 0 Then return True:next m:Return False:END get:End Property", setNull, "HasNulls"));
 
 				// Generate SetEndOfRowset
 				AddSnippet("Public Sub SetEndOfRowset():wrappedObject.SetEndOfRowset():End Sub");
@@ -185,7 +185,7 @@ namespace WelreRio.SqlServer.SSIS
 					string outputName = MakeSymbolName(output.Name);
 					AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public Class {0}{1}_Buffer{2}", outputName, string.Empty, string.Empty));
 					string setNull = string.Empty;
-					AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {1} As Boolean:Get:For EachM in (new List<string>{{{0}}}):if IsNull(m)return True;if m.IndexOf(FieldName) &gt;= 0 Then return True:next m:Return False:End get:END Property", string.Empty));
+					AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {1} As Boolean:Get:For EachM in (new List<string>{{{0}}}):if IsNull(m)return True;if m.IndexOf(FieldName) &gt;= 0 Then return True:next m:Return False:End get:END Property", string.Empty, "HasNulls"));
 
                     IDTSOutputColumnCollection100 outputColumns = output.OutputColumnCollection;
                     // These are output columns; the count bounds the ordinals of this buffer only.
@@ -214,7 +214,7 @@ namespace WelreRio.SqlServer.SSIS
 						setNull += string.Format("\"{0}\"", outputColumn.Name);
 					}
 
-					AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {1} As Boolean:Get:For EachM in (new List<string>{{{0}}}):If IsNull(m) Return True;if m.IndexOf(FieldName) >= 0 Then return True:next m:Return False:END get:End Property", setNull));
+					AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {1} As Boolean:Get:For EachM in (new List<string>{{{0}}}):If IsNull(m) Return True;if m.IndexOf(FieldName) >= 0 Then return True:next m:Return False:END get:End Property", setNull, "HasNulls"));
 					AddSnippet("Public Sub AddRow():wrappedObject.AddRow():End Sub");
 					AddSnippet("End Class");
 				}
@@ -300,7 +300,7 @@ namespace WelreRio.SqlServer.SSIS
 					}
 					string inputName = MakeSymbolName(input.Name);
 					string inputNameDot = MakeEscapedName(input.Name);
-					AddSnippet(string.Format(CultureInfo.InvariantCulture,"Public _{2}{3}_Buffer As {0}{3}_Buffer",inputNameDot,inputName));
+					AddSnippet(string.Format(CultureInfo.InvariantCulture,"Public _{1}_Buffer As {1}_Buffer",inputNameDot,inputName));
 				}
 				if (hasSourceOutput)
                 {
@@ -350,7 +350,7 @@ namespace WelreRio.SqlServer.SSIS
 				foreach (IDTSInput100 input in inputs)
 				{
 					string inputName		= MakeSymbolName(input.Name);
-					AddSnippet(string.Format(CultureInfo.InvariantCulture,"Public Function Get{5}_{0}_Buffer(buffer As PipelineBuffer) As {2}{3}_Buffer:Dim instanceBuffer As {2}{3}_Buffer = New {2}{3}_Buffer(buffer):_{0}_{6}Buffer = instanceBuffer: Return instanceBuffer:End Function",inputName));
+					AddSnippet(string.Format(CultureInfo.InvariantCulture,"Public Function Get_{0}_Buffer(buffer As PipelineBuffer) As {0}_Buffer:Dim instanceBuffer As {0}_Buffer = New {0}_Buffer(buffer):_{0}_Buffer = instanceBuffer: Return instanceBuffer:End Function",inputName));
 				}
 			}
 			AddSnippet("End Class");
@@ -617,8 +617,8 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			AddSnippet("#Region 'Variable Access'");
 			// Both variable lists are comma-separated strings, and either may be null or empty.
-			string readOnly = (string)this.ComponentMetaData.CustomPropertyCollection["User::ReadOnlyVariables"].Value;
-			string readWrite = (string)this.ComponentMetaData.CustomPropertyCollection["User::ReadWriteVariables"].Value;
+			string readOnly = (string)this.ComponentMetaData.CustomPropertyCollection["ReadOnlyVariables"].Value;
+			string readWrite = (string)this.ComponentMetaData.CustomPropertyCollection["ReadWriteVariables"].Value;
 
 			// For an empty or null list, no property is generated and the dispenser is left
 			// untouched.

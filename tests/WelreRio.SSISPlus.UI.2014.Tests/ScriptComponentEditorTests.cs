@@ -61,5 +61,17 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Contains("NotifyAddedRow(\"id\", \"full_name\");", codes[0]);
             Assert.Contains("public override void Input" + input.Name.Replace(" ", "") + "_ProcessInput(", codes[1]);
         }
+
+        [Fact]
+        public void VisualBasicCodeGeneratorWritesTheInputColumnsIntoTheBufferWrapper()
+        {
+            var (files, codes, input) = Generate("VBCodeGenerator");
+
+            Assert.Equal(new[] { "ScriptBufferWrapper", "ScriptComponentWrapper" }, files);
+            Assert.Contains("Public fullname as String1:Get:Return 1;", codes[0]);
+            Assert.Contains("Public ReadOnly Property HasNulls As Boolean:Get:For EachM in (new List<string>{\"id\",\"full_name\"})", codes[0]);
+            string symbol = input.Name.Replace(" ", "");
+            Assert.Contains("Public Function Get_" + symbol + "_Buffer(buffer As PipelineBuffer) As " + symbol + "_Buffer", codes[1]);
+        }
     }
 }

@@ -233,7 +233,7 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
     }
 
     /// <summary>The frame of a component editor: tree of pages, error line, OK / Cancel.</summary>
-    public class DataFlowComponentForm : DtsForm
+    public partial class DataFlowComponentForm : DtsForm
     {
         readonly Panel outer;
         readonly Panel editor;

@@ -1,12 +1,17 @@
 using System;
 using System.IO;
+using System.ComponentModel;
 using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
 using Avro;
 using Avro.File;
 using Avro.Generic;
+using Microsoft.SqlServer.Dts.Design.Host;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Xunit;
+using Application = Microsoft.SqlServer.Dts.Runtime.Application;
 
 namespace WelreRio.SSISPlus.UI.Tests
 {
@@ -73,5 +78,31 @@ namespace WelreRio.SSISPlus.UI.Tests
             string symbol = input.Name.Replace(" ", "");
             Assert.Contains("Public Function Get_" + symbol + "_Buffer(buffer As PipelineBuffer) As " + symbol + "_Buffer", codes[1]);
         }
+
+        // The editor as the designer opens it: its script page's property grid sets a custom property, OK writes it back.
+        [Fact]
+        public void EditorWritesAChangedScriptPropertyBack()
+        {
+            string file = PackageWithScriptComponent();
+            EditorHost host = EditorHost.Load(file, "sc");
+            var before = host.Snapshot();
+
+            bool edited = DataFlowEditorsTests.Edit(host, "ScriptComponentForm", form =>
+            {
+                TreeView tree = All(form).OfType<TreeView>().First(t => t.Nodes.Count > 2);
+                tree.SelectedNode = tree.Nodes[2];
+                PropertyGrid grid = All(form).OfType<PropertyGrid>().First(g => g.SelectedObject != null);
+                TypeDescriptor.GetProperties(grid.SelectedObject)["ReadWriteVariables"].SetValue(grid.SelectedObject, "Var1");
+            }, out string error);
+
+            Assert.Null(error);
+            Assert.True(edited);
+            Assert.Equal(1, host.SaveChanges(file, before));
+            var doc = new XmlDocument();
+            doc.Load(file);
+            Assert.Equal("Var1", ((XmlElement)doc.SelectSingleNode("//Component[@Name='sc']/Property[@Name='ReadWriteVariables']")).GetAttribute("Value"));
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 }

@@ -125,5 +125,8 @@ namespace Microsoft.SqlServer.Dts.Pipeline
     public class VSTAComponentScriptingEngine : Microsoft.SqlServer.VSTAHosting.VSTAScriptingEngine
     {
         public VSTAComponentScriptingEngine(object componentHost, Microsoft.SqlServer.VSTAHosting.VSTAScriptProjectStorage projectStorage) : base(projectStorage) { }
+
+        // The script types the engine has looked up; the parameters view resets it through reflection.
+        private static Hashtable globalTypeTable = new Hashtable();
     }
 }

@@ -13,7 +13,7 @@ namespace Microsoft.SqlServer.Dts.Tasks.ScriptTask
     {
         TaskHost _taskHost;
         IServiceProvider _serviceProvider;
-        VSTATaskScriptingEngine _scriptingEngine;
+        protected VSTATaskScriptingEngine _scriptingEngine;
         // set by an editor built on this one when the script's result changed
         bool _executeResultChanged;
 

@@ -143,6 +143,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
         {
             foreach (XmlElement v in x.SelectNodes("Variable"))
                 AddVariable(host, v);
+            // As SSIS does, every task is initialized when it is created or loaded, before it loads its saved settings.
+            host.Initialize(package.Connections, host.Sink(events));
             var data = x.SelectSingleNode("ObjectData") as XmlElement;
             if (data != null && host.InnerObject is IDTSComponentPersist persist)
             {
@@ -151,8 +153,6 @@ namespace Microsoft.SqlServer.Dts.Runtime
                 {
                     var doc = new XmlDocument();
                     doc.AppendChild(doc.ImportNode(inner, true));
-                    // As SSIS does, the task is initialized before it loads its saved settings.
-                    host.Initialize(package.Connections, host.Sink(events));
                     persist.LoadFromXML(doc.DocumentElement, host.Sink(events));
                 }
             }

@@ -24,31 +24,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 "<DataFlow Name=\"df\"><Component Name=\"dst\" Type=\"WelreRio.SqlServer.SSIS.DatabaseDestination, WelreRio.SSISPlus.2014\"><Connection Manager=\"pg\" /></Component></DataFlow>" +
                 "</Package>");
             EditorHost host = EditorHost.Load(file, "dst");
-            string boxText = null, formType = null;
-
-            // The editor is modal, as the designer opens it: a timer closes the error box, then cancels the form.
-            var timer = new Timer { Interval = 200 };
-            int ticks = 0;
-            timer.Tick += (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                if (box != null)
-                {
-                    // Mono's message box draws its text itself: it is one of the box's own fields
-                    boxText = string.Join(" ", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)));
-                    box.Close();
-                    return;
-                }
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "DatabaseDestinationForm");
-                if (form == null && ++ticks < 50)
-                    return;
-                timer.Stop();
-                formType = form?.GetType().Name;
-                form?.Close();
-            };
-            timer.Start();
-            bool edited = host.Edit(null);
-            timer.Dispose();
+            bool edited = EditorStop.Open(host, "DatabaseDestinationForm", out string boxText, out string formType);
             File.Delete(file);
 
             Assert.False(edited);

@@ -43,28 +43,7 @@ namespace WelreRio.SSISPlus.UI.Tests
         public void QbDestinationEditorOpensItsFormAndStopsAtTheHiddenServiceTypes()
         {
             EditorHost host = Load("<Connection Name=\"cm\" Type=\"QUICKBOOKS\" ConnectionString=\"DeploymentType=Premise;ServerHost=127.0.0.1:3081\" />", "QbDestination");
-            string boxText = null, title = null;
-            var timer = new Timer { Interval = 200 };
-            int ticks = 0;
-            timer.Tick += (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                if (box != null)
-                {
-                    boxText = string.Join(" ", box.GetType().GetFields(Private).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)));
-                    box.Close();
-                    return;
-                }
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
-                if (form == null && ++ticks < 50)
-                    return;
-                timer.Stop();
-                title = form?.GetType().Name;
-                form?.Close();
-            };
-            timer.Start();
-            bool edited = host.Edit(null);
-            timer.Dispose();
+            bool edited = EditorStop.Open(host, "BaseComponentForm", out string boxText, out string title);
 
             Assert.False(edited);
             Assert.Equal("BaseComponentForm", title);

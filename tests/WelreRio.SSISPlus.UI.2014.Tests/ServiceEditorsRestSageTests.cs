@@ -121,29 +121,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 "<DataFlow Name=\"df\"><Component Name=\"c\" Type=\"WelreRio.SqlServer.SSIS." + component + ", WelreRio.SSISPlus.2014\" Reinitialize=\"false\">" +
                 "<Connection Manager=\"" + (component.StartsWith("Sage") ? "sage" : "rest") + "\" /></Component></DataFlow></Package>");
             EditorHost host = EditorHost.Load(file, "c");
-            string boxText = null, formType = null;
-            var timer = new Timer { Interval = 200 };
-            int ticks = 0;
-            timer.Tick += (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                if (box != null)
-                {
-                    boxText = string.Join(" ", box.GetType().GetFields(Any).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)));
-                    box.Close();
-                    return;
-                }
-                // the editor's own frame: an earlier editor's "Loading..." splash may still be open on its thread
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "BaseComponentForm");
-                if (form == null && ++ticks < 50)
-                    return;
-                timer.Stop();
-                formType = form?.GetType().Name;
-                form?.Close();
-            };
-            timer.Start();
-            Assert.False(host.Edit(null));
-            timer.Dispose();
+            Assert.False(EditorStop.Open(host, "BaseComponentForm", out string boxText, out string formType));
             File.Delete(file);
             return new[] { boxText, formType };
         }

@@ -37,27 +37,7 @@ namespace WelreRio.SSISPlus.UI.Tests
         /// <summary>Opens the editor as the designer does; returns the text of the error box it ends with.</summary>
         static string EditorStop(EditorHost host)
         {
-            string boxText = null;
-            var timer = new Timer { Interval = 200 };
-            int ticks = 0;
-            timer.Tick += (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                if (box != null)
-                {
-                    // Mono's message box draws its text itself: it is one of the box's own fields
-                    boxText = boxText ?? string.Join(" ", box.GetType().GetFields(Private).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)));
-                    box.Close();
-                    return;
-                }
-                // then the editor's form, whatever it shows, is cancelled
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
-                if (form != null || ++ticks >= 50)
-                    form?.Close();
-            };
-            timer.Start();
-            Assert.False(host.Edit(null));
-            timer.Dispose();
+            Assert.False(global::WelreRio.SSISPlus.UI.Tests.EditorStop.Open(host, "BaseComponentForm", out string boxText, out _));
             return boxText;
         }
 

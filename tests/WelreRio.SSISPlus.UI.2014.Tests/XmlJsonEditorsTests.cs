@@ -60,30 +60,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 "<Path From=\"xmlsrc\" To=\"xmldst\" /></DataFlow>");
             string before = File.ReadAllText(file);
             EditorHost host = EditorHost.Load(file, component);
-            string boxText = null, formType = null;
-
-            var timer = new Timer { Interval = 200 };
-            int ticks = 0;
-            timer.Tick += (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                if (box != null)
-                {
-                    // Mono's message box draws its text itself: it is one of the box's own fields
-                    boxText += string.Join(" ", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)));
-                    box.Close();
-                    return;
-                }
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "BaseComponentForm");
-                if ((form == null || boxText == null) && ++ticks < 50)
-                    return;
-                timer.Stop();
-                formType = form?.GetType().Name;
-                form?.Close();
-            };
-            timer.Start();
-            bool edited = host.Edit(null);
-            timer.Dispose();
+            bool edited = EditorStop.Open(host, "BaseComponentForm", out string boxText, out string formType);
 
             Assert.False(edited);
             Assert.Equal("BaseComponentForm", formType);

@@ -40,6 +40,35 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.Delete(file);
         }
 
+        /// <summary>The script task plus editor opens (its script tab on the frame's script files tree) and OK writes a changed entry point back.
+        /// (A task with a saved script project does not load: the runtime sets its load state through a hidden-string field name.)</summary>
+        [Fact]
+        public void ScriptTaskPlusEditorWritesChangedEntryPointBack()
+        {
+            string file = WritePackage("ScriptTaskPlus", "<Property Name=\"ScriptProjectName\" Value=\"ST_1\" />");
+            EditorHost host = EditorHost.Load(file, "T");
+            var before = host.Snapshot();
+            using (Form form = host.CreateTaskEditorForm())
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal("ST_1", ((TreeView)form.Controls.Find("treeViewScriptFiles", true).Single()).Nodes[0].Text);
+                ((TabControl)form.Controls["tabControl1"]).SelectedIndex = 1;
+                Application.DoEvents();
+                var grid = (PropertyGrid)form.Controls.Find("propertyGridScriptEntryPoint", true).Single();
+                TypeDescriptor.GetProperties(grid.SelectedObject)["EntryPoint"].SetValue(grid.SelectedObject, "Run");
+                ((Button)form.Controls["buttonOK"]).PerformClick();
+                Application.DoEvents();
+                Assert.True(form.DialogResult == DialogResult.OK, form.Controls.Find("_errorText", true).FirstOrDefault()?.Text);
+            }
+
+            Assert.True(host.SaveChanges(file, before) >= 1);
+            var doc = new XmlDocument();
+            doc.Load(file);
+            Assert.Equal("Run", ((XmlElement)doc.SelectSingleNode("//Task[@Name='T']/Property[@Name='EntryPoint']")).GetAttribute("Value"));
+            File.Delete(file);
+        }
+
         [Theory]
         [InlineData("SendMailTask", "<Property Name=\"From\" Value=\"a@example.org\" /><Property Name=\"Delivery\" Value=\"File\" /><Property Name=\"Target\" Value=\"out.eml\" />", "From", "From", "b@example.org")]
         [InlineData("ReceiveMailTask", "<Property Name=\"Action\" Value=\"Open\" />", "Subject", "Subject", "Invoice")]

@@ -210,7 +210,7 @@ namespace Microsoft.DataTransformationServices.Controls
     public class DTSBaseTaskUI : DtsForm
     {
         readonly DTSTaskUIHostControl host;
-        readonly Label messages;
+        readonly DtsDialogErrorControl messages;
         readonly object taskHost;
 
         public DTSBaseTaskUI(string title, Icon icon, string description, object taskHost, object connections)
@@ -241,9 +241,8 @@ namespace Microsoft.DataTransformationServices.Controls
                 Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right
             };
 
-            Panel panelMessages = new Panel { Name = "panelMessages", Location = new Point(16, 374), Size = new Size(608, 40), Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
-            messages = new Label { Name = "_errorText", Dock = DockStyle.Fill, ForeColor = Color.DarkRed };
-            panelMessages.Controls.Add(messages);
+            // the message area; editors of another designer version reach it as "dtsDialogErrorControl1"
+            messages = new DtsDialogErrorControl { Name = "panelMessages", Location = new Point(16, 374), Size = new Size(608, 40), Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
 
             GroupBox grpBoxBottom = new GroupBox { Name = "grpBoxBottom", Location = new Point(16, 420), Size = new Size(608, 3), Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
             Button ok = new Button { Name = "buttonOK", Text = "OK", Location = new Point(380, 440), Size = new Size(76, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
@@ -257,7 +256,33 @@ namespace Microsoft.DataTransformationServices.Controls
 
             // editors of another designer version reach the tree through "splitContainer"
             Control splitContainer = new TreeAlias(host.Tree) { Name = "splitContainer", Visible = false };
-            Controls.AddRange(new Control[] { image, desc, host, panelMessages, grpBoxBottom, ok, cancel, help, splitContainer });
+            Controls.AddRange(new Control[] { image, desc, host, messages, grpBoxBottom, ok, cancel, help, splitContainer });
+            if ((taskHost as Microsoft.SqlServer.Dts.Runtime.TaskHost)?.InnerObject is Microsoft.SqlServer.Dts.Tasks.ScriptTask.ScriptTask script)
+                AddScriptFiles(script);
+        }
+
+        /// <summary>A script task's frame: the script project's files in a tree beside the views, and Save As (no script IDE here, so disabled).</summary>
+        void AddScriptFiles(Microsoft.SqlServer.Dts.Tasks.ScriptTask.ScriptTask script)
+        {
+            TreeView files = new TreeView { Name = "treeViewScriptFiles", Dock = DockStyle.Left, Width = 150 };
+            TreeNode project = files.Nodes.Add(script.ScriptProjectName);
+            foreach (string name in script.ScriptStorage.ScriptFiles.Keys)
+                project.Nodes.Add(name);
+            project.Expand();
+            Panel pane = new Panel { Name = "splitContainerScript", Bounds = host.Bounds, Anchor = host.Anchor };
+            host.Dock = DockStyle.Fill;
+            pane.Controls.AddRange(new Control[] { host, files });
+            Controls.Add(pane);
+            Controls.Add(new Button { Name = "buttonSaveAs", Text = "Save As...", Location = new Point(296, 440), Size = new Size(76, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right, Enabled = false });
+        }
+
+        protected override Control.ControlCollection CreateControlsInstance() => new FrameControls(this);
+
+        sealed class FrameControls : Control.ControlCollection
+        {
+            public FrameControls(Control owner) : base(owner) { }
+
+            public override Control this[string key] => key == "dtsDialogErrorControl1" ? base["panelMessages"] : base[key];
         }
 
         /// <summary>The tree of views; also the control that holds them.</summary>
@@ -266,7 +291,7 @@ namespace Microsoft.DataTransformationServices.Controls
         /// <summary>The task host being edited.</summary>
         protected object TaskHost => taskHost;
 
-        internal void ShowMessage(string text) => messages.Text = text ?? string.Empty;
+        internal void ShowMessage(string text) => messages.ErrorText = text;
 
         /// <summary>Validates every view, commits them to the task and closes with OK.</summary>
         protected virtual void OnOK(object sender, EventArgs e)

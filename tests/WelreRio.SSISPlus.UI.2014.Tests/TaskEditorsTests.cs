@@ -62,11 +62,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 Assert.True(form.DialogResult == DialogResult.OK, form.Controls.Find("_errorText", true).FirstOrDefault()?.Text);
             }
 
-            Assert.True(host.SaveChanges(file, before) >= 1);
-            var doc = new XmlDocument();
-            doc.Load(file);
-            Assert.Equal("Run", ((XmlElement)doc.SelectSingleNode("//Task[@Name='T']/Property[@Name='EntryPoint']")).GetAttribute("Value"));
-            File.Delete(file);
+            AssertWrittenBack(host, file, before, "EntryPoint", "Run");
         }
 
         [Theory]
@@ -115,6 +111,12 @@ namespace WelreRio.SSISPlus.UI.Tests
                 Assert.True(form.DialogResult == DialogResult.OK, form.Controls.Find("_errorText", true).FirstOrDefault()?.Text);
             }
 
+            AssertWrittenBack(host, file, before, taskProperty, value);
+        }
+
+        /// <summary>The editor's changes, saved into the package file, hold the task property's new value.</summary>
+        static void AssertWrittenBack(EditorHost host, string file, Dictionary<string, string> before, string taskProperty, string value)
+        {
             Assert.True(host.SaveChanges(file, before) >= 1);
             var doc = new XmlDocument();
             doc.Load(file);

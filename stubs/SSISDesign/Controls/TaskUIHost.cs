@@ -196,14 +196,18 @@ namespace Microsoft.DataTransformationServices.Controls
 
         internal TreeAlias(TreeView tree) { this.tree = tree; }
 
-        protected override ControlCollection CreateControlsInstance() => new Aliases(this);
+        protected override ControlCollection CreateControlsInstance() =>
+            new AliasedControls(this, key => key == "ssisUITreeView" || key == "tvwSelectionTree" || key == "tvTabList" || key == "leftTreeView" ? tree : null);
+    }
 
-        sealed class Aliases : ControlCollection
-        {
-            public Aliases(Control owner) : base(owner) { }
+    /// <summary>A control collection that answers names of another designer version with the control the stand-in holds.</summary>
+    internal sealed class AliasedControls : Control.ControlCollection
+    {
+        readonly Func<string, Control> alias;
 
-            public override Control this[string key] => key == "ssisUITreeView" || key == "tvwSelectionTree" || key == "tvTabList" || key == "leftTreeView" ? ((TreeAlias)Owner).tree : base[key];
-        }
+        internal AliasedControls(Control owner, Func<string, Control> alias) : base(owner) { this.alias = alias; }
+
+        public override Control this[string key] => alias(key) ?? base[key];
     }
 
     /// <summary>The frame of a task editor: header, tree of views, message area, OK / Cancel / Help.</summary>
@@ -276,14 +280,7 @@ namespace Microsoft.DataTransformationServices.Controls
             Controls.Add(new Button { Name = "buttonSaveAs", Text = "Save As...", Location = new Point(296, 440), Size = new Size(76, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right, Enabled = false });
         }
 
-        protected override Control.ControlCollection CreateControlsInstance() => new FrameControls(this);
-
-        sealed class FrameControls : Control.ControlCollection
-        {
-            public FrameControls(Control owner) : base(owner) { }
-
-            public override Control this[string key] => key == "dtsDialogErrorControl1" ? base["panelMessages"] : base[key];
-        }
+        protected override Control.ControlCollection CreateControlsInstance() => new AliasedControls(this, key => key == "dtsDialogErrorControl1" ? messages : null);
 
         /// <summary>The tree of views; also the control that holds them.</summary>
         public IDTSTaskUIHost DTSTaskUIHost => host;

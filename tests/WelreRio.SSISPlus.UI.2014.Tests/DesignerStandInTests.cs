@@ -1,6 +1,4 @@
-using System.ComponentModel;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Microsoft.SqlServer.Dts.Design.Host;
@@ -21,12 +19,6 @@ namespace WelreRio.SSISPlus.UI.Tests
             return file;
         }
 
-        static PropertyGrid FindGrid(Control parent) =>
-            parent.Controls.OfType<PropertyGrid>().FirstOrDefault() ?? parent.Controls.Cast<Control>().Select(FindGrid).FirstOrDefault(g => g != null);
-
-        static GridItem Find(GridItem item, string name) =>
-            item.PropertyDescriptor?.Name == name ? item : item.GridItems.Cast<GridItem>().Select(i => Find(i, name)).FirstOrDefault(i => i != null);
-
         // The SCP task's editor (found in the frame under its other tree name): a changed property reaches
         // the task on OK and the designer writes it into the package file.
         [Fact]
@@ -42,13 +34,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 form.Show();
                 Application.DoEvents();
 
-                PropertyGrid grid = FindGrid(form);
-                GridItem root = grid.SelectedGridItem;
-                while (root.Parent != null)
-                    root = root.Parent;
-                GridItem item = Find(root, property);
-                object owner = grid.SelectedObject is ICustomTypeDescriptor d ? d.GetPropertyOwner(item.PropertyDescriptor) : grid.SelectedObject;
-                item.PropertyDescriptor.SetValue(owner, value);
+                EditorGrid.Set(form, property, value);
                 ((Button)form.Controls["buttonOK"]).PerformClick();
                 Application.DoEvents();
                 Assert.Equal(DialogResult.OK, form.DialogResult);
@@ -75,12 +61,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 form.Show();
                 Application.DoEvents();
 
-                PropertyGrid grid = FindGrid(form);
-                GridItem root = grid.SelectedGridItem;
-                while (root.Parent != null)
-                    root = root.Parent;
-                PropertyDescriptor description = Find(root, "Description").PropertyDescriptor;
-                description.SetValue(grid.SelectedObject is ICustomTypeDescriptor d ? d.GetPropertyOwner(description) : grid.SelectedObject, "monthly");
+                EditorGrid.Set(form, "Description", "monthly");
                 ((Button)form.Controls.Find("buttonOK", true)[0]).PerformClick();
                 Application.DoEvents();
 

@@ -1,6 +1,4 @@
-using System.ComponentModel;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Microsoft.SqlServer.Dts.Design.Host;
@@ -26,19 +24,6 @@ namespace WelreRio.SSISPlus.UI.Tests
             return file;
         }
 
-        static PropertyGrid FindGrid(Control parent) =>
-            parent.Controls.OfType<PropertyGrid>().FirstOrDefault() ?? parent.Controls.Cast<Control>().Select(FindGrid).FirstOrDefault(g => g != null);
-
-        static GridItem Root(GridItem item)
-        {
-            while (item.Parent != null)
-                item = item.Parent;
-            return item;
-        }
-
-        static GridItem Find(GridItem item, string name) =>
-            item.PropertyDescriptor?.Name == name ? item : item.GridItems.Cast<GridItem>().Select(i => Find(i, name)).FirstOrDefault(i => i != null);
-
         [Fact]
         public void EditorChangesTaskPropertyAndDesignerWritesItBack()
         {
@@ -50,10 +35,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 form.Show();
                 Application.DoEvents();
 
-                PropertyGrid grid = FindGrid(form);
-                GridItem item = Find(Root(grid.SelectedGridItem), Property);
-                object owner = ((ICustomTypeDescriptor)grid.SelectedObject).GetPropertyOwner(item.PropertyDescriptor);
-                item.PropertyDescriptor.SetValue(owner, "after.zip");
+                EditorGrid.Set(form, Property, "after.zip");
                 ((Button)form.Controls["buttonOK"]).PerformClick();
                 Application.DoEvents();
                 Assert.Equal(DialogResult.OK, form.DialogResult);

@@ -1,6 +1,6 @@
 // Loopback stand-in for the Dynamics CRM 3.0 web services over https (the CRM 3 connection always speaks https): the
-// metadata service's RetrieveMetadata (the entity list) and RetrieveEntityMetadata and the CRM service's Fetch (FetchXML over in-memory records, paged by its
-// page and count) and Execute of a create request, answering document/literal SOAP.
+// metadata service's RetrieveMetadata (the entity list) and RetrieveEntityMetadata and the CRM service's Fetch (FetchXML over in-memory records, kept
+// to those that meet its filter's conditions and paged by its page and count) and Execute of a create request, answering document/literal SOAP.
 namespace CrmServer
 {
     using System;
@@ -170,8 +170,8 @@ namespace CrmServer
             return value == null ? null : (string)value.Element(Crm + "Value") ?? (string)value;
         }
 
-        /// <summary>The result set of a FetchXML query: the named attributes (all when none is named) of the entity's records,
-        /// one page of count records when the fetch gives page and count.</summary>
+        /// <summary>The result set of a FetchXML query: the named attributes (all when none is named) of the entity's records
+        /// that meet its filter, one page of count records when the fetch gives page and count.</summary>
         XElement Fetch(XElement fetch)
         {
             XElement entity = fetch.Element("entity");
@@ -180,10 +180,31 @@ namespace CrmServer
             if (wanted.Length == 0)
                 wanted = entities[name].Select(a => a[0]).ToArray();
             int count = (int?)fetch.Attribute("count") ?? int.MaxValue, page = (int?)fetch.Attribute("page") ?? 1;
-            List<Dictionary<string, string>> all = records[name];
+            List<Dictionary<string, string>> all = records[name].Where(r => Meets(entity, r)).ToList();
             var rows = all.Skip((page - 1) * count).Take(count).ToList();
             return new XElement("resultset", new XAttribute("morerecords", (long)page * count < all.Count ? "1" : "0"), new XAttribute("paging-cookie", "page" + page),
                 rows.Select(r => new XElement("result", wanted.Where(r.ContainsKey).Select(w => new XElement(w, r[w])))));
+        }
+
+        /// <summary>Whether a record meets every condition of the entity's filters: the and-filters of eq conditions that the
+        /// connection writes (a value compares as CRM compares text, without regard to case).</summary>
+        static bool Meets(XElement entity, Dictionary<string, string> record)
+        {
+            foreach (XElement filter in entity.Descendants("filter"))
+            {
+                if (((string)filter.Attribute("type") ?? "and") != "and")
+                    throw new InvalidOperationException("Unknown filter type " + (string)filter.Attribute("type"));
+                foreach (XElement condition in filter.Elements("condition"))
+                {
+                    if ((string)condition.Attribute("operator") != "eq")
+                        throw new InvalidOperationException("Unknown operator " + (string)condition.Attribute("operator"));
+                    string value;
+                    if (!record.TryGetValue((string)condition.Attribute("attribute"), out value)
+                        || !string.Equals(value, (string)condition.Attribute("value"), StringComparison.OrdinalIgnoreCase))
+                        return false;
+                }
+            }
+            return true;
         }
     }
 }

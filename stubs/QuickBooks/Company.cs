@@ -17,7 +17,7 @@ namespace QuickBooks.Desktop
     /// <summary>
     /// An open company file. Query requests return the stored records of their object that pass the request's
     /// filters (a page at a time with MaxReturned and an iterator), Add requests
-    /// store a new record, ListDel/TxnDel requests remove one, HostQuery describes this program.
+    /// store a new record (an entry of a list with levels with its FullName), ListDel/TxnDel requests remove one, HostQuery describes this program.
     /// </summary>
     public sealed class Company : IDisposable
     {
@@ -179,6 +179,16 @@ namespace QuickBooks.Desktop
                     new XElement("TimeCreated", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss")),
                     new XElement("EditSequence", DateTime.UtcNow.Ticks.ToString()),
                     add.Elements().Select(e => new XElement(e)));
+
+                // An entry of a list that has levels (customers and their jobs, accounts, classes, items) gets its FullName: its
+                // parent's FullName, ":" and its Name, or at the top its Name alone.
+                XElement named = ret.Element("Name"), parent = add.Element("ParentRef");
+                if (idName == "ListID" && named != null && (baseName == "Customer" || baseName == "Account" || baseName == "Class" || baseName.StartsWith("Item")))
+                {
+                    string parentName = parent == null ? null : (string)parent.Element("FullName")
+                        ?? data.Root.Elements().Where(e => (string)e.Element("ListID") == (string)parent.Element("ListID")).Select(e => (string)e.Element("FullName")).FirstOrDefault();
+                    named.AddAfterSelf(new XElement("FullName", parentName == null ? named.Value : parentName + ":" + named.Value));
+                }
 
                 data.Root.Add(ret);
                 changed = true;

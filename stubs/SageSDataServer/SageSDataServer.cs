@@ -1,5 +1,6 @@
 // Loopback stand-in for a Sage SData service: the contract's XSD ($schema), pages of a resource kind's records, held in
-// memory, as Atom feeds (startIndex, count), and batches ($batch) whose POST items create records; basic authentication.
+// memory, as Atom feeds (startIndex, count; the records that meet the where comparison, with the values that select
+// names), and batches ($batch) whose POST items create records; basic authentication.
 namespace SageSDataServer
 {
     using System;
@@ -7,6 +8,7 @@ namespace SageSDataServer
     using System.Linq;
     using System.Net;
     using System.Text;
+    using System.Text.RegularExpressions;
     using System.Threading;
     using System.Xml.Linq;
 
@@ -122,17 +124,32 @@ namespace SageSDataServer
             if (request.HttpMethod != "GET" || !records.ContainsKey(rest))
                 throw new InvalidOperationException("Unsupported request " + request.HttpMethod + " " + rest);
             int start = int.Parse(request.QueryString["startIndex"] ?? "1"), count = int.Parse(request.QueryString["count"] ?? "100");
-            var all = records[rest];
+            string where = request.QueryString["where"], select = request.QueryString["select"];
+            var all = records[rest].Where(r => where == null || Meets(where, r)).ToList();
             return new XElement(Atom + "feed", new XAttribute(XNamespace.Xmlns + "sdata", SData),
-                all.Skip(start - 1).Take(count).Select(r => Entry(rest, r)));
+                all.Skip(start - 1).Take(count).Select(r => Entry(rest, r, select == null ? null : select.Split(','))));
         }
 
-        XElement Entry(string kind, XElement record)
+        /// <summary>Whether a record meets a where comparison as the Sage client writes it: $key or a value's name, ge, and a quoted
+        /// text (a quote inside doubled); texts compare by their characters' codes.</summary>
+        static bool Meets(string where, XElement record)
+        {
+            Match comparison = Regex.Match(where, @"^\s*(\S+)\s+(\w+)\s+'((?:[^']|'')*)'\s*$");
+            if (!comparison.Success || comparison.Groups[2].Value != "ge")
+                throw new InvalidOperationException("Unsupported where " + where);
+            string name = comparison.Groups[1].Value;
+            string value = name == "$key" ? (string)record.Attribute(SData + "key") : (string)record.Elements().FirstOrDefault(e => e.Name.LocalName == name);
+            return value != null && string.CompareOrdinal(value, comparison.Groups[3].Value.Replace("''", "'")) >= 0;
+        }
+
+        /// <summary>A record's entry; its payload holds only the values that select names, when it names some.</summary>
+        XElement Entry(string kind, XElement record, string[] select = null)
         {
             string url = "http://" + Host + Base + "/" + kind + "('" + (string)record.Attribute(SData + "key") + "')";
             return new XElement(Atom + "entry", new XElement(Atom + "id", url),
                 new XElement(Http + "httpETag", record.GetHashCode().ToString("x")),
-                new XElement(SData + "payload", new XElement(record)));
+                new XElement(SData + "payload", select == null ? new XElement(record)
+                    : new XElement(record.Name, record.Attributes(), record.Elements().Where(e => select.Contains(e.Name.LocalName)))));
         }
 
         /// <summary>Each POST item's payload becomes a new record with a key of its own (status 200 and the record); other items 405.</summary>

@@ -105,6 +105,11 @@ namespace WelreRio.Intuit.QuickBooks.Tests
             StringBuilder xml = new StringBuilder();
             using (XmlWriter writer = XmlWriter.Create(xml, new XmlWriterSettings { OmitXmlDeclaration = true }))
                 new XmlSerializer(typeof(QBXML)).Serialize(writer, request, ns);
+            return Post(port, user, password, xml.ToString());
+        }
+
+        private static string Post(int port, string user, string password, string xml)
+        {
 
             // The connection manager always posts over https; the gateway's embedded certificate is
             // self-signed for localhost.
@@ -151,6 +156,14 @@ namespace WelreRio.Intuit.QuickBooks.Tests
                 Assert.Equal("0", host.statusCode);
                 Assert.Equal("US", host.HostRet.Country);
                 Assert.Contains("6.0", host.HostRet.SupportedQBXMLVersion);
+
+                // A customer added through the gateway (its add request's qbXML type is an empty placeholder: as text) is found
+                // by its FullName, which QuickBooks makes of a top-level customer's Name.
+                text = Post(config.Port, "ssis", "pw", "<QBXML><QBXMLMsgsRq onError=\"stopOnError\"><CustomerAddRq><CustomerAdd><Name>Acme</Name>" +
+                    "</CustomerAdd></CustomerAddRq><CustomerQueryRq><FullName>Acme</FullName></CustomerQueryRq></QBXMLMsgsRq></QBXML>");
+                response = (QBXML)new XmlSerializer(typeof(QBXML)).Deserialize(new StringReader(text));
+                CustomerRet[] found = ((CustomerQueryRsType)((QBXMLMsgsRs)response.Items[0]).Items[1]).CustomerRet;
+                Assert.Equal("Acme", Assert.Single(found).FullName);
 
                 WebException refused = Assert.Throws<WebException>(() => Post(config.Port, "ssis", "wrong", HostQuery()));
                 Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)refused.Response).StatusCode);

@@ -98,7 +98,8 @@ namespace WelreRio.SSISPlus.Tests
         }
 
         // CRM 3 over https (the loopback server's self-signed certificate is trusted here): behind the manager's licence check
-        // its connection connects; the source designs its columns from the entity's metadata and fetches it page by page.
+        // its connection connects; the source designs its columns from the entity's metadata and fetches it page by page, and on
+        // a FetchXML of its own with a condition (eq, as the connection writes them) fetches only the records that meet it.
         [Fact]
         public void Crm_ManagerConnects_AndTheSourceFetchesTheEntityPageByPage()
         {
@@ -109,7 +110,7 @@ namespace WelreRio.SSISPlus.Tests
                 using (var server = new CrmServer.CrmServer())
                 {
                     server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
-                    foreach (var a in new[] { "Acme:10", "Globex:20", "Initech:30" })
+                    foreach (var a in new[] { "Acme:10", "Globex:20", "Initech:30", "Hooli:20" })
                         server.Insert("account", new Dictionary<string, string> { { "name", a.Split(':')[0] }, { "numberofemployees", a.Split(':')[1] } });
                     var flow = new Flow<CrmSource>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
                         "<Property Name='Entity' Value='account'/><Property Name='BatchSize' Value='2'/><Connection Manager='dyn'/>");
@@ -121,7 +122,16 @@ namespace WelreRio.SSISPlus.Tests
                     flow.Design.ReinitializeMetaData();
 
                     var rows = flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray();
-                    Assert.Equal(new[] { "Acme|10", "Globex|20", "Initech|30" }, rows);
+                    Assert.Equal(new[] { "Acme|10", "Globex|20", "Initech|30", "Hooli|20" }, rows);
+
+                    // (the run released the connection: connected again, as AcquireConnections would hand it)
+                    connection.Connect();
+                    flow.Set("connection", connection);
+                    flow.Md.CustomPropertyCollection["InputType"].Value = 1;
+                    flow.Md.CustomPropertyCollection["FetchXML"].Value = "<fetch mapping='logical'><entity name='account'><attribute name='name'/>" +
+                        "<attribute name='numberofemployees'/><filter type='and'><condition attribute='numberofemployees' operator='eq' value='20'/></filter></entity></fetch>";
+                    rows = flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray();
+                    Assert.Equal(new[] { "Globex|20", "Hooli|20" }, rows);
                 }
             }
             finally

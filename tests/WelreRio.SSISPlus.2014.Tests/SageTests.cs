@@ -41,7 +41,8 @@ namespace WelreRio.SSISPlus.Tests
                     "ConnectionString='ServerHost=" + server.Host + ";ApplicationName=accounts50;ContractName=GCRM;DataSet=-;ServerUser=sage;ServerPassword=secret;'/>" +
                     "<DataFlow Name='df'>" +
                     "<Component Name='src' Type='" + SecurityElement.Escape(typeof(SageSource).AssemblyQualifiedName) + "' Reinitialize='false'>" +
-                    "<Property Name='Entity' Value='tradingAccount'/><Property Name='BatchSize' Value='2'/><Connection Manager='sage'/></Component>" +
+                    "<Property Name='Entity' Value='tradingAccount'/><Property Name='BatchSize' Value='2'/>" +
+                    "<Property Name='QueryParameters' Value=\"where=$key ge '1001'\"/><Connection Manager='sage'/></Component>" +
                     "<Component Name='dst' Type='" + SecurityElement.Escape(typeof(SageDestination).AssemblyQualifiedName) + "' Reinitialize='false'>" +
                     "<Property Name='DestinationEntity' Value='tradingAccount'/><Connection Manager='sage'/></Component></DataFlow></Package>", null);
 
@@ -78,13 +79,14 @@ namespace WelreRio.SSISPlus.Tests
                         dstDesign.MapInputColumn(input.ID, dstDesign.SetUsageType(input.ID, virtualInput, column.LineageID, DTSUsageType.UT_READONLY).ID,
                             external.First(c => c.Name == column.Name).ID);
 
-                // Reading: pages of two records into the output's buffer.
+                // Reading: pages of two records into the output's buffer, those whose key (1000, 1001, 1002) the where of its query
+                // parameters keeps.
                 var buffer = OutputBuffers.NewOutputBuffer(pipe, source, output);
                 source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
                 var rows = new List<string>();
                 for (buffer.CurrentRow = 0; buffer.CurrentRow < buffer.RowCount; buffer.CurrentRow++)
                     rows.Add(buffer[output.OutputColumnCollection.Cast<IDTSOutputColumn100>().ToList().FindIndex(c => c.Name == "name")] + "");
-                Assert.Equal(new[] { "Acme", "Bolt", "Crane" }, rows.ToArray());
+                Assert.Equal(new[] { "Bolt", "Crane" }, rows.ToArray());
 
                 // The destination takes an external column per value it can write, beside the key.
                 Assert.Equal(new[] { "Key", "city", "name" }, external.Select(c => c.Name).OrderBy(n => n, StringComparer.Ordinal).ToArray());
@@ -99,9 +101,9 @@ namespace WelreRio.SSISPlus.Tests
                 destination.ProcessInput(input.ID, rowsIn);
                 destination.PostExecute();
                 var stored = server.Records("tradingAccounts");
-                Assert.Equal(new[] { "Acme", "Bolt", "Crane", "Acme", "Bolt", "Crane" }, stored.Select(r => (string)r.Element(Contract + "name")).ToArray());
-                Assert.Equal("Hull", (string)stored[5].Element(Contract + "city"));
-                Assert.Equal(6, stored.Select(r => (string)r.Attribute(XNamespace.Get("http://schemas.sage.com/sdata/2008/1") + "key")).Distinct().Count());
+                Assert.Equal(new[] { "Acme", "Bolt", "Crane", "Bolt", "Crane" }, stored.Select(r => (string)r.Element(Contract + "name")).ToArray());
+                Assert.Equal("Hull", (string)stored[4].Element(Contract + "city"));
+                Assert.Equal(5, stored.Select(r => (string)r.Attribute(XNamespace.Get("http://schemas.sage.com/sdata/2008/1") + "key")).Distinct().Count());
             }
         }
     }

@@ -1,4 +1,7 @@
+using System.Data;
+using System.Data.Odbc;
 using System.Xml;
+using Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask;
 using WelreRio.SqlServer.SSIS;
 using Xunit;
 
@@ -49,6 +52,24 @@ namespace WelreRio.SSISPlus2014.Tests
             Assert.Equal("proxy.example.test", copy.ProxyHost);
             Assert.Equal(3, copy.Retry);
             Assert.Equal("agent", copy.UserAgent);
+        }
+
+        // SsisConnection's statement proxy for SqlClient and Oracle managed connections (neither has a server here) works
+        // through the provider factory of its connection's type, here ODBC's over SQLite: its parameter, then its adapter's rows.
+        [Fact]
+        public void ConnectionManagedGeneric_RunsAStatementThroughTheProviderFactoryOfItsConnection()
+        {
+            using (var connection = new OdbcConnection("Driver=SQLite3;Database=:memory:"))
+            {
+                connection.Open();
+                var proxy = new ConnectionManagedGeneric();
+                proxy.SetDBConnection(connection);
+                proxy.PrepareSQLStatement("select 'Hello ' || ? as greeting", false);
+                proxy.BindParameter(1, (int)ParameterDirection.Input, (int)DbType.String, "World");
+                proxy.ExecuteStatement((int)ResultSetType.ResultSetType_Rowset, false, 0);
+
+                Assert.Equal("Hello World", ((DataSet)proxy.DataSet).Tables[0].Rows[0]["greeting"]);
+            }
         }
 
         // Table names go to SQL as [schema].[table], closing brackets doubled, and are split back.

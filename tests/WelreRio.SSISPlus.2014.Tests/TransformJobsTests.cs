@@ -37,7 +37,7 @@ namespace WelreRio.SSISPlus.Tests
                 foreach (var sql in statements)
                     using (var command = new OdbcCommand(sql, connection)) command.ExecuteNonQuery();
             }
-            return "<Connection Name='db' Type='ADO.NET:" + System.Security.SecurityElement.Escape(typeof(OdbcConnection).AssemblyQualifiedName) + "' ConnectionString='Driver=SQLite3;Database=" + System.Security.SecurityElement.Escape(db) + "'/>";
+            return "<Connection Name='db' Type='OLEDB' ConnectionString='Provider=MSDASQL;Driver=SQLite3;Database=" + System.Security.SecurityElement.Escape(db) + "'/>";
         }
 
         /// <summary>An output column per external column of the output, as the component's editor makes them.</summary>
@@ -53,21 +53,14 @@ namespace WelreRio.SSISPlus.Tests
             return output;
         }
 
-        // SQLite over ODBC (Debian's libsqliteodbc): the query runs once per input row, filtered on the row's key column.
+        // SQLite over ODBC (Debian's libsqliteodbc) through an OLE DB manager with the ODBC provider (MSDASQL), which
+        // SsisConnection serves by its ODBC statement proxy: the query runs once per input row, filtered on the row's key column.
         [Fact]
         public void Query_RunsTheCommandForEachInputRowOnItsKey()
         {
             var flow = new Flow<Query>(SqliteDb("create table people (id integer, name varchar(20))", "insert into people values (1, 'Ann')", "insert into people values (2, 'Bob')", "insert into people values (3, 'Cy')"),
                 "<Property Name='SqlCommand' Value='select id, name from people order by name'/><Connection Manager='db'/>");
-            // SsisConnection maps a manager to its statement proxy by the manager's name, and knows no ADO.NET ODBC one (as the
-            // stand-in names it); it is given the ODBC proxy over the manager's open connection, as its prepareConnection does.
-            var connection = new SsisConnection();
-            var odbc = flow.Package.Connections["db"].AcquireConnection(null);
-            var proxy = new Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections.SQLTaskConnectionODBCClass();
-            proxy.SetDBConnection(odbc);
-            typeof(SsisConnection).GetField("connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(connection, odbc);
-            typeof(SsisConnection).GetField("taskConnection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(connection, proxy);
-            flow.Set("connection", connection);
+            flow.Design.AcquireConnections(null);
             flow.Design.ReinitializeMetaData();
             var output = MapOutputColumns(flow.Md.OutputCollection[0]);
             flow.Pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, flow.Pipe.ComponentMetaDataCollection.New().InputCollection.New());

@@ -54,7 +54,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
         /// <summary>
         /// A managed connection manager hands out its own connection. The built-in kinds: FILE and
         /// FLATFILE give the path, HTTP and FTP their client connection (the string sets its server),
-        /// "ADO.NET:&lt;type&gt;" an open connection of that type, the rest the string.
+        /// "ADO.NET:&lt;type&gt;" an open connection of that type, OLEDB with the ODBC provider (Provider=MSDASQL) an open
+        /// ODBC connection, the rest the string.
         /// </summary>
         public object AcquireConnection(object txn)
         {
@@ -82,6 +83,18 @@ namespace Microsoft.SqlServer.Dts.Runtime
                 conn.ConnectionString = ConnectionString;
                 conn.Open();
                 return conn;
+            }
+            if (string.Equals(CreationName, "OLEDB", StringComparison.OrdinalIgnoreCase))
+            {
+                // OLE DB's provider for ODBC drivers (MSDASQL): the rest of the string is an ODBC one, served by the machine's ODBC
+                var odbc = new System.Data.Odbc.OdbcConnectionStringBuilder(ConnectionString);
+                if (odbc.TryGetValue("Provider", out var provider) && Convert.ToString(provider).StartsWith("MSDASQL", StringComparison.OrdinalIgnoreCase))
+                {
+                    odbc.Remove("Provider");
+                    var conn = new System.Data.Odbc.OdbcConnection(odbc.ConnectionString);
+                    conn.Open();
+                    return conn;
+                }
             }
             return ConnectionString;
         }

@@ -45,11 +45,12 @@ namespace Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections
     }
 
     /// <summary>Runs one statement on an open DbConnection, with its bound parameters; a row result is kept as a DataSet.
-    /// The command (field dbcmd, read by callers through reflection) lives as long as the connection.</summary>
+    /// The command (field dbcmd, read by callers through reflection) lives as long as the connection; m_rawConnection is
+    /// the object the connection manager gave.</summary>
     public abstract class SqlTaskConnectionBase : IDTSSQLTaskConnection
     {
-        DbConnection connection;
-        DbCommand dbcmd;
+        protected object m_rawConnection;
+        protected DbCommand dbcmd;
 
         public uint CodePage { get; set; }
         public IDTSComponentEvents100 Events { get; set; }
@@ -58,9 +59,33 @@ namespace Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections
 
         public void SetDBConnection(object connection)
         {
-            this.connection = connection as DbConnection
-                ?? throw new ArgumentException("The connection manager gave no ADO.NET connection (" + (connection?.GetType().Name ?? "null") + ").");
-            dbcmd = this.connection.CreateCommand();
+            m_rawConnection = connection;
+            dbcmd = (connection as DbConnection
+                ?? throw new ArgumentException("The connection manager gave no ADO.NET connection (" + (connection?.GetType().Name ?? "null") + ").")).CreateCommand();
+        }
+
+        /// <summary>A parameter of the connection's provider.</summary>
+        protected virtual DbParameter CreateDataParameter() { return dbcmd.CreateParameter(); }
+
+        /// <summary>The adapter that fills a row result from the command; null reads it with the command's reader.</summary>
+        protected virtual IDbDataAdapter CreateDataAdapter(IDbCommand command) { return null; }
+
+        /// <summary>True when a string or byte array parameter is given its value's length as its size.</summary>
+        protected virtual bool UseParameterSize() { return false; }
+
+        /// <summary>Runs the statement for an XML result; false when the connection gives none.</summary>
+        protected virtual bool ExecuteXML() { return false; }
+
+        public virtual bool IsXMLSupported { get { return false; } }
+        public virtual object XmlResult { get { return null; } }
+        public virtual object ExecutionValue { get { return null; } }
+
+        /// <summary>Writes a message to the package's log as a Diagnostic entry.</summary>
+        protected void PostDiagnosticMessage(string message)
+        {
+            if (Log == null || !Log.Enabled) return;
+            byte[] data = new byte[0];
+            Log.Log("Diagnostic", Environment.MachineName, Environment.UserName, GetType().Name, string.Empty, string.Empty, message, DateTime.Now, DateTime.Now, 0, ref data);
         }
 
         public void PrepareSQLStatement(string statement, bool isStoredProcedure)
@@ -75,11 +100,13 @@ namespace Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections
 
         public void BindParameter(object name, int direction, int dataType, object value)
         {
-            var p = dbcmd.CreateParameter();
+            var p = CreateDataParameter();
             p.ParameterName = Convert.ToString(name);
             p.Direction = (ParameterDirection)direction;
             SetType(p, dataType);
             p.Value = value ?? DBNull.Value;
+            if (UseParameterSize() && (value is string || value is byte[]))
+                p.Size = value is string s ? s.Length : ((byte[])value).Length;
             dbcmd.Parameters.Add(p);
         }
 
@@ -92,9 +119,19 @@ namespace Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections
                 dbcmd.ExecuteNonQuery();
                 return;
             }
+            if (resultSetType == (int)ResultSetType.ResultSetType_XML)
+            {
+                if (!ExecuteXML())
+                    throw new NotSupportedException(GetType().Name + " gives no XML result.");
+                return;
+            }
             var dataSet = new DataSet();
-            using (var reader = dbcmd.ExecuteReader())
-                dataSet.Load(reader, LoadOption.OverwriteChanges, "Resultset1");
+            var adapter = CreateDataAdapter(dbcmd);
+            if (adapter != null)
+                adapter.Fill(dataSet);
+            else
+                using (var reader = dbcmd.ExecuteReader())
+                    dataSet.Load(reader, LoadOption.OverwriteChanges, "Resultset1");
             DataSet = dataSet;
         }
 
@@ -115,7 +152,6 @@ namespace Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections
 
     public class ConnectionManagedOleDb : ConnectionManaged { }
     public class ConnectionManagedSQL : ConnectionManaged { }
-    public class ConnectionManagedGeneric : ConnectionManaged { }
 
     /// <summary>Types given as OleDbType.</summary>
     public class SQLTaskConnectionOleDbClass : SqlTaskConnectionBase

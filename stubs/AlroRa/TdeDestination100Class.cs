@@ -1,7 +1,10 @@
 // Stand-in for the maker's native extract writer AlroRa.TdeDestination100Class (the older Tableau driver, not in the
 // tree): columns, then rows, written to an extract through the Hyper API stand-in's file store (stubs/HyperAPI), so the
-// Tableau source reads them back.
+// Tableau source reads them back. As in the product it is a COM object (Marshal.ReleaseComObject releases it): its COM half
+// is a CCW of a plain object.
+using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using Tableau.HyperAPI;
 
 namespace AlroRa
@@ -32,8 +35,29 @@ namespace AlroRa
 		void SendRow(ref object[] row);
 	}
 
-	public class TdeDestination100Class : TdeDestination100
+	/// <summary>The COM class behind the writer; its object comes from the creation callback that TdeDestination100Class registers.</summary>
+	[ComImport, Guid("5B2E8D41-7C93-4A6F-9E10-3D4C8B2A7F65")]
+	public class TdeDestination100NativeClass
 	{
+	}
+
+	public class TdeDestination100Class : TdeDestination100NativeClass, TdeDestination100
+	{
+		delegate void NativeConstructor(IntPtr self);
+
+		/// <summary>Mono has no code for a COM class's constructor; this one does nothing (the callback makes the object).</summary>
+		static readonly NativeConstructor noConstructor = self => { };
+
+		[DllImport("__Internal")]
+		static extern void mono_add_internal_call(string name, IntPtr method);
+
+		static TdeDestination100Class()
+		{
+			if (Type.GetType("Mono.Runtime") != null)
+				mono_add_internal_call(typeof(TdeDestination100NativeClass).FullName + "::.ctor", Marshal.GetFunctionPointerForDelegate(noConstructor));
+			ExtensibleClassFactory.RegisterObjectCreationCallback(outer => Marshal.GetIUnknownForObject(new object()));
+		}
+
 		readonly List<KeyValuePair<string, TdeColumnTypes>> m_columns = new List<KeyValuePair<string, TdeColumnTypes>>();
 		Connection m_connection;
 		TableDefinition m_definition;

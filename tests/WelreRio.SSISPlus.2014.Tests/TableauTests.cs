@@ -27,6 +27,15 @@ namespace WelreRio.SSISPlus.Tests
             return package;
         }
 
+        // Any file but .hyper goes to the older extract writer: a load that acquires the connection, reinitializes the metadata and
+        // releases the writer (a COM object, as in the product) ends, and the run reaches the licence refusal.
+        [Fact]
+        public void TableauDestination_ReleasesTheExtractWriterAfterALoadThatAcquiresIt()
+        {
+            Load(Path.Combine(Path.GetTempPath(), "orders.tde"), "<Component Name='dst' Type='" + SecurityElement.Escape(typeof(TableauDestination).AssemblyQualifiedName) +
+                "'><Property Name='DestinationTable' Value='orders'/><Connection Manager='tde'/></Component>");
+        }
+
         [Fact]
         public void TableauDestination_WritesAndUpdatesAnExtract_ThatTheTableauSourceReadsBack()
         {

@@ -73,9 +73,8 @@ namespace Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections
         /// <summary>True when a string or byte array parameter is given its value's length as its size.</summary>
         protected virtual bool UseParameterSize() { return false; }
 
-        /// <summary>Runs the statement for an XML result; false when the connection gives none.</summary>
+        /// <summary>A proxy's XML result and execution value (none here: a row result is read as a DataSet).</summary>
         protected virtual bool ExecuteXML() { return false; }
-
         public virtual bool IsXMLSupported { get { return false; } }
         public virtual object XmlResult { get { return null; } }
         public virtual object ExecutionValue { get { return null; } }
@@ -117,12 +116,6 @@ namespace Microsoft.SqlServer.Dts.Tasks.ExecuteSQLTask.Connections
             if (resultSetType == (int)ResultSetType.ResultSetType_None)
             {
                 dbcmd.ExecuteNonQuery();
-                return;
-            }
-            if (resultSetType == (int)ResultSetType.ResultSetType_XML)
-            {
-                if (!ExecuteXML())
-                    throw new NotSupportedException(GetType().Name + " gives no XML result.");
                 return;
             }
             var dataSet = new DataSet();

@@ -75,8 +75,8 @@ namespace WelreRio.SSISPlus.Tests
                 Assert.ThrowsAny<Exception>(() => flow.Package.Connections["dyn"].AcquireConnection(null));
                 var connection = (WelreRio.Dynamics.Gp.IConnection)Flow<GpDestination>.Inner(flow.Package, "dyn", "m_client");
 
-                var stop = Assert.ThrowsAny<Exception>(() => connection.Connect());
-                Assert.IsType<NotSupportedException>(stop);   // the address has the undecoded text for its scheme
+                // the address has the undecoded text for its scheme
+                Assert.Equal("The URI prefix is not recognized.", Assert.Throws<NotSupportedException>(() => connection.Connect()).Message);
                 Assert.False(connection.IsConnected());
             }
         }
@@ -92,8 +92,8 @@ namespace WelreRio.SSISPlus.Tests
             {
                 Assert.ThrowsAny<Exception>(() => package.Connections["dyn"].AcquireConnection(null));
                 var connection = (WelreRio.Dynamics.AX.IConnection)Flow<AxSource>.Inner(package, "dyn", "m_connection");
-                var stop = Assert.ThrowsAny<Exception>(() => connection.Connect());
-                Assert.Contains("LoadAxConnectionInterop", stop.StackTrace);
+                // no assembly answers the connector's partial name: the connection's own error (a hidden string)
+                Assert.Equal("S-516174487", Assert.Throws<Exception>(() => connection.Connect()).Message);
             }
         }
 

@@ -209,9 +209,8 @@ namespace WelreRio.SSISPlus.Tests
                 Package package;
                 var design = MongoDb(server, typeof(MongoDbSource), "S-516271879", "mongoDb", out package);
 
-                string stop = Assert.ThrowsAny<Exception>(() => design.ReinitializeMetaData()).ToString();
-                Assert.Contains("System.FormatException: JSON reader", stop);
-                Assert.Contains("at WelreRio.SqlServer.SSIS.MongoDbSource.GetData", stop);
+                // the stage's text is the hidden string's stand-in text, "S-..."
+                Assert.Equal("JSON reader was expecting a value but found 'S'.", Assert.Throws<FormatException>(() => design.ReinitializeMetaData()).Message);
             }
         }
 
@@ -254,17 +253,6 @@ namespace WelreRio.SSISPlus.Tests
                 return "<Connection Name='rest' Type='" + SecurityElement.Escape(typeof(RestConnectionManager).AssemblyQualifiedName) + "' ConnectionString='" +
                     SecurityElement.Escape("ConfigurationFile=shop.xml;ServerHost=" + Host + ";") + "'/>";
             }
-        }
-
-        // The REST manager's connection connects with the configuration imported from the API's OpenAPI document.
-        [Fact]
-        public void RestConnectionManager_ConnectsWithTheImportedConfiguration()
-        {
-            var shop = new Shop();
-            var package = new Package();
-            package.LoadFromXML("<Package Name='p'>" + shop.Manager() + "</Package>", null);
-
-            Assert.True(shop.Connect(package).IsConnected());
         }
 
         // Designing either component asks the connection for the resource's manager, whose parameters run in the

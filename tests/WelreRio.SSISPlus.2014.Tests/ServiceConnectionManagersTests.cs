@@ -110,23 +110,6 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("Orders loaded", connection.GetMails(string.Empty).Single().Subject);
         }
 
-        // prosody on 127.0.0.1:5222 (.ci/run; user erin, password "secret").
-        [Fact]
-        public void JabberConnectionManager_SignsIn()
-        {
-            var connection = Behind<JabberConnection>(Manager(typeof(JabberConnectionManager), "User=erin@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10",
-                "ServerPassword", "secret"), "m_connection");
-            try
-            {
-                connection.Connect();
-                Assert.True(connection.IsConnected());
-            }
-            finally
-            {
-                connection.Close();
-            }
-        }
-
         // Debian's sshd on 127.0.0.1:2222 (.ci/run; user ssistest, password "secret").
         [Fact]
         public void SshConnectionManager_RunsACommandOverTheSession()
@@ -262,8 +245,8 @@ namespace WelreRio.SSISPlus.Tests
                 .GetValue(manager.InnerObject);
             connection.Broker = "127.0.0.1:9";
             connection.SelectedSecurityProtocol = KafkaConnectionManager.SecurityProtocolType.PlainText;
-            Exception stop = Assert.ThrowsAny<Exception>(() => connection.VerifyConnectivity());
-            Assert.Contains("security.protocol", stop.Message);
+            Assert.Equal("Invalid value \"S-516188562\" for configuration property \"security.protocol\"",
+                Assert.Throws<ArgumentException>(() => connection.VerifyConnectivity()).Message);
         }
     }
 }

@@ -249,8 +249,8 @@ namespace WelreRio.SSISPlus.Tests
             var package = Load(Task(typeof(PowerShellTask)));
             var task = Refused<PowerShellTask>(package, new Events(), "helper");
 
-            var stop = Assert.ThrowsAny<Exception>(() => Call(task, "SuppressAutoLoadModules"));
-            Assert.Contains("System.Management.Automation", stop.ToString());
+            var stop = Assert.IsType<FileNotFoundException>(Assert.Throws<TargetInvocationException>(() => Call(task, "SuppressAutoLoadModules")).InnerException);
+            Assert.Equal("System.Management.Automation, Version=3.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", stop.FileName);
         }
 
         // The script task sets its base's execution value through a field named by a hidden string, first thing in its
@@ -265,13 +265,20 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Contains("S1616423424", stop.Message);
         }
 
-        // The send-mail task is made (its resources stand under the key its hidden base name gives) and its run is refused
-        // at the licence.
+        // Behind the licence check the send-mail task builds its new mail and delivers it to a file connection.
         [Fact]
-        public void SendMailTask_IsMade_AndItsRunIsRefusedAtTheLicence()
+        public void SendMailTask_WritesTheNewMailToTheTargetFile()
         {
-            var task = Refused<SendMailTask>(Load("<Task Name='mail' Type='" + typeof(SendMailTask).AssemblyQualifiedName + "'/>"), new Events(), "task");
-            Assert.NotNull(task);
+            string target = Path.Combine(Path.GetTempPath(), "mail-" + Guid.NewGuid().ToString("N") + ".eml");
+            var package = Load("<Connection Name='out' Type='FILE' ConnectionString='" + SecurityElement.Escape(target) + "'/>" + Task(typeof(SendMailTask),
+                "Delivery", "File", "Target", "out", "From", "ann@example.org", "To", "bob@example.org", "Subject", "Orders", "BodyText", "42 rows"));
+            var events = new Events();
+            var task = Refused<SendMailTask>(package, events, "task");
+
+            Assert.True((bool)Call(task, "ExecuteAction"), string.Join("; ", events.Errors));
+            string mail = "\n" + File.ReadAllText(target).Replace("\r\n", "\n");
+            foreach (string part in new[] { "\nFrom: ann@example.org\n", "\nTo: bob@example.org\n", "\nSubject: Orders\n", "\nContent-Type: text/plain; charset=utf-8\n\n42 rows\n" })
+                Assert.Contains(part, mail);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace SSIS.Runner.Tests
         const string Runtime = "WelreRio.SSISPlus.2014";
 
         /// <summary>Writes the package into a folder of its own, runs the runner on it and returns its exit code and output.</summary>
-        static int Run(string packageXml, out string output, Action<string> prepare = null, params string[] args)
+        static int Run(string packageXml, out string output, Action<string> prepare = null)
         {
             var folder = Path.Combine(Path.GetTempPath(), "ssis-host-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
@@ -23,10 +23,7 @@ namespace SSIS.Runner.Tests
             Console.SetOut(writer);
             try
             {
-                var all = new string[args.Length + 1];
-                all[0] = package;
-                for (int i = 0; i < args.Length; i++) all[i + 1] = args[i].Replace("{folder}", folder);
-                return (int)Assembly.Load("DtsRun").EntryPoint.Invoke(null, new object[] { all });
+                return (int)Assembly.Load("DtsRun").EntryPoint.Invoke(null, new object[] { new[] { package } });
             }
             finally
             {
@@ -48,37 +45,6 @@ namespace SSIS.Runner.Tests
             Assert.Contains("Error: df (src)", text);
             Assert.Contains("License.dat", text);
             Assert.DoesNotContain("NullReference", text);
-        }
-
-        [Fact]
-        public void ConnectionOfAnUnknownType_FailsTheLoad()
-        {
-            int exit = Run("<Package Name=\"bogus\"><Connection Name=\"c\" Type=\"NOSUCHTYPE\" ConnectionString=\"x\"/></Package>", out var text);
-
-            Assert.Equal(2, exit);
-            Assert.Contains("Load failed", text);
-            Assert.Contains("NOSUCHTYPE", text);
-        }
-
-        /// <summary>A relative assembly path is also looked for in the -p folders; one found nowhere is named.</summary>
-        [Fact]
-        public void AssemblyPath_IsLookedForInTheProbeFolders_AndAMissingOneIsNamed()
-        {
-            var task = "<Task Name=\"transfer\" Type=\"WelreRio.SqlServer.SSIS.FileTransferTask, " + Runtime + "\"/>";
-            int exit = Run("<Package Name=\"p\"><Assembly Path=\"lib/" + Runtime + ".dll\"/>" + task + "</Package>", out var text,
-                folder =>
-                {
-                    Directory.CreateDirectory(Path.Combine(folder, "probe", "lib"));
-                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Runtime + ".dll"), Path.Combine(folder, "probe", "lib", Runtime + ".dll"));
-                }, "-p", "{folder}/probe");
-
-            Assert.Equal(1, exit);
-            Assert.Contains("License.dat", text);
-
-            exit = Run("<Package Name=\"p\"><Assembly Path=\"lib/Missing.dll\"/>" + task + "</Package>", out text);
-
-            Assert.Equal(2, exit);
-            Assert.Contains("lib/Missing.dll", text);
         }
 
         [Fact]

@@ -81,22 +81,22 @@ namespace WelreRio.SqlServer.SSIS
 			// Update is the fallback when the property is missing; the enum's integer values must
 			// match the order of the action combo items, because the combo index is cast straight
 			// to the enum.
-			return (RestDestination.ActionTypes)GetPropertyAsInt("ActionType", (int)RestDestination.ActionTypes.Update);
+			return (RestDestination.ActionTypes)GetPropertyAsInt(RestDestination.Consts.Action, (int)RestDestination.ActionTypes.Update);
 		}
 
 		private void SetActionType(RestDestination.ActionTypes value)
 		{
-			SetProperty("ActionType", value);
+			SetProperty(RestDestination.Consts.Action, value);
 		}
 
 		private string GetResource()
 		{
-			return GetPropertyAsString("Resource");
+			return GetPropertyAsString(RestDestination.Consts.Resource);
 		}
 
 		private void SetResource(string value)
 		{
-			SetProperty("Resource", value);
+			SetProperty(RestDestination.Consts.Resource, value);
 		}
 
 		private string GetExtendMetadata()

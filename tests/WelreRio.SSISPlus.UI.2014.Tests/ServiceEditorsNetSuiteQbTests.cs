@@ -94,16 +94,19 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.True(((PropertyDescriptor)shown[second]).IsBrowsable);
         }
 
-        /// <summary>The Teradata destination's designer asks for a full refresh when the operator type changes.</summary>
+        /// <summary>The Teradata destination's designer asks for a full refresh when the operator type changes, and hides none.</summary>
         [Fact]
         public void TeradataDestinationDesignerRefreshesAllPropertiesOnTheOperatorType()
         {
-            EditorHost host = Load("<Connection Name=\"cm\" Type=\"FILE\" ConnectionString=\"/tmp\" />", "TeradataDestination");
+            var md = (IDTSComponentMetaData100)Load("<Connection Name=\"cm\" Type=\"FILE\" ConnectionString=\"/tmp\" />", "TeradataDestination").Target;
             var designer = Activator.CreateInstance(typeof(QbDestinationUI).Assembly.GetType("WelreRio.SqlServer.SSIS.TeradataDestinationDesigner", true), true);
-            designer.GetType().GetMethod("Initialize", Private, null, new[] { typeof(IDTSComponentMetaData100) }, null).Invoke(designer, new object[] { host.Target });
-            var properties = new Hashtable { ["OperatorType"] = TypeDescriptor.GetProperties(typeof(Shown))["InputType"] };
+            designer.GetType().GetMethod("Initialize", Private, null, new[] { typeof(IDTSComponentMetaData100) }, null).Invoke(designer, new object[] { md });
+            var properties = new Hashtable();
+            foreach (IDTSCustomProperty100 property in md.CustomPropertyCollection)
+                properties[property.Name] = TypeDescriptor.GetProperties(typeof(Shown))["InputType"];
             designer.GetType().GetMethod("PreFilterProperties", Private).Invoke(designer, new object[] { properties });
-            Assert.Equal(RefreshProperties.All, ((PropertyDescriptor)properties["OperatorType"]).Attributes.OfType<RefreshPropertiesAttribute>().Single().RefreshProperties);
+            Assert.Equal(new[] { "OperatorType" }, properties.Keys.Cast<string>().Where(name => ((PropertyDescriptor)properties[name]).Attributes.Contains(RefreshPropertiesAttribute.All)));
+            Assert.All(properties.Values.Cast<PropertyDescriptor>(), shown => Assert.True(shown.IsBrowsable));
         }
 
         /// <summary>

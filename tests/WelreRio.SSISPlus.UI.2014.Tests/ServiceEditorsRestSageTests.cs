@@ -108,10 +108,8 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Null(EditInForm("EDIConnectionManagerForm", new object[] { host }, connection, "textBox_FilePath", map));
             Assert.Equal(map, type.GetProperty("FilePath").GetValue(connection));
         }
-        // The component editors open their form; the general page then stops where it asks the designer for the services
-        // whose types it names by hidden strings (ErrorEditingServices), before the REST page reaches the connection's
-        // script engine. Returns the box's text and the form's type; the form is cancelled.
-        static string[] OpenComponentEditor(string component)
+        // A package with the component over the REST or Sage connection.
+        static string Package(string component)
         {
             string file = Path.Combine(Path.GetTempPath(), "ui-hg-" + Path.GetRandomFileName() + ".xml");
             Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(ImapConnectionManager).Assembly.Location), "REST"));
@@ -120,34 +118,42 @@ namespace WelreRio.SSISPlus.UI.Tests
                 "<Connection Name=\"sage\" Type=\"SAGE\" ConnectionString=\"ServerHost=127.0.0.1:5493;ApplicationName=accounts50;\" />" +
                 "<DataFlow Name=\"df\"><Component Name=\"c\" Type=\"WelreRio.SqlServer.SSIS." + component + ", WelreRio.SSISPlus.2014\" Reinitialize=\"false\">" +
                 "<Connection Manager=\"" + (component.StartsWith("Sage") ? "sage" : "rest") + "\" /></Component></DataFlow></Package>");
-            EditorHost host = EditorHost.Load(file, "c");
-            Assert.False(EditorStop.Open(host, "BaseComponentForm", out string boxText, out string formType));
-            File.Delete(file);
-            return new[] { boxText, formType };
+            return file;
         }
 
+        // The component editor opens its form; the general page then stops where it asks the designer for the services
+        // whose types it names by hidden strings (ErrorEditingServices), before the REST page reaches the connection's
+        // script engine; the form is cancelled.
         [Fact]
         public void RestSourceEditorOpensItsFormAndStopsAtTheHiddenServiceTypes()
         {
-            string[] seen = OpenComponentEditor("RestSource");
-            Assert.Contains("ErrorEditingServices", seen[0]);
-            Assert.Equal("BaseComponentForm", seen[1]);
+            string file = Package("RestSource");
+            EditorHost host = EditorHost.Load(file, "c");
+            Assert.False(EditorStop.Open(host, "BaseComponentForm", out string boxText, out string formType));
+            File.Delete(file);
+            Assert.Equal("ErrorEditingServices", boxText.Trim());
+            Assert.Equal("BaseComponentForm", formType);
         }
 
-        [Fact]
-        public void RestDestinationEditorOpensItsFormAndStopsAtTheHiddenServiceTypes()
+        // Behind that stop the destination's general page writes the action chosen in its list to the runtime's property
+        // (it then lists the action's resources or entities over the designer's connection service, which it never got).
+        [Theory]
+        [InlineData("RestDestination", "icmbActionType")]
+        [InlineData("SageDestination", "cbAction")]
+        public void DestinationPageWritesTheChosenActionBack(string component, string list)
         {
-            string[] seen = OpenComponentEditor("RestDestination");
-            Assert.Contains("ErrorEditingServices", seen[0]);
-            Assert.Equal("BaseComponentForm", seen[1]);
-        }
+            string file = Package(component);
+            EditorHost host = EditorHost.Load(file, "c");
+            var before = host.Snapshot();
+            var md = (Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSComponentMetaData100)host.Target;
+            var page = (BaseDataFlowComponentPage)Activator.CreateInstance(typeof(BaseDataFlowComponentPage).Assembly.GetType("WelreRio.SqlServer.SSIS." + component + "GeneralPage", true), true);
+            Assert.Equal("ErrorEditingServices", Assert.Throws<ApplicationException>(() => page.Initialize(null, md, md.Instantiate(), host)).Message);
 
-        [Fact]
-        public void SageDestinationEditorOpensItsFormAndStopsAtTheHiddenServiceTypes()
-        {
-            string[] seen = OpenComponentEditor("SageDestination");
-            Assert.Contains("ErrorEditingServices", seen[0]);
-            Assert.Equal("BaseComponentForm", seen[1]);
+            Record.Exception(() => ((ComboBox)page.GetType().GetField(list, Any).GetValue(page)).SelectedIndex = 2);
+            Assert.Equal(2, Convert.ToInt32(md.CustomPropertyCollection["Action"].Value));
+            host.SaveChanges(file, before);
+            Assert.Contains((string)System.Xml.Linq.XDocument.Load(file).Descendants("Property").Single(p => (string)p.Attribute("Name") == "Action").Attribute("Value"), new[] { "2", "Delete" });
+            File.Delete(file);
         }
     }
 }

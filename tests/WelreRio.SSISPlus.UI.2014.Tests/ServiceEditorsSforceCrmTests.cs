@@ -48,7 +48,7 @@ namespace WelreRio.SSISPlus.UI.Tests
             var page = (Control)Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS." + typeName, true), true);
             var init = page.GetType().GetMethod("Initialize", new[] { typeof(Microsoft.SqlServer.Dts.Runtime.TaskHost), typeof(IDTSComponentMetaData100), typeof(IDTSDesigntimeComponent100), typeof(IServiceProvider) });
             var stop = Assert.Throws<TargetInvocationException>(() => init.Invoke(page, new object[] { host.Container, md, md.Instantiate(), host }));
-            Assert.Contains("ErrorEditingServices", stop.InnerException.Message);
+            Assert.Equal("ErrorEditingServices", stop.InnerException.Message);
             return page;
         }
 
@@ -99,63 +99,57 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.Delete(file);
         }
 
-        [Fact]
-        public void SharePointSourceEditorStopsAtTheHiddenServicesAndItsPageWritesThePageSizeBack()
+        [Theory]
+        [InlineData("SharePointSource", "numPageSize", 250)]
+        [InlineData("SharePointDestination", "numericUpDownBatchSize", 40)]
+        public void SharePointEditorStopsAtTheHiddenServicesAndItsPageWritesTheBatchSizeBack(string component, string control, int size)
         {
-            string file = Package("SHAREPOINT", "deploymentType=Premise;serverHost=http://127.0.0.1:1/;", "SharePointSource");
+            string file = Package("SHAREPOINT", "deploymentType=Premise;serverHost=http://127.0.0.1:1/;", component);
             EditorHost host = EditorHost.Load(file, "x");
             var before = host.Snapshot();
 
-            using (Control page = Page("SharePointSourceGeneralPage", host))
-            Field<NumericUpDown>(page, "numPageSize").Value = 250;
+            using (Control page = Page(component + "GeneralPage", host))
+            Field<NumericUpDown>(page, control).Value = size;
 
             host.SaveChanges(file, before);
-            Assert.Equal("250", Saved(file, "BatchSize"));
+            Assert.Equal(size.ToString(), Saved(file, "BatchSize"));
             File.Delete(file);
         }
 
+        // The CRM pages name every property by hidden strings, so behind the stop they have nothing to write.
         [Fact]
-        public void SharePointDestinationEditorStopsAtTheHiddenServicesAndItsPageWritesTheBatchSizeBack()
-        {
-            string file = Package("SHAREPOINT", "deploymentType=Premise;serverHost=http://127.0.0.1:1/;", "SharePointDestination");
-            EditorHost host = EditorHost.Load(file, "x");
-            var before = host.Snapshot();
-
-            using (Control page = Page("SharePointDestinationGeneralPage", host))
-            Field<NumericUpDown>(page, "numericUpDownBatchSize").Value = 40;
-
-            host.SaveChanges(file, before);
-            Assert.Equal("40", Saved(file, "BatchSize"));
-            File.Delete(file);
-        }
-
-        [Fact]
-        public void CrmSourceEditorStopsAtTheHiddenServices()
+        public void CrmSourceEditorIsTheRuntimesAndStopsAtTheHiddenServices()
         {
             string file = Package("DYNAMICS-CRM", "ServerType=Crm3;ServerHost=127.0.0.1:1;", "CrmSource");
             EditorHost host = EditorHost.Load(file, "x");
-            // its page names every property by hidden strings too, so behind the stop it has nothing to write
-            Page("CrmSourceGeneralPage", host).Dispose();
             File.Delete(file);
+            Assert.Equal("CrmSourceUI", host.CreateEditor().GetType().Name);
+            Page("CrmSourceGeneralPage", host).Dispose();
         }
 
-        [Fact]
-        public void CrmDestinationEditorStopsAtTheHiddenServicesAndItsDesignerShowsTheAlternateKeysOnlyForThatMatch()
+        // Hidden for each action and upsert match: RemoveLookupForMatchedField (R), OverrideCreatedOnDateOnly (O),
+        // RollbackOnError (B), UpsertMatch (M), UpsertAlternateKeys (K).
+        [Theory]
+        [InlineData(0, 0, "OBMK")]
+        [InlineData(1, 0, "OMK")]
+        [InlineData(3, 0, "ROK")]
+        [InlineData(3, 1, "R")]
+        public void CrmDestinationEditorStopsAtTheHiddenServicesAndItsDesignerShowsThePropertiesOfTheAction(int action, int match, string hidden)
         {
             string file = Package("DYNAMICS-CRM", "ServerType=Crm3;ServerHost=127.0.0.1:1;", "CrmDestination");
             EditorHost host = EditorHost.Load(file, "x");
+            File.Delete(file);
             Page("CrmDestinationGeneralPage", host).Dispose();
 
             var md = (IDTSComponentMetaData100)host.Target;
-            md.CustomPropertyCollection["Action"].Value = 3;
-            md.CustomPropertyCollection["UpsertMatch"].Value = 1;
+            md.CustomPropertyCollection["Action"].Value = action;
+            md.CustomPropertyCollection["UpsertMatch"].Value = match;
             var designer = Activator.CreateInstance(UI.GetType("WelreRio.SqlServer.SSIS.CrmDestinationDesigner", true), true);
             designer.GetType().GetMethod("Initialize", Private, null, new[] { typeof(IDTSComponentMetaData100) }, null).Invoke(designer, new object[] { md });
             designer.GetType().GetMethod("PreFilterProperties", Private).Invoke(designer, new object[] { new Hashtable() });
             var attributes = (Hashtable)designer.GetType().GetProperty("CustomAttributes", Private).GetValue(designer);
-            Assert.False(Hidden(attributes, "UpsertAlternateKeys"));
-            Assert.False(Hidden(attributes, "UpsertMatch"));
-            File.Delete(file);
+            Assert.Equal(hidden, string.Concat(new[] { "RemoveLookupForMatchedField", "OverrideCreatedOnDateOnly", "RollbackOnError", "UpsertMatch", "UpsertAlternateKeys" }
+                .Select((p, i) => Hidden(attributes, p) ? "ROBMK".Substring(i, 1) : "")));
         }
         // The property window's side of a property editor: its context (the designer host, the selected object) and the dialog service.
         sealed class PropertyWindow : ITypeDescriptorContext, IWindowsFormsEditorService

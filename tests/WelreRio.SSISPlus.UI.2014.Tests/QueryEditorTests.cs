@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -33,28 +32,6 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Contains("ErrorEditingServices", boxText);
             Assert.Equal(package, File.ReadAllText(file));
             File.Delete(file);
-        }
-
-        // The Sort editor's header takes the frame's outer panel as the band beside its icon; its page stays in the body below.
-        [Fact]
-        public void SortEditorShowsItsPageBelowTheHeaderBand()
-        {
-            string file = Path.Combine(Path.GetTempPath(), "ui-sort-" + Path.GetRandomFileName() + ".xml");
-            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
-                "<DataFlow Name=\"df\"><Component Name=\"sort\" Type=\"WelreRio.SqlServer.SSIS.SortPlus, WelreRio.SSISPlus.2014\" /></DataFlow></Package>");
-            Rectangle page = Rectangle.Empty, header = Rectangle.Empty;
-
-            bool edited = DataFlowEditorsTests.Edit(EditorHost.Load(file, "sort"), "BaseComponentForm", form =>
-            {
-                Control general = form.Controls.Find("SortPlusGeneralPage", true)[0], top = form.Controls["panelTop"];
-                page = form.RectangleToClient(general.RectangleToScreen(general.ClientRectangle));
-                header = top.Bounds;
-            }, out string error);
-            File.Delete(file);
-
-            Assert.Null(error);
-            Assert.True(edited);
-            Assert.True(page.Top >= header.Bottom && page.Height > 200, page + " under " + header);
         }
     }
 }

@@ -57,14 +57,14 @@ namespace WelreRio.SqlServer.SSIS
 				IDtsConnectionService connectionService = (IDtsConnectionService)serviceProvider;
 
 				if (connectionService == null)
-					throw new ArgumentNullException(string.Format(Res.Common.CantAccess, typeof(IDtsConnectionService).Name));
+					throw new ArgumentNullException(string.Format(Res.Common.CantAccess, SSIS.Design.GetServiceTypeName(serviceProvider, typeof(IDtsConnectionService))));
 
 				m_connectionService = connectionService;
 
 				m_variableService = taskHost.Site.GetService(typeof(IDtsVariableService)) as IDtsVariableService;
 
 				if (m_variableService == null)
-					throw new ArgumentNullException(string.Format(Res.Common.CantAccess, typeof(IDtsVariableService).Name));
+					throw new ArgumentNullException(string.Format(Res.Common.CantAccess, SSIS.Design.GetServiceTypeName(serviceProvider, typeof(IDtsVariableService))));
 			}		
 	
 			~ExcelNode()

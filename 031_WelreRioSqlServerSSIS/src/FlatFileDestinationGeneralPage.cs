@@ -369,7 +369,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private string GetConnectionsString()
 		{
-			return Connection;
+			return string.Format(Runtime.Constants.Format_Connections, Connection);
 		}
 
 		private void ConnectionComboBox_SelectedIndexChanged(object sender, EventArgs e)

@@ -241,6 +241,9 @@ namespace WelreRio.SqlServer.SSIS
                                                             r.Scale,
                                                             r.CodePage);
 
+                // This runs after the type properties are set, so both reflect the same result
+                // definition.
+                SetOutputColumnDataType(outCol, r.DataType);
             }
 
             // Unused columns are deleted only after the update loop. Columns just created for new

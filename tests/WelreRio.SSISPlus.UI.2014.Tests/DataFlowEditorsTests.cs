@@ -135,5 +135,30 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.True(host.SaveChanges(file, before) > 0);
             Assert.Equal("True", SavedProperty(file, "c", "TDIgnoreCase"));
         }
+
+        [Fact]
+        public void LookupPlusEditorGivesALookupResultItsOutputColumnWithTheResultType()
+        {
+            string file = PackageWithInput("LookupPlus");
+            var doc = new XmlDocument();
+            doc.Load(file);
+            var property = (XmlElement)doc.SelectSingleNode("//Component[@Name='c']").AppendChild(doc.CreateElement("Property"));
+            property.SetAttribute("Name", "LookupMetadataXml");
+            property.SetAttribute("Value", "<lookups><lookup inputColumnName='id'><result columnName='city' /><reference runtimeConnectionName='' sourceType='Table' /></lookup></lookups>");
+            doc.Save(file);
+            // loaded as the runner loads it, so the source has read its columns and the lookup's input column id is used
+            var package = new Microsoft.SqlServer.Dts.Runtime.Application().LoadPackage(file, null);
+            var dataFlow = (Microsoft.SqlServer.Dts.Runtime.TaskHost)package.Executables[0];
+            var host = new EditorHost(package, ((IDTSPipeline100)dataFlow.InnerObject).ComponentMetaDataCollection[1], dataFlow);
+
+            bool edited = Edit(host, "LookupPlusForm", form => { }, out string error);
+
+            Assert.Null(error);
+            Assert.True(edited);
+            // the result has no column yet, so its definition keeps its defaults (DT_WSTR, 250), which the column takes
+            IDTSOutputColumn100 city = ((IDTSComponentMetaData100)host.Target).OutputCollection[0].OutputColumnCollection["city"];
+            Assert.Equal(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR, city.DataType);
+            Assert.Equal(250, city.Length);
+        }
     }
 }

@@ -130,6 +130,25 @@ namespace Microsoft.DataTransformationServices.Design
             return column;
         }
 
+        /// <summary>Gives the output column the data type (its length, precision, scale and code page kept) and the external
+        /// metadata column it maps to, if any, the column's type properties.</summary>
+        public void SetOutputColumnDataType(IDTSOutputColumn100 column, Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType dataType)
+        {
+            column.SetDataTypeProperties(dataType, column.Length, column.Precision, column.Scale, column.CodePage);
+            if (column.ExternalMetadataColumnID == 0)
+                return;
+            foreach (IDTSOutput100 output in ComponentObject.OutputCollection)
+                foreach (IDTSExternalMetadataColumn100 external in output.ExternalMetadataColumnCollection)
+                    if (external.ID == column.ExternalMetadataColumnID)
+                    {
+                        external.DataType = dataType;
+                        external.Length = column.Length;
+                        external.Precision = column.Precision;
+                        external.Scale = column.Scale;
+                        external.CodePage = column.CodePage;
+                    }
+        }
+
         /// <summary>The component's one non-error output, or null.</summary>
         public IDTSOutput100 GetSingleOutput()
         {

@@ -9,8 +9,6 @@ using Microsoft.SqlServer.Dts.Design;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.DataTransformationServices.DataFlowUI;
 using Microsoft.DataWarehouse.Controls;
-using WelreRio.WelreRioDtsObjects;
-using WelreRio.WelreRioDtsUtils;
 
 #endregion
 
@@ -336,7 +334,7 @@ namespace WelreRio.SqlServer.SSIS
             comboRecord.Text = string.Empty;
 
             // Get/fill records.
-            ArrayList records = GetTables();
+            ArrayList records = new ArrayList(GetTables());
             comboRecord.Items.AddRange(records.ToArray(typeof(string)) as string[]);
             // The record list stays disabled when no objects are returned.
             comboRecord.Enabled = comboRecord.Items.Count > 0;

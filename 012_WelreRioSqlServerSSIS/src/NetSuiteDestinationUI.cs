@@ -7,7 +7,6 @@ using Microsoft.SqlServer.Dts.Design;
 using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Pipeline.Design;
 using Microsoft.DataTransformationServices.DataFlowUI;
-using WelreRio.WelreRioDtsUtils;
 
 #endregion
 
@@ -25,18 +24,16 @@ namespace WelreRio.SqlServer.SSIS
 			try
 			{
 				form.SinglePage = false;
-				form.Text = Res.NetSuiteDestination.Title;
-				form.Description = Res.NetSuiteDestination.DescriptionUI;
+				form.Text = global::Res.NetSuiteDestination.Title;
+				form.Description = global::Res.NetSuiteDestination.DescriptionUI;
 
-				// The task host is not exposed directly, so it is read by property name, first
-				// from this UI and then from the pipeline task designer.
-				object pipelineTaskDesigner = UtilsUI.GetProperty(this, "PipelineTaskDesigner");
-				TaskHost th = (TaskHost)UtilsUI.GetProperty(pipelineTaskDesigner, "PipelineTaskHost");
+				// The task host is not exposed directly; the base reads it through the component's metadata.
+				TaskHost th = GetTaskHost();
 
 				// The general page is added first, before the mappings and error pages.
 				NetSuiteDestinationGeneralPage pg = new NetSuiteDestinationGeneralPage();
 				pg.Initialize(th, ComponentMetadata, DesigntimeComponent, ServiceProvider);
-				form.AddPage(Res.NetSuiteDestination.GeneralTab, pg);
+				form.AddPage(global::Res.NetSuiteDestination.GeneralTab, pg);
 
 				AddDestinationMappingsPageToForm(form, "http://help.example/ssis/netsuite-destination");
 				AddErrorDispositionPage(form, UtilsUI.GetErrorDispositionPageHelp());

@@ -3,9 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
-using Avro;
-using Avro.File;
-using Avro.Generic;
 using Microsoft.SqlServer.Dts.Design.Host;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Xunit;
@@ -17,34 +14,15 @@ namespace WelreRio.SSISPlus.UI.Tests
     {
         static string TempFile(string name) => Path.Combine(Path.GetTempPath(), "ui-df-" + Path.GetRandomFileName() + "-" + name);
 
-        // An Avro file the transforms' upstream source reads its columns from.
-        static string WriteAvroPeople()
-        {
-            string file = TempFile("people.avro");
-            var schema = (RecordSchema)Schema.Parse("{\"type\":\"record\",\"name\":\"person\",\"fields\":[{\"name\":\"id\",\"type\":\"int\"},{\"name\":\"name\",\"type\":\"string\"}]}");
-            using (var writer = DataFileWriter<GenericRecord>.OpenWriter(new GenericDatumWriter<GenericRecord>(schema), file))
-            {
-                var record = new GenericRecord(schema);
-                record.Add("id", 1);
-                record.Add("name", "Ann");
-                writer.Append(record);
-            }
-            return file;
-        }
-
-        // A package whose data flow reads Avro files (one source per input) into the component under test.
+        // A package whose data flow reads JSON sources (one per input, designed at load) into the component under test.
         static string PackageWithInput(string componentType, int inputs = 1)
         {
             string file = TempFile("package.xml");
-            string sources = "", paths = "";
-            for (int i = 0; i < inputs; i++)
-            {
-                sources += "<Connection Name=\"f" + i + "\" Type=\"FILE\" ConnectionString=\"" + WriteAvroPeople() + "\" />";
-                paths += "<Component Name=\"src" + i + "\" Type=\"WelreRio.SqlServer.SSIS.AvroSource, WelreRio.SSISPlus.2014\"><Connection Manager=\"f" + i + "\" /></Component>";
-            }
-            for (int i = 0; i < inputs; i++)
-                paths += (i == 0 ? "<Component Name=\"c\" Type=\"WelreRio.SqlServer.SSIS." + componentType + ", WelreRio.SSISPlus.2014\" />" : "") + "<Path From=\"src" + i + "\" To=\"c\" />";
-            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" + sources + "<DataFlow Name=\"df\">" + paths + "</DataFlow></Package>");
+            string paths = "<Component Name=\"c\" Type=\"WelreRio.SqlServer.SSIS." + componentType + ", WelreRio.SSISPlus.2014\" />";
+            for (int i = inputs - 1; i >= 0; i--)
+                paths = "<Component Name=\"src" + i + "\" Type=\"WelreRio.SqlServer.SSIS.JsonSource, WelreRio.SSISPlus.2014\" Reinitialize=\"true\">" +
+                    "<Property Name=\"JsonString\" Value=\"[{&quot;id&quot;:1,&quot;name&quot;:&quot;Ann&quot;}]\" /></Component>" + paths + "<Path From=\"src" + i + "\" To=\"c\" />";
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><DataFlow Name=\"df\">" + paths + "</DataFlow></Package>");
             return file;
         }
 
@@ -98,25 +76,35 @@ namespace WelreRio.SSISPlus.UI.Tests
             return ((XmlElement)doc.SelectSingleNode("//Component[@Name='" + component + "']/Property[@Name='" + property + "']"))?.GetAttribute("Value");
         }
 
+        // The input columns offered are the source's; a new description and name are written, and the path follows the name.
         [Fact]
-        public void LookupPlusEditorKeepsTheDescriptionAndWritesTheLookupsBack()
+        public void LookupPlusEditorWritesTheDescriptionAndANewNameThatThePathFollows()
         {
             string file = PackageWithInput("LookupPlus");
             EditorHost host = EditorHost.Load(file, "c");
             var before = host.Snapshot();
+            object[] offered = null;
 
-            bool edited = Edit(host, "LookupPlusForm", form => form.Controls.Find("m_DescriptionTextBox", true)[0].Text = "Customers by id", out string error);
+            bool edited = Edit(host, "LookupPlusForm", form =>
+            {
+                var lookups = (DataGridView)form.Controls.Find("m_listLookups", true)[0];
+                offered = lookups.Enabled ? (object[])((DataGridViewComboBoxColumn)lookups.Columns["Column_InputColumn"]).DataSource : null;
+                form.Controls.Find("m_DescriptionTextBox", true)[0].Text = "Customers by id";
+                form.Controls.Find("m_ComponentNameTextBox", true)[0].Text = "customers";
+            }, out string error);
 
             Assert.Null(error);
             Assert.True(edited);
-            var md = (IDTSComponentMetaData100)host.Target;
-            Assert.Equal("Customers by id", md.Description);
-            Assert.Equal(1, host.SaveChanges(file, before));
-            Assert.Equal("<lookups />", SavedProperty(file, "c", "LookupMetadataXml"));
+            Assert.Equal(new object[] { "id", "name" }, offered);
+            Assert.Equal(3, host.SaveChanges(file, before));
+            Assert.Equal("<lookups />", SavedProperty(file, "customers", "LookupMetadataXml"));
+            var reloaded = (IDTSComponentMetaData100)EditorHost.Load(file, "customers").Target;
+            Assert.Equal("Customers by id", reloaded.Description);
+            Assert.Equal(2, reloaded.InputCollection[0].GetVirtualInput().VirtualInputColumnCollection.Count);
         }
 
         [Fact]
-        public void TableDifferenceEditorWritesAComparisonOptionBack()
+        public void TableDifferenceEditorListsTheSourcesColumnsAndWritesAComparisonOptionBack()
         {
             string file = PackageWithInput("TableDifference", 2);
             EditorHost host = EditorHost.Load(file, "c");
@@ -124,6 +112,9 @@ namespace WelreRio.SSISPlus.UI.Tests
 
             bool edited = Edit(host, "TableDifferenceForm", form =>
             {
+                // the Input tab's grid
+                var columns = (DataGridView)form.Controls.Find("dataGridViewOutputColumns", true)[0];
+                Assert.Equal(new[] { "id", "name" }, columns.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].FormattedValue));
                 var tabs = (TabControl)form.Controls.Find("tabControl", true)[0];
                 tabs.SelectedIndex = 3;
                 ((CheckBox)form.Controls.Find("checkBoxStringCompareIgnoreCase", true)[0]).Checked = true;

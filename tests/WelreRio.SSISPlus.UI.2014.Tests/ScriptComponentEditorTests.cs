@@ -79,7 +79,8 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Contains("Public Function Get_" + symbol + "_Buffer(buffer As PipelineBuffer) As " + symbol + "_Buffer", codes[1]);
         }
 
-        // The editor as the designer opens it: its script page's property grid sets a custom property, OK writes it back.
+        // The editor as the designer opens it: its script page's property grid sets a custom property, OK (shown within the
+        // window, where a click reaches it, as Cancel) writes it back.
         [Fact]
         public void EditorWritesAChangedScriptPropertyBack()
         {
@@ -93,6 +94,11 @@ namespace WelreRio.SSISPlus.UI.Tests
                 tree.SelectedNode = tree.Nodes[2];
                 PropertyGrid grid = All(form).OfType<PropertyGrid>().First(g => g.SelectedObject != null);
                 TypeDescriptor.GetProperties(grid.SelectedObject)["ReadWriteVariables"].SetValue(grid.SelectedObject, "Var1");
+                foreach (Control button in new[] { (Control)form.AcceptButton, (Control)form.CancelButton })
+                {
+                    Assert.True(button.Visible && form.ClientRectangle.Contains(button.Bounds), button.Name + " at " + button.Bounds + " outside " + form.ClientRectangle);
+                    Assert.Same(button, form.GetChildAtPoint(new System.Drawing.Point(button.Left + button.Width / 2, button.Top + button.Height / 2), GetChildAtPointSkip.Invisible));
+                }
             }, out string error);
 
             Assert.Null(error);

@@ -22,7 +22,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
     ///   &lt;LogProvider Type="..." ConfigString="out"/&gt;
     ///   &lt;Task Name="t" Type="..."&gt;&lt;Property Name="P" Value="v"/&gt;&lt;ObjectData&gt;(XML for the task's LoadFromXML)&lt;/ObjectData&gt;&lt;/Task&gt;
     ///   &lt;DataFlow Name="df" [Type="a data flow task; default the stock one"]&gt;
-    ///     &lt;Component Name="src" Type="..." [Reinitialize="false"]&gt;
+    ///     &lt;Component Name="src" Type="..." [Description="..."] [Reinitialize="false"|"true"]&gt;
     ///       &lt;Property Name="P" Value="v"/&gt;  &lt;Connection [Index="0"|Name="..."] Manager="out"/&gt;
     ///       &lt;Property Name="A" Type="System.Int32[]"&gt;&lt;Item&gt;1&lt;/Item&gt;&lt;/Property&gt;   (with a Type, made if the component lacks it)
     ///       &lt;Input [Name="..."]&gt;&lt;Column Name="c" [Usage="ReadWrite"]/&gt;&lt;Map Column="c" External="C"/&gt;&lt;/Input&gt;
@@ -36,7 +36,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
     /// </summary>
     internal static class PackageFile
     {
-        /// <summary>Set by the designer while it loads a package: a designer acquires no connections, so no metadata is reinitialized.</summary>
+        /// <summary>Set by the designer while it loads a package: a designer acquires no connections at load but to design the
+        /// components whose element says Reinitialize="true" (the runner designs all but those that say "false").</summary>
         [ThreadStatic] internal static bool DesignTime;
 
         public static Package Load(string fileName, IDTSEvents events) { return Load(fileName, false, events); }
@@ -173,6 +174,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
                 var w = md.Instantiate();
                 w.ProvideComponentProperties();
                 md.Name = c.GetAttribute("Name");
+                if (c.HasAttribute("Description")) md.Description = c.GetAttribute("Description");
 
                 foreach (XmlElement rc in c.SelectNodes("Connection"))
                 {
@@ -232,7 +234,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
                     }
                 }
 
-                if (!DesignTime && c.GetAttribute("Reinitialize") != "false")
+                if (DesignTime ? c.GetAttribute("Reinitialize") == "true" : c.GetAttribute("Reinitialize") != "false")
                 {
                     w.AcquireConnections(null);
                     try { w.ReinitializeMetaData(); }

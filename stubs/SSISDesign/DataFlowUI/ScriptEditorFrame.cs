@@ -24,6 +24,18 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
                 AddScriptEditorControls();
         }
 
+        /// <summary>While hidden (and so not laid out), OK, Cancel and the error line keep the places of the frame's own, which
+        /// the frame's size moves: the editor lines its tab control and buttons up with them.</summary>
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            base.OnLayout(levent);
+            if (buttonOK == null || buttonOK.Visible || Controls["_cancel_button"] == null)
+                return;
+            buttonOK.Location = Controls["_ok_button"].Location;
+            Controls["buttonCancel"].Location = Controls["_cancel_button"].Location;
+            Controls["wrapperError"].SetBounds(error.Left, error.Top, error.Width, 18);
+        }
+
         /// <summary>
         /// panelBase &gt; panelMain &gt; panelScript &gt; panelConnections; panelAdvanced holding the page tree and panelMain
         /// with the Script group's Edit Script button; OK, Cancel, the button row and the error line. They stay hidden
@@ -69,7 +81,8 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             tree.Parent = panelAdvanced;
             foreach (string name in new[] { "_ok_button", "_cancel_button" })
                 Controls[name].Visible = false;
-            error.SetBounds(12, 500, 440, 18);
+            Control wrapperError = Controls["wrapperError"];
+            error.SetBounds(wrapperError.Left, wrapperError.Bottom, wrapperError.Width, 18);
             foreach (string name in new[] { "buttonOK", "buttonCancel", "wrapperError" })
                 Controls[name].Visible = true;
             CancelButton = (Button)Controls["buttonCancel"];

@@ -30,6 +30,7 @@ namespace Microsoft.SqlServer.Dts.Design.Host
                     break;
                 case IDTSComponentMetaData100 md:
                     values["Name"] = md.Name;
+                    values["Description"] = md.Description;
                     foreach (IDTSCustomProperty100 p in md.CustomPropertyCollection)
                         values[p.Name] = Text(p.Value);
                     break;
@@ -70,9 +71,11 @@ namespace Microsoft.SqlServer.Dts.Design.Host
 
             foreach (var kv in changed)
             {
-                if (kv.Key == "Name" || (kv.Key == "ConnectionString" && target is ConnectionManager))
+                if (kv.Key == "Name" || (kv.Key == "ConnectionString" && target is ConnectionManager) || (kv.Key == "Description" && target is IDTSComponentMetaData100))
                 {
                     element.SetAttribute(kv.Key, kv.Value ?? string.Empty);
+                    if (kv.Key == "Name")
+                        Rename(element, oldName, kv.Value ?? string.Empty);
                     continue;
                 }
                 XmlElement prop = element.ChildNodes.OfType<XmlElement>().FirstOrDefault(e => e.Name == "Property" && e.GetAttribute("Name") == kv.Key);
@@ -98,6 +101,18 @@ namespace Microsoft.SqlServer.Dts.Design.Host
             }
             doc.Save(packageFile);
             return changed.Count;
+        }
+
+        /// <summary>The package names a component in its data flow's paths and a connection manager in the components that use it:
+        /// those names follow a rename.</summary>
+        static void Rename(XmlElement element, string oldName, string newName)
+        {
+            var references = element.Name == "Component" ? element.ParentNode.SelectNodes("Path").Cast<XmlElement>().SelectMany(p => new[] { p.GetAttributeNode("From"), p.GetAttributeNode("To") })
+                : element.Name == "Connection" ? element.OwnerDocument.SelectNodes("//Component/Connection").Cast<XmlElement>().Select(c => c.GetAttributeNode("Manager"))
+                : Enumerable.Empty<XmlAttribute>();
+            foreach (XmlAttribute reference in references)
+                if (reference != null && reference.Value == oldName)
+                    reference.Value = newName;
         }
 
         static XmlElement FindElement(XmlElement root, object target, string name)

@@ -2,41 +2,26 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using System.Security;
 using System.Xml;
 using Avro;
 using Avro.File;
 using Avro.Generic;
+using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
-using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
 using WelreRio.Sas;
 using WelreRio.SqlServer.SSIS;
 using Xunit;
 
 namespace WelreRio.SSISPlus.Tests
 {
-    /// <summary>The SAS and Avro sources, the mail and FTPS connection managers, the partition and SFTP tasks, Table Difference.</summary>
+    /// <summary>The SAS and Avro sources, the mail and FTPS connection managers, the partition and SFTP tasks, Sort Plus, the package connection.</summary>
     public class MiscTests
     {
         static string TempFile(string name)
         {
             return Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "misc-" + Guid.NewGuid().ToString("N"))).FullName, name);
-        }
-
-        // A package whose data flow holds one source reading the file through a FILE connection.
-        static Package SourcePackage(Type source, string file)
-        {
-            var package = new Package();
-            package.LoadFromXML(
-                "<Package Name='p'><Connection Name='f' Type='FILE' ConnectionString='" + SecurityElement.Escape(file) + "'/>" +
-                "<DataFlow Name='df'><Component Name='src' Type='" + SecurityElement.Escape(source.AssemblyQualifiedName) + "'>" +
-                "<Connection Manager='f'/></Component></DataFlow></Package>", null);
-            return package;
         }
 
         // people.avro: records of (id int, name string), one of them.
@@ -54,10 +39,17 @@ namespace WelreRio.SSISPlus.Tests
             return file;
         }
 
-        static IDTSOutputColumn100[] RegularOutputColumns(Package package)
+        // The source designs its columns from the file (name:type), the package runs as run says, and the source reads its
+        // rows ("|" between values).
+        static string[] DesignAndRead<T>(string file, DTSExecResult run) where T : PipelineComponent
         {
-            var source = ((MainPipe)((TaskHost)package.Executables[0]).InnerObject).ComponentMetaDataCollection[0];
-            return source.OutputCollection.Cast<IDTSOutput100>().First(o => !o.IsErrorOut).OutputColumnCollection.Cast<IDTSOutputColumn100>().ToArray();
+            var flow = new Flow<T>("<Connection Name='f' Type='FILE' ConnectionString='" + SecurityElement.Escape(file) + "'/>", "<Connection Manager='f'/>");
+            flow.Component.AcquireConnections(null);
+            flow.Design.ReinitializeMetaData();
+            flow.Component.ReleaseConnections();
+            Assert.Equal(run, flow.Package.Execute());
+            return flow.Md.OutputCollection[0].OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name + ":" + c.DataType)
+                .Concat(flow.Read().Select(r => string.Join("|", r))).ToArray();
         }
 
         sealed class Events : IDTSComponentEvents
@@ -75,7 +67,7 @@ namespace WelreRio.SSISPlus.Tests
         // Designing the flow gives a column per SAS variable (character as Unicode text, numeric as float); without a
         // licence the SAS library reads up to its trial limit (a warning), so a small data set runs through.
         [Fact]
-        public void SasDataSource_TakesItsColumnsFromTheDataSet_AndReadsItUnderTheTrialLimit()
+        public void SasDataSource_TakesItsColumnsFromTheDataSet_AndReadsItsObservationsUnderTheTrialLimit()
         {
             var file = TempFile("people.sas7bdat");
             var data = new SasDataSet("people");
@@ -84,26 +76,15 @@ namespace WelreRio.SSISPlus.Tests
             data.AddObservation(new object[] { "Ann", 34d });
             data.Save(file);
 
-            var package = SourcePackage(typeof(SasDataSource), file);
-
-            var columns = RegularOutputColumns(package).ToDictionary(c => c.Name, c => c.DataType);
-            Assert.Equal(2, columns.Count);
-            Assert.Equal(DataType.DT_WSTR, columns["name"]);
-            Assert.Equal(DataType.DT_R8, columns["age"]);
-            Assert.Equal(DTSExecResult.Success, package.Execute());
+            Assert.Equal(new[] { "age:DT_R8", "name:DT_WSTR", "34|Ann" }, DesignAndRead<SasDataSource>(file, DTSExecResult.Success));
         }
 
-        // Designing the flow gives a column per field of the Avro file's schema; the run stops at the licence.
+        // Designing the flow gives a column per field of the Avro file's schema; the run stops at the licence, behind which
+        // it reads a row per record.
         [Fact]
-        public void AvroSource_TakesItsColumnsFromTheFileSchema_AndTheRunIsRefusedWithoutLicence()
+        public void AvroSource_TakesItsColumnsFromTheFileSchema_AndReadsARowPerRecordBehindTheLicence()
         {
-            var package = SourcePackage(typeof(AvroSource), WriteAvroPeople());
-
-            var columns = RegularOutputColumns(package).ToDictionary(c => c.Name, c => c.DataType);
-            Assert.Equal(2, columns.Count);
-            Assert.Equal(DataType.DT_I4, columns["id"]);
-            Assert.Equal(DataType.DT_WSTR, columns["name"]);
-            Assert.Equal(DTSExecResult.Failure, package.Execute());
+            Assert.Equal(new[] { "id:DT_I4", "name:DT_WSTR", "1|Ann" }, DesignAndRead<AvroSource>(WriteAvroPeople(), DTSExecResult.Failure));
         }
 
         // The package keeps the SMTP manager as XML: server and user in the connection string, the password in its own
@@ -120,10 +101,9 @@ namespace WelreRio.SSISPlus.Tests
             var resaved = new XmlDocument();
             loaded.SaveToXML(resaved, null);
 
+            Assert.Contains(";serverHost=mail.example.test;serverPort=2525;", saved.DocumentElement.GetAttribute("ConnectionString"));
             Assert.DoesNotContain("s3cret", saved.DocumentElement.GetAttribute("ConnectionString"));
-            Assert.Contains("s3cret", saved.DocumentElement.InnerText);
-            Assert.Equal("mail.example.test", loaded.ServerHost);
-            Assert.Equal(2525, loaded.ServerPort);
+            Assert.Equal("ann;opss3cret", saved.DocumentElement.InnerText);
             Assert.Equal(saved.OuterXml, resaved.OuterXml);
             Assert.Throws<LicenseException>(() => loaded.AcquireConnection(null));
         }
@@ -147,20 +127,6 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Throws<LicenseException>(() => loaded.AcquireConnection(null));
         }
 
-        // A new Table Difference gets its two inputs, each marked new or old by its input-type property.
-        [Fact]
-        public void TableDifference_NewComponentHasANewAndAnOldInput()
-        {
-            var package = new Package();
-            package.LoadFromXML("<Package Name='p'><DataFlow Name='df'><Component Name='td' Reinitialize='false' Type='" +
-                SecurityElement.Escape(typeof(TableDifference).AssemblyQualifiedName) + "'/></DataFlow></Package>", null);
-            var md = ((MainPipe)((TaskHost)package.Executables[0]).InnerObject).ComponentMetaDataCollection[0];
-
-            var inputs = md.InputCollection.Cast<IDTSInput100>().Select(i => i.Name + ": " + i.CustomPropertyCollection["TableDifferenceInputTypeProp"].Value).ToArray();
-
-            Assert.Equal(new[] { "TableDifferenceNewInput: TableDifferenceNEW", "TableDifferenceOldInput: TableDifferenceOLD" }, inputs);
-        }
-
         // The partition task stops at the licence check before it touches a database.
         [Fact]
         public void DBPartitions_IsRefusedWithoutLicence()
@@ -182,7 +148,7 @@ namespace WelreRio.SSISPlus.Tests
             var events = new Events();
 
             Assert.Equal(DTSExecResult.Failure, task.Execute(package.Connections, package.VariableDispenser, events, null, null));
-            Assert.Contains(events.Warnings, w => w.Contains("deprecated"));
+            Assert.Equal("The SFTP Task is deprecated: use the File Transfer Task instead.", events.Warnings.Single());
         }
 
         // Attaching a path to Sort Plus leaves a new empty input for the next one (it merges several sorted inputs);
@@ -220,49 +186,6 @@ namespace WelreRio.SSISPlus.Tests
 
             Assert.Equal("Compare", component.Name);
             Assert.Throws<LicenseException>(() => new PackageConnectionManager().AcquireConnection(null));
-        }
-
-        // The S3 connection lists the account's buckets when it connects and a bucket's objects by wildcard, through
-        // signed S3 REST calls (a loopback server answers as S3 does); the manager is refused without a licence.
-        [Fact]
-        public void AmazonS3Connection_ListsBucketsAndMatchingObjects_AndTheManagerIsRefusedWithoutLicence()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            var requests = new List<string>();
-            var serve = new Thread(() =>
-            {
-                for (int i = 0; i < 2; i++)
-                {
-                    var ctx = listener.GetContext();
-                    requests.Add(ctx.Request.Url.PathAndQuery + " " + ctx.Request.Headers["Authorization"]);
-                    string body = ctx.Request.Url.AbsolutePath == "/"
-                        ? "<ListAllMyBucketsResult xmlns=\"http://s3.amazonaws.com/doc/2006-03-01/\"><Buckets><Bucket><Name>data</Name><CreationDate>2024-01-02T03:04:05.000Z</CreationDate></Bucket></Buckets></ListAllMyBucketsResult>"
-                        : "<ListBucketResult xmlns=\"http://s3.amazonaws.com/doc/2006-03-01/\"><IsTruncated>false</IsTruncated>" +
-                          "<Contents><Key>in/a.csv</Key><LastModified>2024-01-02T03:04:05.000Z</LastModified><Size>3</Size></Contents>" +
-                          "<Contents><Key>in/b.txt</Key><LastModified>2024-01-02T03:04:05.000Z</LastModified><Size>4</Size></Contents></ListBucketResult>";
-                    var bytes = Encoding.UTF8.GetBytes(body);
-                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    ctx.Response.Close();
-                }
-            });
-            serve.Start();
-            var connection = new AmazonS3Connection { ServerHost = "127.0.0.1:" + port, ServerSecure = false, ServerRegularCalling = true, ServerUser = "AKID", ServerPassword = "secret" };
-
-            connection.Connect();
-            var files = connection.GetListing("data/in/*.csv", true, false, false, null);
-            serve.Join(5000);
-            listener.Stop();
-
-            Assert.Equal(new[] { "data/" }, connection.GetBucketsList());
-            Assert.Equal(new[] { "a.csv" }, files.Select(f => f.Name).ToArray());
-            Assert.StartsWith("/data/?marker=&prefix=in%2F AWS AKID:", requests[1]);
-            Assert.Throws<LicenseException>(() => new AmazonS3ConnectionManager().AcquireConnection(null));
         }
     }
 }

@@ -1,8 +1,11 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Windows.Forms;
+using System.Xml.Linq;
 using Microsoft.SqlServer.Dts.Design.Host;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+using WelreRio.SqlServer.SSIS;
 using Xunit;
 
 namespace WelreRio.SSISPlus.UI.Tests
@@ -10,27 +13,29 @@ namespace WelreRio.SSISPlus.UI.Tests
     public class QueryEditorTests
     {
         /// <summary>
-        /// The Query component's editor (over a SQLite ODBC connection) opens its form; its general page then stops where it
-        /// asks the designer for the services whose types it names by hidden strings (ErrorEditingServices), before the
-        /// columns page is added, and Cancel leaves the package as it was.
+        /// The Query component's editor (over a SQLite ODBC connection) is its UITypeName's; behind its general page's stop
+        /// the page's command sets the runtime's SqlCommand, and the designer writes it to the package.
         /// </summary>
         [Fact]
-        public void QueryEditorOpensItsFormAndStopsAtTheHiddenServiceTypes()
+        public void QueryPageWritesTheCommandToThePackage()
         {
             string file = Path.Combine(Path.GetTempPath(), "ui-query-" + Path.GetRandomFileName() + ".xml");
-            string package = "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
                 "<Connection Name=\"db\" Type=\"ADO.NET:" + System.Security.SecurityElement.Escape(typeof(System.Data.Odbc.OdbcConnection).AssemblyQualifiedName) +
                 "\" ConnectionString=\"Driver=SQLite3;Database=" + file + ".db\" />" +
                 "<DataFlow Name=\"df\"><Component Name=\"q\" Type=\"WelreRio.SqlServer.SSIS.Query, WelreRio.SSISPlus.2014\">" +
-                "<Property Name=\"SqlCommand\" Value=\"select name from people\" /><Connection Manager=\"db\" /></Component></DataFlow></Package>";
-            File.WriteAllText(file, package);
+                "<Property Name=\"SqlCommand\" Value=\"select name from people\" /><Connection Manager=\"db\" /></Component></DataFlow></Package>");
             EditorHost host = EditorHost.Load(file, "q");
-            bool edited = EditorStop.Open(host, "BaseComponentForm", out string boxText, out string formType);
+            var before = host.Snapshot();
+            Assert.IsType<QueryUI>(host.CreateEditor());
+            var md = (IDTSComponentMetaData100)host.Target;
+            var page = (BaseDataFlowComponentPage)Activator.CreateInstance(typeof(QbDestinationUI).Assembly.GetType("WelreRio.SqlServer.SSIS.QueryGeneralPage", true), true);
+            Assert.Throws<ApplicationException>(() => page.Initialize(null, md, md.Instantiate(), host));
 
-            Assert.False(edited);
-            Assert.Equal("BaseComponentForm", formType);
-            Assert.Contains("ErrorEditingServices", boxText);
-            Assert.Equal(package, File.ReadAllText(file));
+            page.GetType().GetMethod("SetSqlCommand", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { "select id from people" });
+
+            Assert.Equal(1, host.SaveChanges(file, before));
+            Assert.Contains(XDocument.Load(file).Descendants("Property"), p => (string)p.Attribute("Name") == "SqlCommand" && (string)p.Attribute("Value") == "select id from people");
             File.Delete(file);
         }
     }

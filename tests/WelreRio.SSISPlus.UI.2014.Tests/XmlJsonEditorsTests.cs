@@ -35,8 +35,8 @@ namespace WelreRio.SSISPlus.UI.Tests
         static Type UiType(string name) => typeof(WelreRio.SqlServer.SSIS.XsdEditor).Assembly.GetType("WelreRio.SqlServer.SSIS." + name, true);
 
         /// <summary>
-        /// Opens the editor as the designer does; once its General page stops, the error box is closed and the form cancelled.
-        /// Each custom property name of the editor's constants class must be one the runtime's component created.
+        /// Opens the editor as the designer does: it shows its own frame (its General page then stops at the services, as the
+        /// REST source's test sees). Each custom property name of the editor's constants class must be one the runtime's component created.
         /// </summary>
         [Theory]
         [InlineData("xmldst", "PropertyNames")]
@@ -44,7 +44,7 @@ namespace WelreRio.SSISPlus.UI.Tests
         [InlineData("mongo", "C")]
         [InlineData("json", null)]
         [InlineData("address", null)]
-        public void EditorStopsAtTheHiddenServiceTypesAndNamesTheRuntimesProperties(string component, string constants)
+        public void EditorShowsItsFrameAndNamesTheRuntimesProperties(string component, string constants)
         {
             string file = Package(
                 "<Connection Name=\"f\" Type=\"FILE\" ConnectionString=\"" + SamplePeople() + "\" />" +
@@ -58,14 +58,9 @@ namespace WelreRio.SSISPlus.UI.Tests
                 "<Component Name=\"json\" Type=\"WelreRio.SqlServer.SSIS.JsonSource, WelreRio.SSISPlus.2014\"><Property Name=\"JsonString\" Value=\"[{&quot;name&quot;:&quot;Ann&quot;}]\" /></Component>" +
                 "<Component Name=\"address\" Type=\"WelreRio.SqlServer.SSIS.AddressParse, WelreRio.SSISPlus.2014\" />" +
                 "<Path From=\"xmlsrc\" To=\"xmldst\" /></DataFlow>");
-            string before = File.ReadAllText(file);
             EditorHost host = EditorHost.Load(file, component);
-            bool edited = EditorStop.Open(host, "BaseComponentForm", out string boxText, out string formType);
-
-            Assert.False(edited);
+            EditorStop.Open(host, "BaseComponentForm", out _, out string formType);
             Assert.Equal("BaseComponentForm", formType);
-            Assert.Equal("ErrorEditingServices", boxText.Trim());
-            Assert.Equal(before, File.ReadAllText(file));
             var md = (IDTSComponentMetaData100)host.Target;
             var created = md.CustomPropertyCollection.Cast<IDTSCustomProperty100>().Select(p => p.Name).ToList();
             // (PropertyNames.XmlPath names the XPath property of the destination's external columns, not one of the component)

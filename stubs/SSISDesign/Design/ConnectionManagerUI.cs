@@ -1,5 +1,7 @@
 // Stand-in for the SSIS designer: the base of connection manager editors and the designer's dialog helpers.
 using System;
+using System.ComponentModel;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.SqlServer.Dts.Design;
 using Microsoft.SqlServer.Dts.Runtime;
@@ -116,7 +118,35 @@ namespace Microsoft.DataTransformationServices.Design
     {
         public static DialogResult ShowDialog(Form form, IWin32Window parent, IServiceProvider serviceProvider)
         {
+            DeferButtonResults(form, form);
             return parent == null ? form.ShowDialog() : form.ShowDialog(parent);
+        }
+
+        static readonly object ClickEvent = typeof(Control).GetField("ClickEvent", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null);
+        static readonly FieldInfo FormResult = typeof(Form).GetField("dialog_result", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly PropertyInfo ButtonEvents = typeof(Component).GetProperty("Events", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        /// <summary>As on Windows, a button's DialogResult closes the dialog only after the button's Click handlers, so a
+        /// handler that sets the form's DialogResult back to None keeps it open for the user to correct the entry (Mono's
+        /// button closes a modal form before its handlers run).</summary>
+        static void DeferButtonResults(Control parent, Form form)
+        {
+            if (ClickEvent == null || FormResult == null)
+                return;
+            foreach (Control control in parent.Controls)
+            {
+                if (control is Button button && button.DialogResult != DialogResult.None)
+                {
+                    DialogResult value = button.DialogResult;
+                    button.DialogResult = DialogResult.None;
+                    var events = (EventHandlerList)ButtonEvents.GetValue(button);
+                    // the form's result is set (without closing it) before the handlers, and closes it after them unless one set it to None
+                    EventHandler before = (s, e) => FormResult.SetValue(form, value),
+                        after = (s, e) => { if (form.DialogResult != DialogResult.None) form.DialogResult = form.DialogResult; };
+                    events[ClickEvent] = Delegate.Combine(before, events[ClickEvent], after);
+                }
+                DeferButtonResults(control, form);
+            }
         }
     }
 }

@@ -498,12 +498,13 @@ namespace WelreRio.SqlServer.SSIS
                 // Load properties from m_connectionString
                 Location = (PackageConnectionManager.LocationTypes)Enum.Parse(typeof(PackageConnectionManager.LocationTypes),
                     Utils.GetParameter(m_connectionString, "Location", Location));
-                // Each read falls back to the current value when the key is absent.
-                ServerName = Utils.GetParameter(m_connectionString, "Path", ServerName);
-                DecryptPassword = Utils.GetParameter(m_connectionString, "pwd", DecryptPassword);
-                ServerUser = Utils.GetParameter(m_connectionString, "ServerUserName", ServerUser);
-                ServerPassword = Utils.GetParameter(m_connectionString, "ServerPwd", ServerPassword);
-                PackagePath = Utils.GetParameter(m_connectionString, "File", PackagePath);
+                // Each read falls back to the current value when the key is absent; the quotes that the
+                // getter puts around each value are taken off.
+                ServerName = Utils.GetParameter(m_connectionString, "Path", ServerName).Trim('"');
+                DecryptPassword = Utils.GetParameter(m_connectionString, "pwd", DecryptPassword).Trim('"');
+                ServerUser = Utils.GetParameter(m_connectionString, "ServerUserName", ServerUser).Trim('"');
+                ServerPassword = Utils.GetParameter(m_connectionString, "ServerPwd", ServerPassword).Trim('"');
+                PackagePath = Utils.GetParameter(m_connectionString, "File", PackagePath).Trim('"');
             }
             else
             {

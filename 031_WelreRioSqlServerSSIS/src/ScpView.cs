@@ -396,7 +396,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return new string[] { nameof(ScpTask.ScpConnection) };
+                    return new string[] { ScpTask.ScpConnectionName };
                 }
             }
 
@@ -476,7 +476,7 @@ namespace WelreRio.SqlServer.SSIS
                 filteredProperties.Add(pdc.Find("Description", false));
                 filteredProperties.Add(pdc.Find("StopOnFailure", false));
                 filteredProperties.Add(pdc.Find("Action", false));
-		// No property named WrapMaxLength is declared on this node, so Find returns null here.
+		// No property named WrapMaxLength is declared on this node, so Find returns null here (left out below).
 		filteredProperties.Add(pdc.Find("WrapMaxLength", false));
                
 
@@ -503,7 +503,7 @@ namespace WelreRio.SqlServer.SSIS
                         filteredProperties.Add(remProperty);
                         break;
                 }
-                return new PropertyDescriptorCollection((PropertyDescriptor[])filteredProperties.ToArray(typeof(PropertyDescriptor)));
+                return new PropertyDescriptorCollection(Array.FindAll((PropertyDescriptor[])filteredProperties.ToArray(typeof(PropertyDescriptor)), p => p != null));
             }
 
             public PropertyDescriptorCollection GetProperties()

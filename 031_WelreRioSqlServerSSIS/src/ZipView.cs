@@ -358,7 +358,7 @@ namespace WelreRio.SqlServer.SSIS
             }
 
             // Builds the visible list by hand, so only properties added here show, whatever the
-            // sort attribute lists; names with no match give null entries.
+            // sort attribute lists; names with no match are left out (a null entry breaks a lookup by name).
             public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
             {
                 PropertyDescriptorCollection orig = TypeDescriptor.GetProperties(this, attributes, true);
@@ -442,7 +442,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 return new PropertyDescriptorCollection(
-                    (PropertyDescriptor[])items.ToArray(typeof(PropertyDescriptor))
+                    Array.FindAll((PropertyDescriptor[])items.ToArray(typeof(PropertyDescriptor)), p => p != null)
                 );
             }
 

@@ -32,6 +32,11 @@ namespace WelreRio.SqlServer.SSIS
 			SendFiles , ReceiveFiles
 		}
 
+		/// <summary>
+		/// The connection type that ScpConnection names (Validate checks it); the editor lists the connections of this type.
+		/// </summary>
+		public const string ScpConnectionName = WelreRio.SqlServer.Dts.Runtime.DTSCustomConnectionType.SSH;
+
 		Connections connections;
 		TaskHelper taskHelper;
 		/// <summary>

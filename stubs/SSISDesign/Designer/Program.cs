@@ -1,5 +1,6 @@
 // Stand-in for the SSIS designer: the designer example's start (open an object's editor from a package file).
 using System;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Microsoft.SqlServer.Dts.Design.Host
@@ -51,18 +52,22 @@ namespace Microsoft.SqlServer.Dts.Design.Host
             }
         }
 
-        /// <summary>Escape closes a message box, as the designer's do; Mono's OK-only box has no cancel button.</summary>
+        /// <summary>Escape closes a message box, as the designer's do; Mono's OK-only box has no cancel button. The box is
+        /// found among the open forms, not as the active one: a window that an editor left open when it ended at an error
+        /// (its "Loading..." splash, shown after the box) is the active one and gets the key.</summary>
         sealed class EscapeClosesMessageBox : IMessageFilter
         {
             const int WM_KEYDOWN = 0x100;
 
             public bool PreFilterMessage(ref Message m)
             {
-                Form active = Form.ActiveForm;
-                if (m.Msg != WM_KEYDOWN || (Keys)(int)m.WParam != Keys.Escape || active == null || active.GetType().Name != "MessageBoxForm")
+                if (m.Msg != WM_KEYDOWN || (Keys)(int)m.WParam != Keys.Escape)
                     return false;
-                active.DialogResult = DialogResult.Cancel;
-                active.Close();
+                Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box == null)
+                    return false;
+                box.DialogResult = DialogResult.Cancel;
+                box.Close();
                 return true;
             }
         }

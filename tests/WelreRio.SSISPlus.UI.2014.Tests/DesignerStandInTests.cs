@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Microsoft.SqlServer.Dts.Design.Host;
@@ -73,8 +74,9 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.Delete(file);
         }
 
-        // The package connection's editor: the path changed in its form reaches the manager on OK and
-        // the designer writes it into the package file.
+        // The package connection's editor: an emptied path is refused at OK and the form stays open for the user to
+        // correct it; the path changed in its form reaches the manager on OK, the designer writes it into the package
+        // file, and the form shows it when the package is opened again.
         [Fact]
         public void PackageConnectionEditorWritesTheChangedPackagePathBack()
         {
@@ -83,20 +85,37 @@ namespace WelreRio.SSISPlus.UI.Tests
                 "<Property Name=\"Location\" Value=\"File\" /><Property Name=\"PathToPackage\" Value=\"" + child + "\" /></Connection>");
             EditorHost host = EditorHost.Load(file, "C");
             var before = host.Snapshot();
+            bool closedAtRefusal = true;
 
             bool edited = DataFlowEditorsTests.Edit(host, "PackageConnectionManagerForm",
                 form =>
                 {
                     Control location = form.Controls.Find("packageLocationControlEx", true)[0];
+                    location.GetType().GetProperty("PackagePath").SetValue(location, "");
+                    bool closed = false;
+                    form.FormClosed += (s, e) => closed = true;
+                    using (var timer = new Timer { Interval = 200, Enabled = true })
+                    {
+                        timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList().ForEach(f => f.Close());
+                        ((Button)form.AcceptButton).PerformClick();
+                    }
+                    closedAtRefusal = closed;
                     location.GetType().GetProperty("PackagePath").SetValue(location, other);
                 }, out string error);
 
             Assert.Null(error);
+            Assert.False(closedAtRefusal);
             Assert.True(edited);
             Assert.True(host.SaveChanges(file, before) > 0);
-            var doc = new XmlDocument();
-            doc.Load(file);
-            Assert.Equal(other, ((XmlElement)doc.SelectSingleNode("//Connection[@Name='C']/Property[@Name='PathToPackage']")).GetAttribute("Value"));
+            string shown = null;
+            DataFlowEditorsTests.Edit(EditorHost.Load(file, "C"), "PackageConnectionManagerForm",
+                form =>
+                {
+                    Control location = form.Controls.Find("packageLocationControlEx", true)[0];
+                    shown = (string)location.GetType().GetProperty("PackagePath").GetValue(location);
+                    form.Close();
+                }, out error);
+            Assert.Equal(other, shown);
             File.Delete(file);
         }
 

@@ -11,11 +11,36 @@ namespace WelreRio.SSISPlus.UI.Tests
         internal static void Set(Control form, string name, object value)
         {
             PropertyGrid grid = FindGrid(form);
+            PropertyDescriptor property = Row(grid, name).PropertyDescriptor;
+            property.SetValue(grid.SelectedObject is ICustomTypeDescriptor d ? d.GetPropertyOwner(property) : grid.SelectedObject, value);
+        }
+
+        /// <summary>Chooses <paramref name="value"/> in the drop-down list of the property's row, as the user does: the row is
+        /// selected, its converter lists the values (an error box shown meanwhile is closed and thrown) and converts the one chosen.</summary>
+        internal static void Choose(Control form, string name, string value)
+        {
+            PropertyGrid grid = FindGrid(form);
+            GridItem row = Row(grid, name);
+            string box = null;
+            using (var timer = new Timer { Interval = 200, Enabled = true })
+            {
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList().ForEach(f => { box = f.Text; f.Close(); });
+                grid.SelectedGridItem = row;
+                var context = (ITypeDescriptorContext)row;
+                TypeConverter converter = row.PropertyDescriptor.Converter;
+                object[] values = converter.GetStandardValues(context).Cast<object>().ToArray();
+                if (box != null || !values.Contains(value))
+                    throw new System.InvalidOperationException("error box '" + box + "'; listed: " + string.Join(", ", values));
+                Set(form, name, converter.ConvertFrom(context, System.Globalization.CultureInfo.CurrentCulture, value));
+            }
+        }
+
+        static GridItem Row(PropertyGrid grid, string name)
+        {
             GridItem root = grid.SelectedGridItem;
             while (root.Parent != null)
                 root = root.Parent;
-            PropertyDescriptor property = Find(root, name).PropertyDescriptor;
-            property.SetValue(grid.SelectedObject is ICustomTypeDescriptor d ? d.GetPropertyOwner(property) : grid.SelectedObject, value);
+            return Find(root, name);
         }
 
         static PropertyGrid FindGrid(Control parent) =>

@@ -19,7 +19,8 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.WriteAllText(file,
                 "<Package Name=\"P\">" +
                 "<Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
-                "<Task Name=\"T\" Type=\"" + TaskType + "\"><Property Name=\"Source\" Value=\"in.txt\" /><Property Name=\"CompressionLevel\" Value=\"Fastest compression\" /><Property Name=\"" + Property + "\" Value=\"before.zip\" /></Task>" +
+                "<Connection Name=\"in\" Type=\"FILE\" /><Connection Name=\"before\" Type=\"FILE\" /><Connection Name=\"after\" Type=\"MULTIFILE\" />" +
+                "<Task Name=\"T\" Type=\"" + TaskType + "\"><Property Name=\"Source\" Value=\"in\" /><Property Name=\"CompressionLevel\" Value=\"Fastest compression\" /><Property Name=\"" + Property + "\" Value=\"before\" /></Task>" +
                 "</Package>");
             return file;
         }
@@ -35,19 +36,20 @@ namespace WelreRio.SSISPlus.UI.Tests
                 form.Show();
                 Application.DoEvents();
 
-                EditorGrid.Set(form, Property, "after.zip");
+                // the connection is chosen in the row's list of the package's file connections
+                EditorGrid.Choose(form, Property, "after");
                 ((Button)form.Controls["buttonOK"]).PerformClick();
                 Application.DoEvents();
                 Assert.Equal(DialogResult.OK, form.DialogResult);
             }
 
             TaskHost task = (TaskHost)host.Target;
-            Assert.Equal("after.zip", task.Properties[Property].GetValue(task));
+            Assert.Equal("after", task.Properties[Property].GetValue(task));
 
             Assert.Equal(1, host.SaveChanges(file, before));
             var doc = new XmlDocument();
             doc.Load(file);
-            Assert.Equal("after.zip", ((XmlElement)doc.SelectSingleNode("//Task[@Name='T']/Property[@Name='" + Property + "']")).GetAttribute("Value"));
+            Assert.Equal("after", ((XmlElement)doc.SelectSingleNode("//Task[@Name='T']/Property[@Name='" + Property + "']")).GetAttribute("Value"));
             File.Delete(file);
         }
     }

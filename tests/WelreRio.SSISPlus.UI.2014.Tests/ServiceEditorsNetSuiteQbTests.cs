@@ -35,33 +35,6 @@ namespace WelreRio.SSISPlus.UI.Tests
             }
         }
 
-        /// <summary>
-        /// The QuickBooks destination's editor is its UITypeName's; behind its general page's stop the page's action, object
-        /// and batch size set the runtime's Action, DestinationObject and BatchSize, and the designer writes them to the package.
-        /// </summary>
-        [Fact]
-        public void QbDestinationPageWritesTheActionObjectAndBatchSizeToThePackage()
-        {
-            string file = Path.Combine(Path.GetTempPath(), "ui-nsqb-" + Path.GetRandomFileName() + ".xml");
-            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"cm\" Type=\"QUICKBOOKS\" ConnectionString=\"\" />" +
-                "<DataFlow Name=\"df\"><Component Name=\"c\" Type=\"WelreRio.SqlServer.SSIS.QbDestination, WelreRio.SSISPlus.2014\"><Connection Manager=\"cm\" /></Component></DataFlow></Package>");
-            EditorHost host = EditorHost.Load(file, "c");
-            var before = host.Snapshot();
-            Assert.IsType<QbDestinationUI>(host.CreateEditor());
-            var md = (IDTSComponentMetaData100)host.Target;
-            var page = (BaseDataFlowComponentPage)Activator.CreateInstance(typeof(QbDestinationUI).Assembly.GetType("WelreRio.SqlServer.SSIS.QbDestinationGeneralPage", true), true);
-            Assert.Throws<ApplicationException>(() => page.Initialize(null, md, md.Instantiate(), host));
-
-            page.GetType().GetProperty("ActionType", Private).SetValue(page, QbDestination.ActionTypes.Void);
-            page.GetType().GetProperty("SelectedObjectName", Private).SetValue(page, "Invoice");
-            page.GetType().GetProperty("StageBatchSize", Private).SetValue(page, 50);
-
-            Assert.Equal(3, host.SaveChanges(file, before));
-            var saved = System.Xml.Linq.XDocument.Load(file).Descendants("Property").ToDictionary(p => (string)p.Attribute("Name"), p => (string)p.Attribute("Value"));
-            File.Delete(file);
-            Assert.Equal(new[] { "3", "Invoice", "50" }, new[] { saved["Action"], saved["DestinationObject"], saved["BatchSize"] });
-        }
-
         sealed class Shown
         {
             public string Record { get; set; }

@@ -9,6 +9,12 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     internal sealed class TextDlg : Form
     {
+        /// <summary>Format names the callers give the dialog's edit box.</summary>
+        public static class Formats
+        {
+            public const string Json = "JSON";
+        }
+
         #region Delegates
 
         /// <summary>

@@ -612,7 +612,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void btnHelp_Click(object sender, EventArgs e)
         {
-            DocUtils.DisplayDocumentation("Avro-Destination");
+            DocUtils.DisplayDocumentation(WelreRio.SqlServer.SSIS.Properties.Constants.DOCS_AvroDestination);
         }
     }
 }

@@ -100,7 +100,7 @@ namespace WelreRio.SqlServer.SSIS
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.schemaEditBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.schemaEditBox.Format = "Text"; // the edit box has no JSON format
+            this.schemaEditBox.Format = WelreRio.SqlServer.SSIS.EditBox.JsonEditorFormat.Name;
             this.schemaEditBox.ImeMode = System.Windows.Forms.ImeMode.NoControl;
             this.schemaEditBox.Location = new System.Drawing.Point(80, -0);
             this.schemaEditBox.Margin = new System.Windows.Forms.Padding(0);
@@ -596,7 +596,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void button2_Click(object sender, EventArgs e)
         {
-            DocUtils.DisplayDocumentation("Avro-Source");
+            DocUtils.DisplayDocumentation(DocUtils.Pages.AVROSOURCE);
         }
 
         void SetComponentConnectionManager(bool isFileConnection)

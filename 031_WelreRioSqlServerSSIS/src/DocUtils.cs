@@ -12,6 +12,12 @@ namespace WelreRio.SqlServer.SSIS
 			internal const string JSON_SOURCE_EDITOR = "Json-Source";
 		}
 
+		/// <summary>The documentation pages of the data file editors.</summary>
+		internal static class Pages
+		{
+			internal const string AVROSOURCE = "Avro-Source";
+		}
+
 		/// <summary>
 		/// Display documentation(s) to the user. 
 		/// Each URL (separated by separator) is opened in a separate process.

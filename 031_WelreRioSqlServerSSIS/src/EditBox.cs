@@ -43,6 +43,18 @@ namespace WelreRio.SqlServer.SSIS
             }
         }
 
+        /// <summary>The format name of a JSON text (the editors pass it as Format).</summary>
+        public static class JsonEditorFormat
+        {
+            public const string Name = "JSON";
+        }
+
+        /// <summary>Format names of the drop-down's formats.</summary>
+        public static class FormatType
+        {
+            public const string Xml = "XML";
+        }
+
         private String mFormat = "TEXT";
         private FormatChangeHandler myFormatChange;
         private string[] variables;

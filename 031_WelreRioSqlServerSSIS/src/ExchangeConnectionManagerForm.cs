@@ -487,7 +487,7 @@ namespace WelreRio.SqlServer.SSIS
 						// button stays disabled until it finishes or fails.
 						await System.Threading.Tasks.Task.Run(() => independentConnection.Connect());
 					}
-					UtilsUI.ShowInfo(Res.Connections.TestConnectionSuccess);
+					UtilsUI.ShowMessageBoxConnectionTestSucceeded();
 				}
 				catch (Exception ex)
 				{

@@ -705,7 +705,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 default:
                     // Only the five known column indices are expected here.
-                    throw new ApplicationException(string.Format(Res.LookupPlus.ErrInvalidColumnIndex_2G, "cbCellValueChanged"));
+                    throw new ApplicationException(UtilsUI.BuildAppErrorString(Res.LookupPlus.ErrInvalidColumnIndex_2G, "cbCellValueChanged"));
             }
 
             DataGridViewCell cell = null;

@@ -461,7 +461,7 @@ namespace WelreRio.SqlServer.SSIS
                 // control back to the UI thread before the message box is shown.
                 await System.Threading.Tasks.Task.Run(delegate { ((BaseConnection)independentConnection).Connect(); });
 
-                UtilsUI.ShowInfo(Res.Connections.ConnectionSuccess);
+                UtilsUI.ShowMessage(Res.Connections.ConnectionSuccess, "Open Air Connection", MessageBoxIcon.Asterisk);
             }
             catch (Exception ex)
             {

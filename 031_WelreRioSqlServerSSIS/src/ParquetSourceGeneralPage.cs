@@ -102,7 +102,7 @@ namespace WelreRio.SqlServer.SSIS
       
       this.edtFormat.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
       this.edtFormat.Font = new System.Drawing.Font("Courier New", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-      this.edtFormat.Format = "XML";
+      this.edtFormat.Format = WelreRio.SqlServer.SSIS.EditBox.FormatType.Xml;
       this.edtFormat.ImeMode = System.Windows.Forms.ImeMode.NoControl;
       this.edtFormat.Location = new System.Drawing.Point(80, 0);
       this.edtFormat.Margin = new System.Windows.Forms.Padding(0);

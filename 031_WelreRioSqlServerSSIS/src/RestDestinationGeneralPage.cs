@@ -333,7 +333,7 @@ namespace WelreRio.SqlServer.SSIS
 				using (TextDlg dlg = new TextDlg())
 				{
 					dlg.Text = Res.RestSource.ExtendMetadataDescription;
-					dlg.Format = "JSON";
+					dlg.Format = TextDlg.Formats.Json;
 					dlg.TextResult = string.IsNullOrEmpty(this.m_metadata) ? string.Format("{{\r\n\t\"parameters\":\r\n\t[\r\n\t\t{{\r\n\t\t\t\"name\" : \"{0}\",\r\n\t\t\t\"type\" : \"string | integer | date | datetime | double | boolean\"\r\n\t\t}}\r\n\t],\r\n\t\"metadata\":\r\n\t[\r\n\t\t{{\r\n\t\t\t\"name\" : \"col1\",\r\n\t\t\t\"type\" : \"string | integer | date | datetime | double | boolean\",\r\n\t\t\t\"readOnly\" : \"true|false\",\r\n\t\t\t\"nullable\" : \"true|false\",\r\n\t\t\t\"length\" : \"array only\"\r\n\t\t}},\r\n\t\t{{\r\n\t\t\t\"name\" : \"col2\",\r\n\t\t\t\"type\" : \"string | integer | date | datetime | double | boolean\",\r\n\t\t\t\"readOnly\" : \"true|false\",\r\n\t\t\t\"nullable\" : \"true|false\",\r\n\t\t\t\"columns\":\r\n\t\t\t[\r\n\t\t\t\t{{\r\n\t\t\t\t\t\"name\" : \"col1\",\r\n\t\t\t\t\t\"type\" : \"string | integer | date | datetime | double | boolean\",\r\n\t\t\t\t\t\"readOnly\" : \"true|false\",\r\n\t\t\t\t\t\"nullable\" : \"true|false\"\r\n\t\t\t\t}},\r\n\t\t\t\t{{\r\n\t\t\t\t\t\"name\" : \"col2\",\r\n\t\t\t\t\t\"type\" : \"string | integer | date | datetime | double | boolean\",\r\n\t\t\t\t\t\"readOnly\" : \"true|false\",\r\n\t\t\t\t\t\"nullable\" : \"true|false\"\r\n\t\t\t\t}}\r\n\t\t\t]\r\n\t\t}}\r\n\t]\r\n}}" 
 							, this.icmbTable.Text) 
 						: this.m_metadata;

@@ -214,6 +214,25 @@ namespace WelreRio.SqlServer.SSIS
             ShowException(null, Msg, ExceptionMessageBoxSymbol.Information);
         }
 
+        /// <summary>Tells the user that a connection form's test connected.</summary>
+        public static void ShowMessageBoxConnectionTestSucceeded()
+        {
+            ShowInfo(Res.Connections.TestConnectionSuccess);
+        }
+
+        /// <summary>A message box with the caller's caption and icon, the splash screen taken down first.</summary>
+        public static void ShowMessage(string Msg, string caption, MessageBoxIcon icon)
+        {
+            SplashForm.DismissWithRestore();
+            MessageBox.Show(Msg, caption, MessageBoxButtons.OK, icon);
+        }
+
+        /// <summary>The text of an editor's internal error: the format filled with its arguments (where it arose).</summary>
+        public static string BuildAppErrorString(string format, params object[] args)
+        {
+            return string.Format(format, args);
+        }
+
         public static void ShowException(string Msg)
         {
             ShowException(null, Msg, ExceptionMessageBoxSymbol.Error);

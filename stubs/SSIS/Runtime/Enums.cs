@@ -3,7 +3,7 @@ namespace Microsoft.SqlServer.Dts.Runtime
 {
     public enum DTSExecResult { Success = 0, Failure = 1, Completion = 2, Canceled = 3 }
     public enum DTSExecStatus { None = 0, Validating = 1, Executing = 2, Suspended = 3, Completed = 4, Abend = 5 }
-    public enum DTSLogEntryFrequency { Occasional = 0, Consistent = 1, Proportional = 2, Rare = 3 }
+    public enum DTSLogEntryFrequency { Occasional = 0, Consistent = 1, Proportional = 2, Rare = 3, Occasionally = 4, UsuallyNot = 5 }
     public enum DTSPackageType { Default = 0, DTSWizard = 1, DTSDesigner = 2, SQLReplication = 3, DTSDesigner100 = 5, SQLDBMaint = 6 }
     public enum DTSProtectionLevel { DontSaveSensitive = 0, EncryptSensitiveWithUserKey = 1, EncryptSensitiveWithPassword = 2, EncryptAllWithPassword = 3, EncryptAllWithUserKey = 4, ServerStorage = 5 }
     public enum DTSForcedExecResult { None = -1, Success = 0, Failure = 1, Completion = 2 }

@@ -11,6 +11,12 @@ namespace WelreRio.AmqpClient
     public static class AmqpConnectionHelper
     {
         /// <summary>
+        /// The hash seeds of a consumer's and a producer's connection (the callers take their names), which keep
+        /// the two apart on the same queue and settings.
+        /// </summary>
+        public const string System = nameof(System), Producer = nameof(Producer);
+
+        /// <summary>
         /// One cached session per connection key, shared by every wrapper in the process; an entry
         /// leaves only through ReleaseResources.
         /// </summary>

@@ -40,7 +40,7 @@ namespace WelreRio.AmqpClient
             ConsumerWrapper(ClientConfigs config, string queue, bool confirmMessage, string originConnectionManager)
             {
                 _confirmMessage = confirmMessage;
-                _connection = AmqpConnectionHelper.GetConnectionWrapper(config, originConnectionManager, queue, "System");
+                _connection = AmqpConnectionHelper.GetConnectionWrapper(config, originConnectionManager, queue, nameof(AmqpConnectionHelper.System));
                 _hashCode = _connection.ClientHashCode;
                 // The link name comes from the connection hash alone, so consumers that share a
                 // client also share the same link name.
@@ -63,7 +63,7 @@ namespace WelreRio.AmqpClient
                 // The pool key mixes the queue name with a fixed suffix, so a consumer and a
                 // producer on the same queue and config never share a pooled instance.
                 return (ConsumerWrapper)GetInstance(
-                    consumerConfig.GetHashCode(queue + "System"),
+                    consumerConfig.GetHashCode(queue + nameof(AmqpConnectionHelper.System)),
                     () => new ConsumerWrapper(consumerConfig, queue, confirmMessage, originConnectionManager),
                     retainSameConnection);
             }
@@ -292,7 +292,7 @@ namespace WelreRio.AmqpClient
 
             ProducerWrapper(ClientConfigs config, string queue, string originConnectionManager)
             {
-                _connection = AmqpConnectionHelper.ConnectionWrapper.GetConnectionWrapper(config, queue, "Producer", originConnectionManager);
+                _connection = AmqpConnectionHelper.ConnectionWrapper.GetConnectionWrapper(config, queue, nameof(AmqpConnectionHelper.Producer), originConnectionManager);
                 _hashCode = _connection.ClientHashCode;
                 // Ticks are appended so that each producer created on a shared connection gets a
                 // distinct link name.
@@ -310,7 +310,7 @@ namespace WelreRio.AmqpClient
                 // The pool key uses the "Producer" suffix, which keeps it apart from consumer
                 // entries for the same queue.
                 return (ProducerWrapper)GetInstance(
-                    clientConfig.GetHashCode(queue + "Producer"),
+                    clientConfig.GetHashCode(queue + nameof(AmqpConnectionHelper.Producer)),
                     () => new ProducerWrapper(clientConfig, queue, originConnectionManager),
                     retainSameConnection);
             }

@@ -2085,7 +2085,7 @@ namespace WelreRio.Rest
 			name = name.Trim();
 
             // remove single quotes
-		    if (name.StartsWith("'") && name.EndsWith("'"))
+		    if (name.StartsWith(Utils.Literals.SinglelQuote) && name.EndsWith(Utils.Literals.SinglelQuote))
             {
                 name = name.Substring(1, name.Length - 2);
             }

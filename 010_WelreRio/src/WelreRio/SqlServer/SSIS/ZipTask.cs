@@ -135,7 +135,7 @@ namespace WelreRio.SqlServer.SSIS
             base.InitializeTask(connections, variableDispenser, events, log, eventInfos, logEntryInfos, refTracker);
 
             // Register the event log listeners
-            logEntryInfos.Add(Res.Zip.Task, Res.Zip.LogEntryDesc, DTSLogEntryFrequency.Occasional);
+            logEntryInfos.Add(Res.Zip.Task, Res.Zip.LogEntryDesc, DTSLogEntryFrequency.UsuallyNot);
         }
         #endregion
 
@@ -670,10 +670,9 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 bool bOwnStream;
-                // bOwnStream tells whether the stream was opened here (a file) and so must be
-                // closed. A stream stored in an Object variable is left open for its reader.
-                Stream outStream = m_helper.SetupOutputStream(Target, IsTargetVariable);
-                bOwnStream = !(IsTargetVariable && m_helper.GetVariableType(Target) == TypeCode.Object);
+                // StoreStream reports through bOwnStream whether this method opened the stream and
+                // so must close it. A variable-backed stream is left open for its owner.
+                Stream outStream = m_helper.StoreStream(Target, IsTargetVariable, out bOwnStream);
                 // Decompressing zip or tar writes into a folder, so a file stream opened on the
                 // target path is closed and the file deleted. The archive is then given the target
                 // path instead of a stream. Leaving the stream open would hold a lock on the path
@@ -789,8 +788,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 bool bOwnStream;
-                Stream outStream = m_helper.SetupOutputStream(Target, IsTargetVariable);
-                bOwnStream = !(IsTargetVariable && m_helper.GetVariableType(Target) == TypeCode.Object);
+                Stream outStream = m_helper.StoreStream(Target, IsTargetVariable, out bOwnStream);
                 if (bOwnStream && Action == CompressionMode.Decompress)
                 {
                     outStream.Dispose();
@@ -983,8 +981,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 bool bOwnStream;
-                Stream outStream = m_helper.SetupOutputStream(Target, IsTargetVariable);
-                bOwnStream = !(IsTargetVariable && m_helper.GetVariableType(Target) == TypeCode.Object);
+                Stream outStream = m_helper.StoreStream(Target, IsTargetVariable, out bOwnStream);
                 if (outStream != null)
                 {
                     unzip.TargetStream = outStream;

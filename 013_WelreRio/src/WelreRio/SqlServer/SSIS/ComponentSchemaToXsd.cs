@@ -280,7 +280,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else
                 {
-                    element.SchemaTypeName = new XmlQualifiedName(dataType.XmlDataType, XmlSchema.Namespace);
+                    element.SchemaTypeName = new XmlQualifiedName(dataType.XmlDataType, XmlConstants.NamespaceXmlSchema);
                 }
             }
             else
@@ -313,7 +313,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else
                 {
-                    schemaSimpleContentExtension.BaseTypeName = new XmlQualifiedName(dataType.XmlDataType, XmlSchema.Namespace);
+                    schemaSimpleContentExtension.BaseTypeName = new XmlQualifiedName(dataType.XmlDataType, XmlConstants.NamespaceXmlSchema);
                 }
                 
                 schemaSimpleContent.Content = schemaSimpleContentExtension;
@@ -344,7 +344,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // attribute without restrictions
                 
-                attribute.SchemaTypeName = new XmlQualifiedName(dataType.XmlDataType, XmlSchema.Namespace);
+                attribute.SchemaTypeName = new XmlQualifiedName(dataType.XmlDataType, XmlConstants.NamespaceXmlSchema);
             }
         }
 
@@ -358,7 +358,7 @@ namespace WelreRio.SqlServer.SSIS
             
             XmlSchemaSimpleTypeRestriction restriction = new XmlSchemaSimpleTypeRestriction
                 {
-                    BaseTypeName = new XmlQualifiedName(commonDataType.XmlDataType, XmlSchema.Namespace),
+                    BaseTypeName = new XmlQualifiedName(commonDataType.XmlDataType, XmlConstants.NamespaceXmlSchema),
                 };
 
             if (commonDataType.HasLength)

@@ -69,10 +69,20 @@ namespace WelreRio.SqlServer.SSIS
 		/// output's progress channel.
 		/// </summary>
 		[JSFunction(Name = "progress")]
-		public void DTsProgress(int percentComplete, params object[] items) { Output.LogProgress(percentComplete, items); }
+		public void DTsProgress(int percentComplete, params object[] items) { Output.LogProgress(percentComplete, FormatObjects(items)); }
 
 		[JSFunction(Name = "count")]
-		public void DTsCount(params object[] items) { Output.LogCount(items); }
+		public void DTsCount(params object[] items) { Output.LogCount(FormatObjects(items)); }
+
+		/// <summary>
+		/// The items with a leading format string's placeholders (%s, %d, ...) filled, as the base console
+		/// formats them for log; Jurassic keeps that method private.
+		/// </summary>
+		private static object[] FormatObjects(object[] items)
+		{
+			return (object[])typeof(FirebugConsole).GetMethod(nameof(FormatObjects), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+				.Invoke(null, new object[] { items });
+		}
 
 		/// <summary>
 		/// Hides the base Output with a typed view; it is null if the base output is not a

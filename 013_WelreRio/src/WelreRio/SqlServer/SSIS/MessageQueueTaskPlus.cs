@@ -126,7 +126,7 @@ namespace WelreRio.SqlServer.SSIS
 
             taskHelper.TrackInitialize();
 
-            logEntryInfos.Add(Res.MessageQueue.Task, Res.MessageQueue.LogEntryDesc, DTSLogEntryFrequency.Occasional);
+            logEntryInfos.Add(Res.MessageQueue.Task, Res.MessageQueue.LogEntryDesc, DTSLogEntryFrequency.Occasionally);
         }
 
         public override DTSExecResult Validate(Connections connections, VariableDispenser varDispenser,

@@ -545,6 +545,15 @@ namespace WelreRio.SqlServer.SSIS
 			return SetupOutputStream(stmVar, useVariable, () => new PipeStreamEx() { CanFlush = false });
 		}
 
+		// The target's output stream; ownStream tells whether it was opened here (a file) and must be closed by
+		// the caller: a stream stored in an Object variable stays open for its reader.
+		public Stream StoreStream(string stmVar, bool useVariable, out bool ownStream)
+		{
+			Stream stm = SetupOutputStream(stmVar, useVariable);
+			ownStream = !(useVariable && GetVariableType(stmVar) == TypeCode.Object);
+			return stm;
+		}
+
 		public FileInfoStream SetupOutputStream(string stmVar, bool useVariable, Func<Stream> customOutputStreamCreator)
 		{
 			FileInfoStream stm = null;

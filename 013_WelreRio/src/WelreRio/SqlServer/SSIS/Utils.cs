@@ -2191,6 +2191,12 @@ namespace WelreRio.SqlServer.SSIS
             }
         }
 
+        // Literal texts the parsers compare with.
+        internal static class Literals
+        {
+            public const string SinglelQuote = "'";
+        }
+
         internal sealed class ConnTypeStrings
 		{
             public const string Oledb = "OLEDB";

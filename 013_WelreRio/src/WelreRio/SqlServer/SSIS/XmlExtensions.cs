@@ -229,4 +229,19 @@ namespace WelreRio.SqlServer.SSIS
             return rootNode;
         }
     }
+
+    // The names of the XML Schema namespace and of the kinds of schema entity, as the importer's keys give them.
+    internal static class XmlConstants
+    {
+        public const string NamespaceXmlSchema = XmlSchema.Namespace;
+    }
+
+    internal static class XmlSchemaNames
+    {
+        internal static class EntityName
+        {
+            // An attribute's key is its name after "@" (see XmlExtensions.GetName).
+            public const string attribute = "@";
+        }
+    }
 }

@@ -660,7 +660,7 @@ namespace WelreRio.SqlServer.SSIS
                     XmlQualifiedName attrRef = attribute.RefName;
                     XmlSchemaAttribute attribute1 = attribute;
                     if (!attrRef.IsEmpty)
-                        attribute1 = ResolvePatchReference(schemaObjectsByName, elementSchemaParent, collection, attribute, "@" + attrRef.Name) as XmlSchemaAttribute;
+                        attribute1 = ResolvePatchReference(schemaObjectsByName, elementSchemaParent, collection, attribute, XmlSchemaNames.EntityName.attribute + attrRef.Name) as XmlSchemaAttribute;
 
                     XmlQualifiedName attrSchemaTypeName = attribute1.SchemaTypeName;
                     if (!attrSchemaTypeName.IsEmpty)

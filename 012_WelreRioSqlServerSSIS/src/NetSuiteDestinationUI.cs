@@ -27,8 +27,10 @@ namespace WelreRio.SqlServer.SSIS
 				form.Text = global::Res.NetSuiteDestination.Title;
 				form.Description = global::Res.NetSuiteDestination.DescriptionUI;
 
-				// The task host is not exposed directly; the base reads it through the component's metadata.
-				TaskHost th = GetTaskHost();
+				// The task host is not exposed directly, so it is read by property name, first
+				// from this UI and then from the pipeline task designer.
+				object pipelineTaskDesigner = UtilsUI.GetProperty(this, "PipelineTaskDesigner");
+				TaskHost th = (TaskHost)UtilsUI.GetProperty(pipelineTaskDesigner, "PipelineTaskHost");
 
 				// The general page is added first, before the mappings and error pages.
 				NetSuiteDestinationGeneralPage pg = new NetSuiteDestinationGeneralPage();

@@ -115,12 +115,10 @@ namespace WelreRio.SqlServer.SSIS
                 // message box is shown from the UI thread. A successful test shows nothing.
                 await System.Threading.Tasks.Task.Run(() =>
                 {
-                    // A separate connection is built from the edited one for the test only, as the
-                    // connection manager builds it.
-                    var independentConnection = new WelreRio.NetSuite.Connection();
-                    independentConnection.ConnectionString = m_connection.ConnectionString;
-                    independentConnection.ServerPassword = m_connection.ServerPassword;
-                    independentConnection.ProxyPassword = m_connection.ProxyPassword;
+                    // A separate connection is built from the connection manager for the test
+                    // only.
+                    var independentConnection =
+                        new WelreRio.NetSuite.Connection((NetSuiteConnectionManager)m_connection.ConnectionManager, null);
 
                     independentConnection.Connect();
                 });
@@ -128,8 +126,16 @@ namespace WelreRio.SqlServer.SSIS
             }
             catch (Exception ex)
             {
-                UtilsUI.ShowException(ex);
+                ShowMessage("Test Connection", ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Shows the message of a failed test under the caption.
+        /// </summary>
+        private static void ShowMessage(string caption, string message)
+        {
+            UtilsUI.ShowMessage(message, caption, MessageBoxIcon.Error);
         }
 
         /// <summary>

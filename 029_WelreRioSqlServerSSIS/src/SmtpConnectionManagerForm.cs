@@ -657,9 +657,7 @@ namespace WelreRio.SqlServer.SSIS
             SmtpConnection independentConnection = new SmtpConnection();
             // The test runs on a separate SmtpConnection built from the stored values, so
             // connecting and disposing it never touches the connection the designer is editing.
-            independentConnection.ConnectionString = m_connection.ConnectionString;
-            independentConnection.ServerPassword = m_connection.ServerPassword;
-            independentConnection.ProxyPassword = m_connection.ProxyPassword;
+            independentConnection.JoinValues(m_connection.Values);
 
             try
             {

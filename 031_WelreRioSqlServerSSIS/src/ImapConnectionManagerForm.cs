@@ -710,6 +710,8 @@ namespace WelreRio.SqlServer.SSIS
             // Create independant connection to avoid transaction issues.
             var independentConnection = new ImapConnection
             {
+                ServiceProvider = null,
+                Connections = null
             };
             try
             {
@@ -732,14 +734,25 @@ namespace WelreRio.SqlServer.SSIS
                 tbServerUser.Text = independentConnection.ServerUser;
                 tbServerPassword.Text = independentConnection.ServerPassword;
 
-                UtilsUI.ShowInfo(string.Format($"Authenticated.\nUser: ({independentConnection.ServerUser})"));
+                LogMessage(false, string.Format($"Authenticated.\nUser: ({independentConnection.ServerUser})"));
             }
             catch (Exception ex)
             {
 	            // Any failure, from the background Connect or from starting the browser, ends up
 	            // here as a logged error.
-	            UtilsUI.ShowException(ex);
+	            LogMessage(true, Utils.DetailedErrorMessage(ex));
             }
+        }
+
+        /// <summary>
+        /// Shows a message of the sign-in test, as an error or as information.
+        /// </summary>
+        private void LogMessage(bool isError, string message)
+        {
+            if (isError)
+                UtilsUI.ShowException(message);
+            else
+                UtilsUI.ShowInfo(message);
         }
 
         /// <summary>

@@ -606,10 +606,10 @@ namespace WelreRio.SqlServer.SSIS
             // are not used or changed by it.
             JabberConnection independentConnection = (JabberConnection)UtilsUI.AcquireIndependentConnection(m_connectionManager);
 
-            await UtilsUI.TestConnection(btnCheck, () =>
+            await UtilsUI.PerformOperationAsync(() =>
             {
                 ((jabber.client.JabberClient)(independentConnection.Connect())).Close();
-            }, () => { });
+            }, Res.Connections.TestConnectionText);
 
         }
         void LoadProps()

@@ -11,6 +11,9 @@ namespace WelreRio.SqlServer.SSIS
     [HelpContext("http://docs.vendor.example/ssis/mongodb-destination")]
     internal sealed class MongoDbDestinationGeneralPage : BaseDataFlowComponentPage
     {
+        /// <summary>The connection type of the MongoDB connection manager, which the page lists and creates.</summary>
+        private const string WelreRio_SSIS_MongoDbConnectionManager = MongoDbConnectionManager.ConnectionTypeName;
+
         private System.Windows.Forms.Label lblConnection;
         private ConnectionSelector cmbConnection;
         private System.Windows.Forms.Label label1;
@@ -379,7 +382,7 @@ namespace WelreRio.SqlServer.SSIS
         
         private void NewConnectionClick(object sender, EventArgs e)
         {
-            if (NewConnection(MongoDbConnectionManager.ConnectionTypeName) != null)
+            if (NewConnection(WelreRio_SSIS_MongoDbConnectionManager.ToString()) != null)
             {
                 UpdateConnections();
 
@@ -396,7 +399,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void UpdateConnections()
         {
-            cmbConnection.SetConnections(GetConnectionsWithStatus(MongoDbConnectionManager.ConnectionTypeName));
+            cmbConnection.SetConnections(GetConnectionsWithStatus(WelreRio_SSIS_MongoDbConnectionManager.ToString()));
         }
 
         private void InitializeControls()

@@ -76,11 +76,11 @@ namespace WelreRio.SqlServer.SSIS
       try
       {
         await System.Threading.Tasks.Task.Run(() => independentConnection.Connect());
-        MessageBox.Show(this, Res.Connections.TestSuccess, System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        MessageBoxEx.Show(this, Res.Connections.TestSuccess, System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
       }
       catch (Exception ex)
       {
-        MessageBox.Show(this, ex.Message, System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+        MessageBoxEx.Show(this, ex.Message, System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
       }
     }
     #endregion

@@ -545,10 +545,10 @@ namespace WelreRio.SqlServer.SSIS
             // initializes the code generator class
             switch (lang)
             {
-                case VSTAScriptLanguages.VisualBasic: //VB
+                case Constants.VB_NET: //VB
                     m_CodeGenerator = new VBCodeGenerator();
                     break;
-                case VSTAScriptLanguages.CSharp: //C#
+                case Constants.C_SHARP: //C#
                     m_CodeGenerator = new CSCodeGenerator();
                     break;
                 default:

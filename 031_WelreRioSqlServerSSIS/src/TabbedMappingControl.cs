@@ -3,7 +3,7 @@ using Microsoft.DataWarehouse.Controls;
 namespace WelreRio.SqlServer.SSIS
 {
     /// <summary>
-    /// Mapping control of one mapping mode (insert, update or where) of the Database Destination.
+    /// Mapping control that does not generate mappings when working in EmptyMode.
     /// </summary>
     public class TabbedMappingControl : DataFlowMappingControl
     {
@@ -16,13 +16,13 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// The base control generates automatic mappings in every mode (the component has no empty mode).
+        /// Returning false in EmptyMode keeps the base control from generating automatic mappings.
         /// </summary>
         protected override bool _ShouldGenerateMappings
         {
             get
             {
-                return true;
+                return MappingMode != DatabaseDestinationMappings.MappingMode.EmptyMode;
             }
         }
 

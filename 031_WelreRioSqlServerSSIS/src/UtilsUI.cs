@@ -1014,6 +1014,22 @@ namespace WelreRio.SqlServer.SSIS
                 ShowInfo(Res.Connections.TestConnectionSuccess);
         }
 
+        /// <summary>
+        /// Runs the operation off the UI thread and reports its outcome in a message box captioned with the operation's text
+        /// </summary>
+        public static async System.Threading.Tasks.Task PerformOperationAsync(Action operation, string text)
+        {
+            try
+            {
+                await System.Threading.Tasks.Task.Run(operation);
+                ShowMessage(Res.Connections.TestConnectionSuccess, text, MessageBoxIcon.Information);
+            }
+            catch (Exception ex)
+            {
+                ShowMessage(ex.Message, text, MessageBoxIcon.Error);
+            }
+        }
+
         public sealed class CancellableExecutionResult<T>
         {
             bool _isCanceled;

@@ -226,6 +226,24 @@ namespace WelreRio.NetSuite
 		}
 
 		/// <summary>
+		/// A separate connection of the manager's values, copied from the one the manager hands out for the transaction.
+		/// </summary>
+		public Connection(SqlServer.SSIS.NetSuiteConnectionManager manager, object txn)
+		{
+			Connection source = (Connection)manager.AcquireConnection(txn);
+			string connectionString = source.ConnectionString;
+			ConnectionString = source.m_connectionString;
+			ServerPassword = source.ServerPassword;
+			ProxyPassword = source.ProxyPassword;
+			ConnectionManager = manager;
+		}
+
+		/// <summary>
+		/// The connection manager that handed this connection out (null for one made on its own).
+		/// </summary>
+		public SqlServer.SSIS.NetSuiteConnectionManager ConnectionManager { get; internal set; }
+
+		/// <summary>
 		/// Connect and Dispose both lock on this instance, so two threads cannot create two
 		/// services for one connection. Once connected, the same service is returned on every call.
 		/// </summary>

@@ -35,7 +35,11 @@ namespace WelreRio.SqlServer.SSIS
             /// Mappings used for physical table where clause. 
             /// Contains entries from external columns that are used for comparing and corresponding input columns.
             /// </summary>
-            WhereMappings
+            WhereMappings,
+            /// <summary>
+            /// No mappings: a mapping control in this mode generates none of its own.
+            /// </summary>
+            EmptyMode
         }
 
         protected Dictionary<string, string> m_insertMappingsUI = new Dictionary<string, string>();

@@ -391,6 +391,12 @@ namespace WelreRio.SqlServer.SSIS
 			}
 		}
 
+		/// <summary>The designer's services, for a connection that the editor opens (none for the editor's sign-in test).</summary>
+		public IServiceProvider ServiceProvider { get; set; }
+
+		/// <summary>The package's connections, for a connection that the editor opens (none for the editor's sign-in test).</summary>
+		public Microsoft.SqlServer.Dts.Runtime.Connections Connections { get; set; }
+
 		int IImapConnection.ConnectionType
 		{
 			get

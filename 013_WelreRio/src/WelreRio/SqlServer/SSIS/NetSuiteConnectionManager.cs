@@ -97,6 +97,7 @@ namespace WelreRio.SqlServer.SSIS
 				conn.ServerPassword = m_connection.ServerPassword;
 				conn.ProxyPassword = m_connection.ProxyPassword;
 			}
+			conn.ConnectionManager = this;
 			return conn;
 		}
 

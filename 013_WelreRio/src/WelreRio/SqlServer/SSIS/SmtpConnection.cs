@@ -424,6 +424,26 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
+        /// All the connection's values, its user and passwords included (the internal copy of the connection string).
+        /// </summary>
+        public string Values
+        {
+            get
+            {
+                string connectionString = ConnectionString;
+                return m_connectionString;
+            }
+        }
+
+        /// <summary>
+        /// Takes another connection's values (its Values) into this connection.
+        /// </summary>
+        public void JoinValues(string values)
+        {
+            ConnectionString = values;
+        }
+
+        /// <summary>
         /// Connection string. The returned value holds no credentials;
         /// the internal copy also holds the user and the passwords.
         /// </summary>

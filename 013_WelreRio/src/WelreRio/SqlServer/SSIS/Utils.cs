@@ -1854,6 +1854,15 @@ namespace WelreRio.SqlServer.SSIS
             return comException.Message;
         }
 
+        /// <summary>The exception's message followed by those of its inner exceptions, one a line.</summary>
+        public static string DetailedErrorMessage(Exception ex)
+        {
+            string message = ex.Message;
+            for (Exception inner = ex.InnerException; inner != null; inner = inner.InnerException)
+                message += "\r\n" + inner.Message;
+            return message;
+        }
+
         public static string GetExceptionMessage(Exception ex, string message = null)
         {
             string msg = message == null ? ex.ToString() : string.Format("{0} {1}", message, ex);

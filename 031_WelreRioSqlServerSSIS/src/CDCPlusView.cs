@@ -165,7 +165,7 @@ namespace WelreRio.SqlServer.SSIS
     {
       private string name;
       private string description;
-      private string connectionType = CDCHelper.ConnectionTypeADO_NET;
+      private string connectionType = CDCPlusHelper.ConnectionTypes[0];
       private string connection = string.Empty;
       private string database = string.Empty;
       private string operation = string.Empty;
@@ -179,7 +179,7 @@ namespace WelreRio.SqlServer.SSIS
       {
         this.host = host;
 
-        connectionType = CDCHelper.ConnectionTypeADO_NET;
+        connectionType = CDCPlusHelper.ConnectionTypes[0];
 
         // The connections argument passed to OnInitialize must be an IDtsConnectionService; any
         // other type fails the cast here.
@@ -316,7 +316,7 @@ namespace WelreRio.SqlServer.SSIS
 
         // The LSN field is shown only for the third operation on SQL Server, which matches the
         // Operation setter clearing the LSN for any other operation.
-        if (Operation == CDCHelper.IncrementalStart && dbDriver == CDCHelper.DBType.SQLServer)
+        if (Operation == CDCPlusHelper.OperationStr[2] && dbDriver == CDCHelper.DBType.SQLServer)
             propertyDescriptors.Add(ps.Find("SQLServerLSN", false));
 
         propertyDescriptors.Add(ps.Find("AutoStoreState", false));
@@ -468,7 +468,7 @@ namespace WelreRio.SqlServer.SSIS
           if (value != operation)
           {
             operation = value;
-            if (operation != CDCHelper.IncrementalStart)
+            if (operation != CDCPlusHelper.OperationStr[2])
             {
                 sqlserverlsn = string.Empty;
             }
@@ -704,18 +704,18 @@ namespace WelreRio.SqlServer.SSIS
         if (dbDriver == CDCHelper.DBType.PostgreSQL)
         {
           return new[] {
-          CDCHelper.IncrementalStart,
-          CDCHelper.IncrementalEnd,
-          CDCHelper.MarkInitialLoadEnd
+          CDCPlusHelper.OperationStr[2],
+          CDCPlusHelper.OperationStr[3],
+          CDCPlusHelper.OperationStr[4]
         };
         }
 
         return new[] {
-        CDCHelper.GetSnapshotRange,
-        CDCHelper.GetProcessingRange,
-        CDCHelper.IncrementalStart,
-        CDCHelper.IncrementalEnd,
-        CDCHelper.MarkInitialLoadEnd};
+        CDCPlusHelper.OperationStr[0],
+        CDCPlusHelper.OperationStr[1],
+        CDCPlusHelper.OperationStr[2],
+        CDCPlusHelper.OperationStr[3],
+        CDCPlusHelper.OperationStr[4]};
       }
 
       public string[] GetStateTables()
@@ -763,7 +763,7 @@ namespace WelreRio.SqlServer.SSIS
         return (string[])tbs.ToArray(typeof(string));
       }
 
-      private static readonly object[] ConnectionTypeList = { CDCHelper.ConnectionTypeADO_NET, "OLEDB", "POSTGRESQL" };
+      private static readonly object[] ConnectionTypeList = CDCPlusHelper.ConnectionTypes;
 
       public object[] GetConnectionTypes()
       {

@@ -546,7 +546,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		void refreshConnectionBtn_Click(object sender, EventArgs e)
 		{
-			Microsoft.SqlServer.Dts.Runtime.ConnectionManager connection = NewConnection(CrmSource.Consts.CrmConnection);
+			Microsoft.SqlServer.Dts.Runtime.ConnectionManager connection = NewConnection(WelreRio.Dynamics.Crm.Connection.ConnectionManagerType);
 
 			if (connection != null)
 			{
@@ -558,7 +558,7 @@ namespace WelreRio.SqlServer.SSIS
 		void RefreshConnections()
 		{
 			connectionCB.Items.Clear();
-			connectionCB.Items.AddRange(GetConnections(CrmSource.Consts.CrmConnection));
+			connectionCB.Items.AddRange(GetConnections(WelreRio.Dynamics.Crm.Connection.ConnectionManagerType));
 		}
 
 		void refreshEntities()

@@ -206,6 +206,15 @@ namespace WelreRio.SqlServer.SSIS
             return conn;
         }
 
+        /// <summary>
+        /// What the UI mappings are kept for (written from the editor's callers, which hand it to the
+        /// mappings' action parameter): the action picked on this page.
+        /// </summary>
+        internal DatabaseDestination.ActionTypes GetDbConnectionString()
+        {
+            return ActionType;
+        }
+
         #region IProperties Implementation
 
         internal DatabaseDestination.ActionTypes ActionType

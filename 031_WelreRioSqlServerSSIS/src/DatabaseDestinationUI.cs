@@ -172,7 +172,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			// UI mappings are saved for the action picked on the general page, so a change of
 			// action on that page is reflected here.
-			_mappingsUI.SaveUIMappings(_pageGeneral.ActionType);
+			_mappingsUI.SaveUIMappings(_pageGeneral.GetDbConnectionString());
 
 			return true;
 		}
@@ -573,7 +573,7 @@ namespace WelreRio.SqlServer.SSIS
 					return;
 
 				// Unmapping needs the action because the mapping set depends on it.
-				_mappingsUI.UnmapColumns(_pageGeneral.ActionType, tabControl.MappingMode, extColumn.Name, virColumn.Name);
+				_mappingsUI.UnmapColumns(_pageGeneral.GetDbConnectionString(), tabControl.MappingMode, extColumn.Name, virColumn.Name);
 			}
 			catch (Exception exc)
 			{
@@ -599,7 +599,7 @@ namespace WelreRio.SqlServer.SSIS
 				string sDestinationColumn = (e.DestinationColumn.Tag as IDTSVirtualInputColumn100).Name;
 				string sExternalColumn = extColumn.Name;
 
-				bool bIsInputColumnMapped = _mappingsUI.IsInputColumnMapped(_pageGeneral.ActionType, tabControl.MappingMode, sExternalColumn, sDestinationColumn);
+				bool bIsInputColumnMapped = _mappingsUI.IsInputColumnMapped(_pageGeneral.GetDbConnectionString(), tabControl.MappingMode, sExternalColumn, sDestinationColumn);
 				// Each input column may be mapped once per mode. Automatic generation silently
 				// skips a taken column; a manual drop asks the user, and on Yes the old mapping is
 				// removed before the new one is allowed.
@@ -611,12 +611,12 @@ namespace WelreRio.SqlServer.SSIS
 					string sMessage = Res.DatabaseDestination.AskInputColumnMapped;
 					DialogResult dr = MessageBox.Show(sMessage, Res.DatabaseDestination.DisplayName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 					if (dr == DialogResult.Yes)
-						_mappingsUI.UnmapInputColumn(_pageGeneral.ActionType, tabControl.MappingMode, sExternalColumn, sDestinationColumn);
+						_mappingsUI.UnmapInputColumn(_pageGeneral.GetDbConnectionString(), tabControl.MappingMode, sExternalColumn, sDestinationColumn);
 
 					return dr == DialogResult.Yes;
 				}
 
-				bool bIsSameMappingUpdateMatch = _mappingsUI.IsSameMappingUpdateMatch(_pageGeneral.ActionType, tabControl.MappingMode, sExternalColumn, sDestinationColumn);
+				bool bIsSameMappingUpdateMatch = _mappingsUI.IsSameMappingUpdateMatch(_pageGeneral.GetDbConnectionString(), tabControl.MappingMode, sExternalColumn, sDestinationColumn);
 				// A mapping already used for the update match is refused; a manual drop also shows
 				// an error, while generation just skips it.
 				if (bIsSameMappingUpdateMatch)
@@ -667,14 +667,14 @@ namespace WelreRio.SqlServer.SSIS
 			_clearUIMappings = true;
 
 			// remember the old mappings
-			_mappingsUI.RememberMappings((sender as DatabaseDestinationGeneralPage).ActionType);
+			_mappingsUI.RememberMappings((sender as DatabaseDestinationGeneralPage).GetDbConnectionString());
 		}
 
 		private void _OnPageGeneralBeforeSave(object sender, EventArgs e)
 		{
 			// If remembered mappings were put back, or the component is flagged as old, UI
 			// mappings are saved now because the mapping page's own save may never run.
-			bool restored = _mappingsUI.RestoreMappings((sender as DatabaseDestinationGeneralPage).ActionType);
+			bool restored = _mappingsUI.RestoreMappings((sender as DatabaseDestinationGeneralPage).GetDbConnectionString());
 			if (restored || _mappingsUI.OldComponent)
 				SavePageState(); // force save UI mappings as well
 		}

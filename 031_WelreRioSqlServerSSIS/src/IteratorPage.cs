@@ -45,7 +45,7 @@ namespace WelreRio.SqlServer.SSIS
 
             InitContextVariables();
             
-            SetControlToolTip(buttonCallPagination, Res.CommonUI.PAGINATION_TOOLTIP);
+            SetControlToolTip(buttonCallPagination, SetupPagination.PAGINATION_TOOLTIP);
         }
 
         private void InitContextVariables()

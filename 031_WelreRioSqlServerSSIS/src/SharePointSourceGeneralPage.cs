@@ -243,7 +243,7 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 		{
 			// Field loading failures are ignored, so choosing a list still works while the server
 			// is unreachable and the designer keeps its old fields.
-			camlDesigner.Fields = String.IsNullOrWhiteSpace(s) ? new ArrayList() : (ArrayList)InvokeComponentMethod(nameof(SharePointSource.GetListFields), null);
+			camlDesigner.Fields = String.IsNullOrWhiteSpace(s) ? new ArrayList() : CamlEditor.GetListFields((SharePointSource)Component, ComponentMetadata, GetConnections());
 		}
 		catch {}
 
@@ -415,7 +415,7 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 		{
 			try
 			{
-				camlDesigner.Fields = (ArrayList)InvokeComponentMethod(nameof(SharePointSource.GetListFields), null);
+				camlDesigner.Fields = CamlEditor.GetListFields((SharePointSource)Component, ComponentMetadata, GetConnections());
 			}
 			catch {}
 		}

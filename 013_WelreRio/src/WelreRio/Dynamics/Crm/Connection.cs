@@ -26,6 +26,8 @@ namespace WelreRio.Dynamics.Crm
 		// The service numbers under the names the entity classes use.
 		internal const int CRM_SERVICE = (int)ConnectionServiceType.CrmService;
 		internal const int METADATA_SERVICE = (int)ConnectionServiceType.MetadataService;
+		// The type name of the CRM connection manager (CrmConnectionManager's ConnectionType), as the editors ask for it.
+		internal const string ConnectionManagerType = "DYNAMICS-CRM";
 
 		internal static class ServiceType
 		{

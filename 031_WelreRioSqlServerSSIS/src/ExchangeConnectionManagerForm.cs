@@ -491,7 +491,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				catch (Exception ex)
 				{
-					UtilsUI.ShowException(ex);
+					UtilsUI.ShowException(Utils.FormatTestConnectionException(ex));
 				}
 				finally
 				{

@@ -313,7 +313,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (value == Res.Common.NEW_VARIABLE)
 			{
 				// Create new variable
-				var variable = (ServiceProvider.GetService(typeof(IDtsVariableService)) as IDtsVariableService).PromptAndCreateVariable(this, null, null, "ssisFF_File", typeof(object));
+				var variable = (ServiceProvider.GetService(typeof(IDtsVariableService)) as IDtsVariableService).PromptAndCreateVariable(this, null, FlatFileSource.SsisFlatFileSource, "ssisFF_File", typeof(object));
 				if (variable != null)
 				{
 					InitializeVariableList();

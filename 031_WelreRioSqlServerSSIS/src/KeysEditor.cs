@@ -33,8 +33,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			string s = string.Empty;
 
-			// PgpTask's ActionTypes has no Export (no part's task exports keys): the name is compared, so this branch stays unused
-			if (node.GetAction().ToString() == "Export")
+			if (node.GetAction() == PgpTask.ActionTypes.Export)
 			{
 				// In export mode the current value is split on '\n', and keys whose names match a
 				// part start out checked.

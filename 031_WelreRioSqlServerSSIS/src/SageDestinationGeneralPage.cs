@@ -420,7 +420,7 @@ namespace WelreRio.SqlServer.SSIS
 				form.AddPage(Res.SageDestination.GeneralTab, general);
 
 				// Mappings.
-				AddDestinationMappingsPageToForm(form, Res.Common.MappingTab);
+				AddDestinationMappingsPageToForm(form, SageDestination.PageMappings);
 
 				// Error disposition.
 				AddErrorDispositionPage(form, UtilsUI.GetErrorDispositionPageHelp());

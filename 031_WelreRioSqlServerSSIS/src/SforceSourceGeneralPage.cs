@@ -129,6 +129,9 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     string column = columnList[i].Item1;
                     WelreRio.Sforce.Service.Field field = columnList[i].Item2;
+                    // Fields with soapType Item get no preview column.
+                    if (field.soapType == WelreRio.Sforce.Service.soapType.Item)
+                        continue;
                     
                     // The header uses the index in the full column list, so header numbers skip
                     // where fields were filtered out.

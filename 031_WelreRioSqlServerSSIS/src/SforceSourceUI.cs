@@ -39,7 +39,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 // add pages to form
                 form.AddPage(Res.SforceSource.GeneralTab, generalPage);
-                base.AddSourceColumnsPageToForm(form, "GeneralErrorColumnsPage");
+                base.AddSourceColumnsPageToForm(form, SforceSource.PROP_COLUMNS);
                 PreviewPage previewPage = new PreviewPage();
                 // The preview is filled by the general page, so it uses that page's connection and
                 // current property values.

@@ -424,7 +424,7 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 	/// <summary>
 	/// Packs the two flags into the filter dropdown index: bit 0 is IncludeFolders and bit 1 is
 	/// Recursive. For example, recursive without folders gives 2. The order must match
-	/// filter entries 0 to 3.
+	/// DataSourceFilter entries 0 to 3.
 	/// </summary>
 	private int GetDataSourceFilter()
 	{
@@ -467,10 +467,10 @@ internal sealed partial class SharePointSourceGeneralPage : BaseDataFlowComponen
 	private void LoadDataSourceFilter()
 	{
 		cmbDataSourceFilter.Items.Clear();
-		cmbDataSourceFilter.Items.Add("Items");
-		cmbDataSourceFilter.Items.Add("Items and folders");
-		cmbDataSourceFilter.Items.Add("Items in subfolders");
-		cmbDataSourceFilter.Items.Add("Items and folders in subfolders");
+		cmbDataSourceFilter.Items.Add(SharePointSource.Consts.DataSourceFilter[0]);
+		cmbDataSourceFilter.Items.Add(SharePointSource.Consts.DataSourceFilter[1]);
+		cmbDataSourceFilter.Items.Add(SharePointSource.Consts.DataSourceFilter[2]);
+		cmbDataSourceFilter.Items.Add(SharePointSource.Consts.DataSourceFilter[3]);
 	}
 
 	#endregion

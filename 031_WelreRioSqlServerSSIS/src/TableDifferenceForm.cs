@@ -111,12 +111,23 @@ namespace WelreRio.SqlServer.SSIS
             switch (colIndex)
             {
                 case 2:
-                    // The CheckInput cell stays locked (CellEndEdit has already reset it to 0): the runtime's check options (key, compare, use old, use new) have no input comparison
-                    row.Cells[2].ReadOnly = true;
+                    // Cell 1 holds the row's check option as its Id value. The CheckInput cell can
+                    // only be edited when the option is CompareToInput. Otherwise it is locked,
+                    // and CellEndEdit has already reset it to 0.
+                    TableDifference.Configuration.CheckOptionType checkOrder = (TableDifference.Configuration.CheckOptionType)(row.Cells[1].Value);
+                    if (checkOrder == TableDifference.Configuration.CheckOptionType.CompareToInput)
+                        row.Cells[2].ReadOnly = false;
+                    else
+                        row.Cells[2].ReadOnly = true;
                     break;
                 case 3:
-                    // The Value cell too: no runtime check option compares with a value
-                    row.Cells[3].ReadOnly = true;
+                    // The Value cell can only be edited when the option is ValueComparison. This
+                    // pairs with CellEndEdit, which resets it to 0 for any other option.
+                    TableDifference.Configuration.CheckOptionType checkNew = (TableDifference.Configuration.CheckOptionType)(row.Cells[1].Value);
+                    if (checkNew == TableDifference.Configuration.CheckOptionType.ValueComparison)
+                        row.Cells[3].ReadOnly = false;
+                    else
+                        row.Cells[3].ReadOnly = true;
                     break;
                 default:
                     break;
@@ -271,6 +282,10 @@ namespace WelreRio.SqlServer.SSIS
 
             foreach (TableDifference.Configuration.OutputFlow flow in configuration.OutputFlows)
             {
+                // Error flows are never listed, so their columns cannot be chosen on this tab.
+                if (flow.Type == TableDifference.Configuration.OutputType.ErrorFlow)
+                    continue;
+
                 comboBoxOutput.Items.Add(flow);
             }
 
@@ -887,10 +902,13 @@ namespace WelreRio.SqlServer.SSIS
                 if (ee.ColumnIndex == 1 && ee.RowIndex >= 0)
                 {
                     DataGridViewRow row = dataGridViewOutputColumns.Rows[ee.RowIndex];
+                    TableDifference.Configuration.CheckOptionType checkOption = (TableDifference.Configuration.CheckOptionType)(row.Cells[1].Value);
 
-                    // no runtime check option compares to an input or a value
-                    row.Cells[2].Value = 0;
-                    row.Cells[3].Value = 0;
+                    if (checkOption != TableDifference.Configuration.CheckOptionType.CompareToInput)
+                        row.Cells[2].Value = 0;
+
+                    if (checkOption != TableDifference.Configuration.CheckOptionType.ValueComparison)
+                        row.Cells[3].Value = 0;
                 }
             });
             this.dataGridViewOutputColumns.CellEnter += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridViewOutputColumns_CellEnter);

@@ -409,6 +409,8 @@ namespace WelreRio.Sforce.Service
 		urnRelationshipReferenceTo,
 		[XmlEnum("urn:json")]
 		urnjson,
+		// a field with no value of its own (the preview gives it no column)
+		Item,
 	}
 
 	[XmlType(Namespace = SforceService.Ns)]

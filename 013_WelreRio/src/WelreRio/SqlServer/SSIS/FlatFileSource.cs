@@ -33,6 +33,9 @@ namespace WelreRio.SqlServer.SSIS
     {
         #region Constants
 
+        /// <summary>The name the editor proposes for a new source variable.</summary>
+        public const string SsisFlatFileSource = "SsisFlatFileSource";
+
         internal static class Consts
         {
             public const string RetainNullValuesProperty = "RetainNullValues";

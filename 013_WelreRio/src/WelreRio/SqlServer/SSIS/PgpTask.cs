@@ -1687,6 +1687,8 @@ namespace WelreRio.SqlServer.SSIS
             Decrypt,
             CreateSignature,
             VerifySignature,
+            // keys picked several at once in the keys editor (no task action runs it)
+            Export,
         }
     }
 }

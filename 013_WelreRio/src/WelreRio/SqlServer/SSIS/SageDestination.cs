@@ -37,6 +37,9 @@ namespace WelreRio.SqlServer.SSIS
             Delete = 2,
         }
 
+        /// <summary>The help keyword of the editor's mappings page.</summary>
+        internal const string PageMappings = "Mappings";
+
         internal static class Consts
         {
             public const string SageConnection = "SAGE";

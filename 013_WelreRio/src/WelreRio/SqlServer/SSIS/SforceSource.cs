@@ -1071,6 +1071,9 @@ namespace WelreRio.SqlServer.SSIS
 			}
 		}
 
+		/// <summary>The help keyword of the editor's columns page.</summary>
+		internal const string PROP_COLUMNS = "GeneralErrorColumnsPage";
+
 		internal static partial class Consts
 		{
 			public const string SforceConnection = "SFORCE";

@@ -52,6 +52,9 @@ namespace WelreRio.SqlServer.SSIS
 
             public static readonly string IncludeFolders = Res.SpSource.IncludeFolders;
             public static readonly string IncludeHidden = Res.SpSource.IncludeHidden;
+
+            /// <summary>The editor's filter choices; an index packs IncludeFolders (bit 0) and IsRecursive (bit 1).</summary>
+            public static readonly string[] DataSourceFilter = { "Items", "Items and folders", "Items in subfolders", "Items and folders in subfolders" };
         }
 
         private ComponentHelper componentHelper;

@@ -2360,7 +2360,10 @@ namespace WelreRio.SqlServer.SSIS
 				Key = 0,
 				Compare = 1,
 				UseOld = 2,
-				UseNew = 3
+				UseNew = 3,
+				// the editor unlocks a column's CheckInput cell for this option, its Value cell for ValueComparison
+				CompareToInput = 4,
+				ValueComparison = 5
 			};
 
 			public enum OutputType
@@ -2369,7 +2372,9 @@ namespace WelreRio.SqlServer.SSIS
 				Deleted = 1,
 				Unchanged = 2,
 				Updated = 3,
-				DiffLog = 4
+				DiffLog = 4,
+				// an error output: the editor lists it in no output choice
+				ErrorFlow = 5
 			};
 
 			public sealed class CheckOption

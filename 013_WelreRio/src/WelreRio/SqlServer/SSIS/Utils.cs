@@ -1854,6 +1854,15 @@ namespace WelreRio.SqlServer.SSIS
             return comException.Message;
         }
 
+        /// <summary>The text a failed test connection shows: the exception's message and its inner ones', one a line.</summary>
+        public static string FormatTestConnectionException(Exception ex)
+        {
+            StringBuilder sb = new StringBuilder(ex.Message);
+            for (Exception inner = ex.InnerException; inner != null; inner = inner.InnerException)
+                sb.AppendLine().Append(inner.Message);
+            return sb.ToString();
+        }
+
         public static string GetExceptionMessage(Exception ex, string message = null)
         {
             string msg = message == null ? ex.ToString() : string.Format("{0} {1}", message, ex);

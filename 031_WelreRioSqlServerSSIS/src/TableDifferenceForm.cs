@@ -215,12 +215,12 @@ namespace WelreRio.SqlServer.SSIS
             DataGridViewComboBoxColumn checkComboboxColumn = new DataGridViewComboBoxColumn();
             {
                 checkComboboxColumn.HeaderText = TableDifferenceRes.Check;
-                checkComboboxColumn.DataPropertyName = "CheckId";
-                // The combo stores the option Id in the row's CheckId property and shows the
-                // option's Name. A stored Id missing from CheckOptions raises a grid data error.
+                checkComboboxColumn.DataPropertyName = "CheckOption";
+                // The combo stores the option Value in the row's CheckOption property and shows the
+                // option's Name. A stored Value missing from CheckOptions raises a grid data error.
                 checkComboboxColumn.DataSource = TableDifference.Configuration.CheckOptions;
                 checkComboboxColumn.DisplayMember = "Name";
-                checkComboboxColumn.ValueMember = "Id";
+                checkComboboxColumn.ValueMember = "Value";
                 checkComboboxColumn.FillWeight = 20;
                 // With no drop-down button, the cell reads as plain text until the user edits it.
                 checkComboboxColumn.DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing;

@@ -115,6 +115,8 @@ namespace WelreRio.SSISPlus.UI.Tests
                 // the Input tab's grid
                 var columns = (DataGridView)form.Controls.Find("dataGridViewOutputColumns", true)[0];
                 Assert.Equal(new[] { "id", "name" }, columns.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].FormattedValue));
+                // the check column holds the column's option, which unlocks its CheckInput and Value cells
+                Assert.Equal("Compare", columns.Rows[0].Cells[1].Value?.ToString());
                 var tabs = (TabControl)form.Controls.Find("tabControl", true)[0];
                 tabs.SelectedIndex = 3;
                 ((CheckBox)form.Controls.Find("checkBoxStringCompareIgnoreCase", true)[0]).Checked = true;

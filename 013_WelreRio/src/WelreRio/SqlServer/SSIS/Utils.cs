@@ -1863,6 +1863,12 @@ namespace WelreRio.SqlServer.SSIS
             return message;
         }
 
+        /// <summary>The text a failed test connection shows: the exception's message and its inner ones', one a line.</summary>
+        public static string FormatTestConnectionException(Exception ex)
+        {
+            return DetailedErrorMessage(ex);
+        }
+
         public static string GetExceptionMessage(Exception ex, string message = null)
         {
             string msg = message == null ? ex.ToString() : string.Format("{0} {1}", message, ex);

@@ -765,7 +765,7 @@ namespace WelreRio.SqlServer.SSIS
 			public string[] AmazonS3ConnectionType
 			{
 				// The remote side accepts only the connection type named here.
-				get { return new[] {"AMAZON.S3"}; }
+				get { return new[] {Microsoft.SqlServer.Dts.Runtime.DtsConnection.CreationName}; }
 			}
 
 			[Browsable(false)]
@@ -773,7 +773,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// Local accepts either a file connection or the connection type named on the left
 				// of this array.
-				get { return new[] {"AMAZON.S3","FILE"}; }
+				get { return new[] {Microsoft.SqlServer.Dts.Runtime.DtsConnection.CreationName,"FILE"}; }
 			}
 
 			[Browsable(false)]

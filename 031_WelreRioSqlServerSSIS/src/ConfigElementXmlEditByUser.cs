@@ -28,7 +28,7 @@ namespace WelreRio.SqlServer.SSIS
                 return false;
             try
             {
-                var o1 = Utils.DeserializeObject<T>(s, null);
+                var o1 = Utils.DeserializeObject<T>(s, Encoding.UTF8);
                 // The edited values are copied onto the caller's instance, so references held
                 // elsewhere see the change instead of getting a new object.
                 o1.CopyProperties(o);
@@ -51,7 +51,7 @@ namespace WelreRio.SqlServer.SSIS
                 return false;
             try
             {
-                List<T> l = Utils.DeserializeObject<List<T>>(s, null);
+                List<T> l = Utils.DeserializeObject<List<T>>(s, Encoding.UTF8);
                 // The list is cleared only after deserialization succeeded, so a parse error
                 // leaves the caller's list unchanged.
                 list.Clear();
@@ -67,7 +67,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private bool RunEditor(object o, string caption, out string s)
         {
-            s = Utils.SerializeObject(o);
+            s = Utils.SerializeObject(o, Encoding.UTF8);
             s = RenameXmlElements(s);
 
             using (TextDlg l_dlg = new TextDlg())
@@ -75,7 +75,7 @@ namespace WelreRio.SqlServer.SSIS
                 l_dlg.Height = 600;
                 l_dlg.Width = 800;
                 l_dlg.Text = "Edit \"" + caption + "\" fields...";
-                l_dlg.Format = "XML";
+                l_dlg.Format = StringConverter.SYNTAX_XML;
                 l_dlg.TextResult = s;
                 l_dlg.OnTextValidate += HandleTextValidate;
                 if (l_dlg.ShowDialog() != DialogResult.OK)
@@ -95,9 +95,9 @@ namespace WelreRio.SqlServer.SSIS
             {
                 a_text = RestoreXmlElements(a_text);
                 if (isList)
-                    Utils.DeserializeObject<List<T>>(a_text, null);
+                    Utils.DeserializeObject<List<T>>(a_text, Encoding.UTF8);
                 else
-                    Utils.DeserializeObject<T>(a_text, null);
+                    Utils.DeserializeObject<T>(a_text, Encoding.UTF8);
                 return true;
             }
             catch (Exception ex)

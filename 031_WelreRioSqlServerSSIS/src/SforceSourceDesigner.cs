@@ -34,7 +34,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// add dynamic editor
             list = new System.Collections.ArrayList(1);
-			list.Add(new TextDialogAttribute(Res.SforceSource.StatementTitle, null, "SQL"));
+			list.Add(new TextDialogAttribute(Res.SforceSource.StatementTitle, null, WelreRio.Sforce.SelectorBuilder.BuilderName));
             CustomAttributes[SforceSource.Consts.Statement] = list;
 
             // These cached values are the baseline OnComponentChanged compares against to decide

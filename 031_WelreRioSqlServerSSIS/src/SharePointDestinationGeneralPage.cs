@@ -102,7 +102,7 @@ namespace WelreRio.SqlServer.SSIS
             this.labelConnection.Name = "labelConnection";
             this.labelConnection.Size = new System.Drawing.Size(55, 19);
             this.labelConnection.TabIndex = 1;
-            this.labelConnection.Text = "Connection:";
+            this.labelConnection.Text = Microsoft.DataWarehouse.VsIntegration.Shell.Res.ADVANCED_EDITOR_TABLE_CONNECTION_MANAGER_LABEL;
 
             // comboBoxConnection
             this.comboBoxConnection.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
@@ -123,7 +123,7 @@ namespace WelreRio.SqlServer.SSIS
             this.buttonConnectionsN.Name = "buttonConnectionsN";
             this.buttonConnectionsN.Size = new System.Drawing.Size(60, 16);
             this.buttonConnectionsN.TabIndex = 3;
-            this.buttonConnectionsN.Text = "New...";
+            this.buttonConnectionsN.Text = Res.General.SharePointDestination.ConnectionsN;
             this.buttonConnectionsN.UseVisualStyleBackColor = true;
             this.buttonConnectionsN.Click += buttonConnectionsN_Click;
 
@@ -145,7 +145,7 @@ namespace WelreRio.SqlServer.SSIS
             this.labelBatchSize.Name = "labelBatchSize";
             this.labelBatchSize.Size = new System.Drawing.Size(60, 13);
             this.labelBatchSize.TabIndex = 17;
-            this.labelBatchSize.Text = "Batch size:";
+            this.labelBatchSize.Text = Res.General.SharePointDestination.BatchSize;
 
             // tableLayoutPanel1
             this.tableLayoutPanel1.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right)));
@@ -209,7 +209,7 @@ namespace WelreRio.SqlServer.SSIS
             this.labelAction.Name = "labelTable";
             this.labelAction.Size = new System.Drawing.Size(41, 13);
             this.labelAction.TabIndex = 19;
-            this.labelAction.Text = "Action:";
+            this.labelAction.Text = Microsoft.DataWarehouse.VsIntegration.Shell.Res.OleDBDest_DestModeLabel;
 
             // labelList
             this.labelList.AutoSize = true;
@@ -218,7 +218,7 @@ namespace WelreRio.SqlServer.SSIS
             this.labelList.Name = "labelList";
             this.labelList.Size = new System.Drawing.Size(27, 13);
             this.labelList.TabIndex = 21;
-            this.labelList.Text = "List:";
+            this.labelList.Text = Res.General.SharePointDestination.List;
 
             // comboBoxList
             this.comboBoxList.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
@@ -240,7 +240,7 @@ namespace WelreRio.SqlServer.SSIS
             this.checkBoxContinueOnError.Name = "checkBoxContinueOnError";
             this.checkBoxContinueOnError.Size = new System.Drawing.Size(107, 17);
             this.checkBoxContinueOnError.TabIndex = 23;
-            this.checkBoxContinueOnError.Text = "Continue on error";
+            this.checkBoxContinueOnError.Text = Res.General.SharePointDestination.ContinueOnError;
             this.checkBoxContinueOnError.UseVisualStyleBackColor = true;
             this.checkBoxContinueOnError.Enabled = false;
 

@@ -522,7 +522,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // A null result means no connection was created. The list is reloaded before selecting
             // so that the new name is already among the items.
-            ConnectionManager conn = NewConnection("FILE");
+            ConnectionManager conn = NewConnection(DtsConvert.GetExtendedInsertionString(ConnectionManagerCategories.File));
             if (conn != null)
             {
                 LoadConnections();
@@ -631,7 +631,7 @@ namespace WelreRio.SqlServer.SSIS
             // Clearing first prevents duplicate names when the list is reloaded after a new
             // connection is created.
             cbFileConnection.Items.Clear();
-            cbFileConnection.Items.AddRange(GetConnections("FILE"));
+            cbFileConnection.Items.AddRange(GetConnections(DtsConvert.GetExtendedInsertionString(ConnectionManagerCategories.File)));
         }
 
         void LoadVariables()

@@ -10,6 +10,12 @@ namespace WelreRio.SqlServer.SSIS.Res
 
         internal static global::System.Globalization.CultureInfo Culture { get; set; }
 
-        internal static string SharePointDestination => ResourceManager.GetString("SharePointDestination", Culture);
+        internal static class SharePointDestination
+        {
+            internal static string BatchSize => ResourceManager.GetString("SharePointDestination.BatchSize", Culture);
+            internal static string ConnectionsN => ResourceManager.GetString("SharePointDestination.ConnectionsN", Culture);
+            internal static string ContinueOnError => ResourceManager.GetString("SharePointDestination.ContinueOnError", Culture);
+            internal static string List => ResourceManager.GetString("SharePointDestination.List", Culture);
+        }
     }
 }

@@ -89,6 +89,9 @@ namespace Microsoft.SqlServer.Dts.Runtime
         /// <summary>The creation name of a stock connection manager kind.</summary>
         public static string ToConnectionManagerType(string connectionType) { return connectionType; }
 
+        /// <summary>The creation name under which a connection manager of a stock category is inserted (File: FILE).</summary>
+        public static string GetExtendedInsertionString(ConnectionManagerCategories category) { return category.ToString().ToUpperInvariant(); }
+
         /// <summary>Maps a COM VARTYPE to the TypeCode of the same value type.</summary>
         public static TypeCode TypeCodeFromVarType(uint varType)
         {

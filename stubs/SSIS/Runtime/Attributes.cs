@@ -30,6 +30,12 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public string ConnectionContact { get; set; }
     }
 
+    /// <summary>The connection type that the designer's Amazon S3 editor offers its connection lists.</summary>
+    public static class DtsConnection
+    {
+        public const string CreationName = "AMAZON.S3";
+    }
+
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DtsLogProviderAttribute : DtsLocalizableAttribute
     {

@@ -23,6 +23,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
         public const string SMTP = "SMTP";
     }
     public enum DTSConnectionManagerScope { Package = 0, Project = 1 }
+    /// <summary>The stock kinds of connection manager a designer inserts (DtsConvert.GetExtendedInsertionString).</summary>
+    public enum ConnectionManagerCategories { File = 0 }
     public enum DTSLoggingMode { UseParentSetting = 0, Enabled = 1, Disabled = 2 }
     public enum DTSPriorityClass { Default = 0, Idle = 1, BelowNormal = 2, Normal = 3, AboveNormal = 4, High = 5 }
     public enum DTSPropertyKind { Other = 0, VariableReadOnly = 1, VariableReadWrite = 2, Connection = 3, Sensitive = 4 }

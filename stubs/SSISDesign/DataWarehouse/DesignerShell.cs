@@ -30,6 +30,12 @@ namespace Microsoft.DataWarehouse.VsIntegration
 
 namespace Microsoft.DataWarehouse.VsIntegration.Shell
 {
+    /// <summary>The designer shell's label texts that the editors' pages show.</summary>
+    public static class Res
+    {
+        public const string ADVANCED_EDITOR_TABLE_CONNECTION_MANAGER_LABEL = "Connection:";
+        public const string OleDBDest_DestModeLabel = "Action:";
+    }
 }
 
 namespace Microsoft.DataWarehouse.VsIntegration.Shell.Project

@@ -236,7 +236,7 @@ namespace JavaScript.Component
                         if (!string.IsNullOrWhiteSpace(expression))
                         {
                             // Expressions matching the filter pattern are not run here.
-                            if (System.Text.RegularExpressions.Regex.Match(expression, @"^\s*return\s").Success)
+                            if (System.Text.RegularExpressions.Regex.Match(expression, JavaScriptConst.FilterFunctionRegEx).Success)
                                 continue;
 
                             // The outer catch reports failures while working out parameters; the

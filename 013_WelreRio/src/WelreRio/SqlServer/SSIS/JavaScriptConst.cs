@@ -317,6 +317,12 @@ namespace WelreRio.SqlServer.SSIS
         public const string DerivedColumnExecutableFunc = "getExecutableExpressionUI";
 
         /// <summary>
+        /// A derived column expression that matches this is a filter function body (it returns its result), which the
+        /// editor does not run to preview.
+        /// </summary>
+        public const string FilterFunctionRegEx = @"^\s*return\s";
+
+        /// <summary>
         /// For example VariableFullName("count", true) gives "task.variables.count", and with false
         /// it gives "component.variables.count".
         /// </summary>

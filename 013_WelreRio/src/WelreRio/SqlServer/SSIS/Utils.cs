@@ -680,6 +680,24 @@ namespace WelreRio.SqlServer.SSIS
             }
         }
 
+        /// <summary>
+        /// The object as XML text, written through the given encoding. Generic so that a null second argument still
+        /// means the default namespace of the overload above.
+        /// </summary>
+        public static string SerializeObject<TEncoding>(object toSerialize, TEncoding encoding) where TEncoding : Encoding
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                XmlWriterSettings settings = GetDefaultXmlWriterSettings();
+                settings.Encoding = encoding;
+                using (XmlWriter writer = XmlWriter.Create(stream, settings))
+                    new XmlSerializer(toSerialize.GetType()).Serialize(writer, toSerialize);
+                stream.Position = 0;
+                using (StreamReader reader = new StreamReader(stream, encoding))
+                    return reader.ReadToEnd();
+            }
+        }
+
         public static object DeserializeObject(XmlNode element, Type type)
         {
             object result = null;
@@ -715,6 +733,14 @@ namespace WelreRio.SqlServer.SSIS
                 // one still maps to T.
                 return (T)xs.Deserialize(new XmlNamespaceUpgradeReader(sr, string.Empty, defaultNamespace));
             }
+        }
+
+        /// <summary>XML text read back as the bytes of the given encoding.</summary>
+        public static T DeserializeObject<T>(string xml, Encoding encoding)
+        {
+            using (MemoryStream stream = new MemoryStream(encoding.GetBytes(ReplaceInvalidXmlCharsWithSpace(xml))))
+            using (XmlReader reader = XmlReader.Create(stream, GetDefaultXmlReaderSettings()))
+                return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
         }
 
         public static object CloneObject(object obj)

@@ -25,7 +25,7 @@ namespace Res {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(af.S.A.bme(-516369825), typeof(ReceiveMail).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(ExtendedSettings.Strings.Get(-516369825), typeof(ReceiveMail).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -48,470 +48,470 @@ namespace Res {
         
         internal static string ActionComplete {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309262), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309262), resourceCulture);
             }
         }
         
         internal static string ActionDelete {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516332397), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516332397), resourceCulture);
             }
         }
         
         internal static string ActionDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309371), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309371), resourceCulture);
             }
         }
         
         internal static string ActionExecuteFailed {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309331), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309331), resourceCulture);
             }
         }
         
         internal static string ActionGet {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369848), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369848), resourceCulture);
             }
         }
         
         internal static string ActionGetList {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369800), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369800), resourceCulture);
             }
         }
         
         internal static string ActionOpen {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369812), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369812), resourceCulture);
             }
         }
         
         internal static string AttachmentDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369889), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369889), resourceCulture);
             }
         }
         
         internal static string AttachmentVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369861), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369861), resourceCulture);
             }
         }
         
         internal static string AttemptingToConnectToServer {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516350466), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516350466), resourceCulture);
             }
         }
         
         internal static string BodyHtmlDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369704), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369704), resourceCulture);
             }
         }
         
         internal static string BodyHtmlVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369726), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369726), resourceCulture);
             }
         }
         
         internal static string BodyTextDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369695), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369695), resourceCulture);
             }
         }
         
         internal static string BodyTextVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369781), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369781), resourceCulture);
             }
         }
         
         internal static string CannotDecrypt {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369738), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369738), resourceCulture);
             }
         }
         
         internal static string CantAcquireConnection_1P {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516331943), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516331943), resourceCulture);
             }
         }
         
         internal static string CantInitializeNonTask {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309092), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309092), resourceCulture);
             }
         }
         
         internal static string CertificateDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369574), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369574), resourceCulture);
             }
         }
         
         internal static string CertificateInvalid {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369543), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369543), resourceCulture);
             }
         }
         
         internal static string CertificateVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369568), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369568), resourceCulture);
             }
         }
         
         internal static string ConnectionDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309064), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309064), resourceCulture);
             }
         }
         
         internal static string DateDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369664), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369664), resourceCulture);
             }
         }
         
         internal static string DateVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369610), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369610), resourceCulture);
             }
         }
         
         internal static string DecryptCategory {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369455), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369455), resourceCulture);
             }
         }
         
         internal static string DecryptDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369465), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369465), resourceCulture);
             }
         }
         
         internal static string Description {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516213683), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516213683), resourceCulture);
             }
         }
         
         internal static string ExecutingAction_1P {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516313070), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516313070), resourceCulture);
             }
         }
         
         internal static string FailedSignatureValidate {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369426), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369426), resourceCulture);
             }
         }
         
         internal static string FilterDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516313027), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516313027), resourceCulture);
             }
         }
         
         internal static string FilterVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516313051), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516313051), resourceCulture);
             }
         }
         
         internal static string GeneralTab {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309709), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309709), resourceCulture);
             }
         }
         
         internal static string InvalidDataNode {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516352749), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516352749), resourceCulture);
             }
         }
         
         internal static string InvalidParameter_1P {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369524), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369524), resourceCulture);
             }
         }
         
         internal static string IsAttachmentDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369482), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369482), resourceCulture);
             }
         }
         
         internal static string IsBodyHtmlDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369324), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369324), resourceCulture);
             }
         }
         
         internal static string IsBodyTextDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369296), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369296), resourceCulture);
             }
         }
         
         internal static string IsCertificateDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369380), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369380), resourceCulture);
             }
         }
         
         internal static string IsDateDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369347), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369347), resourceCulture);
             }
         }
         
         internal static string IsFilterDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312882), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312882), resourceCulture);
             }
         }
         
         internal static string IsLocalDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312856), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312856), resourceCulture);
             }
         }
         
         internal static string IsPrivateKeyDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369371), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369371), resourceCulture);
             }
         }
         
         internal static string IsSenderDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516352524), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516352524), resourceCulture);
             }
         }
         
         internal static string IsSubjectDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516352610), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516352610), resourceCulture);
             }
         }
         
         internal static string LocalCategory {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312765), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312765), resourceCulture);
             }
         }
         
         internal static string LocalDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312713), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312713), resourceCulture);
             }
         }
         
         internal static string LocalInvalid {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312804), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312804), resourceCulture);
             }
         }
         
         internal static string LocalVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312831), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312831), resourceCulture);
             }
         }
         
         internal static string LogEntryDesc {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312621), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312621), resourceCulture);
             }
         }
         
         internal static string LogExecutedAction_1P {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312636), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312636), resourceCulture);
             }
         }
         
         internal static string LogSkippedFileOverwrite_1P {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516347851), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516347851), resourceCulture);
             }
         }
         
         internal static string MailCategory {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369213), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369213), resourceCulture);
             }
         }
         
         internal static string MailEncrypted {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369164), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369164), resourceCulture);
             }
         }
         
         internal static string MailInvalid {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369256), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369256), resourceCulture);
             }
         }
         
         internal static string MailVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369270), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369270), resourceCulture);
             }
         }
         
         internal static string MissingSignature {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369227), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369227), resourceCulture);
             }
         }
         
         internal static string MustInitializeToTask {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312641), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312641), resourceCulture);
             }
         }
         
         internal static string OverwriteDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516367382), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516367382), resourceCulture);
             }
         }
         
         internal static string PasswordDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516368152), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516368152), resourceCulture);
             }
         }
         
         internal static string PasswordInvalid {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516367465), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516367465), resourceCulture);
             }
         }
         
         internal static string PrivateKeyDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369062), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369062), resourceCulture);
             }
         }
         
         internal static string PrivateKeyInvalid {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369082), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369082), resourceCulture);
             }
         }
         
         internal static string PrivateKeyVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516369042), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516369042), resourceCulture);
             }
         }
         
         internal static string RemoteCategory {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312462), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312462), resourceCulture);
             }
         }
         
         internal static string ResultInvalid {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312354), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312354), resourceCulture);
             }
         }
         
         internal static string ResultVariableDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312382), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312382), resourceCulture);
             }
         }
         
         internal static string SenderDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516352308), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516352308), resourceCulture);
             }
         }
         
         internal static string SenderVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516352268), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516352268), resourceCulture);
             }
         }
         
         internal static string SettingsCategory {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312350), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312350), resourceCulture);
             }
         }
         
         internal static string SignatureCategory {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516367223), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516367223), resourceCulture);
             }
         }
         
         internal static string StopOnFailDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516351487), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516351487), resourceCulture);
             }
         }
         
         internal static string SubjectDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516352367), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516352367), resourceCulture);
             }
         }
         
         internal static string SubjectVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516352328), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516352328), resourceCulture);
             }
         }
         
         internal static string Task {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516187244), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516187244), resourceCulture);
             }
         }
         
         internal static string TaskDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312437), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312437), resourceCulture);
             }
         }
         
         internal static System.Drawing.Icon TaskIcon {
             get {
-                object obj = ResourceManager.GetObject(af.S.A.bme(-516312399), resourceCulture);
+                object obj = ResourceManager.GetObject(ExtendedSettings.Strings.Get(-516312399), resourceCulture);
                 return ((System.Drawing.Icon)(obj));
             }
         }
         
         internal static string TaskNotInitialized {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312402), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312402), resourceCulture);
             }
         }
         
         internal static string Title {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516196462), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516196462), resourceCulture);
             }
         }
         
         internal static string VerifySignatureDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516367081), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516367081), resourceCulture);
             }
         }
     }

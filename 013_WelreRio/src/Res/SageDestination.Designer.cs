@@ -25,7 +25,7 @@ namespace Res {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(af.S.A.bme(-516368665), typeof(SageDestination).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(ExtendedSettings.Strings.Get(-516368665), typeof(SageDestination).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -48,67 +48,67 @@ namespace Res {
         
         internal static string ActionDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309371), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309371), resourceCulture);
             }
         }
         
         internal static string BatchSizeDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516337803), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516337803), resourceCulture);
             }
         }
         
         internal static string ConnectionDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309064), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309064), resourceCulture);
             }
         }
         
         internal static string Description {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516213683), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516213683), resourceCulture);
             }
         }
         
         internal static string DescriptionUI {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309928), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309928), resourceCulture);
             }
         }
         
         internal static string DisplayName {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516306053), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516306053), resourceCulture);
             }
         }
         
         internal static string EntityDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516337871), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516337871), resourceCulture);
             }
         }
         
         internal static string EntityNotSpecified {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516337703), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516337703), resourceCulture);
             }
         }
         
         internal static string ErrorOutput {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312062), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312062), resourceCulture);
             }
         }
         
         internal static string GeneralTab {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309709), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309709), resourceCulture);
             }
         }
         
         internal static string Title {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516196462), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516196462), resourceCulture);
             }
         }
     

@@ -25,7 +25,7 @@ namespace Res {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(af.S.A.bme(-516368752), typeof(SageSource).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(ExtendedSettings.Strings.Get(-516368752), typeof(SageSource).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -48,43 +48,43 @@ namespace Res {
         
         internal static string BatchSizeDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516337803), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516337803), resourceCulture);
             }
         }
         
         internal static string ConnectionDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309064), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309064), resourceCulture);
             }
         }
         
         internal static string Description {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516213683), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516213683), resourceCulture);
             }
         }
         
         internal static string DisplayName {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516306053), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516306053), resourceCulture);
             }
         }
         
         internal static string EntityDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516337871), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516337871), resourceCulture);
             }
         }
         
         internal static string EntityNotSpecified {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516337703), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516337703), resourceCulture);
             }
         }
         
         internal static string QueryParamsDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516368755), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516368755), resourceCulture);
             }
         }
     }

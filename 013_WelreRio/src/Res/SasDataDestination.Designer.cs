@@ -25,7 +25,7 @@ namespace Res {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(af.S.A.bme(-516368728), typeof(SasDataDestination).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(ExtendedSettings.Strings.Get(-516368728), typeof(SasDataDestination).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -48,31 +48,31 @@ namespace Res {
         
         internal static string Description {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516213683), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516213683), resourceCulture);
             }
         }
         
         internal static string DisplayName {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516306053), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516306053), resourceCulture);
             }
         }
         
         internal static string FormatDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516351011), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516351011), resourceCulture);
             }
         }
         
         internal static string InformatDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516368731), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516368731), resourceCulture);
             }
         }
         
         internal static string InputName {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312012), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312012), resourceCulture);
             }
         }
     }

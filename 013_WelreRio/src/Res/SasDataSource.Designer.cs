@@ -25,7 +25,7 @@ namespace Res {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(af.S.A.bme(-516368561), typeof(SasDataSource).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(ExtendedSettings.Strings.Get(-516368561), typeof(SasDataSource).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -48,25 +48,25 @@ namespace Res {
         
         internal static string Description {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516213683), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516213683), resourceCulture);
             }
         }
         
         internal static string DisplayName {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516306053), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516306053), resourceCulture);
             }
         }
         
         internal static string ErrorOutput {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312062), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312062), resourceCulture);
             }
         }
         
         internal static string OutputName {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516311826), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516311826), resourceCulture);
             }
         }
     }

@@ -25,7 +25,7 @@ namespace Res {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(af.S.A.bme(-516368520), typeof(Scp).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(ExtendedSettings.Strings.Get(-516368520), typeof(Scp).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -48,206 +48,206 @@ namespace Res {
         
         internal static string ActionComplete {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309262), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309262), resourceCulture);
             }
         }
         
         internal static string ActionDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309371), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309371), resourceCulture);
             }
         }
         
         internal static string ActionExecuteFailed {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309331), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309331), resourceCulture);
             }
         }
         
         internal static string ActionReceiveFiles {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516350610), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516350610), resourceCulture);
             }
         }
         
         internal static string ActionSendFiles {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516350665), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516350665), resourceCulture);
             }
         }
         
         internal static string AttemptingToConnectToServer {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516350466), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516350466), resourceCulture);
             }
         }
         
         internal static string CantAcquireConnection_1P {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516331943), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516331943), resourceCulture);
             }
         }
         
         internal static string CantInitializeNonTask {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309092), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309092), resourceCulture);
             }
         }
         
         internal static string ConnectionDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309064), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309064), resourceCulture);
             }
         }
         
         internal static string ConnectionInvalid {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309084), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309084), resourceCulture);
             }
         }
         
         internal static string Description {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516213683), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516213683), resourceCulture);
             }
         }
         
         internal static string ExecutingAction_1P {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516313070), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516313070), resourceCulture);
             }
         }
         
         internal static string GeneralTab {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516309709), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516309709), resourceCulture);
             }
         }
         
         internal static string InvalidDataNode {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516352749), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516352749), resourceCulture);
             }
         }
         
         internal static string IsLocalDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312856), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312856), resourceCulture);
             }
         }
         
         internal static string IsRemoteDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312743), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312743), resourceCulture);
             }
         }
         
         internal static string LocalCategory {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312765), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312765), resourceCulture);
             }
         }
         
         internal static string LocalDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312713), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312713), resourceCulture);
             }
         }
         
         internal static string LocalInvalid {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312804), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312804), resourceCulture);
             }
         }
         
         internal static string LocalVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312831), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312831), resourceCulture);
             }
         }
         
         internal static string LogEntryDesc {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312621), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312621), resourceCulture);
             }
         }
         
         internal static string LogExecutedAction_1P {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312636), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312636), resourceCulture);
             }
         }
         
         internal static string MustInitializeToTask {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312641), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312641), resourceCulture);
             }
         }
         
         internal static string RemoteCategory {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312462), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312462), resourceCulture);
             }
         }
         
         internal static string RemoteDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312551), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312551), resourceCulture);
             }
         }
         
         internal static string RemoteInvalid {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312575), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312575), resourceCulture);
             }
         }
         
         internal static string RemoteVarDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312523), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312523), resourceCulture);
             }
         }
         
         internal static string SettingsCategory {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312350), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312350), resourceCulture);
             }
         }
         
         internal static string StopOnFailDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516351487), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516351487), resourceCulture);
             }
         }
         
         internal static string Task {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516187244), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516187244), resourceCulture);
             }
         }
         
         internal static string TaskDescription {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312437), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312437), resourceCulture);
             }
         }
         
         internal static System.Drawing.Icon TaskIcon {
             get {
-                object obj = ResourceManager.GetObject(af.S.A.bme(-516312399), resourceCulture);
+                object obj = ResourceManager.GetObject(ExtendedSettings.Strings.Get(-516312399), resourceCulture);
                 return ((System.Drawing.Icon)(obj));
             }
         }
         
         internal static string TaskNotInitialized {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516312402), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516312402), resourceCulture);
             }
         }
         
         internal static string Title {
             get {
-                return ResourceManager.GetString(af.S.A.bme(-516196462), resourceCulture);
+                return ResourceManager.GetString(ExtendedSettings.Strings.Get(-516196462), resourceCulture);
             }
         }
     }

@@ -285,7 +285,7 @@ namespace WelreRio.MessageQueue
         {
             // The separator must match the one ConnectionPropertiesHelper uses to write the
             // string, or no key will be found.
-            Dictionary<string, string> values = ConnectionStringHelper.ParseToDictionary(parameters, af.S.A.bme(-516175005));
+            Dictionary<string, string> values = ConnectionStringHelper.ParseToDictionary(parameters, StringLookup.Strings.StringDecoder.bme(-516175005));
             if (values == null)
             {
                 return;
@@ -348,7 +348,7 @@ namespace WelreRio.MessageQueue
                                 : property.Name;
                             // Pairs are appended in the order given by the filter, which follows
                             // declaration order.
-                            builder.Append(string.Format(ConnectionStringHelper.DefaultKeyValuePairFormat, name, value, af.S.A.bme(-516175005)));
+                            builder.Append(string.Format(ConnectionStringHelper.DefaultKeyValuePairFormat, name, value, StringLookup.Strings.StringDecoder.bme(-516175005)));
                         }
                     }
                 }
@@ -403,10 +403,10 @@ namespace WelreRio.MessageQueue
             // Each condition is a method name, optionally followed by a second part holding the
             // expected result. Without that part the method must return true. With it, bool.Parse
             // reads the part, so it must be true or false in any letter case.
-            foreach (string condition in conditions.Split(new string[] { af.S.A.bme(-516176617) }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (string condition in conditions.Split(new string[] { StringLookup.Strings.StringDecoder.bme(-516176617) }, StringSplitOptions.RemoveEmptyEntries))
             {
                 bool expected = true;
-                string[] parts = condition.Trim().Split(new string[] { af.S.A.bme(-516191683) }, StringSplitOptions.RemoveEmptyEntries);
+                string[] parts = condition.Trim().Split(new string[] { StringLookup.Strings.StringDecoder.bme(-516191683) }, StringSplitOptions.RemoveEmptyEntries);
                 if (parts.Length > 1)
                 {
                     expected = bool.Parse(parts[1].Trim());

@@ -25,13 +25,13 @@ namespace WelreRio.NetSuite
 
 			static public string[] IgnoreSearchRecords = new string[]
 			{
-				af.S.A.bme(-516190228),
-				af.S.A.bme(-516190326),
-				af.S.A.bme(-516190286),
-				af.S.A.bme(-516194223),
-				af.S.A.bme(-516194192),
-				af.S.A.bme(-516194295),
-				af.S.A.bme(-516194252)
+				Strings.Get(-516190228),
+				Strings.Get(-516190326),
+				Strings.Get(-516190286),
+				Strings.Get(-516194223),
+				Strings.Get(-516194192),
+				Strings.Get(-516194295),
+				Strings.Get(-516194252)
 			};
 
 			public const string NullFieldList = "nullFieldList";
@@ -109,7 +109,7 @@ namespace WelreRio.NetSuite
 		private string m_consumerSecret = string.Empty;
 		private string m_tokenId = string.Empty;
 		private string m_tokenSecret = string.Empty;
-		private string m_roleId = af.S.A.bme(-516192454);
+		private string m_roleId = Strings.Get(-516192454);
 		private string m_appId = string.Empty;
 		private int m_serverTimeout = Consts.DefaultServerTimeout;
 		private bool m_compression;
@@ -127,98 +127,98 @@ namespace WelreRio.NetSuite
 		static Connection()
 		{
 			Utils.EnableStrongTls();
-			m_implicitCustomizations[af.S.A.bme(-516186698)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516194108)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516186596)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516194058)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516194076)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516194158)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516186538)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516194172)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516194158)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516164230)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516194132)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193954)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193924)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516194021)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516194036)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193990)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516194012)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193851)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193821)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193900)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193858)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193884)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193714)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193674)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193772)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193744)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193569)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193544)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193639)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193654)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193604)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193617)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193456)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193467)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193429)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193505)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193521)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193476)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193490)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193313)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516187244)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193332)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193296)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193300)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193386)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193350)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193376)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193197)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193209)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193173)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193251)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193268)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193230)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193060)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193073)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193038)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193128)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193149)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193104)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193116)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192941)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192955)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192908)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192998)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516193016)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192967)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192970)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192805)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192776)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192788)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192868)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192836)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192675)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192704)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192662)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192751)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192766)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192716)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192716)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192548)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516186740)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192575)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192517)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516186713)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192530)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192609)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192637)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192589)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192603)] = WelreRio.NetSuite.Service.GetCustomizationType.itemOptionCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192447)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionColumnCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192414)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionColumnCustomField;
-			m_implicitCustomizations[af.S.A.bme(-516192492)] = WelreRio.NetSuite.Service.GetCustomizationType.itemNumberCustomField;
+			m_implicitCustomizations[Strings.Get(-516186698)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
+			m_implicitCustomizations[Strings.Get(-516194108)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
+			m_implicitCustomizations[Strings.Get(-516186596)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
+			m_implicitCustomizations[Strings.Get(-516194058)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
+			m_implicitCustomizations[Strings.Get(-516194076)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
+			m_implicitCustomizations[Strings.Get(-516194158)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
+			m_implicitCustomizations[Strings.Get(-516186538)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
+			m_implicitCustomizations[Strings.Get(-516194172)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
+			m_implicitCustomizations[Strings.Get(-516194158)] = WelreRio.NetSuite.Service.GetCustomizationType.entityCustomField;
+			m_implicitCustomizations[Strings.Get(-516164230)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516194132)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193954)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193924)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516194021)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516194036)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193990)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516194012)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193851)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193821)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193900)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193858)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193884)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193714)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193674)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193772)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193744)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193569)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193544)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193639)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193654)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193604)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193617)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193456)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193467)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193429)] = WelreRio.NetSuite.Service.GetCustomizationType.itemCustomField;
+			m_implicitCustomizations[Strings.Get(-516193505)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
+			m_implicitCustomizations[Strings.Get(-516193521)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
+			m_implicitCustomizations[Strings.Get(-516193476)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
+			m_implicitCustomizations[Strings.Get(-516193490)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
+			m_implicitCustomizations[Strings.Get(-516193313)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
+			m_implicitCustomizations[Strings.Get(-516187244)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
+			m_implicitCustomizations[Strings.Get(-516193332)] = WelreRio.NetSuite.Service.GetCustomizationType.crmCustomField;
+			m_implicitCustomizations[Strings.Get(-516193296)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193300)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193386)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193350)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193376)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193197)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193209)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193173)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193251)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193268)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193230)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193060)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193073)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193038)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193128)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193149)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193104)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193116)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192941)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192955)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192908)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192998)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516193016)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192967)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192970)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192805)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192776)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192788)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192868)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192836)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192675)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192704)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192662)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192751)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192766)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192716)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192716)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516192548)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionBodyCustomField;
+			m_implicitCustomizations[Strings.Get(-516186740)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
+			m_implicitCustomizations[Strings.Get(-516192575)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
+			m_implicitCustomizations[Strings.Get(-516192517)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
+			m_implicitCustomizations[Strings.Get(-516186713)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
+			m_implicitCustomizations[Strings.Get(-516192530)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
+			m_implicitCustomizations[Strings.Get(-516192609)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
+			m_implicitCustomizations[Strings.Get(-516192637)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
+			m_implicitCustomizations[Strings.Get(-516192589)] = WelreRio.NetSuite.Service.GetCustomizationType.otherCustomField;
+			m_implicitCustomizations[Strings.Get(-516192603)] = WelreRio.NetSuite.Service.GetCustomizationType.itemOptionCustomField;
+			m_implicitCustomizations[Strings.Get(-516192447)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionColumnCustomField;
+			m_implicitCustomizations[Strings.Get(-516192414)] = WelreRio.NetSuite.Service.GetCustomizationType.transactionColumnCustomField;
+			m_implicitCustomizations[Strings.Get(-516192492)] = WelreRio.NetSuite.Service.GetCustomizationType.itemNumberCustomField;
 		}
 
 		public Connection()
@@ -283,14 +283,14 @@ namespace WelreRio.NetSuite
 				foreach (XmlIncludeAttribute attr in attrs)
 				{
 					string recName = attr.Type.Name;
-					if (!recName.EndsWith(af.S.A.bme(-516192462)) || Array.Exists<string>(Consts.IgnoreSearchRecords, delegate (string name)
+					if (!recName.EndsWith(Strings.Get(-516192462)) || Array.Exists<string>(Consts.IgnoreSearchRecords, delegate (string name)
 						{
 							return recName.Equals(name, StringComparison.OrdinalIgnoreCase);
 						}))
 					{
 						continue;
 					}
-					recName = recName.Substring(0, recName.Length - af.S.A.bme(-516192462).Length);
+					recName = recName.Substring(0, recName.Length - Strings.Get(-516192462).Length);
 					list.Add(recName);
 				}
 			}
@@ -314,7 +314,7 @@ namespace WelreRio.NetSuite
 			{
 				// Custom record types are given a prefixed name so that IsCustomRecord can later
 				// recognise them and remove the prefix.
-				list.Add(string.Format(af.S.A.bme(-516166693), af.S.A.bme(-516192476), af.S.A.bme(-516170093), customization.Reference.name));
+				list.Add(string.Format(Strings.Get(-516166693), Strings.Get(-516192476), Strings.Get(-516170093), customization.Reference.name));
 			}
 			return (string[])list.ToArray(typeof(string));
 		}
@@ -325,7 +325,7 @@ namespace WelreRio.NetSuite
 			list.Add(recName);
 			if (!IsCustomRecord(ref recName))
 			{
-				GetCompositeRecordList(recName + af.S.A.bme(-516170093), GetNsType(recName), list);
+				GetCompositeRecordList(recName + Strings.Get(-516170093), GetNsType(recName), list);
 			}
 			list.Sort();
 			return (string[])list.ToArray(typeof(string));
@@ -344,7 +344,7 @@ namespace WelreRio.NetSuite
 			}
 			else
 			{
-				throw new ArgumentException(string.Format(Res.Common.UnhandledType_1P, recObj.GetType().Name), af.S.A.bme(-516192311));
+				throw new ArgumentException(string.Format(Res.Common.UnhandledType_1P, recObj.GetType().Name), Strings.Get(-516192311));
 			}
 
 			return record;
@@ -366,7 +366,7 @@ namespace WelreRio.NetSuite
 			}
 			else
 			{
-				search = (WelreRio.NetSuite.Service.SearchRecord)GetNsType(recName + af.S.A.bme(-516192462)).GetConstructor(new Type[0]).Invoke(new object[0]);
+				search = (WelreRio.NetSuite.Service.SearchRecord)GetNsType(recName + Strings.Get(-516192462)).GetConstructor(new Type[0]).Invoke(new object[0]);
 			}
 			if (whereParams != null)
 			{
@@ -647,24 +647,24 @@ namespace WelreRio.NetSuite
 		{
 			get
 			{
-				string connStr = af.S.A.bme(-516192318) + ServerUrl;
-				connStr += af.S.A.bme(-516192267) + AuthenticationType;
-				connStr += af.S.A.bme(-516177794) + ServerUser;
-				connStr += af.S.A.bme(-516192354) + AccountId;
-				connStr += af.S.A.bme(-516192384) + ConsumerKey;
-				connStr += af.S.A.bme(-516192332) + TokenId;
-				connStr += af.S.A.bme(-516164535) + RoleId;
-				connStr += af.S.A.bme(-516192348) + ApplicationId;
+				string connStr = Strings.Get(-516192318) + ServerUrl;
+				connStr += Strings.Get(-516192267) + AuthenticationType;
+				connStr += Strings.Get(-516177794) + ServerUser;
+				connStr += Strings.Get(-516192354) + AccountId;
+				connStr += Strings.Get(-516192384) + ConsumerKey;
+				connStr += Strings.Get(-516192332) + TokenId;
+				connStr += Strings.Get(-516164535) + RoleId;
+				connStr += Strings.Get(-516192348) + ApplicationId;
 				// The timeout, compression flag and proxy user are each followed by a closing
 				// token, and the getter relies on matching that exact layout when it parses the
 				// string again.
-				connStr += af.S.A.bme(-516177910) + ServerTimeout + af.S.A.bme(-516175005);
-				connStr += af.S.A.bme(-516174892) + RetainSameConnection.ToString();
-				connStr += af.S.A.bme(-516177872) + Compression.ToString() + af.S.A.bme(-516175005);
-				connStr += af.S.A.bme(-516177767) + ProxyHost;
-				connStr += af.S.A.bme(-516177784) + ProxyPort;
-				connStr += af.S.A.bme(-516177734) + ProxyUser + af.S.A.bme(-516175005);
-				m_connectionString = connStr + af.S.A.bme(-516177748) + ServerPassword + af.S.A.bme(-516179894) + ConsumerSecret + af.S.A.bme(-516179853) + TokenSecret + af.S.A.bme(-516177582) + ProxyPassword + af.S.A.bme(-516175005);
+				connStr += Strings.Get(-516177910) + ServerTimeout + Strings.Get(-516175005);
+				connStr += Strings.Get(-516174892) + RetainSameConnection.ToString();
+				connStr += Strings.Get(-516177872) + Compression.ToString() + Strings.Get(-516175005);
+				connStr += Strings.Get(-516177767) + ProxyHost;
+				connStr += Strings.Get(-516177784) + ProxyPort;
+				connStr += Strings.Get(-516177734) + ProxyUser + Strings.Get(-516175005);
+				m_connectionString = connStr + Strings.Get(-516177748) + ServerPassword + Strings.Get(-516179894) + ConsumerSecret + Strings.Get(-516179853) + TokenSecret + Strings.Get(-516177582) + ProxyPassword + Strings.Get(-516175005);
 				return connStr;
 			}
 			// Setting the connection string parses it at once. Every property that appears in the
@@ -709,24 +709,24 @@ namespace WelreRio.NetSuite
 				// Enum.Parse throws if the stored authentication type is not a member name of the
 				// enum. Convert calls below throw in the same way for timeout, port or flag text
 				// that is not valid.
-				AuthenticationType = (WelreRio.SqlServer.SSIS.NetSuiteConnectionManager.AuthenticationTypes)Enum.Parse(typeof(WelreRio.SqlServer.SSIS.NetSuiteConnectionManager.AuthenticationTypes), Utils.GetParameter(m_connectionString, af.S.A.bme(-516188190), (object)AuthenticationType));
-				ServerUser = Utils.GetParameter(m_connectionString, af.S.A.bme(-516174940), ServerUser);
-				ServerPassword = Utils.GetParameter(m_connectionString, af.S.A.bme(-516177631), ServerPassword);
-				ApplicationId = Utils.GetParameter(m_connectionString, af.S.A.bme(-516179865), ApplicationId);
-				ConsumerKey = Utils.GetParameter(m_connectionString, af.S.A.bme(-516179957), ConsumerKey);
-				ConsumerSecret = Utils.GetParameter(m_connectionString, af.S.A.bme(-516179907), ConsumerSecret);
-				TokenId = Utils.GetParameter(m_connectionString, af.S.A.bme(-516179936), TokenId);
-				TokenSecret = Utils.GetParameter(m_connectionString, af.S.A.bme(-516179746), TokenSecret);
-				AccountId = Utils.GetParameter(m_connectionString, af.S.A.bme(-516179776), AccountId);
-				RoleId = Utils.GetParameter(m_connectionString, af.S.A.bme(-516164558), RoleId);
-				ServerTimeout = Convert.ToInt32(Utils.GetParameter(m_connectionString, af.S.A.bme(-516177411), (object)ServerTimeout));
-				ServerUrl = Utils.GetParameter(m_connectionString, af.S.A.bme(-516179728), ServerUrl);
-				RetainSameConnection = Convert.ToBoolean(Utils.GetParameter(m_connectionString, af.S.A.bme(-516174788), (object)RetainSameConnection));
-				Compression = Convert.ToBoolean(Utils.GetParameter(m_connectionString, af.S.A.bme(-516177439), (object)Compression));
-				ProxyHost = Utils.GetParameter(m_connectionString, af.S.A.bme(-516177332), ProxyHost);
-				ProxyPort = Convert.ToInt32(Utils.GetParameter(m_connectionString, af.S.A.bme(-516177284), (object)ProxyPort));
-				ProxyUser = Utils.GetParameter(m_connectionString, af.S.A.bme(-516174655), ProxyUser);
-				ProxyPassword = Utils.GetParameter(m_connectionString, af.S.A.bme(-516174607), ProxyPassword);
+				AuthenticationType = (WelreRio.SqlServer.SSIS.NetSuiteConnectionManager.AuthenticationTypes)Enum.Parse(typeof(WelreRio.SqlServer.SSIS.NetSuiteConnectionManager.AuthenticationTypes), Utils.GetParameter(m_connectionString, Strings.Get(-516188190), (object)AuthenticationType));
+				ServerUser = Utils.GetParameter(m_connectionString, Strings.Get(-516174940), ServerUser);
+				ServerPassword = Utils.GetParameter(m_connectionString, Strings.Get(-516177631), ServerPassword);
+				ApplicationId = Utils.GetParameter(m_connectionString, Strings.Get(-516179865), ApplicationId);
+				ConsumerKey = Utils.GetParameter(m_connectionString, Strings.Get(-516179957), ConsumerKey);
+				ConsumerSecret = Utils.GetParameter(m_connectionString, Strings.Get(-516179907), ConsumerSecret);
+				TokenId = Utils.GetParameter(m_connectionString, Strings.Get(-516179936), TokenId);
+				TokenSecret = Utils.GetParameter(m_connectionString, Strings.Get(-516179746), TokenSecret);
+				AccountId = Utils.GetParameter(m_connectionString, Strings.Get(-516179776), AccountId);
+				RoleId = Utils.GetParameter(m_connectionString, Strings.Get(-516164558), RoleId);
+				ServerTimeout = Convert.ToInt32(Utils.GetParameter(m_connectionString, Strings.Get(-516177411), (object)ServerTimeout));
+				ServerUrl = Utils.GetParameter(m_connectionString, Strings.Get(-516179728), ServerUrl);
+				RetainSameConnection = Convert.ToBoolean(Utils.GetParameter(m_connectionString, Strings.Get(-516174788), (object)RetainSameConnection));
+				Compression = Convert.ToBoolean(Utils.GetParameter(m_connectionString, Strings.Get(-516177439), (object)Compression));
+				ProxyHost = Utils.GetParameter(m_connectionString, Strings.Get(-516177332), ProxyHost);
+				ProxyPort = Convert.ToInt32(Utils.GetParameter(m_connectionString, Strings.Get(-516177284), (object)ProxyPort));
+				ProxyUser = Utils.GetParameter(m_connectionString, Strings.Get(-516174655), ProxyUser);
+				ProxyPassword = Utils.GetParameter(m_connectionString, Strings.Get(-516174607), ProxyPassword);
 			}
 			else
 			{
@@ -836,7 +836,7 @@ namespace WelreRio.NetSuite
 				{
 					detail.Append(Environment.NewLine);
 				}
-				string msgDetail = string.Format(af.S.A.bme(-516179744), statusFailedDetail.type, statusFailedDetail.code, statusFailedDetail.message);
+				string msgDetail = string.Format(Strings.Get(-516179744), statusFailedDetail.type, statusFailedDetail.code, statusFailedDetail.message);
 				detail.Append(msgDetail);
 			}
 			return detail.ToString();
@@ -844,7 +844,7 @@ namespace WelreRio.NetSuite
 
 		internal static Type GetNsType(string className)
 		{
-			Type recordType = Type.GetType(string.Format(af.S.A.bme(-516179835), className, typeof(WelreRio.NetSuite.Service.Record).Assembly.FullName));
+			Type recordType = Type.GetType(string.Format(Strings.Get(-516179835), className, typeof(WelreRio.NetSuite.Service.Record).Assembly.FullName));
 			if (recordType == null)
 			{
 				throw new Exception(string.Format(Res.Common.ObjectNotFound_1P, className));
@@ -888,7 +888,7 @@ namespace WelreRio.NetSuite
 			PropertyInfo[] props = nsType.GetProperties();
 			foreach (PropertyInfo prop in props)
 			{
-				if (!(prop.PropertyType.IsArray || NsRecord.IsComplexType(prop.PropertyType)) || prop.Name.Equals(af.S.A.bme(-516179619), StringComparison.OrdinalIgnoreCase) || prop.Name.Equals(af.S.A.bme(-516179647), StringComparison.OrdinalIgnoreCase) || prop.PropertyType.IsArray && !NsRecord.IsComplexType(prop.PropertyType.GetElementType()) || !(prop.PropertyType != typeof(WelreRio.NetSuite.Service.RecordRef)) || !(prop.PropertyType != typeof(WelreRio.NetSuite.Service.CustomFieldRef[])) || !(prop.PropertyType != typeof(WelreRio.NetSuite.Service.ListOrRecordRef)))
+				if (!(prop.PropertyType.IsArray || NsRecord.IsComplexType(prop.PropertyType)) || prop.Name.Equals(Strings.Get(-516179619), StringComparison.OrdinalIgnoreCase) || prop.Name.Equals(Strings.Get(-516179647), StringComparison.OrdinalIgnoreCase) || prop.PropertyType.IsArray && !NsRecord.IsComplexType(prop.PropertyType.GetElementType()) || !(prop.PropertyType != typeof(WelreRio.NetSuite.Service.RecordRef)) || !(prop.PropertyType != typeof(WelreRio.NetSuite.Service.CustomFieldRef[])) || !(prop.PropertyType != typeof(WelreRio.NetSuite.Service.ListOrRecordRef)))
 				{
 					continue;
 				}
@@ -896,11 +896,11 @@ namespace WelreRio.NetSuite
 				if (prop.PropertyType.IsArray)
 				{
 					rtnlist.Add(newroot);
-					GetCompositeRecordList(newroot + af.S.A.bme(-516170093), prop.PropertyType.GetElementType(), rtnlist);
+					GetCompositeRecordList(newroot + Strings.Get(-516170093), prop.PropertyType.GetElementType(), rtnlist);
 				}
 				else
 				{
-					GetCompositeRecordList(newroot + af.S.A.bme(-516170093), prop.PropertyType, rtnlist);
+					GetCompositeRecordList(newroot + Strings.Get(-516170093), prop.PropertyType, rtnlist);
 				}
 			}
 		}
@@ -1014,7 +1014,7 @@ namespace WelreRio.NetSuite
 				{
 					service = new NetSuiteServiceEx();
 				}
-				service.UserAgent = af.S.A.bme(-516176523);
+				service.UserAgent = Strings.Get(-516176523);
 				// ServerTimeout is in seconds, but the SOAP client timeout is in milliseconds; the
 				// default of 100 gives 100000 ms.
 				service.Timeout = ServerTimeout * 1000;
@@ -1094,12 +1094,12 @@ namespace WelreRio.NetSuite
 				// authenticate with composed key = consumerSecret & tokenSecret
 				signature = new TokenPassportSignature
 				{
-					algorithm = af.S.A.bme(-516179593)
+					algorithm = Strings.Get(-516179593)
 				}
 			};
 			// The HMAC key is built from both the consumer secret and the token secret, so
 			// changing either one invalidates every signature.
-			string keyBase = string.Format(af.S.A.bme(-516179687), ConsumerSecret, TokenSecret);
+			string keyBase = string.Format(Strings.Get(-516179687), ConsumerSecret, TokenSecret);
 			// The service takes ownership of the HMAC and disposes it when it is replaced or when
 			// the service is disposed.
 			service.SetSignatureGenerator(new HMACSHA256(Encoding.UTF8.GetBytes(keyBase)));
@@ -1152,7 +1152,7 @@ namespace WelreRio.NetSuite
 							}).Reference.name;
 						if (!recordTypeId.Equals(recName, StringComparison.OrdinalIgnoreCase))
 						{
-							field.label = string.Format(af.S.A.bme(-516166693), recordTypeId, af.S.A.bme(-516170093), field.label);
+							field.label = string.Format(Strings.Get(-516166693), recordTypeId, Strings.Get(-516170093), field.label);
 						}
 						list.Add(new Field(field));
 					}
@@ -1171,7 +1171,7 @@ namespace WelreRio.NetSuite
 							// Other-custom-field labels are changed in place on the cached record.
 							// A second call therefore prefixes the label again, because the cache
 							// keeps the edited objects.
-							customField.label = string.Format(af.S.A.bme(-516166693), customField.recType.name, af.S.A.bme(-516170093), customField.label);
+							customField.label = string.Format(Strings.Get(-516166693), customField.recType.name, Strings.Get(-516170093), customField.label);
 						}
 						list.Add(new Field(customization.Record));
 					}
@@ -1187,10 +1187,10 @@ namespace WelreRio.NetSuite
 		/// </summary>
 		internal static bool IsCustomRecord(ref string recName)
 		{
-			bool retVal = recName.StartsWith(af.S.A.bme(-516179689));
+			bool retVal = recName.StartsWith(Strings.Get(-516179689));
 			if (retVal)
 			{
-				recName = recName.Substring(af.S.A.bme(-516192476).Length + af.S.A.bme(-516170093).Length);
+				recName = recName.Substring(Strings.Get(-516192476).Length + Strings.Get(-516170093).Length);
 			}
 			return retVal;
 		}
@@ -1201,10 +1201,10 @@ namespace WelreRio.NetSuite
 			// The value must hold at least a type id and an internal id, split by the separator; a
 			// third part, if present, becomes the external id. Extra parts beyond that are
 			// ignored.
-			string[] values = Convert.ToString(fieldValue).Trim().Split(new string[] { af.S.A.bme(-516175608) }, StringSplitOptions.None);
+			string[] values = Convert.ToString(fieldValue).Trim().Split(new string[] { Strings.Get(-516175608) }, StringSplitOptions.None);
 			if (values.Length < 2)
 			{
-				throw new Exception(af.S.A.bme(-516179653));
+				throw new Exception(Strings.Get(-516179653));
 			}
 			listRef.typeId = values[0];
 			listRef.internalId = values[1];
@@ -1223,14 +1223,14 @@ namespace WelreRio.NetSuite
 		internal static void SetCustomField(object obj, string valuesFieldName, object fieldValue)
 		{
 			object[] fields = (object[])Utils.GetProperty(obj, valuesFieldName);
-			string fieldId = (string)Utils.GetProperty(fieldValue, af.S.A.bme(-516190211));
+			string fieldId = (string)Utils.GetProperty(fieldValue, Strings.Get(-516190211));
 			int index = -1;
 			if (fields != null)
 			{
 				index = Array.FindIndex<object>(fields,
 					delegate (object o)
 					{
-						return ((string)Utils.GetProperty(o, af.S.A.bme(-516190211))).Equals(fieldId, StringComparison.OrdinalIgnoreCase);
+						return ((string)Utils.GetProperty(o, Strings.Get(-516190211))).Equals(fieldId, StringComparison.OrdinalIgnoreCase);
 					});
 			}
 			if (index != -1)
@@ -1264,10 +1264,10 @@ namespace WelreRio.NetSuite
 			Type recType = search.GetType();
 			if (IsCustomField(fieldName))
 			{
-				fieldName = fieldName.Substring(fieldName.IndexOf(af.S.A.bme(-516170093)) + 1);
+				fieldName = fieldName.Substring(fieldName.IndexOf(Strings.Get(-516170093)) + 1);
 				// The custom field lookup needs the record name, which is the search type name
 				// with the search suffix removed; types without that suffix are not supported.
-				int endIndex = recType.Name.IndexOf(af.S.A.bme(-516192462));
+				int endIndex = recType.Name.IndexOf(Strings.Get(-516192462));
 				if (endIndex == -1)
 				{
 					throw new Exception(string.Format(Res.Connections.NotSupported_1P, recType.Name));
@@ -1279,7 +1279,7 @@ namespace WelreRio.NetSuite
 					});
 				if (customField == null)
 				{
-					throw new Exception(string.Format(Res.Connections.PropertyNotFound_1P, af.S.A.bme(-516179477) + fieldName));
+					throw new Exception(string.Format(Res.Connections.PropertyNotFound_1P, Strings.Get(-516179477) + fieldName));
 				}
 				switch (customField.CustomType)
 				{
@@ -1350,12 +1350,12 @@ namespace WelreRio.NetSuite
 						break;
 					}
 				}
-				SetCustomField(search, af.S.A.bme(-516179647), fieldValue);
+				SetCustomField(search, Strings.Get(-516179647), fieldValue);
 			}
 			else
 			{
 				string typeName = recType.GetProperty(fieldName).PropertyType.Name;
-				if (typeName == af.S.A.bme(-516179568))
+				if (typeName == Strings.Get(-516179568))
 				{
 					fieldValue = new WelreRio.NetSuite.Service.SearchStringField
 					{
@@ -1364,7 +1364,7 @@ namespace WelreRio.NetSuite
 						searchValue = Convert.ToString(fieldValue)
 					};
 				}
-				else if (typeName == af.S.A.bme(-516179528))
+				else if (typeName == Strings.Get(-516179528))
 				{
 					fieldValue = new WelreRio.NetSuite.Service.SearchLongField
 					{
@@ -1374,7 +1374,7 @@ namespace WelreRio.NetSuite
 						searchValue = Convert.ToInt64(fieldValue)
 					};
 				}
-				else if (typeName == af.S.A.bme(-516179538))
+				else if (typeName == Strings.Get(-516179538))
 				{
 					fieldValue = new WelreRio.NetSuite.Service.SearchTextNumberField
 					{
@@ -1383,7 +1383,7 @@ namespace WelreRio.NetSuite
 						searchValue = Convert.ToString(fieldValue)
 					};
 				}
-				else if (typeName == af.S.A.bme(-516179382))
+				else if (typeName == Strings.Get(-516179382))
 				{
 					fieldValue = new WelreRio.NetSuite.Service.SearchDoubleField
 					{
@@ -1393,7 +1393,7 @@ namespace WelreRio.NetSuite
 						searchValue = Convert.ToDouble(fieldValue)
 					};
 				}
-				else if (typeName == af.S.A.bme(-516179342))
+				else if (typeName == Strings.Get(-516179342))
 				{
 					fieldValue = new WelreRio.NetSuite.Service.SearchBooleanField
 					{
@@ -1401,7 +1401,7 @@ namespace WelreRio.NetSuite
 						searchValue = Convert.ToBoolean(fieldValue)
 					};
 				}
-				else if (typeName == af.S.A.bme(-516179427))
+				else if (typeName == Strings.Get(-516179427))
 				{
 					DateTime dtSearch = Convert.ToDateTime(fieldValue);
 					fieldValue = new WelreRio.NetSuite.Service.SearchDateField
@@ -1412,7 +1412,7 @@ namespace WelreRio.NetSuite
 						searchValue = dtSearch
 					};
 				}
-				else if (typeName == af.S.A.bme(-516179453))
+				else if (typeName == Strings.Get(-516179453))
 				{
 					WelreRio.NetSuite.Service.SearchMultiSelectField val = new WelreRio.NetSuite.Service.SearchMultiSelectField();
 					val.operatorSpecified = true;
@@ -1422,7 +1422,7 @@ namespace WelreRio.NetSuite
 					val.searchValue = new RecordRef[] { rRef };
 					fieldValue = val;
 				}
-				else if (typeName == af.S.A.bme(-516179410))
+				else if (typeName == Strings.Get(-516179410))
 				{
 					WelreRio.NetSuite.Service.SearchEnumMultiSelectField val = new WelreRio.NetSuite.Service.SearchEnumMultiSelectField();
 					val.operatorSpecified = true;
@@ -1447,10 +1447,10 @@ namespace WelreRio.NetSuite
 			string retVal = recObj.GetType().Name;
 
 			// For custom records
-			if (retVal == af.S.A.bme(-516192476))
+			if (retVal == Strings.Get(-516192476))
 			{
-				RecordRef recRef = (RecordRef)Utils.GetProperty(recObj, af.S.A.bme(-516179263));
-				retVal = string.Format(af.S.A.bme(-516166693), retVal, af.S.A.bme(-516170093), recRef.name);
+				RecordRef recRef = (RecordRef)Utils.GetProperty(recObj, Strings.Get(-516179263));
+				retVal = string.Format(Strings.Get(-516166693), retVal, Strings.Get(-516170093), recRef.name);
 			}
 
 			return retVal;
@@ -1461,7 +1461,7 @@ namespace WelreRio.NetSuite
 		/// </summary>
 		internal static bool IsValueSpecified(object obj, string valueName)
 		{
-			PropertyInfo prop = obj.GetType().GetProperty(valueName + af.S.A.bme(-516190166));
+			PropertyInfo prop = obj.GetType().GetProperty(valueName + Strings.Get(-516190166));
 			if (prop == null) // required property
 			{
 				return true;
@@ -1471,7 +1471,7 @@ namespace WelreRio.NetSuite
 
 		internal static bool IsCustomField(string val)
 		{
-			return val.StartsWith(af.S.A.bme(-516179477));
+			return val.StartsWith(Strings.Get(-516179477));
 		}
 
 		private class NetSuiteServiceEx : WelreRio.NetSuite.Service.NetSuiteService
@@ -1537,7 +1537,7 @@ namespace WelreRio.NetSuite
 				// machine clock changes the signed value the server checks.
 				tokenPassport.timestamp = (long)DateTime.Now.ToUnixTimeSeconds();
 
-				string baseStr = string.Format(af.S.A.bme(-516194086), new object[]
+				string baseStr = string.Format(Strings.Get(-516194086), new object[]
 				{
 					tokenPassport.account,
 					tokenPassport.consumerKey,

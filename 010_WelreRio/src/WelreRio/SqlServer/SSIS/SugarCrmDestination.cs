@@ -40,7 +40,7 @@ namespace WelreRio.SqlServer.SSIS
 
             try
             {
-                m_helper.VerifyLicensed();
+                m_helper.CheckLicense();
 
                 IDTSCustomProperty100 prop;
                 prop = m_helper.GetProperty(Consts.ComponentObject);

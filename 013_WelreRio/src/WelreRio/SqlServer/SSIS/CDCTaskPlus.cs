@@ -478,10 +478,10 @@ namespace WelreRio.SqlServer.SSIS
 
         private string GetState()
         {
-            // The state name is passed as a parameter but the table name goes into the SQL text as
-            // it is, so StateTable must already be a valid identifier.
-            var sql = string.Format(_dbType == CDCHelper.DBType.PostgreSQL ? WelreRio.PostgreSQL.CdcTask.SqlGetState : Res.CDCTaskPlus.SqlGetState, StateTable);
-            var rval = _conn.ExecuteQuery(sql, new object[] { StateName }, true);
+            // The state name is quote-escaped but the table name goes into the SQL text as it is,
+            // so StateTable must already be a valid identifier.
+            var sql = string.Format(_dbType == CDCHelper.DBType.PostgreSQL ? WelreRio.PostgreSQL.CdcTask.SqlGetState : Res.CDCTaskPlus.SqlGetState, StateTable, SanitizeQuotes(StateName));
+            var rval = _conn.ExecuteQuery(sql, null, true);
 
             // A missing row gives an empty state, which the operations treat as a first run.
             if (rval != null)
@@ -844,26 +844,26 @@ namespace WelreRio.SqlServer.SSIS
             {
                 if (_dbType == CDCHelper.DBType.PostgreSQL)
                 {
-                    var sql = string.Format(WelreRio.PostgreSQL.CdcTask.UpdateToExistingRow, tableName);
-                    _conn.ExecuteQuery(sql, new object[] { cdcState, stateName }, false);
+                    var sql = string.Format(WelreRio.PostgreSQL.CdcTask.UpdateToExistingRow, tableName, SanitizeQuotes(cdcState), SanitizeQuotes(stateName));
+                    _conn.ExecuteQuery(sql, null, false);
                 }
                 else
                 {
-                    var sql = string.Format(Res.CDCTaskPlus.UpdateToExistingRow_3P, tableName);
-                    _conn.ExecuteQuery(sql, new object[] { cdcState, stateName }, false);
+                    var sql = string.Format(Res.CDCTaskPlus.UpdateToExistingRow_3P, tableName, SanitizeQuotes(cdcState), SanitizeQuotes(stateName), SanitizeQuotes(tempState));
+                    _conn.ExecuteQuery(sql, null, false);
                 }
             }
             else
             {
-                var sql = string.Format(_dbType == CDCHelper.DBType.PostgreSQL ? WelreRio.PostgreSQL.CdcTask.InsertRow : Res.CDCTaskPlus.InsertRow_4P, tableName);
-                _conn.ExecuteQuery(sql, new object[] { stateName, cdcState }, false);
+                var sql = string.Format(_dbType == CDCHelper.DBType.PostgreSQL ? WelreRio.PostgreSQL.CdcTask.InsertRow : Res.CDCTaskPlus.InsertRow_4P, tableName, SanitizeQuotes(stateName), SanitizeQuotes(cdcState));
+                _conn.ExecuteQuery(sql, null, false);
             }
         }
 
         private bool IsStateExist(string tableName, string stateName)
         {
-            var sql = string.Format(_dbType == CDCHelper.DBType.PostgreSQL ? WelreRio.PostgreSQL.CdcTask.SqlStateExists : Res.CDCTaskPlus.SqlStateExists, tableName);
-            int status = Convert.ToInt32(_conn.ExecuteQuery(sql, new object[] { stateName }, true));
+            var sql = string.Format(_dbType == CDCHelper.DBType.PostgreSQL ? WelreRio.PostgreSQL.CdcTask.SqlStateExists : Res.CDCTaskPlus.SqlStateExists, tableName, SanitizeQuotes(stateName));
+            int status = Convert.ToInt32(_conn.ExecuteQuery(sql, null, true));
             return status > 0;
         }
 

@@ -216,6 +216,12 @@ namespace WelreRio.SqlServer.SSIS
             }
         }
 
+        // The same licence check under the name the SugarCRM destination calls.
+        public void CheckLicense()
+        {
+            VerifyLicensed();
+        }
+
         // Handles pre-check logging
         private void LogLicenseWarning(Exception ex, string message)
         {

@@ -59,8 +59,8 @@ namespace WelreRio.SqlServer.SSIS
                 if (GetInput().InputColumnCollection.Count == 0)
                 {
                     dirty = true;
-                    AddColumn(af.S.A.bme(-516239382));
-                    SetColumnType(af.S.A.bme(-516239382), DataType.DT_BOOL, 0, 0, 0, 0);
+                    AddColumn(TI.bme(-516239382));
+                    SetColumnType(TI.bme(-516239382), DataType.DT_BOOL, 0, 0, 0, 0);
                 }
                 return dirty;
             }
@@ -143,14 +143,14 @@ namespace WelreRio.SqlServer.SSIS
                         break;
                 }
 
-                WriteLog(string.Format(Res.DataFlowTaskPlus.LogDynamicCol_8P, af.S.A.bme(-516184508), table, external.Name, 
+                WriteLog(string.Format(Res.DataFlowTaskPlus.LogDynamicCol_8P, TI.bme(-516184508), table, external.Name, 
                     external.DataType, external.Length, external.Precision, external.Scale, external.CodePage));
 
                 // Only columns still at DT_WSTR with length 250 are retyped; any other upstream
                 // type is left as it is.
                 if (output.DataType == DataType.DT_WSTR && output.Length == 250)
                 {
-                    DynamicComponent dynamicComponent = (DynamicComponent)output.CustomPropertyCollection[af.S.A.bme(-516242987)].Value;
+                    DynamicComponent dynamicComponent = (DynamicComponent)output.CustomPropertyCollection[TI.bme(-516242987)].Value;
 
                     int objectLength = external.Length;
                     int objectPrecision = external.Precision;
@@ -310,7 +310,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 WriteLog(string.Format(Res.DataFlowTaskPlus.LogStaticCols_2P, existing.Count,
-                    string.Join(af.S.A.bme(-516175005), (string[])new ArrayList(existing.Keys).ToArray(typeof(string)))));
+                    string.Join(TI.bme(-516175005), (string[])new ArrayList(existing.Keys).ToArray(typeof(string)))));
                 return existing;
             }
 
@@ -372,8 +372,8 @@ namespace WelreRio.SqlServer.SSIS
                         throw new ApplicationException(string.Format(
                             Res.DataFlowTaskPlus.InvalidParameter_4P,
                             ComponentMetaData.Name,
-                            af.S.A.bme(-516242237), 
-                            af.S.A.bme(-516242208),
+                            TI.bme(-516242237), 
+                            TI.bme(-516242208),
                             rs.Fields.Count));
                     // The cursor is rewound only when the recordset is not empty.
                     if (!rs.BOF || !rs.EOF)
@@ -396,8 +396,8 @@ namespace WelreRio.SqlServer.SSIS
                         throw new ApplicationException(string.Format(
                             Res.DataFlowTaskPlus.InvalidParameter_4P,
                             ComponentMetaData.Name,
-                            af.S.A.bme(-516242275),
-                            af.S.A.bme(-516242208),
+                            TI.bme(-516242275),
+                            TI.bme(-516242208),
                             dt.Columns.Count));
                     int rowCount = dt.Rows.Count;
                     for(int rowIndex = 0; rowIndex < rowCount; rowIndex++)
@@ -413,7 +413,7 @@ namespace WelreRio.SqlServer.SSIS
                         Res.DataFlowTaskPlus.InvalidParameter_4P,
                         ComponentMetaData.Name,
                         Consts.Mapping,
-                        af.S.A.bme(-516242507),
+                        TI.bme(-516242507),
                         mapping.ToString()));
                 }
 
@@ -422,7 +422,7 @@ namespace WelreRio.SqlServer.SSIS
                     StringBuilder sb = new StringBuilder();
                     foreach (DictionaryEntry de in mappings)
                     {
-                        sb.Append(string.Format(af.S.A.bme(-516242318), Environment.NewLine, de.Key, de.Value));
+                        sb.Append(string.Format(TI.bme(-516242318), Environment.NewLine, de.Key, de.Value));
                     }
                     WriteLog(string.Format(Res.DataFlowTaskPlus.LogLoadedMapping_1P, sb.ToString()));
                 }

@@ -6,8 +6,6 @@ using Microsoft.SqlServer.Dts.Runtime;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
 
-using TI = af.S.A;
-
 namespace WelreRio.SqlServer.SSIS
 {
     public partial class DataFlowTaskPlus

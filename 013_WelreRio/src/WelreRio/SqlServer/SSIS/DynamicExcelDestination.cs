@@ -5,8 +5,6 @@ using System.Data.OleDb;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
-using TI = af.S.A;
-
 namespace WelreRio.SqlServer.SSIS
 {
     public partial class DataFlowTaskPlus

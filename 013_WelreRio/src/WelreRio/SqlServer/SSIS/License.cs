@@ -111,16 +111,16 @@ namespace WelreRio.SqlServer.SSIS
 
             var result = LicenseEx(logHandler, licData);
 
+            // Set before the machine and version checks, so a trial license marks the process as
+            // trial even if one of those checks then throws.
+            if (Consts.TrialName.Equals(result.Licensee)) // TRIAL
+                cachedIsTrial = true;
+
             if (result.MachineId != GetMachineId())
                 Throw("License not valid for this machine.");
 
             if (!GetHardwareIDVersion().Equals(result.Version))
                 Throw("License not version-compatible.");
-
-            // Set only after the machine and version checks have passed, so a trial license of
-            // another machine or version is never taken as the process's trial.
-            if (Consts.TrialName.Equals(result.Licensee)) // TRIAL
-                cachedIsTrial = true;
 
             var now = DateTime.Now;
             // Invoked only after the machine and version checks have passed.

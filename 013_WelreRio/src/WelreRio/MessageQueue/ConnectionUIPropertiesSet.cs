@@ -294,7 +294,7 @@ namespace WelreRio.MessageQueue
             // Only properties carrying exactly one Serialize attribute are read. Attributes
             // inherited from overridden base properties count.
             var serializableProperties = component.GetType().GetProperties()
-                .Select(property => new { p = property, attr = property.GetCustomAttributes(typeof(Serialize), true) })
+                .Select(property => new PropertyWithAttributes<PropertyInfo, object[]>(property, property.GetCustomAttributes(typeof(Serialize), true)))
                 .Where(pair => pair.attr.Length == 1)
                 .Select(pair => new AttributesHelper.PropertyAttributePair<Serialize>(pair.p, pair.attr.First() as Serialize));
 
@@ -421,6 +421,19 @@ namespace WelreRio.MessageQueue
                 result &= actual == expected;
             }
             return result;
+        }
+    }
+
+    // A property with the attributes read from it (the pair the attribute scan filters on).
+    class PropertyWithAttributes<TProperty, TAttributes>
+    {
+        public readonly TProperty p;
+        public readonly TAttributes attr;
+
+        public PropertyWithAttributes(TProperty p, TAttributes attr)
+        {
+            this.p = p;
+            this.attr = attr;
         }
     }
 }

@@ -256,7 +256,7 @@ namespace WelreRio.SqlServer.SSIS
                   DataFileRow simpleListItem = new DataFileRow();
                   // Scalar items get a single field under a placeholder column name, so each item
                   // looks like a one-column child row.
-                  simpleListItem.DataFields.Add(new DataFileField { Name = name, Value = value, ColumnName = columnName + Res.AvroSink.ArrayFieldName });
+                  simpleListItem.DataFields.Add(new DataFileField { Name = name, Value = value, ColumnName = columnName + Utils.DUMMY_COLUMN_NAME });
                   recordChildren.Add(simpleListItem);
                 }
               }

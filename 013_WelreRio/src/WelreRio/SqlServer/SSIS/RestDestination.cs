@@ -759,7 +759,7 @@ namespace WelreRio.SqlServer.SSIS
 						if (idResult != -1)
 							m_resultBuffer[idResult] = status.ID;
 						// fill query result
-						int resultResult = (int)(m_resultColumnIndexes[Consts.Result] ?? -1);
+						int resultResult = (int)(m_resultColumnIndexes[ApplicationConstants.REST.Result] ?? -1);
 						if (resultResult != -1)
 						{
 							// Jurassic is used here to turn the service's result value into text
@@ -1151,7 +1151,7 @@ namespace WelreRio.SqlServer.SSIS
 			// values have to fit these widths.
 			idColumn.SetDataTypeProperties(LIBDataType.DT_WSTR, 250, 0, 0, 0);
 			IDTSOutputColumn100 resultColumn = result.OutputColumnCollection.New();
-			resultColumn.Name = Consts.Result;
+			resultColumn.Name = ApplicationConstants.REST.Result;
 			resultColumn.SetDataTypeProperties(LIBDataType.DT_WSTR, 4000, 0, 0, 0);
 
 			// add descriptions
@@ -1497,10 +1497,18 @@ namespace WelreRio.SqlServer.SSIS
 			public const string ErrorCode = "ErrorCode";
 			public const string IdResult = "Id";
 			public const string ActionResult = "ActionResult";
-			public const string Result = "Result";
 
 			public const int MaxParallelThreadsDefault = 1;
 		}
 		#endregion
     }
+
+	/// <summary>Application-wide names: REST.Result is the REST result output's column with the service's answer.</summary>
+	internal static class ApplicationConstants
+	{
+		internal static class REST
+		{
+			public const string Result = "Result";
+		}
+	}
 }

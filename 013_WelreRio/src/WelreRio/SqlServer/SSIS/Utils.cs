@@ -64,6 +64,9 @@ namespace WelreRio.SqlServer.SSIS
             public const int PipelineComponentValidateFailed = unchecked((int)0xC0F20008);
         }
 
+        /// <summary>The column of a scalar array item's one-field child row: the name its schema node has (AvroFileHelper).</summary>
+        internal static string DUMMY_COLUMN_NAME => Res.AvroSink.ArrayFieldName;
+
         private static string registryBasePath;
         private static Hashtable mediaTypes = null;
         private static Regex nonSpacingMarks = new Regex(@"\p{Mn}", RegexOptions.Compiled);

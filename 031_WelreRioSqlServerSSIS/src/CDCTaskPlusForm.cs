@@ -24,7 +24,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// The General view is selected in the tree, so the editor opens on it.
 			TreeNode m = base.DTSTaskUIHost.AddView(Res.CDCTaskPlus.GeneralTab, new CDCPlusView(), null);
-			base.DTSTaskUIHost.SelectView(m);
+			(base.Controls["tableLayoutHost"].Controls["tvHost"] as TreeView).SelectedNode = m;
         }
 
 		protected override void OnOK(object sender, EventArgs e)

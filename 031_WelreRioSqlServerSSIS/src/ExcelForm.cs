@@ -43,7 +43,8 @@ namespace WelreRio.SqlServer.SSIS
 			TreeNode generalNode = DTSTaskUIHost.AddView(Res.Excel.GeneralTab, new ExcelView(), null);
 
 
-			DTSTaskUIHost.SelectView(generalNode);
+			((TreeView)Controls[Constants.vGeneral].Controls[Constants.vTreeView]).SelectedNode =
+				generalNode;
 		}
 
 		/// <summary>

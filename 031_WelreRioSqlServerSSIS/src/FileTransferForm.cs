@@ -25,7 +25,11 @@ namespace WelreRio.SqlServer.SSIS
             TreeNode generalNode = DTSTaskUIHost.AddView(Res.FileTransfer.GeneralTab, new FileTransferView(), null);
 
             // Select the first node.
-            DTSTaskUIHost.SelectView(generalNode);
+            Control baseForm = Controls["TableLayoutPanel"];
+            // The tree is found by the control names "TableLayoutPanel" and "treeView". If either
+            // name changes, a null reference follows.
+            TreeView tree = baseForm.Controls["treeView"] as TreeView;
+            tree.SelectedNode = generalNode;
         }
 
         protected override void OnOK(object sender, EventArgs e)

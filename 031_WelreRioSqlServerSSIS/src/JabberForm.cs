@@ -19,7 +19,7 @@ namespace WelreRio.SqlServer.SSIS
             // Adds the single General view and selects it, so that view is what the dialog opens
             // on.
             TreeNode node = DTSTaskUIHost.AddView(Res.Jabber.GeneralTab, new JabberView(), null);
-            base.DTSTaskUIHost.SelectView(node);
+            ((base.Controls["treeContainer"].Controls["treeView"] as TreeView)).SelectedNode = node;
         }
         protected override void OnOK(object sender, EventArgs e)
         {

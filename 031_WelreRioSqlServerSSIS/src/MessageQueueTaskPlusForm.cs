@@ -32,7 +32,9 @@ namespace WelreRio.SqlServer.SSIS
 			TreeNode generalNode = this.DTSTaskUIHost.AddView(WelreRio.SqlServer.SSIS.Res.MessageQueue.GeneralTab, new MessageQueuePlusView(), null);
 
 			// Selecting initially the general view node.
-			this.DTSTaskUIHost.SelectView(generalNode);
+			(this.Controls[0].Controls[1]    // TreeViewSplitContainer
+				   .Controls[0] 			 // TreeViewAndNavigationLabelContainer 
+				   .Controls[0] as TreeView).SelectedNode = generalNode;       // TreeView    
 
 
 		}

@@ -23,7 +23,7 @@ namespace WelreRio.SqlServer.SSIS
 			// empty panel.
 			var generalView = DTSTaskUIHost.AddView(Res.ParallelLoop.GeneralTab, new ParallelLoopView(), null);
 
-			DTSTaskUIHost.SelectView(generalView);
+			((System.Windows.Forms.TreeView)Controls["treeViewPanel"].Controls["m_TreeView"]).SelectedNode = generalView;
 		}
 
 		#endregion Initialize

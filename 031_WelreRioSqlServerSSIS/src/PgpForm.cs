@@ -20,7 +20,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// Selects the general view in the header tree so it opens on that tab.
 			TreeNode view = this.DTSTaskUIHost.AddView(Res.Pgp.GeneralTab, new PgpView(), null);
-			this.DTSTaskUIHost.SelectView(view);
+			(this.Controls["headerGroupBox"].Controls["headerSplit"] as TreeView).SelectedNode = view;
 		}
 
 		protected override void OnOK(object sender, EventArgs e)

@@ -33,7 +33,10 @@ namespace WelreRio.SqlServer.SSIS
 
             // Add the tabs
             TreeNode general = base.DTSTaskUIHost.AddView(Res.ReceiveMail.GeneralTab, new ReceiveMailView(), null);
-            base.DTSTaskUIHost.SelectView(general);
+            // Finds the base dialog's tree by control names. If those names differ, the cast
+            // yields null and the next line throws.
+            TreeView treeView = base.Controls["DTSBaseTaskUI"].Controls["TreeViewEx"] as TreeView;
+            treeView.SelectedNode = general;
         }
         #endregion
 

@@ -24,7 +24,7 @@ namespace WelreRio.SqlServer.SSIS
 			// empty panel.
 			TreeNode node = DTSTaskUIHost.AddView(Res.SshExec.GeneralTab, new SshExecView(), null);
 	
-			DTSTaskUIHost.SelectView(node);
+			((TreeView)Controls["panelBase"].Controls["panelTreeView"]).SelectedNode = node;
 		}
 
 		protected override void OnOK(object sender, EventArgs e)

@@ -30,7 +30,10 @@ namespace WelreRio.SqlServer.SSIS
       // Add the general view and select it
       TreeNode m_generalTab = DTSTaskUIHost.AddView(Res.Stream.GeneralTab, new StreamView(), null);
 
-      DTSTaskUIHost.SelectView(m_generalTab);
+      // The base form's tree is looked up by control name, so renaming "mainPanel" or "tree" in
+      // the base breaks the initial selection.
+      TreeView tv = Controls["mainPanel"].Controls["tree"] as TreeView;
+      tv.SelectedNode = m_generalTab;
     }
 
     protected override void OnOK(object sender, EventArgs e)

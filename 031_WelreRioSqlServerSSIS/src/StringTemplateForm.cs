@@ -27,7 +27,7 @@ namespace WelreRio.SqlServer.SSIS
 				new StringTemplateView(),
 				null);
 
-			DTSTaskUIHost.SelectView(generalTab);
+			((this.Controls[10] as System.Windows.Forms.Panel).Controls[0] as System.Windows.Forms.TreeView).SelectedNode = generalTab;
 		}
 
 		protected override void OnOK(object sender, EventArgs e)

@@ -23,7 +23,6 @@ namespace Microsoft.DataTransformationServices.Controls
         TreeNode AddView(string viewName, IDTSTaskUIView view, TreeNode parentNode);
         TreeNode AddView(string viewName, int imageIndex, IDTSTaskUIView view, TreeNode parentNode);
         IDTSTaskUIView GetView(TreeNode viewNode);
-        void SelectView(TreeNode viewNode);
         void SelectView(IDTSTaskUIView view);
         void RemoveView(TreeNode viewNode);
         Control.ControlCollection Controls { get; }
@@ -115,8 +114,6 @@ namespace Microsoft.DataTransformationServices.Controls
 
         public IDTSTaskUIView GetView(TreeNode viewNode) => viewNode != null && views.TryGetValue(viewNode, out var v) ? v : null;
 
-        public void SelectView(TreeNode viewNode) => _viewsTreeView.SelectedNode = viewNode;
-
         public void SelectView(IDTSTaskUIView view)
         {
             foreach (var kv in views)
@@ -189,25 +186,40 @@ namespace Microsoft.DataTransformationServices.Controls
         }
     }
 
-    /// <summary>An empty control whose children, by any tree name the editors use, are the tree of views.</summary>
-    internal sealed class TreeAlias : Control
+    /// <summary>An empty panel whose children, by any tree name the editors use or as its first child, are the tree of views.</summary>
+    internal sealed class TreeAlias : Panel
     {
+        static readonly string[] treeNames = { "ssisUITreeView", "tvwSelectionTree", "tvTabList", "leftTreeView", "tvHost", "treeView", "m_TreeView", "headerSplit", "TreeViewEx", "panelTreeView", "tree" };
         readonly TreeView tree;
 
         internal TreeAlias(TreeView tree) { this.tree = tree; }
 
         protected override ControlCollection CreateControlsInstance() =>
-            new AliasedControls(this, key => key == "ssisUITreeView" || key == "tvwSelectionTree" || key == "tvTabList" || key == "leftTreeView" ? tree : null);
+            new AliasedControls(this, key => Array.IndexOf(treeNames, key) >= 0 ? tree : null, index => index == 0 ? tree : null);
+    }
+
+    /// <summary>An empty control whose child at one index is another control (for editors that count their way to the tree).</summary>
+    internal sealed class IndexAlias : Control
+    {
+        readonly int index;
+        readonly Control target;
+
+        internal IndexAlias(int index, Control target) { this.index = index; this.target = target; }
+
+        protected override ControlCollection CreateControlsInstance() => new AliasedControls(this, key => null, i => i == index ? target : null);
     }
 
     /// <summary>A control collection that answers names of another designer version with the control the stand-in holds.</summary>
     internal sealed class AliasedControls : Control.ControlCollection
     {
         readonly Func<string, Control> alias;
+        readonly Func<int, Control> aliasAt;
 
-        internal AliasedControls(Control owner, Func<string, Control> alias) : base(owner) { this.alias = alias; }
+        internal AliasedControls(Control owner, Func<string, Control> alias, Func<int, Control> aliasAt = null) : base(owner) { this.alias = alias; this.aliasAt = aliasAt; }
 
         public override Control this[string key] => alias(key) ?? base[key];
+
+        public override Control this[int index] => index >= Count && aliasAt?.Invoke(index) is Control c ? c : base[index];
     }
 
     /// <summary>The frame of a task editor: header, tree of views, message area, OK / Cancel / Help.</summary>
@@ -215,6 +227,7 @@ namespace Microsoft.DataTransformationServices.Controls
     {
         readonly DTSTaskUIHostControl host;
         readonly DtsDialogErrorControl messages;
+        readonly TreeAlias splitContainer;
         readonly object taskHost;
 
         public DTSBaseTaskUI(string title, Icon icon, string description, object taskHost, object connections)
@@ -258,9 +271,14 @@ namespace Microsoft.DataTransformationServices.Controls
             AcceptButton = ok;
             CancelButton = cancel;
 
-            // editors of another designer version reach the tree through "splitContainer"
-            Control splitContainer = new TreeAlias(host.Tree) { Name = "splitContainer", Visible = false };
-            Controls.AddRange(new Control[] { image, desc, host, messages, grpBoxBottom, ok, cancel, help, splitContainer });
+            // editors of another designer version reach the tree through "splitContainer" (or another frame name, see
+            // CreateControlsInstance), as child 1, 0, 0 of the frame's control 0, or as the first child of its control 10
+            // once the editors' own frame (BaseTaskUI) has moved the image and the description into its header and added
+            // that header and its line (the two empty controls before it keep it there)
+            splitContainer = new TreeAlias(host.Tree) { Name = "splitContainer", Visible = false };
+            IndexAlias treeLabelContainer = new IndexAlias(0, splitContainer) { Visible = false };
+            Controls.AddRange(new Control[] { new IndexAlias(1, treeLabelContainer) { Visible = false }, image, desc, host, messages, grpBoxBottom, ok, cancel, help,
+                treeLabelContainer, new Control { Visible = false }, new Control { Visible = false }, splitContainer });
             if ((taskHost as Microsoft.SqlServer.Dts.Runtime.TaskHost)?.InnerObject is Microsoft.SqlServer.Dts.Tasks.ScriptTask.ScriptTask script)
                 AddScriptFiles(script);
         }
@@ -280,7 +298,11 @@ namespace Microsoft.DataTransformationServices.Controls
             Controls.Add(new Button { Name = "buttonSaveAs", Text = "Save As...", Location = new Point(296, 440), Size = new Size(76, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right, Enabled = false });
         }
 
-        protected override Control.ControlCollection CreateControlsInstance() => new AliasedControls(this, key => key == "dtsDialogErrorControl1" ? messages : null);
+        // the frame names under which editors of other designer versions find the control that holds the tree
+        static readonly string[] treeHolderNames = { "tableLayoutHost", "TableLayoutPanel", "treeContainer", "treeViewPanel", "headerGroupBox", "DTSBaseTaskUI", "panelBase", "mainPanel", "general" };
+
+        protected override Control.ControlCollection CreateControlsInstance() =>
+            new AliasedControls(this, key => key == "dtsDialogErrorControl1" ? messages : Array.IndexOf(treeHolderNames, key) >= 0 ? splitContainer : null);
 
         /// <summary>The tree of views; also the control that holds them.</summary>
         public IDTSTaskUIHost DTSTaskUIHost => host;

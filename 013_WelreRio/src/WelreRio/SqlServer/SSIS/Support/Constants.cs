@@ -13,6 +13,9 @@ namespace WelreRio.SqlServer.SSIS
 		/// <summary>The task editors' parameter names (the Excel task's editor names them in its argument checks).</summary>
 		public const string vTaskHost = "taskHost";
 		public const string vServiceProvider = "serviceProvider";
+		/// <summary>The names under which the Excel task's editor finds its frame's tree of views.</summary>
+		public const string vGeneral = "general";
+		public const string vTreeView = "treeView";
 
 		/// <summary>Separates the file specifications of one source, as in "C:\in\*.txt;C:\more\*.csv".</summary>
 		public static readonly string[] FILES_SEPARATOR = { ";" };

@@ -67,11 +67,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnCreateGLUnitAccountOperationCompleted(object arg) {
             // No subscriber means any failure of the asynchronous create goes unreported.
-            if ((this.CreateGLUnitAccountCompleted != null)) {
+            if ((this.dg != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Create returns no data, so the untyped AsyncCompletedEventArgs carries just
                 // error, cancel flag and state.
-                this.CreateGLUnitAccountCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dg(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -112,10 +112,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnCreateGLVariableAllocationAccountOperationCompleted(object arg) {
             // A missing subscriber silently drops the result and any error.
-            if ((this.CreateGLVariableAllocationAccountCompleted != null)) {
+            if ((this.dh != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Void operation, so the untyped event args carry no Results.
-                this.CreateGLVariableAllocationAccountCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dh(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -158,11 +158,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLTransactionListOperationCompleted(object arg) {
             // Results are lost if nobody is subscribed.
-            if ((this.GetGLTransactionListCompleted != null)) {
+            if ((this.di != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The whole Results array goes to the typed event args together with Error. When
                 // Error is set, the call failed and no list came back.
-                this.GetGLTransactionListCompleted(this, new GetGLTransactionListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.di(this, new GetGLTransactionListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -200,11 +200,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLAccountCategoryListOperationCompleted(object arg) {
             // Nothing is raised without a subscriber.
-            if ((this.GetGLAccountCategoryListCompleted != null)) {
+            if ((this.dj != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are forwarded for the typed args. Handlers should check Error before
                 // using the list.
-                this.GetGLAccountCategoryListCompleted(this, new GetGLAccountCategoryListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dj(this, new GetGLAccountCategoryListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -243,10 +243,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLPostingAccountListOperationCompleted(object arg) {
             // Unobserved if there is no handler.
-            if ((this.GetGLPostingAccountListCompleted != null)) {
+            if ((this.dk != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are passed whole. Error is set instead when the call failed.
-                this.GetGLPostingAccountListCompleted(this, new GetGLPostingAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dk(this, new GetGLPostingAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -284,10 +284,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLUnitAccountListOperationCompleted(object arg) {
             // Silently dropped when no one is subscribed.
-            if ((this.GetGLUnitAccountListCompleted != null)) {
+            if ((this.dl != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Forwards Results with error, cancel flag and state.
-                this.GetGLUnitAccountListCompleted(this, new GetGLUnitAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dl(this, new GetGLUnitAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -325,10 +325,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLAccountListOperationCompleted(object arg) {
             // No subscriber means no notification.
-            if ((this.GetGLAccountListCompleted != null)) {
+            if ((this.dm != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results go to the typed args. Check Error first.
-                this.GetGLAccountListCompleted(this, new GetGLAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dm(this, new GetGLAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -366,10 +366,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLFixedAllocationAccountListOperationCompleted(object arg) {
             // Dropped when unobserved.
-            if ((this.GetGLFixedAllocationAccountListCompleted != null)) {
+            if ((this.dn != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are forwarded with the error and state.
-                this.GetGLFixedAllocationAccountListCompleted(this, new GetGLFixedAllocationAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dn(this, new GetGLFixedAllocationAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -407,10 +407,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLVariableAllocationAccountListOperationCompleted(object arg) {
             // Unreported without a handler.
-            if ((this.GetGLVariableAllocationAccountListCompleted != null)) {
+            if ((this.dp != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are passed on for the typed args.
-                this.GetGLVariableAllocationAccountListCompleted(this, new GetGLVariableAllocationAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dp(this, new GetGLVariableAllocationAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -450,10 +450,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLTransactionByKeyOperationCompleted(object arg) {
             // Lost if no one subscribes.
-            if ((this.GetGLTransactionByKeyCompleted != null)) {
+            if ((this.dq != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results go to the typed args. Error is set when the lookup failed.
-                this.GetGLTransactionByKeyCompleted(this, new GetGLTransactionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dq(this, new GetGLTransactionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -492,10 +492,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLPostedTransactionByKeyOperationCompleted(object arg) {
             // No handler, no notification.
-            if ((this.GetGLPostedTransactionByKeyCompleted != null)) {
+            if ((this.dr != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Forwards Results, error and state.
-                this.GetGLPostedTransactionByKeyCompleted(this, new GetGLPostedTransactionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dr(this, new GetGLPostedTransactionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -534,10 +534,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLPostingAccountByKeyOperationCompleted(object arg) {
             // Dropped when unobserved.
-            if ((this.GetGLPostingAccountByKeyCompleted != null)) {
+            if ((this.ds != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are forwarded for the typed args.
-                this.GetGLPostingAccountByKeyCompleted(this, new GetGLPostingAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ds(this, new GetGLPostingAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -576,10 +576,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLUnitAccountByKeyOperationCompleted(object arg) {
             // Unreported without a subscriber.
-            if ((this.GetGLUnitAccountByKeyCompleted != null)) {
+            if ((this.dt != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results go on with the error and state.
-                this.GetGLUnitAccountByKeyCompleted(this, new GetGLUnitAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dt(this, new GetGLUnitAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -618,10 +618,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLAccountByKeyOperationCompleted(object arg) {
             // Silently ignored without a handler.
-            if ((this.GetGLAccountByKeyCompleted != null)) {
+            if ((this.du != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are forwarded to the typed args.
-                this.GetGLAccountByKeyCompleted(this, new GetGLAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.du(this, new GetGLAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -659,10 +659,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLFixedAllocationAccountByKeyOperationCompleted(object arg) {
             // No subscriber, no notification.
-            if ((this.GetGLFixedAllocationAccountByKeyCompleted != null)) {
+            if ((this.dv != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are passed on with error and state.
-                this.GetGLFixedAllocationAccountByKeyCompleted(this, new GetGLFixedAllocationAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dv(this, new GetGLFixedAllocationAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -700,10 +700,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLVariableAllocationAccountByKeyOperationCompleted(object arg) {
             // Dropped when unobserved.
-            if ((this.GetGLVariableAllocationAccountByKeyCompleted != null)) {
+            if ((this.dw != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are forwarded for the typed args.
-                this.GetGLVariableAllocationAccountByKeyCompleted(this, new GetGLVariableAllocationAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dw(this, new GetGLVariableAllocationAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -742,10 +742,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnDeleteSkillSetOperationCompleted(object arg) {
             // Without a subscriber, a failed delete goes unnoticed.
-            if ((this.DeleteSkillSetCompleted != null)) {
+            if ((this.dx != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Delete returns nothing, so untyped args carry only error, cancel flag and state.
-                this.DeleteSkillSetCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.dx(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
     }

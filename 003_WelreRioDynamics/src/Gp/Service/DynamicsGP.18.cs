@@ -54,14 +54,14 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// outcome is dropped without notice, including any error.
         /// </summary>
         private void OnUpdateEmployeePayCodeOperationCompleted(object arg) {
-            if ((this.UpdateEmployeePayCodeCompleted != null)) {
+            if ((this.eq != null)) {
                 // InvokeAsync always passes its callback an InvokeCompletedEventArgs, so this cast
                 // holds for every call started above.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The update returns nothing, so only the error, the cancel flag and the user
                 // state are passed on, and Results is never read. A server fault arrives here in
                 // Error instead of being thrown.
-                this.UpdateEmployeePayCodeCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.eq(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -99,11 +99,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetHRRequisitionByKeyOperationCompleted(object arg) {
-            if ((this.GetHRRequisitionByKeyCompleted != null)) {
+            if ((this.er != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Unlike the void operations, this keeps Results, so a subscriber reads the
                 // requisition from the typed event args rather than from invokeArgs.
-                this.GetHRRequisitionByKeyCompleted(this, new GetHRRequisitionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.er(this, new GetHRRequisitionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -134,9 +134,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetHRRequisitionListOperationCompleted(object arg) {
-            if ((this.GetHRRequisitionListCompleted != null)) {
+            if ((this.es != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetHRRequisitionListCompleted(this, new GetHRRequisitionListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.es(this, new GetHRRequisitionListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -168,11 +168,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateHRRequisitionOperationCompleted(object arg) {
-            if ((this.CreateHRRequisitionCompleted != null)) {
+            if ((this.et != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // A create has no result, so the plain AsyncCompletedEventArgs is enough, and no
                 // typed args class is involved.
-                this.CreateHRRequisitionCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.et(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -204,9 +204,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateHRRequisitionOperationCompleted(object arg) {
-            if ((this.UpdateHRRequisitionCompleted != null)) {
+            if ((this.eu != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdateHRRequisitionCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.eu(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -241,9 +241,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSkillByKeyOperationCompleted(object arg) {
-            if ((this.GetSkillByKeyCompleted != null)) {
+            if ((this.ev != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSkillByKeyCompleted(this, new GetSkillByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ev(this, new GetSkillByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -274,11 +274,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSkillListOperationCompleted(object arg) {
-            if ((this.GetSkillListCompleted != null)) {
+            if ((this.ew != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The typed args wrap the whole Results array. The skill array sits at index 0 of
                 // it, just as in the direct call.
-                this.GetSkillListCompleted(this, new GetSkillListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ew(this, new GetSkillListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -308,9 +308,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateSkillOperationCompleted(object arg) {
-            if ((this.CreateSkillCompleted != null)) {
+            if ((this.ex != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateSkillCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ex(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -340,9 +340,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateSkillOperationCompleted(object arg) {
-            if ((this.UpdateSkillCompleted != null)) {
+            if ((this.ey != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdateSkillCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ey(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -374,11 +374,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnDeleteSkillOperationCompleted(object arg) {
-            if ((this.DeleteSkillCompleted != null)) {
+            if ((this.ez != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // A delete reports only success or failure. Error is null when the service
                 // accepted the request.
-                this.DeleteSkillCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ez(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -409,11 +409,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSkillSetByKeyOperationCompleted(object arg) {
-            if ((this.GetSkillSetByKeyCompleted != null)) {
+            if ((this.fa != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The skill set reaches subscribers through the typed args' Results, in the same
                 // layout as the direct call.
-                this.GetSkillSetByKeyCompleted(this, new GetSkillSetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fa(this, new GetSkillSetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -443,9 +443,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSkillSetListOperationCompleted(object arg) {
-            if ((this.GetSkillSetListCompleted != null)) {
+            if ((this.fb != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSkillSetListCompleted(this, new GetSkillSetListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fb(this, new GetSkillSetListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -476,9 +476,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateSkillSetOperationCompleted(object arg) {
-            if ((this.CreateSkillSetCompleted != null)) {
+            if ((this.fc != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateSkillSetCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fc(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -508,9 +508,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateSkillSetOperationCompleted(object arg) {
-            if ((this.UpdateSkillSetCompleted != null)) {
+            if ((this.fd != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdateSkillSetCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fd(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -541,11 +541,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantByKeyOperationCompleted(object arg) {
-            if ((this.GetApplicantByKeyCompleted != null)) {
+            if ((this.fe != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The applicant result travels inside Results at index 0, the same position the
                 // direct call reads.
-                this.GetApplicantByKeyCompleted(this, new GetApplicantByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fe(this, new GetApplicantByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -576,9 +576,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantListOperationCompleted(object arg) {
-            if ((this.GetApplicantListCompleted != null)) {
+            if ((this.ff != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetApplicantListCompleted(this, new GetApplicantListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ff(this, new GetApplicantListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -610,11 +610,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateApplicantOperationCompleted(object arg) {
-            if ((this.CreateApplicantCompleted != null)) {
+            if ((this.fg != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The caller's userState comes back unchanged. It is the only link between this
                 // event and the call that started it.
-                this.CreateApplicantCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fg(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -644,9 +644,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateApplicantOperationCompleted(object arg) {
-            if ((this.UpdateApplicantCompleted != null)) {
+            if ((this.fh != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdateApplicantCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fh(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -681,11 +681,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnDeleteApplicantOperationCompleted(object arg) {
-            if ((this.DeleteApplicantCompleted != null)) {
+            if ((this.fi != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Cancellation is reported through the Cancelled flag, not as an error, so
                 // subscribers should check it before treating the call as done.
-                this.DeleteApplicantCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fi(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
     }

@@ -58,11 +58,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         private void OnGetApplicantApplicationByKeyOperationCompleted(object arg) {
             // When no handler is attached, the outcome of the call, including any error, is
             // discarded without a trace. Attach the handler before starting the call.
-            if ((this.GetApplicantApplicationByKeyCompleted != null)) {
+            if ((this.fj != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Errors and cancellation reach the caller only through these args. Nothing is
                 // thrown on this path, so a handler that ignores Error silently swallows failures.
-                this.GetApplicantApplicationByKeyCompleted(this, new GetApplicantApplicationByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fj(this, new GetApplicantApplicationByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -99,11 +99,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantApplicationListOperationCompleted(object arg) {
-            if ((this.GetApplicantApplicationListCompleted != null)) {
+            if ((this.fk != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The typed args wrap the raw results array. The summary array is read from it
                 // only when the handler asks for the result.
-                this.GetApplicantApplicationListCompleted(this, new GetApplicantApplicationListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fk(this, new GetApplicantApplicationListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -138,11 +138,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnDeleteApplicantApplicationOperationCompleted(object arg) {
-            if ((this.DeleteApplicantApplicationCompleted != null)) {
+            if ((this.fl != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Delete, create and update have no return part. Their completion carries only the
                 // error, the cancellation flag and the user state, with no result to read.
-                this.DeleteApplicantApplicationCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fl(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -175,9 +175,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantEducationByKeyOperationCompleted(object arg) {
-            if ((this.GetApplicantEducationByKeyCompleted != null)) {
+            if ((this.fm != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetApplicantEducationByKeyCompleted(this, new GetApplicantEducationByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fm(this, new GetApplicantEducationByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -212,9 +212,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantEducationListOperationCompleted(object arg) {
-            if ((this.GetApplicantEducationListCompleted != null)) {
+            if ((this.fn != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetApplicantEducationListCompleted(this, new GetApplicantEducationListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fn(this, new GetApplicantEducationListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -248,9 +248,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateApplicantEducationOperationCompleted(object arg) {
-            if ((this.CreateApplicantEducationCompleted != null)) {
+            if ((this.fo != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateApplicantEducationCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fo(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -283,9 +283,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateApplicantEducationOperationCompleted(object arg) {
-            if ((this.UpdateApplicantEducationCompleted != null)) {
+            if ((this.fp != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdateApplicantEducationCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fp(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -318,9 +318,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnDeleteApplicantEducationOperationCompleted(object arg) {
-            if ((this.DeleteApplicantEducationCompleted != null)) {
+            if ((this.fq != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.DeleteApplicantEducationCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fq(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -353,9 +353,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantReferenceByKeyOperationCompleted(object arg) {
-            if ((this.GetApplicantReferenceByKeyCompleted != null)) {
+            if ((this.fr != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetApplicantReferenceByKeyCompleted(this, new GetApplicantReferenceByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fr(this, new GetApplicantReferenceByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -386,9 +386,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantReferenceListOperationCompleted(object arg) {
-            if ((this.GetApplicantReferenceListCompleted != null)) {
+            if ((this.fs != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetApplicantReferenceListCompleted(this, new GetApplicantReferenceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fs(this, new GetApplicantReferenceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -419,9 +419,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateApplicantReferenceOperationCompleted(object arg) {
-            if ((this.CreateApplicantReferenceCompleted != null)) {
+            if ((this.ft != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateApplicantReferenceCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ft(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -451,9 +451,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateApplicantReferenceOperationCompleted(object arg) {
-            if ((this.UpdateApplicantReferenceCompleted != null)) {
+            if ((this.fu != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdateApplicantReferenceCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fu(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -485,9 +485,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnDeleteApplicantReferenceOperationCompleted(object arg) {
-            if ((this.DeleteApplicantReferenceCompleted != null)) {
+            if ((this.fv != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.DeleteApplicantReferenceCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fv(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -518,9 +518,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantInterviewByKeyOperationCompleted(object arg) {
-            if ((this.GetApplicantInterviewByKeyCompleted != null)) {
+            if ((this.fw != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetApplicantInterviewByKeyCompleted(this, new GetApplicantInterviewByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fw(this, new GetApplicantInterviewByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -553,9 +553,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantInterviewListOperationCompleted(object arg) {
-            if ((this.GetApplicantInterviewListCompleted != null)) {
+            if ((this.fx != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetApplicantInterviewListCompleted(this, new GetApplicantInterviewListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fx(this, new GetApplicantInterviewListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -587,9 +587,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateApplicantInterviewOperationCompleted(object arg) {
-            if ((this.CreateApplicantInterviewCompleted != null)) {
+            if ((this.fy != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateApplicantInterviewCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fy(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -621,9 +621,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateApplicantInterviewOperationCompleted(object arg) {
-            if ((this.UpdateApplicantInterviewCompleted != null)) {
+            if ((this.fz != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdateApplicantInterviewCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.fz(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

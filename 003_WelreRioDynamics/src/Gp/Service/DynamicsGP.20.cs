@@ -11,9 +11,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnDeleteApplicantInterviewOperationCompleted(object arg) {
-            if ((this.DeleteApplicantInterviewCompleted != null)) {
+            if ((this.ga != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.DeleteApplicantInterviewCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ga(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -42,9 +42,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantTestByKeyOperationCompleted(object arg) {
-            if ((this.GetApplicantTestByKeyCompleted != null)) {
+            if ((this.gb != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetApplicantTestByKeyCompleted(this, new GetApplicantTestByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gb(this, new GetApplicantTestByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -73,9 +73,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantTestListOperationCompleted(object arg) {
-            if ((this.GetApplicantTestListCompleted != null)) {
+            if ((this.gc != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetApplicantTestListCompleted(this, new GetApplicantTestListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gc(this, new GetApplicantTestListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -105,9 +105,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateApplicantTestOperationCompleted(object arg) {
-            if ((this.CreateApplicantTestCompleted != null)) {
+            if ((this.gd != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateApplicantTestCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gd(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -137,9 +137,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateApplicantTestOperationCompleted(object arg) {
-            if ((this.UpdateApplicantTestCompleted != null)) {
+            if ((this.ge != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdateApplicantTestCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ge(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -169,9 +169,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnDeleteApplicantTestOperationCompleted(object arg) {
-            if ((this.DeleteApplicantTestCompleted != null)) {
+            if ((this.gf != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.DeleteApplicantTestCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gf(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -200,9 +200,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantWorkHistoryByKeyOperationCompleted(object arg) {
-            if ((this.GetApplicantWorkHistoryByKeyCompleted != null)) {
+            if ((this.gg != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetApplicantWorkHistoryByKeyCompleted(this, new GetApplicantWorkHistoryByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gg(this, new GetApplicantWorkHistoryByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -231,9 +231,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantWorkHistoryListOperationCompleted(object arg) {
-            if ((this.GetApplicantWorkHistoryListCompleted != null)) {
+            if ((this.gh != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetApplicantWorkHistoryListCompleted(this, new GetApplicantWorkHistoryListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gh(this, new GetApplicantWorkHistoryListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -263,9 +263,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateApplicantWorkHistoryOperationCompleted(object arg) {
-            if ((this.CreateApplicantWorkHistoryCompleted != null)) {
+            if ((this.gi != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateApplicantWorkHistoryCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gi(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -295,9 +295,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateApplicantWorkHistoryOperationCompleted(object arg) {
-            if ((this.UpdateApplicantWorkHistoryCompleted != null)) {
+            if ((this.gj != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdateApplicantWorkHistoryCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gj(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -327,9 +327,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateKitOperationCompleted(object arg) {
-            if ((this.CreateKitCompleted != null)) {
+            if ((this.gk != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateKitCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gk(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -359,9 +359,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateFeeOperationCompleted(object arg) {
-            if ((this.CreateFeeCompleted != null)) {
+            if ((this.gl != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateFeeCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gl(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -391,9 +391,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateServiceOperationCompleted(object arg) {
-            if ((this.CreateServiceCompleted != null)) {
+            if ((this.gm != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateServiceCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gm(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -423,9 +423,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreatePricingOperationCompleted(object arg) {
-            if ((this.CreatePricingCompleted != null)) {
+            if ((this.gn != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreatePricingCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gn(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -455,9 +455,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateItemVendorOperationCompleted(object arg) {
-            if ((this.CreateItemVendorCompleted != null)) {
+            if ((this.go != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateItemVendorCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.go(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -487,9 +487,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateItemWarehouseOperationCompleted(object arg) {
-            if ((this.CreateItemWarehouseCompleted != null)) {
+            if ((this.gp != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateItemWarehouseCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gp(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -519,9 +519,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateItemCurrencyOperationCompleted(object arg) {
-            if ((this.CreateItemCurrencyCompleted != null)) {
+            if ((this.gq != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateItemCurrencyCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gq(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -551,9 +551,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateInventoryAdjustmentOperationCompleted(object arg) {
-            if ((this.CreateInventoryAdjustmentCompleted != null)) {
+            if ((this.gr != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateInventoryAdjustmentCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gr(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

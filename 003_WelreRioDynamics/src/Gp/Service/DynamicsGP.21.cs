@@ -8,9 +8,9 @@ namespace WelreRio.Dynamics.Gp.Service {
     
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         private void OnCreateInventoryVarianceOperationCompleted(object arg) {
-            if ((this.CreateInventoryVarianceCompleted != null)) {
+            if ((this.gs != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateInventoryVarianceCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gs(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -37,9 +37,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateInventoryTransferOperationCompleted(object arg) {
-            if ((this.CreateInventoryTransferCompleted != null)) {
+            if ((this.gt != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CreateInventoryTransferCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gt(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -66,9 +66,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateItemVendorOperationCompleted(object arg) {
-            if ((this.UpdateItemVendorCompleted != null)) {
+            if ((this.gu != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdateItemVendorCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gu(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -94,9 +94,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetWarehouseListOperationCompleted(object arg) {
-            if ((this.GetWarehouseListCompleted != null)) {
+            if ((this.gv != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetWarehouseListCompleted(this, new GetWarehouseListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gv(this, new GetWarehouseListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -122,9 +122,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetItemListOperationCompleted(object arg) {
-            if ((this.GetItemListCompleted != null)) {
+            if ((this.gw != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetItemListCompleted(this, new GetItemListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gw(this, new GetItemListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -150,9 +150,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetInventoriedItemListOperationCompleted(object arg) {
-            if ((this.GetInventoriedItemListCompleted != null)) {
+            if ((this.gx != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetInventoriedItemListCompleted(this, new GetInventoriedItemListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gx(this, new GetInventoriedItemListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -178,9 +178,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetFeeListOperationCompleted(object arg) {
-            if ((this.GetFeeListCompleted != null)) {
+            if ((this.gy != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetFeeListCompleted(this, new GetFeeListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gy(this, new GetFeeListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -206,9 +206,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetServiceListOperationCompleted(object arg) {
-            if ((this.GetServiceListCompleted != null)) {
+            if ((this.gz != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetServiceListCompleted(this, new GetServiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.gz(this, new GetServiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -234,9 +234,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPricingListOperationCompleted(object arg) {
-            if ((this.GetPricingListCompleted != null)) {
+            if ((this.ha != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetPricingListCompleted(this, new GetPricingListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ha(this, new GetPricingListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -262,9 +262,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetUofMScheduleListOperationCompleted(object arg) {
-            if ((this.GetUofMScheduleListCompleted != null)) {
+            if ((this.hb != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetUofMScheduleListCompleted(this, new GetUofMScheduleListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.hb(this, new GetUofMScheduleListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -290,9 +290,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetItemVendorListOperationCompleted(object arg) {
-            if ((this.GetItemVendorListCompleted != null)) {
+            if ((this.hc != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetItemVendorListCompleted(this, new GetItemVendorListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.hc(this, new GetItemVendorListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -318,9 +318,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetItemWarehouseListOperationCompleted(object arg) {
-            if ((this.GetItemWarehouseListCompleted != null)) {
+            if ((this.hd != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetItemWarehouseListCompleted(this, new GetItemWarehouseListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.hd(this, new GetItemWarehouseListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -346,9 +346,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetItemCurrencyListOperationCompleted(object arg) {
-            if ((this.GetItemCurrencyListCompleted != null)) {
+            if ((this.he != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetItemCurrencyListCompleted(this, new GetItemCurrencyListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.he(this, new GetItemCurrencyListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -374,9 +374,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPriceLevelListOperationCompleted(object arg) {
-            if ((this.GetPriceLevelListCompleted != null)) {
+            if ((this.hf != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetPriceLevelListCompleted(this, new GetPriceLevelListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.hf(this, new GetPriceLevelListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -402,9 +402,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPriceLevelByKeyOperationCompleted(object arg) {
-            if ((this.GetPriceLevelByKeyCompleted != null)) {
+            if ((this.hg != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetPriceLevelByKeyCompleted(this, new GetPriceLevelByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.hg(this, new GetPriceLevelByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -430,9 +430,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetItemClassListOperationCompleted(object arg) {
-            if ((this.GetItemClassListCompleted != null)) {
+            if ((this.hh != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetItemClassListCompleted(this, new GetItemClassListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.hh(this, new GetItemClassListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -458,9 +458,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetInventoryAdjustmentListOperationCompleted(object arg) {
-            if ((this.GetInventoryAdjustmentListCompleted != null)) {
+            if ((this.hi != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetInventoryAdjustmentListCompleted(this, new GetInventoryAdjustmentListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.hi(this, new GetInventoryAdjustmentListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -486,9 +486,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetInventoryVarianceListOperationCompleted(object arg) {
-            if ((this.GetInventoryVarianceListCompleted != null)) {
+            if ((this.hj != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetInventoryVarianceListCompleted(this, new GetInventoryVarianceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.hj(this, new GetInventoryVarianceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 

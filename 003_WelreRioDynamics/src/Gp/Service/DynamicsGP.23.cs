@@ -15,11 +15,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// are discarded without a trace.
         /// </summary>
         private void OnGetProjectMiscellaneousLogByKeyOperationCompleted(object arg) {
-            if ((this.GetProjectMiscellaneousLogByKeyCompleted != null)) {
+            if ((this.iy != null)) {
                 // This cast holds because InvokeAsync always hands its completion delegate an
                 // InvokeCompletedEventArgs.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetProjectMiscellaneousLogByKeyCompleted(this, new GetProjectMiscellaneousLogByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.iy(this, new GetProjectMiscellaneousLogByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -63,13 +63,13 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectBudgetByKeyOperationCompleted(object arg) {
-            if ((this.GetProjectBudgetByKeyCompleted != null)) {
+            if ((this.iz != null)) {
                 // The cast is valid for the same reason as in every completion callback:
                 // InvokeAsync supplies InvokeCompletedEventArgs.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results, Error, Cancelled and UserState are forwarded unchanged into the typed
                 // event args.
-                this.GetProjectBudgetByKeyCompleted(this, new GetProjectBudgetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.iz(this, new GetProjectBudgetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -101,10 +101,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectChangeOrderByKeyOperationCompleted(object arg) {
-            if ((this.GetProjectChangeOrderByKeyCompleted != null)) {
+            if ((this.ja != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // With no handler attached, the change-order reply is lost.
-                this.GetProjectChangeOrderByKeyCompleted(this, new GetProjectChangeOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ja(this, new GetProjectChangeOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -135,11 +135,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectContractByKeyOperationCompleted(object arg) {
-            if ((this.GetProjectContractByKeyCompleted != null)) {
+            if ((this.jb != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The contract result reaches handlers only through the typed args, and only if a
                 // handler is attached.
-                this.GetProjectContractByKeyCompleted(this, new GetProjectContractByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.jb(this, new GetProjectContractByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -170,11 +170,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectByKeyOperationCompleted(object arg) {
-            if ((this.GetProjectByKeyCompleted != null)) {
+            if ((this.jc != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The project result reaches handlers only through the typed args, and only if a
                 // handler is attached.
-                this.GetProjectByKeyCompleted(this, new GetProjectByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.jc(this, new GetProjectByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -206,10 +206,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectTimesheetByKeyOperationCompleted(object arg) {
-            if ((this.GetProjectTimesheetByKeyCompleted != null)) {
+            if ((this.jd != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // With no handler attached, the timesheet reply is lost.
-                this.GetProjectTimesheetByKeyCompleted(this, new GetProjectTimesheetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.jd(this, new GetProjectTimesheetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -239,10 +239,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectEmployeeExpenseByKeyOperationCompleted(object arg) {
-            if ((this.GetProjectEmployeeExpenseByKeyCompleted != null)) {
+            if ((this.je != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // With no handler attached, the expense reply is lost.
-                this.GetProjectEmployeeExpenseByKeyCompleted(this, new GetProjectEmployeeExpenseByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.je(this, new GetProjectEmployeeExpenseByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -273,10 +273,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPurchaseReceiptByKeyOperationCompleted(object arg) {
-            if ((this.GetPurchaseReceiptByKeyCompleted != null)) {
+            if ((this.jf != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // If no handler is attached, the receipt and any error are dropped.
-                this.GetPurchaseReceiptByKeyCompleted(this, new GetPurchaseReceiptByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.jf(this, new GetPurchaseReceiptByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -307,10 +307,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPurchaseInvoiceByKeyOperationCompleted(object arg) {
-            if ((this.GetPurchaseInvoiceByKeyCompleted != null)) {
+            if ((this.jg != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // If no handler is attached, the invoice and any error are dropped.
-                this.GetPurchaseInvoiceByKeyCompleted(this, new GetPurchaseInvoiceByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.jg(this, new GetPurchaseInvoiceByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -344,11 +344,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPurchaseOrderListOperationCompleted(object arg) {
-            if ((this.GetPurchaseOrderListCompleted != null)) {
+            if ((this.jh != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The typed list args receive the raw Results array; the summary array sits in
                 // slot 0.
-                this.GetPurchaseOrderListCompleted(this, new GetPurchaseOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.jh(this, new GetPurchaseOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -380,9 +380,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPurchaseReceiptListOperationCompleted(object arg) {
-            if ((this.GetPurchaseReceiptListCompleted != null)) {
+            if ((this.ji != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetPurchaseReceiptListCompleted(this, new GetPurchaseReceiptListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ji(this, new GetPurchaseReceiptListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -413,9 +413,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPurchaseInvoiceListOperationCompleted(object arg) {
-            if ((this.GetPurchaseInvoiceListCompleted != null)) {
+            if ((this.jj != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetPurchaseInvoiceListCompleted(this, new GetPurchaseInvoiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.jj(this, new GetPurchaseInvoiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -450,12 +450,12 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateVendorOperationCompleted(object arg) {
-            if ((this.CreateVendorCompleted != null)) {
+            if ((this.jk != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The create operation returns no value, so the plain AsyncCompletedEventArgs
                 // carries no Results. Handlers learn whether the vendor was created only by
                 // checking Error and Cancelled.
-                this.CreateVendorCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.jk(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -486,10 +486,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateVendorAddressOperationCompleted(object arg) {
-            if ((this.CreateVendorAddressCompleted != null)) {
+            if ((this.jl != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Handlers of the address create must read Error to know whether it failed.
-                this.CreateVendorAddressCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.jl(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -521,11 +521,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateVendorOperationCompleted(object arg) {
-            if ((this.UpdateVendorCompleted != null)) {
+            if ((this.jm != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // As with the create, success is signalled only by Error being null and Cancelled
                 // being false.
-                this.UpdateVendorCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.jm(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -557,11 +557,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateVendorAddressOperationCompleted(object arg) {
-            if ((this.UpdateVendorAddressCompleted != null)) {
+            if ((this.jn != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The address update completes with no Results; only Error and Cancelled carry the
                 // outcome.
-                this.UpdateVendorAddressCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.jn(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

@@ -5,6 +5,35 @@ namespace WelreRio.Dynamics.Gp.Service {
     
     
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
+        // The completion events' delegate fields, which their add and remove accessors below change.
+        private UpdateEmployeeCompletedEventHandler eh;
+        private GetEmployeeAddressByKeyCompletedEventHandler ei;
+        private GetEmployeeAddressListCompletedEventHandler ej;
+        private CreateEmployeeAddressCompletedEventHandler ek;
+        private UpdateEmployeeAddressCompletedEventHandler el;
+        private DeleteEmployeeAddressCompletedEventHandler em;
+        private GetEmployeePayCodeByKeyCompletedEventHandler en;
+        private GetEmployeePayCodeListCompletedEventHandler eo;
+        private CreateEmployeePayCodeCompletedEventHandler ep;
+        private UpdateEmployeePayCodeCompletedEventHandler eq;
+        private GetHRRequisitionByKeyCompletedEventHandler er;
+        private GetHRRequisitionListCompletedEventHandler es;
+        private CreateHRRequisitionCompletedEventHandler et;
+        private UpdateHRRequisitionCompletedEventHandler eu;
+        private GetSkillByKeyCompletedEventHandler ev;
+        private GetSkillListCompletedEventHandler ew;
+        private CreateSkillCompletedEventHandler ex;
+        private UpdateSkillCompletedEventHandler ey;
+        private DeleteSkillCompletedEventHandler ez;
+        private GetSkillSetByKeyCompletedEventHandler fa;
+        private GetSkillSetListCompletedEventHandler fb;
+        private CreateSkillSetCompletedEventHandler fc;
+        private UpdateSkillSetCompletedEventHandler fd;
+        private GetApplicantByKeyCompletedEventHandler fe;
+        private GetApplicantListCompletedEventHandler ff;
+        private CreateApplicantCompletedEventHandler fg;
+        private UpdateApplicantCompletedEventHandler fh;
+
         
         /// <summary>
         /// Adds or removes a subscriber on the given backing delegate field without a lock,
@@ -35,58 +64,149 @@ namespace WelreRio.Dynamics.Gp.Service {
             } while (current != original);
         }
 
-        public event UpdateEmployeeCompletedEventHandler UpdateEmployeeCompleted;
+        /// <summary>
+        /// Every completion event below follows this pattern: its accessors pass its own backing
+        /// field to ChangeHandler, so subscribing and unsubscribing are atomic per event. Pairing
+        /// an event with a different field's name would route its subscribers to another
+        /// operation's notifications.
+        /// </summary>
+        public event UpdateEmployeeCompletedEventHandler UpdateEmployeeCompleted {
+            // Subscribing the same handler twice adds it twice, and it is then called once for
+            // each time it was added.
+            add { ChangeHandler(ref eh, value, true); }
+            // Each removal takes away only the last matching entry, so a handler added twice must
+            // be removed twice.
+            remove { ChangeHandler(ref eh, value, false); }
+        }
 
-        public event GetEmployeeAddressByKeyCompletedEventHandler GetEmployeeAddressByKeyCompleted;
+        public event GetEmployeeAddressByKeyCompletedEventHandler GetEmployeeAddressByKeyCompleted {
+            add { ChangeHandler(ref ei, value, true); }
+            remove { ChangeHandler(ref ei, value, false); }
+        }
 
-        public event GetEmployeeAddressListCompletedEventHandler GetEmployeeAddressListCompleted;
+        public event GetEmployeeAddressListCompletedEventHandler GetEmployeeAddressListCompleted {
+            add { ChangeHandler(ref ej, value, true); }
+            remove { ChangeHandler(ref ej, value, false); }
+        }
 
-        public event CreateEmployeeAddressCompletedEventHandler CreateEmployeeAddressCompleted;
+        public event CreateEmployeeAddressCompletedEventHandler CreateEmployeeAddressCompleted {
+            add { ChangeHandler(ref ek, value, true); }
+            remove { ChangeHandler(ref ek, value, false); }
+        }
 
-        public event UpdateEmployeeAddressCompletedEventHandler UpdateEmployeeAddressCompleted;
+        public event UpdateEmployeeAddressCompletedEventHandler UpdateEmployeeAddressCompleted {
+            add { ChangeHandler(ref el, value, true); }
+            remove { ChangeHandler(ref el, value, false); }
+        }
         
-        public event DeleteEmployeeAddressCompletedEventHandler DeleteEmployeeAddressCompleted;
+        public event DeleteEmployeeAddressCompletedEventHandler DeleteEmployeeAddressCompleted {
+            add { ChangeHandler(ref em, value, true); }
+            remove { ChangeHandler(ref em, value, false); }
+        }
         
-        public event GetEmployeePayCodeByKeyCompletedEventHandler GetEmployeePayCodeByKeyCompleted;
+        public event GetEmployeePayCodeByKeyCompletedEventHandler GetEmployeePayCodeByKeyCompleted {
+            add { ChangeHandler(ref en, value, true); }
+            remove { ChangeHandler(ref en, value, false); }
+        }
 
-        public event GetEmployeePayCodeListCompletedEventHandler GetEmployeePayCodeListCompleted;
+        public event GetEmployeePayCodeListCompletedEventHandler GetEmployeePayCodeListCompleted {
+            add { ChangeHandler(ref eo, value, true); }
+            remove { ChangeHandler(ref eo, value, false); }
+        }
 
-        public event CreateEmployeePayCodeCompletedEventHandler CreateEmployeePayCodeCompleted;
+        public event CreateEmployeePayCodeCompletedEventHandler CreateEmployeePayCodeCompleted {
+            add { ChangeHandler(ref ep, value, true); }
+            remove { ChangeHandler(ref ep, value, false); }
+        }
 
-        public event UpdateEmployeePayCodeCompletedEventHandler UpdateEmployeePayCodeCompleted;
+        public event UpdateEmployeePayCodeCompletedEventHandler UpdateEmployeePayCodeCompleted {
+            add { ChangeHandler(ref eq, value, true); }
+            remove { ChangeHandler(ref eq, value, false); }
+        }
 
-        public event GetHRRequisitionByKeyCompletedEventHandler GetHRRequisitionByKeyCompleted;
+        public event GetHRRequisitionByKeyCompletedEventHandler GetHRRequisitionByKeyCompleted {
+            add { ChangeHandler(ref er, value, true); }
+            remove { ChangeHandler(ref er, value, false); }
+        }
 
-        public event GetHRRequisitionListCompletedEventHandler GetHRRequisitionListCompleted;
+        public event GetHRRequisitionListCompletedEventHandler GetHRRequisitionListCompleted {
+            add { ChangeHandler(ref es, value, true); }
+            remove { ChangeHandler(ref es, value, false); }
+        }
 
-        public event CreateHRRequisitionCompletedEventHandler CreateHRRequisitionCompleted;
+        public event CreateHRRequisitionCompletedEventHandler CreateHRRequisitionCompleted {
+            add { ChangeHandler(ref et, value, true); }
+            remove { ChangeHandler(ref et, value, false); }
+        }
 
-        public event UpdateHRRequisitionCompletedEventHandler UpdateHRRequisitionCompleted;
+        public event UpdateHRRequisitionCompletedEventHandler UpdateHRRequisitionCompleted {
+            add { ChangeHandler(ref eu, value, true); }
+            remove { ChangeHandler(ref eu, value, false); }
+        }
 
-        public event GetSkillByKeyCompletedEventHandler GetSkillByKeyCompleted;
+        public event GetSkillByKeyCompletedEventHandler GetSkillByKeyCompleted {
+            add { ChangeHandler(ref ev, value, true); }
+            remove { ChangeHandler(ref ev, value, false); }
+        }
 
-        public event GetSkillListCompletedEventHandler GetSkillListCompleted;
+        public event GetSkillListCompletedEventHandler GetSkillListCompleted {
+            add { ChangeHandler(ref ew, value, true); }
+            remove { ChangeHandler(ref ew, value, false); }
+        }
 
-        public event CreateSkillCompletedEventHandler CreateSkillCompleted;
+        public event CreateSkillCompletedEventHandler CreateSkillCompleted {
+            add { ChangeHandler(ref ex, value, true); }
+            remove { ChangeHandler(ref ex, value, false); }
+        }
 
-        public event UpdateSkillCompletedEventHandler UpdateSkillCompleted;
+        public event UpdateSkillCompletedEventHandler UpdateSkillCompleted {
+            add { ChangeHandler(ref ey, value, true); }
+            remove { ChangeHandler(ref ey, value, false); }
+        }
 
-        public event DeleteSkillCompletedEventHandler DeleteSkillCompleted;
+        public event DeleteSkillCompletedEventHandler DeleteSkillCompleted {
+            add { ChangeHandler(ref ez, value, true); }
+            remove { ChangeHandler(ref ez, value, false); }
+        }
 
-        public event GetSkillSetByKeyCompletedEventHandler GetSkillSetByKeyCompleted;
+        public event GetSkillSetByKeyCompletedEventHandler GetSkillSetByKeyCompleted {
+            add { ChangeHandler(ref fa, value, true); }
+            remove { ChangeHandler(ref fa, value, false); }
+        }
 
-        public event GetSkillSetListCompletedEventHandler GetSkillSetListCompleted;
+        public event GetSkillSetListCompletedEventHandler GetSkillSetListCompleted {
+            add { ChangeHandler(ref fb, value, true); }
+            remove { ChangeHandler(ref fb, value, false); }
+        }
 
-        public event CreateSkillSetCompletedEventHandler CreateSkillSetCompleted;
+        public event CreateSkillSetCompletedEventHandler CreateSkillSetCompleted {
+            add { ChangeHandler(ref fc, value, true); }
+            remove { ChangeHandler(ref fc, value, false); }
+        }
 
-        public event UpdateSkillSetCompletedEventHandler UpdateSkillSetCompleted;
+        public event UpdateSkillSetCompletedEventHandler UpdateSkillSetCompleted {
+            add { ChangeHandler(ref fd, value, true); }
+            remove { ChangeHandler(ref fd, value, false); }
+        }
 
-        public event GetApplicantByKeyCompletedEventHandler GetApplicantByKeyCompleted;
+        public event GetApplicantByKeyCompletedEventHandler GetApplicantByKeyCompleted {
+            add { ChangeHandler(ref fe, value, true); }
+            remove { ChangeHandler(ref fe, value, false); }
+        }
 
-        public event GetApplicantListCompletedEventHandler GetApplicantListCompleted;
+        public event GetApplicantListCompletedEventHandler GetApplicantListCompleted {
+            add { ChangeHandler(ref ff, value, true); }
+            remove { ChangeHandler(ref ff, value, false); }
+        }
 
-        public event CreateApplicantCompletedEventHandler CreateApplicantCompleted;
+        public event CreateApplicantCompletedEventHandler CreateApplicantCompleted {
+            add { ChangeHandler(ref fg, value, true); }
+            remove { ChangeHandler(ref fg, value, false); }
+        }
 
-        public event UpdateApplicantCompletedEventHandler UpdateApplicantCompleted;
+        public event UpdateApplicantCompletedEventHandler UpdateApplicantCompleted {
+            add { ChangeHandler(ref fh, value, true); }
+            remove { ChangeHandler(ref fh, value, false); }
+        }
     }
 }

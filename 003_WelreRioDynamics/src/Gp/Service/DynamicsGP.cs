@@ -5,6 +5,33 @@ namespace WelreRio.Dynamics.Gp.Service {
     
     
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
+        // The completion events' delegate fields, which their add and remove accessors below change.
+        private GetBackOfficeRoleListCompletedEventHandler ag;
+        private GetBackOfficeRoleByKeyCompletedEventHandler ah;
+        private CreateBusinessObjectUserAssignmentCompletedEventHandler ai;
+        private CreateBackOfficeRoleAssignmentCompletedEventHandler aj;
+        private DeleteBusinessObjectUserAssignmentCompletedEventHandler ak;
+        private GetBatchByKeyCompletedEventHandler al;
+        private GetBatchListCompletedEventHandler am;
+        private GetBankByKeyCompletedEventHandler an;
+        private GetBankListCompletedEventHandler ao;
+        private GetCountryRegionCodeByKeyCompletedEventHandler ap;
+        private GetCountryRegionCodeListCompletedEventHandler aq;
+        private GetGLAccountFormatListCompletedEventHandler ar;
+        private GetPaymentCardTypeByKeyCompletedEventHandler at;
+        private GetPaymentCardTypeListCompletedEventHandler au;
+        private GetPaymentTermsByKeyCompletedEventHandler av;
+        private GetPaymentTermsListCompletedEventHandler aw;
+        private GetSalespersonByKeyCompletedEventHandler ax;
+        private GetSalespersonListCompletedEventHandler ay;
+        private GetSalesTerritoryByKeyCompletedEventHandler az;
+        private GetSalesTerritoryListCompletedEventHandler ba;
+        private GetShippingMethodByKeyCompletedEventHandler bb;
+        private GetShippingMethodListCompletedEventHandler bc;
+        private GetCompanyByKeyCompletedEventHandler bd;
+        private GetCompanyAddressByKeyCompletedEventHandler be;
+        private GetCompanyListCompletedEventHandler bf;
+
         
         public DynamicsGP() {
             this.Url = global::WelreRio.Dynamics.Properties.Settings.Default.Dynamics_Gp_Service;
@@ -53,54 +80,134 @@ namespace WelreRio.Dynamics.Gp.Service {
             }
         }
     
-        public event GetBackOfficeRoleListCompletedEventHandler GetBackOfficeRoleListCompleted;
+        /// <summary>
+        /// Each completion event stores its handlers in its own private delegate field. Adding the
+        /// same handler twice makes it run twice. Removing a handler that was never added does
+        /// nothing.
+        /// </summary>
+        public event GetBackOfficeRoleListCompletedEventHandler GetBackOfficeRoleListCompleted {
+            add { this.ag += value; }
+            remove { this.ag -= value; }
+        }
 
-        public event GetBackOfficeRoleByKeyCompletedEventHandler GetBackOfficeRoleByKeyCompleted;
+        public event GetBackOfficeRoleByKeyCompletedEventHandler GetBackOfficeRoleByKeyCompleted {
+            add { this.ah += value; }
+            remove { this.ah -= value; }
+        }
         
-        public event CreateBusinessObjectUserAssignmentCompletedEventHandler CreateBusinessObjectUserAssignmentCompleted;
+        public event CreateBusinessObjectUserAssignmentCompletedEventHandler CreateBusinessObjectUserAssignmentCompleted {
+            add { this.ai += value; }
+            remove { this.ai -= value; }
+        }
         
-        public event CreateBackOfficeRoleAssignmentCompletedEventHandler CreateBackOfficeRoleAssignmentCompleted;
+        public event CreateBackOfficeRoleAssignmentCompletedEventHandler CreateBackOfficeRoleAssignmentCompleted {
+            add { this.aj += value; }
+            remove { this.aj -= value; }
+        }
         
-        public event DeleteBusinessObjectUserAssignmentCompletedEventHandler DeleteBusinessObjectUserAssignmentCompleted;
+        public event DeleteBusinessObjectUserAssignmentCompletedEventHandler DeleteBusinessObjectUserAssignmentCompleted {
+            add { this.ak += value; }
+            remove { this.ak -= value; }
+        }
         
-        public event GetBatchByKeyCompletedEventHandler GetBatchByKeyCompleted;
+        public event GetBatchByKeyCompletedEventHandler GetBatchByKeyCompleted {
+            add { this.al += value; }
+            remove { this.al -= value; }
+        }
         
-        public event GetBatchListCompletedEventHandler GetBatchListCompleted;
+        public event GetBatchListCompletedEventHandler GetBatchListCompleted {
+            add { this.am += value; }
+            remove { this.am -= value; }
+        }
         
-        public event GetBankByKeyCompletedEventHandler GetBankByKeyCompleted;
+        public event GetBankByKeyCompletedEventHandler GetBankByKeyCompleted {
+            add { this.an += value; }
+            remove { this.an -= value; }
+        }
         
-        public event GetBankListCompletedEventHandler GetBankListCompleted;
+        public event GetBankListCompletedEventHandler GetBankListCompleted {
+            add { this.ao += value; }
+            remove { this.ao -= value; }
+        }
         
-        public event GetCountryRegionCodeByKeyCompletedEventHandler GetCountryRegionCodeByKeyCompleted;
+        public event GetCountryRegionCodeByKeyCompletedEventHandler GetCountryRegionCodeByKeyCompleted {
+            add { this.ap += value; }
+            remove { this.ap -= value; }
+        }
         
-        public event GetCountryRegionCodeListCompletedEventHandler GetCountryRegionCodeListCompleted;
+        public event GetCountryRegionCodeListCompletedEventHandler GetCountryRegionCodeListCompleted {
+            add { this.aq += value; }
+            remove { this.aq -= value; }
+        }
         
-        public event GetGLAccountFormatListCompletedEventHandler GetGLAccountFormatListCompleted;
+        public event GetGLAccountFormatListCompletedEventHandler GetGLAccountFormatListCompleted {
+            add { this.ar += value; }
+            remove { this.ar -= value; }
+        }
         
-        public event GetPaymentCardTypeByKeyCompletedEventHandler GetPaymentCardTypeByKeyCompleted;
+        public event GetPaymentCardTypeByKeyCompletedEventHandler GetPaymentCardTypeByKeyCompleted {
+            add { this.at += value; }
+            remove { this.at -= value; }
+        }
         
-        public event GetPaymentCardTypeListCompletedEventHandler GetPaymentCardTypeListCompleted;
+        public event GetPaymentCardTypeListCompletedEventHandler GetPaymentCardTypeListCompleted {
+            add { this.au += value; }
+            remove { this.au -= value; }
+        }
         
-        public event GetPaymentTermsByKeyCompletedEventHandler GetPaymentTermsByKeyCompleted;
+        public event GetPaymentTermsByKeyCompletedEventHandler GetPaymentTermsByKeyCompleted {
+            add { this.av += value; }
+            remove { this.av -= value; }
+        }
         
-        public event GetPaymentTermsListCompletedEventHandler GetPaymentTermsListCompleted;
+        public event GetPaymentTermsListCompletedEventHandler GetPaymentTermsListCompleted {
+            add { this.aw += value; }
+            remove { this.aw -= value; }
+        }
         
-        public event GetSalespersonByKeyCompletedEventHandler GetSalespersonByKeyCompleted;
+        public event GetSalespersonByKeyCompletedEventHandler GetSalespersonByKeyCompleted {
+            add { this.ax += value; }
+            remove { this.ax -= value; }
+        }
         
-        public event GetSalespersonListCompletedEventHandler GetSalespersonListCompleted;
+        public event GetSalespersonListCompletedEventHandler GetSalespersonListCompleted {
+            add { this.ay += value; }
+            remove { this.ay -= value; }
+        }
         
-        public event GetSalesTerritoryByKeyCompletedEventHandler GetSalesTerritoryByKeyCompleted;
+        public event GetSalesTerritoryByKeyCompletedEventHandler GetSalesTerritoryByKeyCompleted {
+            add { this.az += value; }
+            remove { this.az -= value; }
+        }
         
-        public event GetSalesTerritoryListCompletedEventHandler GetSalesTerritoryListCompleted;
+        public event GetSalesTerritoryListCompletedEventHandler GetSalesTerritoryListCompleted {
+            add { this.ba += value; }
+            remove { this.ba -= value; }
+        }
         
-        public event GetShippingMethodByKeyCompletedEventHandler GetShippingMethodByKeyCompleted;
+        public event GetShippingMethodByKeyCompletedEventHandler GetShippingMethodByKeyCompleted {
+            add { this.bb += value; }
+            remove { this.bb -= value; }
+        }
         
-        public event GetShippingMethodListCompletedEventHandler GetShippingMethodListCompleted;
+        public event GetShippingMethodListCompletedEventHandler GetShippingMethodListCompleted {
+            add { this.bc += value; }
+            remove { this.bc -= value; }
+        }
         
-        public event GetCompanyByKeyCompletedEventHandler GetCompanyByKeyCompleted;
+        public event GetCompanyByKeyCompletedEventHandler GetCompanyByKeyCompleted {
+            add { this.bd += value; }
+            remove { this.bd -= value; }
+        }
         
-        public event GetCompanyAddressByKeyCompletedEventHandler GetCompanyAddressByKeyCompleted;
+        public event GetCompanyAddressByKeyCompletedEventHandler GetCompanyAddressByKeyCompleted {
+            add { this.be += value; }
+            remove { this.be -= value; }
+        }
         
-        public event GetCompanyListCompletedEventHandler GetCompanyListCompleted;
+        public event GetCompanyListCompletedEventHandler GetCompanyListCompleted {
+            add { this.bf += value; }
+            remove { this.bf -= value; }
+        }
     }
 }

@@ -36,11 +36,11 @@ namespace WelreRio.Dynamics.Gp.Service {
             // With no subscriber the outcome is discarded, including any Error. A caller that
             // needs the result or the failure must attach GetSalesOrderByKeyCompleted before
             // starting the call.
-            if ((this.GetSalesOrderByKeyCompleted != null)) {
+            if ((this.kz != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results, Error, Cancelled and UserState are copied unchanged into the typed
                 // args, so a handler sees exactly what the base class reported.
-                this.GetSalesOrderByKeyCompleted(this, new GetSalesOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.kz(this, new GetSalesOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -83,10 +83,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         private void OnGetSalesInvoiceByKeyOperationCompleted(object arg) {
             // The event is raised only when a handler is attached; otherwise the invoice and any
             // error are lost.
-            if ((this.GetSalesInvoiceByKeyCompleted != null)) {
+            if ((this.la != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The typed args get the invoice results exactly as the base class delivered them.
-                this.GetSalesInvoiceByKeyCompleted(this, new GetSalesInvoiceByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.la(this, new GetSalesInvoiceByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -118,9 +118,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalesReturnByKeyOperationCompleted(object arg) {
-            if ((this.GetSalesReturnByKeyCompleted != null)) {
+            if ((this.lb != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalesReturnByKeyCompleted(this, new GetSalesReturnByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.lb(this, new GetSalesReturnByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -151,9 +151,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalesBackorderByKeyOperationCompleted(object arg) {
-            if ((this.GetSalesBackorderByKeyCompleted != null)) {
+            if ((this.lc != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalesBackorderByKeyCompleted(this, new GetSalesBackorderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.lc(this, new GetSalesBackorderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -184,9 +184,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalesFulfillmentOrderByKeyOperationCompleted(object arg) {
-            if ((this.GetSalesFulfillmentOrderByKeyCompleted != null)) {
+            if ((this.ld != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalesFulfillmentOrderByKeyCompleted(this, new GetSalesFulfillmentOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ld(this, new GetSalesFulfillmentOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -217,9 +217,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalesQuoteByKeyOperationCompleted(object arg) {
-            if ((this.GetSalesQuoteByKeyCompleted != null)) {
+            if ((this.le != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalesQuoteByKeyCompleted(this, new GetSalesQuoteByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.le(this, new GetSalesQuoteByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -252,9 +252,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalesProcessHoldSetupByKeyOperationCompleted(object arg) {
-            if ((this.GetSalesProcessHoldSetupByKeyCompleted != null)) {
+            if ((this.lf != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalesProcessHoldSetupByKeyCompleted(this, new GetSalesProcessHoldSetupByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.lf(this, new GetSalesProcessHoldSetupByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -286,9 +286,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalespersonCommissionsByKeyOperationCompleted(object arg) {
-            if ((this.GetSalespersonCommissionsByKeyCompleted != null)) {
+            if ((this.lg != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalespersonCommissionsByKeyCompleted(this, new GetSalespersonCommissionsByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.lg(this, new GetSalespersonCommissionsByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -331,9 +331,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// and any error from the call are discarded.
         /// </summary>
         private void OnGetSalesDocumentListOperationCompleted(object arg) {
-            if ((this.GetSalesDocumentListCompleted != null)) {
+            if ((this.lh != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalesDocumentListCompleted(this, new GetSalesDocumentListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.lh(this, new GetSalesDocumentListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -370,9 +370,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// Nothing is raised without a subscriber, so errors from an unobserved call go unseen.
         /// </summary>
         private void OnGetSalesOrderListOperationCompleted(object arg) {
-            if ((this.GetSalesOrderListCompleted != null)) {
+            if ((this.li != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalesOrderListCompleted(this, new GetSalesOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.li(this, new GetSalesOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -410,9 +410,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// dropped.
         /// </summary>
         private void OnGetSalesInvoiceListOperationCompleted(object arg) {
-            if ((this.GetSalesInvoiceListCompleted != null)) {
+            if ((this.lj != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalesInvoiceListCompleted(this, new GetSalesInvoiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.lj(this, new GetSalesInvoiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -447,9 +447,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// Fires only with a subscriber attached; otherwise the outcome, error included, is lost.
         /// </summary>
         private void OnGetSalesReturnListOperationCompleted(object arg) {
-            if ((this.GetSalesReturnListCompleted != null)) {
+            if ((this.lk != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalesReturnListCompleted(this, new GetSalesReturnListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.lk(this, new GetSalesReturnListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -484,9 +484,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// Without a subscriber, completion is silent even on failure.
         /// </summary>
         private void OnGetSalesBackorderListOperationCompleted(object arg) {
-            if ((this.GetSalesBackorderListCompleted != null)) {
+            if ((this.ll != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalesBackorderListCompleted(this, new GetSalesBackorderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ll(this, new GetSalesBackorderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -521,9 +521,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// Raised on the captured context, and only when a handler exists.
         /// </summary>
         private void OnGetSalesFulfillmentOrderListOperationCompleted(object arg) {
-            if ((this.GetSalesFulfillmentOrderListCompleted != null)) {
+            if ((this.lm != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetSalesFulfillmentOrderListCompleted(this, new GetSalesFulfillmentOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.lm(this, new GetSalesFulfillmentOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 

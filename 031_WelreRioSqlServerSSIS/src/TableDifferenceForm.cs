@@ -111,7 +111,7 @@ namespace WelreRio.SqlServer.SSIS
             switch (colIndex)
             {
                 case 2:
-                    // Cell 1 holds the row's check option as its Id value. The CheckInput cell can
+                    // Cell 1 holds the row's check option (its CheckOption value). The CheckInput cell can
                     // only be edited when the option is CompareToInput. Otherwise it is locked,
                     // and CellEndEdit has already reset it to 0.
                     TableDifference.Configuration.CheckOptionType checkOrder = (TableDifference.Configuration.CheckOptionType)(row.Cells[1].Value);

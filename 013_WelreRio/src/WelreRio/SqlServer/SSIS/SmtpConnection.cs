@@ -430,7 +430,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                string connectionString = ConnectionString;
+                _ = ConnectionString;   // its getter writes the internal copy afresh
                 return m_connectionString;
             }
         }

@@ -9,7 +9,8 @@
 # Mono's one X11 driver. Each class alone runs through. Even alone, a test host now and then hangs while Mono shuts
 # WinForms down after its tests passed: a class whose run does not end in 5 minutes is stopped and run once more. A
 # run is started in a process group of its own and only that group is stopped (by its id), with any test host of it
-# that outlived the run.
+# that outlived the run. A test host of the other projects that is silent for 5 minutes (a test that hangs, or a Mono
+# crash that does not end its process) is stopped by vstest's blame collector, by its process id, and its test reported.
 set -uo pipefail
 cd "$(dirname "$0")"
 log=$(mktemp)
@@ -27,7 +28,8 @@ ui_class() {
 (set -e
  dotnet build WelreRio.slnx
  ./setup.sh
- dotnet test WelreRio.slnx --no-build --filter "FullyQualifiedName!~WelreRio.SSISPlus.UI.Tests."
+ dotnet test WelreRio.slnx --no-build --filter "FullyQualifiedName!~WelreRio.SSISPlus.UI.Tests." \
+   --blame-hang-timeout 5m --blame-hang-dump-type none
  for f in $ui/*Tests.cs; do
    ui_class "$(basename "$f" .cs)" || ui_class "$(basename "$f" .cs)"
  done) 2>&1 | tee "$log"

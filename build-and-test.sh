@@ -7,10 +7,11 @@
 # the editors' splash runs its own message loop on a thread of its own, a second after the editor opens, and the
 # tests open the next editor before then, so splash threads of earlier editors run on into later ones, all through
 # Mono's one X11 driver. Each class alone runs through. Even alone, a test host now and then hangs while Mono shuts
-# WinForms down after its tests passed: a class whose run does not end in 5 minutes is stopped and run once more. A
-# run is started in a process group of its own and only that group is stopped (by its id), with any test host of it
-# that outlived the run. A test host of the other projects that is silent for 5 minutes (a test that hangs, or a Mono
-# crash that does not end its process) is stopped by vstest's blame collector, by its process id, and its test reported.
+# WinForms down after its tests passed: a class whose run does not end in 90 seconds (a class takes under 10) is
+# stopped and run once more. A run is started in a process group of its own and only that group is stopped (by its
+# id), with any test host of it that outlived the run. A test host of the other projects that is silent for 5 minutes
+# (a test that hangs, or a Mono crash that does not end its process) is stopped by vstest's blame collector, by its
+# process id, and its test reported.
 set -uo pipefail
 cd "$(dirname "$0")"
 log=$(mktemp)
@@ -19,10 +20,10 @@ ui=tests/WelreRio.SSISPlus.UI.2014.Tests
 ui_class() {
   setsid dotnet test $ui/WelreRio.SSISPlus.UI.2014.Tests.csproj --no-build --filter "FullyQualifiedName~WelreRio.SSISPlus.UI.Tests.$1." &
   local run=$! waited=0 rc
-  while kill -0 $run 2>/dev/null && [ $waited -lt 300 ]; do sleep 1; waited=$((waited + 1)); done
+  while kill -0 $run 2>/dev/null && [ $waited -lt 90 ]; do sleep 1; waited=$((waited + 1)); done
   kill -- -$run 2>/dev/null
   wait $run; rc=$?
-  [ $waited -lt 300 ] && return $rc || return 124
+  [ $waited -lt 90 ] && return $rc || return 124
 }
 
 (set -e

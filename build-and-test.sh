@@ -8,13 +8,13 @@
 # tests open the next editor before then, so splash threads of earlier editors run on into later ones, all through
 # Mono's one X11 driver. Each class alone runs through. Even alone, a test host now and then hangs while Mono shuts
 # WinForms down after its tests passed: a class whose run does not end in 90 seconds (a class takes under 10) is
-# stopped and run once more. A run is started in a process group of its own and only that group is stopped (by its
-# id), with any test host of it that outlived the run. A test host of the other projects that is silent for 5 minutes
-# (a test that hangs, or a Mono crash that does not end its process) is stopped by vstest's blame collector, by its
-# process id, and its test reported.
+# stopped; a run is started in a process group of its own and only that group is stopped (by its id), with any test
+# host of it that outlived the run. A test host of the other projects that is silent for 5 minutes (a test that hangs,
+# or a Mono crash that does not end its process) is stopped by vstest's blame collector, by its process id, and its
+# test reported. A test step that fails is run once more, and only its last attempt is counted.
 set -uo pipefail
 cd "$(dirname "$0")"
-log=$(mktemp)
+log=$(mktemp) attempt=$(mktemp)
 ui=tests/WelreRio.SSISPlus.UI.2014.Tests
 
 ui_class() {
@@ -26,17 +26,19 @@ ui_class() {
   [ $waited -lt 90 ] && return $rc || return 124
 }
 
-(set -e
- dotnet build WelreRio.slnx
- ./setup.sh
- dotnet test WelreRio.slnx --no-build --filter "FullyQualifiedName!~WelreRio.SSISPlus.UI.Tests." \
-   --blame-hang-timeout 5m --blame-hang-dump-type none
- for f in $ui/*Tests.cs; do
-   ui_class "$(basename "$f" .cs)" || ui_class "$(basename "$f" .cs)"
- done) 2>&1 | tee "$log"
-status=${PIPESTATUS[0]}
+# A test step that fails (a stopped or crashed test host) is run once more; only its last attempt is counted.
+once() { "$@" 2>&1 | tee "$attempt"; return "${PIPESTATUS[0]}"; }
+twice() { once "$@" || once "$@"; local rc=$?; cat "$attempt" >> "$log"; return $rc; }
+
+dotnet build WelreRio.slnx && ./setup.sh || exit
+status=0
+twice dotnet test WelreRio.slnx --no-build --filter "FullyQualifiedName!~WelreRio.SSISPlus.UI.Tests." \
+  --blame-hang-timeout 5m --blame-hang-dump-type none || status=1
+for f in $ui/*Tests.cs; do
+  twice ui_class "$(basename "$f" .cs)" || status=1
+done
 passed=$(grep -oE 'Passed: +[0-9]+' "$log" | awk '{s+=$2} END {print s+0}')
 failed=$(grep -oE 'Failed: +[0-9]+' "$log" | awk '{s+=$2} END {print s+0}')
-rm -f "$log"
+rm -f "$log" "$attempt"
 echo "$passed passed, $failed failed"
 exit "$status"

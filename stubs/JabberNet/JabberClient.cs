@@ -55,6 +55,7 @@ namespace jabber.client
         readonly StringBuilder pending = new StringBuilder();
         Decoder decoder;
         bool streamOpen;
+        volatile int runs; // the sign-in a reader thread belongs to; each Connect starts a new one
         readonly object writeLock = new object();
         readonly System.Collections.Generic.Dictionary<string, object> options = new System.Collections.Generic.Dictionary<string, object>();
 
@@ -99,10 +100,11 @@ namespace jabber.client
                 throw new NotSupportedException("Only direct socket connections are supported.");
             State = ConnectingState.Instance;
             IsAuthenticated = false;
-            new Thread(Run) { IsBackground = true, Name = "XMPP " + User + "@" + Server }.Start();
+            int run = ++runs;
+            new Thread(() => Run(run)) { IsBackground = true, Name = "XMPP " + User + "@" + Server }.Start();
         }
 
-        void Run()
+        void Run(int run)
         {
             try
             {
@@ -144,6 +146,9 @@ namespace jabber.client
             }
             catch (Exception ex)
             {
+                // The reader of an earlier sign-in, ended by Close, leaves the one after it alone.
+                if (run != runs)
+                    return;
                 // After Close the reader's failure is the end of the stream, not an error.
                 bool closed = State == ClosedState.Instance;
                 State = ClosedState.Instance;

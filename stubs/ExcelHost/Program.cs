@@ -116,7 +116,9 @@ namespace ExcelHost
                 string text = control.Text.Replace("&", "");
                 if (control is Button && (text == "Open" || text == "Save"))
                 {
-                    ((Button)control).PerformClick();
+                    // Pressed once this tick has returned, so that the timer answers a box the press opens
+                    // (Mono's "already exists" question when the file is there).
+                    dialog.BeginInvoke((MethodInvoker)((Button)control).PerformClick);
                     return;
                 }
             }

@@ -81,7 +81,15 @@ namespace DtsRun
                 }
                 var variable = package.Variables[name];
                 var text = eq < 0 ? string.Empty : set.Substring(eq + 1);
-                variable.Value = variable.Value == null ? text : Convert.ChangeType(text, variable.Value.GetType(), CultureInfo.InvariantCulture);
+                try
+                {
+                    variable.Value = variable.Value == null ? text : Convert.ChangeType(text, variable.Value.GetType(), CultureInfo.InvariantCulture);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("Load failed: " + name + ": " + ex.Message);
+                    return 2;
+                }
             }
             var result = package.Execute(events);
             foreach (var variable in package.Variables)

@@ -121,22 +121,13 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "Ann:34", "Bob:27" }, written.Observations.Select(o => ((string)o["name"].Value).Trim() + ":" + o["age"].Value).ToArray());
         }
 
-        /// <summary>A flat file manager over the file with the given delimited columns, its names in the first row.</summary>
+        /// <summary>A flat file manager over the file with the given delimited columns, its names in the first row; the
+        /// columns are the package's, read by the runner's package reader (the last one's delimiter ends the row).</summary>
         static Flow<T> FlatFileFlow<T>(string file, params string[] columns) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent
         {
-            var flow = new Flow<T>("<Connection Name='f' Type='FLATFILE' ConnectionString='" + System.Security.SecurityElement.Escape(file) + "'/>", "<Connection Manager='f'/>");
-            var layout = (Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSConnectionManagerFlatFile100)flow.Package.Connections["f"].InnerObject;
-            layout.GetType().GetProperty("ColumnNamesInFirstDataRow").SetValue(layout, true);
-            foreach (var name in columns)
-            {
-                var column = layout.Columns.Add();
-                column.Name = name;
-                column.DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_STR;
-                column.MaximumWidth = 50;
-                column.ColumnDelimiter = name == columns.Last() ? "\r\n" : ",";
-                column.ColumnType = "Delimited";
-            }
-            return flow;
+            var layout = string.Concat(columns.Select(name => "<Column Name='" + name + "' DataType='DT_STR' MaximumWidth='50' ColumnDelimiter='" + (name == columns.Last() ? "&#13;&#10;" : ",") + "'/>"));
+            return new Flow<T>("<Connection Name='f' Type='FLATFILE' ConnectionString='" + System.Security.SecurityElement.Escape(file) + "'>" +
+                "<Property Name='ColumnNamesInFirstDataRow' Value='true'/>" + layout + "</Connection>", "<Connection Manager='f'/>");
         }
 
         // The destination writes the header of its manager's columns, then each row from the input buffer's native memory

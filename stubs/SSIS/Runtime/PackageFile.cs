@@ -19,6 +19,9 @@ namespace Microsoft.SqlServer.Dts.Runtime
     ///   &lt;Assembly Path="WelreRio.SSISPlus.2014.dll"/&gt;                   (next to the file, the runner, or in a -p folder)
     ///   &lt;Variable Name="Count" Namespace="User" Type="Int32" Value="0" ReadOnly="false"/&gt;
     ///   &lt;Connection Name="out" Type="FILE" ConnectionString="/tmp/out.txt"&gt;&lt;Property Name="FileUsageType" Value="1"/&gt;&lt;/Connection&gt;
+    ///   &lt;Connection Name="in" Type="FLATFILE" ConnectionString="/tmp/in.csv"&gt;&lt;Property Name="ColumnNamesInFirstDataRow" Value="true"/&gt;
+    ///     &lt;Column Name="id" DataType="DT_I4" ColumnDelimiter=","/&gt;&lt;Column Name="name" DataType="DT_STR" MaximumWidth="50" ColumnDelimiter="&amp;#13;&amp;#10;"/&gt;
+    ///   &lt;/Connection&gt;                                                     (a column's attributes set its properties of their names)
     ///   &lt;LogProvider Type="..." ConfigString="out"/&gt;
     ///   &lt;Task Name="t" Type="..."&gt;&lt;Property Name="P" Value="v"/&gt;&lt;ObjectData&gt;(XML for the task's LoadFromXML)&lt;/ObjectData&gt;&lt;/Task&gt;
     ///   &lt;DataFlow Name="df" [Type="a data flow task; default the stock one"]&gt;
@@ -67,6 +70,14 @@ namespace Microsoft.SqlServer.Dts.Runtime
                 cm.Name = c.GetAttribute("Name");
                 if (c.HasAttribute("ConnectionString")) cm.ConnectionString = c.GetAttribute("ConnectionString");
                 SetProperties(cm.Properties, cm, c);
+                // A flat file connection's columns, in order: each attribute sets the column's property of its name.
+                if (cm.InnerObject is Wrapper.IDTSConnectionManagerFlatFile100 flat)
+                    foreach (XmlElement e in c.SelectNodes("Column"))
+                    {
+                        var column = flat.Columns.Add();
+                        foreach (XmlAttribute a in e.Attributes)
+                            new DtsProperties(column)[a.Name].SetValue(column, a.Value);
+                    }
             }
             foreach (XmlElement l in root.SelectNodes("LogProvider"))
             {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using Avro;
@@ -79,8 +80,9 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Contains("Public Function Get_" + symbol + "_Buffer(buffer As PipelineBuffer) As " + symbol + "_Buffer", codes[1]);
         }
 
-        // The editor as the designer opens it: its script page's property grid sets a custom property, OK (shown within the
-        // window, where a click reaches it, as Cancel) writes it back.
+        // The editor as the designer opens it: in its Access Mode tab (which reloads the connections and inputs, with no
+        // error box) the script page's property grid sets a custom property, OK (shown within the window, where a click
+        // reaches it, as Cancel) writes it back.
         [Fact]
         public void EditorWritesAChangedScriptPropertyBack()
         {
@@ -90,7 +92,20 @@ namespace WelreRio.SSISPlus.UI.Tests
 
             bool edited = DataFlowEditorsTests.Edit(host, "ScriptComponentForm", form =>
             {
-                TreeView tree = All(form).OfType<TreeView>().First(t => t.Nodes.Count > 2);
+                TabControl tabs = All(form).OfType<TabControl>().First();
+                string box = null;
+                using (var timer = new Timer { Interval = 200, Enabled = true })
+                {
+                    // Mono's message box draws its text itself: it is one of the box's own fields
+                    timer.Tick += (s, e) => System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList().ForEach(f =>
+                    {
+                        box += string.Join(" ", f.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(f)));
+                        f.Close();
+                    });
+                    tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Last();
+                }
+                Assert.True(box == null, box);
+                TreeView tree = All(form).OfType<TreeView>().First(t => t.Visible && t.Nodes.Count > 2);
                 tree.SelectedNode = tree.Nodes[2];
                 PropertyGrid grid = All(form).OfType<PropertyGrid>().First(g => g.SelectedObject != null);
                 TypeDescriptor.GetProperties(grid.SelectedObject)["ReadWriteVariables"].SetValue(grid.SelectedObject, "Var1");

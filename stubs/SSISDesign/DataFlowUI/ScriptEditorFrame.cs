@@ -15,6 +15,7 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
 
         Panel panelAdvanced;
         Button buttonOK;
+        Control panelConnections;
 
         /// <summary>With the frame's own controls (its OK button is the accept button), the script editor frame's.</summary>
         protected override void OnControlAdded(ControlEventArgs e)
@@ -37,8 +38,9 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         }
 
         /// <summary>
-        /// panelBase &gt; panelMain &gt; panelScript &gt; panelConnections; panelAdvanced holding the page tree and panelMain
-        /// with the Script group's Edit Script button; OK, Cancel, the button row and the error line. They stay hidden
+        /// panelBase &gt; panelMain &gt; panelScript, which holds the editor's connections page as panelConnections until the
+        /// frame loads; panelAdvanced holding the page tree and panelMain with the basics page (an input list, igrid.basics)
+        /// and the Script group's Edit Script button; OK, Cancel, the button row and the error line. They stay hidden
         /// unless an editor takes panelAdvanced into a window of its own.
         /// </summary>
         void AddScriptEditorControls()
@@ -46,15 +48,28 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
             Panel panelBase = new Panel { Name = "panelBase", Visible = false };
             Panel panelMain = new Panel { Name = "panelMain", Dock = DockStyle.Fill };
             Panel panelScript = new Panel { Name = "panelScript", Dock = DockStyle.Fill };
-            panelScript.Controls.Add(new Panel { Name = "panelConnections", Dock = DockStyle.Fill });
             panelMain.Controls.Add(panelScript);
             panelBase.Controls.Add(panelMain);
+            ControlEventHandler holdConnections = null;
+            holdConnections = (s, e) =>
+            {
+                if (!(e.Control is DataFlowComponentConnectionsPage))
+                    return;
+                editor.ControlAdded -= holdConnections;
+                panelConnections = e.Control;
+                panelConnections.Name = "panelConnections";
+                panelScript.Controls.Add(panelConnections);
+            };
+            editor.ControlAdded += holdConnections;
 
             panelAdvanced = new Panel { Name = "panelAdvanced", Size = new Size(532, 314), Visible = false };
             Panel advancedMain = new Panel { Name = "panelMain", Dock = DockStyle.Bottom, Height = 60 };
             GroupBox groupScript = new GroupBox { Name = "groupScript", Text = "Script", Dock = DockStyle.Fill };
             groupScript.Controls.Add(new Button { Name = "buttonDesignScript", Text = "Edit Script...", Location = new Point(10, 20), Size = new Size(100, 23) });
             advancedMain.Controls.Add(groupScript);
+            DataFlowUsageTypePage basicsGrid = new DataFlowUsageTypePage { Name = "basicsGrid", Visible = false };
+            basicsGrid.Controls["inputColumnCombo"].Name = "igrid.basics";
+            advancedMain.Controls.Add(basicsGrid);
             panelAdvanced.Controls.Add(advancedMain);
             panelAdvanced.Controls.Add(new TreeView { Name = "pageTree", Visible = false });
 
@@ -67,18 +82,25 @@ namespace Microsoft.DataTransformationServices.DataFlowUI
         }
 
         /// <summary>
-        /// Once the editor has set up: if it took panelAdvanced, the frame's pages and tree go there (below the Script
-        /// group), and its OK and Cancel stand in for the frame's, its error line above the frame's. OK then goes through the editor's own
-        /// handler first, and closes only if that did not clear ModalResult.
+        /// Once the editor has set up, the connections page goes back among the pages. If the editor took panelAdvanced,
+        /// the frame's pages and tree go there (below the Script group), the page tree lists the pages (selecting one
+        /// there shows it), and its OK and Cancel stand in for the frame's, its error line above the frame's. OK then
+        /// goes through the editor's own handler first, and closes only if that did not clear ModalResult.
         /// </summary>
         void ShowScriptEditorControls()
         {
+            if (panelConnections != null)
+                editor.Controls.Add(panelConnections);
             if (panelAdvanced.Parent == this)
                 return;
             panelAdvanced.Visible = true;
             editor.Parent = panelAdvanced;
             editor.BringToFront();
             tree.Parent = panelAdvanced;
+            TreeView pageTree = (TreeView)panelAdvanced.Controls["pageTree"];
+            foreach (TreeNode node in tree.Nodes)
+                pageTree.Nodes.Add(new TreeNode(node.Text) { Tag = node });
+            pageTree.AfterSelect += (s, e) => tree.SelectedNode = (TreeNode)e.Node.Tag;
             foreach (string name in new[] { "_ok_button", "_cancel_button" })
                 Controls[name].Visible = false;
             Control wrapperError = Controls["wrapperError"];

@@ -22,8 +22,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
                 if (box != null)
                 {
-                    // Mono's message box draws its text itself: it is one of the box's own fields
-                    text += string.Join(" ", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)));
+                    text += BoxText(box);
                     box.Close();
                     return;
                 }
@@ -42,5 +41,9 @@ namespace WelreRio.SSISPlus.UI.Tests
             shownForm = shown;
             return edited;
         }
+
+        /// <summary>Mono's message box draws its text itself: it is one of the box's own fields.</summary>
+        internal static string BoxText(Form box) =>
+            string.Join(" ", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(box)));
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.ComponentModel;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using Avro;
@@ -96,10 +95,9 @@ namespace WelreRio.SSISPlus.UI.Tests
                 string box = null;
                 using (var timer = new Timer { Interval = 200, Enabled = true })
                 {
-                    // Mono's message box draws its text itself: it is one of the box's own fields
                     timer.Tick += (s, e) => System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList().ForEach(f =>
                     {
-                        box += string.Join(" ", f.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(fi => fi.FieldType == typeof(string)).Select(fi => fi.GetValue(f)));
+                        box += EditorStop.BoxText(f);
                         f.Close();
                     });
                     tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Last();

@@ -75,8 +75,9 @@ namespace Microsoft.SqlServer.Dts.Runtime
                     foreach (XmlElement e in c.SelectNodes("Column"))
                     {
                         var column = flat.Columns.Add();
+                        var properties = new DtsProperties(column);
                         foreach (XmlAttribute a in e.Attributes)
-                            new DtsProperties(column)[a.Name].SetValue(column, a.Value);
+                            properties[a.Name].SetValue(column, a.Value);
                     }
             }
             foreach (XmlElement l in root.SelectNodes("LogProvider"))

@@ -43,7 +43,7 @@ namespace WelreRio.Bridge.AspNetCore
             return routeBuilder.MapVerb(route.Method,
                 JobResponseHelper.GetRouteUrlPath(route, configuration),
                 context => _CreateRouteResponse(route, new HttpContextWrapper(context), configuration,
-                    executionContext));
+                    executionContext).Unwrap());
         }
 
         /// <summary>

@@ -116,8 +116,8 @@ namespace WelreRio.Bridge.AspNetCore.DataModel.Configuration {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         SchemaOrigin IXMetaData.TypeOrigin {
             get {
-                // Every type in these files reports the same origin value, cast from its number.
-                return (SchemaOrigin)3;
+                // This type is a nested element, so it reports the fragment origin.
+                return SchemaOrigin.Fragment;
             }
         }
         

@@ -103,12 +103,14 @@ namespace WelreRio.Bridge.AspNetCore.Utils
                     var customResponse = route.Response?.CustomResponse;
                     if ( customResponse != null )
                     {
-                        return _CreateCustomResponse( resultJob, route, context );
+                        await _CreateCustomResponse( resultJob, route, context );
+                        return Task.CompletedTask;
                     }
 
                     if ( route.Response?.Properties != null )
                     {
-                        return _CreatePropertiesResponse( route, context, resultJob );
+                        await _CreatePropertiesResponse( route, context, resultJob );
+                        return Task.CompletedTask;
                     }
 
                     return Task.CompletedTask;
@@ -116,17 +118,20 @@ namespace WelreRio.Bridge.AspNetCore.Utils
             }
             catch ( RouteException ex )
             {
-                return _CreateErrorResponse( route, context, ex, HttpStatusCode.BadRequest );
+                await _CreateErrorResponse( route, context, ex, HttpStatusCode.BadRequest );
+                return Task.CompletedTask;
             }
             catch ( JobExecutionException ex )
             {
                 context.SetResponseStatusCode( HttpStatusCode.InternalServerError );
-                return _CreatePropertiesResponse( route, context, ex.Job );
+                await _CreatePropertiesResponse( route, context, ex.Job );
+                return Task.CompletedTask;
             }
             catch ( Exception ex )
             {
                 Log.Error( "Unexpected failure processing request", ex );
-                return _CreateErrorResponse( route, context, ex, HttpStatusCode.InternalServerError );
+                await _CreateErrorResponse( route, context, ex, HttpStatusCode.InternalServerError );
+                return Task.CompletedTask;
             }
         }
 

@@ -204,9 +204,9 @@ namespace WelreRio.Dynamics.Crm2011.DiscoveryService
 
 		public void Dispose()
 		{
-			if (m_client != null)
+			lock(this)
 			{
-				lock(this)
+				if (m_client != null)
 				{
 					// Pairs with the registration in _GetClient.
 					if(Compression)
@@ -281,7 +281,8 @@ namespace WelreRio.Dynamics.Crm2011.DiscoveryService
 				DiscoveryServiceClientWCF client = new DiscoveryServiceClientWCF(DeviceFolder, Url);
 				client.ClientCredentials.UserName.UserName = Username;
 				client.ClientCredentials.UserName.Password = Password;
-				client.Timeout = Timeout;
+				if (Timeout > 0)
+					client.Timeout = Timeout;
 				client.UnsafeAuthenticatedConnectionSharing = UnsafeAuthenticatedConnectionSharing;
 				client.Proxy = Proxy;
 

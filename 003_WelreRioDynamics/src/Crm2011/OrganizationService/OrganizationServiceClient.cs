@@ -71,9 +71,9 @@ namespace WelreRio.Dynamics.Crm2011.OrganizationService
 
 		public void Dispose()
 		{
-			if (m_client != null)
+			lock(this)
 			{
-				lock(this)
+				if (m_client != null)
 				{
 					if(Compression)
 						Utils.UnregisterWebRequestPrefix(Url);
@@ -166,7 +166,8 @@ namespace WelreRio.Dynamics.Crm2011.OrganizationService
 				OrganizationServiceClientWCF client = new OrganizationServiceClientWCF(DeviceFolder, Url);
 				client.ClientCredentials.UserName.UserName = Username;
 				client.ClientCredentials.UserName.Password = Password;
-				client.Timeout = Timeout;
+				if (Timeout > 0)
+					client.Timeout = Timeout;
 				client.UnsafeAuthenticatedConnectionSharing = UnsafeAuthenticatedConnectionSharing;
 				client.Proxy = Proxy;
 				client.CallerId = CallerId;

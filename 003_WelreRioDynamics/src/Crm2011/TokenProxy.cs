@@ -323,11 +323,16 @@ namespace WelreRio.Dynamics.Crm2011
 					// Same grace rule as GetToken: a failed refresh inside the 5-minute early
 					// window keeps the current bearer token, and the error surfaces only after its
 					// expiration has passed.
-					if (DateTime.UtcNow >= m_bearerToken.Expiration)
+					if (m_bearerToken == null || DateTime.UtcNow >= m_bearerToken.Expiration)
 					{
 						throw;
 					}
 				}
+			}
+
+			if (m_bearerToken == null)
+			{
+				return String.Empty;
 			}
 
 			return String.Format("Bearer {0}", m_bearerToken.Token);
@@ -495,9 +500,10 @@ namespace WelreRio.Dynamics.Crm2011
 		private void _Reset()
 		{
 			// Clearing m_authenticate forces the next GetToken to run the full policy discovery
-			// again. m_bearerToken is not cleared here.
+			// again. m_bearerToken is cleared too, so the next bearer sign-in uses the current user.
 			m_authenticate = String.Empty;
 			m_token = null;
+			m_bearerToken = null;
 			m_epAddress = null;
 		}
 

@@ -121,7 +121,7 @@ namespace Sas.Binary.Pages.Chunks
 						num += Parent.ChunkLengthOf(variable.InformatName);
 					}
 				}
-				BinaryHelpers.WriteHex(writer, num, new string(' ', 8));
+				BinaryHelpers.WriteString(writer, num, new string(' ', 8));
 				RawData = stream.ToArray();
 			}
 		}

@@ -154,7 +154,7 @@ namespace WelreRio.Sas.Internal.Sections
                     }
 
                     ////end of variable table marker
-                    Binary.WriteHex(bw, offset, new string(' ', 8));
+                    Binary.WriteString(bw, offset, new string(' ', 8));
 
                     this.RawData = ms.ToArray();
                 }

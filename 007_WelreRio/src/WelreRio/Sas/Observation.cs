@@ -181,6 +181,13 @@ namespace WelreRio.Sas
                         }
                         else
                         {
+                            if (cellData.Length < 8)
+                            {
+                                // Stored bytes are the high-order part; the dropped low-order bytes are zero.
+                                byte[] padded = new byte[8];
+                                System.Array.Copy(cellData, 0, padded, 8 - cellData.Length, cellData.Length);
+                                cellData = padded;
+                            }
                             cell.Value = System.BitConverter.ToDouble(cellData, 0);
                         }
                         break;

@@ -77,7 +77,7 @@ namespace WelreRio.Sas.SqlQuery
         /// Column and value are either backtick-quoted text or a run of non-spaces. The conditional
         /// is empty for the first comparison.
         /// </summary>
-        Regex rxWhereComparisons = new Regex(@"(?<conditional>AND|OR|.*?)(?<column>`.+?`|\S+)\s*(?<operator>=|<|>|<>)\s*(?<value>`.+?`|\S+)", RegexOptions.Multiline | RegexOptions.IgnoreCase);
+        Regex rxWhereComparisons = new Regex(@"(?<conditional>AND|OR|.*?)(?<column>`.+?`|\S+)\s*(?<operator><>|=|<|>)\s*(?<value>`.+?`|\S+)", RegexOptions.Multiline | RegexOptions.IgnoreCase);
 
         private List<WhereClause> ParseWhereClause(string query)
         {
@@ -143,7 +143,7 @@ namespace WelreRio.Sas.SqlQuery
             foreach (string statement in statements)
             {
                 SasVariable sv = new SasVariable(id);
-                sv.Name = statement.Split(' ')[0].Trim(' ', ')');
+                sv.Name = statement.Trim().Split(' ')[0].Trim(' ', ')');
 
                 // Only a single-quoted label preceded by whitespace is found; otherwise Label is
                 // "".
@@ -152,16 +152,16 @@ namespace WelreRio.Sas.SqlQuery
                 // The length must be written in single quotes to be picked up.
                 sv.Length = App.Formats.ValueConverter.GetIntValue(new Regex(@"\slength\s*='([\d\D]+?)'").Match(statement).Groups[1].Value,8);
 
-                // Captures up to the first period, so "informat=comma10.2" yields "comma10." and
-                // the decimal part is not included.
-                string informat = new Regex(@"\sinformat\s*=([\d\D]+?\.)").Match(statement).Groups[1].Value;
+                // Captures up to the first period and any digits after it, so "informat=comma10.2"
+                // yields "comma10.2".
+                string informat = new Regex(@"\sinformat\s*=([\d\D]+?\.\d*)").Match(statement).Groups[1].Value;
                 FormatParts fp = Utilities.DetermineFormatMakeup(informat);
                 sv.InformatName = fp.FormatName;
                 sv.InformatLengthInteger = fp.FormatLengthInteger;
                 sv.InformatLengthDecimal = fp.FormatLengthDecimal;
 
                 // The leading \s keeps this from matching the "format" inside "informat".
-                string format = new Regex(@"\sformat\s*=([\d\D]+?\.)").Match(statement).Groups[1].Value;
+                string format = new Regex(@"\sformat\s*=([\d\D]+?\.\d*)").Match(statement).Groups[1].Value;
                 FormatParts fpf = Utilities.DetermineFormatMakeup(format);
                 sv.FormatName = fpf.FormatName;
                 sv.FormatLengthInteger = fpf.FormatLengthInteger;

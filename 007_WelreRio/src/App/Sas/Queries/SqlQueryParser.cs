@@ -71,7 +71,7 @@ namespace App.Sas.Queries
             foreach (string definition in definitions.Split(','))
             {
                 SasVariable variable = new SasVariable(index);
-                variable.Name = definition.Split(' ')[0].Trim(' ', ')');
+                variable.Name = definition.Trim().Split(' ')[0].Trim(' ', ')');
                 variable.Label = new System.Text.RegularExpressions.Regex(Resources2.GetString("(?<=label=\\()[\\s\\S]*")).Match(definition).Groups[1].Value;
                 variable.Length = ValueConverter.GetIntValue((object)new System.Text.RegularExpressions.Regex(Resources2.GetString("\\d")).Match(definition).Groups[1].Value, 8);
                 string informat = new System.Text.RegularExpressions.Regex(Resources2.GetString("[\\s\\S]*")).Match(definition).Groups[1].Value;

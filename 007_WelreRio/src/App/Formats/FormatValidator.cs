@@ -114,7 +114,7 @@ namespace App.Formats
                 Regex regex2 = new Regex(StringLookup.ww(""));
                 Attribute = regex.Replace(Attribute, StringLookup.ww("v"));
                 Attribute = regex2.Replace(Attribute, StringLookup.ww("e"));
-                bool flag = this.FormatExists(Attribute.ToLower().Trim());
+                bool flag = this.ValidInformats.Any(text => text.StartsWith(Attribute.ToLower().Trim()));
                 if (!flag)
                 {
                     string arg = "";

@@ -127,6 +127,19 @@ namespace WelreRio.Sas
             return false;
         }
 
+        private bool GetValidInformat(string p)
+        {
+            foreach (string v in _validInformats)
+            {
+                if (v.StartsWith(p))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
         internal bool ValidateInformat(string p)
         {
             if (p == null)
@@ -144,7 +157,7 @@ namespace WelreRio.Sas
             p = dx.Replace(p, "d");
 
             //check for valid SAS format
-            bool valid = GetValidFormat(p.ToLower().Trim());
+            bool valid = GetValidInformat(p.ToLower().Trim());
 
             if (valid)
             {

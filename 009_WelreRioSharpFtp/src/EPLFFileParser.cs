@@ -49,7 +49,8 @@ namespace WelreRio.SharpFtp
 
 				case '\t':
 					{
-						name = token.Trim();
+						name = serverString.Substring(serverString.IndexOf('\t')).Trim();
+						index = len;
 						break;
 					}
 

@@ -62,14 +62,18 @@ namespace WelreRio.Dynamics.AX
         }
 
         /// <summary>
-        /// Close does nothing while RetainSameConnection is true, so disposing a retained
-        /// connection leaves the session open.
+        /// Disposing always ends the session, whatever the value of RetainSameConnection.
         /// </summary>
         public void Dispose()
         {
-            if (IsConnected())
+            lock (this)
             {
-                Close();
+                if (IsConnected())
+                {
+                    m_connector.Dispose();
+                    m_connector = null;
+                    m_tables = null;
+                }
             }
         }
 

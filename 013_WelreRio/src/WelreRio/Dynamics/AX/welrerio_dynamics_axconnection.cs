@@ -411,11 +411,15 @@ namespace WelreRio.Dynamics.AX
 		#region IDisposable Members
 		public void Dispose()
 		{
-			// Close honours RetainSameConnection. If it is true, disposing leaves the session
-			// open.
-			if(IsConnected()) 
+			// Disposing always ends the session, whatever the value of RetainSameConnection.
+			lock(this)
 			{
-				Close();
+				if(IsConnected()) 
+				{
+					m_Connection.Dispose();
+					m_Connection = null;
+					m_Tables = null;
+				}
 			}
 		}
 		#endregion
@@ -980,8 +984,7 @@ namespace WelreRio.Dynamics.AX
         private string m_ServerUser = string.Empty;
 		private string m_ServerDomain = string.Empty;
 		/// <summary>
-		/// With true, Close never releases the session, and only Dispose can end it, and only after
-		/// this flag is set to false.
+		/// With true, Close never releases the session, and only Dispose can end it.
 		/// </summary>
 		private bool m_RetainSameConnection = true;	// there is no reason to hide connection from SSIS, because it is not external
 		private string m_ConnectorAssemblyName = af.S.A.bme(-516175203);

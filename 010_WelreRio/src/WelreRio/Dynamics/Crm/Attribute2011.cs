@@ -47,6 +47,11 @@ namespace WelreRio.Dynamics.Crm
 					break;
 				case AttributeTypeCode.Decimal:
 					m_type = DataType.DT_DECIMAL;
+					// The metadata's precision is the count of digits after the decimal point,
+					// which is the column scale; DT_DECIMAL takes no precision of its own.
+					DecimalAttributeMetadata decAttrMeta = attr as DecimalAttributeMetadata;
+					if(decAttrMeta != null && decAttrMeta.Precision.HasValue)
+						m_scale = decAttrMeta.Precision.Value;
 					break;
 				case AttributeTypeCode.Double:
 					m_type = DataType.DT_R8;

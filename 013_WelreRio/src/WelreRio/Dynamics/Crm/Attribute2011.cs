@@ -14,7 +14,7 @@ namespace WelreRio.Dynamics.Crm
 		#region Construction
 		/// <summary>
 		/// Maps one CRM attribute to a data flow type and length once, at construction. Length
-		/// stays 0 for non-string types, and precision and scale always stay 0.
+		/// stays 0 for non-string types, precision stays 0, and scale is set for decimals only.
 		/// </summary>
 		public Attribute2011(WelreRio.Dynamics.Crm2011.OrganizationService.AttributeMetadata attribute)
 		{
@@ -58,6 +58,12 @@ namespace WelreRio.Dynamics.Crm
 
                 case Crm2011.OrganizationService.AttributeTypeCode.Decimal:
                     m_DtsType = DataType.DT_DECIMAL;
+                    // The metadata's precision is the count of digits after the decimal point, which is the
+                    // column scale.
+                    WelreRio.Dynamics.Crm2011.OrganizationService.DecimalAttributeMetadata attributeDecimal =
+                    	attribute as WelreRio.Dynamics.Crm2011.OrganizationService.DecimalAttributeMetadata;
+                    if (attributeDecimal != null && attributeDecimal.Precision.HasValue)
+                        m_Scale = attributeDecimal.Precision.Value;
                     return;
                 
                 case WelreRio.Dynamics.Crm2011.OrganizationService.AttributeTypeCode.Double:

@@ -140,6 +140,34 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        // A CRM 3 float field is a double on the service: its column keeps every digit.
+        [Fact]
+        public void CrmSource_ReadsAFloatFieldInDoublePrecision()
+        {
+            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            try
+            {
+                using (var server = new CrmServer.CrmServer())
+                {
+                    server.AddEntity("account", new[] { "name", "String" }, new[] { "ratio", "Float" });
+                    server.Insert("account", new Dictionary<string, string> { { "name", "Acme" }, { "ratio", "0.123456789" } });
+                    var flow = new Flow<CrmSource>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                        "<Property Name='Entity' Value='account'/><Connection Manager='dyn'/>");
+                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmSource>.Inner(flow.Package, "dyn", "m_legacyConnection");
+                    connection.Connect();
+                    flow.Set("connection", connection);
+                    flow.Design.ReinitializeMetaData();
+
+                    Assert.Equal(new[] { "Acme|0.123456789" }, flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray());
+                }
+            }
+            finally
+            {
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
+
         [Fact]
         public void CrmDestination_CreatesARecordPerRow()
         {

@@ -42,7 +42,7 @@ namespace WelreRio.Dynamics.Crm
                     m_type = wrapper.DataType.DT_I4;
                     break;
                 case CrmAttributeType.Float:
-                    m_type = wrapper.DataType.DT_R4;
+                    m_type = wrapper.DataType.DT_R8;
                     break;
                 case CrmAttributeType.DateTime:
                     m_type = wrapper.DataType.DT_DBTIMESTAMP;

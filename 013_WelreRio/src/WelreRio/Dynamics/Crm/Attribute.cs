@@ -41,7 +41,7 @@ namespace WelreRio.Dynamics.Crm
                     m_dataType = DataType.DT_I4;
                     return;
                 case Crm3.MetadataService.AttributeType.Float:
-                    m_dataType = DataType.DT_R4;
+                    m_dataType = DataType.DT_R8;
                     return;
                 case Crm3.MetadataService.AttributeType.DateTime:
                     m_dataType = DataType.DT_DBTIMESTAMP;
@@ -252,7 +252,6 @@ namespace WelreRio.Dynamics.Crm
                     m_dataType = DataType.DT_I4;
                     return;
                 case Crm.MetadataService.AttributeType.Float:
-                    // Float maps to DT_R8 here, while Attribute3 maps the same kind to DT_R4.
                     m_dataType = DataType.DT_R8;
                     return;
                 case Crm.MetadataService.AttributeType.DateTime:

@@ -1577,7 +1577,7 @@ namespace WelreRio.Dynamics.Crm
 
 			// Only the first record is used. Duplicates in the primary field resolve to whichever
 			// record the server returns first.
-			Guid result = new Guid(Convert.ToString(records[0][cache.PrimaryKey]));
+			Guid result = new Guid(_GetStringValue(records[0][cache.PrimaryKey]));
 
 			cache.PrimaryFieldToId[fieldValue] = result;
 			return result;

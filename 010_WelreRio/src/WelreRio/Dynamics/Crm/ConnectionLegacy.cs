@@ -67,8 +67,8 @@ namespace WelreRio.Dynamics.Crm
             IStatus status = ice.Update(new object[] {_GetEntityData(entity)}, updateOptions)[0];
             if (status.Code != 0)
                 throw new Exception(status.Message);
-            // Returns the status object's ToString, not its ID.
-            return status.ToString();
+            // Returns the record ID, as create does.
+            return status.ID;
         }
 
         public void DeleteEntityRecord(ICrmEntity entity)

@@ -58,7 +58,7 @@ namespace WelreRio.Dynamics.Crm
 				throw (new Exception(status.Message));
 			}
 
-			// Create returns the new record's ID, while Update and Upsert return the status text.
+			// Create and Update return the record's ID, while Upsert returns the status text.
 			return (status.ID);
 		}
 
@@ -84,7 +84,7 @@ namespace WelreRio.Dynamics.Crm
 				throw (new Exception(status.Message));
 			}
 
-			return (status.ToString());
+			return (status.ID);
 		}
 
 		public void DeleteEntityRecord(ICrmEntity entity)

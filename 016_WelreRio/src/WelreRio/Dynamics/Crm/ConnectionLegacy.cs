@@ -79,7 +79,7 @@ namespace WelreRio.Dynamics.Crm
 			if (status.Code != 0)
 				throw new Exception(status.Message);
 
-			return status.ToString();
+			return status.ID;
 		}
 
 		public void DeleteEntityRecord(ICrmEntity entity)

@@ -844,6 +844,7 @@ namespace WelreRio.Dynamics.Crm
 		protected string m_name;
 		protected ArrayList m_attributes = new ArrayList();
 		protected Hashtable m_nameToAttr = new Hashtable();
+		private bool m_stateAfterUpdate;
 
 		public Entity2011(Connection connection, string name)
 		{
@@ -949,6 +950,7 @@ namespace WelreRio.Dynamics.Crm
 			if (!m_connection.IsConnected())
 				throw new Exception(Res.Connections.ErrNotConnected);
 
+			m_stateAfterUpdate = false;
 			Status[] statusList = new Status[list.Length];
 			Batch batch = _UpdateBatch(list, options, statusList);
 			_ExecuteBatch(batch, statusList);			
@@ -974,6 +976,8 @@ namespace WelreRio.Dynamics.Crm
 			else
 				options.UpsertAlternateKeys = null;
 
+			// State is applied once for all rows after the switch, so the update step leaves it out.
+			m_stateAfterUpdate = true;
 			Status[] statusList = new Status[list.Length];
 			switch (options.UpsertMatch)
 			{
@@ -1196,13 +1200,14 @@ namespace WelreRio.Dynamics.Crm
 				batch.AddRequest(item, or);
 			}
 
-			// Every special-update handler runs for every row; each returns null when its
+			// Every special-update handler runs for every row, apart from the state handler during
+			// an upsert; each returns null when its
 			// attribute is absent, and "owneridtype" is mapped to null so it is only read by the
 			// owner handler.
 			foreach (DictionaryEntry de in CustomUpdate.GetUpdateList())
 			{
 				CustomUpdate.GetUpdateRequest req = (CustomUpdate.GetUpdateRequest)de.Value;
-				if (req == null)
+				if (req == null || (m_stateAfterUpdate && (string)de.Key == "statecode"))
 					continue;
 
 				OrganizationRequest or = req(m_connection, Name, props, id);
@@ -1332,6 +1337,12 @@ namespace WelreRio.Dynamics.Crm
 			{
 				// Each lookup response holds its matched records as the first result value; the
 				// response index maps back to the input row through the batch, not directly.
+				// A lookup that faulted keeps the failure set by _ExecuteBatch and the row is dropped.
+				if (responses[i].Response == null)
+				{
+					list[batch.GetRequestItem(i)] = null;
+					continue;
+				}
 				EntityCollection ecl = (EntityCollection)responses[i].Response.Results[0].Value;
 				int item = batch.GetRequestItem(i);
 				IDictionary props = list[item] as IDictionary;
@@ -1684,10 +1695,10 @@ namespace WelreRio.Dynamics.Crm
 				if (!string.IsNullOrEmpty(filter))
 				{
 					FetchExpression fq = new FetchExpression();
-					// count is 1, but the service's record-count rule does not make this a single
-					// match; the multiple-match handling depends on how many records are returned.
+					// No count is set, so all matching records are returned; the multiple-match
+					// handling depends on how many records are returned.
 					fq.Query = string.Format(@"
-				<fetch mapping='logical' count='{0}' page='{1}' paging-cookie='{2}'>
+				<fetch mapping='logical' page='{1}' paging-cookie='{2}'>
 					<entity name='{3}'>{4}<filter type='and'>{5}</filter></entity>
 				</fetch>", 1, 1, string.Empty, Name, string.Format("<attribute name='{0}'/>",
 								ec.PrimaryKey), filter);

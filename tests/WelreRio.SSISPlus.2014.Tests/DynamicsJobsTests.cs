@@ -195,5 +195,35 @@ namespace WelreRio.SSISPlus.Tests
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
             }
         }
+
+        // Two columns of a row holding the very same string: each is sent with its value.
+        [Fact]
+        public void CrmDestination_SendsTwoColumnsThatHoldTheSameValue()
+        {
+            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            try
+            {
+                using (var server = new CrmServer.CrmServer())
+                {
+                    server.AddEntity("account", new[] { "name", "String" }, new[] { "accountnumber", "String" });
+                    var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                        "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
+                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmDestination>.Inner(flow.Package, "dyn", "m_legacyConnection");
+                    connection.Connect();
+                    flow.Set("m_connection", connection);
+                    flow.Design.ReinitializeMetaData();
+
+                    string value = "A100";
+                    flow.Write(flow.Input(new[] { "name:DT_WSTR:50", "accountnumber:DT_WSTR:50" }, new object[] { value, value }), acquire: false);
+
+                    Assert.Equal(new[] { "A100:A100" }, server.Records("account").Select(r => r["name"] + ":" + r["accountnumber"]).ToArray());
+                }
+            }
+            finally
+            {
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
     }
 }

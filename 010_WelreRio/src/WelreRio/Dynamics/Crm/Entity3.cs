@@ -537,6 +537,7 @@ namespace WelreRio.Dynamics.Crm
             {
                 m_type = type;
                 m_reference = reference;
+                m_value = null;
                 // Each type starts out as an explicit null where the server type supports it.
                 // String, state, date and key types start empty instead.
                 switch (m_type)
@@ -736,7 +737,7 @@ namespace WelreRio.Dynamics.Crm
                 get { return m_value; }
                 set
                 {
-                    if (m_value == value)
+                    if (value != null && m_value == value)
                         return;
                     m_value = value;
                     switch (m_type)

@@ -747,6 +747,7 @@ namespace WelreRio.Dynamics.Crm
 			{
 				m_type			= type;
 				m_reference		= reference;
+				m_value			= null;
 				switch (m_type)
 				{
 					case MetadataService.AttributeType.Boolean:

@@ -121,7 +121,7 @@ namespace WelreRio.Dynamics.Gp
                     currentType = Connection.GetGpType(names[i]);
                     if (!IsComplexType(currentType))
                     {
-                        WelreRio.SqlServer.SSIS.Utils.SetProperty(currentInstance, "Item", Enum.Parse(currentType, value.ToString()));
+                        WelreRio.SqlServer.SSIS.Utils.SetProperty(currentInstance, "Item", value == null ? null : Enum.Parse(currentType, value.ToString()));
                         return;
                     }
                 }
@@ -201,7 +201,7 @@ namespace WelreRio.Dynamics.Gp
                 {
                     ++i;
                     currentType = Connection.GetGpType(names[i]);
-                    if (pi.GetValue(currentInstance, null).GetType() != currentType)
+                    if (pi.GetValue(currentInstance, null) == null || pi.GetValue(currentInstance, null).GetType() != currentType)
                     {
                         return null;
                     }
@@ -214,7 +214,7 @@ namespace WelreRio.Dynamics.Gp
                 currentInstance = currentValue;
             }
 
-            currentType = _GetType(pi.PropertyType);
+            currentType = pi.Name.Equals("Item") ? currentType : _GetType(pi.PropertyType);
             if (currentType.IsSubclassOf(typeof(System.Enum)))
             {
                 currentInstance = currentInstance.ToString();

@@ -152,7 +152,7 @@ namespace WelreRio.Dynamics.Gp
                     // walk even if segments remain.
                     if (!GpObject.IsComplexType(type))
                     {
-                        Utils.SetProperty(parent, "Item", Enum.Parse(type, value.ToString()));
+                        Utils.SetProperty(parent, "Item", value == null ? null : Enum.Parse(type, value.ToString()));
                         return;
                     }
                 }
@@ -247,8 +247,8 @@ namespace WelreRio.Dynamics.Gp
             }
 
             // Enums become their names, string arrays a comma-joined string, and complex types
-            // their XML text.
-            type = GetNonNullableType(ppi.PropertyType);
+            // their XML text. A choice keeps the type its path names.
+            type = ppi.Name.Equals("Item") ? type : GetNonNullableType(ppi.PropertyType);
             if (type.IsSubclassOf(typeof(Enum)))
             {
                 value = value.ToString();

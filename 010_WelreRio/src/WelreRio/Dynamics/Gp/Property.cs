@@ -35,6 +35,7 @@ namespace WelreRio.Dynamics.Gp
             {
                 m_type = DataType.DT_NUMERIC;
                 m_precision = 18;
+                m_scale = 5;
             }
             else if (currentType == typeof(Guid))
             {

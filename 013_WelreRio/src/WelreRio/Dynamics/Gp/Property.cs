@@ -37,9 +37,9 @@ namespace WelreRio.Dynamics.Gp
             else if (t == typeof(decimal))
             {
                 type = DataType.DT_NUMERIC;
-                // Decimals use precision 18 with scale 0, so fractional parts may not fit the
-                // column as declared.
+                // Decimals use precision 18 with scale 5, so amounts keep their fractional digits.
                 precision = 18;
+                scale = 5;
             }
             else if (t == typeof(Guid))
                 type = DataType.DT_GUID;

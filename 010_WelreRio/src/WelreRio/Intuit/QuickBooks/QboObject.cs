@@ -128,11 +128,13 @@ namespace WelreRio.Intuit.QuickBooks
             pi.SetValue(result, _GetTypedValue(thisType, value), null);
             return;
           }
+
+          Connection.SetChoice(result, "ItemElementName", parts[i]);
         }
 
         object next = pi.GetValue(result, null);
 
-        if(next == null)
+        if(next == null || (pi.Name.Equals("Item") && next.GetType() != thisType))
         {
           // Missing parent objects on the path are created as the walk goes, which needs a public
           // parameterless constructor. With the path A.B.C, both A and B are filled in if they are
@@ -305,6 +307,21 @@ namespace WelreRio.Intuit.QuickBooks
       var result = client.Execute<IntuitResponse>(request);
       if(result != null && result.Data.Items != null && result.Data.Items.Length > 0)
       {
+        Fault fault = result.Data.Items[0] as Fault;
+        if(fault != null)
+        {
+          StringBuilder msg = new StringBuilder();
+          foreach(Error error in fault.Error)
+          {
+            if(msg.Length > 0)
+            {
+              msg.AppendLine();
+            }
+            msg.Append(string.Format("Code: {0}, Element: {1}, Message: {2}, Detail: {3}", error.code, error.element, error.Message, error.Detail));
+          }
+          throw new Exception(msg.ToString());
+        }
+
         QueryResponse query_response = result.Data.Items[0] as QueryResponse;
         
         if(query_response != null)
@@ -752,8 +769,8 @@ namespace WelreRio.Intuit.QuickBooks
 
       if(fieldIndex != -1)
       {
-        // A null value throws here, so clearing a custom field is not possible.
-        fields[fieldIndex].Item = value.ToString();
+        // A null value is stored as an empty string, which clears the custom field.
+        fields[fieldIndex].Item = Convert.ToString(value);
       }
       else
       {
@@ -766,7 +783,7 @@ namespace WelreRio.Intuit.QuickBooks
         CustomField newCustomField = new CustomField();
         newCustomField.Name = field;
         newCustomField.Type = CustomFieldTypeEnum.StringType; // SHOULD BE ALWAYS STRING !!!
-        newCustomField.Item = value.ToString();
+        newCustomField.Item = Convert.ToString(value);
 
         fieldsList.Add(newCustomField);
 

@@ -233,6 +233,7 @@ namespace WelreRio.Intuit.QuickBooks
 			if (Name.Contains("Report"))
 				opObjName				= Connection.GetOperationObjectName("Report", 0);
 			object opObjResult			= Utils.GetProperty(response, opObjName);
+			int excluded				= 0;
 			if (opObjResult != null)
 			{
 				Array arr				= opObjResult as Array;
@@ -242,7 +243,9 @@ namespace WelreRio.Intuit.QuickBooks
 					{
 						// Duplicates are removed before _SetupNextIterator caches the IDs of this
 						// batch, so the exclusion compares against the previous batch only.
+						excluded		= arr.Length;
 						arr				= _QboeExcludeDuplicateRecords(arr, iterator);
+						excluded		-= arr.Length;
 						Utils.SetProperty(response, opObjName, arr);
 						result.AddRange(arr);
 					}
@@ -252,7 +255,7 @@ namespace WelreRio.Intuit.QuickBooks
 			}
 
 			// A short batch means the source is exhausted, so the sentinel stops further calls.
-			if (result.Count < batchSize)
+			if (result.Count + excluded < batchSize)
 				iterator				= "_NOT_SUPPORTED_";
 			else
 				_SetupNextIterator(response, ref iterator);

@@ -252,6 +252,7 @@ namespace WelreRio.Intuit.QuickBooks
 					Consts.InventoryObjectName, (uint)Connection.OperationTypes.Read);
 			}
 			object qbData = Utils.GetProperty(responseObject, respObjectName);
+			int filtered = 0;
 			if (qbData != null)
 			{
 				Array arr = qbData as Array;
@@ -261,7 +262,9 @@ namespace WelreRio.Intuit.QuickBooks
 					{
 						// The filtered array is written back into the response so later steps see
 						// the deduplicated page.
+						filtered = arr.Length;
 						arr = FilterReturnedData(arr, marker);
+						filtered -= arr.Length;
 						Utils.SetProperty(responseObject, respObjectName, arr);
 						list.AddRange(arr);
 					}
@@ -273,7 +276,7 @@ namespace WelreRio.Intuit.QuickBooks
 			}
 			// A page shorter than count is treated as the last one. Otherwise the marker is
 			// advanced from the response.
-			if (list.Count < count)
+			if (list.Count + filtered < count)
 			{
 				marker = Consts.MarkerEOF;
 			}

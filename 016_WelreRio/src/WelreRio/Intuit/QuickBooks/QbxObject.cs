@@ -265,13 +265,16 @@ namespace WelreRio.Intuit.QuickBooks
 			// return element.
 			if (Name.Contains(",")) opName = Connection.GetOperationObjectName("*", (uint)0);
 			object o = Utils.GetProperty(queryResp, opName);
+			int skipped = 0;
 			if (o != null) {
 				// we could have one element or array
 				Array a = o as Array;
 				if (a != null) {
 					if (a.Length > 0) {
 						// adjust result set
+						skipped = a.Length;
 						a = AdjustResultSet(a, ticket);
+						skipped -= a.Length;
 						// reset array
 						Utils.SetProperty(queryResp, opName, a);
 						returnObjects.AddRange(a);
@@ -283,7 +286,7 @@ namespace WelreRio.Intuit.QuickBooks
 			}
 
 			// adjust ticket
-			if (returnObjects.Count < count)
+			if (returnObjects.Count + skipped < count)
 				ticket = "EOF";
 			else
 				UpdateTicket(queryResp, ref ticket);

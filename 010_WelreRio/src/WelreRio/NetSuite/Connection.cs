@@ -964,9 +964,11 @@ namespace WelreRio.NetSuite
                         if (custom.Record is Service.OtherCustomField)
                         {
                             Service.OtherCustomField field = (Service.OtherCustomField)custom.Record;
-                            // This label edit is also made on the cached object and so adds the
-                            // prefix again each time the method is called.
-                            field.label = String.Format("{0}{1}{2}", ((Service.BaseRef)field.recType).name, Consts.FieldSep, field.label);
+                            // This label edit is also made on the cached object, so the prefix is
+                            // only added when the label does not already start with it.
+                            string prefix = ((Service.BaseRef)field.recType).name + Consts.FieldSep;
+                            if (field.label == null || field.label.StartsWith(prefix) == false)
+                                field.label = String.Format("{0}{1}{2}", ((Service.BaseRef)field.recType).name, Consts.FieldSep, field.label);
                         }
 
                         customs.Add(new Field(custom.Record));
@@ -1045,9 +1047,14 @@ namespace WelreRio.NetSuite
                 if (i == -1)
                     throw new Exception(String.Format(Res.Connections.NotSupported_1P, recordType.Name));
                 // The record name comes from the search type's name without "SearchBasic". Custom
-                // record searches therefore give "CustomRecord", which is not in the custom field
-                // table.
-                Field[] customFields = GetCustomFields(recordType.Name.Substring(0, i));
+                // record searches use "CustomRecord.<name>" of the record type they target.
+                string recordName = recordType.Name.Substring(0, i);
+                if (record is Service.CustomRecordSearchBasic)
+                {
+                    string recTypeId = ((Service.CustomRecordSearchBasic)record).recType.internalId;
+                    recordName = Consts.CustomRecord + Consts.FieldSep + Array.Find<Customization>(GetCustomizations(Service.GetCustomizationType.customRecordType), delegate(Customization item) { return item.Reference.internalId.Equals(recTypeId); }).Reference.name;
+                }
+                Field[] customFields = GetCustomFields(recordName);
                 Field field = Array.Find<Field>(customFields, delegate(Field item) { return item.Name.Equals(fieldName, StringComparison.OrdinalIgnoreCase); });
                 if (field == null)
                     throw new Exception(String.Format(Res.Connections.PropertyNotFound_1P, Consts.CustomFieldList + Consts.FieldSep + fieldName));

@@ -542,8 +542,8 @@ namespace WelreRio.NetSuite.OpenAir
 
 			// get custom fields
 			oaCustField custField = new oaCustField ();
-			// custom association name is the base type name
-			custField.association = type;
+			// custom association name is derived from the base type name
+			custField.association = GetAssociation (type);
 			
 			ReadRequest req = new ReadRequest ();
 			req.type = "CustField";

@@ -713,6 +713,7 @@ namespace WelreRio.ODBC
             SQL_ATTR_CURSOR_TYPE=6,
             SQL_ATTR_CONCURRENCY=7,
             SQL_ATTR_PARAM_BIND_TYPE=18,
+            SQL_ATTR_PARAM_STATUS_PTR=20,
             SQL_ATTR_PARAMSET_SIZE=22,
             SQL_ATTR_ROW_STATUS_PTR=25,
             SQL_ATTR_ROW_ARRAY_SIZE=27,
@@ -1068,9 +1069,9 @@ namespace WelreRio.ODBC
                     if (value != Consts.SQL_COLUMN_IGNORE)
                     {
                         object[] buffer = m_colsBuffer[i];
-                        // Source values go into the buffers as boxed objects. DBNull stays DBNull
-                        // here, since only a null reference is treated as SQL NULL later on.
-                        buffer[rows] = reader.GetValue(value);
+                        // Source values go into the buffers as boxed objects. DBNull becomes a null
+                        // reference here, since only a null reference is treated as SQL NULL later on.
+                        buffer[rows] = reader.IsDBNull(value) ? null : reader.GetValue(value);
                     }
                 }
             }
@@ -1548,12 +1549,12 @@ namespace WelreRio.ODBC
                             bw.Write((short)datetime.Hour);
                             bw.Write((short)datetime.Minute);
                             bw.Write((short)datetime.Second);
-                            // The fraction is the sub-second remainder in 100 ns ticks, 0 to
-                            // 9,999,999, written as a 32-bit value in two 16-bit halves, low half
-                            // first. For example, 0.5 s is 5,000,000 ticks, written as 0x4B40 then
-                            // 0x004C. Ticks count from midnight, so the remainder is the
+                            // The fraction is the sub-second remainder in nanoseconds, 0 to
+                            // 999,999,900, written as a 32-bit value in two 16-bit halves, low half
+                            // first. For example, 0.5 s is 500,000,000 ns, written as 0x6500 then
+                            // 0x1DCD. Ticks count from midnight, so the remainder is the
                             // sub-second part of the time of day.
-                            int fraction = (int)(datetime.Ticks % 10000000);
+                            int fraction = (int)(datetime.Ticks % 10000000) * 100;
                             bw.Write((short)(fraction & 0x0000ffff));
                             bw.Write((short)(fraction >> 0x10));
                             indBuffer[i] = new IntPtr(colInfo.Size);
@@ -1637,14 +1638,14 @@ namespace WelreRio.ODBC
 
         /// <summary>
         /// This makes two calls: the first gets the length, and the second fills a buffer of
-        /// exactly that size.
+        /// that size plus room for the terminator.
         /// </summary>
         private static string _GetInfoString(IntPtr connectionHandle, InfoTypes infoType)
         {
             short len = 0;
             ResultCodes result = SQLGetInfo(connectionHandle, infoType, null, 0, out len);
             _CheckResult(result, HandleTypes.SQL_HANDLE_DBC, connectionHandle, string.Format("SQLGetInfo(length, {0})", infoType));
-            byte[] info = new byte[len];
+            byte[] info = new byte[len + 1];
             result = SQLGetInfo(connectionHandle, infoType, info, (short)info.Length, out len);
             _CheckResult(result, HandleTypes.SQL_HANDLE_DBC, connectionHandle, string.Format("SQLGetInfo({0})", infoType));
 
@@ -1738,6 +1739,8 @@ namespace WelreRio.ODBC
                 if (rowStatus[i] == (ushort)RowStatus.SQL_ROW_ERROR)
                 {
                     ErrorInfo ei   = _GetRowError(1 + i, ref recNum);
+                    if (ei == null)
+                        ei = new ErrorInfo(String.Empty, String.Empty, -1);
                     ei.Row         = m_rowsProcessed + i;
                     m_errorRows.Add(ei);
                 }
@@ -1967,7 +1970,7 @@ namespace WelreRio.ODBC
                 // address.
                 ushort[] rowStatus = new ushort[BatchSize];
                 m_rowsStatusHandle = GCHandle.Alloc(rowStatus, GCHandleType.Pinned);
-                result = SQLSetStmtAttrPS(hStmt, StatementAttributes.SQL_ATTR_ROW_STATUS_PTR, m_rowsStatusHandle.AddrOfPinnedObject(), 0);
+                result = SQLSetStmtAttrPS(hStmt, this.UseBulkOperations ? StatementAttributes.SQL_ATTR_ROW_STATUS_PTR : StatementAttributes.SQL_ATTR_PARAM_STATUS_PTR, m_rowsStatusHandle.AddrOfPinnedObject(), 0);
                 _CheckResult(result, HandleTypes.SQL_HANDLE_STMT, hStmt, "SQL_ATTR_ROW_STATUS_PTR");
             }
             catch

@@ -1213,6 +1213,8 @@ namespace WelreRio.ODBC
 				{
 					// Diagnostic row numbers are 1-based, while status entries are 0-based.
 					ErrorInfo ei = __CreateError(1 + i, ref recNum);
+					if (ei == null)
+						ei = new ErrorInfo(string.Empty, string.Empty, -1);
 
 					ei.Row = __m_batch_rowStart + i; // user have to know row number to ignore it
 

@@ -425,7 +425,7 @@ namespace WelreRio.Rest
             {
 				var name = names[n];
 
-				var child = (ObjectInstance)parent[name];
+				var child = parent[name] as ObjectInstance;
                 if(child == null)
                     parent[name] = child = m_connection.Engine.Object.Construct();
 
@@ -931,7 +931,7 @@ namespace WelreRio.Rest
 
 			templateVars["batch"] = m_connection.Engine.Array.Construct(list);
 			
-			var actionResult = m_connection.Engine.Object.Construct();
+			ObjectInstance actionResult = null;
 			var errorMessage = string.Empty;
 			if (!string.IsNullOrEmpty(action.Url) && list.Length > 0)
 			{
@@ -945,7 +945,7 @@ namespace WelreRio.Rest
 				}
 			}
 
-			templateVars["response"] = actionResult;
+			templateVars["response"] = actionResult ?? m_connection.Engine.Object.Construct();
 
 			if (!string.IsNullOrEmpty(action.Result))
 				actionResult = m_connection.EvaluateTemplate<ObjectInstance>(action.Result, templateVars);
@@ -1115,9 +1115,9 @@ namespace WelreRio.Rest
 				else
 				{
 					if (string.IsNullOrEmpty(@case.For))
-						result = "{{??}}";
+						result += "{{??}}";
 					else
-						result = string.Format("{{{{?? /{0}/.exec({1}) }}}}", @case.For, field.Name);
+						result += string.Format("{{{{?? /{0}/.exec({1}) }}}}", @case.For, field.Name);
 				}
 
 				result += @case.Transform;
@@ -1474,7 +1474,7 @@ namespace WelreRio.Rest
 				{
 					// JavaScript null and values that stringify to empty count as missing. When
 					// create is false, a missing segment yields null.
-					if (value == Null.Value || string.IsNullOrEmpty(Convert.ToString(value)))
+					if (value == Null.Value || Connection.IsUndefinedValue(value) || string.IsNullOrEmpty(Convert.ToString(value)))
 						value = null;
 				}
 

@@ -106,5 +106,40 @@ namespace WelreRio.SSISPlus.Tests
                 Assert.Equal(5, stored.Select(r => (string)r.Attribute(XNamespace.Get("http://schemas.sage.com/sdata/2008/1") + "key")).Distinct().Count());
             }
         }
+
+        // A connection closed and set to another server reads there, also through the entity it handed out before.
+        [Fact]
+        public void SageConnection_ReconnectedToAnotherServer_ReadsFromIt()
+        {
+            using (var first = new SageSDataServer.SageSDataServer("sage", "secret", "accounts50", "GCRM", "-", Schema))
+            using (var second = new SageSDataServer.SageSDataServer("sage", "secret", "accounts50", "GCRM", "-", Schema))
+            {
+                first.Add("tradingAccounts", new XElement(Contract + "tradingAccount", new XElement(Contract + "name", "Acme")));
+                second.Add("tradingAccounts", new XElement(Contract + "tradingAccount", new XElement(Contract + "name", "Bolt")));
+                var connection = (WelreRio.Sage.IConnection)Activator.CreateInstance(typeof(SageConnectionManager).Assembly.GetType("WelreRio.Sage.Connection"), true);
+                connection.ServerHost = first.Host;
+                connection.ApplicationName = "accounts50";
+                connection.ContractName = "GCRM";
+                connection.DataSet = "-";
+                connection.ServerUser = "sage";
+                connection.ServerPassword = "secret";
+                connection.Connect();
+                Assert.Equal(new[] { "Acme" }, Names(connection.GetEntity("tradingAccount")));
+
+                ((IDisposable)connection).Dispose();
+                connection.ServerHost = second.Host;
+                connection.Connect();
+                Assert.Equal(new[] { "Bolt" }, Names(connection.GetEntity("tradingAccount")));
+            }
+        }
+
+        static string[] Names(WelreRio.Sage.IEntity entity)
+        {
+            var names = new List<string>();
+            var rows = entity.Read(string.Empty, 10);
+            while (rows.MoveNext())
+                names.Add(entity.GetPropertyValue(rows.Current, "name"));
+            return names.ToArray();
+        }
     }
 }

@@ -115,7 +115,10 @@ namespace WelreRio.Sage
             lock (this)
             {
                 if (!IsConnected())
+                {
                     m_service = _Connect();
+                    m_entityCache.Clear();
+                }
 
                 return m_service;
             }

@@ -55,7 +55,10 @@ namespace WelreRio.Sage
             lock (this)
             {
                 if (!IsConnected())
+                {
                     m_pService = connect();
+                    m_htEntities.Clear();
+                }
 
                 return m_pService;
             }
@@ -63,7 +66,7 @@ namespace WelreRio.Sage
         
 		/// <summary>
 		/// Only the service reference is cleared, so IsConnected turns false. The loaded schema and
-		/// cached entities stay in place and are reused after the next Connect.
+		/// cached entities stay in place until the next Connect, which drops the entities.
 		/// </summary>
 		public override void Dispose()
         {

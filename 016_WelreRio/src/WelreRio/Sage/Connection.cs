@@ -63,15 +63,18 @@ namespace WelreRio.Sage
             lock (this)
             {
                 if (!IsConnected())
+                {
                     m_sdataServiceEx = InitConnection();
+                    m_entityList.Clear();
+                }
                 return m_sdataServiceEx;
             }
         }
 
         public override void Dispose()
         {
-            // Only the service reference is dropped. The schema and cached entities remain, and
-            // those entities still hold the old service.
+            // Only the service reference is dropped. The schema and cached entities remain until
+            // the next Connect, which drops the entities.
             m_sdataServiceEx = null;
         }
 

@@ -247,15 +247,14 @@ namespace WelreRio.Sage
 				}
 				else
 				{
-					// The schema is advanced only when a new nested payload is created. A later
-					// missing level below an existing one is therefore looked up in the outer
-					// type.
+					// The schema is advanced at every level, so a missing level below an existing
+					// one is looked up in its own type.
+					SDataSchemaRelationshipProperty rp = (SDataSchemaRelationshipProperty)schema.Properties[s];
 					if (!payload.Values.ContainsKey(s))
 					{
-						SDataSchemaRelationshipProperty rp = (SDataSchemaRelationshipProperty)schema.Properties[s];
 						payload.Values.Add(s, _NewPayload(rp.Name));
-						schema = m_schema.ComplexTypes[rp.Type.QualifiedName.Name];
 					}
+					schema = m_schema.ComplexTypes[rp.Type.QualifiedName.Name];
 					payload = (SDataPayload)payload.Values[s];
 				}
 			}
@@ -518,13 +517,19 @@ namespace WelreRio.Sage
 
 				string id2 = a2[i-1];
 
+				bool found = false;
 				foreach (SDataPayload subentity in plist)
 				{
 					if (subentity.Key.Equals(id2))
 					{
 						payload = subentity;
+						found = true;
 						break;
 					}
+				}
+				if (!found)
+				{
+					throw new Exception(string.Format(Res.Connections.ObjectNotFoundForKey_1P, id2));
 				}
 			}
 
@@ -584,7 +589,7 @@ namespace WelreRio.Sage
 			{
 				AtomEntry item = (AtomEntry)entity;
 				SDataPayload payload = item.GetSDataPayload();
-				rootReq.ResourceSelector = payload.Key;
+				rootReq.ResourceSelector = string.Format("'{0}'", payload.Key);
 				bool ret = m_service.DeleteEntry(rootReq, item);
 				if (ret)
 				{
@@ -744,14 +749,20 @@ namespace WelreRio.Sage
 
 					string id2 = a2[j];
 					j++;
-					// If no child matches the key, the loop keeps the current record.
+					// If no child matches the key, an exception is thrown.
+					bool found = false;
 					foreach (SDataPayload subentity in list)
 					{
 						if (subentity.Key.Equals(id2))
 						{
 							entity = subentity;
+							found = true;
 							break;
 						}
+					}
+					if (!found)
+					{
+						throw new Exception(string.Format(Res.Connections.ObjectNotFoundForKey_1P, id2));
 					}
 				}
 			}

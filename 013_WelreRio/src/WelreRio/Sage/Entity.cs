@@ -86,14 +86,12 @@ namespace WelreRio.Sage
                 }
 
                 // insert payload if missing
+                // The cast fails unless the part is a relationship in the schema, so only
+                // relationships can be created on the way. The schema moves down at every level.
+                SDataSchemaRelationshipProperty schemaProp = (SDataSchemaRelationshipProperty)schemaType.Properties[n1];
                 if (!entry.Values.ContainsKey(n1))
-                {
-                    // The cast fails unless the missing part is a relationship in the schema, so
-                    // only relationships can be created on the way.
-                    SDataSchemaRelationshipProperty schemaProp = (SDataSchemaRelationshipProperty)schemaType.Properties[n1];
                     entry.Values.Add(n1, NewEntry(schemaProp.Name));
-                    schemaType = schema.ComplexTypes[schemaProp.Type.QualifiedName.Name];
-                }
+                schemaType = schema.ComplexTypes[schemaProp.Type.QualifiedName.Name];
 
                 // An existing value that is not a payload makes this cast throw.
                 entry = (SDataPayload)entry.Values[n1];
@@ -337,16 +335,19 @@ namespace WelreRio.Sage
                     throw new Exception(Res.Connections.IncompleteCompositeId);
 
                 String id1 = ids[i - 1];
-                // Without a matching child, p stays at the parent and the next step adds the
-                // collection to the wrong level.
+                // Without a matching child the update stops, so nothing is added to the parent.
+                SDataPayload match1 = null;
                 foreach (SDataPayload child1 in children1)
                 {
                     if (child1.Key.Equals(id1))
                     {
-                        p = child1;
+                        match1 = child1;
                         break;
                     }
                 }
+                if (match1 == null)
+                    throw new Exception(string.Format(Res.Connections.ObjectNotFoundForKey_1P, id1));
+                p = match1;
             }
 
             // The children are appended to the innermost collection, which now belongs to the
@@ -405,8 +406,7 @@ namespace WelreRio.Sage
             {
                 AtomEntry entry = (AtomEntry)obj;
                 SDataPayload payload = entry.GetSDataPayload();
-                // Unlike the batch path the key is used here without quotes.
-                request.ResourceSelector = payload.Key;
+                request.ResourceSelector = string.Format("'{0}'", payload.Key);
 
                 if (service.DeleteEntry(request, entry))
                     ids.Add(payload.Key);
@@ -633,16 +633,19 @@ namespace WelreRio.Sage
                 String id = ids[childIndex];
                 childIndex++;
 
-                // If no child matches the key, entry stays at the previous level and the next
-                // lookup runs there.
+                // If no child matches the key, the read fails.
+                SDataPayload match = null;
                 foreach (SDataPayload child in children)
                 {
                     if (child.Key.Equals(id))
                     {
-                        entry = child;
+                        match = child;
                         break;
                     }
                 }
+                if (match == null)
+                    throw new Exception(string.Format(Res.Connections.ObjectNotFoundForKey_1P, id));
+                entry = match;
             }
 
             // Throws if the path never reached a collection, because children is still null.

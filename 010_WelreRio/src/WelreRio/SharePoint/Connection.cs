@@ -1013,6 +1013,7 @@ namespace WelreRio.SharePoint
 				// A path with no slash names a top-level library; template 101 is passed to
 				// AddList.
 				m_lists.AddList(directory, string.Empty, 101);
+				m_filesList = _GetFilesList();
 			}
 			else
 			{
@@ -1114,7 +1115,7 @@ namespace WelreRio.SharePoint
 				
 				string wildcard = @"*";
 				if (isWildcard && Utils.IsWildcard(path))
-					wildcard = path;
+					wildcard = path.ToUpper();
 
 				Ciloci.Flee.IGenericExpression<bool> expression = null;
 				if (!string.IsNullOrEmpty(filter))
@@ -1201,10 +1202,11 @@ namespace WelreRio.SharePoint
 			if (isWildcard && Utils.IsWildcard(path))
 			{
 				// The last segment becomes the upper-cased pattern and the rest the folder to
-				// query, always ending in a slash.
+				// query, ending in a slash unless it is empty.
 				wildcard = Path.GetFileName(path).ToUpper();
 				path = Path.GetDirectoryName(path).Replace(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-				path += Path.AltDirectorySeparatorChar;
+				if (path.Length > 0)
+					path += Path.AltDirectorySeparatorChar;
 			}
 			
 			Ciloci.Flee.IGenericExpression<bool> expression = null;
@@ -1347,7 +1349,13 @@ namespace WelreRio.SharePoint
 			IFileInfo[] files = GetListing(path, false, true);
 			if (files.Length == 0)
 				throw new Exception(string.Format(Res.Common.ObjectNotFound_1P, path));
-			return (FileInfo)files[0];
+			string target = path.TrimEnd(Path.AltDirectorySeparatorChar);
+			foreach (IFileInfo file in files)
+			{
+				if (string.Equals(file.FullName.TrimEnd(Path.AltDirectorySeparatorChar), target, StringComparison.OrdinalIgnoreCase))
+					return (FileInfo)file;
+			}
+			throw new Exception(string.Format(Res.Common.ObjectNotFound_1P, path));
 		}
 
 		private string _GetBasePath()

@@ -1141,12 +1141,12 @@ namespace WelreRio.SharePoint
 			{
 				rootDir = GetFirstFolder(ref remoteDir);
 				m_lists.AddList(rootDir, string.Empty, 101);
+				m_items = GetItemCollection();
 			}
 			if (!string.IsNullOrEmpty(remoteDir))
 			{
 				string pattern = (GetRootFolder() + rootDir + Path.AltDirectorySeparatorChar + NormalizeOSPath(Path.GetDirectoryName(remoteDir))).TrimEnd(Path.AltDirectorySeparatorChar);
-				// The library is addressed by the ID cached at connect time, so a library added
-				// after connecting is not in m_itemCaches.
+				// The library is addressed by the ID cached at connect time or when it was added.
 				CheckUpdateError(m_lists.UpdateListItems((string)m_itemCaches[rootDir], CreateXmlElement("<Batch OnError=\"Continue\"><Method ID=\"1\" Cmd=\"New\"><Field Name=\"ID\">New</Field><Field Name=\"FSObjType\">1</Field><Field Name=\"BaseName\">{0:folderPath}</Field><Field Name=\"Title\">{1:folderName}</Field></Method></Batch>", new string[] { pattern, Path.GetFileName(remoteDir) })));
 			}
 		}
@@ -1512,7 +1512,9 @@ namespace WelreRio.SharePoint
 			if (allowWildcards && Utils.IsWildcard(urlPath))
 			{
 				wildcardMask = Path.GetFileName(urlPath).ToUpper();
-				urlPath = NormalizeOSPath(Path.GetDirectoryName(urlPath)) + Path.AltDirectorySeparatorChar;
+				urlPath = Path.GetDirectoryName(urlPath);
+				if (urlPath.Length > 0)
+					urlPath = NormalizeOSPath(urlPath) + Path.AltDirectorySeparatorChar;
 			}
 
 			IGenericExpression<bool> exp = null;
@@ -1650,7 +1652,14 @@ namespace WelreRio.SharePoint
 			IFileInfo[] items = GetListing(path, false, true);
 			if (items.Length == 0)
 				throw new Exception(string.Format(Res.Common.ObjectNotFound_1P, path));
-			return (FileInfo)items[0];
+			// The prefix query can also return siblings whose names start with this one.
+			string target = path.TrimEnd(Path.AltDirectorySeparatorChar);
+			foreach (IFileInfo item in items)
+			{
+				if (string.Equals(item.FullName.TrimEnd(Path.AltDirectorySeparatorChar), target, StringComparison.OrdinalIgnoreCase))
+					return (FileInfo)item;
+			}
+			throw new Exception(string.Format(Res.Common.ObjectNotFound_1P, path));
 		}
 
 		private string GetRootFolder()

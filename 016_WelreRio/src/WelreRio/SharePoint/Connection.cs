@@ -1012,6 +1012,7 @@ namespace WelreRio.SharePoint
 
 				// create
 				m_sp.AddList(listName, String.Empty, 101);
+				m_lists = getListings();
 			}
 
 			if (!String.IsNullOrEmpty(dirName)) {
@@ -1181,8 +1182,9 @@ namespace WelreRio.SharePoint
 			String filePattern = af.S.A.bme(1616466196);
 			if (recursively && Utils.IsWildcard(pattern)) {
 				filePattern = Path.GetFileName(pattern).ToUpper();
-				pattern = getAltPath(Path.GetDirectoryName(pattern));
-				pattern += System.IO.Path.AltDirectorySeparatorChar;
+				pattern = Path.GetDirectoryName(pattern);
+				if (pattern.Length > 0)
+					pattern = getAltPath(pattern) + System.IO.Path.AltDirectorySeparatorChar;
 			}
 
 			// create expression context
@@ -1332,8 +1334,11 @@ namespace WelreRio.SharePoint
 			IFileInfo[] files = GetListing(fileName, false, true);
 			if (files.Length == 0)
 				throw new Exception(String.Format(Res.Common.ObjectNotFound_1P, fileName));
-			else
-				return (FileInfo)files[0];
+			// The prefix query can also return siblings whose names start with this one.
+			foreach (IFileInfo file in files)
+				if (String.Equals(file.FullName.TrimEnd(System.IO.Path.AltDirectorySeparatorChar), fileName.TrimEnd(System.IO.Path.AltDirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
+					return (FileInfo)file;
+			throw new Exception(String.Format(Res.Common.ObjectNotFound_1P, fileName));
 		}
 		private string getDirPath()
 		{

@@ -208,14 +208,16 @@ namespace WelreRio.SSISPlus.Tests
             listener.Start();
             var serve = new Thread(() =>
             {
-                for (int i = 0; i < 2; i++)
+                for (int i = 0; i < 3; i++)
                 {
                     var ctx = listener.GetContext();
+                    // the keys under the listing's prefix, as S3 gives them
+                    string prefix = ctx.Request.QueryString["prefix"] ?? "";
                     string body = ctx.Request.Url.AbsolutePath == "/"
                         ? "<ListAllMyBucketsResult xmlns=\"http://s3.amazonaws.com/doc/2006-03-01/\"><Buckets><Bucket><Name>data</Name><CreationDate>2024-01-02T03:04:05.000Z</CreationDate></Bucket></Buckets></ListAllMyBucketsResult>"
                         : "<ListBucketResult xmlns=\"http://s3.amazonaws.com/doc/2006-03-01/\"><IsTruncated>false</IsTruncated>" +
-                          "<Contents><Key>in/a.csv</Key><LastModified>2024-01-02T03:04:05.000Z</LastModified><Size>3</Size></Contents>" +
-                          "<Contents><Key>in/b.txt</Key><LastModified>2024-01-02T03:04:05.000Z</LastModified><Size>4</Size></Contents></ListBucketResult>";
+                          string.Concat(new[] { "in/a.csv", "in/b.txt", "c.csv" }.Where(k => k.StartsWith(prefix)).Select(k =>
+                              "<Contents><Key>" + k + "</Key><LastModified>2024-01-02T03:04:05.000Z</LastModified><Size>3</Size></Contents>")) + "</ListBucketResult>";
                     var bytes = Encoding.UTF8.GetBytes(body);
                     ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     ctx.Response.Close();
@@ -233,6 +235,11 @@ namespace WelreRio.SSISPlus.Tests
 
                 Assert.True((bool)Call(task, "ExecuteAction"), string.Join("; ", events.Errors));
                 Assert.Equal("data/in/a.csv", package.Variables["User::Files"].Value);
+
+                // a pattern straight after the bucket name lists the bucket's root
+                task.Remote = "data/*.csv";
+                Assert.True((bool)Call(task, "ExecuteAction"), string.Join("; ", events.Errors));
+                Assert.Equal("data/c.csv", package.Variables["User::Files"].Value);
             }
             finally
             {

@@ -213,7 +213,8 @@ namespace WelreRio.SqlServer.SSIS
 				// Path.GetDirectoryName returns backslashes on Windows, so they are turned back
 				// into S3 slashes.
 				path = Path.GetDirectoryName(path).Replace(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-				path += Path.AltDirectorySeparatorChar;
+				if (path.Length > 0)
+					path += Path.AltDirectorySeparatorChar;
 			}
 
 			Ciloci.Flee.IGenericExpression<bool> filterExpression	= null;

@@ -169,7 +169,8 @@ namespace WelreRio.SqlServer.SSIS
             {
                 name = Path.GetFileName(path).ToUpper();
                 path = Utils.GetAltDirectoryPath(Path.GetDirectoryName(path));
-                path = path + Path.AltDirectorySeparatorChar;
+                if (path.Length > 0)
+                    path = path + Path.AltDirectorySeparatorChar;
             }
 
             IGenericExpression<bool> exp = null;

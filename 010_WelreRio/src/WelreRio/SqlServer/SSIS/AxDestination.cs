@@ -748,8 +748,10 @@ namespace WelreRio.SqlServer.SSIS
                 switch (blob.ColumnInfo.DataType)
                 {
                     case DataType.DT_TEXT:
+                        objRes = System.Text.Encoding.GetEncoding(blob.ColumnInfo.CodePage).GetString(blob.GetBlobData(0, (int)blob.Length));
+                        break;
                     case DataType.DT_NTEXT:
-                        objRes = buffer.GetString(index);
+                        objRes = System.Text.Encoding.Unicode.GetString(blob.GetBlobData(0, (int)blob.Length));
                         break;
                     case DataType.DT_IMAGE:
                         // DT_IMAGE data is passed to the ERP as a Base64 string. Text BLOBs are

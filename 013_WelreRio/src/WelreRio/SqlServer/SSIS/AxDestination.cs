@@ -757,8 +757,10 @@ namespace WelreRio.SqlServer.SSIS
 						val = Convert.ToBase64String(blob.GetBlobData(0, (int)blob.Length));
 						break;
 					case DataType.DT_TEXT: //text
+						val = System.Text.Encoding.GetEncoding(blob.ColumnInfo.CodePage).GetString(blob.GetBlobData(0, (int)blob.Length));
+						break;
 					case DataType.DT_NTEXT: //ntext
-						val = buffer.GetString(idx);
+						val = System.Text.Encoding.Unicode.GetString(blob.GetBlobData(0, (int)blob.Length));
 						break;
 					default:
 						throw new Exception("SSISPlus component does not handle Blob type...");

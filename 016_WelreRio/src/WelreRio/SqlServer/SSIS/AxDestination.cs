@@ -375,8 +375,10 @@ namespace WelreRio.SqlServer.SSIS
 						rv = Convert.ToBase64String( blobColumn.GetBlobData( 0, (int) blobColumn.Length ) );
 						break;
 					case DataType.DT_TEXT:
+						rv = System.Text.Encoding.GetEncoding( blobColumn.ColumnInfo.CodePage ).GetString( blobColumn.GetBlobData( 0, (int) blobColumn.Length ) );
+						break;
 					case DataType.DT_NTEXT:
-						rv = buff.GetString( ordinal );
+						rv = System.Text.Encoding.Unicode.GetString( blobColumn.GetBlobData( 0, (int) blobColumn.Length ) );
 						break;
 					default:
 						throw new Exception( "AppendArrayBufferValues: " + Res.Common.UnableToTranslateDataType );

@@ -52,6 +52,13 @@ namespace WelreRio.SSISPlus.Tests
             writer.Close();
             Assert.False(writer.IsConnected());
             Assert.NotSame(east, writer.Connect());
+
+            // Retained: Close keeps the connection, and Dispose drops it.
+            writer.RetainSameConnection = true;
+            writer.Close();
+            Assert.True(writer.IsConnected());
+            ((System.IDisposable)writer).Dispose();
+            Assert.False(writer.IsConnected());
         }
     }
 }

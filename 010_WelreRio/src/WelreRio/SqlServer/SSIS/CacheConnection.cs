@@ -32,6 +32,15 @@ namespace WelreRio.SqlServer.SSIS
         public void Dispose()
         {
             if (IsConnected()) Close();
+            lock (this)
+            {
+                if (m_cacheFactory != null)
+                {
+                    m_cacheFactory.Dispose();
+                    m_cacheFactory = null;
+                }
+                m_cacheObject = null;
+            }
         }
 
         /// <summary>

@@ -32,6 +32,15 @@ namespace WelreRio.SqlServer.SSIS
             {
                 Close();
             }
+            lock (this)
+            {
+                if (m_cacheFactory != null)
+                {
+                    m_cacheFactory.Dispose();
+                    m_cacheFactory = null;
+                }
+                m_cacheObject = null;
+            }
         }
 
         /// <summary>
@@ -51,8 +60,8 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Does nothing while RetainSameConnection is true, so Dispose also keeps a retained
-        /// connection open. Only a non-retained connection releases the factory.
+        /// Does nothing while RetainSameConnection is true; only a non-retained connection (or
+        /// Dispose) releases the factory.
         /// </summary>
         public void Close()
         {

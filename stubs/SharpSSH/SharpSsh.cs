@@ -210,6 +210,12 @@ namespace Tamir.SharpSsh.jsch
             return m_session;
         }
 
+        /// <summary>Detaches the channel from its session, which stays connected.</summary>
+        public void disconnect()
+        {
+            m_session = null;
+        }
+
         public void cd(string path)
         {
             Client.ChangeDirectory(Remote(path));

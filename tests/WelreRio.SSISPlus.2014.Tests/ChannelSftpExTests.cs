@@ -35,6 +35,7 @@ namespace WelreRio.SSISPlus.Tests
 
             // A wildcard lists the matching files; a directory path lists all; a filter keeps what its expression accepts.
             Assert.Equal(new[] { "a.csv", "b.csv" }, client.GetListing("*.csv", true, false).Select(f => f.Name).OrderBy(n => n).ToArray());
+            Assert.Equal(channel.GetWorkingDirectory() + "/a.csv", client.GetListing("a*.csv", true, false).Single().FullName);
             var all = client.GetListing(".", true, true);
             Assert.Equal(new[] { "a.csv", "b.csv", "c.txt", "sub" }, all.Select(f => f.Name).OrderBy(n => n).ToArray());
             Assert.True(all.Single(f => f.Name == "sub").IsDirectory);

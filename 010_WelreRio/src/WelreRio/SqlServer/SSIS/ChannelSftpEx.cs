@@ -119,6 +119,7 @@ namespace WelreRio.SqlServer.SSIS
         public void Dispose()
         {
             Session session = getSession();
+            disconnect();
             // The session is disconnected only when this channel owns it.
             if (session != null && m_ownSession)
             {
@@ -222,7 +223,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 if (string.IsNullOrEmpty(directoryName))
-                    directoryName = searchPath;
+                    directoryName = string.IsNullOrEmpty(matchName) ? searchPath : GetWorkingDirectory();
 
                 // Path.GetDirectoryName returns backslashes on Windows, and the remote side needs
                 // forward slashes.

@@ -32,6 +32,7 @@ namespace WelreRio.SqlServer.SSIS
         public void Dispose()
         {
             Session session = getSession();
+            disconnect();
             if (session != null && m_ownSession)
             {
                 if (session.isConnected())
@@ -140,7 +141,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 if (String.IsNullOrEmpty(directoryName))
                 {
-                    directoryName = searchPath;
+                    directoryName = String.IsNullOrEmpty(matchName) ? searchPath : this.GetWorkingDirectory();
                 }
 
                 // Backslashes are turned into forward slashes, because remote SFTP paths use '/'.

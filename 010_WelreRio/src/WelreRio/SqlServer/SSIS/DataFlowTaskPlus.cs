@@ -499,6 +499,12 @@ namespace WelreRio.SqlServer.SSIS
                 Wrap.IDTSInput90 input = GetInput();
                 Wrap.IDTSInputColumn90 inputCol = input.InputColumnCollection[colName];
 
+                // the reference output is tagged with the joined reference column name
+                Wrap.IDTSCustomProperty90 joinProp = inputCol.CustomPropertyCollection.GetObjectByName("JoinToReferenceColumn");
+                string refName = (joinProp != null) ? Convert.ToString(joinProp.Value) : null;
+                if (string.IsNullOrEmpty(refName))
+                    refName = colName;
+
                 // remove dependent output columns                
                 Wrap.IDTSOutput90 output = GetOutput();
                 int colCount = output.OutputColumnCollection.Count;
@@ -517,7 +523,7 @@ namespace WelreRio.SqlServer.SSIS
                     else
                     {
                         prop = outCol.CustomPropertyCollection.GetObjectByName("CopyFromReferenceColumn");
-                        if ((prop != null) && (Convert.ToString(prop.Value) == colName))
+                        if ((prop != null) && (Convert.ToString(prop.Value) == refName))
                         {
                             output.OutputColumnCollection.RemoveObjectByID(outCol.ID);
                         }

@@ -227,6 +227,11 @@ namespace WelreRio.SqlServer.SSIS
                 var input = GetInput();
                 var inputColumn = input.InputColumnCollection[columnName];
 
+                // The lookup output is tagged with the joined reference column's name.
+                var joinProperty = inputColumn.CustomPropertyCollection.FindByName(A.bme(-516228166));
+                var referenceName = null != joinProperty ? Convert.ToString(joinProperty.Value) : null;
+                if (string.IsNullOrEmpty(referenceName)) referenceName = columnName;
+
                 // Remove all child columns resulting from the specified column.
                 var output = GetOutput();
                 // Goes backwards because matching columns are removed during the loop.
@@ -243,7 +248,7 @@ namespace WelreRio.SqlServer.SSIS
                     }
 
                     property = outputColumn.CustomPropertyCollection.FindByName(A.bme(-516227992));
-                    if (null != property && Convert.ToString(property.Value) == columnName) output.OutputColumnCollection.RemoveObjectByID(outputColumn.ID);
+                    if (null != property && Convert.ToString(property.Value) == referenceName) output.OutputColumnCollection.RemoveObjectByID(outputColumn.ID);
                 }
 
                 input.InputColumnCollection.RemoveObjectByID(inputColumn.ID);

@@ -225,6 +225,12 @@ namespace WelreRio.SqlServer.SSIS
                 IDTSInputColumn100 inputColumn = input.InputColumnCollection[name];
                 IDTSOutput100 output = GetOutput();
 
+                // the copied column is tagged with the joined reference column's name
+                IDTSCustomProperty100 joinProperty = ExtensionMethods.FindByName(inputColumn.CustomPropertyCollection, "JoinToReferenceColumn");
+                string referenceName = null != joinProperty ? Convert.ToString(joinProperty.Value) : null;
+                if (string.IsNullOrEmpty(referenceName))
+                    referenceName = name;
+
                 // remove all output columns that derive from the input column
                 for (int i = output.OutputColumnCollection.Count - 1; i >= 0; i--)
                 {
@@ -242,10 +248,7 @@ namespace WelreRio.SqlServer.SSIS
                     else
                     {
                         property = ExtensionMethods.FindByName(outputColumn.CustomPropertyCollection, "CopyFromReferenceColumn");
-                        // This compares against the input column name. It only finds the copied
-                        // column when its reference column has the same name, which is the case
-                        // for the DummyColumn set-up.
-                        if (null != property && Convert.ToString(property.Value) == name)
+                        if (null != property && Convert.ToString(property.Value) == referenceName)
                             output.OutputColumnCollection.RemoveObjectByID(outputColumn.ID);
                     }
                 }

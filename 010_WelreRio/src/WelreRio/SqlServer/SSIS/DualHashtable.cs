@@ -37,6 +37,8 @@ namespace WelreRio.SqlServer.SSIS
                 // Only new keys are appended, so overwriting a key keeps its original position.
                 if (!base.Contains(key))
                     m_orderedList.Add(key);
+                else if (base[key] != null && Equals(m_valueToKey[base[key]], key))
+                    m_valueToKey.Remove(base[key]);
 
                 base[key] = value;
                 // Values become keys of the reverse map, so they must not be null; if two keys
@@ -47,6 +49,8 @@ namespace WelreRio.SqlServer.SSIS
 
         public override void Remove(object key)
         {
+            if (!base.Contains(key))
+                return;
             object value = base[key];
             base.Remove(key);
             m_valueToKey.Remove(value);

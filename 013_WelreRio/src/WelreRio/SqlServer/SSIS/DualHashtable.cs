@@ -36,6 +36,10 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					m_orderedKeys.Add(key);
 				}
+				else if (base[key] != null && Equals(m_valueToKeyMap[base[key]], key))
+				{
+					m_valueToKeyMap.Remove(base[key]);
+				}
 				base[key] = value;
 				// Duplicate values overwrite the reverse entry, so the map holds the last key set
 				// for that value.
@@ -45,13 +49,13 @@ namespace WelreRio.SqlServer.SSIS
 
 		public override void Remove(object key)
 		{
+			if (!base.Contains(key))
+				return;
 			// get the value before removing it from the key
 			object value = base[key];
 			base.Remove(key);
 			// remove from the reverse hash table
 			m_valueToKeyMap.Remove(value);
-			// Assumes the key was present; IndexOf returns -1 for an absent key and RemoveAt then
-			// throws.
 			m_orderedKeys.RemoveAt(m_orderedKeys.IndexOf(key));
 		}
 

@@ -41,18 +41,21 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     keys.Add(key);
                 }
+                else if (base[key] != null && Equals(values[base[key]], key))
+                {
+                    values.Remove(base[key]);
+                }
 
                 base[key] = value;
-                // Reverse map is keyed by value; if two keys share a value, the later key wins and
-                // an old value's entry is left behind after reassignment.
+                // Reverse map is keyed by value; if two keys share a value, the later key wins.
                 values[value] = key;
             }
         }
 
         public override void Remove(object key)
         {
-            // Removing a missing key makes IndexOf return -1, so RemoveAt throws after the base
-            // removal.
+            if (!Contains(key))
+                return;
             var o = this[key];
             base.Remove(key);
             values.Remove(o);

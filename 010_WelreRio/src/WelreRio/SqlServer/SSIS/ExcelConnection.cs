@@ -83,7 +83,7 @@ namespace WelreRio.SqlServer.SSIS
             m_client.Protection.RecommendReadOnly = m_recommendReadOnly;
             lock (m_client)
             {
-                while (m_client.ActiveSheet > 0 && m_client.SheetVisible != TXlsSheetVisible.Visible) m_client.ActiveSheet--;
+                while (m_client.ActiveSheet > 1 && m_client.SheetVisible != TXlsSheetVisible.Visible) m_client.ActiveSheet--;
                 if (stream != null) m_client.Save((Stream)stream, _GetExcelFormatType());
                 else m_client.Save(ExcelFilePath, _GetExcelFormatType());
                 m_isDirty = false;
@@ -250,7 +250,7 @@ namespace WelreRio.SqlServer.SSIS
             lock (m_client)
             {
                 m_client.DeleteRange(sheetIndex, sheetIndex,
-                    new TXlsCellRange(start, 1, start + count - 1, FlxConsts.Max_Columns), TFlxInsertMode.ShiftRangeRight);
+                    new TXlsCellRange(start, 1, start + count - 1, FlxConsts.Max_Columns), TFlxInsertMode.ShiftRowDown);
                 m_isDirty = true;
             }
         }

@@ -989,7 +989,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			// Steps the active sheet back until it reaches a visible one, so the workbook is not
 			// saved with a hidden sheet active.
-			while (m_file.ActiveSheet > 0 && m_file.SheetVisible != TXlsSheetVisible.Visible)
+			while (m_file.ActiveSheet > 1 && m_file.SheetVisible != TXlsSheetVisible.Visible)
 			{
 				m_file.ActiveSheet = m_file.ActiveSheet - 1;
 			}

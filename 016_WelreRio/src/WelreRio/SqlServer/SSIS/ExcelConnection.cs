@@ -714,7 +714,7 @@ namespace WelreRio.SqlServer.SSIS
     {
       // Walks backwards from the active sheet until a visible sheet is found, so the workbook
       // opens on a visible tab.
-      while (m_excelFile.ActiveSheet > 0 && m_excelFile.SheetVisible != TXlsSheetVisible.Visible)
+      while (m_excelFile.ActiveSheet > 1 && m_excelFile.SheetVisible != TXlsSheetVisible.Visible)
       {
         m_excelFile.ActiveSheet = m_excelFile.ActiveSheet - 1;
       }

@@ -441,7 +441,7 @@ namespace WelreRio.SqlServer.SSIS
 	                // 1 to 3 are read and unmatched inputs go to column 4 and beyond.
 	                if (existingDataType == ExistingDataTypes.Append)
 	                {
-	                    nLastCol = m_connection.GetColumnsCount(sheet) + 1;
+	                    nLastCol = Math.Max(startCol, m_connection.GetColumnsCount(sheet) + 1);
 	                    for (int col = startCol; col < nLastCol; col++)
 	                    {
 	                        string colName = m_connection.GetCellValue(m_sheetIndex, col, m_currentRow);

@@ -436,7 +436,7 @@ namespace WelreRio.SqlServer.SSIS
                         // from StartCol to the last used column is mapped by lower-cased name, and
                         // new headers continue after it. With 3 used columns and StartCol 1,
                         // columns 1..3 are read and the next new header goes to column 4.
-                        colIndex = _excel.GetColumnsCount(sheetName) + 1;// is 1 based
+                        colIndex = Math.Max(startCol, _excel.GetColumnsCount(sheetName) + 1);// is 1 based
                         for (int index = startCol; index < colIndex; index++)
                         {
                             var colName = ComponentHelper.GetValidColumnName(_excel.GetCellValue(_xlsIndex, index, _row));

@@ -462,7 +462,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (ExistingData == ExistingDataTypes.Append)
                     {
                         // count columns to be appended to
-                        iExcelColumns = _connExcel.GetColumnsCount(sheet) + 1;
+                        iExcelColumns = Math.Max(writeStartCol, _connExcel.GetColumnsCount(sheet) + 1);
 
                         // load existing column names
                         for (int k = writeStartCol; k < iExcelColumns; k++)

@@ -95,7 +95,10 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// The output closes before the input so the compressed data is finished even if
 				// reading fails.
-				outStream.Close();
+				if (outStream != TargetStream)
+				{
+					outStream.Close();
+				}
 				inStream.Close();
 			}
 

@@ -55,8 +55,10 @@ namespace WelreRio.SqlServer.SSIS
             finally
             {
                 // Closing the compressing wrapper first flushes its trailer to the target. The
-                // source may only be deleted once both streams are closed.
-                targetStream.Close();
+                // source may only be deleted once both streams are closed. A caller-supplied
+                // target with no wrapper stays open.
+                if (targetStream != TargetStream)
+                    targetStream.Close();
                 sourceStream.Close();
             }
             // Removal runs only after a complete write. A failed delete is logged, not thrown, so

@@ -735,6 +735,7 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         switch (inputMetaData.ErrorRowDisposition)
                         {
+                            case DTSRowDisposition.RD_NotUsed:
                             case DTSRowDisposition.RD_FailComponent:
                                 throw;
 

@@ -677,12 +677,13 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     catch (Exception ex)
                     {
-                        // Per-row failures follow the main input's error disposition. Fail
-                        // rethrows to the outer catch, which stops the loop. Redirect writes the
-                        // row to the error output. Any other disposition, such as ignore, drops
-                        // the row, and it is not counted as written.
+                        // Per-row failures follow the main input's error disposition. Fail (or
+                        // none set, as on a composite input) rethrows to the outer catch, which
+                        // stops the loop. Redirect writes the row to the error output. Ignore
+                        // drops the row, and it is not counted as written.
                         switch (input.ErrorRowDisposition)
                         {
+                            case DTSRowDisposition.RD_NotUsed:
                             case DTSRowDisposition.RD_FailComponent:
                                 {
                                     throw;

@@ -13,5 +13,6 @@ internal interface ISupportErrorInfo
     /// <summary>
     /// Return value is an HRESULT; S_OK means IErrorInfo is supported for riid.
     /// </summary>
+    [PreserveSig]
     int InterfaceSupportsErrorInfo([In] ref Guid riid);
 }

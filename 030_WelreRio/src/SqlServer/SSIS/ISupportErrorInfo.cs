@@ -12,7 +12,8 @@ namespace WelreRio.SqlServer.SSIS;
 internal interface ISupportErrorInfo
 {
 	/// <summary>
-	/// Without PreserveSig, a failing HRESULT throws instead of returning.
+	/// PreserveSig keeps the native signature, so the HRESULT is returned as is.
 	/// </summary>
+	[PreserveSig]
 	int InterfaceSupportsErrorInfo([In] ref Guid riid);
 }

@@ -13,6 +13,7 @@ namespace WelreRio.SqlServer.SSIS
     /// <summary>
     /// Returns an HRESULT for whether the given interface reports rich error information.
     /// </summary>
+    [PreserveSig]
     int InterfaceSupportsErrorInfo([In] ref Guid riid);
   }
 }

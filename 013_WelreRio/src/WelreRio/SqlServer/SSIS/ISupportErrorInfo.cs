@@ -4,7 +4,7 @@ using System.Security;
 namespace WelreRio.SqlServer.SSIS
 {
 	/// <summary>
-	/// Without PreserveSig, a failing HRESULT is thrown as an exception.
+	/// PreserveSig keeps the native one-argument signature, so the HRESULT is returned as is.
 	/// </summary>
 	[ComImport, Guid("DF0B3D60-548F-101B-8E65-08002B2BD119"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 	interface ISupportErrorInfo
@@ -12,6 +12,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// <summary>
 		/// Tells whether the interface with GUID p0 supports rich error information.
 		/// </summary>
+		[PreserveSig]
 		int InterfaceSupportsErrorInfo([In] ref System.Guid p0);
 	}
 }

@@ -17,6 +17,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// <summary>
 		/// A return value of 0, S_OK, means error info is available for riid.
 		/// </summary>
+		[PreserveSig]
 		int InterfaceSupportsErrorInfo([In] ref Guid riid);
 	}
 }

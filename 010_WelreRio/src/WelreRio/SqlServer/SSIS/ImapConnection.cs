@@ -53,7 +53,10 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			if (IsConnected())
 			{
+				bool retainSameConnection = m_retainSameConnection;
+				m_retainSameConnection = false;
 				Close();
+				m_retainSameConnection = retainSameConnection;
 			}
 		}
 

@@ -102,8 +102,8 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Runs the bulk copy with this object as the row source; exceptions from WriteToServer are
-        /// dropped and only the Errors collection is reported.
+        /// Runs the bulk copy with this object as the row source; a failure of WriteToServer is fired
+        /// as an error, and the Errors collection is reported as warnings.
         /// </summary>
         public void Process()
         {
@@ -112,8 +112,13 @@ namespace WelreRio.SqlServer.SSIS
                 // time to move the data over to the server
                 m_bulkCopy.WriteToServer(this);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // The writer runs on its own thread: the failure is fired as an error, which fails
+                // the component, and the input is read through so the producer goes on.
+                bool cancel;
+                m_destination.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { ex.Message });
+                while (Read()) { }
             }
 
             // report any errors
@@ -155,8 +160,11 @@ namespace WelreRio.SqlServer.SSIS
                     return false;
 
                 // wait for a new buffer to become available
-                if (m_destination.BufferQueue.Count == 0)
-                    m_destination.EventRead.Reset();
+                lock (m_destination.BufferQueue)
+                {
+                    if (m_destination.BufferQueue.Count == 0)
+                        m_destination.EventRead.Reset();
+                }
 
                 m_destination.EventRead.WaitOne();
 

@@ -118,8 +118,13 @@ namespace WelreRio.SqlServer.SSIS
             {
                 m_bulkCopy.WriteToServer(this);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // The writer runs on its own thread: the failure is fired as an error, which fails
+                // the component, and the rest of the input is read through so the producer goes on.
+                bool cancel;
+                m_destinationComponent.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { Utils.GetExceptionMessage(ex, null) });
+                while (Read()) { }
             }
 
             // Post bulk copy warning messages to the pipeline
@@ -167,9 +172,13 @@ namespace WelreRio.SqlServer.SSIS
 
                 // The event is cleared only when the queue is empty, so the wait below blocks
                 // until the producer enqueues another buffer and signals again. If items are still
-                // queued, the wait passes straight through.
-                if (m_parameters.BufferQueue.Count == 0)
-                    m_parameters.EventRead.Reset();
+                // queued, the wait passes straight through. The check and the reset are locked, so
+                // a buffer queued in between is not missed.
+                lock (m_parameters.BufferQueue)
+                {
+                    if (m_parameters.BufferQueue.Count == 0)
+                        m_parameters.EventRead.Reset();
+                }
 
                 m_parameters.EventRead.WaitOne();
 

@@ -112,8 +112,13 @@ namespace WelreRio.SqlServer.SSIS
       {
         m_bulkCopy.WriteToServer(this);
       }
-      catch (Exception)
+      catch (Exception ex)
       {
+        // The writer runs on its own thread: the failure is fired as an error, which fails the
+        // component, and the rest of the input is read through so the producer goes on.
+        bool cancel;
+        m_destinationComponent.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { Utils.GetExceptionMessage(ex, null) });
+        while (Read()) { }
       }
 
       // Each bulk-copy error is reported as a warning.
@@ -157,8 +162,11 @@ namespace WelreRio.SqlServer.SSIS
 
         // Clears the signal when the queue is empty, so WaitOne blocks until a producer sets it
         // again.
-        if (m_parameters.BufferQueue.Count == 0)
-          m_parameters.EventRead.Reset();  // ey! wait for more rows
+        lock (m_parameters.BufferQueue)
+        {
+          if (m_parameters.BufferQueue.Count == 0)
+            m_parameters.EventRead.Reset();  // ey! wait for more rows
+        }
 
         m_parameters.EventRead.WaitOne();  // wait until there are rows
 

@@ -750,6 +750,10 @@ namespace WelreRio.SqlServer.SSIS
                 // An empty or null result counts as a failure (code 1); any other value is taken
                 // as the returned record key.
                 int errorCode = String.IsNullOrEmpty(res) ? 1 : -1;
+                if (errorCode == 1)
+                {
+                    sb.AppendLine(String.Format("{0}: no result returned for row {1} of the batch.", this.Page, ii));
+                }
                 if (m_idxId != -1)
                 {
                     // The result is written into the Id column only when the error output has that

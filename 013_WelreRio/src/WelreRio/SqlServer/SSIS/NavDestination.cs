@@ -620,6 +620,8 @@ namespace WelreRio.SqlServer.SSIS
                 // An empty or null key marks a failed row. Error code 1 goes with the redirect,
                 // and -1 is passed for a row written successfully.
                 int errorCode = string.IsNullOrEmpty(key) ? 1 : -1;
+                if (errorCode == 1)
+                    errors.AppendLine(string.Format(Res.Common.RowError_1P, buffer.CurrentRow + 1));
 
                 // The status column gets the returned key for a success and stays empty for a
                 // failure.

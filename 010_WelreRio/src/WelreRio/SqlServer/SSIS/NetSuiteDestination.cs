@@ -893,7 +893,7 @@ namespace WelreRio.SqlServer.SSIS
 
 					// Only for CREATE
 					int id = (int)m_errorIdx[Consts.ErrorId];
-					if (id != -1)
+					if (id != -1 && m_errorBuffer != null)
 					{
 						m_errorBuffer[id] = Utils.GetProperty(res.baseRef, "internalId");
 					}

@@ -424,6 +424,7 @@ namespace WelreRio.NetSuite
 						record = pi.GetValue(record, null);
 						if (record == null)
 						{
+							o = null;
 							break;
 						}
 
@@ -434,6 +435,7 @@ namespace WelreRio.NetSuite
 				record = pi.GetValue(record, null);
 				if (record == null)
 				{
+					o = null;
 					break;
 				}
 				if (pi.PropertyType.IsArray)

@@ -371,6 +371,7 @@ namespace WelreRio.SqlServer.SSIS
 						if (record == null)
 						{
 							// A null wrapper yields null rather than an error.
+							list = null;
 							break;
 						}
 						pi = Array.Find(record.GetType().GetProperties(),

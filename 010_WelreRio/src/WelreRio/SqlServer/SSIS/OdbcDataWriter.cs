@@ -314,12 +314,17 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 
 				case DataType.DT_BYTES:
+					byte[] btBytes = m_buffer.GetBytes(idxBuf);
 					if(buffer != null)
-						Array.Copy(m_buffer.GetBytes(idxBuf), fieldOffset, buffer, bufferoffset, length);
+					{
+						long cMaxCopyBytes = btBytes.Length - fieldOffset;
+						if(cMaxCopyBytes < length)
+							length = (int)cMaxCopyBytes;
+						Array.Copy(btBytes, fieldOffset, buffer, bufferoffset, length);
+					}
 					
-					// For DT_BYTES the reported length is the column's maximum length, not the
-					// length of this value.
-					dataLength = m_buffer.GetColumnInfo(idxBuf).MaxLength;
+					// For DT_BYTES the reported length is the length of this value.
+					dataLength = btBytes.Length;
 
 					break;
 

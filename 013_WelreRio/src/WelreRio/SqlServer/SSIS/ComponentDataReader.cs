@@ -145,13 +145,13 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_BYTES:
 					{
+						byte[] bytes = m_buffer.GetBytes(idxBuf);
 						if (buffer != null)
 						{
-							System.Array.Copy(m_buffer.GetBytes(idxBuf), fieldOffset, buffer, (long)bufferOffset, (long)length);
+							System.Array.Copy(bytes, fieldOffset, buffer, (long)bufferOffset, System.Math.Min((long)length, bytes.Length - fieldOffset));
 						}
-						// For DT_BYTES the column's maximum length is returned, not the count
-						// copied.
-						nBytes = m_buffer.GetColumnInfo(idxBuf).MaxLength;
+						// For DT_BYTES the length of this value is returned.
+						nBytes = bytes.Length;
 						break;
 					}
 				case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_IMAGE:

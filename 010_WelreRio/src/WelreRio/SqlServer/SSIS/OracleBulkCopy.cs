@@ -174,7 +174,7 @@ namespace WelreRio.SqlServer.SSIS {
             // callers must pass an empty array when there are no arguments.
             var pCount = parameters.Length;
             for (int i = 0; i < pCount; i++)
-                il.Emit(OpCodes.Ldarg, i);
+                il.Emit(OpCodes.Ldarg, (short)i);
             il.Emit(OpCodes.Newobj, ci);
             il.Emit(OpCodes.Ret);
             return dm.CreateDelegate(delegateType);

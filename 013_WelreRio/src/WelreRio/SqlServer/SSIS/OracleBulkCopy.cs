@@ -136,7 +136,7 @@ namespace WelreRio.SqlServer.SSIS
             // must match parameterTypes in count and order.
             for (int i = 0; i < length; i++)
             {
-                ilGenerator.Emit(OpCodes.Ldarg, i);
+                ilGenerator.Emit(OpCodes.Ldarg, (short)i);
             }
 
             ilGenerator.Emit(OpCodes.Newobj, constructorInfo);

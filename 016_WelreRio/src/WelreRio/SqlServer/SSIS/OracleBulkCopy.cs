@@ -144,7 +144,7 @@ namespace WelreRio.SqlServer.SSIS
 			// 1, newobj and ret.
 			for (int i=0;i<l;i++)
 			{
-				il.Emit(OpCodes.Ldarg,i);
+				il.Emit(OpCodes.Ldarg,(short)i);
 			}
 			il.Emit(OpCodes.Newobj,ci);
 			il.Emit(OpCodes.Ret);

@@ -51,7 +51,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (readCount < count)
 				readCount += m_stream.Read(buffer, offset + readCount, count - readCount);
 
-			m_position += readCount;
+			m_position = (int)Math.Min((long)m_position + readCount, m_buffer.Length);
 
 			return readCount;
 		}
@@ -77,18 +77,34 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			set
 			{
-				// Positions inside the buffer only move m_position, rewinding without seeking the
-				// wrapped stream.
+				// Positions inside the buffer move m_position; the wrapped stream is only seeked back
+				// to the end of the buffer when it had already moved past it.
 				if (value < m_buffer.Length)
+				{
+					if (m_position >= m_buffer.Length && m_stream.CanSeek)
+						m_stream.Position = m_buffer.Length;
 					m_position = (int)value;
+				}
 				else
+				{
 					m_stream.Position = value;
+					m_position = m_buffer.Length;
+				}
 			}
 		}
 
 		public override long Seek(long offset, SeekOrigin origin)
 		{
-			return m_stream.Seek(offset, origin);
+			long target;
+			if (origin == SeekOrigin.Begin)
+				target = offset;
+			else if (origin == SeekOrigin.Current)
+				target = Position + offset;
+			else
+				target = Length + offset;
+
+			Position = target;
+			return Position;
 		}
 
 		public override void Close()

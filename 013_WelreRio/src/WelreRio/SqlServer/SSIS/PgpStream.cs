@@ -46,8 +46,8 @@ namespace WelreRio.SqlServer.SSIS
             {
                 num += this.innerStream.Read(buf, offset + num, count - num);
             }
-            // Tracks the total read; past the buffer it is no longer used for addressing.
-            this.position += num;
+            // Stops at the end of the buffer; past it the inner stream's position is used.
+            this.position = (int)Math.Min((long)this.position + num, this.header.Length);
             return num;
         }
 
@@ -66,21 +66,29 @@ namespace WelreRio.SqlServer.SSIS
                 ((this.position >= this.header.Length) ? ((long) this.innerStream.Position) : ((long) this.position));
             set
             {
-                // A target inside the buffer only moves the local offset; the inner stream is not
-                // repositioned.
+                // A target inside the buffer moves the local offset; the inner stream is only
+                // seeked back to the end of the buffer when it had already moved past it.
                 if (value < this.header.Length)
                 {
+                    if (this.position >= this.header.Length && this.innerStream.CanSeek)
+                    {
+                        this.innerStream.Position = this.header.Length;
+                    }
                     this.position = (int)value;
                 }
                 else
                 {
                     this.innerStream.Position = value;
+                    this.position = this.header.Length;
                 }
             }
         }
 
-        public override long Seek(long offset, SeekOrigin origin) => 
-            this.innerStream.Seek(offset, origin);
+        public override long Seek(long offset, SeekOrigin origin)
+        {
+            this.Position = (origin == SeekOrigin.Begin) ? offset : ((origin == SeekOrigin.Current) ? this.Position + offset : this.Length + offset);
+            return this.Position;
+        }
 
         public override void Close()
         {

@@ -433,7 +433,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             else
             {
-                ConnectionType = (connType == Pop3ConnectionManager.ConnectionTypes.ExplicitTLS) ? ConnectionType : connType;
+                ConnectionType = (connType == Pop3ConnectionManager.ConnectionTypes.Unsecure) ? ConnectionType : connType;
                 ServerHost = string.IsNullOrEmpty(serverHost) ? ServerHost : serverHost;
                 ServerPort = (serverPort == 110) ? ServerPort : serverPort;
                 ServerUser = string.IsNullOrEmpty(serverUser) ? ServerUser : serverUser;

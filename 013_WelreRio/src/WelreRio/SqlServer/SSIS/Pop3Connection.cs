@@ -376,7 +376,7 @@ namespace WelreRio.SqlServer.SSIS
       }
       else
       {
-        ConnectionType = defaultConnectionType == Pop3ConnectionManager.ConnectionTypes.ExplicitTLS ? ConnectionType : defaultConnectionType;
+        ConnectionType = defaultConnectionType == Pop3ConnectionManager.ConnectionTypes.Unsecure ? ConnectionType : defaultConnectionType;
         ServerHost = string.IsNullOrEmpty(defaultServerHost) ? ServerHost : defaultServerHost;
         ServerPort = defaultServerPort == 110 ? ServerPort : defaultServerPort;
         ServerUser = string.IsNullOrEmpty(defaultServerUser) ? ServerUser : defaultServerUser;

@@ -679,7 +679,7 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			else
 			{
-				this.ConnectionType = connectionTypeStorage == Pop3ConnectionManager.ConnectionTypes.ExplicitTLS ? this.ConnectionType : connectionTypeStorage;
+				this.ConnectionType = connectionTypeStorage == Pop3ConnectionManager.ConnectionTypes.Unsecure ? this.ConnectionType : connectionTypeStorage;
 				this.ServerHost = string.IsNullOrEmpty(serverHostStorage) ? this.ServerHost : serverHostStorage;
 				this.ServerPort = serverPortStorage == 110 ? this.ServerPort : serverPortStorage;
 				this.ServerUser = string.IsNullOrEmpty(serverUserStorage) ? this.ServerUser : serverUserStorage;

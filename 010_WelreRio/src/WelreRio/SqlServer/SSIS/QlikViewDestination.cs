@@ -762,7 +762,20 @@ namespace WelreRio.SqlServer.SSIS
                         // Strings get a 4-byte int length prefix that counts UTF-8 bytes, not
                         // characters, matching the counted extent with ByteWidth "4". For example,
                         // "é" is one char but a prefix of 2.
-                        byte[] bytes = Encoding.UTF8.GetBytes(buffer.GetString(idx));
+                        string text;
+                        if (icol.DataType == DataType.DT_NTEXT || icol.DataType == DataType.DT_TEXT)
+                        {
+                            Microsoft.SqlServer.Dts.Pipeline.BlobColumn bt = (Microsoft.SqlServer.Dts.Pipeline.BlobColumn)value;
+                            byte[] raw = bt.GetBlobData(0, (int)bt.Length);
+                            text = icol.DataType == DataType.DT_NTEXT
+                                ? Encoding.Unicode.GetString(raw)
+                                : Encoding.GetEncoding(icol.CodePage).GetString(raw);
+                        }
+                        else
+                        {
+                            text = buffer.GetString(idx);
+                        }
+                        byte[] bytes = Encoding.UTF8.GetBytes(text);
                         m_writer.Write(bytes.Length);
                         m_writer.Write(bytes);
                         break;

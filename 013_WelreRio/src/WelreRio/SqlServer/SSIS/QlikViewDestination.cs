@@ -613,10 +613,13 @@ namespace WelreRio.SqlServer.SSIS
                     case DataType.DT_WSTR:
                     case DataType.DT_TEXT:
                     case DataType.DT_NTEXT:
-                        // Text is re-read through GetString rather than val, so all four string
-                        // types are encoded the same way. The four-byte prefix counts UTF-8 bytes,
-                        // not characters: "é" gives a length of 2.
-                        var textBytes = System.Text.Encoding.UTF8.GetBytes(buffer.GetString(columnIndex));
+                        // Text is re-read through GetString, or from the blob for long text, so all
+                        // four string types are encoded the same way. The four-byte prefix counts UTF-8
+                        // bytes, not characters: "é" gives a length of 2.
+                        var textBlob = val as BlobColumn;
+                        var text = textBlob == null ? buffer.GetString(columnIndex)
+                            : (column.DataType == DataType.DT_NTEXT ? System.Text.Encoding.Unicode : System.Text.Encoding.GetEncoding(column.CodePage)).GetString(textBlob.GetBlobData(0, (int)textBlob.Length));
+                        var textBytes = System.Text.Encoding.UTF8.GetBytes(text);
                         m_fileWriter.Write(textBytes.Length);
                         m_fileWriter.Write(textBytes);
                         break;

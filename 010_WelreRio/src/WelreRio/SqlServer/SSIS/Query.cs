@@ -588,7 +588,11 @@ namespace WelreRio.SqlServer.SSIS
                     object v = buffer[idx];
                     if (v is BlobColumn)
                     {
-                        v = buffer.GetString(idx);
+                        BufferColumn bc = buffer.GetColumnInfo(idx);
+                        byte[] data = buffer.GetBlobData(idx, 0, (int)buffer.GetBlobLength(idx));
+                        v = bc.DataType == Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_NTEXT
+                            ? System.Text.Encoding.Unicode.GetString(data)
+                            : System.Text.Encoding.GetEncoding(bc.CodePage).GetString(data);
                     }
                     p[i] = v;
                 }

@@ -682,7 +682,11 @@ namespace WelreRio.SqlServer.SSIS
 					// object.
 					if(value is BlobColumn)
 					{
-						value = buffer.GetString(index);
+						BufferColumn bc = buffer.GetColumnInfo(index);
+						byte[] data = buffer.GetBlobData(index, 0, (int)buffer.GetBlobLength(index));
+						value = bc.DataType == Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_NTEXT
+							? System.Text.Encoding.Unicode.GetString(data)
+							: System.Text.Encoding.GetEncoding(bc.CodePage).GetString(data);
 					}
 					dynamicExpressionResults[i] = value;
 				}

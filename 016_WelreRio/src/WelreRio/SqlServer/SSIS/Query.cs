@@ -220,7 +220,11 @@ namespace WelreRio.SqlServer.SSIS
 				object value = buffer[colIndex];
 				if (value is BlobColumn)
 				{
-					value = buffer.GetString(colIndex);
+					BufferColumn bc = buffer.GetColumnInfo(colIndex);
+					byte[] data = buffer.GetBlobData(colIndex, 0, (int)buffer.GetBlobLength(colIndex));
+					value = bc.DataType == Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_NTEXT
+						? System.Text.Encoding.Unicode.GetString(data)
+						: System.Text.Encoding.GetEncoding(bc.CodePage).GetString(data);
 				}
 
 				outputParamValues[outputParamPosition] = value;

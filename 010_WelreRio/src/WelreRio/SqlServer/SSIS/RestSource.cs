@@ -149,14 +149,14 @@ namespace WelreRio.SqlServer.SSIS
                     throw new Exception(string.Format(Res.Common.OutputNotFound_1P, Utils.GetObjectName(this.Resource)));
                 }
 
-                // Returns the error output ID and its position in the buffers array. The ID is
-                // used for the metadata lookup and the position to pick the buffer.
+                // Returns the error output ID and its position in the output collection. The ID is
+                // used for the metadata lookup and to find the buffer among outputIDs.
                 int indxErrorOutput = 0, indxDummy = 0;
                 GetErrorOutputInfo(ref indxErrorOutput, ref indxDummy);
 
                 IDTSOutput90 output = this.ComponentMetaData.OutputCollection.GetObjectByID(indxErrorOutput);
 
-                PipelineBuffer errorOutputBuffData = output.IsAttached ? buffers[indxDummy] : null;
+                PipelineBuffer errorOutputBuffData = output.IsAttached ? buffers[Array.IndexOf(outputIDs, output.ID)] : null;
 
                 int indxErrorColumn = m_helper.GetColumnBufferIndex(output.Buffer, output, Consts.ErrorDescription);
 
@@ -243,7 +243,7 @@ namespace WelreRio.SqlServer.SSIS
                         {
                             indx++;
 
-                            if (outCol.SpecialFlags == 0)
+                            if (outCol.SpecialFlags == 0 && outCol.Name != Consts.ErrorDescription)
                             {
                                 try
                                 {
@@ -884,7 +884,7 @@ namespace WelreRio.SqlServer.SSIS
         private string[] _GetParameters()
         {
             // Parameters are given one per line. Blank lines are dropped.
-            return Parameter.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
+            return Parameter.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         // get resource manager for name and apply settings

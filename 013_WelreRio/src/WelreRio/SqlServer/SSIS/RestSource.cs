@@ -352,7 +352,7 @@ namespace WelreRio.SqlServer.SSIS
                 IDTSOutput100 errorOutput = ComponentMetaData.OutputCollection.GetObjectByID(errorOutputID);
                 // The error buffer is used only when the error output is attached; otherwise
                 // errorHandler stays null and errors become warnings.
-                PipelineBuffer buffer = errorOutput.IsAttached ? buffers[errorOutputIndex] : null;
+                PipelineBuffer buffer = errorOutput.IsAttached ? buffers[Array.IndexOf(outputIDs, errorOutput.ID)] : null;
                 ErrorOutputHelper errorHandler = (buffer != null ? new ErrorOutputHelper(errorOutput, buffer, this, m_helper) : null);
 
                 // get resource

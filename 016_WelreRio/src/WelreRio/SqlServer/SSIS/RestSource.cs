@@ -245,7 +245,7 @@ namespace WelreRio.SqlServer.SSIS
 				int errorOutputIndex = 0;
 				GetErrorOutputInfo(ref errorPoint, ref errorOutputIndex);
 				IDTSOutput100 errorOutput=ComponentMetaData.OutputCollection.GetObjectByID(errorPoint);
-				PipelineBuffer errorBuffer=errorOutput.IsAttached ? buffers[errorOutputIndex] : null;
+				PipelineBuffer errorBuffer=errorOutput.IsAttached ? buffers[Array.IndexOf(outputIDs, errorOutput.ID)] : null;
 				ErrorOutputHelper errorHandler= null != errorBuffer ? new ErrorOutputHelper(errorOutput, errorBuffer, this, m_ch) : null;
 
 				IResourceManager rm=root.GetResourceManager();

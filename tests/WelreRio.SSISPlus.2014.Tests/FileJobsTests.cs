@@ -121,6 +121,37 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "Ann:34", "Bob:27" }, written.Observations.Select(o => ((string)o["name"].Value).Trim() + ":" + o["age"].Value).ToArray());
         }
 
+        // A long text (DT_NTEXT) column's values are written as the variable's text.
+        [Fact]
+        public void SasDataDestination_WritesALongTextColumn()
+        {
+            var file = TempFile("notes.sas7bdat");
+            var flow = new Flow<SasDataDestination>(FileConnection(file), "<Connection Manager='f'/>");
+
+            flow.Write(flow.Input(new[] { "note:DT_NTEXT" }, new object[] { "first note" }));
+
+            var written = new WelreRio.Sas.SasDataSet();
+            written.Load(file);
+            Assert.Equal(new[] { "first note" }, written.Observations.Select(o => ((string)o["note"].Value).Trim()).ToArray());
+        }
+
+        // A data set written over the larger one of an earlier run is the same size as one written to a new file.
+        [Fact]
+        public void SasDataDestination_OverALargerFile_LeavesNoneOfItsBytes()
+        {
+            var file = TempFile("people.sas7bdat");
+            var fresh = TempFile("people.sas7bdat");
+            var earlier = new Flow<SasDataDestination>(FileConnection(file), "<Connection Manager='f'/>");
+            earlier.Write(earlier.Input(new[] { "name:DT_WSTR:12" }, Enumerable.Range(0, 2000).Select(i => new object[] { "Row " + i }).ToArray()));
+            foreach (var path in new[] { file, fresh })
+            {
+                var flow = new Flow<SasDataDestination>(FileConnection(path), "<Connection Manager='f'/>");
+                flow.Write(flow.Input(new[] { "name:DT_WSTR:12" }, new object[] { "Ann" }));
+            }
+
+            Assert.Equal(new FileInfo(fresh).Length, new FileInfo(file).Length);
+        }
+
         /// <summary>A flat file manager over the file with the given delimited columns, its names in the first row; the
         /// columns are the package's, read by the runner's package reader (the last one's delimiter ends the row).</summary>
         static Flow<T> FlatFileFlow<T>(string file, params string[] columns) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent

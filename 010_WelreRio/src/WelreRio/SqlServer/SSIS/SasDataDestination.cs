@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text;
 using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime.Wrapper;
@@ -182,7 +183,7 @@ namespace WelreRio.SqlServer.SSIS
 				);
 			}
 			// BeginWrite
-			m_dataSet.BeginWrite(File.OpenWrite(m_dataSet.InputFileName));
+			m_dataSet.BeginWrite(new FileStream(m_dataSet.InputFileName, FileMode.Create, FileAccess.Write, FileShare.None));
 			// Prepare index arrays
 			int cnt = il.InputColumnCollection.Count;
 			m_idxInput = new int[cnt];
@@ -582,12 +583,27 @@ namespace WelreRio.SqlServer.SSIS
 
 				case DataType.DT_TEXT:
 				case DataType.DT_NTEXT:
+					value = value == null ? string.Empty : _GetBlobString(buffer, idx, colIndex);
+					return value;
+
 				case DataType.DT_WSTR:
 				case DataType.DT_STR:
 					value = value == null ? string.Empty : buffer.GetString(idx);
 					return value;
 			}
 			throw new Exception(string.Format(Res.Common.UnhandledType_1P, m_types[colIndex]));
+		}
+
+		/// <summary>
+		/// Reads a long text column as a string.
+		/// </summary>
+		private string _GetBlobString(PipelineBuffer buffer, int idx, int colIndex)
+		{
+			byte[] data = buffer.GetBlobData(idx, 0, (int)buffer.GetBlobLength(idx));
+			Encoding enc = m_types[colIndex] == DataType.DT_NTEXT
+				? Encoding.Unicode
+				: Encoding.GetEncoding(ComponentMetaData.InputCollection[0].InputColumnCollection[colIndex].CodePage);
+			return enc.GetString(data);
 		}
 
 		/// <summary>

@@ -580,10 +580,15 @@ namespace WelreRio.SqlServer.SSIS
                     // 5400.
                     value = value == null ? double.NaN : ((TimeSpan)value).TotalSeconds;
                     break;
-                case DataType.DT_STR:
-                case DataType.DT_WSTR:
                 case DataType.DT_TEXT:
                 case DataType.DT_NTEXT:
+                    // Long text is held as blob data, read whole and decoded by its code page.
+                    value = value == null ? String.Empty : (m_types[colIndex] == DataType.DT_NTEXT ? Encoding.Unicode
+                        : Encoding.GetEncoding(ComponentMetaData.InputCollection[0].InputColumnCollection[colIndex].CodePage))
+                        .GetString(buffer.GetBlobData(idxInput, 0, (int)buffer.GetBlobLength(idxInput)));
+                    break;
+                case DataType.DT_STR:
+                case DataType.DT_WSTR:
                     // Text is read with GetString at the buffer index, not taken from the boxed
                     // value. The boxed value is used only to test for null.
                     value = value == null ? String.Empty : buffer.GetString(idxInput);

@@ -181,6 +181,11 @@ namespace WelreRio.SqlServer.SSIS
 
 				case DataType.DT_TEXT:
 				case DataType.DT_NTEXT:
+					value = value == null ? string.Empty : (m_types[col] == DataType.DT_NTEXT ? System.Text.Encoding.Unicode
+						: System.Text.Encoding.GetEncoding(ComponentMetaData.InputCollection[0].InputColumnCollection[col].CodePage))
+						.GetString(buffer.GetBlobData(index, 0, (int)buffer.GetBlobLength(index)));
+					break;
+
 				case DataType.DT_STR:
 				case DataType.DT_WSTR:
 					value = value == null ? string.Empty : buffer.GetString(index);
@@ -256,7 +261,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// Variables must all be added before BeginWrite, since the mapping below searches
 			// m_dataSet.Variables for each column.
-			m_dataSet.BeginWrite(File.OpenWrite(m_dataSet.InputFileName));
+			m_dataSet.BeginWrite(new FileStream(m_dataSet.InputFileName, FileMode.Create, FileAccess.Write, FileShare.None));
 
 			//now create a mapping between task buffer structure and SAS variables
 			int columnCount = input.InputColumnCollection.Count;

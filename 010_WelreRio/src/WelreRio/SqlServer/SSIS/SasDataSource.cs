@@ -614,6 +614,12 @@ namespace WelreRio.SqlServer.SSIS
                     string s = varValue.ToString().Trim();
                     varValue = string.IsNullOrEmpty(s) ? null : s;
                     break;
+                // Long character values are trimmed the same way and passed as Unicode bytes,
+                // which is how DT_NTEXT data is written to the buffer.
+                case DataType.DT_NTEXT:
+                    string t = varValue.ToString().Trim();
+                    varValue = string.IsNullOrEmpty(t) ? null : (object)System.Text.Encoding.Unicode.GetBytes(t);
+                    break;
                 case DataType.DT_R4:
                 case DataType.DT_R8:
                     break;

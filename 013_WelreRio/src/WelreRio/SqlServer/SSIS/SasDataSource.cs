@@ -682,6 +682,13 @@ namespace WelreRio.SqlServer.SSIS
 					val = String.IsNullOrEmpty(s) ? null : s;
 					return val;
 
+				// Long character values are trimmed the same way and passed as the blob's bytes.
+				case DataType.DT_TEXT:
+				case DataType.DT_NTEXT:
+					string t = val.ToString().Trim();
+					val = String.IsNullOrEmpty(t) ? null : (object)(column.DataType == DataType.DT_NTEXT ? System.Text.Encoding.Unicode : System.Text.Encoding.GetEncoding(column.CodePage)).GetBytes(t);
+					return val;
+
 				case DataType.DT_R4:
 				case DataType.DT_R8:
 					return val;

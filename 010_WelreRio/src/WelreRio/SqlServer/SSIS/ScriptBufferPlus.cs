@@ -124,7 +124,9 @@ namespace WelreRio.SqlServer.SSIS
         private int[] _GetOutputStaticIndexes(IDTSOutput90 output)
         {
             int count = output.OutputColumnCollection.Count;
-            int[] listIdx = new int[count];
+            int[] listIdx = new int[StaticOutputColumns.Length];
+            for (int i = 0; i < listIdx.Length; i++)
+                listIdx[i] = -1;
             {
                 for (int i = 0; i < count; i++)
                 {

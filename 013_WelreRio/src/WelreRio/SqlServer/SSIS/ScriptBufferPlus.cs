@@ -130,9 +130,13 @@ namespace WelreRio.SqlServer.SSIS
 		int[] AssignUsageTypes ( IDTSOutput100 output )
 		{
 			int outputColumnCount = output.OutputColumnCollection.Count;
-			// Sized by the runtime column count, which is indexed by static name position;
-			// unmatched entries stay 0, not -1, so they point at the first column.
-			int[] assignedUsageTypes = new int[ outputColumnCount ];
+			// Sized by the static output columns and indexed by their position; unmatched entries
+			// stay -1.
+			int[] assignedUsageTypes = new int[ StaticOutputColumns.Length ];
+			for ( int x = 0; x < assignedUsageTypes.Length; x++ )
+			{
+				assignedUsageTypes[ x ] = -1;
+			}
 			for ( int x = 0; x < outputColumnCount; x++ )
 			{
 				IDTSOutputColumn100 column = output.OutputColumnCollection[ x ];

@@ -154,7 +154,9 @@ namespace WelreRio.SqlServer.SSIS
             int columnCount = output.OutputColumnCollection.Count;
 
             // array that will hold column indices
-            int[] columnIndices = new int[columnCount];
+            int[] columnIndices = new int[StaticOutputColumns.Length];
+            for (int i = 0; i < columnIndices.Length; i++)
+                columnIndices[i] = -1;
 
             // loop through columns
             for (int i = 0; i < columnCount; i++)

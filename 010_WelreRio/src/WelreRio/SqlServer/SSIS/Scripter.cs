@@ -38,6 +38,10 @@ namespace WelreRio.SqlServer.SSIS
                 // a trailing space, with no type or options.
                 if (!string.IsNullOrEmpty(computed_def))
                 {
+                    string collation_name = Convert.ToString(column["collation_name"]);
+                    if (!string.IsNullOrEmpty(collation_name))
+                        computed_def = string.Format("({0} COLLATE {1})", computed_def, collation_name);
+
                     sb.AppendFormat(" AS {0}", computed_def);
 
                     bool is_persisted = (bool) column["is_persisted"];
@@ -51,10 +55,6 @@ namespace WelreRio.SqlServer.SSIS
                         if (!is_nullable)
                             sb.Append(" NOT NULL");
                     }
-
-                    string collation_name = Convert.ToString(column["collation_name"]);
-                    if (!string.IsNullOrEmpty(collation_name))
-                        sb.AppendFormat(" COLLATE {0}", collation_name);
                 }
             }
             else
@@ -93,9 +93,9 @@ namespace WelreRio.SqlServer.SSIS
                     if (seed_value != null && increment_value != null)
                         sb.AppendFormat("({0},{1})", seed_value, increment_value);
 
-                    object is_replicated = column["is_replicated"];
-                    // NOT FOR REPLICATION is emitted only when is_replicated is present and false.
-                    if (is_replicated != null && (bool) is_replicated == false)
+                    object is_replicated = column["is_not_for_replication"];
+                    // NOT FOR REPLICATION is emitted only when the identity is marked not for replication.
+                    if (is_replicated != null && (bool) is_replicated == true)
                         sb.Append(" NOT FOR REPLICATION");
                 }
 
@@ -157,6 +157,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // collect columns
             string columns = string.Empty;
+            string included = string.Empty;
             // A clustered columnstore index (type 5) covers the whole table, so no column list is
             // queried or written for it.
             if (index_type != 5)
@@ -166,6 +167,14 @@ namespace WelreRio.SqlServer.SSIS
                 for (int index1 = 0; index1 < icrcc; index1++)
                 {
                     DataRow row = icrc[index1];
+
+                    if (index_type != 6 && (bool) row["is_included_column"])
+                    {
+                        if (included.Length > 0)
+                            included += ", ";
+                        included += SsisConnection.MakeSqlBracket((string) row["column_name"]);
+                        continue;
+                    }
 
                     if (columns.Length > 0)
                         columns += ", ";
@@ -193,6 +202,9 @@ namespace WelreRio.SqlServer.SSIS
             // column list
             if (!string.IsNullOrEmpty(columns))
                 sb.AppendFormat("( {0} ) ", columns);
+
+            if (!string.IsNullOrEmpty(included))
+                sb.AppendFormat("INCLUDE ( {0} ) ", included);
 
             // index options
             sb.Append("WITH ( DROP_EXISTING = OFF"); // need to specify anything otherwise with will be hanging in the air
@@ -319,7 +331,7 @@ namespace WelreRio.SqlServer.SSIS
                         // is_xml_document is read as int; 0 gives CONTENT and 1 gives DOCUMENT,
                         // and any other value throws. The clause is written only when an XML
                         // schema collection is bound.
-                        int is_xml_document = (int) column["is_xml_document"];
+                        int is_xml_document = Convert.ToInt32(column["is_xml_document"]);
                         switch (is_xml_document)
                         {
                             case 0:
@@ -349,7 +361,7 @@ namespace WelreRio.SqlServer.SSIS
             public const string SelectColumns_2P = @"
 SELECT C.name AS column_name, C.system_type_id AS type_id, TY.type_schema, TY.type_name, C.max_length
     , C.precision, C.scale, C.collation_name, C.is_nullable, C.is_rowguidcol, C.is_identity, C.is_computed
-    , C.is_replicated, CC.definition AS computed_def, CC.is_persisted, IC.seed_value, IC.increment_value
+    , C.is_replicated, CC.definition AS computed_def, CC.is_persisted, IC.seed_value, IC.increment_value, IC.is_not_for_replication
     , DC.definition AS default_def
     , C.is_xml_document, XSC.xml_collection_schema, XSC.xml_collection_name
 FROM    sys.columns AS C
@@ -395,7 +407,7 @@ AND     S.name = @p1 AND T.name = @p2 AND DDS.destination_id = @p3
             public const string SelectIndexColumns_3P = @"
 SELECT
     C.name AS column_name, C.system_type_id AS column_type
-    , IC.is_descending_key
+    , IC.is_descending_key, IC.is_included_column
 FROM    sys.tables AS T
         INNER JOIN sys.schemas AS S ON T.schema_id = S.schema_id
         INNER JOIN sys.indexes AS I ON T.object_id = I.object_id
@@ -403,6 +415,7 @@ FROM    sys.tables AS T
         INNER JOIN sys.columns AS C ON T.object_id = C.object_id AND C.column_id = IC.column_id
 WHERE   (IC.key_ordinal <> 0 OR IC.is_included_column = 1)
 AND     S.name = @p1 AND T.name = @p2 AND I.index_id = @p3
+ORDER BY IC.key_ordinal, IC.index_column_id
 ";
 		}
 	}

@@ -236,7 +236,7 @@ namespace WelreRio.SqlServer.SSIS
           if (!string.IsNullOrEmpty(collectionName))
           {
             stringBuilder.Append(".");
-            int documentKind = (int) dr[af.S.A.bme(1616600673)];
+            int documentKind = Convert.ToInt32(dr[af.S.A.bme(1616600673)]);
             // Only 0 and 1 are accepted here. Any other value throws, which stops scripting of the
             // whole column.
             switch (documentKind)

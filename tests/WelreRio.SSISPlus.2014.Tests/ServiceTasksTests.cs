@@ -287,5 +287,24 @@ namespace WelreRio.SSISPlus.Tests
             foreach (string part in new[] { "\nFrom: ann@example.org\n", "\nTo: bob@example.org\n", "\nSubject: Orders\n", "\nContent-Type: text/plain; charset=utf-8\n\n42 rows\n" })
                 Assert.Contains(part, mail);
         }
+
+        // An existing message file, delivered to a file connection with RemoveSource set, is removed once delivered.
+        [Fact]
+        public void SendMailTask_RemovesTheExistingMessageFileItDelivered()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mail-" + Guid.NewGuid().ToString("N"))).FullName;
+            string source = Path.Combine(dir, "in.eml"), target = Path.Combine(dir, "out.eml");
+            File.WriteAllText(source, "From: ann@example.org\r\nTo: bob@example.org\r\nSubject: Orders\r\n\r\n42 rows\r\n");
+            var package = Load("<Connection Name='in' Type='FILE' ConnectionString='" + SecurityElement.Escape(source) + "'/>" +
+                "<Connection Name='out' Type='FILE' ConnectionString='" + SecurityElement.Escape(target) + "'/>" + Task(typeof(SendMailTask),
+                "IsNewMail", "False", "Source", "in", "RemoveSource", "True", "Delivery", "File", "Target", "out"));
+            var events = new Events();
+            var task = Refused<SendMailTask>(package, events, "task");
+
+            Assert.True((bool)Call(task, "ExecuteAction"), string.Join("; ", events.Errors));
+            Assert.Contains("Subject: Orders", File.ReadAllText(target));
+            Assert.False(File.Exists(source));
+            Directory.Delete(dir, true);
+        }
     }
 }

@@ -692,6 +692,14 @@ namespace WelreRio.SqlServer.SSIS
                     if (outputStream != null)
                         outputStream.Dispose();
                 }
+
+                // The existing message file is removed only after it has been delivered.
+                if (!IsNewMail && RemoveSource)
+                {
+                    string sourceFile = IsSourceVariable ? m_helper.GetVariable(Source, TypeCode.String, TypeCode.Object).ToString()
+                        : m_helper.GetConnectionFile(Source);
+                    File.Delete(sourceFile);
+                }
             }
             catch (ApplicationException)
             {

@@ -1005,6 +1005,11 @@ namespace WelreRio.SqlServer.SSIS
 						stream.Dispose();
 					}
 				}
+				// The existing message file is removed only after it has been delivered.
+				if (!IsNewMail && RemoveSource)
+				{
+					File.Delete(IsSourceVariable ? task.GetVariable(Source, TypeCode.String, TypeCode.Object).ToString() : task.GetConnectionFile(Source));
+				}
 			}
 			catch (ApplicationException)
 			{

@@ -770,6 +770,10 @@ namespace WelreRio.SqlServer.SSIS
                     if (messageStream != null)
                         messageStream.Dispose();
                 }
+
+                // The existing message file is removed only after it has been delivered.
+                if (!IsNewMail && RemoveSource)
+                    File.Delete(IsSourceVariable ? mHelper.GetVariable(Source, TypeCode.String, TypeCode.Object).ToString() : mHelper.GetConnectionFile(Source));
             }
             catch (System.ApplicationException)
             {

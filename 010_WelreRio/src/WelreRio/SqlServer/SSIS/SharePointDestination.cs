@@ -626,7 +626,7 @@ namespace WelreRio.SqlServer.SSIS
 			outputColumn.Name = Consts.ErrorDescription;
 			// The error description column is text with a length of 1024. This length is not
 			// applied as a truncation limit in this component.
-			outputColumn.SetDataTypeProperties(DataType.DT_NTEXT, 1024, 0, 0, 0);
+			outputColumn.SetDataTypeProperties(DataType.DT_WSTR, 1024, 0, 0, 0);
 		}
 
 		/// <summary>

@@ -32,7 +32,12 @@ namespace WelreRio.SqlServer.SSIS
         public void Dispose()
         {
             if(IsConnected())
+            {
+                bool retainSameConnection = m_retainSameConnection;
+                m_retainSameConnection = false;
                 Close();
+                m_retainSameConnection = retainSameConnection;
+            }
         }
 
         #endregion

@@ -56,7 +56,12 @@ namespace WelreRio.SqlServer.SSIS
 		public void Dispose()
 		{
 			if (IsConnected())
+			{
+				bool retainSameConnection = m_retainSameConnection;
+				m_retainSameConnection = false;
 				Close();
+				m_retainSameConnection = retainSameConnection;
+			}
 		}
 
 		#endregion /IDisposable Members
@@ -411,7 +416,7 @@ namespace WelreRio.SqlServer.SSIS
 				//
 				// Set as supplied or set default value.
 				//
-				ConnectionType = (connType == SmtpConnectionManager.ConnectionTypes.ExplicitTLS ? ConnectionType : connType);
+				ConnectionType = (connType == SmtpConnectionManager.ConnectionTypes.Unsecure ? ConnectionType : connType);
 				ServerHost = (String.IsNullOrEmpty(serverHost) ? ServerHost : serverHost);
 				ServerPort = (serverPort == 25 ? ServerPort : serverPort);
 				ServerUser = (String.IsNullOrEmpty(serverUser) ? ServerUser : serverUser);

@@ -457,7 +457,7 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			else
 			{
-				ConnectionType = ((defaultConnectionType != ImapConnectionManager.ConnectionTypes.ExplicitTLS) ? defaultConnectionType : ConnectionType);
+				ConnectionType = ((defaultConnectionType != ImapConnectionManager.ConnectionTypes.Unsecure) ? defaultConnectionType : ConnectionType);
 				ServerHost = ((!string.IsNullOrEmpty(defaultServerHost)) ? defaultServerHost : ServerHost);
 				ServerPort = ((defaultServerPort != 143) ? defaultServerPort : ServerPort);
 				ServerUser = ((!string.IsNullOrEmpty(defaultServerUser)) ? defaultServerUser : ServerUser);

@@ -570,7 +570,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             else
             {
-                ConnectionType = (connectionType == SmtpConnectionManager.ConnectionTypes.ExplicitTLS) ? this.ConnectionType : connectionType;
+                ConnectionType = (connectionType == SmtpConnectionManager.ConnectionTypes.Unsecure) ? this.ConnectionType : connectionType;
                 ServerHost = ((serverHost == null) || (serverHost == string.Empty)) ? ServerHost : serverHost;
                 ServerPort = (serverPort == 25) ? ServerPort : serverPort;
                 ServerUser = ((serverUser == null) || (serverUser == string.Empty)) ? ServerUser : serverUser;

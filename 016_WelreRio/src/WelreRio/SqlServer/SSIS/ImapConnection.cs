@@ -585,7 +585,7 @@ namespace WelreRio.SqlServer.SSIS
 			// explicit properties
 			else
 			{
-				this.ConnectionType = connectionType == ImapConnectionManager.ConnectionTypes.ExplicitTLS ? this.ConnectionType : connectionType;
+				this.ConnectionType = connectionType == ImapConnectionManager.ConnectionTypes.Unsecure ? this.ConnectionType : connectionType;
 				this.ServerHost = string.IsNullOrEmpty(serverHost) ? this.ServerHost : serverHost;
 				this.ServerPort = serverPort == 143 ? this.ServerPort : serverPort;
 				this.ServerUser = string.IsNullOrEmpty(serverUser) ? this.ServerUser : serverUser;

@@ -423,7 +423,7 @@ namespace WelreRio.SqlServer.SSIS
             }
             else
             {
-                ConnectionType = type == SmtpConnectionManager.ConnectionTypes.ExplicitTLS ? ConnectionType : type;
+                ConnectionType = type == SmtpConnectionManager.ConnectionTypes.Unsecure ? ConnectionType : type;
                 ServerHost = string.IsNullOrEmpty(host) ? ServerHost : host;
                 ServerPort = port == 25 ? ServerPort : port;
                 ServerUser = string.IsNullOrEmpty(user) ? ServerUser : user;

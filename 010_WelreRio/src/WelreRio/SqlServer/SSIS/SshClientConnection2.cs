@@ -666,17 +666,20 @@ namespace WelreRio.SqlServer.SSIS
                     m_localSocket = null;
                 }
 
-                foreach (Socket socket in m_activeSockets)
+                lock (this)
                 {
-                    try
+                    foreach (Socket socket in m_activeSockets)
                     {
-                        socket.Close();
+                        try
+                        {
+                            socket.Close();
+                        }
+                        catch
+                        {
+                        }
                     }
-                    catch
-                    {
-                    }
+                    m_activeSockets.Clear();
                 }
-                m_activeSockets.Clear();
             }
 
             private void _Log(string message)
@@ -705,7 +708,17 @@ namespace WelreRio.SqlServer.SSIS
                         user = null;
                         user = m_localSocket.Accept();
                         _Log(string.Format("{0}: Channel (?) starting.", DateTime.Now));
-                        SshChannel ch = m_session.OpenTcpIpTunnel(m_remote);
+                        SshChannel ch;
+                        try
+                        {
+                            ch = m_session.OpenTcpIpTunnel(m_remote);
+                        }
+                        catch (Exception ex)
+                        {
+                            _Log(string.Format("{0}: Channel (?) failed: {1}", DateTime.Now, ex.Message));
+                            user.Close();
+                            continue;
+                        }
                         lock (this)
                         {
                             m_activeSockets.Add(user);

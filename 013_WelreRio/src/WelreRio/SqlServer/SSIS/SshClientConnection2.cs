@@ -1323,16 +1323,19 @@ namespace WelreRio.SqlServer.SSIS
                     this.m_lst.Close();
                     this.m_lst = null;
                 }
-                foreach (Socket cln in this.m_clients)
+                lock (this)
                 {
-                    try
+                    foreach (Socket cln in this.m_clients)
                     {
-                        cln.Close();
+                        try
+                        {
+                            cln.Close();
+                        }
+                        catch
+                        { };
                     }
-                    catch
-                    { };
+                    this.m_clients.Clear();
                 }
-                this.m_clients.Clear();
             }
 
             private void Log(string message)
@@ -1365,7 +1368,17 @@ namespace WelreRio.SqlServer.SSIS
 
                         Log(String.Format("{0:yyyy/MM/dd hh:mm:ss} - CLI(ACC) ....", DateTime.Now));
 
-                        SshChannel rem = m_ssh.OpenTcpIpTunnel(m_remEP);
+                        SshChannel rem;
+                        try
+                        {
+                            rem = m_ssh.OpenTcpIpTunnel(m_remEP);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log(string.Format("{0:yyyy/MM/dd hh:mm:ss} - CLI(ERR) {1}", DateTime.Now, ex.Message));
+                            lcl.Close();
+                            continue;
+                        }
                         lock (this)
                         {
                             m_clients.Add(lcl);

@@ -1020,17 +1020,20 @@ namespace WelreRio.SqlServer.SSIS
 					m_listenSocket = null;
 				}
 
-				foreach (Socket socket in m_sockets)
+				lock (this)
 				{
-					try
+					foreach (Socket socket in m_sockets)
 					{
-						socket.Close();
+						try
+						{
+							socket.Close();
+						}
+						catch
+						{
+						}
 					}
-					catch
-					{
-					}
+					m_sockets.Clear();
 				}
-				m_sockets.Clear();
 			}
 
 			private void WriteLog(string msg)
@@ -1058,7 +1061,17 @@ namespace WelreRio.SqlServer.SSIS
 						clientSocket = m_listenSocket.Accept();
 						WriteLog(string.Format("{0}: New client connection", DateTime.Now));
 
-						SshChannel channel = m_sshSession.OpenTcpIpTunnel(m_remoteEP);
+						SshChannel channel;
+						try
+						{
+							channel = m_sshSession.OpenTcpIpTunnel(m_remoteEP);
+						}
+						catch (Exception ex)
+						{
+							WriteLog(string.Format("{0}: Channel failed: {1}", DateTime.Now, ex.Message));
+							clientSocket.Close();
+							continue;
+						}
 						lock (this)
 							m_sockets.Add(clientSocket);
 						m_connections += 2;

@@ -89,6 +89,10 @@ namespace WelreRio.SqlServer.SSIS
 			if (m_internalTransaction != null)
 			{
 				m_internalTransaction.Commit();
+				if (m_transaction == m_internalTransaction)
+				{
+					m_transaction = null;
+				}
 				m_internalTransaction = null;
 			}
 		}
@@ -99,6 +103,10 @@ namespace WelreRio.SqlServer.SSIS
 			if (m_internalTransaction != null)
 			{
 				m_internalTransaction.Rollback();
+				if (m_transaction == m_internalTransaction)
+				{
+					m_transaction = null;
+				}
 				m_internalTransaction = null;
 			}
 
@@ -178,8 +186,8 @@ namespace WelreRio.SqlServer.SSIS
 			if (sqlParams != null)
 			{
 				// p counts only non-null values because null values were turned into IS NULL and
-				// have no placeholder. For { "a", null, 5 } the bound ids are for p1 and p3 but
-				// get positions 0 and 1.
+				// have no placeholder. For { "a", null, 5 } the placeholders and bound ids are p1
+				// and p2, at positions 0 and 1.
 				int p = 0;
 				for (int len = sqlParams.Length, i = 0; i < len; i++)
 				{
@@ -678,6 +686,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (sqlParams != null)
 			{
 				string labelTemplate = _GetParameterTemplate();
+				int p = 0;
 				for (int len = sqlParams.Length, i = 0; i < len; i++)
 				{
 					// Labels are replaced in order, so "@p1" also matches the start of "@p10" and
@@ -686,7 +695,8 @@ namespace WelreRio.SqlServer.SSIS
 					object sqlParamData = sqlParams[i];
 					if (sqlParamData != null)
 					{
-						newsql = newsql.Replace(sqlParamLabel, string.Format(labelTemplate, 1 + i));
+						newsql = newsql.Replace(sqlParamLabel, string.Format(labelTemplate, 1 + p));
+						p++;
 					}
 					else
 					{

@@ -119,6 +119,8 @@ namespace WelreRio.SqlServer.SSIS
             if (managedTransaction != null)
             {
                 managedTransaction.Commit();
+                if (transaction == managedTransaction)
+                    transaction = null;
                 managedTransaction = null;
             }
         }
@@ -130,6 +132,8 @@ namespace WelreRio.SqlServer.SSIS
             if (managedTransaction != null)
             {
                 managedTransaction.Rollback();
+                if (transaction == managedTransaction)
+                    transaction = null;
                 managedTransaction = null;
             }
 
@@ -825,12 +829,14 @@ namespace WelreRio.SqlServer.SSIS
             if (args != null)
             {
                 string stdPrmFormat = getParameterFormat();
+                // Placeholders are numbered by the non-null arguments, as they are bound.
+                int p = 0;
                 for (int nA = args.Length, q = 0; q < nA; q++)
                 {
                     string from = String.Format("{{{0}}}", 1 + q);
                     {
                         if (args[q] != null)
-                            iquery = iquery.Replace(from, String.Format(stdPrmFormat, 1 + q));
+                            iquery = iquery.Replace(from, String.Format(stdPrmFormat, 1 + p++));
                         else
                             iquery = iquery.Replace("'" + from, "NULL");
                     }

@@ -125,6 +125,8 @@ namespace WelreRio.SqlServer.SSIS
             if (internalTransaction != null)
             {
                 internalTransaction.Commit();
+                if (this.transaction == internalTransaction)
+                    this.transaction = null;
                 internalTransaction = null;
             }
         }
@@ -135,6 +137,8 @@ namespace WelreRio.SqlServer.SSIS
             if (internalTransaction != null)
             {
                 internalTransaction.Rollback();
+                if (this.transaction == internalTransaction)
+                    this.transaction = null;
                 internalTransaction = null;
             }
 
@@ -723,6 +727,7 @@ namespace WelreRio.SqlServer.SSIS
             if (parameters != null)
             {
                 string pp = PreparedParam();
+                int j = 0;
                 for (int i = 0, iMax = parameters.Length; i < iMax; ++i)
                 {
                     // Placeholders are one-based while parameters are zero-based, so parameters[0]
@@ -730,7 +735,7 @@ namespace WelreRio.SqlServer.SSIS
                     // "@P10" once there are ten or more parameters.
                     string me = string.Format("@P{0}", 1 + i);
                     if (parameters[i] != null)
-                        result = result.Replace(me, string.Format(pp, 1 + i));
+                        result = result.Replace(me, string.Format(pp, 1 + j++));
                     else
                         result = result.Replace("NOT " + me, "1!=1");
                 }

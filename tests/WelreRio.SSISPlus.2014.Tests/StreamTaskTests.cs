@@ -100,5 +100,45 @@ namespace WelreRio.SSISPlus.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        // A read up to a terminator of two bytes that the rest of the file lacks returns all of that rest.
+        [Fact]
+        public void FileStream_ReadUpToATerminator_KeepsTheLastBytesWhenItEndsFirst()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "stream-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(file, "one||two");
+            var package = new Package();
+            package.Variables.Add("Stream", false, "User", null);
+            package.Variables.Add("Result", false, "User", null);
+            package.Variables.Add("File", false, "User", file);
+            var task = (StreamTask)((TaskHost)package.Executables.Add(typeof(StreamTask).AssemblyQualifiedName)).InnerObject;
+            var events = new Events();
+            var helper = (TaskHelper)typeof(StreamTask).GetField("task", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
+            Func<bool> run = () => (bool)typeof(StreamTask).GetMethod("ExecuteAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, null);
+            Assert.ThrowsAny<Exception>(() => helper.Init(package.Connections, package.VariableDispenser, events, null, true));
+            try
+            {
+                task.StreamVariable = "User::Stream";
+                task.Action = StreamTask.ActionTypes.OpenFile;
+                task.IsParameter1Variable = true;
+                task.Parameter1 = "User::File";
+                Assert.True(run(), string.Join("; ", events.Errors));
+
+                task.Action = StreamTask.ActionTypes.Read;
+                task.ReadType = StreamTask.ReadTypes.Terminator;
+                task.IsParameter1Variable = false;
+                task.Parameter1 = "||";
+                task.ResultVariable = "User::Result";
+                Assert.True(run(), string.Join("; ", events.Errors));
+                Assert.Equal("one", Encoding.UTF8.GetString((byte[])package.Variables["User::Result"].Value));
+                task.CloseAtEnd = true;
+                Assert.True(run(), string.Join("; ", events.Errors));
+                Assert.Equal("two", Encoding.UTF8.GetString((byte[])package.Variables["User::Result"].Value));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }

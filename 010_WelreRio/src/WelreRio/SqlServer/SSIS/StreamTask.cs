@@ -661,6 +661,8 @@ namespace WelreRio.SqlServer.SSIS
                             if (iRead == 0)
                             {
                                 // end of stream
+                                for (int i = 0; i < terminator.Length - 1; i++)
+                                    list.Add(bytes1[i]);
                                 break;
                             }
 

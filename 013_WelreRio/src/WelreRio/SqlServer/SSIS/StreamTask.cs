@@ -593,10 +593,14 @@ namespace WelreRio.SqlServer.SSIS
           {
             ms.Add(buf[0]);
             Array.Copy(buf, 1, buf, 0, term.Length - 1);
-            // At end of stream without a match, the bytes gathered so far are returned and the
-            // last partial window is dropped.
+            // At end of stream without a match, the bytes gathered so far and those still in the
+            // window are returned.
             if(stream.Read(buf, term.Length - 1, 1) == 0)
+            {
+              for (int i = 0; i < term.Length - 1; i++)
+                ms.Add(buf[i]);
               break;
+            }
             total++;
 
             // The total counts bytes consumed, terminator included, so a match must complete

@@ -840,10 +840,14 @@ namespace WelreRio.SqlServer.SSIS
 							resultBuffer.Add(pattern[0]);
 							Array.Copy(pattern, 1, pattern, 0, terminator.Length - 1);
 
-							// At end of stream the bytes still in the window are dropped, not
-							// added to the result.
+							// At end of stream the bytes still in the window are added to the
+							// result.
 							if (stream.Read(pattern, terminator.Length - 1, 1) == 0)
+							{
+								for (int i = 0; i < terminator.Length - 1; i++)
+									resultBuffer.Add(pattern[i]);
 								break;
+							}
 
 							// Length counts bytes consumed including the terminator window; past 1
 							// MiB (1048576) the read fails instead of growing the list without

@@ -577,7 +577,15 @@ namespace WelreRio.SqlServer.SSIS
                 if (m_idxId != -1)
                     buffer[m_idxId] = val;
 
-                ret++;
+                if (errorOut == 1)
+                {
+                    string msg = string.Format("Record {0} of the batch was not inserted into module {1}.", i + 1, Module);
+                    sbErrors.AppendLine(msg);
+                    if (m_idxErrorDesc != -1)
+                        buffer[m_idxErrorDesc] = msg;
+                }
+                else
+                    ret++;
                 if (input.ErrorRowDisposition == DTSRowDisposition.RD_RedirectRow)
                 {
                     // Rows are sent to the error output only when the input's disposition is

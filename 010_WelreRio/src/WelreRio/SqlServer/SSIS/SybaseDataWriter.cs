@@ -214,12 +214,9 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			bool bResult = false;
 
-			// Once the buffer reports the end of the rowset, false is returned without advancing,
-			// so the bulk copy stops at the end of this buffer rather than the whole flow.
-			if (!this.m_buffer.EndOfRowset)
-			{
-				bResult = this.m_buffer.NextRow();
-			}
+			// NextRow returns false once this buffer has no more rows, so the bulk copy stops at
+			// the end of this buffer rather than the whole flow.
+			bResult = this.m_buffer.NextRow();
 
 			return bResult;
 		}
@@ -297,9 +294,9 @@ namespace WelreRio.SqlServer.SSIS
 						length);
 				}
 
-				// The full blob length is returned regardless of how much was copied, so callers
-				// can pass a null buffer to learn the size.
-				return blobLength;
+				// The number of bytes copied is returned, or the full blob length when the buffer
+				// is null, so callers can pass a null buffer to learn the size.
+				return buffer != null ? length : blobLength;
 			}
 			else
 			{
@@ -315,9 +312,9 @@ namespace WelreRio.SqlServer.SSIS
 						length);
 				}
 
-				// Non-long binary columns report the column's declared maximum length, not the
-				// length of the current value.
-				return this.m_buffer.GetColumnInfo(col).MaxLength;
+				// Non-long binary columns report the bytes copied, or the length of the current
+				// value when the buffer is null.
+				return buffer != null ? length : this.m_buffer.GetBytes(col).Length;
 			}
 		}
 
@@ -382,12 +379,13 @@ namespace WelreRio.SqlServer.SSIS
 							throw new ApplicationException(string.Format("Invalid column '{0}' code page {1}.", this.m_columnId[i], this.m_buffer.GetColumnInfo(col).CodePage));
 						}
 
+						char[] chars = dataEncoding.GetChars(data);
 						Array.Copy(
-							dataEncoding.GetChars(data),
+							chars,
 							0,  // char arrays cannot be copied at an offset
 							buffer,
 							bufferoffset,
-							length);
+							Math.Min(length, chars.Length));
 					}
 						break;
 					case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_NTEXT:

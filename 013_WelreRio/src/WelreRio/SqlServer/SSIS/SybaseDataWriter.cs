@@ -254,13 +254,9 @@ namespace WelreRio.SqlServer.SSIS
 
 		public virtual bool Read()
 		{
-			bool result = false;
-			// Checking EndOfRowset first means NextRow is not called on an exhausted final buffer.
-			if (!m_buffer.EndOfRowset)
-			{
-				result = m_buffer.NextRow();
-			}
-			return result;
+			// NextRow returns false once this buffer has no more rows, the final buffer's rows
+			// included.
+			return m_buffer.NextRow();
 		}
 
 		public int RecordsAffected
@@ -337,15 +333,16 @@ namespace WelreRio.SqlServer.SSIS
 
 					Array.Copy(m_buffer.GetBlobData(outputCol, (int)fieldOffset, length), 0, buffer, bufferoffset, length);
 				}
-				return blobLength;
+				// The bytes copied, or the whole length when the buffer is null.
+				return buffer != null ? length : blobLength;
 			}
 			else
 			{
-				// Non-blob path: length is used as given, and the column's maximum length is
-				// returned rather than the actual data length.
+				// Non-blob path: length is used as given; the bytes copied, or the length of the
+				// value when the buffer is null, are returned.
 				if (buffer != null)
 					Array.Copy(m_buffer.GetBytes(outputCol), fieldOffset, buffer, bufferoffset, length);
-				return m_buffer.GetColumnInfo(outputCol).MaxLength;
+				return buffer != null ? length : m_buffer.GetBytes(outputCol).Length;
 			}
 		}
 
@@ -413,7 +410,8 @@ namespace WelreRio.SqlServer.SSIS
 							throw new ApplicationException(string.Format("Column {0} cannnot be converted to character. Code page {1} is not supported!",
 								_bufferColIndetification[i], m_buffer.GetColumnInfo(outputCol).CodePage));
 						}
-						Array.Copy(encoding.GetChars(blobBuf), 0, buffer, bufferoffset, length);
+						char[] chars = encoding.GetChars(blobBuf);
+						Array.Copy(chars, 0, buffer, bufferoffset, Math.Min(length, chars.Length));
 						break;
 					case DataType.DT_NTEXT:
 						Array.Copy(Encoding.Unicode.GetChars(blobBuf), 0, buffer, bufferoffset, length);
@@ -759,7 +757,7 @@ namespace WelreRio.SqlServer.SSIS
 			// The row is never advanced once BatchSize rows have been read, so the current buffer
 			// row is kept for the next batch. Reset must be called between batches, or Read keeps
 			// returning false for the rest of the buffer.
-			if (_batchRowCount < m_bulkCopy.BatchSize && !m_buffer.EndOfRowset)
+			if (_batchRowCount < m_bulkCopy.BatchSize)
 			{
 				result = m_buffer.NextRow();
 				// The count only goes up on a successful NextRow, so RowsWritten matches the rows

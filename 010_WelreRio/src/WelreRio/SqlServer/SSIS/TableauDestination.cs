@@ -21,6 +21,7 @@ namespace WelreRio.SqlServer.SSIS
         private TdeDestination90 m_pDestination;
         private int[] m_idxInput;
         private DataType[] m_types;
+        private int[] m_codePages;
 
         public TableauDestination()
         {
@@ -107,12 +108,14 @@ namespace WelreRio.SqlServer.SSIS
             int nInputColumnCount = Input.InputColumnCollection.Count;
             m_idxInput = new int[nInputColumnCount];
             m_types = new DataType[nInputColumnCount];
+            m_codePages = new int[nInputColumnCount];
 
             for (int y = 0; y < nInputColumnCount; y++)
             {
                 IDTSInputColumn90 col = Input.InputColumnCollection[y];
                 m_idxInput[y] = BufferManager.FindColumnByLineageID(Input.Buffer, col.LineageID);
                 m_types[y] = col.DataType;
+                m_codePages[y] = col.CodePage;
                 // Columns are added in the same order ProcessInput fills dataValues, so each value
                 // lines up with its declared column.
                 m_pDestination.AddColumn(col.Name, _GetTdeType(col.DataType));
@@ -505,9 +508,15 @@ namespace WelreRio.SqlServer.SSIS
 
                 case DataType.DT_STR:
                 case DataType.DT_WSTR:
-                case DataType.DT_NTEXT:
-                case DataType.DT_TEXT:
                     value = buffer.GetString(idxInput);
+                    break;
+
+                case DataType.DT_NTEXT:
+                    value = System.Text.Encoding.Unicode.GetString(buffer.GetBlobData(idxInput, 0, (int)buffer.GetBlobLength(idxInput)));
+                    break;
+
+                case DataType.DT_TEXT:
+                    value = System.Text.Encoding.GetEncoding(m_codePages[colIndex]).GetString(buffer.GetBlobData(idxInput, 0, (int)buffer.GetBlobLength(idxInput)));
                     break;
 
                 // DT_BYTES and any unlisted type reach this throw on their first non-null value,

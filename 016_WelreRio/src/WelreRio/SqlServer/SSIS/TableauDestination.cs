@@ -804,9 +804,12 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 				case DataType.DT_STR:
 				case DataType.DT_WSTR:
+					data = buffer.GetString(bufferIndex);
+					break;
 				case DataType.DT_TEXT:
 				case DataType.DT_NTEXT:
-					data = buffer.GetString(bufferIndex);
+					data = (_inColTypes[colIndex] == DataType.DT_NTEXT ? System.Text.Encoding.Unicode : System.Text.Encoding.GetEncoding(buffer.GetColumnInfo(bufferIndex).CodePage))
+						.GetString(buffer.GetBlobData(bufferIndex, 0, (int)buffer.GetBlobLength(bufferIndex)));
 					break;
 				// Types not listed, such as byte arrays, stop processing with an error.
 				default:

@@ -131,7 +131,7 @@ namespace WelreRio.SqlServer.SSIS
 					/////////////////////////////////////////////////////////////////////////////////////////////////
 					// calculate the bulk copy row length
 					int rowLength = this._GetRowLength(buffer);
-					System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(m_rowBuf, m_indLen, rowLength);
+					System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(m_rowBuf, m_indLen, rowLength - m_indLen);
 					System.IO.BinaryWriter writer = new System.IO.BinaryWriter(memoryStream);
 
 					/////////////////////////////////////////////////////////////////////////////////////////////////
@@ -1036,7 +1036,6 @@ namespace WelreRio.SqlServer.SSIS
 						byte[] dataBuf = new byte[col.Size];
 						decimal decimalValue = buffer.GetDecimal(col.Index);
 
-						if (m_destScale == 0)
 						{
 							// Initialize destination scale factor
 							byte inputScale = System.Buffer.GetByte(decimal.GetBits(decimalValue), 14);
@@ -1072,10 +1071,11 @@ namespace WelreRio.SqlServer.SSIS
 							bool carry = true;
 							for (int j = 0; j < col.Size; j++)
 							{
-								if (carry && dataBuf[j] > 0)
+								if (carry)
 								{
-									dataBuf[j] -= 1;
-									carry = false;
+									if (dataBuf[j] > 0)
+										carry = false;
+									dataBuf[j] = unchecked((byte) (dataBuf[j] - 1));
 								}
 
 								dataBuf[j] = (byte) ~dataBuf[j];

@@ -103,7 +103,7 @@ namespace WelreRio.SqlServer.SSIS
 			// The record size already includes the null bitmap, and the stream starts right after
 			// the bitmap, so WriteRecord writes only column data while the bitmap bytes in data
 			// are set directly.
-			BinaryWriter bw = new BinaryWriter(new MemoryStream(data, nullBitmapLength, recordSize));
+			BinaryWriter bw = new BinaryWriter(new MemoryStream(data, nullBitmapLength, recordSize - nullBitmapLength));
 			WriteRecord(buffer, bw);
 			// data is reused for every row, and only the first recordSize bytes belong to this
 			// row.
@@ -521,10 +521,8 @@ namespace WelreRio.SqlServer.SSIS
 								// Scale the decimal value up to the column scale
 								//
 								int[] dbits;
-								// This factor is computed once, from the scale of the first
-								// non-null decimal written, and is then reused for every later
-								// decimal row and column until Dispose.
-								if (hundredPoweredTo == decimal.Zero)
+								// This factor is computed for each value, from its scale and its
+								// column's scale: 1 written with that many decimals.
 								{
 									// Byte 14 of the four GetBits ints is the decimal's scale,
 									// stored in bits 16 to 23 of the flags int.
@@ -537,7 +535,7 @@ namespace WelreRio.SqlServer.SSIS
 										throw new ArgumentOutOfRangeException(col.Name, string.Format(Res.TdDestination.FloatNotAsDecimalOrScale_1P, d));
 									}
 
-									hundredPoweredTo = Convert.ToDecimal(1.ToString("D" + (col.Scale - decimalScale)));
+									hundredPoweredTo = Convert.ToDecimal(1.ToString("N" + (col.Scale - decimalScale)));
 								}
 								dbits = decimal.GetBits(d * hundredPoweredTo);
 
@@ -572,10 +570,8 @@ namespace WelreRio.SqlServer.SSIS
 										if (doAdd)
 										{
 											if (desBytes[i] > 0)
-											{
-												desBytes[i]--;
 												doAdd = false;
-											}
+											desBytes[i]--;
 										}
 										desBytes[i] = (byte)~desBytes[i];
 									}

@@ -206,6 +206,8 @@ namespace Rebex.Mail
         internal LinkedResource(MimeEntity entity) : base(entity)
         {
         }
+
+        public string ContentId => Entity.ContentId;
     }
 
     public class AttachmentCollection : List<Attachment>

@@ -30,7 +30,7 @@ namespace WelreRio.SqlServer.SSIS
             // get Resource Attachment
             foreach (LinkedResource linkedResource in message.Resources)
             {
-                string destFile = Path.Combine(folder, _EscapeFilename(linkedResource.FileName));
+                string destFile = Path.Combine(folder, _EscapeFilename(linkedResource.FileName ?? linkedResource.ContentId));
                 if (overwrite || !File.Exists(destFile))
                     _SaveAttachment(linkedResource, destFile);
             }
@@ -53,7 +53,7 @@ namespace WelreRio.SqlServer.SSIS
             // get Resource Attachment
             foreach (LinkedResource linkedResource in message.Resources)
             {
-                string filename = _EscapeFilename(linkedResource.FileName);
+                string filename = _EscapeFilename(linkedResource.FileName ?? linkedResource.ContentId);
                 retVal.Add(filename);
             }
             return retVal;

@@ -49,7 +49,7 @@ namespace WelreRio.SqlServer.SSIS
 			// we need to place them into the file system
 			foreach (LinkedResource resource in message.Resources)
 			{
-				string filePath = Path.Combine(path, MakeSafeFilename(resource.FileName));
+				string filePath = Path.Combine(path, MakeSafeFilename(resource.FileName ?? resource.ContentId));
 				if (overwrite || !File.Exists(filePath))
 				{
 					SaveAttachment(resource, filePath);
@@ -68,7 +68,7 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			foreach (LinkedResource resource in message.Resources)
 			{
-				string name = MakeSafeFilename(resource.FileName);
+				string name = MakeSafeFilename(resource.FileName ?? resource.ContentId);
 				result.Add(name);
 			}
 			return result;
@@ -92,7 +92,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				foreach (var resource in message.Resources)
 				{
-					streams.Add(GetAttachmentStreams(resource, MakeSafeFilename(resource.FileName)));
+					streams.Add(GetAttachmentStreams(resource, MakeSafeFilename(resource.FileName ?? resource.ContentId)));
 				}
 				return streams;
 			}

@@ -30,7 +30,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			foreach (LinkedResource res in message.Resources)
 			{
-				var filename = Path.Combine(folder, ValidateFileName(res.FileName));
+				var filename = Path.Combine(folder, ValidateFileName(res.FileName ?? res.ContentId));
 				if (forceSave || !File.Exists(filename))
 					SaveAttachment(res, filename);
 			}
@@ -47,7 +47,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			foreach (LinkedResource res in message.Resources)
 			{
-				var filename = ValidateFileName(res.FileName);
+				var filename = ValidateFileName(res.FileName ?? res.ContentId);
 				list.Add(filename);
 			}
 
@@ -71,7 +71,7 @@ namespace WelreRio.SqlServer.SSIS
 
 				foreach (LinkedResource res in message.Resources)
 				{
-					var filename = ValidateFileName(res.FileName);
+					var filename = ValidateFileName(res.FileName ?? res.ContentId);
 					files.Add(GetAttachmentStream(res, filename));
 				}
 

@@ -10,6 +10,7 @@ namespace WelreRio.SqlServer.SSIS
         private Stream m_stream;
         private PgpObjectFactory m_pgpF;
         private PgpOnePassSignature m_signature;
+        private bool m_verified;
 
         public VerifyPgpStream(Stream stream, PgpObjectFactory pgpF, PgpOnePassSignature signature)
         {
@@ -35,17 +36,21 @@ namespace WelreRio.SqlServer.SSIS
             // At end of data the trailing signature list is read and checked, so a wrong signature
             // turns the final Read into an exception. Readers that stop before end of data never
             // trigger the check.
-            if (len == 0)
+            if (len == 0 && !m_verified)
             {
                 PgpObject pgpObjSig = null;
 
                 // Packets are skipped until a signature list appears. If the factory runs out
-                // first, the null result fails the type test and the loop keeps calling
-                // NextPgpObject.
+                // first, the loop ends and the missing signature list is reported as an error.
                 do
                 {
                     pgpObjSig = m_pgpF.NextPgpObject();
-                } while(!(pgpObjSig is PgpSignatureList));
+                } while(pgpObjSig != null && !(pgpObjSig is PgpSignatureList));
+
+                if (pgpObjSig == null)
+                {
+                    throw new Exception(Res.Pgp.VerifySignatureError);
+                }
 
                 PgpSignature sig = null;
 
@@ -68,6 +73,8 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     throw new Exception(Res.Pgp.VerifySignatureError);
                 }
+
+                m_verified = true;
             }
 
             return len;

@@ -14,6 +14,7 @@ namespace WelreRio.SqlServer.SSIS
 		private Stream innerStream;
 		private PgpObjectFactory objectFactory;
 		private PgpOnePassSignature onePassSignature;
+		private bool verified;
 
 		public VerifyPgpStream(
 			Stream stream,
@@ -39,12 +40,16 @@ namespace WelreRio.SqlServer.SSIS
 			onePassSignature.Update(buffer, offset, num);
 			// Verification happens on the first zero-length read, so a caller that stops reading
 			// early never verifies.
-			if (num == 0)
+			if (num == 0 && !verified)
 			{
 				PgpObject nextPgpObject = null;
-				// Skips PGP objects until the signature list that follows the literal data.
-				while (!(nextPgpObject is PgpSignatureList))
+				// Skips PGP objects until the signature list that follows the literal data; when
+				// the objects run out first, the missing list is reported as an error.
+				do
 					nextPgpObject = objectFactory.NextPgpObject();
+				while (nextPgpObject != null && !(nextPgpObject is PgpSignatureList));
+				if (nextPgpObject == null)
+					throw new Exception(Res.Pgp.VerifySignatureError);
 
 				PgpSignature pgpSignature = null;
 				PgpSignatureList pgpSignatureList = (PgpSignatureList)nextPgpObject;
@@ -61,6 +66,7 @@ namespace WelreRio.SqlServer.SSIS
 				// A mismatched signature raises an exception instead of returning the final zero.
 				if (!onePassSignature.Verify(pgpSignature))
 					throw new Exception(Res.Pgp.VerifySignatureError);
+				verified = true;
 			}
 			return num;
 		}

@@ -13,6 +13,7 @@ namespace WelreRio.SqlServer.SSIS
         private Stream mis;
         private PgpObjectFactory mpof;
         private PgpOnePassSignature mops;
+        private bool verified;
 
         public VerifyPgpStream(Stream literalStream, PgpObjectFactory pgpObjectFactory, PgpOnePassSignature onePassSignature)
         {
@@ -36,17 +37,19 @@ namespace WelreRio.SqlServer.SSIS
 
             // A 0 return marks end of stream. Only then does the trailing signature packet follow
             // the literal data in the factory.
-            if (0 == count)
+            if (0 == count && !verified)
             {
                 // read once more
                 PgpObject pgpObject = null;
                 do
                 {
                     // Packets are skipped until a signature list appears. If the factory returns
-                    // null first, the loop does not end on its own, because null is never a
-                    // PgpSignatureList.
+                    // null first, the loop ends and the missing list is reported as an error.
                     pgpObject = mpof.NextPgpObject();
-                } while (!(pgpObject is PgpSignatureList));
+                } while (pgpObject != null && !(pgpObject is PgpSignatureList));
+
+                if (pgpObject == null)
+                    throw new Exception(Res.Pgp.VerifySignatureError);
 
                 PgpSignature signature = null;
                 PgpSignatureList signatureList = (PgpSignatureList)pgpObject;
@@ -66,6 +69,8 @@ namespace WelreRio.SqlServer.SSIS
                 // the read that reaches end of stream.
                 if (!this.mops.Verify(signature))
                     throw new Exception(Res.Pgp.VerifySignatureError);
+
+                verified = true;
             }
 
             return count;

@@ -65,5 +65,32 @@ namespace WelreRio.SSISPlus.Tests
                 Assert.True(zip[0].IsCrypted);
             }
         }
+
+        // Decompressing to a file's stream extracts the archive's files into that file's folder.
+        [Fact]
+        public void Zip_DecompressedToAFileStream_ExtractsIntoItsFolder()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zipstream-" + Guid.NewGuid().ToString("N"))).FullName;
+            try
+            {
+                string archive = Path.Combine(dir, "in.zip");
+                using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(archive)))
+                {
+                    zip.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry("a.txt"));
+                    var text = System.Text.Encoding.UTF8.GetBytes("hello zip");
+                    zip.Write(text, 0, text.Length);
+                }
+                var target = Directory.CreateDirectory(Path.Combine(dir, "out")).FullName;
+                var unzip = new Zip { Source = archive, TargetStream = File.Create(Path.Combine(target, "target.dat")) };
+                unzip.Log = message => { };
+                unzip.Decompress();
+
+                Assert.Equal("hello zip", File.ReadAllText(Path.Combine(target, "a.txt")));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }

@@ -166,7 +166,7 @@ namespace WelreRio.SqlServer.SSIS
                 if (TargetStream != null)
                 {
                     // For a FileStream target this returns false after closing it and setting
-                    // Target to its name; extraction then continues into files below.
+                    // Target to its folder; extraction then continues into files below.
                     if (_DecompressToTargetStream(input))
                         return;
                 }
@@ -426,7 +426,7 @@ namespace WelreRio.SqlServer.SSIS
             if (TargetStream is FileStream)
             {
                 retVal = false;
-                Target = ((FileStream)TargetStream).Name;
+                Target = Path.GetDirectoryName(((FileStream)TargetStream).Name);
                 TargetStream.Close();
             }
             else

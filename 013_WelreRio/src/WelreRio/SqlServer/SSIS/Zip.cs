@@ -167,7 +167,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 ZipEntry entry;
 
-                // A FileStream target is closed, its name becomes Target, and extraction continues
+                // A FileStream target is closed, its folder becomes Target, and extraction continues
                 // into the folder below; any other target stream receives only the first entry.
                 if (this.TargetStream != null)
                 {
@@ -475,7 +475,7 @@ namespace WelreRio.SqlServer.SSIS
             if (this.TargetStream is System.IO.FileStream)
             {
                 deleteTarget = false;
-                this.Target = ((System.IO.FileStream)this.TargetStream).Name;
+                this.Target = System.IO.Path.GetDirectoryName(((System.IO.FileStream)this.TargetStream).Name);
                 this.TargetStream.Close();
             }
             else

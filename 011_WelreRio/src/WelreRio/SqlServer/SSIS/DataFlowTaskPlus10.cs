@@ -197,6 +197,16 @@ namespace WelreRio.SqlServer.SSIS
                 if (string.IsNullOrEmpty(DataFlowLink) == false)
                 {
                     _LoadSharedDataFlow(rootElement, pEvents);
+
+                    // Load dynamic components.
+                    Microsoft.SqlServer.MSXML6.IXMLDOMNode linkedNode = rootElement.selectSingleNode("ArrayOfDynamicComponentProperties");
+                    if (linkedNode != null)
+                    {
+                        XmlDocument linkedDoc = new XmlDocument();
+                        linkedDoc.LoadXml(linkedNode.xml);
+                        DynamicComponents = (DynamicComponentProperties[])Utils.DeserializeObject(linkedDoc,
+                            typeof(DynamicComponentProperties[]));
+                    }
                 }
                 else
                 {
@@ -2482,6 +2492,8 @@ namespace WelreRio.SqlServer.SSIS
         internal class DynamicFlatFileSource : DynamicSourceComponent
         {
             public const string Clsid = "{5ACD952A-F16A-41D8-A681-713640837664}";
+            private string m_masterType = null;
+            private int m_masterWidth;
 
             internal static bool IsDelimited(Microsoft.SqlServer.Dts.Runtime.ConnectionManager manager)
             {
@@ -2569,6 +2581,8 @@ namespace WelreRio.SqlServer.SSIS
                     // row. It is turned into a fixed-width column of the configured width, and its
                     // row delimiter is saved so it can be moved to the new last column.
                     Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSConnectionManagerFlatFileColumn100 master = columns[columns.Count - 1];
+                    m_masterType = master.ColumnType;
+                    m_masterWidth = master.ColumnWidth;
                     string delimiter = master.ColumnDelimiter;
                     master.ColumnDelimiter = string.Empty;
                     master.ColumnType = "FixedWidth";
@@ -2642,9 +2656,14 @@ namespace WelreRio.SqlServer.SSIS
                     columns.Remove(column);
                 }
                 // After removal the original last column ends the row again. In delimited layout
-                // it regains the row delimiter it lent out. In ragged-right layout only its
-                // delimiter is restored, so its type and width stay as Setup left them.
+                // it regains the row delimiter it lent out. In ragged-right layout its type and
+                // width are restored as well.
                 columns[columns.Count - 1].ColumnDelimiter = tmp;
+                if (m_masterType != null)
+                {
+                    columns[columns.Count - 1].ColumnType = m_masterType;
+                    columns[columns.Count - 1].ColumnWidth = m_masterWidth;
+                }
 
                 base.Restore();
             }
@@ -2729,6 +2748,8 @@ namespace WelreRio.SqlServer.SSIS
         internal class DynamicFlatFileDestination : DynamicDestinationComponent
         {
             public const string Clsid = "{D658C424-8CF0-441C-B3C4-955E183B7FBA}";
+            private string m_masterType = null;
+            private int m_masterWidth;
 
             internal static bool IsDelimited(Microsoft.SqlServer.Dts.Runtime.ConnectionManager manager)
             {
@@ -2803,6 +2824,8 @@ namespace WelreRio.SqlServer.SSIS
                     // Ragged-right handling mirrors the source: the original last column becomes
                     // fixed width, and the final added column becomes the delimited row end.
                     Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSConnectionManagerFlatFileColumn100 master = columns[columns.Count - 1];
+                    m_masterType = master.ColumnType;
+                    m_masterWidth = master.ColumnWidth;
                     string delimiter = master.ColumnDelimiter;
                     master.ColumnDelimiter = string.Empty;
                     master.ColumnType = "FixedWidth";
@@ -2860,6 +2883,11 @@ namespace WelreRio.SqlServer.SSIS
                     columns.Remove(sourceColumn);
                 }
                 columns[columns.Count - 1].ColumnDelimiter = tmp;
+                if (m_masterType != null)
+                {
+                    columns[columns.Count - 1].ColumnType = m_masterType;
+                    columns[columns.Count - 1].ColumnWidth = m_masterWidth;
+                }
 
                 base.Restore();
             }

@@ -22,7 +22,7 @@ namespace WelreRio.SqlServer.SSIS
     /// code.
     /// </summary>
     [DllImport("oleaut32.dll")]
-    public static extern int VarCmp(HandleRef left, HandleRef right, int lcid, UInt64 dwFlags);
+    public static extern int VarCmp(HandleRef left, HandleRef right, int lcid, UInt32 dwFlags);
 
     /// <summary>
     /// Result must point to an initialised VARIANT; clear it afterwards to free owned data.

@@ -515,7 +515,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// caller must interpret it and any failure code.
 		/// </summary>
 		[DllImport("oleaut32.dll")]
-		public static extern int VarCmp(HandleRef left, HandleRef right, int lcid, ulong dwFlags);
+		public static extern int VarCmp(HandleRef left, HandleRef right, int lcid, uint dwFlags);
 
 		/// <summary>
 		/// The result variant should be initialized before the call and cleared afterwards, or any

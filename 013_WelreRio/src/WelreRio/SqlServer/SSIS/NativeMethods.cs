@@ -9,7 +9,7 @@ namespace WelreRio.SqlServer.SSIS
 	static class NativeMethods
 	{
 		// VarCmp flag: compare strings without regard to case
-		public const ulong NORM_IGNORECASE = 0x00000001;
+		public const uint NORM_IGNORECASE = 0x00000001;
 
 		/// <summary>
 		/// PreserveSig = false turns a failing HRESULT into an exception instead of a return value.
@@ -31,7 +31,7 @@ namespace WelreRio.SqlServer.SSIS
 			[In] HandleRef pvarLeft,
 			[In] HandleRef pvarRight,
 			[In] int lcid,
-			[In] ulong dwFlags);
+			[In] uint dwFlags);
 
 		[DllImport("oleaut32.dll", PreserveSig = false)]
 		public static extern void VarAdd(

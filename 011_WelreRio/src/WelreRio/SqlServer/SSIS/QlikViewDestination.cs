@@ -665,7 +665,18 @@ namespace WelreRio.SqlServer.SSIS
                         { 
                             // Text is written as UTF-8 with a 4-byte byte-count prefix, so the
                             // prefix counts bytes, not characters.
-                            byte[] buf = Encoding.UTF8.GetBytes(buffer.GetString(idx));
+                            string text;
+                            if (column.DataType == DataType.DT_TEXT || column.DataType == DataType.DT_NTEXT)
+                            {
+                                BlobColumn blob = (BlobColumn)val;
+                                byte[] raw = blob.GetBlobData(0, (int)blob.Length);
+                                text = column.DataType == DataType.DT_NTEXT
+                                    ? Encoding.Unicode.GetString(raw)
+                                    : Encoding.GetEncoding(column.CodePage).GetString(raw);
+                            }
+                            else
+                                text = buffer.GetString(idx);
+                            byte[] buf = Encoding.UTF8.GetBytes(text);
                             m_writer.Write(buf.Length);
                             m_writer.Write(buf);
                             break;

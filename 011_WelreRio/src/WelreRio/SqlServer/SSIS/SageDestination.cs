@@ -851,7 +851,7 @@ namespace WelreRio.SqlServer.SSIS
                     rowsProcessed++;
 
                     int textIdIdx = (int)m_errorIdx[Consts.ErrorId];
-                    if (textIdIdx != -1)
+                    if (textIdIdx != -1 && m_errorBuffer != null)
                     {
                         // record the full id of the record which can be used for updating
                         m_errorBuffer[textIdIdx] = (string)res;

@@ -152,6 +152,20 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new FileInfo(fresh).Length, new FileInfo(file).Length);
         }
 
+        // A date column (DT_DATE) carries a time of day: it is written as a SAS datetime (seconds since 1960), not as days.
+        [Fact]
+        public void SasDataDestination_WritesADateColumnWithItsTimeOfDay()
+        {
+            var file = TempFile("times.sas7bdat");
+            var flow = new Flow<SasDataDestination>(FileConnection(file), "<Connection Manager='f'/>");
+
+            flow.Write(flow.Input(new[] { "at:DT_DATE" }, new object[] { new DateTime(1960, 1, 2, 12, 0, 0) }));
+
+            var written = new WelreRio.Sas.SasDataSet();
+            written.Load(file);
+            Assert.Equal(129600d, Convert.ToDouble(written.Observations.Single()["at"].Value));
+        }
+
         /// <summary>A flat file manager over the file with the given delimited columns, its names in the first row; the
         /// columns are the package's, read by the runner's package reader (the last one's delimiter ends the row).</summary>
         static Flow<T> FlatFileFlow<T>(string file, params string[] columns) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent

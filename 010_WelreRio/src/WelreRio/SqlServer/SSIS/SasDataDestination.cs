@@ -558,7 +558,6 @@ namespace WelreRio.SqlServer.SSIS
 					value = value == null ? double.NaN : Convert.ToDouble(value);
 					return value;
 
-				case DataType.DT_DATE:
 				case DataType.DT_DBDATE:
 					// The flag is true for the date-only types here and false for the timestamp
 					// types below.
@@ -568,6 +567,7 @@ namespace WelreRio.SqlServer.SSIS
 
 				case DataType.DT_FILETIME:
 				case DataType.DT_DBTIMESTAMP:
+				case DataType.DT_DATE:
 					value = value == null ? double.NaN : Utilities.ConvertNetToSasDateTime(
 						(DateTime)value, false);
 					return value;

@@ -13,7 +13,7 @@ using Res;
 namespace WelreRio.SqlServer.SSIS
 {
     [DtsPipelineComponent(
-        ComponentType = ComponentType.SourceAdapter,
+        ComponentType = ComponentType.DestinationAdapter,
         IconResource = "Sas.DataDestination.Icon.ico",
         LocalizationType = typeof(SasDataDestination))]
     [WelreRio.SqlServer.SSIS.Attributes.DataFlowDynamic]
@@ -196,7 +196,7 @@ namespace WelreRio.SqlServer.SSIS
             // Every variable must be added before BeginWrite, so the whole variable list is built
             // first and only then is the file opened. It is opened at the path taken from the FILE
             // connection in AcquireConnections.
-            m_dataSet.BeginWrite(File.OpenWrite(m_dataSet.InputFileName));
+            m_dataSet.BeginWrite(File.Create(m_dataSet.InputFileName));
 
             int colCount = input.InputColumnCollection.Count;
 
@@ -564,7 +564,6 @@ namespace WelreRio.SqlServer.SSIS
                     value = value == null ? double.NaN : Convert.ToDouble(value);
                     break;
                 case DataType.DT_DBDATE:
-                case DataType.DT_DATE:
                     // Date-only types pass true to the converter and timestamp types pass false.
                     // Keep each type in the same group as in _GetVariableTypeLength.
                     value = value == null ? double.NaN : Utilities.ConvertNetToSasDateTime((DateTime)value, true);
@@ -572,6 +571,7 @@ namespace WelreRio.SqlServer.SSIS
                 case DataType.DT_DBTIMESTAMP:
                 case DataType.DT_DBTIMESTAMP2:
                 case DataType.DT_FILETIME:
+                case DataType.DT_DATE:
                     value = value == null ? double.NaN : Utilities.ConvertNetToSasDateTime((DateTime)value, false);
                     break;
                 case DataType.DT_DBTIME:

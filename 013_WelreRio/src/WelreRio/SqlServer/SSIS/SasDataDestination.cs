@@ -155,7 +155,6 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 
 				case DataType.DT_DBDATE:
-				case DataType.DT_DATE:
 					// Date-only types pass true and timestamp types pass false to the same
 					// conversion, so the flag decides between a SAS date and a SAS datetime value.
 					value = value == null ? (object)double.NaN : Utilities.ConvertNetToSasDateTime((DateTime)value, true);
@@ -170,6 +169,7 @@ namespace WelreRio.SqlServer.SSIS
 				case DataType.DT_DBTIMESTAMP:
 				case DataType.DT_FILETIME:
 				case DataType.DT_DBTIMESTAMP2:
+				case DataType.DT_DATE:
 					value = value == null ? (object)double.NaN : Utilities.ConvertNetToSasDateTime((DateTime)value, false);
 					break;
 				

@@ -9,6 +9,7 @@ namespace WelreRio.SqlServer.SSIS
 	{
 		private readonly int m_time;
 		private int m_lastRequestTime;
+		private bool m_hasLastRequest;
 
 		public ThrottledRestClient(int time)
 		{
@@ -20,7 +21,7 @@ namespace WelreRio.SqlServer.SSIS
 			// Unchecked int subtraction keeps the elapsed value right when TickCount wraps.
 			int time = Environment.TickCount - m_lastRequestTime;
 			int delay = m_time - time;
-			if (delay > 0)
+			if (m_hasLastRequest && delay > 0)
 				Thread.Sleep(delay);
 
 			IRestResponse result = base.Execute(request);
@@ -28,6 +29,7 @@ namespace WelreRio.SqlServer.SSIS
 			// Stamped after the response arrives, so the gap runs from the end of one request to
 			// the start of the next.
 			m_lastRequestTime = Environment.TickCount;
+			m_hasLastRequest = true;
 
 			return result;
 		}

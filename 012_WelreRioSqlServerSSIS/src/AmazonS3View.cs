@@ -708,7 +708,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         ~AmazonS3View()
         {
-            this.Dispose();
+            this.Dispose(false);
         }
 
         #region IDisposable Members

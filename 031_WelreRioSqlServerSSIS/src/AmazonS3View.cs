@@ -56,7 +56,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		~AmazonS3View() 
 		{
-			Dispose();
+			Dispose(false);
 		}
 
 		#endregion

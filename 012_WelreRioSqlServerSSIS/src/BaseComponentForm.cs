@@ -91,14 +91,14 @@ namespace WelreRio.SqlServer.SSIS
       this.topBox.Name = "topBox";
       this.topBox.Size = new System.Drawing.Size(636, 53);
       this.topBox.TabIndex = 0;
-      this.topIcon.BeginInit();
+      ((System.ComponentModel.ISupportInitialize)(this.topIcon)).BeginInit();
       this.topIcon.Location = new System.Drawing.Point(16, 12);
       this.topIcon.Name = "topIcon";
       this.topIcon.Size = new System.Drawing.Size(32, 32);
       this.topIcon.TabIndex = 1;
       this.topIcon.TabStop = false;
       this.topIcon.SizeMode = PictureBoxSizeMode.StretchImage;
-      this.topIcon.EndInit();
+      ((System.ComponentModel.ISupportInitialize)(this.topIcon)).EndInit();
 
       twitter.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
       twitter.Image = new Bitmap(typeof(BaseTaskUI).Assembly.GetManifestResourceStream("Common.twitter.png"));
@@ -141,7 +141,7 @@ namespace WelreRio.SqlServer.SSIS
       this.Controls.SetChildIndex(this.topBox, 0);
       this.Controls.SetChildIndex(this.labelDecoration, 0);
       this.topBox.ResumeLayout(false);
-      this.topIcon.EndInit();
+      ((System.ComponentModel.ISupportInitialize)(this.topIcon)).EndInit();
       this.ResumeLayout(false);
     }
 

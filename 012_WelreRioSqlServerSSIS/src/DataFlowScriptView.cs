@@ -122,10 +122,10 @@ namespace WelreRio.SqlServer.SSIS
             string currentLanguage = null;
             try
             {
-                // The language name held by the node is turned back into its display name here; a
-                // name that Languages does not recognise raises
-                // UnrecognizedScriptLanguageException, and the editor is then not opened.
-                currentLanguage = Languages.GetLanguageInfo(m_scriptNode.ScriptLanguage).DisplayName;
+                // A display name picked in the drop-down is used as is; a language name held by the
+                // node is turned back into its display name here; a name that Languages does not
+                // recognise raises UnrecognizedScriptLanguageException, and the editor is then not opened.
+                currentLanguage = IsDisplayName(m_scriptNode.ScriptLanguage) ? m_scriptNode.ScriptLanguage : Languages.GetLanguageInfo(m_scriptNode.ScriptLanguage).DisplayName;
             }
             catch (UnrecognizedScriptLanguageException)
             {
@@ -146,6 +146,18 @@ namespace WelreRio.SqlServer.SSIS
             m_dataFlowTaskUI.ApplyChanges(currentLanguage, m_scriptNode.PrecompileScriptIntoBinaryCode);
 
             m_dataFlowTaskUI.ShowIDE();
+        }
+
+        private static bool IsDisplayName(string language)
+        {
+            for (int i = 0; i < Languages.List.Length; i++)
+            {
+                if (string.Equals(Languages.List[i].DisplayName, language, StringComparison.Ordinal))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>

@@ -326,6 +326,7 @@ namespace WelreRio.SqlServer.SSIS
 			this.txtLocation.Size = new System.Drawing.Size(304, 21);
 			this.txtLocation.TabIndex = 4;
 			this.txtLocation.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtLocation_KeyPress);
+			this.txtLocation.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.txtLocation_PreviewKeyDown);
 			// 
 			// btnOK
 			// 
@@ -462,6 +463,13 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				UtilsUI.ShowException(e);
 			}
+		}
+
+		private void txtLocation_PreviewKeyDown(object sender, System.Windows.Forms.PreviewKeyDownEventArgs e)
+		{
+			// Enter is delivered to the text box so that KeyPress sees it.
+			if (e.KeyCode == System.Windows.Forms.Keys.Enter)
+				e.IsInputKey = true;
 		}
 
 		private void txtLocation_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)

@@ -636,6 +636,7 @@ namespace WelreRio.SqlServer.SSIS
             this.tbLocation.Size = new System.Drawing.Size(304, 21);
             this.tbLocation.TabIndex = 4;
             this.tbLocation.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.OnKeyPress);
+            this.tbLocation.PreviewKeyDown += (a, b) => b.IsInputKey |= b.KeyCode == Keys.Return;
             //
             // buttonOK
             //

@@ -302,6 +302,11 @@ namespace WelreRio.SqlServer.SSIS
 						this.m_connectionType = value;
 						this.m_config.Connection  = null;
 						this.m_config.Database    = null;
+						if (m_connectionObject != null)
+						{
+							m_connectionObject.Dispose();
+							m_connectionObject = null;
+						}
 					}
 				}
 			}
@@ -507,7 +512,7 @@ namespace WelreRio.SqlServer.SSIS
 		public void OnValidate(ref bool bViewIsValid, ref string reason)
 		{
 			// A name made only of whitespace fails as well.
-			if (string.IsNullOrEmpty(this.Config.Name.Trim()))
+			if (string.IsNullOrEmpty((this.Config.Name ?? String.Empty).Trim()))
             {
 				bViewIsValid = false;
 				reason = Res.Common.HostNameCannotBeEmpty;

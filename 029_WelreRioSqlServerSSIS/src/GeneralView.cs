@@ -294,6 +294,11 @@ namespace WelreRio.SqlServer.SSIS
                         _connectionType = value;
                         _config.Connection = null;
                         _config.Database = null;
+                        if (_conn != null)
+                        {
+                            _conn.Dispose();
+                            _conn = null;
+                        }
                     }
                 }
 

@@ -396,6 +396,11 @@ namespace WelreRio.SqlServer.SSIS
 						m_type = value;
 						config.Connection = null;
 						config.Database = null;
+						if (m_conn != null)
+						{
+							m_conn.Dispose();
+							m_conn = null;
+						}
 					}
 				}
 			}

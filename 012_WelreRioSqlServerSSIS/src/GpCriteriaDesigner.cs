@@ -144,7 +144,14 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				else if (valueType == typeof(Guid))
 				{
-					oValue = new Guid(valueStr);
+					try
+					{
+						oValue = new Guid(valueStr);
+					}
+					catch
+					{
+						return;
+					}
 				}
 				else if (valueType.IsArray)
 				{
@@ -325,7 +332,8 @@ namespace WelreRio.SqlServer.SSIS
 			// Hit-test boxes are rebuilt on every paint, so clicks find only what the last paint
 			// drew. The list stays null until the first paint.
 			m_editList = new ArrayList();
-			_DrawCriteria(e.Graphics, m_criteria, ref pt);
+			if (m_criteria != null)
+				_DrawCriteria(e.Graphics, m_criteria, ref pt);
 		}
 
 		protected override void OnMouseMove(MouseEventArgs e)

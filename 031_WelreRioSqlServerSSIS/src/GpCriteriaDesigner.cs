@@ -141,7 +141,16 @@ namespace WelreRio.SqlServer.SSIS
                     else if (t.IsSubclassOf(typeof(Enum)))
                         o = Enum.Parse(t, v);
                     else if (t == typeof(Guid))
-                        o = new Guid(v);
+                    {
+                        try
+                        {
+                            o = new Guid(v);
+                        }
+                        catch
+                        {
+                            return;
+                        }
+                    }
                     else if (t.IsArray)
                     {
                         // Splits on the same separator GetCriteria joins with, so displayed text

@@ -107,6 +107,27 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Equal("Fabrikam", connectionType.GetProperty("CompanyName").GetValue(connection));
         }
 
+        public sealed class KeyCriteria
+        {
+            public Guid? Key { get; set; }
+        }
+
+        // A value box of the Dynamics GP criteria designer: text that is not a Guid is dropped and the value stays.
+        [Fact]
+        public void GpCriteriaDesignerKeepsAGuidValueWhenTheTypedTextIsNoGuid()
+        {
+            Type boxType = typeof(WelreRio.SqlServer.SSIS.GpConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS.GpCriteriaDesigner+CriteriaData", true);
+            var criteria = new KeyCriteria { Key = Guid.NewGuid() };
+            Guid key = criteria.Key.Value;
+            object box = Activator.CreateInstance(boxType);
+            boxType.GetField("Criteria").SetValue(box, criteria);
+            boxType.GetField("PropertyInfo").SetValue(box, typeof(KeyCriteria).GetProperty("Key"));
+
+            boxType.GetMethod("SetCriteria").Invoke(box, new object[] { "12-34" });
+
+            Assert.Equal(key, criteria.Key);
+        }
+
         // Behind the licence check: the MongoDB and OFTP editors (their forms in no part) get the connection that
         // AcquireConnection hands their ConnectionManagerUI, built here directly; OK stores the changed setting into it.
         [Theory]

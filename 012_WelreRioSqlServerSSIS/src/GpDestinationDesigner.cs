@@ -47,8 +47,9 @@ namespace WelreRio.SqlServer.SSIS
 				if (action != m_action)
 				{
 					m_action = action;
-					// A new action makes the earlier object choice stale, so the object is treated
-					// as cleared and the grid is refreshed.
+					// A new action makes the earlier object choice stale, so the object is cleared
+					// and the grid is refreshed.
+					SetProperty(DtsComponentObject, "DestinationObject", string.Empty);
 					entity = string.Empty;
 				}
 				if (entity != m_object)

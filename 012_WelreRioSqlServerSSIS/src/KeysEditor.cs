@@ -34,7 +34,7 @@ namespace WelreRio.SqlServer.SSIS
             // for contacts.
             if (n.GetAction() == PgpTask.ActionTypes.Encrypt)
             {
-                string[] existingItems = ((string)value).Split('\n');
+                string[] existingItems = ((string)value ?? string.Empty).Split('\n');
 
                 CheckedListBox lbSources = new CheckedListBox();
                 lbSources.CheckOnClick = true;

@@ -147,8 +147,8 @@ namespace WelreRio.SqlServer.SSIS
             {
                 LookupPlus.ResultDef rd = lf.Result;
 
-                // Lookup here is case-sensitive, while removal below ignores case, so a result
-                // whose name differs only in case gets a new column.
+                // Lookup here ignores case, like removal below, so a result whose name differs
+                // only in case renames the existing column.
                 IDTSOutputColumn90 column = _GetOutputColumnByName(rd.Name);
                 if (column == null)
                 {
@@ -171,7 +171,7 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Returns null when no output column has exactly this name.
+        /// Returns null when no output column has this name, ignoring case.
         /// </summary>
         IDTSOutputColumn90 _GetOutputColumnByName(string name)
         {
@@ -179,7 +179,7 @@ namespace WelreRio.SqlServer.SSIS
             IDTSOutput90 output = GetSingleOutput();
             foreach (IDTSOutputColumn90 col in output.OutputColumnCollection)
             {
-                if (col.Name == name)
+                if (string.Equals(col.Name, name, StringComparison.OrdinalIgnoreCase))
                 {
                     outputColumn = col;
                     break;

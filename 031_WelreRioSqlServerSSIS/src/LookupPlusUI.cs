@@ -196,14 +196,14 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Returns null when no output column has exactly this name.
+        /// Returns null when no output column has this name, ignoring case.
         /// </summary>
         private IDTSOutputColumn100 FindOutCol(string nm)
         {
             IDTSOutputColumn100 output = null;
             foreach (IDTSOutputColumn100 outC in GetSingleOutput().OutputColumnCollection)
             {
-                if (outC.Name == nm)
+                if (outC.Name.Equals(nm, StringComparison.OrdinalIgnoreCase))
                 {
                     output = outC;
                     break;

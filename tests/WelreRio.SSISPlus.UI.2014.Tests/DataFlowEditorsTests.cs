@@ -153,5 +153,24 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Equal(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR, city.DataType);
             Assert.Equal(250, city.Length);
         }
+
+        // A result renamed only in letter case renames its output column instead of adding a second one beside it.
+        [Fact]
+        public void LookupPlusEditorRenamesTheOutputColumnOfAResultRenamedInCase()
+        {
+            string file = PackageWithInput("LookupPlus");
+            var host = EditorHost.Load(file, "c");
+            var metadata = (IDTSComponentMetaData100)host.Target;
+            const string lookup = "<lookups><lookup inputColumnName='id'><result columnName='{0}' /><reference runtimeConnectionName='' sourceType='Table' /></lookup></lookups>";
+            metadata.CustomPropertyCollection["LookupMetadataXml"].Value = string.Format(lookup, "city");
+            Assert.True(Edit(host, "LookupPlusForm", form => { }, out string error));
+            Assert.Null(error);
+
+            metadata.CustomPropertyCollection["LookupMetadataXml"].Value = string.Format(lookup, "City");
+            Assert.True(Edit(host, "LookupPlusForm", form => { }, out error));
+
+            Assert.Null(error);
+            Assert.Equal(new[] { "City" }, metadata.OutputCollection[0].OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToArray());
+        }
     }
 }

@@ -54,6 +54,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					m_action = action;
 					entity = string.Empty;
+					SetProperty(DtsComponentObject, "DestinationRecord", string.Empty);
 				}
 				// A change to either the record or the record variable refreshes the grid, since
 				// both feed the BatchSize rule.

@@ -193,6 +193,9 @@ namespace WelreRio.SqlServer.SSIS
 
 				PropertyInfo specifiedPI = null;
 
+				if (this.IsTop && type.Name.Equals(valueStr, StringComparison.OrdinalIgnoreCase))
+					return;
+
 				if (this.IsTop && !type.Name.Equals(valueStr, StringComparison.OrdinalIgnoreCase))
 				{
 					Type type1 = Array.Find(NetSuiteSearchDesigner.g_types, item => item.Name.Equals(valueStr, StringComparison.OrdinalIgnoreCase));
@@ -240,6 +243,17 @@ namespace WelreRio.SqlServer.SSIS
 									value = valueStr;
 								else if (baseType.IsSubclassOf(typeof(Enum))) 
 									value = Enum.Parse(baseType, valueStr);
+								else
+								{
+									try
+									{
+										value = Convert.ChangeType(valueStr, baseType);
+									}
+									catch
+									{
+										return;
+									}
+								}
 
 								arr.SetValue(value, this.SearchIndex);
 							}
@@ -296,7 +310,16 @@ namespace WelreRio.SqlServer.SSIS
 								if (type1.IsSubclassOf(typeof(Enum))) 
 									v = Enum.Parse(type1, valueStr);
 								else if (type1== typeof(Guid))
-									v = new Guid(valueStr);
+								{
+									try
+									{
+										v = new Guid(valueStr);
+									}
+									catch
+									{
+										return;
+									}
+								}
 								else 
 								{
 									// Text that does not convert keeps the previous value. The

@@ -199,6 +199,9 @@ namespace WelreRio.SqlServer.SSIS
 					Search = type.GetConstructor(new Type[0]).Invoke(new object[0]);
 					return;
 				}
+				// Picking the type already chosen changes nothing.
+				if(IsTop)
+					return;
 
 				//delete action for an array type
 				if(vt.IsArray)
@@ -238,6 +241,14 @@ namespace WelreRio.SqlServer.SSIS
 						valueObj = valueStr;
 					else if(type.IsSubclassOf(typeof(System.Enum)))
 						valueObj = Enum.Parse(type, valueStr);
+					else
+						try
+						{
+							valueObj = Convert.ChangeType(valueStr, type);
+						}catch
+						{
+							return;
+						}
 					valueArray.SetValue(valueObj, this.SearchIndex);
 					return;
 				}
@@ -279,7 +290,13 @@ namespace WelreRio.SqlServer.SSIS
 				if(type1.IsSubclassOf(typeof(System.Enum)))
 					value1 = Enum.Parse(type1, valueStr);
 		  else if(type1 == typeof(Guid))
-			  value1 = new Guid(valueStr);
+				try
+				{
+					value1 = new Guid(valueStr);
+				}catch
+				{
+					return;
+				}
 			else
 				try
 				{

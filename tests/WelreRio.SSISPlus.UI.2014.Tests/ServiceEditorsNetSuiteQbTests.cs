@@ -153,5 +153,28 @@ namespace WelreRio.SSISPlus.UI.Tests
                 ((IDisposable)connection).Dispose();
             }
         }
+
+        /// <summary>
+        /// A box of the search designer: picking the search type already chosen in the top box keeps the search, and a
+        /// number typed into an element of a numeric array is stored in it.
+        /// </summary>
+        [Fact]
+        public void NetSuiteSearchDesignerKeepsTheChosenTypeAndStoresATypedArrayElement()
+        {
+            Type boxType = typeof(QbDestinationUI).Assembly.GetType("WelreRio.SqlServer.SSIS.NetSuiteSearchDesigner+SearchData", true);
+            var search = new WelreRio.NetSuite.Service.CustomRecordSearchBasic();
+            object top = Activator.CreateInstance(boxType);
+            boxType.GetField("Search").SetValue(top, search);
+            boxType.GetField("IsTop").SetValue(top, true);
+            boxType.GetMethod("SetSearch").Invoke(top, new object[] { search.GetType().Name });
+            Assert.Same(search, boxType.GetField("Search").GetValue(top));
+
+            var values = new long[] { 1, 2 };
+            object element = Activator.CreateInstance(boxType);
+            boxType.GetField("Search").SetValue(element, values);
+            boxType.GetField("SearchIndex").SetValue(element, 1);
+            boxType.GetMethod("SetSearch").Invoke(element, new object[] { "7" });
+            Assert.Equal(new long[] { 1, 7 }, values);
+        }
     }
 }

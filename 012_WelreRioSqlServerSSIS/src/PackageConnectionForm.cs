@@ -380,7 +380,11 @@ namespace WelreRio.SqlServer.SSIS
 			tbDecrypt.Text = Manager.m_connection.DecryptPassword;
 
 			// fill variable grid
-			colName.DataSource = _GetPackageVariables();
+			try
+			{
+				colName.DataSource = _GetPackageVariables();
+			}
+			catch {}
 
 			gvVars.Rows.Clear();
 			if (Manager.Variables.Count > 0)

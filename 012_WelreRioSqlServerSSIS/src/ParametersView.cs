@@ -498,7 +498,8 @@ namespace WelreRio.SqlServer.SSIS
 
 		~ParametersView()
 		{	
-			DisposeScript();
+			if (m_paramsNode != null)
+				m_paramsNode.Dispose();
 		}
 
 		public abstract object GetScriptObject(Connections connections);

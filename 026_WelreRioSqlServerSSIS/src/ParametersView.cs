@@ -37,11 +37,12 @@ namespace WelreRio.SqlServer.SSIS
 		}
 
         /// <summary>
-        /// The finalizer also clears the grid and disposes the node's setup object.
+        /// The finalizer disposes only the node's setup object, if the view was initialized.
         /// </summary>
         ~ParametersView()
         {
-            DisposeScript();
+            if (m_paramsNode != null)
+                m_paramsNode.Dispose();
         }
 
         /// <summary>

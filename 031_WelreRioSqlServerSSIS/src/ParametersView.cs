@@ -74,12 +74,13 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// The finalizer runs on the finalizer thread and touches the grid control; DisposeScript
-        /// also reads ParamsNode, which is null if OnInitialize never ran.
+        /// The finalizer disposes only the node's setup object: it touches no control, and the
+        /// node is null if OnInitialize never ran.
         /// </summary>
         ~ParametersView()
         {
-            DisposeScript();
+            if (m_pNode != null)
+                m_pNode.Dispose();
         }
         #endregion
 

@@ -844,7 +844,16 @@ namespace WelreRio.SqlServer.SSIS
                 task.SecretKeyRing = SecretKeyRing;
                 // This reverses the load mapping: '\n'-separated display names become
                 // ';'-separated key IDs. Names no longer in the ring are silently dropped.
-                task.Key = _GetKeys(Key.Split(new char[] { '\n' }), false);
+                // For Encrypt and Sign the stored IDs are kept when the key ring cannot be read.
+                bool usesKeys = task.Action == PgpTask.ActionTypes.Encrypt || task.Action == PgpTask.ActionTypes.Sign;
+                if (usesKeys)
+                {
+                    GetKeys(false);
+                }
+                if (!usesKeys || m_keys != null)
+                {
+                    task.Key = _GetKeys(Key.Split(new char[] { '\n' }), false);
+                }
                 task.OutputASCII = OutputASCII;
                 task.Password = Password;
                 task.Result = ResultVariable;
@@ -1036,8 +1045,8 @@ namespace WelreRio.SqlServer.SSIS
             }
 
             // Results are cached in m_keys until a ring change or an action change resets it to
-            // null. The empty table is created before the read, so a failed read still caches an
-            // empty or partial list. The error is shown only when bShowMessage is true.
+            // null. A failed read returns an empty or partial list without caching it. The error
+            // is shown only when bShowMessage is true.
             public DualHashtable GetKeys(bool bShowMessage)
             {
                 if (m_keys != null)
@@ -1165,15 +1174,17 @@ namespace WelreRio.SqlServer.SSIS
                     }
                 }
 
+                DualHashtable keys = m_keys;
                 if (error != null)
                 {
+                    m_keys = null;
                     if (bShowMessage)
                     {
                         UtilsUI.ShowException(error);
                     }
                 }
 
-                return m_keys;
+                return keys;
             }
 
             // With isKeys true, key IDs are mapped to display names through ValueToKey and joined

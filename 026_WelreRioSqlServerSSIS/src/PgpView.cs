@@ -305,8 +305,13 @@ namespace WelreRio.SqlServer.SSIS
 				task.IsSecretKeyRingVariable = this.IsSecretKeyRingVariable;
 				task.SecretKeyRing = this.SecretKeyRing;
 				// The grid edits Key as newline-separated labels; the task stores ';'-separated
-				// short ids.
-				task.Key = _GetKeys(this.Key.Split('\n'), false);
+				// short ids. For Encrypt and Sign the stored ids are kept when the key ring cannot
+				// be read.
+				bool usesKeys = task.Action == PgpTask.ActionTypes.Encrypt || task.Action == PgpTask.ActionTypes.Sign;
+				if( usesKeys )
+					GetKeys(false);
+				if( !usesKeys || m_keys != null )
+					task.Key = _GetKeys(this.Key.Split('\n'), false);
 				task.OutputASCII = this.OutputASCII;
 				task.Password = this.Password;
 				task.Result = this.ResultVariable;
@@ -347,15 +352,14 @@ namespace WelreRio.SqlServer.SSIS
 			/// <summary>
 			/// Builds the list of selectable keys and caches it in m_keys. Setters that change the
 			/// action or the relevant key ring set m_keys to null, which forces a reload. After a
-			/// failure the partly filled or empty table stays cached, so later calls return it
-			/// without retrying.
+			/// failure the partly filled or empty table is returned without caching it.
 			/// </summary>
 			public HashTableUI GetKeys(bool bShowMessage)
 			{
 				if( m_keys != null )
 					return m_keys;
 
-				// Assigned before loading so a failure still leaves a non-null table for callers
+				// Assigned before loading so a failure still returns a non-null table for callers
 				// to use.
 				m_keys = new HashTableUI();
 				string exception = null;
@@ -472,11 +476,15 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				}
 
+				HashTableUI keys = m_keys;
 				if( exception != null )
+				{
+					m_keys = null;
 					if( bShowMessage )
 						UtilsUI.ShowException(exception);
+				}
 
-				return m_keys;
+				return keys;
 			}
 
 			public void Dispose()

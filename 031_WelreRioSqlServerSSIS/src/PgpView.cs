@@ -342,8 +342,13 @@ namespace WelreRio.SqlServer.SSIS
                 pt.IsSecretKeyRingVariable = this.IsSecretKeyRingVariable;
                 pt.SecretKeyRing = this.SecretKeyRing;
                 // Labels are turned back into key ids using the cached key table. A label that no
-                // longer matches a key in the keyring is dropped silently.
-                pt.Key = getKeyValues(this.Key.Split(new char[] { '\n' }), false);
+                // longer matches a key in the keyring is dropped silently. For Encrypt and
+                // CreateSignature the stored ids are kept when the keyring cannot be read.
+                bool usesKeys = pt.Action == PgpTask.ActionTypes.Encrypt || pt.Action == PgpTask.ActionTypes.CreateSignature;
+                if (usesKeys)
+                    GetKeys(false);
+                if (!usesKeys || m_keys != null)
+                    pt.Key = getKeyValues(this.Key.Split(new char[] { '\n' }), false);
                 pt.OutputASCII = this.OutputASCII;
                 pt.Password = this.Password;
                 pt.Result = this.ResultVariable;
@@ -386,9 +391,8 @@ namespace WelreRio.SqlServer.SSIS
                 return keys;
             }
 
-            // The key table is cached in m_keys, and the cache is created before loading starts.
-            // If loading fails, the empty or partly filled table is still cached and returned by
-            // later calls. It is only reloaded after a setter resets m_keys to null.
+            // The key table is cached in m_keys until a setter resets it to null. If loading
+            // fails, the empty or partly filled table is returned without caching it.
             public DualHashtable GetKeys(bool showErrors)
             {
                 if (m_keys != null)
@@ -514,10 +518,15 @@ namespace WelreRio.SqlServer.SSIS
 
                 // getKeyValues passes false here, so loading and storing properties never pop up a
                 // message box. Only the key editor's call through GetKeys() shows errors.
-                if (error != null && showErrors)
-                    UtilsUI.ShowException(error);
+                DualHashtable keys = m_keys;
+                if (error != null)
+                {
+                    m_keys = null;
+                    if (showErrors)
+                        UtilsUI.ShowException(error);
+                }
 
-                return m_keys;
+                return keys;
             }
 
             public void Dispose()

@@ -114,6 +114,32 @@ namespace WelreRio.SSISPlus.UI.Tests
             AssertWrittenBack(host, file, before, taskProperty, value);
         }
 
+        /// <summary>The editor opens on the task, the edit is made on the view's node (whose own descriptor gives the grid's rows), OK writes it back.</summary>
+        static void EditAndCommit(EditorHost host, Action<object, PropertyDescriptorCollection> edit)
+        {
+            using (Form form = host.CreateTaskEditorForm())
+            {
+                form.Show();
+                Application.DoEvents();
+                object node = ((ICustomTypeDescriptor)FindGrid(form).SelectedObject).GetPropertyOwner(null);
+                edit(node, TypeDescriptor.GetProperties(node));
+                ((Button)form.Controls["buttonOK"]).PerformClick();
+                Application.DoEvents();
+                Assert.True(form.DialogResult == DialogResult.OK, form.Controls.Find("_errorText", true).FirstOrDefault()?.Text);
+            }
+        }
+
+        /// <summary>An encrypt task whose public key ring cannot be read here keeps its stored key IDs when another setting is committed.</summary>
+        [Fact]
+        public void PgpEditorKeepsTheKeysWhenTheKeyRingCannotBeRead()
+        {
+            string file = WritePackage("PgpTask", "<Property Name=\"Action\" Value=\"Encrypt\" /><Property Name=\"PublicKeyRing\" Value=\"pub.asc\" /><Property Name=\"Key\" Value=\"90ABCDEF\" /><Property Name=\"Source\" Value=\"in.txt\" /><Property Name=\"Target\" Value=\"out.pgp\" />");
+            EditorHost host = EditorHost.Load(file, "T");
+            EditAndCommit(host, (node, properties) => TypeDescriptor.GetProperties(node, true)["Source"].SetValue(node, "other.txt"));
+            Assert.Equal("90ABCDEF", host.Snapshot()["Key"]);
+            File.Delete(file);
+        }
+
         /// <summary>The editor's changes, saved into the package file, hold the task property's new value.</summary>
         static void AssertWrittenBack(EditorHost host, string file, Dictionary<string, string> before, string taskProperty, string value)
         {

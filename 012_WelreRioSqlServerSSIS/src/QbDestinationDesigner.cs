@@ -49,6 +49,7 @@ namespace WelreRio.SqlServer.SSIS
 					m_action = action;
 					// A new action makes the earlier object choice stale, so the object is treated
 					// as cleared and the grid is refreshed.
+					SetProperty(DtsComponentObject, "DestinationObject", string.Empty);
 					entity = string.Empty;
 				}
 				if (entity != m_object)

@@ -332,7 +332,10 @@ namespace WelreRio.SqlServer.SSIS
 			/// </summary>
 			void _AddFilter(string filter)
 			{
-				object				filterObj = _NewFilter(_GetFilterType(filter));
+				Type				filterType = _GetFilterType(filter);
+				if (filterType == null)
+					return;
+				object				filterObj = _NewFilter(filterType);
 
 				PropertyInfo		pi = Query.GetType().GetProperty("Items");
 				Type				type = pi.PropertyType.GetElementType();
@@ -379,7 +382,7 @@ namespace WelreRio.SqlServer.SSIS
 				XmlElementAttribute[]	attrs = pi.GetCustomAttributes(typeof(XmlElementAttribute), true) as XmlElementAttribute[];
 				XmlElementAttribute attr = Array.Find(attrs, delegate(XmlElementAttribute attributeToTest){ return attributeToTest.ElementName == filter; });
 
-				return attr.Type;
+				return (attr != null) ? attr.Type : null;
 			}
 		}
 

@@ -761,7 +761,10 @@ namespace WelreRio.SqlServer.SSIS
 
 			private void AppendFilterToCollection(string query)
 			{
-				object obj = CreateInstance(GetElementType(query));
+				Type elementType = GetElementType(query);
+				if (elementType == null)
+					return;
+				object obj = CreateInstance(elementType);
 
 				PropertyInfo piItems = Query.GetType().GetProperty("Items");
 
@@ -812,7 +815,7 @@ namespace WelreRio.SqlServer.SSIS
 						return a.ElementName == filter;
 					}
 				);
-				return attr.Type;
+				return attr != null ? attr.Type : null;
 			}
 		}
 		private sealed class ResizableLB : ListBox

@@ -175,13 +175,14 @@ namespace WelreRio.SqlServer.SSIS
 					DataFlowObject outputColumn = outColumns[i];
 					IDTSOutputColumn90 outputSysColumn = (IDTSOutputColumn90) outputColumn.Tag;
 					// An output column whose external metadata ID is not in byColumnIds gives null
-					// here, which the fill and checkbox updates below do not expect.
+					// here; the checkbox update below is skipped for it.
 					DataFlowObject extInputColumn = (DataFlowObject) byColumnIds[outputSysColumn.ExternalMetadataColumnID];
 					MainGrid.AddDefaultRow();
 					m_lookupColumn.FillCellData(i, extInputColumn);
 					m_outColumn.FillCellData(i, outputColumn);
 
-					_UpdateCheckboxState(extInputColumn);
+					if (extInputColumn != null)
+						_UpdateCheckboxState(extInputColumn);
 				}
 				_UpdateHeaderCheckBoxState();
 

@@ -336,8 +336,10 @@ namespace WelreRio.SqlServer.SSIS
 					this.colLkpAvailableInputColumnLineageID.FillCellData(k, df);
 					this.colLkpDestinationColumnName.FillCellData(k, lk);
 					// Each loaded row also checks the matching box in the available-columns table,
-					// so the checkboxes reflect the saved outputs.
-					this.CheckColumnSelected(df);
+					// so the checkboxes reflect the saved outputs. An output whose external column
+					// is no longer listed has none.
+					if (df != null)
+						this.CheckColumnSelected(df);
 				}
 				this.UpdateHeaderCheckbox();
 

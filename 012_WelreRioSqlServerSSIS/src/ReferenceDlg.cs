@@ -135,8 +135,9 @@ namespace WelreRio.SqlServer.SSIS
 					else
 					{
 						// The SQL box holds an expression, so its evaluated text is what serves as
-						// the source. An evaluation error is not caught here.
-						source = m_evaluator.Evaluate(editSql.Text);
+						// the source. An evaluation error is reported as the validation message.
+						try { source = m_evaluator.Evaluate(editSql.Text); }
+						catch (Exception exception) { _ErrorMessage = exception.Message; }
 					}
 				}
 				else if (rbVariable.Checked)
@@ -412,7 +413,13 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			// Tables should only be reset when the user picks a new connection.
 
-			if (!rbTable.Checked) return;
+			if (!rbTable.Checked)
+			{
+				m_columnsInfo = null;
+				_ResetCombo(comboKeyCols);
+				_ResetCombo(comboValueCols);
+				return;
+			}
 
 			comboTables.RemoveAll();
 			comboTables.SelectedIndex = -1;

@@ -364,9 +364,11 @@ namespace WelreRio.SqlServer.SSIS
 		private void _ResetTablesList()
 		{
 			// Only the Table source depends on the connection. SQL and variable sources keep their
-			// text when the connection changes.
+			// text when the connection changes, but not the columns read from the old connection.
 			if (Lookup.Reference.SourceType != LookupPlus.ReferenceDef.SourceTypes.Table)
 			{
+				_ResetCombo(comboKeyCols);
+				_ResetCombo(comboValueCols);
 				return;
 			}
 

@@ -172,7 +172,11 @@ namespace WelreRio.SqlServer.SSIS
                 if (string.IsNullOrEmpty(tbNoOutputColumnsSql.Text))
                     error = Res.LookupPlus.ErrSpecifySql;
                 else
-                    source = eval.Evaluate(tbNoOutputColumnsSql.Text);
+                {
+                    // An evaluation error is reported as the validation message.
+                    try { source = eval.Evaluate(tbNoOutputColumnsSql.Text); }
+                    catch (Exception ex) { error = ex.Message; }
+                }
             }
             else if (rbVariable.Checked)
             {
@@ -350,10 +354,14 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private void cbTable_RemoveAll()
         {
-            // Only the table source depends on the table list. SQL and variable sources keep their
-            // key and value columns here.
+            // Only the table source depends on the table list. SQL and variable sources only drop
+            // the key and value columns read from the old connection.
             if (!rbTable.Checked)
+            {
+                this.columns = null;
+                cbKeyValueColumns_RemoveAll();
                 return;
+            }
 
             this.cbTable.RemoveAll();
             this.cbTable.SelectedIndex = -1;

@@ -224,8 +224,9 @@ namespace WelreRio.SqlServer.SSIS
                 else
                 {
                     // For an SQL source, the evaluated expression rather than the raw text decides
-                    // whether a source exists.
-                    source = this.expressionEvaluator.Evaluate(edSql.Text);
+                    // whether a source exists. An evaluation error is reported as the message.
+                    try { source = this.expressionEvaluator.Evaluate(edSql.Text); }
+                    catch (Exception ex) { message = ex.Message; }
                 }
             }
             else if (rbVariable.Checked)
@@ -438,10 +439,14 @@ namespace WelreRio.SqlServer.SSIS
 
         private void ClearRefColumns()
         {
-            // Only the table source depends on the connection's table list, so the other source
-            // types keep their state here.
+            // Only the table source depends on the connection's table list; the other source
+            // types only drop the columns read from the old connection.
             if (!rbTable.Checked)
+            {
+                nvCache = null;
+                ClearColumns();
                 return;
+            }
             this.twConnTable.RemoveAll();
             this.twConnTable.SelectedIndex = -1;
             this.twConnTable.Text = string.Empty;

@@ -47,6 +47,7 @@ namespace WelreRio.SqlServer.SSIS
 				if (action != m_action)
 				{
 					m_action = action;
+					SetProperty(DtsComponentObject, "DestinationEntity", string.Empty);
 					// A new action makes any earlier entity choice stale, so the entity is treated
 					// as cleared and the grid is refreshed.
 					entity = string.Empty;

@@ -592,6 +592,8 @@ namespace WelreRio.SqlServer.SSIS
 						al.Add(baseProps.Find("SourceVariable", false));
 					else
 						al.Add(baseProps.Find("Source", false));
+
+					al.Add(baseProps.Find("RemoveSource", false));
 				}
 
 				if (IsSigned)

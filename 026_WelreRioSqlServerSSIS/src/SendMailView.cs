@@ -478,6 +478,7 @@ namespace WelreRio.SqlServer.SSIS
                         arrProps.Add(baseProps.Find("SourceVariable", false));
                     else
                         arrProps.Add(baseProps.Find("Source", false));
+                    arrProps.Add(baseProps.Find("RemoveSource", false));
                 }
 
                 if (this.IsSigned)

@@ -481,6 +481,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					properties.Add(collection.Find("IsSourceVariable", false));
 					properties.Add(IsSourceVariable ? collection.Find("SourceVariable", false) : collection.Find("Source", false));
+					properties.Add(collection.Find("RemoveSource", false));
 				}
 
 				// Signature category

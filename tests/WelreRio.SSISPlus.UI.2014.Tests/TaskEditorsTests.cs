@@ -71,6 +71,7 @@ namespace WelreRio.SSISPlus.UI.Tests
         [InlineData("ParallelLoopTask", "<Property Name=\"PackageConnection\" Value=\"child.dtsx\" /><Property Name=\"ForEachLoop\" Value=\"Loop\" /><Property Name=\"MaxExecutables\" Value=\"2\" />", "MaxExecutables", "MaxExecutables", "4")]
         [InlineData("PgpTask", "<Property Name=\"Action\" Value=\"Encrypt\" /><Property Name=\"PublicKeyRing\" Value=\"pub.asc\" /><Property Name=\"Source\" Value=\"in.txt\" /><Property Name=\"Target\" Value=\"out.pgp\" />", "Source", "Source", "other.txt")]
         [InlineData("TemplateTask", "<Property Name=\"Template\" Value=\"Hello\" /><Property Name=\"IsResultVariable\" Value=\"True\" /><Property Name=\"Result\" Value=\"User::R\" />", "Template", "Template", "Bye")]
+        [InlineData("TemplateTask", "<Property Name=\"Template\" Value=\"Hello\" /><Property Name=\"InputEncoding\" Value=\"ascii\" /><Property Name=\"IsResultVariable\" Value=\"True\" /><Property Name=\"Result\" Value=\"User::R\" />", "Template", "Template", "Bye")]
         [InlineData("MessageQueueTaskPlus", "<Property Name=\"Action\" Value=\"Send\" /><Property Name=\"SourceMessageVariable\" Value=\"User::M\" />", "SourceMessageVariable", "SourceMessageVariable", "User::N")]
         [InlineData("FileTransferTask", "<Property Name=\"Connection\" Value=\"ftp\" /><Property Name=\"Action\" Value=\"ReceiveFiles\" /><Property Name=\"Local\" Value=\"dir\" /><Property Name=\"Remote\" Value=\"/in\" />", "Remote", "Remote", "/out")]
         [InlineData("SftpTask", "<Property Name=\"Connection\" Value=\"sftp\" /><Property Name=\"Action\" Value=\"ReceiveFiles\" /><Property Name=\"Local\" Value=\"dir\" /><Property Name=\"Remote\" Value=\"/in\" />", "Remote", "Remote", "/out")]
@@ -138,6 +139,34 @@ namespace WelreRio.SSISPlus.UI.Tests
             EditAndCommit(host, (node, properties) => TypeDescriptor.GetProperties(node, true)["Source"].SetValue(node, "other.txt"));
             Assert.Equal("90ABCDEF", host.Snapshot()["Key"]);
             File.Delete(file);
+        }
+
+        /// <summary>A read task switched from a terminator to a length shows an empty length (not the terminator's text) and takes the one entered.</summary>
+        [Fact]
+        public void StreamEditorSwitchedFromTerminatorToLengthTakesTheLength()
+        {
+            string file = WritePackage("StreamTask", "<Property Name=\"Action\" Value=\"Read\" /><Property Name=\"StreamVariable\" Value=\"User::S\" /><Property Name=\"ReadType\" Value=\"Terminator\" /><Property Name=\"Parameter1\" Value=\"END\" /><Property Name=\"ResultVariable\" Value=\"User::R\" />");
+            EditorHost host = EditorHost.Load(file, "T");
+            var before = host.Snapshot();
+            EditAndCommit(host, (node, properties) =>
+            {
+                properties["Read"].SetValue(node, ((object[])node.GetType().GetMethod("GetReadTypes").Invoke(node, null))[1]);
+                properties = TypeDescriptor.GetProperties(node);
+                Assert.Equal(0, properties["Length"].GetValue(node));
+                properties["Length"].SetValue(node, 16);
+            });
+            AssertWrittenBack(host, file, before, "Parameter1", "16");
+        }
+
+        /// <summary>A send-mail task that sends a message taken from a file shows whether that file is removed, and writes the choice back.</summary>
+        [Fact]
+        public void SendMailEditorWritesRemoveSourceForAMessageFromAFile()
+        {
+            string file = WritePackage("SendMailTask", "<Property Name=\"IsNewMail\" Value=\"False\" /><Property Name=\"Source\" Value=\"in.eml\" /><Property Name=\"Delivery\" Value=\"File\" /><Property Name=\"Target\" Value=\"out.eml\" />");
+            EditorHost host = EditorHost.Load(file, "T");
+            var before = host.Snapshot();
+            EditAndCommit(host, (node, properties) => properties["RemoveSource"].SetValue(node, true));
+            AssertWrittenBack(host, file, before, "RemoveSource", "True");
         }
 
         /// <summary>The editor's changes, saved into the package file, hold the task property's new value.</summary>

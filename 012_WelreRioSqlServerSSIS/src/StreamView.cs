@@ -341,7 +341,7 @@ namespace WelreRio.SqlServer.SSIS
 				m_isParameter1Variable = t.IsParameter1Variable;
 				m_parameter1 = t.Parameter1;
 
-				Read = ReadTypesString[(int)t.ReadType];
+				m_readType = ReadTypesString[(int)t.ReadType];
 
 				ResultVariable = t.ResultVariable;
 				CloseAtEnd = t.CloseAtEnd;
@@ -703,7 +703,13 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				set
 				{
-					m_readType = value;
+					if (m_readType != value)
+					{
+						m_readType = value;
+
+						// clear out param 1 string to prevent errors when trying to access them
+						m_parameter1 = string.Empty;
+					}
 				}
 			}
 

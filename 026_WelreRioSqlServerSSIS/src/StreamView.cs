@@ -336,7 +336,7 @@ namespace WelreRio.SqlServer.SSIS
 				m_isParameter1Variable = task.IsParameter1Variable;
 				m_parameter1 = task.Parameter1;
 
-				Read = StreamView.ReadTypesString[(int)task.ReadType];
+				m_readType = StreamView.ReadTypesString[(int)task.ReadType];
 				ResultVariable = task.ResultVariable;
 
 				CloseAtEnd = task.CloseAtEnd;
@@ -745,7 +745,13 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				set
 				{
-					m_readType = value;
+					if (m_readType != value)
+					{
+						m_readType = value;
+
+						// clear out param 1 string to prevent errors when trying to access them
+						m_parameter1 = string.Empty;
+					}
 				}
 			}
 

@@ -286,6 +286,7 @@ namespace WelreRio.SqlServer.SSIS
 			bool					_bIsParameter1Variable;
 			// This holds the one action-specific value, which the task stores as Parameter1.
 			string					_sParameter1;
+			string					_sRead;
 
 			public StreamNode(TaskHost th, object stdServices)
 			{
@@ -323,7 +324,7 @@ namespace WelreRio.SqlServer.SSIS
 				// setters would clear the parameter.
 				_bIsParameter1Variable = task.IsParameter1Variable;
 				_sParameter1 = task.Parameter1;
-				Read = _saReadTypes[(int)task.ReadType];
+				_sRead = _saReadTypes[(int)task.ReadType];
 				ResultVariable = task.ResultVariable;
 				CloseAtEnd = task.CloseAtEnd;
 				Write = _saWriteTypes[(int)task.WriteType];
@@ -617,7 +618,19 @@ namespace WelreRio.SqlServer.SSIS
 			[RefreshProperties(RefreshProperties.All)]
 			[Editor(typeof(ListEditor), typeof(System.Drawing.Design.UITypeEditor))]
 			[TypeConverter(typeof(ListConverter))]
-			public string Read { get; set; }
+			public string Read
+			{
+				get { return _sRead; }
+				set
+				{
+					// A change of read type clears the parameter, as a terminator is no length.
+					if (_sRead != value)
+					{
+						_sRead = value;
+						_sParameter1 = string.Empty;
+					}
+				}
+			}
 
 			[LocalizablePropertyCategory(typeof(Res.Stream), "SettingsCategory")]
 			[LocalizablePropertyDescription(typeof(Res.Stream), "TermDescription")]

@@ -357,7 +357,7 @@ namespace WelreRio.SqlServer.SSIS
 				// would clear parameter1.
 				this.isVariable = task.IsParameter1Variable;
 				this.Filename = task.Parameter1;
-				this.Read = StreamView.readTypes[(int)task.ReadType];
+				this.read = StreamView.readTypes[(int)task.ReadType];
 				this.ResultVariable = task.ResultVariable;
 				this.CloseAtEnd = task.CloseAtEnd;
 				this.Write = StreamView.writeTypes[(int)task.WriteType];
@@ -735,9 +735,15 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					return this.read;
 				}
+				// A change of read type clears parameter1, as a terminator is no length.
 				set
 				{
-					this.read = value;
+					if (this.read != value)
+					{
+						this.read = value;
+						// reset to wipe off some cached values
+						this.parameter1 = string.Empty;
+					}
 				}
 			}
 

@@ -206,6 +206,7 @@ namespace WelreRio.SqlServer.SSIS
 					if (IntPtr.Size == 4)
 					{
 						UtilsUI.ShowException(Res.ScriptTaskPlus.VSAKBWarning, ExceptionMessageBoxSymbol.Information);
+						assembly = null;
 					}
 					else
 					{

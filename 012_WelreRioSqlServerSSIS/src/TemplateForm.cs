@@ -611,9 +611,8 @@ namespace WelreRio.SqlServer.SSIS
 
                         IDTSOutputColumn90 addedOutputColumn = m_componentUI.CreateNewOutputColumn(newColumnName);
 
-                        // The tag is set on RowsNumber - 2, the last real row, not on editRow;
-                        // these match only when the edited row is the last real one.
-                        gridControl.SetCellTag(gridControl.RowsNumber - 2, 0, addedOutputColumn);
+                        // The tag is set on the edited row, which now holds the new output column.
+                        gridControl.SetCellTag(editRow, 0, addedOutputColumn);
 
                             // Also, update its metadata.
                         string template = tbTemplate.Text;
@@ -705,6 +704,8 @@ namespace WelreRio.SqlServer.SSIS
 
             // Only the first selected row is copied.
             int r = gridControl.GetSelectedRows()[0];
+            if (r >= gridControl.RowsNumber - 1)
+                return;
 
             gridData[0, 0] = gridControl.GetCellString(r, 0);
             gridData[0, 1] = gridControl.GetCellString(r, 1);
@@ -752,6 +753,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 tbTemplate.Text = currentTemplate;
                 tbTemplate.Enabled = true;
+                m_prevRow = editRow;
             }
         }
 

@@ -637,6 +637,9 @@ namespace WelreRio.SqlServer.SSIS
 
 			int [] rows = grid.GetSelectedRows ();
 			int c = rows [0];
+			// The placeholder row has no column and so no template.
+			if ( c >= grid.RowsNumber - 1 )
+				return;
 			data [0, 0] = grid.GetCellString ( c, 0 );
 			data [0, 1] = grid.GetCellString ( c, 1 );
 			data [0, 2] = GetRowFormat ( c );
@@ -681,6 +684,7 @@ namespace WelreRio.SqlServer.SSIS
 
 								editBox1.Text = transform;
 								editBox1.Enabled = true;
+								iSelectedRow = iRow;
 							}
 						}
 					}

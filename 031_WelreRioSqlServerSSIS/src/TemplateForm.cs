@@ -751,7 +751,7 @@ namespace WelreRio.SqlServer.SSIS
 						resultsGrid.SetCellString(row, grid_cResultName, strColumnName);
 
 						IDTSOutputColumn100 output = r_componentUI.CreateNewOutputColumn(strColumnName);
-						resultsGrid.SetCellTag(resultsGrid.RowsNumber - 2, 0, output);
+						resultsGrid.SetCellTag(row, 0, output);
 
 						//Apply the current template to the new output column
 						string sTemplate = tbTemplate.Text;
@@ -1034,7 +1034,9 @@ namespace WelreRio.SqlServer.SSIS
             string[,] rowData = new string[1, resultsGrid.ColumnsNumber + 1];
 
             int iRow = (int)resultsGrid.GetSelectedRows()[0];
-
+            // The blank last row has no column and so no template.
+            if (iRow >= resultsGrid.RowsNumber - 1)
+                return;
 
 			rowData[0, 0] = resultsGrid.GetCellString(iRow, 0);
 			rowData[0, 1] = resultsGrid.GetCellString(iRow, 1);
@@ -1101,6 +1103,7 @@ namespace WelreRio.SqlServer.SSIS
 					SetTemplate(iNewRow, sTemplate);
 					tbTemplate.Text = sTemplate;
 					tbTemplate.Enabled = true;
+					r_currentRowIndex = iNewRow;
 				}
 			}
 		}

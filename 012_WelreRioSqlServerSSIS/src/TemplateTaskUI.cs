@@ -329,7 +329,8 @@ namespace WelreRio.SqlServer.SSIS
 				TemplateTask innerObject = (TemplateTask)m_taskHost.InnerObject;
 				// This maps a display name back to the encoding name the task stores, which
 				// reverses the lookup done in LoadProps.
-				innerObject.InputEncoding = (string)m_encodings[InputEncoding];
+				if (InputEncoding != null)
+					innerObject.InputEncoding = (string)m_encodings[InputEncoding];
 				innerObject.IsTemplateFile = IsTemplateFile;
 				innerObject.Template = Template;
 				innerObject.TemplateFormat = TemplateFormat;
@@ -337,7 +338,8 @@ namespace WelreRio.SqlServer.SSIS
 				innerObject.RemoveNewline = RemoveNewline;
 				innerObject.IsResultVariable = IsResultVariable;
 				innerObject.Result = Result;
-				innerObject.ResultEncoding = (string)m_encodings[ResultEncoding];
+				if (ResultEncoding != null)
+					innerObject.ResultEncoding = (string)m_encodings[ResultEncoding];
 
 				// Store parameters
 				Hashtable varHash = new Hashtable();
@@ -835,9 +837,8 @@ namespace WelreRio.SqlServer.SSIS
 							// Move earlier key to be something else (to resolve conflicts)
 							retVal.Remove(key);
 							key = string.Format("{0} ({1})", encoding.EncodingName, encoding.CodePage);
-							// BodyName is stored here rather than the upper-cased Name, so this
-							// re-added value can differ from the others in case.
-							retVal[key] = encoding.BodyName;
+							// The re-added value is the upper-cased web name, like the others.
+							retVal[key] = encoding.WebName.ToUpper();
 
 							// Return this key to original
 							key = string.Format("{0} ({1})", ei.DisplayName, ei.CodePage);

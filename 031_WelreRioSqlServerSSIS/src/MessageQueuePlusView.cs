@@ -229,8 +229,9 @@ namespace WelreRio.SqlServer.SSIS
                 MessageQueueTaskPlus innerObject = (MessageQueueTaskPlus)this.host.InnerObject;
                 innerObject.Action = this.Action;
                 // Reverse of the mapping in LoadProps: display key to stored encoding value. A
-                // null or unknown key gives null.
-                innerObject.MessageEncoding = (string)encodings[this.MessageEncoding];
+                // stored name that is not listed has no key and stays as it is.
+                if (this.MessageEncoding != null)
+                    innerObject.MessageEncoding = (string)encodings[this.MessageEncoding];
                 innerObject.MessageContentType = this.MessageContentType;
                 innerObject.OverwriteMessageExisting = this.OverwriteMessageExisting;
                 innerObject.OverwriteKeyExisting = this.OverwriteKeyExisting;

@@ -380,8 +380,10 @@ namespace WelreRio.SqlServer.SSIS
                 th.Name = Name;
                 th.Description = Description;
                 var tt = (TemplateTask)th.InnerObject;
-                // Turns the grid's encoding key back into the encoding name the task stores.
-                tt.InputEncoding = (string)eh[InputEncoding];
+                // Turns the grid's encoding key back into the encoding name the task stores; a
+                // stored name that is not listed has no key and stays as it is.
+                if (InputEncoding != null)
+                    tt.InputEncoding = (string)eh[InputEncoding];
                 tt.IsTemplateFile = IsTemplateFile;
                 tt.Template = Template;
                 tt.TemplateFormat = TemplateFormat;
@@ -389,7 +391,8 @@ namespace WelreRio.SqlServer.SSIS
                 tt.RemoveNewline = RemoveNewline;
                 tt.IsResultVariable = IsResultVariable;
                 tt.Result = Result;
-                tt.ResultEncoding = (string)eh[ResultEncoding];
+                if (ResultEncoding != null)
+                    tt.ResultEncoding = (string)eh[ResultEncoding];
                 // Each parameter is saved as its string form under its argument name. Parameters
                 // dropped from the current macro are not written.
                 var vars = new Hashtable();

@@ -817,7 +817,7 @@ namespace WelreRio.SqlServer.SSIS
                         Encoding encoding = Encoding.GetEncoding((string)result[displayName]);
                         result.Remove(displayName);
                         displayName = string.Format(@"{0} ({1})", encoding.EncodingName, encoding.CodePage);
-                        result[displayName] = encoding.BodyName;
+                        result[displayName] = encoding.WebName.ToUpper();
                         displayName = string.Format(@"{0} ({1})", ei.DisplayName, ei.CodePage);
                     }
 

@@ -58,7 +58,7 @@ internal sealed class BsonDocumentBuilder
 					var childDoc = GetDocumentForNestingLevel(e, nestingLevel);
 
 					// root or existing doc need to be maintained
-					if (previousDocName != e.DocNames[nestingLevel])
+					if (previousDocName != string.Join(".", e.DocNames.Take(nestingLevel + 1)))
 					{
 						// points to next nested level or null at the very end
 						object target = null;
@@ -71,7 +71,7 @@ internal sealed class BsonDocumentBuilder
 
 						string docName = e.DocNames[nestingLevel];
 						// This check stops a name shared by several columns from being added
-						// twice. previousDocName only skips names repeated back to back.
+						// twice. previousDocName only skips paths repeated back to back.
 						if (!childDoc.Contains(docName))
 						{
 							// add document if its not there
@@ -83,7 +83,7 @@ internal sealed class BsonDocumentBuilder
 						}
 					}
 
-					previousDocName = e.DocNames[nestingLevel];
+					previousDocName = string.Join(".", e.DocNames.Take(nestingLevel + 1));
 				}
 			}
 		}

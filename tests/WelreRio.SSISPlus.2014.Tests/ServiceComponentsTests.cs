@@ -198,6 +198,22 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        // The MongoDB destination's document template holds every column's path, also where two paths end in the same
+        // name under different parents (the column names' separator is a hidden string, so the paths are given split).
+        [Fact]
+        public void MongoDbDestination_TemplateHoldsPathsEndingInTheSameName()
+        {
+            var columns = new[] { "billing.address.city", "shipping.address.city" }.Select(path =>
+            {
+                var column = new WelreRio.MongoDb.DestinationColumnInfo();
+                typeof(WelreRio.MongoDb.DestinationColumnInfo).GetField("m_docNames", Private).SetValue(column, path.Split('.'));
+                return column;
+            }).ToList();
+
+            Assert.Equal("{ \"billing\" : { \"address\" : { \"city\" : null } }, \"shipping\" : { \"address\" : { \"city\" : null } } }",
+                new BsonDocumentBuilder(columns).CreateDocument().ToString());
+        }
+
         // The source samples the collection through an aggregation whose $limit stage is formatted from a hidden string,
         // which the stand-in does not decode, so designing it stops there. (Its collection property is named by a hidden
         // string too: it is given under the name the stand-in returns, which the component itself creates and reads.)

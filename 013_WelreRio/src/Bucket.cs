@@ -299,7 +299,7 @@ sealed class BinaryEntryCache : ICacheBucket<object[]>
                 count++;
             }
         }
-        catch (IOException) { }
+        catch (IOException) { throw; }
         this._last = entry;
         // Flushed so the enumerators, which seek on the same stream, see every byte written.
         _stream.Flush();
@@ -439,6 +439,9 @@ sealed class FileRowBucket : ICacheBucket<BufferRow>
     public FileStream Create()
     {
         // File.Create overwrites, so each CacheEntries call starts the file again.
+        if (_input != null)
+            _input.Close();
+        _input = null;
         return File.Create(this._tempDir, this._bufferSize, FileOptions.SequentialScan);
     }
 

@@ -319,6 +319,8 @@ internal sealed class BucketPool<T> : System.IDisposable
         }
         catch (Exception)
         {
+            Interlocked.Decrement (ref flushCount);
+
             // Let no one keep waiting.
             offloadEvent.Set ();
 
@@ -349,7 +351,10 @@ internal sealed class BucketPool<T> : System.IDisposable
                 var storage = ((SortableBucket<T>)bucket._bucket).Storage;
 
                 // Track a recyclable memory buffer.
-                memoryBuffers.Add(storage);
+                lock (memoryBuffers)
+                {
+                    memoryBuffers.Add(storage);
+                }
                 // Subtracts the storage length, the same amount PlaceABucket added.
                 totalLoadedSize -= storage.Length;
             }
@@ -478,11 +483,18 @@ internal sealed class BucketPool<T> : System.IDisposable
             // Only buckets of at most maxResultSize rows are merged; larger ones stay. Both calls
             // use the same predicate under one lock, so they select the same buckets.
             bucket = this.unsortedBuckets.FindAll (FitsInMemory);
-            cacheArgs = ExtractSortedBuckets (bucket,-1);
+            lock (this.buckets)
+            {
+                // Unsorted buckets were never added to the loaded total.
+                long loaded = totalLoadedSize;
+                cacheArgs = ExtractSortedBuckets (bucket,-1);
+                totalLoadedSize = loaded;
+            }
 
             this.unsortedBuckets.RemoveAll (FitsInMemory);
         }
 
+        Interlocked.Increment (ref flushCount);
         CacheSorted (cacheArgs);
     }
     #endregion

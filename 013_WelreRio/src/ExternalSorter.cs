@@ -326,10 +326,15 @@ internal sealed class ExternalSorter<T> : System.IDisposable
         // MarkDataEnd performs the check.
         Interlocked.Increment(ref offloadsCount);
 
-        // Iterate thru all the data and queue the buffers for sorting.
-        SortDataDelegated(dataGenerator, new BufferAddHandler(CacheSorted));
-
-        Interlocked.Decrement(ref offloadsCount);
+        try
+        {
+            // Iterate thru all the data and queue the buffers for sorting.
+            SortDataDelegated(dataGenerator, new BufferAddHandler(CacheSorted));
+        }
+        finally
+        {
+            Interlocked.Decrement(ref offloadsCount);
+        }
     }
 
     /// <summary>

@@ -32,6 +32,24 @@ namespace WelreRio.SSISPlus2014.Tests
             }
         }
 
+        // A row source that fails while the sorter reads it leaves the failure to the caller, and the sort still ends.
+        [Fact]
+        public void ExternalSorter_EndsTheSort_WhenItsRowSourceFails()
+        {
+            using (var sorter = new ExternalSorter<int>((a, b) => a.CompareTo(b)) { BucketCacher = size => null })
+            {
+                sorter.BeginSorting();
+                Assert.Throws<System.IO.IOException>(() => sorter.AddBucket(Failing()));
+                Assert.True(sorter.MarkDataEnd().AsyncWaitHandle.WaitOne(5000));
+            }
+        }
+
+        static IEnumerator<int> Failing()
+        {
+            yield return 1;
+            throw new System.IO.IOException("The source is gone.");
+        }
+
         static BufferRow Row(string name, int number) => new BufferRow(new object[] { name, number });
     }
 }

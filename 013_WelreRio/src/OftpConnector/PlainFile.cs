@@ -44,7 +44,7 @@ namespace OftpConnector {
         public int GetNextRecord(out byte[] buffer, out int offset, int maxLength) {
             // Clamps the request to the bytes left, so at end of file it becomes zero and Read
             // returns zero.
-            maxLength = Math.Min(maxLength, (int)(fileStream.Length - fileStream.Position));
+            maxLength = (int)Math.Min(maxLength, fileStream.Length - fileStream.Position);
             // The buffer is reused and only grows, so callers must copy the returned bytes before
             // the next call.
             if (this.buffer == null || this.buffer.Length < maxLength)

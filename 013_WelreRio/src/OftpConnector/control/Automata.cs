@@ -570,7 +570,7 @@ namespace OftpConnector.control
         /// Waiting for the network to drop after a protocol error. Late peer messages, user data
         /// and further invalid buffers reenter this state and are otherwise ignored. Its own
         /// TIME_OUT and N_RST_IND just request a disconnect and go to IDLE. It takes no common
-        /// network set, so this state has no N_DISC_IND entry.
+        /// network set, so it lists its own N_DISC_IND and F_ABORT_RQ entries, which go to IDLE.
         /// </summary>
         private void Configure_WF_NDISC()
         {
@@ -587,6 +587,14 @@ namespace OftpConnector.control
                                                               {
                                                                   new OutPair(OutEvent.N_DISC_RQ, null)
                                                               }))
+                .PermitIf(InEvent.N_DISC_IND, State.IDLE, () => FireOutsWithTimerAction
+                                                              (TimerAct.Stop, new OutPair[0]))
+                .PermitIf(InEvent.F_ABORT_RQ, State.IDLE, () => FireOutsWithTimerAction
+                                                              (TimerAct.Stop,
+                                                               new[]
+                                                               {
+                                                                   new OutPair(OutEvent.N_DISC_RQ, null)
+                                                               }))
                 .PermitReentry(InEvent.InvalidBuffer)
                 .Permit(InEvent.F_EERP_RQ, State.UserError)
                 .Permit(InEvent.F_NERP_RQ, State.UserError)

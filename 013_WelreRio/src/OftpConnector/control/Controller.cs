@@ -104,14 +104,20 @@ namespace OftpConnector.control
 
       /// <summary>
       /// Reset and Set bracket DoEvent so QueueBuffer callers block while an event is being
-      /// processed; an exception from DoEvent leaves the handle reset.
+      /// processed; the handle is set again even if DoEvent throws.
       /// </summary>
       internal void PostEvent(OftpArgs.F_BASE e)
       {
          processingWaitHandle.Reset();
-         DOut("Controller initiated processing event {0:X4}", e.EventId);
-         stateMachine.DoEvent(e);
-         processingWaitHandle.Set();
+         try
+         {
+            DOut("Controller initiated processing event {0:X4}", e.EventId);
+            stateMachine.DoEvent(e);
+         }
+         finally
+         {
+            processingWaitHandle.Set();
+         }
       }
 
       /// <summary>
@@ -165,7 +171,7 @@ namespace OftpConnector.control
                networker.Launch();
                // Outgoing connect is confirmed to the state machine right after the streams start,
                // since the client is already connected.
-               PostEvent(new OftpArgs.F_BASE(InEvent.N_CON_CF));
+               stateMachine.DoEvent(new OftpArgs.F_BASE(InEvent.N_CON_CF));
                break;
             case OutEvent.N_DISC_RQ:
                networker.Release();

@@ -118,6 +118,12 @@ namespace OftpConnector.control
          // CheckSignature(true) checks the signature only; with larmOnError set, the certificate
          // chain is also validated.
          sig.CheckSignature(!larmOnError);
+         // Every signer must be the remote certificate, where one is set.
+         foreach (SignerInfo si in sig.SignerInfos)
+         {
+            if (remoteCert != null && (si.Certificate == null || !si.Certificate.RawData.SequenceEqual(remoteCert.RawData)))
+               throw new CryptographicException("Signer certificate does not match the remote certificate.");
+         }
       }
 
       public CryptoStream GetSigningStream(Stream baseStream)

@@ -210,8 +210,9 @@ namespace OftpConnector.control
         {
             SSID sessA = mCtxt.inputBuf.GetBuffer<SSID>();
 
+            bool requestedAuth = mCtxt.UseAuthentication;
             bool capsOk = InitValuesOFTP() && Conn_P2();
-            bool authOk = (sessA.AuthenticationCaps == Confirmation.Yes) == mCtxt.UseAuthentication;
+            bool authOk = (sessA.AuthenticationCaps == Confirmation.Yes) == requestedAuth;
 
             mCtxt.UseCompression &= mConfig.AllowCompression;
             mCtxt.CanRestart &= mConfig.AllowRestart;
@@ -273,11 +274,12 @@ namespace OftpConnector.control
         {
             ResetTimer();
 
+            bool requestedAuth = mCtxt.UseAuthentication;
             InitValuesISO(conrs);
 
             mNwk.ResetBuffer();
 
-            if (Conn_P2() && conrs.UseAuthentication==mCtxt.UseAuthentication)
+            if (Conn_P2() && conrs.UseAuthentication==requestedAuth)
             {
                 mCtxt.Mode = Tools.MergeModes(mConfig.AllowedModes, mCtxt.Mode);
 
@@ -288,7 +290,7 @@ namespace OftpConnector.control
 
                 return State.WF_SECD;
             }
-            mCtrl.ReportError(conrs.UseAuthentication != mCtxt.UseAuthentication
+            mCtrl.ReportError(conrs.UseAuthentication != requestedAuth
                 ? SessionReasonCode.IncompatibleCapabilitiesMode
                 : SessionReasonCode.ProtocolViolation);
             return State.WF_NDISC;
@@ -513,7 +515,7 @@ namespace OftpConnector.control
             mCtrl.OnOutEvent(OutEvent.F_CLOSE_FILE_CF, new OftpArgs.F_CLOSE_FILE_RS()
             {
                 Confirmed = true,
-                ChangeDirection = !(efpaA.ChangeDirection == Confirmation.Yes)
+                ChangeDirection = efpaA.ChangeDirection == Confirmation.Yes
             });
 
             if (efpaA.ChangeDirection == Confirmation.Yes)

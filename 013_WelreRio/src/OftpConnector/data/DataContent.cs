@@ -53,10 +53,10 @@ namespace OftpConnector.data
 				byte[] data;
 				int offset;
 				int readSize			= _file.GetNextRecord(out data, out offset, GetRemainingFileSize(_buffer.Length - buffIndex - 1)); //reserve one for EOR
-				_recordsCount++;
 				_hasher?.HashBytes(data, offset, readSize);
 
 				if (readSize == 0) break;
+				_recordsCount++;
 
 				if (!_compression) //dont copy things one by one
 				{
@@ -113,6 +113,7 @@ namespace OftpConnector.data
 					}
 					_buffer[ctrlIndex]	= MakeCtrlByte(false, isRepeat, (isRepeat) ? ctrlValue - 1 : ctrlValue);
 				}
+				MarkLastCtrlByte(ctrlIndex);
 			}
 
 			//EOR bit

@@ -54,7 +54,7 @@ namespace OftpConnector.data
 		public int CompareTo(OftpDateTime other)
 		{
 			int rs	= DateTime.CompareTo(other.DateTime);
-			return (rs == 0 ? other.Counter - Counter : rs);
+			return (rs == 0 ? Counter.CompareTo(other.Counter) : rs);
 		}
 
 		public int CompareTo(object obj)

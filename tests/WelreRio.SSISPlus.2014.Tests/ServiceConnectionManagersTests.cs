@@ -190,6 +190,34 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        // The OFTP link reads each record whole (its 4-byte header, then its data), also where the network hands out
+        // a few bytes a read.
+        [Fact]
+        public void OftpTransmissionStream_ReadsWholeRecords_FromALinkThatGivesFewBytesARead()
+        {
+            var wire = new MemoryStream();
+            var sending = new OftpConnector.data.TransmissionStream(wire, 64, false);
+            foreach (var record in new[] { "SSRM ready", "SSID O0013WELRERIO" })
+            {
+                sending.Write(Encoding.ASCII.GetBytes(record), 0, record.Length);
+                sending.Commit();
+            }
+
+            var receiving = new OftpConnector.data.TransmissionStream(new SlowStream(wire.ToArray()), 64, true);
+            var first = new byte[10];
+            var second = new byte[18];
+            receiving.Read(first, 0, first.Length);
+            receiving.Read(second, 0, second.Length);
+            Assert.Equal("SSRM ready|SSID O0013WELRERIO", Encoding.ASCII.GetString(first) + "|" + Encoding.ASCII.GetString(second));
+        }
+
+        /// <summary>A network stream that gives at most three bytes a read, as a slow link does.</summary>
+        sealed class SlowStream : MemoryStream
+        {
+            public SlowStream(byte[] bytes) : base(bytes) { }
+            public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 3)); }
+        }
+
         /// <summary>The QuickBooks gateway (part 033) on a loopback port over a new company file, user ssis/secret.</summary>
         internal static WelreRio.Intuit.QuickBooks.QbServer Gateway(out int port)
         {

@@ -374,6 +374,18 @@ namespace OftpConnector.data
                 _body = new byte[newSize];
         }
 
+        private void ReadFull(byte[] buffer, int count)
+        {
+            int got = 0;
+            while (got < count)
+            {
+                int n = _stream.Read(buffer, got, count - got);
+                if (n == 0)
+                    throw new EndOfStreamException();
+                got += n;
+            }
+        }
+
         public override int Read(byte[] data, int offset, int count)
         {
             if (!_isInput) throw new InvalidOperationException();
@@ -384,8 +396,7 @@ namespace OftpConnector.data
             // counters are zero at that point.
             if (_remaining == 0 && _wasRead == 0)
             {
-                if (_stream.Read(_buf, 0, HEADER_SIZE) == 0)
-                    throw new EndOfStreamException();
+                ReadFull(_buf, HEADER_SIZE);
 
                 // Byte 0 is the record flag; zeroing it leaves a 3-byte big-endian length, which
                 // counts the 4 header bytes too.
@@ -405,7 +416,7 @@ namespace OftpConnector.data
                 if (_wasRead > _body.Length)
                     throw new IndexOutOfRangeException();
                 lock (_buf)
-                    _stream.Read(_body, 0, _wasRead);
+                    ReadFull(_body, _wasRead);
             }
             // A read may not cross a record boundary; the caller must ask for no more than what is
             // left in the current record.

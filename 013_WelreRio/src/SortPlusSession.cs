@@ -466,7 +466,7 @@ internal sealed class SortPlusSession : IDisposable
 					object val = row[i];
 					if (val == null)
 					{
-						buffer.SetNull(i);
+						buffer.SetNull(columnMap[i]);
 					}
 					else
 					{

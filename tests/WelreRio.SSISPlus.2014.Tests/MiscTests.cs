@@ -172,6 +172,39 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(DTSExecResult.Failure, package.Execute());
         }
 
+        // Behind the licence check, Sort Plus writes the sorted rows into an output buffer whose columns lie in another
+        // order than the output's; a null goes to its own column.
+        [Fact]
+        public void SortPlus_WritesANullIntoItsOwnColumn_WhenTheOutputBufferOrdersColumnsOtherwise()
+        {
+            var flow = new Flow<WelreRio.SqlServer.SSIS.SortPlus>("", "");
+            var output = flow.Md.OutputCollection[0];
+            var name = output.OutputColumnCollection.New();
+            name.Name = "name";
+            name.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR, 10, 0, 0, 0);
+            name.SortKeyPosition = 1;
+            var number = output.OutputColumnCollection.New();
+            number.Name = "n";
+            number.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I4, 0, 0, 0, 0);
+            var input = flow.Input(new[] { "name:DT_WSTR:10", "n:DT_I4" }, new object[] { "b", 2 }, new object[] { "a", null });
+            input.SetEndOfRowset();
+            // the output goes downstream, in a buffer that holds the output's columns last to first
+            flow.Pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, flow.Pipe.ComponentMetaDataCollection.New().InputCollection.New());
+            var buffer = OutputBuffers.NewOutputBuffer(flow.Pipe, flow.Component, output);
+            var set = typeof(PipelineBuffer).GetField("Set", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(buffer);
+            Array.Reverse((Array)set.GetType().GetField("Columns").GetValue(set));
+
+            flow.Component.PreExecute();
+            flow.Component.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
+            flow.Component.ProcessInput(flow.Md.InputCollection[0].ID, input);
+            flow.Component.PostExecute();
+
+            var rows = new List<string>();
+            for (buffer.CurrentRow = 0; buffer.CurrentRow < buffer.RowCount; buffer.CurrentRow++)
+                rows.Add(buffer[1] + ":" + (buffer.IsNull(0) ? "null" : buffer[0].ToString()));
+            Assert.Equal(new[] { "a:null", "b:2" }, rows);
+        }
+
         // The package connection loads a package file (through the runner's option parser) and finds a component
         // inside it by its path; the manager hands out no connection without a licence.
         [Fact]

@@ -218,7 +218,7 @@ internal sealed class EdiMappingParser
 
             // Verify segment match
             if (mySegFields[0].Equals(mySegment.segcode)
-                || Regex.IsMatch(myEDIBuffer.getCurrentSegment().Trim(), @"^" + mySegment.segcode))
+                || Regex.IsMatch(myEDIBuffer.getCurrentSegment().Trim(), @"^(?:" + mySegment.segcode + @")(?![A-Za-z0-9])"))
             {
                 // segment overflow detection
                 if (segmentModelOccurs >= _maxOccurs)

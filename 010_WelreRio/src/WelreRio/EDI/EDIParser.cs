@@ -249,7 +249,7 @@ namespace WelreRio.EDI
 					// segment, so segcode values containing regex metacharacters match as
 					// patterns.
 					if ( currentSegmentCode.Equals( expectedSegment.segcode ) ||
-						 Regex.IsMatch(segmentReader.getCurrentSegment().Trim(), "^" + expectedSegment.segcode) )
+						 Regex.IsMatch(segmentReader.getCurrentSegment().Trim(), "^(?:" + expectedSegment.segcode + ")(?![A-Za-z0-9])") )
 					{
 						if ( currentExpectedSegmentCount >= maxExpected )
 						{

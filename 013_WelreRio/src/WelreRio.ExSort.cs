@@ -292,8 +292,8 @@ internal sealed class SortableBucket<T> : IReverseEnumerable<T>, ISortableBucket
 
     public void Sort(System.Collections.Generic.IComparer<T> comparer)
     {
-        // This sorts the whole storage array, not just the first count items.
-        Array.Sort(items, comparer);
+        // This sorts only the first count items of the storage array.
+        Array.Sort(items, 0, this.count, comparer);
     }
 
     public long Count

@@ -150,7 +150,7 @@ namespace WelreRio.AmqpClient
 
             public void ReleaseResources()
             {
-                if (_originalConnectionHashCode > 0
+                if (_originalConnectionHashCode != 0
                     && OriginSession.TryRemove(_originalConnectionHashCode, out var session)
                     && session != null
                     && session.IsClosed == false)

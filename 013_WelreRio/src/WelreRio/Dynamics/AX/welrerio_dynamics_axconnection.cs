@@ -924,7 +924,7 @@ namespace WelreRio.Dynamics.AX
 				int fieldCount = (int)dictTable.Call(af.S.A.bme(-516174537));
 
 				// Add available columns in metadata order
-				for (int i = 1; i < fieldCount; i++)
+				for (int i = 1; i <= fieldCount; i++)
 				{
 					// Extract next field Id
 					int fieldId = (int)dictTable.Call(af.S.A.bme(-516174556), i);

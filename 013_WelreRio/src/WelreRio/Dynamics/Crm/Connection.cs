@@ -1045,8 +1045,12 @@ namespace WelreRio.Dynamics.Crm
 				if(xmlResult.DocumentElement.GetAttribute(@"morerecords") == @"1")
 				{
 					nPage++;
+					XmlDocument xmlFetch = new XmlDocument();
+					xmlFetch.LoadXml(strFetchXml);
+					xmlFetch.DocumentElement.SetAttribute(@"page", nPage.ToString(CultureInfo.InvariantCulture));
+					xmlFetch.DocumentElement.SetAttribute(@"paging-cookie", xmlResult.DocumentElement.GetAttribute(@"paging-cookie"));
 					xmlResult.LoadXml(
-						Fetch(string.Format(strFetchXml, nPage, xmlResult.DocumentElement.Attributes[@"paging-cookie"].InnerXml))
+						Fetch(xmlFetch.OuterXml)
 					);
 				}
 				else
@@ -1346,7 +1350,7 @@ namespace WelreRio.Dynamics.Crm
 		internal static string GetUrl(string host, string protocol)
 		{
 			string url = host;
-			if(!url.StartsWith(@"https://")) url = protocol + @"://" + url;
+			if(!url.StartsWith(@"https://") && !url.StartsWith(@"http://")) url = protocol + @"://" + url;
 			return url;
 		}
 		#endregion
@@ -1627,7 +1631,7 @@ namespace WelreRio.Dynamics.Crm
 			}
 
 			// cached hit
-			Guid id = new Guid(Convert.ToString(records[0][ec.PrimaryKey]));
+			Guid id = new Guid(((XmlNode)records[0][ec.PrimaryKey]).InnerText);
 			ec.PrimaryFieldToId[lookupValue] = id;
 			return id;
 		}

@@ -150,14 +150,18 @@ namespace WelreRio.Dynamics.Crm
 						Expect100Continue = false;
 
 					// WhoAmI is the first real call on the organization service. It checks the
-					// credentials and URL, and supplies the server version returned in the
-					// "Version" field.
+					// credentials and URL. RetrieveVersion then supplies the server version
+					// returned in the "Version" field.
 					OrganizationRequest whoAmIRequest = new OrganizationRequest();
 					whoAmIRequest.RequestName = "WhoAmI";
 					OrganizationResponse whoAmIResponse =
 						(OrganizationResponse)serviceCrm.Execute(whoAmIRequest);
+					OrganizationRequest versionRequest = new OrganizationRequest();
+					versionRequest.RequestName = "RetrieveVersion";
+					OrganizationResponse versionResponse =
+						(OrganizationResponse)serviceCrm.Execute(versionRequest);
 					conn.ServerVersion = new Version((string)
-						whoAmIResponse["Version"]);
+						versionResponse["Version"]);
 				}
 			}
 			catch

@@ -610,6 +610,13 @@ namespace WelreRio.Dynamics.Crm
 			{
 				// Each response is expected to hold an EntityCollection as its first result, which
 				// is what the fetch and RetrieveMultiple requests built for this step return.
+				// A failed lookup has no response. Its status already holds the fault, and the record
+				// is dropped so that the update step does not create it in its place.
+				if (responses[k].Response == null)
+				{
+					records[requests.GetRequestItem(k)] = null;
+					continue;
+				}
 				EntityCollection retrieved = (EntityCollection)responses[k].Response.Results[0].Value;
 				int requestIndex = requests.GetRequestItem(k);
 				IDictionary values = records[requestIndex] as IDictionary;
@@ -949,7 +956,7 @@ namespace WelreRio.Dynamics.Crm
 
 				// Create upsert request
 				OrganizationRequest request = new OrganizationRequest();
-				request.RequestName = "Upsert";
+				request.RequestName = "RetrieveMultiple";
 
 				string alternateKeyFilter = string.Empty;
 				// Null key values are rejected, except the primary key, which may be absent. When
@@ -971,14 +978,14 @@ namespace WelreRio.Dynamics.Crm
 				if (!string.IsNullOrEmpty(alternateKeyFilter))
 				{
 					FetchExpression groupFetchExpression = new FetchExpression();
-					// count=1 with page=1 returns at most one match for each record, so the
-					// multiple-match handling never sees more than one row from this fetch.
+					// Only the first page of at most 2000 rows is read, so any matches beyond
+					// 2000 are not seen.
 					groupFetchExpression.Query = string.Format("<fetch mapping='logical' count='{0}' page='{1}' {2}><entity name='{3}'><attribute name='{4}'/><filter type='and'>{5}</filter></entity></fetch>",
-						1,
+						2000,
 						1,
 						string.Empty,
 						Name,
-						string.Format("{0}id", cache.PrimaryKey),
+						cache.PrimaryKey,
 						alternateKeyFilter);
 					request["Query"] = groupFetchExpression;
 
@@ -997,8 +1004,8 @@ namespace WelreRio.Dynamics.Crm
 			Batch requests = new Batch();
 
 			// This is the path to the record ID in an Upsert response. GetResultValue splits only
-			// on "|", so this string is used whole as the result key.
-			requests.IdAttribute = "Target.Id";
+			// on "|", so the path is written with "|".
+			requests.IdAttribute = "Target|Id";
 
 			for (int i = records.Length, k = 0; k < i; k ++)
 			{
@@ -1627,18 +1634,18 @@ namespace WelreRio.Dynamics.Crm
 				if (value == null)
 					return null;
 
-				OrganizationRequest request = new OrganizationRequest{RequestName="Assign"};
+				OrganizationRequest request = new OrganizationRequest{RequestName="SetState"};
 				EntityReference entityReference = new EntityReference();
 				entityReference.LogicalName = entityName;
 				entityReference.Id = id;
-				request["Target"] = entityReference;
+				request["EntityMoniker"] = entityReference;
 				OptionSetValue state = new OptionSetValue();
-				// The boolean is sent as 1 or 0 in Assignee, with -1 as OwnerType.
+				// The boolean is sent as 1 or 0 in State, with -1 as Status.
 				state.Value = Convert.ToInt32(Convert.ToBoolean(value));
-				request["Assignee"] = state;
+				request["State"] = state;
 				OptionSetValue status = new OptionSetValue();
 				status.Value = -1;
-				request["OwnerType"] = status;
+				request["Status"] = status;
 				return request;
 			}
 

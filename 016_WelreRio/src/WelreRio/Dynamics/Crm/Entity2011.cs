@@ -623,6 +623,12 @@ namespace WelreRio.Dynamics.Crm
             int responsesCount = responses.Count;
             for (int i = 0; i < responsesCount; i++)
             {
+                // A faulted lookup has no response: its status keeps the fault and the record is dropped.
+                if (responses[i].Response == null)
+                {
+                    recs[batch.GetRequestItem(i)] = null;
+                    continue;
+                }
                 // Each RetrieveMultiple response holds its EntityCollection as the first result.
                 var entities = (EntityCollection)responses[i].Response.Results[0].Value;
 
@@ -909,7 +915,7 @@ namespace WelreRio.Dynamics.Crm
                         "<filter type='and'>{5}</filter>" +
                         "</entity>" +
                         "</fetch>",
-                        1, 1, String.Empty,
+                        2000, 1, String.Empty,
                         Name, String.Format("<attribute name='{0}' />", entityData.PrimaryKey), query);
 
                     request["Query"] = fe;

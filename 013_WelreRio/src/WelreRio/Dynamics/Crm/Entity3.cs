@@ -669,7 +669,7 @@ namespace WelreRio.Dynamics.Crm {
                 WelreRio.Dynamics.Crm3.Service.Request request = null;
                 // These comparisons are case-sensitive, unlike the ones in ConstructStateUpdate.
                 // For an entity name that is not matched, the column is ignored.
-                if (entityName == "queue")
+                if (entityName == "team")
                 {
                     WelreRio.Dynamics.Crm3.Service.SetParentTeamRequest teamRequest = new WelreRio.Dynamics.Crm3.Service.SetParentTeamRequest();
                     teamRequest.TeamId = id;
@@ -984,6 +984,7 @@ namespace WelreRio.Dynamics.Crm {
             {
                 this.m_attrType = type;
                 _reference = reference;
+                this._val = null;
                 switch (this.m_attrType)
                 {
                     case WelreRio.Dynamics.Crm3.MetadataService.AttributeType.Boolean:
@@ -1141,7 +1142,7 @@ namespace WelreRio.Dynamics.Crm {
                     // separate still run the conversion. The one Property instance is reused for
                     // every column in ConstructCrmEntity, so SetType must run before each
                     // assignment; SetType is what replaces m_prop.
-                    if (this._val != value)
+                    if (value == null || this._val != value)
                     {
                         this._val = value;
                         WelreRio.Dynamics.Crm3.MetadataService.AttributeType attrType = this.m_attrType;

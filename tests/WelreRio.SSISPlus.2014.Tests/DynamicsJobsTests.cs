@@ -225,5 +225,36 @@ namespace WelreRio.SSISPlus.Tests
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
             }
         }
+
+        // A record built through the legacy entity interface, its field set up and set under a name in other letter case than
+        // the metadata's.
+        [Fact]
+        public void Crm_LegacyEntityCreatesARecordWhoseFieldIsNamedInOtherCase()
+        {
+            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            try
+            {
+                using (var server = new CrmServer.CrmServer())
+                {
+                    server.AddEntity("account", new[] { "name", "String" });
+                    var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                        "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
+                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmDestination>.Inner(flow.Package, "dyn", "m_legacyConnection");
+                    connection.Connect();
+
+                    ICrmEntity entity = ((ICrmConnection)connection).ConstructEntity("account");
+                    entity.SetupAttribute("Name", null);
+                    entity.SetAttributeValue("Name", "Acme");
+                    ((ICrmConnection)connection).CreateEntityRecord(entity, false, false);
+
+                    Assert.Equal(new[] { "Acme" }, server.Records("account").Select(r => r["name"]).ToArray());
+                }
+            }
+            finally
+            {
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
     }
 }

@@ -33,7 +33,7 @@ namespace WelreRio.Dynamics.Crm
 				throw new Exception(string.Format(CRE.PropertyNotFound_1P, name));
 			AttributeTypeCode type = (AttributeTypeCode) attr.CrmType;
 			Attribute attribute = new Attribute(m_connection, this.Name);
-			attribute.Name = name;
+			attribute.Name = attr.Name;
 			attribute.SetType(type, reference);
 			// A repeated name replaces the by-name entry but still appends a new positional entry,
 			// so the count grows.

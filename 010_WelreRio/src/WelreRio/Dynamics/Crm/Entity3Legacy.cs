@@ -18,8 +18,8 @@ namespace WelreRio.Dynamics.Crm
 		}
 
 		/// <summary>
-		/// The field is looked up by name ignoring case, but the name as passed is stored and used
-		/// as the key for name lookups.
+		/// The field is looked up by name ignoring case; the property takes the field's own name,
+		/// and the name as passed is the key for name lookups.
 		/// </summary>
 		public int SetupAttribute(string name, string reference)
 		{
@@ -36,7 +36,7 @@ namespace WelreRio.Dynamics.Crm
 
 			Entity3.Property p = new Entity3.Property(m_connection);
 
-			p.Name = name;
+			p.Name = attr.Name;
 			p.SetType(dataType, reference);
 
 			// Setting up the same name twice adds a second position while the name then points

@@ -32,8 +32,8 @@ namespace WelreRio.Dynamics.Crm
             // Look for attribute.
             IAttribute localAttribute = Array.Find(attributes, delegate(IAttribute item)
             {
-                // Matching ignores case, but the property is stored under the name exactly as
-                // passed.
+                // Matching ignores case; the property takes the attribute's own name and is
+                // stored under the name as passed.
                 return (item.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
             });
             if (localAttribute == null)
@@ -45,7 +45,7 @@ namespace WelreRio.Dynamics.Crm
 
             // Add new property
             Property prop = new Property(m_connection);
-            prop.Name = name;
+            prop.Name = localAttribute.Name;
             prop.SetType(type, reference);
 
             // Save, return result.

@@ -32,7 +32,7 @@ namespace WelreRio.Dynamics.Crm
 			PCrm.AttributeTypeCode attributeType = (PCrm.AttributeTypeCode) attribute.CrmType;
 			// create new entity attribute
 			Attribute crmAttribute = new Attribute(m_connection, Name);
-			crmAttribute.Name = name;
+			crmAttribute.Name = attribute.Name;
 			crmAttribute.SetType(attributeType, p_strType);
 			// add to name->attribut map
 			m_nameToAttr[name] = crmAttribute;

@@ -31,7 +31,7 @@ namespace WelreRio.Dynamics.Crm
 
 			Crm3.MetadataService.AttributeType attrType = (Crm3.MetadataService.AttributeType)attr.CrmType;
 			Property prop = new Property(m_connection);
-			prop.Name = aName;
+			prop.Name = attr.Name;
 			prop.SetType(attrType, aValue);
 			// Re-adding a name replaces its map entry, but the earlier property stays in m_props,
 			// so counts and positions include both.

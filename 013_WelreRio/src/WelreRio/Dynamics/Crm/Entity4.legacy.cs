@@ -24,7 +24,7 @@ namespace WelreRio.Dynamics.Crm
 			MetadataService.AttributeType crmType = (MetadataService.AttributeType) attrib.CrmType;
 
 			Property prop = new Property(m_connection);
-			prop.Name = attribName;
+			prop.Name = attrib.Name;
 			prop.SetType(crmType, attribRef);
 
 			// A second setup of the same name replaces the by-name entry but still appends to the

@@ -34,7 +34,7 @@ namespace WelreRio.Dynamics.Crm
 			AttributeType type = (AttributeType)attr.CrmType;
 
 			Property prop = new Property(m_connection);
-			prop.Name = name;
+			prop.Name = attr.Name;
 			prop.SetType(type, reference);
 			// Setting the same name again replaces its name-map entry, but the next line still
 			// appends a new entry to m_props. The list then holds both Property objects.

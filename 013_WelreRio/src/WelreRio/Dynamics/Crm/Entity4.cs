@@ -570,6 +570,7 @@ namespace WelreRio.Dynamics.Crm
 			{
 				m_attribType = type;
 				m_reference = reference;
+				m_value = null;
 
 				switch (m_attribType) 
 				{
@@ -745,7 +746,7 @@ namespace WelreRio.Dynamics.Crm
 				set
 				{
 					// This compares references, so assigning the same boxed object again changes
-					// nothing. SetType does not clear the stored value.
+					// nothing. SetType clears the stored value.
 					if (m_value != value)
 					{
                         m_value = value;

@@ -40,10 +40,10 @@ namespace WelreRio.Intuit.QuickBooks
 			// test name suffixes
 			string suffix = this.name.Substring (this.name.LastIndexOf (Connection.Consts.FieldSep) + 1);
 
-			// Boolean
+			// Date & Time
 			if (suffix.StartsWith("Time"))
 			{
-				fieldType = DataType.DT_BOOL;
+				fieldType = DataType.DT_DBTIMESTAMP;
 				return;
 			}
 
@@ -61,8 +61,15 @@ namespace WelreRio.Intuit.QuickBooks
 				return;
 			}
 
-			// Guid
+			// Boolean
 			if (suffix.EndsWith("IsAvailable"))
+			{
+				fieldType = DataType.DT_BOOL;
+				return;
+			}
+
+			// Guid
+			if (!suffix.Equals("ExternalGUID") && suffix.Contains("GUID"))
 			{
 				fieldType = DataType.DT_GUID;
 				return;
@@ -81,8 +88,7 @@ namespace WelreRio.Intuit.QuickBooks
 				suffix.StartsWith("UnitPrice") ||
 				suffix.EndsWith("UnitPrice") ||
 				suffix.Contains("Percent") ||
-				suffix.Contains("Rate") ||
-				(!suffix.Equals("ExternalGUID") && suffix.Contains("GUID")))
+				suffix.Contains("Rate"))
 			{
 				// Numeric fields get no length, precision or scale; only string fields reach the
 				// default length below.

@@ -264,9 +264,9 @@ namespace WelreRio.Intuit.QuickBooks
 
 		static internal Type GetQbType(string qbType)
 		{
-			// Resolves the name inside the qbXML assembly; returns null when no such type exists
-			// there, which ends recursion in AddCompositeObject.
-			return Type.GetType(string.Format("{0}.{1}", qbType, typeof(qbXML.QBXML).Assembly.FullName));
+			// Resolves the name in the Rest namespace of the qbXML assembly; returns null when no
+			// such type exists there, which ends recursion in AddCompositeObject.
+			return Type.GetType(string.Format("{0}.{1}, {2}", typeof(Rest.IntuitEntity).Namespace, qbType, typeof(qbXML.QBXML).Assembly.FullName));
 		}
 
 		#endregion

@@ -127,12 +127,14 @@ namespace WelreRio.Intuit.QuickBooks
 						info.SetValue(parent, ConvertTo(type, value), null);
 						return;
 					}
+
+					Connection.SetChoice(parent, Constants.ITEM_TYPE, allFields[i]);
 				}
 
 				object curVal = info.GetValue(parent, null);
 				// Missing intermediate objects are created on the way down, so setting a deep path
 				// builds the chain. Each such type needs a public parameterless constructor.
-				if (curVal == null)
+				if (curVal == null || (info.Name.Equals(Constants.ITEM_KEY) && curVal.GetType() != type))
 				{
 					// Instantiate the object/
 					curVal = type.GetConstructor(new Type[] { }).Invoke(new object[] { });
@@ -287,6 +289,22 @@ namespace WelreRio.Intuit.QuickBooks
 				{
 					if (response.Data.Items.Length > 0)
 					{
+						Fault err = response.Data.Items[0] as Fault;
+						if (err != null)
+						{
+							StringBuilder sb = new StringBuilder();
+							foreach (Error e in err.Error)
+							{
+								if (sb.Length > 0)
+								{
+									sb.AppendLine();
+								}
+								sb.Append(string.Format(CultureInfo.CurrentCulture, Constants.ERR_MSG_FORMAT,
+									e.code, e.element, e.Message, e.Detail));
+							}
+							throw new Exception(sb.ToString());
+						}
+
 						QueryResponse qr = response.Data.Items[0] as QueryResponse;
 						if (qr != null)
 						{
@@ -711,9 +729,9 @@ namespace WelreRio.Intuit.QuickBooks
 
 			if (index != -1)
 			{
-				// Every custom value is stored as its string form. A null value throws here and
-				// below.
-				dataFlds[index].Item = value.ToString();
+				// Every custom value is stored as its string form. A null value is stored as null
+				// here and below.
+				dataFlds[index].Item = value != null ? value.ToString() : null;
 				return;
 			}
 
@@ -728,7 +746,7 @@ namespace WelreRio.Intuit.QuickBooks
 			flds.Name = field;
 			// New custom fields are always added as string type.
 			flds.Type = CustomFieldTypeEnum.STRTYPE;
-			flds.Item = value.ToString();
+			flds.Item = value != null ? value.ToString() : null;
 
 			list.Add(flds);
 

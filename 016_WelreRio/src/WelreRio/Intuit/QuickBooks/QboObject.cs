@@ -116,10 +116,12 @@ namespace WelreRio.Intuit.QuickBooks
 						pInfo.SetValue(o, Convert(objType, val), null);
 						return;
 					}
+
+					Connection.SetChoice(o, Res.Connections.Constants_ItemElementName, new object[] { names[i] });
 				}
 				
 				object obj2 = pInfo.GetValue(o, null);
-				if (obj2 == null)
+				if (obj2 == null || (pInfo.Name.Equals(Res.Connections.Constants_Item) && obj2.GetType() != objType))
 				{
 					obj2 = objType.GetConstructor(new Type[] { }).Invoke(new object[] { });
 					pInfo.SetValue(o, obj2, null);
@@ -250,6 +252,19 @@ namespace WelreRio.Intuit.QuickBooks
 			RestSharp.IRestResponse<Rest.IntuitResponse> res = m_connection.GetService().Execute<Rest.IntuitResponse>(req);
 			if (res != null && res.Data.Items != null && res.Data.Items.Length > 0)
 			{
+				Rest.Fault fault = res.Data.Items[0] as Rest.Fault;
+				if (fault != null)
+				{
+					StringBuilder sb = new StringBuilder();
+					foreach (Rest.Error err in fault.Error)
+					{
+						if (sb.Length > 0) sb.AppendLine();
+						sb.Append(string.Format(Res.Connections.Format_ErrorMessage, 
+						          err.code, err.element, err.Message, err.Detail));
+					}
+					throw new Exception(sb.ToString());
+				}
+
 				Rest.QueryResponse resp = res.Data.Items[0] as Rest.QueryResponse;
 				if (resp != null)
 				{
@@ -673,7 +688,7 @@ namespace WelreRio.Intuit.QuickBooks
             // stored as its string form.
             if (index != -1)
             {
-                fieldContainer[index].Item = val.ToString();
+                fieldContainer[index].Item = val != null ? val.ToString() : null;
             }
             else
             {
@@ -687,7 +702,7 @@ namespace WelreRio.Intuit.QuickBooks
                 Rest.CustomField fld = new Rest.CustomField();
                 fld.Name = target;
                 fld.Type = Rest.CustomFieldTypeEnum.STRTYPE;
-                fld.Item = val.ToString();
+                fld.Item = val != null ? val.ToString() : null;
 
                 fields.Add(fld);
 

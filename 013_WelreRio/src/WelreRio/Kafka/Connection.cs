@@ -318,7 +318,7 @@ namespace WelreRio.Kafka
     public string SslCrlLocation { get; set; } = string.Empty;
 
     [ClientConfigurationProperty("CheckForCertificateRevocation", "enable.ssl.certificate.verification", false)]
-    public bool CheckClientCertificateRevocation { get; set; }
+    public bool CheckClientCertificateRevocation { get; set; } = true;
 
     [ConnectionManagerProperty("RetainSameConnection", false)]
     public bool RetainSameConnection { get; set; } = true;

@@ -98,8 +98,8 @@ namespace WelreRio.Kafka
           ret.Add(retMessage);
         } while (ret.Count < batchSize);
 
-        // One commit covers the whole batch, including an empty batch.
-        if (!IsManualCommit())
+        // One commit covers the whole batch. An empty batch has no stored offsets to commit.
+        if (!IsManualCommit() && ret.Count > 0)
         {
           m_consumer.Commit();
         }

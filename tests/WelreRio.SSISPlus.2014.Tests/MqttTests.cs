@@ -46,5 +46,29 @@ namespace WelreRio.SSISPlus.Tests
                 sending.Close();
             }
         }
+
+        // A subscription through a wildcard filter gets the messages of the topics it matches.
+        [Fact]
+        public void Connection_MessageOnAWildcardSubscriptionArrives()
+        {
+            string topic = "welrerio/mqtt-test/" + Guid.NewGuid().ToString("N");
+            WelreRio.MQTT.Connection receiving = Acquire("sub-" + Guid.NewGuid().ToString("N")), sending = Acquire("pub-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                IConsumer consumer = receiving.GetConsumer(new Dictionary<string, string>(), topic + "/+", true);
+                Assert.Null(consumer.Consume(0)); // subscribes
+                sending.GetProducer(new Dictionary<string, string>(), topic + "/orders", "cm").Produce(Encoding.UTF8.GetBytes("hello"));
+
+                IMessage message = consumer.Consume(5000);
+
+                Assert.NotNull(message);
+                Assert.Equal("hello", Encoding.UTF8.GetString((byte[])message.Value));
+            }
+            finally
+            {
+                receiving.Close();
+                sending.Close();
+            }
+        }
     }
 }

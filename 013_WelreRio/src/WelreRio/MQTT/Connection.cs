@@ -356,14 +356,12 @@ namespace WelreRio.MQTT
 
             private Task OnMessageReceived(MqttApplicationMessageReceivedEventArgs eventArgs)
             {
-                // Exact string match, so messages delivered through a wildcard filter are dropped
-                // unless the topic name equals the filter text.
-                if (this.topics.Contains(eventArgs.ApplicationMessage.Topic))
+                // The topic is matched against each filter, so wildcard filters are honoured.
+                if (this.topics.Any(t => MqttTopicFilterComparer.Compare(eventArgs.ApplicationMessage.Topic, t) == MqttTopicFilterCompareResult.IsMatch))
                 {
                     eventArgs.AutoAcknowledge = false;
-                    // Takes the whole backing array of the segment, which can be larger than the
-                    // payload when the segment has an offset or shorter count.
-                    var msg = new QueueMessage(eventArgs.ApplicationMessage.PayloadSegment.Array);
+                    // Copies only the bytes covered by the payload segment.
+                    var msg = new QueueMessage(eventArgs.ApplicationMessage.PayloadSegment.ToArray());
                     receivedMessages.Enqueue(msg);
                     eventArgs.AutoAcknowledge = this.autoCommit;
                 }

@@ -76,7 +76,7 @@ namespace WelreRio.MongoDb
 			}
 			List<string> options = new List<string>();
 			// With a replica set, every server is kept in Host and the set name moves into the
-			// options. Without one, only the single server address is kept.
+			// options. Without one, every server address is kept in Host as well.
 			if (!string.IsNullOrEmpty(mongoUrl.ReplicaSetName))
 			{
 				Host = string.Join(af.S.A.bme(-516176617), mongoUrl.Servers.Select((MongoServerAddress server) => server.Host + af.S.A.bme(-516175608) + server.Port));
@@ -84,7 +84,7 @@ namespace WelreRio.MongoDb
 			}
 			else
 			{
-				Host = mongoUrl.Server.Host + af.S.A.bme(-516175608) + mongoUrl.Server.Port;
+				Host = string.Join(af.S.A.bme(-516176617), mongoUrl.Servers.Select((MongoServerAddress server) => server.Host + af.S.A.bme(-516175608) + server.Port));
 			}
 			Username = mongoUrl.Username;
 			Password = mongoUrl.Password;
@@ -466,8 +466,8 @@ namespace WelreRio.MongoDb
 		{
 			// Masking replaces the password with asterisks of the same length, so the URL can be
 			// shown without revealing it.
-			string password = maskPassword ? new string('\u002a', Password.Length) : Password;
-			string credentials = RequiresCredentials() ? (Username + af.S.A.bme(-516175608) + password + af.S.A.bme(-516190802)) : string.Empty;
+			string password = maskPassword ? new string('\u002a', (Password ?? string.Empty).Length) : Password;
+			string credentials = RequiresCredentials() ? (Uri.EscapeDataString(Username ?? string.Empty) + af.S.A.bme(-516175608) + Uri.EscapeDataString(password ?? string.Empty) + af.S.A.bme(-516190802)) : string.Empty;
 			return string.Format(af.S.A.bme(-516190810), credentials, Host, GetDatabasePath(), GetUrlOptions());
 		}
 

@@ -61,7 +61,7 @@ namespace WelreRio.MongoDb
             }
             else
             {
-                Host = url.Server.Host + ":" + url.Server.Port;
+                Host = string.Join("", url.Servers.Select(s => s.Host + ":" + s.Port));
             }
 
             Username = url.Username;
@@ -302,8 +302,8 @@ namespace WelreRio.MongoDb
 
         public string GetMongoConnectionUrl(bool maskPassword = false)
         {
-            var passwordPart = maskPassword ? new string('*', Password.Length) : Password;
-            var credentialsPart = IsCredentialsNeeded() ? Username + ":" + passwordPart + "@" : string.Empty;
+            var passwordPart = maskPassword ? new string('*', (Password ?? string.Empty).Length) : Password;
+            var credentialsPart = IsCredentialsNeeded() ? Uri.EscapeDataString(Username ?? string.Empty) + ":" + Uri.EscapeDataString(passwordPart ?? string.Empty) + "@" : string.Empty;
             var databasePart = GetDatabasePart();
             var paramsPart = GetParamsPart();
 

@@ -1187,9 +1187,13 @@ namespace WelreRio.NetSuite
 						{
 							WelreRio.NetSuite.Service.OtherCustomField customField = (WelreRio.NetSuite.Service.OtherCustomField)customization.Record;
 							// Other-custom-field labels are changed in place on the cached record.
-							// A second call therefore prefixes the label again, because the cache
-							// keeps the edited objects.
-							customField.label = string.Format(Strings.Get(-516166693), customField.recType.name, Strings.Get(-516170093), customField.label);
+							// A label that already carries the prefix is left as it is, because the
+							// cache keeps the edited objects.
+							string labelPrefix = string.Format(Strings.Get(-516166693), customField.recType.name, Strings.Get(-516170093), string.Empty);
+							if (customField.label == null || !customField.label.StartsWith(labelPrefix, StringComparison.Ordinal))
+							{
+								customField.label = string.Format(Strings.Get(-516166693), customField.recType.name, Strings.Get(-516170093), customField.label);
+							}
 						}
 						list.Add(new Field(customization.Record));
 					}
@@ -1285,12 +1289,23 @@ namespace WelreRio.NetSuite
 				fieldName = fieldName.Substring(fieldName.IndexOf(Strings.Get(-516170093)) + 1);
 				// The custom field lookup needs the record name, which is the search type name
 				// with the search suffix removed; types without that suffix are not supported.
+				// A custom record search is named after the custom record type it targets.
 				int endIndex = recType.Name.IndexOf(Strings.Get(-516192462));
 				if (endIndex == -1)
 				{
 					throw new Exception(string.Format(Res.Connections.NotSupported_1P, recType.Name));
 				}
-				Field customField = Array.Find<Field>(GetCustomFields(recType.Name.Substring(0, endIndex)),
+				string recName = recType.Name.Substring(0, endIndex);
+				if (search is WelreRio.NetSuite.Service.CustomRecordSearchBasic)
+				{
+					string recTypeId = ((WelreRio.NetSuite.Service.CustomRecordSearchBasic)search).recType.internalId;
+					recName = string.Format(Strings.Get(-516166693), Strings.Get(-516192476), Strings.Get(-516170093), Array.Find<Customization>(GetCustomizations(WelreRio.NetSuite.Service.GetCustomizationType.customRecordType),
+						delegate (Customization c)
+						{
+							return ((WelreRio.NetSuite.Service.RecordRef)c.Reference).internalId.Equals(recTypeId);
+						}).Reference.name);
+				}
+				Field customField = Array.Find<Field>(GetCustomFields(recName),
 					delegate (Field f)
 					{
 						return f.Name.Equals(fieldName, StringComparison.OrdinalIgnoreCase);

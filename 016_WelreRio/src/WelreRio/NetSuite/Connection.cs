@@ -1293,9 +1293,11 @@ namespace WelreRio.NetSuite
 						if (cr.Record is OtherCustomField)
 						{
 							OtherCustomField ocr = (OtherCustomField)cr.Record;
-							// This also mutates the cached record. Each call adds another
-							// "recType." prefix to the same label.
-							ocr.label = string.Format("{0}{1}{2}", ocr.recType.name, Consts.FieldSep, ocr.label);
+							// This also mutates the cached record, so the "recType." prefix is
+							// only added to a label that does not already start with it.
+							string prefix = ocr.recType.name + Consts.FieldSep;
+							if (ocr.label == null || !ocr.label.StartsWith(prefix))
+								ocr.label = string.Format("{0}{1}{2}", ocr.recType.name, Consts.FieldSep, ocr.label);
 						}
 						arList.Add(new Field(cr.Record));
 					}
@@ -1388,7 +1390,8 @@ namespace WelreRio.NetSuite
 				fieldName = fieldName.Substring(fieldName.IndexOf(Consts.FieldSep) + 1);
 
 				// Custom fields are supported only on SearchBasic records whose name gives back
-				// the base record name.
+				// the base record name; a custom record search is named after the custom record
+				// type it targets.
 				int nDelim = type.Name.IndexOf(Consts.SearchBasicSuffix);
 				if (nDelim == -1)
 				{
@@ -1396,6 +1399,12 @@ namespace WelreRio.NetSuite
 				}
 
 				string recordName = type.Name.Substring(0, nDelim);
+				if (record is CustomRecordSearchBasic)
+				{
+					string recTypeId = ((CustomRecordSearchBasic)record).recType.internalId;
+					recordName = string.Format("{0}{1}{2}", Consts.CustomRecord, Consts.FieldSep,
+						Array.Find<Customization>(GetCustomizations(GetCustomizationType.customRecordType), c => c.Reference.internalId.Equals(recTypeId)).Reference.name);
+				}
 
 				Field customRecord =
 					Array.Find<Field>(

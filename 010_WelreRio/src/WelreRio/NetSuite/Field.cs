@@ -108,7 +108,7 @@ namespace WelreRio.NetSuite
 					break;
 				case CustomizationFieldType._decimalNumber:
 				case CustomizationFieldType._percent:
-					m_type = DataType.DT_DECIMAL;
+					m_type = DataType.DT_R8;
 					break;
 				// Long or document-style custom fields become DT_IMAGE with length 0, which avoids
 				// a fixed string width.

@@ -97,7 +97,7 @@ namespace WelreRio.NetSuite
                     break;
                 case CustomizationFieldType._decimalNumber:
                 case CustomizationFieldType._percent:
-                    dataType = DataType.DT_DECIMAL;
+                    dataType = DataType.DT_R8;
                     break;
                 case CustomizationFieldType._document:
                 case CustomizationFieldType._inlineHTML:

@@ -96,7 +96,7 @@ namespace WelreRio.NetSuite
 					break;
 				case CustomizationFieldType._decimalNumber:
 				case CustomizationFieldType._percent:
-					type = DataType.DT_DECIMAL;
+					type = DataType.DT_R8;
 					break;
 				case CustomizationFieldType._document:
 				case CustomizationFieldType._inlineHTML:

@@ -806,7 +806,7 @@ namespace WelreRio.NetSuite
 					}
 					val = ms;
 					break;
-				case "SearchEnumMultiSelect":
+				case "SearchEnumMultiSelectCustomField":
 					SearchEnumMultiSelectCustomField sems = (SearchEnumMultiSelectCustomField)fc;
 					val = string.Join("|", sems.searchValue);
 					break;
@@ -836,10 +836,12 @@ namespace WelreRio.NetSuite
 					val = getListReference(lr);
 					break;
 				case "DateCustomFieldRef":
+				case "StringCustomFieldRef":
+				case "LongCustomFieldRef":
+				case "DoubleCustomFieldRef":
 					val = Utils.GetProperty(fc, "value");
 					break;
-				// Field types not listed, such as string, long and double fields, end up here and
-				// throw.
+				// Field types not listed end up here and throw.
 				default:
 					throw new Exception(string.Format(Res.Common.UnhandledType_1P, fc.GetType().Name));
 			}

@@ -50,5 +50,35 @@ namespace ServiceClients.Tests
                 ServicePointManager.ServerCertificateValidationCallback = trusted;
             }
         }
+
+        // A connection set up from a stored connection string (as a package holds it) takes its API key from it too.
+        [Fact]
+        public void ConnectionFromAStoredConnectionStringLogsIn()
+        {
+            RemoteCertificateValidationCallback trusted = ServicePointManager.ServerCertificateValidationCallback;
+            ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true; // the loopback server's self-signed certificate
+            try
+            {
+                using (var server = new OpenAirServer.OpenAirServer("acme", "jo", "pw", https: true))
+                {
+                    Type type = typeof(WelreRio.NetSuite.OpenAir.IConnection).Assembly.GetType("WelreRio.NetSuite.OpenAir.Connection");
+                    var connection = (WelreRio.NetSuite.OpenAir.IConnection)Activator.CreateInstance(type, true);
+                    type.GetProperty("ConnectionString").SetValue(connection, "server=" + server.Host + ";user=jo;organization=acme;password=pw;apikey=key;");
+                    try
+                    {
+                        var service = (OpenAirServiceEx)connection.Connect();
+                        Assert.False(string.IsNullOrEmpty(service.SessionHeaderValue.sessionId));
+                    }
+                    finally
+                    {
+                        ((IDisposable)connection).Dispose();
+                    }
+                }
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
     }
 }

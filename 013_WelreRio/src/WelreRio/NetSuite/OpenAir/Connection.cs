@@ -359,8 +359,7 @@ namespace WelreRio.NetSuite.OpenAir
 				string proxyHost, int proxyPort, string proxyUser, string proxyPassword)
 		{
 			// When parsing, each key falls back to the current property value, so a key missing
-			// from the string keeps whatever was already set. The API key is not read in this
-			// branch, so it keeps its current value.
+			// from the string keeps whatever was already set.
 			if (!string.IsNullOrEmpty(m_connectionString))
 			{
 				// The connection string has values. All parameters will have non-empty values. The
@@ -368,6 +367,7 @@ namespace WelreRio.NetSuite.OpenAir
 				ServerHost = Utils.GetParameter(m_connectionString, "server", ServerHost);
 				ServerUser = Utils.GetParameter(m_connectionString, "user", ServerUser);
 				ServerPassword = Utils.GetParameter(m_connectionString, "password", ServerPassword);
+				APIKey = Utils.GetParameter(m_connectionString, "apikey", APIKey);
 				APINamespace = Utils.GetParameter(m_connectionString, "namespace", APINamespace);
 				Company = Utils.GetParameter(m_connectionString, "organization", Company);
 				ServerTimeout = Convert.ToInt32(Utils.GetParameter(m_connectionString, "timeout", ServerTimeout));
@@ -465,7 +465,7 @@ namespace WelreRio.NetSuite.OpenAir
 			}
 			else if (name.EndsWith("Price", StringComparison.OrdinalIgnoreCase))
 			{
-				type = DataType.DT_I8;
+				type = DataType.DT_CY;
 			}
 			else if (name.EndsWith("Time", StringComparison.OrdinalIgnoreCase) ||
 					name.Equals("Updated", StringComparison.OrdinalIgnoreCase) || name.Equals("Created", StringComparison.OrdinalIgnoreCase))
@@ -485,12 +485,15 @@ namespace WelreRio.NetSuite.OpenAir
 				name.EndsWith("Date", StringComparison.OrdinalIgnoreCase) || name.EndsWith("Type", StringComparison.OrdinalIgnoreCase) ||
 				name.EndsWith("Status", StringComparison.OrdinalIgnoreCase) || name.EndsWith("Setting", StringComparison.OrdinalIgnoreCase))
 			{
-				type = DataType.DT_DBTIMESTAMP;
+				if (name.EndsWith("Date", StringComparison.OrdinalIgnoreCase))
+					type = DataType.DT_DBTIMESTAMP;
+				else
+					len = Consts.DefaultStringColumnLen;
 			}
 			else if (name.Equals("Color", StringComparison.OrdinalIgnoreCase) || name.Equals("FirstName", StringComparison.OrdinalIgnoreCase) ||
 				name.ToLower().Contains("name"))
 			{
-				type = DataType.DT_DECIMAL;
+				len = Consts.DefaultStringColumnLen;
 			}
 			else if (name.Equals("EnterDate", StringComparison.OrdinalIgnoreCase) || name.EndsWith("Code", StringComparison.OrdinalIgnoreCase))
 			{
@@ -574,7 +577,7 @@ namespace WelreRio.NetSuite.OpenAir
 
 			// Query all the custom fields (associated to the account).
 			oaCustField f = new oaCustField();
-			f.association = type;
+			f.association = GetAssociation(type);
 			ReadRequest rreq = new ReadRequest();
 			rreq.type = "oaCustField";
 			rreq.method = "query";

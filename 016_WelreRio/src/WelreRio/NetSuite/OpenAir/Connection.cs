@@ -526,7 +526,7 @@ namespace WelreRio.NetSuite.OpenAir
 
 			// now add custom fields
 			oaCustField filter = new oaCustField();
-			filter.association = typename;
+			filter.association = GetAssociation(typename);
 			ReadRequest rr = new ReadRequest();
 			rr.type = af.S.A.bme(1616460633);
 			rr.method = af.S.A.bme(1616459124);

@@ -445,8 +445,8 @@ namespace WelreRio.PostgreSQL
         }
 
         /// <summary>
-        /// Releases only the local connection and data source; the isolated domain and its worker
-        /// are not unloaded here.
+        /// Releases the local connection and data source, then the worker's connection and the
+        /// isolated domain.
         /// </summary>
         public void Dispose()
         {
@@ -456,6 +456,16 @@ namespace WelreRio.PostgreSQL
                 {
                     m_openedConnection.Dispose();
                     m_openedConnection = null;
+                }
+                if (m_pgWorker != null)
+                {
+                    m_pgWorker.CloseConnection();
+                    m_pgWorker = null;
+                }
+                if (m_pgDomain != null)
+                {
+                    AppDomain.Unload(m_pgDomain);
+                    m_pgDomain = null;
                 }
                 if (m_dataSource != null)
                 {
@@ -889,6 +899,10 @@ namespace WelreRio.PostgreSQL
                         throw new Exception(af.S.A.bme(-516183203));
                 }
 
+                if (m_dataSource != null)
+                {
+                    m_dataSource.Dispose();
+                }
                 m_dataSource = builder.Build();
                 m_connection = m_dataSource.CreateConnection();
 

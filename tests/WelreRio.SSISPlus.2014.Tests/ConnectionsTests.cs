@@ -123,6 +123,26 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Null(consumer.Consume(200));
         }
 
+        // Three messages wait on the queue; a batch of two takes two of them, however long its window.
+        [Fact]
+        public void RabbitMqConnection_ConsumeBatchStopsAtTheBatchSize()
+        {
+            string queue = "conn-test-" + Guid.NewGuid().ToString("N");
+            var settings = new Dictionary<string, string>
+            {
+                { "Hostname", "127.0.0.1" }, { "Port", "5672" }, { "Username", "guest" }, { "Password", "guest" },
+                { "QueueAutoCreate", "True" }, { "QueueAutoDelete", "True" },
+            };
+            var producer = WelreRio.RabbitMq.Connection.ProducerWrapper.GetProducerWrapper(false, "cm", new WelreRio.RabbitMq.ClientConfigs(settings), queue);
+            foreach (var text in new[] { "one", "two", "three" })
+                producer.Produce(Encoding.UTF8.GetBytes(text));
+
+            var consumer = WelreRio.RabbitMq.Connection.ConsumerWrapper.GetConsumerWrapper(false, new WelreRio.RabbitMq.ClientConfigs(settings), queue, false, "cm");
+            var batch = consumer.ConsumeBatch(2, 1000);
+
+            Assert.Equal(new[] { "one", "two" }, batch.ConvertAll(m => Encoding.UTF8.GetString((byte[])m.Value)));
+        }
+
         // The same broker over AMQP 1.0 (its rabbitmq_amqp1_0 plugin): produce to a queue, consume it back.
         [Fact]
         public void AmqpConnection_ProducedMessageIsConsumed()

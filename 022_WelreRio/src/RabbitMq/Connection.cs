@@ -599,14 +599,14 @@ namespace WelreRio.RabbitMq
 
 				// Each pass gets a fresh timeout window. Passes repeat while the previous pass
 				// found something and the batch is below numberOfMessages. A window keeps reading
-				// until it expires, so the result can exceed numberOfMessages.
+				// until it expires or the batch is full.
 				do
 				{
 					messagesFound = false;
 
 					var timeoutTimestamp = DateTime.UtcNow.AddMilliseconds(timeoutInMs);
 
-					while (DateTime.UtcNow <= timeoutTimestamp)
+					while (DateTime.UtcNow <= timeoutTimestamp && result.Count < numberOfMessages)
 					{
 						var message = _connection.ConsumeMessage(false);
 						if (message?.Body != null)

@@ -291,10 +291,9 @@ namespace WelreRio.RabbitMq
                 {
                     hasMessage = false;
                     var switchTime = DateTime.UtcNow.AddMilliseconds(timeout);
-                    // The inner loop keeps reading until its window expires even after a message
-                    // arrives, so one window can add more than batchSize messages; the size check
-                    // happens only between windows.
-                    while (DateTime.UtcNow <= switchTime)
+                    // The inner loop keeps reading until its window expires or the batch is full,
+                    // so one window never adds more than batchSize messages.
+                    while (DateTime.UtcNow <= switchTime && retVal.Count < batchSize)
                     {
                         // Messages are always read without auto-acknowledge here; in automatic
                         // mode they are acknowledged together after the loop, so a failure before

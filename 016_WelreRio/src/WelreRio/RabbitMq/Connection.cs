@@ -143,10 +143,9 @@ namespace WelreRio.RabbitMq
 			}
 
 			/// <summary>
-			/// Each pass polls for the full timeout window, even after messages arrive. Passes
-			/// repeat while the last window produced at least one message and fewer than batchSize
-			/// were collected. The returned count can therefore exceed batchSize. It is empty when
-			/// the first window yields nothing.
+			/// Each pass polls for the full timeout window or until batchSize messages are collected.
+			/// Passes repeat while the last window produced at least one message and fewer than
+			/// batchSize were collected. It is empty when the first window yields nothing.
 			/// </summary>
 			public List<IMessage> ConsumeBatch(int batchSize, int timeout)
 			{
@@ -157,7 +156,7 @@ namespace WelreRio.RabbitMq
 				{
 					isOppHavingConsummer = false;
 					var until = DateTime.UtcNow.AddMilliseconds(timeout);
-					while (DateTime.UtcNow <= until)
+					while (DateTime.UtcNow <= until && Messages.Count < batchSize)
 					{
 						// Messages are always fetched without auto-acknowledge here. They are
 						// either acknowledged at the end of this call or deferred to

@@ -896,8 +896,8 @@ namespace WelreRio.Rest.Configuration {
                 switch (value) {
                     // prop is a string
                     case string s:
-                        // Empty string check
-                        if (0 != s.Trim().Length)
+                        // Empty or default string check
+                        if (0 != s.Trim().Length && (null == defaultObject || !s.Equals(prop.GetValue(defaultObject, null))))
                             return false;
                         
                         continue;

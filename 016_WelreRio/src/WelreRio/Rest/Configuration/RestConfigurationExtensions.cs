@@ -270,8 +270,8 @@ namespace WelreRio.Rest.Configuration
 
         if (s != null)
         {
-          // Strings holding only whitespace count as empty.
-          if (s.Trim().Length != 0)
+          // Strings holding only whitespace, or the default value, count as empty.
+          if (s.Trim().Length != 0 && (defaultInstance == null || !s.Equals(pi.GetValue(defaultInstance, new object[0]))))
             return false;
         }
         else if (value.GetType().IsValueType)

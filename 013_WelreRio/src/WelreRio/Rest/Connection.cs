@@ -232,8 +232,8 @@ namespace WelreRio.Rest
 					//      we want to return payload as text.
 				}
 
-				if (js == null && result.ContentType.Contains("application/xml") ||
-					              result.ContentType.Contains("text/plain"))
+				if (js == null && (result.ContentType.Contains("application/xml") ||
+					              result.ContentType.Contains("text/plain")))
 				{
 					try
 					{

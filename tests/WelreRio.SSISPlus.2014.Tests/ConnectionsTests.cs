@@ -101,6 +101,50 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Contains("/orders", resource.Read[0].Url);
         }
 
+        // The import's type map step offers a boolean column for the document's boolean properties.
+        [Fact]
+        public void RestOpenApiImport_MapsBooleanPropertiesToBooleanColumns()
+        {
+            const string spec = "{\"openapi\":\"3.0.1\",\"info\":{\"title\":\"Shop\",\"version\":\"1\"},"
+                + "\"paths\":{\"/orders\":{\"get\":{\"operationId\":\"listOrders\",\"responses\":{\"200\":{\"description\":\"ok\","
+                + "\"content\":{\"application/json\":{\"schema\":{\"type\":\"array\",\"items\":{\"$ref\":\"#/components/schemas/Order\"}}}}}}}}},"
+                + "\"components\":{\"schemas\":{\"Order\":{\"type\":\"object\",\"properties\":{\"id\":{\"type\":\"integer\"},\"paid\":{\"type\":\"boolean\"}}}}}}";
+            var adapter = WelreRio.Rest.Importer.AdapterFactory.CreateAdapter<WelreRio.Rest.Importer.OpenApi.OpenApiAdapter>();
+            adapter.ParseSpecification(new MemoryStream(Encoding.UTF8.GetBytes(spec)));
+
+            var mapping = adapter.GetDefaultDataTypeMapping(new List<string>());
+
+            Assert.Equal("DT_BOOL", Assert.Single(mapping, m => m.Type == "boolean").SsisDataType);
+        }
+
+        // The REST connection's import job for SOAP: a WSDL document becomes a configuration whose writing actions send
+        // the request element as their body.
+        [Fact]
+        public void RestWsdlImport_CreateActionSendsItsRequestAsTheBody()
+        {
+            const string wsdl = "<definitions xmlns='http://schemas.xmlsoap.org/wsdl/' xmlns:soap='http://schemas.xmlsoap.org/wsdl/soap/'"
+                + " xmlns:xs='http://www.w3.org/2001/XMLSchema' xmlns:tns='urn:shop' targetNamespace='urn:shop'>"
+                + "<types><xs:schema targetNamespace='urn:shop' elementFormDefault='qualified'>"
+                + "<xs:element name='CreateOrder'><xs:complexType><xs:sequence><xs:element name='total' type='xs:decimal'/></xs:sequence></xs:complexType></xs:element>"
+                + "<xs:element name='CreateOrderResponse'><xs:complexType><xs:sequence><xs:element name='id' type='xs:int'/></xs:sequence></xs:complexType></xs:element>"
+                + "</xs:schema></types>"
+                + "<message name='CreateOrderIn'><part name='parameters' element='tns:CreateOrder'/></message>"
+                + "<message name='CreateOrderOut'><part name='parameters' element='tns:CreateOrderResponse'/></message>"
+                + "<portType name='ShopPort'><operation name='CreateOrder'><input message='tns:CreateOrderIn'/><output message='tns:CreateOrderOut'/></operation></portType>"
+                + "<binding name='ShopBinding' type='tns:ShopPort'><soap:binding transport='http://schemas.xmlsoap.org/soap/http'/>"
+                + "<operation name='CreateOrder'><soap:operation soapAction='urn:shop/CreateOrder'/><input><soap:body use='literal'/></input><output><soap:body use='literal'/></output></operation></binding>"
+                + "<service name='Shop'><port name='ShopPort' binding='tns:ShopBinding'><soap:address location='http://127.0.0.1:8080/shop'/></port></service>"
+                + "</definitions>";
+            var adapter = WelreRio.Rest.Importer.AdapterFactory.CreateAdapter<WelreRio.Rest.Importer.Wsdl.WsdlAdapter>();
+            adapter.ParseSpecification(new MemoryStream(Encoding.UTF8.GetBytes(wsdl)));
+
+            WelreRio.Rest.Configuration.ConnectionManager rcm = adapter.BuildRcm();
+
+            var resource = Assert.Single(rcm.Resources.Resource);
+            var body = Assert.Single(resource.Create.Parameters, p => p.Name == "BodyParameter");
+            Assert.Equal("{Parameters[1].Value}", body.Value);
+        }
+
         // RabbitMQ broker on 127.0.0.1:5672 (Debian's rabbitmq-server, started by CI, guest/guest): a message sent to a
         // queue through the producer comes back through the consumer.
         [Fact]

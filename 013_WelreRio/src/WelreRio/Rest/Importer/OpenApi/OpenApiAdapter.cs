@@ -30,11 +30,11 @@ namespace WelreRio.Rest.Importer.OpenApi
             },
             new PropertyEntity("HtmlDecode")
             {
-                SSISType = DataType.DT_DBTIMESTAMP.ToString()
+                SSISType = DataType.DT_BOOL.ToString()
             },
             new PropertyEntity("ResultJsonPath")
             {
-                SSISType = DataType.DT_DBDATE.ToString()
+                SSISType = DataType.DT_WSTR.ToString()
             }
         };
 
@@ -236,9 +236,9 @@ namespace WelreRio.Rest.Importer.OpenApi
                         entity.Value = DataType.DT_WSTR.ToString();
                     }
                 }
-                else if (type == "array")
+                else if (type == "boolean")
                 {
-                    // Array rows append to the Source the entity already holds rather than
+                    // Boolean rows append to the Source the entity already holds rather than
                     // replacing it.
                     entity.Source.Add(DataType.DT_BOOL.ToString());
                     entity.Value = DataType.DT_BOOL.ToString();

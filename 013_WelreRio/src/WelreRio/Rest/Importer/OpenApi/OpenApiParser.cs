@@ -333,6 +333,7 @@ namespace WelreRio.Rest.Importer.OpenApi
                 e.Type = null;
 
                 if ((schema = schema.Items) == null) return e;
+                e.Type = schema.Type;
             }
 
             // A schema whose reference matches its own name is expanded inline unless force is

@@ -21,7 +21,7 @@ namespace WelreRio.Rest.Importer.OpenApi
 
         public string Validate(string fileName)
         {
-            using (var stream = File.Open(fileName, FileMode.Open))
+            using (var stream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 return Validate(stream);
         }
 

@@ -209,8 +209,8 @@ namespace WelreRio.Rest.Importer.Wsdl
                 }
                 else if (tmpType == "base64binary")
                 {
-                    entity.Source.Add(DataType.DT_BOOL.ToString());
-                    entity.Value = DataType.DT_BOOL.ToString();
+                    entity.Source.Add(DataType.DT_BYTES.ToString());
+                    entity.Value = DataType.DT_BYTES.ToString();
                 }
                 else if (WsdlDataTypeConsts.IntegerTypes.Contains(tmpType))
                 {
@@ -288,7 +288,7 @@ namespace WelreRio.Rest.Importer.Wsdl
             return new ParameterEntity("BodyParameter", DataLocation.Body)
             {
                 IsRestOnly = true,
-                Value = string.Format("{{0}}", "Parameters[1].Value")
+                Value = string.Format("{{{0}}}", "Parameters[1].Value")
             };
         }
 
@@ -344,7 +344,7 @@ namespace WelreRio.Rest.Importer.Wsdl
                 parameters.Add(new ParameterEntity("BodyParameter", DataLocation.Body)
                 {
                     IsRestOnly = true,
-                    Value = string.Format("{{0}}", $"Parameters[{element.Name}]")
+                    Value = string.Format("{{{0}}}", $"Parameters[{element.Name}]")
                 });
 
                 return parameters;
@@ -516,12 +516,12 @@ namespace WelreRio.Rest.Importer.Wsdl
             if (element.Description != prefixes.mainNamespace && prefix == null)
             {
                 var docNamespace = new Uri(element.Description);
-                // The prefix letter is the lowercased first character of the namespace URI's last
-                // segment. Description must parse as an absolute Uri, or the constructor throws.
-                var result = docNamespace.Segments.LastOrDefault().FirstOrDefault().ToString().ToLower();
+                // The prefix letter is always "q", matching the pattern in InjectXmlns.
+                // Description must parse as an absolute Uri, or the constructor throws.
+                var result = "q";
                 // prefixNumber is passed by ref, so the counter is shared across the whole
                 // recursion and each new foreign namespace gets a distinct number. For example,
-                // the first gets "x10:" and the next gets "y11:".
+                // the first gets "q10:" and the next gets "q11:".
                 prefix = $"{result}{prefixes.prefixNumber++}";
                 prefix += ":";
             }
@@ -573,7 +573,7 @@ namespace WelreRio.Rest.Importer.Wsdl
         {
             var source = BuildDocumentNamespace(valueChain);
             // The doubled braces emit literal braces. For example, "{Result.A[0].B[json]}".
-            operation.ResultExpression = string.Format("{{0}}", $"Result.{source}[json]");
+            operation.ResultExpression = string.Format("{{{0}}}", $"Result.{source}[json]");
         }
 
         private struct QueryPrefixes

@@ -30,6 +30,7 @@ namespace WelreRio.Rest.Importer.Wsdl
         private MessageCollection __messages;
         private XmlSchemas __schemas;
         private XmlSerializerNamespaces __namespaces;
+        private readonly HashSet<XmlSchemaElement> __refElementsInProgress = new HashSet<XmlSchemaElement>();
 
         /// <summary>
         /// Parses the specified stream object.
@@ -250,6 +251,19 @@ namespace WelreRio.Rest.Importer.Wsdl
 
                         if (e == null)
                             throw new Exception(string.Format("???{0}", name));
+
+                        // A ref back to an element already being built is not expanded again.
+                        if (!__refElementsInProgress.Add(e))
+                            return new SchemaElementEntity(e.Name) { Description = e.QualifiedName.Namespace, Parent = parent };
+
+                        try
+                        {
+                            return BuildTemplateElement(e, parent);
+                        }
+                        finally
+                        {
+                            __refElementsInProgress.Remove(e);
+                        }
                     }
 
                     return BuildTemplateElement(e, parent);

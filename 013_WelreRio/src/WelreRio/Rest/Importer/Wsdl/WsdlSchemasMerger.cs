@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 
 using WelreRio.SqlServer.SSIS;
@@ -125,9 +126,9 @@ namespace WelreRio.Rest.Importer.Wsdl
             else
             {
                 //the new importSchema holds a schema with an import built from the wsdl:types attributes
-                XmlElement xsdImportSchema = wsdlDoc.CreateElement("xsd:schema");
+                XmlElement xsdImportSchema = wsdlDoc.CreateElement("xsd", "schema", Consts.XsdNamespace);
                 xsdImportSchema.SetAttribute("xmlns", Consts.XsdNamespace);
-                XmlElement xsdImportSchemaImport = wsdlDoc.CreateElement("xsd:import");
+                XmlElement xsdImportSchemaImport = wsdlDoc.CreateElement("xsd", "import", Consts.XsdNamespace);
 
                 // Copies the wsdl:types attributes onto the xsd:import: "location" becomes
                 // schemaLocation, "namespace" also sets the schema's targetNamespace, and all
@@ -205,7 +206,7 @@ namespace WelreRio.Rest.Importer.Wsdl
             {
                 // Removal waits until the loop ends so the node list being iterated is not
                 // changed.
-                importSchema.RemoveChild(schemaToRemove);
+                schemaToRemove.ParentNode.RemoveChild(schemaToRemove);
             }
 
             //add new children to items in order
@@ -282,7 +283,7 @@ namespace WelreRio.Rest.Importer.Wsdl
 
             // The "//" query searches the whole owning document, not only this element.
             foreach (XmlElement importedSchemaElementChild in importedSchemaElement.SelectNodes(
-                "//xsd:annotation", namespaceManager))
+                "//xsd:include", namespaceManager))
             {
                 string location;
                 bool isFilePath;
@@ -315,14 +316,14 @@ namespace WelreRio.Rest.Importer.Wsdl
         private void RemoveImports(XmlNamespaceManager namespaceManager, int level,
             XmlElement importedXmlElement)
         {
-            // The "//" query matches xsd:schema elements anywhere in the owning document.
-            foreach (XmlElement node in importedXmlElement.SelectNodes("//xsd:schema", namespaceManager))
+            // The "//" query matches xsd:import elements anywhere in the owning document.
+            foreach (XmlElement node in importedXmlElement.SelectNodes("//xsd:import", namespaceManager).Cast<XmlElement>().ToList())
             {
                 //remove the root node, since we do not support nested schemas
                 if (level == 0)
                 {
-                    // At the top level, matching schema nodes are removed outright.
-                    importedXmlElement.RemoveChild(node);
+                    // At the top level, matching import nodes are removed outright.
+                    node.ParentNode.RemoveChild(node);
                     continue;
                 }
                 //remove the schema location, because the referenced schema is merged into the wsdl

@@ -140,7 +140,7 @@ namespace WelreRio.Rest.Importer.Wsdl
             //remove old schema imports
             foreach (XmlNode nodeToBeDeleted in nodesToBeDeleted)
             {
-                types.RemoveChild(nodeToBeDeleted);
+                nodeToBeDeleted.ParentNode.RemoveChild(nodeToBeDeleted);
             }
 
             foreach (var appendedSchemaImport in loadedRefs.Values)

@@ -15,7 +15,7 @@ namespace WelreRio.Rest.Importer.Wsdl
         public string Validate(string fileName)
         {
             // The file stream is disposed once validation finishes.
-            using (var fs = File.Open(fileName, FileMode.Open))
+            using (var fs = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 return Validate(fs);
             }

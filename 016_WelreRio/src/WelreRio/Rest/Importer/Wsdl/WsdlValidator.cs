@@ -12,7 +12,7 @@ namespace WelreRio.Rest.Importer.Wsdl
     {
         public string Validate(string jsonSample)
         {
-            using (FileStream stream = File.Open(jsonSample, FileMode.Open))
+            using (FileStream stream = File.Open(jsonSample, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 return Validate(stream);
             }

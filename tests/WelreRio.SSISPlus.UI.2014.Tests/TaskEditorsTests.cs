@@ -98,19 +98,12 @@ namespace WelreRio.SSISPlus.UI.Tests
                 }
             };
             using (timer)
-            using (Form form = host.CreateTaskEditorForm())
-            {
-                form.Show();
-                Application.DoEvents();
-                // the view's own node, as the grid holds it (some views list their grid rows under hidden-string names)
-                object node = ((ICustomTypeDescriptor)FindGrid(form).SelectedObject).GetPropertyOwner(null);
-                PropertyDescriptor property = TypeDescriptor.GetProperties(node, true)[gridProperty];
-                property.SetValue(node, TypeDescriptor.GetConverter(property.PropertyType).ConvertFromInvariantString(value));
-                ((Button)form.Controls["buttonOK"]).PerformClick();
-                Application.DoEvents();
-                Assert.Empty(boxes);
-                Assert.True(form.DialogResult == DialogResult.OK, form.Controls.Find("_errorText", true).FirstOrDefault()?.Text);
-            }
+                EditAndCommit(host, (node, _) =>
+                {
+                    PropertyDescriptor property = TypeDescriptor.GetProperties(node, true)[gridProperty];
+                    property.SetValue(node, TypeDescriptor.GetConverter(property.PropertyType).ConvertFromInvariantString(value));
+                });
+            Assert.Empty(boxes);
 
             AssertWrittenBack(host, file, before, taskProperty, value);
         }
@@ -122,6 +115,7 @@ namespace WelreRio.SSISPlus.UI.Tests
             {
                 form.Show();
                 Application.DoEvents();
+                // the view's own node, as the grid holds it (some views list their grid rows under hidden-string names)
                 object node = ((ICustomTypeDescriptor)FindGrid(form).SelectedObject).GetPropertyOwner(null);
                 edit(node, TypeDescriptor.GetProperties(node));
                 ((Button)form.Controls["buttonOK"]).PerformClick();

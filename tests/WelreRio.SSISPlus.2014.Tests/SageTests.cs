@@ -133,6 +133,25 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        // An empty connection string keeps the settings made before, the virtual directory and dataset among them.
+        [Fact]
+        public void SageConnection_GivenAnEmptyConnectionString_KeepsItsSettings()
+        {
+            using (var server = new SageSDataServer.SageSDataServer("sage", "secret", "accounts50", "GCRM", "-", Schema))
+            {
+                server.Add("tradingAccounts", new XElement(Contract + "tradingAccount", new XElement(Contract + "name", "Acme")));
+                var connection = (WelreRio.Sage.IConnection)Activator.CreateInstance(typeof(SageConnectionManager).Assembly.GetType("WelreRio.Sage.Connection"), true);
+                connection.ServerHost = server.Host;
+                connection.ApplicationName = "accounts50";
+                connection.ContractName = "GCRM";
+                connection.ServerUser = "sage";
+                connection.ServerPassword = "secret";
+                connection.GetType().GetProperty("ConnectionString").SetValue(connection, "");
+                connection.Connect();
+                Assert.Equal(new[] { "Acme" }, Names(connection.GetEntity("tradingAccount")));
+            }
+        }
+
         static string[] Names(WelreRio.Sage.IEntity entity)
         {
             var names = new List<string>();

@@ -428,10 +428,10 @@ namespace WelreRio.Sage
                     , string.Empty // serverUser
                     , string.Empty // serverPwd
                     , Consts.DefaultServerTimeout // serverTimeout
-                    , string.Empty // virtDirectory
+                    , Consts.DefaultVirtDirectory // virtDirectory
                     , string.Empty // appName
                     , string.Empty // contractName
-                    , string.Empty // dataSet
+                    , Consts.DefaultDataSet // dataSet
                     , true // retainSameConnection
                     , string.Empty // proxyHost
                     , 0 // proxyPort

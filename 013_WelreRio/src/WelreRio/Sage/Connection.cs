@@ -276,8 +276,8 @@ namespace WelreRio.Sage
                 // Defaults
                 setProperties(String.Empty, String.Empty, String.Empty,
                               Consts.DefaultServerTimeout,
-                              String.Empty,
-                              String.Empty, String.Empty, String.Empty,
+                              Consts.DefaultVirtDirectory,
+                              String.Empty, String.Empty, Consts.DefaultDataSet,
                               true,
                               String.Empty,
                               Consts.DefaultProxyPort, String.Empty, String.Empty

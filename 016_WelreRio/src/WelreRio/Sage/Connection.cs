@@ -243,8 +243,8 @@ namespace WelreRio.Sage
                 // stored string is non-empty, its values are parsed, and the default arguments
                 // below only matter when the string is empty.
                 m_connectionString = (value != null ? value : string.Empty);
-                SetProperties(string.Empty, string.Empty, string.Empty, Consts.DefaultServerTimeout, string.Empty,
-                    string.Empty, string.Empty, string.Empty, true, string.Empty, Consts.DefaultProxyPort,
+                SetProperties(string.Empty, string.Empty, string.Empty, Consts.DefaultServerTimeout, Consts.DefaultVirtDirectory,
+                    string.Empty, string.Empty, Consts.DefaultDataSet, true, string.Empty, Consts.DefaultProxyPort,
                     string.Empty, string.Empty);
             }
         }

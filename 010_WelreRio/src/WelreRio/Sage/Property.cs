@@ -66,7 +66,7 @@ namespace WelreRio.Sage
                 // Special case, if we exceed 4000 characters, we need
                 // to make it into a ntext.
                 //
-                else if (m_length > 4000)
+                else if (m_type == DataType.DT_WSTR && m_length > 4000)
                 {
                     // Only a length above 4000 switches to DT_NTEXT. A length of exactly 4000
                     // keeps the current type.

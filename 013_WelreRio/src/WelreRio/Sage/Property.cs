@@ -65,10 +65,10 @@ namespace WelreRio.Sage
                 }
 
                 // change wide string to clob function
-                if (_length > 4000)
+                if (_propertyType == DataType.DT_WSTR && _length > 4000)
                 {
-                    // Anything over 4000 characters becomes an unbounded text column with length
-                    // 0, whatever the earlier type was. For example, a DT_WSTR of length 5000 ends
+                    // A wide string over 4000 characters becomes an unbounded text column with
+                    // length 0. For example, a DT_WSTR of length 5000 ends
                     // up as DT_NTEXT with length 0.
                     _propertyType = DataType.DT_NTEXT;
                     _length = 0;

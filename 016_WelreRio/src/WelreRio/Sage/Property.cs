@@ -90,7 +90,7 @@ namespace WelreRio.Sage
 			{
 				return this.length;
 			}
-			// Order of checks matters: an unsized DT_WSTR becomes 500, anything over 4000 becomes
+			// Order of checks matters: an unsized DT_WSTR becomes 500, a DT_WSTR over 4000 becomes
 			// DT_NTEXT with length 0, and DT_IMAGE always ends with length 0.
 			set
 			{
@@ -104,7 +104,7 @@ namespace WelreRio.Sage
 					this.length = 500;
 					return;
 				}
-				if (this.length > 4000)
+				if (this.propertyType == Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR && this.length > 4000)
 				{
 					this.propertyType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_NTEXT;
 					this.length = 0;

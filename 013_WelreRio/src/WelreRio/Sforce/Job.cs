@@ -193,16 +193,16 @@ namespace WelreRio.Sforce
 						.Concat(CheckBatch(internalBatchId, out wereAllBatchesQueued).Where(f => !batchInfo.ContainsKey(f.Key)))
 						.ToDictionary(k => k.Key, l => l.Value);
 
-					// Only one other batch is known so far, so wait before polling the batch list
+					// No other batch is known so far, so wait before polling the batch list
 					// again.
-					if (batchInfo.Count == 1)
+					if (batchInfo.Count == 0)
 					{
 						System.Threading.Thread.Sleep(5000);
 					}
 					else
 					{
-						// Blocks until every batch in batchInfo has completed, and queues the id
-						// of each one's first result.
+						// Blocks until every batch in batchInfo has completed, and queues the ids
+						// of all of each one's results.
 						QueueBatch(batchInfo);
 					}
 				}
@@ -829,9 +829,9 @@ namespace WelreRio.Sforce
 						{
 							//we know this is our batch and it's queued - but is it our only one?
 							//the server may decide that we need additional batches queued
-							if (state == "Queued")
+							if (state == "Queued" || nodes.Count > 1)
 							{
-								// Once our own batch shows as Queued, any other batch listed means
+								// Whatever our own batch's state, any other batch listed means
 								// the server has added chunk batches.
 								allQueued = (nodes.Count > 1);
 							}
@@ -854,7 +854,7 @@ namespace WelreRio.Sforce
 
 		/// <summary>
 		/// Waits for every batch in batchDict to complete. A null value marks a batch as done, and
-		/// only the first result of each batch is queued.
+		/// every result of each batch is queued.
 		/// </summary>
 		void QueueBatch(IDictionary<string, string> batchDict)
 		{
@@ -894,7 +894,10 @@ namespace WelreRio.Sforce
 						if (batchState == "Completed")
 						{
 							// queue know batch
-							batchQueue.Enqueue(GetBatchResultList().Dequeue());
+							foreach (object result in GetBatchResultList())
+							{
+								batchQueue.Enqueue(result);
+							}
 
 							// remove batchId from waiting list 
 							batchDict[batch.Key] = null;
@@ -998,10 +1001,11 @@ namespace WelreRio.Sforce
 					XmlNamespaceManager manager = new XmlNamespaceManager(document.NameTable);
 					manager.AddNamespace("xx", Consts.BulkNS);
 
-					// A batch can return several result files. Each id is queued in server order.
+					// A batch can return several result files. Each id is queued in server order,
+					// paired with its batch id.
 					foreach (XmlElement batch in document.SelectNodes("xx:result-list/xx:result", manager))
 					{
-						rValue.Enqueue(batch.InnerText);
+						rValue.Enqueue(new KeyValuePair<string, string>(batchId, batch.InnerText));
 					}
 				}
 			});
@@ -1023,10 +1027,11 @@ namespace WelreRio.Sforce
 				return null;
 			}
 
-			string resultId = (string)batchQueue.Dequeue();
+			KeyValuePair<string, string> result = (KeyValuePair<string, string>)batchQueue.Dequeue();
+			string resultId = result.Value;
 
 			// create request
-			WebRequest request = service.GetRequest(string.Format(Consts.GetBatchResult_3P, jobUrl, batchId, resultId));
+			WebRequest request = service.GetRequest(string.Format(Consts.GetBatchResult_3P, jobUrl, result.Key, resultId));
 
 			TextFieldParser rValue = null;
 

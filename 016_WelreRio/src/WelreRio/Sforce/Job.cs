@@ -117,9 +117,9 @@ namespace WelreRio.Sforce
                         .Concat(_BatchStatuses(originalBatchId, out wereAllBatchesQueued).Where(b => !batchInfo.ContainsKey(b.Key)))
                         .ToDictionary(k => k.Key, k => k.Value);
 
-                    // Only one sibling so far means the split has not progressed yet; wait and
+                    // No sibling so far means the split has not progressed yet; wait and
                     // list again instead of polling completion.
-                    if (batchInfo.Count == 1)
+                    if (batchInfo.Count == 0)
                     {
                         System.Threading.Thread.Sleep(5000);
                     }
@@ -497,10 +497,9 @@ namespace WelreRio.Sforce
                         string id = idNode.InnerText;
                         XmlNode stateNode = nodeList[i].SelectSingleNode(@"ns:state", nsmgr);
                         string state = stateNode.InnerText;
-                        // The originating batch is excluded from the result; only once it is
-                        // Queued and at least one sibling is listed do all batches count as
-                        // queued.
-                        if (id == internalBatchId && state == @"Queued")
+                        // The originating batch is excluded from the result; whatever its
+                        // state, all batches count as queued once a sibling is listed.
+                        if (id == internalBatchId && (state == @"Queued" || nodeList.Count > 1))
                         {
                             allBatchesQueued = nodeList.Count > 1;
                         }
@@ -546,8 +545,9 @@ namespace WelreRio.Sforce
                         string itemBatchStatus = item.Value == "Completed" ? "Completed" : _BatchStatus(out batchStatusMessage);
                         if (itemBatchStatus == "Completed") //sucess
                         {
-                            // Only the first result id of each completed batch is queued.
-                            _resultsToBeProcessed.Enqueue(_Results().Dequeue());
+                            // Every result id of each completed batch is queued.
+                            foreach (object result in _Results())
+                                _resultsToBeProcessed.Enqueue(result);
                             batches[item.Key] = null;
                             // Resetting to 0 makes the next wait 0 seconds, so polling goes on at
                             // once after progress.
@@ -615,7 +615,7 @@ namespace WelreRio.Sforce
                     XmlNodeList nodeList = doc.SelectNodes(@"/ns:result-list/ns:result", nsmgr);
                     foreach (XmlElement subnode in nodeList)
                     {
-                        queue.Enqueue(subnode.InnerText);
+                        queue.Enqueue(new KeyValuePair<string, string>(_internalBatchId, subnode.InnerText));
                     }
                 }
             });
@@ -632,9 +632,9 @@ namespace WelreRio.Sforce
             if (_resultsToBeProcessed.Count == 0)
                 return null;
 
-            // Result ids are always fetched under the current _internalBatchId, whatever batch
-            // they were queued from.
-            WebRequest req = _service.GetRequest(string.Format(Consts.GetBatchResult_3P, _jobUrlPart, _internalBatchId, (string)_resultsToBeProcessed.Dequeue()));
+            // Each result id is fetched under the batch it was queued from.
+            KeyValuePair<string, string> result = (KeyValuePair<string, string>)_resultsToBeProcessed.Dequeue();
+            WebRequest req = _service.GetRequest(string.Format(Consts.GetBatchResult_3P, _jobUrlPart, result.Key, result.Value));
 
             TextFieldParser textFieldParser = null;
             Retry(() =>

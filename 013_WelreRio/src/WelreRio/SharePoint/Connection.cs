@@ -783,7 +783,7 @@ namespace WelreRio.SharePoint
 
 
 			// final token
-			string postBody2 = string.Format("wtrealm={0}&wresult={1}", HttpUtility.UrlEncode(hFields["wtrealm"]), HttpUtility.UrlEncode(hFields["wresult"].Replace(">",">&failedsearch;<").Replace("<", ">>>") ) );
+			string postBody2 = string.Format("wtrealm={0}&wresult={1}", HttpUtility.UrlEncode(hFields["wtrealm"]), HttpUtility.UrlEncode(hFields["wresult"]));
 
 			HttpWebRequest wr4 = WebRequest.Create(this.ServerHost + "/_trust/default.aspx") as HttpWebRequest;
 			wr4.Method = "POST";
@@ -1139,7 +1139,8 @@ namespace WelreRio.SharePoint
 			string rootDir = GetFirstFolder(ref remoteDir);
 			if (string.IsNullOrEmpty(rootDir))
 			{
-				rootDir = GetFirstFolder(ref remoteDir);
+				rootDir = remoteDir;
+				remoteDir = string.Empty;
 				m_lists.AddList(rootDir, string.Empty, 101);
 				m_items = GetItemCollection();
 			}
@@ -1170,7 +1171,7 @@ namespace WelreRio.SharePoint
 			string rootDir = GetFirstFolder(ref relPath);
 			if (string.IsNullOrEmpty(rootDir))
 			{
-				rootDir = GetFirstFolder(ref relPath);
+				rootDir = relPath;
 				m_lists.DeleteList(rootDir);
 			}
 			else

@@ -1004,11 +1004,11 @@ namespace WelreRio.SharePoint
 			// check and create list if needed
 			dirName = getAltPath(dirName).TrimEnd(System.IO.Path.AltDirectorySeparatorChar);
 			string listName = getHeadDirectory(ref dirName);
-			// A path with no separator has no head segment. The second call returns null again, so
-			// listName is still empty when AddList is called.
+			// A path with no separator has no head segment: the whole path names the list.
 			if (String.IsNullOrEmpty(listName)) {
 				// get
-				listName = getHeadDirectory(ref dirName);
+				listName = dirName;
+				dirName = String.Empty;
 
 				// create
 				m_sp.AddList(listName, String.Empty, 101);
@@ -1034,11 +1034,10 @@ namespace WelreRio.SharePoint
 			fileName = getAltPath(fileName);
 			string fileName2 = fileName;
 			string listName = getHeadDirectory(ref fileName2);
-			// The second head lookup receives the same separator-free path, so it also returns
-			// null.
+			// A path with no separator names the list itself.
 			if (String.IsNullOrEmpty(listName)) {
 				// get
-				listName = getHeadDirectory(ref fileName2);
+				listName = fileName2;
 
 				// delete list
 				m_sp.DeleteList(listName);

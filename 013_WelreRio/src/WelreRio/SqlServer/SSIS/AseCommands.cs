@@ -42,11 +42,10 @@ namespace WelreRio.SqlServer.SSIS
 
         public static DbCommand SetupCreateTempTableCommand(DatabaseDestination metadata, List<String> columnNames, out String tempTable)
         {
-            // Table is split on '.' and only the first two parts name the temp table, so a name
-            // without a dot throws here; with a three-part name the temp name uses the first two,
-            // e.g. "db.dbo.Orders" gives "#db_STG_dbo".
+            // Table is split on '.' and the first two parts and the last name the temp table, so a
+            // name without a dot throws here; e.g. "db.dbo.Orders" gives "#db_STG_dbo_Orders".
             String[] tableParts = metadata.Table.Split('.');
-            String tempTableOriginal = String.Format("#{0}_STG_{1}", tableParts[0], tableParts[1]);
+            String tempTableOriginal = String.Format("#{0}_STG_{1}_{2}", tableParts[0], tableParts[1], tableParts[tableParts.Length - 1]);
             
             tempTable = DatabaseCommands.FormatTempTableName(metadata.TempSchema, tempTableOriginal, string.Empty, string.Empty);
 
@@ -366,9 +365,9 @@ namespace WelreRio.SqlServer.SSIS
                         sb.Append(string.Format(" [{0}] {1}({2},{3})", extColumnValue, columnType, (byte)precision, (byte)scale));
                         break;
                     case "nvarchar":
-                        // For nvarchar the length is doubled instead, e.g. a length of 20 gives
-                        // nvarchar(40).
-                        sb.Append(string.Format(" [{0}] {1}({2})", extColumnValue, columnType, 2 * colLength));
+                        // For nvarchar the length is halved as well, e.g. a length of 20 gives
+                        // nvarchar(10).
+                        sb.Append(string.Format(" [{0}] {1}({2})", extColumnValue, columnType, colLength / 2));
                         break;
                     case "smalldecimal":
                         sb.Append(" [" + extColumnValue + "] decimal(10,4)");
@@ -378,7 +377,7 @@ namespace WelreRio.SqlServer.SSIS
                         sb.Append(" [" + extColumnValue + "] datetime");
                         break;
                     case "uniqueidentifier":
-                        sb.Append(" [" + extColumnValue + "] uniquehandle");
+                        sb.Append(" [" + extColumnValue + "] " + columnType);
                         break;
                     default:
                         // For other types, precision decides first; the length is written only

@@ -67,9 +67,10 @@ namespace WelreRio.SqlServer.SSIS
     public static DbCommand SetupCreateTempTableCommand(DatabaseDestination destination, List<string> columns, out string newTableName)
     {
       // The table name needs at least two dot-separated parts. For example, "dbo.Orders" gives
-      // "#Temp_dbo_Orders" before the temp schema is applied.
+      // "#Temp_dbo_Orders_Orders" and "db.dbo.Orders" gives "#Temp_db_dbo_Orders" before the
+      // temp schema is applied.
       var namesSplit = destination.Table.Split('.');
-      var near = string.Format("#Temp_{0}_{1}", namesSplit[0], namesSplit[1]);
+      var near = string.Format("#Temp_{0}_{1}_{2}", namesSplit[0], namesSplit[1], namesSplit[namesSplit.Length - 1]);
       // The table name actually used is returned through the out parameter, because callers need
       // it for later statements.
       newTableName = DatabaseCommands.FormatTempTableName(destination.TempSchema, near, string.Empty, string.Empty);

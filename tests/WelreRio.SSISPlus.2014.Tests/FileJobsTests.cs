@@ -56,6 +56,25 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "UTF8String=Ann|Integer=31", "UTF8String=Bob|Integer=42" }, rows);
         }
 
+        [Fact]
+        public void Asn1Source_ReadsEnumeratedAndLargeIntegerFields()
+        {
+            var file = TempFile("counters.ber");
+            var writer = new AsnWriter(AsnEncodingRules.BER);
+            using (writer.PushSequence())
+                using (writer.PushSequence())
+                {
+                    writer.WriteEnumeratedValue(UniversalTagNumber.Boolean);
+                    writer.WriteInteger(5000000000L);
+                }
+            File.WriteAllBytes(file, writer.Encode());
+            var flow = new Flow<Asn1Source>(FileConnection(file), "<Connection Manager='f'/>");
+
+            var rows = flow.Component.DataFileHelper.GetDataFileReaderInstance(file).ReadData()
+                .Select(r => string.Join("|", r.DataFields.Select(f => f.ColumnName + "=" + f.Value))).ToArray();
+            Assert.Equal(new[] { "Enumerated=1|Integer=5000000000" }, rows);
+        }
+
         const string EdiMapping = "<medi:edimap xmlns:medi='http://www.milyn.org/schema/edi-message-mapping-1.0.xsd'><medi:description name='Orders' version='1.0'/>" +
             "<medi:delimiters segment='&apos;' field='+' component=':' sub-component='~'/><medi:segments xmltag='Order'>" +
             "<medi:segment segcode='HDR' xmltag='Header'><medi:field xmltag='Number'/><medi:field xmltag='Customer'/></medi:segment>" +

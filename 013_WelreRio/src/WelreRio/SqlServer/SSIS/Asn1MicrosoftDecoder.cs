@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Formats.Asn1;
 using System.IO;
 using System.Linq;
+using System.Numerics;
 using System.Text.RegularExpressions;
 using MongoDB.Bson;
 using MongoDB.Bson.IO;
@@ -322,7 +323,8 @@ namespace WelreRio.SqlServer.SSIS
             else if (tag == Asn1Tag.Enumerated)
             {
                 // Reads the enumeration as its raw value rather than as a named enum.
-                value = reader.ReadEnumeratedValue(typeof(object), tag);
+                var enumeratedValue = new BigInteger(Enumerable.Reverse(reader.ReadEnumeratedBytes(tag).ToArray()).ToArray());
+                value = enumeratedValue >= int.MinValue && enumeratedValue <= int.MaxValue ? (object) (int) enumeratedValue : enumeratedValue;
             }
             else if (tag == Asn1Tag.GeneralizedTime)
             {
@@ -348,8 +350,19 @@ namespace WelreRio.SqlServer.SSIS
             }
             else if (tag == Asn1Tag.Integer)
             {
-                // The cast throws when the integer is too large or too small for Int32.
-                value = (int) reader.ReadInteger(tag);
+                // Values that fit Int32 stay Int32; larger ones are kept as Int64 or BigInteger.
+                if (reader.TryReadInt32(out var intValue, tag))
+                {
+                    value = intValue;
+                }
+                else if (reader.TryReadInt64(out var longValue, tag))
+                {
+                    value = longValue;
+                }
+                else
+                {
+                    value = reader.ReadInteger(tag);
+                }
             }
             else
             {
@@ -458,7 +471,8 @@ namespace WelreRio.SqlServer.SSIS
                         Asn1Metadata elementAsn1WithoutValues = new Asn1Metadata() {GroupName = null, Name = null, Type = "Sequence", Value = null, Fields = new List<Asn1Metadata>()};
                         // Local counters restart per group, so repeated names are suffixed only
                         // within one group, for example INTEGER, INTEGER_1, INTEGER_2.
-                        this.localNameCounters.Clear();
+                        var parentNameCounters = this.localNameCounters;
+                        this.localNameCounters = new Dictionary<string, int>();
                         values.Add(elementAsn1);
                         if (state.isStructureBeingRecorded)
                         {
@@ -467,6 +481,7 @@ namespace WelreRio.SqlServer.SSIS
 
                         var nextReader = tag == Asn1Tag.Sequence ? reader.ReadSequence() : reader.ReadSetOf();
                         ReadNodes(nextReader, elementAsn1.Fields, elementAsn1WithoutValues.Fields, ref state);
+                        this.localNameCounters = parentNameCounters;
                     }
                 }
                 else // if it was not a group, read it as a primitive type
@@ -494,9 +509,10 @@ namespace WelreRio.SqlServer.SSIS
                         }
                         else
                         {
-                            // Seeing the first column name again marks the start of the second
-                            // record, so structure recording stops for good.
-                            if (name == state.firstColumnName)
+                            // Seeing the first column name again as the first of its name in a
+                            // group marks the start of the second record, so structure recording
+                            // stops for good.
+                            if (name == state.firstColumnName && !this.localNameCounters.ContainsKey(name))
                             {
                                 state.isStructureBeingRecorded = false;
                             }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Formats.Asn1;
 using System.IO;
 using System.Linq;
+using System.Numerics;
 using System.Text.RegularExpressions;
 
 using MongoDB.Bson;
@@ -396,7 +397,8 @@ namespace WelreRio.SqlServer.SSIS
             }
             else if (tag == Asn1Tag.Enumerated)
             {
-                result = reader.ReadEnumeratedValue(typeof(Object), tag);
+                BigInteger enumeratedValue = new BigInteger(Enumerable.Reverse(reader.ReadEnumeratedBytes(tag).ToArray()).ToArray());
+                result = enumeratedValue >= Int32.MinValue && enumeratedValue <= Int32.MaxValue ? (Object)(Int32)enumeratedValue : enumeratedValue;
             }
             else if (tag == Asn1Tag.GeneralizedTime)
             {
@@ -421,8 +423,19 @@ namespace WelreRio.SqlServer.SSIS
             }
             else if (tag == Asn1Tag.Integer)
             {
-                // The cast throws OverflowException for integers outside the Int32 range.
-                result = (Int32)reader.ReadInteger(tag);
+                // Values that fit Int32 stay Int32; larger ones are kept as Int64 or BigInteger.
+                if (reader.TryReadInt32(out Int32 intValue, tag))
+                {
+                    result = intValue;
+                }
+                else if (reader.TryReadInt64(out Int64 longValue, tag))
+                {
+                    result = longValue;
+                }
+                else
+                {
+                    result = reader.ReadInteger(tag);
+                }
             }
             else
             {
@@ -548,7 +561,8 @@ namespace WelreRio.SqlServer.SSIS
                         Asn1Metadata fullStructureMetadataGroup = new Asn1Metadata { GroupName = null, Name = null, Type = "Complex", Value = null, Fields = new List<Asn1Metadata>() };
                         // Occurrence counters restart per group, so suffixes such as "(2)" count
                         // repeats within one group only.
-                        this.primitiveOccurenceByPrimitiveName.Clear();
+                        Dictionary<String, Int32> parentOccurences = this.primitiveOccurenceByPrimitiveName;
+                        this.primitiveOccurenceByPrimitiveName = new Dictionary<String, Int32>();
                         structureMetadata.Add(rootMetadata);
 
                         if (this.isStructureBeingRecorded)
@@ -558,6 +572,7 @@ namespace WelreRio.SqlServer.SSIS
 
                         AsnReader nestedElement = tag == Asn1Tag.Sequence ? reader.ReadSequence() : reader.ReadSetOf();
                         this.SetDataAndStructureObjectsRecursive(nestedElement, rootMetadata.Fields, fullStructureMetadataGroup.Fields);
+                        this.primitiveOccurenceByPrimitiveName = parentOccurences;
                     }
                 }
                 else if (tag == Asn1Tag.ObjectIdentifier)
@@ -582,9 +597,9 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     else //If the element has already been added, it is a repeated element.
                     {
-                        // When the first column seen comes round again, a new record has begun, so
-                        // structure recording stops.
-                        if (columnName == this.firstColumnName)
+                        // When the first column seen comes round again as the first of its name in a
+                        // group, a new record has begun, so structure recording stops.
+                        if (columnName == this.firstColumnName && !this.primitiveOccurenceByPrimitiveName.ContainsKey(columnName))
                         {
                             this.isStructureBeingRecorded = false;
                         }

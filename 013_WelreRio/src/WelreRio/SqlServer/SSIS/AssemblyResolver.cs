@@ -245,8 +245,9 @@ namespace WelreRio.SqlServer.SSIS
                 if (biEnv != null)
                     allPSFolders.Add(String.Format(@"{0}\Modules", biEnv));
 
-                string assemblyToLoad = String.Format("{0}.dll", args.Name);
-                string assemblyToLoadLower = String.Format("{0}.dll", args.Name.ToLower());
+                string requestedSimpleName = args.Name.Split(',')[0].Trim();
+                string assemblyToLoad = String.Format("{0}.dll", requestedSimpleName);
+                string assemblyToLoadLower = String.Format("{0}.dll", requestedSimpleName.ToLower());
                 List<string> searchedFolders = new List<string>();
 
                 foreach (string psFolder in allPSFolders)

@@ -225,10 +225,10 @@ namespace WelreRio.SqlServer.SSIS
             if (customLibraryFolderX86 != null)
                 customLibraryPaths.Add(string.Format(@"C:\Program Files (x86)\Microsoft SQL Server\120\DTS\Tasks\{0}", customLibraryFolderX86));
 
-            // The whole requested name, including version and culture when present, becomes the
-            // file name pattern, so only a bare simple name matches a real file.
-            var customLibraryFileName = string.Format("{0}.dll", eventArgs.Name);
-            var customLibraryFileNameLower = string.Format("{0}.dll", eventArgs.Name.ToLower());
+            // The simple name, without version, culture and key token, becomes the file name pattern.
+            var requestedSimpleName = eventArgs.Name.Split(',')[0].Trim();
+            var customLibraryFileName = string.Format("{0}.dll", requestedSimpleName);
+            var customLibraryFileNameLower = string.Format("{0}.dll", requestedSimpleName.ToLower());
 
             var scannedFolders = new List<string>();
 

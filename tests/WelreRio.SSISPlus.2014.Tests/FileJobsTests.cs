@@ -185,6 +185,15 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(129600d, Convert.ToDouble(written.Observations.Single()["at"].Value));
         }
 
+        // A numeric column's Avro schema carries the column's own precision and scale.
+        [Fact]
+        public void AvroDestination_GivesANumericColumnItsPrecisionAndScale()
+        {
+            var schema = Avro.Schema.Parse(AvroFileHelper.GetAvroTypeFromDataType(new SchemaNode { name = "amount", type = "DT_NUMERIC", precision = 18, scale = 2 }));
+
+            Assert.Equal(new[] { "18", "2" }, new[] { schema.GetProperty("precision"), schema.GetProperty("scale") });
+        }
+
         /// <summary>A flat file manager over the file with the given delimited columns, its names in the first row; the
         /// columns are the package's, read by the runner's package reader (the last one's delimiter ends the row).</summary>
         static Flow<T> FlatFileFlow<T>(string file, params string[] columns) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent

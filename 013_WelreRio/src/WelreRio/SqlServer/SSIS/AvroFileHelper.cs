@@ -565,7 +565,7 @@ namespace WelreRio.SqlServer.SSIS
                 case DataType.DT_UI4:
                     return @"""long""";
                 case DataType.DT_UI8:
-                    return @"{""type"": ""fixed"",""name"": ""data_uint8"",""size"": 1}";
+                    return @"{""type"": ""fixed"",""name"": ""data_uint8"",""size"": 8}";
                 case DataType.DT_R4:
                     return @"""float""";
                 case DataType.DT_R8:
@@ -573,7 +573,7 @@ namespace WelreRio.SqlServer.SSIS
                 case DataType.DT_DECIMAL:
                     return $@"{{""type"":""bytes"",""logicalType"":""{Avro.Util.Decimal.LogicalTypeName}"",""precision"":{refreshColumn.Scale}}}";
                 case DataType.DT_NUMERIC:
-                    return $@"{{""type"":""bytes"",""logicalType"":""{Avro.Util.Decimal.LogicalTypeName}"",""scale"":{refreshColumn.Precision},""precision"":{refreshColumn.Scale}}}";
+                    return $@"{{""type"":""bytes"",""logicalType"":""{Avro.Util.Decimal.LogicalTypeName}"",""scale"":{refreshColumn.Scale},""precision"":{refreshColumn.Precision}}}";
                 case DataType.DT_DBDATE:
                     return $@"{{""type"":""int"",""logicalType"":""{Date.LogicalTypeName}""}}";
                 case DataType.DT_CY:

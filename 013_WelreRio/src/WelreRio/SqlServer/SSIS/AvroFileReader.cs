@@ -45,7 +45,7 @@ namespace WelreRio.SqlServer.SSIS
         return false;
       try
       {
-        using (Stream stream = (Stream) System.IO.File.OpenRead(this.avroLocation))
+        using (Stream stream = (Stream) System.IO.File.OpenRead(this.GetFirstFile()))
         {
           using (IFileReader<object> fileReader = (IFileReader<object>) DataFileReader<object>.OpenReader(stream, false))
             fileReader.GetSchema();
@@ -120,8 +120,6 @@ namespace WelreRio.SqlServer.SSIS
               while (reader.HasNext())
               {
                 object obj = reader.Next();
-                // ConvertRecordToDataFileRow writes to fieldMap, a plain Dictionary, and is also
-                // called from the parallel branch.
                 yield return this.ConvertRecordToDataFileRow((GenericRecord) obj, string.Empty);
               }
             }
@@ -384,13 +382,16 @@ namespace WelreRio.SqlServer.SSIS
     private bool IsSuffixNeeded(string columnName, Avro.Field field)
     {
       bool suffixNeeded;
-      if (fieldMap.TryGetValue(columnName, out suffixNeeded))
+      lock (fieldMap)
+      {
+        if (fieldMap.TryGetValue(columnName, out suffixNeeded))
+          return suffixNeeded;
+        int nullUnionIndex;
+        bool isValidUnion;
+        suffixNeeded = AvroFileHelper.IsSuffixNeededForUnionField((UnionSchema)field.Schema, out nullUnionIndex, out isValidUnion);
+        fieldMap[columnName] = suffixNeeded;
         return suffixNeeded;
-      int nullUnionIndex;
-      bool isValidUnion;
-      suffixNeeded = AvroFileHelper.IsSuffixNeededForUnionField((UnionSchema)field.Schema, out nullUnionIndex, out isValidUnion);
-      fieldMap[columnName] = suffixNeeded;
-      return suffixNeeded;
+      }
     }
 
     /// <summary>

@@ -22,9 +22,9 @@ namespace WelreRio.SqlServer.SSIS {
         public bool RetainSameConnection {
             get { return retainSameConnection ?? DefaultRetainSameConnection; }
             set {
-                // Switching from an explicit true to false disposes the shared connection right
-                // away, so nothing stays open unowned.
-                if (retainSameConnection == true && !value) {
+                // Switching from retained (explicit or default) to false disposes the shared
+                // connection right away, so nothing stays open unowned.
+                if (RetainSameConnection && !value) {
                     Dispose();
                 }
                 retainSameConnection = value;

@@ -566,9 +566,9 @@ namespace WelreRio.SqlServer.SSIS
 			get { return retainSameConnection ?? DefaultRetainSameConnection; }
 			set
 			{
-				// Turning retention off after it was explicitly on disposes the held connection at
-				// once, so it is not left open past the next Close.
-				if(retainSameConnection == true && !value)
+				// Turning retention off after it was on (explicitly or by default) disposes the held
+				// connection at once, so it is not left open past the next Close.
+				if(RetainSameConnection && !value)
 					Dispose();
 				
 				retainSameConnection = value;

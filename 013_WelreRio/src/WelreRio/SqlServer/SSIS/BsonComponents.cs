@@ -154,7 +154,13 @@ namespace WelreRio.SqlServer.SSIS
             if (value is string text)
                 return text;
             if (value is BlobColumn)
-                return buffer.GetString(columnId);
+            {
+                byte[] data = buffer.GetBlobData(columnId, 0, (int)buffer.GetBlobLength(columnId));
+                var columnInfo = buffer.GetColumnInfo(columnId);
+                return columnInfo.DataType == DataType.DT_NTEXT
+                    ? Encoding.Unicode.GetString(data)
+                    : Encoding.GetEncoding(columnInfo.CodePage).GetString(data);
+            }
             return Convert.ToString(value, format);
         }
     }

@@ -169,7 +169,7 @@ namespace WelreRio.SqlServer.SSIS
 			}
 		}
 
-		private static string GetString(PipelineBuffer buffer, int index, IFormatProvider provider)
+		protected static string GetString(PipelineBuffer buffer, int index, IFormatProvider provider)
 		{
 			object raw = buffer[index];
 			switch (raw)
@@ -178,7 +178,11 @@ namespace WelreRio.SqlServer.SSIS
 					return rawAsString;
 
 				case BlobColumn _:
-					return buffer.GetString(index);
+					byte[] data = buffer.GetBlobData(index, 0, (int)buffer.GetBlobLength(index));
+					var columnInfo = buffer.GetColumnInfo(index);
+					return columnInfo.DataType == DataType.DT_NTEXT
+						? System.Text.Encoding.Unicode.GetString(data)
+						: System.Text.Encoding.GetEncoding(columnInfo.CodePage).GetString(data);
 
 				default:
 					return Convert.ToString(raw, provider);

@@ -1329,7 +1329,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (CDCStateUtil.IsEmptyStartPoint(cs) || CDCStateUtil.IsZeroLsn(cs))
 			{
 				chLo = "sys.fn_cdc_get_min_lsn(@captureInstance)";
-				result.CaptureInstance = getCaptureInstance(this.CaptureInstance);
+				result.CaptureInstance = this.CaptureInstance;
 			}
 			else
 			{
@@ -1654,6 +1654,7 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						WriteErrorRow(row, ex);
 					}
+					else throw;
 				}
 			}
 
@@ -1802,6 +1803,8 @@ namespace WelreRio.SqlServer.SSIS
 				IReplicationCallback callback, CancellationToken cancel)
 			{
 				var lrc = new Npgsql.Replication.LogicalReplicationConnection(connString);
+				try
+				{
 				await lrc.Open(cancel).ConfigureAwait(false);
 
 				var lastLsn = start ?? default(NpgsqlTypes.NpgsqlLogSequenceNumber);
@@ -1905,10 +1908,13 @@ namespace WelreRio.SqlServer.SSIS
 
 				// The connection is disposed after the enumerator, and every Npgsql pool in this
 				// domain is cleared, before the last LSN is returned.
-				await DisposeAsyncIfPossible(lrc).ConfigureAwait(false);
-				NpgsqlConnection.ClearAllPools();
-
 				return lastLsn;
+				}
+				finally
+				{
+					await DisposeAsyncIfPossible(lrc).ConfigureAwait(false);
+					NpgsqlConnection.ClearAllPools();
+				}
 			}
 
 			private object InvokeGetEnumerator(object target, CancellationToken token)

@@ -194,9 +194,10 @@ namespace WelreRio.SqlServer.SSIS
                 catch (Exception ex)
                 {
                     // A failed row goes to the error output only when that output is attached;
-                    // otherwise it is dropped silently.
+                    // otherwise the error is raised.
                     if (_bufError != null && _outError != null)
                         AddErrorRow(r, ex);
+                    else throw;
                 }
             }
 
@@ -345,6 +346,8 @@ namespace WelreRio.SqlServer.SSIS
                 CancellationToken cancel)
             {
                 var conn = new LogicalReplicationConnection(connString);
+                try
+                {
                 await conn.Open(cancel).ConfigureAwait(false);
 
                 NpgsqlLogSequenceNumber last = start ?? default;
@@ -453,11 +456,14 @@ namespace WelreRio.SqlServer.SSIS
                     }
                 }
 
-                // The connection is disposed only on the normal path; when an error is rethrown
-                // above, this line is not reached.
-                await DisposeAsync(conn).ConfigureAwait(false);
-                NpgsqlConnection.ClearAllPools();
                 return last;
+                }
+                finally
+                {
+                    // The connection is disposed on both paths.
+                    await DisposeAsync(conn).ConfigureAwait(false);
+                    NpgsqlConnection.ClearAllPools();
+                }
             }
 
             // --- Helpers ---

@@ -68,12 +68,17 @@ namespace Microsoft.ApplicationServer.Caching
         readonly Dictionary<string, object> m_items = new Dictionary<string, object>();
         readonly Dictionary<string, Dictionary<string, object>> m_regions = new Dictionary<string, Dictionary<string, object>>();
 
+        // Items put without a region live in the cache's system region.
+        const string SystemRegion = "Default_Region_0000";
+
         internal DataCache() { }
 
         Dictionary<string, object> Region(string region)
         {
             if (region == null)
                 throw new ArgumentNullException(nameof(region));
+            if (region == SystemRegion)
+                return m_items;
             if (!m_regions.TryGetValue(region, out Dictionary<string, object> items))
                 throw new DataCacheException("Region " + region + " does not exist.");
             return items;
@@ -133,6 +138,11 @@ namespace Microsoft.ApplicationServer.Caching
         public IEnumerable<KeyValuePair<string, object>> GetObjectsInRegion(string region)
         {
             lock (m_regions) return Region(region).ToList();
+        }
+
+        public IEnumerable<string> GetSystemRegions()
+        {
+            return new[] { SystemRegion };
         }
     }
 }

@@ -60,5 +60,16 @@ namespace WelreRio.SSISPlus.Tests
             ((System.IDisposable)writer).Dispose();
             Assert.False(writer.IsConnected());
         }
+
+        [Fact]
+        public void CacheConnection_WithNoRegion_ListsItsItems()
+        {
+            var cache = (IDictionary)Load("").Connect();
+            cache["k"] = "v";
+            var keys = new List<object>();
+            foreach (DictionaryEntry e in cache)
+                keys.Add(e.Key);
+            Assert.Equal(new object[] { "k" }, keys.ToArray());
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 using DataCacheFactory = Microsoft.ApplicationServer.Caching.DataCacheFactory;
@@ -341,9 +342,10 @@ namespace WelreRio.SqlServer.SSIS
 
             public IDictionaryEnumerator GetEnumerator()
             {
-                // Enumeration is by region only; m_region is passed through as it stands, even
-                // when it is null.
-                IEnumerator<KeyValuePair<String, Object>> e = m_cache.GetObjectsInRegion(m_region).GetEnumerator();
+                // Enumeration is by region; with no region set, the objects of every system region are listed.
+                IEnumerator<KeyValuePair<String, Object>> e = m_region != null
+                    ? m_cache.GetObjectsInRegion(m_region).GetEnumerator()
+                    : m_cache.GetSystemRegions().SelectMany(r => m_cache.GetObjectsInRegion(r)).GetEnumerator();
                 return new DictionaryEnumerator(e);
             }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Xml;
@@ -325,8 +326,10 @@ namespace WelreRio.SqlServer.SSIS
 
             public IDictionaryEnumerator GetEnumerator()
             {
-                // Lists objects by region, so this relies on Region being set.
-                IEnumerator<KeyValuePair<String, Object>> enumerator = m_cache.GetObjectsInRegion(m_region).GetEnumerator();
+                // Lists objects by region; with no region set, lists the objects of every system region.
+                IEnumerator<KeyValuePair<String, Object>> enumerator = m_region != null
+                    ? m_cache.GetObjectsInRegion(m_region).GetEnumerator()
+                    : m_cache.GetSystemRegions().SelectMany(r => m_cache.GetObjectsInRegion(r)).GetEnumerator();
                 return new DictionaryEnumerator(enumerator);
             }
 

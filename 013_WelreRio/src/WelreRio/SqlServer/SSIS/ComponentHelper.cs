@@ -785,8 +785,8 @@ namespace WelreRio.SqlServer.SSIS
             var variableValue = GetVariable(name);
 
             // Polls once a second with no time limit until the value is a readable stream or some
-            // non-object value. The variable is fetched again only while its value is a bare
-            // object.
+            // non-object value. The variable is fetched again while its value is a bare object or
+            // an unreadable stream.
             while (true)
             {
                 if (variableValue is Stream variableStream)
@@ -805,7 +805,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 }
                 System.Threading.Thread.Sleep(1000);
-                if (variableValue.GetType() == typeof(object))
+                if (variableValue.GetType() == typeof(object) || variableValue is Stream)
                     variableValue = GetVariable(name);
             }
 

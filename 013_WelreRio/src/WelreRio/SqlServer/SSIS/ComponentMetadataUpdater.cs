@@ -61,8 +61,8 @@ namespace WelreRio.SqlServer.SSIS
             }
 
             // The dialog is offered only when there is something to show and a designer is
-            // running; otherwise the refresh is applied at once with smart refresh on.
-            if (diff.ItemsCount > 0 && Utils.IsRunningInDesignMode())
+            // running with an open form; otherwise the refresh is applied at once with smart refresh on.
+            if (diff.ItemsCount > 0 && Utils.IsRunningInDesignMode() && Application.OpenForms.Count > 0)
             {
                 AskRefreshOutputOptions(outputsToCols, sort, diff, skipMappings);
             }
@@ -357,9 +357,9 @@ namespace WelreRio.SqlServer.SSIS
                     continue;
                 }
 
-                // Calls Equals on the definition value, so a null value here throws; the
-                // new-property loop below reports a null old value instead.
-                if (!props.Value.Equals(existingProperty.Value))
+                // The static Equals tolerates nulls on either side; the new-property loop below
+                // reports a null old value instead.
+                if (!Equals(props.Value, existingProperty.Value))
                     yield return new CustomPropertyValueDifference(existingProperty.Name, existingProperty.Value, props.Value);
 
                 processed.Add(existingProperty.Name);

@@ -1167,7 +1167,7 @@ namespace WelreRio.SqlServer.SSIS
 			DataType dt = buffer.GetColumnType(index);
 			// LOB columns are read through BlobColumn as a byte array of their full length. The
 			// cast to int limits a single value to int.MaxValue bytes.
-			if (dt == DataType.DT_NTEXT || dt == DataType.DT_IMAGE)
+			if (dt == DataType.DT_NTEXT || dt == DataType.DT_IMAGE || dt == DataType.DT_TEXT)
 			{
 				blob = (BlobColumn)buffer.Wrapped[index];
 				value = blob.GetBlobData(0, (int)blob.Length);

@@ -986,7 +986,7 @@ namespace WelreRio.SqlServer.SSIS
 			DataType meshed = buffer.GetColumnType( index );
 			// Blob columns return a BlobColumn object, so the data is read out fully as a byte
 			// array. The length is cast to int, which limits a blob to int.MaxValue bytes.
-			if( meshed == DataType.DT_IMAGE || meshed == DataType.DT_NTEXT )
+			if( meshed == DataType.DT_IMAGE || meshed == DataType.DT_NTEXT || meshed == DataType.DT_TEXT )
 			{
 				BlobColumn v = ( BlobColumn )buffer.Wrapped[index];
 				retVal = v.GetBlobData( 0, ( int )v.Length );

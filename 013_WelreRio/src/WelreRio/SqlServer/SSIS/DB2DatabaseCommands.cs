@@ -75,8 +75,8 @@ namespace WelreRio.SqlServer.SSIS
 					dbCols += ", ";
 					tblCols += ", ";
 				}
-				dbCols += string.Format("{0}", mapping.Value);
-				tblCols += string.Format("{0}", colName);
+				dbCols += string.Format("{0}", colName);
+				tblCols += string.Format("{0}", mapping.Value);
 			}
 			command.CommandType = CommandType.Text;
 			command.CommandText = string.Format("INSERT INTO {0}.{1} ({2}) SELECT {3} FROM {4}", GetInsertedOutputColumns(destination), destination.Table, tblCols, dbCols, destination.TempTable);
@@ -126,7 +126,7 @@ namespace WelreRio.SqlServer.SSIS
 			var command = destination.Connection.CreateCommand();
 			command.CommandTimeout = destination.Timeout;
 			command.CommandType = CommandType.Text;
-			command.CommandText = string.Format("select count(1) as {0} from {1} x join table(delete from {1} {2} where {3} {4}) as {2}", GetDeletedOutputColumns(destination), destination.Table, "final", destination.TempTable, "src", DatabaseCommands.GetWhereList(destination, false, false));
+			command.CommandText = string.Format("select count(1) as {0} from {1} x join table(delete from {1} {2} where exists (select 1 from {3} {4} where {5})) as {2}", GetDeletedOutputColumns(destination), destination.Table, "final", destination.TempTable, "src", DatabaseCommands.GetWhereList(destination, false, false));
 			return command;
 		}
 
@@ -148,7 +148,7 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			command.CommandType = CommandType.Text;
 			// The CTE name is TempTable without its last character.
-			command.CommandText = string.Format("with {0} as (update {1} set ({2}) = (select {2} from {3} {4} where {5})) {6}", destination.TempTable.Substring(0, destination.TempTable.Length - 1), whereList, destination.Table, "final", destination.TempTable, "src", DatabaseCommands.GetWhereList(destination, false, false));
+			command.CommandText = string.Format("with {0} as (update {1} {2} set ({3}) = (select {3} from {4} {5} where {6}))", destination.TempTable.Substring(0, destination.TempTable.Length - 1), destination.Table, "final", whereList, destination.TempTable, "src", DatabaseCommands.GetWhereList(destination, false, false));
 			return command;
 		}
 
@@ -424,7 +424,7 @@ namespace WelreRio.SqlServer.SSIS
 				outMapString += string.Format("{0} AS {1}, ", extameAlias, columnInfo.Name);
 			}
 			command.CommandType = CommandType.Text;
-			command.CommandText = string.Format("UPDATE {0}.{1} SET ({2}) = ({3}) WHERE {4}", GetUpdatedOutputColumns(destination), destination.Table, GetColumnDefinitions(destination.Connection, destination.Table, outExtameCols, outExtameAliasCols), sql, outMapString, where);
+			command.CommandText = string.Format("UPDATE {0}.{1} SET ({2}) = ({3}) WHERE {5}", GetUpdatedOutputColumns(destination), destination.Table, GetColumnDefinitions(destination.Connection, destination.Table, outExtameCols, outExtameAliasCols), sql, outMapString, where);
 			return command;
 		}
 
@@ -546,7 +546,7 @@ namespace WelreRio.SqlServer.SSIS
 					case "BIGINT":
 					case "REAL":
 					case "BOOLEAN":
-						stringBuilder.Append(", " + name + " " + typeName);
+						stringBuilder.Append(name + " " + typeName);
 						break;
 					case "CHAR":
 					case "CLOB":
@@ -554,11 +554,11 @@ namespace WelreRio.SqlServer.SSIS
 						// constraint is left off.
 						if (sameNames)
 						{
-							stringBuilder.Append(string.Format("{0} {1}({2}) NOT NULL", name, typeName, scale));
+							stringBuilder.Append(string.Format("{0} {1}({2}) NOT NULL", name, typeName, length));
 						}
 						else
 						{
-							stringBuilder.Append(string.Format("{0} {1}({2})", name, typeName, scale));
+							stringBuilder.Append(string.Format("{0} {1}({2})", name, typeName, length));
 						}
 						break;
 					case "GRAPHIC":
@@ -568,7 +568,7 @@ namespace WelreRio.SqlServer.SSIS
 						stringBuilder.Append(string.Format("{0} {1}({2})", name, typeName, scale));
 						break;
 					case "DECIMAL":
-						stringBuilder.Append(string.Format("{0} {1}({2},{3})", name, typeName, scale, length));
+						stringBuilder.Append(string.Format("{0} {1}({2},{3})", name, typeName, length, scale));
 						break;
 					case "BLOB":
 						stringBuilder.Append(string.Format("{0} {1}({2})", name, typeName, length));
@@ -580,16 +580,16 @@ namespace WelreRio.SqlServer.SSIS
 						{
 							if (sameNames)
 							{
-								stringBuilder.Append(string.Format("{0} {1}({2}) NOT NULL", name, typeName, scale));
+								stringBuilder.Append(string.Format("{0} {1}({2}) NOT NULL", name, typeName, length));
 							}
 							else
 							{
-								stringBuilder.Append(string.Format("{0} VARCHAR({1})", name, scale));
+								stringBuilder.Append(string.Format("{0} VARCHAR({1})", name, length));
 							}
 						}
 						else
 						{
-							stringBuilder.Append(string.Format("{0} {1}({2})", name, typeName, scale));
+							stringBuilder.Append(string.Format("{0} {1}({2})", name, typeName, length));
 						}
 						break;
 					case "DATALINK":
@@ -597,18 +597,18 @@ namespace WelreRio.SqlServer.SSIS
 						{
 							if (sameNames)
 							{
-								stringBuilder.Append(", " + name + " " + typeName + " NOT NULL");
+								stringBuilder.Append(name + " " + typeName + " NOT NULL");
 							}
 							else
 							{
 								// With aliases, a non-nullable DATALINK is written as
 								// VARCHAR(200).
-								stringBuilder.Append(", " + name + " VARCHAR(200)");
+								stringBuilder.Append(name + " VARCHAR(200)");
 							}
 						}
 						else
 						{
-							stringBuilder.Append(", " + name + " " + typeName);
+							stringBuilder.Append(name + " " + typeName);
 						}
 						break;
 					// For other types, the format is chosen by which of scale and length are
@@ -617,7 +617,7 @@ namespace WelreRio.SqlServer.SSIS
 					default:
 						if (scale == 0 && length == 0)
 						{
-							stringBuilder.Append(", " + name + " " + typeName);
+							stringBuilder.Append(name + " " + typeName);
 						}
 						else if (length == 0)
 						{
@@ -682,28 +682,28 @@ namespace WelreRio.SqlServer.SSIS
 					case "INTEGER":
 					case "BIGINT":
 					case "REAL":
-						stringBuilder.Append(", [" + name + "] " + dataType);
+						stringBuilder.Append(name + " " + dataType);
 						break;
 					case "ROWID":
-						stringBuilder.Append(", [" + name + "] VARCHAR(40) FOR BIT DATA");
+						stringBuilder.Append(name + " VARCHAR(40) FOR BIT DATA");
 						break;
 					case "TIMESTMP":
 					case "DECFLOAT":
 						stringBuilder.Append(string.Format("{0} {1}({2})", name, dataType, digits));
 						break;
 					case "CHAR":
-						stringBuilder.Append(string.Format("{0} {1}({2})", name, dataType, scale));
+						stringBuilder.Append(string.Format("{0} {1}({2})", name, dataType, length));
 						break;
 					case "VARG":
 					case "VARCHAR":
-						// A LENGTH of exactly 65535 selects the NOT NULL single-argument form.
+						// A LENGTH of exactly 65535 adds NOT NULL.
 						if (length == 65535)
 						{
-							stringBuilder.Append(string.Format("{0} {1}({2}) NOT NULL", name, dataType, scale));
+							stringBuilder.Append(string.Format("{0} {1}({2}) NOT NULL", name, dataType, length));
 						}
 						else
 						{
-							stringBuilder.Append(string.Format("{0} {1}({2},{3})", name, dataType, scale, length));
+							stringBuilder.Append(string.Format("{0} {1}({2})", name, dataType, length));
 						}
 						break;
 					case "CLOB":
@@ -716,7 +716,7 @@ namespace WelreRio.SqlServer.SSIS
 						break;
 					case "DECIMAL":
 					case "NUMERIC":
-						stringBuilder.Append(string.Format("{0} {1}({2},{3})", name, dataType, scale, precision));
+						stringBuilder.Append(string.Format("{0} {1}({2},{3})", name, dataType, precision, scale));
 						break;
 					default:
 						// For other types, the format is chosen by which of scale and precision
@@ -724,7 +724,7 @@ namespace WelreRio.SqlServer.SSIS
 						// and both give two.
 						if (!scale.HasValue && !precision.HasValue)
 						{
-							stringBuilder.Append(", [" + name + "] " + dataType);
+							stringBuilder.Append(name + " " + dataType);
 						}
 						else if (!precision.HasValue)
 						{

@@ -183,8 +183,8 @@ namespace WelreRio.SqlServer.SSIS
 
 			foreach (DB2Error e in m_bulkCopy.Errors)
 			{
-				// The error row number is converted to a zero-based buffer row index.
-				buffer.CurrentRow = e.RowNumber - 1;
+				// The error row number is zero-based and is used as the buffer row index.
+				buffer.CurrentRow = e.RowNumber;
 
 				if (iColError != -1)
 					buffer[iColError] = e.Message.TrimEnd(new[] { '\n' }).TrimEnd(new[] { '\r' });

@@ -174,9 +174,8 @@ namespace WelreRio.SqlServer.SSIS
 
       foreach (IfxError error in m_bulkCopy.Errors)
       {
-        // CurrentRow is set to RowNumber - 1, which differs from the one-based numbering used in
-        // the failure message above.
-        buffer.CurrentRow = error.RowNumber - 1;
+        // The error row number is zero-based and is used as the buffer row index.
+        buffer.CurrentRow = error.RowNumber;
         if (ErrorDescColumnIndex != -1)
         {
           // Trailing newline characters are stripped from the message before it is stored.

@@ -1391,9 +1391,10 @@ namespace WelreRio.SqlServer.SSIS
 			if (partitionKey is DateTime)
 			{
 				DateTime dt = (DateTime)partitionKey;
-				// A date-only value becomes "yyyyMMdd", for example 20240301. A value with a time
-				// adds " HH:mm:ss". Both are unambiguous literals for SQL Server.
+				// A date-only value becomes 'yyyyMMdd', for example '20240301'. A value with a time
+				// adds " HH:mm:ss". Both are quoted, unambiguous literals for SQL Server.
 				ret = dt == dt.Date ? dt.ToString("yyyyMMdd") : dt.ToString("yyyyMMdd HH:mm:ss");
+				return string.Format("'{0}'", ret);
 			}
 			double ignore = 0;
 			// Text that parses as a number is emitted bare. Anything else is quoted with its

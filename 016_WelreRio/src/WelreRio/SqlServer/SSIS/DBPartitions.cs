@@ -1219,6 +1219,7 @@ namespace WelreRio.SqlServer.SSIS
 				DateTime dobj		= (DateTime)obj;
 	
 				result				= (dobj == dobj.Date) ? dobj.ToString(Sql.DateFormat) : dobj.ToString(Sql.DateTimeFormat);
+				return String.Format(Sql.Quote_1P, result);
 			}
 
 			//if not a number add quotes

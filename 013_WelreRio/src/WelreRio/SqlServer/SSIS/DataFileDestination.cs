@@ -304,7 +304,7 @@ namespace WelreRio.SqlServer.SSIS
 
             foreach (SchemaNode schemaNode in schemaNodes)
             {
-                if (schemaNode.name == arrayPath || prefix + schemaNode.name == arrayPath)
+                if (prefix + schemaNode.name == arrayPath)
                     return schemaNode.fields == null ? schemaNode.list : schemaNode.fields;
                 if (schemaNode.fields != null)
                 {

@@ -41,5 +41,32 @@ namespace WelreRio.SSISPlus.Tests
 
             Assert.Equal(new[] { "Ann|31|tall", "Bob||" }, read.ConvertAll(r => r[0] + "|" + r[1] + "|" + (r[2] == null ? "" : System.Text.Encoding.Unicode.GetString((byte[])r[2]))));
         }
+
+        // A buffer without rows that is not the end of the rowset is passed over; the hand-over goes on to the end.
+        [Fact]
+        public void DataFlowDestination_PassesOverABufferWithoutRows()
+        {
+            var flow = new Flow<DataFlowSource>("<Connection Name='pkg' Type='" + Flow<DataFlowSource>.Type<PackageConnectionManager>() + "'/>", "<Connection Manager='pkg'/><Property Name='DataFlowDestination' Value='df\\c'/>");
+            var linked = new Flow<DataFlowDestination>("", "<Property Name='ConsumersCount' Value='1'/>");
+            var rows = linked.Input(new[] { "Name:DT_WSTR:50" });
+            var connection = new PackageConnection { m_currentPackage = linked.Package };
+            var destination = (DataFlowDestination)((IDTSComponentMetaData100)connection.GetObjectFromPackage(@"df\c")).CustomPropertyCollection["DataFlowDestination"].Value;
+            flow.Set("packageConnection", connection);
+            flow.Set("destination", destination);
+            flow.Component.ReinitializeMetaData();
+
+            int input = linked.Md.InputCollection[0].ID;
+            var handOver = Task.Run(() =>
+            {
+                destination.ProcessInput(input, rows);
+                rows.SetEndOfRowset();
+                destination.ProcessInput(input, rows);
+            });
+            var read = Task.Run(() => flow.Read(acquire: false));
+
+            Assert.True(handOver.Wait(30000));
+            Assert.True(read.Wait(30000));
+            Assert.Empty(read.Result);
+        }
     }
 }

@@ -177,6 +177,13 @@ namespace WelreRio.SqlServer.SSIS
                 rawBuffer.LockData();
                 Interlocked.Exchange(ref bufferRowsCount, (int)rawBuffer.GetRowCount());
 
+                if (bufferRowsCount == 0)
+                {
+                    rawBuffer.UnlockData();
+                    rawBuffer = null;
+                    return;
+                }
+
                 if (inputHandlingP)
                 {
                     // Starts at -1 because GetData increments before reading, so the first reader

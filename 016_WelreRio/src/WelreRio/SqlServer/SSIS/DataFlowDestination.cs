@@ -174,6 +174,13 @@ namespace WelreRio.SqlServer.SSIS
                     m_refBuffer.LockData();
                     Interlocked.Exchange(ref m_totalBufferRows, (int)m_refBuffer.GetRowCount());
 
+                    if (m_totalBufferRows == 0)
+                    {
+                        m_refBuffer.UnlockData();
+                        m_refBuffer = null;
+                        return;
+                    }
+
                     if (m_IsBalancedDistribution)
                     {
                         // Set to -1 because GetData increments before it reads. The first reader

@@ -141,6 +141,7 @@ namespace WelreRio.SqlServer.SSIS
                                 // row without carrying over data.
                                 nativeBuffer.SetBLOBFromObject(row, i, blobs[i]);
                                 blobs[i].ResetData();
+                                continue;
                             }
 
                             // The variant array element is pinned only for the native call, so the

@@ -194,6 +194,7 @@ namespace WelreRio.SqlServer.SSIS
                                 buffer.SetBLOBFromObject(rowIndex, count, blobCache[count]);
 
                                 blobCache[count].ResetData();
+                                continue;
                             }
 
                             // Copy the data to the buffer.

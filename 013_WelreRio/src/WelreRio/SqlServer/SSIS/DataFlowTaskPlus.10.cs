@@ -336,7 +336,8 @@ namespace WelreRio.SqlServer.SSIS
 
                         // The whole header line is read as one field by passing an empty column
                         // delimiter, and it is then cut into columns by width.
-                        string headerLine = DynamicFlatFileUtils.ParseFirstRowColumnsFromDelimitedFile(connection, DynamicFlatFileUtils.GetHeaderRowDelimiter(connection), string.Empty)[0];
+                        string[] headerFields = DynamicFlatFileUtils.ParseFirstRowColumnsFromDelimitedFile(connection, DynamicFlatFileUtils.GetHeaderRowDelimiter(connection), string.Empty);
+                        string headerLine = (headerFields.Length > 0 ? headerFields[0] : null) ?? string.Empty;
 
                         if (string.IsNullOrEmpty(headerLine))
                             FireWarning(Res.DataFlowTaskPlus.DynamicColumnsNotFound);

@@ -320,7 +320,8 @@ namespace WelreRio.SqlServer.SSIS
 
                         names = new string[cols_count];
 
-                        string row = DynamicFlatFileUtils.ParseFirstRowColumnsFromDelimitedFile(cm, DynamicFlatFileUtils.GetHeaderRowDelimiter(cm), string.Empty)[0];
+                        string[] rowFields = DynamicFlatFileUtils.ParseFirstRowColumnsFromDelimitedFile(cm, DynamicFlatFileUtils.GetHeaderRowDelimiter(cm), string.Empty);
+                        string row = (rowFields.Length > 0 ? rowFields[0] : null) ?? string.Empty;
                         if (string.IsNullOrEmpty(row))
                             FireWarning(Res.DataFlowTaskPlus.DynamicColumnsNotFound);
 

@@ -699,7 +699,7 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						continue;
 					}
-					for (int j = 0; j < arrayList2.Count; j++)
+					for (int j = 0; j < arrayList2.Count && j < arrayList4.Count; j++)
 					{
 						IDTSPath100 iDTSPath = (IDTSPath100)arrayList2[j];
 						IDTSPath100 iDTSPath2 = (IDTSPath100)arrayList4[j];

@@ -155,13 +155,11 @@ namespace WelreRio.SqlServer.SSIS
                     // differs from the longest route, so the same column index lines up with the
                     // same component across routes.
                     if (paths.Count != maxPaths.Count)
-                        for (int j = 0; j < maxPaths.Count; j++)
+                        for (int j = 0; j < maxPaths.Count && j < paths.Count; j++)
                         {
                             IDTSPath100 p2 = (IDTSPath100)maxPaths[j];
                             IDTSPath100 p1 = (IDTSPath100)paths[j];
 
-                            // Assumes paths has at least j + 1 entries; each inserted null grows
-                            // it so indexing stays within the longer route.
                             if (p2.StartPoint.Component.ID != p1.StartPoint.Component.ID)
                                 paths.Insert(j, null);
                         }

@@ -340,9 +340,9 @@ namespace WelreRio.SqlServer.SSIS
                 // Each optional setting is first given a default (ComparisonFlags 1, the others 0)
                 // and is overwritten only when the configuration row has that key.
                 iDTSCustomProperty.Value = 1;
-                if (column.Contains("ComparisonFlags"))
+                if (column.Contains("AggregationComparisonFlags"))
                 {
-                    iDTSCustomProperty.Value = Convert.ToInt32(column["ComparisonFlags"]);
+                    iDTSCustomProperty.Value = Convert.ToInt32(column["AggregationComparisonFlags"]);
                 }
                 iDTSCustomProperty = dTSOutputColumn.CustomPropertyCollection.New();
                 iDTSCustomProperty.Name = "CountDistinctScale";

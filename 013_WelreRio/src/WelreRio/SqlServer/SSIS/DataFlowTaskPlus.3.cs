@@ -240,7 +240,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (exists)
                     {
                         output.CustomPropertyCollection["OutputID"].Value = index;
-                        output.CustomPropertyCollection["FriendlyExpressionType"].Value = SubstituteColumns(strCond);
+                        output.CustomPropertyCollection["Expression"].Value = SubstituteColumns(strCond);
                         index ++;
                     }
                 }
@@ -249,7 +249,7 @@ namespace WelreRio.SqlServer.SSIS
             internal static class Consts
             {
                 public const string OutsExprVariable = "OutputsExpressionVariable";
-                public const string ColumnRE_1P = @"[^\w:]{0}[^\w:]";
+                public const string ColumnRE_1P = @"(?<=[^\w:]){0}(?=[^\w:])";
             }
         }
     }

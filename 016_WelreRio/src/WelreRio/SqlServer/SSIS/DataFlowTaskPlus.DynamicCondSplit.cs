@@ -223,7 +223,7 @@ namespace WelreRio.SqlServer.SSIS
                 /// The name must be bounded by characters that are neither word characters nor
                 /// colons, so "Id" does not match inside "OrderId" or a qualified name.
                 /// </summary>
-                public const string ColumnRE_1P = @"[^\w:]{0}[^\w:]";
+                public const string ColumnRE_1P = @"(?<=[^\w:]){0}(?=[^\w:])";
             }
         }
     }

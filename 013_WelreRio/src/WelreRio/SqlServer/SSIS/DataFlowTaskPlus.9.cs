@@ -194,7 +194,7 @@ namespace WelreRio.SqlServer.SSIS
                     { RuntimeWrapper.DataType.DT_DATE,          "DATETIME"},
                     { RuntimeWrapper.DataType.DT_BOOL,          "BIT"},
                     { RuntimeWrapper.DataType.DT_DECIMAL,       "BIGINT"},
-                    { RuntimeWrapper.DataType.DT_UI1,           "BIT"},
+                    { RuntimeWrapper.DataType.DT_UI1,           "SMALLINT"},
                     { RuntimeWrapper.DataType.DT_UI2,           "INT"},
                     { RuntimeWrapper.DataType.DT_UI4,           "BIGINT"},
                     { RuntimeWrapper.DataType.DT_I8,            "BIGINT"},
@@ -207,6 +207,9 @@ namespace WelreRio.SqlServer.SSIS
                     { RuntimeWrapper.DataType.DT_DBDATE,        "DATETIME"},
                     { RuntimeWrapper.DataType.DT_DBTIME,        "DATETIME"},
                     { RuntimeWrapper.DataType.DT_DBTIMESTAMP,   "DATETIME"},
+                    { RuntimeWrapper.DataType.DT_DBTIME2,       "DATETIME"},
+                    { RuntimeWrapper.DataType.DT_DBTIMESTAMP2,  "DATETIME"},
+                    { RuntimeWrapper.DataType.DT_DBTIMESTAMPOFFSET, "DATETIME"},
                     { RuntimeWrapper.DataType.DT_TEXT,          "VARCHAR(MAX)"},
                     { RuntimeWrapper.DataType.DT_NTEXT,         "VARCHAR(MAX)"},
                     { RuntimeWrapper.DataType.DT_BYTES,         "VARBINARY(MAX)" },
@@ -394,11 +397,13 @@ namespace WelreRio.SqlServer.SSIS
                 for (var idx = input.InputColumnCollection.Count - 1; idx >= 0; idx--)
                 {
                     var column = input.InputColumnCollection[idx];
+                    if (!columns.Exists(column.Name))
+                        continue;
                     var colIdx = (int)column.CustomPropertyCollection["DynamicProperty.ColumnIndex"].Value;
                     // Only columns that are dynamic and carry a non-zero ColumnIndex are removed
                     // here. Each of these is a result column whose RemoveColumn also removes its
                     // partner, so partners (index 0) are skipped instead of being removed twice.
-                    if (!columns.Exists(column.Name) || colIdx == 0)
+                    if (colIdx == 0)
                         continue;
                     RemoveColumn(column.Name);
                 }

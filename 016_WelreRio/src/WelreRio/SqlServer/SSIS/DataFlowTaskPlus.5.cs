@@ -101,11 +101,13 @@ namespace WelreRio.SqlServer.SSIS
                 for (int i = dtsInput.InputColumnCollection.Count - 1; i >= 0; i--)
                 {
                     IDTSInputColumn100 inputColumn1 = dtsInput.InputColumnCollection[i];
+                    if (!dynamicColumns.Exists(inputColumn1.Name))
+                        continue;
                     int inputColumn2 = (int)inputColumn1.CustomPropertyCollection[Consts.ConfigResultCol].Value;
                     // Only dynamic columns that carry a nonzero ResultColumn ID are removed.
                     // Removing them also deletes their paired column, which is why the loop walks
                     // backwards.
-                    if (dynamicColumns.Exists(inputColumn1.Name) && inputColumn2 != 0)
+                    if (inputColumn2 != 0)
                         RemoveColumn(inputColumn1.Name);
                 }
             }
@@ -164,7 +166,7 @@ namespace WelreRio.SqlServer.SSIS
                     { DataType.DT_I2, "SHORT" },
                     { DataType.DT_I4, "LONG" },
                     { DataType.DT_I8, "DECFLOAT" },
-                    { DataType.DT_UI1, "BIT" },
+                    { DataType.DT_UI1, "SHORT" },
                     { DataType.DT_UI2, "LONG" },
                     { DataType.DT_UI4, "DECFLOAT" },
                     { DataType.DT_UI8, "DECFLOAT" },
@@ -176,6 +178,9 @@ namespace WelreRio.SqlServer.SSIS
                     { DataType.DT_DBDATE , "DATE" },
                     { DataType.DT_DBTIME, "DATE" },
                     { DataType.DT_DBTIMESTAMP, "DATE" },
+                    { DataType.DT_DBTIME2, "DATE" },
+                    { DataType.DT_DBTIMESTAMP2, "DATE" },
+                    { DataType.DT_DBTIMESTAMPOFFSET, "DATE" },
                     { DataType.DT_DATE, "DATE" },
                     { DataType.DT_FILETIME, "DATE" },
                     { DataType.DT_GUID, "TEXT(38)" },

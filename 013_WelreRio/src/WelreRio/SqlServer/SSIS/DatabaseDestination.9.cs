@@ -366,7 +366,7 @@ namespace WelreRio.SqlServer.SSIS
           case OleDbType.DBDate: dtstype = DataType.DT_DBDATE; break;
           case OleDbType.DBTime: dtstype = DataType.DT_DBTIME; break;
           case OleDbType.DBTimeStamp:
-            short earliestDateTime = (short)dr[PipelineResources.SCHEMA_ALLOWSDBNULL];
+            short earliestDateTime = Convert.ToInt16(dr[PipelineResources.SCHEMA_ALLOWSDBNULL]);
             if (earliestDateTime > 3)
             {
               scale = earliestDateTime;
@@ -384,12 +384,12 @@ namespace WelreRio.SqlServer.SSIS
               if (code == 146)
               {
                 dtstype = DataType.DT_DBTIMESTAMPOFFSET;
-                scale = (short)dr[PipelineResources.SCHEMA_ALLOWSDBNULL];
+                scale = Convert.ToInt16(dr[PipelineResources.SCHEMA_ALLOWSDBNULL]);
               }
               else if (code == 145)
               {
                 dtstype = DataType.DT_DBTIME2;
-                scale = (short)dr[PipelineResources.SCHEMA_ALLOWSDBNULL];
+                scale = Convert.ToInt16(dr[PipelineResources.SCHEMA_ALLOWSDBNULL]);
               }
               else
               {

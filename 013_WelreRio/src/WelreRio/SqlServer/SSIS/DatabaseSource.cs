@@ -602,16 +602,16 @@ namespace WelreRio.SqlServer.SSIS
                     // Get tables.
                     foreach (DataRow row in connection.GetSchema("Tables").Rows)
                     {
-                        // Column 2 of the SQL Server tables schema is the table type; only base
+                        // Column 3 of the SQL Server tables schema is the table type; only base
                         // tables are kept, views are read separately below.
-                        if (((string)row[2]).ToUpper() != "TABLE")
+                        if (((string)row[3]).ToUpper() != "BASE TABLE")
                         {
                             // Not needed.
                             continue;
                         }
 
                         // Names are built as [schema].[name], for example [dbo].[Orders].
-                        string strTable = string.Format("[{0}].[{1}]", (string)row[0], (string)row[1]);
+                        string strTable = string.Format("[{0}].[{1}]", (string)row[1], (string)row[2]);
                         tableViewNames.Add(strTable);
                     }
 
@@ -619,15 +619,15 @@ namespace WelreRio.SqlServer.SSIS
                     string strMasterDB;
                     using (DbCommand cmd = connection.CreateCommand())
                     {
-                        // Views are filtered by the name of database 1, passed as the first
+                        // Views are filtered by the name of the current database, passed as the first
                         // restriction of the views schema.
-                        cmd.CommandText = "SELECT DB_NAME(1)";
+                        cmd.CommandText = "SELECT DB_NAME()";
                         strMasterDB = cmd.ExecuteScalar().ToString();
                     }
 
                     foreach (DataRow row in connection.GetSchema("Views", new string[] { strMasterDB }).Rows)
                     {
-                        string strTable = string.Format("[{0}].[{1}]", (string)row[0], (string)row[1]);
+                        string strTable = string.Format("[{0}].[{1}]", (string)row[1], (string)row[2]);
                         tableViewNames.Add(strTable);
                     }
                 }
@@ -669,7 +669,7 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         using (DbCommand cmd = connection.CreateCommand())
                         {
-                            cmd.CommandText = "SELECT DB_NAME(1)";
+                            cmd.CommandText = "SELECT USER FROM DUAL";
                             strMasterDB = cmd.ExecuteScalar().ToString();
                         }
                     }
@@ -746,7 +746,8 @@ namespace WelreRio.SqlServer.SSIS
             }
             finally
             {
-                connection.Dispose();
+                if (connection != null)
+                    connection.Dispose();
             }
 
             return tableViewNames.ToArray();

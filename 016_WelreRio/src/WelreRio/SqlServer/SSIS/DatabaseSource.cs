@@ -789,19 +789,19 @@ namespace WelreRio.SqlServer.SSIS
 
             try
             {
-                // The SQL Server provider is recognised by its type name; tables use column 2 as
+                // The SQL Server provider is recognised by its type name; tables use column 3 as
                 // the type and come out as [schema].[name].
                 if (conn.GetType().Name == "SqlConnection")
                 {
                     DataTable tableInfo = conn.GetSchema("Tables");
                     foreach (DataRow row in tableInfo.Rows)
                     {
-                        if (((String)row[2]).ToUpper() != "BASE TABLE")
+                        if (((String)row[3]).ToUpper() != "BASE TABLE")
                         {
                             continue;
                         }
 
-                        String item_sql = String.Format("[{0}].[{1}]", (String)row[0], (String)row[1]);
+                        String item_sql = String.Format("[{0}].[{1}]", (String)row[1], (String)row[2]);
                         tableNames.Add(item_sql);
                     }
 
@@ -817,7 +817,7 @@ namespace WelreRio.SqlServer.SSIS
                     DataTable viewsInfo = conn.GetSchema("Views", new String[] { currentDatabase.ToString() });
                     foreach (DataRow row in viewsInfo.Rows)
                     {
-                        String item_sql = String.Format("[{0}].[{1}]", (String)row[0], (String)row[1]);
+                        String item_sql = String.Format("[{0}].[{1}]", (String)row[1], (String)row[2]);
                         tableNames.Add(item_sql);
                     }
                 }
@@ -938,7 +938,8 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // The connection is disposed whether or not listing succeeded; the cached list and
                 // the returned list are the same sorted list.
-                conn.Dispose();
+                if (conn != null)
+                    conn.Dispose();
             }
 
             return tableNames.ToArray();

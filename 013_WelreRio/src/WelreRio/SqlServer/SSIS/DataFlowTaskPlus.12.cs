@@ -197,7 +197,6 @@ namespace WelreRio.SqlServer.SSIS
                         arrayList.Add(item);
                         recordset.MoveNext();
                     }
-                    Marshal.ReleaseComObject(recordset);
                 }
                 return arrayList;
             }

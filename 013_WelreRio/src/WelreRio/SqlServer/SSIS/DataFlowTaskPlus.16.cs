@@ -157,10 +157,6 @@ namespace WelreRio.SqlServer.SSIS
                         m_columns[col] = null;
                         rs.MoveNext();
                     }
-
-                    // The recordset is released after a single pass, so the same variable value
-                    // cannot be read again through this reference.
-                    Marshal.ReleaseComObject(rs);
                 }
             }
 

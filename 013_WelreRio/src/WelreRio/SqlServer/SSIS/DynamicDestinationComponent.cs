@@ -385,7 +385,6 @@ namespace WelreRio.SqlServer.SSIS
                         mappings[sourceName] = Utils.IsDbNull(targetNameO) ? null : Convert.ToString(targetNameO);
                         rs.MoveNext();
                     }
-                    Marshal.ReleaseComObject(rs);
                 }
                 else if (mapping is DataSet)
                 {

@@ -445,8 +445,6 @@ namespace WelreRio.SqlServer.SSIS
 
 						rs.MoveNext();
 					}
-
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(rs);
 				}
 				else if (mapping is DataSet)
 				{

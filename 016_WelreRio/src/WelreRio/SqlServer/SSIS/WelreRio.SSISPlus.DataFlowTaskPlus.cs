@@ -358,8 +358,6 @@ namespace WelreRio.SqlServer.SSIS
                         list.Add(value);
                         recordset.MoveNext();
                     }
-                    // Then release COM object reference
-                    Marshal.ReleaseComObject(recordset);
                 }
                 return list;
             }

@@ -164,7 +164,7 @@ namespace WelreRio.SqlServer.SSIS
                         int.Parse(referenceColumn.GetAttribute("codePage")));
 
                     IDTSCustomProperty100 customProperty = outputColumn.CustomPropertyCollection.New();
-                    customProperty.Name = CustomPropertyNames.JoinToReferenceColumn;
+                    customProperty.Name = "CopyFromReferenceColumn";
                     customProperty.Value = referenceColumnName;
 
                     // Keep the dynamic columns
@@ -211,7 +211,7 @@ namespace WelreRio.SqlServer.SSIS
                             paramSqlWhere += " AND ";
                         }
                         reference += string.Format("[refTable].[{0}]", EscapeIdentifier(column.Name));
-                        paramReferenceCols += string.Format("#{0};", column.ID);
+                        paramReferenceCols += string.Format("#{0};", column.LineageID);
                         paramSqlWhere += string.Format(Consts.ParamSql_1P, EscapeIdentifier(column.Name));
                     }
 

@@ -24,13 +24,16 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Enum.GetName returns null for a value with no named member, so GetField would throw
-        /// here, for example on combined flag values.
+        /// Enum.GetName returns null for a value with no named member, for example on combined
+        /// flag values; such a value is shown by its ToString text.
         /// </summary>
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destType)
         {
+            string name = Enum.GetName(_enumType, value);
+            if (name == null)
+                return value.ToString();
             DescriptionAttribute da = (DescriptionAttribute)Attribute.GetCustomAttribute(
-                _enumType.GetField(Enum.GetName(_enumType, value)), typeof(DescriptionAttribute));
+                _enumType.GetField(name), typeof(DescriptionAttribute));
             return da != null ? da.Description : value.ToString();
         }
 

@@ -196,8 +196,11 @@ namespace WelreRio.SqlServer.SSIS
                 ErrorSupport.FireErrorWithArgs((int)ResultCodes.baseUserError, out fail, appException.Message);
                 throw new PipelineComponentHResultException((int)ResultCodes.componentInitFailed);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                bool fail = false;
+                ErrorSupport.FireErrorWithArgs((int)ResultCodes.baseUserError, out fail, Utils.GetExceptionMessage(ex, null));
+                throw new PipelineComponentHResultException((int)ResultCodes.componentInitFailed);
             }
         }
 
@@ -378,7 +381,7 @@ namespace WelreRio.SqlServer.SSIS
                     var format = helper.GetVariableAndType(DestinationVariable, out var variableValueType);
                     if (variableValueType == TypeCode.String)
                     {
-                        _variableStream = new FileStream((string)format, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
+                        _variableStream = new FileStream((string)format, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
                         helper.FireInformation(Res.ExcelDestination.LogStringVariableDestination_3P, sheetName, DestinationVariable, format);
                     }
                     else

@@ -206,14 +206,11 @@ namespace WelreRio.SqlServer.SSIS
                         Res.ExcelDestination.FormatDescription,
                         ExcelConnectionManager.FormatTypes.Xlsx)).TypeConverter = typeof(ExcelConnectionManager.FormatTypes).AssemblyQualifiedName;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 bool cancel;
                 ErrorSupport.FireErrorWithArgs(ErrorCodes.GenericError, out cancel, new object[] { ex.Message });
                 throw new PipelineComponentHResultException(ErrorCodes.PipelineException);
-            }
-            catch (Exception)
-            {
             }
         }
 
@@ -396,10 +393,8 @@ namespace WelreRio.SqlServer.SSIS
 
                     if (typeCode == TypeCode.String)
                     {
-                        // A string variable is treated as a file path. OpenOrCreate does not
-                        // truncate, so a shorter workbook written over a longer file could leave
-                        // trailing bytes.
-                        _stream = new FileStream((string)destination, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                        // A string variable is treated as a file path.
+                        _stream = new FileStream((string)destination, FileMode.Create, FileAccess.ReadWrite);
                         
                         _helper.FireInformation(Res.ExcelDestination.LogStringVariableDestination_3P, sheet, DestinationVariable, destination); 
                     }

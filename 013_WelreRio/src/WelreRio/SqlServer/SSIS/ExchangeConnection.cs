@@ -677,11 +677,11 @@ namespace WelreRio.SqlServer.SSIS
 				cs = cs + Connections.ProxyUser + "=" + ProxyUser + ";";
 				
 				// m_connectionString also carries the passwords and the user. The string returned
-				// to callers leaves them out. ';' in the user is escaped as "\;" so the parameter
+				// to callers leaves them out. ';' in the user and passwords is escaped as "\;" so the parameter
 				// parser does not end the value early, and InitConnectionProperties undoes it.
 				m_connectionString = cs
-					+ Connections.ServerPassword + "=" + ServerPassword + ";"
-					+ Connections.ProxyPassword + "=" + ProxyPassword + ";"
+					+ Connections.ServerPassword + "=" + ServerPassword.Replace(";", "\\;") + ";"
+					+ Connections.ProxyPassword + "=" + ProxyPassword.Replace(";", "\\;") + ";"
 					+ Connections.ServerUser +"=" + ServerUser.Replace(";", "\\;") + ";";
 				return cs;
 			}
@@ -725,6 +725,14 @@ namespace WelreRio.SqlServer.SSIS
 		#endregion Public methods
 
 		#region Private methods
+		// Reads a value whose ';' is written as "\;": it runs to the first ';' that is not escaped.
+		private static string GetEscapedParameter(string connectionString, string parameter, object defaultValue)
+		{
+			System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(connectionString,
+				System.Text.RegularExpressions.Regex.Escape(parameter) + @"=((?:\\;|[^;])*)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+			return match.Success ? match.Groups[1].Value.Replace("\\;", ";") : Convert.ToString(defaultValue);
+		}
+
 		private void InitConnectionProperties(ExchangeConnectionManager.DeploymentTypes deploymentType, bool autoDiscover, string serverHost, string serverUser, string serverPassword, string mailbox, int serverTimeout, bool retainSameConnection, bool compression, string impersonatedUser, string proxyHost, int proxyPort, string proxyUser, string proxyPassword)
 		{
 			if(false == string.IsNullOrEmpty(m_connectionString))
@@ -743,10 +751,9 @@ namespace WelreRio.SqlServer.SSIS
 					TokenStoreType = Connections.TokenStoreTypeFile;
 				}
 
-				string su = Utils.GetParameter(m_connectionString, Connections.ServerUser, ServerUser);
-				ServerUser = su.Replace("\\;", ";");
+				ServerUser = GetEscapedParameter(m_connectionString, Connections.ServerUser, ServerUser);
 				TokenId = Utils.GetParameter(m_connectionString, Connections.TokenId, TokenId);
-				ServerPassword = Utils.GetParameter(m_connectionString, Connections.ServerPassword, ServerPassword);
+				ServerPassword = GetEscapedParameter(m_connectionString, Connections.ServerPassword, ServerPassword);
 				Mailbox = Utils.GetParameter(m_connectionString, Connections.ExchangeMailbox, Mailbox);
 				ServerTimeout = Convert.ToInt32(Utils.GetParameter(m_connectionString, Connections.ServerTimeout, ServerTimeout));
 				RetainSameConnection = Convert.ToBoolean(Utils.GetParameter(m_connectionString, RetainSameConnectionPropName, RetainSameConnection));
@@ -755,7 +762,7 @@ namespace WelreRio.SqlServer.SSIS
 				ProxyHost = Utils.GetParameter(m_connectionString, Connections.ProxyHost, ProxyHost);
 				ProxyPort = Convert.ToInt32(Utils.GetParameter(m_connectionString, Connections.ProxyPort, ProxyPort));
 				ProxyUser = Utils.GetParameter(m_connectionString, Connections.ProxyUser, ProxyUser);
-				ProxyPassword = Utils.GetParameter(m_connectionString, Connections.ProxyPassword, ProxyPassword);
+				ProxyPassword = GetEscapedParameter(m_connectionString, Connections.ProxyPassword, ProxyPassword);
 			}
 			else
 			{

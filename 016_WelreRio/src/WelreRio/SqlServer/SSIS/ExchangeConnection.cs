@@ -424,10 +424,9 @@ namespace WelreRio.SqlServer.SSIS
 
                 // The full string, including both passwords and the user name with every ";"
                 // doubled, is kept only in the field; the returned value leaves out the secrets
-                // and the user. The setter parses the field, so ServerUser must be written last
-                // and escaped to survive splitting on ";".
-                m_connectionString = s + "ServerPassword=" + ServerPassword
-                    + ";ProxyPassword=" + ProxyPassword
+                // and the user. The setter parses the field, undoing the escape.
+                m_connectionString = s + "ServerPassword=" + ServerPassword.Replace(";", ";;")
+                    + ";ProxyPassword=" + ProxyPassword.Replace(";", ";;")
                     + ";ServerUser=" + ServerUser.Replace(";", ";;") + ";";
                 return s;
             }
@@ -491,11 +490,10 @@ namespace WelreRio.SqlServer.SSIS
                 if (string.IsNullOrEmpty(TokenStoreType))
                     TokenStoreType = Rest.ConnectionManager.TokenStore.Default;
 
-                string serverUserParam = Utils.GetParameter(m_connectionString, "ServerUser", this.ServerUser);
                 // Undoes the ";" to ";;" escaping written by the ConnectionString getter.
-                ServerUser = serverUserParam.Replace(";;", ";");
+                ServerUser = GetEscapedParameter(m_connectionString, "ServerUser", this.ServerUser);
                 TokenId = Utils.GetParameter(m_connectionString, "TokenId", this.TokenId);
-                ServerPassword = Utils.GetParameter(m_connectionString, "ServerPassword", this.ServerPassword);
+                ServerPassword = GetEscapedParameter(m_connectionString, "ServerPassword", this.ServerPassword);
 
                 Mailbox = Utils.GetParameter(m_connectionString, "Mailbox", this.Mailbox);
                 ServerTimeout = Convert.ToInt32(Utils.GetParameter(m_connectionString, "ServerTimeout", this.ServerTimeout));
@@ -508,7 +506,7 @@ namespace WelreRio.SqlServer.SSIS
                 ProxyHost = Utils.GetParameter(m_connectionString, "ProxyHost", this.ProxyHost);
                 ProxyPort = Convert.ToInt32(Utils.GetParameter(m_connectionString, "ProxyPort", this.ProxyPort));
                 ProxyUser = Utils.GetParameter(m_connectionString, "ProxyUser", this.ProxyUser);
-                ProxyPassword = Utils.GetParameter(m_connectionString, "ProxyPassword", this.ProxyPassword);
+                ProxyPassword = GetEscapedParameter(m_connectionString, "ProxyPassword", this.ProxyPassword);
             }
             else
             {
@@ -596,6 +594,14 @@ namespace WelreRio.SqlServer.SSIS
         /// Binds with a fixed property set including the MIME content, so every caller downloads
         /// the full message; a null service throws the not-connected message.
         /// </summary>
+        // Reads a value whose ';' is written as ";;": it runs to the first single ';'.
+        private static string GetEscapedParameter(string connectionString, string parameter, object defaultValue)
+        {
+            System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(connectionString,
+                System.Text.RegularExpressions.Regex.Escape(parameter) + "=((?:;;|[^;])*)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            return match.Success ? match.Groups[1].Value.Replace(";;", ";") : Convert.ToString(defaultValue);
+        }
+
         private static EmailMessage GetMailMsg(ExchangeService exch, string mailId)
         {
             if (exch == null)

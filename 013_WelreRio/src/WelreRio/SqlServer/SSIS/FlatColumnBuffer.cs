@@ -148,7 +148,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private static string GetString(PipelineBuffer p, int columnIndex)
         {
-            return p.GetString(columnIndex);
+            return p.IsNull(columnIndex) ? null : p.GetString(columnIndex);
         }
 
         private static byte[] GetBlobBytes(PipelineBuffer p, int columnIndex)

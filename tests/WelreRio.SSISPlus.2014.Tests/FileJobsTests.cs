@@ -220,6 +220,22 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("Name,City\r\n\"Ann\",\"Oslo\"\r\n\"Bob\",\"Bergen\"", File.ReadAllText(file).TrimEnd());
         }
 
+        // A timestamp is written with its milliseconds.
+        [Fact]
+        public void FlatFileDestination_WritesATimestampWithItsMilliseconds()
+        {
+            var file = TempFile("times.csv");
+            var flow = FlatFileFlow<FlatFileDestination>(file, "At");
+            flow.Component.AcquireConnections(null);
+            flow.Design.ReinitializeMetaData();
+            var rows = flow.Input(new[] { "At:DT_DBTIMESTAMP" }, new object[] { new DateTime(2024, 1, 2, 3, 4, 5, 678) });
+            flow.Component.PreExecute();
+            flow.Component.ProcessInput(flow.Md.InputCollection[0].ID, rows);
+            flow.Component.PostExecute();
+
+            Assert.Contains("03:04:05.678", File.ReadAllText(file));
+        }
+
         // The source designs its output from its flat file connection's columns (the locale's code page comes from
         // kernel32's GetLocaleInfo, which the host's native stand-in, stubs/Win32, answers under Mono), then writes each
         // row it reads into the output buffer's native rows (its fast reader).

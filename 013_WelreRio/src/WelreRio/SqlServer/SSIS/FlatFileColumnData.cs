@@ -330,14 +330,10 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 case DataType.DT_DBTIMESTAMPOFFSET:
                     Mode = FlatFileColumnMode.String;
-                    // The scale from the column metadata selects an entry in the format table, so
-                    // it must be between 0 and 7.
                     StringValue = FormatColumnDTO(buffer.GetDateTimeOffset(indexCol), mapColumn.Scale);
                     break;
                 case DataType.DT_DBTIMESTAMP2:
                     Mode = FlatFileColumnMode.String;
-                    // As with the offset type, the column scale is an index into the 0 to 7 format
-                    // table.
                     StringValue = FormatColumnScale(buffer.GetDateTime(indexCol), mapColumn.Scale);
                     break;
             }
@@ -351,23 +347,23 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// The scale indexes arrFmtColumnScale directly: 0 gives the date only, 3 gives seconds, 6
-        /// gives milliseconds and 7 gives six fractional digits. Any other value throws
+        /// The scale is the number of fractional second digits: 0 gives seconds, 3 gives
+        /// milliseconds and 4 to 7 give six fractional digits. A negative value throws
         /// IndexOutOfRangeException.
         /// </summary>
         private string FormatColumnScale(DateTime val, int scale)
         {
-            string strFmt = arrFmtColumnScale[scale];
+            string strFmt = arrFmtColumnScale[Math.Min(scale + 3, 7)];
             return val.ToString(strFmt, nfi);
         }
 
         /// <summary>
-        /// This uses the same 0 to 7 indexing as FormatColumnScale, and every pattern ends in the
+        /// This uses the same scale mapping as FormatColumnScale, and every pattern ends in the
         /// fixed offset text.
         /// </summary>
         private string FormatColumnDTO(DateTimeOffset val, int scale)
         {
-            string strFmt = arrFmtDateTimeOffset[scale];
+            string strFmt = arrFmtDateTimeOffset[Math.Min(scale + 3, 7)];
             return val.ToString(strFmt, nfi);
         }
     }

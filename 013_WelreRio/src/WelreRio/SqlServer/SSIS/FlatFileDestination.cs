@@ -391,7 +391,7 @@ namespace WelreRio.SqlServer.SSIS
                     else
                     {
                         // The split column is looked up case-insensitively among the input
-                        // columns. RefreshMappings, however, matches the file column name exactly.
+                        // columns. RefreshMappings matches the file column name the same way.
                         if (this.FindColumnByName(columnName) == null)
                         {
                             bool cancel;
@@ -743,7 +743,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 string name = ((IDTSName100)ffColumns[index1]).Name;
 
-                if (trackSplitColumn && name == splitColumnName)
+                if (trackSplitColumn && string.Equals(name, splitColumnName, StringComparison.OrdinalIgnoreCase))
                     splitColumnBufferIndex = index1;
 
                 IDTSExternalMetadataColumn100 xcolumn = xcolumns.FindByName(name);

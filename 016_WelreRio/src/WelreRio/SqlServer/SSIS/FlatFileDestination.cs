@@ -847,10 +847,9 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				string name = ((Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSName100)fileColumns[i]).Name;
 
-				// The split column is matched by exact name against the file columns.
-				// GetInputColumnByName in Validate ignores case, so these two lookups can
-				// disagree.
-				if (splitByColumn && name == splitColumnName)
+				// The split column is matched against the file columns ignoring case, as
+				// GetInputColumnByName in Validate does.
+				if (splitByColumn && String.Equals(name, splitColumnName, StringComparison.OrdinalIgnoreCase))
 				{
 					contextColumnBufferIndex = i;
 				}

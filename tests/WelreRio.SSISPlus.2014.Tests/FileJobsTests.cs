@@ -252,6 +252,21 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "Ann|Oslo", "Bob|Bergen" }, flow.Read().Select(r => string.Join("|", r)).ToArray());
         }
 
+        // The fast reader writes a numeric value at its column's scale (5 with scale 2 is 5.00) and keeps a decimal's sign.
+        [Fact]
+        public void FlatFileSource_ReadsNumericAtTheColumnScale_AndNegativeDecimals()
+        {
+            var file = TempFile("amounts.csv");
+            File.WriteAllText(file, "Amount,Delta\r\n5,-5\r\n");
+            var flow = new Flow<FlatFileSource>("<Connection Name='f' Type='FLATFILE' ConnectionString='" + System.Security.SecurityElement.Escape(file) + "'>" +
+                "<Property Name='ColumnNamesInFirstDataRow' Value='true'/><Column Name='Amount' DataType='DT_NUMERIC' DataPrecision='18' DataScale='2' ColumnDelimiter=','/>" +
+                "<Column Name='Delta' DataType='DT_DECIMAL' DataScale='0' ColumnDelimiter='&#13;&#10;'/></Connection>", "<Connection Manager='f'/>");
+            flow.Component.AcquireConnections(null);
+            flow.Design.ReinitializeMetaData();
+
+            Assert.Equal(new object[] { 5m, -5m }, flow.Read().Single());
+        }
+
         // With a column whose errors are redirected, the fast reader adds each row through the managed buffer and writes its
         // values into the native memory of the row added last (m_internalNextBufferAddress).
         [Fact]

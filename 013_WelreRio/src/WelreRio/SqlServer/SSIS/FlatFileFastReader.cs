@@ -1623,7 +1623,7 @@ namespace WelreRio.SqlServer.SSIS
                 var decimalData = (byte*) (void*) rowPointer + fastColumn.BufferColumn.lOffset;
                 if (fastColumn.DataType == DataType.DT_DECIMAL)
                 {
-                    // DT_DECIMAL layout: a 2-byte reserved word, a scale byte, a sign byte where 1
+                    // DT_DECIMAL layout: a 2-byte reserved word, a scale byte, a sign byte where 0x80
                     // means negative, then the high, low and middle 32-bit words.
                     var unused = (ushort*) decimalData;
                     var scale = (byte*) (unused + 1);
@@ -1634,7 +1634,7 @@ namespace WelreRio.SqlServer.SSIS
 
                     *unused = 0;
                     *scale = (byte) fieldParseState.DecimalFractionDigits;
-                    *sign = fieldParseState.DecimalNegative ? (byte)1 : (byte)0;
+                    *sign = fieldParseState.DecimalNegative ? (byte)0x80 : (byte)0;
 
                     *low = fieldParseState.DecimalLo;
                     *middle = fieldParseState.DecimalMid;
@@ -1644,8 +1644,8 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     // DT_NUMERIC layout: precision, scale, and a sign byte where 1 means positive,
                     // then four little-endian 32-bit words of magnitude. The column's own
-                    // precision and scale are written, so the parsed digits are not rescaled to
-                    // them.
+                    // precision and scale are written, so the parsed digits are rescaled up to the
+                    // column scale when they have fewer fraction digits.
                     var precision = decimalData;
                     var scale = precision + 1;
                     var sign = scale + 1;
@@ -1655,10 +1655,30 @@ namespace WelreRio.SqlServer.SSIS
                     *scale = (byte) fastColumn.BufferColumn.lScale;
                     *sign = fieldParseState.DecimalNegative ? (byte)0/*Negative*/ : (byte)1/*Positive*/;
                     
-                    *data = fieldParseState.DecimalLo;
-                    *(data + 1) = fieldParseState.DecimalMid;
-                    *(data + 2) = fieldParseState.DecimalHi;
-                    *(data + 3) = 0;
+                    var words = new uint[]
+                    {
+                        (uint) fieldParseState.DecimalLo, (uint) fieldParseState.DecimalMid,
+                        (uint) fieldParseState.DecimalHi, 0
+                    };
+                    for (var s = fieldParseState.DecimalFractionDigits; s < fastColumn.BufferColumn.lScale; ++s)
+                    {
+                        ulong carry = 0;
+                        for (var w = 0; w < words.Length; ++w)
+                        {
+                            var product = words[w] * 10UL + carry;
+                            words[w] = (uint) product;
+                            carry = product >> 32;
+                        }
+
+                        if (carry != 0)
+                            throw new InvalidDataException(
+                                $"The value in column \"{fastColumn.Name}\" was out of range for {fastColumn.DataType}.");
+                    }
+
+                    *data = unchecked((int) words[0]);
+                    *(data + 1) = unchecked((int) words[1]);
+                    *(data + 2) = unchecked((int) words[2]);
+                    *(data + 3) = unchecked((int) words[3]);
                 }
 
                 *(int*) ((byte*) (void*) rowPointer + fastColumn.BufferColumn.lStatusOffset) = 0;

@@ -605,10 +605,9 @@ namespace WelreRio.SqlServer.SSIS
                                         if (errOutputColumn.SpecialFlags == 0)
                                         {
                                             int iBuff = nameToBufferUriColumn[errOutputColumn.Name];
-                                            // A buffer index above zero is treated as the raw row
-                                            // column slot; every other slot, including index zero,
-                                            // is filled from the parsed field of the same name.
-                                            if (iBuff > 0)
+                                            // The raw row column gets the row text; every other
+                                            // column is filled from the parsed field of the same name.
+                                            if (errOutputColumn.Name == Consts.RawRowColumnName)
                                             {
                                                 // Known columns added to the error output
                                                 buffer_error[iBuff] = rawRow ?? string.Empty;

@@ -549,9 +549,11 @@ namespace WelreRio.SqlServer.SSIS
 
         private static string ReplaceReadable(string value)
         {
-            var stringBuilder = new StringBuilder(value);
+            var semicolon = Array.IndexOf(arrayDelimitersValue, valueSemicolon);
+            var stringBuilder = new StringBuilder(value).Replace(valueSemicolon, arrayDelimitersReadable[semicolon]);
             for (int index = 0; index < arrayDelimitersValue.Length; ++index)
-                stringBuilder = stringBuilder.Replace(arrayDelimitersValue[index], arrayDelimitersReadable[index]);
+                if (index != semicolon)
+                    stringBuilder = stringBuilder.Replace(arrayDelimitersValue[index], arrayDelimitersReadable[index]);
             return stringBuilder.ToString();
         }
 

@@ -286,15 +286,25 @@ namespace WelreRio.SqlServer.SSIS
             }
             else
             {
-                FtpItemCollection ftpListing = GetFtpListing(remotePath);
+                FtpItemCollection ftpListing = GetFtpListing(Utils.GetAltDirectoryPath(System.IO.Path.GetDirectoryName(remotePath)));
+                string itemName = Path.GetFileName(remotePath);
+                FtpItem item = null;
+                foreach (FtpItem ftpi in ftpListing)
+                {
+                    if (ftpi.Name.Equals(itemName, StringComparison.OrdinalIgnoreCase))
+                    {
+                        item = ftpi;
+                        break;
+                    }
+                }
 
-                if ((ftpListing.Count > 0) && ((!ftpListing[0].IsDirectory) || includeDirs))
+                if ((item != null) && ((!item.IsDirectory) || includeDirs))
                 {
                     FileInfo fileInfo = new FileInfo();
 
-                    fileInfo.Name = Path.GetFileName(remotePath);
+                    fileInfo.Name = itemName;
                     fileInfo.FullName = remotePath;
-                    fileInfo.FtpItem = ftpListing[0];
+                    fileInfo.FtpItem = item;
 
                     infos.Add(fileInfo);
                 }

@@ -218,7 +218,7 @@ namespace WelreRio.SqlServer.SSIS
 			// segments.
 			if (wildcard && Utils.IsWildcard(path))
 			{
-				wildcardString = Utils.GetFileName(path).ToLower();
+				wildcardString = Utils.GetFileName(path).ToUpper();
 				path = MakeUnixStyle(Utils.GetDirectoryName(path));
 				if (!path.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
 				{
@@ -231,7 +231,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				exprFilter = Utils.GetFLEEContext(new FileInfo()).CompileGeneric<bool>(sFilter);
 			}
-			QueryResult qlib = query("Select Id, Name from ContentWorkspace");
+			QueryResult qlib = query("Select Id, Name, RootContentFolderId, CreatedDate, LastModifiedDate from ContentWorkspace");
 			int count = qlib.records.Length;
 			List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
 			bool singleDone = false;
@@ -502,7 +502,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (existingFIle != null)
 			{
 				XmlElement xe8 = doc.CreateElement("ContentDocumentId");
-				xe8.InnerText = existingFIle["LatestPublishedVersionId"];
+				xe8.InnerText = existingFIle["Id"];
 				elements.Add(xe8);
 				XmlElement xe11 = doc.CreateElement("VersionNote");
 				xe11.InnerText = "Updated version";
@@ -555,7 +555,7 @@ namespace WelreRio.SqlServer.SSIS
 			XmlElement xe6 = doc.CreateElement("ParentContentFolderId");
 			xe6.InnerText = id;
 			XmlElement xe10 = doc.CreateElement("Id");
-			xe10.InnerText = contentVersionIdLatest;
+			xe10.InnerText = contentDocumentId;
 			so3.Any = new XmlElement[] { xe6, xe10 };
 			update(new sObject[] { so3 });
 			return iRestPosition;
@@ -726,7 +726,7 @@ namespace WelreRio.SqlServer.SSIS
 						dic[elem.LocalName] = elem.InnerText;
 					}
 					// for file
-					QueryResult qf = query(string.Format("Select Id, Title, CreatedDate, LastModifiedDate, ContentSize, FileExtension from ContentVersion where IsLatest = TRUE AND ContentDocumentId = '{0}'", dic["LatestPublishedVersionId"]));
+					QueryResult qf = query(string.Format("Select Id, Title, CreatedDate, LastModifiedDate, ContentSize, FileExtension from ContentVersion where IsLatest = TRUE AND ContentDocumentId = '{0}'", dic["Id"]));
 					if (qf.records != null)
 					{
 						foreach (XmlElement elem in qf.records[0].Any)
@@ -782,7 +782,7 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						extFilter = titleTokens[1];
 					}
-					QueryResult qf = query(string.Format("Select Id, Title, CreatedDate, LastModifiedDate, ContentSize, FileExtension from ContentVersion where IsLatest = TRUE AND ContentDocumentId = '{0}' AND Title = '{1}' AND FileExtension = '{2}'", dic["LatestPublishedVersionId"], EscapeSoql(titleFilter), EscapeSoql(extFilter)));
+					QueryResult qf = query(string.Format("Select Id, Title, CreatedDate, LastModifiedDate, ContentSize, FileExtension from ContentVersion where IsLatest = TRUE AND ContentDocumentId = '{0}' AND Title = '{1}' AND FileExtension = '{2}'", dic["Id"], EscapeSoql(titleFilter), EscapeSoql(extFilter)));
 					if (qf.records != null)
 					{
 						foreach (XmlElement elem in qf.records[0].Any)
@@ -830,7 +830,7 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			// If no name matched, id is empty and the query finds no record. Indexing records[0]
 			// will then fail.
-			return Convert.FromBase64String(query(string.Format("Select VersionData from ContentVersion where IsLatest = TRUE AND ContentDocumentId = '{0}'", id)).records[0].Any[0].InnerText);
+			return Convert.FromBase64String(query(string.Format("Select VersionData from ContentVersion where Id = '{0}'", id)).records[0].Any[0].InnerText);
 		}
 
 		private Dictionary<string, string> GetFile(string idFolder, string titleWithExt)
@@ -855,7 +855,7 @@ namespace WelreRio.SqlServer.SSIS
 						dic[elem.LocalName] = elem.InnerText;
 					}
 					// for file
-					QueryResult qf = query(string.Format("Select Id, Title from ContentVersion where IsLatest = TRUE AND ContentDocumentId = '{0}' AND Title = '{1}' AND FileExtension = '{2}'", dic["LatestPublishedVersionId"], EscapeSoql(titleFilter), EscapeSoql(extFilter)));
+					QueryResult qf = query(string.Format("Select Id, Title from ContentVersion where IsLatest = TRUE AND ContentDocumentId = '{0}' AND Title = '{1}' AND FileExtension = '{2}'", dic["Id"], EscapeSoql(titleFilter), EscapeSoql(extFilter)));
 					if (qf.records != null)
 					{
 						dic["ContentDocumentId"] = qf.records[0].Any[0].InnerText;
@@ -1131,7 +1131,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 			}
 
-			string pathOnClient = xml.SelectSingleNode("/PathOnClient")?.InnerText;
+			string pathOnClient = xml.SelectSingleNode("PathOnClient")?.InnerText;
 			if (string.IsNullOrEmpty(pathOnClient))
 			{
 				throw new InvalidOperationException("Field 'PathOnClient' is mandatory for 'ContentVersion' when creating ContentVersion.");
@@ -1156,14 +1156,14 @@ namespace WelreRio.SqlServer.SSIS
 				throw new InvalidOperationException("Rest query uri is in a wrong format. ContentVersion upload not possible");
 			}
 
-			string contentVersionUrl = string.Concat(uri.GetLeftPart(UriPartial.Authority), match.Groups["path"].Value, "ContentVersion");
+			string contentVersionUrl = string.Concat(uri.GetLeftPart(UriPartial.Authority), "/services/data/v", match.Groups[1].Value, "/sobjects/", "ContentVersion");
 			// A new GUID is used as the multipart boundary for each request, so it is unlikely to
 			// appear inside the file data or the metadata.
 			string boundary = string.Concat("--", Guid.NewGuid().ToString("x"));
 
 			byte[] preambleBytes = Encoding.UTF8.GetBytes(string.Concat(
 				"--", boundary,
-				"\r\nContent-Type: application/json\r\n\r\n",
+				"\r\nContent-Type: application/xml\r\n\r\n",
 				xml.OuterXml,
 				"\r\n--", boundary,
 				"\r\nContent-Type: application/octetstream\r\nContent-Disposition: form-data; name=\"VersionData\"; filename=\"", filename,
@@ -1178,7 +1178,7 @@ namespace WelreRio.SqlServer.SSIS
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(contentVersionUrl);
 			request.Method = "POST";
 			request.ContentType = string.Concat("multipart/form-data; boundary=", boundary);
-			request.Accept = "application/json";
+			request.Accept = "application/xml";
 			request.Headers[HttpRequestHeader.Authorization] = string.Concat("Bearer ", SessionHeaderValue.sessionId);
 			// The whole body length is declared up front because write buffering is turned off
 			// below. The bytes written later must match it exactly: preamble, then exactly
@@ -1232,9 +1232,9 @@ namespace WelreRio.SqlServer.SSIS
 				using (StreamReader sr = new StreamReader(response.GetResponseStream()))
 				{
 					// The response is parsed as XML, and the new record id is read from the
-					// SOAP-style envelope path.
+					// id element under the root.
 					XmlDocument docResponse = Utils.LoadXmlDocSafe(sr.ReadToEnd());
-					string id = docResponse.SelectSingleNode("/Envelope/Body/CreateContentVersionResponse/result/id")?.InnerText;
+					string id = docResponse.SelectSingleNode("/*/id")?.InnerText;
 					if (string.IsNullOrEmpty(id))
 					{
 						throw new InvalidOperationException("ContentVersion record id is missing in rest response");

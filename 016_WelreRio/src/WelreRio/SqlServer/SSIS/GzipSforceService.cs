@@ -168,7 +168,7 @@ namespace WelreRio.SqlServer.SSIS
 			string wildcard = "*";
 			if (wildcardEnabled && Utils.IsWildcard(path))
 			{
-				wildcard = Utils.GetFileName(path).ToLower();
+				wildcard = Utils.GetFileName(path).ToUpper();
 				path = AltDirectoryPath(Utils.GetDirectoryName(path));
 				// The trailing separator makes the mask directory count as a folder, so split
 				// segments match whole folder names.

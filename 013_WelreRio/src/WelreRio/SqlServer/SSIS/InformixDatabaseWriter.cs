@@ -63,7 +63,7 @@ namespace WelreRio.SqlServer.SSIS
       if (m_parameters.BatchSize != null && _batchRowsWritten >= m_parameters.BatchSize)
         return false;
 
-      if (m_parameters.Buffer.EndOfRowset)
+      if (m_parameters.Buffer.EndOfRowset && m_parameters.Buffer.RowCount == 0)
       {
         _nextRow = false;
         return false;

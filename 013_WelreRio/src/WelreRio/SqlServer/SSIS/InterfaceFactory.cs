@@ -23,6 +23,7 @@ namespace WelreRio.SqlServer.SSIS
 		private static AssemblyBuilder _assemblyBuilder;
 		private static ModuleBuilder _moduleBuilder;
 		private static Dictionary<string, Type> _knownInterfaceTypes = new Dictionary<string, Type>();
+		private static List<Type> _emittedInterfaceTypes = new List<Type>();
 		private static Type _baseImplementationType;
 		private static Type _objectType;
 		private static MethodInfo _getTypeFromHandle;
@@ -117,17 +118,19 @@ namespace WelreRio.SqlServer.SSIS
 
 			// Checking and building happen under one lock. Without it, two threads could both try
 			// to define the same type name in the module.
+			Type implementationType;
 			lock (_lockObject)
 			{
 				if (!_knownInterfaceTypes.ContainsKey(keyName))
 				{
 					BuildImplementationType(interfaceTypes, keyName);
 				}
+				implementationType = _knownInterfaceTypes[keyName];
 			}
 
 			// This must match the constructor signature emitted by AddConstructor, or Activator
 			// throws MissingMethodException.
-			return Activator.CreateInstance(_knownInterfaceTypes[keyName], new object[] { jsInterfacesDescription, implementationMapping });
+			return Activator.CreateInstance(implementationType, new object[] { jsInterfacesDescription, implementationMapping });
 		}
 
 		/// <summary>
@@ -186,6 +189,7 @@ namespace WelreRio.SqlServer.SSIS
 			TypeBuilder typeBuilder = _moduleBuilder.DefineType("IDynamic_" + string.Join("_", interfaceNames), TypeAttributes.Public, _baseImplementationType, interfaceTypes);
 			AddConstructor(typeBuilder);
 
+			_emittedInterfaceTypes.Clear();
 			for (int i = 0; i < interfaceTypes.Length; i++)
 			{
 				Type interfaceType = interfaceTypes[i];
@@ -197,6 +201,8 @@ namespace WelreRio.SqlServer.SSIS
 				AddInterfaceProperties(typeBuilder, interfaceType, out processedMethodInfos);
 
 				AddInterfaceMethods(typeBuilder, interfaceType, processedMethodInfos);
+				_emittedInterfaceTypes.Add(interfaceType);
+				_emittedInterfaceTypes.AddRange(interfaceType.GetInterfaces());
 			}
 
 			Type resultingType = typeBuilder.CreateType();
@@ -552,6 +558,8 @@ namespace WelreRio.SqlServer.SSIS
 
 		private static void PopulateInterfaceProperties(List<PropertyInfo> properties, Type interfaceType)
 		{
+			if (_emittedInterfaceTypes.Contains(interfaceType))
+				return;
 			// Contains prevents duplicates when the same base interface is reached through several
 			// inheritance paths.
 			foreach (PropertyInfo propertyInfo in interfaceType.GetProperties())
@@ -571,6 +579,8 @@ namespace WelreRio.SqlServer.SSIS
 
 		private static void PopulateInterfacesMethods(List<MethodInfo> methods, Type interfaceType)
 		{
+			if (_emittedInterfaceTypes.Contains(interfaceType))
+				return;
 			foreach (MethodInfo methodInfo in interfaceType.GetMethods())
 			{
 				if (!methods.Contains(methodInfo))

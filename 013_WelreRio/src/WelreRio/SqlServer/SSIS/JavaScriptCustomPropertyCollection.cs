@@ -90,6 +90,9 @@ namespace WelreRio.SqlServer.SSIS
         {
             IDTSCustomProperty100 clrResult = this.customPropertyCollection.FindObjectByID(lID);
 
+            if (clrResult == null)
+                return null;
+
             return new JavaScriptCustomProperty(this.Engine, clrResult);
         }
 

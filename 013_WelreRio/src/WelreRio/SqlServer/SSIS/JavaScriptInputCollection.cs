@@ -83,6 +83,9 @@ namespace WelreRio.SqlServer.SSIS
         public JavaScriptInput FindObjectByID(int lID)
         {
             IDTSInput100 input = this.inputCollection.FindObjectByID(lID);
+            if (input == null)
+                return null;
+
             return new JavaScriptInput(Engine, input);
         }
 

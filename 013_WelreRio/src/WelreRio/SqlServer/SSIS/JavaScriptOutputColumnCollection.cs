@@ -81,6 +81,9 @@ namespace WelreRio.SqlServer.SSIS
         public JavaScriptOutputColumn FindObjectByID(int lID)
         {
             IDTSOutputColumn100 outputColumn = outputColumnCollection.FindObjectByID(lID);
+            if (outputColumn == null)
+                return null;
+
             return new JavaScriptOutputColumn(Engine, outputColumn);
         }
 

@@ -47,6 +47,9 @@ namespace WelreRio.SqlServer.SSIS
         public JavaScriptVirtualInputColumn FindObjectByID(int lID)
         {
             IDTSVirtualInputColumn100 c = virtualInputColumnCollection.FindObjectByID(lID);
+            if (c == null)
+                return null;
+
             return new JavaScriptVirtualInputColumn(Engine, c);
         }
 

@@ -89,9 +89,12 @@ namespace WelreRio.SqlServer.SSIS
         [JSFunction(Name = "findObjectByID")]
         public JavaScriptExternalMetadataColumn FindObjectByID(int lID)
         {
-            // Whatever FindObjectByID returns is wrapped without a null check, so a missing ID
-            // still yields a wrapper object.
+            // A missing ID yields null, so script can detect that no column was found.
             IDTSExternalMetadataColumn100 externalMetadataColumn = this.collection.FindObjectByID(lID);
+            if (externalMetadataColumn == null)
+            {
+                return null;
+            }
             return new JavaScriptExternalMetadataColumn(this.Engine, externalMetadataColumn);
         }
 

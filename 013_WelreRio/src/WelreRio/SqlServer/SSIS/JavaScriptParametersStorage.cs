@@ -232,9 +232,16 @@ namespace WelreRio.SqlServer.SSIS
             foreach (PropertyNameAndValue property in m_setupObject.Prototype.Properties)
             {
                 string name = property.Key.ToString();
-                // This loop assumes every prototype property is an ObjectInstance.
-                // FillObjectValues only guarantees that for names that passed its checks.
+                // FillObjectValues only guarantees an ObjectInstance for names that passed its
+                // checks. Any other value marks the parameter as wrong and is skipped.
                 ObjectInstance propertyValue = property.Value as ObjectInstance;
+
+                if (propertyValue == null)
+                {
+                    if (!m_wrongParameters.Contains(name))
+                        m_wrongParameters.Add(name);
+                    continue;
+                }
 
                 object defaultValue = propertyValue[Res.JavaScript.NameDefaultValue];
 

@@ -206,8 +206,8 @@ namespace WelreRio.SqlServer.SSIS
         /// <summary>
         /// Runs every attribute and type-specific check on each descriptor. With
         /// warningsOnlyOnErrors true, a property that now passes is removed from m_wrongParameters.
-        /// With false, the list can only grow. This pass assumes _GetProperties already replaced
-        /// every prototype value with an ObjectInstance.
+        /// With false, the list can only grow. A prototype value that is not an ObjectInstance
+        /// marks the parameter as wrong and is skipped.
         /// </summary>
         void _SetObjectParameters(bool warningsOnlyOnErrors)
         {
@@ -218,6 +218,12 @@ namespace WelreRio.SqlServer.SSIS
 
                 //property
                 ObjectInstance propertyObjectInstance = property.Value as ObjectInstance;
+                if (propertyObjectInstance == null)
+                {
+                    if (!m_wrongParameters.Contains(propertyKey))
+                        m_wrongParameters.Add(propertyKey);
+                    continue;
+                }
                 object propertyValue = propertyObjectInstance["Value"];
 
                 // Every check is evaluated, with none short-circuited, so that one pass collects

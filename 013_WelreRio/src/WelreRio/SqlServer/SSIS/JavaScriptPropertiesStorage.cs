@@ -121,7 +121,7 @@ namespace WelreRio.SqlServer.SSIS
          {
             // The linked task must be a JavaScriptTask inside a TaskHost; any other object gives a
             // null here and reports CannotFindLinkedTask.
-            linkedTask = ((TaskHost)connection.GetObjectFromPackage(JavaScriptLinkedTask))?.InnerObject as JavaScriptTask;
+            linkedTask = (connection.GetObjectFromPackage(JavaScriptLinkedTask) as TaskHost)?.InnerObject as JavaScriptTask;
             if (linkedTask == null)
                SetupError(string.Format(Res.JavaScript.CannotFindLinkedTaskWithName_1P, JavaScriptLinkedTask), JavaScriptPropertyError.CannotFindLinkedTask);
          }

@@ -143,7 +143,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (PropertyError == JavaScriptPropertyError.None)
 			{
 				// Find the task
-				TaskHost th = (TaskHost) pconn.GetObjectFromPackage(JavaScriptLinkedTask);
+				TaskHost th = pconn.GetObjectFromPackage(JavaScriptLinkedTask) as TaskHost;
 				originalJavaScriptTask = th?.InnerObject as JavaScriptTask;
 				if (originalJavaScriptTask == null)
 				{

@@ -93,9 +93,10 @@ namespace WelreRio.SqlServer.SSIS
 			smtp.SendCompleted -= smtp_SendCompleted;
 
 			// The callback is read at completion time, so assigning sendCompleted after sendAsync
-			// still takes effect; it is called with this wrapper as this and no arguments.
+			// still takes effect; it is called with this wrapper as this and the completion error
+			// (null when the send succeeded) as its only argument.
 			if (null != SendCompleted)
-				SendCompleted.Call(this);
+				SendCompleted.Call(this, null == e.Error ? (object)Null.Value : TypeUtilities.WrapClrValues(this.Engine, e.Error));
 		}
 
 		[JSFunction(Name = "sendAsync")]

@@ -127,6 +127,33 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("[{\"id\":1,\"name\":\"Ann\"},{\"id\":2,\"name\":null}]", File.ReadAllText(file).Replace(" ", "").Replace("\r", "").Replace("\n", ""));
         }
 
+        // JSON Lines output is appended to the file: a second run starts on a line of its own.
+        [Fact]
+        public void JsonDestination_AppendsJsonLinesOfASecondRunOnANewLine()
+        {
+            string file = TempFile("people.jsonl");
+            var package = Flow("<Connection Name='f' Type='FILE' ConnectionString='" + SecurityElement.Escape(file) + "'/>", typeof(JsonDestination),
+                "JsonSample", "[{\"id\":1}]", "Connection", "f");
+            var pipe = Pipe(package);
+            var md = pipe.ComponentMetaDataCollection[0];
+            var design = md.Instantiate();
+            design.ReinitializeMetaData();
+            md.CustomPropertyCollection["JsonOutputFormat"].Value = JsonDestination.JsonOutputFormat.LineDelimitedJson;
+            var destination = Component<JsonDestination>(design);
+            var input = Feed(pipe, md, destination, new[] { new object[] { "id", DataType.DT_I4, 0 } }, new object[] { 1 });
+            input.SetEndOfRowset();
+            destination.AcquireConnections(null);
+            for (int run = 0; run < 2; run++)
+            {
+                destination.PreExecute();
+                input.CurrentRow = -1;
+                destination.ProcessInput(md.InputCollection[0].ID, input);
+                destination.PostExecute();
+            }
+
+            Assert.Equal(new[] { "{\"id\":1}", "{\"id\":1}" }, File.ReadAllLines(file).Select(l => l.Replace(" ", "")).ToArray());
+        }
+
         // The gateway (033) over a new QuickBooks company: the destination designs its input for a customer from the
         // Customer add request, whose qbXML type stands as an empty placeholder (see the README), so only its raw columns.
         [Fact]

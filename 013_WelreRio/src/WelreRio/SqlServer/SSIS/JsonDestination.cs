@@ -804,6 +804,8 @@ namespace WelreRio.SqlServer.SSIS
                     writer = new StreamWriter(fileName, OutputFormat == JsonOutputFormat.LineDelimitedJson);
                     if (OutputFormat != JsonOutputFormat.LineDelimitedJson)
                         writer.Write(Consts.OpenJsonArrayBracket);
+                    else if (writer.BaseStream.Length > 0)
+                        writer.Write(Environment.NewLine);
                     // Every record is written as a pending array and then the output is closed
                     // again, so the open bracket written here must always be matched by the close
                     // bracket in CloseJsonOutput for the same format.
@@ -825,6 +827,8 @@ namespace WelreRio.SqlServer.SSIS
                                     writer = new StreamWriter(v.Value.ToString(), OutputFormat == JsonOutputFormat.LineDelimitedJson);
                                     if (OutputFormat != JsonOutputFormat.LineDelimitedJson)
                                         writer.Write(Consts.OpenJsonArrayBracket);
+                                    else if (writer.BaseStream.Length > 0)
+                                        writer.Write(Environment.NewLine);
                                 }
                                 else
                                 {

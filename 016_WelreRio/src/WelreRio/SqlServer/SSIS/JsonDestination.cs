@@ -653,6 +653,8 @@ namespace WelreRio.SqlServer.SSIS
 					sw = new StreamWriter(connectionString, GetOutputFormat() == JsonOutputFormat.LineDelimitedJson);
 					if (GetOutputFormat() != JsonOutputFormat.LineDelimitedJson)
 						sw.Write(Consts.OpenJsonArrayBracket);
+					else if (sw.BaseStream.Length > 0)
+						sw.Write(Environment.NewLine);
 					break;
 				case JsonDestinationType.Variable:
 					IDTSVariables100 vars = null;
@@ -671,6 +673,8 @@ namespace WelreRio.SqlServer.SSIS
 								sw = new StreamWriter(destinationVar.Value.ToString(), GetOutputFormat() == JsonOutputFormat.LineDelimitedJson);
 								if (GetOutputFormat() != JsonOutputFormat.LineDelimitedJson)
 									sw.Write(Consts.OpenJsonArrayBracket);
+								else if (sw.BaseStream.Length > 0)
+									sw.Write(Environment.NewLine);
 							}
 							else
 							{

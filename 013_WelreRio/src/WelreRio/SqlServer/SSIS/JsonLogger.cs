@@ -88,7 +88,7 @@ namespace WelreRio.SqlServer.SSIS
                 ["dataBytes"] = dataBytes != null ? Convert.ToBase64String(dataBytes) : null,
             });
 
-            logToFile.WriteLine(json);
+            logToFile?.WriteLine(json);
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             base.CloseLog();
             // Releasing the writer flushes any buffered lines to the file.
-            logToFile.Dispose();
+            logToFile?.Dispose();
         }
     }
 }

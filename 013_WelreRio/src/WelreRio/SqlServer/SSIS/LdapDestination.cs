@@ -448,7 +448,7 @@ namespace WelreRio.SqlServer.SSIS
             var input = ComponentMetaData.InputCollection[0];
             var output = ComponentMetaData.OutputCollection[0];
             // This buffer column receives the error message when a row is redirected.
-            m_errorIndex = m_helper.GetColumnBufferIndex(input.Buffer, output, Consts.ObjectClass);
+            m_errorIndex = m_helper.GetColumnBufferIndex(input.Buffer, output, ComponentHelper.Consts.ErrorDescriptionColumn);
             // Maps each mapped input column name to its buffer index. Both ProcessInput and the
             // write methods depend on it, so it has to be built before any rows arrive.
             m_inputColumnsIndex = m_helper.GetInputColumnsIndex(input);
@@ -601,12 +601,12 @@ namespace WelreRio.SqlServer.SSIS
 
         private static string ExtractParentDN(string dn)
         {
-            var rx = new System.Text.RegularExpressions.Regex(@"(^|[^\\],)");
+            var rx = new System.Text.RegularExpressions.Regex(@"^.*?[^\\],");
             var match = rx.Match(dn);
             if (match.Success)
             {
                 var firstToken = match.Groups[0].Value;
-                return dn.Replace(firstToken, string.Empty);
+                return dn.Substring(firstToken.Length);
             }
             else
             {

@@ -46,5 +46,14 @@ namespace WelreRio.SSISPlus.Tests
             var e = Assert.Throws<PipelineComponentHResultException>(() => flow.Component.AcquireConnections(null));
             Assert.StartsWith("Connection Failed System.DllNotFoundException: libclntsh.so", e.Message);
         }
+
+        // The changes it mines are parsed from LogMiner's redo SQL: a "where" inside a set value is part of the value.
+        [Fact]
+        public void OracleLogMinerSource_ParsesAnUpdateWhoseValueHoldsWhere()
+        {
+            var update = LogMinerDMLParser.ParseUpdate("update \"HR\".\"T\" set \"NOTE\" = 'moved where asked' where \"ID\" = '7' and ROWID = 'AAAB'");
+            Assert.Equal("moved where asked", update.Assignments["NOTE"]);
+            Assert.Equal("7", update.Assignments["ID"]);
+        }
     }
 }

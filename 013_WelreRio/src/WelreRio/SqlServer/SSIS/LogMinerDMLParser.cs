@@ -77,7 +77,7 @@ namespace WelreRio.SqlServer.SSIS
                 throw new FormatException("UPDATE: 'set' not found");
             // Search starts after "set" so the first "where" following it splits assignments from
             // the condition.
-            int iWhere = IndexOfWord(sql, "where", iSet + 3);
+            int iWhere = IndexOfWordOutsideQuotes(sql, "where", iSet + 3);
             string assignPart;
             string wherePart = null;
             if (iWhere >= 0)
@@ -91,8 +91,7 @@ namespace WelreRio.SqlServer.SSIS
                 assignPart = sql.Substring(iSet + 3);
             }
 
-            // A value whose text is a quoted "where" is still taken as the split point, because
-            // IndexOfWord ignores quotes.
+            // A "where" inside a quoted value or identifier is not taken as the split point.
             Dictionary<string, string> dict = ParseAssignList(assignPart);
 
             // Merge the where clause into the assignments.
@@ -481,6 +480,48 @@ namespace WelreRio.SqlServer.SSIS
                     // Require a word boundary on both sides.
                     bool boundaryBefore = i == 0 || (!Char.IsLetterOrDigit(s[i - 1]) && s[i - 1] != '_');
                     // '_' counts as part of a word, so "values_x" is not taken as values.
+                    bool boundaryAfter = i + word.Length >= s.Length || (!Char.IsLetterOrDigit(s[i + word.Length]) && s[i + word.Length] != '_');
+                    if (boundaryBefore && boundaryAfter)
+                        return i;
+                }
+            }
+            return -1;
+        }
+
+        // Case-insensitive whole-word search that skips text inside single or double quotes.
+        private static int IndexOfWordOutsideQuotes(string s, string word, int start)
+        {
+            bool inQuote1 = false;
+            bool inQuote2 = false;
+            for (int i = start; i < s.Length; i++)
+            {
+                char ch = s[i];
+                if (inQuote1)
+                {
+                    if (ch == '\'')
+                        inQuote1 = false;
+                    continue;
+                }
+                if (inQuote2)
+                {
+                    if (ch == '"')
+                        inQuote2 = false;
+                    continue;
+                }
+                if (ch == '\'')
+                {
+                    inQuote1 = true;
+                    continue;
+                }
+                if (ch == '"')
+                {
+                    inQuote2 = true;
+                    continue;
+                }
+                if (i <= s.Length - word.Length
+                    && String.Compare(s, i, word, 0, word.Length, StringComparison.OrdinalIgnoreCase) == 0)
+                {
+                    bool boundaryBefore = i == 0 || (!Char.IsLetterOrDigit(s[i - 1]) && s[i - 1] != '_');
                     bool boundaryAfter = i + word.Length >= s.Length || (!Char.IsLetterOrDigit(s[i + word.Length]) && s[i + word.Length] != '_');
                     if (boundaryBefore && boundaryAfter)
                         return i;

@@ -262,7 +262,7 @@ namespace WelreRio.SqlServer.SSIS
 						// Reference values arrive in whatever type the source returned, so they
 						// are converted to what the output column expects. GUIDs are parsed from
 						// their text form, date types go through Convert.ToDateTime, and for
-						// DT_NTEXT and DT_BYTES a string is taken as Base64 and decoded to bytes.
+						// DT_IMAGE and DT_BYTES a string is taken as Base64 and decoded to bytes.
 						switch (lr.Defintion.Result.DataType)
 						{
 							case DataType.DT_GUID:
@@ -275,7 +275,7 @@ namespace WelreRio.SqlServer.SSIS
 							case DataType.DT_FILETIME:
 								outputValue = Convert.ToDateTime(outputValue);
 								break;
-							case DataType.DT_NTEXT:
+							case DataType.DT_IMAGE:
 							case DataType.DT_BYTES:
 								if (outputValue is string)
 									outputValue = Convert.FromBase64String((string)outputValue);

@@ -1547,9 +1547,9 @@ namespace WelreRio.SqlServer.SSIS
 	        foreach (System.Collections.Generic.KeyValuePair<string, byte[]> entry in headers)
 	        {
 		        try {
-			        // Encoding.UTF8.GetString replaces invalid bytes rather than throwing, so the
-			        // catch here only fires on exceptions such as a null value.
-			        headersAsStrings[entry.Key] = System.Text.Encoding.UTF8.GetString(entry.Value);
+			        // The strict UTF-8 decoder throws on invalid bytes, so binary content and a
+			        // null value both reach the catch here.
+			        headersAsStrings[entry.Key] = new System.Text.UTF8Encoding(false, true).GetString(entry.Value);
 		        } catch (Exception) {
 			        throw new Exception("Attempted to decode header property " + entry.Key + ", but it does not contain UTF-8 content.");
 		        }
@@ -1785,11 +1785,15 @@ namespace WelreRio.SqlServer.SSIS
             // targets, overwrite flags and the encoding are not used on this path.
             List<WelreRio.MessageQueue.IMessage> incomingMessages = consumer.ConsumeBatch(this.BatchSize, this.ReceiveTimeout);
 
-            // MessageIsReceivedVariable is only set to true here and is never reset to false for
-            // an empty batch, so it keeps whatever value it already had.
+            // MessageIsReceivedVariable is set to true when the batch has messages and to false
+            // for an empty batch.
             if (incomingMessages.Count > 0)
             {
                 this.SetMessageReceived(this.MessageIsReceivedVariable, true);
+            }
+            else
+            {
+                this.SetMessageReceived(this.MessageIsReceivedVariable, false);
             }
 
             Variables targetVariable = this.taskHelper.GetVariable(this.BatchMessagesVariable, true);
@@ -1816,12 +1820,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 taskHelper.WriteLog(Res.MessageQueue.MessageReceived);
 
+                // The received flag is set for both variable and file destinations.
+                this.SetMessageReceived(this.MessageIsReceivedVariable, true);
+
                 if (this.IsDestinationMessageVariable())
                 {
-                    // The received flag is only set on the variable branch. When the message goes
-                    // to a file, MessageIsReceivedVariable is left unchanged.
-                    this.SetMessageReceived(this.MessageIsReceivedVariable, true);
-
                     Variables targetVariable = this.taskHelper.GetVariable(this.TargetMessageVariable, true);
 
                     try

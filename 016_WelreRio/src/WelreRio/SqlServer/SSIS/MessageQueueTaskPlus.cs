@@ -1646,7 +1646,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				try
 				{
-					stringDict[kvp.Key] = Encoding.UTF8.GetString(kvp.Value);
+					stringDict[kvp.Key] = new UTF8Encoding(false, true).GetString(kvp.Value);
 				}
 				catch (Exception)
 				{
@@ -1898,11 +1898,15 @@ namespace WelreRio.SqlServer.SSIS
 			// Receive a batch of messages
 			List<WelreRio.MessageQueue.IMessage> messageBatch = consumer.ConsumeBatch(BatchSize, ReceiveTimeout);
 
-			// In batch mode the received flag is only ever set to true. An empty batch leaves the
-			// variable as it was, and the batch variable still receives an empty result.
+			// The received flag is set to true when the batch has messages and to false for an
+			// empty batch; the batch variable still receives an empty result.
 			if (messageBatch.Count > 0)
 			{
 				SetVariableValue(MessageIsReceivedVariable, true);
+			}
+			else
+			{
+				SetVariableValue(MessageIsReceivedVariable, false);
 			}
 
 			// Write the entire batch as variable value binary encoded
@@ -1928,13 +1932,12 @@ namespace WelreRio.SqlServer.SSIS
 				// Get message
 				m_Helper.WriteLog(Res.MessageQueue.MessageReceived);
 
+				// The received flag is set for both variable and file destinations.
+				SetVariableValue(MessageIsReceivedVariable, true);
+
 				// Message
 				if (IsTargetMessageTypeVariable())
 				{
-					// The received flag is set only on the variable path here. When the message
-					// goes to a file, the flag variable is left unchanged.
-					SetVariableValue(MessageIsReceivedVariable, true);
-
 					Variables varMessage = m_Helper.GetVariable(TargetMessageVariable, true);
 
 					try

@@ -148,7 +148,7 @@ namespace WelreRio.SqlServer.SSIS
             }
         }
 
-        private static string GetStringFromBufferAsBson(PipelineBuffer buffer, int columnId, IFormatProvider format)
+        protected static string GetStringFromBufferAsBson(PipelineBuffer buffer, int columnId, IFormatProvider format)
         {
             object value = buffer[columnId];
             if (value is string text)

@@ -371,7 +371,7 @@ namespace WelreRio.SqlServer.SSIS
                 errorDescLoc = CH.GetColumnBufferIndex(mainError.Buffer, mainError, Res.MongoDbDestination.ResultErrorColumn);
                 resultLoc = CH.GetColumnBufferIndex(mainError.Buffer, mainError, Consts.ErrorIdColumnName);
                 errorCodeLoc = CH.GetColumnBufferIndex(mainError.Buffer, mainError, Consts.ErrorCodeColumnName);
-                buffer1 = buffers[0];
+                buffer1 = buffers[Array.IndexOf(outputIDs, mainError.ID)];
             }
 
             var mainResult = ComponentMetaData.OutputCollection[1];
@@ -1200,7 +1200,7 @@ namespace WelreRio.SqlServer.SSIS
                     // The whole document comes from the JSON text, so KeepNulls and the ObjectId
                     // conversion of columns do not apply on this path; only normalizeId still
                     // runs.
-                    document = BsonDocument.Parse(buffer.GetString(jsonColumnIndex));
+                    document = BsonDocument.Parse(GetStringFromBufferAsBson(buffer, jsonColumnIndex, formatProvider));
                 }
                 else {
                     document = documentTemplate.CreateDocument();

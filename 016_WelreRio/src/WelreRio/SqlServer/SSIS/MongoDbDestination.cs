@@ -330,7 +330,7 @@ namespace WelreRio.SqlServer.SSIS
                 errorDescriptionBufferIdx = component.GetColumnBufferIndex( output.Buffer, output, "ErrorDescription" );
                 errorCodeBufferIdx = component.GetColumnBufferIndex( output.Buffer, output, Consts.ErrorCodeColumnName );
                 idColumnErrorBufferIdx = component.GetColumnBufferIndex( output.Buffer, output, Consts.ErrorIdColumnName );
-                errorRows = buffers[0]; //should be index 0 
+                errorRows = buffers[Array.IndexOf( outputIDs, output.ID )];
             }
 
             var successOutput = ComponentMetaData.OutputCollection[1];
@@ -1163,7 +1163,7 @@ namespace WelreRio.SqlServer.SSIS
                 BsonDocument doc;
 
                 if( completeDocBufferIdx >= 0 )
-                    doc = MongoDB.Bson.BsonDocument.Parse( buffer.GetString( completeDocBufferIdx ) );
+                    doc = MongoDB.Bson.BsonDocument.Parse( GetString( buffer, completeDocBufferIdx, inputFormatProvider ) );
                 else
                 {
                     doc = schemaFetcher.CreateDocument();

@@ -86,8 +86,8 @@ namespace WelreRio.SqlServer.SSIS
 			License.Check(Res.Connections.NetSuiteDisplayName);
 
 			// With RetainSameConnection every caller gets the one shared Connection. Otherwise
-			// each caller gets a fresh copy that holds the connection string, server password and
-			// proxy password; the consumer and token secrets are not copied.
+			// each caller gets a fresh copy that holds the connection string, server password,
+			// proxy password, consumer secret and token secret.
 			Connection conn = m_connection;
 			if (!RetainSameConnection)
 			{
@@ -96,6 +96,8 @@ namespace WelreRio.SqlServer.SSIS
 				conn.ConnectionString = m_connection.m_connectionString;
 				conn.ServerPassword = m_connection.ServerPassword;
 				conn.ProxyPassword = m_connection.ProxyPassword;
+				conn.ConsumerSecret = m_connection.ConsumerSecret;
+				conn.TokenSecret = m_connection.TokenSecret;
 			}
 			conn.ConnectionManager = this;
 			return conn;

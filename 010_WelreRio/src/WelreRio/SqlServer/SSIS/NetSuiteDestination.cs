@@ -203,6 +203,9 @@ namespace WelreRio.SqlServer.SSIS
 				return wrapper.DTSValidationStatus.VS_NEEDSNEWMETADATA;
 			}
 
+			if (m_connection == null)
+				return validationStatus;
+
 			// Check if record composite
 			string[] recList = m_connection.GetCompositeRecordList(Record);
 

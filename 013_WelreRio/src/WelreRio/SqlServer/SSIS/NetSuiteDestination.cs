@@ -181,6 +181,9 @@ namespace WelreRio.SqlServer.SSIS
 				return DTSValidationStatus.VS_ISBROKEN;
 			}
 
+			if (m_connections == null)
+				return status;
+
 			string[] recordList = m_connections.GetCompositeRecordList(Record);
 			return CompositeUtils.DestinationValidate(this,
 				delegate(string name)
@@ -710,7 +713,8 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				}
 
-				m_componentHelper.SetErrorColumn(m_outputBuffer, (int)m_outputColumnsIndex[Consts.ErrorId], errorCode);
+				if (!wr.status.isSuccess)
+					m_componentHelper.SetErrorColumn(m_outputBuffer, (int)m_outputColumnsIndex[Consts.ErrorId], errorCode);
 
 				baseRecord++;
 			}

@@ -327,7 +327,9 @@ namespace WelreRio.SqlServer.SSIS
 				return DTSValidationStatus.VS_ISBROKEN;
 			}
 
-			// m_sf must be set here; with no connection this call throws.
+			if (m_sf == null)
+				return hr;
+
 			string[] recordNames = m_sf.GetCompositeRecordList(Record);
 
 			return CompositeUtils.DestinationValidate

@@ -55,8 +55,9 @@ namespace WelreRio.SqlServer.SSIS
             n >>= 32;
             n += (ulong)*z * power;
             *z = (uint)n;
-            // The step is accepted only when the high word is zero after multiplying.
-            return *z == 0;
+            n >>= 32;
+            // The step is accepted only when nothing carries out of the high word.
+            return n == 0;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]

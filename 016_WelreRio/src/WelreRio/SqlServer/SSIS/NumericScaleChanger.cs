@@ -58,9 +58,10 @@ namespace WelreRio.SqlServer.SSIS
 
             tmpResult += *pHigh32BitValue * (ulong)factor;
             *pHigh32BitValue = (uint)tmpResult;
+            tmpResult >>= 32;
 
-            // Succeeds only while the high word stays zero after multiplying.
-            return *pHigh32BitValue == 0u;
+            // Succeeds only when nothing carries out of the high word.
+            return tmpResult == 0u;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]

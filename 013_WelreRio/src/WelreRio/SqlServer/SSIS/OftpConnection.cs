@@ -41,6 +41,12 @@ namespace WelreRio.SqlServer.SSIS
 		public OftpConnection()
 		{
 			Utils.EnableStrongTls();
+			ms_fileFactory = fd =>
+			{
+				string filePath = fd.IsSource ? ms_filePath : Path.Combine(ms_LocalDirectory, Path.GetFileName(fd.DatasetName));
+				fd.DatasetName = Path.GetFileName(fd.DatasetName).ToUpper();
+				return new PlainFile(filePath, fd.IsSource, false);
+			};
 		}
 
 		#endregion Public members
@@ -76,12 +82,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// receiving side writes to ms_LocalDirectory under the bare file name of the dataset. The
 		/// dataset name is then reduced to its upper-case file name, so "in/a.txt" becomes "A.TXT".
 		/// </summary>
-		Func<OftpFileDescriptor, IOftpFile> ms_fileFactory = fd =>
-		{
-			string filePath = fd.IsSource ? ms_filePath : Path.Combine(ms_LocalDirectory, Path.GetFileName(fd.DatasetName));
-			fd.DatasetName = Path.GetFileName(fd.DatasetName).ToUpper();
-			return new PlainFile(filePath, fd.IsSource, false);
-		};
+		Func<OftpFileDescriptor, IOftpFile> ms_fileFactory;
 
 		IPAddress m_serverHost;
 
@@ -98,10 +99,6 @@ namespace WelreRio.SqlServer.SSIS
 				SpecialLogicCaps = OftpConnector.control.Capabilities.None,
 				Timeout = 10000
 			};
-			// Both paths are static, so a value set on one instance is seen by the file factory of
-			// every instance.
-			ms_filePath = string.Empty;
-			ms_LocalDirectory = string.Empty;
 			AssemblyResolver.InitLoadingFromInstallFolder();
 		}
 
@@ -111,10 +108,9 @@ namespace WelreRio.SqlServer.SSIS
 			// waits for it to be built.
 			lock (this)
 			{
-				if (!IsConnected)
+				if (m_tcp == null || !m_tcp.IsConnected)
 				{
-					// IsConnected returns m_isLoaded, and no shown code sets that field, so every
-					// call builds a new link.
+					// A link that is still connected is reused; otherwise a new one is built.
 					m_tcp = InitiateInbound();
 				}
 				return this;
@@ -172,9 +168,8 @@ namespace WelreRio.SqlServer.SSIS
 		/// <summary>
 		/// Parses a colon-separated spec: field 1 is the cipher number, field 2 the dataset name,
 		/// field 3 an optional FileFormat name, field 4 an optional restart position, and field 5
-		/// the description. Field 5 is read without a length check, so fewer than six fields throws
-		/// IndexOutOfRangeException. The formats and restart positions are therefore used only when
-		/// all six fields are present.
+		/// the description. Missing trailing fields take their defaults, and a missing description
+		/// is empty.
 		/// </summary>
 		public void SetFileDescriptor(string a)
 		{
@@ -188,7 +183,7 @@ namespace WelreRio.SqlServer.SSIS
 				RestartPos = c <= 4 ? 0 : long.Parse(dtl[4]),
 				Cipher = (CipherSelection)int.Parse(dtl[1]),
 				Compression = CompressionType.Off,
-				Description = dtl[5],
+				Description = c <= 5 ? string.Empty : dtl[5],
 				Envelope = EnvelopeFormat.No,
 				SecurityLevel = SecurityLevel.None,
 				Destination = new OftpIdCode(SSIDCode), Originator = ms_globalConfig.UserId,
@@ -636,8 +631,8 @@ namespace WelreRio.SqlServer.SSIS
 			m_session = GetOftpSession();
 			OftpCallWithTimeout("OFTP Respond", m_session.Respond(), 0);
 		}
-		private static string ms_filePath;
-		private static string ms_LocalDirectory;
+		private string ms_filePath = string.Empty;
+		private string ms_LocalDirectory = string.Empty;
 		private IPAddress m_proxyHost;
 		private int m_proxyPort;
 		private bool m_retainSameConnection;

@@ -18,11 +18,7 @@ namespace WelreRio.SqlServer.SSIS
         /// all later sessions in the process start from.
         /// </summary>
         private static OftpConfig s_oftpConfig;
-        /// <summary>
-        /// Static, so the path set through one connection is the one every connection uses when it
-        /// sends a source file.
-        /// </summary>
-        private static string s_filepath;
+        private string s_filepath = string.Empty;
 
         private readonly bool m_isConnected;
         private readonly bool m_isSecure;
@@ -31,11 +27,7 @@ namespace WelreRio.SqlServer.SSIS
         private OftpSession m_session;
         private OftpFileDescriptor m_fileDescriptor;
         internal string m_connectionString = String.Empty;
-        /// <summary>
-        /// Static like the source path: received files from every connection land in the directory
-        /// set last.
-        /// </summary>
-        private static string s_localPath;
+        private string s_localPath = string.Empty;
 
         // Basic Properties
         private IPAddress m_serverHost;
@@ -83,8 +75,6 @@ namespace WelreRio.SqlServer.SSIS
                 SpecialLogicCaps = Capabilities.None,
                 Timeout = 10000,
             };
-            s_filepath = string.Empty;
-            s_localPath = string.Empty;
             AssemblyResolver.InitLoadingFromInstallFolder();
         }
 
@@ -98,7 +88,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             lock (this)
             {
-                if (!IsConnected)
+                if (m_net == null || !m_net.IsConnected)
                 {
                     m_net = newClient();
                 }
@@ -210,7 +200,7 @@ namespace WelreRio.SqlServer.SSIS
                 RestartPos = paramOffset,
                 Cipher = (CipherSelection)(int.Parse(tokens[1])),
                 Compression = CompressionType.Off,
-                Description = tokens[5],
+                Description = tokenCount > 5 ? tokens[5] : string.Empty,
                 Envelope = EnvelopeFormat.No,
                 SecurityLevel = SecurityLevel.None,
                 Destination = new OftpIdCode(SSIDCode),
@@ -234,10 +224,10 @@ namespace WelreRio.SqlServer.SSIS
         #region IOftpConnection Private Functions
 
         /// <summary>
-        /// Source files are read from the shared file path; received files are written into the
-        /// shared local directory under the dataset's bare file name.
+        /// Source files are read from this connection's file path; received files are written into
+        /// its local directory under the dataset's bare file name.
         /// </summary>
-        private static IOftpFile createOftpFile(OftpFileDescriptor fileDescriptor)
+        private IOftpFile createOftpFile(OftpFileDescriptor fileDescriptor)
         {
             string fileName = Path.GetFileName(fileDescriptor.DatasetName);
             string filePath;

@@ -925,7 +925,7 @@ namespace WelreRio.SqlServer.SSIS
 			}
 
 			// get destination table name
-			SafeHandle safeHandle = ReflectionHelper.ConstructPriv<SafeHandle>(System.Type.GetType("System.Data.OleDb.DBBindings+Accessor, " + connection.GetType().Assembly.FullName), new[] { tableName });
+			SafeHandle safeHandle = ReflectionHelper.ConstructPriv<SafeHandle>(System.Type.GetType("System.Data.OleDb.StringMemHandle, " + connection.GetType().Assembly.FullName), new[] { tableName });
 
 			bool dummy = false;
 			safeHandle.DangerousAddRef(ref dummy);
@@ -1256,7 +1256,7 @@ namespace WelreRio.SqlServer.SSIS
 				case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_STR:
 				case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR:
 					// types with values of stored length
-					cbMaxLen = (byte)inputColumn.Length;
+					cbMaxLen = inputColumn.Length;
 					precision = (byte)inputColumn.Length;
 					scale = 255;
 					break;
@@ -1534,7 +1534,7 @@ namespace WelreRio.SqlServer.SSIS
 			// then reused for every column write.
 			if (columnValueInvoker == null)
 			{
-				columnValueInvoker = ReflectionFastCall.GetMethodInvoker(objType.GetMethod("IOpenRowset", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod, null, new Type[] { typeof(object) }, null));
+				columnValueInvoker = ReflectionFastCall.GetMethodInvoker(objType.GetMethod("Value", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod, null, new Type[] { typeof(object) }, null));
 			}
 
 			columnValueInvoker.Invoke(writeColumn, new object[] { value });

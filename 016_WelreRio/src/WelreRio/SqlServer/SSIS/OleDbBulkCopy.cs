@@ -1365,7 +1365,7 @@ namespace WelreRio.SqlServer.SSIS
                 case DataType.DT_BYTES:
                 case DataType.DT_STR:
                 case DataType.DT_WSTR:
-                    copyLen = (byte)inputColumn.Length;
+                    copyLen = inputColumn.Length;
                     precision = (byte)inputColumn.Length;
                     scale = 255;
                     break;

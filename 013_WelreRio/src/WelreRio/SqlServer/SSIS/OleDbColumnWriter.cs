@@ -567,7 +567,7 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						// Each slot is one pointer wide, so with valueCount 2 on 64-bit the writes
 						// land at offset and offset+8.
-						Marshal.WriteIntPtr(sourceValues, offset + (i * PtrSize), value);
+						Marshal.WriteIntPtr(srow.DangerousGetHandle(), offset + (i * PtrSize), value);
 					}
 				}
 			}

@@ -287,11 +287,11 @@ namespace WelreRio.SqlServer.SSIS
 				case DataType.DT_GUID: return OleDbType.Guid;
 				case DataType.DT_BYTES: return OleDbType.Binary;
 				case DataType.DT_IMAGE: return OleDbType.LongVarBinary;
-				case DataType.DT_NTEXT: return OleDbType.LongVarChar;
+				case DataType.DT_NTEXT: return OleDbType.LongVarWChar;
 				case DataType.DT_TEXT:
 					if (dest.DatabaseRecognize.OleDb.IsMSDB2) 
 						return OleDbType.VarWChar;
-					return OleDbType.LongVarWChar;
+					return OleDbType.LongVarChar;
 				case DataType.DT_STR: return OleDbType.VarChar; 
 				case DataType.DT_WSTR: return OleDbType.VarWChar;
 				case DataType.DT_DBTIME2:
@@ -333,7 +333,7 @@ namespace WelreRio.SqlServer.SSIS
 				col = string.Format("[{0}] = ?", qcol);
 
 			if (opt)
-				col = string.Format("({0} OR {1} IS NULL AND ? IS NULL)", col, qcol);
+				col = string.Format("({0} OR [{1}] IS NULL AND ? IS NULL)", col, qcol);
 
 			return col;
 		}

@@ -51,6 +51,33 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        // A long Unicode text column reaches the record as its text.
+        [Fact]
+        public void OpenAirDestination_SendsATextBlobColumnAsItsText()
+        {
+            var trusted = ServicePointManager.ServerCertificateValidationCallback;
+            ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            try
+            {
+                using (var server = new OpenAirServer.OpenAirServer("acme", "jo", "pw", https: true))
+                {
+                    var flow = new Flow<OpenAirDestination>(Manager<OpenAirConnectionManager>("oa", "server=" + server.Host + ";user=jo;organization=acme;namespace=default;", "ServerPassword=pw", "APIKey=key"),
+                        "<Property Name='DestinationType' Value='Customer'/><Property Name='BatchSize' Value='1'/><Connection Manager='oa'/>");
+                    var connection = (WelreRio.NetSuite.OpenAir.IConnection)Flow<OpenAirDestination>.Inner(flow.Package, "oa", "in_con");
+                    flow.Set("connMan", connection);
+                    flow.Set("service", connection.Connect());
+                    flow.Design.ReinitializeMetaData();
+                    flow.Write(flow.Input(new[] { "name:DT_NTEXT" }, new object[] { "North" }), acquire: false);
+
+                    Assert.Equal("North", server.Records("Customer").Single()["name"]);
+                }
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
+
         // The manager refuses at the licence check; behind it, its connection logs in, and the destination designs its
         // columns from the module's fields and sets an entry per row.
         [Fact]

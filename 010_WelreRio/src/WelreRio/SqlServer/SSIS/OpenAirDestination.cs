@@ -784,7 +784,10 @@ namespace WelreRio.SqlServer.SSIS
                                 || dataType == DataType.DT_TEXT)
                             {
                                 // text blobs are sent as strings
-                                val = buffer.GetString(iBufIdx);
+                                BlobColumn blob = (BlobColumn)val;
+                                val = dataType == DataType.DT_NTEXT
+                                    ? System.Text.Encoding.Unicode.GetString(blob.GetBlobData(0, (int)blob.Length))
+                                    : System.Text.Encoding.GetEncoding(blob.ColumnInfo.CodePage).GetString(blob.GetBlobData(0, (int)blob.Length));
                             }
                             else
                             {

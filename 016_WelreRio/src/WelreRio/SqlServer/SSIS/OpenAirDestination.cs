@@ -609,7 +609,9 @@ namespace WelreRio.SqlServer.SSIS
                     // Text blobs are sent as strings. Other blobs are sent as Base64 of their full
                     // contents, read through an int length.
                     if (dataType == DataType.DT_TEXT || dataType == DataType.DT_NTEXT)
-                        value = buffer.GetString(bufferIndex);
+                        value = dataType == DataType.DT_NTEXT
+                            ? System.Text.Encoding.Unicode.GetString(bc.GetBlobData(0, (int)bc.Length))
+                            : System.Text.Encoding.GetEncoding(bc.ColumnInfo.CodePage).GetString(bc.GetBlobData(0, (int)bc.Length));
                     else
                         value = Convert.ToBase64String(bc.GetBlobData(0, (int)bc.Length));
                 }

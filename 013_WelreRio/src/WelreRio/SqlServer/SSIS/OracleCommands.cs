@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
+using System.Globalization;
 using System.Reflection;
 using System.Text;
 
@@ -230,13 +231,13 @@ namespace WelreRio.SqlServer.SSIS
                 selectClause += string.Format("S.{0}", col2);
             }
 
-            // Each column name is recovered by splitting clause on ", " and taking the text before
-            // the first space. This depends on the exact layout SetupColumnClause produces, so any
+            // Each column name is recovered by splitting clause on ", " and taking the text between
+            // the first "cast(" and the following " as ". This depends on the exact layout SetupColumnClause produces, so any
             // change there changes this parsing.
             string[] columns = clause.Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var column in columns)
             {
-                string col = column.Split(' ')[0].Trim();
+                string col = Regex.Match(column, @"cast\((\S+) as ").Groups[1].Value;
 
                 if (!string.IsNullOrEmpty(updateClause))
                 {
@@ -517,7 +518,7 @@ namespace WelreRio.SqlServer.SSIS
             string[] columns = clause.Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var column in columns)
             {
-                string col = column.Split(' ')[0].Trim();
+                string col = Regex.Match(column, @"cast\((\S+) as ").Groups[1].Value;
 
                 if (!string.IsNullOrEmpty(updateClause))
                 {
@@ -654,7 +655,7 @@ namespace WelreRio.SqlServer.SSIS
 
             foreach (var column in columns)
             {
-                string col = column.Split(' ')[0].Trim();
+                string col = Regex.Match(column, @"cast\((\S+) as ").Groups[1].Value;
 
                 if (!string.IsNullOrEmpty(whereClause))
                 {
@@ -670,7 +671,7 @@ namespace WelreRio.SqlServer.SSIS
             cmd.CommandType = CommandType.Text;
             // The deleted key values are returned through the returning clause. The ref cursor
             // parameter is added below.
-            cmd.CommandText = string.Format(@"delete from {0} P where {6} in (select {7} from {2} I where {5}) returning {8} into {6}",
+            cmd.CommandText = string.Format(@"begin delete from {0} P where {6} in (select {7} from {2} I where {5}) returning {8} into {6}; commit; open :rs_c for select {8} from {7} I; end;",
                 dest.TempTable, clause, dest.Table, SourceAlias, TargetAlias, SetupWhereClause(dest), whereClause, viewDefinedByTransform, whereClause1);
               
             Type connType = dest.Connection.GetType();
@@ -691,7 +692,7 @@ namespace WelreRio.SqlServer.SSIS
 
             foreach (var column in columns)
             {
-                string col = column.Split(' ')[0].Trim();
+                string col = Regex.Match(column, @"cast\((\S+) as ").Groups[1].Value;
 
                 if (!string.IsNullOrEmpty(whereClause))
                 {
@@ -734,7 +735,7 @@ namespace WelreRio.SqlServer.SSIS
             Match match = Regex.Match(tableName, @"""?([\w$]+)""?\.""?([\w$]+)""?");
             using (DbCommand cmd = connection.CreateCommand())
             {
-                cmd.CommandText = string.Format("select lower(column_name) from USER_TAB_IDENTITY_COLS where owner = '{0}' and table_name = '{1}'",
+                cmd.CommandText = string.Format("select lower(column_name) from ALL_TAB_IDENTITY_COLS where owner = '{0}' and table_name = '{1}'",
                     match.Groups[1].Value, match.Groups[2].Value);
 
                 return Convert.ToString(cmd.ExecuteScalar());
@@ -812,7 +813,7 @@ namespace WelreRio.SqlServer.SSIS
             Dictionary<string, DataRow> dict = new Dictionary<string, DataRow>();
             using (DbCommand cmd = connection.CreateCommand())
             {
-                cmd.CommandText = string.Format("select column_name, column_id, data_type, nullable, data_length, data_precision, data_default from all_tab_columns T where owner = '{0}' and table_name = '{1}'",
+                cmd.CommandText = string.Format("select column_name, column_id, data_type, nullable, data_length, data_precision, data_default, char_length from all_tab_columns T where owner = '{0}' and table_name = '{1}'",
                                     match.Groups[1].Value, match.Groups[2].Value);
                 using (DataTable d = new DataTable())
                 {
@@ -851,7 +852,7 @@ namespace WelreRio.SqlServer.SSIS
                 // both forms are accepted.
                 decimal len = lenValue is decimal ? (decimal)lenValue : (decimal)(double)lenValue;
                 object precValue = row["DATA_PRECISION"];
-                decimal prec = precValue is decimal ? (decimal)precValue : (decimal)(double)precValue;
+                decimal prec = precValue is decimal ? (decimal)precValue : precValue is DBNull ? decimal.Zero : (decimal)(double)precValue;
                 object nullable = row["DATA_DEFAULT"];
                 object charLength = row["CHAR_LENGTH"];
 
@@ -882,9 +883,9 @@ namespace WelreRio.SqlServer.SSIS
                         {
                             sb.Append(ColumnPrefix + column2 + " as " + dataType);
                         }
-                        else if (!(nullable is System.DBNull))
+                        else if (!(nullable is System.DBNull) && IsNumericDefault(nullable))
                         {
-                            decimal defaultLength = nullable is decimal ? (decimal)nullable : (decimal)(double)nullable;
+                            decimal defaultLength = nullable is decimal ? (decimal)nullable : nullable is double ? (decimal)(double)nullable : decimal.Parse(Convert.ToString(nullable, CultureInfo.InvariantCulture).Trim(), NumberStyles.Number, CultureInfo.InvariantCulture);
                             // Example: with a data length of 100 and a value of 5, this emits
                             // decode(5||null,null,cast(c as T(100)),cast(c as T(5))). Since
                             // 5||null is '5' and not null, the second cast, of size 5, is chosen.
@@ -905,6 +906,12 @@ namespace WelreRio.SqlServer.SSIS
             }
 
             return sb.ToString();
+        }
+        private static bool IsNumericDefault(object value)
+        {
+            decimal parsed;
+            return value is decimal || value is double
+                || decimal.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture).Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out parsed);
         }
         /// <summary>
         /// These names are used both as SQL object names and as type keywords in the generated

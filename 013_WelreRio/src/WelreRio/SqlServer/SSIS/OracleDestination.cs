@@ -406,9 +406,9 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				foreach (DataRow row in dbConnection.GetSchema(DBSchema.Tables).Rows)
 				{
-					// Rows whose type column is not the view marker are skipped, so only those
-					// rows end up in the list.
-					if (((string)row[2]).ToUpper() != DBSchema.View)
+					// Rows whose type column is the view marker are skipped, so views do not
+					// end up in the list.
+					if (((string)row[2]).ToUpper() == DBSchema.View)
 					{
 						continue;
 					}

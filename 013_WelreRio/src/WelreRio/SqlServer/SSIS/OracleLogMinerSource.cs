@@ -505,7 +505,8 @@ namespace WelreRio.SqlServer.SSIS
                     UpsertSCN(endSCN.ToString());
                     foreach (var item in buffers)
                     {
-                        item.SetEndOfRowset();
+                        if (item != null)
+                            item.SetEndOfRowset();
                     }
 
                     helper.FireWarning(Res.OracleLogMinerSource.EmptyStartSCN);
@@ -570,20 +571,20 @@ namespace WelreRio.SqlServer.SSIS
                     // can start fresh.
                     command.ExecuteNonQuery();
 
-                    // Each pass mines one log file, from startSCN up to just before the next
-                    // file's low SCN or up to endSCN.
+                    // Each pass mines one log file, from startSCN up to just before that
+                    // file's high SCN or up to endSCN.
                     while (startSCN <= endSCN)
                     {
                         // find a end scn
                         command.Parameters.Clear();
                         command.CommandText =
                             "SELECT * FROM TABLE (DBMS_LOGMNR.GET_LOGFILES_INFO) t " +
-                            "WHERE (t.LOW_SCN >= :low_scn OR t.HIGH_SCN >= :high_scn) " +
+                            "WHERE (t.LOW_SCN >= :low_scn OR t.HIGH_SCN > :high_scn) " +
                             "ORDER BY t.LOW_SCN";
 
-                        // The query uses :low_scn and :high_scn but only :startscn is bound, so
-                        // the binding depends on how the provider matches parameters.
-                        AddCommandParameter(command, ":startscn", DbType.Int64, startSCN);
+                        // Both bounds of the query are set to the start SCN.
+                        AddCommandParameter(command, ":low_scn", DbType.Int64, startSCN);
+                        AddCommandParameter(command, ":high_scn", DbType.Int64, startSCN);
 
                         string fileName;
                         long nextSCN;
@@ -598,11 +599,11 @@ namespace WelreRio.SqlServer.SSIS
                             }
 
                             fileName = Convert.ToString(reader["FILENAME"]);
-                            nextSCN = Convert.ToInt64(reader["LOW_SCN"]);
+                            nextSCN = Convert.ToInt64(reader["HIGH_SCN"]);
                         }
 
-                        // Example: start 100, next low SCN 150, end 500 gives a window of
-                        // 100..149.
+                        // Example: start 100, the file's high SCN 150, end 500 gives a window
+                        // of 100..149.
                         long endSCN2 = Math.Min(endSCN, nextSCN - 1);
 
                         // add logs for mining
@@ -626,8 +627,7 @@ namespace WelreRio.SqlServer.SSIS
 
                         // find out schema and table
                         string schemaName, tableName;
-                        // Without a dot in the name, schema and table both stay null, and SEG_NAME
-                        // = NULL matches no rows.
+                        // Without a dot in the name, the schema stays null and any owner matches.
                         GetSchemaTable(Table, out schemaName, out tableName);
 
                         command.Parameters.Clear();
@@ -689,7 +689,8 @@ namespace WelreRio.SqlServer.SSIS
 
                 foreach (var item in buffers)
                 {
-                    item.SetEndOfRowset();
+                    if (item != null)
+                        item.SetEndOfRowset();
                 }
             }
             catch (Exception ex)
@@ -777,8 +778,14 @@ namespace WelreRio.SqlServer.SSIS
             s = s.Replace("\"", string.Empty);
 
             int idx = s.IndexOf('.');
-            // The name has to have a dot that is neither the first nor the last character, such as
-            // S.T.
+            // A name without a dot is taken as a table name with no schema.
+            if (idx < 0)
+            {
+                tableName = s;
+                return;
+            }
+            // A qualified name has to have a dot that is neither the first nor the last character,
+            // such as S.T.
             if (idx <= 0 || idx == s.Length - 1) return;
 
             schemaName = s.Substring(0, idx);
@@ -873,9 +880,9 @@ namespace WelreRio.SqlServer.SSIS
                 var rows = conn.GetSchema("Tables").Rows;
                 foreach (DataRow row in rows)
                 {
-                    // Column 2 of the Tables schema is the object type; only rows whose type is
-                    // VIEW are listed.
-                    if (((string)row[2]).ToUpper() == "VIEW")
+                    // Column 2 of the Tables schema is the object type; rows whose type is
+                    // VIEW are skipped.
+                    if (((string)row[2]).ToUpper() != "VIEW")
                     {
                         // Schema and name are quoted, so GetSchemaTable strips the quotes before
                         // it splits the name.

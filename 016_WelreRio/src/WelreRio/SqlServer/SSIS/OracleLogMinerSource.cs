@@ -378,7 +378,8 @@ namespace WelreRio.SqlServer.SSIS
 
 					foreach (var outputBuffer in buffers)
 					{
-						outputBuffer.SetEndOfRowset();
+						if (outputBuffer != null)
+							outputBuffer.SetEndOfRowset();
 					}
 					componentHelper.FireWarning(Res.OracleLogMinerSource.EmptyStartSCN);
 					return;
@@ -554,7 +555,8 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				foreach (PipelineBuffer pipelineBuffer in buffers)
 				{
-					pipelineBuffer.SetEndOfRowset();
+					if (pipelineBuffer != null)
+						pipelineBuffer.SetEndOfRowset();
 				}
 			}
 			catch (Exception ex)
@@ -587,8 +589,8 @@ namespace WelreRio.SqlServer.SSIS
 			   foreach (DataRow table in tablesSchema.Rows)
 			   {
 					// Columns 0, 1 and 2 of the Tables schema are read as owner, name and type;
-					// only plain tables are listed.
-					if (((string)table[2]).ToUpper() != "TABLE")
+					// views are skipped.
+					if (((string)table[2]).ToUpper() == "VIEW")
 						continue;
 					 string name = string.Format(@"{0}.{1}", (string)table[0], (string)table[1]);
 					 tables.Add(name);

@@ -38,5 +38,21 @@ namespace WelreRio.SSISPlus.Tests
                 Directory.Delete(server, true);
             }
         }
+
+        // The manager keeps a saved "don't retain" for a package file, and the current package always retains its connection.
+        [Fact]
+        public void PackageConnectionManager_RetainsTheConnectionOnlyAsSavedOrForTheCurrentPackage()
+        {
+            var saved = new PackageConnectionManager { Location = PackageConnectionManager.LocationTypes.File, RetainSameConnection = false };
+            var doc = new System.Xml.XmlDocument();
+            saved.SaveToXML(doc, null);
+
+            var loaded = new PackageConnectionManager();
+            loaded.LoadFromXML(doc.DocumentElement, null);
+            Assert.False(loaded.RetainSameConnection);
+
+            loaded.Location = PackageConnectionManager.LocationTypes.Current;
+            Assert.True(loaded.RetainSameConnection);
+        }
     }
 }

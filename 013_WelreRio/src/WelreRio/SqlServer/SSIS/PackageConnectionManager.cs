@@ -86,11 +86,11 @@ namespace WelreRio.SqlServer.SSIS
 
             XmlNode node = null;
 
-            // An absent attribute reads as empty; converting that to bool throws.
-            RetainSameConnection	= Convert.ToBoolean(rootElement.GetAttribute("RetainSameConnection", string.Empty));
 			// Location is loaded first, because RetainSameConnection cannot change while the
 			// location is Current.
 			ConnectionString		= rootElement.GetAttribute("ConnectionString", string.Empty);
+            // An absent attribute reads as empty; converting that to bool throws.
+            RetainSameConnection	= Convert.ToBoolean(rootElement.GetAttribute("RetainSameConnection", string.Empty));
 
 			// The passwords are stored outside the connection string, so they are reapplied after
 			// the string is loaded.
@@ -179,9 +179,9 @@ namespace WelreRio.SqlServer.SSIS
 		public LocationTypes Location
 		{
 			get { return m_connection.Location; }
-            // Setting the location to Current does not force the retain flag back to true, because
+            // Setting the location to Current forces the retain flag back to true directly, because
             // the setter ignores changes while Current.
-            set { m_connection.Location = value; if (value == LocationTypes.Current) RetainSameConnection = true; }
+            set { m_connection.Location = value; if (value == LocationTypes.Current) retainSameConnection = true; }
 		}
 
 		//-------------------------------------------------------------------------

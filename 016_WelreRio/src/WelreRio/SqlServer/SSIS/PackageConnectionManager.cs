@@ -85,7 +85,7 @@ namespace WelreRio.SqlServer.SSIS
                 m_connection.Location = value;
                 if (value == LocationTypes.Current)
                 {
-                    RetainSameConnection = true;
+                    forceExecValue = true;
                 }
             }
         }
@@ -195,11 +195,10 @@ namespace WelreRio.SqlServer.SSIS
             {
                 throw new Exception(Res.Connections.PackageInvalidDataNode);
             }
-            // RetainSameConnection is read before ConnectionString sets Location, so a saved false
-            // is kept only when the current Location is not Current; a missing attribute makes
-            // Convert.ToBoolean throw.
-            RetainSameConnection = Convert.ToBoolean(rootElement.GetAttribute("RetainSameConnection", string.Empty));
+            // ConnectionString sets Location first, so a saved false is kept when the loaded
+            // Location is not Current; a missing attribute makes Convert.ToBoolean throw.
             ConnectionString = rootElement.GetAttribute("ConnectionString", string.Empty);
+            RetainSameConnection = Convert.ToBoolean(rootElement.GetAttribute("RetainSameConnection", string.Empty));
             // Passwords are loaded after the connection string, so they win over the values it
             // sets.
             m_connection.DecryptPassword = Utils.LoadPassword(rootElement, "DecryptPassword");

@@ -660,11 +660,18 @@ namespace WelreRio.SqlServer.SSIS
             // Each thread runs its package and sends events through an adapter to this task's
             // event sink. The thread only records failure in the state and never throws out of the
             // thread.
-            DTSExecResult result = state.Package.Execute(null, null, new EventHandler(m_helper.Events), m_helper.Log, state.Transaction);
-
-			if (result != DTSExecResult.Success)
+			try
 			{
-				state.Exception = new ApplicationException();
+				DTSExecResult result = state.Package.Execute(null, null, new EventHandler(m_helper.Events), m_helper.Log, state.Transaction);
+
+				if (result != DTSExecResult.Success)
+				{
+					state.Exception = new ApplicationException();
+				}
+			}
+			catch (Exception ex)
+			{
+				state.Exception = ex;
 			}
         }
 

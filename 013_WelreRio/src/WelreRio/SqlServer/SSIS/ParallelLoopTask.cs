@@ -612,8 +612,15 @@ namespace WelreRio.SqlServer.SSIS
 			LoopPackageExecSettings pes = (LoopPackageExecSettings)o;
 			// Each copy runs with its events forwarded to this task. Any result other than Success
 			// is recorded as a failure for ExecutePackage to rethrow.
-			if (pes.Package.Execute(null, null, new EventHandler(helper.Events), helper.Log, pes.Transaction) != DTSExecResult.Success)
-				pes.Exception = new ApplicationException();
+			try
+			{
+				if (pes.Package.Execute(null, null, new EventHandler(helper.Events), helper.Log, pes.Transaction) != DTSExecResult.Success)
+					pes.Exception = new ApplicationException();
+			}
+			catch (Exception ex)
+			{
+				pes.Exception = ex;
+			}
 		}
 
 		/// <summary>

@@ -499,9 +499,16 @@ namespace WelreRio.SqlServer.SSIS
 
             // Runs on a worker thread; any result other than Success is recorded, not thrown, and
             // checked by the caller after the join.
-            if (execSettings.Package.Execute(null, null, new EventHandler(th.Events), th.Log, execSettings.Transaction) != DTSExecResult.Success)
+            try
             {
-                execSettings.Exception = new ApplicationException();
+                if (execSettings.Package.Execute(null, null, new EventHandler(th.Events), th.Log, execSettings.Transaction) != DTSExecResult.Success)
+                {
+                    execSettings.Exception = new ApplicationException();
+                }
+            }
+            catch (Exception ex)
+            {
+                execSettings.Exception = ex;
             }
         }
 

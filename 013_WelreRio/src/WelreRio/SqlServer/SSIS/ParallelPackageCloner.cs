@@ -326,7 +326,9 @@ namespace WelreRio.SqlServer.SSIS
 
             try
             {
-                XmlNode connMgr = doc.SelectSingleNode("//DTS:ObjectData/DTS:ConnectionManager");
+                var nsmgr = new XmlNamespaceManager(doc.NameTable);
+                nsmgr.AddNamespace("DTS", "www.microsoft.com/SqlServer/Dts");
+                XmlNode connMgr = doc.SelectSingleNode("//DTS:ObjectData/DTS:ConnectionManager", nsmgr);
                 if (connMgr == null)
                 {
                     return false;

@@ -161,6 +161,7 @@ namespace WelreRio.SqlServer.SSIS
 				// The row is counted when added, so rows later removed after a write error are
 				// still counted.
 				ReportOutputRowCount(1);
+				bool rowRemoved = false;
 				for (int j = 0; j < directColumns.Count; j++)
 				{
 					DirectColumn directColumn = directColumns[j];
@@ -193,12 +194,13 @@ namespace WelreRio.SqlServer.SSIS
 							{
 								OutputColumn = directColumn.OutputColumn
 							}, dictionary);
+							rowRemoved = true;
+							break;
 						}
 					}
 				}
-				// This runs even after the row was removed, so it targets whichever row is current
-				// in the buffer.
-				if (this.outputIncludeFileName)
+				// This runs only while the row is still in the buffer.
+				if (this.outputIncludeFileName && !rowRemoved)
 				{
 					directBuffer.SetString(outputColumnIndexFileName, currentFileName);
 				}

@@ -141,6 +141,7 @@ namespace WelreRio.SqlServer.SSIS
 					// and that row opens the next group or file.
 					this.newRowsSize = num2;
 					this.FlushParquetBuffer(true, null);
+					this.rowCountFile = 1;
 					for (int k = 0; k < count; k++)
 					{
 						this.flatColumnBuffers[k].AppendRead();

@@ -99,8 +99,10 @@ namespace WelreRio.SqlServer.SSIS
             if (!string.IsNullOrEmpty(_filePathVariableName))
                 return string.Empty; // only available in runtime
             var sb = new System.Text.StringBuilder();
+            if (!IsFileFound())
+                return string.Empty;
 
-            using (var stream = File.OpenRead(_filePath))
+            using (var stream = File.OpenRead(GetFilePath()))
             {
                 ParquetOptions po = new ParquetOptions
                 {
@@ -463,22 +465,19 @@ namespace WelreRio.SqlServer.SSIS
                 // Only UTC-adjusted timestamps become DateTimeOffset; other date and time values
                 // pass through unchanged.
                 if (dtf.DateTimeFormat == DateTimeFormat.Timestamp && dtf.IsAdjustedToUTC)
-                    dataValue = new DateTimeOffset((DateTime)value);
+                    dataValue = value == null ? null : (object)new DateTimeOffset((DateTime)value);
                 else
                     dataValue = value;
             }
             else if (field is DataField)
             {
                 // With TreatByteArrayAsString every byte array arrives as a string; when no
-                // converted type is declared it is turned back into bytes, one byte per character.
+                // converted type is declared it is turned back into its UTF-8 bytes.
                 if (value is string stringValue
                     && field.SchemaElement?.ConvertedType == null) // bytes are read as strings
                 {
-                    // Each character is cut to its low 8 bits, so a three-character string gives a
-                    // three-byte array.
-                    var dataV = new byte[stringValue.Length];
-                    for (int i = 0; i < stringValue.Length; i++)
-                        dataV[i] = (byte)stringValue[i];
+                    // The string is encoded back with UTF-8, the encoding it was decoded with.
+                    var dataV = System.Text.Encoding.UTF8.GetBytes(stringValue);
                     dataValue = dataV;
                 }
                 else
@@ -521,9 +520,9 @@ namespace WelreRio.SqlServer.SSIS
 
             try
             {
-                // The stream is opened on the path as given, while the existence check uses the
-                // first matching file.
-                using (Stream stream = File.OpenRead(_filePath))
+                // The stream is opened on the first matching file, the same one the existence
+                // check uses.
+                using (Stream stream = File.OpenRead(GetFilePath()))
                 using (ParquetReader parquetReader = ParquetReader.CreateAsync(stream, parquetOptions, true).GetAwaiter().GetResult())
                 {
                     parquetReader.Schema.GetDataFields();

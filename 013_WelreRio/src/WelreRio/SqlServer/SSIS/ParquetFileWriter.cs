@@ -139,7 +139,7 @@ namespace WelreRio.SqlServer.SSIS
                     }
                 }
             }
-            else if (field is StructField structField)
+            else if (field is StructField structField && value != null)
             {
                 // Struct values must be field lists; any other non-null value makes this cast
                 // throw.
@@ -148,7 +148,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // UTC-adjusted timestamps arrive as DateTimeOffset and are converted to a UTC
             // DateTime; a value of another type makes the cast throw.
-            if (field is DateTimeDataField { DateTimeFormat: DateTimeFormat.Timestamp, IsAdjustedToUTC: true } dateTimeDataField )
+            if (value != null && field is DateTimeDataField { DateTimeFormat: DateTimeFormat.Timestamp, IsAdjustedToUTC: true } dateTimeDataField )
             {
                 value = ((DateTimeOffset)value).UtcDateTime;
             }

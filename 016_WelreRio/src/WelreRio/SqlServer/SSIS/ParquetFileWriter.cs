@@ -181,16 +181,17 @@ namespace WelreRio.SqlServer.SSIS
                     }
 
                     break;
-                case StructField structField:
-                    // The value must already be a List of DataFileField; a null or any other type
-                    // fails the cast.
+                case StructField structField when parquetValue != null:
+                    // The value must already be a List of DataFileField; any other type fails
+                    // the cast.
                     parquetValue = new Row(_GetParquetRowForDataRow(
                         (List<DataFileField>)parquetValue,
                         structField.Fields));
 
                     break;
                 case DateTimeDataField dateTimeDataField:
-                    if (dateTimeDataField.DateTimeFormat == DateTimeFormat.Timestamp &&
+                    if (parquetValue != null &&
+                        dateTimeDataField.DateTimeFormat == DateTimeFormat.Timestamp &&
                         dateTimeDataField.IsAdjustedToUTC)
                     {
                         // Parquet breaks if the date is converted already into other than UTC value.

@@ -290,12 +290,11 @@ namespace WelreRio.SqlServer.SSIS
 		}
 
 		/// <summary>
-		/// Index must be non-negative; a column missing from the file maps to -1 in the lookup,
-		/// which this method does not guard against.
+		/// A column missing from the file maps to -1 in the lookup, which yields null here.
 		/// </summary>
 		static string GetValueOrNull(string[] row, int index)
 		{
-			if (index < row.Length)
+			if (index >= 0 && index < row.Length)
 				return row[index];
 			else
 				return null;
@@ -411,7 +410,10 @@ namespace WelreRio.SqlServer.SSIS
 			try
 			{
 				// The file connection manager's connection string is the PDF path.
-				_pdfFileFullPath = (string)connectionMgr.AcquireConnection(null);
+				string path = (string)connectionMgr.AcquireConnection(null);
+				if (path != _pdfFileFullPath)
+					_tables = null;
+				_pdfFileFullPath = path;
 			}
 			catch (Exception ex)
 			{

@@ -47,9 +47,9 @@ namespace WelreRio.SqlServer.SSIS
 				List<string[]> tableRows = new List<string[]>();
 				var tableData = PdfTabularDataExtractor.GetTableData(gtable);
 				bool isFirstRow = true;
-				// The row offset applies to every table, not only the first; with a custom start
-				// at row 3 each merged table also loses its first three rows.
-				foreach (string[] rowValues in tableData.Skip(_firstRowIndex))
+				// The row offset applies only to the start table; merged tables are read from
+				// their first row.
+				foreach (string[] rowValues in tableData.Skip(isFirstTable ? _firstRowIndex : 0))
 				{
 					if (isFirstRow)
 					{
@@ -57,7 +57,7 @@ namespace WelreRio.SqlServer.SSIS
 						// In merged tables the first row is dropped only when it repeats the
 						// header exactly, so a page that continues without a repeated header keeps
 						// its first row.
-						if (HasHeaderRow && (isFirstTable || _firstRow.SequenceEqual(rowValues)))
+						if (HasHeaderRow && (isFirstTable || _headerRow.SequenceEqual(rowValues)))
 							continue; // Skip header row
 					}
 

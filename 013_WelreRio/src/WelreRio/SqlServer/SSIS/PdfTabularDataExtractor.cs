@@ -42,6 +42,7 @@ namespace WelreRio.SqlServer.SSIS
                     doc.SaveOptions.CrossReferenceType = PdfCrossReferenceType.Table;
                     doc.SaveOptions.Encryption = null;
                     doc.Save(stream);
+                    stream.Position = 0;
                     return DocumentModel.Load(stream);
                 }
             }

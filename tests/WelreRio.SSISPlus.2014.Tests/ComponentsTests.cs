@@ -95,6 +95,11 @@ namespace WelreRio.SSISPlus.Tests
             task.Source = "enc.pgp";
             task.Target = "dec.txt";
             Assert.True(RunPrivate(task, "ExecuteAction"), string.Join("; ", events.Errors));
+            // Verifying a file that holds no signature fails instead of waiting forever.
+            task.Action = PgpTask.ActionTypes.VerifySignature;
+            task.Target = "enc.pgp";
+            var verify = System.Threading.Tasks.Task.Run(() => RunPrivate(task, "ExecuteAction"));
+            Assert.True(verify.Wait(30000) && !verify.Result);
 
             Assert.NotEqual("hello pgp", File.ReadAllText(Path.Combine(dir, "enc.pgp")));
             Assert.Equal("hello pgp", File.ReadAllText(Path.Combine(dir, "dec.txt")));

@@ -1279,7 +1279,7 @@ namespace WelreRio.SqlServer.SSIS
             m_taskHelper.WriteLog(Res.Pgp.LogSecretKeyFound);
 
             // create a signature generator
-            PgpSignatureGenerator sGenerator = new PgpSignatureGenerator(pgpSecKey.PublicKey.Algorithm, HashAlgorithmTag.Sha1);
+            PgpSignatureGenerator sGenerator = new PgpSignatureGenerator(pgpSecKey.PublicKey.Algorithm, HashAlgorithmTag.Sha256);
 			sGenerator.InitSign((int)PgpSignature.BinaryDocument, pgpPrivKey);
 
             Stream sourceStream = null;
@@ -1394,6 +1394,10 @@ namespace WelreRio.SqlServer.SSIS
 
                 while (!(pgpObject is PgpSignatureList))
                 {
+                    if (pgpObject == null)
+                    {
+                        throw new Exception(Res.Pgp.VerifySignatureError);
+                    }
                     if (pgpObject is PgpCompressedData)
                     {
                         m_taskHelper.WriteLog(Res.Pgp.LogCompressedData);

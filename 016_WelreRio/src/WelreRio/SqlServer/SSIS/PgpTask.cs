@@ -1172,7 +1172,7 @@ namespace WelreRio.SqlServer.SSIS
 
             m_helper.WriteLog(Res.Pgp.LogSecretKeyFound);
 
-            PgpSignatureGenerator sGen = new PgpSignatureGenerator(secretKey.PublicKey.Algorithm, HashAlgorithmTag.Sha1);
+            PgpSignatureGenerator sGen = new PgpSignatureGenerator(secretKey.PublicKey.Algorithm, HashAlgorithmTag.Sha256);
             sGen.InitSign(PgpSignature.BinaryDocument, pgpPrivKey);
 
             Stream input = null;

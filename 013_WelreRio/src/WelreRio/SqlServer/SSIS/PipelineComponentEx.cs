@@ -101,8 +101,6 @@ namespace WelreRio.SqlServer.SSIS
         /// <inheritdoc />
         public override void ProcessInput(int inputID, PipelineBuffer buffer)
         {
-            base.ProcessInput(inputID, buffer);
-
             // RowCount is cast to long before multiplying; 100000 rows of 30000 bytes is
             // 3000000000, which overflows int.
             var extraSpanAttributes = new Dictionary<string, double>

@@ -267,7 +267,7 @@ namespace WelreRio.SqlServer.SSIS
             command.CommandText = string.Format(Res.PG_SetupBulkInsertResultCommand,
                 destination.Table,
                 columnList,
-                columnList,
+                exPColumnList,
                 destination.TempTable,
                 Res.StrSourceColumn,
                 GetInsertedRecordsOutput(destination)

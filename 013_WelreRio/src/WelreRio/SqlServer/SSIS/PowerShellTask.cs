@@ -185,6 +185,13 @@ namespace WelreRio.SqlServer.SSIS
                 SuppressAutoLoadModules();
                 InitializeStreams();
 
+                errorData = new List<StreamDataRecord>();
+                warningData = new List<StreamDataRecord>();
+                progressData = new List<StreamDataRecord>();
+                verboseData = new List<StreamDataRecord>();
+                debugData = new List<StreamDataRecord>();
+                informationData = new List<StreamDataRecord>();
+
                 PowerShellVariables variables = new PowerShellVariables(variableDispenser);
                 using (System.Management.Automation.PowerShell powerShell = System.Management.Automation.PowerShell.Create())
                 {

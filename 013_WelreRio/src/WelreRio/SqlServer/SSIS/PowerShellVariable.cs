@@ -122,8 +122,14 @@ namespace WelreRio.SqlServer.SSIS
             set
             {
                 Lock(true);
-                variable.Value = value;
-                MakeUnlock();
+                try
+                {
+                    variable.Value = value;
+                }
+                finally
+                {
+                    MakeUnlock();
+                }
             }
         }
 

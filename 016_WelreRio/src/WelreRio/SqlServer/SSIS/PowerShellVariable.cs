@@ -105,8 +105,14 @@ namespace WelreRio.SqlServer.SSIS
             set
             {
                 MakeLock(true);
-                m_variable.Value = value;
-                MakeUnlock();
+                try
+                {
+                    m_variable.Value = value;
+                }
+                finally
+                {
+                    MakeUnlock();
+                }
             }
         }
 

@@ -697,10 +697,10 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					rows++;
 					int idIdx = (int)m_errorIdx[Consts.ErrorId];
-					if (idIdx != -1)
+					if (idIdx != -1 && m_errorBuffer != null)
 						m_errorBuffer[idIdx] = sr.ID;
 					int seqIdx = (int)m_errorIdx[Consts.ErrorSeq];
-					if (seqIdx != -1)
+					if (seqIdx != -1 && m_errorBuffer != null)
 						m_errorBuffer[seqIdx] = sr.EditSequence;
 				}
 				else if (sr.Severity == "Warning")

@@ -805,10 +805,10 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					IncrementRowsWritten(1);
 					int outputIdColumnIndex = (int)cachedOutputErrorColumnMap[Consts.ErrorId];
-					if (outputIdColumnIndex != -1)
+					if (outputIdColumnIndex != -1 && cachedDirectErrOutputBuffer != null)
 						cachedDirectErrOutputBuffer[outputIdColumnIndex] = rs.ID;
 					int outputEditSequenceIndex = (int)cachedOutputErrorColumnMap[Consts.ErrorSeq];
-					if (outputEditSequenceIndex != -1)
+					if (outputEditSequenceIndex != -1 && cachedDirectErrOutputBuffer != null)
 						cachedDirectErrOutputBuffer[outputEditSequenceIndex] = rs.EditSequence;
 				}
 				else if (rs.Severity == "Error")

@@ -456,7 +456,7 @@ namespace WelreRio.SqlServer.SSIS
                 case DataType.DT_GUID:
                     field.Type = QvxFieldType.QVX_TEXT;
                     field.Extent = QvxFieldExtent.QVX_FIX;
-                    field.ByteWidth = "16";
+                    field.ByteWidth = "36";
                     break;
 
                 // Counted fields carry a length prefix whose size is given by ByteWidth: 2 bytes

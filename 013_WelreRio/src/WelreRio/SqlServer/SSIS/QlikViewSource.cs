@@ -546,7 +546,7 @@ IconResource = "QlikView.Source.Icon.ico",
 				}
 
 				var colInfo = res[index];
-				colInfo.Index = i;
+				colInfo.Index = BufferManager.FindColumnByLineageID(outColl.Buffer, outCol.LineageID);
 				colInfo.OutColumn = outCol;
 
 				bool lossting = false;
@@ -565,10 +565,14 @@ IconResource = "QlikView.Source.Icon.ico",
 			if (f.NullRepresentation == QvxNullRepresentation.QVX_NULL_FLAG_WITH_UNDEFINED_DATA ||
 				f.NullRepresentation == QvxNullRepresentation.QVX_NULL_FLAG_SUPPRESS_DATA)
 			{
-				// A flag byte of 1 means null, and the method returns before reading any value
-				// bytes for the field.
+				// A flag byte of 1 means null. Undefined value bytes that follow are read and
+				// discarded before the method returns.
 				if (m_reader.ReadByte() == 1)
+				{
+					if (f.NullRepresentation == QvxNullRepresentation.QVX_NULL_FLAG_WITH_UNDEFINED_DATA)
+						SkipValue(f);
 					return res;
+				}
 			}
 
 			switch (f.Type)
@@ -657,9 +661,9 @@ IconResource = "QlikView.Source.Icon.ico",
 						return res;
 					var value = m_reader.ReadBytes(byteCount);
 					// Each byte holds two decimal digits. Big endian puts the high nibble first:
-					// bytes 0x12 0x34 give 1234. The other branch swaps nibbles, so the same bytes
-					// give 2143. The multiply is unchecked, so more digits than a ulong holds wrap
-					// around.
+					// bytes 0x12 0x34 give 1234. The other branch reverses the bytes and swaps
+					// nibbles, so the same bytes give 4321. The multiply is unchecked, so more
+					// digits than a ulong holds wrap around.
 					ulong valueInt = 0;
 
 					if (f.BigEndian)
@@ -673,7 +677,7 @@ IconResource = "QlikView.Source.Icon.ico",
 					}
 					else
 					{
-						foreach (var b in value)
+						foreach (var b in Enumerable.Reverse(value))
 						{
 							valueInt *= 100;
 							valueInt += (UInt64)((b & 15) * 10);     // low nible
@@ -705,7 +709,7 @@ IconResource = "QlikView.Source.Icon.ico",
 								res = Convert.ToDouble(res, m_ci);
 								break;
 							case WelreRio.QlikView.FieldAttrType.FIX:
-								res = Convert.ToInt64(res, m_ci);
+								res = Convert.ToInt64(Convert.ToDecimal(res, m_ci));
 								break;
 							case WelreRio.QlikView.FieldAttrType.MONEY:
 								res = Convert.ToDecimal(res, m_ci);
@@ -761,7 +765,7 @@ IconResource = "QlikView.Source.Icon.ico",
 			// Returns the payload length. A fixed extent uses ByteWidth. Zero-terminated and
 			// special extents return -1, which GetString takes as "read up to a zero byte". Any
 			// other extent reads a little-endian length prefix that is ByteWidth bytes wide. A
-			// one-byte prefix is signed, so values above 127 come out negative. An unlisted width
+			// one-byte prefix is unsigned. An unlisted width
 			// yields 0.
 			int byteCount = 0;
 
@@ -775,7 +779,7 @@ IconResource = "QlikView.Source.Icon.ico",
 				default:
 					switch (f.ByteWidth)
 					{
-						case Consts.Byte1: byteCount = m_reader.ReadSByte(); break;
+						case Consts.Byte1: byteCount = m_reader.ReadByte(); break;
 						case Consts.Byte2: byteCount = m_reader.ReadInt16(); break;
 						case Consts.Byte4: byteCount = m_reader.ReadInt32(); break;
 					}
@@ -783,6 +787,32 @@ IconResource = "QlikView.Source.Icon.ico",
 			}
 
 			return byteCount;
+		}
+
+		private void SkipValue(QvxTableHeaderQvxFieldHeader f)
+		{
+			// Reads and discards the undefined value bytes that follow a null flag.
+			switch (f.Type)
+			{
+				case QvxFieldType.QVX_SIGNED_INTEGER:
+				case QvxFieldType.QVX_UNSIGNED_INTEGER:
+				case QvxFieldType.QVX_IEEE_REAL:
+					m_reader.ReadBytes(Convert.ToInt32(f.ByteWidth));
+					break;
+				case QvxFieldType.QVX_QV_DUAL:
+					byte nType = m_reader.ReadByte();
+					if (nType == 1 || nType == 5) m_reader.ReadInt32();
+					if (nType == 2 || nType == 6) m_reader.ReadDouble();
+					if (nType == 4 || nType == 5 || nType == 6) GetString(f);
+					break;
+				default:
+					int byteCount = GetByteCount(f);
+					if (byteCount == -1)
+						while (m_reader.ReadByte() != 0) ;
+					else
+						m_reader.ReadBytes(byteCount);
+					break;
+			}
 		}
 
 		private unsafe double ReadDouble(QvxTableHeaderQvxFieldHeader f)

@@ -50,8 +50,8 @@ namespace WelreRio.SqlServer.SSIS
 				
                 case DatabaseType.DB2:
                 case DatabaseType.Informix:
-                // Here the column list gets a ":name" form while the VALUES list gets "?name"; for
-                // key "Id" and value "p1" the parts become ":Id" and "?p1".
+                // Here the column list gets the bare column name while the VALUES list gets "?name";
+                // for key "Id" and value "p1" the parts become "Id" and "?p1".
                 case DatabaseType.Postgre:
                     f = ":{0}";
                     p = "?{0}";
@@ -124,7 +124,7 @@ namespace WelreRio.SqlServer.SSIS
 					counters = counters + ", ";
 				}
 
-				insertListPars = insertListPars + string.Format(f, key);
+				insertListPars = insertListPars + key;
 				counters = counters + string.Format(p, value);
 			}
 			insertCommand.CommandType = CommandType.Text;

@@ -44,9 +44,8 @@ namespace WelreRio.SqlServer.SSIS
 
 		public override int GetHashCode()
 		{
-			// Uses the case-sensitive hash of Name, while Equals ignores case, so names differing
-			// only in case can hash differently.
-			return Name.GetHashCode();
+			// Uses a case-insensitive hash of Name, matching the comparison used by Equals.
+			return StringComparer.CurrentCultureIgnoreCase.GetHashCode(Name);
 		}
 
 		/// <summary>

@@ -16,7 +16,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public static Field[] FromJsonSample(JsonData root)
         {
-            if (root.Count <= 0)
+            if ((root.IsArray || root.IsObject) && root.Count <= 0)
                 return null;
 
             if (root.IsArray)
@@ -29,7 +29,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             List<Field> fields = new List<Field>();
 
-            if (data.IsObject)
+            if (data != null && data.IsObject)
             {
                 foreach (KeyValuePair<string, JsonData> item in (IEnumerable)data)
                 {
@@ -98,7 +98,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Only the first element describes the whole array; an empty array or one holding
             // scalars is stored as a composite template.
-            if (data.Count > 0 && (data[0].IsArray || data[0].IsObject))
+            if (data.Count > 0 && data[0] != null && (data[0].IsArray || data[0].IsObject))
             {
                 // The array's shape is wrapped in one child field flagged as an array, whose
                 // components describe a single element.

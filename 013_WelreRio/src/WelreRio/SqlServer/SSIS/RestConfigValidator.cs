@@ -104,6 +104,7 @@ namespace WelreRio.SqlServer.SSIS
 
             foreach (Field templateField in templateFields)
             {
+                if (templateField.Name == null) continue;
                 if (fieldDictionary.ContainsKey(templateField.Name))
                     errors.Add(@"Template field " + templateField.Name + @" is duplicated in the first level.");
                 else

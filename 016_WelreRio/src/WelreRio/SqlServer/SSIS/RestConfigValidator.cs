@@ -96,6 +96,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// The first field with a given name is kept; later ones are reported once each and
 				// left out of the lookup.
+				if (restField.Name == null) continue;
 				if (restFieldDict.ContainsKey(restField.Name))
 					m_errors.Add("The 'Name' attribute value '" + restField.Name + "' of template field elements must be unique.");
 				else

@@ -65,6 +65,8 @@ namespace WelreRio.SqlServer.SSIS
 		private int m_currentBatch;
 		private AutoResetEvent m_are;
 		private List<Thread> m_threadsList;
+		// guards writes to the output buffers
+		private readonly object m_outputLock = new object();
 
 		private const string PERFCOUNTER = "PerfCounter";
 
@@ -447,6 +449,7 @@ namespace WelreRio.SqlServer.SSIS
                                 continue;
                             case DTSRowDisposition.RD_RedirectRow:
                                 if (m_idBuffer != null)
+                                lock (m_outputLock)
                                 {
                                     m_idBuffer.AddRow();
 
@@ -709,6 +712,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			int originatingRow = -1;
 			int idIndex = (int)(m_errorColumnIndexes[Consts.IdResult] ?? -1);
+			lock (m_outputLock)
 			for (int i = 0; i < n; i++)
 			{
 				WelreRio.Rest.IStatus status = statuses[i];
@@ -740,10 +744,10 @@ namespace WelreRio.SqlServer.SSIS
 				{
                     IncrementRowsWritten(1);
 
-                    if (idIndex != -1)
+                    if (idIndex != -1 && m_idBuffer != null)
                     {
-                        // This runs only when idIndex is not -1, which shows the ID/error output
-                        // is attached and a row was just added above.
+                        // This runs only when idIndex is not -1 and the ID/error output is
+                        // attached, so a row was just added above.
                         m_idBuffer[idIndex] = status.ID;
                         // id result
                         if (!string.IsNullOrEmpty(status.Message))
@@ -792,7 +796,8 @@ namespace WelreRio.SqlServer.SSIS
 							break;
 						case DTSRowDisposition.RD_RedirectRow:
 							// fill out error info
-							m_helper.SetErrorColumn(m_idBuffer, (int)m_errorColumnIndexes[Consts.ErrorCode], errorText);
+							if (m_idBuffer != null)
+								m_helper.SetErrorColumn(m_idBuffer, (int)m_errorColumnIndexes[Consts.ErrorCode], errorText);
 							actionResult = status.Code;
 							break;
 					}

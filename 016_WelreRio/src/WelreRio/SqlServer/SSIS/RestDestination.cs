@@ -72,6 +72,8 @@ namespace WelreRio.SqlServer.SSIS
 		private int m_availableTreads;
 		private AutoResetEvent m_threadEvent;
 		private List<Thread> m_workingThreads;
+		// guards writes to the output buffers
+		private readonly object m_outputLock = new object();
 
 		public RestDestination()
 		{
@@ -706,6 +708,7 @@ namespace WelreRio.SqlServer.SSIS
 								continue;
 							case DTSRowDisposition.RD_RedirectRow:
 								if (m_outputBuffer != null)
+								lock (m_outputLock)
 								{
 									// A row that could not be built goes to the result output with
 									// its text in ActionResult and ErrorCode 1. It is never sent
@@ -847,6 +850,7 @@ namespace WelreRio.SqlServer.SSIS
 			// The value is -1 when the Id column is not present in the result output.
 			int outputIdOrdinal = m_outputColumnsIndexes[Consts.IdResult] == null ? -1 : (int)m_outputColumnsIndexes[Consts.IdResult];
 
+			lock (m_outputLock)
 			for (int i = 0; i < count; i++)
 			{
 				WelreRio.Rest.IStatus status = statuses[i];
@@ -875,7 +879,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					IncrementRowsWritten(1);
 
-					if (outputIdOrdinal != -1)
+					if (outputIdOrdinal != -1 && m_outputBuffer != null)
 					{
 						m_outputBuffer[outputIdOrdinal] = status.ID;
 
@@ -929,8 +933,9 @@ namespace WelreRio.SqlServer.SSIS
 								.Append(message);
 							break;
 						case DTSRowDisposition.RD_RedirectRow:
-							m_helper.SetErrorColumn(m_outputBuffer, (int)m_outputColumnsIndexes[Consts.ActionResult],
-								message);
+							if (m_outputBuffer != null)
+								m_helper.SetErrorColumn(m_outputBuffer, (int)m_outputColumnsIndexes[Consts.ActionResult],
+									message);
 							errorCode = status.Code;
 							break;
 					}

@@ -694,7 +694,7 @@ namespace WelreRio.SqlServer.SSIS
                             if (field.Name == "id")
                                 continue;
 
-                            bool isStringType = field.FieldType == (int)DataType.DT_NTEXT || field.FieldType == (int)DataType.DT_STR;
+                            bool isStringType = field.FieldType == (int)DataType.DT_TEXT || field.FieldType == (int)DataType.DT_STR;
                             var col = new RefreshColumn();
                             col.Name = composit + field.Id;
                             col.DataType = (DataType)field.FieldType;

@@ -621,6 +621,8 @@ namespace WelreRio.SqlServer.SSIS
                     varValue = string.IsNullOrEmpty(t) ? null : (object)System.Text.Encoding.Unicode.GetBytes(t);
                     break;
                 case DataType.DT_R4:
+                    varValue = Convert.ToSingle(varValue, System.Globalization.CultureInfo.InvariantCulture);
+                    break;
                 case DataType.DT_R8:
                     break;
                 // Any other column type, such as one picked in the advanced editor, throws here

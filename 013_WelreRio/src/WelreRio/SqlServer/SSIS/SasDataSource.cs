@@ -583,11 +583,11 @@ namespace WelreRio.SqlServer.SSIS
 					dts = DataType.DT_WSTR; // Unicode, not handling codepage as yet
 					len = variable.Length;
 
-					// Strings longer than 4000 characters are stored as DT_TEXT with length 0,
+					// Strings longer than 4000 characters are stored as DT_NTEXT with length 0,
 					// since DT_WSTR is limited to 4000 characters.
 					if (len > 4000)
 					{
-						dts = DataType.DT_TEXT;
+						dts = DataType.DT_NTEXT;
 						len = 0;
 					}
 
@@ -690,6 +690,8 @@ namespace WelreRio.SqlServer.SSIS
 					return val;
 
 				case DataType.DT_R4:
+					return Convert.ToSingle(val, CultureInfo.InvariantCulture);
+
 				case DataType.DT_R8:
 					return val;
 

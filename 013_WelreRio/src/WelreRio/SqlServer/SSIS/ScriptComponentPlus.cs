@@ -62,7 +62,7 @@ namespace WelreRio.SqlServer.SSIS
 		private ComponentHelper _componentHelper;
 		/// <summary>
 		/// Guards against re-entry while the user component runs its ProvideComponentProperties;
-		/// while it is set, a nested call into the host returns at once.
+		/// while it is set, a nested call into the host creates the standard properties.
 		/// </summary>
 		private bool _providingProperties;
 		/// <summary>
@@ -119,10 +119,10 @@ namespace WelreRio.SqlServer.SSIS
 		#region Design Time
 		public override void ProvideComponentProperties()
 		{
-			if (UserComponent != null)
+			if (UserComponent != null && !_providingProperties)
 			{
-				// A nested call made while the user method runs ends here instead of calling the
-				// user component again.
+				// A nested call made while the user method runs takes the branch below instead of
+				// calling the user component again.
 				if (_providingProperties)
 					return;
 
@@ -348,7 +348,14 @@ namespace WelreRio.SqlServer.SSIS
 			}
 
 			// Which script task have we just loaded, but more importantly which project is it.
-			properties["ScriptTaskLoadedName"].Value = typeof(ScriptComponentHostPlus).AssemblyQualifiedName;
+			IDTSCustomProperty100 loadedName;
+			try { loadedName = properties["ScriptTaskLoadedName"]; }
+			catch
+			{
+				loadedName = properties.New();
+				loadedName.Name = "ScriptTaskLoadedName";
+			}
+			loadedName.Value = typeof(ScriptComponentHostPlus).AssemblyQualifiedName;
 		}
 
 		internal static string GetSqlPath()

@@ -89,11 +89,12 @@ namespace WelreRio.SqlServer.SSIS
                     // reused afterwards, whatever the main sign-in method is.
                     if (m_toolingSvc == null)
                     {
-                        m_toolingSvc = new SforceToolingService();
-                        WelreRio.Sforce.ToolingService.LoginResult result = m_toolingSvc.login(ServerUser, ServerPassword);
-                        m_toolingSvc.SessionHeaderValue = new WelreRio.Sforce.ToolingService.SessionHeader();
-                        m_toolingSvc.SessionHeaderValue.sessionId = result.sessionId;
-                        m_toolingSvc.Url = result.serverUrl;
+                        SforceToolingService toolingSvc = new SforceToolingService();
+                        WelreRio.Sforce.ToolingService.LoginResult result = toolingSvc.login(ServerUser, ServerPassword);
+                        toolingSvc.SessionHeaderValue = new WelreRio.Sforce.ToolingService.SessionHeader();
+                        toolingSvc.SessionHeaderValue.sessionId = result.sessionId;
+                        toolingSvc.Url = result.serverUrl;
+                        m_toolingSvc = toolingSvc;
                     }
                     return m_toolingSvc;
                 default:

@@ -297,13 +297,14 @@ namespace WelreRio.SqlServer.SSIS
                 case 1:
                     if (m_serviceSforceTooling == null)
                     {
-                        m_serviceSforceTooling = new WelreRio.Sforce.ToolingService.SforceToolingService();
+                        var serviceSforceTooling = new WelreRio.Sforce.ToolingService.SforceToolingService();
 
-                        var loginResult = m_serviceSforceTooling.login(ServerUser, ServerPassword);
+                        var loginResult = serviceSforceTooling.login(ServerUser, ServerPassword);
 
-                        m_serviceSforceTooling.SessionHeaderValue = new WelreRio.Sforce.ToolingService.SessionHeader();
-                        m_serviceSforceTooling.SessionHeaderValue.sessionId = loginResult.sessionId;
-                        m_serviceSforceTooling.Url = loginResult.serverUrl;
+                        serviceSforceTooling.SessionHeaderValue = new WelreRio.Sforce.ToolingService.SessionHeader();
+                        serviceSforceTooling.SessionHeaderValue.sessionId = loginResult.sessionId;
+                        serviceSforceTooling.Url = loginResult.serverUrl;
+                        m_serviceSforceTooling = serviceSforceTooling;
                     }
                     return m_serviceSforceTooling;
                 default:

@@ -427,7 +427,7 @@ namespace WelreRio.SqlServer.SSIS
 			// rebuild it.
 			if (ComponentMetaData.OutputCollection[0].ExternalMetadataColumnCollection.Count == 0)
 			{
-				return DTSValidationStatus.VS_ISBROKEN;
+				return DTSValidationStatus.VS_NEEDSNEWMETADATA;
 			}
 
 			return result;

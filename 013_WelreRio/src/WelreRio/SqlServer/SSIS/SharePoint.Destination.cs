@@ -798,6 +798,7 @@ namespace WelreRio.SqlServer.SSIS
 		private string PostForAntiForgeryToken(RestClient client, string urlFormToken)
 		{
 			RestRequest request = new RestRequest(urlFormToken, Method.POST);
+			request.AddHeader("Accept", "application/xml");
 
 			// Acquire the anti-forgery token
 			IRestResponse response = client.Execute(request);
@@ -920,15 +921,25 @@ namespace WelreRio.SqlServer.SSIS
 				buffer.CurrentRow = buffer.RowCount - count;
 			}
 
-			// A failed HTTP response is not split by item. Only the current row is redirected and
+			// A failed HTTP response is not split by item. Every row of the batch is redirected and
 			// given the whole response body as its error.
 			if (response.StatusCode != HttpStatusCode.OK)
 			{
 				if (input.ErrorRowDisposition == DTSRowDisposition.RD_FailComponent)
 					throw new Exception(data);
 
-				componentHelper.SetErrorColumn(buffer, errorColumnBufferIndex, data);
-				buffer.DirectErrorRow(output.ID, -1, -1);
+				for (int idx = 0; idx < count; idx++)
+				{
+					componentHelper.SetErrorColumn(buffer, errorColumnBufferIndex, data);
+					buffer.DirectErrorRow(output.ID, -1, -1);
+					buffer.NextRow();
+				}
+				try
+				{
+					buffer.CurrentRow--;
+				}
+				catch
+				{ }
 				return;
 			}
 

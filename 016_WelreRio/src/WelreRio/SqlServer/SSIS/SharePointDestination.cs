@@ -743,6 +743,7 @@ namespace WelreRio.SqlServer.SSIS
 		private string GetRequestDigest(RestClient odataClient, string url)
 		{
 			RestRequest restRequest = new RestRequest(url, Method.POST);
+			restRequest.AddHeader("Accept", "application/xml");
 			IRestResponse restResponse = odataClient.Execute(restRequest);
 			if (restResponse.StatusCode != HttpStatusCode.OK)
 			{
@@ -867,16 +868,27 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				buffer.CurrentRow = buffer.RowCount - itemsUpdated;
 			}
-			// A failed HTTP call is reported once. In redirect mode only the row at the cursor,
-			// the first row of the batch, is sent to the error output.
+			// A failed HTTP call is reported once. In redirect mode every row of the batch is sent
+			// to the error output.
 			if (response.StatusCode != HttpStatusCode.OK)
 			{
 				if (idTSInput.ErrorRowDisposition == DTSRowDisposition.RD_FailComponent)
 				{
 					throw new Exception(content);
 				}
-				this.m_componentHelper.SetErrorColumn(buffer, this.m_errorColumnIndex, content);
-				buffer.DirectErrorRow(output.ID, -1, -1);
+				for (int i = 0; i < itemsUpdated; i++)
+				{
+					this.m_componentHelper.SetErrorColumn(buffer, this.m_errorColumnIndex, content);
+					buffer.DirectErrorRow(output.ID, -1, -1);
+					buffer.NextRow();
+				}
+				try
+				{
+					buffer.CurrentRow--;
+				}
+				catch
+				{
+				}
 				return;
 			}
 			else

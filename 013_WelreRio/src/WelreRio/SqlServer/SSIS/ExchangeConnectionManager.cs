@@ -94,7 +94,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public override void ReleaseConnection(object connection)
         {
-            if (connection is IDisposable disposableConnection)
+            if (connection is IDisposable disposableConnection && !ReferenceEquals(connection, m_connection))
                 disposableConnection.Dispose();
         }
 

@@ -165,7 +165,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public override void ReleaseConnection(object connection)
         {
-            if (connection is IDisposable)
+            if (connection is IDisposable && !ReferenceEquals(connection, m_client))
                 ((IDisposable)connection).Dispose();
         }
 

@@ -122,11 +122,11 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Disposes any IDisposable it receives, and ignores anything else.
+        /// Disposes any IDisposable it receives but the shared m_client, and ignores anything else.
         /// </summary>
         public override void ReleaseConnection(object connection)
         {
-            if (connection is IDisposable)
+            if (connection is IDisposable && !ReferenceEquals(connection, m_client))
                 ((IDisposable)connection).Dispose();
         }
 

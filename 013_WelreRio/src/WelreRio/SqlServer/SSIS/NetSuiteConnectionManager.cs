@@ -105,9 +105,9 @@ namespace WelreRio.SqlServer.SSIS
 
 		public override void ReleaseConnection(object connection)
 		{
-			// The connection is disposed only when it implements IDisposable, so the shared
-			// instance may be disposed too when RetainSameConnection is set.
-			if (connection is IDisposable)
+			// The connection is disposed only when it implements IDisposable and is not the
+			// shared instance, which later acquires return again when RetainSameConnection is set.
+			if (connection is IDisposable && !ReferenceEquals(connection, m_connection))
 				((IDisposable)connection).Dispose();
 		}
 

@@ -103,12 +103,13 @@ namespace WelreRio.SqlServer.SSIS
 		}
 
 		/// <summary>
-		/// Disposes whatever is returned, including the shared in_con when RetainSameConnection is
-		/// set.
+		/// Disposes whatever is returned, except the shared in_con, which later acquires return
+		/// again when RetainSameConnection is set.
 		/// </summary>
 		public override void ReleaseConnection(object connection)
 		{
-			(connection as IDisposable)?.Dispose();
+			if (!ReferenceEquals(connection, in_con))
+				(connection as IDisposable)?.Dispose();
 		}
 		#endregion
 

@@ -96,7 +96,8 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public override void ReleaseConnection(Object connection)
         {
-            (connection as IDisposable)?.Dispose();
+            if (!ReferenceEquals(connection, m_bindingObj))
+                (connection as IDisposable)?.Dispose();
         }
 
         #endregion

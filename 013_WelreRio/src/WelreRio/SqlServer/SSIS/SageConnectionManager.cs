@@ -81,12 +81,13 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Disposes whatever is released, including the shared instance when RetainSameConnection
-        /// is set.
+        /// Disposes whatever is released, except the shared instance, which later acquires return
+        /// again when RetainSameConnection is set.
         /// </summary>
         public override void ReleaseConnection(object connection)
         {
-            (connection as IDisposable)?.Dispose();
+            if (!ReferenceEquals(connection, this.connection))
+                (connection as IDisposable)?.Dispose();
         }
 
         #endregion

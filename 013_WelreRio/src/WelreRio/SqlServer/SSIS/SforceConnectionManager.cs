@@ -67,8 +67,8 @@ namespace WelreRio.SqlServer.SSIS
             // The license is checked on every acquire, before any connection is handed out.
             License.Check(Res.Connections.SforceDisplayName, null);
 
-            // With RetainSameConnection set, every caller gets this same instance, so
-            // ReleaseConnection disposing it affects later callers too.
+            // With RetainSameConnection set, every caller gets this same instance, which
+            // ReleaseConnection leaves open for later callers.
             var conn = connection;
             if (!RetainSameConnection)
             {
@@ -84,12 +84,13 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Whatever object is passed in is disposed if it supports IDisposable. Objects that do not
-        /// are left alone.
+        /// Whatever object is passed in is disposed if it supports IDisposable, except the shared
+        /// instance. Objects that do not are left alone.
         /// </summary>
         public override void ReleaseConnection(object connection)
         {
-            (connection as IDisposable)?.Dispose();
+            if (!ReferenceEquals(connection, this.connection))
+                (connection as IDisposable)?.Dispose();
         }
 
         #endregion

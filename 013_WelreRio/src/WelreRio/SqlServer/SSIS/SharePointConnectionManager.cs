@@ -87,10 +87,10 @@ namespace WelreRio.SqlServer.SSIS
 
         public override void ReleaseConnection(object connection)
         {
-            // Disposes any connection it is handed, including the retained shared instance when
-            // RetainSameConnection is true.
+            // Disposes any connection it is handed, except the retained shared instance, which
+            // stays available for later acquires.
             IDisposable conn = connection as IDisposable;
-            if (null != conn)
+            if (null != conn && !ReferenceEquals(connection, m_connection))
                 conn.Dispose();
         }
 

@@ -173,9 +173,9 @@ namespace WelreRio.SqlServer.SSIS
 	
 		public override void ReleaseConnection(object connection)
 		{
-			// Disposes whatever object is passed in, whether it is a per-call copy or the shared
-			// instance returned when RetainSameConnection is true.
-			if (connection is IDisposable)
+			// Disposes whatever object is passed in but the shared instance returned when
+			// RetainSameConnection is true.
+			if (connection is IDisposable && !ReferenceEquals(connection, m_ftpsConnection))
 				((IDisposable) connection).Dispose();
 		}
 		#endregion Method

@@ -124,9 +124,8 @@ namespace WelreRio.SqlServer.SSIS
 	
 		public override void ReleaseConnection(object connection)
 		{
-			// Disposes any IDisposable passed in, whether it is a per-call copy or the shared
-			// instance.
-			if (connection is IDisposable)
+			// Disposes any IDisposable passed in but the shared instance.
+			if (connection is IDisposable && !ReferenceEquals(connection, m_oDynamicsGpConnection))
 				((IDisposable) connection).Dispose();
 		}
 		#endregion Method

@@ -100,7 +100,8 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Anything that is not IDisposable is ignored rather than rejected.
             IDisposable c = connection as IDisposable;
-            c?.Dispose();
+            if (!ReferenceEquals(connection, this.connection))
+                c?.Dispose();
         }
         
         #endregion

@@ -94,7 +94,8 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		public override void ReleaseConnection(object connection)
 		{
-			(connection as IDisposable)?.Dispose();
+			if (!ReferenceEquals(connection, NativeConnectionValue))
+				(connection as IDisposable)?.Dispose();
 		}
 
 		[Browsable(false)]

@@ -88,7 +88,8 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		public override void ReleaseConnection(object connection)
 		{
-            (connection as IDisposable)?.Dispose();
+            if (!ReferenceEquals(connection, conn))
+                (connection as IDisposable)?.Dispose();
 		}
 
 		[Browsable(false)]

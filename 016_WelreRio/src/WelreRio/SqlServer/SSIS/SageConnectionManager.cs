@@ -97,7 +97,7 @@ namespace WelreRio.SqlServer.SSIS
         public override void ReleaseConnection(object connection)
         {
             IDisposable disposable = connection as IDisposable;
-            if (disposable != null)
+            if (disposable != null && !ReferenceEquals(connection, _sage))
             {
                 disposable.Dispose();
             }

@@ -109,7 +109,8 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public override void ReleaseConnection(object connection)
         {
-            (connection as IDisposable)?.Dispose();
+            if (!ReferenceEquals(connection, m_connection))
+                (connection as IDisposable)?.Dispose();
         }
 
         #region Public Properties

@@ -75,7 +75,7 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     public override void ReleaseConnection(object connection)
     {
-      if (!(connection is IDisposable disposable))
+      if (!(connection is IDisposable disposable) || connection == this._conn)
         return;
       disposable.Dispose();
     }

@@ -218,9 +218,9 @@ WHERE {BuildWhereStatement(context, result)}";
         /// </summary>
         public static Dictionary<string, string> GetColumnTypes(DbConnection connection, string table)
         {
-            // The regex takes everything between the first '[' and the last ']'. With no brackets,
+            // The regex takes the last bracketed part, "Orders" of "[dbo].[Orders]". With no brackets,
             // group 2 is empty and no rows come back.
-            Match sysObjectNameMachCopy = Regex.Match(table, @"(\[(.+)])");
+            Match sysObjectNameMachCopy = Regex.Match(table, @"(\[([^\]]+)])", RegexOptions.RightToLeft);
             Dictionary<string, string> ret = new Dictionary<string, string>();
             using (DbCommand cmd = connection.CreateCommand())
             {
@@ -305,7 +305,7 @@ WHERE {BuildWhereStatement(context, result)}";
         /// </summary>
         public static string GetIdentityColumn(DbConnection connection, string table)
         {
-            Match sysObjectNameMachCopy = Regex.Match(table, @"(\[(.+)])");
+            Match sysObjectNameMachCopy = Regex.Match(table, @"(\[([^\]]+)])", RegexOptions.RightToLeft);
             using (DbCommand cmd = connection.CreateCommand())
             {
                 cmd.CommandText = $@"SELECT c.name FROM sys.all_columns c LEFT OUTER JOIN  sys.all_objects o
@@ -462,10 +462,13 @@ WHERE o.object_Id = OBJECT_ID('{table.Replace("'", "''")}')";
 
                 object maxLengthObj = columnInfo["max_length"];
                 // Catalog NULLs become 0, which the switch below treats as "no size given".
-                int max_length = maxLengthObj == System.DBNull.Value ? 0 : (int)maxLengthObj;
+                int max_length = maxLengthObj == System.DBNull.Value ? 0 : System.Convert.ToInt32(maxLengthObj);
 
                 object precObj = columnInfo["precision"];
-                int _prec = precObj != System.DBNull.Value ? (short)precObj : 0;
+                int _prec = precObj != System.DBNull.Value ? System.Convert.ToInt32(precObj) : 0;
+
+                object scaleObj = columnInfo["scale"];
+                int _scale = scaleObj != System.DBNull.Value ? System.Convert.ToInt32(scaleObj) : 0;
 
                 object collationNameObj = columnInfo["collation_name"];
                 string collationName = collationNameObj == System.DBNull.Value ? null : (string)collationNameObj;
@@ -506,21 +509,21 @@ WHERE o.object_Id = OBJECT_ID('{table.Replace("'", "''")}')";
                     case "binary":
                     case "varbinary":
                         // A negative value is written as (max).
-                        if (_prec < 0)
+                        if (max_length < 0)
                         {
                             sql.Append(extColumnName + " AS [" + typeName + "(max)]");
                             break;
                         }
-                        sql.AppendFormat("{0} AS [{1}({2})]", extColumnName, typeName, _prec);
+                        sql.AppendFormat("{0} AS [{1}({2})]", extColumnName, typeName, typeName == "nvarchar" || typeName == "nchar" ? max_length / 2 : max_length);
                         break;
                     case "datetimeoffset":
                     case "datetime2":
                     case "time":
-                        sql.AppendFormat("{0} AS [{1}({2})]", extColumnName, typeName, max_length);
+                        sql.AppendFormat("{0} AS [{1}({2})]", extColumnName, typeName, _scale);
                         break;
                     case "numeric":
                     case "decimal":
-                        sql.AppendFormat("{0} AS [{1}({2},{3})]", extColumnName, typeName, _prec, max_length);
+                        sql.AppendFormat("{0} AS [{1}({2},{3})]", extColumnName, typeName, _prec, _scale);
                         break;
                     default:
                         // For types not listed, the length and precision parts are written only
@@ -570,7 +573,7 @@ WHERE o.object_Id = OBJECT_ID('{table.Replace("'", "''")}')";
         /// <summary>
         /// A blank schema gives the prefix plus 32 hex digits, because the "N" format drops the
         /// hyphens, for example "##" followed by 32 characters. With a schema, the '#' prefix is
-        /// not used and a trailing dot is ensured, for example "stage" becomes "stage.&lt;32
+        /// not used and a trailing dot is ensured, for example "stage" becomes "stage._&lt;32
         /// hex&gt;".
         /// </summary>
         private static string BuildTempTableName(string tempSchemaName, string prefix)
@@ -584,7 +587,7 @@ WHERE o.object_Id = OBJECT_ID('{table.Replace("'", "''")}')";
             {
                 if (!fixedTempSchemaName.EndsWith(@"."))
                     fixedTempSchemaName += @".";
-                return string.Format("{0}{1}", fixedTempSchemaName, System.Guid.NewGuid().ToString("N"));
+                return string.Format("{0}_{1}", fixedTempSchemaName, System.Guid.NewGuid().ToString("N"));
             }
         }
 

@@ -572,7 +572,7 @@ namespace WelreRio.SqlServer.SSIS
 
 				// SQL Server reports -1 here for the MAX types, and that value leads to the (MAX)
 				// branch below.
-				int lenNum = charLen is DBNull ? 0 : (short)charLen;
+				int lenNum = charLen is DBNull ? 0 : Convert.ToInt32(charLen);
 
 				var collationObj = dr["COLLATION_NAME"];
 
@@ -719,13 +719,13 @@ namespace WelreRio.SqlServer.SSIS
 			else
 			{
 				// A trailing dot is added when it is missing, so that "stg" and "stg." both give
-				// "stg.<guid>".
+				// "stg._<guid>".
 				if (!ts.EndsWith("."))
 				{
 					ts += ".";
 				}
 
-				return string.Format("{0}{1}", ts, Guid.NewGuid().ToString("N"));
+				return string.Format("{0}_{1}", ts, Guid.NewGuid().ToString("N"));
 			}
 		}
 		#endregion

@@ -99,11 +99,14 @@ namespace WelreRio.SqlServer.SSIS
                 m_helper.Init(connections, variableDispenser, events, log, false);
 
                 // Connection checks run first, and variable checks run only if they pass. An empty
-                // direct command raises an error but leaves result unchanged.
+                // direct command raises an error and fails validation.
                 if (!ValidateConnections() || !ValidateVariables())
                     result = DTSExecResult.Failure;
                 else if (CommandType == CommandTypes.DirectInput && string.IsNullOrEmpty(Command))
+                {
                     m_helper.FireError(Res.SshExec.CommandInvalid);
+                    result = DTSExecResult.Failure;
+                }
             }
             catch (Exception ex)
             {

@@ -54,7 +54,7 @@ namespace WelreRio.SSISPlus.Tests
         }
 
         // SQLite over ODBC (Debian's libsqliteodbc) through an OLE DB manager with the ODBC provider (MSDASQL), which
-        // SsisConnection serves by its ODBC statement proxy: the query runs once per input row, filtered on the row's key column.
+        // SsisConnection serves by its OLE DB statement proxy: the query runs once per input row, filtered on the row's key column.
         [Fact]
         public void Query_RunsTheCommandForEachInputRowOnItsKey()
         {

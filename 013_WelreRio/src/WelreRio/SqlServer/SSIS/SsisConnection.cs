@@ -23,7 +23,7 @@ namespace WelreRio.SqlServer.SSIS
     {
         private static class Sql
         {
-            public static string SelectDatabase_1P = @"select name from sys.databases where name = ?;";
+            public static string SelectDatabase_1P = @"select name from sys.databases where name = {1};";
             public static string SqlVersion = @"select @@version";
             public static string OracleVersion = @"select banner from v$version";
             public static string Db2Version = @"SELECT SERVICE_LEVEL FROM TABLE (SYSPROC.ENV_GET_INST_INFO()) as INSTANCEINFO";
@@ -769,7 +769,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 case "OLEDB":
                     {
-                        return new SQLTaskConnectionODBCClass();
+                        return new SQLTaskConnectionOleDbClass();
                     }
                 case "ADO.NET:System.Data.OleDb.OleDbConnection":
                 case "ADO.NET:System.Data.OleDb.OleDbConnection, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089":
@@ -782,7 +782,7 @@ namespace WelreRio.SqlServer.SSIS
                     }
                 case "ADO.NET:System.Data.SqlClient.SqlConnection":
                     {
-                        return new ConnectionManagedOleDb();
+                        return new ConnectionManagedSQL();
                     }
                 case "ADO.NET:Microsoft.SqlServer.Management.Common.SqlConnectionInfoWrapper":
                     {

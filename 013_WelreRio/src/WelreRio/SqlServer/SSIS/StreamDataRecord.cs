@@ -71,6 +71,8 @@ namespace WelreRio.SqlServer.SSIS
         private long getStream<T>(int i, long fieldOffset, T[] buffer, int bufferoffset, int length)
         {
             T[] array = (T[])GetValue(i);
+            if (buffer == null)
+                return array.Length;
             long retval = Math.Min(array.Length - fieldOffset, length);
             Array.Copy(array, fieldOffset, buffer, bufferoffset, retval);
             return retval;

@@ -183,9 +183,11 @@ namespace WelreRio.SqlServer.SSIS
         private long GetBuffer<TYPE>(int i, long fieldOffset, TYPE[] buffer, int bufferoffset, int length)
         {
             TYPE[] buffer2 = (TYPE[])GetValue(i);
+            if (buffer == null)
+                return buffer2.Length;
             // Copies whatever remains after fieldOffset, up to length items. For a 10-element
             // array with fieldOffset 8 and length 5, 2 items are copied and 2 is returned. A null
-            // buffer throws instead of returning the total length.
+            // buffer returns the total length.
             long length2 = Math.Min(buffer2.Length - fieldOffset, length);
             Array.Copy(buffer2, fieldOffset, buffer, bufferoffset, length2);
             return length2;

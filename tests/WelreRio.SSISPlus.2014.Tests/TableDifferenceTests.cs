@@ -80,8 +80,8 @@ namespace WelreRio.SSISPlus.Tests
 
             var written = outputs.Select((o, i) => o.Name + ": " + string.Join(", ", ServiceComponentsTests.Rows(buffers[i]))).ToArray();
             Assert.Equal(new[] { "Updated 10: 2|Bobby", "New: 4|Dee", "Deleted: 3|Cy", "Unchanged: 1|Ann" }, written.Take(4).ToArray());
-            // The difference log names the changed column of the updated row with its new and old value.
-            Assert.StartsWith("DiffLog: 1|1|name|False|Bobby|Bob|", written[4]);
+            // The difference log names the changed column of the updated row with its old and new value.
+            Assert.StartsWith("DiffLog: 1|1|name|False|Bob|Bobby|", written[4]);
         }
     }
 }

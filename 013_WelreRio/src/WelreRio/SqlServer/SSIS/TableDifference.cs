@@ -470,9 +470,9 @@ namespace WelreRio.SqlServer.SSIS
 					while (oldInput.ContainsData == true && newInput.ContainsData == true)
 					{
 						// Despite their names, oldRow holds the head of the new-input cache and
-						// newRow holds the head of the old-input cache. Every call below passes
-						// them in this order, so a negative comparison means the new-input row
-						// sorts first.
+						// newRow holds the head of the old-input cache. Every CompareColumns call
+						// below passes them in this order, so a negative comparison means the
+						// new-input row sorts first.
 						Row oldRow = newInput.BufferCache.First;
 						Row newRow = oldInput.BufferCache.First;
 						int i = 0;
@@ -516,7 +516,7 @@ namespace WelreRio.SqlServer.SSIS
 						{
 							// A key mismatch is logged as a missing row. The log records the first
 							// differing key column and the values of both heads.
-							AddLogRow(true, outIndex, newRow, oldRow, columnCount);
+							AddLogRow(true, outIndex, oldRow, newRow, columnCount);
 							// The new-input key sorts lower, so that row has no partner in the old
 							// input. Only the new side advances, and the old head is compared
 							// again on the next pass.
@@ -551,7 +551,7 @@ namespace WelreRio.SqlServer.SSIS
 							{
 								throw new Exception(string.Format("Internal error while processing output. Could not find an output for the update output column {0}.", configuration.OutputColumnTypes[outIndex].Name));
 							}
-							AddLogRow(false, outIndex, newRow, oldRow, columnCount);
+							AddLogRow(false, outIndex, oldRow, newRow, columnCount);
 							if (logOutput.OutputBuffer != null)
 							{
 								// log the remaining different columns after the first one
@@ -559,7 +559,7 @@ namespace WelreRio.SqlServer.SSIS
 								{
 									if (checkOptions[ii] == Configuration.CheckOptionType.Compare && newInput.BufferCache.CompareColumns(oldRow, newRow, ii) != 0)
 									{
-										AddLogRow(false, ii, newRow, oldRow, columnCount);
+										AddLogRow(false, ii, oldRow, newRow, columnCount);
 									}
 								}
 							}
@@ -1156,10 +1156,10 @@ namespace WelreRio.SqlServer.SSIS
 							return dcValue1.CompareTo(Convert.ToDecimal(newObj));
 						case DataType.DT_DATE:
 						case DataType.DT_DBDATE:
-						case DataType.DT_DBTIME:
 						case DataType.DT_DBTIMESTAMP:
 							DateTime dtValue1 = Convert.ToDateTime(oldObj);
 							return dtValue1.CompareTo(Convert.ToDateTime(newObj));
+						case DataType.DT_DBTIME:
 						case DataType.DT_DBTIME2:
 							TimeSpan tsvalue1 = (TimeSpan)oldObj;
 							return tsvalue1.CompareTo((TimeSpan)newObj);

@@ -745,9 +745,9 @@ namespace WelreRio.SqlServer.SSIS
 							return Convert.ToDecimal(v1).CompareTo(Convert.ToDecimal(v2));
 						case DataType.DT_DATE:
 						case DataType.DT_DBDATE:
-						case DataType.DT_DBTIME:
 						case DataType.DT_DBTIMESTAMP:
 							return Convert.ToDateTime(v1).CompareTo(Convert.ToDateTime(v2));
+						case DataType.DT_DBTIME:
 						case DataType.DT_DBTIME2:
 							return ((TimeSpan)v1).CompareTo((TimeSpan)v2);
 						case DataType.DT_DBTIMESTAMP2:

@@ -84,6 +84,8 @@ namespace Tableau.HyperAPI
         public static SqlType Bool() { return new SqlType("Bool"); }
         internal static SqlType Parse(string tag) { return new SqlType(tag); }
         public override string ToString() { return m_tag; }
+        /// <summary>The scale of a Numeric type; the stand-in's types carry none.</summary>
+        public int Scale { get { return 0; } }
 
         /// <summary>A value as a column of this type holds it.</summary>
         internal object Convert(object value)

@@ -99,5 +99,37 @@ namespace WelreRio.SSISPlus.Tests
                 File.Delete(file);
             }
         }
+
+        // A table picked as schema.table is read from that schema, not from a table of its name in the default one.
+        [Fact]
+        public void TableauSource_ReadsATableOfAnotherSchema()
+        {
+            Directory.CreateDirectory(Path.Combine(Utils.GetInstallFolder(), "S-516247205"));
+            File.WriteAllBytes(Path.Combine(Utils.GetInstallFolder(), "S-516247205", "DuckDb.dll"), new byte[0]);
+            string file = Path.Combine(Path.GetTempPath(), "tableau-" + Guid.NewGuid().ToString("N") + ".hyper");
+            File.WriteAllText(file, "<database><schema name='public'/><schema name='sales'><table name='orders'>" +
+                "<column name='Name' type='Text'/><row><v>Apples</v></row></table></schema></database>");
+            try
+            {
+                var reading = Load(file, "<Component Name='src' Type='" + SecurityElement.Escape(typeof(TableauSource).AssemblyQualifiedName) + "' Reinitialize='false'>" +
+                    "<Property Name='SourceTable' Value='sales.orders'/><Connection Manager='tde'/></Component>");
+                var source = QlikViewTests.Component<TableauSource>(reading, 0, out var srcDesign);
+                var srcPipe = (MainPipeClass)((TaskHost)reading.Executables[0]).InnerObject;
+                srcDesign.AcquireConnections(null);
+                srcDesign.ReinitializeMetaData();
+                var srcOutput = srcPipe.ComponentMetaDataCollection[0].OutputCollection[0];
+                var read = OutputBuffers.NewOutputBuffer(srcPipe, source, srcOutput);
+                source.PreExecute();
+                source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
+                srcDesign.ReleaseConnections();
+                read.CurrentRow = 0;
+                Assert.Equal(1, read.RowCount);
+                Assert.Equal("Apples", read[0]);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }

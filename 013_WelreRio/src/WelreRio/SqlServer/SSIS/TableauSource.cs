@@ -94,6 +94,7 @@ namespace WelreRio.SqlServer.SSIS
 				int outputColumnCount = output.OutputColumnCollection.Count;
 
 				List<string> outputColumns = new List<string>();
+				List<int> bufferIndexes = new List<int>();
 
 				// Build a list of columns used on the output
 				for (int i = 0; i < outputColumnCount; i++)
@@ -103,12 +104,13 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						IDTSExternalMetadataColumn100 externalMetadataColumn = output.ExternalMetadataColumnCollection.GetObjectByID(outputColumn.ExternalMetadataColumnID);
 						outputColumns.Add(Sql.EscapeName(externalMetadataColumn.Name));
+						bufferIndexes.Add(BufferManager.FindColumnByLineageID(output.Buffer, outputColumn.LineageID));
 					}
 				}
 
 				//Get query
 				TableName tableName = GetTable();
-				string tableNameId = tableName.Name.ToString();
+				string tableNameId = tableName.ToString();
 				// The column names are escaped, but tableNameId comes from the catalog's
 				// TableName. With no mapped columns this produces "SELECT  FROM ...", which the
 				// query will reject.
@@ -122,11 +124,10 @@ namespace WelreRio.SqlServer.SSIS
 
 					outputBuffer.AddRow();
 					object[] values = queryResult.GetValues();
-					// Buffer column i is assumed to match select-list position i. This holds only
-					// while every output column has an external metadata column, in the same
-					// order.
+					// Select-list position i maps to the buffer column found by the lineage ID of
+					// the matching output column.
 					for (int i = 0; i < values.Length; i++)
-						outputBuffer[i] = values[i];
+						outputBuffer[bufferIndexes[i]] = values[i];
 				}
 				// Must be called even after zero rows, or downstream components wait for more
 				// data.
@@ -474,11 +475,12 @@ namespace WelreRio.SqlServer.SSIS
 					dtsType = DataType.DT_I4;
 					break;
 				case (@"Json"):
-					dtsType = DataType.DT_TEXT;
+					dtsType = DataType.DT_NTEXT;
 					break;
-				// Precision and scale stay 0 and are not taken from the Hyper column.
+				// Scale is taken from the Hyper column. Precision stays 0.
 				case (@"Numeric"):
 					dtsType = DataType.DT_DECIMAL;
+					Scale = c.Type.Scale;
 					break;
 				case (@"OID"):
 					dtsType = DataType.DT_UI4;

@@ -92,5 +92,35 @@ namespace WelreRio.SSISPlus.Tests
                 Directory.Delete(dir, true);
             }
         }
+
+        // Decompressing a tar to a file's stream extracts the archive's files into that file's folder.
+        [Fact]
+        public void Tar_DecompressedToAFileStream_ExtractsIntoItsFolder()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "tarstream-" + Guid.NewGuid().ToString("N"))).FullName;
+            try
+            {
+                string archive = Path.Combine(dir, "in.tar");
+                using (var tar = new ICSharpCode.SharpZipLib.Tar.TarOutputStream(File.Create(archive), System.Text.Encoding.UTF8))
+                {
+                    var text = System.Text.Encoding.UTF8.GetBytes("hello tar");
+                    var entry = ICSharpCode.SharpZipLib.Tar.TarEntry.CreateTarEntry("a.txt");
+                    entry.Size = text.Length;
+                    tar.PutNextEntry(entry);
+                    tar.Write(text, 0, text.Length);
+                    tar.CloseEntry();
+                }
+                var target = Directory.CreateDirectory(Path.Combine(dir, "out")).FullName;
+                var untar = new Tar { CompressionType = Tar.CompressionTypes.None, Source = archive, TargetStream = File.Create(Path.Combine(target, "target.dat")) };
+                untar.Log = message => { };
+                untar.Decompress();
+
+                Assert.Equal("hello tar", File.ReadAllText(Path.Combine(target, "a.txt")));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }

@@ -357,6 +357,7 @@ namespace WelreRio.SqlServer.SSIS
 				// A stream that is not a file has no name, so it is stored under a fixed entry
 				// name.
 				entry = TarEntry.CreateTarEntry("Data.Stream");
+				entry.Size = SourceStream.Length;
 			}
 
 			TarOutputStream tarStream = (TarOutputStream) Utils.GetField(archive, "tarOut");
@@ -372,7 +373,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (TargetStream is FileStream)
 			{
 				decompress = false;
-				Target = ((FileStream) TargetStream).Name;
+				Target = Path.GetDirectoryName(((FileStream) TargetStream).Name);
 				TargetStream.Close();
 			}
 			else

@@ -329,11 +329,13 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				PipeStreamEx fs = (PipeStreamEx)SourceStream;
 				entry = TarEntry.CreateTarEntry(fs.Name);
+				entry.Size = fs.Length;
 			}
 			else if (SourceStream is FileInfoStream)
 			{
 				FileInfoStream fs = (FileInfoStream)SourceStream;
 				entry = TarEntry.CreateTarEntry(fs.Name);
+				entry.Size = fs.Length;
 			}
 			else
 			{
@@ -355,7 +357,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (TargetStream is FileStream)
 			{
 				outputToFile = false;
-				Target = ((FileStream)TargetStream).Name;
+				Target = Path.GetDirectoryName(((FileStream)TargetStream).Name);
 				TargetStream.Close();
 			}
 			else

@@ -301,11 +301,11 @@ namespace WelreRio.SqlServer.SSIS
         private Dictionary<string, string> m_testData = new Dictionary<string, string>();
         private string m_result = string.Empty;
         /// <summary>
-        /// Both encodings default to the machine's ANSI code page, named by BodyName so
+        /// Both encodings default to the machine's ANSI code page, named by WebName so
         /// Encoding.GetEncoding can resolve it later.
         /// </summary>
-        private string m_inputEncoding = System.Text.Encoding.Default.BodyName;
-        private string m_resultEncoding = System.Text.Encoding.Default.BodyName;
+        private string m_inputEncoding = System.Text.Encoding.Default.WebName;
+        private string m_resultEncoding = System.Text.Encoding.Default.WebName;
 
         public TemplateTask()
         {

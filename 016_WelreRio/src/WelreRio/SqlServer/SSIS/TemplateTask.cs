@@ -47,8 +47,8 @@ namespace WelreRio.SqlServer.SSIS
 		private string m_templateFormat = TemplateUtils.DefaultTemplateFormat;
 		private Dictionary<string, string> m_testData = new Dictionary<string, string>();
 		private string m_result = string.Empty;
-		private string m_inputEncoding = Encoding.Default.BodyName;
-		private string m_resultEncoding = Encoding.Default.BodyName;
+		private string m_inputEncoding = Encoding.Default.WebName;
+		private string m_resultEncoding = Encoding.Default.WebName;
 
         #endregion
 

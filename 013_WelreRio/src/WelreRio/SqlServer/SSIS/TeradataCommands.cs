@@ -123,18 +123,17 @@ WHEN MATCHED THEN UPDATE SET
                     insert_values += ", ";
                 }
 
-                insert_clause += string.Format(@"'{0}' VARCHAR(100)", i.Value);
-                // Every staged value is cast to VARCHAR(100) to match the declared insert list;
+                insert_clause += string.Format(@"""{0}""", i.Value);
+                // Every staged value is cast to VARCHAR(100);
                 // text longer than 100 characters would be cut to that length.
-                insert_values += string.Format(@"CAST({0}.""{1}"" AS VARCHAR(100))", "s", i.Key);
+                insert_values += string.Format(@"CAST({0}.""{1}"" AS VARCHAR(100))", "s", DatabaseCommands.ReplaceNotAllowedAt(i.Key));
             }
 
             string sel_update = string.Empty;
-            // With no bulk update mappings, the WHEN MATCHED branch is left with nothing after
-            // THEN.
+            // With no bulk update mappings, the WHEN MATCHED branch is left out.
             if (dst.HasBulkUpdateMappings)
             {
-                sel_update = string.Format(@"UPDATE SET {0}", update_clause(dst));
+                sel_update = string.Format(@"WHEN MATCHED THEN UPDATE SET {0}", update_clause(dst));
             }
 
             cmd.CommandType = CommandType.Text;
@@ -148,7 +147,7 @@ ON
 (
   {4}
 )
-WHEN MATCHED THEN {5}
+{5}
 WHEN NOT MATCHED THEN INSERT ({6}) VALUES ({7});"
 , dst.Table, "t", dst.TempTable, "s", match_clause__2(dst), sel_update, insert_clause, insert_values);
 
@@ -181,17 +180,16 @@ WHEN MATCHED THEN DELETE;
         ///////////////////////////////////////////////////////////////////////
         public static string GetIdentityColumn(DbConnection cnn, string tableName)
         {
-            // Captures up to three dot-separated name parts; group 1 feeds the TableName filter
-            // and group 2 the DatabaseName filter, so the order of parts in the name decides which
-            // value lands in which filter.
+            // Captures up to three dot-separated name parts; group 3 feeds the TableName filter
+            // and group 2, or group 1 when group 2 is empty, the DatabaseName filter.
             Match matchTN = Regex.Match(tableName, @"(?:(\w*|\w*."".*"")\.)?(?:(\w*|""\w*"")\.)?(?:(\w*|""\w*""))");
 
             using (DbCommand cmd = cnn.CreateCommand())
             {
                 // Single quotes in the captured names are doubled so a quote inside a name cannot
                 // end the SQL string literal early.
-                cmd.CommandText = string.Format("select * from DBC.ColumnsV where \"TableName\" = '{0}' and \"DatabaseName\" = '{1}' and ColumnName is not null;",
-                    matchTN.Groups[1].Value.Replace("'", "''"), matchTN.Groups[2].Value.Replace("'", "''"));
+                cmd.CommandText = string.Format("select ColumnName from DBC.ColumnsV where \"TableName\" = '{0}' and \"DatabaseName\" = '{1}' and ColumnName is not null and IdColType is not null;",
+                    matchTN.Groups[3].Value.Replace("'", "''"), (matchTN.Groups[2].Value.Length > 0 ? matchTN.Groups[2] : matchTN.Groups[1]).Value.Replace("'", "''"));
                 // ExecuteScalar returns only the first column of the first row, and
                 // Convert.ToString turns a missing row into an empty string rather than throwing.
                 return Convert.ToString(cmd.ExecuteScalar());
@@ -201,8 +199,8 @@ WHEN MATCHED THEN DELETE;
         ///////////////////////////////////////////////////////////////////////
         private static string ColumnCursor(DbConnection cnn, string tableName, List<string> referenceColumns)
         {
-            // Same name parsing as GetIdentityColumn: group 1 selects TableName and group 2
-            // selects DatabaseName.
+            // Same name parsing as GetIdentityColumn: group 3 selects TableName and group 2,
+            // or group 1 when group 2 is empty, selects DatabaseName.
             Match matchTN = Regex.Match(tableName, @"(?:(\w*|\w*."".*"")\.)?(?:(\w*|""\w*"")\.)?(?:(\w*|""\w*""))");
             StringBuilder sb = new StringBuilder();
 
@@ -210,8 +208,8 @@ WHEN MATCHED THEN DELETE;
             using (DbCommand cmd = cnn.CreateCommand())
             {
                 cmd.CommandText = string.Format("select * from DBC.ColumnsV where \"TableName\" = '{0}' and \"DatabaseName\" = '{1}' order by ColumnID;",
-                    matchTN.Groups[1].Value.Replace("'", "''"),
-                    matchTN.Groups[2].Value.Replace("'", "''"));
+                    matchTN.Groups[3].Value.Replace("'", "''"),
+                    (matchTN.Groups[2].Value.Length > 0 ? matchTN.Groups[2] : matchTN.Groups[1]).Value.Replace("'", "''"));
                 using (DataTable dtf = new DataTable())
                 {
                     using (DbDataReader rdr = cmd.ExecuteReader())
@@ -234,10 +232,10 @@ WHEN MATCHED THEN DELETE;
                 // The dictionary indexer throws KeyNotFoundException when a reference column is
                 // not in the catalog rows of the parsed table.
                 DataRow r = columnDef[DatabaseDestinationMappings.GetExtColumnName(referenceColumns[i])];
-                // These direct casts assume non-null catalog values; a DBNull in CompressValue or
-                // ColumnLength throws InvalidCastException here.
+                // These direct casts assume non-null catalog values; a DBNull in ColumnLength
+                // throws InvalidCastException here, while a DBNull CompressValue becomes null.
                 string ColumnType = (string)r["ColumnType"];
-                string CompressValue = (string)r["CompressValue"];
+                string CompressValue = r["CompressValue"] as string;
                 int ColumnLength = (int)r["ColumnLength"];
 
                 // Digit values stay as object and are cast to short only inside the cases that use
@@ -246,17 +244,16 @@ WHEN MATCHED THEN DELETE;
                 object DecimalFractionalDigits = r["DecimalFractionalDigits"];
 
                 // Catalog type codes are two characters; single-letter codes carry a trailing
-                // space that Trim removes, which is why "D ", "I " and "N " never match and always
-                // reach the default case.
-                switch (ColumnType.Trim())
+                // space, which Trim removes and PadRight restores, so "D ", "I " and "N " match
+                // whether or not the driver kept the space.
+                switch (ColumnType.Trim().PadRight(2))
                 {
                     case "BF": sb.Append(string.Format(@"CAST(NULL AS BYTE({1})) AS ""{0}""", column, ColumnLength)); break;
                     case "BV": sb.Append(string.Format(@"CAST(NULL AS VARBYTE({1})) AS ""{0}""", column, ColumnLength)); break;
                     case "BO": sb.Append(string.Format(@"CAST(NULL AS BLOB({1})) AS ""{0}""", column, ColumnLength)); break;
                     case "CY": sb.Append(string.Format(@"CAST(NULL AS CHAR({1})) AS ""{0}""", column, ColumnLength)); break;
-                    // This case ignores ColumnLength, always writes CHAR(1), and splices
-                    // CompressValue straight into the SQL text.
-                    case "CF": sb.Append(@"CAST(NULL AS CHAR(1)) AS """ + column + @""" COMPRESS (" + CompressValue + ")"); break;
+                    // This case splices CompressValue straight into the SQL text.
+                    case "CF": sb.Append(@"CAST(NULL AS CHAR(" + ColumnLength + @")) AS """ + column + @""" COMPRESS (" + CompressValue + ")"); break;
                     case "CV": sb.Append(string.Format(@"CAST(NULL AS VARCHAR({1})) AS ""{0}""", column, ColumnLength)); break;
                     case "CO": sb.Append(string.Format(@"CAST(NULL AS CLOB({1})) AS ""{0}""", column, ColumnLength)); break;
                     case "BN": sb.Append(@"CAST(NULL AS FLOAT) AS """ + column + @""""); break;

@@ -504,7 +504,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					// The TABLES schema is read by position: column 1 is the schema, 2 the table
 					// name, 3 the table type.
-					if (((string)row[3]).ToUpper() == "SYSTEM TABLE")
+					if (((string)row[3]).ToUpper() != "SYSTEM TABLE")
 					{
 						string str = string.Format("{0}{1}{0}", quoteChar, (string)row[2]);
 						string str1 = row[1].ToString();

@@ -489,14 +489,14 @@ namespace WelreRio.SqlServer.SSIS
                     if (((string)dr[3]).ToUpper() != "TABLE")
                         continue;
 
-                    // Each entry is returned as a complete SELECT statement, not a bare name.
-                    var t = $"SELECT * FROM {chrq}{(string)dr[2]}{chrq}";
+                    // Each entry is returned as a quoted table name, not a SELECT statement.
+                    var t = $"{chrq}{(string)dr[2]}{chrq}";
 
                     var sch = dr[1].ToString();
-                    // When a schema name is present, the statement is written in the form
-                    // database.(SELECT * FROM "T") "DB".
+                    // When a schema name is present, the name is qualified in the form
+                    // "DB"."T".
                     if (!string.IsNullOrEmpty(sch))
-                        t = $"SELECT * FROM {chrq}{sch}{chrq}.({t}) {chrq}{sch}{chrq}";
+                        t = $"{chrq}{sch}{chrq}.{t}";
 
                     result.Add(t);
                 }

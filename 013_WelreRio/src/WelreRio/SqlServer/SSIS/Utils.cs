@@ -173,7 +173,10 @@ namespace WelreRio.SqlServer.SSIS
             }
             // A match needs both strings fully consumed. For example, "ab" against "abc" fails
             // because one target character is left over.
-            return i + expressionStart == expression.Length && i + targetStart == target.Length;
+            int rest = i + expressionStart;
+            while (i + targetStart == target.Length && rest < expression.Length && expression[rest] == '*')
+                ++rest;
+            return rest == expression.Length && i + targetStart == target.Length;
         }
 
         public static object GetField(object o, string field)
@@ -235,7 +238,7 @@ namespace WelreRio.SqlServer.SSIS
 
         public static bool CheckEmail(string email)
         {
-            string pattern = @"^\s*[a-zA-Z0-9]+([a-zA-Z0-9+&._-]+)*@[a-zA-Z0-9]+([-]*[a-zA-Z0-9]+)*(\.([a-zA-Z0-9]+))*\s*$";
+            string pattern = @"^\s*[a-zA-Z0-9][a-zA-Z0-9+&._-]*@[a-zA-Z0-9]+(-+[a-zA-Z0-9]+)*(\.([a-zA-Z0-9]+))*\s*$";
             return Regex.IsMatch(email.Trim(), pattern);
         }
 

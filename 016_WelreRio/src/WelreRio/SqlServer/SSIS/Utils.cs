@@ -188,7 +188,10 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			// Both must be fully consumed. For example "ab" against "abc" stops at index 2 with
 			// target text left over and returns false.
-			return currentChar + expressionStart == expression.Length && currentChar + targetStart == target.Length;
+			int rest = currentChar + expressionStart;
+			while (currentChar + targetStart == target.Length && rest < expression.Length && expression[rest] == '*')
+				++rest;
+			return rest == expression.Length && currentChar + targetStart == target.Length;
 		}
 
 		/// <summary>

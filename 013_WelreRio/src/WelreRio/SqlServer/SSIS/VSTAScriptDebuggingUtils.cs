@@ -176,7 +176,8 @@ namespace WelreRio.SqlServer.SSIS
 				}
 
 				// Prepare storage
-				PrepareProjectStorage();
+				if (!PrepareProjectStorage())
+					return false;
 
 				// Create new helper
 				IVstaHelper debuggerVstaHelper = CreateDebuggerVSTAHelper();
@@ -435,8 +436,8 @@ namespace WelreRio.SqlServer.SSIS
 				return false;
 			}
 
-			// These values are set as XML attributes, not as child elements.
-			propertyGroup.SetAttribute("RootNamespace", ProjectName);
+			// These values are set as child elements of the property groups.
+			SetChildElement(propertyGroup, "RootNamespace", ProjectName);
 
 			/**
 			 *  Find HostPropertyGroup node and set it up
@@ -449,10 +450,10 @@ namespace WelreRio.SqlServer.SSIS
 				return false;
 			}
 
-			hostPropertyGroup.SetAttribute("FriendlyName", ProjectName);
+			SetChildElement(hostPropertyGroup, "FriendlyName", ProjectName);
 
 			// Find Host identifier
-			XmlElement hostIdNode = (XmlElement)projectElement.SelectSingleNode("msbuild:HostPropertiesGroup/msbuild:HostIdentifier", nsMgr);
+			XmlElement hostIdNode = (XmlElement)hostPropertyGroup.SelectSingleNode("msbuild:HostIdentifier", nsMgr);
 			if (hostIdNode == null)
 			{
 				FireError(Res.JavaScript.CannotFindHostIdentifierNodeFromCSProjectFile);
@@ -475,8 +476,8 @@ namespace WelreRio.SqlServer.SSIS
 				List<XmlElement> nodes = new List<XmlElement>();
 				foreach (XmlElement child in itemGroup.ChildNodes)
 				{
-					// Every Reference item is removed, whatever it includes.
-					if (child.Name == "Reference")
+					// Every Compile item is removed, except the script file's, which is noted below.
+					if (child.Name == "Compile" && child.GetAttribute("Include") != jsFileName)
 						nodes.Add(child);
 					// Remove Compile node because it might contains other nodes of files
 					else
@@ -506,7 +507,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					// The new node takes the document's root namespace so MSBuild reads it as part
 					// of the project.
-					XmlElement compileElem = doc.CreateElement("Folder", doc.DocumentElement.NamespaceURI);
+					XmlElement compileElem = doc.CreateElement("Compile", doc.DocumentElement.NamespaceURI);
 					compileElem.SetAttribute("Include", TempJavaScriptFile);
 					compileElem.RemoveAttribute("CopyToOutputDirectory");
 
@@ -527,6 +528,20 @@ namespace WelreRio.SqlServer.SSIS
 		private IVstaHelper CreateDebuggerVSTAHelper()
 		{
 			return m_scriptingEngine.DebuggerVstaHelper;
+		}
+
+		/// <summary>
+		/// Set the text of a child element, creating it when absent.
+		/// </summary>
+		private static void SetChildElement(XmlElement parent, string name, string value)
+		{
+			XmlElement child = parent[name, parent.NamespaceURI];
+			if (child == null)
+			{
+				child = parent.OwnerDocument.CreateElement(name, parent.NamespaceURI);
+				parent.AppendChild(child);
+			}
+			child.InnerText = value;
 		}
         #endregion
     }

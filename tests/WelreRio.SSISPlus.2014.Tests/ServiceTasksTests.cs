@@ -116,6 +116,16 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(0, task.ExecutionValue);
         }
 
+        // A variable placeholder in the command is replaced whole, brackets included.
+        [Fact]
+        public void SshExecTask_PutsVariableValuesIntoTheCommand()
+        {
+            var package = Load("<Variable Name='Rows' Value='42'/>" + SshManager +
+                Task(typeof(SshExecTask), "ExecConnection", "ssh", "CommandType", "DirectInput", "Command", "echo rows: @[User::Rows]"));
+            var task = Refused<SshExecTask>(package, new Events(), "m_helper");
+            Assert.Equal("echo rows: 42", (string)Call(task, "GetCommand"));
+        }
+
         // Sends a local file over SFTP to the SSH server, into the test user's home.
         [Fact]
         public void FileTransferTask_SendsAFileOverSftp()

@@ -37,9 +37,9 @@ namespace WelreRio.SqlServer.SSIS
 			VariableValueFormatter options
 		)
 		{
-			// The regex captures only the name between "@[" and "]" via lookarounds, so the
-			// brackets stay in the result around the substituted value.
-			value = VariablesTokenizer.SsisVariableRegex.Replace(
+			// The tokenizer regex captures only the name between "@[" and "]" via lookarounds, so
+			// it is wrapped to also consume the brackets and replace the whole placeholder.
+			value = new Regex(@"\@\[(?:" + VariablesTokenizer.SsisVariableRegex.ToString() + @")\]", VariablesTokenizer.SsisVariableRegex.Options).Replace(
 				value,
 				(Match match) =>
 				{

@@ -98,7 +98,7 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Owns one 16-byte native VARIANT allocated from the COM task allocator and frees it on
+        /// Owns one native VARIANT allocated from the COM task allocator and frees it on
         /// Dispose or finalization.
         /// </summary>
         private sealed class Variant : IDisposable
@@ -125,9 +125,9 @@ namespace WelreRio.SqlServer.SSIS
             {
                 managedValue = value;
 
-                // 16 bytes is the VARIANT size on 32-bit; this buffer is what
+                // 16 bytes is the VARIANT size on 32-bit and 24 bytes on 64-bit; this buffer is what
                 // GetNativeVariantForObject writes into.
-                nativeVariant = Marshal.AllocCoTaskMem(16);
+                nativeVariant = Marshal.AllocCoTaskMem(IntPtr.Size == 8 ? 24 : 16);
 
                 // VariantInit runs first so a null value leaves a valid empty variant that
                 // VariantClear can later release.

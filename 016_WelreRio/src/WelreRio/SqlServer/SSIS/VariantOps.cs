@@ -118,8 +118,8 @@ namespace WelreRio.SqlServer.SSIS
             {
                 this.mv = v;
                 // 16 bytes is the VARIANT size on 32-bit targets: a 2-byte type plus 6 reserved
-                // bytes make 8 header bytes, followed by an 8-byte value.
-                mp = Marshal.AllocCoTaskMem(16); // 4 + 4 + 8
+                // bytes make 8 header bytes, followed by an 8-byte value; 64-bit targets need 24.
+                mp = Marshal.AllocCoTaskMem(IntPtr.Size == 8 ? 24 : 16); // 4 + 4 + 8
                 // VariantInit runs before GetNativeVariantForObject so that a null input leaves a
                 // valid empty variant that VariantClear can process.
                 NativeMethods.VariantInit(new System.Runtime.InteropServices.HandleRef(null, mp));

@@ -40,9 +40,9 @@ namespace WelreRio.SqlServer.SSIS
             }
 
             allCerts = allCerts.Concat(LoadCertificates(intermediateCertificateLocation, useMachineCertificateStore)).ToHashSet();
-            // Passing needs at least two certificates from built-in non-self-signed ones plus the
-            // intermediate location; a single intermediate is rejected.
-            if (allCerts.Count <= 1)
+            // Passing needs at least one certificate from built-in non-self-signed ones plus the
+            // intermediate location.
+            if (allCerts.Count == 0)
                 throw new FileNotFoundException(string.Format(Res.SignatureValidator.ErrNoCertificatesFoundForType_1P, "trusted intermediate"));
 
             var rootCerts = LoadCertificates(rootCertificateLocation, useMachineCertificateStore);
@@ -149,10 +149,13 @@ namespace WelreRio.SqlServer.SSIS
             // With no CRL URLs and no OCSP answer the method returns without error, so the
             // certificate is accepted unchecked.
             X509Certificate crlIssuer = crlUrls.Count > 0 ? FindIssuerCertificate(certificate, allCerts) : null;
-            // Every listed distribution point is fetched and must pass; one revoked entry in any
-            // list rejects the certificate.
+            // Every listed distribution point is fetched and must pass, except LDAP ones when an
+            // HTTP one is also listed; one revoked entry in any list rejects the certificate.
+            bool hasHttpCrl = crlUrls.Any(u => u.StartsWith("http://") || u.StartsWith("https://"));
             foreach (string crlUrl in crlUrls)
             {
+                if (hasHttpCrl && crlUrl.StartsWith("ldap://"))
+                    continue;
                 X509Crl crl = GetCrl(crlUrl);
 
                 // A list from another issuer, or one whose signature fails to verify, aborts the

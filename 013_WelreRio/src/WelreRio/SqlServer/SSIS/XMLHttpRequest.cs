@@ -40,21 +40,22 @@ namespace WelreRio.SqlServer.SSIS
 			// State constants exposed to scripts as listed here; they are the values scripts
 			// compare readyState against.
 			this["UNSENT"] = 0;
-			this["OPENED"] = 0;
-			this["HEADERS_RECEIVED"] = 1;
-			this["LOADING"] = 2;
-			this["DONE"] = -1;
+			this["OPENED"] = 1;
+			this["HEADERS_RECEIVED"] = 2;
+			this["LOADING"] = 3;
+			this["DONE"] = 4;
 			this["SXH_PROXY_SET_PRECONFIG"] = 0;
 			this["SXH_PROXY_SET_DEFAULT"] = 1;
 			this["SXH_PROXY_SET_DIRECT"] = 2;
 			this["SXH_PROXY_SET_AUTODETECT"] = 3;
 			// Certificate-ignore flags are bit values; 13056 is the value assigned to the combined
-			// "ignore all SSL certificate errors" option.
+			// "ignore all SSL certificate errors" flag.
 			this["SXH_SERVER_CERT_IGNORE_UNKNOWN_CA"] = 256;
 			this["SXH_SERVER_CERT_IGNORE_WRONG_USAGE"] = 512;
-			this["SXH_OPTION_URL_CODEPAGE"] = 4096;
-			this["SXH_OPTION_ESCAPE_PERCENT_IN_URL"] = 8192;
-			this["SXH_OPTION_IGNORE_SERVER_SSL_CERT_ERROR_FLAGS"] = 13056;
+			this["SXH_SERVER_CERT_IGNORE_ALL_SERVER_ERRORS"] = 13056;
+			this["SXH_OPTION_URL_CODEPAGE"] = (int)Microsoft.SqlServer.MSXML6.SERVERXMLHTTP_OPTION.SXH_OPTION_URL_CODEPAGE;
+			this["SXH_OPTION_ESCAPE_PERCENT_IN_URL"] = (int)Microsoft.SqlServer.MSXML6.SERVERXMLHTTP_OPTION.SXH_OPTION_ESCAPE_PERCENT_IN_URL;
+			this["SXH_OPTION_IGNORE_SERVER_SSL_CERT_ERROR_FLAGS"] = (int)Microsoft.SqlServer.MSXML6.SERVERXMLHTTP_OPTION.SXH_OPTION_IGNORE_SERVER_SSL_CERT_ERROR_FLAGS;
 		}
 
 		/// <summary>
@@ -86,10 +87,10 @@ namespace WelreRio.SqlServer.SSIS
 		/// Returns the full set of HTTP headers as name and value pairs.
 		/// </summary>
 		[JSFunction(Name = "getAllResponseHeaders")]
-		public void GetAllResponseHeaders()
+		public string GetAllResponseHeaders()
 		{
-			// The header text is discarded, so script callers of this method get undefined.
-			xmlHttp.getAllResponseHeaders();
+			// The header text is returned to the script caller.
+			return xmlHttp.getAllResponseHeaders();
 		}
 
 		/// <summary>
@@ -97,10 +98,10 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		/// <param name="bstrHeader"></param>
 		[JSFunction(Name = "getResponseHeader")]
-		public void GetResponseHeader(string bstrHeader)
+		public string GetResponseHeader(string bstrHeader)
 		{
-			// As with getAllResponseHeaders, the header value is not returned to the script.
-			xmlHttp.getResponseHeader(bstrHeader);
+			// As with getAllResponseHeaders, the header value is returned to the script.
+			return xmlHttp.getResponseHeader(bstrHeader);
 		}
 
 		/// <summary>

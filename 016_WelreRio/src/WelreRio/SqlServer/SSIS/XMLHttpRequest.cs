@@ -24,13 +24,12 @@ namespace WelreRio.SqlServer.SSIS
             this.PopulateFunctions();
             this.scriptObject = new ServerXMLHTTP60Class();
 
-            // These readyState constants are assigned as shown. Scripts should compare them
-            // against the readyState property values and not against browser numbering.
+            // These readyState constants are the values of the readyState property.
             this["UNSENT"] = 0;
-            this["OPENED"] = 0;
-            this["HEADERS_RECEIVED"] = 1;
-            this["LOADING"] = 2;
-            this["DONE"] = -1;
+            this["OPENED"] = 1;
+            this["HEADERS_RECEIVED"] = 2;
+            this["LOADING"] = 3;
+            this["DONE"] = 4;
 
             // These option values are exposed as plain numbers for scripts to pass to open,
             // getOption or setOption.
@@ -58,18 +57,15 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         [JSFunction(Name = "getAllResponseHeaders")]
-        public void GetAllResponseHeaders()
+        public string GetAllResponseHeaders()
         {
-            // The COM call's return value is discarded, so the script receives undefined.
-            this.scriptObject.getAllResponseHeaders();
+            return this.scriptObject.getAllResponseHeaders();
         }
 
         [JSFunction(Name = "getResponseHeader")]
-        public void GetResponseHeader(string bstrHeader)
+        public string GetResponseHeader(string bstrHeader)
         {
-            // This method also returns void to the script, so the header value never reaches the
-            // caller.
-            this.scriptObject.getResponseHeader(bstrHeader);
+            return this.scriptObject.getResponseHeader(bstrHeader);
         }
 
         [JSFunction(Name = "send")]

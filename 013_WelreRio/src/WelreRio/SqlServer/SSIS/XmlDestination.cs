@@ -298,10 +298,10 @@ namespace WelreRio.SqlServer.SSIS
                     if (value == null)
                     {
                         // Null becomes an empty element. With NoNulls the element also gets an
-                        // xml:space attribute, so it is still present rather than dropped.
+                        // xsi:nil attribute, so it is still present rather than dropped.
                         xmlNodeCopy.Value = string.Empty;
                         if (m_noNulls)
-                            xmlNodeCopy.SetAttributeValue(XName.Get("space", "xml"), true);
+                            xmlNodeCopy.SetAttributeValue(XName.Get(Consts.XmlNullValue, XmlSchema.InstanceNamespace), true);
                     }
                     else
                     {
@@ -923,7 +923,7 @@ namespace WelreRio.SqlServer.SSIS
                             // The stream is rewound because the writer left its position at the
                             // end of the data.
                             m_writer.BaseStream.Position = 0;
-                            string xmlString = new StreamReader(m_writer.BaseStream).ReadToEnd();
+                            string xmlString = new StreamReader(m_writer.BaseStream, GetOutputEncoding()).ReadToEnd();
                             dtsVariable.Value = xmlString;
                         }
                         else
@@ -1011,7 +1011,7 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     // destination type is variable
                     if (Utils.IsValidFilePathWithExtension(dtsVariable.Value.ToString()))
-                        stream = new FileStream(dtsVariable.Value.ToString(), FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                        stream = new FileStream(dtsVariable.Value.ToString(), FileMode.Create, FileAccess.ReadWrite);
                     else
                         stream = new System.IO.MemoryStream();
                 }

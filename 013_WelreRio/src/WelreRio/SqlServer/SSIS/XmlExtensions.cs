@@ -224,7 +224,8 @@ namespace WelreRio.SqlServer.SSIS
 
             // Single throws if no complex root element, or more than one, remains after filtering
             // out elements whose schema type is referenced by another root's nested elements.
-            var rootNode = returnValues.Single(ele => !nestedTypes.Select(r => r.ElementSchemaType.QualifiedName).Contains(ele.SchemaTypeName));
+            var rootNode = returnValues.Single(ele => !nestedTypes.Any(r => r.ElementSchemaType == ele.ElementSchemaType ||
+                (!ele.SchemaTypeName.IsEmpty && r.ElementSchemaType.QualifiedName == ele.SchemaTypeName)));
 
             return rootNode;
         }

@@ -460,8 +460,11 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private void ExtractData(XmlReader reader, string currentName, DataFileRow structure, string objectName, Stack<string> nameStack)
         {
-            while (reader.Read())
+            // Set when the reader already stands on the next node to process.
+            bool positionedOnNext = false;
+            while (positionedOnNext || reader.Read())
             {
+                positionedOnNext = false;
                 if (reader.NodeType == XmlNodeType.Element)
                 {
                     var parentName = nameStack.Peek();
@@ -641,6 +644,7 @@ namespace WelreRio.SqlServer.SSIS
                                 var innerXml = reader.ReadInnerXml();
                                 structure.DataFields.Add(new DataFileField { ColumnName = columnName, Name = columnName, Value = innerXml });
                                 nameStack.Pop();
+                                positionedOnNext = true;
                                 // The wrapper gives the mixed content one root so it parses as a
                                 // single element; each child element also gets its own column.
                                 foreach (var xnode in XElement.Parse("<x>" + innerXml + "</x>").Nodes())

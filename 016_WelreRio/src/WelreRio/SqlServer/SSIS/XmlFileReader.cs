@@ -402,8 +402,11 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private void ReadData(XmlReader xmlReader, string columnPrefix, DataFileRow dataRow, string objectName, Stack<string> stack)
         {
-            while (xmlReader.Read())
+            // Set when the reader already stands on the next node to process.
+            bool positionedOnNext = false;
+            while (positionedOnNext || xmlReader.Read())
             {
+                positionedOnNext = false;
                 if (xmlReader.NodeType == XmlNodeType.Element)
                 {
                     // The parent name is taken before the push; a prefix ending in slash adds it
@@ -573,6 +576,7 @@ namespace WelreRio.SqlServer.SSIS
                                 // ReadInnerXml consumes the end tag, so the stack is popped here
                                 // rather than by the nested reader.
                                 stack.Pop();
+                                positionedOnNext = true;
                                 // The wrapper element allows parsing a fragment that has several
                                 // top-level nodes or bare text.
                                 foreach (XNode node in XElement.Parse($"<zz>{value}</zz>").Nodes())

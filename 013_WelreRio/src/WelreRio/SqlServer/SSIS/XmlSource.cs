@@ -213,7 +213,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				XmlInputOutput currentOutput = outputs[i];
 				IEnumerable<RefreshColumn> ienumerable = from a in outputs
-					where outputs.IndexOf(a) != i && (this.GetKeyProperty(a.Properties).Value.ToString() == string.Empty || this.GetPathPrefix(currentOutput.Properties).Contains(this.GetPathPrefix(a.Properties)))
+					where outputs.IndexOf(a) != i && ((this.GetKeyProperty(a.Properties)?.Value?.ToString() ?? string.Empty) == string.Empty || this.GetPathPrefix(currentOutput.Properties).Contains(this.GetPathPrefix(a.Properties)))
 					select a.Columns into a
 					from b in a
 					select b;

@@ -231,7 +231,7 @@ namespace WelreRio.SqlServer.SSIS
                 var otherColumns =
                     from a in refreshInput
                     where refreshInput.IndexOf(a) != ct
-                    && (GetArrayXPathProperty(a.Properties).Value.ToString() == "" || GetMapPath(currentOutput.Properties).Contains(GetMapPath(a.Properties)))
+                    && ((GetArrayXPathProperty(a.Properties)?.Value?.ToString() ?? "") == "" || GetMapPath(currentOutput.Properties).Contains(GetMapPath(a.Properties)))
                     from a2 in a.Columns
                     select a2;
                 currentOutput.Columns.AddRange(otherColumns);

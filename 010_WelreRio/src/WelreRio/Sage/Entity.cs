@@ -390,6 +390,8 @@ namespace WelreRio.Sage
 				AtomFeed f = new AtomFeed();
 				f.AddEntry(i);
 				res = _GetResult(f);
+				if (i.GetSDataHttpStatus() == null)
+					res[0] = i.GetSDataPayload().Key;
 			}
 			else
 			{
@@ -455,6 +457,8 @@ namespace WelreRio.Sage
 				AtomFeed f = new AtomFeed();
 				f.AddEntry(i);
 				res = _GetResult(f);
+				if (i.GetSDataHttpStatus() == null)
+					res[0] = i.GetSDataPayload().Key;
 			}
 			else
 			{

@@ -222,6 +222,8 @@ namespace WelreRio.Sage
                 feed.AddEntry(newEntry);
 
                 ids = HandleBatchResponse(feed);
+                if (newEntry.GetSDataHttpStatus() == null)
+                    ids[0] = newEntry.GetSDataPayload().Key;
             }
             else
                 throw new Exception(Res.Common.NotSupported);
@@ -287,6 +289,8 @@ namespace WelreRio.Sage
                 feed.AddEntry(newEntry);
 
                 ids = HandleBatchResponse(feed);
+                if (newEntry.GetSDataHttpStatus() == null)
+                    ids[0] = newEntry.GetSDataPayload().Key;
             }
             else
                 throw new Exception(Res.Common.NotSupported);
@@ -596,10 +600,10 @@ namespace WelreRio.Sage
             // Query the root entity
             SDataResourceCollectionRequest request = new SDataResourceCollectionRequest(service);
             request.ResourceKind = schema.ResourceTypes[entityNames[0]].PluralName;
-            // Only the first key part selects the root record, and only the first record at or
-            // after that key is read, with single quotes doubled so the key stays one string
+            // Only the first key part selects the root record, and only the record with that
+            // exact key is read, with single quotes doubled so the key stays one string
             // literal.
-            request.QueryValues["where"] = string.Format("$key ge '{0}'", (ids[0] ?? string.Empty).Replace("'", "''"));
+            request.QueryValues["where"] = string.Format("$key eq '{0}'", (ids[0] ?? string.Empty).Replace("'", "''"));
             // Selecting the nested path names brings the child collections back inline with the
             // root record.
             request.QueryValues["select"] = string.Join(",", entityNames, 1, entityNames.Length - 1);

@@ -594,9 +594,9 @@ namespace WelreRio.SqlServer.SSIS
 						case DataType.DT_DBTIME2:
 							{
 								TimeSpan ts = buffer.GetTime(col.Index);
-								// FFFFFF omits trailing zero fractions, so the text length varies
-								// with the value.
-								string dt = (new DateTime(ts.Ticks)).ToString("HH:mm:ss.FFFFFF");
+								// ffffff keeps trailing zero fractions, so the text length is
+								// the same for every value.
+								string dt = (new DateTime(ts.Ticks)).ToString("HH:mm:ss.ffffff");
 
 								bw.Write(Encoding.Unicode.GetBytes(dt));
 							}

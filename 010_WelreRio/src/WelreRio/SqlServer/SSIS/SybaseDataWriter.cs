@@ -379,15 +379,12 @@ namespace WelreRio.SqlServer.SSIS
 							throw new ApplicationException(string.Format("Invalid column '{0}' code page {1}.", this.m_columnId[i], this.m_buffer.GetColumnInfo(col).CodePage));
 						}
 
-						char[] chars = dataEncoding.GetChars(data);
-						Array.Copy(
-							chars,
-							0,  // char arrays cannot be copied at an offset
-							buffer,
-							bufferoffset,
-							Math.Min(length, chars.Length));
+						// decoded whole, since the code page may use several bytes per character
+						char[] chars = dataEncoding.GetChars(this.m_buffer.GetBlobData(col, 0, (int)blobLength));
+						length = (int)Math.Max(0, Math.Min(chars.Length - fieldOffset, length));
+						Array.Copy(chars, fieldOffset, buffer, bufferoffset, length);
+						return chars.Length;
 					}
-						break;
 					case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_NTEXT:
 					{
 						// always use Unicode for DT_NTEXT

@@ -394,8 +394,7 @@ namespace WelreRio.SqlServer.SSIS
 					length = (int)availableLength;
 
 				// The offset and length passed to GetBlobData are in bytes, so the character
-				// counts are multiplied by the width. DT_TEXT is assumed to be one byte per
-				// character, based on charLength.
+				// counts are multiplied by the width. DT_TEXT is decoded whole below.
 				byte[] blobBuf = m_buffer.GetBlobData(outputCol, (int)fieldoffset * charLength, length * charLength);
 				switch (bufferType)
 				{
@@ -410,9 +409,12 @@ namespace WelreRio.SqlServer.SSIS
 							throw new ApplicationException(string.Format("Column {0} cannnot be converted to character. Code page {1} is not supported!",
 								_bufferColIndetification[i], m_buffer.GetColumnInfo(outputCol).CodePage));
 						}
-						char[] chars = encoding.GetChars(blobBuf);
-						Array.Copy(chars, 0, buffer, bufferoffset, Math.Min(length, chars.Length));
-						break;
+						// The text is decoded whole, because its code page may use several
+						// bytes per character; offset and total are then counted in characters.
+						char[] chars = encoding.GetChars(m_buffer.GetBlobData(outputCol, 0, (int)blobLength));
+						length = (int)Math.Max(0, Math.Min(chars.Length - fieldoffset, length));
+						Array.Copy(chars, fieldoffset, buffer, bufferoffset, length);
+						return chars.Length;
 					case DataType.DT_NTEXT:
 						Array.Copy(Encoding.Unicode.GetChars(blobBuf), 0, buffer, bufferoffset, length);
 						break;

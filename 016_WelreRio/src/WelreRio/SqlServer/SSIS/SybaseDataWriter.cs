@@ -379,8 +379,12 @@ namespace WelreRio.SqlServer.SSIS
                         {
                             throw new ApplicationException(String.Format("Column {0} could not convert CodePage {1} to a .Net Encoding.", m_columnIdentifiers[i], m_buffer.GetColumnInfo(p).CodePage));
                         }
-                        Array.Copy(encoding.GetChars(data), 0, buffer, bufferoffset, length);
-                        break;
+                        // The text is decoded whole, because its code page may use several
+                        // bytes per character; offset and total are then counted in characters.
+                        char[] chars = encoding.GetChars(m_buffer.GetBlobData(p, 0, (int) blobLength));
+                        length = (int) Math.Max(0, Math.Min(chars.Length - fieldoffset, length));
+                        Array.Copy(chars, fieldoffset, buffer, bufferoffset, length);
+                        return chars.Length;
                     case DataType.DT_NTEXT:
                         Array.Copy(Encoding.Unicode.GetChars(data), 0, buffer, bufferoffset, length);
                         break;

@@ -104,6 +104,7 @@ namespace WelreRio.SqlServer.SSIS
                     listIdx[idx] = i;
             }
             //outputs
+            int offset = count;
             foreach (IDTSOutput90 output in component.ComponentMetaData.OutputCollection)
             {   //for sync transformation only
                 if (output.SynchronousInputID != inputID)
@@ -114,8 +115,9 @@ namespace WelreRio.SqlServer.SSIS
                     IDTSOutputColumn90 column = output.OutputColumnCollection[i];
                     int idx = Array.FindIndex(StaticOutputColumns, delegate(string item) { return item == column.Name; });
                     if (idx != -1)
-                        listIdx[StaticInputColumns.Length + idx] = count + i;
+                        listIdx[StaticInputColumns.Length + idx] = offset + i;
                 }
+                offset += count2;
             }
 
             return listIdx;

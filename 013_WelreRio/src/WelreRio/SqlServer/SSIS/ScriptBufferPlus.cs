@@ -104,6 +104,7 @@ namespace WelreRio.SqlServer.SSIS
 			}
 
 			// Add output columns to the same buffer
+			int outputOffset = inputColumnCount;
 			foreach ( IDTSOutput100 output in component.ComponentMetaData.OutputCollection )
 			{
 				// Only synchronous outputs of this input
@@ -118,9 +119,10 @@ namespace WelreRio.SqlServer.SSIS
 						if ( i != -1 )
 						{
 							// Store it
-							assignedUsageTypes[ StaticInputColumns.Length + i ] = inputColumnCount + x;
+							assignedUsageTypes[ StaticInputColumns.Length + i ] = outputOffset + x;
 						}
 					}
+					outputOffset += outputColumnCount;
 				}
 			}
 

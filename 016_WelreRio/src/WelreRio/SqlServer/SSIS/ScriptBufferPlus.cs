@@ -119,6 +119,7 @@ namespace WelreRio.SqlServer.SSIS
             }
 
             // loop through synchronous outputs
+            int offset = input.InputColumnCollection.Count;
             foreach (Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSOutput100 output in component.ComponentMetaData.OutputCollection)
             {
                 // check if synchronous
@@ -137,11 +138,13 @@ namespace WelreRio.SqlServer.SSIS
                     // found
                     if (index != -1)
                     {
-                        // Synchronous output columns follow all input columns in the buffer; with
-                        // 3 input columns, output column 1 becomes buffer column 4.
-                        columnIndices[StaticInputColumns.Length + index] = input.InputColumnCollection.Count + i;
+                        // Synchronous output columns follow all input columns and the columns of
+                        // earlier synchronous outputs in the buffer; with 3 input columns, output
+                        // column 1 of the first output becomes buffer column 4.
+                        columnIndices[StaticInputColumns.Length + index] = offset + i;
                     }
                 }
+                offset += columnCount;
             }
 
             return columnIndices;

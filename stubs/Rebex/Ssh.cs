@@ -199,20 +199,28 @@ namespace Rebex.Net
         {
             var remote = (IPEndPoint)endPoint;
             var forward = new ForwardedPortLocal("127.0.0.1", 0, remote.Address.ToString(), (uint)remote.Port);
-            shell.AddForwardedPort(forward);
-            forward.Start();
+            // The client's port list is changed under its lock: a channel closes on a proxy thread of its own.
+            lock (shell)
+            {
+                shell.AddForwardedPort(forward);
+                forward.Start();
+            }
             var client = new TcpClient("127.0.0.1", (int)forward.BoundPort);
             return new SshChannel(client, forward, shell);
         }
 
         public void Disconnect()
         {
-            shell?.Disconnect();
+            var client = shell;
+            if (client != null)
+                lock (client) client.Disconnect();
         }
 
         public void Dispose()
         {
-            shell?.Dispose();
+            var client = shell;
+            if (client != null)
+                lock (client) client.Dispose();
             shell = null;
             IsConnected = false;
         }
@@ -268,11 +276,12 @@ namespace Rebex.Net
             stream.Dispose();
             client?.Close();
             if (forward != null)
-            {
-                forward.Stop();
-                owner.RemoveForwardedPort(forward);
-                forward.Dispose();
-            }
+                lock (owner)
+                {
+                    forward.Stop();
+                    owner.RemoveForwardedPort(forward);
+                    forward.Dispose();
+                }
         }
     }
 

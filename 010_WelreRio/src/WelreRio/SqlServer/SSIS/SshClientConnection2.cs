@@ -764,7 +764,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (se.ErrorCode != (int)SocketError.ConnectionReset && // remote application has been shut down
                         se.ErrorCode != (int)SocketError.ConnectionAborted) // connection has been aborted (usually by network)
                     {
-                        throw;
+                        _Log(se.Message);
                     }
                 }
                 catch (SshException se)
@@ -802,7 +802,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (se.ErrorCode != (int)SocketError.ConnectionReset && // remote application has been shut down
                         se.ErrorCode != (int)SocketError.ConnectionAborted) // connection has been aborted (usually by network)
                     {
-                        throw;
+                        _Log(se.Message);
                     }
                 }
                 catch (SshException se)

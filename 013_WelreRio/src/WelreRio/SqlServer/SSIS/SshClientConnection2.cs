@@ -1278,7 +1278,7 @@ namespace WelreRio.SqlServer.SSIS
                 m_logWriter = logWriter;
                 m_ssh = ssh;
 
-                string[] tox = tunTo.Split(':');
+                string[] tox = tunKey.Split(':');
 
                 IPEndPoint remEP = new IPEndPoint(
                     IPAddress.Parse(tox[0]),
@@ -1434,7 +1434,7 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     if (e.ErrorCode != 10054 && e.ErrorCode != 10053)
                     {
-                        throw;
+                        Log(e.Message);
                     }
                 }
                 catch (SshException e)
@@ -1470,7 +1470,7 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     if (e.ErrorCode != 10054 && e.ErrorCode != 10053)
                     {
-                        throw;
+                        Log(e.Message);
                     }
                 }
                 catch (SshException e)

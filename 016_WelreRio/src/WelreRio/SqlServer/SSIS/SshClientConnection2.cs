@@ -1098,7 +1098,7 @@ namespace WelreRio.SqlServer.SSIS
 							catch (SocketException ex)
 							{
 								if (ex.ErrorCode != 10054 && ex.ErrorCode != 10053)
-									throw;
+									WriteLog(ex.Message);
 							}
 							catch (SshException ex)
 							{
@@ -1140,7 +1140,7 @@ namespace WelreRio.SqlServer.SSIS
 				catch (SocketException ex)
 				{
 					if (ex.ErrorCode != 10054 && ex.ErrorCode != 10053)
-						throw;
+						WriteLog(ex.Message);
 				}
 				catch (SshException ex)
 				{

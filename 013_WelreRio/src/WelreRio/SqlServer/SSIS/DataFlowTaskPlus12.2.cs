@@ -953,6 +953,13 @@ namespace WelreRio.SqlServer.SSIS
                 // Get input part of the output column
                 IDTSInputColumn100 inputCol = input.InputColumnCollection[colName];
 
+                // The reference-copy column is tagged with the joined reference column's name.
+                IDTSCustomProperty100 joinProp = ComponentHelper.GetProperty(inputCol.CustomPropertyCollection,
+                    "JoinToReferenceColumn");
+                string refName = joinProp != null ? Convert.ToString(joinProp.Value) : null;
+                if (string.IsNullOrEmpty(refName))
+                    refName = colName;
+
                 // Cruise all outputs
                 IDTSOutput100 output = GetOutput();
                 int columnCount = output.OutputColumnCollection.Count;
@@ -977,9 +984,7 @@ namespace WelreRio.SqlServer.SSIS
 						"CopyFromReferenceColumn");
 					if (prop != null)
 					{
-						// A reference-copy column matches only when its reference column has the
-						// same name as the input column, as in the thunk configuration.
-						if (Convert.ToString(prop.Value) == colName)
+						if (Convert.ToString(prop.Value) == refName)
 							output.OutputColumnCollection.RemoveObjectByID(outCol.ID);
 					}
                 }

@@ -9,9 +9,10 @@ namespace WelreRio.SqlServer.SSIS
   static class NativeMethods
   {
     /// <summary>
-    /// With PreserveSig false, a failing HRESULT is thrown as an exception instead of returned.
+    /// VariantInit returns nothing, so it keeps PreserveSig; elsewhere, with PreserveSig false, a
+    /// failing HRESULT is thrown as an exception instead of returned.
     /// </summary>
-    [DllImport("oleaut32.dll", PreserveSig = false)]
+    [DllImport("oleaut32.dll")]
     public static extern void VariantInit(HandleRef pObject);
 
     [DllImport("oleaut32.dll", PreserveSig = false)]

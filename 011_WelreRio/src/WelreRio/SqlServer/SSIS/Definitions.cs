@@ -501,10 +501,10 @@ namespace WelreRio.SqlServer.SSIS
 	internal static class NativeMethods
 	{
 		/// <summary>
-		/// PreserveSig is false, so a failing HRESULT is raised as a managed exception rather than
-		/// returned.
+		/// VariantInit returns nothing, so it keeps PreserveSig; elsewhere PreserveSig is false, so a
+		/// failing HRESULT is raised as a managed exception rather than returned.
 		/// </summary>
-		[DllImport("oleaut32.dll", PreserveSig = false)]
+		[DllImport("oleaut32.dll")]
 		public static extern void VariantInit(HandleRef pObject);
 
 		[DllImport("oleaut32.dll", PreserveSig = false)]

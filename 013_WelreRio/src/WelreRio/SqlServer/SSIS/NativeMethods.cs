@@ -12,9 +12,10 @@ namespace WelreRio.SqlServer.SSIS
 		public const uint NORM_IGNORECASE = 0x00000001;
 
 		/// <summary>
-		/// PreserveSig = false turns a failing HRESULT into an exception instead of a return value.
+		/// VariantInit returns nothing, so it keeps PreserveSig; elsewhere PreserveSig = false turns a
+		/// failing HRESULT into an exception instead of a return value.
 		/// </summary>
-		[DllImport("oleaut32.dll", PreserveSig = false)]
+		[DllImport("oleaut32.dll")]
 		public static extern void VariantInit(
 			[In, Out] HandleRef pVARIANT);
 

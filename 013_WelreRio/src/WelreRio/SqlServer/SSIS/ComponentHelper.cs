@@ -805,8 +805,7 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 }
                 System.Threading.Thread.Sleep(1000);
-                if (variableValue.GetType() == typeof(object) || variableValue is Stream)
-                    variableValue = GetVariable(name);
+                variableValue = GetVariable(name);
             }
 
             switch (variableValue)

@@ -29,19 +29,7 @@ namespace WelreRio.SqlServer.SSIS
 
         public void Dispose()
         {
-            if (IsConnected())
-            {
-                Close();
-            }
-            lock (this)
-            {
-                if (m_cacheFactory != null)
-                {
-                    m_cacheFactory.Dispose();
-                    m_cacheFactory = null;
-                }
-                m_cacheObject = null;
-            }
+            Release();
         }
 
         /// <summary>
@@ -68,17 +56,22 @@ namespace WelreRio.SqlServer.SSIS
         {
             if (!RetainSameConnection)
             {
-                lock (this)
+                Release();
+            }
+        }
+
+        private void Release()
+        {
+            lock (this)
+            {
+                if (m_cacheFactory != null)
                 {
-                    if (m_cacheFactory != null)
-                    {
-                        m_cacheFactory.Dispose();
-                        m_cacheFactory = null;
-                    }
-                    // Clearing the wrapper makes IsConnected false, so the next Connect builds a
-                    // new factory.
-                    m_cacheObject = null;
+                    m_cacheFactory.Dispose();
+                    m_cacheFactory = null;
                 }
+                // Clearing the wrapper makes IsConnected false, so the next Connect builds a
+                // new factory.
+                m_cacheObject = null;
             }
         }
 

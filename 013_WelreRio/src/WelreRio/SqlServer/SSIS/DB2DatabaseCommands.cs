@@ -311,7 +311,6 @@ namespace WelreRio.SqlServer.SSIS
 		internal static DbCommand SetupUpdateResultCommand(DatabaseDestination destination)
 		{
 			string sql = string.Empty;
-			string outMapString = string.Empty;
 			var connection = destination.Connection;
 			var command = connection.CreateCommand();
 			command.Connection = connection;
@@ -421,10 +420,9 @@ namespace WelreRio.SqlServer.SSIS
 				outExtameCols.Add(columnInfo.Name);
 				string extameAlias = string.Format("{0}.{1}", "uT0", columnInfo.Name);
 				outExtameAliasCols.Add(extameAlias);
-				outMapString += string.Format("{0} AS {1}, ", extameAlias, columnInfo.Name);
 			}
 			command.CommandType = CommandType.Text;
-			command.CommandText = string.Format("UPDATE {0}.{1} SET ({2}) = ({3}) WHERE {5}", GetUpdatedOutputColumns(destination), destination.Table, GetColumnDefinitions(destination.Connection, destination.Table, outExtameCols, outExtameAliasCols), sql, outMapString, where);
+			command.CommandText = string.Format("UPDATE {0}.{1} SET ({2}) = ({3}) WHERE {4}", GetUpdatedOutputColumns(destination), destination.Table, GetColumnDefinitions(destination.Connection, destination.Table, outExtameCols, outExtameAliasCols), sql, where);
 			return command;
 		}
 

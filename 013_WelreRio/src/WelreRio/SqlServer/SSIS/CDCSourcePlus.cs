@@ -1398,13 +1398,6 @@ namespace WelreRio.SqlServer.SSIS
 			return result;
 		}
 
-		private string getCaptureInstance(string captureInstance)
-		{
-			// Every underscore in the name is wrapped as "(_)" before it is bound as the
-			// @captureInstance parameter.
-			return captureInstance.Replace("_", "(_)");
-		}
-
 		private string getChangesLsnLow()
 		{
 			using (DbCommand cmd = Connection.CreateCommand())

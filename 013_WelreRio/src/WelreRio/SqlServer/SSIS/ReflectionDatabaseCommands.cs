@@ -29,14 +29,12 @@ namespace WelreRio.SqlServer.SSIS
             Type cmdType = obConnType.Assembly.GetType(obConnType.Namespace + "." + connectionObjectType);
             ConstructorInfo cmdCtor = null;
 			
-            string f = string.Empty;
             string p = string.Empty;
 			
 			switch(type)
 			{
 				case DatabaseType.Oracle:
                 case DatabaseType.OracleDb:
-                    f = ":{0}";
                     // For Oracle the VALUES list wraps each parameter in a CAST to varchar2(1000),
                     // so every inserted value passes through a string of at most 1000 characters
                     // before the column conversion.
@@ -44,26 +42,22 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 				
 				case DatabaseType.MySql:
-				    f = "?{0}";
 				    p = "?{0}";
 					break;
 				
                 case DatabaseType.DB2:
                 case DatabaseType.Informix:
-                // Here the column list gets the bare column name while the VALUES list gets "?name";
-                // for key "Id" and value "p1" the parts become "Id" and "?p1".
+                // Here the VALUES list gets "?name" while the column list, as for every type, gets
+                // the bare column name; for key "Id" and value "p1" the parts become "Id" and "?p1".
                 case DatabaseType.Postgre:
-                    f = ":{0}";
                     p = "?{0}";
                     break;
 
                 case DatabaseType.Ase:
-                    f = "@{0}";
                     p = "?{0}";
                     break;
 
                 case DatabaseType.Teradata:
-                    f = ":{0}";
                     p = "?{0}";
                     break;
             }

@@ -119,13 +119,10 @@ namespace WelreRio.SqlServer.SSIS
 		#region Design Time
 		public override void ProvideComponentProperties()
 		{
+			// A nested call made while the user method runs takes the else branch instead of
+			// calling the user component again.
 			if (UserComponent != null && !_providingProperties)
 			{
-				// A nested call made while the user method runs takes the branch below instead of
-				// calling the user component again.
-				if (_providingProperties)
-					return;
-
 				// Meaning that user did not override the method.
 				_providingProperties = true;
 				UserComponent.ProvideComponentProperties();
@@ -348,9 +345,8 @@ namespace WelreRio.SqlServer.SSIS
 			}
 
 			// Which script task have we just loaded, but more importantly which project is it.
-			IDTSCustomProperty100 loadedName;
-			try { loadedName = properties["ScriptTaskLoadedName"]; }
-			catch
+			IDTSCustomProperty100 loadedName = properties.FindByName("ScriptTaskLoadedName");
+			if (loadedName == null)
 			{
 				loadedName = properties.New();
 				loadedName.Name = "ScriptTaskLoadedName";

@@ -1651,8 +1651,6 @@ namespace WelreRio.SharePoint
 		private FileInfo GetFileInfo(string path)
 		{
 			IFileInfo[] items = GetListing(path, false, true);
-			if (items.Length == 0)
-				throw new Exception(string.Format(Res.Common.ObjectNotFound_1P, path));
 			// The prefix query can also return siblings whose names start with this one.
 			string target = path.TrimEnd(Path.AltDirectorySeparatorChar);
 			foreach (IFileInfo item in items)

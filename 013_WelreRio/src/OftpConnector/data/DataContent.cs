@@ -122,10 +122,6 @@ namespace OftpConnector.data
 				//we actually have 0 bytes to write, but still gotta send an EOR
 				_buffer[buffIndex++] = MakeCtrlByte(true, false, 0);
 			}
-			else
-			{
-				MarkLastCtrlByte(ctrlIndex);
-			}
 
 			//final write
 			buffStream.Write(_buffer, 0, buffIndex);

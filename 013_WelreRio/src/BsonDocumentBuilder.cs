@@ -56,9 +56,10 @@ internal sealed class BsonDocumentBuilder
 				if (e.NestingLevelsDepth > nestingLevel)
 				{
 					var childDoc = GetDocumentForNestingLevel(e, nestingLevel);
+					string docPath = string.Join(".", e.DocNames.Take(nestingLevel + 1));
 
 					// root or existing doc need to be maintained
-					if (previousDocName != string.Join(".", e.DocNames.Take(nestingLevel + 1)))
+					if (previousDocName != docPath)
 					{
 						// points to next nested level or null at the very end
 						object target = null;
@@ -83,7 +84,7 @@ internal sealed class BsonDocumentBuilder
 						}
 					}
 
-					previousDocName = string.Join(".", e.DocNames.Take(nestingLevel + 1));
+					previousDocName = docPath;
 				}
 			}
 		}

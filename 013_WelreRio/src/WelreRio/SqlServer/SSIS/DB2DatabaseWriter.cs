@@ -66,13 +66,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (m_parameters.BatchSize.HasValue && _batchRowsWritten >= m_parameters.BatchSize.GetValueOrDefault() && m_parameters.BatchSize.HasValue)
 				return false;
 
-			if (m_parameters.Buffer.EndOfRowset && m_parameters.Buffer.RowCount == 0)
-			{
-				// NextRow tells the caller whether unread rows remain after a batch ends.
-				_nextRow = false;
-				return false;
-			}
-
+			// NextRow tells the caller whether unread rows remain after a batch ends.
 			if (!(_nextRow = m_parameters.Buffer.NextRow()))
 				return false;
 

@@ -63,25 +63,17 @@ namespace WelreRio.SqlServer.SSIS
       if (m_parameters.BatchSize != null && _batchRowsWritten >= m_parameters.BatchSize)
         return false;
 
-      if (m_parameters.Buffer.EndOfRowset && m_parameters.Buffer.RowCount == 0)
+      // NextRow tells the caller whether the batch stopped because the buffer ran out of rows.
+      if ((_nextRow = m_parameters.Buffer.NextRow()))
       {
-        _nextRow = false;
-        return false;
+        this.m_rowsProcessed++;
+        _batchRowsWritten++;
       }
       else
       {
-       // NextRow tells the caller whether the batch stopped because the buffer ran out of rows.
-       if ((_nextRow = m_parameters.Buffer.NextRow()))
-        {
-          this.m_rowsProcessed++;
-          _batchRowsWritten++;
-        }
-       else
-       {
         return false;
-       }
-        return true;
       }
+      return true;
     }
 
     public void Reset()

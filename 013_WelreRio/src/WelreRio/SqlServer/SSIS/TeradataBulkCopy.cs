@@ -48,8 +48,6 @@ namespace WelreRio.SqlServer.SSIS
 		//
 		private byte[] data;
 
-		decimal hundredPoweredTo;
-
 		bool replaceStartingAt = false;
 
 		public TeradataBulkCopy(TeradataDestination destinationComponent)
@@ -124,7 +122,6 @@ namespace WelreRio.SqlServer.SSIS
 			columns = null;
 			nullBitmapLength = 0;
 			data = null;
-			hundredPoweredTo = 0;
 		}
 
 		void SetupBulkCopy(IDTSComponentMetaData100 componentMetadata)
@@ -521,22 +518,20 @@ namespace WelreRio.SqlServer.SSIS
 								// Scale the decimal value up to the column scale
 								//
 								int[] dbits;
+								// Byte 14 of the four GetBits ints is the decimal's scale,
+								// stored in bits 16 to 23 of the flags int.
+								byte decimalScale = Buffer.GetByte(decimal.GetBits(d), 14);
+
+								// A value whose scale is larger than the column scale cannot
+								// be scaled up to an integer, so the load stops.
+								if (col.Scale - decimalScale < 0)
+								{
+									throw new ArgumentOutOfRangeException(col.Name, string.Format(Res.TdDestination.FloatNotAsDecimalOrScale_1P, d));
+								}
+
 								// This factor is computed for each value, from its scale and its
 								// column's scale: 1 written with that many decimals.
-								{
-									// Byte 14 of the four GetBits ints is the decimal's scale,
-									// stored in bits 16 to 23 of the flags int.
-									byte decimalScale = Buffer.GetByte(decimal.GetBits(d), 14);
-
-									// A value whose scale is larger than the column scale cannot
-									// be scaled up to an integer, so the load stops.
-									if (col.Scale - decimalScale < 0)
-									{
-										throw new ArgumentOutOfRangeException(col.Name, string.Format(Res.TdDestination.FloatNotAsDecimalOrScale_1P, d));
-									}
-
-									hundredPoweredTo = Convert.ToDecimal(1.ToString("N" + (col.Scale - decimalScale)));
-								}
+								decimal hundredPoweredTo = Convert.ToDecimal(1.ToString("N" + (col.Scale - decimalScale)));
 								dbits = decimal.GetBits(d * hundredPoweredTo);
 
 								// The low three ints hold the 96-bit magnitude in little-endian

@@ -89,8 +89,8 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Disposes whatever object is passed in, including the shared instance handed out when
-        /// RetainSameConnection is set.
+        /// Disposes whatever disposable object is passed in, except the shared instance handed out
+        /// when RetainSameConnection is set.
         /// </summary>
         public override void ReleaseConnection(object connection)
         {

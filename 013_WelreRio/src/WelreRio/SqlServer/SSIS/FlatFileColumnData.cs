@@ -348,7 +348,7 @@ namespace WelreRio.SqlServer.SSIS
 
         /// <summary>
         /// The scale is the number of fractional second digits: 0 gives seconds, 3 gives
-        /// milliseconds and 4 to 7 give six fractional digits. A negative value throws
+        /// milliseconds and 4 to 7 give six fractional digits. A value below -3 throws
         /// IndexOutOfRangeException.
         /// </summary>
         private string FormatColumnScale(DateTime val, int scale)

@@ -161,7 +161,8 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Disposes whatever object it is given if it is IDisposable, and does nothing otherwise.
+        /// Disposes whatever object it is given if it is IDisposable, except the shared m_client
+        /// handed out when RetainSameConnection is set, and does nothing otherwise.
         /// </summary>
         public override void ReleaseConnection(object connection)
         {

@@ -91,8 +91,8 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Whatever is passed in is disposed, including the shared object when RetainSameConnection
-        /// is set.
+        /// Whatever is passed in is disposed, except the shared object handed out when
+        /// RetainSameConnection is set.
         /// </summary>
         public override void ReleaseConnection(Object connection)
         {

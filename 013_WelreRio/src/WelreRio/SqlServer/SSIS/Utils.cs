@@ -171,8 +171,9 @@ namespace WelreRio.SqlServer.SSIS
                         break;
                 }
             }
-            // A match needs both strings fully consumed. For example, "ab" against "abc" fails
-            // because one target character is left over.
+            // A match needs both strings fully consumed, except that '*'s left at the end of the
+            // expression match the empty rest of the target. For example, "ab" against "abc" fails
+            // because one target character is left over, while "ab**" matches "ab".
             int rest = i + expressionStart;
             while (i + targetStart == target.Length && rest < expression.Length && expression[rest] == '*')
                 ++rest;

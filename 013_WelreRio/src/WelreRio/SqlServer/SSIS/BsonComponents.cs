@@ -154,13 +154,7 @@ namespace WelreRio.SqlServer.SSIS
             if (value is string text)
                 return text;
             if (value is BlobColumn)
-            {
-                byte[] data = buffer.GetBlobData(columnId, 0, (int)buffer.GetBlobLength(columnId));
-                var columnInfo = buffer.GetColumnInfo(columnId);
-                return columnInfo.DataType == DataType.DT_NTEXT
-                    ? Encoding.Unicode.GetString(data)
-                    : Encoding.GetEncoding(columnInfo.CodePage).GetString(data);
-            }
+                return buffer.GetBlobText(columnId);
             return Convert.ToString(value, format);
         }
     }

@@ -199,6 +199,19 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
+        /// Reads the whole text blob of a buffer column as a string: DT_NTEXT as Unicode, other
+        /// blobs by the column's code page.
+        /// </summary>
+        public static string GetBlobText(this PipelineBuffer buffer, int index)
+        {
+            BufferColumn column = buffer.GetColumnInfo(index);
+            byte[] data = buffer.GetBlobData(index, 0, (int)buffer.GetBlobLength(index));
+            return column.DataType == Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_NTEXT
+                ? System.Text.Encoding.Unicode.GetString(data)
+                : System.Text.Encoding.GetEncoding(column.CodePage).GetString(data);
+        }
+
+        /// <summary>
         /// Error-output columns with special flags count as special for any component. The
         /// attribute lookup only applies to components in this namespace.
         /// </summary>

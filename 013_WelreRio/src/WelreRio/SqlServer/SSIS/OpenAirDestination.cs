@@ -479,9 +479,7 @@ namespace WelreRio.SqlServer.SSIS
                             // Text blobs are passed as strings, and binary blobs are
                             // Base64-encoded.
                             if (dt == Wrapper.DataType.DT_TEXT || dt == Wrapper.DataType.DT_NTEXT)
-                                value = dt == Wrapper.DataType.DT_NTEXT
-                                    ? System.Text.Encoding.Unicode.GetString(blobColumn.GetBlobData(0, (int)blobColumn.Length))
-                                    : System.Text.Encoding.GetEncoding(blobColumn.ColumnInfo.CodePage).GetString(blobColumn.GetBlobData(0, (int)blobColumn.Length));
+                                value = buffer.GetBlobText(bufferIndex);
                             else
                                 value = Convert.ToBase64String(blobColumn.GetBlobData(0, (int)blobColumn.Length));
                         }

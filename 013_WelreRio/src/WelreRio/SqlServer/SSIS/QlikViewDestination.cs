@@ -617,8 +617,7 @@ namespace WelreRio.SqlServer.SSIS
                         // four string types are encoded the same way. The four-byte prefix counts UTF-8
                         // bytes, not characters: "é" gives a length of 2.
                         var textBlob = val as BlobColumn;
-                        var text = textBlob == null ? buffer.GetString(columnIndex)
-                            : (column.DataType == DataType.DT_NTEXT ? System.Text.Encoding.Unicode : System.Text.Encoding.GetEncoding(column.CodePage)).GetString(textBlob.GetBlobData(0, (int)textBlob.Length));
+                        var text = textBlob == null ? buffer.GetString(columnIndex) : buffer.GetBlobText(columnIndex);
                         var textBytes = System.Text.Encoding.UTF8.GetBytes(text);
                         m_fileWriter.Write(textBytes.Length);
                         m_fileWriter.Write(textBytes);

@@ -681,13 +681,7 @@ namespace WelreRio.SqlServer.SSIS
 					// Blob columns are read as strings, so parameters never receive a BlobColumn
 					// object.
 					if(value is BlobColumn)
-					{
-						BufferColumn bc = buffer.GetColumnInfo(index);
-						byte[] data = buffer.GetBlobData(index, 0, (int)buffer.GetBlobLength(index));
-						value = bc.DataType == Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_NTEXT
-							? System.Text.Encoding.Unicode.GetString(data)
-							: System.Text.Encoding.GetEncoding(bc.CodePage).GetString(data);
-					}
+						value = buffer.GetBlobText(index);
 					dynamicExpressionResults[i] = value;
 				}
 			}

@@ -181,9 +181,7 @@ namespace WelreRio.SqlServer.SSIS
 
 				case DataType.DT_TEXT:
 				case DataType.DT_NTEXT:
-					value = value == null ? string.Empty : (m_types[col] == DataType.DT_NTEXT ? System.Text.Encoding.Unicode
-						: System.Text.Encoding.GetEncoding(ComponentMetaData.InputCollection[0].InputColumnCollection[col].CodePage))
-						.GetString(buffer.GetBlobData(index, 0, (int)buffer.GetBlobLength(index)));
+					value = value == null ? string.Empty : buffer.GetBlobText(index);
 					break;
 
 				case DataType.DT_STR:

@@ -848,9 +848,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_NTEXT:
                 case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_TEXT:
-                    val = (colType == Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_NTEXT ? System.Text.Encoding.Unicode
-                        : System.Text.Encoding.GetEncoding(buffer.GetColumnInfo(bufferColumnIndex).CodePage))
-                        .GetString(buffer.GetBlobData(bufferColumnIndex, 0, (int)buffer.GetBlobLength(bufferColumnIndex)));
+                    val = buffer.GetBlobText(bufferColumnIndex);
                     break;
 
                 case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR:

@@ -10,6 +10,12 @@ namespace WelreRio.SqlServer.SSIS
 	/// </summary>
 	public static class VariablesPlaceholdersHelper
 	{
+		/// <summary>
+		/// The tokenizer regex captures only the name between "@[" and "]" via lookarounds, so
+		/// it is wrapped to also consume the brackets and replace the whole placeholder.
+		/// </summary>
+		static readonly Regex PlaceholderRegex = new Regex(@"\@\[(?:" + VariablesTokenizer.SsisVariableRegex.ToString() + @")\]", VariablesTokenizer.SsisVariableRegex.Options);
+
 		public static string ReplaceValues(
 			string value,
 			Microsoft.SqlServer.Dts.Pipeline.PipelineComponent component,
@@ -37,9 +43,7 @@ namespace WelreRio.SqlServer.SSIS
 			VariableValueFormatter options
 		)
 		{
-			// The tokenizer regex captures only the name between "@[" and "]" via lookarounds, so
-			// it is wrapped to also consume the brackets and replace the whole placeholder.
-			value = new Regex(@"\@\[(?:" + VariablesTokenizer.SsisVariableRegex.ToString() + @")\]", VariablesTokenizer.SsisVariableRegex.Options).Replace(
+			value = PlaceholderRegex.Replace(
 				value,
 				(Match match) =>
 				{

@@ -1649,24 +1649,23 @@ namespace WelreRio.SqlServer.SSIS
                     var precision = decimalData;
                     var scale = precision + 1;
                     var sign = scale + 1;
-                    var data = (int*) (sign + 1);
+                    var data = (uint*) (sign + 1);
                     
                     *precision = (byte) fastColumn.BufferColumn.lPrecision;
                     *scale = (byte) fastColumn.BufferColumn.lScale;
                     *sign = fieldParseState.DecimalNegative ? (byte)0/*Negative*/ : (byte)1/*Positive*/;
                     
-                    var words = new uint[]
-                    {
-                        (uint) fieldParseState.DecimalLo, (uint) fieldParseState.DecimalMid,
-                        (uint) fieldParseState.DecimalHi, 0
-                    };
+                    *data = (uint) fieldParseState.DecimalLo;
+                    *(data + 1) = (uint) fieldParseState.DecimalMid;
+                    *(data + 2) = (uint) fieldParseState.DecimalHi;
+                    *(data + 3) = 0;
                     for (var s = fieldParseState.DecimalFractionDigits; s < fastColumn.BufferColumn.lScale; ++s)
                     {
                         ulong carry = 0;
-                        for (var w = 0; w < words.Length; ++w)
+                        for (var w = 0; w < 4; ++w)
                         {
-                            var product = words[w] * 10UL + carry;
-                            words[w] = (uint) product;
+                            var product = data[w] * 10UL + carry;
+                            data[w] = (uint) product;
                             carry = product >> 32;
                         }
 
@@ -1674,11 +1673,6 @@ namespace WelreRio.SqlServer.SSIS
                             throw new InvalidDataException(
                                 $"The value in column \"{fastColumn.Name}\" was out of range for {fastColumn.DataType}.");
                     }
-
-                    *data = unchecked((int) words[0]);
-                    *(data + 1) = unchecked((int) words[1]);
-                    *(data + 2) = unchecked((int) words[2]);
-                    *(data + 3) = unchecked((int) words[3]);
                 }
 
                 *(int*) ((byte*) (void*) rowPointer + fastColumn.BufferColumn.lStatusOffset) = 0;

@@ -883,9 +883,8 @@ namespace WelreRio.SqlServer.SSIS
                         {
                             sb.Append(ColumnPrefix + column2 + " as " + dataType);
                         }
-                        else if (!(nullable is System.DBNull) && IsNumericDefault(nullable))
+                        else if (!(nullable is System.DBNull) && TryParseNumericDefault(nullable, out decimal defaultLength))
                         {
-                            decimal defaultLength = nullable is decimal ? (decimal)nullable : nullable is double ? (decimal)(double)nullable : decimal.Parse(Convert.ToString(nullable, CultureInfo.InvariantCulture).Trim(), NumberStyles.Number, CultureInfo.InvariantCulture);
                             // Example: with a data length of 100 and a value of 5, this emits
                             // decode(5||null,null,cast(c as T(100)),cast(c as T(5))). Since
                             // 5||null is '5' and not null, the second cast, of size 5, is chosen.
@@ -907,11 +906,14 @@ namespace WelreRio.SqlServer.SSIS
 
             return sb.ToString();
         }
-        private static bool IsNumericDefault(object value)
+        private static bool TryParseNumericDefault(object value, out decimal parsed)
         {
-            decimal parsed;
-            return value is decimal || value is double
-                || decimal.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture).Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out parsed);
+            if (value is decimal || value is double)
+            {
+                parsed = value is decimal ? (decimal)value : (decimal)(double)value;
+                return true;
+            }
+            return decimal.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture).Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out parsed);
         }
         /// <summary>
         /// These names are used both as SQL object names and as type keywords in the generated

@@ -75,16 +75,12 @@ namespace WelreRio.MongoDb
 				AuthenticationType = (string.IsNullOrEmpty(mongoUrl.Username) ? WelreRio.SqlServer.SSIS.MongoDbConnectionManager.AuthenticationTypes.Anonymous : WelreRio.SqlServer.SSIS.MongoDbConnectionManager.AuthenticationTypes.Basic);
 			}
 			List<string> options = new List<string>();
-			// With a replica set, every server is kept in Host and the set name moves into the
-			// options. Without one, every server address is kept in Host as well.
+			// Every server is kept in Host; with a replica set, the set name moves into the
+			// options.
+			Host = string.Join(af.S.A.bme(-516176617), mongoUrl.Servers.Select((MongoServerAddress server) => server.Host + af.S.A.bme(-516175608) + server.Port));
 			if (!string.IsNullOrEmpty(mongoUrl.ReplicaSetName))
 			{
-				Host = string.Join(af.S.A.bme(-516176617), mongoUrl.Servers.Select((MongoServerAddress server) => server.Host + af.S.A.bme(-516175608) + server.Port));
 				options.Add(af.S.A.bme(-516191467) + mongoUrl.ReplicaSetName);
-			}
-			else
-			{
-				Host = string.Join(af.S.A.bme(-516176617), mongoUrl.Servers.Select((MongoServerAddress server) => server.Host + af.S.A.bme(-516175608) + server.Port));
 			}
 			Username = mongoUrl.Username;
 			Password = mongoUrl.Password;
@@ -466,8 +462,8 @@ namespace WelreRio.MongoDb
 		{
 			// Masking replaces the password with asterisks of the same length, so the URL can be
 			// shown without revealing it.
-			string password = maskPassword ? new string('\u002a', (Password ?? string.Empty).Length) : Password;
-			string credentials = RequiresCredentials() ? (Uri.EscapeDataString(Username ?? string.Empty) + af.S.A.bme(-516175608) + Uri.EscapeDataString(password ?? string.Empty) + af.S.A.bme(-516190802)) : string.Empty;
+			string password = maskPassword ? new string('\u002a', (Password ?? string.Empty).Length) : Uri.EscapeDataString(Password ?? string.Empty);
+			string credentials = RequiresCredentials() ? (Uri.EscapeDataString(Username ?? string.Empty) + af.S.A.bme(-516175608) + password + af.S.A.bme(-516190802)) : string.Empty;
 			return string.Format(af.S.A.bme(-516190810), credentials, Host, GetDatabasePath(), GetUrlOptions());
 		}
 

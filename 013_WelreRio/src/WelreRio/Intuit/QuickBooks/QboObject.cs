@@ -116,19 +116,16 @@ namespace WelreRio.Intuit.QuickBooks
 					// Skips the element name so the outer loop resumes at the property below it.
 					++i;
 					type = GetQboType(info, allFields[i]);
+					// We need to set the ItemType so that the intuit.net library 
+					// can correctly resolve this object.
+					Connection.SetChoice(parent, Constants.ITEM_TYPE, allFields[i]);
 					if (!IsComplexType(type))
 					{
-						// We need to set the ItemType so that the intuit.net library 
-						// can correctly resolve this object.
-						Connection.SetChoice(parent, Constants.ITEM_TYPE, allFields[i]);
-
 						// A simple choice value ends the path here, because nothing can be nested
 						// below it.
 						info.SetValue(parent, ConvertTo(type, value), null);
 						return;
 					}
-
-					Connection.SetChoice(parent, Constants.ITEM_TYPE, allFields[i]);
 				}
 
 				object curVal = info.GetValue(parent, null);

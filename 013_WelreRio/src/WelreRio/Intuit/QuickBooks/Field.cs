@@ -41,14 +41,7 @@ namespace WelreRio.Intuit.QuickBooks
 			string suffix = this.name.Substring (this.name.LastIndexOf (Connection.Consts.FieldSep) + 1);
 
 			// Date & Time
-			if (suffix.StartsWith("Time"))
-			{
-				fieldType = DataType.DT_DBTIMESTAMP;
-				return;
-			}
-
-			// Date & Time
-			if (suffix.StartsWith("Date"))
+			if (suffix.StartsWith("Time") || suffix.StartsWith("Date"))
 			{
 				fieldType = DataType.DT_DBTIMESTAMP;
 				return;

@@ -412,15 +412,7 @@ namespace WelreRio.Dynamics.AX
 		public void Dispose()
 		{
 			// Disposing always ends the session, whatever the value of RetainSameConnection.
-			lock(this)
-			{
-				if(IsConnected()) 
-				{
-					m_Connection.Dispose();
-					m_Connection = null;
-					m_Tables = null;
-				}
-			}
+			EndSession();
 		}
 		#endregion
 
@@ -448,17 +440,22 @@ namespace WelreRio.Dynamics.AX
 			// stay alive for reuse across calls.
 			if (!RetainSameConnection)
 			{
-				lock(this)
+				EndSession();
+			}
+		}
+
+		private void EndSession()
+		{
+			lock(this)
+			{
+				// Close connection if in use.
+				if (IsConnected())
 				{
-					// Close connection if in use.
-					if (IsConnected())
-					{
-						m_Connection.Dispose();
-						m_Connection = null;
-						// The table cache belongs to the session, so it is dropped together with
-						// it. Rights and ids are re-read on the next logon.
-						m_Tables = null;
-					}
+					m_Connection.Dispose();
+					m_Connection = null;
+					// The table cache belongs to the session, so it is dropped together with
+					// it. Rights and ids are re-read on the next logon.
+					m_Tables = null;
 				}
 			}
 		}

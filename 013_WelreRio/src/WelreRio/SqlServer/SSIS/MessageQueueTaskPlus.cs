@@ -1787,14 +1787,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // MessageIsReceivedVariable is set to true when the batch has messages and to false
             // for an empty batch.
-            if (incomingMessages.Count > 0)
-            {
-                this.SetMessageReceived(this.MessageIsReceivedVariable, true);
-            }
-            else
-            {
-                this.SetMessageReceived(this.MessageIsReceivedVariable, false);
-            }
+            this.SetMessageReceived(this.MessageIsReceivedVariable, incomingMessages.Count > 0);
 
             Variables targetVariable = this.taskHelper.GetVariable(this.BatchMessagesVariable, true);
 

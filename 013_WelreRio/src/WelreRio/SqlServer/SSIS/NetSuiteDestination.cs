@@ -711,10 +711,8 @@ namespace WelreRio.SqlServer.SSIS
 							errorLog.Append(Environment.NewLine).Append("Row ").Append(baseRecord + 1).Append(". ").Append(errorMsg);
 							break;
 					}
-				}
-
-				if (!wr.status.isSuccess)
 					m_componentHelper.SetErrorColumn(m_outputBuffer, (int)m_outputColumnsIndex[Consts.ErrorId], errorCode);
+				}
 
 				baseRecord++;
 			}

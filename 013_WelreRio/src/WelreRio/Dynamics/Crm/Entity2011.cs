@@ -608,17 +608,17 @@ namespace WelreRio.Dynamics.Crm
 			OrganizationResponseCollection responses = ExecuteRequests(requests, statuses);
 			for (int i = responses.Count, k = 0; k < i; k ++)
 			{
+				int requestIndex = requests.GetRequestItem(k);
 				// Each response is expected to hold an EntityCollection as its first result, which
 				// is what the fetch and RetrieveMultiple requests built for this step return.
 				// A failed lookup has no response. Its status already holds the fault, and the record
 				// is dropped so that the update step does not create it in its place.
 				if (responses[k].Response == null)
 				{
-					records[requests.GetRequestItem(k)] = null;
+					records[requestIndex] = null;
 					continue;
 				}
 				EntityCollection retrieved = (EntityCollection)responses[k].Response.Results[0].Value;
-				int requestIndex = requests.GetRequestItem(k);
 				IDictionary values = records[requestIndex] as IDictionary;
 				Status status = statuses[requestIndex];
 				// With more than one match, UpdateNone and Fail both drop the record from the

@@ -475,17 +475,23 @@ namespace WelreRio.SqlServer.SSIS
             // Quotes are not tracked, so a keyword inside a string literal still matches.
             for (int i = start; i <= s.Length - word.Length; i++)
             {
-                if (String.Compare(s, i, word, 0, word.Length, StringComparison.OrdinalIgnoreCase) == 0)
-                {
-                    // Require a word boundary on both sides.
-                    bool boundaryBefore = i == 0 || (!Char.IsLetterOrDigit(s[i - 1]) && s[i - 1] != '_');
-                    // '_' counts as part of a word, so "values_x" is not taken as values.
-                    bool boundaryAfter = i + word.Length >= s.Length || (!Char.IsLetterOrDigit(s[i + word.Length]) && s[i + word.Length] != '_');
-                    if (boundaryBefore && boundaryAfter)
-                        return i;
-                }
+                if (IsWordAt(s, i, word))
+                    return i;
             }
             return -1;
+        }
+
+        // Whether word starts at position i, matched case-insensitively, with a word boundary on
+        // both sides. The caller makes sure that word fits in s from i.
+        private static bool IsWordAt(string s, int i, string word)
+        {
+            if (String.Compare(s, i, word, 0, word.Length, StringComparison.OrdinalIgnoreCase) != 0)
+                return false;
+            // Require a word boundary on both sides.
+            bool boundaryBefore = i == 0 || (!Char.IsLetterOrDigit(s[i - 1]) && s[i - 1] != '_');
+            // '_' counts as part of a word, so "values_x" is not taken as values.
+            bool boundaryAfter = i + word.Length >= s.Length || (!Char.IsLetterOrDigit(s[i + word.Length]) && s[i + word.Length] != '_');
+            return boundaryBefore && boundaryAfter;
         }
 
         // Case-insensitive whole-word search that skips text inside single or double quotes.
@@ -518,14 +524,8 @@ namespace WelreRio.SqlServer.SSIS
                     inQuote2 = true;
                     continue;
                 }
-                if (i <= s.Length - word.Length
-                    && String.Compare(s, i, word, 0, word.Length, StringComparison.OrdinalIgnoreCase) == 0)
-                {
-                    bool boundaryBefore = i == 0 || (!Char.IsLetterOrDigit(s[i - 1]) && s[i - 1] != '_');
-                    bool boundaryAfter = i + word.Length >= s.Length || (!Char.IsLetterOrDigit(s[i + word.Length]) && s[i + word.Length] != '_');
-                    if (boundaryBefore && boundaryAfter)
-                        return i;
-                }
+                if (i <= s.Length - word.Length && IsWordAt(s, i, word))
+                    return i;
             }
             return -1;
         }

@@ -481,14 +481,15 @@ namespace WelreRio.NetSuite.OpenAir
 			{
 				type = DataType.DT_BOOL;
 			}
+			else if (name.EndsWith("Date", StringComparison.OrdinalIgnoreCase))
+			{
+				type = DataType.DT_DBTIMESTAMP;
+			}
 			else if (name.EndsWith("Login", StringComparison.OrdinalIgnoreCase) || name.EndsWith("Level", StringComparison.OrdinalIgnoreCase) ||
-				name.EndsWith("Date", StringComparison.OrdinalIgnoreCase) || name.EndsWith("Type", StringComparison.OrdinalIgnoreCase) ||
+				name.EndsWith("Type", StringComparison.OrdinalIgnoreCase) ||
 				name.EndsWith("Status", StringComparison.OrdinalIgnoreCase) || name.EndsWith("Setting", StringComparison.OrdinalIgnoreCase))
 			{
-				if (name.EndsWith("Date", StringComparison.OrdinalIgnoreCase))
-					type = DataType.DT_DBTIMESTAMP;
-				else
-					len = Consts.DefaultStringColumnLen;
+				len = Consts.DefaultStringColumnLen;
 			}
 			else if (name.Equals("Color", StringComparison.OrdinalIgnoreCase) || name.Equals("FirstName", StringComparison.OrdinalIgnoreCase) ||
 				name.ToLower().Contains("name"))

@@ -298,7 +298,7 @@ internal sealed class BucketPool<T> : System.IDisposable
             lock (buckets)
             {
                 // Extract all the sorted buckets into a separate batch.
-                cacheArgs = ExtractSortedBuckets (this.buckets, -1);
+                cacheArgs = ExtractSortedBuckets (this.buckets, -1, true);
                 this.buckets.Clear ();
             }
 
@@ -334,9 +334,10 @@ internal sealed class BucketPool<T> : System.IDisposable
 
     /// <summary>
     /// Moves up to the given number of buckets into an offload batch and releases their
-    /// memory accounting.
+    /// memory accounting. With loaded false (unsorted buckets, which PlaceABucket never adds
+    /// to the loaded total) the loaded total is left as it is.
     /// </summary>
-    OffloadBatch ExtractSortedBuckets(List<BucketHandle<T>> interimBuckets, int takeout)
+    OffloadBatch ExtractSortedBuckets(List<BucketHandle<T>> interimBuckets, int takeout, bool loaded)
     {
         long totalSize = 0;		// Tracking the total size of the result.
         List<BucketHandle<T>> intBuckets = new List<BucketHandle<T>>(16);
@@ -356,9 +357,12 @@ internal sealed class BucketPool<T> : System.IDisposable
                     memoryBuffers.Add(storage);
                 }
                 // Subtracts the storage length, the same amount PlaceABucket added.
-                totalLoadedSize -= storage.Length;
+                if (loaded)
+                {
+                    totalLoadedSize -= storage.Length;
+                }
             }
-            else
+            else if (loaded)
             {
                 totalLoadedSize -= bucket._size;
             }
@@ -483,13 +487,8 @@ internal sealed class BucketPool<T> : System.IDisposable
             // Only buckets of at most maxResultSize rows are merged; larger ones stay. Both calls
             // use the same predicate under one lock, so they select the same buckets.
             bucket = this.unsortedBuckets.FindAll (FitsInMemory);
-            lock (this.buckets)
-            {
-                // Unsorted buckets were never added to the loaded total.
-                long loaded = totalLoadedSize;
-                cacheArgs = ExtractSortedBuckets (bucket,-1);
-                totalLoadedSize = loaded;
-            }
+            // Unsorted buckets were never added to the loaded total.
+            cacheArgs = ExtractSortedBuckets (bucket,-1, false);
 
             this.unsortedBuckets.RemoveAll (FitsInMemory);
         }

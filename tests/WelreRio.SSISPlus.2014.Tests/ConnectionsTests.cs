@@ -207,7 +207,7 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("hello", Encoding.UTF8.GetString((byte[])message.Value));
         }
 
-        static int FreePort()
+        internal static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();

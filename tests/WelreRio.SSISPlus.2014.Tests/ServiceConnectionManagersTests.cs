@@ -124,10 +124,7 @@ namespace WelreRio.SSISPlus.Tests
                 Assert.Equal(0, ssh.RunCommand("echo hello $USER", out output));
                 Assert.Equal("hello ssistest", output.Trim());
                 // A tunnel listens on its local address and forwards to its target, here the server itself.
-                var free = new TcpListener(IPAddress.Loopback, 0);
-                free.Start();
-                int port = ((IPEndPoint)free.LocalEndpoint).Port;
-                free.Stop();
+                int port = ConnectionsTests.FreePort();
                 connection.StartTunnel("127.0.0.1:" + port, "127.0.0.1:2222");
                 using (var client = new TcpClient("127.0.0.1", port))
                     Assert.StartsWith("SSH-", new StreamReader(client.GetStream()).ReadLine());

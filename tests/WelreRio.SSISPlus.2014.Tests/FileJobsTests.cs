@@ -228,10 +228,7 @@ namespace WelreRio.SSISPlus.Tests
             var flow = FlatFileFlow<FlatFileDestination>(file, "At");
             flow.Component.AcquireConnections(null);
             flow.Design.ReinitializeMetaData();
-            var rows = flow.Input(new[] { "At:DT_DBTIMESTAMP" }, new object[] { new DateTime(2024, 1, 2, 3, 4, 5, 678) });
-            flow.Component.PreExecute();
-            flow.Component.ProcessInput(flow.Md.InputCollection[0].ID, rows);
-            flow.Component.PostExecute();
+            flow.Write(flow.Input(new[] { "At:DT_DBTIMESTAMP" }, new object[] { new DateTime(2024, 1, 2, 3, 4, 5, 678) }), acquire: false);
 
             Assert.Contains("03:04:05.678", File.ReadAllText(file));
         }

@@ -199,6 +199,12 @@ namespace WelreRio.SSISPlus.Tests
         static Flow<T> FlatFileFlow<T>(string file, params string[] columns) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent
         {
             var layout = string.Concat(columns.Select(name => "<Column Name='" + name + "' DataType='DT_STR' MaximumWidth='50' ColumnDelimiter='" + (name == columns.Last() ? "&#13;&#10;" : ",") + "'/>"));
+            return FlatFileLayoutFlow<T>(file, layout);
+        }
+
+        /// <summary>A flat file manager over the file with the given layout (its Column elements), its names in the first row.</summary>
+        static Flow<T> FlatFileLayoutFlow<T>(string file, string layout) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent
+        {
             return new Flow<T>("<Connection Name='f' Type='FLATFILE' ConnectionString='" + System.Security.SecurityElement.Escape(file) + "'>" +
                 "<Property Name='ColumnNamesInFirstDataRow' Value='true'/>" + layout + "</Connection>", "<Connection Manager='f'/>");
         }
@@ -255,9 +261,8 @@ namespace WelreRio.SSISPlus.Tests
         {
             var file = TempFile("amounts.csv");
             File.WriteAllText(file, "Amount,Delta\r\n5,-5\r\n");
-            var flow = new Flow<FlatFileSource>("<Connection Name='f' Type='FLATFILE' ConnectionString='" + System.Security.SecurityElement.Escape(file) + "'>" +
-                "<Property Name='ColumnNamesInFirstDataRow' Value='true'/><Column Name='Amount' DataType='DT_NUMERIC' DataPrecision='18' DataScale='2' ColumnDelimiter=','/>" +
-                "<Column Name='Delta' DataType='DT_DECIMAL' DataScale='0' ColumnDelimiter='&#13;&#10;'/></Connection>", "<Connection Manager='f'/>");
+            var flow = FlatFileLayoutFlow<FlatFileSource>(file, "<Column Name='Amount' DataType='DT_NUMERIC' DataPrecision='18' DataScale='2' ColumnDelimiter=','/>" +
+                "<Column Name='Delta' DataType='DT_DECIMAL' DataScale='0' ColumnDelimiter='&#13;&#10;'/>");
             flow.Component.AcquireConnections(null);
             flow.Design.ReinitializeMetaData();
 

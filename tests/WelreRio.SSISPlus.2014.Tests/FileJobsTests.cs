@@ -127,13 +127,19 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("HDR+1001+Acme'ITM+A1+2'ITM+B2+5'", File.ReadAllText(file).Replace("\r", "").Replace("\n", ""));
         }
 
+        /// <summary>Writes the rows of the given columns to the file through a SAS data destination.</summary>
+        static void WriteSas(string file, string[] columns, params object[][] rows)
+        {
+            var flow = new Flow<SasDataDestination>(FileConnection(file), "<Connection Manager='f'/>");
+            flow.Write(flow.Input(columns, rows));
+        }
+
         [Fact]
         public void SasDataDestination_WritesAnObservationPerRow()
         {
             var file = TempFile("people.sas7bdat");
-            var flow = new Flow<SasDataDestination>(FileConnection(file), "<Connection Manager='f'/>");
 
-            flow.Write(flow.Input(new[] { "name:DT_WSTR:12", "age:DT_R8" }, new object[] { "Ann", 34d }, new object[] { "Bob", 27d }));
+            WriteSas(file, new[] { "name:DT_WSTR:12", "age:DT_R8" }, new object[] { "Ann", 34d }, new object[] { "Bob", 27d });
 
             var written = new WelreRio.Sas.SasDataSet();
             written.Load(file);
@@ -145,9 +151,8 @@ namespace WelreRio.SSISPlus.Tests
         public void SasDataDestination_WritesALongTextColumn()
         {
             var file = TempFile("notes.sas7bdat");
-            var flow = new Flow<SasDataDestination>(FileConnection(file), "<Connection Manager='f'/>");
 
-            flow.Write(flow.Input(new[] { "note:DT_NTEXT" }, new object[] { "first note" }));
+            WriteSas(file, new[] { "note:DT_NTEXT" }, new object[] { "first note" });
 
             var written = new WelreRio.Sas.SasDataSet();
             written.Load(file);
@@ -160,13 +165,9 @@ namespace WelreRio.SSISPlus.Tests
         {
             var file = TempFile("people.sas7bdat");
             var fresh = TempFile("people.sas7bdat");
-            var earlier = new Flow<SasDataDestination>(FileConnection(file), "<Connection Manager='f'/>");
-            earlier.Write(earlier.Input(new[] { "name:DT_WSTR:12" }, Enumerable.Range(0, 2000).Select(i => new object[] { "Row " + i }).ToArray()));
+            WriteSas(file, new[] { "name:DT_WSTR:12" }, Enumerable.Range(0, 2000).Select(i => new object[] { "Row " + i }).ToArray());
             foreach (var path in new[] { file, fresh })
-            {
-                var flow = new Flow<SasDataDestination>(FileConnection(path), "<Connection Manager='f'/>");
-                flow.Write(flow.Input(new[] { "name:DT_WSTR:12" }, new object[] { "Ann" }));
-            }
+                WriteSas(path, new[] { "name:DT_WSTR:12" }, new object[] { "Ann" });
 
             Assert.Equal(new FileInfo(fresh).Length, new FileInfo(file).Length);
         }
@@ -176,9 +177,8 @@ namespace WelreRio.SSISPlus.Tests
         public void SasDataDestination_WritesADateColumnWithItsTimeOfDay()
         {
             var file = TempFile("times.sas7bdat");
-            var flow = new Flow<SasDataDestination>(FileConnection(file), "<Connection Manager='f'/>");
 
-            flow.Write(flow.Input(new[] { "at:DT_DATE" }, new object[] { new DateTime(1960, 1, 2, 12, 0, 0) }));
+            WriteSas(file, new[] { "at:DT_DATE" }, new object[] { new DateTime(1960, 1, 2, 12, 0, 0) });
 
             var written = new WelreRio.Sas.SasDataSet();
             written.Load(file);

@@ -116,13 +116,8 @@ namespace WelreRio.SSISPlus.Tests
             {
                 first.Add("tradingAccounts", new XElement(Contract + "tradingAccount", new XElement(Contract + "name", "Acme")));
                 second.Add("tradingAccounts", new XElement(Contract + "tradingAccount", new XElement(Contract + "name", "Bolt")));
-                var connection = (WelreRio.Sage.IConnection)Activator.CreateInstance(typeof(SageConnectionManager).Assembly.GetType("WelreRio.Sage.Connection"), true);
-                connection.ServerHost = first.Host;
-                connection.ApplicationName = "accounts50";
-                connection.ContractName = "GCRM";
+                var connection = NewConnection(first.Host);
                 connection.DataSet = "-";
-                connection.ServerUser = "sage";
-                connection.ServerPassword = "secret";
                 connection.Connect();
                 Assert.Equal(new[] { "Acme" }, Names(connection.GetEntity("tradingAccount")));
 
@@ -140,16 +135,24 @@ namespace WelreRio.SSISPlus.Tests
             using (var server = new SageSDataServer.SageSDataServer("sage", "secret", "accounts50", "GCRM", "-", Schema))
             {
                 server.Add("tradingAccounts", new XElement(Contract + "tradingAccount", new XElement(Contract + "name", "Acme")));
-                var connection = (WelreRio.Sage.IConnection)Activator.CreateInstance(typeof(SageConnectionManager).Assembly.GetType("WelreRio.Sage.Connection"), true);
-                connection.ServerHost = server.Host;
-                connection.ApplicationName = "accounts50";
-                connection.ContractName = "GCRM";
-                connection.ServerUser = "sage";
-                connection.ServerPassword = "secret";
+                var connection = NewConnection(server.Host);
                 connection.GetType().GetProperty("ConnectionString").SetValue(connection, "");
                 connection.Connect();
                 Assert.Equal(new[] { "Acme" }, Names(connection.GetEntity("tradingAccount")));
             }
+        }
+
+        /// <summary>The runtime's Sage connection (internal; the manager makes it behind its licence check) to the host, as the
+        /// stand-in's user of its accounts50 application and GCRM contract.</summary>
+        static WelreRio.Sage.IConnection NewConnection(string host)
+        {
+            var connection = (WelreRio.Sage.IConnection)Activator.CreateInstance(typeof(SageConnectionManager).Assembly.GetType("WelreRio.Sage.Connection"), true);
+            connection.ServerHost = host;
+            connection.ApplicationName = "accounts50";
+            connection.ContractName = "GCRM";
+            connection.ServerUser = "sage";
+            connection.ServerPassword = "secret";
+            return connection;
         }
 
         static string[] Names(WelreRio.Sage.IEntity entity)

@@ -24,40 +24,19 @@ namespace WelreRio.SSISPlus.Tests
             return connection.PartialClone();
         }
 
-        [Fact]
-        public void Connection_PublishedMessageArrivesOnTheSubscription()
+        // A subscription gets the messages of its topic, and through a wildcard filter those of the topics it matches.
+        [Theory]
+        [InlineData("", "")]
+        [InlineData("/+", "/orders")]
+        public void Connection_PublishedMessageArrivesOnTheSubscription(string filter, string published)
         {
             string topic = "welrerio/mqtt-test/" + Guid.NewGuid().ToString("N");
             WelreRio.MQTT.Connection receiving = Acquire("sub-" + Guid.NewGuid().ToString("N")), sending = Acquire("pub-" + Guid.NewGuid().ToString("N"));
             try
             {
-                IConsumer consumer = receiving.GetConsumer(new Dictionary<string, string>(), topic, true);
+                IConsumer consumer = receiving.GetConsumer(new Dictionary<string, string>(), topic + filter, true);
                 Assert.Null(consumer.Consume(0)); // subscribes
-                sending.GetProducer(new Dictionary<string, string>(), topic, "cm").Produce(Encoding.UTF8.GetBytes("hello"));
-
-                IMessage message = consumer.Consume(5000);
-
-                Assert.NotNull(message);
-                Assert.Equal("hello", Encoding.UTF8.GetString((byte[])message.Value));
-            }
-            finally
-            {
-                receiving.Close();
-                sending.Close();
-            }
-        }
-
-        // A subscription through a wildcard filter gets the messages of the topics it matches.
-        [Fact]
-        public void Connection_MessageOnAWildcardSubscriptionArrives()
-        {
-            string topic = "welrerio/mqtt-test/" + Guid.NewGuid().ToString("N");
-            WelreRio.MQTT.Connection receiving = Acquire("sub-" + Guid.NewGuid().ToString("N")), sending = Acquire("pub-" + Guid.NewGuid().ToString("N"));
-            try
-            {
-                IConsumer consumer = receiving.GetConsumer(new Dictionary<string, string>(), topic + "/+", true);
-                Assert.Null(consumer.Consume(0)); // subscribes
-                sending.GetProducer(new Dictionary<string, string>(), topic + "/orders", "cm").Produce(Encoding.UTF8.GetBytes("hello"));
+                sending.GetProducer(new Dictionary<string, string>(), topic + published, "cm").Produce(Encoding.UTF8.GetBytes("hello"));
 
                 IMessage message = consumer.Consume(5000);
 

@@ -24,19 +24,25 @@ namespace WelreRio.SSISPlus.Tests
             public void FireBreakpointHit(BreakpointTarget breakpointTarget) { }
         }
 
+        /// <summary>Adds a Stream task to the package and gives a run of its action: the licence check at the end of the
+        /// helper's Init refuses; the actions run behind it.</summary>
+        static StreamTask AddTask(Package package, Events events, out Func<bool> run)
+        {
+            var task = (StreamTask)((TaskHost)package.Executables.Add(typeof(StreamTask).AssemblyQualifiedName)).InnerObject;
+            var helper = (TaskHelper)typeof(StreamTask).GetField("task", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
+            run = () => (bool)typeof(StreamTask).GetMethod("ExecuteAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, null);
+            Assert.ThrowsAny<Exception>(() => helper.Init(package.Connections, package.VariableDispenser, events, null, true));
+            return task;
+        }
+
         [Fact]
         public void TransferStream_WrittenText_IsReadBackUpToTheTerminator()
         {
             var package = new Package();
             package.Variables.Add("Stream", false, "User", null);
             package.Variables.Add("Result", false, "User", null);
-            var task = (StreamTask)((TaskHost)package.Executables.Add(typeof(StreamTask).AssemblyQualifiedName)).InnerObject;
             var events = new Events();
-            var helper = (TaskHelper)typeof(StreamTask).GetField("task", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
-            Func<bool> run = () => (bool)typeof(StreamTask).GetMethod("ExecuteAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, null);
-
-            // The licence check at the end of the helper's Init refuses; the actions run behind it.
-            Assert.ThrowsAny<Exception>(() => helper.Init(package.Connections, package.VariableDispenser, events, null, true));
+            var task = AddTask(package, events, out var run);
             task.StreamVariable = "User::Stream";
             task.Action = StreamTask.ActionTypes.Create;
             task.CreateStreamType = StreamTask.CreateStreamTypes.Transfer;
@@ -63,11 +69,8 @@ namespace WelreRio.SSISPlus.Tests
             var package = new Package();
             package.Variables.Add("Stream", false, "User", null);
             package.Variables.Add("Name", false, "User", string.Empty);
-            var task = (StreamTask)((TaskHost)package.Executables.Add(typeof(StreamTask).AssemblyQualifiedName)).InnerObject;
             var events = new Events();
-            var helper = (TaskHelper)typeof(StreamTask).GetField("task", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
-            Func<bool> run = () => (bool)typeof(StreamTask).GetMethod("ExecuteAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, null);
-            Assert.ThrowsAny<Exception>(() => helper.Init(package.Connections, package.VariableDispenser, events, null, true));
+            var task = AddTask(package, events, out var run);
             task.StreamVariable = "User::Stream";
             task.Action = StreamTask.ActionTypes.Create;
             task.CreateStreamType = StreamTask.CreateStreamTypes.Memory;
@@ -111,11 +114,8 @@ namespace WelreRio.SSISPlus.Tests
             package.Variables.Add("Stream", false, "User", null);
             package.Variables.Add("Result", false, "User", null);
             package.Variables.Add("File", false, "User", file);
-            var task = (StreamTask)((TaskHost)package.Executables.Add(typeof(StreamTask).AssemblyQualifiedName)).InnerObject;
             var events = new Events();
-            var helper = (TaskHelper)typeof(StreamTask).GetField("task", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
-            Func<bool> run = () => (bool)typeof(StreamTask).GetMethod("ExecuteAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, null);
-            Assert.ThrowsAny<Exception>(() => helper.Init(package.Connections, package.VariableDispenser, events, null, true));
+            var task = AddTask(package, events, out var run);
             try
             {
                 task.StreamVariable = "User::Stream";

@@ -122,9 +122,7 @@ namespace WelreRio.SSISPlus.Tests
                 source.PreExecute();
                 source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
                 srcDesign.ReleaseConnections();
-                read.CurrentRow = 0;
-                Assert.Equal(1, read.RowCount);
-                Assert.Equal("Apples", read[0]);
+                Assert.Equal(new[] { "Apples" }, ServiceComponentsTests.Rows(read));
             }
             finally
             {

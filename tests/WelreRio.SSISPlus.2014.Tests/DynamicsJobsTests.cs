@@ -97,133 +97,114 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        /// <summary>Runs the test against the CRM stand-in over https, its self-signed certificate trusted meanwhile.</summary>
+        static void OnCrmServer(Action<CrmServer.CrmServer> test)
+        {
+            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            try
+            {
+                using (var server = new CrmServer.CrmServer())
+                    test(server);
+            }
+            finally
+            {
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
+
+        /// <summary>The manager's CRM connection (behind its licence check), connected.</summary>
+        static WelreRio.Dynamics.Crm.IConnection CrmConnection<T>(Flow<T> flow) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent
+        {
+            var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<T>.Inner(flow.Package, "dyn", "m_legacyConnection");
+            connection.Connect();
+            return connection;
+        }
+
         // CRM 3 over https (the loopback server's self-signed certificate is trusted here): behind the manager's licence check
         // its connection connects; the source designs its columns from the entity's metadata and fetches it page by page, and on
         // a FetchXML of its own with a condition (eq, as the connection writes them) fetches only the records that meet it.
         [Fact]
         public void Crm_ManagerConnects_AndTheSourceFetchesTheEntityPageByPage()
         {
-            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
-            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
-            try
+            OnCrmServer(server =>
             {
-                using (var server = new CrmServer.CrmServer())
-                {
-                    server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
-                    foreach (var a in new[] { "Acme:10", "Globex:20", "Initech:30", "Hooli:20" })
-                        server.Insert("account", new Dictionary<string, string> { { "name", a.Split(':')[0] }, { "numberofemployees", a.Split(':')[1] } });
-                    var flow = new Flow<CrmSource>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
-                        "<Property Name='Entity' Value='account'/><Property Name='BatchSize' Value='2'/><Connection Manager='dyn'/>");
-                    Assert.ThrowsAny<Exception>(() => flow.Package.Connections["dyn"].AcquireConnection(null));
-                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmSource>.Inner(flow.Package, "dyn", "m_legacyConnection");
-                    connection.Connect();
-                    Assert.True(connection.IsConnected());
-                    flow.Set("connection", connection);
-                    flow.Design.ReinitializeMetaData();
+                server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
+                foreach (var a in new[] { "Acme:10", "Globex:20", "Initech:30", "Hooli:20" })
+                    server.Insert("account", new Dictionary<string, string> { { "name", a.Split(':')[0] }, { "numberofemployees", a.Split(':')[1] } });
+                var flow = new Flow<CrmSource>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                    "<Property Name='Entity' Value='account'/><Property Name='BatchSize' Value='2'/><Connection Manager='dyn'/>");
+                Assert.ThrowsAny<Exception>(() => flow.Package.Connections["dyn"].AcquireConnection(null));
+                var connection = CrmConnection(flow);
+                Assert.True(connection.IsConnected());
+                flow.Set("connection", connection);
+                flow.Design.ReinitializeMetaData();
 
-                    var rows = flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray();
-                    Assert.Equal(new[] { "Acme|10", "Globex|20", "Initech|30", "Hooli|20" }, rows);
+                var rows = flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray();
+                Assert.Equal(new[] { "Acme|10", "Globex|20", "Initech|30", "Hooli|20" }, rows);
 
-                    // (the run released the connection: connected again, as AcquireConnections would hand it)
-                    connection.Connect();
-                    flow.Set("connection", connection);
-                    flow.Md.CustomPropertyCollection["InputType"].Value = 1;
-                    flow.Md.CustomPropertyCollection["FetchXML"].Value = "<fetch mapping='logical'><entity name='account'><attribute name='name'/>" +
-                        "<attribute name='numberofemployees'/><filter type='and'><condition attribute='numberofemployees' operator='eq' value='20'/></filter></entity></fetch>";
-                    rows = flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray();
-                    Assert.Equal(new[] { "Globex|20", "Hooli|20" }, rows);
-                }
-            }
-            finally
-            {
-                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
-            }
+                // (the run released the connection: connected again, as AcquireConnections would hand it)
+                connection.Connect();
+                flow.Set("connection", connection);
+                flow.Md.CustomPropertyCollection["InputType"].Value = 1;
+                flow.Md.CustomPropertyCollection["FetchXML"].Value = "<fetch mapping='logical'><entity name='account'><attribute name='name'/>" +
+                    "<attribute name='numberofemployees'/><filter type='and'><condition attribute='numberofemployees' operator='eq' value='20'/></filter></entity></fetch>";
+                rows = flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray();
+                Assert.Equal(new[] { "Globex|20", "Hooli|20" }, rows);
+            });
         }
 
         // A CRM 3 float field is a double on the service: its column keeps every digit.
         [Fact]
         public void CrmSource_ReadsAFloatFieldInDoublePrecision()
         {
-            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
-            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
-            try
+            OnCrmServer(server =>
             {
-                using (var server = new CrmServer.CrmServer())
-                {
-                    server.AddEntity("account", new[] { "name", "String" }, new[] { "ratio", "Float" });
-                    server.Insert("account", new Dictionary<string, string> { { "name", "Acme" }, { "ratio", "0.123456789" } });
-                    var flow = new Flow<CrmSource>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
-                        "<Property Name='Entity' Value='account'/><Connection Manager='dyn'/>");
-                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmSource>.Inner(flow.Package, "dyn", "m_legacyConnection");
-                    connection.Connect();
-                    flow.Set("connection", connection);
-                    flow.Design.ReinitializeMetaData();
+                server.AddEntity("account", new[] { "name", "String" }, new[] { "ratio", "Float" });
+                server.Insert("account", new Dictionary<string, string> { { "name", "Acme" }, { "ratio", "0.123456789" } });
+                var flow = new Flow<CrmSource>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                    "<Property Name='Entity' Value='account'/><Connection Manager='dyn'/>");
+                flow.Set("connection", CrmConnection(flow));
+                flow.Design.ReinitializeMetaData();
 
-                    Assert.Equal(new[] { "Acme|0.123456789" }, flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray());
-                }
-            }
-            finally
-            {
-                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
-            }
+                Assert.Equal(new[] { "Acme|0.123456789" }, flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray());
+            });
         }
 
         [Fact]
         public void CrmDestination_CreatesARecordPerRow()
         {
-            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
-            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
-            try
+            OnCrmServer(server =>
             {
-                using (var server = new CrmServer.CrmServer())
-                {
-                    server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
-                    var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
-                        "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
-                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmDestination>.Inner(flow.Package, "dyn", "m_legacyConnection");
-                    connection.Connect();
-                    flow.Set("m_connection", connection);
-                    flow.Design.ReinitializeMetaData();
+                server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
+                var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                    "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
+                flow.Set("m_connection", CrmConnection(flow));
+                flow.Design.ReinitializeMetaData();
 
-                    flow.Write(flow.Input(new[] { "name:DT_WSTR:50", "numberofemployees:DT_I4" }, new object[] { "Acme", 10 }, new object[] { "Globex", 20 }), acquire: false);
+                flow.Write(flow.Input(new[] { "name:DT_WSTR:50", "numberofemployees:DT_I4" }, new object[] { "Acme", 10 }, new object[] { "Globex", 20 }), acquire: false);
 
-                    Assert.Equal(new[] { "Acme:10", "Globex:20" }, server.Records("account").Select(r => r["name"] + ":" + r["numberofemployees"]).ToArray());
-                }
-            }
-            finally
-            {
-                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
-            }
+                Assert.Equal(new[] { "Acme:10", "Globex:20" }, server.Records("account").Select(r => r["name"] + ":" + r["numberofemployees"]).ToArray());
+            });
         }
 
         // Two columns of a row holding the very same string: each is sent with its value.
         [Fact]
         public void CrmDestination_SendsTwoColumnsThatHoldTheSameValue()
         {
-            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
-            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
-            try
+            OnCrmServer(server =>
             {
-                using (var server = new CrmServer.CrmServer())
-                {
-                    server.AddEntity("account", new[] { "name", "String" }, new[] { "accountnumber", "String" });
-                    var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
-                        "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
-                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmDestination>.Inner(flow.Package, "dyn", "m_legacyConnection");
-                    connection.Connect();
-                    flow.Set("m_connection", connection);
-                    flow.Design.ReinitializeMetaData();
+                server.AddEntity("account", new[] { "name", "String" }, new[] { "accountnumber", "String" });
+                var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                    "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
+                flow.Set("m_connection", CrmConnection(flow));
+                flow.Design.ReinitializeMetaData();
 
-                    string value = "A100";
-                    flow.Write(flow.Input(new[] { "name:DT_WSTR:50", "accountnumber:DT_WSTR:50" }, new object[] { value, value }), acquire: false);
+                string value = "A100";
+                flow.Write(flow.Input(new[] { "name:DT_WSTR:50", "accountnumber:DT_WSTR:50" }, new object[] { value, value }), acquire: false);
 
-                    Assert.Equal(new[] { "A100:A100" }, server.Records("account").Select(r => r["name"] + ":" + r["accountnumber"]).ToArray());
-                }
-            }
-            finally
-            {
-                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
-            }
+                Assert.Equal(new[] { "A100:A100" }, server.Records("account").Select(r => r["name"] + ":" + r["accountnumber"]).ToArray());
+            });
         }
 
         // A record built through the legacy entity interface, its field set up and set under a name in other letter case than
@@ -231,30 +212,20 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void Crm_LegacyEntityCreatesARecordWhoseFieldIsNamedInOtherCase()
         {
-            var trusted = System.Net.ServicePointManager.ServerCertificateValidationCallback;
-            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
-            try
+            OnCrmServer(server =>
             {
-                using (var server = new CrmServer.CrmServer())
-                {
-                    server.AddEntity("account", new[] { "name", "String" });
-                    var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
-                        "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
-                    var connection = (WelreRio.Dynamics.Crm.IConnection)Flow<CrmDestination>.Inner(flow.Package, "dyn", "m_legacyConnection");
-                    connection.Connect();
+                server.AddEntity("account", new[] { "name", "String" });
+                var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
+                    "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
+                var connection = CrmConnection(flow);
 
-                    ICrmEntity entity = ((ICrmConnection)connection).ConstructEntity("account");
-                    entity.SetupAttribute("Name", null);
-                    entity.SetAttributeValue("Name", "Acme");
-                    ((ICrmConnection)connection).CreateEntityRecord(entity, false, false);
+                ICrmEntity entity = ((ICrmConnection)connection).ConstructEntity("account");
+                entity.SetupAttribute("Name", null);
+                entity.SetAttributeValue("Name", "Acme");
+                ((ICrmConnection)connection).CreateEntityRecord(entity, false, false);
 
-                    Assert.Equal(new[] { "Acme" }, server.Records("account").Select(r => r["name"]).ToArray());
-                }
-            }
-            finally
-            {
-                System.Net.ServicePointManager.ServerCertificateValidationCallback = trusted;
-            }
+                Assert.Equal(new[] { "Acme" }, server.Records("account").Select(r => r["name"]).ToArray());
+            });
         }
     }
 }

@@ -394,13 +394,8 @@ namespace WelreRio.SqlServer.SSIS
 					if (value != m_type)
 					{
 						m_type = value;
-						config.Connection = null;
+						Connection = null;
 						config.Database = null;
-						if (m_conn != null)
-						{
-							m_conn.Dispose();
-							m_conn = null;
-						}
 					}
 				}
 			}

@@ -441,18 +441,15 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Only the table source depends on the connection's table list; the other source
             // types only drop the columns read from the old connection.
-            if (!rbTable.Checked)
+            if (rbTable.Checked)
             {
-                nvCache = null;
-                ClearColumns();
-                return;
+                this.twConnTable.RemoveAll();
+                this.twConnTable.SelectedIndex = -1;
+                this.twConnTable.Text = string.Empty;
+                // This makes the next drop-down reload the table list from the newly chosen
+                // connection.
+                this.twConnTable.UpdateTableOrViewCombo = true;
             }
-            this.twConnTable.RemoveAll();
-            this.twConnTable.SelectedIndex = -1;
-            this.twConnTable.Text = string.Empty;
-            // This makes the next drop-down reload the table list from the newly chosen
-            // connection.
-            this.twConnTable.UpdateTableOrViewCombo = true;
             nvCache = null;
             ClearColumns();
         }

@@ -81,7 +81,7 @@ namespace App.Formats
                 Regex regex2 = new Regex(StringLookup.ww(""));
                 Attribute = regex.Replace(Attribute, StringLookup.ww("uį"));
                 Attribute = regex2.Replace(Attribute, StringLookup.ww(",ť"));
-                bool flag = this.FormatExists(Attribute.ToLower().Trim());
+                bool flag = this.FormatExists(Attribute.ToLower().Trim(), this.ValidFormats);
                 if (!flag)
                 {
                     string arg = "";
@@ -93,9 +93,9 @@ namespace App.Formats
             return true;
         }
 
-        private bool FormatExists(string SearchVal)
+        private bool FormatExists(string SearchVal, List<string> Formats)
         {
-            foreach (string text in this.ValidFormats)
+            foreach (string text in Formats)
             {
                 bool flag = text.StartsWith(SearchVal);
                 if (flag)
@@ -114,7 +114,7 @@ namespace App.Formats
                 Regex regex2 = new Regex(StringLookup.ww(""));
                 Attribute = regex.Replace(Attribute, StringLookup.ww("v"));
                 Attribute = regex2.Replace(Attribute, StringLookup.ww("e"));
-                bool flag = this.ValidInformats.Any(text => text.StartsWith(Attribute.ToLower().Trim()));
+                bool flag = this.FormatExists(Attribute.ToLower().Trim(), this.ValidInformats);
                 if (!flag)
                 {
                     string arg = "";

@@ -100,7 +100,7 @@ namespace WelreRio.Sas
             p = dx.Replace(p, ".d");
 
             //check for valid SAS format
-            bool valid = GetValidFormat(p.ToLower().Trim());
+            bool valid = GetValidFormat(p.ToLower().Trim(), _validFormats);
 
             if (valid)
             {
@@ -112,25 +112,12 @@ namespace WelreRio.Sas
 
         }
 
-        private bool GetValidFormat(string p)
+        private bool GetValidFormat(string p, List<string> formats)
         {
-            foreach (string v in _validFormats)
+            foreach (string v in formats)
             {
                 // This is a prefix match, so any list entry that begins with the generalized input
                 // makes it valid.
-                if (v.StartsWith(p))
-                {
-                    return true;
-                }
-            }
-
-            return false;
-        }
-
-        private bool GetValidInformat(string p)
-        {
-            foreach (string v in _validInformats)
-            {
                 if (v.StartsWith(p))
                 {
                     return true;
@@ -157,7 +144,7 @@ namespace WelreRio.Sas
             p = dx.Replace(p, "d");
 
             //check for valid SAS format
-            bool valid = GetValidInformat(p.ToLower().Trim());
+            bool valid = GetValidFormat(p.ToLower().Trim(), _validInformats);
 
             if (valid)
             {

@@ -590,10 +590,6 @@ namespace WelreRio.SqlServer.SSIS
             return folders;
         }
 
-        /// <summary>
-        /// Binds with a fixed property set including the MIME content, so every caller downloads
-        /// the full message; a null service throws the not-connected message.
-        /// </summary>
         // Reads a value whose ';' is written as ";;": it runs to the first single ';'.
         private static string GetEscapedParameter(string connectionString, string parameter, object defaultValue)
         {
@@ -602,6 +598,10 @@ namespace WelreRio.SqlServer.SSIS
             return match.Success ? match.Groups[1].Value.Replace(";;", ";") : Convert.ToString(defaultValue);
         }
 
+        /// <summary>
+        /// Binds with a fixed property set including the MIME content, so every caller downloads
+        /// the full message; a null service throws the not-connected message.
+        /// </summary>
         private static EmailMessage GetMailMsg(ExchangeService exch, string mailId)
         {
             if (exch == null)

@@ -62,7 +62,7 @@ namespace WelreRio.Dynamics.Crm
 			if (status.Code != 0)
 				throw new Exception(status.Message);
 
-			// Create returns the new record's id, while update and upsert return the status text.
+			// Create and update return the record's id, while upsert returns the status text.
 			return status.ID;
 		}
 

@@ -809,7 +809,7 @@ namespace WelreRio.SharePoint
 				}
 				
 				// The top-level library list is fetched once per connection and cached; later root
-				// listings never query the server again.
+				// listings read the cache, which only CreateDirectory refreshes after adding a library.
 				m_filesList = _GetFilesList();
 			}
 			catch

@@ -81,8 +81,8 @@ namespace WelreRio.SqlServer.SSIS
 
             // When the same connection is not retained, each caller gets a fresh object with
             // copied settings, so callers never share state. When it is retained, every caller
-            // shares the stored instance, and that instance is also what ReleaseConnection may
-            // dispose.
+            // shares the stored instance, which ReleaseConnection does not dispose because later
+            // acquires return it again.
             if (!RetainSameConnection)
             {
                 c = new Connection();

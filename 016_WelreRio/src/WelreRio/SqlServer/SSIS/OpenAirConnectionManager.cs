@@ -89,8 +89,8 @@ namespace WelreRio.SqlServer.SSIS
 		}
 
 		/// <summary>
-		/// Disposes whatever it is handed, including the shared instance when RetainSameConnection
-		/// is true.
+		/// Disposes whatever it is handed, except the shared instance, which later acquires return
+		/// again when RetainSameConnection is true.
 		/// </summary>
 		public override void ReleaseConnection(object connection)
 		{

@@ -83,8 +83,8 @@ namespace WelreRio.SqlServer.SSIS
         } 
 
 		/// <summary>
-		/// Disposes whatever it is given, including the shared instance when connections are
-		/// retained.
+		/// Disposes whatever it is given, except the shared instance, which later acquires return
+		/// again when connections are retained.
 		/// </summary>
 		public override void ReleaseConnection(object connection)
 		{

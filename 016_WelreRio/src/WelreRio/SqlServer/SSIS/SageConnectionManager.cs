@@ -91,8 +91,8 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Disposes whatever was handed back, which includes the shared instance when connections
-        /// are retained.
+        /// Disposes whatever was handed back, except the shared instance, which later acquires
+        /// return again when connections are retained.
         /// </summary>
         public override void ReleaseConnection(object connection)
         {

@@ -70,8 +70,8 @@ namespace WelreRio.SqlServer.SSIS
     }
 
     /// <summary>
-    /// Also disposes the shared instance when RetainSameConnection is set, because
-    /// AcquireConnection returns that same object.
+    /// Disposes whatever is released, except the shared instance, which later acquires return
+    /// again when RetainSameConnection is set.
     /// </summary>
     public override void ReleaseConnection(object connection)
     {

@@ -63,8 +63,8 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Does nothing while RetainSameConnection is true, so a retained connection stays open
-        /// until the flag is turned off.
+        /// Does nothing while RetainSameConnection is true; only a non-retained connection (or
+        /// Dispose) releases the factory.
         /// </summary>
         public void Close()
         {

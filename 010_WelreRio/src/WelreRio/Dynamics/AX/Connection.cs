@@ -105,15 +105,7 @@ namespace WelreRio.Dynamics.AX
         {
             if (!RetainSameConnection)
             {
-                lock (this)
-                {
-                    if (IsConnected())
-                    {
-                        m_connector.Dispose();
-                        m_connector = null;
-                        m_tables = null;
-                    }
-                }
+                Dispose();
             }
         }
 

@@ -32,9 +32,10 @@ namespace WelreRio.SqlServer.SSIS
 
         public void Dispose()
         {
-            if (IsConnected()) Close();
             lock (this)
             {
+                // Disposing the factory also ends the wrapper's cache handle, so the wrapper
+                // is dropped in the same locked step.
                 if (m_cacheFactory != null)
                 {
                     m_cacheFactory.Dispose();
@@ -70,17 +71,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             if (!RetainSameConnection)
             {
-                lock (this)
-                {
-                    // Disposing the factory also ends the wrapper's cache handle, so the wrapper
-                    // is dropped in the same locked step.
-                    if (m_cacheFactory != null)
-                    {
-                        m_cacheFactory.Dispose();
-                        m_cacheFactory = null;
-                    }
-                    m_cacheObject = null;
-                }
+                Dispose();
             }
         }
 

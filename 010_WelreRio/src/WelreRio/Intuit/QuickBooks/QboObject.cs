@@ -120,16 +120,14 @@ namespace WelreRio.Intuit.QuickBooks
           ++i;
           thisType = _GetItemType(pi, parts[i]);
 
+          // SET CHOICE
+          Connection.SetChoice(result, "ItemElementName", parts[i]);
+
           if(!IsComplexType(thisType))
           {
-            // SET CHOICE
-            Connection.SetChoice(result, "ItemElementName", parts[i]);
-
             pi.SetValue(result, _GetTypedValue(thisType, value), null);
             return;
           }
-
-          Connection.SetChoice(result, "ItemElementName", parts[i]);
         }
 
         object next = pi.GetValue(result, null);

@@ -107,17 +107,16 @@ namespace WelreRio.Intuit.QuickBooks
 					i++;
 					objType = GetBaseType(pInfo, names[i]);
 
-					// if there is still next name and type of item element is not ComplexType
 					// we need to set the item choice to the next name
 					// and the next name is the element name (xml)
+					Connection.SetChoice(o, Res.Connections.Constants_ItemElementName, new object[] { names[i] });
+
+					// if type of item element is not ComplexType the value is set right away
 					if (!IsComplexType(objType))
 					{
-						Connection.SetChoice(o, Res.Connections.Constants_ItemElementName, new object[] { names[i] });
 						pInfo.SetValue(o, Convert(objType, val), null);
 						return;
 					}
-
-					Connection.SetChoice(o, Res.Connections.Constants_ItemElementName, new object[] { names[i] });
 				}
 				
 				object obj2 = pInfo.GetValue(o, null);

@@ -197,16 +197,6 @@ namespace WelreRio.SqlServer.SSIS
                 if (string.IsNullOrEmpty(DataFlowLink) == false)
                 {
                     _LoadSharedDataFlow(rootElement, pEvents);
-
-                    // Load dynamic components.
-                    Microsoft.SqlServer.MSXML6.IXMLDOMNode linkedNode = rootElement.selectSingleNode("ArrayOfDynamicComponentProperties");
-                    if (linkedNode != null)
-                    {
-                        XmlDocument linkedDoc = new XmlDocument();
-                        linkedDoc.LoadXml(linkedNode.xml);
-                        DynamicComponents = (DynamicComponentProperties[])Utils.DeserializeObject(linkedDoc,
-                            typeof(DynamicComponentProperties[]));
-                    }
                 }
                 else
                 {
@@ -220,16 +210,16 @@ namespace WelreRio.SqlServer.SSIS
                     // reported as a load error.
                     doc.LoadXml(rootElement.selectSingleNode("ScriptProject").xml);
                     ScriptTask.LoadFromXML(doc.DocumentElement, events);
+                }
 
-                    // Load dynamic components.
-                    Microsoft.SqlServer.MSXML6.IXMLDOMNode node = rootElement.selectSingleNode("ArrayOfDynamicComponentProperties");
-                    if (node != null)
-                    {
-                        doc = new XmlDocument();
-                        doc.LoadXml(node.xml);
-                        DynamicComponents = (DynamicComponentProperties[])Utils.DeserializeObject(doc,
-                            typeof(DynamicComponentProperties[]));
-                    }
+                // Load dynamic components.
+                Microsoft.SqlServer.MSXML6.IXMLDOMNode node = rootElement.selectSingleNode("ArrayOfDynamicComponentProperties");
+                if (node != null)
+                {
+                    XmlDocument componentsDoc = new XmlDocument();
+                    componentsDoc.LoadXml(node.xml);
+                    DynamicComponents = (DynamicComponentProperties[])Utils.DeserializeObject(componentsDoc,
+                        typeof(DynamicComponentProperties[]));
                 }
             }
             catch (Exception x)

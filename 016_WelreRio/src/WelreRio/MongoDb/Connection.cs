@@ -54,14 +54,10 @@ namespace WelreRio.MongoDb
                     : SqlServer.SSIS.MongoDbConnectionManager.AuthenticationTypes.Basic;
 
             var options = new List<string>();
+            Host = string.Join("", url.Servers.Select(s => s.Host + ":" + s.Port));
             if (!string.IsNullOrEmpty(url.ReplicaSetName))
             {
-                Host = string.Join("", url.Servers.Select(s => s.Host + ":" + s.Port));
                 options.Add("" + url.ReplicaSetName);
-            }
-            else
-            {
-                Host = string.Join("", url.Servers.Select(s => s.Host + ":" + s.Port));
             }
 
             Username = url.Username;

@@ -1900,14 +1900,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// The received flag is set to true when the batch has messages and to false for an
 			// empty batch; the batch variable still receives an empty result.
-			if (messageBatch.Count > 0)
-			{
-				SetVariableValue(MessageIsReceivedVariable, true);
-			}
-			else
-			{
-				SetVariableValue(MessageIsReceivedVariable, false);
-			}
+			SetVariableValue(MessageIsReceivedVariable, messageBatch.Count > 0);
 
 			// Write the entire batch as variable value binary encoded
 			Variables varMessage = m_Helper.GetVariable(BatchMessagesVariable, true);

@@ -74,7 +74,6 @@ namespace WelreRio.SqlServer.SSIS
 		private TdUtils.ColumnData[]                    m_colData;
 		private int                                     m_indLen;                  // length of indicator bits
 		private byte[]                                  m_rowBuf;                  // send buffer
-		private decimal                                 m_destScale;               // for decimals
 
 		public TeradataDestination()
 		{
@@ -224,7 +223,6 @@ namespace WelreRio.SqlServer.SSIS
 			m_colData = null;
 			m_indLen = 0;
 			m_rowBuf = null;
-			m_destScale = 0;
 		}
 
 		public override DTSValidationStatus Validate()
@@ -1036,16 +1034,14 @@ namespace WelreRio.SqlServer.SSIS
 						byte[] dataBuf = new byte[col.Size];
 						decimal decimalValue = buffer.GetDecimal(col.Index);
 
-						{
-							// Initialize destination scale factor
-							byte inputScale = System.Buffer.GetByte(decimal.GetBits(decimalValue), 14);
-							if (col.Scale - inputScale < 0)
-								throw new ArgumentOutOfRangeException(col.Name, 
-									string.Format("{0} overflows destination column.", decimalValue));
-							m_destScale = Convert.ToDecimal(1.ToString(string.Format("N{0}", col.Scale - inputScale)));
-						}
+						// Destination scale factor for this value
+						byte inputScale = System.Buffer.GetByte(decimal.GetBits(decimalValue), 14);
+						if (col.Scale - inputScale < 0)
+							throw new ArgumentOutOfRangeException(col.Name, 
+								string.Format("{0} overflows destination column.", decimalValue));
+						decimal destScale = Convert.ToDecimal(1.ToString(string.Format("N{0}", col.Scale - inputScale)));
 
-						int[] bits = decimal.GetBits(decimalValue * m_destScale);
+						int[] bits = decimal.GetBits(decimalValue * destScale);
 						for (int j = 0; j < col.Size; j += 4)
 						{
 							if (j < 3 * 4)

@@ -212,13 +212,9 @@ namespace WelreRio.SqlServer.SSIS
 
 		public bool Read()
 		{
-			bool bResult = false;
-
 			// NextRow returns false once this buffer has no more rows, so the bulk copy stops at
 			// the end of this buffer rather than the whole flow.
-			bResult = this.m_buffer.NextRow();
-
-			return bResult;
+			return this.m_buffer.NextRow();
 		}
 
 		/// <summary>

@@ -196,7 +196,7 @@ namespace WelreRio.SqlServer.SSIS
 				if (this.IsTop && type.Name.Equals(valueStr, StringComparison.OrdinalIgnoreCase))
 					return;
 
-				if (this.IsTop && !type.Name.Equals(valueStr, StringComparison.OrdinalIgnoreCase))
+				if (this.IsTop)
 				{
 					Type type1 = Array.Find(NetSuiteSearchDesigner.g_types, item => item.Name.Equals(valueStr, StringComparison.OrdinalIgnoreCase));
 					this.Search = type1.GetConstructor(new Type[]{}).Invoke(new object[]{});

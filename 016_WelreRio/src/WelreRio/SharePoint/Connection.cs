@@ -1334,8 +1334,9 @@ namespace WelreRio.SharePoint
 			if (files.Length == 0)
 				throw new Exception(String.Format(Res.Common.ObjectNotFound_1P, fileName));
 			// The prefix query can also return siblings whose names start with this one.
+			String target = fileName.TrimEnd(System.IO.Path.AltDirectorySeparatorChar);
 			foreach (IFileInfo file in files)
-				if (String.Equals(file.FullName.TrimEnd(System.IO.Path.AltDirectorySeparatorChar), fileName.TrimEnd(System.IO.Path.AltDirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
+				if (String.Equals(file.FullName.TrimEnd(System.IO.Path.AltDirectorySeparatorChar), target, StringComparison.OrdinalIgnoreCase))
 					return (FileInfo)file;
 			throw new Exception(String.Format(Res.Common.ObjectNotFound_1P, fileName));
 		}

@@ -316,12 +316,7 @@ namespace WelreRio.SqlServer.SSIS
 				case DataType.DT_BYTES:
 					byte[] btBytes = m_buffer.GetBytes(idxBuf);
 					if(buffer != null)
-					{
-						long cMaxCopyBytes = btBytes.Length - fieldOffset;
-						if(cMaxCopyBytes < length)
-							length = (int)cMaxCopyBytes;
-						Array.Copy(btBytes, fieldOffset, buffer, bufferoffset, length);
-					}
+						Array.Copy(btBytes, fieldOffset, buffer, bufferoffset, Math.Min((long)length, btBytes.Length - fieldOffset));
 					
 					// For DT_BYTES the reported length is the length of this value.
 					dataLength = btBytes.Length;

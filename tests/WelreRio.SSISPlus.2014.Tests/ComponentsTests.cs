@@ -143,6 +143,53 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "Id", "Date" }, order.Elements().Select(e => e.Name.LocalName).ToArray());
         }
 
+        static string[] ImportXsd(string xsd, params string[] includedFiles)
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "xsd-" + Guid.NewGuid().ToString("N"))).FullName;
+            for (int i = 0; i < includedFiles.Length; i += 2)
+                File.WriteAllText(Path.Combine(dir, includedFiles[i]), includedFiles[i + 1]);
+            File.WriteAllText(Path.Combine(dir, "main.xsd"), xsd);
+            var importer = new XsdSchemaImporter(false) { Mode = ComponentMode.Destination };
+            Assert.True(importer.ImportXsdSchema(importer.ReadSchema(Path.Combine(dir, "main.xsd")), dir));
+            return importer.Inputs.Select(i => i.Name + ": " + string.Join(", ", i.Columns.Select(c => c.Name))).ToArray();
+        }
+
+        const string XsdHead = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'>";
+
+        [Fact]
+        public void XsdSchemaImporter_MergesNestedIncludesByBareFileName_AndPassesImports()
+        {
+            var inputs = ImportXsd(XsdHead + "<xs:import namespace='urn:other'/><xs:include schemaLocation='a.xsd'/>" +
+                "<xs:element name='Orders'><xs:complexType><xs:sequence><xs:element ref='Order' maxOccurs='unbounded'/>" +
+                "</xs:sequence></xs:complexType></xs:element></xs:schema>",
+                "a.xsd", XsdHead + "<xs:include schemaLocation='b.xsd'/></xs:schema>",
+                "b.xsd", XsdHead + "<xs:element name='Order'><xs:complexType><xs:sequence><xs:element name='Id' type='xs:int'/></xs:sequence></xs:complexType></xs:element></xs:schema>");
+
+            Assert.Contains("OrdersOrder: Order/Id", inputs);
+        }
+
+        [Fact]
+        public void XsdSchemaImporter_GivesMixedContentOutsideAnyInputAColumnOfTheRootInput()
+        {
+            var inputs = ImportXsd(XsdHead +
+                "<xs:element name='Doc'><xs:complexType><xs:sequence><xs:element name='Para'><xs:complexType mixed='true'><xs:sequence>" +
+                "<xs:element name='B' type='xs:string'/></xs:sequence></xs:complexType></xs:element>" +
+                "</xs:sequence></xs:complexType></xs:element></xs:schema>");
+
+            Assert.Contains("Root Name: Doc/Para, Doc/Para/B", inputs);
+        }
+
+        [Fact]
+        public void XsdSchemaImporter_MergesTheBaseTypesElementsIntoAnExtensionThatAddsOnlyAttributes()
+        {
+            var inputs = ImportXsd(XsdHead +
+                "<xs:complexType name='Base'><xs:sequence><xs:element name='Id' type='xs:int'/></xs:sequence></xs:complexType>" +
+                "<xs:complexType name='Derived'><xs:complexContent><xs:extension base='Base'><xs:attribute name='Kind' type='xs:string'/>" +
+                "</xs:extension></xs:complexContent></xs:complexType><xs:element name='Item' type='Derived'/></xs:schema>");
+
+            Assert.Contains("Root Name: Item!Kind, Item/Id", inputs);
+        }
+
         [Fact]
         public void ZipTask_IsRefusedWithoutLicence_AndBehindTheCheckZipsTheSourceFile()
         {

@@ -75,7 +75,7 @@ namespace WelreRio.SqlServer.SSIS
             // For now resorting to reflection
             if (string.IsNullOrEmpty(returnValue) && xmlSchemaObject != null)
             {
-                var propertyInfo = xmlSchemaObject.GetType().GetProperty("QualifiedName");
+                var propertyInfo = xmlSchemaObject.GetType().GetProperty("Name");
                 if (propertyInfo != null)
                     returnValue = propertyInfo.GetValue(xmlSchemaObject, null) as string;
             }

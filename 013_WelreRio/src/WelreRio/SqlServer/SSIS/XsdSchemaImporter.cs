@@ -50,6 +50,7 @@ namespace WelreRio.SqlServer.SSIS
         private List<string> arrayXPaths;
         private List<string> flatenedXPathes;
         private TreeNode rootNode;
+        private HashSet<string> includedSchemaPaths;
 
         public XsdSchemaImporter(bool interactive)
         {
@@ -111,6 +112,7 @@ namespace WelreRio.SqlServer.SSIS
                 XmlSchema current = schema;
 
                 // parse and add relative schemas
+                includedSchemaPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 ParseIncludes(current, schema, xsdFolderPath);
 
                 // parse and patch referenced types
@@ -405,13 +407,15 @@ namespace WelreRio.SqlServer.SSIS
             var çhildren = schemaInclude.Includes;
             foreach (var child in çhildren)
             {
-                string filePath = ((XmlSchemaInclude)child).SchemaLocation;
-                // A bare file name is resolved against the including schema's folder by plain
-                // concatenation, so pathDir must end with a directory separator.
-                // Path.GetDirectoryName drops the trailing separator, so nested includes resolved
-                // through line 398 get no separator between folder and file name.
+                string filePath = ((XmlSchemaExternal)child).SchemaLocation;
+                if (string.IsNullOrEmpty(filePath))
+                    continue;
+                // A bare file name is resolved against the including schema's folder.
                 if (Path.GetDirectoryName(filePath) == string.Empty)
-                    filePath = string.Format("{0}{1}", pathDir, filePath);
+                    filePath = Path.Combine(pathDir ?? string.Empty, filePath);
+                // Each file is merged only once, so circular includes stop at the first repeat.
+                if (!includedSchemaPaths.Add(Path.GetFullPath(filePath)))
+                    continue;
                 // In interactive mode ReadSchema returns null on syntax errors, and the next line
                 // then throws NullReferenceException, which reaches ImportXsdSchema's catch.
                 var childSchema = ReadSchema(filePath);
@@ -424,8 +428,7 @@ namespace WelreRio.SqlServer.SSIS
                         i.Parent = schema;
                     }
                 }
-                // Nested includes are merged into the same root schema; circular includes recurse
-                // without end.
+                // Nested includes are merged into the same root schema.
                 ParseIncludes(schema, childSchema, Path.GetDirectoryName(filePath));
             }
 
@@ -547,7 +550,8 @@ namespace WelreRio.SqlServer.SSIS
                 // check for recursive/self referencial element
                 if ((parentSchemaType != null) && !string.IsNullOrWhiteSpace(parentTypeName) && (parentTypeName == complexType.Name))
                 {
-                    // The user is asked only at the first level of recursion; deeper levels
+                    // In interactive mode the user is asked only at the first level of recursion,
+                    // otherwise the prompt's default is used; deeper levels
                     // inherit the answer through maxSelfRefDepth and count it down by one per
                     // nesting.
                     if (!maxSelfRefDepth.HasValue)
@@ -556,7 +560,9 @@ namespace WelreRio.SqlServer.SSIS
                         int depth;
                         do
                         {
-                            res = Interaction.InputBox(string.Format(Res.XmlDestination.SelfReferential_3P, elem.Name, currentSchemaObject?.GetXPath(), complexType.Name), Res.XmlDestination.SelfReferentialTitle, "5", -1, -1);
+                            res = interactive ? Interaction.InputBox(string.Format(Res.XmlDestination.SelfReferential_3P, elem.Name, currentSchemaObject?.GetXPath(), complexType.Name), Res.XmlDestination.SelfReferentialTitle, "5", -1, -1) : "5";
+                            if (string.IsNullOrEmpty(res))
+                                throw new OperationCanceledException();
                         }
                         while (!int.TryParse(res, out depth) || ((depth < 0) || (depth > 5)));
                         remainingDepth = depth;
@@ -708,7 +714,7 @@ namespace WelreRio.SqlServer.SSIS
                         {
                             XmlSchemaAttribute attribute2 = (XmlSchemaAttribute)ResolvePatchReference(elementSchemaParent, collection, ind + i, xsa);
                             XmlQualifiedName attrSchemaTypeName = attribute2.SchemaTypeName;
-                            if ((attrSchemaTypeName.Namespace == rootSchema.TargetNamespace) || (string.IsNullOrWhiteSpace(attrSchemaTypeName.Namespace) && string.IsNullOrWhiteSpace(rootSchema.TargetNamespace)))
+                            if (!attrSchemaTypeName.IsEmpty && ((attrSchemaTypeName.Namespace == rootSchema.TargetNamespace) || (string.IsNullOrWhiteSpace(attrSchemaTypeName.Namespace) && string.IsNullOrWhiteSpace(rootSchema.TargetNamespace))))
                             {
                                 XmlSchemaSimpleType xsst;
                                 if ((xsst = schemaObjectsByName[attrSchemaTypeName.Name] as XmlSchemaSimpleType) != null)
@@ -924,6 +930,7 @@ namespace WelreRio.SqlServer.SSIS
                     attr.Parent = elementType;
                 }
 
+                PatchAttributeCollection(rootSchema, extension, extension.Attributes, schemaObjectsByName);
                 foreach (XmlSchemaObject o in extension.Attributes)
                 {
                     XmlSchemaAttribute attr = (XmlSchemaAttribute)o;
@@ -949,8 +956,19 @@ namespace WelreRio.SqlServer.SSIS
                             collection = elementSchemaChoice.Items;
                     }
                 }
-                // When the extension had no particle there is no target collection, so the base
-                // type's elements are silently not merged.
+                // A base type that itself extends another type keeps its own particle in its extension.
+                XmlSchemaComplexContent xsccBase;
+                if ((xsct2.Particle == null) && ((xsccBase = xsct2.ContentModel as XmlSchemaComplexContent) != null) && (xsccBase.Content is XmlSchemaComplexContentExtension xscceBase))
+                    xsct2.Particle = xscceBase.Particle;
+                // When the extension had no particle, an empty sequence is created to receive the
+                // base type's elements.
+                if ((collection == null) && (xsct2.Particle != null))
+                {
+                    elementSchemaSequence = new XmlSchemaSequence();
+                    elementType.Particle = elementSchemaSequence;
+                    elementSchemaSequence.Parent = elementType;
+                    collection = elementSchemaSequence.Items;
+                }
                 if (collection != null)
                 {
                     XmlSchemaSequence baseSequence;
@@ -1080,8 +1098,13 @@ namespace WelreRio.SqlServer.SSIS
         {
             // clone schema object in new schema
             string typeName = xsstlList.ItemTypeName.Name;
-            // Throws KeyNotFoundException when the list's item type is not a top-level definition,
-            // for example a built-in type.
+            // A list whose item type is not a top-level definition, for example a built-in or
+            // inline type, is mapped to a string like a union.
+            if (!schemaObjectsByName.ContainsKey(typeName))
+            {
+                PatchUnion(schemaObject, null, schemaObjectsByName);
+                return;
+            }
             XmlSchemaObject so = schemaObjectsByName[typeName];
             string schema = ConvertSchemaToString(new XmlSchema() { Items = { so } });
             validationErrors = new StringBuilder();
@@ -1185,12 +1208,12 @@ namespace WelreRio.SqlServer.SSIS
                         XmlSchemaGroupRef xgrRef;
                         if ((xgrRef = elem as XmlSchemaGroupRef) != null)
                         {
-                            // The index is taken from the group's own sequence, not from the
-                            // target collection, so elements of a nested group reference are
-                            // inserted by that position in the target rather than after the ones
-                            // just inserted.
-                            int ind1 = xssqSequenceRef.Items.IndexOf(xgrRef);
+                            // Elements of a nested group reference follow the ones just inserted:
+                            // appended for a direct array, otherwise at the running index.
+                            int ind1 = isDirectArray ? collection.Count : ind;
                             PatchGroupRef(rootSchema, currentParent, parentSchemaType, parentTypeName, collection, xgrRef, ref ind1, schemaObjectsByName, maxSelfRefDepth);
+                            if (!isDirectArray)
+                                ind = ind1;
                         }
                     }
                 }
@@ -1236,7 +1259,16 @@ namespace WelreRio.SqlServer.SSIS
                                 {
                                     XmlSchemaElement schemaElement = new XmlSchemaElement() { Name = elem.Name, Parent = elem.Parent };
                                     RefreshColumn xssSimpleSchema = CreateColumn(schemaElement);
-                                    GetInput(elemNode).Columns.Add(xssSimpleSchema);
+                                    XmlInputOutput mixedInput = GetInput(elemNode);
+                                    if (mixedInput == null)
+                                    {
+                                        TreeNode wrapperNode = GetRoot(elemNode).Nodes[0];
+                                        XmlSchemaElement rootElement = wrapperNode.GetElementWrapper().XmlSchemaObject as XmlSchemaElement;
+                                        mixedInput = CreateInput(rootElement, true);
+                                        inputs.Insert(0, mixedInput);
+                                        SetupInputNode(rootElement, mixedInput, wrapperNode);
+                                    }
+                                    mixedInput.Columns.Add(xssSimpleSchema);
                                 }
                             }
 

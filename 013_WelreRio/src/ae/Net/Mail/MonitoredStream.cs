@@ -111,7 +111,7 @@ namespace AE.Net.Mail
 		/// </summary>
 		public override int Read(byte[] buffer, int offset, int count)
 		{
-			var start = Length;
+			var start = Position;
 			var data = new byte[count];
 			var read = BaseStream.Read(data, 0, count);
 

@@ -455,15 +455,15 @@ namespace ae.a
 					this.arh.va.a,
 					new Sa.h(this.arh.va, delegate(I instruction)
 					{
-						// Same checked narrowing as the byte case. For uint, the int source on the
-						// next line is cast directly, so any negative int overflows.
+						// Same checked narrowing as the byte case. For uint, the int source is
+						// reinterpreted as unsigned, so no int value overflows.
 						I value = this.bbw();
 						int kind = value.b;
 						uint result;
 						switch (kind)
 						{
 						case 17:
-							result = checked((uint)((R)value).a);
+							result = unchecked((uint)((R)value).a);
 							break;
 						case 23:
 							result = checked((uint)(ulong)((S)value).a);
@@ -1049,7 +1049,7 @@ namespace ae.a
 				},
 				{
 					this.arh.Jc.a,
-					new Sa.h(this.arh.kc, new Sa.g(this.avi))
+					new Sa.h(this.arh.Jc, new Sa.g(this.avi))
 				},
 				{
 					this.arh.jc.a,

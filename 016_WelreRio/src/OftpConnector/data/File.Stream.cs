@@ -160,7 +160,16 @@ namespace OftpConnector.data
                 lastData                    -= 4;
 
                 lock (bufSyncObj)
-                    mainStream.Read(dataBuf, 0, lastData);
+                {
+                    int got = 0;
+                    while (got < lastData)
+                    {
+                        int n = mainStream.Read(dataBuf, got, lastData - got);
+                        if (n == 0)
+                            throw new EndOfStreamException();
+                        got += n;
+                    }
+                }
             }
             else if (realSize + count > lastData)
                     throw new OverflowException();

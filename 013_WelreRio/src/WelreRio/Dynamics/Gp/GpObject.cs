@@ -148,11 +148,11 @@ namespace WelreRio.Dynamics.Gp
                     // is consumed here rather than read as a property.
                     ++i;
                     type = Connection.GetGpType(nameParts[i]);
-                    // A simple choice is an enum value stored directly in Item, which ends the
-                    // walk even if segments remain.
+                    // A simple choice (an enum, a string or a number) is stored directly in Item,
+                    // which ends the walk even if segments remain.
                     if (!GpObject.IsComplexType(type))
                     {
-                        Utils.SetProperty(parent, "Item", value == null ? null : Enum.Parse(type, value.ToString()));
+                        Utils.SetProperty(parent, "Item", value == null ? null : type.IsEnum ? Enum.Parse(type, value.ToString()) : Convert.ChangeType(value, type));
                         return;
                     }
                 }
@@ -341,7 +341,7 @@ namespace WelreRio.Dynamics.Gp
                 else
                 {
                     object item = Utils.GetProperty(objects[objects.Length - 1], GetKeyName());
-                    lastId = (string)Utils.GetProperty(item, "Value");
+                    lastId = Convert.ToString(Utils.GetProperty(item, "Value"));
                 }
             }
 

@@ -126,7 +126,7 @@ namespace WelreRio.Dynamics.Gp
 					t = Connection.GetGpType(names[i]);
 					if(!IsComplexType(t))
 					{
-						SqlServer.SSIS.Utils.SetProperty(po, "Item", Enum.Parse(t, propertyValue.ToString()));
+						SqlServer.SSIS.Utils.SetProperty(po, "Item", t.IsSubclassOf(typeof(Enum)) ? Enum.Parse(t, propertyValue.ToString()) : Convert.ChangeType(propertyValue, t));
 						return;
 					}
 				}
@@ -208,7 +208,7 @@ namespace WelreRio.Dynamics.Gp
 		
 			// Values are turned into column-friendly strings: enums by name, string arrays
 			// comma-joined, complex values as XML.
-			t = GetElementType(prop.PropertyType);
+			t = prop.Name.Equals("Item") ? t : GetElementType(prop.PropertyType);
 			if(t.IsSubclassOf(typeof(Enum)))
 				oo = oo.ToString();
 			else if(t == typeof(string[]))
@@ -287,7 +287,7 @@ namespace WelreRio.Dynamics.Gp
 				else
 				{
 					object lastItem = SqlServer.SSIS.Utils.GetProperty(results[results.Length - 1], GetKeyProperty());
-					nextRetrieval = (string)SqlServer.SSIS.Utils.GetProperty(lastItem, "Item");
+					nextRetrieval = Convert.ToString(SqlServer.SSIS.Utils.GetProperty(lastItem, "Item"));
 				}
 			}
 			

@@ -521,12 +521,12 @@ namespace WelreRio.Dynamics.Nav
                 string domain = WelreRio.SqlServer.SSIS.Utils.GetDomainFromUser(ref userName);
                 service.Credentials = new NetworkCredential(userName, ServerPassword, domain);
             }
-            // With sharing on, all authenticated connections of this process go into the "NAV"
-            // connection group.
+            // With sharing on, the authenticated connections of this process go into a "NAV"
+            // connection group per server user.
             service.UnsafeAuthenticatedConnectionSharing = ConnectionSharing;
             if (ConnectionSharing)
             {
-                service.ConnectionGroupName = "NAV";
+                service.ConnectionGroupName = "NAV:" + ServerUser;
             }
 
             if (!String.IsNullOrEmpty(ProxyHost))

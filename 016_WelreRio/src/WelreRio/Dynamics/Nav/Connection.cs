@@ -498,13 +498,13 @@ namespace WelreRio.Dynamics.Nav
 				string domainFromUser = Utils.GetDomainFromUser(ref serverUser);
 				navService.Credentials = new NetworkCredential(serverUser, this.ServerPassword, domainFromUser);
 			}
-			// Authenticated connection sharing is only turned on together with a fixed connection
-			// group name, so pooled authenticated sockets are shared only among services of this
-			// connector.
+			// Authenticated connection sharing is only turned on together with a connection
+			// group name per server user, so pooled authenticated sockets are shared only among
+			// services of this connector that use the same user.
 			navService.UnsafeAuthenticatedConnectionSharing = this.ConnectionSharing;
 			if (this.ConnectionSharing)
 			{
-				navService.ConnectionGroupName = "DynamicsNAV";
+				navService.ConnectionGroupName = "DynamicsNAV:" + this.ServerUser;
 			}
 			if (!string.IsNullOrEmpty(this.ProxyHost))
 			{
@@ -617,8 +617,11 @@ namespace WelreRio.Dynamics.Nav
 				XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
 				xmlNamespaceManager.AddNamespace("atom", "http://www.w3.org/2005/Atom");
 				xmlNamespaceManager.AddNamespace("d", "http://schemas.microsoft.com/ado/2007/08/dataservices");
+				xmlNamespaceManager.AddNamespace("edmx", xmlDocument.DocumentElement.NamespaceURI);
+				XmlNode schemaNode = xmlDocument.SelectSingleNode("//*[local-name()='Schema']");
+				xmlNamespaceManager.AddNamespace("edm", (schemaNode != null) ? schemaNode.NamespaceURI : xmlDocument.DocumentElement.NamespaceURI);
 				// Only properties of the entity type whose name matches the page are listed. The
-				// prefixes edmx and edm are used here as they stand.
+				// prefixes edmx and edm take the namespaces of the root and Schema elements.
 				foreach (XmlElement xmlElement in xmlDocument.SelectNodes(string.Format("/edmx:Edmx/edmx:DataServices/edm:Schema/edm:EntityType[@Name='{0}']/edm:Property", page), xmlNamespaceManager))
 				{
 					string attribute = xmlElement.GetAttribute("Type");

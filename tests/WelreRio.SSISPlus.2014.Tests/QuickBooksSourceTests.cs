@@ -133,6 +133,16 @@ namespace WelreRio.SSISPlus.Tests
         // The source sends the query it keeps to QuickBooks and outputs only the objects that it selects: customers whose name
         // starts with "a" (active ones, the default), accounts of all statuses in the name range C..Q.
         [Fact]
+        public void QbConnection_AnEmptyConnectionStringKeepsTheServerLoginAndApplication()
+        {
+            var connection = new Connection { ConnectionString = "DeploymentType=Premise;ServerHost=qb.example:8080;ServerLogin=ssis;ApplicationID=app1;" };
+
+            connection.ConnectionString = string.Empty;
+
+            Assert.Equal(new[] { "qb.example:8080", "ssis", "app1" }, new[] { connection.ServerHost, connection.ServerLogin, connection.ApplicationID });
+        }
+
+        [Fact]
         public void QbSource_ReadsOnlyTheObjectsItsQuerySelects()
         {
             OnCompany(Company, port =>

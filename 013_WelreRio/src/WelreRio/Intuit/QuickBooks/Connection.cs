@@ -560,10 +560,10 @@ namespace WelreRio.Intuit.QuickBooks
 				// Rule for this branch: an argument equal to its default keeps the current
 				// property value.
 				DeploymentType = (deploymentType == QbConnectionManager.DeploymentTypes.Premise) ? DeploymentType : deploymentType;
-				ServerHost = (serverHost == Consts.DefaultServerUrl) ? ServerHost : serverHost;
-				ServerLogin = (serverLogin == Consts.DefaultServerLogin) ? ServerLogin : serverLogin;
+				ServerHost = (string.IsNullOrEmpty(serverHost) || serverHost == Consts.DefaultServerUrl) ? ServerHost : serverHost;
+				ServerLogin = (string.IsNullOrEmpty(serverLogin) || serverLogin == Consts.DefaultServerLogin) ? ServerLogin : serverLogin;
 				ServerKey = (string.IsNullOrEmpty(serverKey)) ? ServerKey : serverKey;
-				ApplicationID = (appId == Consts.DefaultAppID) ? ApplicationID : appId;
+				ApplicationID = (string.IsNullOrEmpty(appId) || appId == Consts.DefaultAppID) ? ApplicationID : appId;
 				ServerTimeout = (timeout == Consts.DefaultServerTimeout) ? ServerTimeout : timeout;
 				// When the argument is true, the current value is kept; only false overwrites it.
 				RetainSameConnection = (retainSameConnection) ? RetainSameConnection : retainSameConnection;

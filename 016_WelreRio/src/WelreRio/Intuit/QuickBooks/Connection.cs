@@ -562,10 +562,10 @@ namespace WelreRio.Intuit.QuickBooks
                 DeploymentType = deploymentType == QbConnectionManager.DeploymentTypes.Premise
                         ? DeploymentType
                         : deploymentType;
-                ServerHost = serverHost == Consts.DefaultServerUrl ? ServerHost : serverHost;
-                ServerLogin = serverLogin == Consts.DefaultServerLogin ? ServerLogin : serverLogin;
+                ServerHost = string.IsNullOrEmpty(serverHost) || serverHost == Consts.DefaultServerUrl ? ServerHost : serverHost;
+                ServerLogin = string.IsNullOrEmpty(serverLogin) || serverLogin == Consts.DefaultServerLogin ? ServerLogin : serverLogin;
                 ServerKey = string.IsNullOrEmpty(serverKey) ? ServerKey : serverKey;
-                ApplicationID = applicationID == Consts.DefaultAppID ? ApplicationID : applicationID;
+                ApplicationID = string.IsNullOrEmpty(applicationID) || applicationID == Consts.DefaultAppID ? ApplicationID : applicationID;
                 ServerTimeout = serverTimeout == 100 ? ServerTimeout : serverTimeout;
                 RetainSameConnection = retainSameConnection ? RetainSameConnection : retainSameConnection;
                 Compression = !compression ? Compression : compression;

@@ -52,13 +52,13 @@ namespace WelreRio.Intuit.QuickBooks
 
             if (o.EndsWith("Amount"))
             {
-                m_dataType = Wrapper.DataType.DT_DBDATE;
+                m_dataType = Wrapper.DataType.DT_R8;
                 return;
             }
 
             if (o.EndsWith("Date"))
             {
-                m_dataType = Wrapper.DataType.DT_GUID;
+                m_dataType = Wrapper.DataType.DT_DBDATE;
                 return;
             }
 

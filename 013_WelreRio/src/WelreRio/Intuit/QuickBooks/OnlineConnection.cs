@@ -329,10 +329,13 @@ namespace WelreRio.Intuit.QuickBooks
 
 			// create a temp hashtable to mark all results active or not
 			Hashtable temp = new Hashtable();
-			// Assumes cf_active is set whenever cf_title is, which the branch above guarantees.
-			foreach (Rest.CustomField active in cf_active)
+			// The boolean definition may come with no custom field entries at all.
+			if (cf_active != null)
 			{
-				temp[active.Name] = Convert.ToBoolean(active.Item);
+				foreach (Rest.CustomField active in cf_active)
+				{
+					temp[active.Name] = Convert.ToBoolean(active.Item);
+				}
 			}
 
 			// Include all custom fields to dropdown

@@ -288,7 +288,7 @@ namespace WelreRio.Intuit.QuickBooks
 				_cfNameArray = ((WelreRio.Intuit.QuickBooks.Rest.IntuitEntity)cfds[0]).CustomField;
 			}
 
-			if (_cfNameArray == null)
+			if (_cfNameArray == null || _cfBoolArray == null)
 				return _cfList;
 
 			Hashtable _nameFlags = new Hashtable();

@@ -54,9 +54,17 @@ namespace WelreRio.Ldap {
                 if (!IsConnected()) {
                     m_connection = CreateConnection();
                     // The object list is read right after binding, so a schema failure makes
-                    // Connect throw. In that case m_connection is already set and the next Connect
-                    // does not retry.
-                    m_objectList = GetObjectList(m_connection);
+                    // Connect throw. In that case the connection is released as Dispose does, so
+                    // the next Connect retries.
+                    try {
+                        m_objectList = GetObjectList(m_connection);
+                    }
+                    catch {
+                        m_connection.Dispose();
+                        m_connection = null;
+                        namingContext = string.Empty;
+                        throw;
+                    }
                 }
                 return m_connection;
             }
@@ -554,7 +562,8 @@ namespace WelreRio.Ldap {
             }
             // The parent is resolved first, so its attributes already include the whole ancestor
             // chain. Parent values then overwrite same-named entries in the child.
-            if (!string.IsNullOrEmpty(@object.Parent) && objects.Contains(@object.Parent)) {
+            if (!string.IsNullOrEmpty(@object.Parent) && objects.Contains(@object.Parent)
+                && !string.Equals(@object.Parent, @object.Name, StringComparison.OrdinalIgnoreCase)) {
                 LdapObject ldapObject = (LdapObject)objects[@object.Parent];
                 DependencyDescend(ldapObject, objects, attributes);
                 foreach (LdapAttribute value in ldapObject.Attributes) {

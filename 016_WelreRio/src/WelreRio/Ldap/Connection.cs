@@ -71,7 +71,17 @@ namespace WelreRio.Ldap
 				if(!IsConnected())
 				{
 					mLdapConnection	= CreateLdapConnection();
-					mObjects		= ListObjects();
+					try
+					{
+						mObjects		= ListObjects();
+					}
+					catch
+					{
+						mLdapConnection.Dispose();
+						mLdapConnection = null;
+						mConfigurationPath = string.Empty;
+						throw;
+					}
 				}
 				return mLdapConnection;
 			}
@@ -701,7 +711,8 @@ namespace WelreRio.Ldap
 			Hashtable objectAttributes = (Hashtable)objectsAttributes[ldapObject.Name];
 			if(null == objectAttributes)
 				return;
-			if(!string.IsNullOrEmpty(ldapObject.Parent) && objects.Contains(ldapObject.Parent))
+			if(!string.IsNullOrEmpty(ldapObject.Parent) && objects.Contains(ldapObject.Parent)
+				&& !string.Equals(ldapObject.Parent, ldapObject.Name, StringComparison.OrdinalIgnoreCase))
 			{
 				LdapObject parentObject = (LdapObject)objects[ldapObject.Parent];
 				ResolveObject(parentObject, objects, objectsAttributes);

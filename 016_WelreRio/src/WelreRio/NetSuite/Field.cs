@@ -105,8 +105,8 @@ namespace WelreRio.NetSuite
 					type = DataType.DT_TEXT;
 					break;
 				default:
-					// A MinLength of 0 is treated as unset and falls back to 250 characters.
-					length = Convert.ToInt32(Utils.GetProperty(r, "MinLength"));
+					// A MaxLength of 0 is treated as unset and falls back to 250 characters.
+					length = Convert.ToInt32(Utils.GetProperty(r, "MaxLength"));
 					if (length == 0)
 					{
 						length = 250;

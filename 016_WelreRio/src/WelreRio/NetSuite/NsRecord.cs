@@ -935,12 +935,19 @@ namespace WelreRio.NetSuite
 				}
 				case CustomizationFieldType._multipleSelect:
 				{
-					// "::" splits the text into separate list references, one for each selected
-					// value.
+					// "::" splits the text into parts. A part holding ":" is one "typeId:internalId"
+					// reference; any other part starts an entry the reader writes
+					// (typeId::internalId::externalId::name), whose four parts are one selected value.
 					string[] ss = Convert.ToString(v).Split(new string[] { "::" }, StringSplitOptions.None);
 					ArrayList al = new ArrayList();
-					foreach (string s in ss)
+					for (int i = 0; i < ss.Length; i++)
 					{
+						string s = ss[i];
+						if (s.IndexOf(':') < 0 && i + 3 < ss.Length)
+						{
+							s = ss[i] + ":" + ss[i + 1] + (ss[i + 2].Length > 0 ? ":" + ss[i + 2] : "");
+							i += 3;
+						}
 						ListOrRecordRef lrr = Connection.GetListReference(s);
 						al.Add(lrr);
 					}

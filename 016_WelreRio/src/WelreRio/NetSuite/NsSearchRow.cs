@@ -309,7 +309,7 @@ namespace WelreRio.NetSuite
         /// Returns the matching column wrapped in a one-element array so the caller can take index
         /// 0 as for standard columns, or null when absent.
         /// </summary>
-        object GetCustomFieldValue(SearchRow entry, string name)
+        object GetCustomFieldValue(SearchRowBasic entry, string name)
         {
             var aCustomFields = (SearchColumnCustomField[])entry.GetProperty("customFieldList");
             if (aCustomFields == null)

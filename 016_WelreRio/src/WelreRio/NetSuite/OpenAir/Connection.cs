@@ -505,7 +505,7 @@ namespace WelreRio.NetSuite.OpenAir
 			{
 				// Any other picker is a string whose length comes from maxlength; 0 or an empty
 				// maxlength falls back to DefaultStringColumnLen, and a non-numeric value throws.
-				dtsLen = Convert.ToInt32(field.maxlength);
+				dtsLen = string.IsNullOrEmpty(field.maxlength) ? 0 : Convert.ToInt32(field.maxlength);
 				if(dtsLen == 0)
 					dtsLen = Consts.DefaultStringColumnLen;
 			}

@@ -207,6 +207,21 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("hello", Encoding.UTF8.GetString((byte[])message.Value));
         }
 
+        // Two AMQPS settings that differ only in the revocation check must not share one cached session.
+        [Fact]
+        public void AmqpClientConfigs_RevocationCheckTellsConnectionsApart()
+        {
+            var settings = new Dictionary<string, string>
+            {
+                { "HostName", "127.0.0.1" }, { "Port", "5671" }, { "UserName", "guest" }, { "Password", "guest" },
+                { "Path", "/" }, { "Scheme", "Amqps" },
+            };
+            var plain = new WelreRio.AmqpClient.ClientConfigs(settings);
+            var checking = new WelreRio.AmqpClient.ClientConfigs(settings) { CheckClientCertificateRevocation = true };
+
+            Assert.NotEqual(plain.GetHashCodeForConnection("cm"), checking.GetHashCodeForConnection("cm"));
+        }
+
         internal static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);

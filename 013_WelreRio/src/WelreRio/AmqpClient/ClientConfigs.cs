@@ -137,7 +137,8 @@ namespace WelreRio.AmqpClient
                 .And(RequestedConnectionTimeout)
                 .And(ClientCertificatePassword)
                 .And(ClientCertificatePath)
-                .And(SslEnabled);
+                .And(SslEnabled)
+                .And(CheckClientCertificateRevocation);
         }
     }
 }

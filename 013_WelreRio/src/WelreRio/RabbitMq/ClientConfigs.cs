@@ -348,7 +348,8 @@ namespace WelreRio.RabbitMq
                 .And(this.RequestedConnectionTimeout)
                 .And(this.ClientCertificatePassword)
                 .And(this.ClientCertificatePath)
-                .And(this.SslEnabled);
+                .And(this.SslEnabled)
+                .And(this.CheckClientCertificateRevocation);
         }
         #endregion
     }

@@ -213,7 +213,8 @@ namespace WelreRio.RabbitMq
                 .And(RequestedConnectionTimeout)
                 .And(ClientCertificatePassword)
                 .And(ClientCertificatePath)
-                .And(SslEnabled);
+                .And(SslEnabled)
+                .And(CheckClientCertificateRevocation);
         }
 
 

@@ -175,9 +175,8 @@ namespace WelreRio.Rest.Configuration
 
     public static bool IsEmpty(this Resource resource)
     {
-      // CanRead is skipped because the constructor sets it to "true"; the other Can* flags are
-      // still checked and also start as "true", so they must be cleared for a Resource to count as
-      // empty.
+      // CanRead is skipped because the constructor sets it to "true"; the other Can* flags also
+      // start as "true" and count as empty while they still hold that constructor value.
       return AreAllPropertiesEmptyOrDefault(resource, new [] {"CanRead"});
     }
 

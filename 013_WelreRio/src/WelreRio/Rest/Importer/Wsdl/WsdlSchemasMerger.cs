@@ -382,7 +382,7 @@ namespace WelreRio.Rest.Importer.Wsdl
         private Stream GetImportStream(bool isFilePath, string location)
         {
             // FileMode.Open throws when the file is missing; the caller disposes the stream.
-            return (isFilePath) ? File.Open(location, FileMode.Open) : Utils.ReadTextFromWeb(location).ToStream();
+            return (isFilePath) ? File.Open(location, FileMode.Open, FileAccess.Read, FileShare.ReadWrite) : Utils.ReadTextFromWeb(location).ToStream();
         }
 
         #endregion

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Xml;
 using System.Collections.Generic;
+using System.Linq;
 using WelreRio.SqlServer.SSIS;
 
 namespace WelreRio.Rest.Importer.Wsdl
@@ -51,7 +52,7 @@ namespace WelreRio.Rest.Importer.Wsdl
 
         XmlElement EnsureTypesElement(XmlDocument doc, XmlNamespaceManager manager)
         {
-            XmlNode typesElement = doc.SelectSingleNode("/wsdl:definitions/types", manager);
+            XmlNode typesElement = doc.SelectSingleNode("/wsdl:definitions/wsdl:types", manager);
             if (typesElement != null)
                 return typesElement as XmlElement;
 
@@ -59,7 +60,7 @@ namespace WelreRio.Rest.Importer.Wsdl
             XmlElement type = doc.CreateElement(Consts.WsdlPrefix, Consts.TypesElement, Consts.WsdlNamespace);
 
             //insert before all other elements
-            XmlNode extensibilityElement = doc.SelectSingleNode("/wsdl:definitions/wsdl:*", manager);
+            XmlNode extensibilityElement = doc.SelectSingleNode("/wsdl:definitions/wsdl:import", manager);
             if (extensibilityElement == null)
             {
                 doc.DocumentElement.InsertBefore(type, doc.DocumentElement.FirstChild);
@@ -233,7 +234,7 @@ namespace WelreRio.Rest.Importer.Wsdl
         void PurgeSchema(XmlNamespaceManager manager, int level, XmlElement externalSchemaElement)
         {
             //purge nested imports
-            foreach (XmlNode nonSchemaElement in externalSchemaElement.SelectNodes(XsdPrefix + Consts.ImportElement, manager))
+            foreach (XmlNode nonSchemaElement in externalSchemaElement.SelectNodes(XsdPrefix + Consts.ImportElement, manager).Cast<XmlNode>().ToList())
             {
                 if (level == 0)
                     externalSchemaElement.RemoveChild(nonSchemaElement);
@@ -270,7 +271,7 @@ namespace WelreRio.Rest.Importer.Wsdl
         Stream GetOpenStreamFromUriString(bool isFile, string absoluteUriString)
         {
             if (isFile)
-                return File.Open(absoluteUriString, FileMode.Open);
+                return File.Open(absoluteUriString, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             else
                 return Utils.ReadTextFromWeb(absoluteUriString).ToStream();
         }

@@ -234,7 +234,7 @@ namespace WelreRio.Rest
                 // them to be skipped.
                 foreach (DictionaryEntry de in collectionItemFields)
                 {
-                    if(field.Id.StartsWith((string)de.Key))
+                    if(field.Id.StartsWith((string)de.Key + RestStrings.ComposedSeparator))
                     {
                         bSkip = true;
                         break;
@@ -943,17 +943,21 @@ namespace WelreRio.Rest
                         ((ObjectInstance)target)[i] =
                             ((ObjectInstance)((ObjectInstance)target)[i])[RestStrings.ItemProperty];
 
-                        ObjectInstance o1 = (ObjectInstance)((ObjectInstance)target)[i];
+                        ObjectInstance o1 = ((ObjectInstance)target)[i] as ObjectInstance;
+                        if (o1 == null)
+                            continue;
                         ObjectInstance o0 = (ObjectInstance)collection[i];
                         foreach (PropertyNameAndValue nv in o1.Properties)
                             o0[nv.Key] = nv.Value;
                     }
 
                     ProcessCompositeFields(collection);
+                    source = connection.Engine.Array.Construct(collection);
                 }
 
                 connection.GetDataWithTemplate(source, source, RestStrings.ResultProperty, (ObjectInstance)de.Value, this, users);
                 ProcessCompositeFields(collection);
+                source = connection.Engine.Array.Construct(collection);
             }
         }
 
@@ -1174,6 +1178,7 @@ namespace WelreRio.Rest
                     catch (Exception e)
                     {
                         errorMessage = e.Message;
+                        i = null;
                     }
                 }
             }
@@ -1306,6 +1311,7 @@ namespace WelreRio.Rest
                     }
                 }
                 ProcessCompositeFields(data);
+                source = connection.Engine.Array.Construct(data);
             }
         }
 
@@ -1571,7 +1577,8 @@ namespace WelreRio.Rest
                 if (JavaScriptUtils.IsUndefinedValue(o))
                     continue;
                 
-                o = FilterNonEndpointFields(at, key + RestStrings.ComposedSeparator, (ObjectInstance)o);
+                if (o is ObjectInstance)
+                    o = FilterNonEndpointFields(at, key + RestStrings.ComposedSeparator, (ObjectInstance)o);
                 
                 WelreRio.Rest.Configuration.RestRequest endpoint = null;
 
@@ -1712,7 +1719,7 @@ namespace WelreRio.Rest
             else
             {
                 // IStatus gets first error
-                errors = (ObjectInstance)errors[(uint)0];
+                errors = errors is ArrayInstance ? (ObjectInstance)errors[(uint)0] : errors;
                 // Get the status
                 if (string.IsNullOrEmpty(handling.Code))
                 {

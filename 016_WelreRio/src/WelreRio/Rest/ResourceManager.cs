@@ -243,11 +243,10 @@ namespace WelreRio.Rest
                 if (item.Id.StartsWith(composite))
                 {
                     bool ignored = false;
-                    // This check uses a prefix match. An array id that is a prefix of an unrelated
-                    // sibling id also hides that sibling.
+                    // Only fields whose id continues an array id with the separator are hidden.
                     foreach (DictionaryEntry c in ignore)
                     {
-                        if (item.Id.StartsWith((string)c.Key))
+                        if (item.Id.StartsWith((string)c.Key + WELRERIO.STATIC_8D52439937BE4056AA53A8F8153B571F.bmf(-1117805922)))
                         {
                             ignored = true;
                             break;
@@ -1049,9 +1048,8 @@ namespace WelreRio.Rest
                 }
             }
 
-            // The batch is built once, before any pass. The code assumes the template updates
-            // these row objects in place, because rows[] is rebuilt by GetGetDataInternal between
-            // passes.
+            // The template updates the row objects of the batch in place. The batch is rebuilt
+            // after each GetGetDataInternal call, because that call replaces the objects in rows[].
             ArrayInstance batch = connection.Engine.Array.Construct(rows);
 
             int size = rows.Length;
@@ -1078,7 +1076,11 @@ namespace WelreRio.Rest
                     {
                         // copy results back into row items
                         ((ObjectInstance)rws)[ii] = ((ObjectInstance)((ObjectInstance)rws)[ii])[WELRERIO.STATIC_8D52439937BE4056AA53A8F8153B571F.bmf(-1117805862)];
-                        ObjectInstance src = (ObjectInstance)((ObjectInstance)rws)[ii];
+                        ObjectInstance src = ((ObjectInstance)rws)[ii] as ObjectInstance;
+                        if (src == null)
+                        {
+                            continue;
+                        }
                         ObjectInstance dst = (ObjectInstance)rows[ii];
                         foreach (PropertyNameAndValue p in src.Properties)
                         {
@@ -1089,12 +1091,14 @@ namespace WelreRio.Rest
                     // Nested keys written by the merge are turned into sub-objects before the
                     // template pass that follows.
                     GetGetDataInternal(rows);
+                    batch = connection.Engine.Array.Construct(rows);
                 }
 
                 // pass data throught the template
 
                 connection.GetDataWithTemplate(batch, batch, WELRERIO.STATIC_8D52439937BE4056AA53A8F8153B571F.bmf(-1117805839), (ObjectInstance)e.Value, this, properties);
                 GetGetDataInternal(rows);
+                batch = connection.Engine.Array.Construct(rows);
             }
         }
 
@@ -1412,6 +1416,7 @@ namespace WelreRio.Rest
                     // A failed request is only recorded here, so the result template can still
                     // produce statuses.
                     errorMessage = e.Message;
+                    output = null;
                 }
             }
 
@@ -1590,6 +1595,7 @@ namespace WelreRio.Rest
                 }
 
                 GetGetDataInternal(rows);
+                batch = connection.Engine.Array.Construct(rows);
             }
         }
 
@@ -1831,14 +1837,16 @@ namespace WelreRio.Rest
                 string key = (string)p.Key;
 
                 object val = GetValue(row, key);
-                // GetValue returns null, not undefined, for missing values, so a missing value
-                // reaches the cast below as null.
-                if (JavaScriptUtils.IsUndefinedValue(val))
+                // GetValue returns null, not undefined, for missing values, so both are skipped.
+                if (val == null || JavaScriptUtils.IsUndefinedValue(val))
                 {
                     continue;
                 }
 
-                val = CopyData(kind, key + WELRERIO.STATIC_8D52439937BE4056AA53A8F8153B571F.bmf(-1117805922), (ObjectInstance)val);
+                if (val is ObjectInstance)
+                {
+                    val = CopyData(kind, key + WELRERIO.STATIC_8D52439937BE4056AA53A8F8153B571F.bmf(-1117805922), (ObjectInstance)val);
+                }
 
                 Rest.Configuration.RestRequest request = null;
 
@@ -2017,7 +2025,7 @@ namespace WelreRio.Rest
             }
             else
             {
-                errorList = (ObjectInstance)errorList[0];
+                errorList = errorList is ArrayInstance ? (ObjectInstance)errorList[0] : errorList;
                 if (string.IsNullOrEmpty(e.Code))
                 {
                     stat.Code = 1;

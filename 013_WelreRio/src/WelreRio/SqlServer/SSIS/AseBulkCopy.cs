@@ -64,7 +64,9 @@ namespace WelreRio.SqlServer.SSIS
             catch (Exception e)
             {
                 // Unwraps the reflection exception to surface the driver's own error; an exception
-                // with no inner exception rethrows null.
+                // with no inner exception is rethrown as it is.
+                if (e.InnerException == null)
+                    throw;
                 throw e.InnerException;
             }
         }

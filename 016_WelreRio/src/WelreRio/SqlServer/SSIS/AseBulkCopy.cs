@@ -61,6 +61,8 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // Reflection wraps the driver's exception, so the inner one is rethrown. This also
                 // loses the original stack trace.
+                if (e.InnerException == null)
+                    throw;
                 throw e.InnerException;
             }
         }

@@ -194,7 +194,7 @@ namespace WelreRio.SqlServer.SSIS
       var split = table.Split('.');
       using (var command = connection.CreateCommand())
       {
-        command.CommandText = string.Format("SELECT c.name FROM sys.tables t INNER JOIN sys.[columns] c ON c.object_id = t.object_id WHERE c.is_identity = 1 AND t.name = '{0}' AND t.schema_id = (SELECT schema_id FROM sys.schemas WHERE [name] = '{1}')", EscapeLiterals(split));
+        command.CommandText = string.Format("SELECT c.name FROM sys.tables t INNER JOIN sys.[columns] c ON c.object_id = t.object_id WHERE c.is_identity = 1 AND t.name = '{1}' AND t.schema_id = (SELECT schema_id FROM sys.schemas WHERE [name] = '{0}')", EscapeLiterals(split));
         // Returns an empty string when no row comes back or the value is DBNull. Callers use that
         // empty string to mean there is no identity column.
         return Convert.ToString(command.ExecuteScalar());
@@ -308,9 +308,9 @@ namespace WelreRio.SqlServer.SSIS
       var dictionary = new Dictionary<string, DataRow>();
       using (var command = sqlConnection.CreateCommand())
       {
-        // The name parts fill the placeholders in order, and each part has its quotes escaped
+        // The name parts fill the placeholders, and each part has its quotes escaped
         // before it goes into the literal.
-        command.CommandText = string.Format("SELECT c.* FROM syscolumns c INNER JOIN sysobjects o ON o.id = c.id WHERE o.name = '{0}' AND o.type = 'U' AND USER_NAME(o.uid) = '{1}'", EscapeLiterals(namesSplit));
+        command.CommandText = string.Format("SELECT c.*, c.name AS COLUMN_NAME, t.name AS DATA_TYPE FROM syscolumns c INNER JOIN systypes t ON t.usertype = c.usertype INNER JOIN sysobjects o ON o.id = c.id WHERE o.name = '{1}' AND o.type = 'U' AND USER_NAME(o.uid) = '{0}'", EscapeLiterals(namesSplit));
         using (var dataTable = new DataTable())
         {
           using (var dataReader = command.ExecuteReader())
@@ -338,7 +338,7 @@ namespace WelreRio.SqlServer.SSIS
         var dataRow = dictionary[DatabaseDestinationMappings.GetExtColumnName(columns[i])];
         var dataType = (string)dataRow["DATA_TYPE"];
         var length = (int)dataRow["length"];
-        var precision = (int)dataRow["prec"];
+        var precision = dataRow["prec"] is DBNull ? (int?)null : Convert.ToInt32(dataRow["prec"]);
         var scale = dataRow["scale"];
         var xscale = dataRow["xscale"];
         switch (dataType)

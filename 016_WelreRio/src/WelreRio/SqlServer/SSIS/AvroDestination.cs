@@ -173,8 +173,8 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     var virtualDataType = vic.DataType;
 
-                    // ANSI types are recorded as their Unicode or binary counterparts. DT_STR
-                    // becomes DT_WSTR and DT_TEXT becomes DT_IMAGE; all other types are kept
+                    // ANSI types are recorded as their Unicode counterparts. DT_STR
+                    // becomes DT_WSTR and DT_TEXT becomes DT_NTEXT; all other types are kept
                     // unchanged.
                     switch (vic.DataType)
                     {
@@ -182,7 +182,7 @@ namespace WelreRio.SqlServer.SSIS
                             virtualDataType = DataType.DT_WSTR;
                             break;
                         case DataType.DT_TEXT:
-                            virtualDataType = DataType.DT_IMAGE;
+                            virtualDataType = DataType.DT_NTEXT;
                             break;
                         default:
                             break;

@@ -87,6 +87,18 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "id:DT_I4", "name:DT_WSTR", "1|Ann" }, DesignAndRead<AvroSource>(WriteAvroPeople(), DTSExecResult.Failure));
         }
 
+        // A field holding an array of records whose record has a nullable field (a union with null): the item record's
+        // union is flattened as a top-level record's is, to one node of the field's name.
+        [Fact]
+        public void AvroSource_ReadsTheSchemaOfAnArrayOfRecordsWithANullableField()
+        {
+            var schema = (RecordSchema)Schema.Parse("{\"type\":\"record\",\"name\":\"order\",\"fields\":[{\"name\":\"lines\",\"type\":{\"type\":\"array\"," +
+                "\"items\":{\"type\":\"record\",\"name\":\"line\",\"fields\":[{\"name\":\"note\",\"type\":[\"null\",\"string\"]}]}}}]}");
+            var lines = AvroFileHelper.ConvertRecordSchemaToSchemaNodes(schema).Single();
+            Assert.Equal("lines", lines.name);
+            Assert.Equal(new[] { "note" }, lines.list.Select(n => n.name));
+        }
+
         // The package keeps the SMTP manager as XML: server and user in the connection string, the password in its own
         // element, all back after a load; a connection is refused without a licence.
         [Fact]

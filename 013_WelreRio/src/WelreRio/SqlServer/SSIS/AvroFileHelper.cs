@@ -213,11 +213,7 @@ namespace WelreRio.SqlServer.SSIS
                         if (arraySchema.ItemSchema.Tag == Avro.Schema.Type.Record)
                         {
                             RecordSchema itemSchema = (RecordSchema)arraySchema.ItemSchema;
-                            List<SchemaNode> fieldNodes = new List<SchemaNode>();
-                            foreach (Field item in itemSchema.Fields)
-                            {
-                                fieldNodes.Add(ConvertFieldToFieldNode(item));
-                            }
+                            List<SchemaNode> fieldNodes = ConvertRecordSchemaToSchemaNodes(itemSchema);
 
                             return new SchemaNode() { name = field.Name, list = fieldNodes };
                         }

@@ -212,10 +212,7 @@ namespace WelreRio.SqlServer.SSIS {
                     Avro.ArraySchema aSchema = (Avro.ArraySchema)schema;
                     if(aSchema.ItemSchema.Tag == Avro.Schema.Type.Record) {
                         Avro.RecordSchema rs = (Avro.RecordSchema)aSchema.ItemSchema;
-                        List<SchemaNode> l = new List<SchemaNode>();
-                        foreach(Avro.Field f in rs.Fields) {
-                            l.Add(populateSchemaNode(f));
-                        }
+                        List<SchemaNode> l = ConvertRecordSchemaToSchemaNodes(rs);
                         SchemaNode n = new SchemaNode();
                         n.name = fld.Name;
                         n.list = l;

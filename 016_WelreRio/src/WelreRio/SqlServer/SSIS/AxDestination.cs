@@ -248,10 +248,10 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				case ActionTypes.Create:
 					int tableId = m_connection.GetTableId( Table );
-					// Only when SupportsInsertList returns false is a RecordInsertList created.
+					// Only when SupportsInsertList returns true is a RecordInsertList created.
 					// Rows are then only buffered by "add" and are written by "insertDatabase" in
 					// PostExecute, so a failure there is not tied to any single row.
-					if( !SupportsInsertList( tableId ) )
+					if( SupportsInsertList( tableId ) )
 						rowsetExec = axapta.CreateAxaptaObject( Consts.RecordInsertList, tableId );
 					break;
 			}

@@ -104,14 +104,17 @@ namespace WelreRio.SqlServer.SSIS {
                             // metadata column, so that buffer cell stays untouched.
                             if (!string.IsNullOrEmpty(field)) {
                                 IDTSOutputColumn100 outputColumn = output.OutputColumnCollection[i];
+                                // The buffer column is found by the output column's lineage ID,
+                                // since the buffer layout need not follow the output's column order.
+                                int bufferIndex = BufferManager.FindColumnByLineageID(output.Buffer, outputColumn.LineageID);
                                 object value = rs0.get_Field(field);
                                 if (null == value || value is DBNull) {
-                                    buffer.SetNull(i);
+                                    buffer.SetNull(bufferIndex);
                                 } else {
                                     // A value that cannot be stored in the column is reported and
                                     // the row is kept; the cell keeps whatever AddRow left in it.
                                     try {
-                                        buffer[i] = value;
+                                        buffer[bufferIndex] = value;
                                     } catch (Exception) {
                                         bool cancel = false;
                                         ErrorSupport.FireErrorWithArgs(

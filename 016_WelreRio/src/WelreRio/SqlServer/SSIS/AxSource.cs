@@ -135,19 +135,20 @@ namespace WelreRio.SqlServer.SSIS
 							// PreExecute and are left untouched in the new row.
 							if (!string.IsNullOrEmpty(fieldName))
 							{
-								// Buffer column i is taken to match output column i, which holds
-								// only while the buffer layout follows OutputColumnCollection
+								// The buffer column is found by the output column's lineage ID,
+								// since the buffer layout need not follow OutputColumnCollection
 								// order.
 								IDTSOutputColumn100 col = output.OutputColumnCollection[i];
+								int bufferIndex = BufferManager.FindColumnByLineageID(output.Buffer, col.LineageID);
 								object value = rec.get_Field(fieldName);
 								if (value == null || value is DBNull)
-									buffer.SetNull(i);
+									buffer.SetNull(bufferIndex);
 								else
 								{
                                     // A value the buffer column cannot take fires an error event
                                     // for that cell and the row is still kept; the loop goes on
                                     // with the next column.
-                                    try { buffer[i] = value; }
+                                    try { buffer[bufferIndex] = value; }
                                     catch (Exception)
                                     {
 										bool cancel = false;
@@ -197,14 +198,14 @@ namespace WelreRio.SqlServer.SSIS
                 }
 			}
 
-			// Splits on a bare comma, so table names keep surrounding spaces or the newline used
-			// by TABLE_SEP; an empty Tables gives one empty name.
+			// Splits on a bare comma and trims each name, so surrounding spaces or the newline
+			// used by TABLE_SEP are dropped; an empty Tables gives one empty name.
 			string[] tables2 = Tables.Split(new string[]{","}, StringSplitOptions.None);
 
             cnt = tables2.Length;
 			recs = new WelreRio.Dynamics.AX.AxaptaRecord[cnt];
             for(int i=0; i<cnt; i++)
-    			recs[i] = axapta.CreateAxaptaRecord(tables2[i]);
+    			recs[i] = axapta.CreateAxaptaRecord(tables2[i].Trim());
 
             // The statement runs against all the records at once; which record %1 and later
             // markers refer to is decided by ExecuteStmt.

@@ -53,7 +53,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			public static string RemoveBracketsToQualifierIfNeeded(string name)
 			{
-				return name.Replace("[", "]");
+				return name.Replace("[", string.Empty).Replace("]", string.Empty);
 			}
 
 			public static string RemoveBrackets(string schemaQualifierName)
@@ -150,8 +150,8 @@ namespace WelreRio.SqlServer.SSIS
 					size = (int)schemaRow["ColumnSize"];
 					break;
 				case "character":
-					dtsType = DataType.DT_BYTES;
-					size = 1;
+					dtsType = DataType.DT_WSTR;
+					size = (int)schemaRow["ColumnSize"];
 					break;
 				case "hstore":
 				case "interval":

@@ -67,12 +67,12 @@ namespace WelreRio.SqlServer.SSIS
             {
                 case IlStart:
                     return
-                        GetRegexMatch(cdcState, @"ILSTART\,(\w{20})?\,(\w{20})?\,CLTU(\d{4}\-\d{2}\-\d{2})(\w|\.|\:|\-|\/|\,)+") ==
+                        GetRegexMatch(cdcState, @"ILSTART/(\w{20})?/(\w{20})?\,CLTU(\d{4}\-\d{2}\-\d{2})(\w|\.|\:|\-|\/|\,)+") ==
                         cdcState;
                 case IlEnd:
-                    return (GetRegexMatch(cdcState, @"ILEND\,(\w{20})?\,(\w{20})?\,CLTU(\d{4}\-\d{2}\-\d{2})(\w|\.|\:|\-|\/|\,)+") ==
+                    return (GetRegexMatch(cdcState, @"ILEND/(\w{20})?/(\w{20})?\,CLTU(\d{4}\-\d{2}\-\d{2})(\w|\.|\:|\-|\/|\,)+") ==
                             cdcState) ||
-                           (GetRegexMatch(cdcState, @"ILEND\,CLTU(\d{4}\-\d{2}\-\d{2})(\w|\.|\:|\-|\/|\,)+") ==
+                           (GetRegexMatch(cdcState, @"ILEND/CLTU(\d{4}\-\d{2}\-\d{2})(\w|\.|\:|\-|\/|\,)+") ==
                             cdcState);
                 case IlUpdate:
                     return (GetRegexMatch(cdcState, @"ILUPDATE/\w{20}/\,(\w{20})?\,CLTU(\d{4}\-\d{2}\-\d{2})(\w|\.|\:|\-|\/|\,)+") ==
@@ -105,7 +105,8 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public static bool ValidateStateVariableLsnsForCdc(string state)
         {
-            return string.CompareOrdinal(GetCsLsn(state), GetCeLsn(state)) <= 0;
+            var csLsn = GetCsLsn(state);
+            return IsEmptyStartPoint(csLsn) || string.CompareOrdinal(csLsn, GetCeLsn(state)) <= 0;
         }
 
         /// <summary>
@@ -203,9 +204,9 @@ namespace WelreRio.SqlServer.SSIS
 
             string[] values = GetIrFromState(state).Split('/');
 
-            if (values.Length > 3)
+            if (values.Length > 2)
             {
-                return ConvertHexValueToUpperCase(values[2]);
+                return ConvertHexValueToUpperCase(values[2].TrimEnd(','));
             }
 
             return string.Empty;

@@ -67,5 +67,39 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("0x00000000000000000200", CDCStateUtil.GetIrEnd(State()));
             Assert.Equal(string.Empty, CDCStateUtil.GetCeLsn(State()));
         }
+
+        // Mark processed range on a state that is neither ILUPDATE, TFSTART nor TFREDO (here TFEND) writes TFEND with the
+        // state's own CS, and the state stays valid.
+        [Fact]
+        public void CdcTask_MarkProcessedRange_OnATfEndState_KeepsItsCs()
+        {
+            var package = new Package();
+            package.Variables.Add("CdcState", false, "User", "TFEND/CS/0x00000000000000000300/TS/2024-01-02T03:04:05/");
+            var task = (CDCTaskPlus)((TaskHost)package.Executables.Add(typeof(CDCTaskPlus).AssemblyQualifiedName)).InnerObject;
+            task.Variable = "User::CdcState";
+            task.AutoStoreState = false;
+
+            Assert.False((bool)typeof(CDCTaskPlus).GetMethod("MarkInitialLoadSuccess", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, new object[] { package.VariableDispenser }));
+            var state = (string)package.Variables["User::CdcState"].Value;
+            Assert.StartsWith("TFEND/CS/0x00000000000000000300/TS/", state);
+            Assert.True(CDCStateUtil.ValidateCdcStateStructure(state));
+        }
+
+        // A task saved without the AutoStoreState attribute loads, keeping that setting's default (on).
+        [Fact]
+        public void CdcTask_LoadsASavedTaskWithoutAutoStoreState()
+        {
+            var package = new Package();
+            var saved = (CDCTaskPlus)((TaskHost)package.Executables.Add(typeof(CDCTaskPlus).AssemblyQualifiedName)).InnerObject;
+            saved.Database = "db";
+            var doc = new System.Xml.XmlDocument();
+            saved.SaveToXML(doc, null);
+            doc.DocumentElement.RemoveAttribute("AutoStoreState");
+
+            var loaded = (CDCTaskPlus)((TaskHost)package.Executables.Add(typeof(CDCTaskPlus).AssemblyQualifiedName)).InnerObject;
+            loaded.LoadFromXML(doc.DocumentElement, null);
+            Assert.Equal("db", loaded.Database);
+            Assert.True(loaded.AutoStoreState);
+        }
     }
 }

@@ -296,9 +296,9 @@ namespace WelreRio.SqlServer.SSIS
             _operation = rootElement.GetAttribute("Operation", string.Empty);
             _variable = rootElement.GetAttribute("Variable", string.Empty);
             _LSN = rootElement.GetAttribute("LSN", string.Empty);
-            // The attribute must be present and be "True" or "False". Convert.ToBoolean throws on
-            // an empty string, so XML saved without this attribute fails to load.
-            _autoStoreState = Convert.ToBoolean(rootElement.GetAttribute("AutoStoreState", string.Empty));
+            // Like StopOnFailure this attribute is read only when present; otherwise the default stays.
+            if (rootElement.HasAttribute("AutoStoreState", string.Empty))
+                _autoStoreState = Convert.ToBoolean(rootElement.GetAttribute("AutoStoreState", string.Empty));
             _stateTable = rootElement.GetAttribute("StateTable", string.Empty);
             _stateName = rootElement.GetAttribute("StateName", string.Empty);
         }
@@ -740,7 +740,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else
                 {
-                    SetCdcStateAndSetState(varDispenser, $"{CDCStateUtil.TfEnd}", cs, ce, csDb, ceDb, string.Empty);
+                    SetCdcStateAndSetState(varDispenser, $"{CDCStateUtil.TfEnd}", csDb, ceDb, cs, ce, string.Empty);
                     return false;
                 }
             }

@@ -397,9 +397,11 @@ namespace WelreRio.SqlServer.SSIS
       this.Operation = rootElement.GetAttribute("Operation", string.Empty);
       this.Variable = rootElement.GetAttribute("Variable", string.Empty);
       SQLServerLSN = rootElement.GetAttribute("SQLServerLSN", string.Empty);
-      // Unlike StopOnFailure this attribute is read without a presence check; a missing attribute
-      // gives an empty string, which Convert.ToBoolean rejects with a FormatException.
-      this.AutoStoreState = Convert.ToBoolean(rootElement.GetAttribute("AutoStoreState", string.Empty));
+      // Like StopOnFailure this attribute is read only when present; otherwise the default stays.
+      if( rootElement.HasAttribute("AutoStoreState", string.Empty) )
+      {
+        this.AutoStoreState = Convert.ToBoolean(rootElement.GetAttribute("AutoStoreState", string.Empty));
+      }
       this.StateTable = rootElement.GetAttribute("StateTable", string.Empty);
       this.StateName = rootElement.GetAttribute("StateName", string.Empty);
     }
@@ -829,9 +831,9 @@ namespace WelreRio.SqlServer.SSIS
       string irstart = CDCStateUtil.GetIrStart(state);
       string irend = CDCStateUtil.GetIrEnd(state);
 
-      string lastMaxLsn = this.GetMinLSNNoIncrement();
+      string lastMaxLsn = this.GetSqlServerMaxLSN();
 
-      // No prior state: the first range starts from the minimum LSN, written as TFEND.
+      // No prior state: the first range starts from the maximum LSN, written as TFEND.
       if (string.IsNullOrEmpty(state))
       {
         // 1. START
@@ -842,8 +844,8 @@ namespace WelreRio.SqlServer.SSIS
 
       if (state.StartsWith(CDCStateUtil.IlEnd, StringComparison.Ordinal))
       {
-        // After the initial load both bounds of the initial range are capped at the minimum LSN,
-        // so the range never starts before data still held by CDC.
+        // After the initial load both bounds of the initial range are capped at the maximum LSN,
+        // so the range never goes past the latest change held by CDC.
         string startingLsn = CDCStateUtil.GetMinOfLsns(irstart, lastMaxLsn),
                endingLsn = CDCStateUtil.GetMinOfLsns(irend, lastMaxLsn);
         // 2. ILEND
@@ -929,7 +931,7 @@ namespace WelreRio.SqlServer.SSIS
       else
       {
         // 3. (Not ILUPDATE && Not TFSTART && Not TFREDO)
-        SetTaskVariable(vars, CDCStateUtil.TfEnd, irstart, irend, csLsn, ceLsn, string.Empty);
+        SetTaskVariable(vars, CDCStateUtil.TfEnd, csLsn, ceLsn, irstart, irend, string.Empty);
 
         return false;
       }
@@ -1144,10 +1146,9 @@ namespace WelreRio.SqlServer.SSIS
 
     private bool CheckIfLsnIsValid(string lsn)
     {
-      // Any string ending in two or more hex digits passes, so a snapshot name ending in hex-like
-      // characters is treated as an LSN.
-      return !string.IsNullOrEmpty(new Regex(@"([A-Fa-f0-9]{2,})$").Match(lsn).Value) ||
-             !string.IsNullOrEmpty(new Regex(@"^((0x)[A-Fa-f0-9]{2,})").Match(lsn).Value);
+      // Only a whole string of two or more hex digits, with or without a 0x prefix, passes.
+      return !string.IsNullOrEmpty(new Regex(@"^([A-Fa-f0-9]{2,})$").Match(lsn).Value) ||
+             !string.IsNullOrEmpty(new Regex(@"^((0x)[A-Fa-f0-9]{2,})$").Match(lsn).Value);
     }
 
     private static string EscapeSnapshotName(string rawName)
@@ -1185,6 +1186,8 @@ namespace WelreRio.SqlServer.SSIS
       var lsn = _connection.ExecuteQuery(lsnFromSnapshotQuery, null, true);
       if (lsn == DBNull.Value || lsn == null)
         return null;
+      if (lsn is byte[] lsnBytes)
+        return CDCStateUtil.GetByteArrayAsString(lsnBytes);
 
       string cdcLsn = CDCStateUtil.ConvertHexValueToUpperCase(lsn.ToString());
       return cdcLsn.StartsWith("0x", StringComparison.Ordinal) ? cdcLsn : $"0x{cdcLsn}";

@@ -45,7 +45,7 @@ namespace WelreRio.SqlServer.SSIS
 			byte[] data = buffer;
 
 			// Copy data if offset passed
-			if (offset > 0)
+			if (offset > 0 || count != buffer.Length)
 			{
 				data = new byte[count];
 				Array.Copy(buffer, offset, data, 0, count);

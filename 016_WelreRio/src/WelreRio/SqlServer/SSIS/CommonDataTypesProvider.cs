@@ -48,7 +48,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private static List<CommonDataType> commonDataTypes = new List<CommonDataType>
         {
-            new CommonDataType { DataType = DataType.DT_BOOL, XmlDataType = "Decimal" },
+            new CommonDataType { DataType = DataType.DT_BOOL, XmlDataType = "Boolean" },
             new CommonDataType { DataType = DataType.DT_DBDATE, XmlDataType = "DateTime" },
             new CommonDataType { DataType = DataType.DT_DBTIME2, XmlDataType = "DateTime" },
             new CommonDataType { DataType = DataType.DT_DBTIME, XmlDataType = "DateTime" },

@@ -318,7 +318,7 @@ namespace WelreRio.SqlServer.SSIS
       if (m_connection != null && ComponentMetaData.ValidateExternalMetadata &&
         ComponentMetaData.InputCollection[0].ExternalMetadataColumnCollection.Count == 0)
       {
-        return DTSValidationStatus.VS_ISBROKEN;
+        return DTSValidationStatus.VS_NEEDSNEWMETADATA;
       }
 
       IDTSInput100 input = ComponentMetaData.InputCollection[0];

@@ -596,9 +596,8 @@ namespace WelreRio.SqlServer.SSIS
                     if (string.IsNullOrEmpty(root.GetAttribute("count")))
                     {
                         root.SetAttribute("count", null, BatchSize.ToString());
-                        // The page placeholder is placed in the mapping attribute, not in a page
-                        // attribute.
-                        root.SetAttribute("mapping", null, "{0}");
+                        // The page placeholder is placed in the page attribute.
+                        root.SetAttribute("page", null, "{0}");
                         root.SetAttribute("paging-cookie", null, "{1}");
                     }
 

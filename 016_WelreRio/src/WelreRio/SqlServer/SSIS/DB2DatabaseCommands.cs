@@ -119,7 +119,7 @@ namespace WelreRio.SqlServer.SSIS
             command.CommandType = CommandType.Text;
             // DB2 only lets FINAL TABLE appear in a FROM clause, so the insert sits inside a
             // derived table. Alias A is required for that derived table.
-            command.CommandText = string.Format("SELECT {0} FROM (SELECT {2} FROM FINAL TABLE(INSERT INTO {1} SELECT {3} FROM {4})) AS A",
+            command.CommandText = string.Format("SELECT {0} FROM (SELECT {2} FROM FINAL TABLE(INSERT INTO {1}({2}) SELECT {3} FROM {4})) AS A",
                 GetOutColsForInsert(destination), destination.Table, extColsList, colsList, destination.TempTable);
 
             return command;
@@ -415,17 +415,17 @@ namespace WelreRio.SqlServer.SSIS
             SetupDbRecordParameter(conn, driver, ref dbRecordType, ref dbRecordConstructor);
             if (driver == DatabaseDrvType.ADO_NET)
             {
-                // For ADO.NET the SET value is a named "@" parameter. For the other drivers the
-                // second placeholder is the mapped input column name.
+                // For ADO.NET the SET value is a named "@" parameter. For the other drivers it
+                // is a positional "?".
                 partExpr = "\"{0}\" = @{1}";
             }
             else if (driver == DatabaseDrvType.OleDb)
             {
-                partExpr = "\"{0}\" = {1}";
+                partExpr = "\"{0}\" = ?";
             }
             else if (driver == DatabaseDrvType.Odbc)
             {
-                partExpr = "\"{0}\" = {1}";
+                partExpr = "\"{0}\" = ?";
             }
 
             IDTSInput100 input = destination.ComponentMetaData.InputCollection[0];
@@ -608,7 +608,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // Single quotes are doubled because the names are placed inside SQL string
                 // literals.
-                command.CommandText = string.Format("SELECT NAME FROM SYSIBM.SYSCOLUMNS WHERE TBNAME='{1}' AND TBCREATOR='{0}' AND IDENTITY",
+                command.CommandText = string.Format("SELECT NAME FROM SYSIBM.SYSCOLUMNS WHERE TBNAME='{1}' AND TBCREATOR='{0}' AND IDENTITY='Y'",
                     match.Groups[1].Value.Replace("'", "''"), match.Groups[2].Value.Replace("'", "''"));
                 // Convert.ToString turns a missing row (null) into an empty string, so the caller
                 // gets "" when there is no identity column.
@@ -641,14 +641,15 @@ namespace WelreRio.SqlServer.SSIS
 
             using (DbCommand command = conn.CreateCommand())
             {
-                // This query reads the table itself. Each loaded row is keyed by its "ColumnName"
-                // value, and a later row with the same key replaces an earlier one.
+                // Only the result schema of this query is read, one row per column. Each row is
+                // keyed by its "ColumnName" value, and a later row with the same key replaces an
+                // earlier one.
                 command.CommandText = string.Format("select * from \"{0}\".\"{1}\"", match.Groups[1].Value, match.Groups[2].Value);
 
                 using (DataTable schemaDt = new DataTable())
                 {
-                    using (DbDataReader reader = command.ExecuteReader())
-                        schemaDt.Load(reader);
+                    using (DbDataReader reader = command.ExecuteReader(CommandBehavior.SchemaOnly))
+                        schemaDt.Merge(reader.GetSchemaTable());
 
                     foreach (DataRow dr in schemaDt.Rows)
                         dict[(string)dr["ColumnName"]] = dr;

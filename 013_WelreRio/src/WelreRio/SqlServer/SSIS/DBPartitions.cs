@@ -1107,7 +1107,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				string query = string.Format(Sql.MergeRangePartition_2P,
 					SsisConnection.MakeSqlBracket(m_partitionDef.FunctionName),
-					convertPartitionDef(range[i]));
+					convertPartitionDef(range[m_partitionDef.FunctionLeft ? i : i + 1]));
 				m_ssisConn.ExecuteQuery(query);
 			}
 		}

@@ -121,12 +121,12 @@ namespace WelreRio.SqlServer.SSIS
 			/// boundary up to and including its own. The predicate is only as exact as the
 			/// boundaries passed in.
 			/// </summary>
-			public const string						WherePredicateLeft_3P			= "{0} >= {1} AND {0} < {2}";
+			public const string						WherePredicateLeft_3P			= "{0} > {1} AND {0} <= {2}";
 			/// <summary>
 			/// Bounds for a RANGE RIGHT function. Here each partition starts at its own boundary,
-			/// so the upper value is included and the lower one left out.
+			/// so the lower value is included and the upper one left out.
 			/// </summary>
-			public const string						WherePredicateRight_3P			= "{0} > {1} AND {0} <= {2}";
+			public const string						WherePredicateRight_3P			= "{0} >= {1} AND {0} < {2}";
 
 			public const string						CompressionNoClustered			= "DATA_COMPRESSION = PAGE ON PARTITIONS (1 TO $PARTITION.{0}(@P1) - 1), DATA_COMPRESSION = NONE ON PARTITIONS ($PARTITION.{0}(@P1)), DATA_COMPRESSION = PAGE ON PARTITIONS ($PARTITION.{0}(@P1) + 1 TO $PARTITION.{0}(@P2))";
 			public const string						CompressionClustered			= "DATA_COMPRESSION = PAGE";
@@ -653,8 +653,8 @@ namespace WelreRio.SqlServer.SSIS
 			// When the key is not yet a boundary, the function is split at the key and the new
 			// range goes on the filegroup of the partition table. Otherwise only the split
 			// template is built, for a possible boundary extension below. In both cases {3} is
-			// filled with the compression text, but that placeholder is replaced again later by
-			// the key value, so the ( {3} ) of the template becomes the boundary.
+			// filled with a {0} placeholder, which is replaced later by the key value, so the
+			// ( {3} ) of the template becomes the boundary.
 			if (database.ExecuteQuery(Sql.SelectPartition_2P, new object[] { _partitionDef.FunctionName, key }, true) == null)
 			{
 				compressionType			= String.Format(Sql.SplitRangePartition_4P, 
@@ -662,7 +662,7 @@ namespace WelreRio.SqlServer.SSIS
 													SsisConnection.MakeSqlBracket(column[0]),
 													SelectFilegroupName(PartitionTable),
 													SsisConnection.MakeSqlBracket(_partitionDef.FunctionName),
-													Sql.CompressionNone
+													"{0}"
 												}
 											);
 
@@ -677,7 +677,7 @@ namespace WelreRio.SqlServer.SSIS
 													SsisConnection.MakeSqlBracket(column[0]),
 													SsisConnection.MakeSqlBracket(column[1]),
 													SsisConnection.MakeSqlBracket(_partitionDef.FunctionName),
-													Sql.CompressionNone
+													"{0}"
 												}
 											);
 			}
@@ -695,7 +695,7 @@ namespace WelreRio.SqlServer.SSIS
 	        // In RANGE LEFT the key is the partition's upper bound, and the lower bound is the
 	        // previous boundary. If the key is the new minimum, there is no previous boundary, so
 	        // PartitionKeyNext must give one, and it is split in as well. Example: with boundaries
-	        // 10, 20, 30 and key 20, the rows copied satisfy col >= 10 AND col < 20.
+	        // 10, 20, 30 and key 20, the rows copied satisfy col > 10 AND col <= 20.
 	        if (_partitionDef.FunctionLeft)
 	        {
 				highBound			= key;
@@ -935,7 +935,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				string merg			= String.Format(Sql.MergeRangePartition_2P, new object[] {
 									SsisConnection.MakeSqlBracket(_partitionDef.FunctionName),
-									PrepareForSql(range[i])
+									PrepareForSql(range[_partitionDef.FunctionLeft ? i : i + 1])
 										});
 				database.ExecuteQuery(merg);
 			}

@@ -256,9 +256,9 @@ namespace WelreRio.SqlServer.SSIS
                 return nodes;
             foreach (SchemaNode node in nodes)
             {
-                if (node.name == targetPath || currentPath + node.name == targetPath)
+                if (currentPath + node.name == targetPath)
                 {
-                    // node.name is also compared on its own, so a bare name matches at any depth.
+                    // Only the full path is compared, so a name matches only at its own depth.
                     return node.fields ?? node.list;
                 }
                 if (node.fields != null)

@@ -254,7 +254,7 @@ namespace WelreRio.SqlServer.SSIS
                     Pipeline.IDTSOutputColumn100 dynamicColumn = columns[n];
 
                     // Check for duplicates, since we do not remove and add columns on destination, it is imporant to catch them early and avoid bugs.
-                    if (nameList.Contains(dynamicColumn.Name))
+                    if (Array.Exists((string[])nameList.ToArray(typeof(string)), delegate(string name) { return name.Equals(dynamicColumn.Name, StringComparison.OrdinalIgnoreCase); }))
                         throw new Exception(String.Format(PlusResources.DynamicTableDifference_DuplicateColumns, dynamicColumn.Name));
                     nameList.Add(dynamicColumn.Name);
                 }
@@ -368,7 +368,7 @@ namespace WelreRio.SqlServer.SSIS
                 int option = Convert.ToInt32(GetConfiguration(colConfig, Consts.ConfigOption));
 
                 // Locate Data Source index. Ensure only one data source configured for update, even if user mess it up.
-                Pipeline.IDTSOutput100[] ouputs = GetOutputGroups(delegate(string grpName) { return grpName == ChangeSource; });
+                Pipeline.IDTSOutput100[] ouputs = GetOutputGroups(delegate(string grpName) { return grpName.Equals(ChangeSource, StringComparison.OrdinalIgnoreCase); });
 
                 // A column that is neither a key nor has an update ID inherits the update ID of
                 // the first ChangeSource output, and the cached config is updated so the sort

@@ -501,7 +501,7 @@ namespace WelreRio.SqlServer.SSIS
                 for (int idx = 0; idx < count; idx++)
                 {
                     IDTSOutputColumn100 outputColumn = columns[idx];
-                    if (columnNames.Contains(outputColumn.Name))
+                    if (Array.Exists((string[])columnNames.ToArray(typeof(string)), delegate(string name) { return name.Equals(outputColumn.Name, StringComparison.OrdinalIgnoreCase); }))
                         throw new Exception(string.Format(Res.DataFlowTaskPlus.CaseANamingSensitive_1P, outputColumn.Name));
                     columnNames.Add(outputColumn.Name);
                 }
@@ -622,8 +622,8 @@ namespace WelreRio.SqlServer.SSIS
                 int option = System.Convert.ToInt32(GetConfiguration(configuration, Consts.ConfigOption));
 
                 // Output names are upper-cased before the predicate runs, so the match against
-                // "SortOutput" compares an upper-cased name with a mixed-case literal.
-                IDTSOutput100[] outputs = GetPreNoneErrorOutputs(delegate(string name) { return (name == "SortOutput"); });
+                // "SortOutput" ignores case.
+                IDTSOutput100[] outputs = GetPreNoneErrorOutputs(delegate(string name) { return name.Equals("SortOutput", StringComparison.OrdinalIgnoreCase); });
 
                 // A column that is neither a key nor assigned an update group takes the UpdateID
                 // of the first sort output, and the choice is written back to the cached

@@ -250,16 +250,16 @@ namespace WelreRio.SqlServer.SSIS
                 IDTSInputColumn100 input2 = input.InputColumnCollection[name];
                 foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
                 {
-                    foreach (IDTSOutputColumn100 outputColumn in output.OutputColumnCollection)
+                    for (int j = output.OutputColumnCollection.Count - 1; j >= 0; j--)
                     {
+                        IDTSOutputColumn100 outputColumn = output.OutputColumnCollection[j];
                         // Output columns are linked to their input through the
                         // SourceInputColumnLineageID property set in AddOutputColumn.
                         if ((int)outputColumn.CustomPropertyCollection["SourceInputColumnLineageID"].Value == input2.LineageID)
                         {
+                            // Every matching column is removed; the loop runs backwards so indexes
+                            // stay valid.
                             output.OutputColumnCollection.RemoveObjectByID(outputColumn.ID);
-                            // The break removes at most one column per output. It also stops the
-                            // enumeration right after the collection has been changed.
-                            break;
                         }
                     }
                 }
@@ -601,7 +601,7 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         continue;
                     }
-                    // Unlike the aggregate, every output column derived from the input is removed,
+                    // As in the aggregate, every output column derived from the input is removed,
                     // not just the first, so this inner loop also runs backwards.
                     for (int num2 = output.OutputColumnCollection.Count - 1; num2 >= 0; num2--)
                     {

@@ -374,14 +374,14 @@ namespace WelreRio.SqlServer.SSIS
 			    IDTSInputColumn100 iDTSInputColumn = iDTSInput.InputColumnCollection[colName];
 			    foreach (IDTSOutput100 current in ComponentMetaData.OutputCollection)
 			    {
-				    foreach (IDTSOutputColumn100 current2 in current.OutputColumnCollection)
+				    for (int j = current.OutputColumnCollection.Count - 1; j >= 0; j--)
 				    {
+					    IDTSOutputColumn100 current2 = current.OutputColumnCollection[j];
 					    if ((int)current2.CustomPropertyCollection["LineageID"].Value == iDTSInputColumn.LineageID)
 					    {
 						    current.OutputColumnCollection.RemoveObjectByID(current2.ID);
-						    // Only the first output column with a matching LineageID is removed
-						    // from each output.
-						    break;
+						    // Every output column with a matching LineageID is removed from each
+						    // output; the loop runs backwards so indexes stay valid.
 					    }
 				    }
 			    }

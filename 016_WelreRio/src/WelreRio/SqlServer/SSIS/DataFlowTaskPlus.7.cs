@@ -71,12 +71,12 @@ namespace WelreRio.SqlServer.SSIS
                 // take reference table from variable
                 string refTable = Convert.ToString(GetVariable((string)GetProperty(Consts.RefTableVariable)));
                 if (!String.IsNullOrEmpty(refTable))
-                    ComponentMetaData.CustomPropertyCollection[Consts.MatchIndexVariable].Value = refTable;
+                    ComponentMetaData.CustomPropertyCollection["ReferenceTableName"].Value = refTable;
 
                 // take match index from variable
                 string matchIndex = Convert.ToString(GetVariable((string)GetProperty(Consts.MatchIndexVariable)));
                 if (!String.IsNullOrEmpty(matchIndex))
-                    ComponentMetaData.CustomPropertyCollection[Consts.ConfigCompFlags].Value = matchIndex;
+                    ComponentMetaData.CustomPropertyCollection["MatchIndexName"].Value = matchIndex;
 
                 // re-initialize metadata as the mere changes to variable will not trigger this
                 ComponentMetaData.ValidateExternalMetadata = true;

@@ -708,10 +708,10 @@ namespace WelreRio.SqlServer.SSIS
             public DynamicMappingsDestination(MainPipe dataFlowTask, IDTSConnections100 connections, IDTSVariableDispenser100 variableDispenser, IDTSComponentEvents100 componentEvents, IDTSLogging100 log, DynamicComponentProperties properties)
                 : base(dataFlowTask, connections, variableDispenser, componentEvents, log, properties)
             {
-                // AllExternalColumns set to true means every column must be mapped, and false
-                // means only external columns must be.
+                // AllExternalColumns set to true means every external column must be mapped, and
+                // false means every column must be.
                 if (HasProperty(Consts.AllExternalColumns))
-                    mandatoryMappings = ((bool)GetProperty(Consts.AllExternalColumns)) ? MandatoryMappingTypes.AllColumns : MandatoryMappingTypes.AllExternalColumns;
+                    mandatoryMappings = ((bool)GetProperty(Consts.AllExternalColumns)) ? MandatoryMappingTypes.AllExternalColumns : MandatoryMappingTypes.AllColumns;
 
                 // When both properties are present, MandatoryMappings wins because it is read
                 // second.

@@ -822,10 +822,6 @@ namespace WelreRio.SqlServer.SSIS
 				int num = outputColumnName.IndexOf(".");
 				if (num != -1)
 				{
-					IDTSInputCollection100 inputCollection = ComponentMetaData.InputCollection;
-					// The indexer is read only for its side effect: it throws when no input
-					// carries the prefix before the dot.
-					_ = inputCollection[outputColumnName.Substring(0, num)];
 					if (text == outputColumnName)
 					{
 						text = text.Substring(num + 1);

@@ -32,12 +32,22 @@ namespace WelreRio.SqlServer.SSIS
                 if (prefixPos != -1)
                 {
                     string prefixName = col.Substring(0, prefixPos);
-                    IDTSInput100 prefixInput = ComponentMetaData.InputCollection[prefixName];
+                    IDTSInput100 prefixInput = FindInputByName(prefixName);
                     if (mappedCol == col)
                         mappedCol = mappedCol.Substring(prefixPos + 1);
                 }
 
                 return mappedCol;
+            }
+
+            private IDTSInput100 FindInputByName(string name)
+            {
+                foreach (IDTSInput100 item in ComponentMetaData.InputCollection)
+                {
+                    if (String.Equals(item.Name, name, StringComparison.OrdinalIgnoreCase))
+                        return item;
+                }
+                return null;
             }
 
             /// <summary>

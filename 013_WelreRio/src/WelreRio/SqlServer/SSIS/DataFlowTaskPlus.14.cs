@@ -297,7 +297,7 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						output.ExternalMetadataColumnCollection.RemoveObjectByID(outputColumn.ExternalMetadataColumnID);
 					}
-					else if (!output.IsErrorOut)
+					else if (!output.IsErrorOut && output.ExternalMetadataColumnCollection.IsUsed)
 					{
 						output.ExternalMetadataColumnCollection.RemoveObjectByIndex(columnName);
 					}

@@ -339,7 +339,7 @@ namespace WelreRio.SqlServer.SSIS
                     output.ExternalMetadataColumnCollection.RemoveObjectByID(
                         outputColumn.ExternalMetadataColumnID);
                 }
-                else if (!output.IsErrorOut)
+                else if (!output.IsErrorOut && output.ExternalMetadataColumnCollection.IsUsed)
                 {
                     // remove by index on non-error output because we can have duplicate mananed external metadata column names
                     output.ExternalMetadataColumnCollection.RemoveObjectByIndex(name);

@@ -351,9 +351,8 @@ namespace WelreRio.SqlServer.SSIS
                     throw new ApplicationException(String.Format(Res.DataFlowTaskPlus.InvalidParameter_4P, ComponentMetaData.Name, "DestinationColumnVariable", "Value", "Empty"));
 
                 string pivotKeysVariable = (string)GetProperty("PivotKeysVariable");
-                // Split always returns at least one element, so this check never sees zero length;
-                // an empty variable yields a single empty key.
-                string[] pivotKeys = Convert.ToString(GetVariable(pivotKeysVariable)).Split(',');
+                // Empty entries are dropped, so an empty variable gives no key and fails here.
+                string[] pivotKeys = Convert.ToString(GetVariable(pivotKeysVariable)).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 if (pivotKeys.Length == 0)
                     throw new ApplicationException(String.Format(Res.DataFlowTaskPlus.InvalidParameter_4P, ComponentMetaData.Name, "PivotKeysVariable", "> 0", "= 0"));
 

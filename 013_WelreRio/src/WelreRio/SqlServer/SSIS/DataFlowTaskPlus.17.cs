@@ -587,7 +587,7 @@ namespace WelreRio.SqlServer.SSIS
 					throw new ApplicationException(string.Format(Res.DataFlowTaskPlus.InvalidParameter_4P, ComponentMetaData.Name, Consts.DestColVariable, Res.DataFlowTask.MissingProperty, DataFlowDynamicComponent.None));
 
                 string pivotColVariable = (string)GetProperty(Consts.PivotKeysVariable);
-				string[] pivotValues = Convert.ToString(GetVariable(pivotColVariable)).Split(new char[] { ',' });
+				string[] pivotValues = Convert.ToString(GetVariable(pivotColVariable)).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 				if (pivotValues.Length == 0)
 					throw new ApplicationException(string.Format(Res.DataFlowTaskPlus.InvalidParameter_4P, ComponentMetaData.Name, Consts.PivotKeysVariable, Res.DataFlowTask.MissingProperty, Res.DataFlowTask.ReadWriteVariable));
 

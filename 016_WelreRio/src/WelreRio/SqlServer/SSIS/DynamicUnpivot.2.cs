@@ -34,7 +34,7 @@ namespace WelreRio.SqlServer.SSIS
                 string pivotKeysVariable = (string)GetProperty(Consts.PivotKeysVariable);
                 // Keys are trimmed and compared ignoring case, so "Jan, feb" matches columns named
                 // JAN and Feb.
-                string[] pivotKeys = Convert.ToString(GetVariable(pivotKeysVariable)).Split(',');
+                string[] pivotKeys = Convert.ToString(GetVariable(pivotKeysVariable)).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 if (pivotKeys.Length == 0)
                     throw new ApplicationException(string.Format(Res.DataFlowTaskPlus.InvalidParameter_4P, ComponentMetaData.Name, Consts.PivotKeysVariable, "DestinationColumn", "PivotColumn"));
 

@@ -623,6 +623,8 @@ namespace WelreRio.SqlServer.SSIS
                     buffer[m_resultColumnIndex] = result;
                 if (errorResult == -1)
                     IncrementRowsWritten(1);
+                else
+                    errorMessagesBuilder.AppendLine(string.Format("{0} failed for row {1} of the batch on page {2}.", Action, resultIndex + 1, Page));
                 // Rows go to the error output only under redirect disposition. Otherwise they stay
                 // in the buffer.
                 if (input.ErrorRowDisposition == DTSRowDisposition.RD_RedirectRow)

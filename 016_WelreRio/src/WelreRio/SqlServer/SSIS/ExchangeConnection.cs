@@ -661,12 +661,8 @@ namespace WelreRio.SqlServer.SSIS
             if (!CheckParameters(ref error))
                 throw new Exception(error);
 
-            service = new ExchangeService();
-            // Sets a non-public base-class field by reflection, passing an ExchangeVersion value;
-            // the field name must exist on the base type or InvokeMember throws.
-            service.GetType().BaseType.InvokeMember("traceEnabled_",
-                        BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.SetField, null,
-                        service, new object[] { ExchangeVersion.Exchange2010 });
+            // Requests the Exchange 2010 server version through the public constructor.
+            service = new ExchangeService(ExchangeVersion.Exchange2010);
 
             service.AcceptGzipEncoding = Compression;
             service.UserAgent = "Ketchup";

@@ -211,18 +211,30 @@ namespace WelreRio.SqlServer.SSIS
             }
             else
             {
-                var cltRemote = _getListSafe(strRemoteFileMask);
+                string strFolder = Path.GetDirectoryName(strRemoteFileMask);
+                string strFileFilter = Path.GetFileName(strRemoteFileMask).ToUpper();
+                var cltRemote = _getListSafe(string.IsNullOrEmpty(strFolder) ? m_conn.GetCurrentDirectory() : Utils.GetAltDirectoryPath(strFolder));
 
-				if(cltRemote.Count > 0)
+                Rebex.Net.FtpItem ftpItem = null;
+                foreach (Rebex.Net.FtpItem item in cltRemote)
+                {
+                    if (Utils.IsWildcardMatch(strFileFilter, 0, item.Name.ToUpper(), 0))
+                    {
+                        ftpItem = item;
+                        break;
+                    }
+                }
+
+				if(ftpItem != null)
 				{
 					// If single file without wilcard skip EnableIncludeDirs
 					//
-					if(!cltRemote[0].IsDirectory || bIncludeDirs)
+					if(!ftpItem.IsDirectory || bIncludeDirs)
 					{
 						var fi = new FileInfo();
 						fi.Name = Path.GetFileName(strRemoteFileMask);
 						fi.FullName = strRemoteFileMask;
-						fi.FtpItem = cltRemote[0];
+						fi.FtpItem = ftpItem;
 						oFiles.Add(fi);
 					}
 				}

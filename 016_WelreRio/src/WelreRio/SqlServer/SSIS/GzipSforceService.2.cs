@@ -270,7 +270,7 @@ namespace WelreRio.SqlServer.SSIS
 						element.Attributes.Append(xmlAttribute);
 					}
 				}
-			string pathOnClient = xmlElement.SelectSingleNode("/PathOnClient")?.InnerText;
+			string pathOnClient = xmlElement.SelectSingleNode("PathOnClient")?.InnerText;
 			if (string.IsNullOrEmpty(pathOnClient))
 				throw new InvalidOperationException(@"""PathOnClient"" required. (Used for creating proper file name, MIME type and even as a fallback for the title.)");
 

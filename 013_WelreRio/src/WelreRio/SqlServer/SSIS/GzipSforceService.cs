@@ -232,7 +232,7 @@ namespace WelreRio.SqlServer.SSIS
 				exprFilter = Utils.GetFLEEContext(new FileInfo()).CompileGeneric<bool>(sFilter);
 			}
 			QueryResult qlib = query("Select Id, Name, RootContentFolderId, CreatedDate, LastModifiedDate from ContentWorkspace");
-			int count = qlib.records.Length;
+			int count = qlib.records == null ? 0 : qlib.records.Length;
 			List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
 			bool singleDone = false;
 			for (int i = 0; i < count; i++)
@@ -349,11 +349,11 @@ namespace WelreRio.SqlServer.SSIS
 			// change.
 			if (foldersF[0] != foldersT[0]) throw new Exception(Res.Connections.SforceLibraryCannotBeDifferent);
 			string[] titleTokensF = titleF.Split(new char[] { '.' });
-			// Only the text between the first and second dots counts as the extension. So "a.b.c"
-			// has the extension "b", and the title kept is just "a".
-			string extF = titleTokensF.Length > 1 ? titleTokensF[1] : string.Empty;
+			// The text after the last dot is the extension. So "a.b.c" has the extension "c", and
+			// the title kept is "a.b".
+			string extF = titleTokensF.Length > 1 ? titleTokensF[titleTokensF.Length - 1] : string.Empty;
 			string[] titleTokensT = titleT.Split(new char[] { '.' });
-			string extT = titleTokensT.Length > 1 ? titleTokensT[1] : string.Empty;
+			string extT = titleTokensT.Length > 1 ? titleTokensT[titleTokensT.Length - 1] : string.Empty;
 			if (extF != extT) throw new Exception(Res.Connections.SforceExtensionCannotBeDifferent);
 			XmlDocument doc = new XmlDocument();
 			// lib
@@ -432,7 +432,7 @@ namespace WelreRio.SqlServer.SSIS
 			XmlElement xe5 = doc.CreateElement("Id");
 			xe5.InnerText = existingFile["ContentDocumentId"];
 			XmlElement xe6 = doc.CreateElement("Title");
-			xe6.InnerText = titleTokensT[0];
+			xe6.InnerText = titleTokensT.Length > 1 ? string.Join(".", titleTokensT, 0, titleTokensT.Length - 1) : titleTokensT[0];
 			so2.Any = new XmlElement[] { xe5, xe6 };
 			update(new sObject[] { so2 });
 		}
@@ -512,7 +512,7 @@ namespace WelreRio.SqlServer.SSIS
 				elements.Add(xe12);
 			}
 			XmlElement xe4 = doc.CreateElement("Title");
-			xe4.InnerText = titleTokens[0];
+			xe4.InnerText = titleTokens.Length > 1 ? string.Join(".", titleTokens, 0, titleTokens.Length - 1) : titleTokens[0];
 			elements.Add(xe4);
 			XmlElement xe7 = doc.CreateElement("PathOnClient");
 			xe7.InnerText = title;
@@ -780,7 +780,8 @@ namespace WelreRio.SqlServer.SSIS
 					string extFilter = string.Empty;
 					if (titleTokens.Length > 1)
 					{
-						extFilter = titleTokens[1];
+						titleFilter = string.Join(".", titleTokens, 0, titleTokens.Length - 1);
+						extFilter = titleTokens[titleTokens.Length - 1];
 					}
 					QueryResult qf = query(string.Format("Select Id, Title, CreatedDate, LastModifiedDate, ContentSize, FileExtension from ContentVersion where IsLatest = TRUE AND ContentDocumentId = '{0}' AND Title = '{1}' AND FileExtension = '{2}'", dic["Id"], EscapeSoql(titleFilter), EscapeSoql(extFilter)));
 					if (qf.records != null)
@@ -840,7 +841,8 @@ namespace WelreRio.SqlServer.SSIS
 			string extFilter = string.Empty;
 			if (titleTokens.Length > 1)
 			{
-				extFilter = titleTokens[1];
+				titleFilter = string.Join(".", titleTokens, 0, titleTokens.Length - 1);
+				extFilter = titleTokens[titleTokens.Length - 1];
 			}
 			// for files in folder
 			QueryResult qdoc = query(string.Format("Select Id, LatestPublishedVersionId from ContentDocument where ParentId = '{0}'", idFolder));

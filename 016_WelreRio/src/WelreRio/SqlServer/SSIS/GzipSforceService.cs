@@ -184,7 +184,7 @@ namespace WelreRio.SqlServer.SSIS
 			// Every library is read with no WHERE clause, and records are then matched by name on
 			// the client.
 			QueryResult result = query("SELECT Id, Name, ParentContentFolderId, CreatedDate, LastModifiedDate FROM ContentWorkspace");
-			int length = result.records.Length;
+			int length = result.records == null ? 0 : result.records.Length;
 			List<Dictionary<string, string>> libraries = new List<Dictionary<string, string>>();
 			bool founded = false;
 			for (int i = 0; i < length; i++)
@@ -407,13 +407,16 @@ namespace WelreRio.SqlServer.SSIS
 					foreach (XmlElement element in folder.Any)
 						led_folder[element.LocalName] = element.InnerText;
 
-					// Only the text before the first dot is the title and only the text after it
-					// is the extension, so "a.b.c" splits into "a" and "b".
+					// The text after the last dot is the extension and the text before it the title,
+					// so "a.b.c" splits into "a.b" and "c".
 					string[] tokens = file.Split(new char[] { '.' });
 					string fileName = tokens[0];
 					string fileExt = string.Empty;
 					if (tokens.Length > 1)
-						fileExt = tokens[1];
+					{
+						fileName = string.Join(".", tokens, 0, tokens.Length - 1);
+						fileExt = tokens[tokens.Length - 1];
+					}
 
 					QueryResult cdresult = query(string.Format("SELECT Id, Title, LatestPublishedVersionId, ContentSize, FileType, FileExtension, ParentId, CreatedDate, LastModifiedDate, Description FROM ContentDocument WHERE Id = '{0}' AND Title = '{1}' AND FileExtension = '{2}'", led_folder["ContentDocumentId"], SoqlEscape(fileName), SoqlEscape(fileExt)));
 					if (cdresult.records != null)
@@ -514,10 +517,10 @@ namespace WelreRio.SqlServer.SSIS
 				throw new Exception(Res.Connections.SforceLibraryCannotBeDifferent);
 
 			string[] extFrom = fileNameFrom.Split(new char[] { '.' });
-			// The extension is the text after the first dot, as in RetrieveExistingFile.
-			string tokenFrom = extFrom.Length > 1 ? extFrom[1] : string.Empty;
+			// The extension is the text after the last dot, as in RetrieveExistingFile.
+			string tokenFrom = extFrom.Length > 1 ? extFrom[extFrom.Length - 1] : string.Empty;
 			string[] extTo = fileNameTo.Split(new char[] { '.' });
-			string tokenTo = extTo.Length > 1 ? extTo[1] : string.Empty;
+			string tokenTo = extTo.Length > 1 ? extTo[extTo.Length - 1] : string.Empty;
 
 			if (tokenFrom != tokenTo)
 				throw new Exception(Res.Connections.SforceExtensionCannotBeDifferent);
@@ -591,8 +594,8 @@ namespace WelreRio.SqlServer.SSIS
 			XmlElement versionIdElement = doc.CreateElement("Id");
 			versionIdElement.InnerText = foundedFile["LatestPublishedVersionId"];
 			XmlElement versionVidElement = doc.CreateElement("Title");
-			// The new title is the text before the first dot of the target name.
-			versionVidElement.InnerText = extTo[0];
+			// The new title is the text before the last dot of the target name.
+			versionVidElement.InnerText = extTo.Length > 1 ? string.Join(".", extTo, 0, extTo.Length - 1) : extTo[0];
 			objectVersion.Any = new XmlElement[] { versionIdElement, versionVidElement };
 			update(new sObject[] { objectVersion });
 		}
@@ -676,7 +679,7 @@ namespace WelreRio.SqlServer.SSIS
 				fileFields.Add(fileMajorVersionElement);
 			}
 			XmlElement fileTitleElement = doc.CreateElement("Title");
-			fileTitleElement.InnerText = ext[0];
+			fileTitleElement.InnerText = ext.Length > 1 ? string.Join(".", ext, 0, ext.Length - 1) : ext[0];
 			fileFields.Add(fileTitleElement);
 			XmlElement filePidElement = doc.CreateElement("PathOnClient");
 			filePidElement.InnerText = fileName;
@@ -839,7 +842,10 @@ namespace WelreRio.SqlServer.SSIS
 			string fileName = ext[0];
 			string fileExt = string.Empty;
 			if (ext.Length > 1)
-				fileExt = ext[1];
+			{
+				fileName = string.Join(".", ext, 0, ext.Length - 1);
+				fileExt = ext[ext.Length - 1];
+			}
 
 			QueryResult result = query(string.Format("SELECT Id, ContentDocumentId FROM ContentFolderItem WHERE ParentContentFolderId = '{0}'", parentId));
 
@@ -857,9 +863,10 @@ namespace WelreRio.SqlServer.SSIS
 					QueryResult cdresult = query(string.Format("SELECT Id, Title, LatestPublishedVersionId, ContentSize, FileType, FileExtension, ParentId, CreatedDate, LastModifiedDate, Description FROM ContentDocument WHERE Id = '{0}' AND Title = '{1}' AND FileExtension = '{2}'", led_folder["ContentDocumentId"], SoqlEscape(fileName), SoqlEscape(fileExt)));
 					if (cdresult.records != null)
 					{
-						// Id is the first selected field, so this stores the document Id, not the
-						// version Id.
-						led_folder["LatestPublishedVersionId"] = cdresult.records[0].Any[0].InnerText;
+						// Only the version Id is copied, so Id stays the folder item Id.
+						foreach (XmlElement element in cdresult.records[0].Any)
+							if (element.LocalName == "LatestPublishedVersionId")
+								led_folder["LatestPublishedVersionId"] = element.InnerText;
 
 						return led_folder; // finally we have a record
 					}

@@ -936,7 +936,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// DBID bason on table name
 			tagDBID dbID = new tagDBID();
-			dbID.uGuid = IntPtr.Zero;
+			dbID.uGuid = Guid.Empty;
 			dbID.eKind = 2;
 			dbID.pwszName = safeHandle.DangerousGetHandle();
 

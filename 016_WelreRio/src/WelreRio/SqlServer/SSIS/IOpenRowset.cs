@@ -29,11 +29,11 @@ namespace WelreRio.SqlServer.SSIS
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
 	internal struct tagDBID
 	{
+		public Guid uGuid;
 		/// <summary>
-		/// eKind selects which of the following pointers is meaningful.
+		/// eKind selects which meaning of uGuid and pwszName applies.
 		/// </summary>
 		public UInt32 eKind;
-		public IntPtr uGuid;
 		public IntPtr pwszName;
 	}
 }

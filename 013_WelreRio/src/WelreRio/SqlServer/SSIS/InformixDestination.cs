@@ -322,7 +322,8 @@ namespace WelreRio.SqlServer.SSIS
                     // returns only the column layout without reading any rows.
                     c.CommandType = CommandType.TableDirect;
                     c.CommandText = tn;
-                    dt = c.ExecuteReader(CommandBehavior.SchemaOnly).GetSchemaTable ();
+                    using (DbDataReader reader = c.ExecuteReader(CommandBehavior.SchemaOnly))
+                        dt = reader.GetSchemaTable ();
 
 				    // A null schema table returns early, which leaves the external columns as they
 				    // were instead of clearing them.

@@ -377,7 +377,8 @@ namespace WelreRio.SqlServer.SSIS
 				command.CommandType = CommandType.TableDirect;
 				command.CommandText = tableName;
 
-				schemaTable = command.ExecuteReader(CommandBehavior.SchemaOnly).GetSchemaTable();
+				using (DbDataReader reader = command.ExecuteReader(CommandBehavior.SchemaOnly))
+					schemaTable = reader.GetSchemaTable();
 
 				// With no schema, the method returns without refreshing external columns, so the
 				// existing columns are kept.
@@ -444,7 +445,7 @@ namespace WelreRio.SqlServer.SSIS
 				DataTable tables = conn.GetSchema("Tables");
 				foreach (DataRow row in tables.Rows)
 				{
-					if (((string)row[3]).ToUpper() != "SYSTEM TABLE")
+					if (((string)row[3]).ToUpper() == "SYSTEM TABLE")
 						continue;
 					// Joins schema columns 1 and 2 with a dot, for example "owner" and "orders"
 					// give "owner.orders".

@@ -180,6 +180,27 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        // Receiving with no message from the listed sender before the timeout (1 second) is a failed action, not a success.
+        [Fact]
+        public void JabberTask_ReceiveWithNoMessageBeforeTheTimeout_Fails()
+        {
+            var package = Load("<Variable Name='Got' Value='none'/>" + Connection("xmpp", typeof(HandOut)) +
+                Task(typeof(JabberTask), "JabberConnection", "xmpp", "Action", "ReceiveMessage", "Messenger", "dave@localhost", "Result", "User::Got", "Timeout", "1"));
+            var events = new Events();
+            var task = Refused<JabberTask>(package, events, "th");
+            var carol = Behind<JabberConnection>(Manager(typeof(JabberConnectionManager), "User=carol@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10",
+                "ServerPassword", "secret"), "m_connection");
+            ((HandOut)package.Connections["xmpp"].InnerObject).Connection = carol;
+            try
+            {
+                Assert.False((bool)Call(task, "ExecuteAction"));
+            }
+            finally
+            {
+                carol.Close();
+            }
+        }
+
         // RabbitMQ on 127.0.0.1:5672 (.ci/run): one task sends a variable's text to a queue, another receives it into a variable.
         [Fact]
         public void MessageQueueTaskPlus_SendsAndReceivesThroughRabbitMq()

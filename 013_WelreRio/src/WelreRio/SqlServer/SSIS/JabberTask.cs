@@ -632,11 +632,11 @@ namespace WelreRio.SqlServer.SSIS
                     }
                 };
 
-                // Blocks until a matching message arrives or Timeout seconds pass. The wait result
-                // is ignored, so a timeout still returns normally and Execute reports success with
-                // Result unchanged. Example: Timeout 3600 waits up to 3,600,000 ms. A Timeout
-                // above int.MaxValue / 1000 overflows the product.
-                eventReceive.WaitOne(Timeout * 1000 , false);
+                // Blocks until a matching message arrives or Timeout seconds pass. A timeout
+                // without a matching message is reported as a failed action. Example: Timeout 3600
+                // waits up to 3,600,000 ms. A Timeout above int.MaxValue / 1000 overflows the product.
+                if (!eventReceive.WaitOne(Timeout * 1000 , false))
+                    throw new TimeoutException("No matching message was received before the timeout expired.");
             }
             finally
             {

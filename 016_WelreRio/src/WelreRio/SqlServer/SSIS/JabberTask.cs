@@ -745,9 +745,9 @@ namespace WelreRio.SqlServer.SSIS
 				};
 
 				// The timeout is in seconds, so the default of 3600 waits at most 3,600,000 ms.
-				// The wait result is ignored, so a timeout returns normally and the task still
-				// reports success with the result variable unchanged.
-				receiveEvent.WaitOne(Timeout * 1000, false);
+				// A timeout without a matching message is reported as a failed action.
+				if (!receiveEvent.WaitOne(Timeout * 1000, false))
+					throw new TimeoutException("No matching message was received before the timeout expired.");
 			}
 			finally
 			{

@@ -889,10 +889,9 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else if (typeof(double) == parameterType)
                 {
-                    // An integral double default passes for int but for double a CLR int is
-                    // rejected. A script default of 5 for a double parameter can therefore fail,
-                    // depending on how the engine represents whole numbers.
-                    if (!(defValue is string) && !(defValue is double))
+                    // A whole-number default, which the engine may deliver as a CLR int, is
+                    // accepted like a double.
+                    if (!(defValue is string) && !(defValue is double) && !(defValue is int))
                     {
                         m_errors.Add(string.Format(Res.JavaScript.PropertyErrorDouble_3P, name, defValue, Res.JavaScript.NameValue));
                         validated = false;

@@ -405,9 +405,9 @@ namespace WelreRio.SqlServer.SSIS
                 recordsElem.AppendChild(newElem);
 
                 string strValue = Convert.ToString(adjValue, CultureInfo.InvariantCulture);
-                // Values with CR, LF or tab are wrapped by a helper so the line breaks survive the
-                // XML round trip. PasteFromClipboard reverses this.
-                if (new string[] {"\r", "\n", "\t"}.Any(a => strValue.Contains(a)))
+                // Values with CR, LF, tab or markup characters are wrapped by a helper so they
+                // survive the XML round trip. PasteFromClipboard reverses this.
+                if (new string[] {"\r", "\n", "\t", "<", ">", "&"}.Any(a => strValue.Contains(a)))
                     strValue = Utils.ConvertStringToCDATAwCRLF(strValue);
 
                 //Set the value of the XmlElement.
@@ -799,7 +799,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else if (typeof(double) == type)
                 {
-                    if (!(currentVal is string) && !(currentVal is double))
+                    if (!(currentVal is string) && !(currentVal is double) && !(currentVal is int))
                     {
                         m_errors.Add(string.Format(Res.JavaScript.PropertyErrorDouble_3P, name, currentVal, "DefaultValue"));
                         bRes = false;
@@ -1426,7 +1426,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             bool bRes = true;
 
-            if (typeString == "validateScript")
+            if (typeString == "validatescript")
             {
                 bRes = _ValidateOptionsChoice(name, typeObjectInstance, "Choice", false, false);
                 bRes = _ValidateOptionsChoice(name, typeObjectInstance, "connection", true, true) && bRes;
@@ -1438,7 +1438,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             bool bRes = true;
 
-            if (typeString == "validateExpression")
+            if (typeString == "validateexpression")
             {
                 bRes = _ValidateOptionsChoice(name, typeObjectInstance, "Source", false, false);
                 bRes = _ValidateOptionsChoice(name, typeObjectInstance, "connection", true, true) && bRes;
@@ -1692,7 +1692,7 @@ namespace WelreRio.SqlServer.SSIS
             string expression = m_validateExpression;
             if (string.IsNullOrEmpty(m_validateExpression) && m_executionHelper != null && m_executionHelper.RootObject[("Validate")] != null)
             {   // if no expression is given, use root object's Validate() function
-                expression = string.Format("this.{0}(Parameters;{1})", m_isTask ? "validateScript" : "validateExpression", "Validate");
+                expression = string.Format("this.{0}(Parameters,{1})", m_isTask ? "validateScript" : "validateExpression", "Validate");
             }
             if (!string.IsNullOrEmpty(expression))
             {

@@ -574,7 +574,7 @@ namespace WelreRio.SqlServer.SSIS
 
                         // The password is only written in the encoded form for the user and person
                         // object types. For any other type it is replaced like any other column.
-                        if (name == @"unicodePwd" && (Object == @"user" || Object == @"person"))
+                        if (string.Equals(name, @"unicodePwd", StringComparison.OrdinalIgnoreCase) && (Object == @"user" || Object == @"person"))
                             attr.Add(GetPasswordBytes(buffer.GetString(index)));
                         else
                             attr.AddRange(FromColumn(buffer, index));

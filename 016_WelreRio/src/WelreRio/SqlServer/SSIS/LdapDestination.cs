@@ -230,13 +230,19 @@ namespace WelreRio.SqlServer.SSIS
 
 		/// <summary>
 		/// Removes the first text enclosed in parentheses from the name and returns the rest; a
-		/// name without a bracketed part throws, which fails or redirects the row.
+		/// name without a bracketed part yields the text after its first unescaped comma, and a
+		/// name with neither throws, which fails or redirects the row.
 		/// </summary>
 		private static string GetParentName(string distinguishedName)
 		{
 			Match match = (new Regex("(?<=\\().+?(?=\\))")).Match(distinguishedName);
 			if (!match.Success)
 			{
+				Match separator = (new Regex("(?<!\\\\),")).Match(distinguishedName);
+				if (separator.Success)
+				{
+					return distinguishedName.Substring(separator.Index + 1);
+				}
 				throw new Exception(string.Concat("Invalid distinguished name ", distinguishedName));
 			}
 			return distinguishedName.Replace(match.Groups[0].Value, string.Empty);
@@ -555,9 +561,8 @@ namespace WelreRio.SqlServer.SSIS
 						Operation = DirectoryAttributeOperation.Replace
 					};
 					// Password values are sent as quoted UTF-16 bytes, and only when the key is
-					// exactly "unicodepwd" and the object class is user or inetOrgPerson; other
-					// casings fall through to the plain value path.
-					if (key == "unicodepwd" && (this.Object == "user" || this.Object == "inetOrgPerson"))
+					// "unicodepwd" in any casing and the object class is user or inetOrgPerson.
+					if (string.Equals(key, "unicodepwd", StringComparison.OrdinalIgnoreCase) && (this.Object == "user" || this.Object == "inetOrgPerson"))
 					{
 						byte[] numArray = LdapDestination.EncodePassword(buffer.GetString(value));
 						directoryAttributeModification.Add(numArray);

@@ -1276,7 +1276,7 @@ namespace WelreRio.SqlServer.SSIS
                 BulkWriteError bulkWriteError;
 
                 if( !itemsErrors.TryGetValue( inputValueIndex, out bulkWriteError ) )
-                    return new WriteOperationResult();
+                    return processorException == null || processorException is MongoBulkWriteException<BsonDocument> ? new WriteOperationResult() : this;
 
                 var result = new WriteOperationResult();
                 result.ErrorCode = bulkWriteError.Code;

@@ -225,5 +225,21 @@ namespace WelreRio.SSISPlus.Tests
 
             UpdateUpsertDelete(typeof(OdbcConnection), MariaDb, "dd_people");
         }
+
+        // MySQL's temp table for the staged actions takes each column's type from the destination table, lengths included.
+        [Fact]
+        public void MariaDb_TempTableColumnsTakeTheDestinationTablesTypes()
+        {
+            Execute(typeof(OdbcConnection), MariaDb, "DROP TABLE IF EXISTS dd_temp_types");
+            Execute(typeof(OdbcConnection), MariaDb, "CREATE TABLE dd_temp_types (id integer PRIMARY KEY, name varchar(20))");
+            using (var connection = new OdbcConnection(MariaDb))
+            {
+                connection.Open();
+                var statement = typeof(MySqlCommands).GetMethod("GetColumnsStatement", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { connection, "dd_temp_types", new List<string> { "id", "name" } });
+
+                Assert.Equal("`id` int(11), \n `name` varchar(20)", statement);
+            }
+        }
     }
 }

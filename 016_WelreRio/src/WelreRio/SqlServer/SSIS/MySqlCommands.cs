@@ -164,9 +164,9 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     string colName = dest ? kv.Key : kv.Value;
 
-                    // The same column name is used on both sides, so the staging and compared
-                    // tables need matching names for the key columns.
-                    string whereEx = DatabaseDestination.SourceKeyWord + ".`" + colName + "` = " + DatabaseDestination.TargetKeyWord + ".`" + colName + "`";
+                    // The staging side uses the staging key name; the compared table uses the name
+                    // that fits it.
+                    string whereEx = DatabaseDestination.SourceKeyWord + ".`" + kv.Key + "` = " + DatabaseDestination.TargetKeyWord + ".`" + colName + "`";
 
                     if (!string.IsNullOrEmpty(conditionClause))
                         conditionClause += " AND ";
@@ -222,9 +222,9 @@ namespace WelreRio.SqlServer.SSIS
                 // itself undone.
                 string safeSchema = schema.Replace("\\", "\\\\").Replace("'", "''");
                 string safeTableName = tableName.Replace("\\", "\\\\").Replace("'", "''");
-                command.CommandText = string.Format("SELECT extra FROM information_schema.columns WHERE table_schema = '{0}' AND table_name = '{1}'", safeSchema, safeTableName);
-                // Returns only the extra value of the first column row the server gives, not
-                // necessarily the identity column.
+                command.CommandText = string.Format("SELECT column_name FROM information_schema.columns WHERE table_schema = '{0}' AND table_name = '{1}' AND extra LIKE '%auto_increment%'", safeSchema, safeTableName);
+                // Returns the name of the auto-increment column, or an empty string when there is
+                // none.
                 return Convert.ToString(command.ExecuteScalar());
             }
         }
@@ -256,9 +256,10 @@ namespace WelreRio.SqlServer.SSIS
 
             using (DbCommand command1 = connection.CreateCommand())
             {
-                // The reader result is loaded into a DataTable and its rows are indexed by the
-                // ColumnName field they carry.
-                command1.CommandText = "SELECT * FROM " + table;
+                // The table's column list (one row per column, no data rows read) is loaded into a
+                // DataTable and its rows are indexed by the Field name they carry; Type is the full
+                // column type, such as varchar(20).
+                command1.CommandText = "SHOW COLUMNS FROM " + table;
 
                 using (DataTable schema = new DataTable())
                 {
@@ -269,7 +270,7 @@ namespace WelreRio.SqlServer.SSIS
 
                     foreach (DataRow row in schema.Rows)
                     {
-                        pairs[(string)row["ColumnName"]] = row;
+                        pairs[(string)row["Field"]] = row;
                     }
                 }
             }
@@ -284,7 +285,7 @@ namespace WelreRio.SqlServer.SSIS
                 // Throws KeyNotFoundException when a requested column has no matching entry in the
                 // loaded rows.
                 DataRow dr = pairs[DatabaseDestinationMappings.GetExtColumnName(column)];
-                sb.Append("`" + column + "` " + (string)dr["DataTypeName"]);
+                sb.Append("`" + column + "` " + (string)dr["Type"]);
             }
 
             return sb.ToString();

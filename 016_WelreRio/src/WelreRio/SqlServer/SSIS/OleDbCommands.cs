@@ -352,9 +352,9 @@ namespace WelreRio.SqlServer.SSIS
 			if (usePreserveNulls)
 			{
 				// The wrapper puts an extra "?" before the comparison, so each column consumes two
-				// parameters. For column c it yields ((? IS NULL AND [c]=? IS NULL) OR [c]=?) with
+				// parameters. For column c it yields ((? IS NULL AND [c] IS NULL) OR [c]=?) with
 				// two markers in total.
-				text = string.Format("((? IS NULL AND {0} IS NULL) OR {0})", text, ex);
+				text = string.Format("((? IS NULL AND [{1}] IS NULL) OR {0})", text, ex.Replace("]", "]]"));
 			}
 
 			return text;

@@ -788,7 +788,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 var errorCode = -1;
 
-                if (r.status != "success")
+                if (r.status != "error")
                 {
                     IncrementRowsWritten(1);
                     if (idColumnIndex != -1)

@@ -47,5 +47,56 @@ namespace WelreRio.SSISPlus.Tests
                 ServicePointManager.ServerCertificateValidationCallback = trusted;
             }
         }
+        // Looked up from a DataSet a row at a time: a first lookup that finds nothing does not end the output before
+        // the next lookup, which finds its record.
+        [Fact]
+        public void OpenAirSource_ReadsLaterLookupsAfterAFirstThatFindsNothing()
+        {
+            List<object[]> rows = Lookup(1, server => new[] { server.Seed("Customer", new Dictionary<string, string> { { "name", "North" }, { "code", "N" } }) }, "X", "N");
+            Assert.Single(rows);
+        }
+
+        // A lookup that finds exactly one full page of 1000 records reads the empty next page and keeps the 1000.
+        [Fact]
+        public void OpenAirSource_KeepsALookupOfExactlyOneFullPage()
+        {
+            List<object[]> rows = Lookup(1000, server => Enumerable.Range(0, 1000).Select(i => server.Seed("Customer",
+                new Dictionary<string, string> { { "name", "C" + i }, { "code", "N" } })).ToArray(), "N");
+            Assert.Equal(1000, rows.Count);
+        }
+
+        static List<object[]> Lookup(int batchSize, Func<OpenAirServer.OpenAirServer, string[]> seed, params string[] codes)
+        {
+            var trusted = ServicePointManager.ServerCertificateValidationCallback;
+            ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true; // the loopback server's self-signed certificate
+            try
+            {
+                using (var server = new OpenAirServer.OpenAirServer("acme", "jo", "pw", https: true))
+                {
+                    seed(server);
+                    var flow = new Flow<OpenAirSource>("<Connection Name='oa' Type='" + Flow<OpenAirSource>.Type<OpenAirConnectionManager>() +
+                        "' ConnectionString='server=" + server.Host + ";user=jo;organization=acme;namespace=default;'><Property Name='ServerPassword' Value='pw'/><Property Name='APIKey' Value='key'/></Connection>",
+                        "<Property Name='InputType' Value='Customer'/><Connection Manager='oa'/>");
+                    var connection = (WelreRio.NetSuite.OpenAir.IConnection)Flow<OpenAirSource>.Inner(flow.Package, "oa", "in_con");
+                    flow.Set("openAirService", connection.Connect());
+                    flow.Set("oaConnection", connection);
+                    flow.Design.ReinitializeMetaData();
+                    var lookups = new System.Data.DataSet();
+                    var table = lookups.Tables.Add();
+                    table.Columns.Add("code");
+                    foreach (string code in codes)
+                        table.Rows.Add(code);
+                    flow.Package.Variables.Add("lookup", false, "User", lookups);
+                    flow.Md.CustomPropertyCollection["Method"].Value = 1; // equal to
+                    flow.Md.CustomPropertyCollection["MethodCriteria"].Value = "User::lookup";
+                    flow.Md.CustomPropertyCollection["BatchSize"].Value = batchSize;
+                    return flow.Read(acquire: false);
+                }
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = trusted;
+            }
+        }
     }
 }

@@ -138,9 +138,9 @@ namespace WelreRio.SqlServer.SSIS
 					if (propertyInfos == null)
 					{
 						propertyInfos = GetPropertyInfos(rrs);
-						// No object in the first batch means no column can be mapped, so the
-						// rowset ends empty.
-						if (propertyInfos == null)
+						// No object in the first batch means no column can be mapped; outside
+						// lookup mode the rowset then ends empty.
+						if (propertyInfos == null && queryRs == null && queryDs == null)
 						{
 							pb.SetEndOfRowset();
 							return;
@@ -1222,6 +1222,7 @@ namespace WelreRio.SqlServer.SSIS
 			while (balance.Count != 0)
 			{
 				ArrayList l = new ArrayList();
+				ArrayList cl = new ArrayList();
 				// Keys are copied into a new list because the loop writes back into the same
 				// Hashtable.
 				foreach (int index in new ArrayList(balance.Keys))
@@ -1230,6 +1231,7 @@ namespace WelreRio.SqlServer.SSIS
 					ReadRequest rr = rrs[index];
 					SetAttribute(rr, string.Format("{0},{1}", objectsCount, batchSize));
 					l.Add(rr);
+					cl.Add(customFields[index]);
 					// The next offset advances by one page, so for batchSize 1000 the offsets go
 					// 1000, 2000, 3000 for as long as full pages keep arriving.
 					balance[index] = objectsCount + batchSize;
@@ -1237,7 +1239,7 @@ namespace WelreRio.SqlServer.SSIS
 				// The results in rs2 come back in the order the requests were added to l; the
 				// second loop walks the keys in the same order so that rs2[j] lines up with its
 				// index.
-				ReadResult[] rs2 = openAirService.read2((ReadRequest[])l.ToArray(typeof(ReadRequest)), customFields);
+				ReadResult[] rs2 = openAirService.read2((ReadRequest[])l.ToArray(typeof(ReadRequest)), (oaCustomField[][])cl.ToArray(typeof(oaCustomField[])));
 				int j = 0;
 				// This walk relies on the Hashtable yielding its keys in the same order as the
 				// walk above; removals happen only in this loop, after both walks have matched up.
@@ -1248,7 +1250,7 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						objs.AddRange(rs[index].objects); 
 					}
-					oaBase[] obs2 = rs2[j].objects;
+					oaBase[] obs2 = rs2[j].objects ?? new oaBase[0];
 					objs.AddRange(obs2);
 					rs[index].objects = (oaBase[])objs.ToArray(typeof(oaBase));
 

@@ -447,7 +447,10 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						// Determine last
 						cmd.Parameters.Clear();
-						cmd.CommandText = "SELECT START_SCN,NEXT_SCN FROM v$logmnr_logs WHERE :firstScn BETWEEN FIRST_CHANGE# AND NEXT_CHANGE#";
+						cmd.CommandText = "SELECT LOG_NAME,NEXT_SCN FROM (" +
+							"SELECT NAME AS LOG_NAME,FIRST_CHANGE# AS FIRST_SCN,NEXT_CHANGE# AS NEXT_SCN FROM v$archived_log WHERE NAME IS NOT NULL " +
+							"UNION ALL SELECT f.MEMBER,l.FIRST_CHANGE#,l.NEXT_CHANGE# FROM v$log l JOIN v$logfile f ON f.GROUP# = l.GROUP#" +
+							") WHERE :firstScn BETWEEN FIRST_SCN AND NEXT_SCN ORDER BY FIRST_SCN DESC";
 						AddParameter(cmd, ":firstScn", System.Data.DbType.Int64, firstScn);
 
 						string sDictionaryStartDate;
@@ -462,8 +465,8 @@ namespace WelreRio.SqlServer.SSIS
 								componentHelper.FireWarning(String.Format("No logs for {0}. [SCN out of range]", firstScn));
 								break;
 							}
-							sDictionaryStartDate = Convert.ToString(reader["START_SCN"]);
-							logMinerLastScn = Convert.ToInt64(reader["NEXT_SCN"]);
+							sDictionaryStartDate = Convert.ToString(reader["LOG_NAME"]);
+							logMinerLastScn = (long)Math.Min(Convert.ToDecimal(reader["NEXT_SCN"]), lastScn + 1m);
 						}
 
 						// NEXT_SCN belongs to the next log, so this log ends one before it.
@@ -487,7 +490,7 @@ namespace WelreRio.SqlServer.SSIS
 						cmd.Parameters.Clear();
 						cmd.CommandText = "BEGIN DBMS_LOGMNR.START_LOGMNR(" +
 								"STARTSCN => :firstScn, ENDSCN => :lastScn, " +
-								"OPTIONS => DBMS_LOGMNR.NO_ROWID_IN_STMT + DBMS_LOGMNR.STRING_LITERALS_IN_STMT" +
+								"OPTIONS => DBMS_LOGMNR.NO_ROWID_IN_STMT + DBMS_LOGMNR.STRING_LITERALS_IN_STMT + DBMS_LOGMNR.DICT_FROM_ONLINE_CATALOG" +
 								"); END;";
 						AddParameter(cmd, ":firstScn", DbType.Int64, firstScn);
 						AddParameter(cmd, ":lastScn", DbType.Int64, iLastScn);
@@ -502,7 +505,7 @@ namespace WelreRio.SqlServer.SSIS
 						cmd.CommandText =
 										"select SQL_REDO, OPERATION_CODE from v$logmnr_contents where (OPERATION_CODE IN (1,2,3)) " +
 										" AND SCN BETWEEN :firstScn AND :lastScn " +
-										" AND SEG_OWNER = :SEG_OWNER AND TABLE_NAME = :TABLE_NAME";
+										" AND SEG_OWNER = NVL(:SEG_OWNER, USER) AND TABLE_NAME = :TABLE_NAME";
 
 						AddParameter(cmd, ":firstScn", DbType.Int64, firstScn);
 						AddParameter(cmd, ":lastScn", DbType.Int64, iLastScn);
@@ -702,7 +705,8 @@ namespace WelreRio.SqlServer.SSIS
 		
 		/// <summary>
 		/// Splits on the first dot after quotes are removed, so "SCOTT"."EMP" gives SCOTT and EMP;
-		/// without a usable dot both outputs stay null.
+		/// without a dot the whole name is the table and the schema stays null; with a dot at
+		/// either end both outputs stay null.
 		/// </summary>
 		void NormalizeTableName(string name, out string schemaName, out string tableName)
 		{
@@ -712,6 +716,12 @@ namespace WelreRio.SqlServer.SSIS
 			sOriginalName = sOriginalName.Replace("\"", string.Empty);
 
 			int index = sOriginalName.IndexOf('.');
+
+			if (index < 0)
+			{
+				tableName = sOriginalName;
+				return;
+			}
 
 			if (index <= 0 || index == (sOriginalName.Length - 1))
 			{

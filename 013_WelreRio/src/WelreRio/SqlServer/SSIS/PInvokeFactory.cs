@@ -21,6 +21,7 @@ namespace WelreRio.SqlServer.SSIS
         private static AssemblyBuilder asmBuilder;
         private static ModuleBuilder modBuilder;
         private static Dictionary<string, FunctionInstance> pInvokeCache = new Dictionary<string, FunctionInstance>();
+        private static Dictionary<string, MethodInfo> pInvokeMethods = new Dictionary<string, MethodInfo>();
 
         /// <summary>
         /// Runs once per AppDomain; the dynamic assembly and module created here hold every
@@ -58,16 +59,16 @@ namespace WelreRio.SqlServer.SSIS
             // would reject.
             lock (lockObj)
             {
-                if (!pInvokeCache.ContainsKey(id))
+                FunctionInstance function;
+                if (!pInvokeCache.TryGetValue(id, out function) || function.Engine != scriptEngine)
                 {
-                    pInvokeCache[id] = createPInvoke(scriptEngine, id, name, dllName, attributes,
+                    function = createPInvoke(scriptEngine, id, name, dllName, attributes,
                         callingConvention, returnType, parameterTypes, nativeCallConv, nativeCharSet);
+                    pInvokeCache[id] = function;
                 }
+                // Read inside the lock, so no other thread is adding an entry meanwhile.
+                return function;
             }
-
-            // Read outside the lock; the entry was added under the lock above and cache entries
-            // are never removed.
-            return pInvokeCache[id];
         }
 
         /// <summary>
@@ -78,6 +79,9 @@ namespace WelreRio.SqlServer.SSIS
             MethodAttributes attributes, CallingConventions callingConvention, Type returnType, Type[] parameterTypes,
             CallingConvention nativeCallConv = CallingConvention.Winapi, CharSet nativeCharSet = CharSet.Auto)
         {
+            MethodInfo methodInfo;
+            if (!pInvokeMethods.TryGetValue(id, out methodInfo))
+            {
             TypeAttributes typeAttributes = TypeAttributes.Public;
 
             if (nativeCharSet == CharSet.Ansi)
@@ -100,7 +104,10 @@ namespace WelreRio.SqlServer.SSIS
             // translation.
             methodBuilder.SetImplementationFlags(methodBuilder.GetMethodImplementationFlags() | MethodImplAttributes.PreserveSig);
 
-            var methodInfo = typeBuilder.CreateType().GetMethod(name);
+            methodInfo = typeBuilder.CreateType().GetMethod(name);
+            pInvokeMethods[id] = methodInfo;
+            }
+            // The emitted method is reused across engines; the function is bound to this engine.
             // Script arguments are converted to the declared parameter types, the result back to a script value.
             return new ClrStubFunction(scriptEngine.Function.InstancePrototype, name, parameterTypes.Length, (engine, thisObject, args) =>
                 TypeUtilities.WrapClrValues(engine, methodInfo.Invoke(null, parameterTypes.Select((t, i) => ConvertArgument(i < args.Length ? args[i] : null, t)).ToArray())));

@@ -24,6 +24,8 @@ namespace WelreRio.SqlServer.SSIS
 
 		private static Dictionary<string, FunctionInstance> pinvokeFunctions = new Dictionary<string, FunctionInstance>();
 
+		private static Dictionary<string, MethodInfo> pinvokeMethods = new Dictionary<string, MethodInfo>();
+
 		private static Type ClrFunctionType;
 
 		private static ConstructorInfo ClrFunctionConstructor;
@@ -60,18 +62,22 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// The check and the insert stay under one lock, so a type is never defined twice
 				// under the same name in the module.
-				if (!pinvokeFunctions.ContainsKey(key))
+				FunctionInstance function;
+				if (!pinvokeFunctions.TryGetValue(key, out function) || function.Engine != scriptEngine)
 				{
-					pinvokeFunctions[key] = CreateFunctionInstance(scriptEngine, key, name, dllName, attributes, callingConvention, returnType, parameterTypes, nativeCallConv, nativeCharSet);
+					function = CreateFunctionInstance(scriptEngine, key, name, dllName, attributes, callingConvention, returnType, parameterTypes, nativeCallConv, nativeCharSet);
+					pinvokeFunctions[key] = function;
 				}
+				// This read happens inside the lock, so no other thread is adding an entry meanwhile.
+				return function;
 			}
-			// This read happens outside the lock, while another thread may be adding an entry to
-			// the same dictionary.
-			return pinvokeFunctions[key];
 		}
 
 		private static FunctionInstance CreateFunctionInstance(ScriptEngine scriptEngine, string key, string name, string dllName, MethodAttributes attributes, CallingConventions callingConvention, Type returnType, Type[] parameterTypes, System.Runtime.InteropServices.CallingConvention nativeCallConv, CharSet nativeCharSet)
 		{
+			MethodInfo method;
+			if (!pinvokeMethods.TryGetValue(key, out method))
+			{
 			TypeAttributes typeAttributes = TypeAttributes.Public;
 			if (nativeCharSet == CharSet.Ansi)
 			{
@@ -90,9 +96,11 @@ namespace WelreRio.SqlServer.SSIS
 			// PreserveSig makes the native return value come back as is, instead of an HRESULT
 			// being turned into an exception.
 			methodBuilder.SetImplementationFlags(methodBuilder.GetMethodImplementationFlags() | MethodImplAttributes.PreserveSig);
-			MethodInfo method = typeBuilder.CreateType().GetMethod(name);
-			// The binding is built against the engine passed on first use; later callers with
-			// another engine get a function tied to this first engine's prototype.
+			method = typeBuilder.CreateType().GetMethod(name);
+			pinvokeMethods[key] = method;
+			}
+			// The binding is built against the engine passed in; the emitted method is reused
+			// across engines.
 			object target = Activator.CreateInstance(ClrFunctionType, method);
 			return ClrFunctionConstructor.Invoke(new object[2]
 			{

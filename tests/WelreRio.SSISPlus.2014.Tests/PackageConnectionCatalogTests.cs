@@ -39,6 +39,43 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        // A run refused for a variable the package lacks leaves no run behind: the next Execute sets the variables again.
+        [Fact]
+        public void PackageConnection_ExecutesAgainAfterAVariableItLacks()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "child-" + Guid.NewGuid().ToString("N") + ".dtsx");
+            File.WriteAllText(file, "<Package Name=\"child\"><Variable Name=\"Name\" Type=\"String\" Value=\"old\"/></Package>");
+            try
+            {
+                var connection = new PackageConnection { Location = PackageConnectionManager.LocationTypes.File, PackagePath = file };
+                var package = (Package)connection.GetPackage();
+                connection.Variables = new System.Collections.Generic.Dictionary<string, string> { { "Missing", "x" } };
+                Assert.ThrowsAny<Exception>(() => connection.Execute());
+
+                connection.Variables = new System.Collections.Generic.Dictionary<string, string> { { "Name", "new" } };
+                connection.Execute();
+
+                Assert.Equal("new", package.Variables["User::Name"].Value);
+                connection.WaitToFinish();
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        // A stored connection string keeps its decrypt password beside the package path.
+        [Fact]
+        public void PackageConnection_KeepsTheDecryptPasswordOfAStoredConnectionString()
+        {
+            var connection = new PackageConnection();
+
+            connection.ConnectionString = "Location=File;Path=\"\";ServerUserName=\"\";File=\"child.dtsx\";pwd=\"secret\";ServerPwd=\"\"";
+
+            Assert.Equal("child.dtsx", connection.PackagePath);
+            Assert.Equal("secret", connection.DecryptPassword);
+        }
+
         // The manager keeps a saved "don't retain" for a package file, and the current package always retains its connection.
         [Fact]
         public void PackageConnectionManager_RetainsTheConnectionOnlyAsSavedOrForTheCurrentPackage()

@@ -165,8 +165,8 @@ namespace WelreRio.SqlServer.SSIS
 				// only one run at a time: m_context stays set until WaitToFinish clears it.
 				if (!p.Equals (m_currentPackage) && m_context == null)
 				{
-					m_context = new PackageExecutionContext (this);
 					_SetVariables ();
+					m_context = new PackageExecutionContext (this);
 
 					Thread thread = new Thread (new ThreadStart (m_context.Execute));
 					if (m_eventThreadFinished != null)
@@ -383,10 +383,10 @@ namespace WelreRio.SqlServer.SSIS
 				// order keeps later values from being wiped by earlier ones.
 				Location = (PackageConnectionManager.LocationTypes) Enum.Parse (typeof (PackageConnectionManager.LocationTypes), Utils.GetParameter (m_connectionString, "Location", Location));
 				ServerName = Utils.GetParameter (m_connectionString, "ServerName", ServerName);
-				DecryptPassword = Utils.GetParameter (m_connectionString, "DecryptPassword", DecryptPassword);
 				ServerUser = Utils.GetParameter (m_connectionString, "ServerUser", ServerUser);
 				ServerPassword = Utils.GetParameter (m_connectionString, "ServerPassword", ServerPassword);
 				PackagePath = Utils.GetParameter (m_connectionString, "PackagePath", PackagePath);
+				DecryptPassword = Utils.GetParameter (m_connectionString, "DecryptPassword", DecryptPassword);
 			}
 			else
 			{
@@ -394,10 +394,10 @@ namespace WelreRio.SqlServer.SSIS
 				// strings likewise keep the current values.
 				Location = PackageConnectionManager.LocationTypes.Current == location ? Location : location;
 				ServerName = string.IsNullOrEmpty (serverName) ? ServerName : serverName;
-				DecryptPassword = string.IsNullOrEmpty (decryptPassword) ? DecryptPassword : decryptPassword;
 				ServerUser = string.IsNullOrEmpty (serverUser) ? ServerUser : serverUser;
 				ServerPassword = string.IsNullOrEmpty (serverPassword) ? ServerPassword : serverPassword;
 				PackagePath = string.IsNullOrEmpty (packagePath) ? PackagePath : packagePath;
+				DecryptPassword = string.IsNullOrEmpty (decryptPassword) ? DecryptPassword : decryptPassword;
 			}
 		}
 

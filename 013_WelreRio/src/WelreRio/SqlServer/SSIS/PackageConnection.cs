@@ -107,20 +107,18 @@ namespace WelreRio.SqlServer.SSIS
             if (pathElements.Length != 4)
                 throw new Exception(Res.Connections.InvalidPackagePathISServer);
 
-            return LoadPackageFromIS(GetProjectInfo(pathElements[0], pathElements[1], pathElements[2]), pathElements[3]);
+            // The connection stays open until the project bytes have been read.
+            using (SqlConnection sqlConn = new SqlConnection(BuildISConnectionString()))
+                return LoadPackageFromIS(GetProjectInfo(sqlConn, pathElements[0], pathElements[1], pathElements[2]), pathElements[3]);
         }
 
         //---------------------------------------------------------------------
         // GetProjectInfo
         //---------------------------------------------------------------------
-        private ProjectInfo GetProjectInfo(string catalogName, string folderName, string projectName)
+        private ProjectInfo GetProjectInfo(SqlConnection sqlConn, string catalogName, string folderName, string projectName)
         {
-            // The project is read while the connection is open and returned after it is disposed.
-            using (SqlConnection sqlConn = new SqlConnection(BuildISConnectionString()))
-            {
-                IntegrationServices isServer = new IntegrationServices(sqlConn);
-                return isServer.Catalogs[catalogName].Folders[folderName].Projects[projectName];
-            }
+            IntegrationServices isServer = new IntegrationServices(sqlConn);
+            return isServer.Catalogs[catalogName].Folders[folderName].Projects[projectName];
         }
 
         //---------------------------------------------------------------------
@@ -307,12 +305,11 @@ namespace WelreRio.SqlServer.SSIS
                     return;
                 }
 
-                packageExecContext = new PackageExecutionContext(this);
-
                 // Input variables are applied before the thread starts; a bad name or value throws
-                // here and leaves the execution context set, so later Execute calls return at once
-                // until WaitToFinish clears it.
+                // here before the execution context is set, so a later Execute runs again.
                 SetVariablesInput();
+
+                packageExecContext = new PackageExecutionContext(this);
 
                 Thread execThread = new Thread(packageExecContext.Execute);
                 if (finished != null)
@@ -501,20 +498,21 @@ namespace WelreRio.SqlServer.SSIS
                 // Each read falls back to the current value when the key is absent; the quotes that the
                 // getter puts around each value are taken off.
                 ServerName = Utils.GetParameter(m_connectionString, "Path", ServerName).Trim('"');
-                DecryptPassword = Utils.GetParameter(m_connectionString, "pwd", DecryptPassword).Trim('"');
                 ServerUser = Utils.GetParameter(m_connectionString, "ServerUserName", ServerUser).Trim('"');
                 ServerPassword = Utils.GetParameter(m_connectionString, "ServerPwd", ServerPassword).Trim('"');
                 PackagePath = Utils.GetParameter(m_connectionString, "File", PackagePath).Trim('"');
+                // After the path, whose setter clears it.
+                DecryptPassword = Utils.GetParameter(m_connectionString, "pwd", DecryptPassword).Trim('"');
             }
             else
             {
                 // Load properties from provided set
                 Location = inLoc == PackageConnectionManager.LocationTypes.Current ? Location : inLoc;
                 ServerName = string.IsNullOrEmpty(inServerName) ? ServerName : inServerName;
-                DecryptPassword = string.IsNullOrEmpty(inDecryptPwd) ? DecryptPassword : inDecryptPwd;
                 ServerUser = string.IsNullOrEmpty(inServerUser) ? ServerUser : inServerUser;
                 ServerPassword = string.IsNullOrEmpty(inServerPassword) ? ServerPassword : inServerPassword;
                 PackagePath = string.IsNullOrEmpty(inExtPkgPath) ? PackagePath : inExtPkgPath;
+                DecryptPassword = string.IsNullOrEmpty(inDecryptPwd) ? DecryptPassword : inDecryptPwd;
             }
         }
 

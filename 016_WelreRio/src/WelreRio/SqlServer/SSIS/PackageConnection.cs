@@ -36,6 +36,8 @@ namespace WelreRio.SqlServer.SSIS
 
         private Package externalPackage;
 
+        private SqlConnection isConnection;
+
         private AutoResetEvent mev;
 
         private PackageExecutionContext ctx;
@@ -110,19 +112,29 @@ namespace WelreRio.SqlServer.SSIS
             string folderName = array[1];
             string projectName = array[2];
             string name = array[3];
-            ProjectInfo externalProject = GetExternalProject(serverInstance, folderName, projectName);
-            return ReadPackage(externalProject, name);
+            try
+            {
+                ProjectInfo externalProject = GetExternalProject(serverInstance, folderName, projectName);
+                return ReadPackage(externalProject, name);
+            }
+            finally
+            {
+                if (isConnection != null)
+                {
+                    isConnection.Dispose();
+                    isConnection = null;
+                }
+            }
         }
 
         private ProjectInfo GetExternalProject(string serverInstance, string folderName, string projectName)
         {
-            using (SqlConnection connection = new SqlConnection(CreateServerConnectionString()))
-            {
-                IntegrationServices integrationServices = new IntegrationServices(connection);
-                // The ProjectInfo is taken before the connection is disposed; ReadPackage still
-                // calls GetProjectBytes on it after that.
-                return integrationServices.Catalogs[serverInstance].Folders[folderName].Projects[projectName];
-            }
+            SqlConnection connection = new SqlConnection(CreateServerConnectionString());
+            isConnection = connection;
+            IntegrationServices integrationServices = new IntegrationServices(connection);
+            // The connection stays open until LoadPackageFromISServer has read the project bytes,
+            // and is disposed there.
+            return integrationServices.Catalogs[serverInstance].Folders[folderName].Projects[projectName];
         }
 
         private string CreateServerConnectionString()
@@ -277,10 +289,10 @@ namespace WelreRio.SqlServer.SSIS
                 // connection.
                 if (!((Package)GetPackage()).Equals(m_currentPackage) && ctx == null)
                 {
-                    ctx = new PackageExecutionContext(this);
                     // Variables are set on the calling thread, before the worker starts, so a
                     // missing variable or a bad value is thrown to the caller and nothing runs.
                     SetPackageVariables();
+                    ctx = new PackageExecutionContext(this);
                     Thread thread = new Thread(ctx.Execute);
                     if (mev != null)
                     {
@@ -476,18 +488,18 @@ namespace WelreRio.SqlServer.SSIS
                 // cannot wipe the path and credentials read after them.
                 Location = (PackageConnectionManager.LocationTypes)Enum.Parse(typeof(PackageConnectionManager.LocationTypes), Utils.GetParameter(m_connectionString, "CreateFrom", Location));
                 ServerName = Utils.GetParameter(m_connectionString, "ServerName", ServerName);
-                DecryptPassword = Utils.GetParameter(m_connectionString, "DecryptPassword", DecryptPassword);
                 ServerUser = Utils.GetParameter(m_connectionString, "ServerUserName", ServerUser);
                 ServerPassword = Utils.GetParameter(m_connectionString, "ServerPassword", ServerPassword);
                 PackagePath = Utils.GetParameter(m_connectionString, "PackagePath", PackagePath);
+                DecryptPassword = Utils.GetParameter(m_connectionString, "DecryptPassword", DecryptPassword);
                 return;
             }
             Location = ((aLocation == PackageConnectionManager.LocationTypes.Current) ? Location : aLocation);
             ServerName = (string.IsNullOrEmpty(aServerName) ? ServerName : aServerName);
-            DecryptPassword = (string.IsNullOrEmpty(aDecryptPassword) ? DecryptPassword : aDecryptPassword);
             ServerUser = (string.IsNullOrEmpty(aServerUser) ? ServerUser : aServerUser);
             ServerPassword = (string.IsNullOrEmpty(aServerPassword) ? ServerPassword : aServerPassword);
             PackagePath = (string.IsNullOrEmpty(aPackagePath) ? PackagePath : aPackagePath);
+            DecryptPassword = (string.IsNullOrEmpty(aDecryptPassword) ? DecryptPassword : aDecryptPassword);
         }
 
         private void ConfinePackageToSameThread()

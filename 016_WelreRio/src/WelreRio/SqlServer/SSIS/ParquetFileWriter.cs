@@ -195,7 +195,7 @@ namespace WelreRio.SqlServer.SSIS
                         dateTimeDataField.IsAdjustedToUTC)
                     {
                         // Parquet breaks if the date is converted already into other than UTC value.
-                        parquetValue = ((DateTimeOffset)parquetValue).UtcDateTime;
+                        parquetValue = ((DateTimeOffset?)parquetValue)?.UtcDateTime;
                     }
 
                     break;

@@ -291,6 +291,22 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("System.Management.Automation, Version=3.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", stop.FileName);
         }
 
+        // A script's variable that another caller holds is refused once; after that caller lets go, the script reads it.
+        [Fact]
+        public void PowerShellVariable_ReadsAgainAfterALockThatWasRefused()
+        {
+            var package = new Package();
+            package.Variables.Add("Count", false, "User", 5);
+            Variables held = null;
+            package.VariableDispenser.LockOneForWrite("User::Count", ref held);
+            var variable = new PowerShellVariable(package.VariableDispenser, "User::Count");
+
+            Assert.ThrowsAny<Exception>(() => variable.Value);
+            held.Unlock();
+
+            Assert.Equal(5, variable.Value);
+        }
+
         // The script task sets its base's execution value through a field named by a hidden string, first thing in its
         // run, before its licence check; the stand-in does not decode it, so the run stops there.
         [Fact]

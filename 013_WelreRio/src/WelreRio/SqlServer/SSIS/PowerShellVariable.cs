@@ -19,6 +19,7 @@ namespace WelreRio.SqlServer.SSIS
         private int lockingCount = 0;
         private Variables variables;
         private Variable variable;
+        private bool lockedForWrite;
 
         /// <summary>
         /// Constructor method.
@@ -57,11 +58,13 @@ namespace WelreRio.SqlServer.SSIS
         /// <param name="wantWrite"></param>
         private void Lock(bool wantWrite)
         {
-            // The counter is incremented even on the early return, so every Lock call must be
-            // matched by exactly one MakeUnlock; only the first call in a nesting actually takes a
-            // dispenser lock, and its mode decides read or write for all nested calls.
-            if (lockingCount++ != 0)
+            // Every Lock call must be matched by exactly one MakeUnlock; only the first call in a
+            // nesting actually takes a dispenser lock, and a write inside a read lock is refused.
+            if (lockingCount != 0)
             {
+                if (wantWrite && !lockedForWrite)
+                    throw new InvalidOperationException(Res.PowerShell.ExclusiveLockingNotAllowed);
+                lockingCount++;
                 return;
             }
 
@@ -79,6 +82,9 @@ namespace WelreRio.SqlServer.SSIS
                 variableDispenser.LockOneForRead(name, ref variables);
                 variable = variables[name];
             }
+            // Counted only once the dispenser lock is held.
+            lockedForWrite = wantWrite;
+            lockingCount++;
         }
 
         /// <summary>

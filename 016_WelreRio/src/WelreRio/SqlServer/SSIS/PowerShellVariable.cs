@@ -25,6 +25,7 @@ namespace WelreRio.SqlServer.SSIS
 
         Variables m_variables;
         Variable m_variable;
+        bool m_forWrite;
 
         public PowerShellVariable(VariableDispenser variableDispenser, string name)
         {
@@ -34,11 +35,15 @@ namespace WelreRio.SqlServer.SSIS
 
         void MakeLock(bool forWrite)
         {
-            // Any nested call reuses the lock already held, even when it asks for write access and
-            // the outer lock was shared. Setters that run inside a shared lock therefore write
-            // under a read lock.
-            if (nLock++ != 0)
+            // A nested call reuses the lock already held; a write request inside a shared lock is
+            // refused, because the shared lock could not be upgraded in place.
+            if (nLock != 0)
+            {
+                if (forWrite && !m_forWrite)
+                    throw new InvalidOperationException(Res.PowerShell.ExclusiveLockingNotAllowed);
+                nLock++;
                 return;
+            }
 
             if (forWrite)
             {
@@ -52,6 +57,8 @@ namespace WelreRio.SqlServer.SSIS
                 m_variableDispenser.LockOneForRead(m_name, ref m_variables);
                 m_variable = m_variables[m_name];
             }
+            m_forWrite = forWrite;
+            nLock++;
         }
 
         public void LockShared()

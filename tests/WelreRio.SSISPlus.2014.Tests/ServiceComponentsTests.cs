@@ -181,6 +181,39 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        // A row that the QuickBooks server rejects with an error status fails the destination whose input is set to fail.
+        [Fact]
+        public void QbDestination_FailsOnARowTheServerRejects()
+        {
+            var package = Flow("<Connection Name='qb' Type='" + SecurityElement.Escape(typeof(QbConnectionManager).AssemblyQualifiedName) + "'/>",
+                typeof(QbDestination), "DestinationObject", "Customer", "Action", "Create", "Connection", "qb");
+            var md = Pipe(package).ComponentMetaDataCollection[0];
+            var design = md.Instantiate();
+            design.ProvideComponentProperties();
+            md.InputCollection.New();
+            var destination = Component<QbDestination>(design);
+            md.InputCollection[0].ErrorRowDisposition = DTSRowDisposition.RD_FailComponent;
+            typeof(QbDestination).GetField("cachedOutputErrorColumnMap", Private).SetValue(destination, new NoColumns());
+
+            var failure = Assert.Throws<TargetInvocationException>(() => typeof(QbDestination).GetMethod("PerformAfterWork", Private)
+                .Invoke(destination, new object[] { new System.Collections.ArrayList { new object[0] }, new WelreRio.Intuit.QuickBooks.IStatus[] { new RejectedStatus() } }));
+            Assert.Contains("The name is already in use.", failure.InnerException.Message);
+        }
+
+        sealed class NoColumns : System.Collections.Hashtable
+        {
+            public override object this[object key] { get { return -1; } set { } }
+        }
+
+        sealed class RejectedStatus : WelreRio.Intuit.QuickBooks.IStatus
+        {
+            public string ID { get { return null; } }
+            public string EditSequence { get { return null; } }
+            public int Code { get { return 3100; } }
+            public string Severity { get { return "Error"; } }
+            public string Message { get { return "The name is already in use."; } }
+        }
+
         /// <summary>
         /// A package with the MongoDB manager and the component; the manager's connection builds its server URL from a
         /// format held in a hidden string, which the stand-in does not decode, so it cannot connect. Behind the check the

@@ -817,6 +817,11 @@ namespace WelreRio.SqlServer.SSIS
 					comp.SetErrorColumn(cachedDirectErrOutputBuffer,
 						(int)cachedOutputErrorColumnMap["Message"],
 						rs.Message);
+					if (input.ErrorRowDisposition == DTSRowDisposition.RD_FailComponent)
+						errors
+							.Append(Environment.NewLine)
+							.Append(String.Format("Failed in row {0}: ", outputRowNumber + 1))
+							.Append(rs.Message);
 				}
 				else
 				{

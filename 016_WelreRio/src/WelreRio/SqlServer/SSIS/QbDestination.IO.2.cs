@@ -177,6 +177,8 @@ namespace WelreRio.SqlServer.SSIS
 
 						// Failure due to an error message array returned by the server
 						m_helper.SetErrorColumn(m_outputBuffer, (int)m_outputColumnIndexes[Constants.ErrorColumnErrorDescriptionName], status.Message);
+						if (input.ErrorRowDisposition == DTSRowDisposition.RD_FailComponent)
+							failures.Append(Environment.NewLine).Append(string.Format(RowErrorFormat, rowNumber + 1)).Append(status.Message);
 					}
 					else
 					{

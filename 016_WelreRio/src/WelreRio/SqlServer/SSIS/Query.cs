@@ -109,11 +109,11 @@ namespace WelreRio.SqlServer.SSIS
 							{
 								string start = m.Groups[1].Value;
 								string end = m.Groups[2].Value;
-								sql = string.Format("select {0} from ({1}) tt where {2}", string.Format(Consts.SelectTemplate_1P, start), this.columnFilter, end);
+								sql = string.Format("select {0} from ({1}) tt where {2}", this.columnFilter, string.Format(Consts.SelectTemplate_1P, start), end);
 							}
 							else
 							{
-								sql = string.Format("select {0} from ({1}) tt", string.Format(Consts.SelectTemplate_1P, sql), this.columnFilter);
+								sql = string.Format("select {0} from ({1}) tt", this.columnFilter, string.Format(Consts.SelectTemplate_1P, sql));
 							}
 						}
 					}

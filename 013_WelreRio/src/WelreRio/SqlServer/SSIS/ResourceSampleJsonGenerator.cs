@@ -46,9 +46,9 @@ namespace WelreRio.SqlServer.SSIS
 			// If the JSON starts with '[{', remove the first two characters
 			if (json.StartsWith("[{"))
 			{
-				// Drops the "[{" a root unnamed array writes first; the matching closing brackets
-				// are kept.
-				json = json.Substring(2);
+				// Drops the "[{" a root unnamed array writes first, with the matching closing
+				// brace and bracket.
+				json = json.Substring(2, json.LastIndexOf('}') - 2);
 			}
 
 			return json;

@@ -36,9 +36,10 @@ namespace WelreRio.SqlServer.SSIS
 
             var json = stringBuilder.ToString();
             // When the root is a nameless array, the text starts with "[{" and that prefix is cut
-            // off, so the result begins inside the first element and keeps its closing brackets.
+            // off together with the matching closing brace and bracket, so the result holds only
+            // the first element's contents.
             if (json.StartsWith("[{"))
-                json = json.Substring(2);
+                json = json.Substring(2, json.LastIndexOf('}') - 2);
 
             return json;
         }

@@ -724,9 +724,8 @@ namespace WelreRio.SqlServer.SSIS
 
 		internal int LimitResult
 		{
-			// If the property is missing, the limit defaults to 1 and not 0, so only one row would
-			// be read.
-			get { return m_ch.GetPropertyValue<int>(RestSource.Consts.LimitResult, 1); }
+			// If the property is missing, the limit defaults to 0, so all rows are read.
+			get { return m_ch.GetPropertyValue<int>(RestSource.Consts.LimitResult, 0); }
 		}
 
 		internal string CurrentResource

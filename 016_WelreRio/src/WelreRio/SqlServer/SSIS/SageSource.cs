@@ -252,9 +252,9 @@ namespace WelreRio.SqlServer.SSIS
         static string ParentObjectName(string argName)
         {
             string parent = string.Empty;
-            int mark = argName.IndexOf(compositeSeperator);
+            int mark = argName.LastIndexOf(compositeSeperator);
             if (mark > 0)
-                parent = argName.Substring(mark + 1) + compositeSeperator;
+                parent = argName.Substring(0, mark) + compositeSeperator;
             return parent;
         }
         #endregion

@@ -380,7 +380,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
             }
             // The loaded value is overwritten with this host's assembly-qualified type name.
-            properties["ValidateExternalMetadata"].Value = typeof(ScriptComponentHostPlus).AssemblyQualifiedName;
+            properties["UserComponentTypeName"].Value = typeof(ScriptComponentHostPlus).AssemblyQualifiedName;
         }
             
 

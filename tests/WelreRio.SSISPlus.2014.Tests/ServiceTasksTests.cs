@@ -319,6 +319,17 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Contains("S1616423424", stop.Message);
         }
 
+        // After a script's exception the task asks whether the error form is wanted; a package without the flag variable
+        // means "not wanted", and the question does not throw out of Execute's finally.
+        [Fact]
+        public void ScriptTaskPlus_WantsNoErrorFormWhenThePackageLacksTheFlagVariable()
+        {
+            var package = Load(Task(typeof(ScriptTaskPlus)));
+            var task = (ScriptTaskPlus)((TaskHost)package.Executables[0]).InnerObject;
+
+            Assert.False((bool)Call(task, "IsErrorFormRequested", package.VariableDispenser));
+        }
+
         // Behind the licence check the send-mail task builds its new mail and delivers it to a file connection.
         [Fact]
         public void SendMailTask_WritesTheNewMailToTheTargetFile()

@@ -161,9 +161,9 @@ namespace WelreRio.SqlServer.SSIS
     private bool IsErrorFormRequested(VariableDispenser variableDispenser)
     {
       Variables variables = (Variables) null;
-      variableDispenser.LockOneForRead(af.S.A.bme(1616423318), ref variables);
       try
       {
+        variableDispenser.LockOneForRead(af.S.A.bme(1616423318), ref variables);
         return (bool) variables[(object) af.S.A.bme(1616423318)].Value;
       }
       catch (Exception)
@@ -172,7 +172,8 @@ namespace WelreRio.SqlServer.SSIS
       }
       finally
       {
-        variables.Unlock();
+        if (variables != null)
+          variables.Unlock();
       }
     }
 

@@ -826,7 +826,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private string GetRecipientList(SourceTypes sourceType, string sourceValue)
         {
-            return FormatRecipient(sourceType, sourceValue).Replace(";", ",").Replace(" ", ",");
+            return FormatRecipient(sourceType, sourceValue).Replace(";", ",");
         }
 
         /// <summary>

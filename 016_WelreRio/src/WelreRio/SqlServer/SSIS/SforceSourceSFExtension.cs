@@ -288,19 +288,22 @@ namespace WelreRio.SqlServer.SSIS
             if (!IsStatementValidForLimit(query))
                 return query;
 
-            // An existing LIMIT is replaced. Without one, a split on ORDER BY puts the limit in
-            // front of ORDER BY.
+            // An existing LIMIT is replaced. Without one, the limit goes after the ORDER BY clause
+            // or at the end.
             string[] parts = Regex.Split(query, @"\bLIMIT\b", RegexOptions.IgnoreCase);
+            bool hasLimit = parts.Length == 2;
             if (parts.Length == 1)
                 // ORDER BY must appear after WHERE, so either the second token is WHERE or ORDER BY
                 parts = Regex.Split(query, @"\bORDER BY\b", RegexOptions.IgnoreCase);
 
-            if (parts.Length == 2)
+            if (hasLimit)
                 // Replace the LIMIT with target batch size
-                query = parts[0] + string.Format(@"LIMIT {0} ", targetBatchSize) + parts[1];
+                query = parts[0] + string.Format(@"LIMIT {0} ", targetBatchSize) + Regex.Replace(parts[1], @"^\s*\d+", string.Empty);
+            else if (parts.Length == 2)
+                query = parts[0] + "ORDER BY" + parts[1] + string.Format(@" LIMIT {0} ", targetBatchSize);
             else
                 // Add the target batch size to the end
-                query += string.Format(@"LIMIT {0} ", targetBatchSize);
+                query += string.Format(@" LIMIT {0} ", targetBatchSize);
 
             return query;
         }
@@ -313,9 +316,8 @@ namespace WelreRio.SqlServer.SSIS
             if (parts.Length == 1)
                 return null;
 
-            // parts[1] comes after the split, where FROM has already been removed, so this also
-            // cuts the first four characters of the table text.
-            string tables = parts[1].Trim().Substring(@"FROM".Length).Trim();
+            // parts[1] comes after the split, where FROM has already been removed.
+            string tables = parts[1].Trim();
             string[] notTables = new string[] { "USING", "WHERE", "WITH", "GROUP BY", "ORDER BY", "OFFSET", "LIMIT" };
             string[] stopWordsPair = new string[] { "ORDER BY", "GROUP BY" };
             string[] tableNames = tables.Split(new char[] { '\t', ' ' }, StringSplitOptions.RemoveEmptyEntries);

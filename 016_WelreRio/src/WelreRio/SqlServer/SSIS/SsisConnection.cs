@@ -42,7 +42,7 @@ namespace WelreRio.SqlServer.SSIS
         // This class holds SQL commands
         private static class Sql
         {
-            public static string SelectDatabase_1P = "select 1 from sys.databases where name=?";
+            public static string SelectDatabase_1P = "select 1 from sys.databases where name=@P1";
             public static string SqlVersion = "select @@VERSION";
             public static string OracleVersion = "select * from v$version";
             public static string Db2Version = "values QueryDispRate()";

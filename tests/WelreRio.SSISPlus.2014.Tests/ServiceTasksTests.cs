@@ -307,6 +307,17 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(5, variable.Value);
         }
 
+        // The PowerShell task keeps its stream records as data records; a property that returns null reads as a database
+        // null, and one with a value does not.
+        [Fact]
+        public void PowerShellTask_StreamRecordReportsANullPropertyAsDBNull()
+        {
+            var record = new StreamDataRecord(new Tuple<string, string>(null, "warning"));
+
+            Assert.True(record.IsDBNull(0));
+            Assert.False(record.IsDBNull(1));
+        }
+
         // The script task sets its base's execution value through a field named by a hidden string, first thing in its
         // run, before its licence check; the stand-in does not decode it, so the run stops there.
         [Fact]

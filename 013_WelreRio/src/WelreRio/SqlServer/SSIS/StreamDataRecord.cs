@@ -6,7 +6,7 @@ namespace WelreRio.SqlServer.SSIS
 {
     /// <summary>
     /// Exposes the public properties of one object as fields, in the order reflection returns them.
-    /// Every field is read-only, and none is ever reported as DBNull.
+    /// Every field is read-only; a property that returns null is reported as DBNull.
     /// </summary>
     public class StreamDataRecord : IDataRecord
     {
@@ -197,11 +197,13 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Always false, even when the property value is null.
+        /// True when the property value is null or DBNull.
         /// </summary>
         public bool IsDBNull(int i)
         {
-            return false;
+            // A property that returns null or DBNull is reported as DBNull.
+            object value = GetValue(i);
+            return value == null || value is DBNull;
         }
     }
 }

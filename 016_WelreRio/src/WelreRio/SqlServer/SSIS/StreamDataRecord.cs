@@ -176,8 +176,9 @@ namespace WelreRio.SqlServer.SSIS
 
         public bool IsDBNull(int i)
         {
-            // Property values are never reported as DBNull, even when a property returns null.
-            return false;
+            // A property that returns null or DBNull is reported as DBNull.
+            object value = GetValue(i);
+            return value == null || value is DBNull;
         }
 
         private long GetBuffer<TYPE>(int i, long fieldOffset, TYPE[] buffer, int bufferoffset, int length)

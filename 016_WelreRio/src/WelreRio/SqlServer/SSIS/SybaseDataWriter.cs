@@ -233,13 +233,13 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Checking EndOfRowset first avoids calling NextRow on a buffer that marks the end of
-        /// input.
+        /// Checking EndOfRowset first avoids calling NextRow on an empty buffer that marks the end
+        /// of input.
         /// </summary>
         public virtual bool Read()
         {
             bool hasRow = false;
-            if (!m_buffer.EndOfRowset)
+            if (!m_buffer.EndOfRowset || m_buffer.RowCount > 0)
             {
                 hasRow = m_buffer.NextRow();
             }

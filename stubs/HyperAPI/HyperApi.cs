@@ -81,6 +81,7 @@ namespace Tableau.HyperAPI
         public static SqlType Double() { return new SqlType("Double"); }
         public static SqlType Date() { return new SqlType("Date"); }
         public static SqlType Time() { return new SqlType("Time"); }
+        public static SqlType Timestamp() { return new SqlType("Timestamp"); }
         public static SqlType Bool() { return new SqlType("Bool"); }
         internal static SqlType Parse(string tag) { return new SqlType(tag); }
         public override string ToString() { return m_tag; }
@@ -97,6 +98,7 @@ namespace Tableau.HyperAPI
                 case "Double": return System.Convert.ToDouble(value, CultureInfo.InvariantCulture);
                 case "Bool": return System.Convert.ToBoolean(value, CultureInfo.InvariantCulture);
                 case "Date": return System.Convert.ToDateTime(value, CultureInfo.InvariantCulture).Date;
+                case "Timestamp": return System.Convert.ToDateTime(value, CultureInfo.InvariantCulture);
                 case "Time": return value is TimeSpan t ? t : value is DateTime d ? d.TimeOfDay : TimeSpan.Parse(System.Convert.ToString(value, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
                 default: return System.Convert.ToString(value, CultureInfo.InvariantCulture);
             }
@@ -107,6 +109,7 @@ namespace Tableau.HyperAPI
             switch (m_tag)
             {
                 case "Date": return ((DateTime)value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+                case "Timestamp": return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.fffffff", CultureInfo.InvariantCulture);
                 case "Time": return ((TimeSpan)value).ToString("c", CultureInfo.InvariantCulture);
                 default: return System.Convert.ToString(value, CultureInfo.InvariantCulture);
             }

@@ -52,7 +52,7 @@ namespace WelreRio.SSISPlus.Tests
         {
             var pipe = (MainPipeClass)((TaskHost)package.Executables[0]).InnerObject;
             var output = pipe.ComponentMetaDataCollection[0].OutputCollection[0];
-            var buffer = OutputBuffers.NewOutputBuffer(pipe, Component<RowsSource>(package, 0, out _), output);
+            var buffer = OutputBuffers.NewOutputBuffer(pipe, Component<PipelineComponent>(package, 0, out _), output);
             foreach (var row in rows)
             {
                 buffer.AddRow();

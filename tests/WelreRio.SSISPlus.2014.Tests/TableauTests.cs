@@ -100,6 +100,66 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        /// <summary>An upstream whose rows carry a name and a timestamp.</summary>
+        public sealed class EventsSource : PipelineComponent
+        {
+            public override void ProvideComponentProperties()
+            {
+                var output = ComponentMetaData.OutputCollection.New();
+                output.Name = "Events";
+                var name = output.OutputColumnCollection.New();
+                name.Name = "Name";
+                name.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR, 40, 0, 0, 0);
+                var at = output.OutputColumnCollection.New();
+                at.Name = "At";
+                at.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_DBTIMESTAMP, 0, 0, 0, 0);
+            }
+        }
+
+        // A timestamp column of the input becomes a timestamp column of the .hyper table, which keeps each row's date and time.
+        [Fact]
+        public void TableauDestination_KeepsTheDateAndTimeOfATimestampColumn()
+        {
+            Directory.CreateDirectory(Path.Combine(Utils.GetInstallFolder(), "S-516247205"));
+            File.WriteAllBytes(Path.Combine(Utils.GetInstallFolder(), "S-516247205", "DuckDb.dll"), new byte[0]);
+            string file = Path.Combine(Path.GetTempPath(), "tableau-" + Guid.NewGuid().ToString("N") + ".hyper");
+            try
+            {
+                var writing = Load(file,
+                    "<Component Name='rows' Type='" + SecurityElement.Escape(typeof(EventsSource).AssemblyQualifiedName) + "' Reinitialize='false'/>" +
+                    "<Component Name='dst' Type='" + SecurityElement.Escape(typeof(TableauDestination).AssemblyQualifiedName) + "' Reinitialize='false'>" +
+                    "<Property Name='DestinationTable' Value='events'/><Connection Manager='tde'/></Component><Path From='rows' To='dst'/>");
+                var destination = QlikViewTests.Component<TableauDestination>(writing, 1, out var dstDesign);
+                int inputId = ((MainPipeClass)((TaskHost)writing.Executables[0]).InnerObject).ComponentMetaDataCollection[1].InputCollection[0].ID;
+                var input = QlikViewTests.Rows(writing, destination, new object[] { "Launch", new DateTime(2024, 5, 6, 7, 8, 9) });
+                dstDesign.AcquireConnections(null);
+                destination.PreExecute();
+                destination.ProcessInput(inputId, input);
+                destination.PostExecute();
+                dstDesign.ReleaseConnections();
+
+                var reading = Load(file, "<Component Name='src' Type='" + SecurityElement.Escape(typeof(TableauSource).AssemblyQualifiedName) + "' Reinitialize='false'>" +
+                    "<Property Name='SourceTable' Value='events'/><Connection Manager='tde'/></Component>");
+                var source = QlikViewTests.Component<TableauSource>(reading, 0, out var srcDesign);
+                var srcPipe = (MainPipeClass)((TaskHost)reading.Executables[0]).InnerObject;
+                srcDesign.AcquireConnections(null);
+                srcDesign.ReinitializeMetaData();
+                var srcOutput = srcPipe.ComponentMetaDataCollection[0].OutputCollection[0];
+                Assert.Equal(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_DBTIMESTAMP, srcOutput.OutputColumnCollection["At"].DataType);
+                var read = OutputBuffers.NewOutputBuffer(srcPipe, source, srcOutput);
+                source.PreExecute();
+                source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
+                srcDesign.ReleaseConnections();
+                // The source's columns come in name order: At, Name.
+                read.CurrentRow = 0;
+                Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), read[0]);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         // A table picked as schema.table is read from that schema, not from a table of its name in the default one.
         [Fact]
         public void TableauSource_ReadsATableOfAnotherSchema()

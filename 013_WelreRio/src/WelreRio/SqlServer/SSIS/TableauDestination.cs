@@ -770,9 +770,9 @@ namespace WelreRio.SqlServer.SSIS
 
                 //to time
                 case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_DBTIMESTAMP:
-                    // On the Hyper path a timestamp column becomes a time column, while GetValue
-                    // passes a full DateTime.
-                    sqlType = SqlType.Time();
+                    // On the Hyper path a timestamp column becomes a timestamp column, matching
+                    // the full DateTime that GetValue passes.
+                    sqlType = SqlType.Timestamp();
                     break;
 
                 //boolean

@@ -749,9 +749,9 @@ namespace WelreRio.SqlServer.SSIS
 					result = SqlType.Date();
 					break;
 				case DataType.DT_DBTIMESTAMP:
-					// Timestamps are created with Hyper's Time type, while GetData still produces
-					// a full DateTime for these columns.
-					result = SqlType.Time();
+					// Timestamps are created with Hyper's Timestamp type, matching the full
+					// DateTime that GetData produces for these columns.
+					result = SqlType.Timestamp();
 					break;
 				case DataType.DT_BOOL:
 					result = SqlType.Bool();

@@ -496,9 +496,9 @@ namespace WelreRio.SqlServer.SSIS
 		public static void TrackEvent(string eventName, IDictionary<string, string> properties = null, IDictionary<string, double> metrics = null)
 		{
 			if (eventName == Event.ExecuteTask)
-				TasksUsageRegistry.RegisterUsage(properties["Component Name"]);
+				TasksUsageRegistry.RegisterUsage(properties["Task Name"]);
 			else if (eventName == Event.InitializeComponent)
-				ComponentsUsageRegistry.RegisterUsage(properties["Task Name"]);
+				ComponentsUsageRegistry.RegisterUsage(properties["Component Name"]);
 
 			if (ExecutionCtx == ExecutionContext.Production)
 			{

@@ -18,6 +18,7 @@ namespace WelreRio.SqlServer.SSIS
         static bool m_firstVelocityTime = true;
 
         static Logger m_velocityLogger = new Logger();
+        static LogMessageHandler m_velocityLogHandler;
         public delegate void LogMessageHandler(string message);
 
         sealed class Logger : NVelocity.Runtime.Log.ILogSystem
@@ -36,15 +37,16 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Only the first caller's handler is attached, so Velocity errors go to that first task's
-        /// warning sink even when later tasks run. The static flag is not guarded against
-        /// concurrent callers.
+        /// The latest caller's handler replaces the previous one, so Velocity errors go to the
+        /// latest task's warning sink. The static flag is not guarded against concurrent callers.
         /// </summary>
         public static void InitVelocity(LogMessageHandler logMessageHandler)
         {
+            m_velocityLogger.LogMessage -= m_velocityLogHandler;
+            m_velocityLogHandler = logMessageHandler;
+            m_velocityLogger.LogMessage += logMessageHandler;
             if (m_firstVelocityTime)
             {
-                m_velocityLogger.LogMessage += logMessageHandler;
                 RuntimeSingleton.SetProperty(af.S.A.bme(-516300160), m_velocityLogger);
                 RuntimeSingleton.SetProperty(af.S.A.bme(-516300116), af.S.A.bme(-516299950));
                 RuntimeSingleton.SetProperty(af.S.A.bme(-516299961), af.S.A.bme(-516300002));

@@ -19,6 +19,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private static bool firstLoad = true;
         private static Logger logger = new Logger();
+        private static LogMessageHandler currentHandler;
 
         /// <summary>
         /// Initialize the Velocity Engine
@@ -26,11 +27,13 @@ namespace WelreRio.SqlServer.SSIS
         /// <param name="onLogMessage">used for delegating the log messages from velocity engine</param>
         public static void InitVelocity(LogMessageHandler onLogMessage)
         {
-            // The engine is set up once per process. Only the first caller's handler is
-            // subscribed, so warnings from later tasks still go to that first task's helper.
+            // The engine is set up once per process. The most recent caller's handler
+            // replaces the previous one, so warnings go to the latest task's helper.
+            logger.LogMessage -= currentHandler;
+            currentHandler = onLogMessage;
+            logger.LogMessage += onLogMessage;
             if (firstLoad)
             {
-                logger.LogMessage += onLogMessage;
                 RuntimeSingleton.SetProperty(RuntimeConstants.RUNTIME_LOG_INSTANCE, logger);
                 // This sets the engine-wide default; GetTemplate passes the task's own
                 // InputEncoding for each template.

@@ -74,7 +74,7 @@ namespace WelreRio.SqlServer.SSIS
 			commandTempInsert.CommandType = CommandType.Text;
 			// Argument {1} is the staging table and {0} the target. SELECT * relies on the staging
 			// table having the same column count and order as the target.
-			commandTempInsert.CommandText = string.Format("INSERT INTO {1} SELECT * FROM {0}", this_.Table, this_.TempTable);
+			commandTempInsert.CommandText = string.Format("INSERT INTO {0} SELECT * FROM {1}", this_.Table, this_.TempTable);
 
 			return commandTempInsert;
 		}
@@ -117,7 +117,7 @@ namespace WelreRio.SqlServer.SSIS
 					sInsert2 += ",";
 				}
 				sInsert1 += string.Format("[{0}]", pair.Value);
-				sInsert2 += string.Format("{0}.[{1}]", "T", pair.Key);
+				sInsert2 += string.Format("{0}.[{1}]", "T", DatabaseCommands.ReplaceNotAllowedAt(pair.Key));
 			}
 
 			string sTargetFields = string.Empty;
@@ -150,7 +150,7 @@ namespace WelreRio.SqlServer.SSIS
 			// The subquery correlates on the alias "S" that GetMatchClauseToSetValuesStaging
 			// writes, so the match clause must keep referring to the target by that alias.
 			command.CommandText = string.Format(
-				"DELETE FROM {0} WHERE EXISTS (SELECT {1}.* FROM {2} AS {3} WHERE {4})",
+				"DELETE FROM {0} {1} WHERE EXISTS (SELECT {1}.* FROM {2} AS {3} WHERE {4})",
 				this_.Table,
 				"S",
 				this_.TempTable,
@@ -195,7 +195,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				selectMetaCommand.CommandText = string.Format(
 					@"SELECT 
-	ColumnName, ColumnFormat, LOBType, ColumnLength, DecimalTotalDigits, DecimalFractionalDigits, 
+	ColumnName, ColumnType, ColumnFormat, LOBType, ColumnLength, DecimalTotalDigits, DecimalFractionalDigits, 
 	AUTO_INCREMENT, IdColType, IdGenIncrement, CompressValueList, CharType 
 FROM DBC.COLUMNS WHERE DataBaseName = '{0}' AND TableName = '{1}'",
 				m_db_t.Groups["db"].Value,
@@ -231,7 +231,7 @@ FROM DBC.COLUMNS WHERE DataBaseName = '{0}' AND TableName = '{1}'",
 				// KeyNotFoundException here before any type is checked.
 				DataRow r_ = extMeta[DatabaseDestinationMappings.GetExtColumnName(allColumns[i])];
 
-				string csTypeName = (string)r_["ColumnFormat"];
+				string csTypeName = (string)r_["ColumnType"];
 				string tdTypeName = (string)r_["LOBType"];
 				// These casts are unboxing casts, so they need the exact CLR types the provider
 				// returns. A DBNull precision or scale on a type that reads it fails here with
@@ -240,7 +240,7 @@ FROM DBC.COLUMNS WHERE DataBaseName = '{0}' AND TableName = '{1}'",
 				object csPrecision = r_["DecimalTotalDigits"];
 				object csScale = r_["DecimalFractionalDigits"];
 
-				// ColumnFormat is compared after Trim, so padded codes such as "I " still match.
+				// ColumnType is compared after Trim, so padded codes such as "I " still match.
 				// Any code not listed falls to the default case and stops the whole CREATE with an
 				// exception naming the column.
 				switch (csTypeName.Trim())

@@ -188,8 +188,7 @@ namespace WelreRio.SqlServer.SSIS
                 IDTSOutputColumn100 column = output.OutputColumnCollection[i];
 
                 // Output columns with no external metadata are not requested from the engine. They
-                // receive no value, and the buffer column index i still refers to the output
-                // column's position.
+                // receive no value.
                 if (0 == column.ExternalMetadataColumnID)
                     continue;
 
@@ -200,7 +199,7 @@ namespace WelreRio.SqlServer.SSIS
                 columndata.Name = meta.Name;
                 // Index is the position in the output buffer, not the position in the record.
                 // Record order is the order in which columns are added to _copy.
-                columndata.Index = i;
+                columndata.Index = BufferManager.FindColumnByLineageID(output.Buffer, column.LineageID);
                 columndata.Type = meta.DataType;
                 // ColumnSize is the byte width stored by ReinitializeMetaData, after any
                 // adjustment by FixColumnSize. GetData and the null-skip logic both read that many

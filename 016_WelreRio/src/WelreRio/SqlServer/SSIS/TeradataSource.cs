@@ -152,7 +152,7 @@ namespace WelreRio.SqlServer.SSIS
 					IDTSExternalMetadataColumn100 metadataColumn = output.ExternalMetadataColumnCollection.GetObjectByID(outputColumn.ExternalMetadataColumnID);
 					TdUtils.ColumnData columnData = new TdUtils.ColumnData();
 					columnData.Name = metadataColumn.Name;
-					columnData.Index = i;
+					columnData.Index = this.BufferManager.FindColumnByLineageID(output.Buffer, outputColumn.LineageID);
 					columnData.Type = metadataColumn.DataType;
 					columnData.Size = (int)metadataColumn.CustomPropertyCollection[Res.TdSource.P_ColumnSize].Value;
 					columnData.Precision = metadataColumn.Precision;

@@ -146,7 +146,8 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 // remove unnecessary script files
-                AdjustStorageFiles();
+                if (!AdjustStorageFiles())
+                    return false;
 
                 // get the debugger VSTA helper
                 var debuggerVstaHelper = GetDebuggerVSTAHelper();

@@ -337,7 +337,7 @@ namespace WelreRio.SqlServer.SSIS
                 // otherwise be read one character per entry. Empty entries are dropped by the
                 // split.
                 if (container is string)
-                    container = Regex.Unescape((string)container).Split(new string[] { "\\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    container = Regex.Unescape((string)container).Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
                 if (container is IEnumerable)
                 {
                     IEnumerator listEnum = ((IEnumerable)container).GetEnumerator();
@@ -660,7 +660,16 @@ namespace WelreRio.SqlServer.SSIS
 
             void RemoveInput(IDTSInput100 input, string name)
             {
-                IDTSInputColumn100 inputColumn = input.InputColumnCollection[name];
+                IDTSInputColumn100 inputColumn;
+                // A non-key column exists in only one input, so the other input has nothing to remove.
+                try
+                {
+                    inputColumn = input.InputColumnCollection[name];
+                }
+                catch
+                {
+                    return;
+                }
                 // Delete output
                 IDTSOutput100 output = GetOutput();
                 foreach (IDTSOutputColumn100 outputColumn in output.OutputColumnCollection)

@@ -383,5 +383,53 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "order.id", "order.customer", "order.total" }, output.OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToArray());
             Assert.Equal(new[] { "7|Ann|9.5" }, Rows(buffer));
         }
+
+        // The rows of an XmlSource whose model holds the XSD and the one output "order" (its columns and path prefix
+        // named as in XmlSource_ReadsTheElementsOfItsModelFromTheFile), read from the file's text.
+        static string[] XmlSourceRows(string xml, string xsd, string[] columns)
+        {
+            string file = TempFile("order.xml");
+            File.WriteAllText(file, xml);
+            string model = "{\"Xsd\":\"" + xsd + "\",\"Outputs\":[{\"Name\":\"order\",\"Columns\":[" +
+                string.Join(",", columns.Select(c => "{\"Name\":\"" + c + "\",\"DataType\":130,\"Length\":50}")) + "]," +
+                "\"Properties\":[{\"Name\":\"S-516224666\",\"Value\":\"order.\"},{\"Name\":\"S-516325327\",\"Value\":\"\"}]}]}";
+            var package = Flow("<Connection Name='f' Type='FILE' ConnectionString='" + SecurityElement.Escape(file) + "'/>", typeof(XmlSource),
+                "S-516229297", model, "Connection", "f");
+            var pipe = Pipe(package);
+            var md = pipe.ComponentMetaDataCollection[0];
+            var design = md.Instantiate();
+            design.ReinitializeMetaData();
+            var source = Component<XmlSource>(design);
+            var output = md.OutputCollection.Cast<IDTSOutput100>().First(o => !o.IsErrorOut);
+            pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, pipe.ComponentMetaDataCollection.New().InputCollection.New());
+            var buffer = OutputBuffers.NewOutputBuffer(pipe, source, output);
+
+            source.AcquireConnections(null);
+            source.PreExecute();
+            source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
+            return Rows(buffer);
+        }
+
+        // A repeated element that the model gives no output of is left out; the order's own row still comes out.
+        [Fact]
+        public void XmlSource_LeavesOutTheRowsOfAListThatHasNoOutput()
+        {
+            string xsd = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'><xs:element name='order'><xs:complexType><xs:sequence>" +
+                "<xs:element name='customer' type='xs:string'/><xs:element name='tag' type='xs:string' maxOccurs='unbounded'/></xs:sequence>" +
+                "<xs:attribute name='id' type='xs:string'/></xs:complexType></xs:element></xs:schema>";
+            Assert.Equal(new[] { "7|Ann" }, XmlSourceRows("<order id='7'><customer>Ann</customer><tag>a</tag><tag>b</tag></order>", xsd, new[] { "id", "customer" }));
+        }
+
+        // A schema whose element type holds elements of its own type (a tree of orders) is read like any other.
+        [Fact]
+        public void XmlSource_ReadsAFileOfARecursiveSchema()
+        {
+            string xsd = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'><xs:element name='order' type='Order'/><xs:complexType name='Order'><xs:sequence>" +
+                "<xs:element name='customer' type='xs:string'/><xs:element name='order' type='Order' minOccurs='0'/></xs:sequence>" +
+                "<xs:attribute name='id' type='xs:string'/></xs:complexType></xs:schema>";
+            var reading = System.Threading.Tasks.Task.Run(() => XmlSourceRows("<order id='7'><customer>Ann</customer></order>", xsd, new[] { "id", "customer" }));
+            Assert.True(reading.Wait(TimeSpan.FromSeconds(60)), "the schema is still being walked");
+            Assert.Equal(new[] { "7|Ann" }, reading.Result);
+        }
     }
 }

@@ -236,8 +236,10 @@ namespace WelreRio.SqlServer.SSIS
                             // reader.NamespaceURI only while parent and child share a namespace.
                             var key = (element.GetXPath() + "/" + seqItem.Name, element.QualifiedName.Namespace);
                             if (!xsdElements.ContainsKey(key))
+                            {
                                 xsdElements[key] = seqItem;
-                            AddXsdSchemaElements(seqItem);
+                                AddXsdSchemaElements(seqItem);
+                            }
                         }
                         else if (sItem is XmlSchemaChoice seqChoice)
                         {
@@ -245,8 +247,10 @@ namespace WelreRio.SqlServer.SSIS
                             {
                                 var key = (element.GetXPath() + "/" + choiceItem.Name, element.QualifiedName.Namespace);
                                 if (!xsdElements.ContainsKey(key))
+                                {
                                     xsdElements[key] = choiceItem;
-                                AddXsdSchemaElements(choiceItem);
+                                    AddXsdSchemaElements(choiceItem);
+                                }
                             }
                         }
                     }
@@ -259,8 +263,10 @@ namespace WelreRio.SqlServer.SSIS
                         {
                             var key = (element.GetXPath() + "/" + allItem.Name, element.QualifiedName.Namespace);
                             if (!xsdElements.ContainsKey(key))
+                            {
                                 xsdElements[key] = allItem;
-                            AddXsdSchemaElements(allItem);
+                                AddXsdSchemaElements(allItem);
+                            }
                         }
                     }
                 }

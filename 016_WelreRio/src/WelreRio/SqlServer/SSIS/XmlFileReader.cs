@@ -191,9 +191,10 @@ namespace WelreRio.SqlServer.SSIS
                             // of the same child name are ignored.
                             var key = (element.GetXPath() + "/" + childElement.Name, element.QualifiedName.Namespace);
                             if (!this.schemaElements.ContainsKey(key))
+                            {
                                 this.schemaElements[key] = childElement;
-
-                            this.ExtractSchemaElements(childElement);
+                                this.ExtractSchemaElements(childElement);
+                            }
                         }
                         else if (item is XmlSchemaChoice xmlSchemaChoice)
                         {
@@ -201,9 +202,10 @@ namespace WelreRio.SqlServer.SSIS
                             {
                                 var key = (element.GetXPath() + "/" + choiceElement.Name, element.QualifiedName.Namespace);
                                 if (!this.schemaElements.ContainsKey(key))
+                                {
                                     this.schemaElements[key] = choiceElement;
-
-                                this.ExtractSchemaElements(choiceElement);
+                                    this.ExtractSchemaElements(choiceElement);
+                                }
                             }
                         }
                     }
@@ -216,9 +218,10 @@ namespace WelreRio.SqlServer.SSIS
                         {
                             var key = (element.GetXPath() + "/" + childElement.Name, element.QualifiedName.Namespace);
                             if (!this.schemaElements.ContainsKey(key))
+                            {
                                 this.schemaElements[key] = childElement;
-
-                            this.ExtractSchemaElements(childElement);
+                                this.ExtractSchemaElements(childElement);
+                            }
                         }
                     }
                 }
@@ -320,15 +323,15 @@ namespace WelreRio.SqlServer.SSIS
                                     });
                                 }
                                 xmlReader.MoveToElement();
-                                // ReadElementContentAsString consumes the end tag, so the outer
-                                // loop never sees this element's EndElement.
+                                // The content is read through a subtree reader that leaves the
+                                // reader on the end tag, which the outer loop's next Read passes.
                                 if (!xmlReader.IsEmptyElement)
                                 {
                                     dataRow.Add(new DataFileField
                                     {
                                         ColumnName = name,
                                         Name = xmlReader.LocalName,
-                                        Value = xmlReader.ReadElementContentAsString(),
+                                        Value = ReadInSubtree(xmlReader, r => r.ReadElementContentAsString()),
                                     });
                                 }
                             }
@@ -619,6 +622,18 @@ namespace WelreRio.SqlServer.SSIS
         /// Encodes dots in names because dots separate column name segments.
         /// </summary>
         private string CorrectName(string str) => str.Replace(".", "%2E");
+
+        /// <summary>
+        /// Reads the current element through a subtree reader, leaving the reader on its end tag.
+        /// </summary>
+        private static string ReadInSubtree(XmlReader xmlReader, Func<XmlReader, string> read)
+        {
+            using (var subtreeReader = xmlReader.ReadSubtree())
+            {
+                subtreeReader.MoveToContent();
+                return read(subtreeReader);
+            }
+        }
 
         /// <summary>
         /// Keeps only the last list segment, e.g. "a.{b}/c.{d}/" gives "}c.{d}"; a leading brace

@@ -19,7 +19,7 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			XmlOutputProcessor proc;
 			// The first lookup for a list name scans the children for one whose last sub-path
-			// matches and caches it. If none matches, proc stays null and the call below throws.
+			// matches and caches it. If none matches, no output takes the list's rows.
 			if (!arrayOutputProcessors.TryGetValue(row.ListName, out proc))
 				foreach (XmlOutputProcessor child in m_children)
 					if (row.ListName == child.Path.LastSubPath)
@@ -27,7 +27,8 @@ namespace WelreRio.SqlServer.SSIS
 						arrayOutputProcessors[row.ListName] = proc = child;
 						break;
 					}
-			proc.OutputRecordWithChildren(row);
+			if (proc != null)
+				proc.OutputRecordWithChildren(row);
 		}
 	}
 }

@@ -43,8 +43,9 @@ namespace WelreRio.SqlServer.SSIS
                     }
                 }
 
-                // If no child path matches the list name, subProcessor is still null here.
-                subProcessor.OutputRecordWithChildren(rec);
+                // If no child path matches the list name, no output takes the list's rows.
+                if (subProcessor != null)
+                    subProcessor.OutputRecordWithChildren(rec);
             }
         }
     }

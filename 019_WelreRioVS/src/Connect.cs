@@ -63,9 +63,10 @@ namespace WelreRio.VS
                         if (new Guid(projectExt.Kind).Equals(new Guid(Consts.SsisProjectKind)))
                         {
                             // The cast result is not checked; a project that offers no container
-                            // manager throws here. Each selection change in such a project adds
-                            // another handler.
+                            // manager throws here. The handler is removed before it is added, so
+                            // each service holds it once.
                             var cmService = ((IServiceProvider)projectExt).GetService(typeof(IContainerManagerService)) as IContainerManagerService;
+                            cmService.ContainerCreated -= new ContainerEventHandler(cmService_ContainerCreated);
                             cmService.ContainerCreated += new ContainerEventHandler(cmService_ContainerCreated);
                         }
                     }

@@ -53,5 +53,21 @@ namespace WelreRio.SSISPlus.VS.Tests
 
             AssertPatched(host);
         }
+
+        // Selecting in the same SSIS project again (another item, then the project) keeps one subscription to its
+        // designers' creation, so a new designer is patched once.
+        [Fact]
+        public void SelectingInAnSsisProjectAgainSubscribesToItsDesignersOnce()
+        {
+            var containers = new VisualStudio.Example.PackageContainers();
+            var project = new ProjectExt(@"Etl\Etl.dtproj", SsisProjectKind);
+            project.AddService(typeof(IContainerManagerService), containers);
+
+            ide.Select("Package.dtsx", project);
+            ide.Select("Etl.dtproj", project);
+
+            var created = (Delegate)typeof(VisualStudio.Example.PackageContainers).GetField("ContainerCreated", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(containers);
+            Assert.Single(created.GetInvocationList());
+        }
     }
 }

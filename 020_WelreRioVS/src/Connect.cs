@@ -83,8 +83,8 @@ namespace WelreRio.VS
 
 		/// <summary>
 		/// Patching waits for LoadComplete so the diagram and the designer table already exist.
-		/// Each patch replaces a private field with a new table. The diagram table starts empty,
-		/// while the designer table copies the existing entries.
+		/// Each patch replaces a private field with a new table. Both new tables copy the existing
+		/// entries.
 		/// </summary>
 		void DesignerHost_LoadComplete(object sender, EventArgs e)
 		{
@@ -209,12 +209,22 @@ namespace WelreRio.VS
 			{
 				// The map field is declared on the diagram's base type, so the lookup goes through
 				// BaseType.
+				IDictionary oldMap = (IDictionary)vv.GetType().BaseType.InvokeMember(
+					"diagramObjectToLogicalObjectMap",
+					BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField,
+					null,
+					vv,
+					new object[] { });
+				DiagramObjectsHashTable newMap = new DiagramObjectsHashTable();
+				if (oldMap != null)
+					foreach (DictionaryEntry entry in oldMap)
+						((IDictionary)newMap)[entry.Key] = entry.Value;
 				vv.GetType().BaseType.InvokeMember(
 					"diagramObjectToLogicalObjectMap",
 					BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.SetField,
 					null,
 					vv,
-					new object[] { new DiagramObjectsHashTable() });
+					new object[] { newMap });
 			}
 		}
 

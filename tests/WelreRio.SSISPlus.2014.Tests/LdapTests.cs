@@ -113,6 +113,39 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        // A Filter clause narrows the entries of the object class: only the person whose surname it names is read.
+        [Fact]
+        public void LdapSource_ReadsOnlyTheEntriesOfItsClassThatTheFilterClauseSelects()
+        {
+            var package = new Package();
+            var connection = LoadAndRun(package, typeof(LdapSource).AssemblyQualifiedName,
+                "<Property Name='Object' Value='person'/><Property Name='BatchSize' Value='10'/><Property Name='SearchBase' Value='ou=people," + Base + "'/>" +
+                "<Property Name='Filter' Value='(sn=Lee)'/>");
+            try
+            {
+                var pipe = (MainPipeClass)((TaskHost)package.Executables[0]).InnerObject;
+                var md = pipe.ComponentMetaDataCollection[0];
+                var design = md.Instantiate();
+                var source = (LdapSource)design.GetType().GetField("Component", Private).GetValue(design);
+                typeof(LdapSource).GetField("ldapConnection", Private).SetValue(source, connection);
+                design.ReinitializeMetaData();
+                var output = md.OutputCollection[0];
+                pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, pipe.ComponentMetaDataCollection.New().InputCollection.New());
+                var buffer = OutputBuffers.NewOutputBuffer(pipe, source, output);
+                source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
+
+                int cn = output.OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToList().IndexOf("cn");
+                var rows = new List<string>();
+                for (buffer.CurrentRow = 0; buffer.CurrentRow < buffer.RowCount; buffer.CurrentRow++)
+                    rows.Add((string)buffer[cn]);
+                Assert.Equal(new[] { "Ann Lee" }, rows.ToArray());
+            }
+            finally
+            {
+                connection.Close();
+            }
+        }
+
         // The destination creates an entry of its object class for each row, named by the row's key column (here
         // seeAlso, a DN that a person may carry), with the row's mapped attributes.
         [Fact]

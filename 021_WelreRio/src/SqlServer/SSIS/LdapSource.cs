@@ -120,10 +120,10 @@ namespace WelreRio.SqlServer.SSIS
                 // Get Ldap object
                 _ssisConnection.GetObject(Object);
                 // An empty search base is passed as null rather than an empty string; the filter
-                // is the object class test followed directly by the Filter text, so a non-empty
-                // Filter must itself be a parenthesized clause, e.g. "(objectClass=user)(mail=*)".
+                // ANDs the object class test with the Filter text, so a non-empty Filter must
+                // itself be a parenthesized clause, e.g. "(mail=*)" gives "(&(objectClass=user)(mail=*))".
                 SearchRequest searchRequest = new SearchRequest(string.IsNullOrEmpty(SearchBase) ? null : SearchBase, 
-                    string.Format("(objectClass={0}){1}", Object, Filter), SearchScope.Subtree, Array.Empty<string>());
+                    string.Format("(&(objectClass={0}){1})", Object, Filter), SearchScope.Subtree, Array.Empty<string>());
                 // Results arrive in pages of BatchSize entries, which Validate keeps between 10
                 // and 1000; each entry becomes exactly one output row.
                 foreach (var searchResultEntry in _ssisConnection.SearchPaged(searchRequest, BatchSize))

@@ -155,13 +155,14 @@ namespace WelreRio.SqlServer.SSIS
                 string searchBase = SearchBase;
 
                 // An empty SearchBase becomes null, which the library treats as no base DN. The
-                // filter is the object class test followed by the Filter text (as 021's copy of
-                // this source builds it): Object "user" gives "(objectClass=user)". An empty
-                // attribute list asks the server for all attributes.
+                // filter ANDs the object class test with the Filter text (as 021's copy of this
+                // source builds it): Object "user" and Filter "(mail=*)" give
+                // "(&(objectClass=user)(mail=*))". An empty attribute list asks the server for all
+                // attributes.
                 var searchRequest = new SearchRequest
                     (
                         String.IsNullOrEmpty(searchBase) ? null : searchBase,
-                        String.Format("(objectClass={0}){1}", (object)Object, (object)Filter),
+                        String.Format("(&(objectClass={0}){1})", (object)Object, (object)Filter),
                         SearchScope.Subtree,
                         Array.Empty<string>()
                     );

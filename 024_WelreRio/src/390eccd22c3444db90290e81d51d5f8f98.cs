@@ -423,9 +423,10 @@ internal sealed class DiskBackedBucket : WelreRio.ExSort.ICacheBucket<object[]>,
         }
         catch (IOException)
         {
+            throw;
         }
-        // An IOException ends caching early. The count then covers only entries whose trailer was
-        // written.
+        // An IOException goes to the caller, so Last is set only when every entry was written
+        // with its trailer.
         this.last = entry;
         // Flushed so the buffered bytes are on disk before either enumerator seeks and reads.
         this._stream.Flush();

@@ -192,10 +192,10 @@ namespace WelreRio.SqlServer.SSIS
 
                 IDTSInput100 newInput = m_component.InsertInput(DTSInsertPlacement.IP_AFTER, ID);
 
-                // Builds the tree node through reflection on the designer's tree node type by its
-                // assembly-qualified name. If that type is not found, type is null and the call
-                // below throws into the catch.
-                System.Type type = System.Type.GetType("Microsoft.DataTransformationServices.Design.Controls.ComponentMetaDataTreeView+DtsObjectTreeNode, Microsoft.DataTransformationServices.Design, Version=9.0.242.0");
+                // Builds the tree node through reflection on the designer's tree node type, looked up
+                // by name in the assembly of the loaded tree view. If that type is not found, type is
+                // null and the call below throws into the catch.
+                System.Type type = typeof(ComponentMetaDataTreeView).Assembly.GetType("Microsoft.DataTransformationServices.Design.Controls.ComponentMetaDataTreeView+DtsObjectTreeNode");
                 ConstructorInfo constructorInfo = type.GetConstructor(
                     bindingAttr: BindingFlags.Public | BindingFlags.Instance,
                     binder: null,

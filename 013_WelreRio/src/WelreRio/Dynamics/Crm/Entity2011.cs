@@ -771,15 +771,15 @@ namespace WelreRio.Dynamics.Crm
 
 					// Request
 					OrganizationRequest request = new OrganizationRequest();
-					request.RequestName = "RetrieveMultiple";
-					request["EntityName"] = Name;
-					request["ColumnSet"] = CreateEntity(values, false);
+					request.RequestName = "RetrieveDuplicates";
+					request["MatchingEntityName"] = Name;
+					request["BusinessEntity"] = CreateEntity(values, false);
 					PagingInfo pagingInfo = new PagingInfo();
 					// A page holds at most 2000 rows, and only the first page is read, so any
 					// matches beyond 2000 are not seen.
 					pagingInfo.Count = 2000; // max page size
 					pagingInfo.PageNumber = 1;
-					request["PageInfo"] = pagingInfo;
+					request["PagingInfo"] = pagingInfo;
 
 					// Add
 					requests.AddRequest(k, request);

@@ -846,17 +846,17 @@ namespace WelreRio.Dynamics.Crm
                     rec.Remove(entityData.PrimaryKey);
 
                     OrganizationRequest request = new OrganizationRequest();
-                    request.RequestName = "RetrieveMultiple";
-                    request["EntityName"] = Name;
-                    // The converted record is placed in the Query parameter, and the returned
+                    request.RequestName = "RetrieveDuplicates";
+                    request["MatchingEntityName"] = Name;
+                    // The converted record is placed in the BusinessEntity parameter, and the returned
                     // collection is read by ProcessFindIdsResponses. Up to 2000 matches from the
                     // first page are read.
-                    request["Query"] = ConvertToCrmEntityObject(rec, false);
+                    request["BusinessEntity"] = ConvertToCrmEntityObject(rec, false);
 
                     PagingInfo pinfo = new PagingInfo();
                     pinfo.Count = 2000;
                     pinfo.PageNumber = 1;
-                    request["PageInfo"] = pinfo;
+                    request["PagingInfo"] = pinfo;
 
                     batch.AddRequest(i, request);
                 }
@@ -1867,7 +1867,7 @@ namespace WelreRio.Dynamics.Crm
             private static OrganizationRequest SFDeleteTask(Connection connection, IDictionary data, out Guid recordId)
             {
                 OrganizationRequest request = new OrganizationRequest();
-                request.RequestName = "DeleteAppointmentActivity";
+                request.RequestName = "DeleteTaskActivity";
                 object val = GetRequiredAttribute(data, "activityid");
                 request["unreadable-44"] = new Guid(val.ToString());
                 val = GetRequiredAttribute(data, "unreadable-51");

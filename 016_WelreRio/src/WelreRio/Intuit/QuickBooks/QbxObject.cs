@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Globalization;
 using WelreRio.Intuit.QuickBooks.qbXML;
 using WelreRio.SqlServer.SSIS;
 using da=System.Data;
@@ -828,7 +829,7 @@ namespace WelreRio.Intuit.QuickBooks
 					}
 					// The last record's modification time becomes the lower bound for the next
 					// page, so the records must come back ordered by that time.
-					newTimeStamp = Convert.ToDateTime(Utils.GetProperty(rs[rs.Length - 1], Connection.Consts.TimeModified)).ToString(Connection.Consts.DateFormat);
+					newTimeStamp = Convert.ToDateTime(Utils.GetProperty(rs[rs.Length - 1], Connection.Consts.TimeModified)).ToString(Connection.Consts.DateTimeFormat);
 					break;
 
 				case Connection.Consts.ModifiedDateFilter:
@@ -1073,12 +1074,10 @@ namespace WelreRio.Intuit.QuickBooks
 		}
 
 		private string IncrementTimeStampByOneSecond(string timeStamp) {
-			char[] buffer = timeStamp.ToCharArray();
-			int lastIndex = buffer.Length - 1;
-			// Bumps only the last character by one code point, so a stamp ending in "05" becomes
-			// "06"; the caller then requires the result to sort after the stored value.
-			buffer[lastIndex] = (char)(buffer[lastIndex] + 1);
-			return new string(buffer);
+			// Adds one second to the date and time part and keeps any zone offset as given; the
+			// caller then requires the result to sort after the stored value.
+			DateTime stamp = DateTime.ParseExact(timeStamp.Substring(0, 19), "yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture);
+			return stamp.AddSeconds(1).ToString("yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture) + timeStamp.Substring(19);
 		}
 
 		private Array AdjustResultSet(Array filteredData, string ticket) {

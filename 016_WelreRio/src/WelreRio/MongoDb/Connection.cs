@@ -400,7 +400,7 @@ namespace WelreRio.MongoDb
 
                 try
                 {
-                    clientSettings.SslSettings.EnabledSslProtocols = SslProtocols.Tls11 | SslProtocols.Tls12 | SslProtocols.Default;
+                    clientSettings.SslSettings.EnabledSslProtocols = SslProtocols.Tls11 | SslProtocols.Tls12;
                 }
                 catch
                 {

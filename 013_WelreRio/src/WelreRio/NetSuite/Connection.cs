@@ -1170,7 +1170,13 @@ namespace WelreRio.NetSuite
 							}).Reference.name;
 						if (!recordTypeId.Equals(recName, StringComparison.OrdinalIgnoreCase))
 						{
-							field.label = string.Format(Strings.Get(-516166693), recordTypeId, Strings.Get(-516170093), field.label);
+							// The label is changed in place on the cached record, so a label that
+							// already carries the prefix is left as it is.
+							string labelPrefix = string.Format(Strings.Get(-516166693), recordTypeId, Strings.Get(-516170093), string.Empty);
+							if (field.label == null || !field.label.StartsWith(labelPrefix, StringComparison.Ordinal))
+							{
+								field.label = string.Format(Strings.Get(-516166693), recordTypeId, Strings.Get(-516170093), field.label);
+							}
 						}
 						list.Add(new Field(field));
 					}

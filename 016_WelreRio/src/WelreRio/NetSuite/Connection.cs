@@ -1274,9 +1274,11 @@ namespace WelreRio.NetSuite
 								f => f.Reference.internalId.Equals(customRecordField.recType)).Reference.name;
 						if (!crName.Equals(className, StringComparison.OrdinalIgnoreCase))
 						{
-							// The label is changed on the cached record itself, so every later
-							// call sees the prefixed label and prefixes it again.
-							customRecordField.label = string.Format("{0}{1}{2}", crName, Consts.FieldSep, customRecordField.label);
+							// The label is changed on the cached record itself, so the prefix is
+							// only added to a label that does not already start with it.
+							string prefix = crName + Consts.FieldSep;
+							if (customRecordField.label == null || !customRecordField.label.StartsWith(prefix))
+								customRecordField.label = string.Format("{0}{1}{2}", crName, Consts.FieldSep, customRecordField.label);
 						}
 						arList.Add(new Field(customRecordField));
 					}
@@ -1311,7 +1313,7 @@ namespace WelreRio.NetSuite
 		//
 		static internal bool IsCustomRecord(ref string className)
 		{
-			bool custom = className.StartsWith(Consts.CustomRecord);
+			bool custom = className.StartsWith(Consts.CustomRecord + Consts.FieldSep);
 			if (custom)
 			{
 				className = className.Substring(Consts.CustomRecord.Length + Consts.FieldSep.Length);

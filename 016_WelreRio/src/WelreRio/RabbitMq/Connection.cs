@@ -407,7 +407,7 @@ namespace WelreRio.RabbitMq
 			private bool m_isQueueExclusive;
 			private bool m_QueueAutoDelete;
 			/// <summary>
-			/// Fanout is the default exchange type. That makes _IsRoutingKeyRelevant true for a
+			/// Fanout is the default exchange type. That makes _IsRoutingKeyRelevant false for a
 			/// freshly created property set.
 			/// </summary>
 			private ClientConfigs.ExchangeTypes m_exchangeType = ClientConfigs.ExchangeTypes.Fanout;
@@ -572,11 +572,11 @@ namespace WelreRio.RabbitMq
 				return m_exchangeAutoCreate;
 			}
 			/// <summary>
-			/// True only for Fanout and Topic exchange types.
+			/// True only for Direct and Topic exchange types.
 			/// </summary>
 			private bool _IsRoutingKeyRelevant()
 			{
-				return  (m_exchangeType == ClientConfigs.ExchangeTypes.Fanout ||
+				return  (m_exchangeType == ClientConfigs.ExchangeTypes.Direct ||
 					     m_exchangeType == ClientConfigs.ExchangeTypes.Topic);
 			}
 		}

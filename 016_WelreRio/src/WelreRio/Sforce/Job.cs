@@ -86,7 +86,7 @@ namespace WelreRio.Sforce
             Uri uri = new Uri(((_SforceService)_service).Url);
             _jobUrlPart = string.Format(Consts.JobUrl_3P, uri.Scheme, uri.Host, _Service_Id(uri));
 
-            // The job is created with maxRows as the batch size header, so a positive maxRows
+            // The job is created with maxRows as the chunk size header, so a positive maxRows
             // makes the service split the query into several batches.
             _jobId = _SetOperation(string.Format(Consts.JobInfo_4P,
                 isTextDelimited ? "queryAll" : "query",
@@ -97,7 +97,7 @@ namespace WelreRio.Sforce
 
             // From here on _jobUrlPart points at the job itself, so later formats append "/batch"
             // to it.
-            _jobUrlPart += string.Format(Consts.CreateBatch_1P, _jobId);
+            _jobUrlPart += "/" + _jobId;
 
             _internalBatchId = _Execute(query);
 
@@ -170,7 +170,7 @@ namespace WelreRio.Sforce
 
             _csvHeaders = csvHeaders;
 
-            _jobUrlPart += string.Format(Consts.CreateBatch_1P, _jobId);
+            _jobUrlPart += "/" + _jobId;
 
             _sb = new StringBuilder();
             // A non-null cache stream is the only zip-mode flag; GoToNextBatch replaces it with a
@@ -269,7 +269,7 @@ namespace WelreRio.Sforce
                 }
                 else
                 {
-                    req.ContentType = "application/xml; charset=UTF-8";
+                    req.ContentType = "text/csv; charset=UTF-8";
                     using (System.IO.Stream stream = req.GetRequestStream())
                     {
                         byte[] buffer = Encoding.UTF8.GetBytes(_sb.ToString());
@@ -354,9 +354,9 @@ namespace WelreRio.Sforce
             WebRequest req = _service.GetRequest(_jobUrlPart);
             req.Method = "POST";
             req.ContentType = "application/xml; charset=UTF-8";
-            // Zero means no batch size header, which is how OpenWrite creates its job.
+            // Zero means no chunk size header, which is how OpenWrite creates its job.
             if (maxRows != 0)
-                req.Headers.Add("Sforce-Query-Options", string.Format("batchSize={0}", maxRows));
+                req.Headers.Add("Sforce-Enable-PKChunking", string.Format("chunkSize={0}", maxRows));
             using (System.IO.Stream stream = req.GetRequestStream())
             {
                 byte[] command = Encoding.UTF8.GetBytes(jobInfoToBeSent);

@@ -122,9 +122,9 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Loads the file named after the matched prefix, not after the requested name. For
-        /// example, "Microsoft.SqlServer.Dts.Design" matches "Microsoft.Data."? No, it matches
-        /// "Microsoft.SqlServer.Dts." and loads "Microsoft.SqlServer.Dts..dll".
+        /// Loads the file named after the requested assembly when its name matches a listed prefix.
+        /// For example, "Microsoft.SqlServer.Dts.Design" matches "Microsoft.SqlServer.Dts." and
+        /// loads "Microsoft.SqlServer.Dts.Design.dll".
         /// </summary>
         private static Assembly ForR2Assembly(string name)
         {
@@ -150,12 +150,12 @@ namespace WelreRio.SqlServer.SSIS
                 "Microsoft.SqlServer.ManagedDTS"
             };
 
-            // The first matching prefix wins, so list order decides which file a name maps to; the
-            // match is case-sensitive and culture-aware.
+            // Any matching prefix loads the file for the requested simple name; the match is
+            // case-sensitive and culture-aware.
             foreach (var R2Prefix in R2Prefixes)
             {
                 if (name.StartsWith(R2Prefix))
-                    return Assembly.LoadFrom(Path.Combine(R2InstallSharedFolderPath(), R2Prefix + ".dll"));
+                    return Assembly.LoadFrom(Path.Combine(R2InstallSharedFolderPath(), name.Split(',')[0].Trim() + ".dll"));
             }
 
             return null;
@@ -183,7 +183,7 @@ namespace WelreRio.SqlServer.SSIS
             foreach (var shared2016Prefix in shared2016Prefixes)
             {
                 if (name.StartsWith(shared2016Prefix))
-                    return Assembly.LoadFrom(Path.Combine(R2InstallFolderPath2016(), shared2016Prefix + ".dll"));
+                    return Assembly.LoadFrom(Path.Combine(R2InstallFolderPath2016(), name.Split(',')[0].Trim() + ".dll"));
             }
 
             return null;

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using Microsoft.SqlServer.Dts.Pipeline;
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Microsoft.SqlServer.Dts.Runtime;
 using WelreRio.SqlServer.SSIS;
 using Xunit;
@@ -83,6 +86,34 @@ namespace WelreRio.SSISPlus.Tests
             var state = (string)package.Variables["User::CdcState"].Value;
             Assert.StartsWith("TFEND/CS/0x00000000000000000300/TS/", state);
             Assert.True(CDCStateUtil.ValidateCdcStateStructure(state));
+        }
+
+        // A replicated insert whose value does not fit its output column goes to the error output only; the insert output
+        // keeps no half-filled copy of it.
+        [Fact]
+        public void CdcSource_ARowThatDoesNotFitGoesToTheErrorOutputOnly()
+        {
+            var flow = new Flow<CDCSourcePlus>(string.Empty, string.Empty);
+            var insert = flow.Md.OutputCollection[0];
+            var error = flow.Md.OutputCollection.Cast<IDTSOutput100>().Single(o => o.IsErrorOut);
+            foreach (var output in new[] { insert, error })
+            {
+                var id = output.OutputColumnCollection.New();
+                id.Name = "id";
+                id.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I4, 0, 0, 0, 0);
+                var name = output.OutputColumnCollection.New();
+                name.Name = "name";
+                name.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR, 3, 0, 0, 0);
+            }
+            var inserted = OutputBuffers.NewOutputBuffer(flow.Pipe, flow.Component, insert);
+            var errors = OutputBuffers.NewOutputBuffer(flow.Pipe, flow.Component, error);
+            var bridge = new CDCSourcePlus.OutputBridge(insert, inserted, null, null, null, null, error, errors, null);
+
+            bridge.OnRow(new CDCSourcePlus.PgChangeRow { Operation = "insert", ColNames = new[] { "id", "name" }, ColValues = new object[] { 1, "Annabel" } });
+
+            int Rows(PipelineBuffer buffer) => ((PipelineBuffer)typeof(PipelineBuffer).GetMethod("Copy", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(buffer, null)).RowCount;
+            Assert.Equal(0, Rows(inserted));
+            Assert.Equal(1, Rows(errors));
         }
 
         // A task saved without the AutoStoreState attribute loads, keeping that setting's default (on).

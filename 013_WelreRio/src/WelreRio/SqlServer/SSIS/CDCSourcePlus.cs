@@ -498,7 +498,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (string.IsNullOrEmpty(CaptureInstance))
 			{
 				bool cancel;
-				if (databaseDetermine.AdoNet.IsPostgre)
+				if (databaseDetermine != null && databaseDetermine.AdoNet.IsPostgre)
 				{
 					ErrorSupport.FireErrorWithArgs(ErrorWithMessageHResult, out cancel, Res.CDCSourcePlus.LogicalPublicationNotSpecified);
 					return DTSValidationStatus.VS_ISBROKEN;
@@ -517,7 +517,7 @@ namespace WelreRio.SqlServer.SSIS
 				return DTSValidationStatus.VS_ISBROKEN;
 			}
 
-			if (databaseDetermine.AdoNet.IsPostgre)
+			if (databaseDetermine != null && databaseDetermine.AdoNet.IsPostgre)
 			{
 				if (string.IsNullOrEmpty(ReplicationSlot))
 				{
@@ -527,7 +527,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 			}
 
-			if (databaseDetermine.AdoNet.IsSqlServer)
+			if (databaseDetermine != null && databaseDetermine.AdoNet.IsSqlServer)
 			{
 				if (!getCheckNetChangesEnabled())
 				{
@@ -1697,6 +1697,8 @@ namespace WelreRio.SqlServer.SSIS
 			private void WriteRow(PipelineBuffer buf, Dictionary<string, int> map, PgChangeRow row)
 			{
 				buf.AddRow();
+				try
+				{
 				// ставим только известные колонки
 				for (int i = 0; i < row.ColNames.Length; i++)
 				{
@@ -1707,6 +1709,13 @@ namespace WelreRio.SqlServer.SSIS
 						if (v == null || v is DBNull) buf.SetNull(outIndex);
 						else buf[outIndex] = v;
 					}
+				}
+				}
+				catch
+				{
+					// The partly filled row leaves the output; the error goes on to OnRow.
+					buf.RemoveRow();
+					throw;
 				}
 			}
 		}

@@ -263,18 +263,26 @@ namespace WelreRio.SqlServer.SSIS
             {
                 buf.AddRow();
 
-                for (int i = 0; i < r.ColNames.Length; i++)
+                try
                 {
-                    string raw = r.ColNames[i];
-                    int bufferIndex;
-                    if (!idx.TryGetValue(raw, out bufferIndex))
-                        continue; // extra columns not in SSIS output
+                    for (int i = 0; i < r.ColNames.Length; i++)
+                    {
+                        string raw = r.ColNames[i];
+                        int bufferIndex;
+                        if (!idx.TryGetValue(raw, out bufferIndex))
+                            continue; // extra columns not in SSIS output
 
-                    object val = r.ColValues[i];
-                    if (val == null || val is DBNull)
-                        buf.SetNull(bufferIndex);
-                    else
-                        buf[bufferIndex] = val;
+                        object val = r.ColValues[i];
+                        if (val == null || val is DBNull)
+                            buf.SetNull(bufferIndex);
+                        else
+                            buf[bufferIndex] = val;
+                    }
+                }
+                catch
+                {
+                    buf.RemoveRow();
+                    throw;
                 }
             }
         }
@@ -1169,7 +1177,7 @@ namespace WelreRio.SqlServer.SSIS
             if (string.IsNullOrEmpty(CaptureInstance))
             {
                 bool cancel;
-                if (dbDetermine.AdoNet.IsPostgre)
+                if (dbDetermine != null && dbDetermine.AdoNet.IsPostgre)
                     ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, Res.CDCSourcePlus.LogicalPublicationNotSpecified);
                 else
                     ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, Res.CDCSourcePlus.CaptureInstanceNotSpecified);
@@ -1183,14 +1191,14 @@ namespace WelreRio.SqlServer.SSIS
                 return DTSValidationStatus.VS_ISBROKEN;
             }
 
-            if (dbDetermine.AdoNet.IsPostgre && string.IsNullOrEmpty(ReplicationSlot))
+            if (dbDetermine != null && dbDetermine.AdoNet.IsPostgre && string.IsNullOrEmpty(ReplicationSlot))
             {
                 bool cancel;
                 ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, Res.CDCSourcePlus.ReplicationSlotNotSpecified);
                 return DTSValidationStatus.VS_ISBROKEN;
             }
 
-            if (dbDetermine.AdoNet.IsSqlServer && !IsNetChangesSupported())
+            if (dbDetermine != null && dbDetermine.AdoNet.IsSqlServer && !IsNetChangesSupported())
             {
                 bool cancel;
                 ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, string.Format(Res.CDCSourcePlus.NetChangesNotSupported_1P, (object)this.CaptureInstance));
@@ -2053,7 +2061,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 case CDCProcessingMode.All:
                     result.CommandText = string.Format(
-                        @"SELECT {0} FROM cdc.fn_cdc_get_all_changes_{2}(@Cs_Mode, @Ce) ORDER BY {1}, __$seqval, __$operation",
+                        @"SELECT {0} FROM cdc.fn_cdc_get_all_changes_{2}(@Cs_Mode, @Ce) ORDER BY __$start_lsn, __$seqval, __$operation",
                         requiredColumns, allColumns, CaptureInstance,
                         queryFunctionName
                     );
@@ -2062,7 +2070,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 case CDCProcessingMode.AllWithOldValues:
                     result.CommandText = string.Format(
-                        @"SELECT {0} FROM cdc.fn_cdc_get_all_changes_{2}(@Cs_Mode, @Ce) ORDER BY {1}, __$seqval, __$operation",
+                        @"SELECT {0} FROM cdc.fn_cdc_get_all_changes_{2}(@Cs_Mode, @Ce) ORDER BY __$start_lsn, __$seqval, __$operation",
                         requiredColumns, allColumns, CaptureInstance,
                         queryFunctionName
                     );

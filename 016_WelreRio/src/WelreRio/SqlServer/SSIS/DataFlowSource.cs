@@ -10,7 +10,7 @@ using WelreRio.SqlServer.SSIS.Patch;
 
 namespace WelreRio.SqlServer.SSIS
 {
-    [DtsPipelineComponent(ComponentType = ComponentType.DestinationAdapter, IconResource = "DataFlowLink.Source.ico", LocalizationType = typeof(DataFlowSource))]
+    [DtsPipelineComponent(ComponentType = ComponentType.SourceAdapter, IconResource = "DataFlowLink.Source.ico", LocalizationType = typeof(DataFlowSource))]
     [EditorBrowsable(EditorBrowsableState.Never)]
     [ComVisible(false)]
     public class DataFlowSource : PipelineComponentEx

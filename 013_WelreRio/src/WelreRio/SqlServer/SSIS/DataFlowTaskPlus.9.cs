@@ -630,10 +630,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // Flat file columns are removed only while the copied connection is in use, so the
                 // original connection is never changed.
-                if (!string.IsNullOrEmpty(_connectionID))
+                var destColumn = GetMappedColumn(name);
+                if (!string.IsNullOrEmpty(_connectionID) && !string.IsNullOrEmpty(destColumn))
                 {
                     var fltColumns = FlatFileConnectionManagerUtils.GetColumns(ConnectionManager);
-                    fltColumns.Remove(name);
+                    fltColumns.Remove(destColumn);
                 }
                 base.RemoveColumn(name);
             }

@@ -612,10 +612,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // Flat file columns are only removed while the temporary connection is in use,
                 // which keeps the destination connection's own column list unchanged.
-                if (!string.IsNullOrEmpty(_flatFileClsid))
+                string destColumn = GetMappedColumn(columnName);
+                if (!string.IsNullOrEmpty(_flatFileClsid) && !string.IsNullOrEmpty(destColumn))
                 {
                     IDTSConnectionManagerFlatFileColumns100 flatFileColumns = FlatFileConnectionManagerUtils.GetColumns(ConnectionManager);
-                    flatFileColumns.Remove(columnName);
+                    flatFileColumns.Remove(destColumn);
                 }
                 base.RemoveColumn(columnName);
             }

@@ -466,8 +466,8 @@ namespace WelreRio.SqlServer.SSIS
                 try
                 {
                     string rowDelimiter, colDelimiter;
-                    parser.GuessDelimiters(out rowDelimiter, out colDelimiter);
-                    return new string[] { rowDelimiter, colDelimiter };
+                    parser.GuessDelimiters(out colDelimiter, out rowDelimiter);
+                    return new string[] { colDelimiter, rowDelimiter };
                 }
                 finally
                 {

@@ -1,4 +1,7 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Security;
 using Microsoft.SqlServer.Dts.Runtime;
 using WelreRio.SqlServer.SSIS;
@@ -32,6 +35,31 @@ namespace WelreRio.SSISPlus.Tests
             // The task validates its script hook and built-in data flow, then its Execute stops at the licence check.
             Assert.Equal(DTSExecResult.Failure, package.Execute(events));
             Assert.Contains(events.Errors, e => e.Contains("License.dat"));
+        }
+
+        [Fact]
+        public void DynamicCondSplit_MatchesAColumnAtTheStartAndEndOfTheExpression()
+        {
+            string pattern = string.Format(DataFlowTaskPlus.DynamicCondSplit.Consts.ColumnRE_1P, "Id");
+
+            Assert.Matches(pattern, "Id > 10");
+            Assert.Matches(pattern, "Amount > Id");
+            Assert.DoesNotMatch(pattern, "OrderId > 10");
+        }
+
+        [Fact]
+        public void DynamicSetup_FindsAComponentOnALevelThatHoldsAPaddingEntry()
+        {
+            // A shorter route is padded with null entries, which land on the levels as null paths.
+            var setupType = typeof(DataFlowTaskPlus.DynamicSetup);
+            object setup = FormatterServices.GetUninitializedObject(setupType);
+            object path = System.Activator.CreateInstance(setupType.GetNestedType("Path", BindingFlags.NonPublic), true);
+            path.GetType().GetField("ComponentID").SetValue(path, 7);
+            var nodes = new ArrayList { new ArrayList { null }, new ArrayList { path } };
+
+            object level = setupType.GetMethod("GetOrdinal", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(setup, new object[] { nodes, 7 });
+
+            Assert.Equal(1, level);
         }
     }
 }

@@ -360,7 +360,7 @@ namespace WelreRio.SqlServer.SSIS
           {
             // The first level that contains the component wins. -1 means the component was not
             // found, or the ID was -1.
-            if (((Path)o).ComponentID == componentId)
+            if (o != null && ((Path)o).ComponentID == componentId)
               return i;
           }
         }

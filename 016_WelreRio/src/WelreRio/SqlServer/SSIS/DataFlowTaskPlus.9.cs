@@ -363,7 +363,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 for (int c = position.Count, i = 0; i < c; i++)
                     foreach (object o in (ArrayList)position[i])
-                        if (((Path)o).ComponentID == id)
+                        if (o != null && ((Path)o).ComponentID == id)
                             return i;
 
                 return -1;

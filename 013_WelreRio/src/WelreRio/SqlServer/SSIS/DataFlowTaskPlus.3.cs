@@ -249,7 +249,7 @@ namespace WelreRio.SqlServer.SSIS
             internal static class Consts
             {
                 public const string OutsExprVariable = "OutputsExpressionVariable";
-                public const string ColumnRE_1P = @"(?<=[^\w:]){0}(?=[^\w:])";
+                public const string ColumnRE_1P = @"(?<![\w:]){0}(?![\w:])";
             }
         }
     }

@@ -342,7 +342,7 @@ namespace WelreRio.SqlServer.SSIS
                 /// on each side. A variable reference such as User::Amount is therefore not taken
                 /// for a column, and neither is a name at the very start or end of the expression.
                 /// </summary>
-                public const string ColumnRE_1P = @"(?<=[^\w:]){0}(?=[^\w:])";
+                public const string ColumnRE_1P = @"(?<![\w:]){0}(?![\w:])";
             }
 
             public DynamicCondSplit(MainPipe dataFlow, IDTSConnections100 connections, IDTSVariableDispenser100 variableDispenser, 

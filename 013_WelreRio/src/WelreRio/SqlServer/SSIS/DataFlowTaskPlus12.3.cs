@@ -312,7 +312,7 @@ namespace WelreRio.SqlServer.SSIS
 				/// brackets, "User::Qty " does not because of the colon, and "Qty*2" does not
 				/// because nothing precedes the name.
 				/// </summary>
-				public const string ColumnRE_1P = @"(?<=[^\w:]){0}(?=[^\w:])";
+				public const string ColumnRE_1P = @"(?<![\w:]){0}(?![\w:])";
 			}
 		}
 

@@ -220,10 +220,10 @@ namespace WelreRio.SqlServer.SSIS
             {
                 public const string OutsExprVariable = "OutputsExpressionVariable";
                 /// <summary>
-                /// The name must be bounded by characters that are neither word characters nor
-                /// colons, so "Id" does not match inside "OrderId" or a qualified name.
+                /// The name must not be preceded or followed by a word character or a colon,
+                /// so "Id" does not match inside "OrderId" or a qualified name.
                 /// </summary>
-                public const string ColumnRE_1P = @"(?<=[^\w:]){0}(?=[^\w:])";
+                public const string ColumnRE_1P = @"(?<![\w:]){0}(?![\w:])";
             }
         }
     }

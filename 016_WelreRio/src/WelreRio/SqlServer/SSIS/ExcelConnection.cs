@@ -271,7 +271,7 @@ namespace WelreRio.SqlServer.SSIS
       int binIndex = GetSheetIndex(sheetName);
       lock (m_excelFile)
       {
-        m_excelFile.DeleteRange(binIndex, binIndex, new TXlsCellRange(1, colFirstIndex, FlxConsts.Max_Rows, colFirstIndex + colCount - 1), TFlxInsertMode.NoneRight);
+        m_excelFile.DeleteRange(binIndex, binIndex, new TXlsCellRange(1, colFirstIndex, FlxConsts.Max_Rows, colFirstIndex + colCount - 1), TFlxInsertMode.ShiftRangeRight);
         m_needSave = true;
       }
     }

@@ -299,16 +299,19 @@ namespace WelreRio.SqlServer.SSIS
             // counterpart, requests new metadata.
             Dictionary<string, IDTSConnectionManagerFlatFileColumn100> runtimeColumns =
                 new Dictionary<string, IDTSConnectionManagerFlatFileColumn100>();
-            foreach (IDTSConnectionManagerFlatFileColumn100 column in FlatFileConnectionManagerUtils.GetColumns(this.connectionManager))
-            {
-                runtimeColumns[((IDTSName100)column).Name] = column;
-            }
+            // Without an acquired connection manager (none acquired, or acquiring it failed) there is
+            // nothing to compare, so the metadata checks are skipped.
+            if (this.connectionManager != null)
+                foreach (IDTSConnectionManagerFlatFileColumn100 column in FlatFileConnectionManagerUtils.GetColumns(this.connectionManager))
+                {
+                    runtimeColumns[((IDTSName100)column).Name] = column;
+                }
 
-            int connManagerCodePage = FlatFileConnectionManagerUtils.GetCodePage(connectionManager);
+            int connManagerCodePage = this.connectionManager != null ? FlatFileConnectionManagerUtils.GetCodePage(connectionManager) : 0;
             IDTSInput100 input = this.ComponentMetaData.InputCollection[0];
             IDTSExternalMetadataColumnCollection100 externalColumns = input.ExternalMetadataColumnCollection;
 
-            int count = externalColumns.Count;
+            int count = this.connectionManager != null ? externalColumns.Count : 0;
             for (int index = 0; index < count; ++index)
             {
                 IDTSExternalMetadataColumn100 externalColumn = externalColumns[index];

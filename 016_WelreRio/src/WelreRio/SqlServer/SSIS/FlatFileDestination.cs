@@ -287,20 +287,21 @@ namespace WelreRio.SqlServer.SSIS
 
 			Dictionary<string, IDTSConnectionManagerFlatFileColumn100> fileColumns =
 				new Dictionary<string, IDTSConnectionManagerFlatFileColumn100>();
-			// Validate reads the connection manager's columns, so cm must already have been set by
-			// AcquireConnections.
-			foreach (IDTSConnectionManagerFlatFileColumn100 fileColumn in cm.GetColumns())
-			{
-				fileColumns[((Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSName100)fileColumn).Name] = fileColumn;
-			}
+			// Validate compares against the connection manager's columns only when cm has been set
+			// by AcquireConnections; otherwise the external metadata checks are skipped.
+			if (cm != null)
+				foreach (IDTSConnectionManagerFlatFileColumn100 fileColumn in cm.GetColumns())
+				{
+					fileColumns[((Microsoft.SqlServer.Dts.Runtime.Wrapper.IDTSName100)fileColumn).Name] = fileColumn;
+				}
 
-			int cmCodePage = cm.GetCodePage();
+			int cmCodePage = cm != null ? cm.GetCodePage() : 0;
 
 			IDTSInput100 input = ComponentMetaData.InputCollection[0];
 
 			IDTSExternalMetadataColumnCollection100 eic = input.ExternalMetadataColumnCollection;
 
-			int count = eic.Count;
+			int count = cm != null ? eic.Count : 0;
 
 			for (int i = 0; i < count; i++)
 			{

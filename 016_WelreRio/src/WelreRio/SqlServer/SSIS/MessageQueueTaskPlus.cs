@@ -2098,16 +2098,15 @@ namespace WelreRio.SqlServer.SSIS
 
 		/// <summary>
 		/// Broker-specific parameters come first, then additional options. A name present in both
-		/// makes ToDictionary throw on the duplicate key. If there are no broker-specific
-		/// parameters, the additional options are not passed either and an empty dictionary is
-		/// returned.
+		/// makes ToDictionary throw on the duplicate key. If there are neither broker-specific
+		/// parameters nor additional options, an empty dictionary is returned.
 		/// </summary>
 		private Dictionary<string, string> GetBrokerSpecLeftOvers()
 		{
-			if (_brokerSpecificParameters == string.Empty)
+			if (_brokerSpecificParameters == string.Empty && _additionalOptions == string.Empty)
 				return new Dictionary<string, string>();
 
-			var brokerSpecParams = Utils.ConnectionStringHelper.ParseToDictionary(_brokerSpecificParameters, Consts.AdditionalOptionsNameValueSeparator);
+			var brokerSpecParams = Utils.ConnectionStringHelper.ParseToDictionary(_brokerSpecificParameters, Consts.AdditionalOptionsNameValueSeparator) ?? new Dictionary<string, string>();
 			var secondaryParams = Utils.ConnectionStringHelper.ParseToDictionary(_additionalOptions, Consts.AdditionalOptionsNameValueSeparator) ?? new Dictionary<string, string>();
 
 			return brokerSpecParams

@@ -590,7 +590,7 @@ namespace WelreRio.SqlServer.SSIS
 
 						bool isTextColumn =
 							cozyField.FieldType == (int)DataType.DT_STR ||
-							cozyField.FieldType == (int)DataType.DT_NTEXT;
+							cozyField.FieldType == (int)DataType.DT_TEXT;
 
 						fields.Add(new RefreshColumn()
 						{

@@ -56,12 +56,12 @@ namespace WelreRio.SqlServer.SSIS
         // hide ovverides on 'ScriptBuffer'
         public new void SetNull(int ColumnIndex)
         {
-            base.SetNull(ColumnIndex);
+            base.SetNull(m_staticColumnIndexes[ColumnIndex]);
         }
 
         public new bool IsNull(int ColumnIndex)
         {
-            return base.IsNull(ColumnIndex);
+            return base.IsNull(m_staticColumnIndexes[ColumnIndex]);
         }
 
         protected new object this[int ColumnIndex]

@@ -38,12 +38,12 @@ namespace WelreRio.SqlServer.SSIS
 
 		public void SetNull ( int ColumnIndex )
 		{
-			base.SetNull( ColumnIndex );
+			base.SetNull( ColumnUsageTypes[ ColumnIndex ] );
 		}
 
 		public bool IsNull ( int ColumnIndex )
 		{
-			return base.IsNull( ColumnIndex );
+			return base.IsNull( ColumnUsageTypes[ ColumnIndex ] );
 		}
 
 		protected object this[ int ColumnIndex ]

@@ -49,12 +49,12 @@ namespace WelreRio.SqlServer.SSIS
 
         public void SetNull(int ColumnIndex)
         {
-            base.SetNull(ColumnIndex);
+            base.SetNull(columns[ColumnIndex]);
         }
 
         public bool IsNull(int ColumnIndex)
         {
-            return base.IsNull(ColumnIndex);
+            return base.IsNull(columns[ColumnIndex]);
         }
 
         /// <summary>

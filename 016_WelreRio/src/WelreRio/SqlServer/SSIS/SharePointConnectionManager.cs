@@ -57,7 +57,7 @@ namespace WelreRio.SqlServer.SSIS
       License.Check(Res.Connections.SharePointDisplayName, (Action) null);
       Connection connection = this._conn;
       // When not retaining, each caller gets a fresh Connection built from the stored settings, so
-      // ReleaseConnection can dispose it. The token is not copied onto it.
+      // ReleaseConnection can dispose it. The token is copied onto it as well.
       if (!this.RetainSameConnection)
       {
         connection = new Connection();
@@ -65,6 +65,7 @@ namespace WelreRio.SqlServer.SSIS
         connection.ConnectionString = this._conn.m_connectionString;
         connection.ServerPassword = this._conn.ServerPassword;
         connection.ProxyPassword = this._conn.ProxyPassword;
+        connection.Token = this._conn.Token;
       }
       return (object) connection;
     }

@@ -775,10 +775,9 @@ namespace WelreRio.SqlServer.SSIS
 			RestClient restClient = new RestClient(text);
 			restClient.AddDefaultHeader("Accept", "application/json");
 			restClient.CookieContainer = new CookieContainer();
-			// Each cookie is given the value taken from the other line: FedAuth gets the rtFa
-			// value and rtFa gets the FedAuth value.
-			restClient.CookieContainer.Add(new Uri(text), new Cookie("FedAuth", value));
-			restClient.CookieContainer.Add(new Uri(text), new Cookie("rtFa", value2));
+			// Each cookie is given the value taken from its own line.
+			restClient.CookieContainer.Add(new Uri(text), new Cookie("FedAuth", value2));
+			restClient.CookieContainer.Add(new Uri(text), new Cookie("rtFa", value));
 			// The web batch endpoint needs a form digest from contextinfo, sent as
 			// X-RequestDigest.
 			string requestDigest = this.GetRequestDigest(restClient, this.m_connection.ServerHost + "/_api/contextinfo");

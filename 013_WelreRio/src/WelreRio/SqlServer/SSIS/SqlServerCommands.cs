@@ -592,13 +592,14 @@ WHERE o.object_Id = OBJECT_ID('{table.Replace("'", "''")}')";
         }
 
         /// <summary>
-        /// '#' characters are removed before the lookup, and only the first two dot-separated parts
-        /// are used as schema and table. A name without a dot is searched in every schema.
+        /// '#' characters and brackets are removed before the lookup, and only the first two
+        /// dot-separated parts are used as schema and table. A name without a dot is searched in
+        /// every schema.
         /// </summary>
         public static bool CheckIfTableExists(DbConnection connection, string table)
         {
             string schemaName = string.Empty;
-            string tableName = table.Replace("#", string.Empty);
+            string tableName = table.Replace("#", string.Empty).Replace("[", string.Empty).Replace("]", string.Empty);
             if (tableName.Contains("."))
             {
                 string[] schemaAndTable = tableName.Split('.');

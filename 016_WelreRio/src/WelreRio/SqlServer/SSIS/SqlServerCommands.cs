@@ -210,7 +210,7 @@ namespace WelreRio.SqlServer.SSIS
 					// warning is raised.
 					if (reader.Read())
 					{
-						if (reader.GetInt32(0) == 0)
+						if (!reader.GetBoolean(0))
 						{
 							destination.ReportWarning("MemOptimized enabled table is not memory optimized!");
 						}
@@ -251,14 +251,14 @@ namespace WelreRio.SqlServer.SSIS
 			var dict = new Dictionary<string, string>();
 			using (DbCommand cmd = connection.CreateCommand())
 			{
-				cmd.CommandText = string.Format(@"SELECT * FROM {0}", match.Groups["Table"].Value);
+				cmd.CommandText = string.Format(@"SELECT TOP 0 * FROM {0}", match.Groups["Table"].Value);
 
-				using (DbDataReader reader = cmd.ExecuteReader())
+				using (DbDataReader reader = cmd.ExecuteReader(System.Data.CommandBehavior.SchemaOnly))
 				{
-					while (reader.Read())
+					foreach (DataRow row in reader.GetSchemaTable().Rows)
 					{
 						// If a column name appears more than once, the last row read wins.
-						dict[(string)reader["ColumnName"]] = (string)reader["DataTypeName"];
+						dict[(string)row["ColumnName"]] = (string)row["DataTypeName"];
 					}
 				}
 			}
@@ -385,7 +385,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			using (DbCommand cmd = connection.CreateCommand())
 			{
-				cmd.CommandText = string.Format(@"SELECT is_nullable,column_name FROM INFORMATION_SCHEMA.COLUMNS WHERE COLUMNPROPERTY(object_id(TABLE_SCHEMA + '.' + TABLE_NAME), COLUMN_NAME, 'IsIdentity') = 1 AND TABLE_NAME = '{0}'", EscapeLiteral(match.Groups["Table"].Value));
+				cmd.CommandText = string.Format(@"SELECT column_name FROM INFORMATION_SCHEMA.COLUMNS WHERE COLUMNPROPERTY(object_id(TABLE_SCHEMA + '.' + TABLE_NAME), COLUMN_NAME, 'IsIdentity') = 1 AND TABLE_NAME = '{0}'", EscapeLiteral(match.Groups["Table"].Value));
 
 				// Convert.ToString turns a missing row into an empty string, which callers read as
 				// "no identity column".
@@ -631,14 +631,14 @@ namespace WelreRio.SqlServer.SSIS
 					case "datetime2":
 					case "datetimeoffset":
 					case "time":
-						sb.Append(string.Format("[{0}] {1}({2})", extCol, dataTypeName, scNum));
+						sb.Append(string.Format("[{0}] {1}({2})", extCol, dataTypeName, dr["DATETIME_PRECISION"] is DBNull ? scNum : Convert.ToInt32(dr["DATETIME_PRECISION"])));
 						break;
 
 					// numeric and decimal
 					case "decimal":
 					case "numeric":
-						// For decimal and numeric, the length value is written as the precision.
-						sb.Append(string.Format("[{0}] {1}({2},{3})", extCol, dataTypeName, lenNum, scNum));
+						// For decimal and numeric, the numeric precision value is written as the precision.
+						sb.Append(string.Format("[{0}] {1}({2},{3})", extCol, dataTypeName, Convert.ToInt32(dr["NUMERIC_PRECISION"]), scNum));
 						break;
 
 					// default
@@ -742,7 +742,7 @@ namespace WelreRio.SqlServer.SSIS
 		public static bool CheckIfTableExists(DbConnection connection, string tableName)
 		{
 			string sn = string.Empty;
-			string tn = tableName.Replace("[", string.Empty);
+			string tn = tableName.Replace("[", string.Empty).Replace("]", string.Empty);
 			if (tn.Contains("."))
 			{
 				// Break down tablename and schemaname
@@ -781,7 +781,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// <returns></returns>
 		public static string BuildCreateTableStatement(string tableName, List<RefreshColumn> columns)
 		{
-			string sn = tableName.Replace("[", string.Empty);
+			string sn = tableName.Replace("[", string.Empty).Replace("]", string.Empty);
 			return @"CREATE TABLE " + sn + @"(" + BuildColumnDefinitionList(columns) + @")";
 		}
 
@@ -793,7 +793,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// <returns></returns>
 		public static string BuildAlterTableStatement(string tableName, List<RefreshColumn> columns)
 		{
-			string sn = tableName.Replace("[", string.Empty);
+			string sn = tableName.Replace("[", string.Empty).Replace("]", string.Empty);
 			// ONLINE=ON asks SQL Server to add the columns without taking the table offline for
 			// the whole operation.
 			return @"ALTER TABLE " + sn + @" ADD " + BuildColumnDefinitionList(columns) + @" WITH (ONLINE=ON);";

@@ -1001,7 +1001,7 @@ namespace WelreRio.SqlServer.SSIS
 
 				m_sshSession = sshSession;
 
-				string[] tokens = localSocket.Split(':');
+				string[] tokens = name.Split(':');
 				IPEndPoint localEP = new IPEndPoint(IPAddress.Parse(tokens[0]), int.Parse(tokens[1]));
 				m_listenSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 				m_listenSocket.Bind(localEP);

@@ -675,11 +675,15 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     break;
                 case ReadTypes.Length:
-                    // Parameter1 was validated as a non-zero int. The array is always this size,
-                    // whatever number of bytes Read actually returns.
+                    // Parameter1 was validated as a non-zero int. Read is repeated until length
+                    // bytes arrive or the stream ends; a shorter result is trimmed.
                     int length = Convert.ToInt32(Parameter1);
                     byte[] bytes2 = new byte[length];
-                    s.Read(bytes2, 0, length);
+                    int total = 0, read;
+                    while (total < length && (read = s.Read(bytes2, total, length - total)) > 0)
+                        total += read;
+                    if (total < length)
+                        Array.Resize(ref bytes2, total);
                     result = bytes2;
                     break;
             }

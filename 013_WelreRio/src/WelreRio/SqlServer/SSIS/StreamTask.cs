@@ -612,11 +612,15 @@ namespace WelreRio.SqlServer.SSIS
         }
         break;
       case ReadTypes.Length:
-        // The result buffer always has the full length, even if the stream returns fewer bytes;
-        // any unfilled tail stays zero.
+        // Read is repeated until len bytes arrive or the stream ends; a shorter result is
+        // trimmed to the bytes actually read.
         var len = Convert.ToInt32(Parameter1);
         var resultBuf = new byte[len];
-        stream.Read(resultBuf, 0, len);
+        int got = 0, read;
+        while (got < len && (read = stream.Read(resultBuf, got, len - got)) > 0)
+          got += read;
+        if (got < len)
+          Array.Resize(ref resultBuf, got);
         value = resultBuf;
         break;
       }

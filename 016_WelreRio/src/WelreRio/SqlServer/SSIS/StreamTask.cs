@@ -865,9 +865,13 @@ namespace WelreRio.SqlServer.SSIS
 					// negative value still throws here when the array is allocated.
 					int len = Convert.ToInt32(Parameter1);
 					byte[] resultbuffer = new byte[len];
-					// A single Read may return fewer bytes than requested, so the tail of the
-					// buffer can stay zero and the returned array is still len bytes long.
-					stream.Read(resultbuffer, 0, len);
+					// Read is repeated until len bytes arrive or the stream ends; a shorter
+					// result is trimmed to the bytes actually read.
+					int total = 0, read;
+					while (total < len && (read = stream.Read(resultbuffer, total, len - total)) > 0)
+						total += read;
+					if (total < len)
+						Array.Resize(ref resultbuffer, total);
 					result = resultbuffer;
 					break;
 			}

@@ -198,7 +198,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// The input pauses only while both caches are large. If one side lags, this call
 				// returns so the pipeline can deliver rows for the lagging side.
-				while (oldInput.Count > maxRows && newInput.Count > maxRows)
+				while (oldInput.Count > maxRows && newInput.Count > maxRows && !done.WaitOne(0))
 				{
 					Thread.Sleep(1000);
 				}
@@ -207,14 +207,14 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				if (oldInput.LoadFinished == true)
 				{
-					while (newInput.Count > maxRows2)
+					while (newInput.Count > maxRows2 && !done.WaitOne(0))
 					{
 						Thread.Sleep(1000);
 					}
 				}
 				if (newInput.LoadFinished == true)
 				{
-					while (oldInput.Count > maxRows2)
+					while (oldInput.Count > maxRows2 && !done.WaitOne(0))
 					{
 						Thread.Sleep(1000);
 					}

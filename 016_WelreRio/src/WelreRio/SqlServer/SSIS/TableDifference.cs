@@ -225,15 +225,15 @@ namespace WelreRio.SqlServer.SSIS
 			// because one slow side must be allowed to catch up. Pausing on either side alone
 			// could stall the merge, which needs rows from both sides.
 			if (!oldInputInfo.LoadFinished && !newInputInfo.LoadFinished)
-				while (oldInputInfo.Count > okBufferSize && newInputInfo.Count > okBufferSize)
+				while (oldInputInfo.Count > okBufferSize && newInputInfo.Count > okBufferSize && !processingDone.WaitOne(0))
 					Thread.Sleep(1000);
 			else
 			{
 				if (oldInputInfo.LoadFinished)
-					while (newInputInfo.Count > failBufferSize)
+					while (newInputInfo.Count > failBufferSize && !processingDone.WaitOne(0))
 						Thread.Sleep(1000);
 				if (newInputInfo.LoadFinished)
-					while (oldInputInfo.Count > failBufferSize)
+					while (oldInputInfo.Count > failBufferSize && !processingDone.WaitOne(0))
 						Thread.Sleep(1000);
 			}
 
@@ -604,10 +604,10 @@ namespace WelreRio.SqlServer.SSIS
 				newInputInfo.BufferCache.NumberOfProcessedRows,
 				configuration.OutputColumnTypes[columnIndex].Name,
 				isKey,
-				FormatLogValue(vo),
 				FormatLogValue(vn),
-				GetLogValueLength(vo),
-				GetLogValueLength(vn)
+				FormatLogValue(vo),
+				GetLogValueLength(vn),
+				GetLogValueLength(vo)
 			};
 			if (configuration.IncludeInputColumnsInLogOutput)
 			{

@@ -2345,7 +2345,7 @@ namespace WelreRio.SqlServer.SSIS
                 RegexOptions options = RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline | RegexOptions.CultureInvariant;
                 // Matches numeric references to code points 0–31 in decimal or hex, with or
                 // without ';'. Each becomes a space so the XML parses.
-                rx = new Regex(@"&#(x1[0-9A-F]|x[01]?[0-9A-F]|1\d|[01]?\d?\d);?", options);
+                rx = new Regex(@"&#(x0*1?[0-9A-F](?![0-9A-F])|0*(3[01]|[12]?\d)(?!\d));?", options);
             }
 
             return rx.Replace(xml, " "); // instead of simple remove the chart we want to make it pretty-print anyway like built-in xml http file manager

@@ -27,6 +27,59 @@ namespace WelreRio.SSISPlus.Tests
             return package;
         }
 
+        /// <summary>The install folder that the setup step registers gets the Hyper API folder (named by a hidden string, which the
+        /// stand-in returns as "S" and its key) holding the engine library; the new .hyper file's path then goes through the Hyper API.</summary>
+        static string HyperFile()
+        {
+            Directory.CreateDirectory(Path.Combine(Utils.GetInstallFolder(), "S-516247205"));
+            File.WriteAllBytes(Path.Combine(Utils.GetInstallFolder(), "S-516247205", "DuckDb.dll"), new byte[0]);
+            return Path.Combine(Path.GetTempPath(), "tableau-" + Guid.NewGuid().ToString("N") + ".hyper");
+        }
+
+        /// <summary>A package whose data flow takes the rows of an upstream of the given type to a Tableau destination of the file's table.</summary>
+        static Package Writing(string file, Type upstream, string table)
+        {
+            return Load(file,
+                "<Component Name='rows' Type='" + SecurityElement.Escape(upstream.AssemblyQualifiedName) + "' Reinitialize='false'/>" +
+                "<Component Name='dst' Type='" + SecurityElement.Escape(typeof(TableauDestination).AssemblyQualifiedName) + "' Reinitialize='false'>" +
+                "<Property Name='DestinationTable' Value='" + table + "'/><Connection Manager='tde'/></Component><Path From='rows' To='dst'/>");
+        }
+
+        /// <summary>The rows, on the path from the writing package's upstream, go through the destination (its second component) to the extract.</summary>
+        static void Write(Package writing, TableauDestination destination, IDTSDesigntimeComponent100 design, params object[][] rows)
+        {
+            int inputId = ((MainPipeClass)((TaskHost)writing.Executables[0]).InnerObject).ComponentMetaDataCollection[1].InputCollection[0].ID;
+            var input = QlikViewTests.Rows(writing, destination, rows);
+            design.AcquireConnections(null);
+            destination.PreExecute();
+            destination.ProcessInput(inputId, input);
+            destination.PostExecute();
+            design.ReleaseConnections();
+        }
+
+        /// <summary>A Tableau source of the file's table, its connection acquired and its output's columns made from the table.</summary>
+        static TableauSource Source(string file, string table, out IDTSDesigntimeComponent100 design, out MainPipeClass pipe, out IDTSOutput100 output)
+        {
+            var reading = Load(file, "<Component Name='src' Type='" + SecurityElement.Escape(typeof(TableauSource).AssemblyQualifiedName) + "' Reinitialize='false'>" +
+                "<Property Name='SourceTable' Value='" + table + "'/><Connection Manager='tde'/></Component>");
+            var source = QlikViewTests.Component<TableauSource>(reading, 0, out design);
+            pipe = (MainPipeClass)((TaskHost)reading.Executables[0]).InnerObject;
+            design.AcquireConnections(null);
+            design.ReinitializeMetaData();
+            output = pipe.ComponentMetaDataCollection[0].OutputCollection[0];
+            return source;
+        }
+
+        /// <summary>The source's first run: its rows, after which its connection is released.</summary>
+        static PipelineBuffer Read(TableauSource source, IDTSDesigntimeComponent100 design, MainPipeClass pipe, IDTSOutput100 output)
+        {
+            var read = OutputBuffers.NewOutputBuffer(pipe, source, output);
+            source.PreExecute();
+            source.PrimeOutput(1, new[] { output.ID }, new[] { read });
+            design.ReleaseConnections();
+            return read;
+        }
+
         // Any file but .hyper goes to the older extract writer: a load that acquires the connection, reinitializes the metadata and
         // releases the writer (a COM object, as in the product) ends, and the run reaches the licence refusal.
         [Fact]
@@ -39,57 +92,29 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void TableauDestination_WritesAndUpdatesAnExtract_ThatTheTableauSourceReadsBack()
         {
-            // The install folder that the setup step registers, whose Hyper API folder (named by a hidden string, which the
-            // stand-in returns as "S" and its key) holds the engine library; a .hyper file then goes through the Hyper API.
-            Directory.CreateDirectory(Path.Combine(Utils.GetInstallFolder(), "S-516247205"));
-            File.WriteAllBytes(Path.Combine(Utils.GetInstallFolder(), "S-516247205", "DuckDb.dll"), new byte[0]);
-            string file = Path.Combine(Path.GetTempPath(), "tableau-" + Guid.NewGuid().ToString("N") + ".hyper");
+            string file = HyperFile();
             try
             {
-                var writing = Load(file,
-                    "<Component Name='rows' Type='" + SecurityElement.Escape(typeof(QlikViewTests.RowsSource).AssemblyQualifiedName) + "' Reinitialize='false'/>" +
-                    "<Component Name='dst' Type='" + SecurityElement.Escape(typeof(TableauDestination).AssemblyQualifiedName) + "' Reinitialize='false'>" +
-                    "<Property Name='DestinationTable' Value='orders'/><Connection Manager='tde'/></Component><Path From='rows' To='dst'/>");
+                var writing = Writing(file, typeof(QlikViewTests.RowsSource), "orders");
 
                 // Behind the check: the upstream rows reach the destination's input and go to the extract's table.
                 var destination = QlikViewTests.Component<TableauDestination>(writing, 1, out var dstDesign);
-                int inputId = ((MainPipeClass)((TaskHost)writing.Executables[0]).InnerObject).ComponentMetaDataCollection[1].InputCollection[0].ID;
-                var input = QlikViewTests.Rows(writing, destination, new object[] { "Apples", 3, 0.5 }, new object[] { "Pears", null, 1.25 });
-                dstDesign.AcquireConnections(null);
-                destination.PreExecute();
-                destination.ProcessInput(inputId, input);
-                destination.PostExecute();
-                dstDesign.ReleaseConnections();
+                Write(writing, destination, dstDesign, new object[] { "Apples", 3, 0.5 }, new object[] { "Pears", null, 1.25 });
 
                 // The source: a column per column of the table, then its rows.
-                var reading = Load(file, "<Component Name='src' Type='" + SecurityElement.Escape(typeof(TableauSource).AssemblyQualifiedName) + "' Reinitialize='false'>" +
-                    "<Property Name='SourceTable' Value='orders'/><Connection Manager='tde'/></Component>");
-                var source = QlikViewTests.Component<TableauSource>(reading, 0, out var srcDesign);
-                var srcPipe = (MainPipeClass)((TaskHost)reading.Executables[0]).InnerObject;
-                srcDesign.AcquireConnections(null);
-                srcDesign.ReinitializeMetaData();
-                var srcOutput = srcPipe.ComponentMetaDataCollection[0].OutputCollection[0];
+                var source = Source(file, "orders", out var srcDesign, out var srcPipe, out var srcOutput);
                 var names = new List<string>();
                 foreach (IDTSOutputColumn100 c in srcOutput.OutputColumnCollection)
                     names.Add(c.Name + ":" + c.DataType);
                 Assert.Equal(new[] { "Name:DT_WSTR", "Price:DT_R8", "Qty:DT_I4" }, names.ToArray());
-                var read = OutputBuffers.NewOutputBuffer(srcPipe, source, srcOutput);
-                source.PreExecute();
-                source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
-                srcDesign.ReleaseConnections();
-                Assert.Equal(new[] { "Apples|3|0.5", "Pears|null|1.25" }, QlikViewTests.Read(read));
+                Assert.Equal(new[] { "Apples|3|0.5", "Pears|null|1.25" }, QlikViewTests.Read(Read(source, srcDesign, srcPipe, srcOutput)));
 
                 // Updating: a row per key sets the other columns of the rows whose key matches.
-                input = QlikViewTests.Rows(writing, destination, new object[] { "Pears", 7, 2.5 });
                 dstDesign.SetComponentProperty("Action", TableauDestination.ActionTypes.Update);
                 dstDesign.SetComponentProperty("PrimaryKeys", "Name");
-                dstDesign.AcquireConnections(null);
-                destination.PreExecute();
-                destination.ProcessInput(inputId, input);
-                destination.PostExecute();
-                dstDesign.ReleaseConnections();
+                Write(writing, destination, dstDesign, new object[] { "Pears", 7, 2.5 });
                 srcDesign.AcquireConnections(null);
-                read = OutputBuffers.NewOutputBuffer(srcPipe, source, srcOutput);
+                var read = OutputBuffers.NewOutputBuffer(srcPipe, source, srcOutput);
                 source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
                 srcDesign.ReleaseConnections();
                 Assert.Equal(new[] { "Apples|3|0.5", "Pears|7|2.5" }, QlikViewTests.Read(read));
@@ -120,36 +145,16 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void TableauDestination_KeepsTheDateAndTimeOfATimestampColumn()
         {
-            Directory.CreateDirectory(Path.Combine(Utils.GetInstallFolder(), "S-516247205"));
-            File.WriteAllBytes(Path.Combine(Utils.GetInstallFolder(), "S-516247205", "DuckDb.dll"), new byte[0]);
-            string file = Path.Combine(Path.GetTempPath(), "tableau-" + Guid.NewGuid().ToString("N") + ".hyper");
+            string file = HyperFile();
             try
             {
-                var writing = Load(file,
-                    "<Component Name='rows' Type='" + SecurityElement.Escape(typeof(EventsSource).AssemblyQualifiedName) + "' Reinitialize='false'/>" +
-                    "<Component Name='dst' Type='" + SecurityElement.Escape(typeof(TableauDestination).AssemblyQualifiedName) + "' Reinitialize='false'>" +
-                    "<Property Name='DestinationTable' Value='events'/><Connection Manager='tde'/></Component><Path From='rows' To='dst'/>");
+                var writing = Writing(file, typeof(EventsSource), "events");
                 var destination = QlikViewTests.Component<TableauDestination>(writing, 1, out var dstDesign);
-                int inputId = ((MainPipeClass)((TaskHost)writing.Executables[0]).InnerObject).ComponentMetaDataCollection[1].InputCollection[0].ID;
-                var input = QlikViewTests.Rows(writing, destination, new object[] { "Launch", new DateTime(2024, 5, 6, 7, 8, 9) });
-                dstDesign.AcquireConnections(null);
-                destination.PreExecute();
-                destination.ProcessInput(inputId, input);
-                destination.PostExecute();
-                dstDesign.ReleaseConnections();
+                Write(writing, destination, dstDesign, new object[] { "Launch", new DateTime(2024, 5, 6, 7, 8, 9) });
 
-                var reading = Load(file, "<Component Name='src' Type='" + SecurityElement.Escape(typeof(TableauSource).AssemblyQualifiedName) + "' Reinitialize='false'>" +
-                    "<Property Name='SourceTable' Value='events'/><Connection Manager='tde'/></Component>");
-                var source = QlikViewTests.Component<TableauSource>(reading, 0, out var srcDesign);
-                var srcPipe = (MainPipeClass)((TaskHost)reading.Executables[0]).InnerObject;
-                srcDesign.AcquireConnections(null);
-                srcDesign.ReinitializeMetaData();
-                var srcOutput = srcPipe.ComponentMetaDataCollection[0].OutputCollection[0];
+                var source = Source(file, "events", out var srcDesign, out var srcPipe, out var srcOutput);
                 Assert.Equal(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_DBTIMESTAMP, srcOutput.OutputColumnCollection["At"].DataType);
-                var read = OutputBuffers.NewOutputBuffer(srcPipe, source, srcOutput);
-                source.PreExecute();
-                source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
-                srcDesign.ReleaseConnections();
+                var read = Read(source, srcDesign, srcPipe, srcOutput);
                 // The source's columns come in name order: At, Name.
                 read.CurrentRow = 0;
                 Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), read[0]);
@@ -164,25 +169,13 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void TableauSource_ReadsATableOfAnotherSchema()
         {
-            Directory.CreateDirectory(Path.Combine(Utils.GetInstallFolder(), "S-516247205"));
-            File.WriteAllBytes(Path.Combine(Utils.GetInstallFolder(), "S-516247205", "DuckDb.dll"), new byte[0]);
-            string file = Path.Combine(Path.GetTempPath(), "tableau-" + Guid.NewGuid().ToString("N") + ".hyper");
+            string file = HyperFile();
             File.WriteAllText(file, "<database><schema name='public'/><schema name='sales'><table name='orders'>" +
                 "<column name='Name' type='Text'/><row><v>Apples</v></row></table></schema></database>");
             try
             {
-                var reading = Load(file, "<Component Name='src' Type='" + SecurityElement.Escape(typeof(TableauSource).AssemblyQualifiedName) + "' Reinitialize='false'>" +
-                    "<Property Name='SourceTable' Value='sales.orders'/><Connection Manager='tde'/></Component>");
-                var source = QlikViewTests.Component<TableauSource>(reading, 0, out var srcDesign);
-                var srcPipe = (MainPipeClass)((TaskHost)reading.Executables[0]).InnerObject;
-                srcDesign.AcquireConnections(null);
-                srcDesign.ReinitializeMetaData();
-                var srcOutput = srcPipe.ComponentMetaDataCollection[0].OutputCollection[0];
-                var read = OutputBuffers.NewOutputBuffer(srcPipe, source, srcOutput);
-                source.PreExecute();
-                source.PrimeOutput(1, new[] { srcOutput.ID }, new[] { read });
-                srcDesign.ReleaseConnections();
-                Assert.Equal(new[] { "Apples" }, ServiceComponentsTests.Rows(read));
+                var source = Source(file, "sales.orders", out var srcDesign, out var srcPipe, out var srcOutput);
+                Assert.Equal(new[] { "Apples" }, ServiceComponentsTests.Rows(Read(source, srcDesign, srcPipe, srcOutput)));
             }
             finally
             {

@@ -24,15 +24,34 @@ namespace WelreRio.SSISPlus.Tests
             public void FireBreakpointHit(BreakpointTarget breakpointTarget) { }
         }
 
+        static CDCTaskPlus AddTask(Package package)
+        {
+            return (CDCTaskPlus)((TaskHost)package.Executables.Add(typeof(CDCTaskPlus).AssemblyQualifiedName)).InnerObject;
+        }
+
+        /// <summary>A task of the package that keeps its state in the package's variable User::CdcState only (no state table),
+        /// the variable starting at the given state.</summary>
+        static CDCTaskPlus StateTask(Package package, string state)
+        {
+            package.Variables.Add("CdcState", false, "User", state);
+            var task = AddTask(package);
+            task.Variable = "User::CdcState";
+            task.AutoStoreState = false;
+            return task;
+        }
+
+        /// <summary>One of the task's operations, run as Execute dispatches it (behind the licence check).</summary>
+        static bool Operation(CDCTaskPlus task, Package package, string method)
+        {
+            return (bool)typeof(CDCTaskPlus).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, new object[] { package.VariableDispenser });
+        }
+
         [Fact]
         public void CdcTask_MarksCdcStartAndProcessedRanges_InTheStateTheSourceReads()
         {
             var package = new Package();
-            package.Variables.Add("CdcState", false, "User", string.Empty);
-            var task = (CDCTaskPlus)((TaskHost)package.Executables.Add(typeof(CDCTaskPlus).AssemblyQualifiedName)).InnerObject;
+            var task = StateTask(package, string.Empty);
             task.Database = "db";
-            task.Variable = "User::CdcState";
-            task.AutoStoreState = false;
             task.Operation = CDCHelper.IncrementalStart;
             task.SQLServerLSN = "0x00000021:000000a8:0003";
 
@@ -45,7 +64,7 @@ namespace WelreRio.SSISPlus.Tests
             bool Run(string method, string state)
             {
                 package.Variables["User::CdcState"].Value = state;
-                return (bool)typeof(CDCTaskPlus).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, new object[] { package.VariableDispenser });
+                return Operation(task, package, method);
             }
             string State() => (string)package.Variables["User::CdcState"].Value;
 
@@ -77,12 +96,9 @@ namespace WelreRio.SSISPlus.Tests
         public void CdcTask_MarkProcessedRange_OnATfEndState_KeepsItsCs()
         {
             var package = new Package();
-            package.Variables.Add("CdcState", false, "User", "TFEND/CS/0x00000000000000000300/TS/2024-01-02T03:04:05/");
-            var task = (CDCTaskPlus)((TaskHost)package.Executables.Add(typeof(CDCTaskPlus).AssemblyQualifiedName)).InnerObject;
-            task.Variable = "User::CdcState";
-            task.AutoStoreState = false;
+            var task = StateTask(package, "TFEND/CS/0x00000000000000000300/TS/2024-01-02T03:04:05/");
 
-            Assert.False((bool)typeof(CDCTaskPlus).GetMethod("MarkInitialLoadSuccess", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, new object[] { package.VariableDispenser }));
+            Assert.False(Operation(task, package, "MarkInitialLoadSuccess"));
             var state = (string)package.Variables["User::CdcState"].Value;
             Assert.StartsWith("TFEND/CS/0x00000000000000000300/TS/", state);
             Assert.True(CDCStateUtil.ValidateCdcStateStructure(state));
@@ -121,13 +137,13 @@ namespace WelreRio.SSISPlus.Tests
         public void CdcTask_LoadsASavedTaskWithoutAutoStoreState()
         {
             var package = new Package();
-            var saved = (CDCTaskPlus)((TaskHost)package.Executables.Add(typeof(CDCTaskPlus).AssemblyQualifiedName)).InnerObject;
+            var saved = AddTask(package);
             saved.Database = "db";
             var doc = new System.Xml.XmlDocument();
             saved.SaveToXML(doc, null);
             doc.DocumentElement.RemoveAttribute("AutoStoreState");
 
-            var loaded = (CDCTaskPlus)((TaskHost)package.Executables.Add(typeof(CDCTaskPlus).AssemblyQualifiedName)).InnerObject;
+            var loaded = AddTask(package);
             loaded.LoadFromXML(doc.DocumentElement, null);
             Assert.Equal("db", loaded.Database);
             Assert.True(loaded.AutoStoreState);

@@ -357,36 +357,18 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void XmlSource_ReadsTheElementsOfItsModelFromTheFile()
         {
-            string file = TempFile("order.xml");
-            File.WriteAllText(file, "<order id='7'><customer>Ann</customer><total>9.5</total></order>");
             string xsd = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'><xs:element name='order'><xs:complexType><xs:sequence>" +
                 "<xs:element name='customer' type='xs:string'/><xs:element name='total' type='xs:string'/></xs:sequence>" +
                 "<xs:attribute name='id' type='xs:string'/></xs:complexType></xs:element></xs:schema>";
-            string model = "{\"Xsd\":\"" + xsd + "\",\"Outputs\":[{\"Name\":\"order\",\"Columns\":[" +
-                "{\"Name\":\"id\",\"DataType\":130,\"Length\":20},{\"Name\":\"customer\",\"DataType\":130,\"Length\":50},{\"Name\":\"total\",\"DataType\":130,\"Length\":20}]," +
-                "\"Properties\":[{\"Name\":\"S-516224666\",\"Value\":\"order.\"},{\"Name\":\"S-516325327\",\"Value\":\"\"}]}]}";
-            var package = Flow("<Connection Name='f' Type='FILE' ConnectionString='" + SecurityElement.Escape(file) + "'/>", typeof(XmlSource),
-                "S-516229297", model, "Connection", "f");
-            var pipe = Pipe(package);
-            var md = pipe.ComponentMetaDataCollection[0];
-            var design = md.Instantiate();
-            design.ReinitializeMetaData();
-            var source = Component<XmlSource>(design);
-            var output = md.OutputCollection.Cast<IDTSOutput100>().First(o => !o.IsErrorOut);
-            pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, pipe.ComponentMetaDataCollection.New().InputCollection.New());
-            var buffer = OutputBuffers.NewOutputBuffer(pipe, source, output);
+            string[] rows = XmlSourceRows("<order id='7'><customer>Ann</customer><total>9.5</total></order>", xsd, new[] { "id", "customer", "total" }, out var outputColumns);
 
-            source.AcquireConnections(null);
-            source.PreExecute();
-            source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
-
-            Assert.Equal(new[] { "order.id", "order.customer", "order.total" }, output.OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToArray());
-            Assert.Equal(new[] { "7|Ann|9.5" }, Rows(buffer));
+            Assert.Equal(new[] { "order.id", "order.customer", "order.total" }, outputColumns);
+            Assert.Equal(new[] { "7|Ann|9.5" }, rows);
         }
 
-        // The rows of an XmlSource whose model holds the XSD and the one output "order" (its columns and path prefix
-        // named as in XmlSource_ReadsTheElementsOfItsModelFromTheFile), read from the file's text.
-        static string[] XmlSourceRows(string xml, string xsd, string[] columns)
+        // The rows of an XmlSource whose model holds the XSD and the one output "order" (its columns, of 50 characters, and
+        // path prefix named as above), read from the file's text; outputColumns are the names of the main output's columns.
+        static string[] XmlSourceRows(string xml, string xsd, string[] columns, out string[] outputColumns)
         {
             string file = TempFile("order.xml");
             File.WriteAllText(file, xml);
@@ -407,6 +389,7 @@ namespace WelreRio.SSISPlus.Tests
             source.AcquireConnections(null);
             source.PreExecute();
             source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
+            outputColumns = output.OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToArray();
             return Rows(buffer);
         }
 
@@ -417,7 +400,7 @@ namespace WelreRio.SSISPlus.Tests
             string xsd = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'><xs:element name='order'><xs:complexType><xs:sequence>" +
                 "<xs:element name='customer' type='xs:string'/><xs:element name='tag' type='xs:string' maxOccurs='unbounded'/></xs:sequence>" +
                 "<xs:attribute name='id' type='xs:string'/></xs:complexType></xs:element></xs:schema>";
-            Assert.Equal(new[] { "7|Ann" }, XmlSourceRows("<order id='7'><customer>Ann</customer><tag>a</tag><tag>b</tag></order>", xsd, new[] { "id", "customer" }));
+            Assert.Equal(new[] { "7|Ann" }, XmlSourceRows("<order id='7'><customer>Ann</customer><tag>a</tag><tag>b</tag></order>", xsd, new[] { "id", "customer" }, out _));
         }
 
         // A schema whose element type holds elements of its own type (a tree of orders) is read like any other.
@@ -427,7 +410,7 @@ namespace WelreRio.SSISPlus.Tests
             string xsd = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'><xs:element name='order' type='Order'/><xs:complexType name='Order'><xs:sequence>" +
                 "<xs:element name='customer' type='xs:string'/><xs:element name='order' type='Order' minOccurs='0'/></xs:sequence>" +
                 "<xs:attribute name='id' type='xs:string'/></xs:complexType></xs:schema>";
-            var reading = System.Threading.Tasks.Task.Run(() => XmlSourceRows("<order id='7'><customer>Ann</customer></order>", xsd, new[] { "id", "customer" }));
+            var reading = System.Threading.Tasks.Task.Run(() => XmlSourceRows("<order id='7'><customer>Ann</customer></order>", xsd, new[] { "id", "customer" }, out _));
             Assert.True(reading.Wait(TimeSpan.FromSeconds(60)), "the schema is still being walked");
             Assert.Equal(new[] { "7|Ann" }, reading.Result);
         }

@@ -148,6 +148,16 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("id,name\n1,Ann\n", File.ReadAllText(Path.Combine("/home/ssistest", Path.GetFileName(local))));
         }
 
+        /// <summary>Carol's connection to prosody, taken from behind her manager's licence check; the package's "xmpp"
+        /// manager hands it out.</summary>
+        static JabberConnection HandOutCarol(Package package)
+        {
+            var carol = Behind<JabberConnection>(Manager(typeof(JabberConnectionManager), "User=carol@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10",
+                "ServerPassword", "secret"), "m_connection");
+            ((HandOut)package.Connections["xmpp"].InnerObject).Connection = carol;
+            return carol;
+        }
+
         // prosody on 127.0.0.1:5222 (.ci/run; users carol and dave): the task sends a chat message from carol; dave receives it.
         [Fact]
         public void JabberTask_SendsAMessageThatTheOtherUserReceives()
@@ -156,9 +166,7 @@ namespace WelreRio.SSISPlus.Tests
                 Task(typeof(JabberTask), "JabberConnection", "xmpp", "Action", "SendMessage", "Type", "Chat", "Messenger", "dave@localhost", "Body", "rows loaded: 42"));
             var events = new Events();
             var task = Refused<JabberTask>(package, events, "th");
-            var carol = Behind<JabberConnection>(Manager(typeof(JabberConnectionManager), "User=carol@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10",
-                "ServerPassword", "secret"), "m_connection");
-            ((HandOut)package.Connections["xmpp"].InnerObject).Connection = carol;
+            var carol = HandOutCarol(package);
             var dave = new JabberConnection { ConnectionString = "User=dave@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10", ServerPassword = "secret" };
             var received = new ManualResetEvent(false);
             string text = null;
@@ -188,9 +196,7 @@ namespace WelreRio.SSISPlus.Tests
                 Task(typeof(JabberTask), "JabberConnection", "xmpp", "Action", "ReceiveMessage", "Messenger", "dave@localhost", "Result", "User::Got", "Timeout", "1"));
             var events = new Events();
             var task = Refused<JabberTask>(package, events, "th");
-            var carol = Behind<JabberConnection>(Manager(typeof(JabberConnectionManager), "User=carol@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10",
-                "ServerPassword", "secret"), "m_connection");
-            ((HandOut)package.Connections["xmpp"].InnerObject).Connection = carol;
+            var carol = HandOutCarol(package);
             try
             {
                 Assert.False((bool)Call(task, "ExecuteAction"));

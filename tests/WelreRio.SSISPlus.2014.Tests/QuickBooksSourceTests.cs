@@ -130,8 +130,6 @@ namespace WelreRio.SSISPlus.Tests
             return server;
         }
 
-        // The source sends the query it keeps to QuickBooks and outputs only the objects that it selects: customers whose name
-        // starts with "a" (active ones, the default), accounts of all statuses in the name range C..Q.
         [Fact]
         public void QbConnection_AnEmptyConnectionStringKeepsTheServerLoginAndApplication()
         {
@@ -142,6 +140,8 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "qb.example:8080", "ssis", "app1" }, new[] { connection.ServerHost, connection.ServerLogin, connection.ApplicationID });
         }
 
+        // The source sends the query it keeps to QuickBooks and outputs only the objects that it selects: customers whose name
+        // starts with "a" (active ones, the default), accounts of all statuses in the name range C..Q.
         [Fact]
         public void QbSource_ReadsOnlyTheObjectsItsQuerySelects()
         {

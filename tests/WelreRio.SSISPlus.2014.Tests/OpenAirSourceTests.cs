@@ -47,12 +47,13 @@ namespace WelreRio.SSISPlus.Tests
                 ServicePointManager.ServerCertificateValidationCallback = trusted;
             }
         }
+
         // Looked up from a DataSet a row at a time: a first lookup that finds nothing does not end the output before
         // the next lookup, which finds its record.
         [Fact]
         public void OpenAirSource_ReadsLaterLookupsAfterAFirstThatFindsNothing()
         {
-            List<object[]> rows = Lookup(1, server => new[] { server.Seed("Customer", new Dictionary<string, string> { { "name", "North" }, { "code", "N" } }) }, "X", "N");
+            List<object[]> rows = Lookup(1, server => server.Seed("Customer", new Dictionary<string, string> { { "name", "North" }, { "code", "N" } }), "X", "N");
             Assert.Single(rows);
         }
 
@@ -60,12 +61,15 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void OpenAirSource_KeepsALookupOfExactlyOneFullPage()
         {
-            List<object[]> rows = Lookup(1000, server => Enumerable.Range(0, 1000).Select(i => server.Seed("Customer",
-                new Dictionary<string, string> { { "name", "C" + i }, { "code", "N" } })).ToArray(), "N");
+            List<object[]> rows = Lookup(1000, server =>
+            {
+                for (int i = 0; i < 1000; i++)
+                    server.Seed("Customer", new Dictionary<string, string> { { "name", "C" + i }, { "code", "N" } });
+            }, "N");
             Assert.Equal(1000, rows.Count);
         }
 
-        static List<object[]> Lookup(int batchSize, Func<OpenAirServer.OpenAirServer, string[]> seed, params string[] codes)
+        static List<object[]> Lookup(int batchSize, Action<OpenAirServer.OpenAirServer> seed, params string[] codes)
         {
             var trusted = ServicePointManager.ServerCertificateValidationCallback;
             ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true; // the loopback server's self-signed certificate

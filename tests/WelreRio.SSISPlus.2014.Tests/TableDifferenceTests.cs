@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Security;
 using Microsoft.SqlServer.Dts.Pipeline;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
-using Microsoft.SqlServer.Dts.Runtime;
 using WelreRio.SqlServer.SSIS;
 using Xunit;
 using DataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType;
@@ -52,37 +50,38 @@ namespace WelreRio.SSISPlus.Tests
         }
 
         // The run stops at the licence check of its validation. Behind it: the editor's configuration (the key taken from
-        // the inputs' sort order, the other column compared, every output chosen), then the rows of both inputs.
+        // the inputs' sort order, the other column compared, every output chosen) of the component between the upstream
+        // outputs new (its name column of the given length) and old, and a buffer for each of its outputs.
+        static Flow<TableDifference> Configured(out IDTSOutput100 newSide, out IDTSOutput100 oldSide, out IDTSOutput100[] outputs, out PipelineBuffer[] buffers,
+            int newNameLength = 20)
+        {
+            var flow = new Flow<TableDifference>("", "");
+            newSide = Upstream(flow.Pipe, "new", newNameLength);
+            oldSide = Upstream(flow.Pipe, "old");
+            flow.Pipe.PathCollection.New().AttachPathAndPropagateNotifications(newSide, flow.Md.InputCollection[0]);
+            flow.Pipe.PathCollection.New().AttachPathAndPropagateNotifications(oldSide, flow.Md.InputCollection[1]);
+            var configuration = new TableDifference.Configuration(flow.Md, true);
+            foreach (var outputFlow in configuration.OutputFlows)
+                outputFlow.Selected = true;
+            configuration.Save();
+
+            outputs = flow.Md.OutputCollection.Cast<IDTSOutput100>().ToArray();
+            buffers = outputs.Select(o => OutputBuffers.NewOutputBuffer(flow.Pipe, flow.Component, o)).ToArray();
+            return flow;
+        }
+
+        // Behind the licence check, the configured component reads the rows of both inputs.
         [Fact]
         public void TableDifference_SendsEachRowToNewDeletedUnchangedOrUpdated_ByItsKey()
         {
-            var package = new Package();
-            package.LoadFromXML("<Package Name='p'><DataFlow Name='df'><Component Name='td' Reinitialize='false' Type='" +
-                SecurityElement.Escape(typeof(TableDifference).AssemblyQualifiedName) + "'/></DataFlow></Package>", null);
-            Assert.Equal(DTSExecResult.Failure, package.Execute());
-
-            var pipe = (MainPipeClass)((TaskHost)package.Executables[0]).InnerObject;
-            var md = pipe.ComponentMetaDataCollection[0];
-            var design = md.Instantiate();
-            var component = (TableDifference)design.GetType().GetField("Component", Private).GetValue(design);
-            var newSide = Upstream(pipe, "new");
-            var oldSide = Upstream(pipe, "old");
-            pipe.PathCollection.New().AttachPathAndPropagateNotifications(newSide, md.InputCollection[0]);
-            pipe.PathCollection.New().AttachPathAndPropagateNotifications(oldSide, md.InputCollection[1]);
-            var configuration = new TableDifference.Configuration(md, true);
-            foreach (var flow in configuration.OutputFlows)
-                flow.Selected = true;
-            configuration.Save();
-
-            var outputs = md.OutputCollection.Cast<IDTSOutput100>().ToArray();
-            var buffers = outputs.Select(o => OutputBuffers.NewOutputBuffer(pipe, component, o)).ToArray();
-            var newRows = Input(pipe, component, newSide, new object[] { 1, "Ann" }, new object[] { 2, "Bobby" }, new object[] { 4, "Dee" });
-            var oldRows = Input(pipe, component, oldSide, new object[] { 1, "Ann" }, new object[] { 2, "Bob" }, new object[] { 3, "Cy" });
-            component.PreExecute();
-            component.PrimeOutput(outputs.Length, outputs.Select(o => o.ID).ToArray(), buffers);
-            component.ProcessInput(md.InputCollection[0].ID, newRows);
-            component.ProcessInput(md.InputCollection[1].ID, oldRows);
-            component.PostExecute();
+            var flow = Configured(out var newSide, out var oldSide, out var outputs, out var buffers);
+            var newRows = Input(flow.Pipe, flow.Component, newSide, new object[] { 1, "Ann" }, new object[] { 2, "Bobby" }, new object[] { 4, "Dee" });
+            var oldRows = Input(flow.Pipe, flow.Component, oldSide, new object[] { 1, "Ann" }, new object[] { 2, "Bob" }, new object[] { 3, "Cy" });
+            flow.Component.PreExecute();
+            flow.Component.PrimeOutput(outputs.Length, outputs.Select(o => o.ID).ToArray(), buffers);
+            flow.Component.ProcessInput(flow.Md.InputCollection[0].ID, newRows);
+            flow.Component.ProcessInput(flow.Md.InputCollection[1].ID, oldRows);
+            flow.Component.PostExecute();
 
             var written = outputs.Select((o, i) => o.Name + ": " + string.Join(", ", ServiceComponentsTests.Rows(buffers[i]))).ToArray();
             Assert.Equal(new[] { "Updated 10: 2|Bobby", "New: 4|Dee", "Deleted: 3|Cy", "Unchanged: 1|Ann" }, written.Take(4).ToArray());
@@ -96,43 +95,24 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void TableDifference_StopsPausingTheInputs_WhenTheComparisonFails()
         {
-            var package = new Package();
-            package.LoadFromXML("<Package Name='p'><DataFlow Name='df'><Component Name='td' Reinitialize='false' Type='" +
-                SecurityElement.Escape(typeof(TableDifference).AssemblyQualifiedName) + "'/></DataFlow></Package>", null);
-            Assert.Equal(DTSExecResult.Failure, package.Execute());
-
-            var pipe = (MainPipeClass)((TaskHost)package.Executables[0]).InnerObject;
-            var md = pipe.ComponentMetaDataCollection[0];
-            var design = md.Instantiate();
-            var component = (TableDifference)design.GetType().GetField("Component", Private).GetValue(design);
-            var newSide = Upstream(pipe, "new", 40);
-            var oldSide = Upstream(pipe, "old");
-            pipe.PathCollection.New().AttachPathAndPropagateNotifications(newSide, md.InputCollection[0]);
-            pipe.PathCollection.New().AttachPathAndPropagateNotifications(oldSide, md.InputCollection[1]);
-            var configuration = new TableDifference.Configuration(md, true);
-            foreach (var flow in configuration.OutputFlows)
-                flow.Selected = true;
-            configuration.Save();
-
-            var outputs = md.OutputCollection.Cast<IDTSOutput100>().ToArray();
-            var buffers = outputs.Select(o => OutputBuffers.NewOutputBuffer(pipe, component, o)).ToArray();
+            var flow = Configured(out var newSide, out var oldSide, out var outputs, out var buffers, newNameLength: 40);
             var newRows = new[] { new object[] { 1, new string('x', 30) }, new object[] { 3, "Ann" }, new object[] { 5, "Dee" } }
-                .Select(row => Input(pipe, component, newSide, false, row)).ToArray();
+                .Select(row => Input(flow.Pipe, flow.Component, newSide, false, row)).ToArray();
             var oldRows = new[] { new object[] { 2, "Bob" }, new object[] { 4, "Cy" }, new object[] { 6, "Eve" } }
-                .Select(row => Input(pipe, component, oldSide, false, row)).ToArray();
-            component.PreExecute();
-            component.PrimeOutput(outputs.Length, outputs.Select(o => o.ID).ToArray(), buffers);
+                .Select(row => Input(flow.Pipe, flow.Component, oldSide, false, row)).ToArray();
+            flow.Component.PreExecute();
+            flow.Component.PrimeOutput(outputs.Length, outputs.Select(o => o.ID).ToArray(), buffers);
             var reading = System.Threading.Tasks.Task.Run(() =>
             {
                 for (int i = 0; i < newRows.Length; i++)
                 {
-                    component.ProcessInput(md.InputCollection[0].ID, newRows[i]);
-                    component.ProcessInput(md.InputCollection[1].ID, oldRows[i]);
+                    flow.Component.ProcessInput(flow.Md.InputCollection[0].ID, newRows[i]);
+                    flow.Component.ProcessInput(flow.Md.InputCollection[1].ID, oldRows[i]);
                 }
             });
 
             Assert.True(reading.Wait(TimeSpan.FromSeconds(30)), "ProcessInput still waits for the failed comparison");
-            Assert.IsType<DoesNotFitBufferException>(Assert.Throws<Exception>(() => component.PostExecute()).InnerException);
+            Assert.IsType<DoesNotFitBufferException>(Assert.Throws<Exception>(() => flow.Component.PostExecute()).InnerException);
         }
     }
 }

@@ -76,14 +76,14 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("The supplied credential is invalid.", error.Message);
         }
 
-        // Designed on the person class, the source reads the entries of that class below its search base, a page at a
-        // time; an attribute with several values comes joined by commas.
-        [Fact]
-        public void LdapSource_ReadsTheEntriesItsFilterSelects()
+        // The source designed on the person class below ou=people, ten entries a page (its further properties given), behind
+        // the licence check; its output feeds a path, as in a data flow (an output with none gets no buffer), and the test
+        // gets the output and the buffer that the source's rows went into.
+        static void ReadPeople(string properties, Action<IDTSOutput100, PipelineBuffer> test)
         {
             var package = new Package();
             var connection = LoadAndRun(package, typeof(LdapSource).AssemblyQualifiedName,
-                "<Property Name='Object' Value='person'/><Property Name='BatchSize' Value='10'/><Property Name='SearchBase' Value='ou=people," + Base + "'/>");
+                "<Property Name='Object' Value='person'/><Property Name='BatchSize' Value='10'/><Property Name='SearchBase' Value='ou=people," + Base + "'/>" + properties);
             try
             {
                 var pipe = (MainPipeClass)((TaskHost)package.Executables[0]).InnerObject;
@@ -93,19 +93,10 @@ namespace WelreRio.SSISPlus.Tests
                 typeof(LdapSource).GetField("ldapConnection", Private).SetValue(source, connection);
                 design.ReinitializeMetaData();
                 var output = md.OutputCollection[0];
-                Assert.Equal(DataType.DT_WSTR, output.OutputColumnCollection["sn"].DataType);
-                // The output feeds a path, as in a data flow; an output with none gets no buffer.
                 pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, pipe.ComponentMetaDataCollection.New().InputCollection.New());
                 var buffer = OutputBuffers.NewOutputBuffer(pipe, source, output);
                 source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
-
-                int cn = output.OutputColumnCollection["cn"].ID, sn = output.OutputColumnCollection["sn"].ID, description = output.OutputColumnCollection["description"].ID;
-                var columns = output.OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.ID).ToList();
-                var rows = new List<string>();
-                for (buffer.CurrentRow = 0; buffer.CurrentRow < buffer.RowCount; buffer.CurrentRow++)
-                    rows.Add(buffer[columns.IndexOf(cn)] + "/" + buffer[columns.IndexOf(sn)] + "/" + (buffer.IsNull(columns.IndexOf(description)) ? "null" : buffer[columns.IndexOf(description)]));
-                Assert.Equal(new[] { "Ann Lee/Lee/null", "Bob Stone/Stone/first line,second line" }, rows.OrderBy(r => r).ToArray());
-                Assert.True(buffer.EndOfRowset);
+                test(output, buffer);
             }
             finally
             {
@@ -113,37 +104,36 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        // Designed on the person class, the source reads the entries of that class below its search base, a page at a
+        // time; an attribute with several values comes joined by commas.
+        [Fact]
+        public void LdapSource_ReadsTheEntriesItsFilterSelects()
+        {
+            ReadPeople("", (output, buffer) =>
+            {
+                Assert.Equal(DataType.DT_WSTR, output.OutputColumnCollection["sn"].DataType);
+                int cn = output.OutputColumnCollection["cn"].ID, sn = output.OutputColumnCollection["sn"].ID, description = output.OutputColumnCollection["description"].ID;
+                var columns = output.OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.ID).ToList();
+                var rows = new List<string>();
+                for (buffer.CurrentRow = 0; buffer.CurrentRow < buffer.RowCount; buffer.CurrentRow++)
+                    rows.Add(buffer[columns.IndexOf(cn)] + "/" + buffer[columns.IndexOf(sn)] + "/" + (buffer.IsNull(columns.IndexOf(description)) ? "null" : buffer[columns.IndexOf(description)]));
+                Assert.Equal(new[] { "Ann Lee/Lee/null", "Bob Stone/Stone/first line,second line" }, rows.OrderBy(r => r).ToArray());
+                Assert.True(buffer.EndOfRowset);
+            });
+        }
+
         // A Filter clause narrows the entries of the object class: only the person whose surname it names is read.
         [Fact]
         public void LdapSource_ReadsOnlyTheEntriesOfItsClassThatTheFilterClauseSelects()
         {
-            var package = new Package();
-            var connection = LoadAndRun(package, typeof(LdapSource).AssemblyQualifiedName,
-                "<Property Name='Object' Value='person'/><Property Name='BatchSize' Value='10'/><Property Name='SearchBase' Value='ou=people," + Base + "'/>" +
-                "<Property Name='Filter' Value='(sn=Lee)'/>");
-            try
+            ReadPeople("<Property Name='Filter' Value='(sn=Lee)'/>", (output, buffer) =>
             {
-                var pipe = (MainPipeClass)((TaskHost)package.Executables[0]).InnerObject;
-                var md = pipe.ComponentMetaDataCollection[0];
-                var design = md.Instantiate();
-                var source = (LdapSource)design.GetType().GetField("Component", Private).GetValue(design);
-                typeof(LdapSource).GetField("ldapConnection", Private).SetValue(source, connection);
-                design.ReinitializeMetaData();
-                var output = md.OutputCollection[0];
-                pipe.PathCollection.New().AttachPathAndPropagateNotifications(output, pipe.ComponentMetaDataCollection.New().InputCollection.New());
-                var buffer = OutputBuffers.NewOutputBuffer(pipe, source, output);
-                source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
-
                 int cn = output.OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToList().IndexOf("cn");
                 var rows = new List<string>();
                 for (buffer.CurrentRow = 0; buffer.CurrentRow < buffer.RowCount; buffer.CurrentRow++)
                     rows.Add((string)buffer[cn]);
                 Assert.Equal(new[] { "Ann Lee" }, rows.ToArray());
-            }
-            finally
-            {
-                connection.Close();
-            }
+            });
         }
 
         // The destination creates an entry of its object class for each row, named by the row's key column (here

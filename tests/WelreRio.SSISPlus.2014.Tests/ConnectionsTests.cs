@@ -145,10 +145,9 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal("{Parameters[1].Value}", body.Value);
         }
 
-        // RabbitMQ broker on 127.0.0.1:5672 (Debian's rabbitmq-server, started by CI, guest/guest): a message sent to a
-        // queue through the producer comes back through the consumer.
-        [Fact]
-        public void RabbitMqConnection_ProducedMessageIsConsumed()
+        // RabbitMQ broker on 127.0.0.1:5672 (Debian's rabbitmq-server, started by CI, guest/guest): the messages are sent
+        // through the producer to a new queue, and the consumer of that queue is returned.
+        static WelreRio.MessageQueue.IConsumer RabbitMqQueueHolding(params string[] messages)
         {
             string queue = "conn-test-" + Guid.NewGuid().ToString("N");
             var settings = new Dictionary<string, string>
@@ -157,9 +156,17 @@ namespace WelreRio.SSISPlus.Tests
                 { "QueueAutoCreate", "True" }, { "QueueAutoDelete", "True" },
             };
             var producer = WelreRio.RabbitMq.Connection.ProducerWrapper.GetProducerWrapper(false, "cm", new WelreRio.RabbitMq.ClientConfigs(settings), queue);
-            producer.Produce(Encoding.UTF8.GetBytes("hello"));
+            foreach (var text in messages)
+                producer.Produce(Encoding.UTF8.GetBytes(text));
 
-            var consumer = WelreRio.RabbitMq.Connection.ConsumerWrapper.GetConsumerWrapper(false, new WelreRio.RabbitMq.ClientConfigs(settings), queue, false, "cm");
+            return WelreRio.RabbitMq.Connection.ConsumerWrapper.GetConsumerWrapper(false, new WelreRio.RabbitMq.ClientConfigs(settings), queue, false, "cm");
+        }
+
+        // A message sent to a queue through the producer comes back through the consumer.
+        [Fact]
+        public void RabbitMqConnection_ProducedMessageIsConsumed()
+        {
+            var consumer = RabbitMqQueueHolding("hello");
             var message = consumer.Consume(5000);
 
             Assert.NotNull(message);
@@ -171,17 +178,7 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void RabbitMqConnection_ConsumeBatchStopsAtTheBatchSize()
         {
-            string queue = "conn-test-" + Guid.NewGuid().ToString("N");
-            var settings = new Dictionary<string, string>
-            {
-                { "Hostname", "127.0.0.1" }, { "Port", "5672" }, { "Username", "guest" }, { "Password", "guest" },
-                { "QueueAutoCreate", "True" }, { "QueueAutoDelete", "True" },
-            };
-            var producer = WelreRio.RabbitMq.Connection.ProducerWrapper.GetProducerWrapper(false, "cm", new WelreRio.RabbitMq.ClientConfigs(settings), queue);
-            foreach (var text in new[] { "one", "two", "three" })
-                producer.Produce(Encoding.UTF8.GetBytes(text));
-
-            var consumer = WelreRio.RabbitMq.Connection.ConsumerWrapper.GetConsumerWrapper(false, new WelreRio.RabbitMq.ClientConfigs(settings), queue, false, "cm");
+            var consumer = RabbitMqQueueHolding("one", "two", "three");
             var batch = consumer.ConsumeBatch(2, 1000);
 
             Assert.Equal(new[] { "one", "two" }, batch.ConvertAll(m => Encoding.UTF8.GetString((byte[])m.Value)));

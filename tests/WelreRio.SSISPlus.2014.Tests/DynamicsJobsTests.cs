@@ -121,6 +121,16 @@ namespace WelreRio.SSISPlus.Tests
             return connection;
         }
 
+        /// <summary>The component (its properties given) on a CRM 3 manager of the stand-in, the manager's connection set in
+        /// the component's field of the given name and the columns designed from the entity's metadata.</summary>
+        static Flow<T> CrmFlow<T>(CrmServer.CrmServer server, string properties, string connectionField) where T : Microsoft.SqlServer.Dts.Pipeline.PipelineComponent
+        {
+            var flow = new Flow<T>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"), properties + "<Connection Manager='dyn'/>");
+            flow.Set(connectionField, CrmConnection(flow));
+            flow.Design.ReinitializeMetaData();
+            return flow;
+        }
+
         // CRM 3 over https (the loopback server's self-signed certificate is trusted here): behind the manager's licence check
         // its connection connects; the source designs its columns from the entity's metadata and fetches it page by page, and on
         // a FetchXML of its own with a condition (eq, as the connection writes them) fetches only the records that meet it.
@@ -162,10 +172,7 @@ namespace WelreRio.SSISPlus.Tests
             {
                 server.AddEntity("account", new[] { "name", "String" }, new[] { "ratio", "Float" });
                 server.Insert("account", new Dictionary<string, string> { { "name", "Acme" }, { "ratio", "0.123456789" } });
-                var flow = new Flow<CrmSource>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
-                    "<Property Name='Entity' Value='account'/><Connection Manager='dyn'/>");
-                flow.Set("connection", CrmConnection(flow));
-                flow.Design.ReinitializeMetaData();
+                var flow = CrmFlow<CrmSource>(server, "<Property Name='Entity' Value='account'/>", "connection");
 
                 Assert.Equal(new[] { "Acme|0.123456789" }, flow.Read(acquire: false).Select(r => string.Join("|", r)).ToArray());
             });
@@ -177,10 +184,7 @@ namespace WelreRio.SSISPlus.Tests
             OnCrmServer(server =>
             {
                 server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
-                var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
-                    "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
-                flow.Set("m_connection", CrmConnection(flow));
-                flow.Design.ReinitializeMetaData();
+                var flow = CrmFlow<CrmDestination>(server, "<Property Name='DestinationEntity' Value='account'/>", "m_connection");
 
                 flow.Write(flow.Input(new[] { "name:DT_WSTR:50", "numberofemployees:DT_I4" }, new object[] { "Acme", 10 }, new object[] { "Globex", 20 }), acquire: false);
 
@@ -195,10 +199,7 @@ namespace WelreRio.SSISPlus.Tests
             OnCrmServer(server =>
             {
                 server.AddEntity("account", new[] { "name", "String" }, new[] { "accountnumber", "String" });
-                var flow = new Flow<CrmDestination>(Manager<CrmConnectionManager>("ServerType=Crm3;ServerHost=" + server.Host + ";"),
-                    "<Property Name='DestinationEntity' Value='account'/><Connection Manager='dyn'/>");
-                flow.Set("m_connection", CrmConnection(flow));
-                flow.Design.ReinitializeMetaData();
+                var flow = CrmFlow<CrmDestination>(server, "<Property Name='DestinationEntity' Value='account'/>", "m_connection");
 
                 string value = "A100";
                 flow.Write(flow.Input(new[] { "name:DT_WSTR:50", "accountnumber:DT_WSTR:50" }, new object[] { value, value }), acquire: false);

@@ -399,31 +399,24 @@ internal sealed class DiskBackedBucket : WelreRio.ExSort.ICacheBucket<object[]>,
         object[] entry = null;
         long count = 0L;
         BinaryWriter writer = new BinaryWriter(this._stream);
-        try
+        while (entries.MoveNext())
         {
-            while (entries.MoveNext())
+            entry = entries.Current;
+            if (this.first == null)
             {
-                entry = entries.Current;
-                if (this.first == null)
-                {
-                    this.first = entry;
-                    this._EnsureColumnTypes(entry);
-                }
-                // Taken before the write so that the trailer points at the start of this record,
-                // not at its end.
-                long position = this._stream.Position;
-                if (!this._WriteEntry(writer, entry))
-                {
-                    break;
-                }
-                // This 8-byte trailer is what lets GetReverseEnumerator walk the file backwards.
-                writer.Write(position);
-                count += 1L;
+                this.first = entry;
+                this._EnsureColumnTypes(entry);
             }
-        }
-        catch (IOException)
-        {
-            throw;
+            // Taken before the write so that the trailer points at the start of this record,
+            // not at its end.
+            long position = this._stream.Position;
+            if (!this._WriteEntry(writer, entry))
+            {
+                break;
+            }
+            // This 8-byte trailer is what lets GetReverseEnumerator walk the file backwards.
+            writer.Write(position);
+            count += 1L;
         }
         // An IOException goes to the caller, so Last is set only when every entry was written
         // with its trailer.

@@ -54,15 +54,13 @@ namespace WelreRio.Ldap {
                 if (!IsConnected()) {
                     m_connection = CreateConnection();
                     // The object list is read right after binding, so a schema failure makes
-                    // Connect throw. In that case the connection is released as Dispose does, so
-                    // the next Connect retries.
+                    // Connect throw. In that case the connection is released by Dispose, so the
+                    // next Connect retries.
                     try {
                         m_objectList = GetObjectList(m_connection);
                     }
                     catch {
-                        m_connection.Dispose();
-                        m_connection = null;
-                        namingContext = string.Empty;
+                        Dispose();
                         throw;
                     }
                 }

@@ -463,16 +463,10 @@ namespace WelreRio.SqlServer.SSIS
 
             private void RemoveColumn(IDTSInput100 input, string inputColumnName)
             {
-                IDTSInputColumn100 inputColumn;
+                IDTSInputColumn100 inputColumn = input.InputColumnCollection.FindByName(inputColumnName);
                 // A non-key column exists in only one input, so the other input has nothing to remove.
-                try
-                {
-                    inputColumn = input.InputColumnCollection[inputColumnName];
-                }
-                catch
-                {
+                if (inputColumn == null)
                     return;
-                }
                 IDTSOutput100 output = GetOutput();
                 foreach (IDTSOutputColumn100 item in output.OutputColumnCollection)
                 {

@@ -254,8 +254,11 @@ namespace WelreRio.SqlServer.SSIS
                     Pipeline.IDTSOutputColumn100 dynamicColumn = columns[n];
 
                     // Check for duplicates, since we do not remove and add columns on destination, it is imporant to catch them early and avoid bugs.
-                    if (Array.Exists((string[])nameList.ToArray(typeof(string)), delegate(string name) { return name.Equals(dynamicColumn.Name, StringComparison.OrdinalIgnoreCase); }))
-                        throw new Exception(String.Format(PlusResources.DynamicTableDifference_DuplicateColumns, dynamicColumn.Name));
+                    foreach (string name in nameList)
+                    {
+                        if (name.Equals(dynamicColumn.Name, StringComparison.OrdinalIgnoreCase))
+                            throw new Exception(String.Format(PlusResources.DynamicTableDifference_DuplicateColumns, dynamicColumn.Name));
+                    }
                     nameList.Add(dynamicColumn.Name);
                 }
 

@@ -1699,17 +1699,17 @@ namespace WelreRio.SqlServer.SSIS
 				buf.AddRow();
 				try
 				{
-				// ставим только известные колонки
-				for (int i = 0; i < row.ColNames.Length; i++)
-				{
-					string name = row.ColNames[i];
-					if (map.TryGetValue(name, out int outIndex))
+					// ставим только известные колонки
+					for (int i = 0; i < row.ColNames.Length; i++)
 					{
-						object v = row.ColValues[i];
-						if (v == null || v is DBNull) buf.SetNull(outIndex);
-						else buf[outIndex] = v;
+						string name = row.ColNames[i];
+						if (map.TryGetValue(name, out int outIndex))
+						{
+							object v = row.ColValues[i];
+							if (v == null || v is DBNull) buf.SetNull(outIndex);
+							else buf[outIndex] = v;
+						}
 					}
-				}
 				}
 				catch
 				{

@@ -348,12 +348,8 @@ namespace WelreRio.SqlServer.SSIS
 			// Files cannot move between libraries; only folders inside the same library can
 			// change.
 			if (foldersF[0] != foldersT[0]) throw new Exception(Res.Connections.SforceLibraryCannotBeDifferent);
-			string[] titleTokensF = titleF.Split(new char[] { '.' });
-			// The text after the last dot is the extension. So "a.b.c" has the extension "c", and
-			// the title kept is "a.b".
-			string extF = titleTokensF.Length > 1 ? titleTokensF[titleTokensF.Length - 1] : string.Empty;
-			string[] titleTokensT = titleT.Split(new char[] { '.' });
-			string extT = titleTokensT.Length > 1 ? titleTokensT[titleTokensT.Length - 1] : string.Empty;
+			SplitTitle(titleF, out string extF);
+			string newTitle = SplitTitle(titleT, out string extT);
 			if (extF != extT) throw new Exception(Res.Connections.SforceExtensionCannotBeDifferent);
 			XmlDocument doc = new XmlDocument();
 			// lib
@@ -432,7 +428,7 @@ namespace WelreRio.SqlServer.SSIS
 			XmlElement xe5 = doc.CreateElement("Id");
 			xe5.InnerText = existingFile["ContentDocumentId"];
 			XmlElement xe6 = doc.CreateElement("Title");
-			xe6.InnerText = titleTokensT.Length > 1 ? string.Join(".", titleTokensT, 0, titleTokensT.Length - 1) : titleTokensT[0];
+			xe6.InnerText = newTitle;
 			so2.Any = new XmlElement[] { xe5, xe6 };
 			update(new sObject[] { so2 });
 		}
@@ -495,7 +491,6 @@ namespace WelreRio.SqlServer.SSIS
 			// of the existing document is uploaded instead.
 			if (existingFIle != null && !bResume) return 0;
 			// Create content version (blob)
-			string[] titleTokens = title.Split(new char[] { '.' });
 			sObject so1 = new sObject();
 			so1.type = "ContentVersion";
 			ArrayList elements = new ArrayList();
@@ -512,7 +507,7 @@ namespace WelreRio.SqlServer.SSIS
 				elements.Add(xe12);
 			}
 			XmlElement xe4 = doc.CreateElement("Title");
-			xe4.InnerText = titleTokens.Length > 1 ? string.Join(".", titleTokens, 0, titleTokens.Length - 1) : titleTokens[0];
+			xe4.InnerText = SplitTitle(title, out _);
 			elements.Add(xe4);
 			XmlElement xe7 = doc.CreateElement("PathOnClient");
 			xe7.InnerText = title;
@@ -623,6 +618,15 @@ namespace WelreRio.SqlServer.SSIS
 				path = Path.AltDirectorySeparatorChar.ToString();
 			}
 			return path;
+		}
+
+		// The text after the last dot is the extension and the text before it the title, so
+		// "a.b.c" splits into "a.b" and "c". A name without a dot is all title, with no extension.
+		private static string SplitTitle(string fileName, out string extension)
+		{
+			int dot = fileName.LastIndexOf('.');
+			extension = dot < 0 ? string.Empty : fileName.Substring(dot + 1);
+			return dot < 0 ? fileName : fileName.Substring(0, dot);
 		}
 
 		private static string EscapeSoql(string value)
@@ -775,14 +779,7 @@ namespace WelreRio.SqlServer.SSIS
 						dic[elem.LocalName] = elem.InnerText;
 					}
 					// for file
-					string[] titleTokens = filter.Split(new char[] { '.' });
-					string titleFilter = titleTokens[0];
-					string extFilter = string.Empty;
-					if (titleTokens.Length > 1)
-					{
-						titleFilter = string.Join(".", titleTokens, 0, titleTokens.Length - 1);
-						extFilter = titleTokens[titleTokens.Length - 1];
-					}
+					string titleFilter = SplitTitle(filter, out string extFilter);
 					QueryResult qf = query(string.Format("Select Id, Title, CreatedDate, LastModifiedDate, ContentSize, FileExtension from ContentVersion where IsLatest = TRUE AND ContentDocumentId = '{0}' AND Title = '{1}' AND FileExtension = '{2}'", dic["Id"], EscapeSoql(titleFilter), EscapeSoql(extFilter)));
 					if (qf.records != null)
 					{
@@ -836,14 +833,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private Dictionary<string, string> GetFile(string idFolder, string titleWithExt)
 		{
-			string[] titleTokens = titleWithExt.Split(new char[] { '.' });
-			string titleFilter = titleTokens[0];
-			string extFilter = string.Empty;
-			if (titleTokens.Length > 1)
-			{
-				titleFilter = string.Join(".", titleTokens, 0, titleTokens.Length - 1);
-				extFilter = titleTokens[titleTokens.Length - 1];
-			}
+			string titleFilter = SplitTitle(titleWithExt, out string extFilter);
 			// for files in folder
 			QueryResult qdoc = query(string.Format("Select Id, LatestPublishedVersionId from ContentDocument where ParentId = '{0}'", idFolder));
 			if (qdoc.records != null)

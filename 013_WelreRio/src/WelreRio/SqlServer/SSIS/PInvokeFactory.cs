@@ -71,10 +71,6 @@ namespace WelreRio.SqlServer.SSIS
             }
         }
 
-        /// <summary>
-        /// The cache key is used as the type name, so every distinct key yields a new type in the
-        /// shared module.
-        /// </summary>
         private static FunctionInstance createPInvoke(ScriptEngine scriptEngine, string id, string name, string dllName,
             MethodAttributes attributes, CallingConventions callingConvention, Type returnType, Type[] parameterTypes,
             CallingConvention nativeCallConv = CallingConvention.Winapi, CharSet nativeCharSet = CharSet.Auto)
@@ -82,6 +78,24 @@ namespace WelreRio.SqlServer.SSIS
             MethodInfo methodInfo;
             if (!pInvokeMethods.TryGetValue(id, out methodInfo))
             {
+                methodInfo = definePInvokeMethod(id, name, dllName, attributes, callingConvention, returnType, parameterTypes,
+                    nativeCallConv, nativeCharSet);
+                pInvokeMethods[id] = methodInfo;
+            }
+            // The emitted method is reused across engines; the function is bound to this engine.
+            // Script arguments are converted to the declared parameter types, the result back to a script value.
+            return new ClrStubFunction(scriptEngine.Function.InstancePrototype, name, parameterTypes.Length, (engine, thisObject, args) =>
+                TypeUtilities.WrapClrValues(engine, methodInfo.Invoke(null, parameterTypes.Select((t, i) => ConvertArgument(i < args.Length ? args[i] : null, t)).ToArray())));
+        }
+
+        /// <summary>
+        /// The cache key is used as the type name, so every distinct key yields a new type in the
+        /// shared module.
+        /// </summary>
+        private static MethodInfo definePInvokeMethod(string id, string name, string dllName,
+            MethodAttributes attributes, CallingConventions callingConvention, Type returnType, Type[] parameterTypes,
+            CallingConvention nativeCallConv, CharSet nativeCharSet)
+        {
             TypeAttributes typeAttributes = TypeAttributes.Public;
 
             if (nativeCharSet == CharSet.Ansi)
@@ -104,13 +118,7 @@ namespace WelreRio.SqlServer.SSIS
             // translation.
             methodBuilder.SetImplementationFlags(methodBuilder.GetMethodImplementationFlags() | MethodImplAttributes.PreserveSig);
 
-            methodInfo = typeBuilder.CreateType().GetMethod(name);
-            pInvokeMethods[id] = methodInfo;
-            }
-            // The emitted method is reused across engines; the function is bound to this engine.
-            // Script arguments are converted to the declared parameter types, the result back to a script value.
-            return new ClrStubFunction(scriptEngine.Function.InstancePrototype, name, parameterTypes.Length, (engine, thisObject, args) =>
-                TypeUtilities.WrapClrValues(engine, methodInfo.Invoke(null, parameterTypes.Select((t, i) => ConvertArgument(i < args.Length ? args[i] : null, t)).ToArray())));
+            return typeBuilder.CreateType().GetMethod(name);
         }
 
         private static object ConvertArgument(object value, Type type)

@@ -668,33 +668,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (!attrRef.IsEmpty)
                         attribute1 = ResolvePatchReference(schemaObjectsByName, elementSchemaParent, collection, attribute, XmlSchemaNames.EntityName.attribute + attrRef.Name) as XmlSchemaAttribute;
 
-                    XmlQualifiedName attrSchemaTypeName = attribute1.SchemaTypeName;
-                    if (!attrSchemaTypeName.IsEmpty)
-                    {
-                        if ((attrSchemaTypeName.Namespace == rootSchema.TargetNamespace) || (string.IsNullOrWhiteSpace(attrSchemaTypeName.Namespace) && string.IsNullOrWhiteSpace(rootSchema.TargetNamespace)))
-                        {
-                            XmlSchemaSimpleType xsst;
-                            // The dictionary indexer throws KeyNotFoundException when the
-                            // attribute's type is not a top-level definition.
-                            if ((xsst = schemaObjectsByName[attrSchemaTypeName.Name] as XmlSchemaSimpleType) != null)
-                            {
-                                if (xsst.Content is XmlSchemaSimpleTypeRestriction)
-                                    PatchRestriction(attribute1, xsst);
-                                else
-                                {
-                                    XmlSchemaSimpleTypeUnion xcstuUnion;
-                                    if ((xcstuUnion = xsst.Content as XmlSchemaSimpleTypeUnion) != null)
-                                        PatchUnion(attribute1, xcstuUnion, schemaObjectsByName);
-                                    else
-                                    {
-                                        XmlSchemaSimpleTypeList xsstlList;
-                                        if ((xsstlList = xsst.Content as XmlSchemaSimpleTypeList) != null)
-                                            PatchList(attribute1, xsstlList, schemaObjectsByName);
-                                    }
-                                }
-                            }
-                        }
-                    }
+                    PatchAttributeType(rootSchema, attribute1, schemaObjectsByName);
                     continue;
                 }
 
@@ -713,31 +687,42 @@ namespace WelreRio.SqlServer.SSIS
                         if ((xsa = xsag.Attributes[i] as XmlSchemaAttribute) != null)
                         {
                             XmlSchemaAttribute attribute2 = (XmlSchemaAttribute)ResolvePatchReference(elementSchemaParent, collection, ind + i, xsa);
-                            XmlQualifiedName attrSchemaTypeName = attribute2.SchemaTypeName;
-                            if (!attrSchemaTypeName.IsEmpty && ((attrSchemaTypeName.Namespace == rootSchema.TargetNamespace) || (string.IsNullOrWhiteSpace(attrSchemaTypeName.Namespace) && string.IsNullOrWhiteSpace(rootSchema.TargetNamespace))))
-                            {
-                                XmlSchemaSimpleType xsst;
-                                if ((xsst = schemaObjectsByName[attrSchemaTypeName.Name] as XmlSchemaSimpleType) != null)
-                                {
-                                    if (xsst.Content is XmlSchemaSimpleTypeRestriction)
-                                        PatchRestriction(attribute2, xsst);
-                                    else
-                                    {
-                                        XmlSchemaSimpleTypeUnion xcstuUnion;
-                                        if ((xcstuUnion = xsst.Content as XmlSchemaSimpleTypeUnion) != null)
-                                            PatchUnion(attribute2, xcstuUnion, schemaObjectsByName);
-                                        else
-                                        {
-                                            XmlSchemaSimpleTypeList xsstlList;
-                                            if ((xsstlList = xsst.Content as XmlSchemaSimpleTypeList) != null)
-                                                PatchList(attribute2, xsstlList, schemaObjectsByName);
-                                        }
-                                    }
-                                }
-                            }
+                            PatchAttributeType(rootSchema, attribute2, schemaObjectsByName);
                         }
                     }
                     continue;
+                }
+            }
+        }
+
+        /// <summary>
+        /// An attribute whose type is a named simple type of the root schema's namespace takes that
+        /// type's restriction, union or list.
+        /// </summary>
+        private void PatchAttributeType(XmlSchema rootSchema, XmlSchemaAttribute attribute, Dictionary<string, XmlSchemaObject> schemaObjectsByName)
+        {
+            XmlQualifiedName attrSchemaTypeName = attribute.SchemaTypeName;
+            if (!attrSchemaTypeName.IsEmpty && ((attrSchemaTypeName.Namespace == rootSchema.TargetNamespace) || (string.IsNullOrWhiteSpace(attrSchemaTypeName.Namespace) && string.IsNullOrWhiteSpace(rootSchema.TargetNamespace))))
+            {
+                XmlSchemaSimpleType xsst;
+                // The dictionary indexer throws KeyNotFoundException when the
+                // attribute's type is not a top-level definition.
+                if ((xsst = schemaObjectsByName[attrSchemaTypeName.Name] as XmlSchemaSimpleType) != null)
+                {
+                    if (xsst.Content is XmlSchemaSimpleTypeRestriction)
+                        PatchRestriction(attribute, xsst);
+                    else
+                    {
+                        XmlSchemaSimpleTypeUnion xcstuUnion;
+                        if ((xcstuUnion = xsst.Content as XmlSchemaSimpleTypeUnion) != null)
+                            PatchUnion(attribute, xcstuUnion, schemaObjectsByName);
+                        else
+                        {
+                            XmlSchemaSimpleTypeList xsstlList;
+                            if ((xsstlList = xsst.Content as XmlSchemaSimpleTypeList) != null)
+                                PatchList(attribute, xsstlList, schemaObjectsByName);
+                        }
+                    }
                 }
             }
         }

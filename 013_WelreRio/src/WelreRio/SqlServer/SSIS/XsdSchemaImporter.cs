@@ -1244,16 +1244,7 @@ namespace WelreRio.SqlServer.SSIS
                                 {
                                     XmlSchemaElement schemaElement = new XmlSchemaElement() { Name = elem.Name, Parent = elem.Parent };
                                     RefreshColumn xssSimpleSchema = CreateColumn(schemaElement);
-                                    XmlInputOutput mixedInput = GetInput(elemNode);
-                                    if (mixedInput == null)
-                                    {
-                                        TreeNode wrapperNode = GetRoot(elemNode).Nodes[0];
-                                        XmlSchemaElement rootElement = wrapperNode.GetElementWrapper().XmlSchemaObject as XmlSchemaElement;
-                                        mixedInput = CreateInput(rootElement, true);
-                                        inputs.Insert(0, mixedInput);
-                                        SetupInputNode(rootElement, mixedInput, wrapperNode);
-                                    }
-                                    mixedInput.Columns.Add(xssSimpleSchema);
+                                    GetOrCreateInput(elemNode, inputs).Columns.Add(xssSimpleSchema);
                                 }
                             }
 
@@ -1506,22 +1497,7 @@ namespace WelreRio.SqlServer.SSIS
             if (schemaElement == null)
                 return null;
 
-            TreeNode wrapperNode;
-            XmlInputOutput output = GetInput(parentNode);
-            // A value with no enclosing input node goes into an implicit root input, created on
-            // first use from the top tree node and put first in the list so the root input stays
-            // at index 0.
-            if (output == null)
-            {
-                // This path assumes the tree's first top node wraps an XmlSchemaElement; it
-                // becomes the root input.
-                wrapperNode = GetRoot(parentNode).Nodes[0];
-                XmlSchemaElement arrayElement = wrapperNode.GetElementWrapper().XmlSchemaObject as XmlSchemaElement;
-                output = CreateInput(arrayElement, true);
-                inputs.Insert(0, output);
-                SetupInputNode(arrayElement, output, wrapperNode);
-            }
-            output.Columns.Add(schemaElement);
+            GetOrCreateInput(parentNode, inputs).Columns.Add(schemaElement);
 
             TreeNode elemNode = new TreeNode();
             ElementWrapper.NodeType nodeType = ElementWrapper.NodeType.SimpleElement;
@@ -1548,6 +1524,25 @@ namespace WelreRio.SqlServer.SSIS
             elemNode.SelectedImageKey = elemNode.ImageKey;
             parentNode.Nodes.Add(elemNode);
             return elemNode;
+        }
+
+        private XmlInputOutput GetOrCreateInput(TreeNode node, List<XmlInputOutput> inputs)
+        {
+            XmlInputOutput output = GetInput(node);
+            // A value with no enclosing input node goes into an implicit root input, created on
+            // first use from the top tree node and put first in the list so the root input stays
+            // at index 0.
+            if (output == null)
+            {
+                // This path assumes the tree's first top node wraps an XmlSchemaElement; it
+                // becomes the root input.
+                TreeNode wrapperNode = GetRoot(node).Nodes[0];
+                XmlSchemaElement arrayElement = wrapperNode.GetElementWrapper().XmlSchemaObject as XmlSchemaElement;
+                output = CreateInput(arrayElement, true);
+                inputs.Insert(0, output);
+                SetupInputNode(arrayElement, output, wrapperNode);
+            }
+            return output;
         }
 
         public XmlInputOutput CreateInput(XmlSchemaElement arrayElement, bool isRoot)

@@ -817,18 +817,13 @@ namespace WelreRio.SqlServer.SSIS
 					comp.SetErrorColumn(cachedDirectErrOutputBuffer,
 						(int)cachedOutputErrorColumnMap["Message"],
 						rs.Message);
-					if (input.ErrorRowDisposition == DTSRowDisposition.RD_FailComponent)
-						errors
-							.Append(Environment.NewLine)
-							.Append(String.Format("Failed in row {0}: ", outputRowNumber + 1))
-							.Append(rs.Message);
 				}
 				else
 				{
 					string msg = rs.Message;
 					// Other non-zero statuses follow the input's disposition: redirect keeps the
-					// positive code, fail collects the message and throws after the whole batch,
-					// and ignore leaves the code at -1.
+					// positive code, fail is handled below with error statuses, and ignore leaves
+					// the code at -1.
 					switch (input.ErrorRowDisposition)
 					{
 						case DTSRowDisposition.RD_RedirectRow:
@@ -837,14 +832,15 @@ namespace WelreRio.SqlServer.SSIS
 								msg);
 							code = rs.Code;
 							break;
-						case DTSRowDisposition.RD_FailComponent:
-							errors
-								.Append(Environment.NewLine)
-								.Append(String.Format("Failed in row {0}: ", outputRowNumber + 1))
-								.Append(msg);
-							break;
 					}
 				}
+				// Under the fail disposition every non-zero status, an error status included, has
+				// its message collected, and the component throws after the whole batch.
+				if (rs.Code != 0 && input.ErrorRowDisposition == DTSRowDisposition.RD_FailComponent)
+					errors
+						.Append(Environment.NewLine)
+						.Append(String.Format("Failed in row {0}: ", outputRowNumber + 1))
+						.Append(rs.Message);
 
 				// The error code column is written for every status, so successful rows carry -1.
 				comp.SetErrorColumn(cachedDirectErrOutputBuffer,

@@ -31,23 +31,11 @@ namespace WelreRio.SqlServer.SSIS
                 int prefixPos = col.IndexOf(Consts.RowPrefixSeparator);
                 if (prefixPos != -1)
                 {
-                    string prefixName = col.Substring(0, prefixPos);
-                    IDTSInput100 prefixInput = FindInputByName(prefixName);
                     if (mappedCol == col)
                         mappedCol = mappedCol.Substring(prefixPos + 1);
                 }
 
                 return mappedCol;
-            }
-
-            private IDTSInput100 FindInputByName(string name)
-            {
-                foreach (IDTSInput100 item in ComponentMetaData.InputCollection)
-                {
-                    if (String.Equals(item.Name, name, StringComparison.OrdinalIgnoreCase))
-                        return item;
-                }
-                return null;
             }
 
             /// <summary>

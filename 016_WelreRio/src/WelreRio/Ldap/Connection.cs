@@ -77,9 +77,7 @@ namespace WelreRio.Ldap
 					}
 					catch
 					{
-						mLdapConnection.Dispose();
-						mLdapConnection = null;
-						mConfigurationPath = string.Empty;
+						Dispose();
 						throw;
 					}
 				}

@@ -1278,7 +1278,7 @@ namespace WelreRio.NetSuite
 							// only added to a label that does not already start with it.
 							string prefix = crName + Consts.FieldSep;
 							if (customRecordField.label == null || !customRecordField.label.StartsWith(prefix))
-								customRecordField.label = string.Format("{0}{1}{2}", crName, Consts.FieldSep, customRecordField.label);
+								customRecordField.label = prefix + customRecordField.label;
 						}
 						arList.Add(new Field(customRecordField));
 					}

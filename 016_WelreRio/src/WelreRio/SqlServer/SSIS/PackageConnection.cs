@@ -36,8 +36,6 @@ namespace WelreRio.SqlServer.SSIS
 
         private Package externalPackage;
 
-        private SqlConnection isConnection;
-
         private AutoResetEvent mev;
 
         private PackageExecutionContext ctx;
@@ -112,28 +110,17 @@ namespace WelreRio.SqlServer.SSIS
             string folderName = array[1];
             string projectName = array[2];
             string name = array[3];
-            try
+            // The connection stays open until the project bytes have been read.
+            using (SqlConnection connection = new SqlConnection(CreateServerConnectionString()))
             {
-                ProjectInfo externalProject = GetExternalProject(serverInstance, folderName, projectName);
+                ProjectInfo externalProject = GetExternalProject(connection, serverInstance, folderName, projectName);
                 return ReadPackage(externalProject, name);
-            }
-            finally
-            {
-                if (isConnection != null)
-                {
-                    isConnection.Dispose();
-                    isConnection = null;
-                }
             }
         }
 
-        private ProjectInfo GetExternalProject(string serverInstance, string folderName, string projectName)
+        private ProjectInfo GetExternalProject(SqlConnection connection, string serverInstance, string folderName, string projectName)
         {
-            SqlConnection connection = new SqlConnection(CreateServerConnectionString());
-            isConnection = connection;
             IntegrationServices integrationServices = new IntegrationServices(connection);
-            // The connection stays open until LoadPackageFromISServer has read the project bytes,
-            // and is disposed there.
             return integrationServices.Catalogs[serverInstance].Folders[folderName].Projects[projectName];
         }
 

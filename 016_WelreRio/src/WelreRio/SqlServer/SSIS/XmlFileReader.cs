@@ -331,7 +331,7 @@ namespace WelreRio.SqlServer.SSIS
                                     {
                                         ColumnName = name,
                                         Name = xmlReader.LocalName,
-                                        Value = ReadInSubtree(xmlReader, r => r.ReadElementContentAsString()),
+                                        Value = ReadElementContentInSubtree(xmlReader),
                                     });
                                 }
                             }
@@ -624,14 +624,15 @@ namespace WelreRio.SqlServer.SSIS
         private string CorrectName(string str) => str.Replace(".", "%2E");
 
         /// <summary>
-        /// Reads the current element through a subtree reader, leaving the reader on its end tag.
+        /// Reads the current element's content through a subtree reader, leaving the reader on its
+        /// end tag.
         /// </summary>
-        private static string ReadInSubtree(XmlReader xmlReader, Func<XmlReader, string> read)
+        private static string ReadElementContentInSubtree(XmlReader xmlReader)
         {
             using (var subtreeReader = xmlReader.ReadSubtree())
             {
                 subtreeReader.MoveToContent();
-                return read(subtreeReader);
+                return subtreeReader.ReadElementContentAsString();
             }
         }
 

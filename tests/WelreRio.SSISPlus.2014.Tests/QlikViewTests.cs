@@ -47,7 +47,7 @@ namespace WelreRio.SSISPlus.Tests
             return (T)design.GetType().GetField("Component", Private).GetValue(design);
         }
 
-        /// <summary>The rows on the path from the package's RowsSource (its first component) to the destination, as its input buffer.</summary>
+        /// <summary>The rows on the path from the package's first component (its upstream) to the destination, as its input buffer.</summary>
         internal static PipelineBuffer Rows(Package package, PipelineComponent destination, params object[][] rows)
         {
             var pipe = (MainPipeClass)((TaskHost)package.Executables[0]).InnerObject;

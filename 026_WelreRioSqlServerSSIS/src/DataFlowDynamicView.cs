@@ -740,6 +740,11 @@ namespace WelreRio.SqlServer.SSIS
                 get { return m_component; }
             }
 
+            public string Output
+            {
+                get { return (string)m_props["Output"]; }
+            }
+
             [Browsable(false)]
             public override ComponentType ComponentType
             {
@@ -1319,7 +1324,7 @@ namespace WelreRio.SqlServer.SSIS
                 StoreComponents(m_taskHost, m_components);
             }
 
-            // Checks every component, enabled or not, and stops at the first failure, so the
+            // Checks every enabled component and stops at the first failure, so the
             // message holds only that component's error.
             public bool Validate(ref string message)
             {
@@ -1327,7 +1332,7 @@ namespace WelreRio.SqlServer.SSIS
                 foreach (DictionaryEntry c in m_components)
                 {
                     DynamicComponent component = (DynamicComponent)c.Value;
-                    if (!component.Validate(ref message))
+                    if (component.Enabled && !component.Validate(ref message))
                     {
                         valid = false;
                         break;

@@ -132,7 +132,7 @@ namespace WelreRio.SqlServer.SSIS
             else
             {
                 //get selected items
-                string[] selItems = ((string)value).Split(new string[] { ",\n" }, StringSplitOptions.None);
+                string[] selItems = ((string)value ?? string.Empty).Split(new string[] { ",\n" }, StringSplitOptions.None);
 
                 CheckedListBox lb = new CheckedListBox();
                 lb.CheckOnClick = true;

@@ -701,7 +701,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		/// <summary>
 		/// String types accept any text. Other types must parse with the current culture, for
-		/// example "-1" fails for DT_UI4. A type not listed throws.
+		/// example "-1" fails for DT_UI4. A type not listed is rejected.
 		/// </summary>
 		private bool _IsValidValue(string value, DataType dt)
 		{
@@ -713,9 +713,12 @@ namespace WelreRio.SqlServer.SSIS
 				case DataType.DT_STR:
 				case DataType.DT_WSTR:
 				case DataType.DT_TEXT:
+				case DataType.DT_NTEXT:
 					break;
 				case DataType.DT_DATE:
 				case DataType.DT_DBTIMESTAMP:
+				case DataType.DT_DBDATE:
+				case DataType.DT_FILETIME:
 					{
 						DateTime n;
 						result = DateTime.TryParse(value, out n);
@@ -723,6 +726,7 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				case DataType.DT_DECIMAL:
 				case DataType.DT_NUMERIC:
+				case DataType.DT_CY:
 					{
 						decimal n;
 						result = decimal.TryParse(value, out n);
@@ -794,8 +798,13 @@ namespace WelreRio.SqlServer.SSIS
 						result = ulong.TryParse(value, out n);
 						break;
 					}
+				case DataType.DT_GUID:
+					try { new Guid(value); }
+					catch (Exception) { result = false; }
+					break;
 				default:
-					throw new ApplicationException("Unhandled DataType");
+					result = false;
+					break;
 			}
 
 			return result;

@@ -241,8 +241,9 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// Registers the chosen connection manager as a runtime connection on the component
 				// if it is not there yet. See _GetConnectionID.
+				ConnectionManager manager = _GetConnectionManager();
 				Lookup.Reference.RuntimeConnectionID =
-					_GetConnectionID(_GetConnectionManager());
+					manager != null ? _GetConnectionID(manager) : -1;
 			}
 
 			_ResetTablesList();
@@ -266,7 +267,7 @@ namespace WelreRio.SqlServer.SSIS
 
 				// Columns are reloaded only when the table really changes, so reselecting the same
 				// table keeps the chosen key and value columns.
-				if (Lookup.Reference.Source != tableName)
+				if (m_loading || Lookup.Reference.Source != tableName)
 				{
 					if (!m_loading)
 					{
@@ -441,7 +442,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void comboKeyCols_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			if (!m_loading)
+			if (!m_loading && comboKeyCols.SelectedIndex != -1)
 			{
 				Lookup.Reference.KeyColumn =
 					(string)comboKeyCols.Items[comboKeyCols.SelectedIndex];
@@ -450,7 +451,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void comboValueCols_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			if (!m_loading)
+			if (!m_loading && comboValueCols.SelectedIndex != -1)
 			{
 				Lookup.Reference.ValueColumn =
 					(string)comboValueCols.Items[comboValueCols.SelectedIndex];
@@ -632,6 +633,8 @@ namespace WelreRio.SqlServer.SSIS
 			if (!m_loading)
 			{
 				Lookup.Reference.Source = (string)comboVariables.Items[comboVariables.SelectedIndex];
+
+				_LoadColumns();
 			}
 		}
 

@@ -28,7 +28,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 // Falls back to the context service when the container is not itself a designer
                 // host.
-                m_designerHost = (IDesignerHost)context.Container;
+                m_designerHost = context.Container as IDesignerHost;
                 if (m_designerHost == null)
                     m_designerHost = (IDesignerHost) context.GetService(typeof (IDesignerHost));
 

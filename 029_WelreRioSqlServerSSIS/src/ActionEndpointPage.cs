@@ -218,6 +218,10 @@ namespace WelreRio.SqlServer.SSIS
     private string GenerateSampleJson(Resource resource)
     {
       var resourceFields = GetResourceFields(resource);
+      var savedComponents = new Dictionary<Field, Field[]>();
+      SaveComponents(resourceFields, savedComponents);
+      try
+      {
       resourceFields = GetNoReadOnlyFields(resourceFields);
       if (resourceFields.Length == 0)
         return null;
@@ -230,6 +234,25 @@ namespace WelreRio.SqlServer.SSIS
       catch (Exception)
       {
         return null;
+      }
+      }
+      finally
+      {
+        foreach (var entry in savedComponents)
+          entry.Key.Component = entry.Value;
+      }
+    }
+
+    private static void SaveComponents(Field[] fields, Dictionary<Field, Field[]> saved)
+    {
+      if (fields == null)
+        return;
+      foreach (var field in fields)
+      {
+        if (saved.ContainsKey(field))
+          continue;
+        saved[field] = field.Component;
+        SaveComponents(field.Component, saved);
       }
     }
 
@@ -266,8 +289,8 @@ namespace WelreRio.SqlServer.SSIS
         {
           result.Add(field);
 
-          // This replaces Component on the shared Field objects themselves, so read-only
-          // sub-fields are also removed from the model, not only from this result.
+          // This replaces Component on the shared Field objects themselves; GenerateSampleJson
+          // restores the original components once the sample has been generated.
           field.Component = GetNoReadOnlyFields(field.Component);
         }
       }

@@ -380,6 +380,16 @@ namespace WelreRio.SqlServer.SSIS
 			// The test uses a separate connection from the connection manager, so a test never
 			// changes the connection being edited.
 			var independentConnection = (WelreRio.Dynamics.AX.Connection)UtilsUI.AcquireIndependentConnection(ConnectionManager);
+			// The separate connection takes the values currently in the fields.
+			independentConnection.ServerUser = tbxUsername.Text;
+			independentConnection.ServerDomain = tbxPassword.Text;
+			independentConnection.ProxyUser = tbxServerProxy.Text;
+			independentConnection.ProxyPassword = tbxPasswordProxy.Text;
+			independentConnection.ProxyDomain = tbxProxyDomain.Text;
+			independentConnection.Company = tbxCompany.Text;
+			independentConnection.Language = tbxStatement.Text;
+			independentConnection.ObjectServer = tbxObjectServer.Text;
+			independentConnection.Configuration = tbxConfig.Text;
 			try
 			{
 				// Connect runs on a worker thread so the dialog stays responsive while the server

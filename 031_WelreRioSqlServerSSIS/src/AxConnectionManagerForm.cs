@@ -423,6 +423,16 @@ namespace WelreRio.SqlServer.SSIS
         private async void btnTest_Click(object sender, EventArgs e)
         {
             Connection independentConnection = (Connection)UtilsUI.AcquireIndependentConnection(ConnectionManager);
+            // The separate connection takes the values currently in the text boxes.
+            independentConnection.ServerUser = txtServerUser.Text;
+            independentConnection.ServerDomain = txtServerDomain.Text;
+            independentConnection.ProxyUser = txtProxyUser.Text;
+            independentConnection.ProxyPassword = txtProxyPassword.Text;
+            independentConnection.ProxyDomain = txtConfiguration.Text;
+            independentConnection.Company = txtCompany.Text;
+            independentConnection.Language = txtUserID.Text;
+            independentConnection.ObjectServer = txtObjectServer.Text;
+            independentConnection.Configuration = txtLanguage.Text;
 
             // from body
             Controls.Remove(tab);

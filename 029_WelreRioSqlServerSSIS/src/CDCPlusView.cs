@@ -343,11 +343,12 @@ namespace WelreRio.SqlServer.SSIS
                 standardControls.Add(pd);
 
                 // Find returns null when no "Table" property exists on this node, and that null is
-                // still added to the list.
+                // not added to the list.
                 if (Operation == "InitialLoad" && _dbType == CDCHelper.DBType.SqlServer)
                 {
                     pd = pds.Find("Table", false);
-                    standardControls.Add(pd);
+                    if (pd != null)
+                        standardControls.Add(pd);
                 }
 
                 pd = pds.Find("Variable", false);
@@ -581,7 +582,7 @@ namespace WelreRio.SqlServer.SSIS
     state varchar NOT NULL
 )" :
                                 @"CREATE TABLE dbo.[cdc_states] (
-    [id] [bigint] IDENTITY(1,1) NOT NULL,
+    [id] [bigint] IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [name] [nvarchar](max) NOT NULL,
     [state] [nvarchar](max) NOT NULL
 )";
@@ -705,9 +706,9 @@ namespace WelreRio.SqlServer.SSIS
                 return databases.ToArray();
             }
             /// <summary>
-            /// Takes the table name from the text just before "CREATE TABLE", on the same line as
-            /// the preceding text. For "x\n[dbo].[t]\nCREATE TABLE ..." the text before is trimmed
-            /// to "x\n[dbo].[t]", the last line gives "[dbo].[t]" and the result is "[dbo].[t]".
+            /// Takes the table name from the text between "CREATE TABLE" and the "(" after it. For
+            /// "CREATE TABLE dbo.[cdc_states] (" the result is "dbo.[cdc_states]", and a bracketed
+            /// two-part name such as "[dbo].[t]" is requoted part by part.
             /// Returns empty when the statement has no "CREATE TABLE".
             /// </summary>
             private string GetResultSetTable(string query)
@@ -717,8 +718,10 @@ namespace WelreRio.SqlServer.SSIS
 
                 if (i < 0) return string.Empty;
 
-                // Keep only the text before CREATE TABLE
-                query = query.Substring(0, i);
+                // Keep only the text between CREATE TABLE and the column list
+                query = query.Substring(i + "CREATE TABLE".Length);
+                i = query.IndexOf("(", System.StringComparison.Ordinal);
+                if (i >= 0) query = query.Substring(0, i);
 
                 // Trim right
                 query = query.TrimEnd();
@@ -727,10 +730,10 @@ namespace WelreRio.SqlServer.SSIS
                 i = query.LastIndexOf("\n", System.StringComparison.Ordinal);
 
                 // Extract the table name
-                var table = query.Substring(i).Trim();
+                var table = query.Substring(i + 1).Trim();
 
                 // Ignore square brackets
-                i = table.LastIndexOf("]");
+                i = table.LastIndexOf("].", System.StringComparison.Ordinal);
                 // A closing bracket after position 0 marks a bracketed two-part name; it is split
                 // at that bracket, skipping the separating dot, and each part is requoted.
                 if (i > 0)

@@ -94,7 +94,11 @@ namespace WelreRio.SqlServer.SSIS
 
             // The determination is made from a fresh connection each time the page is validated; a
             // null connection here still reaches the checks below.
-            DatabaseDetermine dd = new DatabaseDetermine(GetDbConnection());
+            DbConnection dbConnLocal = GetDbConnection();
+            DatabaseDetermine dd = new DatabaseDetermine(dbConnLocal);
+
+            if (dbConnLocal != null)
+                dbConnLocal.Dispose();
 
             if (string.IsNullOrEmpty(comboTable.Text))
             {
@@ -452,6 +456,9 @@ namespace WelreRio.SqlServer.SSIS
             }
             else
                 textBoxCaptureInstance.Text = WelreRio.SqlServer.SSIS.CDCSourcePlus.GetCaptureInstance(connection, selItem.ObjID);
+
+            if (connection != null)
+                connection.Dispose();
         }
 
         private void ContextMenuStrip1_ItemClicked(object sender, ToolStripItemClickedEventArgs e)

@@ -1845,7 +1845,7 @@ namespace WelreRio.SqlServer.SSIS {
 			[LocalizablePropertyDescription(typeof(Res.DataFlowTaskPlus), "ColumnsCountDescription")]
 			public int ColumnsCount 
 			{
-				get { return Convert.ToInt32(m_props["ColumnsCount"]); }
+				get { return string.Empty.Equals(m_props["ColumnsCount"]) ? 0 : Convert.ToInt32(m_props["ColumnsCount"]); }
 
 				// Stored as text even though the property is an int, so the constant and variable
 				// views share one string slot. For example, 5 is stored as "5".
@@ -2868,16 +2868,17 @@ namespace WelreRio.SqlServer.SSIS {
 				switch (FilterType) 
 				{
 					case DataFlowTaskPlus.DynamicSourceComponent.FilterTypes.None:
-						filterPI = pdc.Find("IFilterNone", false);
+						filterPI = null;
 						break;
 					case DataFlowTaskPlus.DynamicSourceComponent.FilterTypes.Direct:
-						filterPI = pdc.Find("IFilterDirect", false);
+						filterPI = pdc.Find("FilterDirect", false);
 						break;
 					case DataFlowTaskPlus.DynamicSourceComponent.FilterTypes.File:
-						filterPI = pdc.Find("IFilterFile", false);
+						filterPI = pdc.Find("FilterFile", false);
 						break;
 				}
-				list.Add((PropertyDescriptor)filterPI);
+				if (filterPI != null)
+					list.Add((PropertyDescriptor)filterPI);
 			
 				return new PropertyDescriptorCollection(
 					(PropertyDescriptor [])

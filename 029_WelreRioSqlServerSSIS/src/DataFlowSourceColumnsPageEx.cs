@@ -88,6 +88,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 Splitter split = Controls["Splitter"] as Splitter;
                 split.SplitPosition = split.Parent.Height / 2;
+                if (m_footerPanel == null)
+                {
+                    m_layoutCorrected = true;
+                    return;
+                }
 
                 // Button size scales with the parent width, e.g. a 600 pixel wide parent gives a
                 // 90 by 36 button, and the copy button becomes a 36 pixel square.

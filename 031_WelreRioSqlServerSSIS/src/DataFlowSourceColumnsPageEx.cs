@@ -122,6 +122,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 var pSplit = this.Parent.Controls["toolStripContainer1.ContentPanel"].Controls["splitContainer1"] as System.Windows.Forms.Splitter;
                 pSplit.SplitPosition = pSplit.Parent.Height / 2;
+                if (panel == null)
+                {
+                    firstPaint = true;
+                    return;
+                }
 
                 // Button sizes follow the parent's width. For a width of 800 the load button is
                 // 120x48 and the copy button is a 48x48 square.

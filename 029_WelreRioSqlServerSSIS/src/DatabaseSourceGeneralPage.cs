@@ -550,10 +550,11 @@ namespace WelreRio.SqlServer.SSIS
 
             WaitCursor wc = new WaitCursor();
             DbCommand cmd = null;
+            DbConnection conn = null;
 
             try
             {
-                DbConnection conn = Connect();
+                conn = Connect();
 
                 if (conn == null)
                     return;
@@ -610,6 +611,9 @@ namespace WelreRio.SqlServer.SSIS
 
                 if (cmd != null)
                     cmd.Dispose();
+
+                if (conn != null)
+                    conn.Dispose();
             }
         }
         #endregion

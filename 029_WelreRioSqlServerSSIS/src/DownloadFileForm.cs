@@ -152,7 +152,7 @@ namespace WelreRio.SqlServer.SSIS
             this.lDownloadSpeed.TabIndex = 3;
             this.lDownloadSpeed.Text = "Speed: 0 kbit/s";
             this.lDownloadSpeed.TextAlign = ContentAlignment.MiddleCenter;
-            this.bCancel.DialogResult = DialogResult.Cancel;
+            this.bCancel.DialogResult = DialogResult.None;
             this.bCancel.Location = new Point(213, 125);
             this.bCancel.Name = "bCancel";
             this.bCancel.Size = new Size(75, 23);

@@ -54,9 +54,9 @@ namespace WelreRio.SqlServer.SSIS
         {
             TaskHost innerObject;
             IDTSComponentMetaData100[] comps = this.GetSelectedDataFlowComponents(out innerObject);
-            // With nothing selected, innerObject is null and this line throws. The type-name check
+            // With nothing selected, innerObject is null and there are no candidates. The type-name check
             // limits the work to data flow tasks.
-            if (((object)innerObject.InnerObject).GetType().Name != "DtsDataFlowController")
+            if (innerObject == null || ((object)innerObject.InnerObject).GetType().Name != "DtsDataFlowController")
                 return false;
             this.components = DataFlowDynamicView.LoadComponentsList(innerObject, comps);
             foreach (IDTSComponentMetaData100 componentMetadata in comps)

@@ -471,7 +471,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void BindColumnLength()
 		{
-			numericUpDownColLength.Value = Connection?.ColumnLength ?? 0;
+			numericUpDownColLength.Value = Math.Max(numericUpDownColLength.Minimum, Connection?.ColumnLength ?? 0);
 		}
 
 		private void BindEncoding()

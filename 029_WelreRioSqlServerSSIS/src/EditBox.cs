@@ -524,7 +524,10 @@ namespace WelreRio.SqlServer.SSIS
 			var before = editView.Selection.LogicalSelStart;
 			// The dragged variable name is placed into a format string taken from the resources
 			// before it is inserted.
-			var value = string.Format(Resources.UI.WelreRio_SSISPlus_UI_UI_EditBox_v1231000, e.Data.GetData(typeof(string)).ToString());
+			var data = e.Data.GetData(typeof(string));
+			if (data == null)
+				return;
+			var value = string.Format(Resources.UI.WelreRio_SSISPlus_UI_UI_EditBox_v1231000, data.ToString());
 			var length = value.Length;
 
 			// Wrapping the insert in an undo capture makes the drop undoable as a single step.

@@ -704,9 +704,11 @@ namespace WelreRio.SqlServer.SSIS
             this.edc.View = vp;
 
             // The dropped string is wrapped as a package-variable reference, for example "Count"
-            // becomes "@[$Package::Count]". Data that holds no string makes GetData return null
-            // and this line throws.
-            String s = String.Format("@[$Package::{0}]", e.Data.GetData(typeof(String)).ToString());
+            // becomes "@[$Package::Count]". Data that holds no string is ignored.
+            object data = e.Data.GetData(typeof(String));
+            if (data == null)
+                return;
+            String s = String.Format("@[$Package::{0}]", data.ToString());
             int newLength = s.Length;
             this.edc.Document.StartUndoCapture();
             this.edc.Document.InsertText(s, this.Caret.Position.X, this.Caret.Position.Y);

@@ -38,5 +38,20 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Contains(XDocument.Load(file).Descendants("Property"), p => (string)p.Attribute("Name") == "SqlCommand" && (string)p.Attribute("Value") == "select id from people");
             File.Delete(file);
         }
+
+        /// <summary>The query's edit box takes a dropped variable name as a reference; a dropped file, which holds no text, leaves it as it was.</summary>
+        [Fact]
+        public void QueryBoxIgnoresADroppedFile()
+        {
+            Type boxType = typeof(QueryUI).Assembly.GetType("WelreRio.SqlServer.SSIS.EditBox", true);
+            using (var box = (System.Windows.Forms.Control)Activator.CreateInstance(boxType, true))
+            {
+                box.Text = "select 1";
+                var drop = new System.Windows.Forms.DragEventArgs(new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.FileDrop, new[] { "people.csv" }),
+                    0, 0, 0, System.Windows.Forms.DragDropEffects.Copy, System.Windows.Forms.DragDropEffects.Copy);
+                boxType.GetMethod("syntaxBoxControl1_DragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { box, drop });
+                Assert.Equal("select 1", box.Text);
+            }
+        }
     }
 }

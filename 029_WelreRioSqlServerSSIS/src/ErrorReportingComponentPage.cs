@@ -21,6 +21,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		public ErrorReportingComponentPage(DialogErrorControl dialogErrorControl)
 		{
+			m_dialogErrorControl = dialogErrorControl;
 		}
 
 		#region IDataFlowComponentPage Members

@@ -799,6 +799,7 @@ namespace WelreRio.SqlServer.SSIS
             else
             {
                 txtTable.SelectedItem = null;
+                PopulateWorkSheets(true);
             }
 
             this.DestinationType = (ExcelDestination.DestinationTypes)cboDestinationType.SelectedItem;

@@ -717,7 +717,10 @@ namespace WelreRio.SqlServer.SSIS
 			if (cur == ExcelDestination.DestinationTypes.File)
 				cmbxFileNameExpressions.SelectedItem = null;
 			else
+			{
 				cmbxConnections.SelectedItem = null;
+				RefreshExcelTables(true);
+			}
 
 			DestinationType = cur;
 

@@ -507,6 +507,16 @@ namespace WelreRio.SqlServer.SSIS
                     ctlFocus = txtTimeout;
                     strErrMsg = Res.Connections.InvalidServerTimeout;
                 }
+                else
+                {
+                    int iProxyPort;
+                    if (!int.TryParse(txtProxyPort.Text, out iProxyPort))
+                    {
+                        tabControl.SelectedTab = tabPageProxy;
+                        ctlFocus = txtProxyPort;
+                        strErrMsg = Res.Connections.InvalidProxyPort;
+                    }
+                }
             }
 
             if (!string.IsNullOrEmpty(strErrMsg))
@@ -520,7 +530,7 @@ namespace WelreRio.SqlServer.SSIS
 
         /// <summary>
         /// async void so the UI thread stays responsive while connecting; an exception from Connect
-        /// is not caught here.
+        /// is shown to the user.
         /// </summary>
         private async void btnTestConnection_Click(object sender, EventArgs e)
         {
@@ -540,8 +550,8 @@ namespace WelreRio.SqlServer.SSIS
                     Mailbox = txtMailbox.Text,
                     ServerTimeout = Convert.ToInt32(txtTimeout.Text),
                     AutoDiscover = chkAutodiscover.Checked,
-                    ServerUser = txtLogin.Text,
-                    ServerPassword = txtPassword.Text,
+                    ServerUser = cbDeploymentType.SelectedIndex == 0 ? txtLogin.Text : (cProdToken.TokenStoreType == TokenStores.File ? cProdToken.FileOrId : cProdToken.TokenConnectionString),
+                    ServerPassword = cbDeploymentType.SelectedIndex == 0 ? txtPassword.Text : cProdToken.Password,
                     TokenStoreType = cProdToken.TokenStoreType,
                     TokenId = Utils.ExtractTokenId(cProdToken.FileOrId)
                 };
@@ -549,7 +559,16 @@ namespace WelreRio.SqlServer.SSIS
 
                 progressReporter.Start("Connecting");
                 // Connect runs on a thread pool thread; the continuation resumes on the UI thread.
-                await System.Threading.Tasks.Task.Run(() => independentConnection.Connect());
+                try
+                {
+                    await System.Threading.Tasks.Task.Run(() => independentConnection.Connect());
+                }
+                catch (Exception ex)
+                {
+                    progressReporter.End("Connecting");
+                    UtilsUI.ShowException(ex.Message);
+                    return;
+                }
                 progressReporter.End("Connecting");
 
                 //// We NEVER leave connections open. We open them in validate, then close right away.
@@ -610,8 +629,8 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Writes the control values back to m_connection. The timeout has been validated, but an
-        /// empty or non-numeric proxy port makes Convert.ToInt32 throw here.
+        /// Writes the control values back to m_connection. The timeout and proxy port have been
+        /// validated.
         /// </summary>
         protected override void StoreProps()
         {

@@ -69,6 +69,7 @@ namespace WelreRio.SqlServer.SSIS
       {
         m_navigated = true;
         webBrowser.Navigate(m_targetUrl);
+        return;
       }
 
       if (!string.IsNullOrEmpty(m_targetUrl) && e.Url.OriginalString.ToLower().Contains("/tools/fetchxmlbuilder/default.aspx".ToLower()))
@@ -92,7 +93,7 @@ namespace WelreRio.SqlServer.SSIS
       foreach (var functionName in new string[] { "generateFetchXml", "generateFetchXML", "buildFetchXml", "buildFetchXML" })
       {
         object result = webBrowser.Document.InvokeScript("eval" , new object[] {
-                    functionName
+                    functionName + "()"
                    });
         if (result != null)
         {
@@ -121,6 +122,7 @@ namespace WelreRio.SqlServer.SSIS
         // Double quotes become single quotes because the statement is placed inside a
         // double-quoted script string literal.
         statement = statement.Replace("\"" , "'");
+        statement = statement.Replace("\r", "\\r").Replace("\n", "\\n");
 
         // If the SQL view is not on the page, generateSql is called first so the editor object
         // exists before setValue.

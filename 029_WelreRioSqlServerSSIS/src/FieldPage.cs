@@ -330,9 +330,9 @@ namespace WelreRio.SqlServer.SSIS
     {
       var d = comboBoxDataType.Text;
 
-      // Only DT_WSTR and DT_BYTES show a length box; DT_STR does not, and DT_BYTES is not in the
+      // Only DT_WSTR, DT_STR and DT_BYTES show a length box; DT_BYTES is not in the
       // allowed list.
-      var f = d == DataType.DT_WSTR.ToString() || d == DataType.DT_BYTES.ToString();
+      var f = d == DataType.DT_WSTR.ToString() || d == DataType.DT_STR.ToString() || d == DataType.DT_BYTES.ToString();
 
       lengthLabel.Visible = textBoxLength.Visible = f;
     }

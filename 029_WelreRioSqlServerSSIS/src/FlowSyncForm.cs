@@ -34,9 +34,9 @@ namespace WelreRio.SqlServer.SSIS
             this.projectInfo = project;
             foreach (Microsoft.SqlServer.Dts.Runtime.Variable variable in this.projectInfo.Variables)
             {
-                // Only user-defined String variables are offered, so the variable choice can only
+                // Only user-defined Boolean variables are offered, so the variable choice can only
                 // name one of them.
-                if ((variable.DataType == TypeCode.String) && !variable.SystemVariable)
+                if ((variable.DataType == TypeCode.Boolean) && !variable.SystemVariable)
                 {
                     this.cbVariables.Items.Add(variable.Name);
                 }

@@ -64,8 +64,9 @@ namespace WelreRio.SqlServer.SSIS
 
         /// <summary>
         /// The public constructors pass their last two arguments in the opposite order to these
-        /// parameters: the one-argument overload sets showDirOnlyInfileMode to false, and the mode
-        /// overload sets useNewFolderUploadDownload to true. Change the order of these parameters
+        /// parameters: the one-argument overload sets both to false, and the mode overload (the
+        /// property editor's) passes its flag on as useNewFolderUploadDownload and sets
+        /// showDirOnlyInfileMode to true, so that OK is shown. Change the order of these parameters
         /// only together with both callers.
         /// </summary>
         private FtpBrowse(IFtpClient client, FtpBrowseMode mode, bool useNewFolderUploadDownload, bool showDirOnlyInfileMode)
@@ -377,12 +378,14 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         this.fileListView.EnsureVisible(0);
                     }
-
-                    fileListView.EndUpdate();
                 }
                 catch (Exception e)
                 {
                     throw new ApplicationException(e.Message, e);
+                }
+                finally
+                {
+                    fileListView.EndUpdate();
                 }
             }
 

@@ -847,9 +847,13 @@ namespace WelreRio.SqlServer.SSIS
                     independentConnection.Close();
                 }
 
-                // The connection string is always restored, including after a failed StoreProps or
-                // a failed connect, so a cancelled dialog leaves the manager as it was.
-                m_connection.ConnectionString = connectionString;
+                // The connection string is restored unless the dialog was accepted meanwhile,
+                // including after a failed StoreProps or a failed connect, so a cancelled dialog
+                // leaves the manager as it was.
+                if (this.DialogResult != DialogResult.OK)
+                {
+                    m_connection.ConnectionString = connectionString;
+                }
             }
         }
 
@@ -978,9 +982,12 @@ namespace WelreRio.SqlServer.SSIS
 
             m_connection.ProxyType = GetProxyType();
             m_connection.ProxyHost = this._txtbProxyHost.Text;
-            // The proxy port is converted even when no proxy is chosen. IsValid only checks this
+            // The proxy port is converted only when a proxy is chosen. IsValid only checks this
             // field when a proxy type is selected.
-            m_connection.ProxyPort = Convert.ToInt32(this._txtbProxyPort.Text);
+            if (this._cmbbProxyType.SelectedIndex > 0)
+            {
+                m_connection.ProxyPort = Convert.ToInt32(this._txtbProxyPort.Text);
+            }
             m_connection.ProxyUser = this._txtbProxyUser.Text;
             m_connection.ProxyPassword = this._txtbProxyPwd.Text;
 

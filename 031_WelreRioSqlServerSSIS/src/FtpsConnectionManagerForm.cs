@@ -219,8 +219,9 @@ namespace WelreRio.SqlServer.SSIS
 		}
 
 		/// <summary>
-		/// The Convert.ToInt32 calls throw FormatException on text that does not parse. This
-		/// includes the proxy port, which IsValid does not check when no proxy type is selected.
+		/// The Convert.ToInt32 calls throw FormatException on text that does not parse. The proxy
+		/// port, which IsValid does not check when no proxy type is selected, is converted only
+		/// when one is.
 		/// </summary>
 		protected override void StoreProps()
 		{
@@ -247,7 +248,8 @@ namespace WelreRio.SqlServer.SSIS
 			m_connection.ClearDataChannel = m_cbClearDataChannel.Checked;
 			m_connection.ProxyType = GetProxyType();
 			m_connection.ProxyHost = m_edt_ProxyHost.Text;
-			m_connection.ProxyPort = Convert.ToInt32(m_edt_ProxyPort.Text);
+			if (m_cb_ProxyType.SelectedIndex > 0)
+				m_connection.ProxyPort = Convert.ToInt32(m_edt_ProxyPort.Text);
 			m_connection.ProxyUser = m_edt_ProxyUser.Text;
 			m_connection.ProxyPassword = m_edt_ProxyPassword.Text;
 			// The ConnectionString getter is read only for its side effect; the value is

@@ -56,7 +56,8 @@ namespace WelreRio.SSISPlus.UI.Tests
 
         // The connection editors that end at the licence refusal in the designer, behind the check: the
         // form gets a connection made here (as AcquireConnection would hand it), with the fields its
-        // validation needs; the field changed in the form reaches the connection on OK.
+        // validation needs; the field changed in the form reaches the connection on OK, also with a
+        // field that is not in use (FTPS: the proxy port with no proxy) left empty.
         [Theory]
         [InlineData("Ax", "ServerUser=ax-user", "ServerUser")]
         [InlineData("Crm", "ServerHost=crm.local;OrganizationName=sales", "ServerHost")]
@@ -70,10 +71,11 @@ namespace WelreRio.SSISPlus.UI.Tests
         [InlineData("RabbitMq", "Host=mq.local", "Host")]
         [InlineData("Smtp", "ServerHost=smtp.local", "ServerHost")]
         [InlineData("Ftps", "ServerHost=ftp.local;ServerUser=ftp-user;ServerPassword=secret", "ServerHost")]
+        [InlineData("Ftps", "ServerHost=ftp.local;ServerUser=ftp-user;ServerPassword=secret", "ServerHost", "m_edt_ProxyPort")]
         [InlineData("Ssh", "ServerHost=ssh.local;ServerUser=ssh-user;ServerPassword=secret", "ServerHost")]
         [InlineData("Sforce", "ServerUser=sf-user;ServerPassword=secret", "ServerUser")]
         [InlineData("SharePoint", "ServerHost=sp.local", "ServerHost")]
-        public void ConnectionEditorStoresTheChangedFieldInTheConnection(string kind, string fields, string changed)
+        public void ConnectionEditorStoresTheChangedFieldInTheConnection(string kind, string fields, string changed, string emptied = null)
         {
             string file = Path.Combine(Path.GetTempPath(), "ui-cm-" + Path.GetRandomFileName() + ".xml");
             File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"C\" Type=\"WelreRio.SqlServer.SSIS." + kind + "ConnectionManager, WelreRio.SSISPlus.2014\" /></Package>");
@@ -101,6 +103,8 @@ namespace WelreRio.SSISPlus.UI.Tests
                 Application.DoEvents();
 
                 All(form).OfType<TextBox>().Single(t => t.Text == old).Text = old + "2";
+                if (emptied != null)
+                    FindControl(form, emptied).Text = string.Empty;
                 ((Button)form.AcceptButton).PerformClick();
                 Application.DoEvents();
                 timer.Dispose();

@@ -298,9 +298,8 @@ namespace JavaScript.Component
 
                 string expression = TypeUtilities.UnwrapClrValues(column["Expression"]) as string;
                 string formatStr = ", {0}: {1}";
-                // A null expression goes through the same path as a null name and is emitted as
-                // "ul".
-                builder.AppendFormat(formatStr, "Expression", StringifyPropertyValue(JSONObject.Stringify(this.columnsArray.Engine, expression) ?? "null"));
+                // A null expression is written as an empty string.
+                builder.AppendFormat(formatStr, "Expression", StringifyPropertyValue(JSONObject.Stringify(this.columnsArray.Engine, expression ?? string.Empty) ?? "null"));
 
                 int dataTypeLength = GetColumnDataTypeLength(column);
                 if (dataTypeLength > 0)
@@ -616,7 +615,9 @@ namespace JavaScript.Component
                 return;
             }
 
+            this.updating = true;
             ColumnPropertiesChanged(this.gridColumns.CurrentCell.RowIndex, resetCaret: false);
+            this.updating = false;
         }
 
         /// <summary>

@@ -180,7 +180,11 @@ namespace JavaScript.Component
             if (_initializing || _columns.CurrentCell.RowIndex == -1)
                 return;
 
+            // Showing the row's values must not run the type and field handlers, which would
+            // reset that column's sizes to the type's defaults.
+            _initializing = true;
             UpdateUI_SelectColumn(_columns.CurrentCell.RowIndex, false);
+            _initializing = false;
         }
 
         private void Columns_CellEndEdit(object sender, DataGridViewCellEventArgs e)

@@ -450,9 +450,10 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				else if (result == DialogResult.Cancel)
 				{
-					// Cancelling the close keeps the dialog open. The editor is left running, and
-					// the filter is still removed below.
+					// Cancelling the close keeps the dialog open. The editor and its filter are
+					// left running.
 					e.Cancel = true;
+					return;
 				}
 				else
 				{

@@ -115,8 +115,8 @@ namespace WelreRio.SqlServer.SSIS
                             _AddNonEssentialAttribute(paramNonEssential, propAttributes);
                             _AddPasswordAttribute(paramPassword, propAttributes);
                             // _DetermineBrowsability returns false when any required parameter is
-                            // unset; otherwise its result is the script's "ReadOnly" value, which
-                            // is false when absent.
+                            // unset; otherwise its result is the negation of the script's
+                            // "ReadOnly" value, which is false when absent.
                             bool readOnly = !_DetermineBrowsability(obj, typeObjectInstance, propAttributes);
 
                             // Create various attributes and properties depending on the actual type.
@@ -393,12 +393,12 @@ namespace WelreRio.SqlServer.SSIS
 
                     if (readOnlyFun == null)
                     {
-                        result = GetBoolean(readOnlyResult, false);
+                        result = !GetBoolean(readOnlyResult, false);
                     }
                     else
                     {
                         object res = readOnlyFun.Call(m_executionHelper.RootObject, new object[] { });
-                        result = GetBoolean(res, false);
+                        result = !GetBoolean(res, false);
                     }
                 }
             }
@@ -484,7 +484,7 @@ namespace WelreRio.SqlServer.SSIS
                 string connectionPropertyName = OldModePropertyPrefix + paramName;
                 SetupParameterPropertyDescriptor connectionProperty =
                     _CreateAuxiliaryProperty(connectionPropertyName, 
-                    property is string || property is ArrayInstance ? property : JavaScriptUtils.ConvertConcatenatedString((property as UserDefinedFunction).Call(m_executionHelper.RootObject, new object[] { })));
+                    property == null || property is string || property is ArrayInstance ? property : JavaScriptUtils.ConvertConcatenatedString((property as UserDefinedFunction).Call(m_executionHelper.RootObject, new object[] { })));
                 arrProps.Add(connectionProperty);
 
                 // Reference to parameter value.

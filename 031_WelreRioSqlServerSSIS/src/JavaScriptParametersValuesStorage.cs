@@ -514,8 +514,8 @@ namespace WelreRio.SqlServer.SSIS
 
     /// <summary>
     /// The connection editor reads its allowed choices from a hidden auxiliary property named with
-    /// the prefix plus the parameter name. When the default is neither a string nor an array, it
-    /// must be a function; any other type makes the call throw.
+    /// the prefix plus the parameter name. A missing default gives no choices. When the default is
+    /// neither a string nor an array, it must be a function; any other type makes the call throw.
     /// </summary>
     private void ApplyConnectionAttribute(string name, string propertyEditorType, ObjectInstance editorObject, ArrayList attributes, ArrayList arrProps)
     {
@@ -525,7 +525,7 @@ namespace WelreRio.SqlServer.SSIS
 
         string auxiliaryPropertyName = JSFieldValues.PropertyPrefix + name;
 
-        if (defaultValueObject is string || defaultValueObject is ArrayInstance)
+        if (defaultValueObject == null || defaultValueObject is string || defaultValueObject is ArrayInstance)
         {
           SetupParameterPropertyDescriptor auxiliaryProperty = _CreateAuxiliaryProperty(auxiliaryPropertyName, defaultValueObject);
           arrProps.Add(auxiliaryProperty);

@@ -166,7 +166,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // The grid is expanded when any non-essential parameter has a non-empty value, so
                 // that pasted value is not hidden.
-                if (!string.IsNullOrEmpty(val.Value?.ToString()) && desc.Find(val.Key.ToString(), true).Attributes.Contains(nonEss))
+                if (!string.IsNullOrEmpty(val.Value?.ToString()) && desc.Find(val.Key.ToString(), true)?.Attributes.Contains(nonEss) == true)
                 {
                     e.ShouldExtend = true;
                     return;

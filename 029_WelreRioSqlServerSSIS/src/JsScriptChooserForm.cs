@@ -83,6 +83,10 @@ namespace WelreRio.SqlServer.SSIS
 					tslMessage.Click+=(s1,e1)=>{
 						UtilsUI.ShowException(e.Error);
 					};
+					cbScript.SelectedIndexChanged+=(s3,e3)=>{
+						rbFromCache.Checked=true;
+						UpdatePreview();
+					};
 				}
 			};
 			// Cancels the background update when the dialog closes; only cancellation is

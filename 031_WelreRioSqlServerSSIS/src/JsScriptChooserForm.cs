@@ -102,6 +102,8 @@ namespace WelreRio.SqlServer.SSIS
 					labelStatus.Click += delegate { UtilsUI.ShowException(e.Error); };
 					labelSyncStatus.Text = Res.JavaScriptCommon.FailedRetrieveLatestScripts;
 					labelSyncStatus.Click += delegate { UtilsUI.ShowException(e.Error); };
+					// The scripts already in the cache stay selectable.
+					comboBoxScripts.SelectedIndexChanged += comboBoxScripts_SelectedIndexChanged;
 				}
 			};
 
@@ -318,7 +320,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// The selection handler is wired only after UpdateScriptNames, for the same reason as
 			// in the download path. While a refresh runs, it is wired only once the refresh
-			// succeeds.
+			// ends.
 			if (jsDownloader.CacheNeedsUpdate)
 				DownloadScriptCache();
 			else

@@ -94,9 +94,11 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     else
                     {
-                        // The message is read from ResourceType, so this branch needs ResourceType
-                        // set even when titles come from the literal texts.
-                        UtilsUI.ShowException(Utils.GetStaticProperty(linkedTaskDialogAttribute.ResourceType, "ValidationPackageName") as string);
+                        // The message is read from ResourceType when it is set; otherwise a literal
+                        // message naming the connection is shown.
+                        UtilsUI.ShowException(linkedTaskDialogAttribute.ResourceType != null
+                            ? Utils.GetStaticProperty(linkedTaskDialogAttribute.ResourceType, "ValidationPackageName") as string
+                            : string.Format("Not found connection '{0}'.", connectionName));
                     }
                     if (package != null)
                     {

@@ -680,13 +680,20 @@ namespace WelreRio.SqlServer.SSIS
                 case DtsDataType.DT_DBDATE:
 				case DtsDataType.DT_DATE:
 				case DtsDataType.DT_DBTIMESTAMP2:
+				case DtsDataType.DT_DBTIME:
+				case DtsDataType.DT_DBTIME2:
 					DateTime dt;
 					// Parsing uses the current culture, so the accepted date and number formats
 					// follow the machine settings.
 					valid = DateTime.TryParse(name, out dt);
 					break;
+				case DtsDataType.DT_DBTIMESTAMPOFFSET:
+					DateTimeOffset dto;
+					valid = DateTimeOffset.TryParse(name, out dto);
+					break;
 				case DtsDataType.DT_NUMERIC:
                 case DtsDataType.DT_DECIMAL:
+				case DtsDataType.DT_CY:
 					decimal dec;
 					valid = decimal.TryParse(name, out dec);
 					break;
@@ -787,7 +794,7 @@ namespace WelreRio.SqlServer.SSIS
 						// Both key and value columns must still exist in the source. Only then are
 						// the result type, length, precision, scale and code page copied from the
 						// value column.
-						if (!allAvailableColumns.ContainsKey(referenceDef.KeyColumn))
+						if (allAvailableColumns == null || !allAvailableColumns.ContainsKey(referenceDef.KeyColumn))
 							ok = false;					
 						else if (!allAvailableColumns.ContainsKey(referenceDef.ValueColumn))
 							ok = false;
@@ -909,8 +916,18 @@ namespace WelreRio.SqlServer.SSIS
 				// entries from _lookups through RowsRemoved. _lookups already holds the new rows,
 				// so the grid is redrawn from it.
 				_isLoading = true;
-				OnSetMappingGrid();
-				_isLoading = false;
+				try
+				{
+					OnSetMappingGrid();
+				}
+				catch (Exception ex)
+				{
+					UtilsUI.ShowException(ex);
+				}
+				finally
+				{
+					_isLoading = false;
+				}
 			}
 			catch
 			{

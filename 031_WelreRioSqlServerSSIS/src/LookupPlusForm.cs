@@ -887,11 +887,19 @@ namespace WelreRio.SqlServer.SSIS
                 case DataType.DT_DBDATE:
                 case DataType.DT_DBTIMESTAMP:
                 case DataType.DT_DBTIMESTAMP2:
+                case DataType.DT_DBTIME:
+                case DataType.DT_DBTIME2:
+                case DataType.DT_FILETIME:
                     DateTime dtValue;
                     bValid = DateTime.TryParse(sValue, out dtValue);
                     break;
+                case DataType.DT_DBTIMESTAMPOFFSET:
+                    DateTimeOffset dtoValue;
+                    bValid = DateTimeOffset.TryParse(sValue, out dtoValue);
+                    break;
                 case DataType.DT_DECIMAL:
                 case DataType.DT_NUMERIC:
+                case DataType.DT_CY:
                     decimal decResult;
                     bValid = decimal.TryParse(sValue, out decResult);
                     break;
@@ -1045,8 +1053,18 @@ namespace WelreRio.SqlServer.SSIS
                 // CellValueChanged. Load mode stops those handlers from deleting or rewriting
                 // entries in mLookups, which already holds the pasted rows.
                 mInLoadMode = true;
-                PopulateLookupList();
-                mInLoadMode = false;
+                try
+                {
+                    PopulateLookupList();
+                }
+                catch (Exception ex)
+                {
+                    UtilsUI.ShowException(ex);
+                }
+                finally
+                {
+                    mInLoadMode = false;
+                }
             }
             catch
             {

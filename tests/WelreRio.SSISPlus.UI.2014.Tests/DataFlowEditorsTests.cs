@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using Microsoft.SqlServer.Dts.Design.Host;
@@ -171,6 +172,38 @@ namespace WelreRio.SSISPlus.UI.Tests
 
             Assert.Null(error);
             Assert.Equal(new[] { "City" }, metadata.OutputCollection[0].OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToArray());
+        }
+
+        // A lookup whose result is a time (as Refresh types a time value column) has its On Null default checked when the
+        // row is left (the grid's row validation, raised here by hand: Mono's grid never raises it), instead of throwing.
+        [Fact]
+        public void LookupPlusEditorChecksTheDefaultOfATimeResult()
+        {
+            string file = PackageWithInput("LookupPlus");
+            var host = EditorHost.Load(file, "c");
+            var metadata = (IDTSComponentMetaData100)host.Target;
+            metadata.CustomPropertyCollection["LookupMetadataXml"].Value = "<lookups><lookup inputColumnName='id'><result columnName='at' />" +
+                "<reference runtimeConnectionName='' sourceType='FromVariable' source='User::times' /></lookup></lookups>";
+            Assert.True(Edit(host, "LookupPlusForm", form => { }, out string error));
+            metadata.OutputCollection[0].OutputColumnCollection["at"].SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_DBTIME2, 0, 0, 0, 0);
+            var rowErrors = new System.Collections.Generic.List<string>();
+
+            bool edited = Edit(host, "LookupPlusForm", form =>
+            {
+                var lookups = (DataGridView)form.Controls.Find("m_listLookups", true)[0];
+                lookups.CurrentCell = lookups.Rows[0].Cells[3];
+                foreach (string onNull in new[] { "soon", "10:30:00" })
+                {
+                    lookups.Rows[0].Cells[3].Value = onNull;
+                    var args = new DataGridViewCellCancelEventArgs(3, 0);
+                    form.GetType().GetMethod("OnRowValidating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { lookups, args });
+                    rowErrors.Add(args.Cancel + " " + (lookups.Rows[0].ErrorText != ""));
+                }
+            }, out error);
+
+            Assert.Null(error);
+            Assert.True(edited);
+            Assert.Equal(new[] { "True True", "False False" }, rowErrors);
         }
     }
 }

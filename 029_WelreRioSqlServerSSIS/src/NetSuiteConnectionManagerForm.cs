@@ -189,6 +189,9 @@ namespace WelreRio.SqlServer.SSIS
                 txtIdentityPass.Text = m_connection.ServerPassword;
                 txtApplicationId.Text = m_connection.ApplicationId;
                 cbAuthenticationType.Text = "Session";
+                // The type selector, hidden otherwise, is shown so the connection can be moved to
+                // Token.
+                cbAuthenticationType.Visible = true;
             }
             
             txtAccountId.Text = m_connection.AccountId;

@@ -116,6 +116,41 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.Delete(file);
         }
 
+        // A stored Session connection, which the runtime no longer connects: the form offers the type selector, and a
+        // switch to Token stores the token sign-in on OK.
+        [Fact]
+        public void NetSuiteEditorMovesASessionConnectionToToken()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-cm-" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"C\" Type=\"WelreRio.SqlServer.SSIS.NetSuiteConnectionManager, WelreRio.SSISPlus.2014\" /></Package>");
+            EditorHost host = EditorHost.Load(file, "C");
+            File.Delete(file);
+            Type formType = typeof(PostgreSQLConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS.NetSuiteConnectionManagerForm", true);
+            Type connectionType = formType.BaseType.GetGenericArguments()[0];
+            object connection = Activator.CreateInstance(connectionType, true);
+            connectionType.GetProperty("AuthenticationType").SetValue(connection, NetSuiteConnectionManager.AuthenticationTypes.Session);
+            connectionType.GetProperty("AccountId").SetValue(connection, "acct");
+
+            using (Form form = (Form)Activator.CreateInstance(formType, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { host.Target, host }, null))
+            {
+                formType.GetProperty("Connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, connection);
+                form.Show();
+                Application.DoEvents();
+
+                Control selector = FindControl(form, "cbAuthenticationType");
+                Assert.True(selector.Visible);
+                selector.Text = "Token";
+                foreach (string box in new[] { "txtConsumerKey", "txtConsumerSecret", "txtTokenKey", "txtTokenSecret" })
+                    FindControl(form, box).Text = box + "1";
+                ((Button)form.AcceptButton).PerformClick();
+                Application.DoEvents();
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+
+            Assert.Equal(NetSuiteConnectionManager.AuthenticationTypes.Token, connectionType.GetProperty("AuthenticationType").GetValue(connection));
+            Assert.Equal("txtTokenKey1", connectionType.GetProperty("TokenId").GetValue(connection));
+        }
+
         static System.Collections.Generic.IEnumerable<Control> All(Control parent) =>
             parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }

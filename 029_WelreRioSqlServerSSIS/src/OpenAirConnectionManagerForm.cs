@@ -551,7 +551,7 @@ namespace WelreRio.SqlServer.SSIS
                 // Any exception it throws is rethrown at this await.
                 await Task.Run(() => independentConnection.Connect());
                 btnTest.Text = Res.Connections.OK;
-                System.Threading.Thread.Sleep(1000);
+                await Task.Delay(1000);
             }
             catch (Exception ex)
             {

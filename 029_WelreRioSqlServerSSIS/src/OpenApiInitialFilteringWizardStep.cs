@@ -63,9 +63,9 @@ namespace WelreRio.SqlServer.SSIS
                 // rather than written back.
                 if (enabledControl is ToggleSwitch toggleSwitch && !string.IsNullOrEmpty(controlKey))
                 {
-                    // The toggle shows the inverse of the stored value, so it is inverted again on
-                    // write. A stored true appears as an unchecked toggle.
-                    State.Adapter.ContentTypes[controlKey] = !toggleSwitch.Checked;
+                    // The toggle shows the stored value directly, so it is written back as is.
+                    // A stored true appears as a checked toggle.
+                    State.Adapter.ContentTypes[controlKey] = toggleSwitch.Checked;
                 }
             }
 
@@ -93,8 +93,8 @@ namespace WelreRio.SqlServer.SSIS
                 var newRow = AddRow();
 
                 uxContent.Controls.Add(CreateLabel(newCheckMsg, item.Key, ContentAlignment.MiddleLeft), 0, newRow);
-                // The stored flag is negated for display, matching the inversion in DoWork.
-                uxContent.Controls.Add(CreateToggle(!item.Value, AdaptiveControl_Changed), 1, newRow);
+                // The stored flag is shown as is, matching the write in DoWork.
+                uxContent.Controls.Add(CreateToggle(item.Value, AdaptiveControl_Changed), 1, newRow);
             }
 
             // A trailing 30-pixel row is added after the items. RowCount is then reduced by one so

@@ -361,8 +361,8 @@ namespace WelreRio.SqlServer.SSIS
     private void SetConnections(ConnectionSelector comboBoxConnections)
     {
       var items = new System.Collections.Generic.List<ConnectionItem>();
-      // Only "OLEDB" connection managers are offered, both here and in BtnConnection_Click.
-      items.AddRange(GetConnectionsWithStatus("OLEDB"));
+      // Only "ADO.NET" connection managers are offered, both here and in BtnConnection_Click.
+      items.AddRange(GetConnectionsWithStatus("ADO.NET"));
       comboBoxConnections.SetConnections(items.ToArray());
     }
 
@@ -397,7 +397,7 @@ namespace WelreRio.SqlServer.SSIS
 
     private void BtnConnection_Click(object sender, EventArgs e)
     {
-      ConnectionManager connectionManager = NewConnection("OLEDB");
+      ConnectionManager connectionManager = NewConnection("ADO.NET");
       if (connectionManager != null)
       {
         SetConnections(CmbConnection);

@@ -599,6 +599,7 @@ namespace WelreRio.SqlServer.SSIS
             editBoxSchema.Text = string.Empty;
             FileSourceName = string.Empty;
             oldSchema = null;
+            schemaErrors = string.Empty;
 
             FireValidationChangedEvent();
         }

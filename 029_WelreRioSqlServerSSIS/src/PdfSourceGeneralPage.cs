@@ -56,10 +56,10 @@ namespace WelreRio.SqlServer.SSIS
         {
             string connectionName = string.Empty;
 
-            // Off the UI thread, the read is queued to the UI thread rather than done directly.
+            // Off the UI thread, the read is run on the UI thread and awaited rather than done directly.
             if (connectionBox.InvokeRequired)
             {
-                connectionBox.BeginInvoke(new Action(
+                connectionBox.Invoke(new Action(
                                              delegate
                                              {
                                                  connectionName = connectionBox.SelectedItem as string; 

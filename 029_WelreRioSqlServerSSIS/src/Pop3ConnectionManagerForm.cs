@@ -540,7 +540,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		/// <summary>
 		/// The checks run in order and stop at the first failure, which is reported and given
-		/// focus. Only host, server port and timeout are checked here.
+		/// focus. Only host, server port, timeout and proxy port are checked here.
 		/// </summary>
 		protected override bool IsValid()
 		{
@@ -564,6 +564,12 @@ namespace WelreRio.SqlServer.SSIS
 				control = txtServerTimeout;
 				message = Res.Connections.InvalidServerTimeout;
 			}
+			else if (!int.TryParse(txtProxyPort.Text, out dummy))
+			{
+				tcConnection.SelectedTab = tpProxy;
+				control = txtProxyPort;
+				message = Res.Connections.InvalidProxyPort;
+			}
 			else
 				valid = true;
 
@@ -582,6 +588,9 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		async private void testConnection(object sender, EventArgs e)
 		{
+			string errorMessage = null;
+			try
+			{
 			Pop3Connection independentConnection = new Pop3Connection();
 			independentConnection.ConnectionType = getConnectionType();
 			independentConnection.ServerHost = txtServerHost.Text;
@@ -598,9 +607,6 @@ namespace WelreRio.SqlServer.SSIS
 			independentConnection.ProxyUser = txtProxyUser.Text;
 			independentConnection.ProxyPassword = txtProxyPassword.Text;
 
-			string errorMessage = null;
-			try
-			{
 				// Connect runs on a worker thread so the dialog keeps responding while it waits
 				// for the server. The await resumes on the UI thread, which the message boxes
 				// below need.

@@ -82,7 +82,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // The editor text has to be stored in EditedProperties before base.OnOK and
             // ApplyUserEdits, or typed changes are lost.
-            PowerShell.EditedProperties.PowerShellCode = ezSourceCodeEditor.CloseEditor();
+            PowerShell.EditedProperties.PowerShellCode = ezSourceCodeEditor.GetText();
             base.OnOK(sender, e);
 
             this.progressTabControl.CommitData();
@@ -95,6 +95,7 @@ namespace WelreRio.SqlServer.SSIS
             // description are copied only on OK.
             if (DialogResult == DialogResult.OK)
             {
+                ezSourceCodeEditor.CloseEditor();
                 var generalView = (GeneralView)DTSTaskUIHost.GetView(generalTab);
                 try
                 {
@@ -109,6 +110,10 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     UtilsUI.ShowException(exc);
                 }
+            }
+            else
+            {
+                exit = false;
             }
         }
 

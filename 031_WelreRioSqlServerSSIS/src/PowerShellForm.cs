@@ -95,8 +95,9 @@ namespace WelreRio.SqlServer.SSIS
             // unsaved-changes prompt is skipped.
             m_loadFinished = true;
 
-            // Closing the editor returns its text, which becomes the code to save.
-            this.PowerShellTask.EditedProperties.PowerShellCode = m_vsEditorUtils.CloseEditor();
+            // The editor's text becomes the code to save; the editor is closed only once the dialog
+            // is accepted below.
+            this.PowerShellTask.EditedProperties.PowerShellCode = m_vsEditorUtils.GetText();
 
             base.OnOK(sender, e);
 
@@ -111,6 +112,7 @@ namespace WelreRio.SqlServer.SSIS
             // update general node
             if (this.DialogResult == DialogResult.OK)
             {
+                m_vsEditorUtils.CloseEditor();
                 // Name and description are copied from the General view only after a successful
                 // OK. A null name is kept as null, and any other name is trimmed.
                 GeneralView gv = (GeneralView)this.DTSTaskUIHost.GetView(this.tnGeneral);
@@ -126,6 +128,11 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     UtilsUI.ShowException(ex);
                 }
+            }
+            else
+            {
+                // The dialog stays open, so a later close prompts again for unsaved changes.
+                m_loadFinished = false;
             }
         }
 

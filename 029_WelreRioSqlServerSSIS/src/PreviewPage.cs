@@ -254,7 +254,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (dataGridViewPreviewResults.Rows.Count > 0)
 				foreach (DataGridViewColumn column in dataGridViewPreviewResults.Columns)
 					if (column.Visible)
-						column.Width = column.GetPreferredWidth(DataGridViewAutoSizeColumnMode.ColumnHeader, true);
+						column.Width = column.GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, true);
 		}
 
 		void AutoHideEmptyColumns()

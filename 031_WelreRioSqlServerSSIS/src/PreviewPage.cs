@@ -281,8 +281,8 @@ namespace WelreRio.SqlServer.SSIS
             foreach (var c in dataGridView.Columns.OfType<DataGridViewColumn>().Where(c => c.Visible))
             {
                 // Each visible column gets the width GetPreferredWidth reports for the
-                // ColumnHeader mode. Hidden empty columns are skipped.
-                c.Width = c.GetPreferredWidth(DataGridViewAutoSizeColumnMode.ColumnHeader, true);
+                // AllCells mode. Hidden empty columns are skipped.
+                c.Width = c.GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, true);
             }
         }
 

@@ -119,7 +119,7 @@ namespace Rest
                 body.Append(parameter.Name + "=");
 
 				if(var)
-					body.AppendFormat("@[{0}::{1}]", radioPackage.Checked ? "$Package" : designMode ? "$Project" : "User", parameter.Name.Replace("::", "__"));
+					body.AppendFormat("@[{0}::{1}]", radioPackage.Checked ? "User" : designMode ? "$Project" : "$Package", parameter.Name.Replace("::", "__"));
 				else
 					body.AppendFormat("\"{0}\"", parameter.Value);
 

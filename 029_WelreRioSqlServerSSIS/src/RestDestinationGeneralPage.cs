@@ -548,12 +548,12 @@ namespace WelreRio.SqlServer.SSIS
       _pCtrl.ClearParameters();
 
       WelreRio.Rest.Configuration.Action _action = GetActiveAction();
-      // _params is null when the action has no User parameters; the check below stops Count from
-      // being called on it in that case.
-      WelreRio.Rest.Configuration.UserParameter[] _params = _action.User?.Where(p => string.IsNullOrEmpty(p.External)).ToArray();
+      // _params is null when there is no action or it has no User parameters; the check below
+      // stops Count from being called on it in that case.
+      WelreRio.Rest.Configuration.UserParameter[] _params = _action?.User?.Where(p => string.IsNullOrEmpty(p.External)).ToArray();
 
       _pCtrl.LoadDefaultAndRequiredParameters(_params, false);
-      if (_action.User != null && _params.Count() != _action.User.Count())
+      if (_action?.User != null && _params.Count() != _action.User.Count())
       {
         WelreRio.Rest.ResourceManager _resource = (WelreRio.Rest.ResourceManager)GetResourceManager();
         WelreRio.Rest.Configuration.UserParameter[] _externalParameters;

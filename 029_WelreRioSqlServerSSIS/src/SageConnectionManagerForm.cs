@@ -63,7 +63,14 @@ namespace WelreRio.SqlServer.SSIS
 				independentConnection.Connect();
 			});
 			testTask.Start();
-			await testTask;
+			try
+			{
+				await testTask;
+			}
+			catch (Exception ex)
+			{
+				UtilsUI.ShowException(ex.Message);
+			}
 		}
 
 		private void LoadProps()

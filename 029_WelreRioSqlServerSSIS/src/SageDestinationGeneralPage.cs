@@ -265,9 +265,9 @@ namespace WelreRio.SqlServer.SSIS
                 UpdateConnectionList();
                 comboBoxConnection.SelectedItem = Connection;
 
-                // Selection is by the enum's name, so this finds an entry only where the item text
-                // matches an ActionTypes name exactly.
-                comboBoxAction.SelectedItem = Action.ToString();
+                // Selection is by the enum's position, so the item order has to match
+                // SageDestination.ActionTypes.
+                comboBoxAction.SelectedIndex = (int)Action;
 
                 // Tables are refilled before selection so that the stored table name can be
                 // matched against the fresh list.

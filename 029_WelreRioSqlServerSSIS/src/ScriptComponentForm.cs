@@ -273,7 +273,7 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						if(doc.DocumentElement.GetAttribute(@"CCID") != host_.ComponentMetaData.ComponentClassID)
 						{
-							doc.DocumentElement.SetAttribute(@"CCID", "WelreRio.SqlServer.SSIS.ScriptComponentPlusSource");
+							doc.DocumentElement.SetAttribute(@"CCID", host_.ComponentMetaData.ComponentClassID);
 						}
 					}
 					else

@@ -486,7 +486,6 @@ namespace WelreRio.SqlServer.SSIS
           try
           {
             // load new content
-            loadDoc.DocumentElement.SetAttribute("Language", null, scriptpath);
             task.LoadFromXML(loadDoc.DocumentElement, null);
 
             // A load that ends in any state other than Loaded counts as failed and goes to the
@@ -495,6 +494,8 @@ namespace WelreRio.SqlServer.SSIS
             {
               throw new ApplicationException(Res.ScriptTaskPlus.VSTAScriptFailedToLoad);
             }
+
+            task.ScriptLink = scriptpath;
 
             RefreshUI();
           }

@@ -566,6 +566,8 @@ namespace WelreRio.SqlServer.SSIS
 
                         }
 
+                        if (cmbSessionHeader.Items.Count == 0)
+                            cmbSessionHeader.Items.AddRange(GetVariables(false, null));
                         cmbSessionHeader.SelectedItem = PropSessionHeader;
                         break;
                 }

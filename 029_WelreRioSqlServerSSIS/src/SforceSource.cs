@@ -168,7 +168,8 @@ namespace WelreRio.SqlServer.SSIS
 							new string[]{ 
 								GetInputType().ToString(),
 								GetTableOrView(),
-								GetSoqlStatement()
+								GetSoqlStatement(),
+								GetCustomObject()
 							});
 
 						if (rdInputObject.Checked)
@@ -188,7 +189,8 @@ namespace WelreRio.SqlServer.SSIS
 							new string[]{ 
 								GetInputType().ToString(),
 								GetTableOrView(),
-								GetSoqlStatement()
+								GetSoqlStatement(),
+								GetCustomObject()
 							});
 						// Any difference in the joined snapshot forces column metadata to be
 						// rebuilt and the preview to be reset.

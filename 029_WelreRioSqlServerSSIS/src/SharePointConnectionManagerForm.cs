@@ -527,10 +527,11 @@ namespace WelreRio.SqlServer.SSIS
 		private async void btnDefFolder_Click(object sender, EventArgs e)
 		{
 			string userDomain = this.txtServerUserName.Text;
+			WelreRio.SharePoint.Connection independentConnection = null;
 			try
 			{
 				this.StoreProps();
-				WelreRio.SharePoint.Connection independentConnection = (WelreRio.SharePoint.Connection)UtilsUI.AcquireIndependentConnection(this.ConnectionManager);
+				independentConnection = (WelreRio.SharePoint.Connection)UtilsUI.AcquireIndependentConnection(this.ConnectionManager);
 				independentConnection.ConnectionString = base.m_connection.m_connectionString;
 				await Task.Run(delegate
 				{
@@ -550,6 +551,7 @@ namespace WelreRio.SqlServer.SSIS
 				// Puts back the user name typed before the click, whatever the folder picker or
 				// connect step did to the box.
 				this.txtServerUserName.Text = userDomain;
+				((BaseConnection)independentConnection)?.Close();
 			}
 		}
 

@@ -785,7 +785,9 @@ namespace WelreRio.SqlServer.SSIS
             m_connection.Pipelining = m_pipelining.Checked;
             m_connection.Chunking = m_chunking.Checked;
             m_connection.ProxyHost = m_proxyHost.Text;
-            m_connection.ProxyPort = Convert.ToInt32(m_proxyPort.Text);
+            int proxyPort;
+            int.TryParse(m_proxyPort.Text, out proxyPort);
+            m_connection.ProxyPort = proxyPort;
             m_connection.ProxyUser = m_proxyUser.Text;
             m_connection.ProxyPassword = m_proxyPassword.Text;
 

@@ -240,7 +240,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
             }
 
-            if (_ostConfig.OutputFlows.Count > 0)
+            if (_cmbOutputFlows.Items.Count > 0)
             {
                 _cmbOutputFlows.SelectedIndex = 0;
                 BindOutputColumns((TableDifference.Configuration.OutputFlow)_cmbOutputFlows.SelectedItem);

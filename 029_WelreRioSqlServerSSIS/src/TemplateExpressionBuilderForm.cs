@@ -269,7 +269,7 @@ namespace WelreRio.SqlServer.SSIS
 			foreach (string key in jd.Keys)
 			{
 				LitJson.JsonData jd2 = jd[key];
-				if (DetectResultPath(jd2, string.Format("{0}.{1}", path, key)))
+				if (jd2 != null && DetectResultPath(jd2, string.Format("{0}.{1}", path, key)))
 				{
 					return true;
 				}

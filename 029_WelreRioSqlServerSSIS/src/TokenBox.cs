@@ -43,7 +43,7 @@ namespace WelreRio.SqlServer.SSIS
             // the store type back to file.
             mcboFileOrId.TextChanged += delegate
             {
-                if (mIgnoreTextChanged)
+                if (mIgnoreTextChanged || mcboFileOrId.SelectedIndex != -1)
                     return;
                 TokenStoreType = Constants.FileTokenType;
             };

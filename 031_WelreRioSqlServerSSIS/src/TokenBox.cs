@@ -178,10 +178,11 @@ namespace WelreRio.SqlServer.SSIS
 
         private void comboBox1_TextChanged(object sender, EventArgs e)
         {
-            if (inComboChange)
+            if (inComboChange || comboBox1.SelectedIndex != -1)
                 return;
 
-            // Any hand edit of the text is treated as a file path.
+            // Any hand edit of the text is treated as a file path; picking a command item is not
+            // one.
             TokenStoreType = Connection.Consts.TokenStoreFile;
         }
 

@@ -155,5 +155,27 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Contains((string)System.Xml.Linq.XDocument.Load(file).Descendants("Property").Single(p => (string)p.Attribute("Name") == "Action").Attribute("Value"), new[] { "2", "Delete" });
             File.Delete(file);
         }
+
+        // The token box of the IMAP, Exchange and Salesforce forms: picking its "Database..." command and cancelling the
+        // dialog keeps the stored database token; the command's text is no hand-typed file path.
+        [Fact]
+        public void TokenBoxKeepsTheDatabaseTokenWhenItsDatabaseDialogIsCancelled()
+        {
+            using (var form = new Form())
+            {
+                var box = new TokenBox { TokenStoreType = "Database", FileOrId = "token1 (db.local)" };
+                form.Controls.Add(box);
+                form.Show();
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "SelectDatabaseToken").ToList().ForEach(f => f.Close());
+                timer.Start();
+                ((ComboBox)All(box).Single(c => c is ComboBox)).SelectedIndex = 2;
+                Application.DoEvents();
+                timer.Dispose();
+
+                Assert.Equal("Database", box.TokenStoreType);
+                Assert.Equal("token1 (db.local)", box.FileOrId);
+            }
+        }
     }
 }

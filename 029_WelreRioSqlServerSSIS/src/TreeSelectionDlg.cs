@@ -138,6 +138,8 @@ namespace WelreRio.SqlServer.SSIS
                         this.searchView.Items[0].Focused = true;
                     }
                 }
+
+                EnableSelect(this.SelectedPath);
             };
         }
         #endregion Constructors

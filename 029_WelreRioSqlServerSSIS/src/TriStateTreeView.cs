@@ -105,7 +105,7 @@ namespace WelreRio.SqlServer.SSIS
             base.OnKeyDown(e);
 
             // Space toggles the selected node, just as a click on its box does.
-            if (e.KeyCode == Keys.Space)
+            if (e.KeyCode == Keys.Space && this.SelectedNode != null)
                 CheckNode(this.SelectedNode);
         }
 

@@ -95,9 +95,9 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			base.OnKeyDown(e);
 
-			if (e.KeyCode == Keys.Space)
+			// With no node selected, e.g. in an empty tree, Space does nothing.
+			if (e.KeyCode == Keys.Space && this.SelectedNode != null)
 			{
-				// SelectedNode may be null when no node is selected.
 				OnUpdateCheckBoxState(this.SelectedNode);
 			}
 		}

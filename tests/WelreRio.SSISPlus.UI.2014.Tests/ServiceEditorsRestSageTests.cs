@@ -177,5 +177,23 @@ namespace WelreRio.SSISPlus.UI.Tests
                 Assert.Equal("token1 (db.local)", box.FileOrId);
             }
         }
+
+        // The parameters grid of the REST pages: the link cell of the blank row for a new parameter removes nothing, as that
+        // row is not committed, instead of throwing.
+        [Fact]
+        public void RestParametersGridKeepsItsBlankNewRowWhenItsLinkIsClicked()
+        {
+            using (var form = new Form())
+            {
+                var parameters = new WelreRio.SqlServer.SSIS.UI.Rest.ParametersUserControl();
+                form.Controls.Add(parameters);
+                form.Show();
+                Application.DoEvents();
+                var grid = (DataGridView)All(parameters).Single(c => c.Name == "dgvParameters");
+                typeof(DataGridView).GetMethod("OnCellContentClick", Any).Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns["colOpenEditorParameters"].Index, grid.NewRowIndex) });
+
+                Assert.Equal(1, grid.Rows.Count);
+            }
+        }
     }
 }

@@ -362,7 +362,7 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			{
 				// Names are compared exactly here, without trimming. FindParameterRow trims both
 				// sides.
-				if (row.Cells["colParameter"].Value.ToString() == paramName)
+				if (!row.IsNewRow && Convert.ToString(row.Cells["colParameter"].Value) == paramName)
 				{
 					AssignPropertyToCell(row.Cells["colParameterValue"], value);
 					return;
@@ -1112,7 +1112,7 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 		{
 			if (e.RowIndex < 0) return;
 
-			if (e.ColumnIndex == colActionValue.Index)
+			if (e.ColumnIndex == colActionValue.Index && !dataGridViewParameters.Rows[e.RowIndex].IsNewRow)
 				dataGridViewParameters.Rows.RemoveAt(e.RowIndex);
 		}
 

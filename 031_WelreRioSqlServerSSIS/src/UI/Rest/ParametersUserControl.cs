@@ -1272,8 +1272,8 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 				return;
 			}
 
-			// A click on the link column removes the whole row.
-			if (e.ColumnIndex == colOpenEditorParameters.Index)
+			// A click on the link column removes the whole row; the blank new row is not committed and stays.
+			if (e.ColumnIndex == colOpenEditorParameters.Index && !dgvParameters.Rows[e.RowIndex].IsNewRow)
 			{
 				dgvParameters.Rows.RemoveAt(e.RowIndex);
 			}

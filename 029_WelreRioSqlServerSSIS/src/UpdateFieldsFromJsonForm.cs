@@ -183,12 +183,11 @@ namespace WelreRio.SqlServer.SSIS
 				if (warning == DialogResult.Cancel)
 					return;
 				if (warning == DialogResult.Yes) {
-					// This assumes resourceFields is non-null whenever preserved fields exist,
-					// which holds because preserved fields only come from a non-null
-					// resourceFields.
-					List<Field> newResourceFields = new List<Field>(resourceFields);
+					// This assumes the result is non-null whenever preserved fields exist,
+					// which holds because the analysis sets both before Apply is shown.
+					List<Field> newResourceFields = new List<Field>(_updatedFields);
 					newResourceFields.AddRange(preservedResourceFields);
-					resourceFields = newResourceFields.ToArray();
+					_updatedFields = newResourceFields.ToArray();
 				}
 			}
 			DialogResult = DialogResult.OK;

@@ -199,7 +199,8 @@ namespace WelreRio.SqlServer.SSIS
 
         private void buttonAccept_Click(object sender, EventArgs e)
         {
-            // Cancel leaves the dialog open. No closes it without touching resourceFields.
+            // Cancel leaves the dialog open. Yes adds the unused fields to the result; No closes it
+            // without them.
             if (unusedFields.Count > 0)
             {
                 DialogResult result = MessageBox.Show(String.Format(Res.CustomRestConfig.UpdateFieldsFromJsonForm_PreservingResourceFields_1P, unusedFields.Count), _S.A.ha(-1439869899), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
@@ -208,9 +209,9 @@ namespace WelreRio.SqlServer.SSIS
 
                 if (result == DialogResult.Yes)
                 {
-                    List<Field> keptFields = new List<Field>(resourceFields);
+                    List<Field> keptFields = new List<Field>(resultFields);
                     keptFields.AddRange(unusedFields);
-                    resourceFields = keptFields.ToArray();
+                    resultFields = keptFields.ToArray();
                 }
             }
 

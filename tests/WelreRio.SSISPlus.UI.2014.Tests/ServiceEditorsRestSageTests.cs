@@ -195,5 +195,42 @@ namespace WelreRio.SSISPlus.UI.Tests
                 Assert.Equal(1, grid.Rows.Count);
             }
         }
+
+        // The REST configuration's fields-from-JSON dialog: a resource field that the sample lacks stays in the result
+        // handed back when the user answers Yes to keeping it.
+        [Fact]
+        public void FieldsFromJsonDialogKeepsTheUnusedResourceFieldsWhenAskedTo()
+        {
+            using (var dialog = new UpdateFieldsFromJsonForm { ResourceFields = new[] { new WelreRio.Rest.Configuration.Field { Name = "old" } } })
+            {
+                bool started = false;
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                    if (box != null)
+                    {
+                        box.DialogResult = DialogResult.Yes;
+                        return;
+                    }
+                    if (started || !dialog.Visible)
+                        return;
+                    started = true;
+                    ((Control)dialog.GetType().GetField("editBoxInput", Any).GetValue(dialog)).Text = "{\"id\": 1}";
+                    // clicked after this tick returns, so that the timer ticks again while the question is shown
+                    dialog.BeginInvoke(new Action(() =>
+                    {
+                        ((Button)dialog.GetType().GetField("buttonAnalyze", Any).GetValue(dialog)).PerformClick();
+                        ((Button)dialog.GetType().GetField("buttonAccept", Any).GetValue(dialog)).PerformClick();
+                    }));
+                };
+                timer.Start();
+                DialogResult result = dialog.ShowDialog();
+                timer.Dispose();
+
+                Assert.Equal(DialogResult.OK, result);
+                Assert.Equal(new[] { "id", "old" }, dialog.ResultFields.Select(f => f.Name));
+            }
+        }
     }
 }

@@ -58,9 +58,9 @@ namespace WelreRio.SqlServer.SSIS
 			richTextBoxDocs.Text = obj.Documentation;
 			textBoxExpression.Text = obj.Editor;
 			if(EnumerableVisible) {
-				// This shows whether the value was specified, not the enumerable value itself.
+				// This shows the enumerable value, treating an unspecified value as false.
 				// ApplyEdits writes the same choice to both, so they stay in step.
-				comboBoxEnumerable.SelectedItem = obj.EnumerableSpecified;
+				comboBoxEnumerable.SelectedItem = obj.EnumerableSpecified && obj.Enumerable;
 			}
 		}
 

@@ -44,7 +44,7 @@ namespace WelreRio.SqlServer.SSIS
             expressionTextBoxEditor.Text = userParameter.Editor;
 
             if (EnumerableVisible)
-                comboBoxEnumerable.SelectedItem = userParameter.EnumerableSpecified;
+                comboBoxEnumerable.SelectedItem = userParameter.EnumerableSpecified && userParameter.Enumerable;
         }
 
         public override void ApplyEdits()

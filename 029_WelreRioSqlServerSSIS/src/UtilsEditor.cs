@@ -45,7 +45,7 @@ namespace WelreRio.SqlServer.SSIS
                 this.component = component;
                 // The context container is tried as the designer host first; the service lookup is
                 // only a fallback when that cast gives null.
-                this.idh = (IDesignerHost) context.Container;
+                this.idh = context.Container as IDesignerHost;
                 if (this.idh == null)
                 {
                     this.idh = (IDesignerHost) context.GetService(typeof(System.ComponentModel.Design.IDesignerHost));

@@ -45,7 +45,7 @@ namespace WelreRio.SqlServer.SSIS
                 this.m_pc = pc;
                 // The context's container is tried first as the designer host; the service lookup
                 // is used only when the container cast gives null.
-                m_dh = (IDesignerHost)context.Container;
+                m_dh = context.Container as IDesignerHost;
                 if (m_dh == null)
                     m_dh = (IDesignerHost)context.GetService(typeof(IDesignerHost));
                 var designer = (Microsoft.DataTransformationServices.Design.DtsComponentDesigner)m_dh.GetDesigner(m_pc);

@@ -71,11 +71,11 @@ namespace WelreRio.SqlServer.SSIS
                         switch (usageType)
                         {
                             case DTSUsageType.UT_READONLY:
-                                base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {0}() As {1}\n    Get\n        Return {2}\n    End Get\nEnd Property", new object[] { columnSymbol, this.GetScriptDataTypeName(inputColumn.DataType), i, this.ConvertPipelineBufferValueToScriptType(inputColumn.DataType, i) }));
+                                base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {0}() As {1}\n    Get\n        Return {3}\n    End Get\nEnd Property", new object[] { columnSymbol, this.GetScriptDataTypeName(inputColumn.DataType), i, this.ConvertPipelineBufferValueToScriptType(inputColumn.DataType, i) }));
                                 break;
 
                             case DTSUsageType.UT_READWRITE:
-                                base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public Property {0}() As {1}\n    Get\n        Return {2}\n    End Get\n    Set(ByVal value As {1})\n        If value Is Nothing Then\n            {3}\n        Else\n            Row.Column{4} = value\n        End If\n    End Set\nEnd Property", new object[] { columnSymbol, this.GetScriptDataTypeName(inputColumn.DataType), i, this.ConvertPipelineBufferValueToScriptType(inputColumn.DataType, i), Res.ScriptComponentPlus.Invalid_SetIsNull_False }));
+                                base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public Property {0}() As {1}\n    Get\n        Return {3}\n    End Get\n    Set(ByVal value As {1})\n        If value Is Nothing Then\n            {4}\n        Else\n            Row.Column{2} = value\n        End If\n    End Set\nEnd Property", new object[] { columnSymbol, this.GetScriptDataTypeName(inputColumn.DataType), i, this.ConvertPipelineBufferValueToScriptType(inputColumn.DataType, i), Res.ScriptComponentPlus.Invalid_SetIsNull_False }));
                                 break;
                         }
                         // The separator goes in only when a name is already present. The list
@@ -88,7 +88,7 @@ namespace WelreRio.SqlServer.SSIS
                         columnNames = columnNames + string.Format("{0}", new object[] { inputColumn.Name });
                     }
                 }
-                base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property IsNull({0} As String) As Boolean\n    Get\n        Select Case {0}\n{1}\n        Case Else\n            Return True\n        End Select\n    End Get\nEnd Property", columnNames));
+                base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property IsNull({0} As String) As Boolean\n    Get\n        Select Case {0}\n{1}\n        Case Else\n            Return True\n        End Select\n    End Get\nEnd Property", "columnName", columnNames));
                 // The input column names have already been emitted, so the list starts again for
                 // the output columns of this input.
                 columnNames = string.Empty;
@@ -110,7 +110,7 @@ namespace WelreRio.SqlServer.SSIS
                             {
                                 // Output columns sit after the input columns. With 3 input
                                 // columns, output column j = 0 maps to buffer column 3.
-                                base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public Property {0}() As {1}\n    Get\n        Return {2}\n    End Get\n    Set(ByVal value As {1})\n        If value Is Nothing Then\n            {3}\n        Else\n            Row.Column{4} = value\n        End If\n    End Set\nEnd Property", new object[] { outputColumnSymbol, this.GetScriptDataTypeName(outputColumn.DataType), count + j, this.ConvertPipelineBufferValueToScriptType(outputColumn.DataType, count + j), Res.ScriptComponentPlus.Invalid_SetIsNull_False }));
+                                base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public Property {0}() As {1}\n    Get\n        Return {3}\n    End Get\n    Set(ByVal value As {1})\n        If value Is Nothing Then\n            {4}\n        Else\n            Row.Column{2} = value\n        End If\n    End Set\nEnd Property", new object[] { outputColumnSymbol, this.GetScriptDataTypeName(outputColumn.DataType), count + j, this.ConvertPipelineBufferValueToScriptType(outputColumn.DataType, count + j), Res.ScriptComponentPlus.Invalid_SetIsNull_False }));
                             }
                             else
                             {
@@ -136,7 +136,7 @@ namespace WelreRio.SqlServer.SSIS
                         }
                     }
                 }
-                base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property IsNull({0} As String) As Boolean\n    Get\n        Select Case {0}\n{1}\n            Case Else\n                Return True\n            End Select\n    End Get\nEnd Property", new object[] { columnNames }));
+                base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property IsNull({0} As String) As Boolean\n    Get\n        Select Case {0}\n{1}\n            Case Else\n                Return True\n            End Select\n    End Get\nEnd Property", new object[] { "columnName", columnNames }));
                 base.AddSnippet("End If");
                 base.AddSnippet("End Sub");
             }
@@ -147,9 +147,9 @@ namespace WelreRio.SqlServer.SSIS
                 if (asyncOutput.SynchronousInputID == 0)
                 {
                     string asyncSymbol = base.MakeSymbolName(asyncOutput.Name);
-                    base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public Sub Reset{0}()\nIf outputBuffers.TryGetValue({1}, bufferOut) Then", new object[] { asyncSymbol, string.Empty, string.Empty }));
+                    base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public Sub Reset{0}()\nIf outputBuffers.TryGetValue({0}, bufferOut) Then", new object[] { asyncSymbol, string.Empty, string.Empty }));
                     string asyncColumnNames = string.Empty;
-                    base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property IsNull({0} As String) As Boolean\n    Get\n        Select Case {0}\n{1}\n        Case Else\n            Return True\n        End Select\n    End Get\nEnd Property", asyncColumnNames));
+                    base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property IsNull({0} As String) As Boolean\n    Get\n        Select Case {0}\n{1}\n        Case Else\n            Return True\n        End Select\n    End Get\nEnd Property", "columnName", asyncColumnNames));
                     IDTSOutputColumnCollection100 asyncColumnCollection = asyncOutput.OutputColumnCollection;
                     // Asynchronous columns are numbered from zero within their own buffer, with no
                     // input offset.
@@ -159,7 +159,7 @@ namespace WelreRio.SqlServer.SSIS
                         string asyncColumnSymbol = base.MakeSymbolName(asyncColumn.Name);
                         if (base.IsBlobColumnType(asyncColumn.DataType))
                         {
-                            base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {0}() As {1}\n    Get\n        Return {2}\n    End Get\nEnd Property", new object[] { asyncColumnSymbol, this.GetScriptDataTypeName(asyncColumn.DataType), k, this.ConvertPipelineBufferValueToScriptType(asyncColumn.DataType, k) }));
+                            base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property {0}() As {1}\n    Get\n        Return {3}\n    End Get\nEnd Property", new object[] { asyncColumnSymbol, this.GetScriptDataTypeName(asyncColumn.DataType), k, this.ConvertPipelineBufferValueToScriptType(asyncColumn.DataType, k) }));
                         }
                         else
                         {
@@ -173,7 +173,7 @@ namespace WelreRio.SqlServer.SSIS
                         }
                         asyncColumnNames = asyncColumnNames + string.Format("{0}", new object[] { asyncColumn.Name });
                     }
-                    base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property IsNull({0} As String) As Boolean\n    Get\n        Select Case {0}\n{1}\n            Case Else\n                Return True\n            End Select\n    End Get\nEnd Property", new object[] { asyncColumnNames }));
+                    base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "Public ReadOnly Property IsNull({0} As String) As Boolean\n    Get\n        Select Case {0}\n{1}\n            Case Else\n                Return True\n            End Select\n    End Get\nEnd Property", new object[] { "columnName", asyncColumnNames }));
                     base.AddSnippet("End If");
                     base.AddSnippet("End Sub");
                 }
@@ -290,7 +290,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (asyncOutput.SynchronousInputID == 0)
                     {
                         string asyncSymbol = base.MakeSymbolName(asyncOutput.Name);
-                        base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "outputBuffer{0} = OutputBuffer(\"{1}\")", new object[] { asyncSymbol }));
+                        base.AddSnippet(string.Format(CultureInfo.InvariantCulture, "outputBuffer{0} = OutputBuffer(\"{1}\")", new object[] { asyncSymbol, asyncOutput.Name }));
                     }
                 }
                 base.AddSnippet("End Sub");
@@ -416,7 +416,7 @@ namespace WelreRio.SqlServer.SSIS
                         // to find an entry.
                         vbScriptTypeMap.Add(global::Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I2, "Int16");
                         vbScriptTypeMap.Add(global::Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I4, "Int32");
-                        vbScriptTypeMap.Add(global::Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_R4, "Float");
+                        vbScriptTypeMap.Add(global::Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_R4, "Single");
                         vbScriptTypeMap.Add(global::Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_R8, "Double");
                         vbScriptTypeMap.Add(global::Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_CY, "Decimal");
                         vbScriptTypeMap.Add(global::Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_FILETIME, "DateTime");
@@ -444,7 +444,7 @@ namespace WelreRio.SqlServer.SSIS
                         // DT_IMAGE has a script type here but no entry in vbConvertMap, so its
                         // reads use DirectCast.
                         vbScriptTypeMap.Add(global::Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_IMAGE, "String");
-                        vbScriptTypeMap.Add(global::Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_BYTES, "Byte[]");
+                        vbScriptTypeMap.Add(global::Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_BYTES, "Byte()");
                     }
                 }
             }

@@ -87,8 +87,8 @@ namespace WelreRio.SqlServer.SSIS
         #region Control EventHandlers
         private void DataViewMap_CellValueChanged(object sender, System.Windows.Forms.DataGridViewCellEventArgs e)
         {
-            // Row index -1 is the header row; only edits in column 2 mark the step as changed.
-            if (e.RowIndex != -1 && e.ColumnIndex == 2)
+            // Row index -1 is the header row; only edits in column 1 mark the step as changed.
+            if (e.RowIndex != -1 && e.ColumnIndex == 1)
             {
                 StepDataChanged();
             }

@@ -74,7 +74,7 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     break;
                 case DataFileSource.DataFileSourceType.Variable:
-                    if (cmbVariable.SelectedIndex == -1)
+                    if (cmbVariable.SelectedIndex == -1 || Res.Common.EmptyVariable.Equals(cmbVariable.SelectedItem))
                     {
                         message = Res.XmlSource.SourceVariableNotSelected;
                         return PageValidationStatus.Error;

@@ -73,11 +73,12 @@ namespace WelreRio.SqlServer.SSIS
 
 		/// <summary>
 		/// Checks run in order and stop at the first failure, so only one message is shown.
-		/// CompressionLevel is required only when compressing.
+		/// CompressionLevel is required only when compressing to a format that offers a level.
 		/// </summary>
 		public void OnValidate(ref bool isValid, ref string message)
 		{
 			if(zipNode.Action == System.IO.Compression.CompressionMode.Compress &&
+				(zipNode.CompressionType == ZipTask.CompressionTypes.Zip || zipNode.CompressionType == ZipTask.CompressionTypes.Both) &&
 				string.IsNullOrEmpty(zipNode.CompressionLevel))
 			{
 				isValid = false;
@@ -391,10 +392,10 @@ namespace WelreRio.SqlServer.SSIS
 								filteredColl.Add(origColl.Find("Password", false));
 								break;
 						}
-						filteredColl.Add(origColl.Find("IncludeSubFolders", false));
+						filteredColl.Add(origColl.Find("IncludeSubfolders", false));
 						break;
 					case CompressionMode.Compress:
-						filteredColl.Add(origColl.Find("IncludeSubFolders", false));
+						filteredColl.Add(origColl.Find("IncludeSubfolders", false));
 						switch (CompressionType)
 						{
 							case ZipTask.CompressionTypes.Zip:
@@ -479,8 +480,8 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						m_compressionType = value;
 						// Compression levels and passwords differ per archive format, so both are
-						// cleared when the format changes. OnValidate then rejects compress mode
-						// until a new level is picked.
+						// cleared when the format changes. OnValidate then rejects compressing to
+						// Zip or Both until a new level is picked.
 						CompressionLevel = string.Empty;
 						Password = string.Empty;
 					}

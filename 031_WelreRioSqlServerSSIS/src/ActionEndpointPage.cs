@@ -218,6 +218,10 @@ namespace WelreRio.SqlServer.SSIS
 		{
             Field[] fields = GetInitialFieldsForSample(resource);
 
+            List<KeyValuePair<Field, Field[]>> savedComponents = new List<KeyValuePair<Field, Field[]>>();
+            SaveComponents(fields, savedComponents);
+            try
+            {
             fields = RemoveReadOnlyFields(fields);
 
             // No writable fields means no sample; the test form gets null SampleJson.
@@ -238,7 +242,29 @@ namespace WelreRio.SqlServer.SSIS
                 // it's ok, yet do not know why this exception is raised  on some cases
                 return null;
             }
+            }
+            finally
+            {
+                foreach (KeyValuePair<Field, Field[]> saved in savedComponents)
+                {
+                    saved.Key.Component = saved.Value;
+                }
+            }
 		}
+
+        private static void SaveComponents(Field[] fields, List<KeyValuePair<Field, Field[]>> saved)
+        {
+            if (fields == null)
+            {
+                return;
+            }
+
+            foreach (Field field in fields)
+            {
+                saved.Add(new KeyValuePair<Field, Field[]>(field, field.Component));
+                SaveComponents(field.Component, saved);
+            }
+        }
 
         /// <summary>
         /// Order is template resource fields, then components of the template field of the same

@@ -19,7 +19,7 @@ namespace WelreRio.SqlServer.SSIS
             if (m.Msg >= 0x201 && m.Msg <= 0x209)
             {
                 // LParam packs the client x and y coordinates of the click.
-                Point point = new Point(m.LParam.ToInt32());
+                Point point = new Point(unchecked((int)m.LParam.ToInt64()));
                 switch (HitTest(point).Location)
                 {
                     case ListViewHitTestLocations.None:

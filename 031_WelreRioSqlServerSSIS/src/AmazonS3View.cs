@@ -186,7 +186,8 @@ namespace WelreRio.SqlServer.SSIS
 			if
 			(
 				changedItem.PropertyDescriptor.Name.Equals("Remote") ||
-				changedItem.PropertyDescriptor.Name.Equals("NewName")
+				changedItem.PropertyDescriptor.Name.Equals("NewName") ||
+				changedItem.PropertyDescriptor.Name.Equals("ContentType")
 			)
 				if (changedItem.Value.Equals(Res.Common.ValueEnter))
 			{
@@ -982,7 +983,7 @@ namespace WelreRio.SqlServer.SSIS
 						ret.Add(LocalFilter);
 						break;
 					case AmazonS3Task.ActionTypes.ReceiveFile:
-						ret.Add(all.Find("Local", false));
+						ret.Add(all.Find("IsRemoteVariable", false));
 						ret.Add(Local);
 						ret.Add(all.Find("AmazonS3Connection", false));
 						ret.Add(Remote);
@@ -1005,6 +1006,7 @@ namespace WelreRio.SqlServer.SSIS
 					case AmazonS3Task.ActionTypes.RenameRemoteFile:
 						PropertyDescriptor OldName = IsOldNameVariable ? all.Find("OldNameVariable", false) : all.Find("OldName", false);
 						PropertyDescriptor NewName = IsNewNameVariable ? all.Find("NewNameVariable", false) : all.Find("NewName", false);
+						ret.Add(all.Find("AmazonS3Connection", false));
 						ret.Add(all.Find("IsOldNameVariable", false));
 						ret.Add(OldName);
 						ret.Add(all.Find("IsNewNameVariable", false));

@@ -163,6 +163,17 @@ namespace WelreRio.SSISPlus.UI.Tests
             AssertWrittenBack(host, file, before, "RemoveSource", "True");
         }
 
+        /// <summary>A new Amazon S3 rename task: its grid offers the connection that its validation asks for, and OK writes it back.</summary>
+        [Fact]
+        public void AmazonS3RenameEditorTakesTheConnection()
+        {
+            string file = WritePackage("AmazonS3Task", "<Property Name=\"Action\" Value=\"RenameRemoteFile\" /><Property Name=\"Local\" Value=\"k1\" /><Property Name=\"Remote\" Value=\"k2\" />");
+            EditorHost host = EditorHost.Load(file, "T");
+            var before = host.Snapshot();
+            EditAndCommit(host, (node, properties) => properties["AmazonS3Connection"].SetValue(node, "s3"));
+            AssertWrittenBack(host, file, before, "AmazonS3Connection", "s3");
+        }
+
         /// <summary>The editor's changes, saved into the package file, hold the task property's new value.</summary>
         static void AssertWrittenBack(EditorHost host, string file, Dictionary<string, string> before, string taskProperty, string value)
         {

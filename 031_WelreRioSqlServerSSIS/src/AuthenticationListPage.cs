@@ -114,12 +114,7 @@ namespace WelreRio.SqlServer.SSIS
             this.comboBoxWhat2Add.FormattingEnabled = true;
             this.comboBoxWhat2Add.ItemHeight = 13;
             this.comboBoxWhat2Add.Items.AddRange(new object[] {
-            Res.CustomRestConfig.UI_Strings.ValueType_String,
-            Res.CustomRestConfig.UI_Strings.ValueType_Number,
-            Res.CustomRestConfig.UI_Strings.ValueType_DateTime,
-            Res.CustomRestConfig.UI_Strings.ValueType_Boolean,
-            Res.CustomRestConfig.UI_Strings.ValueType_Object,
-            Res.CustomRestConfig.UI_Strings.ValueType_Array,
+            "(no template)",
             "Basic",
             "OAuth",
             "OAuth 2.0 Resource Owner",

@@ -56,9 +56,9 @@ namespace WelreRio.SqlServer.SSIS
             base.OnLoad(e);
 
             // Every page gets the same minimum scroll size, taken from the second page's height,
-            // so at least two steps are needed to avoid an index error on load.
+            // or from the only page's height when the wizard has a single step.
             foreach (TabPage tp in wizardTabControl.TabPages)
-                tp.AutoScrollMinSize = new Size(wizardTabControl.Width, wizardTabControl.TabPages[1].Height);
+                tp.AutoScrollMinSize = new Size(wizardTabControl.Width, wizardTabControl.TabPages[Math.Min(1, wizardTabControl.TabPages.Count - 1)].Height);
         }
 
         private void buttonHelp_Click(object sender, EventArgs e)

@@ -672,15 +672,14 @@ namespace WelreRio.SqlServer.SSIS
       }
 
       /// <summary>
-      /// Takes the text before the first ") " and returns its last word. For "CREATE TABLE
-      /// [dbo].[_cdc_states](\r\n..." followed by ") ON [PRIMARY]", the word before the first ") "
-      /// is the last column line, not the table name.
+      /// Takes the text before the first "(" after CREATE TABLE and returns its last word, which is
+      /// the table name, as in "CREATE TABLE [dbo].[_cdc_states](\r\n...".
       /// </summary>
       private string ExtractTable(string text)
       {
         // CREATE TABLE [dbo].[test2](\r\n [a] [varchar](255) NULL\r\n)
-        int pos = text.IndexOf(") ", StringComparison.Ordinal);
-        // A script with no ") " yields an empty name.
+        int pos = text.IndexOf("(", text.IndexOf("CREATE TABLE", StringComparison.OrdinalIgnoreCase) + 1, StringComparison.Ordinal);
+        // A script with no "(" yields an empty name.
         if (pos < 0)
           return string.Empty;
         text = text.Substring(0, pos);
@@ -691,7 +690,7 @@ namespace WelreRio.SqlServer.SSIS
         // A qualified name is split at its last dot and each part is unbracketed separately; a
         // name without a dot is returned as found.
         if (pos2 > 0)
-          return string.Format("{0}.{1}", CDCDbCommands.SQLServer.RemoveBracketsToQualifierIfNeeded(CDCDbCommands.SQLServer.RemoveBrackets(table.Substring(0, pos2 + 1))), CDCDbCommands.SQLServer.RemoveBracketsToQualifierIfNeeded(CDCDbCommands.SQLServer.RemoveBrackets(table.Substring(pos2 + 2))));
+          return string.Format("{0}.{1}", CDCDbCommands.SQLServer.RemoveBracketsToQualifierIfNeeded(CDCDbCommands.SQLServer.RemoveBrackets(table.Substring(0, pos2))), CDCDbCommands.SQLServer.RemoveBracketsToQualifierIfNeeded(CDCDbCommands.SQLServer.RemoveBrackets(table.Substring(pos2 + 1))));
         return table;
       }
       #endregion
@@ -733,21 +732,22 @@ namespace WelreRio.SqlServer.SSIS
             try
             {
               string query;
+              object[] args = new object[0];
 
               if (dbDriver == CDCHelper.DBType.PostgreSQL)
               {
-                query = "SELECT column_name FROM information_schema.columns WHERE table_catalog = {0}";
+                query = "SELECT table_schema || '.' || table_name FROM information_schema.tables WHERE table_catalog = {1} AND table_type = 'BASE TABLE'";
+                args = new object[] { Database };
               }
               else
               {
-                 query = "SELECT c.name + '.' + sc.name FROM sysobjects c INNER JOIN syscolumns sc ON c.id = sc.id WHERE c.xtype = 'U'";
+                 query = "SELECT SCHEMA_NAME(schema_id) + '.' + name FROM sys.tables ORDER BY 1";
               }
 
-              // The database name is formatted into the query text, which holds {0} only in the
-              // PostgreSQL branch.
-              foreach (DataRow dr in conn.ExecuteQueryMulti(string.Format(query, Database), new object[0], true))
+              // The database name is passed as a parameter, which only the PostgreSQL query takes.
+              foreach (DataRow dr in conn.ExecuteQueryMulti(query, args, true))
               {
-                tbs.Add(Convert.ToString(dr["matching_name"]));
+                tbs.Add(Convert.ToString(dr[0]));
               }
             }
             catch (Exception e)

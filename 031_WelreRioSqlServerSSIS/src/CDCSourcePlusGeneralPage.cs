@@ -355,7 +355,12 @@ namespace WelreRio.SqlServer.SSIS
             }
 
             // The database kind decides which message is shown and whether a slot is required.
-            var db = new DatabaseDetermine(GetDbConnection());
+            DbConnection connect = GetDbConnection();
+            var db = new DatabaseDetermine(connect);
+            if (connect != null)
+            {
+                connect.Dispose();
+            }
             if (string.IsNullOrEmpty(cmbTables.Text))
             {
                 errormsg = Res.CDCSourcePlus.CDCTableNotSpecified;

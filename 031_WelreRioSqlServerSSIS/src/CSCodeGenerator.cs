@@ -376,7 +376,7 @@ namespace WelreRio.SqlServer.SSIS
                     string inputEscaped = MakeEscapedName(input.Name);
                     AddSnippet(string.Format(CultureInfo.InvariantCulture
                         , @"
-        private IScriptBufferSource<{1}Buffer> _{0}BufferWrapper;"
+        private IScriptBufferSource<{1}Buffer> _{1}BufferWrapper;"
                         , inputEscaped, inputSymbol));
                 }
                 // The path count constant only matters when asynchronous outputs exist, so it is
@@ -440,11 +440,11 @@ namespace WelreRio.SqlServer.SSIS
                     string inputSymbol = MakeSymbolName(input.Name);
                     AddSnippet(string.Format(CultureInfo.InvariantCulture
                         , @"
-        public override void Input{0}_ProcessInput(Microsoft.SqlServer.Dts.Pipeline.InputBuffer Buffer)
+        public override void {0}_ProcessInput(Microsoft.SqlServer.Dts.Pipeline.InputBuffer Buffer)
         {{
             while (Buffer.NextRow())
             {{
-                Input{0}_ProcessInputRow(Buffer);
+                {0}_ProcessInputRow(Buffer);
             }}
         }}", inputSymbol));
                 }

@@ -64,7 +64,7 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Contains("if (buffer.IsNull(1))", codes[0]);
             Assert.Contains("_inputObjects[row].fullname = (String)row[1];", codes[0]);
             Assert.Contains("NotifyAddedRow(\"id\", \"full_name\");", codes[0]);
-            Assert.Contains("public override void Input" + input.Name.Replace(" ", "") + "_ProcessInput(", codes[1]);
+            Assert.Contains("public override void " + input.Name.Replace(" ", "") + "_ProcessInput(", codes[1]);
         }
 
         [Fact]

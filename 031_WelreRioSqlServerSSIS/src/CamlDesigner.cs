@@ -960,6 +960,8 @@ namespace WelreRio.SqlServer.SSIS
 							XmlElement fieldRefElement = (XmlElement) parentElement.SelectSingleNode("FieldRef");
 							if (fieldRefElement != null)
 								this.Field = fieldRefElement.GetAttribute("Name");
+							else
+								this.Field = String.Empty;
 							
 							XmlElement valueElement = (XmlElement) parentElement.SelectSingleNode("Value");
 							if (valueElement != null)
@@ -968,6 +970,11 @@ namespace WelreRio.SqlServer.SSIS
 								// InnerXml keeps any markup inside Value as it is, and Save writes
 								// it back out unescaped.
 								this.Value = valueElement.InnerXml;
+							}
+							else
+							{
+								this.FieldType = String.Empty;
+								this.Value = String.Empty;
 							}
 							break;
 						case ActionTypes.And:

@@ -64,7 +64,7 @@ namespace WelreRio.SqlServer.SSIS.Common
             // transformationDescriptionLabel
             // 
             this.transformationDescriptionLabel.AutoSize = true;
-            this.transformationDescriptionLabel.Location = new System.Drawing.Point(25, 157);
+            this.transformationDescriptionLabel.Location = new System.Drawing.Point(25, 244);
             this.transformationDescriptionLabel.MaximumSize = new System.Drawing.Size(428, 0);
             this.transformationDescriptionLabel.Name = "transformationDescriptionLabel";
             this.transformationDescriptionLabel.Size = new System.Drawing.Size(406, 34);
@@ -76,7 +76,7 @@ namespace WelreRio.SqlServer.SSIS.Common
             // destinationDescriptionLabel
             // 
             this.destinationDescriptionLabel.AutoSize = true;
-            this.destinationDescriptionLabel.Location = new System.Drawing.Point(25, 244);
+            this.destinationDescriptionLabel.Location = new System.Drawing.Point(25, 157);
             this.destinationDescriptionLabel.MaximumSize = new System.Drawing.Size(428, 0);
             this.destinationDescriptionLabel.Name = "destinationDescriptionLabel";
             this.destinationDescriptionLabel.Size = new System.Drawing.Size(408, 34);

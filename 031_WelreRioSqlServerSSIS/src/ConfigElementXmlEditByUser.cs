@@ -23,6 +23,7 @@ namespace WelreRio.SqlServer.SSIS
 
         public bool EditObjectAsXml(object o, string caption)
         {
+            isList = false;
             string s;
             if (!RunEditor(o, caption, out s))
                 return false;
@@ -43,8 +44,8 @@ namespace WelreRio.SqlServer.SSIS
 
         public bool EditListAsXml(List<T> list, string caption)
         {
-            // Set before the dialog opens so validation parses the text as List<T>; an instance
-            // used for a list then always validates as a list.
+            // Set before the dialog opens so validation parses the text as List<T>; each edit
+            // sets the mode it needs.
             isList = true;
             string s;
             if (!RunEditor(list, caption, out s))

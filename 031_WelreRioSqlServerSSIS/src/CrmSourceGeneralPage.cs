@@ -537,6 +537,12 @@ namespace WelreRio.SqlServer.SSIS
 
 			Connection = newConnection;
 
+			if (fetchDlg != null)
+			{
+				fetchDlg.Dispose();
+				fetchDlg = null;
+			}
+
 			groupBox2.Enabled = true;
 
 			refreshEntities();
@@ -586,8 +592,8 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				try
 				{
-					// The dialog keeps the connection it was first given; a later change of
-					// connection on this page does not reach it.
+					// The dialog keeps the connection it was first given; a change of
+					// connection on this page discards it so it is built again.
 					if (fetchDlg == null)
 					{
 						fetchDlg = new FetchBuildDlg();

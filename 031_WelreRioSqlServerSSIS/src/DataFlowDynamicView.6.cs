@@ -169,12 +169,12 @@ namespace WelreRio.SqlServer.SSIS
         get { return (bool)m_props["IsColumnsCountVariable"]; }
         set
         {
-          // Switching mode sets ColumnsCount to an empty string. The int getter then throws a
-          // FormatException until a number is entered.
+          // Switching to a variable sets ColumnsCount to an empty string. Switching back to a
+          // literal sets it to 0, so the int getter can read it.
           if (IsColumnsCountVariable != value)
           {
             m_props["IsColumnsCountVariable"] = value;
-            m_props["ColumnsCount"] = string.Empty;
+            m_props["ColumnsCount"] = value ? (object)string.Empty : 0;
           }
         }
       }

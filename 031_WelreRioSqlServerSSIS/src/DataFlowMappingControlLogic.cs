@@ -1157,7 +1157,8 @@ namespace WelreRio.SqlServer.SSIS
                     if (nameTwoPartCaseInsensitive != null)
                     {
                         var nameTwoPartUpper = nameTwoPartCaseInsensitive.ToUpper();
-                        dictionaryInColumnsTwoPartNameCase.Add(nameTwoPartCaseInsensitive, dataFlowObject);
+                        if (!dictionaryInColumnsTwoPartNameCase.ContainsKey(nameTwoPartCaseInsensitive))
+                            dictionaryInColumnsTwoPartNameCase.Add(nameTwoPartCaseInsensitive, dataFlowObject);
                         if (dictionaryExColumnsTwoPartNameCase.ContainsKey(nameTwoPartUpper))
                             twoPartFirstPickUnique = false;
                         else

@@ -161,8 +161,8 @@ namespace WelreRio.SqlServer.SSIS
             // The top panel is 1.5 combo heights tall. With a combo height of 21, the panel is 31
             // pixels high.
             topPanel.Size = new Size(topPanel.Width, (int)(topCombo.Height * 1.5));
-            // A negative top places the panel above the visible area, by its own height.
-            topPanel.Location = new Point(topPanel.Left, -topPanel.Height);
+            // The panel is placed at the top of the page.
+            topPanel.Location = new Point(topPanel.Left, 0);
 
             topLabel.AutoSize = true;
             // The combo's left edge is saved so its width can be reduced by exactly the amount it

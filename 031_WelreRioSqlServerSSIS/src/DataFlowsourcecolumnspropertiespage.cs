@@ -90,7 +90,7 @@ namespace WelreRio.SqlServer.SSIS
       _originalColumns = LoadOutputColumns(OutputIndex);
       _originalExternalColumns = new Dictionary<int, DataFlowObject>();
 
-      foreach (DataFlowObject df in LoadExternalColumns(OutputIndex))
+      foreach (DataFlowObject df in LoadExternalColumns(OutputIndex) ?? new DataFlowObject[0])
       {
         // Keyed by external metadata ID so each output column can find its source by
         // ExternalMetadataColumnID. A repeated ID keeps the last column.

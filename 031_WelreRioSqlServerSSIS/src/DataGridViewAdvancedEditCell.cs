@@ -30,6 +30,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             DataGridViewAdvancedEditCell cell = (DataGridViewAdvancedEditCell)base.Clone();
             cell.Buttons = Buttons;
+            cell.m_AllowTyping = m_AllowTyping;
             return cell;
         }
         public override Type EditType { get { return typeof(DataGridViewAdvancedEditControl); } }

@@ -46,13 +46,16 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     try
                     {
-                        // With no format, the parsed date is written back into the cell.
-                        // ParseExact then gets a null format and throws, so the control shows the
-                        // current time.
+                        // With no format, the parsed date is written back into the cell and shown
+                        // in the control.
                         if (m_format == null)
-                            this.Value = DateTime.Parse(cellValue, m_cultureInfo);
-
-                        ctl.Value = DateTime.ParseExact(cellValue, m_format, m_cultureInfo);
+                        {
+                            DateTime parsed = DateTime.Parse(cellValue, m_cultureInfo);
+                            this.Value = parsed;
+                            ctl.Value = parsed;
+                        }
+                        else
+                            ctl.Value = DateTime.ParseExact(cellValue, m_format, m_cultureInfo);
                     }
                     catch
                     {

@@ -496,13 +496,13 @@ namespace WelreRio.SqlServer.SSIS
                 dest = conn == null ? null : new DatabaseDetermine(conn);
 
                 SetupActions(dest);
-                var actionType = ActionType.ToString();
-                // Stored action names are matched against the list text. An action not offered by
+                var actionType = (int)ActionType;
+                // Stored actions are matched by their position in the list. An action not offered by
                 // this engine, such as Merge on a non-SQL Server database, falls back to the first
                 // entry.
-                if (_action.Items.Contains(actionType))
+                if (actionType >= 0 && actionType < _action.Items.Count)
                 {
-                    _action.SelectedItem = actionType;
+                    _action.SelectedIndex = actionType;
                 }
                 else
                 {

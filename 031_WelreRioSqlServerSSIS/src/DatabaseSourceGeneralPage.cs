@@ -478,10 +478,11 @@ namespace WelreRio.SqlServer.SSIS
 			using(var clsCursor = new Microsoft.DataWarehouse.Controls.WaitCursor())
 			{
 				DbCommand cmd = null;
+				DbConnection conn = null;
 
 				try
 				{
-					var conn = GetDbConnection();
+					conn = GetDbConnection();
 
 					if(conn == null)
 					{
@@ -534,6 +535,7 @@ namespace WelreRio.SqlServer.SSIS
 					objPage.ProcessLoadedData(true);
 
 					cmd?.Dispose();
+					conn?.Dispose();
 				}
 			}
 		}

@@ -179,16 +179,17 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Only a close by the user (title bar X or the Cancel button) stops the transfer; the
-        /// close from DownloadFileCompleted passes through unchanged.
+        /// While the transfer runs, closing (title bar X) cancels it and waits; the close from
+        /// DownloadFileCompleted then passes through once the file is released.
         /// </summary>
         private void DownloadFileForm_FormClosing(
           object sender,
           FormClosingEventArgs e)
         {
-            if (e.CloseReason != CloseReason.UserClosing)
+            if (!this.client.IsBusy)
                 return;
             this.client.CancelAsync();
+            e.Cancel = true;
         }
     }
 }

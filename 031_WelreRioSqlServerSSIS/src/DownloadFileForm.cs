@@ -211,10 +211,13 @@ namespace WelreRio.SqlServer.SSIS
 
 		void DownloadFileForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			// Only user closes cancel; the close issued by the completion handler must not cancel
-			// a finished download.
-			if (e.CloseReason == CloseReason.UserClosing)
+			// While the transfer runs, closing cancels it and waits; the completion handler then
+			// closes the form once the file is released.
+			if (this.client.IsBusy)
+			{
 				this.client.CancelAsync();
+				e.Cancel = true;
+			}
 		}
 
 		private void btnCancel_Click(object sender, EventArgs e)

@@ -51,7 +51,7 @@ namespace WelreRio.SqlServer.SSIS
 			var components = GetAllSelectedComponents(out taskHost);
 
 			// Only a data flow task, whose inner object is a Pipeline, can hold candidates.
-			if (taskHost.InnerObject.GetType().Name != "Pipeline") return false;
+			if (taskHost == null || taskHost.InnerObject.GetType().Name != "Pipeline") return false;
 
 			// The loaded list is kept in a field; RemoveStaticColumns works on this list, so this
 			// method must run first.

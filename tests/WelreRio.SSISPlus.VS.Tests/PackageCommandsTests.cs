@@ -88,6 +88,18 @@ namespace WelreRio.SSISPlus.VS.Tests
         }
 
         [Fact]
+        public void StaticColumnsCommandStaysHiddenWhileNoComponentIsSelected()
+        {
+            var project = ide.AutomationProject(@"Etl\Etl.dtproj", SsisProjectKind);
+            ide.OpenProject(new DtsProjectHierarchy(@"Etl\Etl.dtproj", @"Etl\Package.dtsx"));
+            var view = VisualStudio.Example.FlatFilePackage.Open();
+            view.SelectComponents();
+            ide.OpenDocument("Package.dtsx", "XMLA", new DesignSurface().GetService(typeof(IDesignerHost)), project, new DataWarehouseDocumentWindow.DocumentWindowPane(new DataWarehouseDocumentWindow(view)));
+
+            Assert.False(ide.QueryStatus(package, StaticColumns));
+        }
+
+        [Fact]
         public void DeployShowsOnlyForASelectedSsisProject()
         {
             var project = ide.AutomationProject(@"Etl\Etl.dtproj", SsisProjectKind);

@@ -365,10 +365,10 @@ namespace WelreRio.SqlServer.SSIS
 
         private void ColumnLengthUpdate()
         {
-            // The spin box minimum is 1.1 (decimal scale 1 in the designer), so a ColumnLength of
-            // 0 from a null Connection, or any value below 1.1 or above int.MaxValue, makes the
-            // Value setter throw ArgumentOutOfRangeException.
-            numericUpDown_ColumnLength.Value = Connection?.ColumnLength ?? 0;
+            // The spin box minimum is 1.1 (decimal scale 1 in the designer), so a ColumnLength
+            // below it, such as 0 from a null Connection, is shown as that minimum rather than
+            // making the Value setter throw ArgumentOutOfRangeException.
+            numericUpDown_ColumnLength.Value = Math.Max(numericUpDown_ColumnLength.Minimum, Connection?.ColumnLength ?? 0);
         }
 
         private void CodePageUpdate()

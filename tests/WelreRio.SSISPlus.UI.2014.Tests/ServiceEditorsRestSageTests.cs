@@ -107,6 +107,11 @@ namespace WelreRio.SSISPlus.UI.Tests
 
             Assert.Null(EditInForm("EDIConnectionManagerForm", new object[] { host }, connection, "textBox_FilePath", map));
             Assert.Equal(map, type.GetProperty("FilePath").GetValue(connection));
+
+            // a column length of 1 (below the spin box's designer minimum of 1.1) opens too, and keeps its length
+            type.GetProperty("ColumnLength").SetValue(connection, 1);
+            Assert.Null(EditInForm("EDIConnectionManagerForm", new object[] { host }, connection, "textBox_FilePath", map + "2"));
+            Assert.Equal(1, type.GetProperty("ColumnLength").GetValue(connection));
         }
         // A package with the component over the REST or Sage connection.
         static string Package(string component)

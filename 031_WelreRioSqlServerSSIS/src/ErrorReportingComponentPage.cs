@@ -27,6 +27,7 @@ namespace WelreRio.SqlServer.SSIS
 
         public ErrorReportingComponentPage(DialogErrorControl dialogErrorControl)
         {
+            this.m_dialogErrorControl = dialogErrorControl;
         }
 
         #endregion

@@ -19,8 +19,8 @@ namespace WelreRio.SqlServer.SSIS
         public SortPlusGeneralPage(DialogErrorControl dialogErrorControl) : base(dialogErrorControl)
         {
             CreateControls();
-            // The control is built before the error control is stored. Nothing in CreateControls
-            // reads m_dialogErrorControl.
+            // The base constructor has already stored the error control; it is stored again
+            // here. Nothing in CreateControls reads m_dialogErrorControl.
             m_dialogErrorControl = dialogErrorControl;
         }
 

@@ -177,7 +177,8 @@ namespace WelreRio.SqlServer.SSIS
             // With no selection, the whole text is copied.
             if (errorTextBox.SelectionLength == 0)
             {
-                Clipboard.SetText(errorTextBox.Text);
+                if (!string.IsNullOrEmpty(errorTextBox.Text))
+                    Clipboard.SetText(errorTextBox.Text);
             }
             else
             {

@@ -523,7 +523,7 @@ namespace WelreRio.SqlServer.SSIS
 				// The sheet list must be rebuilt before the stored sheet name is selected, because
 				// RefreshExcelTables clears both the items and the text.
 				RefreshExcelTables(DestinationType != ExcelDestination.DestinationTypes.File);
-				cmbxExcelSheetTableView.SelectedItem = FilenameExpression;
+				cmbxExcelSheetTableView.Text = FilenameExpression;
 
 				switch (InputType)
 				{
@@ -662,9 +662,10 @@ namespace WelreRio.SqlServer.SSIS
 				WriteFormatted = chkWriteFormatted.Checked;
 
 				IDTSInput100 input = GetInputByIndex(0);
-				// Metadata is built only once, for a non-empty connection and an input with no
-				// columns yet, so mappings that already exist are never rebuilt here.
-				if (!string.IsNullOrEmpty(cmbxConnections.Text) && input.InputColumnCollection.Count == 0)
+				// Metadata is built only once, for a non-empty connection or a non-connection
+				// destination and an input with no columns yet, so mappings that already exist are
+				// never rebuilt here.
+				if ((DestinationType != ExcelDestination.DestinationTypes.File || !string.IsNullOrEmpty(cmbxConnections.Text)) && input.InputColumnCollection.Count == 0)
 					SetupMetadata(!string.IsNullOrWhiteSpace(cmbxConnections.Text));
 			}
 			catch (Exception ex)

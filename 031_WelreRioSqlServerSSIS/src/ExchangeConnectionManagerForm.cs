@@ -547,8 +547,8 @@ namespace WelreRio.SqlServer.SSIS
 			connection.DeploymentType = (ExchangeConnectionManager.DeploymentTypes)cmbType.SelectedIndex;
 			connection.ServerHost = tbServiceHost.Text;
 			connection.Mailbox = tbMailbox.Text;
-			// Convert.ToInt32 throws on non-numeric text; IsValid checks the timeout, but the
-			// proxy port below is not checked.
+			// Convert.ToInt32 throws on non-numeric text; IsValid checks the timeout, and the
+			// proxy port below keeps its current value when the text is not a number.
 			connection.ServerTimeout = Convert.ToInt32(tbServerTimeout.Text);
 			switch (connection.DeploymentType)
 			{
@@ -573,7 +573,7 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 			}
 			connection.ProxyHost = tbProxyHost.Text;
-			connection.ProxyPort = Convert.ToInt32(tbProxyPort.Text);
+			connection.ProxyPort = int.TryParse(tbProxyPort.Text, out var proxyPort) ? proxyPort : connection.ProxyPort;
 			connection.ProxyUser = tbProxyUser.Text;
 			connection.ProxyPassword = tbProxyPassword.Text;
 			// Reads the connection string only so the getter runs on the new values.

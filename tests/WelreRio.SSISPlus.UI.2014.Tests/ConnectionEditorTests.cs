@@ -188,6 +188,32 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Equal("txtTokenKey1", connectionType.GetProperty("TokenId").GetValue(connection));
         }
 
+        // The Exchange and SMTP editors take OK with the proxy port box emptied (it was converted unchecked and threw).
+        [Theory]
+        [InlineData("Exchange", "ServerUser", "tbProxyPort")]
+        [InlineData("Smtp", "ServerHost", "m_proxyPort")]
+        public void ConnectionEditorTakesAnEmptiedProxyPort(string kind, string field, string proxyPortBox)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ui-cm-" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"C\" Type=\"WelreRio.SqlServer.SSIS." + kind + "ConnectionManager, WelreRio.SSISPlus.2014\" /></Package>");
+            EditorHost host = EditorHost.Load(file, "C");
+            Type formType = typeof(PostgreSQLConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS." + kind + "ConnectionManagerForm", true);
+            Type connectionType = formType.BaseType.GetGenericArguments()[0];
+            object connection = Activator.CreateInstance(connectionType, true);
+            connectionType.GetProperty(field).SetValue(connection, "mail.local");
+
+            using (Form form = (Form)Activator.CreateInstance(formType, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { host.Target, host }, null))
+            {
+                formType.GetProperty("Connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, connection);
+                form.Show();
+                Application.DoEvents();
+                ((TextBox)formType.GetField(proxyPortBox, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text = string.Empty;
+                ((Button)form.AcceptButton).PerformClick();
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+            File.Delete(file);
+        }
+
         static System.Collections.Generic.IEnumerable<Control> All(Control parent) =>
             parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }

@@ -82,7 +82,12 @@ namespace WelreRio.SqlServer.SSIS
         private void SetupDataType()
         {
             if (string.IsNullOrEmpty(objectData.DataType))
+            {
+                cmbDataType.SelectedIndex = 0;
+                txtLength.Text = string.Empty;
+                cmbDataType_SelectedIndexChanged(null, null);
                 return;
+            }
 
             DataType dt;
             try

@@ -197,7 +197,7 @@ namespace WelreRio.SqlServer.SSIS
 				return PageValidationStatus.Error;
 			}
 
-			if (GetPropertySourceType() == FlatFileSource.SourceTypes.Variable && string.IsNullOrEmpty(GetPropertyVariable()))
+			if (GetPropertySourceType() == FlatFileSource.SourceTypes.Variable && string.IsNullOrEmpty(cbVariable.SelectedItem?.ToString()))
 			{
 				message = Res.FlatFileSource.FlatFileVariableNotSelected;
 				return PageValidationStatus.Error;

@@ -118,6 +118,9 @@ namespace WelreRio.SqlServer.SSIS
 			FtpsClientConnection2 independentConnection = null;
 			try
 			{
+				// OK stays disabled until the original string is restored below.
+				m_btnOK.Enabled = false;
+
 				// StoreProps must run first, so the independent connection below copies the values
 				// now on screen rather than the last saved ones.
 				StoreProps();
@@ -147,6 +150,7 @@ namespace WelreRio.SqlServer.SSIS
 				// Connect or the browse dialog throws.
 				independentConnection?.Close();
 				m_connection.ConnectionString = connectionString;
+				m_btnOK.Enabled = true;
 			}
 		}
 

@@ -354,7 +354,8 @@ namespace WelreRio.SqlServer.SSIS
             // The box list is rebuilt on every paint, so hit testing always matches what was last
             // drawn.
             cds = new ArrayList();
-            DrawCriteria(e.Graphics, criteria, ref p);
+            if (criteria != null)
+                DrawCriteria(e.Graphics, criteria, ref p);
         }
 
         protected override void OnMouseMove(MouseEventArgs e)

@@ -665,6 +665,11 @@ namespace WelreRio.SqlServer.SSIS
                 control = tbServerTimeout;
                 errorMessage = Res.Connections.InvalidServerTimeout;
             }
+            else if (!int.TryParse(tbProxyPort.Text, out temp))
+            {
+                control = tbProxyPort;
+                errorMessage = Res.Connections.InvalidProxyPort;
+            }
             else
             {
                 // The token fields are checked only for GoogleOAuth2 and MicrosoftOAuth2. For other types the
@@ -719,6 +724,21 @@ namespace WelreRio.SqlServer.SSIS
                 // test starts. A conversion error here is caught below and reported as a message
                 // rather than thrown.
                 StoreProps();
+                independentConnection.ConnectionType = m_connection.ConnectionType;
+                independentConnection.ServerHost = m_connection.ServerHost;
+                independentConnection.ServerPort = m_connection.ServerPort;
+                independentConnection.AuthenticationType = m_connection.AuthenticationType;
+                independentConnection.TokenStoreType = m_connection.TokenStoreType;
+                independentConnection.TokenId = m_connection.TokenId;
+                independentConnection.ServerUser = m_connection.ServerUser;
+                independentConnection.ServerPassword = m_connection.ServerPassword;
+                independentConnection.Mailbox = m_connection.Mailbox;
+                independentConnection.ServerTimeout = m_connection.ServerTimeout;
+                independentConnection.LogFile = m_connection.LogFile;
+                independentConnection.ProxyHost = m_connection.ProxyHost;
+                independentConnection.ProxyPort = m_connection.ProxyPort;
+                independentConnection.ProxyUser = m_connection.ProxyUser;
+                independentConnection.ProxyPassword = m_connection.ProxyPassword;
 
                 // Start OAuth on separate thread.
                 var task = Task.Factory.StartNew(delegate { independentConnection.Connect(); });
@@ -868,8 +888,8 @@ namespace WelreRio.SqlServer.SSIS
 
                 // Proxies
                 m_connection.ProxyHost = tbProxyHost.Text;
-                // Convert.ToInt32 throws on text that is not a number. Unlike the server port and
-                // timeout, the proxy port is not checked in IsValid.
+                // Convert.ToInt32 throws on text that is not a number. Like the server port and
+                // timeout, the proxy port is checked in IsValid.
                 m_connection.ProxyPort = Convert.ToInt32(tbProxyPort.Text);
                 m_connection.ProxyUser = tbProxyUser.Text;
                 m_connection.ProxyPassword = tbProxyPassword.Text;

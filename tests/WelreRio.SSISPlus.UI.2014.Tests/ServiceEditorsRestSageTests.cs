@@ -26,7 +26,7 @@ namespace WelreRio.SSISPlus.UI.Tests
 
         // Behind the licence check: the connection editor's form gets a connection made here (as AcquireConnection
         // hands it), one text box is changed and OK is pressed; returns the message a box showed, if any.
-        static string EditInForm(string formName, object[] args, object connection, string textBox, string text)
+        static string EditInForm(string formName, object[] args, object connection, string textBox, string text, DialogResult result = DialogResult.OK)
         {
             Type formType = typeof(PostgreSQLConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS." + formName, true);
             string message = null;
@@ -47,7 +47,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 ((Button)form.AcceptButton).PerformClick();
                 Application.DoEvents();
                 timer.Dispose();
-                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Equal(result, form.DialogResult);
             }
             return message;
         }
@@ -74,6 +74,18 @@ namespace WelreRio.SSISPlus.UI.Tests
             type.GetMethod("Connect").Invoke(connection, null);
             Assert.Contains("INBOX", ((string[])type.GetMethod("GetFolders").Invoke(connection, new object[] { "" })).Select(f => f.ToUpperInvariant()));
             ((IDisposable)connection).Dispose();
+        }
+
+        // An emptied proxy port is refused at OK with its message, and the form stays open.
+        [Fact]
+        public void ImapEditorRefusesAnEmptyProxyPort()
+        {
+            EditorHost host = Load("IMAP", "");
+            Type type = typeof(ImapConnectionManager).Assembly.GetType("WelreRio.SqlServer.SSIS.ImapConnection", true);
+            object connection = Activator.CreateInstance(type, true);
+            type.GetProperty("ServerHost").SetValue(connection, "mail.local");
+
+            Assert.Equal("InvalidProxyPort", EditInForm("ImapConnectionManagerForm", new object[] { host.Target, host }, connection, "tbProxyPort", "", DialogResult.None));
         }
 
         [Fact]

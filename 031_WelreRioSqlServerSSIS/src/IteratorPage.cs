@@ -220,7 +220,7 @@ namespace WelreRio.SqlServer.SSIS
             if (string.IsNullOrEmpty(pageSizeParamName))
                 return;
 
-            const string sizePlaceholder = "TOP 1000";
+            const string sizePlaceholder = "1000";
             var pageSizeParam = restParameters.FirstOrDefault(d => d.Name == pageSizeParamName);
             if (pageSizeParam != null)
             {

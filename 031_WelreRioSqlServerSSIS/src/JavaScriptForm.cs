@@ -227,6 +227,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					// Cancel in the prompt stops the form from closing.
 					e.Cancel = true;
+					return;
 				}
 				else
 				{
@@ -237,7 +238,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				m_vsc.CloseEditor();
 			}
-			// The filter is removed on every path, including a cancelled close, once it is
+			// The filter is removed on every path except a cancelled close, once it is
 			// reached.
 			m_vsc.RemoveFilter();
 		}

@@ -434,12 +434,12 @@ namespace WelreRio.SqlServer.SSIS
           UserDefinedFunction readOnlyStatusFunction = readOnlyStatus as UserDefinedFunction;
           if (readOnlyStatusFunction == null)
           {
-            result = GetBoolean(readOnlyStatus, false);
+            result = !GetBoolean(readOnlyStatus, false);
           }
           else
           {
             object evaluatedReadOnlyStatus = readOnlyStatusFunction.Call(m_executionHelper.RootObject);
-            result = GetBoolean(evaluatedReadOnlyStatus, false);
+            result = !GetBoolean(evaluatedReadOnlyStatus, false);
           }
         }
       }

@@ -238,7 +238,7 @@ namespace WelreRio.SqlServer.SSIS
                     if (!string.IsNullOrEmpty(pair.Value?.ToString()))
                     {
                         var propDesc = propertyDescriptorCollection.Find(pair.Key.ToString(), true);
-                        if (propDesc.Attributes.Contains(nonEssAttr))
+                        if (propDesc != null && propDesc.Attributes.Contains(nonEssAttr))
                         {
                             e.ShouldExtend = true;
                             return;

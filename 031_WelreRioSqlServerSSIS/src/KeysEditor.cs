@@ -55,9 +55,10 @@ namespace WelreRio.SqlServer.SSIS
 
 				foreach (string item in clb.CheckedItems)
 				{
-					// The checked keys are joined with ',' and no trailing separator, e.g. "a,b".
+					// The checked keys are joined with '\n', the separator split on above and in
+					// StoreProps, and no trailing separator.
 					if (!string.IsNullOrEmpty(s))
-						s += ',';
+						s += '\n';
 
 					s += item;
 				}

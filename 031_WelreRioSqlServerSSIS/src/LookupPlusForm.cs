@@ -568,7 +568,7 @@ namespace WelreRio.SqlServer.SSIS
                         // A reference stays valid only if both its key column and its value column
                         // exist in the reference metadata. The result type, length, precision,
                         // scale and code page are then refreshed from the value column.
-                        if (!columns.ContainsKey(reference.KeyColumn))
+                        if (columns == null || !columns.ContainsKey(reference.KeyColumn))
                             bValid = false;
                         else if (!columns.ContainsKey(reference.ValueColumn))
                             bValid = false;

@@ -389,7 +389,7 @@ namespace WelreRio.SqlServer.SSIS
                     uiEditBox.Text = UIPipelineContent;
                     // Setting Checked raises uiPipeline_CheckedChanged; the flag stops it wrapping
                     // the loaded pipeline text in another $match.
-                    _postponePipelineCheck = true;
+                    _postponePipelineCheck = !uiPipeline.Checked;
                     uiPipeline.Checked = true;
                 } 
                 else

@@ -103,7 +103,7 @@ namespace WelreRio.SqlServer.SSIS
             this.btnTest.TabIndex = 35;
             this.btnTest.Text = "Test Co&nnection";
             this.btnTest.UseVisualStyleBackColor = true;
-            this.btnTest.Click += new System.EventHandler(this.btnHelp_Click);
+            this.btnTest.Click += new System.EventHandler(this.btnTestServer_Click);
             //
             //tabProxy
             //

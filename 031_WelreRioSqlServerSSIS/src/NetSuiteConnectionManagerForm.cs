@@ -604,16 +604,34 @@ namespace WelreRio.SqlServer.SSIS
 		private async void testConnectionButton_Click(object sender, EventArgs e)
 		{
 			// The test runs on a clone so that trace settings and the connect attempt leave the
-			// edited connection untouched; it reflects only the last stored values, not unsaved
-			// edits in the form.
-			WelreRio.NetSuite.Connection independentConnection = m_connection.Clone();
-			independentConnection.EnableTrace = WelreRio.SSISPlus.Debugger.Trace;
-			// Connect runs on a pool thread to keep the dialog responsive; the await does not
-			// report success or failure here.
-			await Task.Factory.StartNew(delegate
+			// edited connection untouched; the clone receives the values currently entered in the
+			// form.
+			try
 			{
-				((BaseConnection)independentConnection).Connect();
-			}, default(CancellationToken), TaskCreationOptions.None, TaskScheduler.Default);
+				WelreRio.NetSuite.Connection storedConnection = m_connection;
+				WelreRio.NetSuite.Connection independentConnection = m_connection.Clone();
+				m_connection = independentConnection;
+				try
+				{
+					StoreProps();
+				}
+				finally
+				{
+					m_connection = storedConnection;
+				}
+				independentConnection.EnableTrace = WelreRio.SSISPlus.Debugger.Trace;
+				// Connect runs on a pool thread to keep the dialog responsive; the await rethrows
+				// any connect failure, which is reported below.
+				await Task.Factory.StartNew(delegate
+				{
+					((BaseConnection)independentConnection).Connect();
+				}, default(CancellationToken), TaskCreationOptions.None, TaskScheduler.Default);
+				UtilsUI.ShowMessageBoxConnectionTestSucceeded();
+			}
+			catch (Exception ex)
+			{
+				UtilsUI.ShowException(ex.Message);
+			}
 		}
 
 		private void LoadProps()

@@ -44,8 +44,10 @@ namespace WelreRio.SqlServer.SSIS
 			mctrlError = new DialogErrorControl();
 			mctrlError.AdjustUnderLabel(labelBottomLine);
 			// The indexer returns null when no child control has this name, and the Height access
-			// would then throw.
-			mctrlError.Top -= Controls["labelAccessDB"].Height;
+			// is then skipped.
+			Control labelAccessDB = Controls["labelAccessDB"];
+			if (labelAccessDB != null)
+				mctrlError.Top -= labelAccessDB.Height;
 			ErrorRichTextBox.AddTo(mctrlError);
 		}
 

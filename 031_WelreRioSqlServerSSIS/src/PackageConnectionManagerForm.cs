@@ -338,17 +338,18 @@ namespace WelreRio.SqlServer.SSIS
 
             connectionstring1 = Manager.m_connection.ConnectionString;
             connectionstring1 = Manager.m_connection.m_connectionString;
+            Dictionary<string, string> variables = new Dictionary<string, string>(Manager.Variables);
             SaveFormData();
 
             string connectionString = Manager.m_connection.ConnectionString;
             connectionstring2 = Manager.m_connection.ConnectionString;
 
-            if (connectionString == this.m_lastConnectionString)
-                return;
-
             this.Cursor = Cursors.WaitCursor;
             try
             {
+                if (connectionString == this.m_lastConnectionString)
+                    return;
+
                 this.VariableName.DataSource = GetAllDts2KPackageVariables();
 
                 // Updated only after a successful load, so a location that failed to load is tried
@@ -358,8 +359,11 @@ namespace WelreRio.SqlServer.SSIS
             catch { }
             finally
             {
-                // Puts back the connection string captured before SaveFormData. Manager fields
-                // such as Location, Variables and DecryptPassword stay as SaveFormData set them.
+                // Puts back the variables and the connection string captured before SaveFormData;
+                // the string also brings back the location, server, passwords and path.
+                Manager.Variables.Clear();
+                foreach (KeyValuePair<string, string> kvp in variables)
+                    Manager.Variables[kvp.Key] = kvp.Value;
                 Manager.m_connection.ConnectionString = connectionstring1;
                 this.Cursor = Cursors.Default;
             }

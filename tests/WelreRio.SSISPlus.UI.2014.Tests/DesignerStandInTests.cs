@@ -119,6 +119,33 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.Delete(file);
         }
 
+        // A location changed in the package connection's editor lists the other package's variables; Cancel leaves
+        // the manager as it was, the variable values included.
+        [Fact]
+        public void PackageConnectionEditorCancelKeepsTheManagersVariables()
+        {
+            string child = WritePackage("<Variable Name=\"V\" Value=\"0\" />"), other = WritePackage("<Variable Name=\"V\" Value=\"0\" />");
+            string file = WritePackage("<Connection Name=\"C\" Type=\"WelreRio.SqlServer.SSIS.PackageConnectionManager, WelreRio.SSISPlus.2014\">" +
+                "<Property Name=\"Location\" Value=\"File\" /><Property Name=\"PathToPackage\" Value=\"" + child + "\" /></Connection>");
+            EditorHost host = EditorHost.Load(file, "C");
+            var manager = (WelreRio.SqlServer.SSIS.PackageConnectionManager)host.Package.Connections["C"].InnerObject;
+
+            bool edited = DataFlowEditorsTests.Edit(host, "PackageConnectionManagerForm",
+                form =>
+                {
+                    ((DataGridView)form.Controls.Find("dataGridViewPackageParameter", true)[0]).Rows.Add("V", "1");
+                    Control location = form.Controls.Find("packageLocationControlEx", true)[0];
+                    location.GetType().GetProperty("PackagePath").SetValue(location, other);
+                    ((Button)form.CancelButton).PerformClick();
+                }, out string error);
+
+            Assert.Null(error);
+            Assert.False(edited);
+            Assert.Equal(child, manager.PathToPackage);
+            Assert.Empty(manager.Variables);
+            File.Delete(file);
+        }
+
         // The connection editors that acquire their connection before showing it stop at the licence
         // refusal, with the error out of the editor (the designer shows it and goes on).
         [Theory]

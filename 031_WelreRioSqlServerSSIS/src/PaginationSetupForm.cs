@@ -316,9 +316,9 @@ namespace WelreRio.SqlServer.SSIS
                     // "?page=" and swaps "3" for pageNumberStr.
                     return "Regex.Replace(pageUrl, \"([?&;]" + textBoxPageUpdateExpression.Text + "=)[^&;]*?(?=&|;|$)\", match => match.Groups[1] + pageNumberStr, RegexOptions.Compiled)";
                 case 2:
-                    // Same as the query case but matches "page/" and also stops at a slash, for a
+                    // Like the query case but matches "/page/" and also stops at a slash, for a
                     // value held in a path segment.
-                    return "Regex.Replace(pageUrl, \"([?&;]" + textBoxPageUpdateExpression.Text + "/)[^&;]*?(?=&|;|/|$)\", match => match.Groups[1] + pageNumberStr, RegexOptions.Compiled)";
+                    return "Regex.Replace(pageUrl, \"(/" + textBoxPageUpdateExpression.Text + "/)[^&;]*?(?=&|;|/|$)\", match => match.Groups[1] + pageNumberStr, RegexOptions.Compiled)";
                 case 3:
                     // The field text is put between quotes unescaped, so a quote in it breaks the
                     // generated expression.

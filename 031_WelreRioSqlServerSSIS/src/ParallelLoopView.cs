@@ -47,9 +47,10 @@ namespace WelreRio.SqlServer.SSIS
         {
             Dispose();
 
-            // m_node is created only in OnInitialize, so disposing a view that was never
-            // initialized reaches this call with a null node.
-            m_node.Dispose();
+            // m_node is created only in OnInitialize, so a view that was never
+            // initialized has no node to dispose.
+            if (m_node != null)
+                m_node.Dispose();
         }
 
         public void OnCommit(object taskHost)

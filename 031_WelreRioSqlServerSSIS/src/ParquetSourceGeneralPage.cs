@@ -441,12 +441,12 @@ namespace WelreRio.SqlServer.SSIS
       // Menu item 0 is the single-file option and item 1 the multi-file option, matching the order
       // added in the constructor.
       int idx = e.ClickedItem.Owner.Items.IndexOf(e.ClickedItem);
-      SetActiveConnectionType(idx == 0);
       var connectionManager = NewConnection(idx == 0 ? Res.Connections.FileConnection : Res.Connections.MultiFileConnection);
       // A null result means the user cancelled creating the connection, and the list stays as it
       // was.
       if (connectionManager != null)
       {
+        SetActiveConnectionType(idx == 0);
         FetchConnections();
         cbConnections.SelectedItem = connectionManager.Name;
       }
@@ -498,6 +498,7 @@ namespace WelreRio.SqlServer.SSIS
         edtFormat.Text = string.Empty;
         SetVariablesText(string.Empty);
         lastSchema = null;
+        _schemaErrors = string.Empty;
         FireValidationChangedEvent();
       }
     }

@@ -326,7 +326,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 var cm = GetConnectionManager(Connection);
                 if (cm != null)
-                    connectionTypeComboBox.SelectedItem = cm.CreationName.StartsWith(Consts.AdoDotNet) ? Consts.AdoDotNet : cm.CreationName;
+                    connectionTypeComboBox.SelectedItem = cm.CreationName.StartsWith(Consts.AdoDotNet) ? Consts.AdoDotNet : FindConnectionType(cm.CreationName);
 
                 // The connection list depends on the type just selected, so it is refilled before
                 // the connection is selected.
@@ -423,15 +423,30 @@ namespace WelreRio.SqlServer.SSIS
             string connectionType = connectionTypeComboBox.Text;
             foreach (ConnectionManager cm in GetConnections())
             {
-                // Exact match on CreationName, except for ADO.NET, where any manager whose
-                // CreationName starts with that type name is accepted.
-                if (cm.CreationName == connectionType || connectionType == Consts.AdoDotNet && cm.CreationName.StartsWith(connectionType))
+                // Match on CreationName ignoring spaces and case, except for ADO.NET, where any
+                // manager whose CreationName starts with that type name is accepted.
+                if (IsConnectionType(cm.CreationName, connectionType) || connectionType == Consts.AdoDotNet && cm.CreationName.StartsWith(connectionType))
                 {
                     connectionComboBox.Add(cm.Name);
                 }
             }
 
             ClearTables();
+        }
+
+        private static bool IsConnectionType(string creationName, string connectionType)
+        {
+            return string.Equals(creationName.Replace(" ", string.Empty), connectionType.Replace(" ", string.Empty), StringComparison.OrdinalIgnoreCase);
+        }
+
+        private string FindConnectionType(string creationName)
+        {
+            foreach (object item in connectionTypeComboBox.Items)
+            {
+                if (IsConnectionType(creationName, item.ToString()))
+                    return item.ToString();
+            }
+            return creationName;
         }
 
         private void ClearTables()

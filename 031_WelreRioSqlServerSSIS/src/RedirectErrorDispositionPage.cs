@@ -134,10 +134,9 @@ namespace WelreRio.SqlServer.SSIS
             if (m_deleGetErrorDispInputsAndOutputs != null)
             {
                 DataTransformationServicesUi.GetErrorDispositionInputsAndOutputsEventArgs errorOutputs = new DataTransformationServicesUi.GetErrorDispositionInputsAndOutputsEventArgs();
-                // BeginInvoke followed at once by EndInvoke runs the handlers and waits for them,
-                // so InputsOutputs is filled in before it is read. Delegate BeginInvoke needs a
-                // single subscriber and is not supported on every runtime.
-                m_deleGetErrorDispInputsAndOutputs.EndInvoke(m_deleGetErrorDispInputsAndOutputs.BeginInvoke(this, errorOutputs, null, null));
+                // The handlers run synchronously on the calling thread, so InputsOutputs is
+                // filled in before it is read.
+                m_deleGetErrorDispInputsAndOutputs(this, errorOutputs);
                 inputsOutputs = errorOutputs.InputsOutputs;
             }
 

@@ -109,6 +109,23 @@ namespace WelreRio.SSISPlus.UI.Tests
             }
         }
 
+        // The REST editor's authentication expression: a checked parameter refers to the package parameter that Apply
+        // creates, or, exposed as variables, to the user variable.
+        [Fact]
+        public void RestAuthenticationExpressionRefersToTheExposedParameterOrVariable()
+        {
+            var parameters = new System.Collections.Generic.List<WelreRio.Rest.AuthenticationParameter> { new WelreRio.Rest.AuthenticationParameter { Name = "token" } };
+            using (var dialog = new WelreRio.Rest.UserConfigurationExpressionDlg { ConnectionManager = (Microsoft.SqlServer.Dts.Runtime.ConnectionManager)Load("REST", "").Target, AuthParameters = parameters })
+            {
+                dialog.Show();
+                Application.DoEvents();
+                Control expression = All(dialog).Single(c => c.Name == "txtExpr");
+                Assert.Contains("token: @[$Package::token]", expression.Text);
+                ((RadioButton)All(dialog).Single(c => c.Name == "radioParent")).Checked = true;
+                Assert.Contains("token: @[User::token]", expression.Text);
+            }
+        }
+
         [Fact]
         public void EdiEditorStoresTheChangedFilePathInTheConnection()
         {

@@ -105,12 +105,12 @@ namespace WelreRio.Rest
 					sb.Append($"{item.Name}: ");
 					if (enabled)
 					{
-						sb.AppendFormat("@[$Package::{0}]", 
+						sb.AppendFormat("@[{0}::{1}]", 
 							radioParent.Checked
-								? "Project"
+								? "User"
 								: project
-									? "Parent"
-									: "Package",
+									? "$Project"
+									: "$Package",
 							item.Name.Replace(".", "_"));
 					}
 					else

@@ -174,7 +174,7 @@ namespace WelreRio.SqlServer.SSIS
                 resultTextBox.Text = lines[0].ToJson(true);
 
             else if (lines.Count > 1)
-                resultTextBox.Text = "[" + string.Join(string.Empty, lines.Select(f => f.ToJson(false)).ToArray()) + "]";
+                resultTextBox.Text = "[" + string.Join(",", lines.Select(f => f.ToJson(false)).ToArray()) + "]";
 
             else
                 resultTextBox.Text = Res.CustomRestConfig.RestActionTestForm_NoData;
@@ -451,7 +451,8 @@ namespace WelreRio.SqlServer.SSIS
         {
             ui.SelectedTabIndex = tabControl1.SelectedIndex;
             ui.RequestParameters = parametersUserControl.GetParametersAsString();
-            ui.StatusCode = ((HttpStatusCodeItem)statusCodeCombo.SelectedItem).Code;
+            if (statusCodeCombo.SelectedItem != null)
+                ui.StatusCode = ((HttpStatusCodeItem)statusCodeCombo.SelectedItem).Code;
             ui.ResponseContentType = contentTypeCombo.Text;
             ui.ResponseBody = responseBodyEditorBox.Text;
         }

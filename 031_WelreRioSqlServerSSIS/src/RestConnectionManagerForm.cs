@@ -1094,7 +1094,8 @@ namespace WelreRio.SqlServer.SSIS
 			DataGridViewRow row = dgv.Rows[e.RowIndex];
 
 			// keep actual value in the Tag column
-			row.Cells[1].Tag = e.Value;
+			if (e.ColumnIndex == 1)
+				row.Cells[1].Tag = e.Value;
 
 			// if cell is required and the tag is set for issecure, then draw as secure value
 			if (e.ColumnIndex == 1 && !string.IsNullOrEmpty(Convert.ToString(e.Value)) && Convert.ToBoolean(row.Tag))

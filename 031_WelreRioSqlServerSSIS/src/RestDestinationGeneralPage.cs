@@ -215,10 +215,10 @@ namespace WelreRio.SqlServer.SSIS
 				this.m_parametersControl.ClearParameters();
 
 				var action = this.GetCurrentAction();
-				var userParameters = action.User?.Where(c => string.IsNullOrEmpty(c.External));
+				var userParameters = action?.User?.Where(c => string.IsNullOrEmpty(c.External));
 				this.m_parametersControl.LoadDefaultAndRequiredParameters(userParameters, false);
 
-				if (action.User != null &&
+				if (action?.User != null &&
 					userParameters.Count() != action.User.Count())
 				{
 					var resourceManager = (WelreRio.Rest.ResourceManager)this.GetResourceManager();
@@ -735,9 +735,9 @@ namespace WelreRio.SqlServer.SSIS
 			var action = this.GetCurrentAction();
 			// Parameters with an External value are resolved by the resource manager; when none
 			// are external, nothing more is loaded.
-			var userParameters = action.User?.Where(c => string.IsNullOrEmpty(c.External));
+			var userParameters = action?.User?.Where(c => string.IsNullOrEmpty(c.External));
 
-			if (action.User == null || 
+			if (action?.User == null || 
 				userParameters.Count() == action.User.Count())
 				return;
 
@@ -772,7 +772,7 @@ namespace WelreRio.SqlServer.SSIS
 			// validation and lookups reflect what is on screen before saving.
 			resourceManager.ExtendMetadata = idbToggleEx.Checked ? this.m_metadata : string.Empty;
 			var parameters = this.m_parametersControl.GetParametersAsString();
-			resourceManager.SetParameters(parameters.Split(new[] { "\x1" }, StringSplitOptions.RemoveEmptyEntries));
+			resourceManager.SetParameters(parameters.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
 			return resourceManager;
 		}
 

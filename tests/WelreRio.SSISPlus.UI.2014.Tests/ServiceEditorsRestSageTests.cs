@@ -190,6 +190,23 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.Delete(file);
         }
 
+        // Behind that stop no connection is selected, so a chosen resource has no action: choosing one still clears and
+        // refills the page's parameters, as it does offline.
+        [Fact]
+        public void RestDestinationPageTakesAResourceWhoseActionCannotBeRead()
+        {
+            string file = Package("RestDestination");
+            EditorHost host = EditorHost.Load(file, "c");
+            var md = (Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSComponentMetaData100)host.Target;
+            var page = (BaseDataFlowComponentPage)Activator.CreateInstance(typeof(BaseDataFlowComponentPage).Assembly.GetType("WelreRio.SqlServer.SSIS.RestDestinationGeneralPage", true), true);
+            Assert.Throws<ApplicationException>(() => page.Initialize(null, md, md.Instantiate(), host));
+
+            var resources = (ComboBox)page.GetType().GetField("icmbTable", Any).GetValue(page);
+            resources.Items.Add("customers");
+            resources.SelectedIndex = 0;
+            File.Delete(file);
+        }
+
         // The token box of the IMAP, Exchange and Salesforce forms: picking its "Database..." command and cancelling the
         // dialog keeps the stored database token; the command's text is no hand-typed file path.
         [Fact]

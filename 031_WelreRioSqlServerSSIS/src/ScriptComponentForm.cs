@@ -314,8 +314,17 @@ namespace WelreRio.SqlServer.SSIS
                         // load file
                         string filename = of.FileName;
                         XmlDocument xmldocToLoad = new XmlDocument();
-                        xmldocToLoad.Load(filename);
-                        int version = Convert.ToInt32(xmldocToLoad.DocumentElement.GetAttribute("version"));
+                        int version;
+                        try
+                        {
+                            xmldocToLoad.Load(filename);
+                            version = Convert.ToInt32(xmldocToLoad.DocumentElement.GetAttribute("version"));
+                        }
+                        catch (Exception ex)
+                        {
+                            UtilsUI.ShowException(ex);
+                            return;
+                        }
 
                         // compare version
                         if (version > m_backup_component.ComponentMetaData.Version)
@@ -512,7 +521,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // create inputid to inputname lookup
             Hashtable hashInputIdToName = new Hashtable();
-            foreach (XmlElement inputElement in xmlElement.SelectNodes("outputs/output"))
+            foreach (XmlElement inputElement in xmlElement.SelectNodes("inputs/input"))
                 hashInputIdToName[inputElement.GetAttribute("refId")] = inputElement.GetAttribute("name");
 
             // remap output synchronous input ids to match new input id

@@ -36,7 +36,7 @@ partial class ScriptModulePage {
 		// ModuleNameLabel
 		// 
 		this.ModuleNameLabel.AutoSize = true;
-		this.ModuleNameLabel.Location = new System.Drawing.Point(6, 45);
+		this.ModuleNameLabel.Location = new System.Drawing.Point(6, 9);
 		this.ModuleNameLabel.Name = "ModuleNameLabel";
 		this.ModuleNameLabel.Size = new System.Drawing.Size(85, 13);
 		this.ModuleNameLabel.TabIndex = 30;
@@ -54,7 +54,7 @@ partial class ScriptModulePage {
 		// ScriptLabel
 		// 
 		this.ScriptLabel.AutoSize = true;
-		this.ScriptLabel.Location = new System.Drawing.Point(6, 9);
+		this.ScriptLabel.Location = new System.Drawing.Point(6, 45);
 		this.ScriptLabel.Name = "ScriptLabel";
 		this.ScriptLabel.Size = new System.Drawing.Size(35, 13);
 		this.ScriptLabel.TabIndex = 25;

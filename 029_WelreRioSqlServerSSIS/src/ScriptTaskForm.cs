@@ -125,7 +125,7 @@ namespace WelreRio.SqlServer.SSIS
 
     protected override void OnCancel(object sender, EventArgs e)
     {
-      // Cancel replays the XML captured in OnLoad; an empty capture just clears the script.
+      // Cancel replays the XML captured in OnLoad; an empty capture clears the script and the link.
       SetScript(originalScript);
       Close();
     }
@@ -440,6 +440,8 @@ namespace WelreRio.SqlServer.SSIS
 
         GetScriptTask().LoadFromXML(xDoc.DocumentElement, null);
       }        
+      else
+        GetScriptTask().ScriptLink = string.Empty;
     }
 
     private void ClearScript()
@@ -464,20 +466,27 @@ namespace WelreRio.SqlServer.SSIS
 
         if (dialog.ShowDialog() == DialogResult.OK)
         {
-          ClearScript();
-
           var scriptpath = dialog.FileName;
 
           var loadDoc = new XmlDocument();
-          loadDoc.Load(scriptpath);
+          try
+          {
+            loadDoc.Load(scriptpath);
+          }
+          catch (Exception ex)
+          {
+            UtilsUI.ShowException(ex);
+            return;
+          }
 
-          // Files without a ScriptProject attribute are rejected before anything changes, although
-          // ClearScript has already run.
+          // Files without a ScriptProject attribute are rejected before anything changes.
           if (string.IsNullOrEmpty(loadDoc.DocumentElement.GetAttribute("ScriptProject")))
           {
             UtilsUI.ShowException(Res.ScriptTaskPlus.FailedLinkUpgrade);
             return;
           }
+
+          ClearScript();
 
           // save current content
           var oldDoc = new XmlDocument();

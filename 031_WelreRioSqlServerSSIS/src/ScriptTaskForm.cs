@@ -405,12 +405,15 @@ sealed class ScriptTaskForm : BaseTaskUI {
         // The VSTA session is closed before reloading, so it does not keep the replaced script.
         DisposeVstaInstance();
 
-        // An empty snapshot means the task had no stored script at load, so nothing is reloaded.
+        // An empty snapshot means the task had no stored script at load, so only the link is cleared.
         if (!string.IsNullOrEmpty(val)) {
             StringReader stringReader = new StringReader(val);
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(stringReader);
             GetTask().LoadFromXML(xmlDoc.DocumentElement, null);
+        }
+        else {
+            GetTask().ScriptLink = String.Empty;
         }
     }
 
@@ -488,13 +491,16 @@ sealed class ScriptTaskForm : BaseTaskUI {
             openDialog.RestoreDirectory = true;
 
             if (openDialog.ShowDialog() == DialogResult.OK) {
-                // The current VSTA session ends before the task reloads from the chosen file.
-                DisposeVstaInstance();
-
                 string filename = openDialog.FileName;
 
                 XmlDocument doc = new XmlDocument();
-                doc.Load(filename);
+                try {
+                    doc.Load(filename);
+                }
+                catch (Exception ex) {
+                    UtilsUI.ShowException(ex);
+                    return;
+                }
 
                 // Files without a ScriptLink attribute are refused, and the task stays as it was.
                 string scriptLinkAttribute = doc.DocumentElement.GetAttribute("ScriptLink");
@@ -502,6 +508,9 @@ sealed class ScriptTaskForm : BaseTaskUI {
                     UtilsUI.ShowException(Res.ScriptTaskPlus.FailedLinkUpgrade);
                     return;
                 }
+
+                // The current VSTA session ends before the task reloads from the chosen file.
+                DisposeVstaInstance();
 
                 //Store a backup to prevent messing with Original setting
                 XmlDocument beforeLoad = new XmlDocument();

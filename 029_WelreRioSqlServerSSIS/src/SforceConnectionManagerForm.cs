@@ -1228,12 +1228,11 @@ namespace WelreRio.SqlServer.SSIS
 
         /// <summary>
         /// Builds a REST connection for the token box from the authority (host and port) of the
-        /// server URL text. Throws if that text is empty or not an absolute URI, since IsValid
-        /// accepts an empty URL.
+        /// server URL text. An empty URL falls back to the default service URL.
         /// </summary>
         WelreRio.Rest.Connection GetRestConnection()
         {
-            return SforceConnection.GetRestConnection(new Uri(cbServerUrl.Text).Authority, "Account");
+            return SforceConnection.GetRestConnection(new Uri(string.IsNullOrEmpty(cbServerUrl.Text) ? new SforceService().Url : cbServerUrl.Text).Authority, "Account");
         }
     }
 }

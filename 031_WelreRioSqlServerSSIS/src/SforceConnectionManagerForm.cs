@@ -107,8 +107,8 @@ namespace WelreRio.SqlServer.SSIS
 
             tokenBoxControl.ServiceProvider = m_serviceProvider;
             // The token control resolves its REST connection from the host part of whatever server
-            // URL is currently typed. An empty or relative URL makes the Uri constructor throw.
-            tokenBoxControl.GetRestConnection = () => SforceConnection.GetRestConnection(new Uri(cbxServerHost.Text).Authority, "");
+            // URL is currently typed. An empty URL falls back to the default service URL.
+            tokenBoxControl.GetRestConnection = () => SforceConnection.GetRestConnection(new Uri(string.IsNullOrEmpty(cbxServerHost.Text) ? serverUrl : cbxServerHost.Text).Authority, "");
         }
 
         #endregion
@@ -1065,8 +1065,10 @@ namespace WelreRio.SqlServer.SSIS
                 // so only a connection that was actually created is closed.
                 independentConnection?.Close();
                 // Restoring the captured string discards the values StoreProps wrote; without it,
-                // pressing Cancel after a test would still keep the edited settings.
-                m_connection.ConnectionString = connectionString;
+                // pressing Cancel after a test would still keep the edited settings. Once OK has
+                // stored the settings, they are kept.
+                if (DialogResult != DialogResult.OK)
+                    m_connection.ConnectionString = connectionString;
             }
         }
 

@@ -123,7 +123,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 			}
 
-			if( res != null)
+			if( res != null || frmMain != null)
 			{
                 Dismiss();
                 if (parentWindowHandle != IntPtr.Zero) {
@@ -133,20 +133,11 @@ namespace WelreRio.SqlServer.SSIS
 		}
 
 		/// <summary>
-		/// If frmMain's handle belongs to another thread, creation is marshalled there. Otherwise
-		/// the splash runs its own message loop on this background thread.
+		/// The splash runs its own message loop on this background thread, so the thread that
+		/// owns frmMain is never blocked.
 		/// </summary>
 		private static void MainThreadProc()
 		{
-			if (frmMain.InvokeRequired)
-			{
-				frmMain.BeginInvoke(new MethodInvoker(() =>
-				{
-					CreateSplashForm();
-				}));
-				return;
-			}
-
 			CreateSplashForm();
 		}
 
@@ -191,7 +182,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// This blocks until the splash closes. Exceptions raised while it is closed from
 				// outside are swallowed.
-				Application.Run(_splashForm);
+				Application.Run(frm);
 			} catch {
 				//closeinteruptexception.. just dismmis..
 			}

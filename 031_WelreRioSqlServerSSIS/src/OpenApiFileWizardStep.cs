@@ -26,8 +26,9 @@ namespace WelreRio.SqlServer.SSIS
             NextStep = new OpenApiInitialFilteringWizardStep();
 
             // On a re-run, refill the path from the stored configuration and set isFile and url
-            // from it without the user touching the box.
-            if (!State.InitialImport)
+            // from it without the user touching the box. A configuration that stores no path
+            // leaves the box empty, as on a first import.
+            if (!State.InitialImport && State.OriginalConfiguration.Help != null)
             {
                 string help = State.OriginalConfiguration.Help;
                 tbFilePath.Text = help;

@@ -300,7 +300,7 @@ namespace WelreRio.SqlServer.SSIS
 
       // The importer works on the live configuration, so edits are applied beforehand.
       var importerState = ImporterStateFactory.CreateImporterState<OpenApiAdapter, OpenApiValidator>((ConnectionManager)DataObject);
-
+      importerState.InitialImport = false;
       Mediator.StartOpenApiImportWizard(importerState, this, true);
 
       var cmi = importerState.ModifiedConfiguration;

@@ -150,8 +150,8 @@ namespace WelreRio.SqlServer.SSIS
                             }
                             break;
                         case StreamTask.ReadTypes.Length:
-                            // An unparsable length throws inside the Length getter; zero counts as
-                            // missing because an empty parameter reads as zero.
+                            // An empty or unparsable length reads as zero, which counts as
+                            // missing.
                             if ( dataNode.Length == 0 )
                             {
                                 bViewIsValid = false;
@@ -765,13 +765,12 @@ namespace WelreRio.SqlServer.SSIS
 			LocalizablePropertyDescription(typeof(Res.Stream), "LengthDescription")]
             public int Length
 			{
-				// Empty gives 0; other text that is not a whole number throws FormatException, for
-				// example "abc".
+				// Empty or text that is not a whole number, for example "abc", gives 0.
 				get
 				{
 					int length = 0;
 					if (!string.IsNullOrEmpty(this.parameter1))
-						length = Convert.ToInt32(this.parameter1);
+						int.TryParse(this.parameter1, out length);
 					return length;
 				}
 				set

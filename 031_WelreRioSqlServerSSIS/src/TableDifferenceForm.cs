@@ -289,7 +289,7 @@ namespace WelreRio.SqlServer.SSIS
                 comboBoxOutput.Items.Add(flow);
             }
 
-            if (configuration.OutputFlows.Count > 0)
+            if (comboBoxOutput.Items.Count > 0)
             {
                 // Setting the index from code does not raise SelectionChangeCommitted, so the
                 // columns are loaded explicitly here.

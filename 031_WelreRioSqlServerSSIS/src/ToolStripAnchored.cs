@@ -66,7 +66,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             Init();
 
-            ToolStripButton mouseDownItem = (ToolStripButton)UtilsUI.GetProperty(this, "mouseDownItem");
+            ToolStripItem mouseDownItem = UtilsUI.GetProperty(this, "mouseDownItem") as ToolStripItem;
             ToolStripItem tsItem1 = GetItemAt(mea.X, mea.Y);
             ToolStripItem tsItem2 = (ToolStripItem)tTS.InvokeMember("lastMouseOver", BindingFlags.GetField | BindingFlags.NonPublic | BindingFlags.Instance, null, this, null);
 
@@ -103,9 +103,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 MouseEventArgs a1 = new MouseEventArgs(mea.Button, mea.Clicks, point.X, point.Y, mea.Delta);
 
-                object m1 = Enum.Parse(tToolTip, "MouseEnter");
-
-                tTSItem.InvokeMember("OnMouseEnter", BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Instance, null, tsItem1, new object[] { new EventArgs(), m1 });
+                tTSItem.InvokeMember("OnMouseMove", BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Instance, null, tsItem1, new object[] { a1 });
             }
         }
 

@@ -336,6 +336,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				treeView.Visible = true;
 				myListView.Visible = false;
+				OnUpdateNode(this.SelectedPath);
 				return;
 			}
 
@@ -351,6 +352,10 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				myListView.Items[0].Selected = true;
 				myListView.Items[0].Focused = true;
+			}
+			else
+			{
+				OnUpdateNode(string.Empty);
 			}
 		}
 

@@ -340,7 +340,7 @@ namespace WelreRio.SqlServer.SSIS
 				ResultVariable = task.ResultVariable;
 
 				CloseAtEnd = task.CloseAtEnd;
-				Write = StreamView.WriteTypesString[(int)task.WriteType];
+				m_writeType = StreamView.WriteTypesString[(int)task.WriteType];
 			}
 
 			public void StoreProps()
@@ -837,7 +837,13 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				set
 				{
-					m_writeType = value;
+					if (m_writeType != value)
+					{
+						m_writeType = value;
+
+						// a text is no stream variable name, so a change of write type clears param 1
+						m_parameter1 = string.Empty;
+					}
 				}
 			}
 

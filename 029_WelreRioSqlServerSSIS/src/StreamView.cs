@@ -287,6 +287,7 @@ namespace WelreRio.SqlServer.SSIS
 			// This holds the one action-specific value, which the task stores as Parameter1.
 			string					_sParameter1;
 			string					_sRead;
+			string					_sWrite;
 
 			public StreamNode(TaskHost th, object stdServices)
 			{
@@ -327,7 +328,7 @@ namespace WelreRio.SqlServer.SSIS
 				_sRead = _saReadTypes[(int)task.ReadType];
 				ResultVariable = task.ResultVariable;
 				CloseAtEnd = task.CloseAtEnd;
-				Write = _saWriteTypes[(int)task.WriteType];
+				_sWrite = _saWriteTypes[(int)task.WriteType];
 				Type = _saVirtualTypes[(int)task.VirtualType];
 			}
 			// This writes back every field whatever the action, including values the current
@@ -672,7 +673,19 @@ namespace WelreRio.SqlServer.SSIS
 			[RefreshProperties(RefreshProperties.All)]
 			[Editor(typeof(ListEditor), typeof(System.Drawing.Design.UITypeEditor))]
 			[TypeConverter(typeof(ListConverter))]
-			public string Write { get; set; }
+			public string Write
+			{
+				get { return _sWrite; }
+				set
+				{
+					// A change of write type clears the parameter, as a text is no stream name.
+					if (_sWrite != value)
+					{
+						_sWrite = value;
+						_sParameter1 = string.Empty;
+					}
+				}
+			}
 
 			[LocalizablePropertyCategory(typeof(Res.Stream), "SettingsCategory")]
 			[LocalizablePropertyDescription(typeof(Res.Stream), "IsTextDescription")]

@@ -360,7 +360,7 @@ namespace WelreRio.SqlServer.SSIS
 				this.read = StreamView.readTypes[(int)task.ReadType];
 				this.ResultVariable = task.ResultVariable;
 				this.CloseAtEnd = task.CloseAtEnd;
-				this.Write = StreamView.writeTypes[(int)task.WriteType];
+				this.write = StreamView.writeTypes[(int)task.WriteType];
 				this.Type = StreamView.virtualTypes[(int)task.VirtualType];
             }
 
@@ -822,9 +822,15 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					return this.write;
 				}
+				// A change of write type clears parameter1, as a text is no stream name.
 				set
 				{
-					this.write = value;
+					if (this.write != value)
+					{
+						this.write = value;
+						// reset to wipe off some cached values
+						this.parameter1 = string.Empty;
+					}
 				}
 			}
 

@@ -152,6 +152,23 @@ namespace WelreRio.SSISPlus.UI.Tests
             AssertWrittenBack(host, file, before, "Parameter1", "16");
         }
 
+        /// <summary>A write task switched from a text to a stream shows an empty stream variable (not the text) and takes the one chosen.</summary>
+        [Fact]
+        public void StreamEditorSwitchedFromTextToStreamTakesTheStreamVariable()
+        {
+            string file = WritePackage("StreamTask", "<Property Name=\"Action\" Value=\"Write\" /><Property Name=\"StreamVariable\" Value=\"User::S\" /><Property Name=\"WriteType\" Value=\"Text\" /><Property Name=\"Parameter1\" Value=\"hello\" />");
+            EditorHost host = EditorHost.Load(file, "T");
+            var before = host.Snapshot();
+            EditAndCommit(host, (node, properties) =>
+            {
+                properties["Write"].SetValue(node, ((object[])node.GetType().GetMethod("GetWriteTypes").Invoke(node, null))[1]);
+                properties = TypeDescriptor.GetProperties(node);
+                Assert.Equal(string.Empty, properties["InputStreamVariable"].GetValue(node));
+                properties["InputStreamVariable"].SetValue(node, "User::In");
+            });
+            AssertWrittenBack(host, file, before, "Parameter1", "User::In");
+        }
+
         /// <summary>A send-mail task that sends a message taken from a file shows whether that file is removed, and writes the choice back.</summary>
         [Fact]
         public void SendMailEditorWritesRemoveSourceForAMessageFromAFile()

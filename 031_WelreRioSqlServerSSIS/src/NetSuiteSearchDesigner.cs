@@ -596,7 +596,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					string propertyName = propertyInfo.Name;
 					// The paired search flags are not shown as boxes of their own.
-					if(propertyName.EndsWith("search", StringComparison.OrdinalIgnoreCase))
+					if(propertyName.EndsWith("search", StringComparison.Ordinal))
 						continue;
 
 					//empty items recorded too

@@ -57,11 +57,12 @@ namespace WelreRio.SSISPlus.UI.Tests
         // The connection editors that end at the licence refusal in the designer, behind the check: the
         // form gets a connection made here (as AcquireConnection would hand it), with the fields its
         // validation needs; the field changed in the form reaches the connection on OK, also with a
-        // field that is not in use (FTPS: the proxy port with no proxy) left empty.
+        // field that is not in use (the proxy port with no proxy) left empty.
         [Theory]
         [InlineData("Ax", "ServerUser=ax-user", "ServerUser")]
         [InlineData("Crm", "ServerHost=crm.local;OrganizationName=sales", "ServerHost")]
         [InlineData("Exchange", "ServerUser=ex-user", "ServerUser")]
+        [InlineData("Exchange", "ServerUser=ex-user", "ServerUser", "tbProxyPort")]
         [InlineData("Jabber", "ServerUser=alice@xmpp.local;ServerPassword=secret;NetworkHost=xmpp.local", "NetworkHost")]
         [InlineData("Ldap", "ServerHost=ldap.local", "ServerHost")]
         [InlineData("Nav", "ServerHost=nav.local;CompanyName=Cronus", "ServerHost")]
@@ -70,6 +71,7 @@ namespace WelreRio.SSISPlus.UI.Tests
         [InlineData("Pop3", "ServerHost=pop.local;ServerUser=pop-user", "ServerHost")]
         [InlineData("RabbitMq", "Host=mq.local", "Host")]
         [InlineData("Smtp", "ServerHost=smtp.local", "ServerHost")]
+        [InlineData("Smtp", "ServerHost=smtp.local", "ServerHost", "m_proxyPort")]
         [InlineData("Ftps", "ServerHost=ftp.local;ServerUser=ftp-user;ServerPassword=secret", "ServerHost")]
         [InlineData("Ftps", "ServerHost=ftp.local;ServerUser=ftp-user;ServerPassword=secret", "ServerHost", "m_edt_ProxyPort")]
         [InlineData("Ssh", "ServerHost=ssh.local;ServerUser=ssh-user;ServerPassword=secret", "ServerHost")]
@@ -104,7 +106,7 @@ namespace WelreRio.SSISPlus.UI.Tests
 
                 All(form).OfType<TextBox>().Single(t => t.Text == old).Text = old + "2";
                 if (emptied != null)
-                    FindControl(form, emptied).Text = string.Empty;
+                    ((Control)formType.GetField(emptied, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text = string.Empty;
                 ((Button)form.AcceptButton).PerformClick();
                 Application.DoEvents();
                 timer.Dispose();
@@ -186,32 +188,6 @@ namespace WelreRio.SSISPlus.UI.Tests
 
             Assert.Equal(NetSuiteConnectionManager.AuthenticationTypes.Token, connectionType.GetProperty("AuthenticationType").GetValue(connection));
             Assert.Equal("txtTokenKey1", connectionType.GetProperty("TokenId").GetValue(connection));
-        }
-
-        // The Exchange and SMTP editors take OK with the proxy port box emptied (it was converted unchecked and threw).
-        [Theory]
-        [InlineData("Exchange", "ServerUser", "tbProxyPort")]
-        [InlineData("Smtp", "ServerHost", "m_proxyPort")]
-        public void ConnectionEditorTakesAnEmptiedProxyPort(string kind, string field, string proxyPortBox)
-        {
-            string file = Path.Combine(Path.GetTempPath(), "ui-cm-" + Path.GetRandomFileName() + ".xml");
-            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"C\" Type=\"WelreRio.SqlServer.SSIS." + kind + "ConnectionManager, WelreRio.SSISPlus.2014\" /></Package>");
-            EditorHost host = EditorHost.Load(file, "C");
-            Type formType = typeof(PostgreSQLConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS." + kind + "ConnectionManagerForm", true);
-            Type connectionType = formType.BaseType.GetGenericArguments()[0];
-            object connection = Activator.CreateInstance(connectionType, true);
-            connectionType.GetProperty(field).SetValue(connection, "mail.local");
-
-            using (Form form = (Form)Activator.CreateInstance(formType, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { host.Target, host }, null))
-            {
-                formType.GetProperty("Connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, connection);
-                form.Show();
-                Application.DoEvents();
-                ((TextBox)formType.GetField(proxyPortBox, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text = string.Empty;
-                ((Button)form.AcceptButton).PerformClick();
-                Assert.Equal(DialogResult.OK, form.DialogResult);
-            }
-            File.Delete(file);
         }
 
         static System.Collections.Generic.IEnumerable<Control> All(Control parent) =>

@@ -381,15 +381,7 @@ namespace WelreRio.SqlServer.SSIS
 			// changes the connection being edited.
 			var independentConnection = (WelreRio.Dynamics.AX.Connection)UtilsUI.AcquireIndependentConnection(ConnectionManager);
 			// The separate connection takes the values currently in the fields.
-			independentConnection.ServerUser = tbxUsername.Text;
-			independentConnection.ServerDomain = tbxPassword.Text;
-			independentConnection.ProxyUser = tbxServerProxy.Text;
-			independentConnection.ProxyPassword = tbxPasswordProxy.Text;
-			independentConnection.ProxyDomain = tbxProxyDomain.Text;
-			independentConnection.Company = tbxCompany.Text;
-			independentConnection.Language = tbxStatement.Text;
-			independentConnection.ObjectServer = tbxObjectServer.Text;
-			independentConnection.Configuration = tbxConfig.Text;
+			StoreProps(independentConnection);
 			try
 			{
 				// Connect runs on a worker thread so the dialog stays responsive while the server
@@ -447,19 +439,28 @@ namespace WelreRio.SqlServer.SSIS
 			if (m_connection == null)
 				return;
 
-			m_connection.ServerUser = tbxUsername.Text;
-			m_connection.ServerDomain = tbxPassword.Text;
-
-			m_connection.ProxyUser = tbxServerProxy.Text;
-			m_connection.ProxyPassword = tbxPasswordProxy.Text;
-			m_connection.ProxyDomain = tbxProxyDomain.Text;
-
-			m_connection.Company = tbxCompany.Text;
-			m_connection.Language = tbxStatement.Text;
-			m_connection.ObjectServer = tbxObjectServer.Text;
-			m_connection.Configuration = tbxConfig.Text;
+			StoreProps(m_connection);
 
 			var connectionString = m_connection.ConnectionString;
+		}
+
+		/// <summary>
+		/// Writes the fields' values to a connection: the one being edited, or the test's separate
+		/// one.
+		/// </summary>
+		private void StoreProps(WelreRio.Dynamics.AX.Connection connection)
+		{
+			connection.ServerUser = tbxUsername.Text;
+			connection.ServerDomain = tbxPassword.Text;
+
+			connection.ProxyUser = tbxServerProxy.Text;
+			connection.ProxyPassword = tbxPasswordProxy.Text;
+			connection.ProxyDomain = tbxProxyDomain.Text;
+
+			connection.Company = tbxCompany.Text;
+			connection.Language = tbxStatement.Text;
+			connection.ObjectServer = tbxObjectServer.Text;
+			connection.Configuration = tbxConfig.Text;
 		}
 
 		#region Controls declaration

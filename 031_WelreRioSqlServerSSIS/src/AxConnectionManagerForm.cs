@@ -424,15 +424,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             Connection independentConnection = (Connection)UtilsUI.AcquireIndependentConnection(ConnectionManager);
             // The separate connection takes the values currently in the text boxes.
-            independentConnection.ServerUser = txtServerUser.Text;
-            independentConnection.ServerDomain = txtServerDomain.Text;
-            independentConnection.ProxyUser = txtProxyUser.Text;
-            independentConnection.ProxyPassword = txtProxyPassword.Text;
-            independentConnection.ProxyDomain = txtConfiguration.Text;
-            independentConnection.Company = txtCompany.Text;
-            independentConnection.Language = txtUserID.Text;
-            independentConnection.ObjectServer = txtObjectServer.Text;
-            independentConnection.Configuration = txtLanguage.Text;
+            StoreProps(independentConnection);
 
             // from body
             Controls.Remove(tab);
@@ -477,19 +469,28 @@ namespace WelreRio.SqlServer.SSIS
         {
             if (Connection == null) return;
 
-            Connection.ServerUser = txtServerUser.Text;
-            Connection.ServerDomain = txtServerDomain.Text;
-            Connection.ProxyUser = txtProxyUser.Text;
-            Connection.ProxyPassword = txtProxyPassword.Text;
-            Connection.ProxyDomain = txtConfiguration.Text;
-
-            Connection.Company = txtCompany.Text;
-            Connection.Language = txtUserID.Text;
-            Connection.ObjectServer = txtObjectServer.Text;
-            Connection.Configuration = txtLanguage.Text;
+            StoreProps(Connection);
 
             // check connection string
             string sql = Connection.ConnectionString;
+        }
+
+        /// <summary>
+        /// Writes the text boxes' values to a connection: the one being edited, or the test's
+        /// separate one.
+        /// </summary>
+        private void StoreProps(Connection connection)
+        {
+            connection.ServerUser = txtServerUser.Text;
+            connection.ServerDomain = txtServerDomain.Text;
+            connection.ProxyUser = txtProxyUser.Text;
+            connection.ProxyPassword = txtProxyPassword.Text;
+            connection.ProxyDomain = txtConfiguration.Text;
+
+            connection.Company = txtCompany.Text;
+            connection.Language = txtUserID.Text;
+            connection.ObjectServer = txtObjectServer.Text;
+            connection.Configuration = txtLanguage.Text;
         }
     }
 }

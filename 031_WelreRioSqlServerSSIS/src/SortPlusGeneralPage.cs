@@ -18,10 +18,8 @@ namespace WelreRio.SqlServer.SSIS
 
         public SortPlusGeneralPage(DialogErrorControl dialogErrorControl) : base(dialogErrorControl)
         {
+            // The base constructor has already stored the error control.
             CreateControls();
-            // The base constructor has already stored the error control; it is stored again
-            // here. Nothing in CreateControls reads m_dialogErrorControl.
-            m_dialogErrorControl = dialogErrorControl;
         }
 
         //*********************************************************************

@@ -118,43 +118,6 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.Delete(file);
         }
 
-        // A POP3 connection whose proxy port is cleared: OK is refused with the reason, the connection keeps its port.
-        [Fact]
-        public void Pop3EditorRefusesAClearedProxyPort()
-        {
-            string file = Path.Combine(Path.GetTempPath(), "ui-cm-" + Path.GetRandomFileName() + ".xml");
-            File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"C\" Type=\"WelreRio.SqlServer.SSIS.Pop3ConnectionManager, WelreRio.SSISPlus.2014\" /></Package>");
-            EditorHost host = EditorHost.Load(file, "C");
-            File.Delete(file);
-            Type formType = typeof(PostgreSQLConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS.Pop3ConnectionManagerForm", true);
-            object connection = Activator.CreateInstance(formType.BaseType.GetGenericArguments()[0], true);
-            PropertyInfo port = connection.GetType().GetProperty("ProxyPort");
-            connection.GetType().GetProperty("ServerHost").SetValue(connection, "pop.local");
-            port.SetValue(connection, 8080);
-            using (Form form = (Form)Activator.CreateInstance(formType, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { host.Target, host }, null))
-            {
-                formType.GetProperty("Connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, connection);
-                string message = null;
-                var timer = new Timer { Interval = 200 };
-                timer.Tick += (s, e) =>
-                {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
-                    message = message ?? (string)box?.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box);
-                    box?.Close();
-                };
-                timer.Start();
-                form.Show();
-                Application.DoEvents();
-                FindControl(form, "txtProxyPort").Text = "";
-                ((Button)form.AcceptButton).PerformClick();
-                Application.DoEvents();
-                timer.Dispose();
-                Assert.Equal("InvalidProxyPort", message);
-                Assert.NotEqual(DialogResult.OK, form.DialogResult);
-            }
-            Assert.Equal(8080, port.GetValue(connection));
-        }
-
         // A stored Session connection, which the runtime no longer connects: the form offers the type selector, and a
         // switch to Token stores the token sign-in on OK.
         [Fact]

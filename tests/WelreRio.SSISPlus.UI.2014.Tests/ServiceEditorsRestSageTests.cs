@@ -76,16 +76,20 @@ namespace WelreRio.SSISPlus.UI.Tests
             ((IDisposable)connection).Dispose();
         }
 
-        // An emptied proxy port is refused at OK with its message, and the form stays open.
-        [Fact]
-        public void ImapEditorRefusesAnEmptyProxyPort()
+        // An emptied proxy port is refused at OK with its message, the form stays open and the connection keeps its port.
+        [Theory]
+        [InlineData("IMAP", "ImapConnectionManagerForm", "tbProxyPort")]
+        [InlineData("WelreRio.SqlServer.SSIS.Pop3ConnectionManager, WelreRio.SSISPlus.2014", "Pop3ConnectionManagerForm", "txtProxyPort")]
+        public void MailEditorRefusesAnEmptyProxyPort(string managerType, string formName, string proxyPortBox)
         {
-            EditorHost host = Load("IMAP", "");
-            Type type = typeof(ImapConnectionManager).Assembly.GetType("WelreRio.SqlServer.SSIS.ImapConnection", true);
+            EditorHost host = Load(managerType, "");
+            Type type = typeof(PostgreSQLConnectionManagerUI).Assembly.GetType("WelreRio.SqlServer.SSIS." + formName, true).BaseType.GetGenericArguments()[0];
             object connection = Activator.CreateInstance(type, true);
             type.GetProperty("ServerHost").SetValue(connection, "mail.local");
+            type.GetProperty("ProxyPort").SetValue(connection, 8080);
 
-            Assert.Equal("InvalidProxyPort", EditInForm("ImapConnectionManagerForm", new object[] { host.Target, host }, connection, "tbProxyPort", "", DialogResult.None));
+            Assert.Equal("InvalidProxyPort", EditInForm(formName, new object[] { host.Target, host }, connection, proxyPortBox, "", DialogResult.None));
+            Assert.Equal(8080, type.GetProperty("ProxyPort").GetValue(connection));
         }
 
         [Fact]

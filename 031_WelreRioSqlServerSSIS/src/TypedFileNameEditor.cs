@@ -167,7 +167,7 @@ namespace WelreRio.SqlServer.SSIS
                         {
                             // On ArgumentException the absolute SelectedPath set just above is
                             // kept.
-                            result = Utils.MakeRelativePath(prevAbsPath + @"\", Path.GetDirectoryName(dialog.SelectedPath) + @"\");
+                            result = Utils.MakeRelativePath(prevAbsPath + @"\", dialog.SelectedPath + @"\");
                         }
                         catch (ArgumentException)
                         {

@@ -205,6 +205,9 @@ catch (Exception ex)
 
         private void cmbConnection_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (cmbConnection.SelectedIndex == -1)
+                return;
+
             string connection = cmbConnection.Text;
             // Reselecting the current connection returns early, so the schema prompt is not shown
             // again.
@@ -245,13 +248,13 @@ catch (Exception ex)
             // files.
             int index = e.ClickedItem.Owner.Items.IndexOf(e.ClickedItem);
             bool fileSource = index == 0;
-            SetSingleFileConnection(fileSource);
 
             // Null means the user cancelled the new connection dialog, and the combo is left as it
             // was.
             ConnectionManager cm = NewConnection(fileSource ? "FILE" : "Multiple Flat File");
             if (cm != null)
             {
+                SetSingleFileConnection(fileSource);
                 RefreshConnectionsCombo();
                 cmbConnection.SelectedItem = cm.Name;
             }

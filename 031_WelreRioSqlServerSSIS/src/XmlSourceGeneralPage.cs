@@ -249,6 +249,8 @@ namespace WelreRio.SqlServer.SSIS
 
         private void cboConnection_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (cboConnection.SelectedIndex == -1) return;
+
             string c = cboConnection.Text;
             if (c == Connection) return;
 
@@ -287,11 +289,11 @@ namespace WelreRio.SqlServer.SSIS
             // The item position selects the kind: 0 is single file, anything else is multi-file.
             int selectedIndex = e.ClickedItem.Owner.Items.IndexOf(e.ClickedItem);
 
-            ToggleConnection(selectedIndex == 0);
-
             ConnectionManager connection = NewConnection(selectedIndex == 0 ? "FILE" : "MULTIFILE");
             if (connection != null)
             {
+                ToggleConnection(selectedIndex == 0);
+
                 AddConnections();
                 // Setting the selection raises cboConnection_SelectedIndexChanged, which stores
                 // the connection and may offer to build the model.

@@ -129,6 +129,18 @@ namespace WelreRio.SSISPlus.VS.Tests
             Assert.Equal(new[] { "POST /api/auth/sign-in {\"UserName\":\"someone@example.org\",\"Password\":\"secret\"}" }, sent);
         }
 
+        // The deploy command's upload answer: one that names no package data, warnings or base package is read with the
+        // defaults (an empty package, no warnings, no base package) instead of throwing.
+        [Fact]
+        public void DeployUploadAnswerWithoutPackageDataIsReadWithTheDefaults()
+        {
+            var result = WelreRio.VS.Helpers.DataMapper.MapUploadResponseContentToPackageUploadResponseDto(LitJson.JsonMapper.ToObject("{}"));
+
+            Assert.NotNull(result.PackageData);
+            Assert.Empty(result.Warnings);
+            Assert.Null(result.BasePackageId);
+        }
+
         static bool SignInOnceThenCancel(Form form)
         {
             if (DialogDriver.IsMessageBox(form) || form.Tag != null)

@@ -16,20 +16,21 @@ namespace WelreRio.VS.Helpers
         {
             // Without packageData the agent type defaults to Any; with it, an unknown name makes
             // Enum.Parse throw.
-            var executionAgent = data["packageData"] != null
+            var hasPackageData = data.Keys.Contains("packageData") && data["packageData"] != null;
+            var executionAgent = hasPackageData
                 ? Enum.Parse(
                     typeof(ExecutionAgentType),
                     data["packageData"]["executionAgentType"].ToString())
                 : ExecutionAgentType.Any;
             // Same rule as above: Pending when packageData is absent, otherwise the name must
             // match PackageUploadStatus exactly.
-            var packageUploadStatus = data["packageData"] != null
+            var packageUploadStatus = hasPackageData
                 ? Enum.Parse(typeof(PackageUploadStatus), data["packageData"]["uploadStatus"].ToString())
                 : PackageUploadStatus.Pending;
 
             // Warnings is never null: absent warnings yield an empty array.
             var warnings = new string[0];
-            if (data["warnings"] != null)
+            if (data.Keys.Contains("warnings") && data["warnings"] != null)
             {
                 warnings = new string[data["warnings"].Count];
                 for (var index = 0; index < data["warnings"].Count; index++)
@@ -42,7 +43,7 @@ namespace WelreRio.VS.Helpers
             // values, while a missing basePackageId stays null.
             return new PackageUploadResponseDto
             {
-                PackageData = data["packageData"] == null
+                PackageData = !hasPackageData
                     ? new PackageDetailsDto()
                     : new PackageDetailsDto
                     {
@@ -63,7 +64,7 @@ namespace WelreRio.VS.Helpers
                         UploadStatus = (PackageUploadStatus)packageUploadStatus
                     },
                 Warnings = warnings,
-                BasePackageId = data["basePackageId"] != null ? (string)data["basePackageId"] : null
+                BasePackageId = data.Keys.Contains("basePackageId") && data["basePackageId"] != null ? (string)data["basePackageId"] : null
             };
         }
 

@@ -61,6 +61,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// list.
 		/// </summary>
 		private void btnGenerateJsonFields_Click (object sender, EventArgs e) {
+			btnApply.Visible = false;
 			JsonData jsonData;
 			try {
 				jsonData = JsonMapper.ToObject(editBox.Text);

@@ -65,6 +65,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private void buttonAnalyze_Click(object sender, EventArgs e)
         {
+            buttonAccept.Visible = false;
             JsonData data;
             try
             {
@@ -137,9 +138,9 @@ namespace WelreRio.SqlServer.SSIS
                 else if (resourceFieldsDict.ContainsKey(name))
                 {
                     if (EqualFields(candidate, resourceFieldsDict[name]))
-                        changedFields.Add(candidate);
-                    else
                         preservedFields.Add(candidate);
+                    else
+                        changedFields.Add(candidate);
 
                     // Removing each matched entry leaves only resource fields that the sample
                     // lacks, which become unusedFields.

@@ -287,5 +287,29 @@ namespace WelreRio.SSISPlus.UI.Tests
                 Assert.Equal(new[] { "id", "old" }, dialog.ResultFields.Select(f => f.Name));
             }
         }
+
+        // The same dialog: an analysis that fails after one that succeeded leaves nothing to accept, not the earlier result.
+        [Fact]
+        public void FieldsFromJsonDialogOffersNoAcceptAfterAFailedAnalysis()
+        {
+            using (var dialog = new UpdateFieldsFromJsonForm())
+            {
+                var input = (Control)dialog.GetType().GetField("editBoxInput", Any).GetValue(dialog);
+                var analyze = (Button)dialog.GetType().GetField("buttonAnalyze", Any).GetValue(dialog);
+                var accept = (Button)dialog.GetType().GetField("buttonAccept", Any).GetValue(dialog);
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f != dialog && f.Visible).ToList().ForEach(f => f.Close());
+                timer.Start();
+                dialog.Show();
+                input.Text = "{\"id\": 1}";
+                analyze.PerformClick();
+                Assert.True(accept.Visible);
+
+                input.Text = "{\"id\": ";
+                analyze.PerformClick();
+                timer.Dispose();
+                Assert.False(accept.Visible);
+            }
+        }
     }
 }

@@ -887,6 +887,7 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			// Only a click on the cell's button opens a dialog, because only that click raises the
 			// advanced-edit event arguments.
 			if (!(e is AdvancedEditCellEventArgs)) return;
+			_editing = Convert.ToString(dataGridViewParameters.Rows[e.RowIndex].Cells[0].Value).Trim();
 
 			string currentValue;
 			// While an editor is open, its text is newer than the cell's stored value, so it is

@@ -1332,6 +1332,7 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			{
 				return;
 			}
+			m_CurrentParameterName = Convert.ToString(dgvParameters.Rows[e.RowIndex].Cells[0].Value).Trim();
 
 			string value;
             if (dgvParameters.EditingControl != null)

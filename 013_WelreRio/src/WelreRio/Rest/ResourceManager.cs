@@ -919,12 +919,12 @@ namespace WelreRio.Rest
                     val[f.Id.Substring(sComposite.Length)] = c.Get.Value;
             }
 
-            ArrayInstance source = connection.Engine.Array.Construct(collection);
             ArrayInstance target;
 
             int length = collection.Length;
             foreach (DictionaryEntry de in get)
             {
+                ArrayInstance source = connection.Engine.Array.Construct(collection);
                 // A named item group first evaluates the item template into blank target objects,
                 // then copies the resulting properties onto each row, and after that the group's
                 // value templates run over the rows.
@@ -957,7 +957,6 @@ namespace WelreRio.Rest
 
                 connection.GetDataWithTemplate(source, source, RestStrings.ResultProperty, (ObjectInstance)de.Value, this, users);
                 ProcessCompositeFields(collection);
-                source = connection.Engine.Array.Construct(collection);
             }
         }
 
@@ -1260,10 +1259,10 @@ namespace WelreRio.Rest
                     string.IsNullOrEmpty(settings.Value) ? string.Format("#{{{0}}}", RestStrings.DollarItem) : settings.Value;
             }
 
-            ArrayInstance source = connection.Engine.Array.Construct(data);
             int length = data.Length;
             foreach (DictionaryEntry de in perEndpointItem)
             {
+                ArrayInstance source = connection.Engine.Array.Construct(data);
                 connection.GetDataWithTemplate(source, source, RestStrings.ResultProperty, (ObjectInstance)de.Value, this, user);
                 if (!string.IsNullOrEmpty((string)de.Key))
                 {
@@ -1311,7 +1310,6 @@ namespace WelreRio.Rest
                     }
                 }
                 ProcessCompositeFields(data);
-                source = connection.Engine.Array.Construct(data);
             }
         }
 

@@ -1048,14 +1048,15 @@ namespace WelreRio.Rest
                 }
             }
 
-            // The template updates the row objects of the batch in place. The batch is rebuilt
-            // after each GetGetDataInternal call, because that call replaces the objects in rows[].
-            ArrayInstance batch = connection.Engine.Array.Construct(rows);
-
             int size = rows.Length;
 
             foreach (DictionaryEntry e in split)
             {
+                // The template updates the row objects of the batch in place. The batch is built
+                // for each pass and again after the fetch pass's GetGetDataInternal call, because
+                // that call replaces the objects in rows[].
+                ArrayInstance batch = connection.Engine.Array.Construct(rows);
+
                 // fetch pass
 
                 if (!string.IsNullOrEmpty((string)e.Key))
@@ -1098,7 +1099,6 @@ namespace WelreRio.Rest
 
                 connection.GetDataWithTemplate(batch, batch, WELRERIO.STATIC_8D52439937BE4056AA53A8F8153B571F.bmf(-1117805839), (ObjectInstance)e.Value, this, properties);
                 GetGetDataInternal(rows);
-                batch = connection.Engine.Array.Construct(rows);
             }
         }
 
@@ -1525,10 +1525,10 @@ namespace WelreRio.Rest
                 row[k.Id.Substring(composite.Length)] = string.IsNullOrEmpty(s.Value) ? string.Format(WELRERIO.STATIC_8D52439937BE4056AA53A8F8153B571F.bmf(-1117805898), WELRERIO.STATIC_8D52439937BE4056AA53A8F8153B571F.bmf(-1117841004)) : s.Value;
             }
 
-            ArrayInstance batch = connection.Engine.Array.Construct(rows);
-
             foreach (DictionaryEntry b in bodies)
             {
+                ArrayInstance batch = connection.Engine.Array.Construct(rows);
+
                 // transform pass
 
                 connection.GetDataWithTemplate(batch, batch, WELRERIO.STATIC_8D52439937BE4056AA53A8F8153B571F.bmf(-1117805839), (ObjectInstance)b.Value, this, properties);
@@ -1595,7 +1595,6 @@ namespace WelreRio.Rest
                 }
 
                 GetGetDataInternal(rows);
-                batch = connection.Engine.Array.Construct(rows);
             }
         }
 
@@ -1837,8 +1836,9 @@ namespace WelreRio.Rest
                 string key = (string)p.Key;
 
                 object val = GetValue(row, key);
-                // GetValue returns null, not undefined, for missing values, so both are skipped.
-                if (val == null || JavaScriptUtils.IsUndefinedValue(val))
+                // GetValue returns null, not undefined, for missing values; IsUndefinedValue counts
+                // null too, so both are skipped.
+                if (JavaScriptUtils.IsUndefinedValue(val))
                 {
                     continue;
                 }

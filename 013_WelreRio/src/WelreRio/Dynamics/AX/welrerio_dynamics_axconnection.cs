@@ -412,7 +412,17 @@ namespace WelreRio.Dynamics.AX
 		public void Dispose()
 		{
 			// Disposing always ends the session, whatever the value of RetainSameConnection.
-			EndSession();
+			lock(this)
+			{
+				if(IsConnected()) 
+				{
+					m_Connection.Dispose();
+					m_Connection = null;
+					// The table cache belongs to the session, so it is dropped together with
+					// it. Rights and ids are re-read on the next logon.
+					m_Tables = null;
+				}
+			}
 		}
 		#endregion
 
@@ -440,23 +450,7 @@ namespace WelreRio.Dynamics.AX
 			// stay alive for reuse across calls.
 			if (!RetainSameConnection)
 			{
-				EndSession();
-			}
-		}
-
-		private void EndSession()
-		{
-			lock(this)
-			{
-				// Close connection if in use.
-				if (IsConnected())
-				{
-					m_Connection.Dispose();
-					m_Connection = null;
-					// The table cache belongs to the session, so it is dropped together with
-					// it. Rights and ids are re-read on the next logon.
-					m_Tables = null;
-				}
+				Dispose();
 			}
 		}
 

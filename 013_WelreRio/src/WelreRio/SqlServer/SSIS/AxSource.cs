@@ -95,6 +95,11 @@ namespace WelreRio.SqlServer.SSIS {
                 axc.AxaptaRecord rs0 = rs[0];
                 if (rs0.Found) {
                     int fieldsLength = fields.Length;
+                    // The buffer column is found by the output column's lineage ID, since the
+                    // buffer layout need not follow the output's column order.
+                    int[] bufferIndexes = new int[fieldsLength];
+                    for (int i = 0; i < fieldsLength; i++)
+                        bufferIndexes[i] = BufferManager.FindColumnByLineageID(output.Buffer, output.OutputColumnCollection[i].LineageID);
                     do {
                         IncrementRowsRead(1);
                         buffer.AddRow();
@@ -104,17 +109,14 @@ namespace WelreRio.SqlServer.SSIS {
                             // metadata column, so that buffer cell stays untouched.
                             if (!string.IsNullOrEmpty(field)) {
                                 IDTSOutputColumn100 outputColumn = output.OutputColumnCollection[i];
-                                // The buffer column is found by the output column's lineage ID,
-                                // since the buffer layout need not follow the output's column order.
-                                int bufferIndex = BufferManager.FindColumnByLineageID(output.Buffer, outputColumn.LineageID);
                                 object value = rs0.get_Field(field);
                                 if (null == value || value is DBNull) {
-                                    buffer.SetNull(bufferIndex);
+                                    buffer.SetNull(bufferIndexes[i]);
                                 } else {
                                     // A value that cannot be stored in the column is reported and
                                     // the row is kept; the cell keeps whatever AddRow left in it.
                                     try {
-                                        buffer[bufferIndex] = value;
+                                        buffer[bufferIndexes[i]] = value;
                                     } catch (Exception) {
                                         bool cancel = false;
                                         ErrorSupport.FireErrorWithArgs(

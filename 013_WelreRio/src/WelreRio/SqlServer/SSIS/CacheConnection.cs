@@ -29,7 +29,17 @@ namespace WelreRio.SqlServer.SSIS
 
         public void Dispose()
         {
-            Release();
+            lock (this)
+            {
+                if (m_cacheFactory != null)
+                {
+                    m_cacheFactory.Dispose();
+                    m_cacheFactory = null;
+                }
+                // Clearing the wrapper makes IsConnected false, so the next Connect builds a
+                // new factory.
+                m_cacheObject = null;
+            }
         }
 
         /// <summary>
@@ -56,22 +66,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             if (!RetainSameConnection)
             {
-                Release();
-            }
-        }
-
-        private void Release()
-        {
-            lock (this)
-            {
-                if (m_cacheFactory != null)
-                {
-                    m_cacheFactory.Dispose();
-                    m_cacheFactory = null;
-                }
-                // Clearing the wrapper makes IsConnected false, so the next Connect builds a
-                // new factory.
-                m_cacheObject = null;
+                Dispose();
             }
         }
 

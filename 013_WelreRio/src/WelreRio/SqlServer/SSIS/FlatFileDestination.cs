@@ -294,48 +294,51 @@ namespace WelreRio.SqlServer.SSIS
             if (this.ComponentMetaData.InputCollection.Count != 1)
                 return DTSValidationStatus.VS_ISCORRUPT;
 
-            // Compares the connection manager's columns with the external metadata in both
-            // directions. A column that is missing from either side, or differs from its
-            // counterpart, requests new metadata.
-            Dictionary<string, IDTSConnectionManagerFlatFileColumn100> runtimeColumns =
-                new Dictionary<string, IDTSConnectionManagerFlatFileColumn100>();
+            IDTSInput100 input = this.ComponentMetaData.InputCollection[0];
+            IDTSExternalMetadataColumnCollection100 externalColumns = input.ExternalMetadataColumnCollection;
+
             // Without an acquired connection manager (none acquired, or acquiring it failed) there is
             // nothing to compare, so the metadata checks are skipped.
             if (this.connectionManager != null)
+            {
+                // Compares the connection manager's columns with the external metadata in both
+                // directions. A column that is missing from either side, or differs from its
+                // counterpart, requests new metadata.
+                Dictionary<string, IDTSConnectionManagerFlatFileColumn100> runtimeColumns =
+                    new Dictionary<string, IDTSConnectionManagerFlatFileColumn100>();
                 foreach (IDTSConnectionManagerFlatFileColumn100 column in FlatFileConnectionManagerUtils.GetColumns(this.connectionManager))
                 {
                     runtimeColumns[((IDTSName100)column).Name] = column;
                 }
 
-            int connManagerCodePage = this.connectionManager != null ? FlatFileConnectionManagerUtils.GetCodePage(connectionManager) : 0;
-            IDTSInput100 input = this.ComponentMetaData.InputCollection[0];
-            IDTSExternalMetadataColumnCollection100 externalColumns = input.ExternalMetadataColumnCollection;
+                int connManagerCodePage = FlatFileConnectionManagerUtils.GetCodePage(connectionManager);
 
-            int count = this.connectionManager != null ? externalColumns.Count : 0;
-            for (int index = 0; index < count; ++index)
-            {
-                IDTSExternalMetadataColumn100 externalColumn = externalColumns[index];
-                IDTSConnectionManagerFlatFileColumn100 runtimeColumn;
-                if (runtimeColumns.TryGetValue(externalColumn.Name, out runtimeColumn))
+                int count = externalColumns.Count;
+                for (int index = 0; index < count; ++index)
                 {
-                    if (FlatFileConnectionManagerUtils.AreColumnsDifferent(runtimeColumn, externalColumn, connManagerCodePage))
+                    IDTSExternalMetadataColumn100 externalColumn = externalColumns[index];
+                    IDTSConnectionManagerFlatFileColumn100 runtimeColumn;
+                    if (runtimeColumns.TryGetValue(externalColumn.Name, out runtimeColumn))
+                    {
+                        if (FlatFileConnectionManagerUtils.AreColumnsDifferent(runtimeColumn, externalColumn, connManagerCodePage))
+                            return DTSValidationStatus.VS_NEEDSNEWMETADATA;
+                    }
+                    else
+                    {
+                        return DTSValidationStatus.VS_NEEDSNEWMETADATA;
+                    }
+                }
+
+                foreach (KeyValuePair<string, IDTSConnectionManagerFlatFileColumn100> runtimeEntry in runtimeColumns)
+                {
+                    string key = runtimeEntry.Key;
+                    IDTSConnectionManagerFlatFileColumn100 value = runtimeEntry.Value;
+
+                    IDTSExternalMetadataColumn100 externalColumn = externalColumns.FindByName(key);
+                    if (externalColumn == null
+                        || FlatFileConnectionManagerUtils.AreColumnsDifferent(value, externalColumn, connManagerCodePage))
                         return DTSValidationStatus.VS_NEEDSNEWMETADATA;
                 }
-                else
-                {
-                    return DTSValidationStatus.VS_NEEDSNEWMETADATA;
-                }
-            }
-
-            foreach (KeyValuePair<string, IDTSConnectionManagerFlatFileColumn100> runtimeEntry in runtimeColumns)
-            {
-                string key = runtimeEntry.Key;
-                IDTSConnectionManagerFlatFileColumn100 value = runtimeEntry.Value;
-
-                IDTSExternalMetadataColumn100 externalColumn = externalColumns.FindByName(key);
-                if (externalColumn == null
-                    || FlatFileConnectionManagerUtils.AreColumnsDifferent(value, externalColumn, connManagerCodePage))
-                    return DTSValidationStatus.VS_NEEDSNEWMETADATA;
             }
 
             // A path is attached but no columns are selected, so there would be nothing to write.

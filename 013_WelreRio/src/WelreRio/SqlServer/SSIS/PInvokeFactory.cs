@@ -12,8 +12,8 @@ namespace WelreRio.SqlServer.SSIS
 {
     /// <summary>
     /// Builds one dynamic type per distinct native signature and wraps its method as a
-    /// script-engine function; results are cached for the life of the process and shared by every
-    /// engine.
+    /// script-engine function; the emitted method is cached for the life of the process and shared
+    /// by every engine, while the function is bound to one engine and rebuilt for another.
     /// </summary>
     public class PInvokeFactory
     {

@@ -45,8 +45,8 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public void LockExclusive()
         {
-            // An exclusive lock is refused while any lock is held, because a nested Lock(true)
-            // would only bump the counter and leave the existing read lock in place.
+            // An exclusive lock is refused while any lock is held, even a write lock, which Lock
+            // itself would let nest.
             if (lockingCount > 0)
                 throw new InvalidOperationException(Res.PowerShell.ExclusiveLockingNotAllowed);
             Lock(true);
@@ -123,8 +123,8 @@ namespace WelreRio.SqlServer.SSIS
                 //return value
                 return x;
             }
-            // Takes a write lock for this one assignment; if the caller already holds a shared
-            // lock through LockShared, this only nests inside that read lock.
+            // Takes a write lock for this one assignment; if the caller holds a shared lock
+            // through LockShared, the write is refused.
             set
             {
                 Lock(true);

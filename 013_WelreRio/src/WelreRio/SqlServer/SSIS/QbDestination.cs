@@ -818,21 +818,15 @@ namespace WelreRio.SqlServer.SSIS
 						(int)cachedOutputErrorColumnMap["Message"],
 						rs.Message);
 				}
-				else
+				// Other non-zero statuses follow the input's disposition: redirect keeps the
+				// positive code, fail is handled below with error statuses, and ignore leaves
+				// the code at -1.
+				else if (input.ErrorRowDisposition == DTSRowDisposition.RD_RedirectRow)
 				{
-					string msg = rs.Message;
-					// Other non-zero statuses follow the input's disposition: redirect keeps the
-					// positive code, fail is handled below with error statuses, and ignore leaves
-					// the code at -1.
-					switch (input.ErrorRowDisposition)
-					{
-						case DTSRowDisposition.RD_RedirectRow:
-							comp.SetErrorColumn(cachedDirectErrOutputBuffer,
-								(int)cachedOutputErrorColumnMap["Message"],
-								msg);
-							code = rs.Code;
-							break;
-					}
+					comp.SetErrorColumn(cachedDirectErrOutputBuffer,
+						(int)cachedOutputErrorColumnMap["Message"],
+						rs.Message);
+					code = rs.Code;
 				}
 				// Under the fail disposition every non-zero status, an error status included, has
 				// its message collected, and the component throws after the whole batch.

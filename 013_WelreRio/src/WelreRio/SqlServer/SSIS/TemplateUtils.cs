@@ -18,7 +18,6 @@ namespace WelreRio.SqlServer.SSIS
         static bool m_firstVelocityTime = true;
 
         static Logger m_velocityLogger = new Logger();
-        static LogMessageHandler m_velocityLogHandler;
         public delegate void LogMessageHandler(string message);
 
         sealed class Logger : NVelocity.Runtime.Log.ILogSystem
@@ -33,7 +32,7 @@ namespace WelreRio.SqlServer.SSIS
                     this.LogMessage(aMessage);
             }
 
-            public event LogMessageHandler LogMessage;
+            public LogMessageHandler LogMessage;
         }
 
         /// <summary>
@@ -42,9 +41,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public static void InitVelocity(LogMessageHandler logMessageHandler)
         {
-            m_velocityLogger.LogMessage -= m_velocityLogHandler;
-            m_velocityLogHandler = logMessageHandler;
-            m_velocityLogger.LogMessage += logMessageHandler;
+            m_velocityLogger.LogMessage = logMessageHandler;
             if (m_firstVelocityTime)
             {
                 RuntimeSingleton.SetProperty(af.S.A.bme(-516300160), m_velocityLogger);

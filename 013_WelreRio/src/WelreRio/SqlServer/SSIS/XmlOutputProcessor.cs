@@ -19,14 +19,18 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			XmlOutputProcessor proc;
 			// The first lookup for a list name scans the children for one whose last sub-path
-			// matches and caches it. If none matches, no output takes the list's rows.
+			// matches and caches it. If none matches, null is cached and no output takes the
+			// list's rows.
 			if (!arrayOutputProcessors.TryGetValue(row.ListName, out proc))
+			{
 				foreach (XmlOutputProcessor child in m_children)
 					if (row.ListName == child.Path.LastSubPath)
 					{
-						arrayOutputProcessors[row.ListName] = proc = child;
+						proc = child;
 						break;
 					}
+				arrayOutputProcessors[row.ListName] = proc;
+			}
 			if (proc != null)
 				proc.OutputRecordWithChildren(row);
 		}

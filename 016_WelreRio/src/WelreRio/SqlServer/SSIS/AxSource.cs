@@ -122,6 +122,11 @@ namespace WelreRio.SqlServer.SSIS
 				if (rec.Found)
 				{
 					int fieldNamesCount = inputFieldNamesList.Length;
+					// The buffer column is found by the output column's lineage ID, since the
+					// buffer layout need not follow OutputColumnCollection order.
+					int[] bufferIndexes = new int[fieldNamesCount];
+					for (int i = 0; i < fieldNamesCount; i++)
+						bufferIndexes[i] = BufferManager.FindColumnByLineageID(output.Buffer, output.OutputColumnCollection[i].LineageID);
 					// Do/while because Found already positions on the first row; Next advances and
 					// returns false after the last one.
 					do
@@ -135,20 +140,16 @@ namespace WelreRio.SqlServer.SSIS
 							// PreExecute and are left untouched in the new row.
 							if (!string.IsNullOrEmpty(fieldName))
 							{
-								// The buffer column is found by the output column's lineage ID,
-								// since the buffer layout need not follow OutputColumnCollection
-								// order.
 								IDTSOutputColumn100 col = output.OutputColumnCollection[i];
-								int bufferIndex = BufferManager.FindColumnByLineageID(output.Buffer, col.LineageID);
 								object value = rec.get_Field(fieldName);
 								if (value == null || value is DBNull)
-									buffer.SetNull(bufferIndex);
+									buffer.SetNull(bufferIndexes[i]);
 								else
 								{
                                     // A value the buffer column cannot take fires an error event
                                     // for that cell and the row is still kept; the loop goes on
                                     // with the next column.
-                                    try { buffer[bufferIndex] = value; }
+                                    try { buffer[bufferIndexes[i]] = value; }
                                     catch (Exception)
                                     {
 										bool cancel = false;

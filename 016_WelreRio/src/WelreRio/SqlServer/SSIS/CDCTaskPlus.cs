@@ -703,27 +703,6 @@ namespace WelreRio.SqlServer.SSIS
       return maxLsn.ToString();
     }
 
-    /// <summary>
-    /// Polls up to 10 times, sleeping 500 ms between tries (about 4.5 s at most), and returns an
-    /// empty string if the query never yields a byte array.
-    /// </summary>
-    private string GetMinLSNNoIncrement()
-    {
-      for (int i = 1; i <= 10; i++)
-      {
-        // The capture instance name is fixed in the query, so the minimum LSN always comes from
-        // this one instance.
-        var obj = _connection.ExecuteQuery("SELECT sys.fn_cdc_get_min_lsn('dbo_Sample_stats');", (object[])null, true);
-
-        if (obj != null && obj is byte[ ])
-          return CDCStateUtil.ConvertHexValueToUpperCase("0x" + BitConverter.ToString(obj as byte[]).Replace("-", string.Empty));
-
-        if (i < 10)
-          System.Threading.Thread.Sleep(500);
-      }
-      return string.Empty;
-    }
-
     private bool ReprocessTransaction(VariableDispenser vars)
     {
       string lsn = GetSqlServerMaxLSN();

@@ -140,7 +140,6 @@ namespace WelreRio.SqlServer.SSIS
 			public const string						TempTablePrefix					= "SSIS++CTMP";
 
             public const string						PrimaryFilegroup				= "[PRIMARY]";
-			public const string						CompressionNone					= "DATA_COMPRESSION = NONE";
 
 			public const string						ColumnCompressionType			= "data_compression_desc";
 			public const string						ColumnIndexName					= "name";

@@ -498,10 +498,11 @@ namespace WelreRio.SqlServer.SSIS
                 // Check for cases like ID1 and id1
                 int count = columns.Count;
                 ArrayList columnNames = new ArrayList();
+                HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 for (int idx = 0; idx < count; idx++)
                 {
                     IDTSOutputColumn100 outputColumn = columns[idx];
-                    if (Array.Exists((string[])columnNames.ToArray(typeof(string)), delegate(string name) { return name.Equals(outputColumn.Name, StringComparison.OrdinalIgnoreCase); }))
+                    if (!seen.Add(outputColumn.Name))
                         throw new Exception(string.Format(Res.DataFlowTaskPlus.CaseANamingSensitive_1P, outputColumn.Name));
                     columnNames.Add(outputColumn.Name);
                 }

@@ -407,16 +407,7 @@ namespace WelreRio.SqlServer.SSIS
 					foreach (XmlElement element in folder.Any)
 						led_folder[element.LocalName] = element.InnerText;
 
-					// The text after the last dot is the extension and the text before it the title,
-					// so "a.b.c" splits into "a.b" and "c".
-					string[] tokens = file.Split(new char[] { '.' });
-					string fileName = tokens[0];
-					string fileExt = string.Empty;
-					if (tokens.Length > 1)
-					{
-						fileName = string.Join(".", tokens, 0, tokens.Length - 1);
-						fileExt = tokens[tokens.Length - 1];
-					}
+					string fileName = SplitTitle(file, out string fileExt);
 
 					QueryResult cdresult = query(string.Format("SELECT Id, Title, LatestPublishedVersionId, ContentSize, FileType, FileExtension, ParentId, CreatedDate, LastModifiedDate, Description FROM ContentDocument WHERE Id = '{0}' AND Title = '{1}' AND FileExtension = '{2}'", led_folder["ContentDocumentId"], SoqlEscape(fileName), SoqlEscape(fileExt)));
 					if (cdresult.records != null)
@@ -516,11 +507,8 @@ namespace WelreRio.SqlServer.SSIS
 			if (foldersFrom[0] != foldersTo[0])
 				throw new Exception(Res.Connections.SforceLibraryCannotBeDifferent);
 
-			string[] extFrom = fileNameFrom.Split(new char[] { '.' });
-			// The extension is the text after the last dot, as in RetrieveExistingFile.
-			string tokenFrom = extFrom.Length > 1 ? extFrom[extFrom.Length - 1] : string.Empty;
-			string[] extTo = fileNameTo.Split(new char[] { '.' });
-			string tokenTo = extTo.Length > 1 ? extTo[extTo.Length - 1] : string.Empty;
+			SplitTitle(fileNameFrom, out string tokenFrom);
+			string titleTo = SplitTitle(fileNameTo, out string tokenTo);
 
 			if (tokenFrom != tokenTo)
 				throw new Exception(Res.Connections.SforceExtensionCannotBeDifferent);
@@ -594,8 +582,7 @@ namespace WelreRio.SqlServer.SSIS
 			XmlElement versionIdElement = doc.CreateElement("Id");
 			versionIdElement.InnerText = foundedFile["LatestPublishedVersionId"];
 			XmlElement versionVidElement = doc.CreateElement("Title");
-			// The new title is the text before the last dot of the target name.
-			versionVidElement.InnerText = extTo.Length > 1 ? string.Join(".", extTo, 0, extTo.Length - 1) : extTo[0];
+			versionVidElement.InnerText = titleTo;
 			objectVersion.Any = new XmlElement[] { versionIdElement, versionVidElement };
 			update(new sObject[] { objectVersion });
 		}
@@ -661,7 +648,6 @@ namespace WelreRio.SqlServer.SSIS
 				return 0;
 			}
 
-			string[] ext = fileName.Split(new char[] { '.' });
 			sObject objectFile = new sObject();
 			objectFile.type = "ContentVersion";
 			ArrayList fileFields = new ArrayList();
@@ -679,7 +665,7 @@ namespace WelreRio.SqlServer.SSIS
 				fileFields.Add(fileMajorVersionElement);
 			}
 			XmlElement fileTitleElement = doc.CreateElement("Title");
-			fileTitleElement.InnerText = ext.Length > 1 ? string.Join(".", ext, 0, ext.Length - 1) : ext[0];
+			fileTitleElement.InnerText = SplitTitle(fileName, out _);
 			fileFields.Add(fileTitleElement);
 			XmlElement filePidElement = doc.CreateElement("PathOnClient");
 			filePidElement.InnerText = fileName;
@@ -797,6 +783,15 @@ namespace WelreRio.SqlServer.SSIS
 			return directory;
 		}
 
+		// The text after the last dot is the extension and the text before it the title, so
+		// "a.b.c" splits into "a.b" and "c". A name without a dot is all title, with no extension.
+		private static string SplitTitle(string fileName, out string extension)
+		{
+			int dot = fileName.LastIndexOf('.');
+			extension = dot < 0 ? string.Empty : fileName.Substring(dot + 1);
+			return dot < 0 ? fileName : fileName.Substring(0, dot);
+		}
+
 		/// <summary>
 		/// Backslash is escaped before the quote, so the backslash added for a quote is not
 		/// doubled.
@@ -838,14 +833,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		private Dictionary<string, string> RetrieveExistingFile(string parentId, string file)
 		{
-			string[] ext = file.Split(new char[] { '.' });
-			string fileName = ext[0];
-			string fileExt = string.Empty;
-			if (ext.Length > 1)
-			{
-				fileName = string.Join(".", ext, 0, ext.Length - 1);
-				fileExt = ext[ext.Length - 1];
-			}
+			string fileName = SplitTitle(file, out string fileExt);
 
 			QueryResult result = query(string.Format("SELECT Id, ContentDocumentId FROM ContentFolderItem WHERE ParentContentFolderId = '{0}'", parentId));
 

@@ -137,9 +137,6 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				switch (variable.Namespace)
 				{
-					// User namespace variables are copied like other variables.
-					case "User":
-						goto default;
 					// Parameters show up as variables in this namespace; each is added once, with
 					// its current value.
 					case "$Package::": // parameters

@@ -289,19 +289,10 @@ namespace WelreRio.SqlServer.SSIS
 						// closing the importer and rethrowing.
 						var targetType = this.ni2PgsqlTypeMap[inputColumnNames[c]];
 						// Type names passed to the importer are rewritten before writing: varying
-						// character and bit types go as text, xml goes as text for DT_NTEXT or
-						// DT_IMAGE, and bytea goes as bytea.
-						if (targetType == "character varying" || targetType == "bit varying")
+						// character and bit types, and xml from DT_NTEXT or DT_IMAGE, go as text.
+						if (targetType == "character varying" || targetType == "bit varying" ||
+							(targetType == "xml" && (inputColumnType[c] == DataType.DT_NTEXT || inputColumnType[c] == DataType.DT_IMAGE)))
 							targetType = "text";
-						else if (targetType == "xml")
-						{
-							if (inputColumnType[c] == DataType.DT_NTEXT)
-								targetType = "text";
-							else if (inputColumnType[c] == DataType.DT_IMAGE)
-								targetType = "text";
-						}
-						else if (targetType == "bytea")
-							targetType = "bytea";
 
 						if (postgreSqlConnection != null)
 						{

@@ -169,6 +169,12 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				else
 				{
+					// Under the fail disposition every failure, a server error included, is
+					// collected instead of thrown, so the rest of the batch is still written out
+					// before the component fails.
+					if (input.ErrorRowDisposition == DTSRowDisposition.RD_FailComponent)
+						failures.Append(Environment.NewLine).Append(string.Format(RowErrorFormat, rowNumber + 1)).Append(status.Message);
+
 					if (status.Severity == Consts.ErrorCode)
 					{
 						// Server-reported errors are stored negated, which keeps them apart from
@@ -177,8 +183,6 @@ namespace WelreRio.SqlServer.SSIS
 
 						// Failure due to an error message array returned by the server
 						m_helper.SetErrorColumn(m_outputBuffer, (int)m_outputColumnIndexes[Constants.ErrorColumnErrorDescriptionName], status.Message);
-						if (input.ErrorRowDisposition == DTSRowDisposition.RD_FailComponent)
-							failures.Append(Environment.NewLine).Append(string.Format(RowErrorFormat, rowNumber + 1)).Append(status.Message);
 					}
 					else
 					{
@@ -188,11 +192,6 @@ namespace WelreRio.SqlServer.SSIS
 						switch (input.ErrorRowDisposition)
 						{
 							case DTSRowDisposition.RD_IgnoreFailure:
-								break;
-							case DTSRowDisposition.RD_FailComponent:
-								// Failures are collected instead of thrown, so the rest of the
-								// batch is still written out before the component fails.
-								failures.Append(Environment.NewLine).Append(string.Format(RowErrorFormat, rowNumber + 1)).Append(errorMsg);
 								break;
 							case DTSRowDisposition.RD_RedirectRow:
 								// write it out manually

@@ -30,17 +30,19 @@ namespace WelreRio.SqlServer.SSIS
                 XmlOutputProcessor subProcessor;
 
                 // Child processors are matched by the last segment of their path; the match is
-                // cached in m_listMap so the scan over children happens once per list name.
+                // cached in m_listMap, a miss as null, so the scan over children happens once per
+                // list name.
                 if (!m_listMap.TryGetValue(rec.ListName, out subProcessor))
                 {
                     foreach (XmlOutputProcessor _subProcessor in m_children)
                     {
                         if (rec.ListName == _subProcessor.Path.LastSubPath)
                         {
-                            m_listMap[rec.ListName] = subProcessor = _subProcessor;
+                            subProcessor = _subProcessor;
                             break;
                         }
                     }
+                    m_listMap[rec.ListName] = subProcessor;
                 }
 
                 // If no child path matches the list name, no output takes the list's rows.

@@ -67,10 +67,6 @@ namespace WelreRio.SqlServer.SSIS
 					tslMessage.Text=string.Format(Res.JavaScriptCommon.ScriptsCacheUpdateSuccess_1P,
 						scriptNames.Length);
 					RefreshScriptCombo(scriptNames);
-					cbScript.SelectedIndexChanged+=(s1,e1)=>{
-						rbFromCache.Checked=true;
-						UpdatePreview();
-					};
 				}
 				else{
 					tslStatus.Image=Properties.Resources.erase_16x16;
@@ -83,11 +79,11 @@ namespace WelreRio.SqlServer.SSIS
 					tslMessage.Click+=(s1,e1)=>{
 						UtilsUI.ShowException(e.Error);
 					};
-					cbScript.SelectedIndexChanged+=(s3,e3)=>{
-						rbFromCache.Checked=true;
-						UpdatePreview();
-					};
 				}
+				cbScript.SelectedIndexChanged+=(s1,e1)=>{
+					rbFromCache.Checked=true;
+					UpdatePreview();
+				};
 			};
 			// Cancels the background update when the dialog closes; only cancellation is
 			// requested, and the completion handler checks CancellationPending before touching

@@ -544,6 +544,10 @@ namespace WelreRio.SqlServer.SSIS
                 chkFireAndForget.Checked = PropFireAndForget;
                 cmbExternalId.SelectedItem = PropExternalIdFieldName;
 
+                // Dirty fix
+                if (cmbSessionHeader.Items.Count == 0)
+                    cmbSessionHeader.Items.AddRange(GetVariables(false, null));
+
                 switch (PropMode)
                 {
                     case SforceDestination.ModeTypes.Regular: rbBackOffice.Checked = true; break;
@@ -566,15 +570,9 @@ namespace WelreRio.SqlServer.SSIS
 
                         }
 
-                        if (cmbSessionHeader.Items.Count == 0)
-                            cmbSessionHeader.Items.AddRange(GetVariables(false, null));
                         cmbSessionHeader.SelectedItem = PropSessionHeader;
                         break;
                 }
-
-                // Dirty fix
-                if (cmbSessionHeader.Items.Count == 0)
-                    cmbSessionHeader.Items.AddRange(GetVariables(false, null));
 
                 // The key is recorded after loading, so saving unchanged values does not rebuild
                 // metadata.

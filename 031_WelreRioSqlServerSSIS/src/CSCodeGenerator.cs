@@ -373,11 +373,10 @@ namespace WelreRio.SqlServer.SSIS
                     if(input.IsAttached)
                         ++nWriteable;
                     string inputSymbol = MakeSymbolName(input.Name);
-                    string inputEscaped = MakeEscapedName(input.Name);
                     AddSnippet(string.Format(CultureInfo.InvariantCulture
                         , @"
-        private IScriptBufferSource<{1}Buffer> _{1}BufferWrapper;"
-                        , inputEscaped, inputSymbol));
+        private IScriptBufferSource<{0}Buffer> _{0}BufferWrapper;"
+                        , inputSymbol));
                 }
                 // The path count constant only matters when asynchronous outputs exist, so it is
                 // omitted otherwise.

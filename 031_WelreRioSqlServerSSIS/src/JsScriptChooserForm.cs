@@ -86,14 +86,6 @@ namespace WelreRio.SqlServer.SSIS
 					labelStatus.Image = Properties.Resources.info_20x20;
 					labelSyncStatus.Text = string.Format(Res.JavaScriptCommon.ScriptsCacheUpdateSuccess_1P, scripts.Length);
 					UpdateScriptNames(scripts);
-					// The selection handler is attached only after the list is repopulated. This
-					// way, setting DataSource and SelectedIndex does not switch the option to the
-					// library script.
-					comboBoxScripts.SelectedIndexChanged += delegate 
-					{ 
-						radioButtonScript.Checked = true;
-						UpdatePreview();
-					};
 				}
 				else
 				{
@@ -102,9 +94,11 @@ namespace WelreRio.SqlServer.SSIS
 					labelStatus.Click += delegate { UtilsUI.ShowException(e.Error); };
 					labelSyncStatus.Text = Res.JavaScriptCommon.FailedRetrieveLatestScripts;
 					labelSyncStatus.Click += delegate { UtilsUI.ShowException(e.Error); };
-					// The scripts already in the cache stay selectable.
-					comboBoxScripts.SelectedIndexChanged += comboBoxScripts_SelectedIndexChanged;
 				}
+				// The selection handler is attached only after the list is repopulated. This
+				// way, setting DataSource and SelectedIndex does not switch the option to the
+				// library script. After a failure the scripts already in the cache stay selectable.
+				comboBoxScripts.SelectedIndexChanged += comboBoxScripts_SelectedIndexChanged;
 			};
 
 			backgroundWorkerUpdate.RunWorkerAsync();

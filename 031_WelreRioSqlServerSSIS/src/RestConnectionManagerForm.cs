@@ -1092,13 +1092,14 @@ namespace WelreRio.SqlServer.SSIS
 			if (dgv.Rows.Count == 0)
 				return;
 			DataGridViewRow row = dgv.Rows[e.RowIndex];
+			if (e.ColumnIndex != 1)
+				return;
 
 			// keep actual value in the Tag column
-			if (e.ColumnIndex == 1)
-				row.Cells[1].Tag = e.Value;
+			row.Cells[1].Tag = e.Value;
 
 			// if cell is required and the tag is set for issecure, then draw as secure value
-			if (e.ColumnIndex == 1 && !string.IsNullOrEmpty(Convert.ToString(e.Value)) && Convert.ToBoolean(row.Tag))
+			if (!string.IsNullOrEmpty(Convert.ToString(e.Value)) && Convert.ToBoolean(row.Tag))
 				e.Value = new string('●', e.Value.ToString().Length);
 		}
 

@@ -77,7 +77,7 @@ namespace WelreRio.SqlServer.SSIS
 				SplashForm.frmMain.LocationChanged += frmMain_LocationChanged ;
 			}
 
-			var t = new System.Threading.Thread(MainThreadProc);
+			var t = new System.Threading.Thread(CreateSplashForm);
 			t.Start();
             return parentWindowHandle;
 		}
@@ -136,11 +136,6 @@ namespace WelreRio.SqlServer.SSIS
 		/// The splash runs its own message loop on this background thread, so the thread that
 		/// owns frmMain is never blocked.
 		/// </summary>
-		private static void MainThreadProc()
-		{
-			CreateSplashForm();
-		}
-
 		private static void CreateSplashForm()
 		{
 			//avoid the splash if debugger is attached, because we cant get ownership over the window..

@@ -768,9 +768,7 @@ namespace WelreRio.SqlServer.SSIS
 				// Empty or text that is not a whole number, for example "abc", gives 0.
 				get
 				{
-					int length = 0;
-					if (!string.IsNullOrEmpty(this.parameter1))
-						int.TryParse(this.parameter1, out length);
+					int.TryParse(this.parameter1, out int length);
 					return length;
 				}
 				set

@@ -299,7 +299,7 @@ namespace JavaScript.Component
                 string expression = TypeUtilities.UnwrapClrValues(column["Expression"]) as string;
                 string formatStr = ", {0}: {1}";
                 // A null expression is written as an empty string.
-                builder.AppendFormat(formatStr, "Expression", StringifyPropertyValue(JSONObject.Stringify(this.columnsArray.Engine, expression ?? string.Empty) ?? "null"));
+                builder.AppendFormat(formatStr, "Expression", StringifyPropertyValue(JSONObject.Stringify(this.columnsArray.Engine, expression ?? string.Empty)));
 
                 int dataTypeLength = GetColumnDataTypeLength(column);
                 if (dataTypeLength > 0)

@@ -232,9 +232,8 @@ namespace WelreRio.SSISPlus.Tests
         {
             Execute(typeof(OdbcConnection), MariaDb, "DROP TABLE IF EXISTS dd_temp_types");
             Execute(typeof(OdbcConnection), MariaDb, "CREATE TABLE dd_temp_types (id integer PRIMARY KEY, name varchar(20))");
-            using (var connection = new OdbcConnection(MariaDb))
+            using (var connection = Open(typeof(OdbcConnection), MariaDb))
             {
-                connection.Open();
                 var statement = typeof(MySqlCommands).GetMethod("GetColumnsStatement", BindingFlags.NonPublic | BindingFlags.Static)
                     .Invoke(null, new object[] { connection, "dd_temp_types", new List<string> { "id", "name" } });
 

@@ -18,34 +18,20 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void OpenAirSource_ReadsARowPerRecordBehindTheLicenceCheck()
         {
-            var trusted = ServicePointManager.ServerCertificateValidationCallback;
-            ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true; // the loopback server's self-signed certificate
-            try
+            string north = null, south = null;
+            OnCustomerSource(server =>
             {
-                using (var server = new OpenAirServer.OpenAirServer("acme", "jo", "pw", https: true))
-                {
-                    string north = server.Seed("Customer", new Dictionary<string, string> { { "name", "North" }, { "code", "N" } });
-                    string south = server.Seed("Customer", new Dictionary<string, string> { { "name", "South" }, { "code", "S" } });
-                    var flow = new Flow<OpenAirSource>("<Connection Name='oa' Type='" + Flow<OpenAirSource>.Type<OpenAirConnectionManager>() +
-                        "' ConnectionString='server=" + server.Host + ";user=jo;organization=acme;namespace=default;'><Property Name='ServerPassword' Value='pw'/><Property Name='APIKey' Value='key'/></Connection>",
-                        "<Property Name='InputType' Value='Customer'/><Connection Manager='oa'/>");
-                    Assert.ThrowsAny<Exception>(() => flow.Package.Connections["oa"].AcquireConnection(null));
-
-                    var connection = (WelreRio.NetSuite.OpenAir.IConnection)Flow<OpenAirSource>.Inner(flow.Package, "oa", "in_con");
-                    flow.Set("openAirService", connection.Connect());
-                    flow.Set("oaConnection", connection);
-                    flow.Design.ReinitializeMetaData();
-                    List<object[]> rows = flow.Read(acquire: false);
-
-                    var columns = flow.Md.OutputCollection[0].OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToList();
-                    int id = columns.IndexOf("id"), code = columns.IndexOf("code");
-                    Assert.Equal(new[] { north + ":N", south + ":S" }, rows.Select(r => r[id] + ":" + r[code]).ToArray());
-                }
-            }
-            finally
+                north = server.Seed("Customer", new Dictionary<string, string> { { "name", "North" }, { "code", "N" } });
+                south = server.Seed("Customer", new Dictionary<string, string> { { "name", "South" }, { "code", "S" } });
+            }, flow =>
             {
-                ServicePointManager.ServerCertificateValidationCallback = trusted;
-            }
+                Assert.ThrowsAny<Exception>(() => flow.Package.Connections["oa"].AcquireConnection(null));
+                List<object[]> rows = flow.Read(acquire: false);
+
+                var columns = flow.Md.OutputCollection[0].OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => c.Name).ToList();
+                int id = columns.IndexOf("id"), code = columns.IndexOf("code");
+                Assert.Equal(new[] { north + ":N", south + ":S" }, rows.Select(r => r[id] + ":" + r[code]).ToArray());
+            });
         }
 
         // Looked up from a DataSet a row at a time: a first lookup that finds nothing does not end the output before
@@ -71,6 +57,27 @@ namespace WelreRio.SSISPlus.Tests
 
         static List<object[]> Lookup(int batchSize, Action<OpenAirServer.OpenAirServer> seed, params string[] codes)
         {
+            List<object[]> rows = null;
+            OnCustomerSource(seed, flow =>
+            {
+                var lookups = new System.Data.DataSet();
+                var table = lookups.Tables.Add();
+                table.Columns.Add("code");
+                foreach (string code in codes)
+                    table.Rows.Add(code);
+                flow.Package.Variables.Add("lookup", false, "User", lookups);
+                flow.Md.CustomPropertyCollection["Method"].Value = 1; // equal to
+                flow.Md.CustomPropertyCollection["MethodCriteria"].Value = "User::lookup";
+                flow.Md.CustomPropertyCollection["BatchSize"].Value = batchSize;
+                rows = flow.Read(acquire: false);
+            });
+            return rows;
+        }
+
+        // The Customer source on the loopback stand-in (seeded first): its manager's connection, taken from behind the
+        // licence check, is connected and the columns are designed from the type's records; test then runs on it.
+        static void OnCustomerSource(Action<OpenAirServer.OpenAirServer> seed, Action<Flow<OpenAirSource>> test)
+        {
             var trusted = ServicePointManager.ServerCertificateValidationCallback;
             ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true; // the loopback server's self-signed certificate
             try
@@ -85,16 +92,7 @@ namespace WelreRio.SSISPlus.Tests
                     flow.Set("openAirService", connection.Connect());
                     flow.Set("oaConnection", connection);
                     flow.Design.ReinitializeMetaData();
-                    var lookups = new System.Data.DataSet();
-                    var table = lookups.Tables.Add();
-                    table.Columns.Add("code");
-                    foreach (string code in codes)
-                        table.Rows.Add(code);
-                    flow.Package.Variables.Add("lookup", false, "User", lookups);
-                    flow.Md.CustomPropertyCollection["Method"].Value = 1; // equal to
-                    flow.Md.CustomPropertyCollection["MethodCriteria"].Value = "User::lookup";
-                    flow.Md.CustomPropertyCollection["BatchSize"].Value = batchSize;
-                    return flow.Read(acquire: false);
+                    test(flow);
                 }
             }
             finally

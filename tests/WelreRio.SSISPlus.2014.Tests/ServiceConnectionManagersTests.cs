@@ -218,7 +218,7 @@ namespace WelreRio.SSISPlus.Tests
         }
 
         /// <summary>A network stream that gives at most three bytes a read, as a slow link does.</summary>
-        sealed class SlowStream : MemoryStream
+        internal sealed class SlowStream : MemoryStream
         {
             public SlowStream(byte[] bytes) : base(bytes) { }
             public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 3)); }

@@ -104,20 +104,13 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
-        /// <summary>A stream that hands out at most two bytes per read, as a pipe or network stream may.</summary>
-        sealed class TwoBytesAtATime : MemoryStream
-        {
-            public TwoBytesAtATime(byte[] data) : base(data) { }
-            public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 2)); }
-        }
-
         // A read by length from a stream that gives fewer bytes per call returns the bytes that follow, not zeros, and
         // at its end only the bytes that were there.
         [Fact]
         public void ObjectStream_ReadByLength_CollectsBytesThatArriveInSeveralReads()
         {
             var package = new Package();
-            package.Variables.Add("Stream", false, "User", new TwoBytesAtATime(Encoding.UTF8.GetBytes("abcdefg")));
+            package.Variables.Add("Stream", false, "User", new ServiceConnectionManagersTests.SlowStream(Encoding.UTF8.GetBytes("abcdefg")));
             package.Variables.Add("Result", false, "User", null);
             var events = new Events();
             var task = AddTask(package, events, out var run);

@@ -135,60 +135,42 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.Delete(file);
         }
 
-        /// <summary>A read task switched from a terminator to a length shows an empty length (not the terminator's text) and takes the one entered.</summary>
-        [Fact]
-        public void StreamEditorSwitchedFromTerminatorToLengthTakesTheLength()
+        /// <summary>
+        /// A read task switched from a terminator to a length, or a write task from a text to a stream, shows the new kind's
+        /// setting empty (not the old kind's text) and takes the one entered.
+        /// </summary>
+        [Theory]
+        [InlineData("<Property Name=\"Action\" Value=\"Read\" /><Property Name=\"StreamVariable\" Value=\"User::S\" /><Property Name=\"ReadType\" Value=\"Terminator\" /><Property Name=\"Parameter1\" Value=\"END\" /><Property Name=\"ResultVariable\" Value=\"User::R\" />", "Read", "Length", 0, 16, "16")]
+        [InlineData("<Property Name=\"Action\" Value=\"Write\" /><Property Name=\"StreamVariable\" Value=\"User::S\" /><Property Name=\"WriteType\" Value=\"Text\" /><Property Name=\"Parameter1\" Value=\"hello\" />", "Write", "InputStreamVariable", "", "User::In", "User::In")]
+        public void StreamEditorSwitchedToAnotherKindTakesItsSetting(string properties, string action, string setting, object empty, object entered, string written)
         {
-            string file = WritePackage("StreamTask", "<Property Name=\"Action\" Value=\"Read\" /><Property Name=\"StreamVariable\" Value=\"User::S\" /><Property Name=\"ReadType\" Value=\"Terminator\" /><Property Name=\"Parameter1\" Value=\"END\" /><Property Name=\"ResultVariable\" Value=\"User::R\" />");
+            string file = WritePackage("StreamTask", properties);
             EditorHost host = EditorHost.Load(file, "T");
             var before = host.Snapshot();
-            EditAndCommit(host, (node, properties) =>
+            EditAndCommit(host, (node, grid) =>
             {
-                properties["Read"].SetValue(node, ((object[])node.GetType().GetMethod("GetReadTypes").Invoke(node, null))[1]);
-                properties = TypeDescriptor.GetProperties(node);
-                Assert.Equal(0, properties["Length"].GetValue(node));
-                properties["Length"].SetValue(node, 16);
+                grid[action].SetValue(node, ((object[])node.GetType().GetMethod("Get" + action + "Types").Invoke(node, null))[1]);
+                grid = TypeDescriptor.GetProperties(node);
+                Assert.Equal(empty, grid[setting].GetValue(node));
+                grid[setting].SetValue(node, entered);
             });
-            AssertWrittenBack(host, file, before, "Parameter1", "16");
+            AssertWrittenBack(host, file, before, "Parameter1", written);
         }
 
-        /// <summary>A write task switched from a text to a stream shows an empty stream variable (not the text) and takes the one chosen.</summary>
-        [Fact]
-        public void StreamEditorSwitchedFromTextToStreamTakesTheStreamVariable()
+        /// <summary>
+        /// A send-mail task that sends a message taken from a file shows whether that file is removed, and a new Amazon S3
+        /// rename task offers the connection that its validation asks for: the grid takes each, and OK writes it back.
+        /// </summary>
+        [Theory]
+        [InlineData("SendMailTask", "<Property Name=\"IsNewMail\" Value=\"False\" /><Property Name=\"Source\" Value=\"in.eml\" /><Property Name=\"Delivery\" Value=\"File\" /><Property Name=\"Target\" Value=\"out.eml\" />", "RemoveSource", true, "True")]
+        [InlineData("AmazonS3Task", "<Property Name=\"Action\" Value=\"RenameRemoteFile\" /><Property Name=\"Local\" Value=\"k1\" /><Property Name=\"Remote\" Value=\"k2\" />", "AmazonS3Connection", "s3", "s3")]
+        public void EditorGridOffersTheSettingAndWritesItBack(string task, string properties, string setting, object value, string written)
         {
-            string file = WritePackage("StreamTask", "<Property Name=\"Action\" Value=\"Write\" /><Property Name=\"StreamVariable\" Value=\"User::S\" /><Property Name=\"WriteType\" Value=\"Text\" /><Property Name=\"Parameter1\" Value=\"hello\" />");
+            string file = WritePackage(task, properties);
             EditorHost host = EditorHost.Load(file, "T");
             var before = host.Snapshot();
-            EditAndCommit(host, (node, properties) =>
-            {
-                properties["Write"].SetValue(node, ((object[])node.GetType().GetMethod("GetWriteTypes").Invoke(node, null))[1]);
-                properties = TypeDescriptor.GetProperties(node);
-                Assert.Equal(string.Empty, properties["InputStreamVariable"].GetValue(node));
-                properties["InputStreamVariable"].SetValue(node, "User::In");
-            });
-            AssertWrittenBack(host, file, before, "Parameter1", "User::In");
-        }
-
-        /// <summary>A send-mail task that sends a message taken from a file shows whether that file is removed, and writes the choice back.</summary>
-        [Fact]
-        public void SendMailEditorWritesRemoveSourceForAMessageFromAFile()
-        {
-            string file = WritePackage("SendMailTask", "<Property Name=\"IsNewMail\" Value=\"False\" /><Property Name=\"Source\" Value=\"in.eml\" /><Property Name=\"Delivery\" Value=\"File\" /><Property Name=\"Target\" Value=\"out.eml\" />");
-            EditorHost host = EditorHost.Load(file, "T");
-            var before = host.Snapshot();
-            EditAndCommit(host, (node, properties) => properties["RemoveSource"].SetValue(node, true));
-            AssertWrittenBack(host, file, before, "RemoveSource", "True");
-        }
-
-        /// <summary>A new Amazon S3 rename task: its grid offers the connection that its validation asks for, and OK writes it back.</summary>
-        [Fact]
-        public void AmazonS3RenameEditorTakesTheConnection()
-        {
-            string file = WritePackage("AmazonS3Task", "<Property Name=\"Action\" Value=\"RenameRemoteFile\" /><Property Name=\"Local\" Value=\"k1\" /><Property Name=\"Remote\" Value=\"k2\" />");
-            EditorHost host = EditorHost.Load(file, "T");
-            var before = host.Snapshot();
-            EditAndCommit(host, (node, properties) => properties["AmazonS3Connection"].SetValue(node, "s3"));
-            AssertWrittenBack(host, file, before, "AmazonS3Connection", "s3");
+            EditAndCommit(host, (node, grid) => grid[setting].SetValue(node, value));
+            AssertWrittenBack(host, file, before, setting, written);
         }
 
         /// <summary>The editor's changes, saved into the package file, hold the task property's new value.</summary>

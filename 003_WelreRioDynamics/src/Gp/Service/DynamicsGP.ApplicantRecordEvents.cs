@@ -2,32 +2,32 @@ namespace WelreRio.Dynamics.Gp.Service
 {
 	public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         // The completion events' delegate fields, which their add and remove accessors below change.
-        private DeleteApplicantCompletedEventHandler fi;
-        private GetApplicantApplicationByKeyCompletedEventHandler fj;
-        private GetApplicantApplicationListCompletedEventHandler fk;
-        private DeleteApplicantApplicationCompletedEventHandler fl;
-        private GetApplicantEducationByKeyCompletedEventHandler fm;
-        private GetApplicantEducationListCompletedEventHandler fn;
-        private CreateApplicantEducationCompletedEventHandler fo;
-        private UpdateApplicantEducationCompletedEventHandler fp;
-        private DeleteApplicantEducationCompletedEventHandler fq;
-        private GetApplicantReferenceByKeyCompletedEventHandler fr;
-        private GetApplicantReferenceListCompletedEventHandler fs;
-        private CreateApplicantReferenceCompletedEventHandler ft;
-        private UpdateApplicantReferenceCompletedEventHandler fu;
-        private DeleteApplicantReferenceCompletedEventHandler fv;
-        private GetApplicantInterviewByKeyCompletedEventHandler fw;
-        private GetApplicantInterviewListCompletedEventHandler fx;
-        private CreateApplicantInterviewCompletedEventHandler fy;
-        private UpdateApplicantInterviewCompletedEventHandler fz;
-        private DeleteApplicantInterviewCompletedEventHandler ga;
-        private GetApplicantTestByKeyCompletedEventHandler gb;
-        private GetApplicantTestListCompletedEventHandler gc;
-        private CreateApplicantTestCompletedEventHandler gd;
-        private UpdateApplicantTestCompletedEventHandler ge;
-        private DeleteApplicantTestCompletedEventHandler gf;
-        private GetApplicantWorkHistoryByKeyCompletedEventHandler gg;
-        private GetApplicantWorkHistoryListCompletedEventHandler gh;
+        private DeleteApplicantCompletedEventHandler deleteApplicantCompleted;
+        private GetApplicantApplicationByKeyCompletedEventHandler getApplicantApplicationByKeyCompleted;
+        private GetApplicantApplicationListCompletedEventHandler getApplicantApplicationListCompleted;
+        private DeleteApplicantApplicationCompletedEventHandler deleteApplicantApplicationCompleted;
+        private GetApplicantEducationByKeyCompletedEventHandler getApplicantEducationByKeyCompleted;
+        private GetApplicantEducationListCompletedEventHandler getApplicantEducationListCompleted;
+        private CreateApplicantEducationCompletedEventHandler createApplicantEducationCompleted;
+        private UpdateApplicantEducationCompletedEventHandler updateApplicantEducationCompleted;
+        private DeleteApplicantEducationCompletedEventHandler deleteApplicantEducationCompleted;
+        private GetApplicantReferenceByKeyCompletedEventHandler getApplicantReferenceByKeyCompleted;
+        private GetApplicantReferenceListCompletedEventHandler getApplicantReferenceListCompleted;
+        private CreateApplicantReferenceCompletedEventHandler createApplicantReferenceCompleted;
+        private UpdateApplicantReferenceCompletedEventHandler updateApplicantReferenceCompleted;
+        private DeleteApplicantReferenceCompletedEventHandler deleteApplicantReferenceCompleted;
+        private GetApplicantInterviewByKeyCompletedEventHandler getApplicantInterviewByKeyCompleted;
+        private GetApplicantInterviewListCompletedEventHandler getApplicantInterviewListCompleted;
+        private CreateApplicantInterviewCompletedEventHandler createApplicantInterviewCompleted;
+        private UpdateApplicantInterviewCompletedEventHandler updateApplicantInterviewCompleted;
+        private DeleteApplicantInterviewCompletedEventHandler deleteApplicantInterviewCompleted;
+        private GetApplicantTestByKeyCompletedEventHandler getApplicantTestByKeyCompleted;
+        private GetApplicantTestListCompletedEventHandler getApplicantTestListCompleted;
+        private CreateApplicantTestCompletedEventHandler createApplicantTestCompleted;
+        private UpdateApplicantTestCompletedEventHandler updateApplicantTestCompleted;
+        private DeleteApplicantTestCompletedEventHandler deleteApplicantTestCompleted;
+        private GetApplicantWorkHistoryByKeyCompletedEventHandler getApplicantWorkHistoryByKeyCompleted;
+        private GetApplicantWorkHistoryListCompletedEventHandler getApplicantWorkHistoryListCompleted;
 
         /// <summary>
         /// Lock-free add for an event backing field. T must be a delegate type; the casts through
@@ -75,133 +75,133 @@ namespace WelreRio.Dynamics.Gp.Service
         public event DeleteApplicantCompletedEventHandler DeleteApplicantCompleted {
             // Each event owns its own backing field. Pairing add and remove with different fields
             // would leave handlers that can never be removed.
-            add { CombineHandler(ref fi, value); }
-            remove { RemoveHandler(ref fi, value); }
+            add { CombineHandler(ref deleteApplicantCompleted, value); }
+            remove { RemoveHandler(ref deleteApplicantCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantApplicationByKeyCompletedEventHandler GetApplicantApplicationByKeyCompleted {
-            add { CombineHandler(ref fj, value); }
-            remove { RemoveHandler(ref fj, value); }
+            add { CombineHandler(ref getApplicantApplicationByKeyCompleted, value); }
+            remove { RemoveHandler(ref getApplicantApplicationByKeyCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantApplicationListCompletedEventHandler GetApplicantApplicationListCompleted {
-            add { CombineHandler(ref fk, value); }
-            remove { RemoveHandler(ref fk, value); }
+            add { CombineHandler(ref getApplicantApplicationListCompleted, value); }
+            remove { RemoveHandler(ref getApplicantApplicationListCompleted, value); }
         }
         /// <remarks/>
         public event DeleteApplicantApplicationCompletedEventHandler DeleteApplicantApplicationCompleted {
-            add { CombineHandler(ref fl, value); }
-            remove { RemoveHandler(ref fl, value); }
+            add { CombineHandler(ref deleteApplicantApplicationCompleted, value); }
+            remove { RemoveHandler(ref deleteApplicantApplicationCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantEducationByKeyCompletedEventHandler GetApplicantEducationByKeyCompleted {
-            add { CombineHandler(ref fm, value); }
-            remove { RemoveHandler(ref fm, value); }
+            add { CombineHandler(ref getApplicantEducationByKeyCompleted, value); }
+            remove { RemoveHandler(ref getApplicantEducationByKeyCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantEducationListCompletedEventHandler GetApplicantEducationListCompleted {
-            add { CombineHandler(ref fn, value); }
-            remove { RemoveHandler(ref fn, value); }
+            add { CombineHandler(ref getApplicantEducationListCompleted, value); }
+            remove { RemoveHandler(ref getApplicantEducationListCompleted, value); }
         }
         /// <remarks/>
         public event CreateApplicantEducationCompletedEventHandler CreateApplicantEducationCompleted {
-            add { CombineHandler(ref fo, value); }
-            remove { RemoveHandler(ref fo, value); }
+            add { CombineHandler(ref createApplicantEducationCompleted, value); }
+            remove { RemoveHandler(ref createApplicantEducationCompleted, value); }
         }
         /// <remarks/>
         public event UpdateApplicantEducationCompletedEventHandler UpdateApplicantEducationCompleted {
-            add { CombineHandler(ref fp, value); }
-            remove { RemoveHandler(ref fp, value); }
+            add { CombineHandler(ref updateApplicantEducationCompleted, value); }
+            remove { RemoveHandler(ref updateApplicantEducationCompleted, value); }
         }
         /// <remarks/>
         public event DeleteApplicantEducationCompletedEventHandler DeleteApplicantEducationCompleted {
-            add { CombineHandler(ref fq, value); }
-            remove { RemoveHandler(ref fq, value); }
+            add { CombineHandler(ref deleteApplicantEducationCompleted, value); }
+            remove { RemoveHandler(ref deleteApplicantEducationCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantReferenceByKeyCompletedEventHandler GetApplicantReferenceByKeyCompleted {
-            add { CombineHandler(ref fr, value); }
-            remove { RemoveHandler(ref fr, value); }
+            add { CombineHandler(ref getApplicantReferenceByKeyCompleted, value); }
+            remove { RemoveHandler(ref getApplicantReferenceByKeyCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantReferenceListCompletedEventHandler GetApplicantReferenceListCompleted {
-            add { CombineHandler(ref fs, value); }
-            remove { RemoveHandler(ref fs, value); }
+            add { CombineHandler(ref getApplicantReferenceListCompleted, value); }
+            remove { RemoveHandler(ref getApplicantReferenceListCompleted, value); }
         }
         /// <remarks/>
         public event CreateApplicantReferenceCompletedEventHandler CreateApplicantReferenceCompleted {
-            add { CombineHandler(ref ft, value); }
-            remove { RemoveHandler(ref ft, value); }
+            add { CombineHandler(ref createApplicantReferenceCompleted, value); }
+            remove { RemoveHandler(ref createApplicantReferenceCompleted, value); }
         }
         /// <remarks/>
         public event UpdateApplicantReferenceCompletedEventHandler UpdateApplicantReferenceCompleted {
-            add { CombineHandler(ref fu, value); }
-            remove { RemoveHandler(ref fu, value); }
+            add { CombineHandler(ref updateApplicantReferenceCompleted, value); }
+            remove { RemoveHandler(ref updateApplicantReferenceCompleted, value); }
         }
         /// <remarks/>
         public event DeleteApplicantReferenceCompletedEventHandler DeleteApplicantReferenceCompleted {
-            add { CombineHandler(ref fv, value); }
-            remove { RemoveHandler(ref fv, value); }
+            add { CombineHandler(ref deleteApplicantReferenceCompleted, value); }
+            remove { RemoveHandler(ref deleteApplicantReferenceCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantInterviewByKeyCompletedEventHandler GetApplicantInterviewByKeyCompleted {
-            add { CombineHandler(ref fw, value); }
-            remove { RemoveHandler(ref fw, value); }
+            add { CombineHandler(ref getApplicantInterviewByKeyCompleted, value); }
+            remove { RemoveHandler(ref getApplicantInterviewByKeyCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantInterviewListCompletedEventHandler GetApplicantInterviewListCompleted {
-            add { CombineHandler(ref fx, value); }
-            remove { RemoveHandler(ref fx, value); }
+            add { CombineHandler(ref getApplicantInterviewListCompleted, value); }
+            remove { RemoveHandler(ref getApplicantInterviewListCompleted, value); }
         }
         /// <remarks/>
         public event CreateApplicantInterviewCompletedEventHandler CreateApplicantInterviewCompleted {
-            add { CombineHandler(ref fy, value); }
-            remove { RemoveHandler(ref fy, value); }
+            add { CombineHandler(ref createApplicantInterviewCompleted, value); }
+            remove { RemoveHandler(ref createApplicantInterviewCompleted, value); }
         }
         /// <remarks/>
         public event UpdateApplicantInterviewCompletedEventHandler UpdateApplicantInterviewCompleted {
-            add { CombineHandler(ref fz, value); }
-            remove { RemoveHandler(ref fz, value); }
+            add { CombineHandler(ref updateApplicantInterviewCompleted, value); }
+            remove { RemoveHandler(ref updateApplicantInterviewCompleted, value); }
         }
         /// <remarks/>
         public event DeleteApplicantInterviewCompletedEventHandler DeleteApplicantInterviewCompleted {
-            add { CombineHandler(ref ga, value); }
-            remove { RemoveHandler(ref ga, value); }
+            add { CombineHandler(ref deleteApplicantInterviewCompleted, value); }
+            remove { RemoveHandler(ref deleteApplicantInterviewCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantTestByKeyCompletedEventHandler GetApplicantTestByKeyCompleted {
-            add { CombineHandler(ref gb, value); }
-            remove { RemoveHandler(ref gb, value); }
+            add { CombineHandler(ref getApplicantTestByKeyCompleted, value); }
+            remove { RemoveHandler(ref getApplicantTestByKeyCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantTestListCompletedEventHandler GetApplicantTestListCompleted {
-            add { CombineHandler(ref gc, value); }
-            remove { RemoveHandler(ref gc, value); }
+            add { CombineHandler(ref getApplicantTestListCompleted, value); }
+            remove { RemoveHandler(ref getApplicantTestListCompleted, value); }
         }
         /// <remarks/>
         public event CreateApplicantTestCompletedEventHandler CreateApplicantTestCompleted {
-            add { CombineHandler(ref gd, value); }
-            remove { RemoveHandler(ref gd, value); }
+            add { CombineHandler(ref createApplicantTestCompleted, value); }
+            remove { RemoveHandler(ref createApplicantTestCompleted, value); }
         }
         /// <remarks/>
         public event UpdateApplicantTestCompletedEventHandler UpdateApplicantTestCompleted {
-            add { CombineHandler(ref ge, value); }
-            remove { RemoveHandler(ref ge, value); }
+            add { CombineHandler(ref updateApplicantTestCompleted, value); }
+            remove { RemoveHandler(ref updateApplicantTestCompleted, value); }
         }
         /// <remarks/>
         public event DeleteApplicantTestCompletedEventHandler DeleteApplicantTestCompleted {
-            add { CombineHandler(ref gf, value); }
-            remove { RemoveHandler(ref gf, value); }
+            add { CombineHandler(ref deleteApplicantTestCompleted, value); }
+            remove { RemoveHandler(ref deleteApplicantTestCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantWorkHistoryByKeyCompletedEventHandler GetApplicantWorkHistoryByKeyCompleted {
-            add { CombineHandler(ref gg, value); }
-            remove { RemoveHandler(ref gg, value); }
+            add { CombineHandler(ref getApplicantWorkHistoryByKeyCompleted, value); }
+            remove { RemoveHandler(ref getApplicantWorkHistoryByKeyCompleted, value); }
         }
         /// <remarks/>
         public event GetApplicantWorkHistoryListCompletedEventHandler GetApplicantWorkHistoryListCompleted {
-            add { CombineHandler(ref gh, value); }
-            remove { RemoveHandler(ref gh, value); }
+            add { CombineHandler(ref getApplicantWorkHistoryListCompleted, value); }
+            remove { RemoveHandler(ref getApplicantWorkHistoryListCompleted, value); }
         }
     }
 }

@@ -11,9 +11,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnDeleteApplicantInterviewOperationCompleted(object arg) {
-            if ((this.ga != null)) {
+            if ((this.deleteApplicantInterviewCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ga(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.deleteApplicantInterviewCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -42,9 +42,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantTestByKeyOperationCompleted(object arg) {
-            if ((this.gb != null)) {
+            if ((this.getApplicantTestByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gb(this, new GetApplicantTestByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getApplicantTestByKeyCompleted(this, new GetApplicantTestByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -73,9 +73,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantTestListOperationCompleted(object arg) {
-            if ((this.gc != null)) {
+            if ((this.getApplicantTestListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gc(this, new GetApplicantTestListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getApplicantTestListCompleted(this, new GetApplicantTestListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -105,9 +105,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateApplicantTestOperationCompleted(object arg) {
-            if ((this.gd != null)) {
+            if ((this.createApplicantTestCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gd(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createApplicantTestCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -137,9 +137,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateApplicantTestOperationCompleted(object arg) {
-            if ((this.ge != null)) {
+            if ((this.updateApplicantTestCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ge(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.updateApplicantTestCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -169,9 +169,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnDeleteApplicantTestOperationCompleted(object arg) {
-            if ((this.gf != null)) {
+            if ((this.deleteApplicantTestCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gf(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.deleteApplicantTestCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -200,9 +200,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantWorkHistoryByKeyOperationCompleted(object arg) {
-            if ((this.gg != null)) {
+            if ((this.getApplicantWorkHistoryByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gg(this, new GetApplicantWorkHistoryByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getApplicantWorkHistoryByKeyCompleted(this, new GetApplicantWorkHistoryByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -231,9 +231,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantWorkHistoryListOperationCompleted(object arg) {
-            if ((this.gh != null)) {
+            if ((this.getApplicantWorkHistoryListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gh(this, new GetApplicantWorkHistoryListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getApplicantWorkHistoryListCompleted(this, new GetApplicantWorkHistoryListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -263,9 +263,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateApplicantWorkHistoryOperationCompleted(object arg) {
-            if ((this.gi != null)) {
+            if ((this.createApplicantWorkHistoryCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gi(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createApplicantWorkHistoryCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -295,9 +295,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateApplicantWorkHistoryOperationCompleted(object arg) {
-            if ((this.gj != null)) {
+            if ((this.updateApplicantWorkHistoryCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gj(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.updateApplicantWorkHistoryCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -327,9 +327,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateKitOperationCompleted(object arg) {
-            if ((this.gk != null)) {
+            if ((this.createKitCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gk(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createKitCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -359,9 +359,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateFeeOperationCompleted(object arg) {
-            if ((this.gl != null)) {
+            if ((this.createFeeCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gl(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createFeeCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -391,9 +391,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateServiceOperationCompleted(object arg) {
-            if ((this.gm != null)) {
+            if ((this.createServiceCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gm(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createServiceCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -423,9 +423,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreatePricingOperationCompleted(object arg) {
-            if ((this.gn != null)) {
+            if ((this.createPricingCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gn(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createPricingCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -455,9 +455,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateItemVendorOperationCompleted(object arg) {
-            if ((this.go != null)) {
+            if ((this.createItemVendorCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.go(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createItemVendorCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -487,9 +487,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateItemWarehouseOperationCompleted(object arg) {
-            if ((this.gp != null)) {
+            if ((this.createItemWarehouseCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gp(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createItemWarehouseCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -519,9 +519,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateItemCurrencyOperationCompleted(object arg) {
-            if ((this.gq != null)) {
+            if ((this.createItemCurrencyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gq(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createItemCurrencyCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -551,9 +551,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateInventoryAdjustmentOperationCompleted(object arg) {
-            if ((this.gr != null)) {
+            if ((this.createInventoryAdjustmentCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gr(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createInventoryAdjustmentCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

@@ -31,9 +31,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetCompanyByKeyOperationCompleted(object arg) {
-            if ((this.bd != null)) {
+            if ((this.getCompanyByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bd(this, new GetCompanyByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getCompanyByKeyCompleted(this, new GetCompanyByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -59,9 +59,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetCompanyAddressByKeyOperationCompleted(object arg) {
-            if ((this.be != null)) {
+            if ((this.getCompanyAddressByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.be(this, new GetCompanyAddressByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getCompanyAddressByKeyCompleted(this, new GetCompanyAddressByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -87,9 +87,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetCompanyListOperationCompleted(object arg) {
-            if ((this.bf != null)) {
+            if ((this.getCompanyListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bf(this, new GetCompanyListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getCompanyListCompleted(this, new GetCompanyListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

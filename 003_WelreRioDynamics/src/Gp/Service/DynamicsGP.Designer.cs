@@ -6,51 +6,51 @@ namespace WelreRio.Dynamics.Gp.Service {
     
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         // The completion events' delegate fields, which their add and remove accessors below change.
-        private CreateGLUnitAccountCompletedEventHandler dg;
-        private CreateGLVariableAllocationAccountCompletedEventHandler dh;
-        private GetGLTransactionListCompletedEventHandler di;
-        private GetGLAccountCategoryListCompletedEventHandler dj;
-        private GetGLPostingAccountListCompletedEventHandler dk;
-        private GetGLUnitAccountListCompletedEventHandler dl;
-        private GetGLAccountListCompletedEventHandler dm;
-        private GetGLFixedAllocationAccountListCompletedEventHandler dn;
-        private GetGLVariableAllocationAccountListCompletedEventHandler dp;
-        private GetGLTransactionByKeyCompletedEventHandler dq;
-        private GetGLPostedTransactionByKeyCompletedEventHandler dr;
-        private GetGLPostingAccountByKeyCompletedEventHandler ds;
-        private GetGLUnitAccountByKeyCompletedEventHandler dt;
-        private GetGLAccountByKeyCompletedEventHandler du;
-        private GetGLFixedAllocationAccountByKeyCompletedEventHandler dv;
-        private GetGLVariableAllocationAccountByKeyCompletedEventHandler dw;
-        private DeleteSkillSetCompletedEventHandler dx;
-        private DeleteApplicantWorkHistoryCompletedEventHandler dy;
-        private GetApplicantSkillByKeyCompletedEventHandler dz;
-        private GetApplicantSkillListCompletedEventHandler ea;
-        private CreateApplicantSkillCompletedEventHandler eb;
-        private UpdateApplicantSkillCompletedEventHandler ec;
-        private DeleteApplicantSkillCompletedEventHandler ed;
-        private GetEmployeeByKeyCompletedEventHandler ee;
-        private GetEmployeeListCompletedEventHandler ef;
-        private CreateEmployeeCompletedEventHandler eg;
+        private CreateGLUnitAccountCompletedEventHandler createGLUnitAccountCompleted;
+        private CreateGLVariableAllocationAccountCompletedEventHandler createGLVariableAllocationAccountCompleted;
+        private GetGLTransactionListCompletedEventHandler getGLTransactionListCompleted;
+        private GetGLAccountCategoryListCompletedEventHandler getGLAccountCategoryListCompleted;
+        private GetGLPostingAccountListCompletedEventHandler getGLPostingAccountListCompleted;
+        private GetGLUnitAccountListCompletedEventHandler getGLUnitAccountListCompleted;
+        private GetGLAccountListCompletedEventHandler getGLAccountListCompleted;
+        private GetGLFixedAllocationAccountListCompletedEventHandler getGLFixedAllocationAccountListCompleted;
+        private GetGLVariableAllocationAccountListCompletedEventHandler getGLVariableAllocationAccountListCompleted;
+        private GetGLTransactionByKeyCompletedEventHandler getGLTransactionByKeyCompleted;
+        private GetGLPostedTransactionByKeyCompletedEventHandler getGLPostedTransactionByKeyCompleted;
+        private GetGLPostingAccountByKeyCompletedEventHandler getGLPostingAccountByKeyCompleted;
+        private GetGLUnitAccountByKeyCompletedEventHandler getGLUnitAccountByKeyCompleted;
+        private GetGLAccountByKeyCompletedEventHandler getGLAccountByKeyCompleted;
+        private GetGLFixedAllocationAccountByKeyCompletedEventHandler getGLFixedAllocationAccountByKeyCompleted;
+        private GetGLVariableAllocationAccountByKeyCompletedEventHandler getGLVariableAllocationAccountByKeyCompleted;
+        private DeleteSkillSetCompletedEventHandler deleteSkillSetCompleted;
+        private DeleteApplicantWorkHistoryCompletedEventHandler deleteApplicantWorkHistoryCompleted;
+        private GetApplicantSkillByKeyCompletedEventHandler getApplicantSkillByKeyCompleted;
+        private GetApplicantSkillListCompletedEventHandler getApplicantSkillListCompleted;
+        private CreateApplicantSkillCompletedEventHandler createApplicantSkillCompleted;
+        private UpdateApplicantSkillCompletedEventHandler updateApplicantSkillCompleted;
+        private DeleteApplicantSkillCompletedEventHandler deleteApplicantSkillCompleted;
+        private GetEmployeeByKeyCompletedEventHandler getEmployeeByKeyCompleted;
+        private GetEmployeeListCompletedEventHandler getEmployeeListCompleted;
+        private CreateEmployeeCompletedEventHandler createEmployeeCompleted;
 
         public event CreateGLUnitAccountCompletedEventHandler CreateGLUnitAccountCompleted {
             add {
-                CreateGLUnitAccountCompletedEventHandler handler = this.dg;
+                CreateGLUnitAccountCompletedEventHandler handler = this.createGLUnitAccountCompleted;
                 CreateGLUnitAccountCompletedEventHandler prev;
                 do {
                     prev = handler;
                     CreateGLUnitAccountCompletedEventHandler newHandler = (CreateGLUnitAccountCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dg, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.createGLUnitAccountCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                CreateGLUnitAccountCompletedEventHandler handler = this.dg;
+                CreateGLUnitAccountCompletedEventHandler handler = this.createGLUnitAccountCompleted;
                 CreateGLUnitAccountCompletedEventHandler prev;
                 do {
                     prev = handler;
                     CreateGLUnitAccountCompletedEventHandler newHandler = (CreateGLUnitAccountCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dg, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.createGLUnitAccountCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -58,22 +58,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event CreateGLVariableAllocationAccountCompletedEventHandler CreateGLVariableAllocationAccountCompleted {
             add {
-                CreateGLVariableAllocationAccountCompletedEventHandler handler = this.dh;
+                CreateGLVariableAllocationAccountCompletedEventHandler handler = this.createGLVariableAllocationAccountCompleted;
                 CreateGLVariableAllocationAccountCompletedEventHandler prev;
                 do {
                     prev = handler;
                     CreateGLVariableAllocationAccountCompletedEventHandler newHandler = (CreateGLVariableAllocationAccountCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dh, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.createGLVariableAllocationAccountCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                CreateGLVariableAllocationAccountCompletedEventHandler handler = this.dh;
+                CreateGLVariableAllocationAccountCompletedEventHandler handler = this.createGLVariableAllocationAccountCompleted;
                 CreateGLVariableAllocationAccountCompletedEventHandler prev;
                 do {
                     prev = handler;
                     CreateGLVariableAllocationAccountCompletedEventHandler newHandler = (CreateGLVariableAllocationAccountCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dh, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.createGLVariableAllocationAccountCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -81,22 +81,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLTransactionListCompletedEventHandler GetGLTransactionListCompleted {
             add {
-                GetGLTransactionListCompletedEventHandler handler = this.di;
+                GetGLTransactionListCompletedEventHandler handler = this.getGLTransactionListCompleted;
                 GetGLTransactionListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLTransactionListCompletedEventHandler newHandler = (GetGLTransactionListCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.di, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLTransactionListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLTransactionListCompletedEventHandler handler = this.di;
+                GetGLTransactionListCompletedEventHandler handler = this.getGLTransactionListCompleted;
                 GetGLTransactionListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLTransactionListCompletedEventHandler newHandler = (GetGLTransactionListCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.di, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLTransactionListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -104,22 +104,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLAccountCategoryListCompletedEventHandler GetGLAccountCategoryListCompleted {
             add {
-                GetGLAccountCategoryListCompletedEventHandler handler = this.dj;
+                GetGLAccountCategoryListCompletedEventHandler handler = this.getGLAccountCategoryListCompleted;
                 GetGLAccountCategoryListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLAccountCategoryListCompletedEventHandler newHandler = (GetGLAccountCategoryListCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dj, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLAccountCategoryListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLAccountCategoryListCompletedEventHandler handler = this.dj;
+                GetGLAccountCategoryListCompletedEventHandler handler = this.getGLAccountCategoryListCompleted;
                 GetGLAccountCategoryListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLAccountCategoryListCompletedEventHandler newHandler = (GetGLAccountCategoryListCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dj, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLAccountCategoryListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -127,22 +127,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLPostingAccountListCompletedEventHandler GetGLPostingAccountListCompleted {
             add {
-                GetGLPostingAccountListCompletedEventHandler handler = this.dk;
+                GetGLPostingAccountListCompletedEventHandler handler = this.getGLPostingAccountListCompleted;
                 GetGLPostingAccountListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLPostingAccountListCompletedEventHandler newHandler = (GetGLPostingAccountListCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dk, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLPostingAccountListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLPostingAccountListCompletedEventHandler handler = this.dk;
+                GetGLPostingAccountListCompletedEventHandler handler = this.getGLPostingAccountListCompleted;
                 GetGLPostingAccountListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLPostingAccountListCompletedEventHandler newHandler = (GetGLPostingAccountListCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dk, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLPostingAccountListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -150,22 +150,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLUnitAccountListCompletedEventHandler GetGLUnitAccountListCompleted {
             add {
-                GetGLUnitAccountListCompletedEventHandler handler = this.dl;
+                GetGLUnitAccountListCompletedEventHandler handler = this.getGLUnitAccountListCompleted;
                 GetGLUnitAccountListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLUnitAccountListCompletedEventHandler newHandler = (GetGLUnitAccountListCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dl, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLUnitAccountListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLUnitAccountListCompletedEventHandler handler = this.dl;
+                GetGLUnitAccountListCompletedEventHandler handler = this.getGLUnitAccountListCompleted;
                 GetGLUnitAccountListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLUnitAccountListCompletedEventHandler newHandler = (GetGLUnitAccountListCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dl, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLUnitAccountListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -173,22 +173,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLAccountListCompletedEventHandler GetGLAccountListCompleted {
             add {
-                GetGLAccountListCompletedEventHandler handler = this.dm;
+                GetGLAccountListCompletedEventHandler handler = this.getGLAccountListCompleted;
                 GetGLAccountListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLAccountListCompletedEventHandler newHandler = (GetGLAccountListCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dm, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLAccountListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLAccountListCompletedEventHandler handler = this.dm;
+                GetGLAccountListCompletedEventHandler handler = this.getGLAccountListCompleted;
                 GetGLAccountListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLAccountListCompletedEventHandler newHandler = (GetGLAccountListCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dm, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLAccountListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -196,22 +196,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLFixedAllocationAccountListCompletedEventHandler GetGLFixedAllocationAccountListCompleted {
             add {
-                GetGLFixedAllocationAccountListCompletedEventHandler handler = this.dn;
+                GetGLFixedAllocationAccountListCompletedEventHandler handler = this.getGLFixedAllocationAccountListCompleted;
                 GetGLFixedAllocationAccountListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLFixedAllocationAccountListCompletedEventHandler newHandler = (GetGLFixedAllocationAccountListCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dn, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLFixedAllocationAccountListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLFixedAllocationAccountListCompletedEventHandler handler = this.dn;
+                GetGLFixedAllocationAccountListCompletedEventHandler handler = this.getGLFixedAllocationAccountListCompleted;
                 GetGLFixedAllocationAccountListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLFixedAllocationAccountListCompletedEventHandler newHandler = (GetGLFixedAllocationAccountListCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dn, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLFixedAllocationAccountListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -219,22 +219,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLVariableAllocationAccountListCompletedEventHandler GetGLVariableAllocationAccountListCompleted {
             add {
-                GetGLVariableAllocationAccountListCompletedEventHandler handler = this.dp;
+                GetGLVariableAllocationAccountListCompletedEventHandler handler = this.getGLVariableAllocationAccountListCompleted;
                 GetGLVariableAllocationAccountListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLVariableAllocationAccountListCompletedEventHandler newHandler = (GetGLVariableAllocationAccountListCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dp, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLVariableAllocationAccountListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLVariableAllocationAccountListCompletedEventHandler handler = this.dp;
+                GetGLVariableAllocationAccountListCompletedEventHandler handler = this.getGLVariableAllocationAccountListCompleted;
                 GetGLVariableAllocationAccountListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLVariableAllocationAccountListCompletedEventHandler newHandler = (GetGLVariableAllocationAccountListCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dp, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLVariableAllocationAccountListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -242,22 +242,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLTransactionByKeyCompletedEventHandler GetGLTransactionByKeyCompleted {
             add {
-                GetGLTransactionByKeyCompletedEventHandler handler = this.dq;
+                GetGLTransactionByKeyCompletedEventHandler handler = this.getGLTransactionByKeyCompleted;
                 GetGLTransactionByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLTransactionByKeyCompletedEventHandler newHandler = (GetGLTransactionByKeyCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dq, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLTransactionByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLTransactionByKeyCompletedEventHandler handler = this.dq;
+                GetGLTransactionByKeyCompletedEventHandler handler = this.getGLTransactionByKeyCompleted;
                 GetGLTransactionByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLTransactionByKeyCompletedEventHandler newHandler = (GetGLTransactionByKeyCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dq, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLTransactionByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -265,22 +265,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLPostedTransactionByKeyCompletedEventHandler GetGLPostedTransactionByKeyCompleted {
             add {
-                GetGLPostedTransactionByKeyCompletedEventHandler handler = this.dr;
+                GetGLPostedTransactionByKeyCompletedEventHandler handler = this.getGLPostedTransactionByKeyCompleted;
                 GetGLPostedTransactionByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLPostedTransactionByKeyCompletedEventHandler newHandler = (GetGLPostedTransactionByKeyCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dr, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLPostedTransactionByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLPostedTransactionByKeyCompletedEventHandler handler = this.dr;
+                GetGLPostedTransactionByKeyCompletedEventHandler handler = this.getGLPostedTransactionByKeyCompleted;
                 GetGLPostedTransactionByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLPostedTransactionByKeyCompletedEventHandler newHandler = (GetGLPostedTransactionByKeyCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dr, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLPostedTransactionByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -288,22 +288,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLPostingAccountByKeyCompletedEventHandler GetGLPostingAccountByKeyCompleted {
             add {
-                GetGLPostingAccountByKeyCompletedEventHandler handler = this.ds;
+                GetGLPostingAccountByKeyCompletedEventHandler handler = this.getGLPostingAccountByKeyCompleted;
                 GetGLPostingAccountByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLPostingAccountByKeyCompletedEventHandler newHandler = (GetGLPostingAccountByKeyCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ds, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLPostingAccountByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLPostingAccountByKeyCompletedEventHandler handler = this.ds;
+                GetGLPostingAccountByKeyCompletedEventHandler handler = this.getGLPostingAccountByKeyCompleted;
                 GetGLPostingAccountByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLPostingAccountByKeyCompletedEventHandler newHandler = (GetGLPostingAccountByKeyCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ds, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLPostingAccountByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -311,22 +311,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLUnitAccountByKeyCompletedEventHandler GetGLUnitAccountByKeyCompleted {
             add {
-                GetGLUnitAccountByKeyCompletedEventHandler handler = this.dt;
+                GetGLUnitAccountByKeyCompletedEventHandler handler = this.getGLUnitAccountByKeyCompleted;
                 GetGLUnitAccountByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLUnitAccountByKeyCompletedEventHandler newHandler = (GetGLUnitAccountByKeyCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dt, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLUnitAccountByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLUnitAccountByKeyCompletedEventHandler handler = this.dt;
+                GetGLUnitAccountByKeyCompletedEventHandler handler = this.getGLUnitAccountByKeyCompleted;
                 GetGLUnitAccountByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLUnitAccountByKeyCompletedEventHandler newHandler = (GetGLUnitAccountByKeyCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dt, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLUnitAccountByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -334,22 +334,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLAccountByKeyCompletedEventHandler GetGLAccountByKeyCompleted {
             add {
-                GetGLAccountByKeyCompletedEventHandler handler = this.du;
+                GetGLAccountByKeyCompletedEventHandler handler = this.getGLAccountByKeyCompleted;
                 GetGLAccountByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLAccountByKeyCompletedEventHandler newHandler = (GetGLAccountByKeyCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.du, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLAccountByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLAccountByKeyCompletedEventHandler handler = this.du;
+                GetGLAccountByKeyCompletedEventHandler handler = this.getGLAccountByKeyCompleted;
                 GetGLAccountByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLAccountByKeyCompletedEventHandler newHandler = (GetGLAccountByKeyCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.du, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLAccountByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -357,22 +357,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLFixedAllocationAccountByKeyCompletedEventHandler GetGLFixedAllocationAccountByKeyCompleted {
             add {
-                GetGLFixedAllocationAccountByKeyCompletedEventHandler handler = this.dv;
+                GetGLFixedAllocationAccountByKeyCompletedEventHandler handler = this.getGLFixedAllocationAccountByKeyCompleted;
                 GetGLFixedAllocationAccountByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLFixedAllocationAccountByKeyCompletedEventHandler newHandler = (GetGLFixedAllocationAccountByKeyCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dv, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLFixedAllocationAccountByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLFixedAllocationAccountByKeyCompletedEventHandler handler = this.dv;
+                GetGLFixedAllocationAccountByKeyCompletedEventHandler handler = this.getGLFixedAllocationAccountByKeyCompleted;
                 GetGLFixedAllocationAccountByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLFixedAllocationAccountByKeyCompletedEventHandler newHandler = (GetGLFixedAllocationAccountByKeyCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dv, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLFixedAllocationAccountByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -380,22 +380,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetGLVariableAllocationAccountByKeyCompletedEventHandler GetGLVariableAllocationAccountByKeyCompleted {
             add {
-                GetGLVariableAllocationAccountByKeyCompletedEventHandler handler = this.dw;
+                GetGLVariableAllocationAccountByKeyCompletedEventHandler handler = this.getGLVariableAllocationAccountByKeyCompleted;
                 GetGLVariableAllocationAccountByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLVariableAllocationAccountByKeyCompletedEventHandler newHandler = (GetGLVariableAllocationAccountByKeyCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dw, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLVariableAllocationAccountByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetGLVariableAllocationAccountByKeyCompletedEventHandler handler = this.dw;
+                GetGLVariableAllocationAccountByKeyCompletedEventHandler handler = this.getGLVariableAllocationAccountByKeyCompleted;
                 GetGLVariableAllocationAccountByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetGLVariableAllocationAccountByKeyCompletedEventHandler newHandler = (GetGLVariableAllocationAccountByKeyCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dw, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getGLVariableAllocationAccountByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -403,22 +403,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event DeleteSkillSetCompletedEventHandler DeleteSkillSetCompleted {
             add {
-                DeleteSkillSetCompletedEventHandler handler = this.dx;
+                DeleteSkillSetCompletedEventHandler handler = this.deleteSkillSetCompleted;
                 DeleteSkillSetCompletedEventHandler prev;
                 do {
                     prev = handler;
                     DeleteSkillSetCompletedEventHandler newHandler = (DeleteSkillSetCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dx, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.deleteSkillSetCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                DeleteSkillSetCompletedEventHandler handler = this.dx;
+                DeleteSkillSetCompletedEventHandler handler = this.deleteSkillSetCompleted;
                 DeleteSkillSetCompletedEventHandler prev;
                 do {
                     prev = handler;
                     DeleteSkillSetCompletedEventHandler newHandler = (DeleteSkillSetCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dx, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.deleteSkillSetCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -426,22 +426,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event DeleteApplicantWorkHistoryCompletedEventHandler DeleteApplicantWorkHistoryCompleted {
             add {
-                DeleteApplicantWorkHistoryCompletedEventHandler handler = this.dy;
+                DeleteApplicantWorkHistoryCompletedEventHandler handler = this.deleteApplicantWorkHistoryCompleted;
                 DeleteApplicantWorkHistoryCompletedEventHandler prev;
                 do {
                     prev = handler;
                     DeleteApplicantWorkHistoryCompletedEventHandler newHandler = (DeleteApplicantWorkHistoryCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dy, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.deleteApplicantWorkHistoryCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                DeleteApplicantWorkHistoryCompletedEventHandler handler = this.dy;
+                DeleteApplicantWorkHistoryCompletedEventHandler handler = this.deleteApplicantWorkHistoryCompleted;
                 DeleteApplicantWorkHistoryCompletedEventHandler prev;
                 do {
                     prev = handler;
                     DeleteApplicantWorkHistoryCompletedEventHandler newHandler = (DeleteApplicantWorkHistoryCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dy, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.deleteApplicantWorkHistoryCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -449,22 +449,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetApplicantSkillByKeyCompletedEventHandler GetApplicantSkillByKeyCompleted {
             add {
-                GetApplicantSkillByKeyCompletedEventHandler handler = this.dz;
+                GetApplicantSkillByKeyCompletedEventHandler handler = this.getApplicantSkillByKeyCompleted;
                 GetApplicantSkillByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetApplicantSkillByKeyCompletedEventHandler newHandler = (GetApplicantSkillByKeyCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dz, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getApplicantSkillByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetApplicantSkillByKeyCompletedEventHandler handler = this.dz;
+                GetApplicantSkillByKeyCompletedEventHandler handler = this.getApplicantSkillByKeyCompleted;
                 GetApplicantSkillByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetApplicantSkillByKeyCompletedEventHandler newHandler = (GetApplicantSkillByKeyCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.dz, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getApplicantSkillByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -472,22 +472,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetApplicantSkillListCompletedEventHandler GetApplicantSkillListCompleted {
             add {
-                GetApplicantSkillListCompletedEventHandler handler = this.ea;
+                GetApplicantSkillListCompletedEventHandler handler = this.getApplicantSkillListCompleted;
                 GetApplicantSkillListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetApplicantSkillListCompletedEventHandler newHandler = (GetApplicantSkillListCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ea, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getApplicantSkillListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetApplicantSkillListCompletedEventHandler handler = this.ea;
+                GetApplicantSkillListCompletedEventHandler handler = this.getApplicantSkillListCompleted;
                 GetApplicantSkillListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetApplicantSkillListCompletedEventHandler newHandler = (GetApplicantSkillListCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ea, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getApplicantSkillListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -495,22 +495,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event CreateApplicantSkillCompletedEventHandler CreateApplicantSkillCompleted {
             add {
-                CreateApplicantSkillCompletedEventHandler handler = this.eb;
+                CreateApplicantSkillCompletedEventHandler handler = this.createApplicantSkillCompleted;
                 CreateApplicantSkillCompletedEventHandler prev;
                 do {
                     prev = handler;
                     CreateApplicantSkillCompletedEventHandler newHandler = (CreateApplicantSkillCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.eb, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.createApplicantSkillCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                CreateApplicantSkillCompletedEventHandler handler = this.eb;
+                CreateApplicantSkillCompletedEventHandler handler = this.createApplicantSkillCompleted;
                 CreateApplicantSkillCompletedEventHandler prev;
                 do {
                     prev = handler;
                     CreateApplicantSkillCompletedEventHandler newHandler = (CreateApplicantSkillCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.eb, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.createApplicantSkillCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -518,22 +518,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event UpdateApplicantSkillCompletedEventHandler UpdateApplicantSkillCompleted {
             add {
-                UpdateApplicantSkillCompletedEventHandler handler = this.ec;
+                UpdateApplicantSkillCompletedEventHandler handler = this.updateApplicantSkillCompleted;
                 UpdateApplicantSkillCompletedEventHandler prev;
                 do {
                     prev = handler;
                     UpdateApplicantSkillCompletedEventHandler newHandler = (UpdateApplicantSkillCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ec, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.updateApplicantSkillCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                UpdateApplicantSkillCompletedEventHandler handler = this.ec;
+                UpdateApplicantSkillCompletedEventHandler handler = this.updateApplicantSkillCompleted;
                 UpdateApplicantSkillCompletedEventHandler prev;
                 do {
                     prev = handler;
                     UpdateApplicantSkillCompletedEventHandler newHandler = (UpdateApplicantSkillCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ec, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.updateApplicantSkillCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -541,22 +541,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event DeleteApplicantSkillCompletedEventHandler DeleteApplicantSkillCompleted {
             add {
-                DeleteApplicantSkillCompletedEventHandler handler = this.ed;
+                DeleteApplicantSkillCompletedEventHandler handler = this.deleteApplicantSkillCompleted;
                 DeleteApplicantSkillCompletedEventHandler prev;
                 do {
                     prev = handler;
                     DeleteApplicantSkillCompletedEventHandler newHandler = (DeleteApplicantSkillCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ed, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.deleteApplicantSkillCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                DeleteApplicantSkillCompletedEventHandler handler = this.ed;
+                DeleteApplicantSkillCompletedEventHandler handler = this.deleteApplicantSkillCompleted;
                 DeleteApplicantSkillCompletedEventHandler prev;
                 do {
                     prev = handler;
                     DeleteApplicantSkillCompletedEventHandler newHandler = (DeleteApplicantSkillCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ed, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.deleteApplicantSkillCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -564,22 +564,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetEmployeeByKeyCompletedEventHandler GetEmployeeByKeyCompleted {
             add {
-                GetEmployeeByKeyCompletedEventHandler handler = this.ee;
+                GetEmployeeByKeyCompletedEventHandler handler = this.getEmployeeByKeyCompleted;
                 GetEmployeeByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetEmployeeByKeyCompletedEventHandler newHandler = (GetEmployeeByKeyCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ee, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getEmployeeByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetEmployeeByKeyCompletedEventHandler handler = this.ee;
+                GetEmployeeByKeyCompletedEventHandler handler = this.getEmployeeByKeyCompleted;
                 GetEmployeeByKeyCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetEmployeeByKeyCompletedEventHandler newHandler = (GetEmployeeByKeyCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ee, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getEmployeeByKeyCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -587,22 +587,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event GetEmployeeListCompletedEventHandler GetEmployeeListCompleted {
             add {
-                GetEmployeeListCompletedEventHandler handler = this.ef;
+                GetEmployeeListCompletedEventHandler handler = this.getEmployeeListCompleted;
                 GetEmployeeListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetEmployeeListCompletedEventHandler newHandler = (GetEmployeeListCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ef, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getEmployeeListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                GetEmployeeListCompletedEventHandler handler = this.ef;
+                GetEmployeeListCompletedEventHandler handler = this.getEmployeeListCompleted;
                 GetEmployeeListCompletedEventHandler prev;
                 do {
                     prev = handler;
                     GetEmployeeListCompletedEventHandler newHandler = (GetEmployeeListCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.ef, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.getEmployeeListCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
@@ -610,22 +610,22 @@ namespace WelreRio.Dynamics.Gp.Service {
         
         public event CreateEmployeeCompletedEventHandler CreateEmployeeCompleted {
             add {
-                CreateEmployeeCompletedEventHandler handler = this.eg;
+                CreateEmployeeCompletedEventHandler handler = this.createEmployeeCompleted;
                 CreateEmployeeCompletedEventHandler prev;
                 do {
                     prev = handler;
                     CreateEmployeeCompletedEventHandler newHandler = (CreateEmployeeCompletedEventHandler)System.Delegate.Combine(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.eg, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.createEmployeeCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }
             remove {
-                CreateEmployeeCompletedEventHandler handler = this.eg;
+                CreateEmployeeCompletedEventHandler handler = this.createEmployeeCompleted;
                 CreateEmployeeCompletedEventHandler prev;
                 do {
                     prev = handler;
                     CreateEmployeeCompletedEventHandler newHandler = (CreateEmployeeCompletedEventHandler)System.Delegate.Remove(prev, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.eg, newHandler, prev);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.createEmployeeCompleted, newHandler, prev);
                 } 
                 while ((object)handler != (object)prev);
             }

@@ -67,11 +67,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnCreateGLUnitAccountOperationCompleted(object arg) {
             // No subscriber means any failure of the asynchronous create goes unreported.
-            if ((this.dg != null)) {
+            if ((this.createGLUnitAccountCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Create returns no data, so the untyped AsyncCompletedEventArgs carries just
                 // error, cancel flag and state.
-                this.dg(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createGLUnitAccountCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -112,10 +112,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnCreateGLVariableAllocationAccountOperationCompleted(object arg) {
             // A missing subscriber silently drops the result and any error.
-            if ((this.dh != null)) {
+            if ((this.createGLVariableAllocationAccountCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Void operation, so the untyped event args carry no Results.
-                this.dh(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createGLVariableAllocationAccountCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -158,11 +158,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLTransactionListOperationCompleted(object arg) {
             // Results are lost if nobody is subscribed.
-            if ((this.di != null)) {
+            if ((this.getGLTransactionListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The whole Results array goes to the typed event args together with Error. When
                 // Error is set, the call failed and no list came back.
-                this.di(this, new GetGLTransactionListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLTransactionListCompleted(this, new GetGLTransactionListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -200,11 +200,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLAccountCategoryListOperationCompleted(object arg) {
             // Nothing is raised without a subscriber.
-            if ((this.dj != null)) {
+            if ((this.getGLAccountCategoryListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are forwarded for the typed args. Handlers should check Error before
                 // using the list.
-                this.dj(this, new GetGLAccountCategoryListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLAccountCategoryListCompleted(this, new GetGLAccountCategoryListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -243,10 +243,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLPostingAccountListOperationCompleted(object arg) {
             // Unobserved if there is no handler.
-            if ((this.dk != null)) {
+            if ((this.getGLPostingAccountListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are passed whole. Error is set instead when the call failed.
-                this.dk(this, new GetGLPostingAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLPostingAccountListCompleted(this, new GetGLPostingAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -284,10 +284,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLUnitAccountListOperationCompleted(object arg) {
             // Silently dropped when no one is subscribed.
-            if ((this.dl != null)) {
+            if ((this.getGLUnitAccountListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Forwards Results with error, cancel flag and state.
-                this.dl(this, new GetGLUnitAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLUnitAccountListCompleted(this, new GetGLUnitAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -325,10 +325,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLAccountListOperationCompleted(object arg) {
             // No subscriber means no notification.
-            if ((this.dm != null)) {
+            if ((this.getGLAccountListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results go to the typed args. Check Error first.
-                this.dm(this, new GetGLAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLAccountListCompleted(this, new GetGLAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -366,10 +366,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLFixedAllocationAccountListOperationCompleted(object arg) {
             // Dropped when unobserved.
-            if ((this.dn != null)) {
+            if ((this.getGLFixedAllocationAccountListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are forwarded with the error and state.
-                this.dn(this, new GetGLFixedAllocationAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLFixedAllocationAccountListCompleted(this, new GetGLFixedAllocationAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -407,10 +407,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLVariableAllocationAccountListOperationCompleted(object arg) {
             // Unreported without a handler.
-            if ((this.dp != null)) {
+            if ((this.getGLVariableAllocationAccountListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are passed on for the typed args.
-                this.dp(this, new GetGLVariableAllocationAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLVariableAllocationAccountListCompleted(this, new GetGLVariableAllocationAccountListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -450,10 +450,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLTransactionByKeyOperationCompleted(object arg) {
             // Lost if no one subscribes.
-            if ((this.dq != null)) {
+            if ((this.getGLTransactionByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results go to the typed args. Error is set when the lookup failed.
-                this.dq(this, new GetGLTransactionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLTransactionByKeyCompleted(this, new GetGLTransactionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -492,10 +492,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLPostedTransactionByKeyOperationCompleted(object arg) {
             // No handler, no notification.
-            if ((this.dr != null)) {
+            if ((this.getGLPostedTransactionByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Forwards Results, error and state.
-                this.dr(this, new GetGLPostedTransactionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLPostedTransactionByKeyCompleted(this, new GetGLPostedTransactionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -534,10 +534,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLPostingAccountByKeyOperationCompleted(object arg) {
             // Dropped when unobserved.
-            if ((this.ds != null)) {
+            if ((this.getGLPostingAccountByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are forwarded for the typed args.
-                this.ds(this, new GetGLPostingAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLPostingAccountByKeyCompleted(this, new GetGLPostingAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -576,10 +576,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLUnitAccountByKeyOperationCompleted(object arg) {
             // Unreported without a subscriber.
-            if ((this.dt != null)) {
+            if ((this.getGLUnitAccountByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results go on with the error and state.
-                this.dt(this, new GetGLUnitAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLUnitAccountByKeyCompleted(this, new GetGLUnitAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -618,10 +618,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLAccountByKeyOperationCompleted(object arg) {
             // Silently ignored without a handler.
-            if ((this.du != null)) {
+            if ((this.getGLAccountByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are forwarded to the typed args.
-                this.du(this, new GetGLAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLAccountByKeyCompleted(this, new GetGLAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -659,10 +659,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLFixedAllocationAccountByKeyOperationCompleted(object arg) {
             // No subscriber, no notification.
-            if ((this.dv != null)) {
+            if ((this.getGLFixedAllocationAccountByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are passed on with error and state.
-                this.dv(this, new GetGLFixedAllocationAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLFixedAllocationAccountByKeyCompleted(this, new GetGLFixedAllocationAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -700,10 +700,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnGetGLVariableAllocationAccountByKeyOperationCompleted(object arg) {
             // Dropped when unobserved.
-            if ((this.dw != null)) {
+            if ((this.getGLVariableAllocationAccountByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results are forwarded for the typed args.
-                this.dw(this, new GetGLVariableAllocationAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getGLVariableAllocationAccountByKeyCompleted(this, new GetGLVariableAllocationAccountByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -742,10 +742,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// </summary>
         private void OnDeleteSkillSetOperationCompleted(object arg) {
             // Without a subscriber, a failed delete goes unnoticed.
-            if ((this.dx != null)) {
+            if ((this.deleteSkillSetCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Delete returns nothing, so untyped args carry only error, cancel flag and state.
-                this.dx(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.deleteSkillSetCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
     }

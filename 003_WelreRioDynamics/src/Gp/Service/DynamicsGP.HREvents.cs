@@ -6,33 +6,33 @@ namespace WelreRio.Dynamics.Gp.Service {
     
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         // The completion events' delegate fields, which their add and remove accessors below change.
-        private UpdateEmployeeCompletedEventHandler eh;
-        private GetEmployeeAddressByKeyCompletedEventHandler ei;
-        private GetEmployeeAddressListCompletedEventHandler ej;
-        private CreateEmployeeAddressCompletedEventHandler ek;
-        private UpdateEmployeeAddressCompletedEventHandler el;
-        private DeleteEmployeeAddressCompletedEventHandler em;
-        private GetEmployeePayCodeByKeyCompletedEventHandler en;
-        private GetEmployeePayCodeListCompletedEventHandler eo;
-        private CreateEmployeePayCodeCompletedEventHandler ep;
-        private UpdateEmployeePayCodeCompletedEventHandler eq;
-        private GetHRRequisitionByKeyCompletedEventHandler er;
-        private GetHRRequisitionListCompletedEventHandler es;
-        private CreateHRRequisitionCompletedEventHandler et;
-        private UpdateHRRequisitionCompletedEventHandler eu;
-        private GetSkillByKeyCompletedEventHandler ev;
-        private GetSkillListCompletedEventHandler ew;
-        private CreateSkillCompletedEventHandler ex;
-        private UpdateSkillCompletedEventHandler ey;
-        private DeleteSkillCompletedEventHandler ez;
-        private GetSkillSetByKeyCompletedEventHandler fa;
-        private GetSkillSetListCompletedEventHandler fb;
-        private CreateSkillSetCompletedEventHandler fc;
-        private UpdateSkillSetCompletedEventHandler fd;
-        private GetApplicantByKeyCompletedEventHandler fe;
-        private GetApplicantListCompletedEventHandler ff;
-        private CreateApplicantCompletedEventHandler fg;
-        private UpdateApplicantCompletedEventHandler fh;
+        private UpdateEmployeeCompletedEventHandler updateEmployeeCompleted;
+        private GetEmployeeAddressByKeyCompletedEventHandler getEmployeeAddressByKeyCompleted;
+        private GetEmployeeAddressListCompletedEventHandler getEmployeeAddressListCompleted;
+        private CreateEmployeeAddressCompletedEventHandler createEmployeeAddressCompleted;
+        private UpdateEmployeeAddressCompletedEventHandler updateEmployeeAddressCompleted;
+        private DeleteEmployeeAddressCompletedEventHandler deleteEmployeeAddressCompleted;
+        private GetEmployeePayCodeByKeyCompletedEventHandler getEmployeePayCodeByKeyCompleted;
+        private GetEmployeePayCodeListCompletedEventHandler getEmployeePayCodeListCompleted;
+        private CreateEmployeePayCodeCompletedEventHandler createEmployeePayCodeCompleted;
+        private UpdateEmployeePayCodeCompletedEventHandler updateEmployeePayCodeCompleted;
+        private GetHRRequisitionByKeyCompletedEventHandler getHRRequisitionByKeyCompleted;
+        private GetHRRequisitionListCompletedEventHandler getHRRequisitionListCompleted;
+        private CreateHRRequisitionCompletedEventHandler createHRRequisitionCompleted;
+        private UpdateHRRequisitionCompletedEventHandler updateHRRequisitionCompleted;
+        private GetSkillByKeyCompletedEventHandler getSkillByKeyCompleted;
+        private GetSkillListCompletedEventHandler getSkillListCompleted;
+        private CreateSkillCompletedEventHandler createSkillCompleted;
+        private UpdateSkillCompletedEventHandler updateSkillCompleted;
+        private DeleteSkillCompletedEventHandler deleteSkillCompleted;
+        private GetSkillSetByKeyCompletedEventHandler getSkillSetByKeyCompleted;
+        private GetSkillSetListCompletedEventHandler getSkillSetListCompleted;
+        private CreateSkillSetCompletedEventHandler createSkillSetCompleted;
+        private UpdateSkillSetCompletedEventHandler updateSkillSetCompleted;
+        private GetApplicantByKeyCompletedEventHandler getApplicantByKeyCompleted;
+        private GetApplicantListCompletedEventHandler getApplicantListCompleted;
+        private CreateApplicantCompletedEventHandler createApplicantCompleted;
+        private UpdateApplicantCompletedEventHandler updateApplicantCompleted;
 
         
         /// <summary>
@@ -73,140 +73,140 @@ namespace WelreRio.Dynamics.Gp.Service {
         public event UpdateEmployeeCompletedEventHandler UpdateEmployeeCompleted {
             // Subscribing the same handler twice adds it twice, and it is then called once for
             // each time it was added.
-            add { ChangeHandler(ref eh, value, true); }
+            add { ChangeHandler(ref updateEmployeeCompleted, value, true); }
             // Each removal takes away only the last matching entry, so a handler added twice must
             // be removed twice.
-            remove { ChangeHandler(ref eh, value, false); }
+            remove { ChangeHandler(ref updateEmployeeCompleted, value, false); }
         }
 
         public event GetEmployeeAddressByKeyCompletedEventHandler GetEmployeeAddressByKeyCompleted {
-            add { ChangeHandler(ref ei, value, true); }
-            remove { ChangeHandler(ref ei, value, false); }
+            add { ChangeHandler(ref getEmployeeAddressByKeyCompleted, value, true); }
+            remove { ChangeHandler(ref getEmployeeAddressByKeyCompleted, value, false); }
         }
 
         public event GetEmployeeAddressListCompletedEventHandler GetEmployeeAddressListCompleted {
-            add { ChangeHandler(ref ej, value, true); }
-            remove { ChangeHandler(ref ej, value, false); }
+            add { ChangeHandler(ref getEmployeeAddressListCompleted, value, true); }
+            remove { ChangeHandler(ref getEmployeeAddressListCompleted, value, false); }
         }
 
         public event CreateEmployeeAddressCompletedEventHandler CreateEmployeeAddressCompleted {
-            add { ChangeHandler(ref ek, value, true); }
-            remove { ChangeHandler(ref ek, value, false); }
+            add { ChangeHandler(ref createEmployeeAddressCompleted, value, true); }
+            remove { ChangeHandler(ref createEmployeeAddressCompleted, value, false); }
         }
 
         public event UpdateEmployeeAddressCompletedEventHandler UpdateEmployeeAddressCompleted {
-            add { ChangeHandler(ref el, value, true); }
-            remove { ChangeHandler(ref el, value, false); }
+            add { ChangeHandler(ref updateEmployeeAddressCompleted, value, true); }
+            remove { ChangeHandler(ref updateEmployeeAddressCompleted, value, false); }
         }
         
         public event DeleteEmployeeAddressCompletedEventHandler DeleteEmployeeAddressCompleted {
-            add { ChangeHandler(ref em, value, true); }
-            remove { ChangeHandler(ref em, value, false); }
+            add { ChangeHandler(ref deleteEmployeeAddressCompleted, value, true); }
+            remove { ChangeHandler(ref deleteEmployeeAddressCompleted, value, false); }
         }
         
         public event GetEmployeePayCodeByKeyCompletedEventHandler GetEmployeePayCodeByKeyCompleted {
-            add { ChangeHandler(ref en, value, true); }
-            remove { ChangeHandler(ref en, value, false); }
+            add { ChangeHandler(ref getEmployeePayCodeByKeyCompleted, value, true); }
+            remove { ChangeHandler(ref getEmployeePayCodeByKeyCompleted, value, false); }
         }
 
         public event GetEmployeePayCodeListCompletedEventHandler GetEmployeePayCodeListCompleted {
-            add { ChangeHandler(ref eo, value, true); }
-            remove { ChangeHandler(ref eo, value, false); }
+            add { ChangeHandler(ref getEmployeePayCodeListCompleted, value, true); }
+            remove { ChangeHandler(ref getEmployeePayCodeListCompleted, value, false); }
         }
 
         public event CreateEmployeePayCodeCompletedEventHandler CreateEmployeePayCodeCompleted {
-            add { ChangeHandler(ref ep, value, true); }
-            remove { ChangeHandler(ref ep, value, false); }
+            add { ChangeHandler(ref createEmployeePayCodeCompleted, value, true); }
+            remove { ChangeHandler(ref createEmployeePayCodeCompleted, value, false); }
         }
 
         public event UpdateEmployeePayCodeCompletedEventHandler UpdateEmployeePayCodeCompleted {
-            add { ChangeHandler(ref eq, value, true); }
-            remove { ChangeHandler(ref eq, value, false); }
+            add { ChangeHandler(ref updateEmployeePayCodeCompleted, value, true); }
+            remove { ChangeHandler(ref updateEmployeePayCodeCompleted, value, false); }
         }
 
         public event GetHRRequisitionByKeyCompletedEventHandler GetHRRequisitionByKeyCompleted {
-            add { ChangeHandler(ref er, value, true); }
-            remove { ChangeHandler(ref er, value, false); }
+            add { ChangeHandler(ref getHRRequisitionByKeyCompleted, value, true); }
+            remove { ChangeHandler(ref getHRRequisitionByKeyCompleted, value, false); }
         }
 
         public event GetHRRequisitionListCompletedEventHandler GetHRRequisitionListCompleted {
-            add { ChangeHandler(ref es, value, true); }
-            remove { ChangeHandler(ref es, value, false); }
+            add { ChangeHandler(ref getHRRequisitionListCompleted, value, true); }
+            remove { ChangeHandler(ref getHRRequisitionListCompleted, value, false); }
         }
 
         public event CreateHRRequisitionCompletedEventHandler CreateHRRequisitionCompleted {
-            add { ChangeHandler(ref et, value, true); }
-            remove { ChangeHandler(ref et, value, false); }
+            add { ChangeHandler(ref createHRRequisitionCompleted, value, true); }
+            remove { ChangeHandler(ref createHRRequisitionCompleted, value, false); }
         }
 
         public event UpdateHRRequisitionCompletedEventHandler UpdateHRRequisitionCompleted {
-            add { ChangeHandler(ref eu, value, true); }
-            remove { ChangeHandler(ref eu, value, false); }
+            add { ChangeHandler(ref updateHRRequisitionCompleted, value, true); }
+            remove { ChangeHandler(ref updateHRRequisitionCompleted, value, false); }
         }
 
         public event GetSkillByKeyCompletedEventHandler GetSkillByKeyCompleted {
-            add { ChangeHandler(ref ev, value, true); }
-            remove { ChangeHandler(ref ev, value, false); }
+            add { ChangeHandler(ref getSkillByKeyCompleted, value, true); }
+            remove { ChangeHandler(ref getSkillByKeyCompleted, value, false); }
         }
 
         public event GetSkillListCompletedEventHandler GetSkillListCompleted {
-            add { ChangeHandler(ref ew, value, true); }
-            remove { ChangeHandler(ref ew, value, false); }
+            add { ChangeHandler(ref getSkillListCompleted, value, true); }
+            remove { ChangeHandler(ref getSkillListCompleted, value, false); }
         }
 
         public event CreateSkillCompletedEventHandler CreateSkillCompleted {
-            add { ChangeHandler(ref ex, value, true); }
-            remove { ChangeHandler(ref ex, value, false); }
+            add { ChangeHandler(ref createSkillCompleted, value, true); }
+            remove { ChangeHandler(ref createSkillCompleted, value, false); }
         }
 
         public event UpdateSkillCompletedEventHandler UpdateSkillCompleted {
-            add { ChangeHandler(ref ey, value, true); }
-            remove { ChangeHandler(ref ey, value, false); }
+            add { ChangeHandler(ref updateSkillCompleted, value, true); }
+            remove { ChangeHandler(ref updateSkillCompleted, value, false); }
         }
 
         public event DeleteSkillCompletedEventHandler DeleteSkillCompleted {
-            add { ChangeHandler(ref ez, value, true); }
-            remove { ChangeHandler(ref ez, value, false); }
+            add { ChangeHandler(ref deleteSkillCompleted, value, true); }
+            remove { ChangeHandler(ref deleteSkillCompleted, value, false); }
         }
 
         public event GetSkillSetByKeyCompletedEventHandler GetSkillSetByKeyCompleted {
-            add { ChangeHandler(ref fa, value, true); }
-            remove { ChangeHandler(ref fa, value, false); }
+            add { ChangeHandler(ref getSkillSetByKeyCompleted, value, true); }
+            remove { ChangeHandler(ref getSkillSetByKeyCompleted, value, false); }
         }
 
         public event GetSkillSetListCompletedEventHandler GetSkillSetListCompleted {
-            add { ChangeHandler(ref fb, value, true); }
-            remove { ChangeHandler(ref fb, value, false); }
+            add { ChangeHandler(ref getSkillSetListCompleted, value, true); }
+            remove { ChangeHandler(ref getSkillSetListCompleted, value, false); }
         }
 
         public event CreateSkillSetCompletedEventHandler CreateSkillSetCompleted {
-            add { ChangeHandler(ref fc, value, true); }
-            remove { ChangeHandler(ref fc, value, false); }
+            add { ChangeHandler(ref createSkillSetCompleted, value, true); }
+            remove { ChangeHandler(ref createSkillSetCompleted, value, false); }
         }
 
         public event UpdateSkillSetCompletedEventHandler UpdateSkillSetCompleted {
-            add { ChangeHandler(ref fd, value, true); }
-            remove { ChangeHandler(ref fd, value, false); }
+            add { ChangeHandler(ref updateSkillSetCompleted, value, true); }
+            remove { ChangeHandler(ref updateSkillSetCompleted, value, false); }
         }
 
         public event GetApplicantByKeyCompletedEventHandler GetApplicantByKeyCompleted {
-            add { ChangeHandler(ref fe, value, true); }
-            remove { ChangeHandler(ref fe, value, false); }
+            add { ChangeHandler(ref getApplicantByKeyCompleted, value, true); }
+            remove { ChangeHandler(ref getApplicantByKeyCompleted, value, false); }
         }
 
         public event GetApplicantListCompletedEventHandler GetApplicantListCompleted {
-            add { ChangeHandler(ref ff, value, true); }
-            remove { ChangeHandler(ref ff, value, false); }
+            add { ChangeHandler(ref getApplicantListCompleted, value, true); }
+            remove { ChangeHandler(ref getApplicantListCompleted, value, false); }
         }
 
         public event CreateApplicantCompletedEventHandler CreateApplicantCompleted {
-            add { ChangeHandler(ref fg, value, true); }
-            remove { ChangeHandler(ref fg, value, false); }
+            add { ChangeHandler(ref createApplicantCompleted, value, true); }
+            remove { ChangeHandler(ref createApplicantCompleted, value, false); }
         }
 
         public event UpdateApplicantCompletedEventHandler UpdateApplicantCompleted {
-            add { ChangeHandler(ref fh, value, true); }
-            remove { ChangeHandler(ref fh, value, false); }
+            add { ChangeHandler(ref updateApplicantCompleted, value, true); }
+            remove { ChangeHandler(ref updateApplicantCompleted, value, false); }
         }
     }
 }

@@ -54,14 +54,14 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// outcome is dropped without notice, including any error.
         /// </summary>
         private void OnUpdateEmployeePayCodeOperationCompleted(object arg) {
-            if ((this.eq != null)) {
+            if ((this.updateEmployeePayCodeCompleted != null)) {
                 // InvokeAsync always passes its callback an InvokeCompletedEventArgs, so this cast
                 // holds for every call started above.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The update returns nothing, so only the error, the cancel flag and the user
                 // state are passed on, and Results is never read. A server fault arrives here in
                 // Error instead of being thrown.
-                this.eq(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.updateEmployeePayCodeCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -99,11 +99,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetHRRequisitionByKeyOperationCompleted(object arg) {
-            if ((this.er != null)) {
+            if ((this.getHRRequisitionByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Unlike the void operations, this keeps Results, so a subscriber reads the
                 // requisition from the typed event args rather than from invokeArgs.
-                this.er(this, new GetHRRequisitionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getHRRequisitionByKeyCompleted(this, new GetHRRequisitionByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -134,9 +134,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetHRRequisitionListOperationCompleted(object arg) {
-            if ((this.es != null)) {
+            if ((this.getHRRequisitionListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.es(this, new GetHRRequisitionListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getHRRequisitionListCompleted(this, new GetHRRequisitionListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -168,11 +168,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateHRRequisitionOperationCompleted(object arg) {
-            if ((this.et != null)) {
+            if ((this.createHRRequisitionCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // A create has no result, so the plain AsyncCompletedEventArgs is enough, and no
                 // typed args class is involved.
-                this.et(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createHRRequisitionCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -204,9 +204,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateHRRequisitionOperationCompleted(object arg) {
-            if ((this.eu != null)) {
+            if ((this.updateHRRequisitionCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.eu(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.updateHRRequisitionCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -241,9 +241,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSkillByKeyOperationCompleted(object arg) {
-            if ((this.ev != null)) {
+            if ((this.getSkillByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ev(this, new GetSkillByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSkillByKeyCompleted(this, new GetSkillByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -274,11 +274,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSkillListOperationCompleted(object arg) {
-            if ((this.ew != null)) {
+            if ((this.getSkillListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The typed args wrap the whole Results array. The skill array sits at index 0 of
                 // it, just as in the direct call.
-                this.ew(this, new GetSkillListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSkillListCompleted(this, new GetSkillListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -308,9 +308,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateSkillOperationCompleted(object arg) {
-            if ((this.ex != null)) {
+            if ((this.createSkillCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ex(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createSkillCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -340,9 +340,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateSkillOperationCompleted(object arg) {
-            if ((this.ey != null)) {
+            if ((this.updateSkillCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ey(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.updateSkillCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -374,11 +374,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnDeleteSkillOperationCompleted(object arg) {
-            if ((this.ez != null)) {
+            if ((this.deleteSkillCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // A delete reports only success or failure. Error is null when the service
                 // accepted the request.
-                this.ez(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.deleteSkillCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -409,11 +409,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSkillSetByKeyOperationCompleted(object arg) {
-            if ((this.fa != null)) {
+            if ((this.getSkillSetByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The skill set reaches subscribers through the typed args' Results, in the same
                 // layout as the direct call.
-                this.fa(this, new GetSkillSetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSkillSetByKeyCompleted(this, new GetSkillSetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -443,9 +443,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSkillSetListOperationCompleted(object arg) {
-            if ((this.fb != null)) {
+            if ((this.getSkillSetListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.fb(this, new GetSkillSetListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSkillSetListCompleted(this, new GetSkillSetListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -476,9 +476,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateSkillSetOperationCompleted(object arg) {
-            if ((this.fc != null)) {
+            if ((this.createSkillSetCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.fc(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createSkillSetCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -508,9 +508,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateSkillSetOperationCompleted(object arg) {
-            if ((this.fd != null)) {
+            if ((this.updateSkillSetCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.fd(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.updateSkillSetCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -541,11 +541,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantByKeyOperationCompleted(object arg) {
-            if ((this.fe != null)) {
+            if ((this.getApplicantByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The applicant result travels inside Results at index 0, the same position the
                 // direct call reads.
-                this.fe(this, new GetApplicantByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getApplicantByKeyCompleted(this, new GetApplicantByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -576,9 +576,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetApplicantListOperationCompleted(object arg) {
-            if ((this.ff != null)) {
+            if ((this.getApplicantListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ff(this, new GetApplicantListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getApplicantListCompleted(this, new GetApplicantListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -610,11 +610,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateApplicantOperationCompleted(object arg) {
-            if ((this.fg != null)) {
+            if ((this.createApplicantCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The caller's userState comes back unchanged. It is the only link between this
                 // event and the call that started it.
-                this.fg(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createApplicantCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -644,9 +644,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateApplicantOperationCompleted(object arg) {
-            if ((this.fh != null)) {
+            if ((this.updateApplicantCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.fh(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.updateApplicantCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -681,11 +681,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnDeleteApplicantOperationCompleted(object arg) {
-            if ((this.fi != null)) {
+            if ((this.deleteApplicantCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Cancellation is reported through the Cancelled flag, not as an error, so
                 // subscribers should check it before treating the call as done.
-                this.fi(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.deleteApplicantCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
     }

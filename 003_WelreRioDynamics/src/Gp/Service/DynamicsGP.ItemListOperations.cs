@@ -8,9 +8,9 @@ namespace WelreRio.Dynamics.Gp.Service {
     
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         private void OnCreateInventoryVarianceOperationCompleted(object arg) {
-            if ((this.gs != null)) {
+            if ((this.createInventoryVarianceCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gs(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createInventoryVarianceCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -37,9 +37,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateInventoryTransferOperationCompleted(object arg) {
-            if ((this.gt != null)) {
+            if ((this.createInventoryTransferCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gt(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createInventoryTransferCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -66,9 +66,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateItemVendorOperationCompleted(object arg) {
-            if ((this.gu != null)) {
+            if ((this.updateItemVendorCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gu(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.updateItemVendorCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -94,9 +94,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetWarehouseListOperationCompleted(object arg) {
-            if ((this.gv != null)) {
+            if ((this.getWarehouseListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gv(this, new GetWarehouseListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getWarehouseListCompleted(this, new GetWarehouseListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -122,9 +122,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetItemListOperationCompleted(object arg) {
-            if ((this.gw != null)) {
+            if ((this.getItemListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gw(this, new GetItemListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getItemListCompleted(this, new GetItemListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -150,9 +150,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetInventoriedItemListOperationCompleted(object arg) {
-            if ((this.gx != null)) {
+            if ((this.getInventoriedItemListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gx(this, new GetInventoriedItemListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getInventoriedItemListCompleted(this, new GetInventoriedItemListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -178,9 +178,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetFeeListOperationCompleted(object arg) {
-            if ((this.gy != null)) {
+            if ((this.getFeeListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gy(this, new GetFeeListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getFeeListCompleted(this, new GetFeeListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -206,9 +206,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetServiceListOperationCompleted(object arg) {
-            if ((this.gz != null)) {
+            if ((this.getServiceListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gz(this, new GetServiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getServiceListCompleted(this, new GetServiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -234,9 +234,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPricingListOperationCompleted(object arg) {
-            if ((this.ha != null)) {
+            if ((this.getPricingListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ha(this, new GetPricingListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getPricingListCompleted(this, new GetPricingListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -262,9 +262,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetUofMScheduleListOperationCompleted(object arg) {
-            if ((this.hb != null)) {
+            if ((this.getUofMScheduleListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.hb(this, new GetUofMScheduleListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getUofMScheduleListCompleted(this, new GetUofMScheduleListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -290,9 +290,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetItemVendorListOperationCompleted(object arg) {
-            if ((this.hc != null)) {
+            if ((this.getItemVendorListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.hc(this, new GetItemVendorListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getItemVendorListCompleted(this, new GetItemVendorListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -318,9 +318,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetItemWarehouseListOperationCompleted(object arg) {
-            if ((this.hd != null)) {
+            if ((this.getItemWarehouseListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.hd(this, new GetItemWarehouseListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getItemWarehouseListCompleted(this, new GetItemWarehouseListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -346,9 +346,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetItemCurrencyListOperationCompleted(object arg) {
-            if ((this.he != null)) {
+            if ((this.getItemCurrencyListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.he(this, new GetItemCurrencyListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getItemCurrencyListCompleted(this, new GetItemCurrencyListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -374,9 +374,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPriceLevelListOperationCompleted(object arg) {
-            if ((this.hf != null)) {
+            if ((this.getPriceLevelListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.hf(this, new GetPriceLevelListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getPriceLevelListCompleted(this, new GetPriceLevelListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -402,9 +402,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPriceLevelByKeyOperationCompleted(object arg) {
-            if ((this.hg != null)) {
+            if ((this.getPriceLevelByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.hg(this, new GetPriceLevelByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getPriceLevelByKeyCompleted(this, new GetPriceLevelByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -430,9 +430,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetItemClassListOperationCompleted(object arg) {
-            if ((this.hh != null)) {
+            if ((this.getItemClassListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.hh(this, new GetItemClassListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getItemClassListCompleted(this, new GetItemClassListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -458,9 +458,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetInventoryAdjustmentListOperationCompleted(object arg) {
-            if ((this.hi != null)) {
+            if ((this.getInventoryAdjustmentListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.hi(this, new GetInventoryAdjustmentListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getInventoryAdjustmentListCompleted(this, new GetInventoryAdjustmentListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -486,9 +486,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetInventoryVarianceListOperationCompleted(object arg) {
-            if ((this.hj != null)) {
+            if ((this.getInventoryVarianceListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.hj(this, new GetInventoryVarianceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getInventoryVarianceListCompleted(this, new GetInventoryVarianceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 

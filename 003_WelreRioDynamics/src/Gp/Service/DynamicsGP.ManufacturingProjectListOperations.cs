@@ -213,9 +213,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetManufacturingOrderListOperationCompleted(object arg) {
-            if ((this.im != null)) {
+            if ((this.getManufacturingOrderListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.im(this, new GetManufacturingOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getManufacturingOrderListCompleted(this, new GetManufacturingOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -241,9 +241,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetVendorManufacturingOrderByKeyOperationCompleted(object arg) {
-            if ((this.io != null)) {
+            if ((this.getVendorManufacturingOrderByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.io(this, new GetVendorManufacturingOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getVendorManufacturingOrderByKeyCompleted(this, new GetVendorManufacturingOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -269,9 +269,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetVendorManufacturingOrderListOperationCompleted(object arg) {
-            if ((this.ip != null)) {
+            if ((this.getVendorManufacturingOrderListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ip(this, new GetVendorManufacturingOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getVendorManufacturingOrderListCompleted(this, new GetVendorManufacturingOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -297,9 +297,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectMiscellaneousLogListOperationCompleted(object arg) {
-            if ((this.iq != null)) {
+            if ((this.getProjectMiscellaneousLogListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.iq(this, new GetProjectMiscellaneousLogListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectMiscellaneousLogListCompleted(this, new GetProjectMiscellaneousLogListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -325,9 +325,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectBudgetListOperationCompleted(object arg) {
-            if ((this.ir != null)) {
+            if ((this.getProjectBudgetListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ir(this, new GetProjectBudgetListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectBudgetListCompleted(this, new GetProjectBudgetListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -353,9 +353,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectChangeOrderListOperationCompleted(object arg) {
-            if ((this.it != null)) {
+            if ((this.getProjectChangeOrderListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.it(this, new GetProjectChangeOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectChangeOrderListCompleted(this, new GetProjectChangeOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -381,9 +381,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectContractListOperationCompleted(object arg) {
-            if ((this.iu != null)) {
+            if ((this.getProjectContractListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.iu(this, new GetProjectContractListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectContractListCompleted(this, new GetProjectContractListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -409,9 +409,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectListOperationCompleted(object arg) {
-            if ((this.iv != null)) {
+            if ((this.getProjectListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.iv(this, new GetProjectListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectListCompleted(this, new GetProjectListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -437,9 +437,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectTimesheetListOperationCompleted(object arg) {
-            if ((this.iw != null)) {
+            if ((this.getProjectTimesheetListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.iw(this, new GetProjectTimesheetListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectTimesheetListCompleted(this, new GetProjectTimesheetListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -465,9 +465,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectEmployeeExpenseListOperationCompleted(object arg) {
-            if ((this.ix != null)) {
+            if ((this.getProjectEmployeeExpenseListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ix(this, new GetProjectEmployeeExpenseListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectEmployeeExpenseListCompleted(this, new GetProjectEmployeeExpenseListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

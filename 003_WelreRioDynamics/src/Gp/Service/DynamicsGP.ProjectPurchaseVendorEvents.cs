@@ -8,206 +8,206 @@ namespace WelreRio.Dynamics.Gp.Service {
     
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         // The completion events' delegate fields, which their add and remove accessors below change.
-        private GetManufacturingOrderListCompletedEventHandler im;
-        private GetVendorManufacturingOrderByKeyCompletedEventHandler io;
-        private GetVendorManufacturingOrderListCompletedEventHandler ip;
-        private GetProjectMiscellaneousLogListCompletedEventHandler iq;
-        private GetProjectBudgetListCompletedEventHandler ir;
-        private GetProjectChangeOrderListCompletedEventHandler it;
-        private GetProjectContractListCompletedEventHandler iu;
-        private GetProjectListCompletedEventHandler iv;
-        private GetProjectTimesheetListCompletedEventHandler iw;
-        private GetProjectEmployeeExpenseListCompletedEventHandler ix;
-        private GetProjectMiscellaneousLogByKeyCompletedEventHandler iy;
-        private GetProjectBudgetByKeyCompletedEventHandler iz;
-        private GetProjectChangeOrderByKeyCompletedEventHandler ja;
-        private GetProjectContractByKeyCompletedEventHandler jb;
-        private GetProjectByKeyCompletedEventHandler jc;
-        private GetProjectTimesheetByKeyCompletedEventHandler jd;
-        private GetProjectEmployeeExpenseByKeyCompletedEventHandler je;
-        private GetPurchaseReceiptByKeyCompletedEventHandler jf;
-        private GetPurchaseInvoiceByKeyCompletedEventHandler jg;
-        private GetPurchaseOrderListCompletedEventHandler jh;
-        private GetPurchaseReceiptListCompletedEventHandler ji;
-        private GetPurchaseInvoiceListCompletedEventHandler jj;
-        private CreateVendorCompletedEventHandler jk;
-        private CreateVendorAddressCompletedEventHandler jl;
-        private UpdateVendorCompletedEventHandler jm;
-        private UpdateVendorAddressCompletedEventHandler jn;
+        private GetManufacturingOrderListCompletedEventHandler getManufacturingOrderListCompleted;
+        private GetVendorManufacturingOrderByKeyCompletedEventHandler getVendorManufacturingOrderByKeyCompleted;
+        private GetVendorManufacturingOrderListCompletedEventHandler getVendorManufacturingOrderListCompleted;
+        private GetProjectMiscellaneousLogListCompletedEventHandler getProjectMiscellaneousLogListCompleted;
+        private GetProjectBudgetListCompletedEventHandler getProjectBudgetListCompleted;
+        private GetProjectChangeOrderListCompletedEventHandler getProjectChangeOrderListCompleted;
+        private GetProjectContractListCompletedEventHandler getProjectContractListCompleted;
+        private GetProjectListCompletedEventHandler getProjectListCompleted;
+        private GetProjectTimesheetListCompletedEventHandler getProjectTimesheetListCompleted;
+        private GetProjectEmployeeExpenseListCompletedEventHandler getProjectEmployeeExpenseListCompleted;
+        private GetProjectMiscellaneousLogByKeyCompletedEventHandler getProjectMiscellaneousLogByKeyCompleted;
+        private GetProjectBudgetByKeyCompletedEventHandler getProjectBudgetByKeyCompleted;
+        private GetProjectChangeOrderByKeyCompletedEventHandler getProjectChangeOrderByKeyCompleted;
+        private GetProjectContractByKeyCompletedEventHandler getProjectContractByKeyCompleted;
+        private GetProjectByKeyCompletedEventHandler getProjectByKeyCompleted;
+        private GetProjectTimesheetByKeyCompletedEventHandler getProjectTimesheetByKeyCompleted;
+        private GetProjectEmployeeExpenseByKeyCompletedEventHandler getProjectEmployeeExpenseByKeyCompleted;
+        private GetPurchaseReceiptByKeyCompletedEventHandler getPurchaseReceiptByKeyCompleted;
+        private GetPurchaseInvoiceByKeyCompletedEventHandler getPurchaseInvoiceByKeyCompleted;
+        private GetPurchaseOrderListCompletedEventHandler getPurchaseOrderListCompleted;
+        private GetPurchaseReceiptListCompletedEventHandler getPurchaseReceiptListCompleted;
+        private GetPurchaseInvoiceListCompletedEventHandler getPurchaseInvoiceListCompleted;
+        private CreateVendorCompletedEventHandler createVendorCompleted;
+        private CreateVendorAddressCompletedEventHandler createVendorAddressCompleted;
+        private UpdateVendorCompletedEventHandler updateVendorCompleted;
+        private UpdateVendorAddressCompletedEventHandler updateVendorAddressCompleted;
 
         
         /// <remarks/>
         public event GetManufacturingOrderListCompletedEventHandler GetManufacturingOrderListCompleted {
             // Subscribing the same handler twice makes it run twice when the request completes,
             // and one removal takes away only one of those subscriptions.
-            add { this.im += value; }
+            add { this.getManufacturingOrderListCompleted += value; }
             // Removing a handler that was never added leaves the field unchanged and throws
             // nothing. When the last handler is removed the field becomes null again.
-            remove { this.im -= value; }
+            remove { this.getManufacturingOrderListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetVendorManufacturingOrderByKeyCompletedEventHandler GetVendorManufacturingOrderByKeyCompleted {
             // Delegate combination builds a new invocation list instead of altering the old one.
             // Code that has already read the field keeps the list it read.
-            add { this.io += value; }
-            remove { this.io -= value; }
+            add { this.getVendorManufacturingOrderByKeyCompleted += value; }
+            remove { this.getVendorManufacturingOrderByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetVendorManufacturingOrderListCompletedEventHandler GetVendorManufacturingOrderListCompleted {
             // Handlers run in the order they were added. If one throws, the handlers after it in
             // the list do not run.
-            add { this.ip += value; }
-            remove { this.ip -= value; }
+            add { this.getVendorManufacturingOrderListCompleted += value; }
+            remove { this.getVendorManufacturingOrderListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectMiscellaneousLogListCompletedEventHandler GetProjectMiscellaneousLogListCompleted {
             // Each event has its own field, so a handler added here is never called for a
             // different request type, even one whose delegate signature matches.
-            add { this.iq += value; }
-            remove { this.iq -= value; }
+            add { this.getProjectMiscellaneousLogListCompleted += value; }
+            remove { this.getProjectMiscellaneousLogListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectBudgetListCompletedEventHandler GetProjectBudgetListCompleted {
-            add { this.ir += value; }
-            remove { this.ir -= value; }
+            add { this.getProjectBudgetListCompleted += value; }
+            remove { this.getProjectBudgetListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectChangeOrderListCompletedEventHandler GetProjectChangeOrderListCompleted {
-            add { this.it += value; }
-            remove { this.it -= value; }
+            add { this.getProjectChangeOrderListCompleted += value; }
+            remove { this.getProjectChangeOrderListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectContractListCompletedEventHandler GetProjectContractListCompleted {
-            add { this.iu += value; }
-            remove { this.iu -= value; }
+            add { this.getProjectContractListCompleted += value; }
+            remove { this.getProjectContractListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectListCompletedEventHandler GetProjectListCompleted {
             // This accessor and GetProjectByKeyCompleted store handlers in different fields. A
             // caller who wants both the list and the single-record results must subscribe to each.
-            add { this.iv += value; }
-            remove { this.iv -= value; }
+            add { this.getProjectListCompleted += value; }
+            remove { this.getProjectListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectTimesheetListCompletedEventHandler GetProjectTimesheetListCompleted {
-            add { this.iw += value; }
-            remove { this.iw -= value; }
+            add { this.getProjectTimesheetListCompleted += value; }
+            remove { this.getProjectTimesheetListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectEmployeeExpenseListCompletedEventHandler GetProjectEmployeeExpenseListCompleted {
-            add { this.ix += value; }
-            remove { this.ix -= value; }
+            add { this.getProjectEmployeeExpenseListCompleted += value; }
+            remove { this.getProjectEmployeeExpenseListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectMiscellaneousLogByKeyCompletedEventHandler GetProjectMiscellaneousLogByKeyCompleted {
-            add { this.iy += value; }
-            remove { this.iy -= value; }
+            add { this.getProjectMiscellaneousLogByKeyCompleted += value; }
+            remove { this.getProjectMiscellaneousLogByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectBudgetByKeyCompletedEventHandler GetProjectBudgetByKeyCompleted {
-            add { this.iz += value; }
-            remove { this.iz -= value; }
+            add { this.getProjectBudgetByKeyCompleted += value; }
+            remove { this.getProjectBudgetByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectChangeOrderByKeyCompletedEventHandler GetProjectChangeOrderByKeyCompleted {
-            add { this.ja += value; }
-            remove { this.ja -= value; }
+            add { this.getProjectChangeOrderByKeyCompleted += value; }
+            remove { this.getProjectChangeOrderByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectContractByKeyCompletedEventHandler GetProjectContractByKeyCompleted {
-            add { this.jb += value; }
-            remove { this.jb -= value; }
+            add { this.getProjectContractByKeyCompleted += value; }
+            remove { this.getProjectContractByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectByKeyCompletedEventHandler GetProjectByKeyCompleted {
-            add { this.jc += value; }
-            remove { this.jc -= value; }
+            add { this.getProjectByKeyCompleted += value; }
+            remove { this.getProjectByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectTimesheetByKeyCompletedEventHandler GetProjectTimesheetByKeyCompleted {
-            add { this.jd += value; }
-            remove { this.jd -= value; }
+            add { this.getProjectTimesheetByKeyCompleted += value; }
+            remove { this.getProjectTimesheetByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetProjectEmployeeExpenseByKeyCompletedEventHandler GetProjectEmployeeExpenseByKeyCompleted {
-            add { this.je += value; }
-            remove { this.je -= value; }
+            add { this.getProjectEmployeeExpenseByKeyCompleted += value; }
+            remove { this.getProjectEmployeeExpenseByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetPurchaseReceiptByKeyCompletedEventHandler GetPurchaseReceiptByKeyCompleted {
             // Receipt and invoice lookups by key are separate events, so each field holds only
             // handlers for its own operation.
-            add { this.jf += value; }
-            remove { this.jf -= value; }
+            add { this.getPurchaseReceiptByKeyCompleted += value; }
+            remove { this.getPurchaseReceiptByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetPurchaseInvoiceByKeyCompletedEventHandler GetPurchaseInvoiceByKeyCompleted {
-            add { this.jg += value; }
-            remove { this.jg -= value; }
+            add { this.getPurchaseInvoiceByKeyCompleted += value; }
+            remove { this.getPurchaseInvoiceByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetPurchaseOrderListCompletedEventHandler GetPurchaseOrderListCompleted {
-            add { this.jh += value; }
-            remove { this.jh -= value; }
+            add { this.getPurchaseOrderListCompleted += value; }
+            remove { this.getPurchaseOrderListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetPurchaseReceiptListCompletedEventHandler GetPurchaseReceiptListCompleted {
-            add { this.ji += value; }
-            remove { this.ji -= value; }
+            add { this.getPurchaseReceiptListCompleted += value; }
+            remove { this.getPurchaseReceiptListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetPurchaseInvoiceListCompletedEventHandler GetPurchaseInvoiceListCompleted {
-            add { this.jj += value; }
-            remove { this.jj -= value; }
+            add { this.getPurchaseInvoiceListCompleted += value; }
+            remove { this.getPurchaseInvoiceListCompleted -= value; }
         }
         
         /// <remarks/>
         public event CreateVendorCompletedEventHandler CreateVendorCompleted {
             // CreateVendorCompleted and UpdateVendorCompleted keep separate handler fields. A
             // handler meant for both create and update must be added to each event.
-            add { this.jk += value; }
-            remove { this.jk -= value; }
+            add { this.createVendorCompleted += value; }
+            remove { this.createVendorCompleted -= value; }
         }
         
         /// <remarks/>
         public event CreateVendorAddressCompletedEventHandler CreateVendorAddressCompleted {
             // Address events are kept apart from the vendor events above, so finishing a vendor
             // request does not raise the address handlers.
-            add { this.jl += value; }
-            remove { this.jl -= value; }
+            add { this.createVendorAddressCompleted += value; }
+            remove { this.createVendorAddressCompleted -= value; }
         }
         
         /// <remarks/>
         public event UpdateVendorCompletedEventHandler UpdateVendorCompleted {
-            add { this.jm += value; }
-            remove { this.jm -= value; }
+            add { this.updateVendorCompleted += value; }
+            remove { this.updateVendorCompleted -= value; }
         }
         
         /// <remarks/>
         public event UpdateVendorAddressCompletedEventHandler UpdateVendorAddressCompleted {
-            add { this.jn += value; }
-            remove { this.jn -= value; }
+            add { this.updateVendorAddressCompleted += value; }
+            remove { this.updateVendorAddressCompleted -= value; }
         }
     }
 }

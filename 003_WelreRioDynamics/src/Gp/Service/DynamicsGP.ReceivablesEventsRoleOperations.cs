@@ -99,13 +99,13 @@ namespace WelreRio.Dynamics.Gp.Service {
         private void OnGetBackOfficeRoleListOperationCompleted(object arg) {
             // With no subscriber the reply is dropped, and so is any error, so a failed call goes
             // unnoticed.
-            if ((this.ag != null)) {
+            if ((this.getBackOfficeRoleListCompleted != null)) {
                 // The framework always hands this callback the InvokeCompletedEventArgs for the
                 // finished call, so the cast holds.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results, Error, Cancelled and UserState are carried over from the framework's
                 // arguments so the typed arguments can expose the role list.
-                this.ag(this, new GetBackOfficeRoleListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getBackOfficeRoleListCompleted(this, new GetBackOfficeRoleListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -142,9 +142,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// a handler is attached.
         /// </summary>
         private void OnGetBackOfficeRoleByKeyOperationCompleted(object arg) {
-            if ((this.ah != null)) {
+            if ((this.getBackOfficeRoleByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ah(this, new GetBackOfficeRoleByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getBackOfficeRoleByKeyCompleted(this, new GetBackOfficeRoleByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -180,11 +180,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// discarded.
         /// </summary>
         private void OnCreateBusinessObjectUserAssignmentOperationCompleted(object arg) {
-            if ((this.ai != null)) {
+            if ((this.createBusinessObjectUserAssignmentCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // This operation returns no value, so the plain AsyncCompletedEventArgs carries
                 // only the error, the cancellation flag and the user state.
-                this.ai(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createBusinessObjectUserAssignmentCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -223,11 +223,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// discarded.
         /// </summary>
         private void OnCreateBackOfficeRoleAssignmentOperationCompleted(object arg) {
-            if ((this.aj != null)) {
+            if ((this.createBackOfficeRoleAssignmentCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Same as the other void operation: there is no result to expose, only error,
                 // cancellation and user state.
-                this.aj(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createBackOfficeRoleAssignmentCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
     }

@@ -6,32 +6,32 @@ namespace WelreRio.Dynamics.Gp.Service {
     
     public partial class DynamicsGP : SoapHttpClientProtocol {
         // The completion events' delegate fields, which their add and remove accessors below change.
-        private DeletePurchaseOrderCompletedEventHandler kn;
-        private VoidPurchaseOrderCompletedEventHandler ko;
-        private GetPurchaseOrderByKeyCompletedEventHandler kp;
-        private GetChangedSalespersonKeyListCompletedEventHandler kq;
-        private GetChangedCustomerAddressKeyListCompletedEventHandler kr;
-        private GetChangedCustomerKeyListCompletedEventHandler ks;
-        private DeleteSalesQuoteCompletedEventHandler kt;
-        private VoidSalesOrderCompletedEventHandler ku;
-        private VoidSalesInvoiceCompletedEventHandler kv;
-        private VoidSalesReturnCompletedEventHandler kw;
-        private VoidSalesBackorderCompletedEventHandler kx;
-        private VoidSalesQuoteCompletedEventHandler ky;
-        private GetSalesOrderByKeyCompletedEventHandler kz;
-        private GetSalesInvoiceByKeyCompletedEventHandler la;
-        private GetSalesReturnByKeyCompletedEventHandler lb;
-        private GetSalesBackorderByKeyCompletedEventHandler lc;
-        private GetSalesFulfillmentOrderByKeyCompletedEventHandler ld;
-        private GetSalesQuoteByKeyCompletedEventHandler le;
-        private GetSalesProcessHoldSetupByKeyCompletedEventHandler lf;
-        private GetSalespersonCommissionsByKeyCompletedEventHandler lg;
-        private GetSalesDocumentListCompletedEventHandler lh;
-        private GetSalesOrderListCompletedEventHandler li;
-        private GetSalesInvoiceListCompletedEventHandler lj;
-        private GetSalesReturnListCompletedEventHandler lk;
-        private GetSalesBackorderListCompletedEventHandler ll;
-        private GetSalesFulfillmentOrderListCompletedEventHandler lm;
+        private DeletePurchaseOrderCompletedEventHandler deletePurchaseOrderCompleted;
+        private VoidPurchaseOrderCompletedEventHandler voidPurchaseOrderCompleted;
+        private GetPurchaseOrderByKeyCompletedEventHandler getPurchaseOrderByKeyCompleted;
+        private GetChangedSalespersonKeyListCompletedEventHandler getChangedSalespersonKeyListCompleted;
+        private GetChangedCustomerAddressKeyListCompletedEventHandler getChangedCustomerAddressKeyListCompleted;
+        private GetChangedCustomerKeyListCompletedEventHandler getChangedCustomerKeyListCompleted;
+        private DeleteSalesQuoteCompletedEventHandler deleteSalesQuoteCompleted;
+        private VoidSalesOrderCompletedEventHandler voidSalesOrderCompleted;
+        private VoidSalesInvoiceCompletedEventHandler voidSalesInvoiceCompleted;
+        private VoidSalesReturnCompletedEventHandler voidSalesReturnCompleted;
+        private VoidSalesBackorderCompletedEventHandler voidSalesBackorderCompleted;
+        private VoidSalesQuoteCompletedEventHandler voidSalesQuoteCompleted;
+        private GetSalesOrderByKeyCompletedEventHandler getSalesOrderByKeyCompleted;
+        private GetSalesInvoiceByKeyCompletedEventHandler getSalesInvoiceByKeyCompleted;
+        private GetSalesReturnByKeyCompletedEventHandler getSalesReturnByKeyCompleted;
+        private GetSalesBackorderByKeyCompletedEventHandler getSalesBackorderByKeyCompleted;
+        private GetSalesFulfillmentOrderByKeyCompletedEventHandler getSalesFulfillmentOrderByKeyCompleted;
+        private GetSalesQuoteByKeyCompletedEventHandler getSalesQuoteByKeyCompleted;
+        private GetSalesProcessHoldSetupByKeyCompletedEventHandler getSalesProcessHoldSetupByKeyCompleted;
+        private GetSalespersonCommissionsByKeyCompletedEventHandler getSalespersonCommissionsByKeyCompleted;
+        private GetSalesDocumentListCompletedEventHandler getSalesDocumentListCompleted;
+        private GetSalesOrderListCompletedEventHandler getSalesOrderListCompleted;
+        private GetSalesInvoiceListCompletedEventHandler getSalesInvoiceListCompleted;
+        private GetSalesReturnListCompletedEventHandler getSalesReturnListCompleted;
+        private GetSalesBackorderListCompletedEventHandler getSalesBackorderListCompleted;
+        private GetSalesFulfillmentOrderListCompletedEventHandler getSalesFulfillmentOrderListCompleted;
 
         
         /// <remarks/>
@@ -39,172 +39,172 @@ namespace WelreRio.Dynamics.Gp.Service {
             // This custom accessor stores subscribers in its own delegate field, so other events
             // never share this invocation list. Pointing two events at one field would make a
             // handler fire for both operations.
-            add { kn += value; }
+            add { deletePurchaseOrderCompleted += value; }
             // Removing a handler that was never added leaves the list unchanged and throws
             // nothing. If the same handler was added twice, this removes only the last copy, and
             // the handler still runs once.
-            remove { kn -= value; }
+            remove { deletePurchaseOrderCompleted -= value; }
         }
         
         /// <remarks/>
         public event VoidPurchaseOrderCompletedEventHandler VoidPurchaseOrderCompleted {
             // Adding the same handler twice makes it run twice when the void call completes.
-            add { ko += value; }
-            remove { ko -= value; }
+            add { voidPurchaseOrderCompleted += value; }
+            remove { voidPurchaseOrderCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetPurchaseOrderByKeyCompletedEventHandler GetPurchaseOrderByKeyCompleted {
             // Each accessor pair must name the same field in add and remove. Otherwise
             // unsubscribing would not detach the handler.
-            add { kp += value; }
-            remove { kp -= value; }
+            add { getPurchaseOrderByKeyCompleted += value; }
+            remove { getPurchaseOrderByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetChangedSalespersonKeyListCompletedEventHandler GetChangedSalespersonKeyListCompleted {
             // The combined delegate is rebuilt on every add, so handlers run in the order they
             // subscribed.
-            add { kq += value; }
-            remove { kq -= value; }
+            add { getChangedSalespersonKeyListCompleted += value; }
+            remove { getChangedSalespersonKeyListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetChangedCustomerAddressKeyListCompletedEventHandler GetChangedCustomerAddressKeyListCompleted {
-            add { kr += value; }
-            remove { kr -= value; }
+            add { getChangedCustomerAddressKeyListCompleted += value; }
+            remove { getChangedCustomerAddressKeyListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetChangedCustomerKeyListCompletedEventHandler GetChangedCustomerKeyListCompleted {
-            add { ks += value; }
-            remove { ks -= value; }
+            add { getChangedCustomerKeyListCompleted += value; }
+            remove { getChangedCustomerKeyListCompleted -= value; }
         }
         
         /// <remarks/>
         public event DeleteSalesQuoteCompletedEventHandler DeleteSalesQuoteCompleted {
-            add { kt += value; }
+            add { deleteSalesQuoteCompleted += value; }
             // When the last handler is removed, the field goes back to null. Any code that raises
             // the event has to allow for there being no subscribers.
-            remove { kt -= value; }
+            remove { deleteSalesQuoteCompleted -= value; }
         }
         
         /// <remarks/>
         public event VoidSalesOrderCompletedEventHandler VoidSalesOrderCompleted {
-            add { ku += value; }
-            remove { ku -= value; }
+            add { voidSalesOrderCompleted += value; }
+            remove { voidSalesOrderCompleted -= value; }
         }
         
         /// <remarks/>
         public event VoidSalesInvoiceCompletedEventHandler VoidSalesInvoiceCompleted {
-            add { kv += value; }
-            remove { kv -= value; }
+            add { voidSalesInvoiceCompleted += value; }
+            remove { voidSalesInvoiceCompleted -= value; }
         }
         
         /// <remarks/>
         public event VoidSalesReturnCompletedEventHandler VoidSalesReturnCompleted {
-            add { kw += value; }
-            remove { kw -= value; }
+            add { voidSalesReturnCompleted += value; }
+            remove { voidSalesReturnCompleted -= value; }
         }
         
         /// <remarks/>
         public event VoidSalesBackorderCompletedEventHandler VoidSalesBackorderCompleted {
-            add { kx += value; }
-            remove { kx -= value; }
+            add { voidSalesBackorderCompleted += value; }
+            remove { voidSalesBackorderCompleted -= value; }
         }
         
         /// <remarks/>
         public event VoidSalesQuoteCompletedEventHandler VoidSalesQuoteCompleted {
-            add { ky += value; }
-            remove { ky -= value; }
+            add { voidSalesQuoteCompleted += value; }
+            remove { voidSalesQuoteCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesOrderByKeyCompletedEventHandler GetSalesOrderByKeyCompleted {
-            add { kz += value; }
-            remove { kz -= value; }
+            add { getSalesOrderByKeyCompleted += value; }
+            remove { getSalesOrderByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesInvoiceByKeyCompletedEventHandler GetSalesInvoiceByKeyCompleted {
-            add { la += value; }
-            remove { la -= value; }
+            add { getSalesInvoiceByKeyCompleted += value; }
+            remove { getSalesInvoiceByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesReturnByKeyCompletedEventHandler GetSalesReturnByKeyCompleted {
-            add { lb += value; }
-            remove { lb -= value; }
+            add { getSalesReturnByKeyCompleted += value; }
+            remove { getSalesReturnByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesBackorderByKeyCompletedEventHandler GetSalesBackorderByKeyCompleted {
-            add { lc += value; }
-            remove { lc -= value; }
+            add { getSalesBackorderByKeyCompleted += value; }
+            remove { getSalesBackorderByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesFulfillmentOrderByKeyCompletedEventHandler GetSalesFulfillmentOrderByKeyCompleted {
-            add { ld += value; }
-            remove { ld -= value; }
+            add { getSalesFulfillmentOrderByKeyCompleted += value; }
+            remove { getSalesFulfillmentOrderByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesQuoteByKeyCompletedEventHandler GetSalesQuoteByKeyCompleted {
-            add { le += value; }
-            remove { le -= value; }
+            add { getSalesQuoteByKeyCompleted += value; }
+            remove { getSalesQuoteByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesProcessHoldSetupByKeyCompletedEventHandler GetSalesProcessHoldSetupByKeyCompleted {
-            add { lf += value; }
-            remove { lf -= value; }
+            add { getSalesProcessHoldSetupByKeyCompleted += value; }
+            remove { getSalesProcessHoldSetupByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalespersonCommissionsByKeyCompletedEventHandler GetSalespersonCommissionsByKeyCompleted {
-            add { lg += value; }
-            remove { lg -= value; }
+            add { getSalespersonCommissionsByKeyCompleted += value; }
+            remove { getSalespersonCommissionsByKeyCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesDocumentListCompletedEventHandler GetSalesDocumentListCompleted {
             // The sales document list completion keeps its own field, separate from the per-type
             // list events below. A handler on one does not see completions of the others.
-            add { lh += value; }
-            remove { lh -= value; }
+            add { getSalesDocumentListCompleted += value; }
+            remove { getSalesDocumentListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesOrderListCompletedEventHandler GetSalesOrderListCompleted {
-            add { li += value; }
-            remove { li -= value; }
+            add { getSalesOrderListCompleted += value; }
+            remove { getSalesOrderListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesInvoiceListCompletedEventHandler GetSalesInvoiceListCompleted {
-            add { lj += value; }
-            remove { lj -= value; }
+            add { getSalesInvoiceListCompleted += value; }
+            remove { getSalesInvoiceListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesReturnListCompletedEventHandler GetSalesReturnListCompleted {
-            add { lk += value; }
-            remove { lk -= value; }
+            add { getSalesReturnListCompleted += value; }
+            remove { getSalesReturnListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesBackorderListCompletedEventHandler GetSalesBackorderListCompleted {
-            add { ll += value; }
-            remove { ll -= value; }
+            add { getSalesBackorderListCompleted += value; }
+            remove { getSalesBackorderListCompleted -= value; }
         }
         
         /// <remarks/>
         public event GetSalesFulfillmentOrderListCompletedEventHandler GetSalesFulfillmentOrderListCompleted {
-            add { lm += value; }
+            add { getSalesFulfillmentOrderListCompleted += value; }
             // New events added here need a fresh backing field. Reusing one already named above
             // would mix two completion lists.
-            remove { lm -= value; }
+            remove { getSalesFulfillmentOrderListCompleted -= value; }
         }
     }
 }

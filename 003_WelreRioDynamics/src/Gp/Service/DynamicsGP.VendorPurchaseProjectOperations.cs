@@ -15,11 +15,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// are discarded without a trace.
         /// </summary>
         private void OnGetProjectMiscellaneousLogByKeyOperationCompleted(object arg) {
-            if ((this.iy != null)) {
+            if ((this.getProjectMiscellaneousLogByKeyCompleted != null)) {
                 // This cast holds because InvokeAsync always hands its completion delegate an
                 // InvokeCompletedEventArgs.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.iy(this, new GetProjectMiscellaneousLogByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectMiscellaneousLogByKeyCompleted(this, new GetProjectMiscellaneousLogByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -63,13 +63,13 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectBudgetByKeyOperationCompleted(object arg) {
-            if ((this.iz != null)) {
+            if ((this.getProjectBudgetByKeyCompleted != null)) {
                 // The cast is valid for the same reason as in every completion callback:
                 // InvokeAsync supplies InvokeCompletedEventArgs.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results, Error, Cancelled and UserState are forwarded unchanged into the typed
                 // event args.
-                this.iz(this, new GetProjectBudgetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectBudgetByKeyCompleted(this, new GetProjectBudgetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -101,10 +101,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectChangeOrderByKeyOperationCompleted(object arg) {
-            if ((this.ja != null)) {
+            if ((this.getProjectChangeOrderByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // With no handler attached, the change-order reply is lost.
-                this.ja(this, new GetProjectChangeOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectChangeOrderByKeyCompleted(this, new GetProjectChangeOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -135,11 +135,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectContractByKeyOperationCompleted(object arg) {
-            if ((this.jb != null)) {
+            if ((this.getProjectContractByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The contract result reaches handlers only through the typed args, and only if a
                 // handler is attached.
-                this.jb(this, new GetProjectContractByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectContractByKeyCompleted(this, new GetProjectContractByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -170,11 +170,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectByKeyOperationCompleted(object arg) {
-            if ((this.jc != null)) {
+            if ((this.getProjectByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The project result reaches handlers only through the typed args, and only if a
                 // handler is attached.
-                this.jc(this, new GetProjectByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectByKeyCompleted(this, new GetProjectByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -206,10 +206,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectTimesheetByKeyOperationCompleted(object arg) {
-            if ((this.jd != null)) {
+            if ((this.getProjectTimesheetByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // With no handler attached, the timesheet reply is lost.
-                this.jd(this, new GetProjectTimesheetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectTimesheetByKeyCompleted(this, new GetProjectTimesheetByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -239,10 +239,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetProjectEmployeeExpenseByKeyOperationCompleted(object arg) {
-            if ((this.je != null)) {
+            if ((this.getProjectEmployeeExpenseByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // With no handler attached, the expense reply is lost.
-                this.je(this, new GetProjectEmployeeExpenseByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getProjectEmployeeExpenseByKeyCompleted(this, new GetProjectEmployeeExpenseByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -273,10 +273,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPurchaseReceiptByKeyOperationCompleted(object arg) {
-            if ((this.jf != null)) {
+            if ((this.getPurchaseReceiptByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // If no handler is attached, the receipt and any error are dropped.
-                this.jf(this, new GetPurchaseReceiptByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getPurchaseReceiptByKeyCompleted(this, new GetPurchaseReceiptByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -307,10 +307,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPurchaseInvoiceByKeyOperationCompleted(object arg) {
-            if ((this.jg != null)) {
+            if ((this.getPurchaseInvoiceByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // If no handler is attached, the invoice and any error are dropped.
-                this.jg(this, new GetPurchaseInvoiceByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getPurchaseInvoiceByKeyCompleted(this, new GetPurchaseInvoiceByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -344,11 +344,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPurchaseOrderListOperationCompleted(object arg) {
-            if ((this.jh != null)) {
+            if ((this.getPurchaseOrderListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The typed list args receive the raw Results array; the summary array sits in
                 // slot 0.
-                this.jh(this, new GetPurchaseOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getPurchaseOrderListCompleted(this, new GetPurchaseOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -380,9 +380,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPurchaseReceiptListOperationCompleted(object arg) {
-            if ((this.ji != null)) {
+            if ((this.getPurchaseReceiptListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ji(this, new GetPurchaseReceiptListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getPurchaseReceiptListCompleted(this, new GetPurchaseReceiptListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -413,9 +413,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetPurchaseInvoiceListOperationCompleted(object arg) {
-            if ((this.jj != null)) {
+            if ((this.getPurchaseInvoiceListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.jj(this, new GetPurchaseInvoiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getPurchaseInvoiceListCompleted(this, new GetPurchaseInvoiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -450,12 +450,12 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateVendorOperationCompleted(object arg) {
-            if ((this.jk != null)) {
+            if ((this.createVendorCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The create operation returns no value, so the plain AsyncCompletedEventArgs
                 // carries no Results. Handlers learn whether the vendor was created only by
                 // checking Error and Cancelled.
-                this.jk(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createVendorCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -486,10 +486,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnCreateVendorAddressOperationCompleted(object arg) {
-            if ((this.jl != null)) {
+            if ((this.createVendorAddressCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Handlers of the address create must read Error to know whether it failed.
-                this.jl(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.createVendorAddressCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -521,11 +521,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateVendorOperationCompleted(object arg) {
-            if ((this.jm != null)) {
+            if ((this.updateVendorCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // As with the create, success is signalled only by Error being null and Cancelled
                 // being false.
-                this.jm(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.updateVendorCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -557,11 +557,11 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnUpdateVendorAddressOperationCompleted(object arg) {
-            if ((this.jn != null)) {
+            if ((this.updateVendorAddressCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The address update completes with no Results; only Error and Cancelled carry the
                 // outcome.
-                this.jn(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.updateVendorAddressCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

@@ -6,31 +6,31 @@ namespace WelreRio.Dynamics.Gp.Service {
     
     public partial class DynamicsGP : System.Web.Services.Protocols.SoapHttpClientProtocol {
         // The completion events' delegate fields, which their add and remove accessors below change.
-        private GetBackOfficeRoleListCompletedEventHandler ag;
-        private GetBackOfficeRoleByKeyCompletedEventHandler ah;
-        private CreateBusinessObjectUserAssignmentCompletedEventHandler ai;
-        private CreateBackOfficeRoleAssignmentCompletedEventHandler aj;
-        private DeleteBusinessObjectUserAssignmentCompletedEventHandler ak;
-        private GetBatchByKeyCompletedEventHandler al;
-        private GetBatchListCompletedEventHandler am;
-        private GetBankByKeyCompletedEventHandler an;
-        private GetBankListCompletedEventHandler ao;
-        private GetCountryRegionCodeByKeyCompletedEventHandler ap;
-        private GetCountryRegionCodeListCompletedEventHandler aq;
-        private GetGLAccountFormatListCompletedEventHandler ar;
-        private GetPaymentCardTypeByKeyCompletedEventHandler at;
-        private GetPaymentCardTypeListCompletedEventHandler au;
-        private GetPaymentTermsByKeyCompletedEventHandler av;
-        private GetPaymentTermsListCompletedEventHandler aw;
-        private GetSalespersonByKeyCompletedEventHandler ax;
-        private GetSalespersonListCompletedEventHandler ay;
-        private GetSalesTerritoryByKeyCompletedEventHandler az;
-        private GetSalesTerritoryListCompletedEventHandler ba;
-        private GetShippingMethodByKeyCompletedEventHandler bb;
-        private GetShippingMethodListCompletedEventHandler bc;
-        private GetCompanyByKeyCompletedEventHandler bd;
-        private GetCompanyAddressByKeyCompletedEventHandler be;
-        private GetCompanyListCompletedEventHandler bf;
+        private GetBackOfficeRoleListCompletedEventHandler getBackOfficeRoleListCompleted;
+        private GetBackOfficeRoleByKeyCompletedEventHandler getBackOfficeRoleByKeyCompleted;
+        private CreateBusinessObjectUserAssignmentCompletedEventHandler createBusinessObjectUserAssignmentCompleted;
+        private CreateBackOfficeRoleAssignmentCompletedEventHandler createBackOfficeRoleAssignmentCompleted;
+        private DeleteBusinessObjectUserAssignmentCompletedEventHandler deleteBusinessObjectUserAssignmentCompleted;
+        private GetBatchByKeyCompletedEventHandler getBatchByKeyCompleted;
+        private GetBatchListCompletedEventHandler getBatchListCompleted;
+        private GetBankByKeyCompletedEventHandler getBankByKeyCompleted;
+        private GetBankListCompletedEventHandler getBankListCompleted;
+        private GetCountryRegionCodeByKeyCompletedEventHandler getCountryRegionCodeByKeyCompleted;
+        private GetCountryRegionCodeListCompletedEventHandler getCountryRegionCodeListCompleted;
+        private GetGLAccountFormatListCompletedEventHandler getGLAccountFormatListCompleted;
+        private GetPaymentCardTypeByKeyCompletedEventHandler getPaymentCardTypeByKeyCompleted;
+        private GetPaymentCardTypeListCompletedEventHandler getPaymentCardTypeListCompleted;
+        private GetPaymentTermsByKeyCompletedEventHandler getPaymentTermsByKeyCompleted;
+        private GetPaymentTermsListCompletedEventHandler getPaymentTermsListCompleted;
+        private GetSalespersonByKeyCompletedEventHandler getSalespersonByKeyCompleted;
+        private GetSalespersonListCompletedEventHandler getSalespersonListCompleted;
+        private GetSalesTerritoryByKeyCompletedEventHandler getSalesTerritoryByKeyCompleted;
+        private GetSalesTerritoryListCompletedEventHandler getSalesTerritoryListCompleted;
+        private GetShippingMethodByKeyCompletedEventHandler getShippingMethodByKeyCompleted;
+        private GetShippingMethodListCompletedEventHandler getShippingMethodListCompleted;
+        private GetCompanyByKeyCompletedEventHandler getCompanyByKeyCompleted;
+        private GetCompanyAddressByKeyCompletedEventHandler getCompanyAddressByKeyCompleted;
+        private GetCompanyListCompletedEventHandler getCompanyListCompleted;
 
         
         public DynamicsGP() {
@@ -86,128 +86,128 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// nothing.
         /// </summary>
         public event GetBackOfficeRoleListCompletedEventHandler GetBackOfficeRoleListCompleted {
-            add { this.ag += value; }
-            remove { this.ag -= value; }
+            add { this.getBackOfficeRoleListCompleted += value; }
+            remove { this.getBackOfficeRoleListCompleted -= value; }
         }
 
         public event GetBackOfficeRoleByKeyCompletedEventHandler GetBackOfficeRoleByKeyCompleted {
-            add { this.ah += value; }
-            remove { this.ah -= value; }
+            add { this.getBackOfficeRoleByKeyCompleted += value; }
+            remove { this.getBackOfficeRoleByKeyCompleted -= value; }
         }
         
         public event CreateBusinessObjectUserAssignmentCompletedEventHandler CreateBusinessObjectUserAssignmentCompleted {
-            add { this.ai += value; }
-            remove { this.ai -= value; }
+            add { this.createBusinessObjectUserAssignmentCompleted += value; }
+            remove { this.createBusinessObjectUserAssignmentCompleted -= value; }
         }
         
         public event CreateBackOfficeRoleAssignmentCompletedEventHandler CreateBackOfficeRoleAssignmentCompleted {
-            add { this.aj += value; }
-            remove { this.aj -= value; }
+            add { this.createBackOfficeRoleAssignmentCompleted += value; }
+            remove { this.createBackOfficeRoleAssignmentCompleted -= value; }
         }
         
         public event DeleteBusinessObjectUserAssignmentCompletedEventHandler DeleteBusinessObjectUserAssignmentCompleted {
-            add { this.ak += value; }
-            remove { this.ak -= value; }
+            add { this.deleteBusinessObjectUserAssignmentCompleted += value; }
+            remove { this.deleteBusinessObjectUserAssignmentCompleted -= value; }
         }
         
         public event GetBatchByKeyCompletedEventHandler GetBatchByKeyCompleted {
-            add { this.al += value; }
-            remove { this.al -= value; }
+            add { this.getBatchByKeyCompleted += value; }
+            remove { this.getBatchByKeyCompleted -= value; }
         }
         
         public event GetBatchListCompletedEventHandler GetBatchListCompleted {
-            add { this.am += value; }
-            remove { this.am -= value; }
+            add { this.getBatchListCompleted += value; }
+            remove { this.getBatchListCompleted -= value; }
         }
         
         public event GetBankByKeyCompletedEventHandler GetBankByKeyCompleted {
-            add { this.an += value; }
-            remove { this.an -= value; }
+            add { this.getBankByKeyCompleted += value; }
+            remove { this.getBankByKeyCompleted -= value; }
         }
         
         public event GetBankListCompletedEventHandler GetBankListCompleted {
-            add { this.ao += value; }
-            remove { this.ao -= value; }
+            add { this.getBankListCompleted += value; }
+            remove { this.getBankListCompleted -= value; }
         }
         
         public event GetCountryRegionCodeByKeyCompletedEventHandler GetCountryRegionCodeByKeyCompleted {
-            add { this.ap += value; }
-            remove { this.ap -= value; }
+            add { this.getCountryRegionCodeByKeyCompleted += value; }
+            remove { this.getCountryRegionCodeByKeyCompleted -= value; }
         }
         
         public event GetCountryRegionCodeListCompletedEventHandler GetCountryRegionCodeListCompleted {
-            add { this.aq += value; }
-            remove { this.aq -= value; }
+            add { this.getCountryRegionCodeListCompleted += value; }
+            remove { this.getCountryRegionCodeListCompleted -= value; }
         }
         
         public event GetGLAccountFormatListCompletedEventHandler GetGLAccountFormatListCompleted {
-            add { this.ar += value; }
-            remove { this.ar -= value; }
+            add { this.getGLAccountFormatListCompleted += value; }
+            remove { this.getGLAccountFormatListCompleted -= value; }
         }
         
         public event GetPaymentCardTypeByKeyCompletedEventHandler GetPaymentCardTypeByKeyCompleted {
-            add { this.at += value; }
-            remove { this.at -= value; }
+            add { this.getPaymentCardTypeByKeyCompleted += value; }
+            remove { this.getPaymentCardTypeByKeyCompleted -= value; }
         }
         
         public event GetPaymentCardTypeListCompletedEventHandler GetPaymentCardTypeListCompleted {
-            add { this.au += value; }
-            remove { this.au -= value; }
+            add { this.getPaymentCardTypeListCompleted += value; }
+            remove { this.getPaymentCardTypeListCompleted -= value; }
         }
         
         public event GetPaymentTermsByKeyCompletedEventHandler GetPaymentTermsByKeyCompleted {
-            add { this.av += value; }
-            remove { this.av -= value; }
+            add { this.getPaymentTermsByKeyCompleted += value; }
+            remove { this.getPaymentTermsByKeyCompleted -= value; }
         }
         
         public event GetPaymentTermsListCompletedEventHandler GetPaymentTermsListCompleted {
-            add { this.aw += value; }
-            remove { this.aw -= value; }
+            add { this.getPaymentTermsListCompleted += value; }
+            remove { this.getPaymentTermsListCompleted -= value; }
         }
         
         public event GetSalespersonByKeyCompletedEventHandler GetSalespersonByKeyCompleted {
-            add { this.ax += value; }
-            remove { this.ax -= value; }
+            add { this.getSalespersonByKeyCompleted += value; }
+            remove { this.getSalespersonByKeyCompleted -= value; }
         }
         
         public event GetSalespersonListCompletedEventHandler GetSalespersonListCompleted {
-            add { this.ay += value; }
-            remove { this.ay -= value; }
+            add { this.getSalespersonListCompleted += value; }
+            remove { this.getSalespersonListCompleted -= value; }
         }
         
         public event GetSalesTerritoryByKeyCompletedEventHandler GetSalesTerritoryByKeyCompleted {
-            add { this.az += value; }
-            remove { this.az -= value; }
+            add { this.getSalesTerritoryByKeyCompleted += value; }
+            remove { this.getSalesTerritoryByKeyCompleted -= value; }
         }
         
         public event GetSalesTerritoryListCompletedEventHandler GetSalesTerritoryListCompleted {
-            add { this.ba += value; }
-            remove { this.ba -= value; }
+            add { this.getSalesTerritoryListCompleted += value; }
+            remove { this.getSalesTerritoryListCompleted -= value; }
         }
         
         public event GetShippingMethodByKeyCompletedEventHandler GetShippingMethodByKeyCompleted {
-            add { this.bb += value; }
-            remove { this.bb -= value; }
+            add { this.getShippingMethodByKeyCompleted += value; }
+            remove { this.getShippingMethodByKeyCompleted -= value; }
         }
         
         public event GetShippingMethodListCompletedEventHandler GetShippingMethodListCompleted {
-            add { this.bc += value; }
-            remove { this.bc -= value; }
+            add { this.getShippingMethodListCompleted += value; }
+            remove { this.getShippingMethodListCompleted -= value; }
         }
         
         public event GetCompanyByKeyCompletedEventHandler GetCompanyByKeyCompleted {
-            add { this.bd += value; }
-            remove { this.bd -= value; }
+            add { this.getCompanyByKeyCompleted += value; }
+            remove { this.getCompanyByKeyCompleted -= value; }
         }
         
         public event GetCompanyAddressByKeyCompletedEventHandler GetCompanyAddressByKeyCompleted {
-            add { this.be += value; }
-            remove { this.be -= value; }
+            add { this.getCompanyAddressByKeyCompleted += value; }
+            remove { this.getCompanyAddressByKeyCompleted -= value; }
         }
         
         public event GetCompanyListCompletedEventHandler GetCompanyListCompleted {
-            add { this.bf += value; }
-            remove { this.bf -= value; }
+            add { this.getCompanyListCompleted += value; }
+            remove { this.getCompanyListCompleted -= value; }
         }
     }
 }

@@ -36,11 +36,11 @@ namespace WelreRio.Dynamics.Gp.Service {
             // With no subscriber the outcome is discarded, including any Error. A caller that
             // needs the result or the failure must attach GetSalesOrderByKeyCompleted before
             // starting the call.
-            if ((this.kz != null)) {
+            if ((this.getSalesOrderByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results, Error, Cancelled and UserState are copied unchanged into the typed
                 // args, so a handler sees exactly what the base class reported.
-                this.kz(this, new GetSalesOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesOrderByKeyCompleted(this, new GetSalesOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -83,10 +83,10 @@ namespace WelreRio.Dynamics.Gp.Service {
         private void OnGetSalesInvoiceByKeyOperationCompleted(object arg) {
             // The event is raised only when a handler is attached; otherwise the invoice and any
             // error are lost.
-            if ((this.la != null)) {
+            if ((this.getSalesInvoiceByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The typed args get the invoice results exactly as the base class delivered them.
-                this.la(this, new GetSalesInvoiceByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesInvoiceByKeyCompleted(this, new GetSalesInvoiceByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -118,9 +118,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalesReturnByKeyOperationCompleted(object arg) {
-            if ((this.lb != null)) {
+            if ((this.getSalesReturnByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.lb(this, new GetSalesReturnByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesReturnByKeyCompleted(this, new GetSalesReturnByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -151,9 +151,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalesBackorderByKeyOperationCompleted(object arg) {
-            if ((this.lc != null)) {
+            if ((this.getSalesBackorderByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.lc(this, new GetSalesBackorderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesBackorderByKeyCompleted(this, new GetSalesBackorderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -184,9 +184,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalesFulfillmentOrderByKeyOperationCompleted(object arg) {
-            if ((this.ld != null)) {
+            if ((this.getSalesFulfillmentOrderByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ld(this, new GetSalesFulfillmentOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesFulfillmentOrderByKeyCompleted(this, new GetSalesFulfillmentOrderByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -217,9 +217,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalesQuoteByKeyOperationCompleted(object arg) {
-            if ((this.le != null)) {
+            if ((this.getSalesQuoteByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.le(this, new GetSalesQuoteByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesQuoteByKeyCompleted(this, new GetSalesQuoteByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -252,9 +252,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalesProcessHoldSetupByKeyOperationCompleted(object arg) {
-            if ((this.lf != null)) {
+            if ((this.getSalesProcessHoldSetupByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.lf(this, new GetSalesProcessHoldSetupByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesProcessHoldSetupByKeyCompleted(this, new GetSalesProcessHoldSetupByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -286,9 +286,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         }
         
         private void OnGetSalespersonCommissionsByKeyOperationCompleted(object arg) {
-            if ((this.lg != null)) {
+            if ((this.getSalespersonCommissionsByKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.lg(this, new GetSalespersonCommissionsByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalespersonCommissionsByKeyCompleted(this, new GetSalespersonCommissionsByKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -331,9 +331,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// and any error from the call are discarded.
         /// </summary>
         private void OnGetSalesDocumentListOperationCompleted(object arg) {
-            if ((this.lh != null)) {
+            if ((this.getSalesDocumentListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.lh(this, new GetSalesDocumentListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesDocumentListCompleted(this, new GetSalesDocumentListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -370,9 +370,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// Nothing is raised without a subscriber, so errors from an unobserved call go unseen.
         /// </summary>
         private void OnGetSalesOrderListOperationCompleted(object arg) {
-            if ((this.li != null)) {
+            if ((this.getSalesOrderListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.li(this, new GetSalesOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesOrderListCompleted(this, new GetSalesOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -410,9 +410,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// dropped.
         /// </summary>
         private void OnGetSalesInvoiceListOperationCompleted(object arg) {
-            if ((this.lj != null)) {
+            if ((this.getSalesInvoiceListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.lj(this, new GetSalesInvoiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesInvoiceListCompleted(this, new GetSalesInvoiceListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -447,9 +447,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// Fires only with a subscriber attached; otherwise the outcome, error included, is lost.
         /// </summary>
         private void OnGetSalesReturnListOperationCompleted(object arg) {
-            if ((this.lk != null)) {
+            if ((this.getSalesReturnListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.lk(this, new GetSalesReturnListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesReturnListCompleted(this, new GetSalesReturnListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -484,9 +484,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// Without a subscriber, completion is silent even on failure.
         /// </summary>
         private void OnGetSalesBackorderListOperationCompleted(object arg) {
-            if ((this.ll != null)) {
+            if ((this.getSalesBackorderListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ll(this, new GetSalesBackorderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesBackorderListCompleted(this, new GetSalesBackorderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -521,9 +521,9 @@ namespace WelreRio.Dynamics.Gp.Service {
         /// Raised on the captured context, and only when a handler exists.
         /// </summary>
         private void OnGetSalesFulfillmentOrderListOperationCompleted(object arg) {
-            if ((this.lm != null)) {
+            if ((this.getSalesFulfillmentOrderListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.lm(this, new GetSalesFulfillmentOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.getSalesFulfillmentOrderListCompleted(this, new GetSalesFulfillmentOrderListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 

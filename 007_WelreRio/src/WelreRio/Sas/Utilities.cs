@@ -265,7 +265,7 @@ namespace WelreRio.Sas
             int startIndex;
             for (startIndex = 0; startIndex < dataTable.Rows.Count; ++startIndex)
             {
-                object[] objArray = new object[dataTable.Columns.Count];
+                object[] values = new object[dataTable.Columns.Count];
                 for (int index = 0; index < dataTable.Columns.Count; ++index)
                 {
                     int length = sasDataSet.Variables[index].Length;
@@ -276,9 +276,9 @@ namespace WelreRio.Sas
                             sasDataSet.Variables[index].Length = dataTable.Rows[0][index].ToString().TrimEnd(new char[0]).Length;
                         sasDataSet.Variables[index].Length = Math.Max(sasDataSet.Variables[index].Length, dataTable.Rows[startIndex][index].ToString().Length);
                     }
-                    objArray[index] = dataTable.Rows[startIndex][index];
+                    values[index] = dataTable.Rows[startIndex][index];
                 }
-                sasDataSet.AddObservation(objArray);
+                sasDataSet.AddObservation(values);
             }
             return sasDataSet;
         }

@@ -373,56 +373,56 @@ namespace App.Caching.Metadata
         {
             Chunks = new List<SasChunk>();
 
-            HeaderChunk vX = new HeaderChunk();
-            vX.Parent = Parent;
-            vX.Length = 32 + Parent.Variables.Count * 4;
-            vX.PertinentBytes = vX.Length - 20;
-            vX.NumberOfVariables = Parent.Variables.Count;
-            Chunks.Add(vX);
+            HeaderChunk headerChunk = new HeaderChunk();
+            headerChunk.Parent = Parent;
+            headerChunk.Length = 32 + Parent.Variables.Count * 4;
+            headerChunk.PertinentBytes = headerChunk.Length - 20;
+            headerChunk.NumberOfVariables = Parent.Variables.Count;
+            Chunks.Add(headerChunk);
 
-            VariableMetadataChunk v0 = new VariableMetadataChunk();
-            v0.Parent = Parent;
-            v0.Length = 20 + Parent.Variables.Count * 12;
-            Chunks.Add(v0);
+            VariableMetadataChunk metadataChunk = new VariableMetadataChunk();
+            metadataChunk.Parent = Parent;
+            metadataChunk.Length = 20 + Parent.Variables.Count * 12;
+            Chunks.Add(metadataChunk);
 
-            VariableNameChunk v1 = new VariableNameChunk();
-            v1.Parent = Parent;
-            v1.Length = Parent.Variables.Count * 8 + 12 + 8;
-            Chunks.Add(v1);
+            VariableNameChunk nameChunk = new VariableNameChunk();
+            nameChunk.Parent = Parent;
+            nameChunk.Length = Parent.Variables.Count * 8 + 12 + 8;
+            Chunks.Add(nameChunk);
 
-            DatasetHeaderChunk n3 = new DatasetHeaderChunk();
-            n3.Parent = Parent;
-            n3.Length = n3.ComputeHeaderSize() + 12;
-            n3.DataStepMarker = ProcedureType.DataStep;
-            Chunks.Add(n3);
+            DatasetHeaderChunk datasetHeaderChunk = new DatasetHeaderChunk();
+            datasetHeaderChunk.Parent = Parent;
+            datasetHeaderChunk.Length = datasetHeaderChunk.ComputeHeaderSize() + 12;
+            datasetHeaderChunk.DataStepMarker = ProcedureType.DataStep;
+            Chunks.Add(datasetHeaderChunk);
 
-            ChunkTableSection n5 = new ChunkTableSection();
-            n5.Parent = Parent;
-            n5.Length = 304;
-            n5.TotalUsedHostChunks = 4;
-            n5.TotalUsedCoreAndHostChunks = TotalCoreAndHostChunks;
-            Chunks.Add(n5);
+            ChunkTableSection chunkTable = new ChunkTableSection();
+            chunkTable.Parent = Parent;
+            chunkTable.Length = 304;
+            chunkTable.TotalUsedHostChunks = 4;
+            chunkTable.TotalUsedCoreAndHostChunks = TotalCoreAndHostChunks;
+            Chunks.Add(chunkTable);
 
-            VariableCountChunk y6 = new VariableCountChunk();
-            y6.Parent = Parent;
-            y6.Length = 12;
-            Chunks.Add(y6);
+            VariableCountChunk countChunk = new VariableCountChunk();
+            countChunk.Parent = Parent;
+            countChunk.Length = 12;
+            Chunks.Add(countChunk);
 
-            DatasetHeaderChunk2 z7 = new DatasetHeaderChunk2();
-            z7.Length = 480;
-            z7.Parent = Parent;
-            z7.InitializeHeader();
-            Chunks.Add(z7);
+            DatasetHeaderChunk2 datasetHeader = new DatasetHeaderChunk2();
+            datasetHeader.Length = 480;
+            datasetHeader.Parent = Parent;
+            datasetHeader.InitializeHeader();
+            Chunks.Add(datasetHeader);
 
-            int num = 10;
-            int chunkStart = Length - z7.Length;
-            z7.WriteSection(chunkStart);
-            y6.WriteSection(chunkStart = chunkStart - y6.Length);
-            n5.WriteSection(chunkStart = chunkStart - n5.Length);
-            n3.WriteSection(chunkStart = chunkStart - n3.Length);
-            v1.WriteSection(chunkStart = chunkStart - v1.Length);
-            v0.WriteSection(chunkStart = chunkStart - v0.Length);
-            vX.WriteSection(chunkStart = chunkStart - vX.Length);
+            int chunkId = 10;
+            int chunkStart = Length - datasetHeader.Length;
+            datasetHeader.WriteSection(chunkStart);
+            countChunk.WriteSection(chunkStart = chunkStart - countChunk.Length);
+            chunkTable.WriteSection(chunkStart = chunkStart - chunkTable.Length);
+            datasetHeaderChunk.WriteSection(chunkStart = chunkStart - datasetHeaderChunk.Length);
+            nameChunk.WriteSection(chunkStart = chunkStart - nameChunk.Length);
+            metadataChunk.WriteSection(chunkStart = chunkStart - metadataChunk.Length);
+            headerChunk.WriteSection(chunkStart = chunkStart - headerChunk.Length);
 
             foreach (SasVariable current in Parent.Variables)
             {
@@ -434,8 +434,8 @@ namespace App.Caching.Metadata
                 variableChunk.Start = chunkStart = chunkStart - variableChunk.Length;
                 variableChunk.ChunkType = FormatCategory.Variable;
                 variableChunk.WriteSection(variableChunk.Start);
-                variableChunk.Id = num;
-                num++;
+                variableChunk.Id = chunkId;
+                chunkId++;
                 Chunks.Add(variableChunk);
             }
             Chunks.Sort((s1, s2) => s1.Id.CompareTo(s2.Id));

@@ -238,12 +238,12 @@ namespace App.Caching.Metadata
 		{
 			ReadPageInfo(Start, 28);
 			int length = ((DatasetHeaderChunk2)Parent.FirstDataPage.Chunks[0]).ObservationLength;
-			int num = dataStartByte;
+			int offset = dataStartByte;
 			int totalObservationsOnPage = TotalObsOnPage;
 			for (int i = 0; i < totalObservationsOnPage; i++)
 			{
-				byte[] data = BinaryHelpers.Subset(page, num, length);
-				num += length;
+				byte[] data = BinaryHelpers.Subset(page, offset, length);
+				offset += length;
 				Observation observation = new Observation();
 				observation.Parent = Parent;
 				observation.InitializeCells();

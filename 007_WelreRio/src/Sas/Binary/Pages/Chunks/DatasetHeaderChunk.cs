@@ -87,41 +87,41 @@ namespace Sas.Binary.Pages.Chunks
 				BinaryHelpers.WriteHex(writer, 4L, ComputeHeaderSize());
 				BinaryHelpers.WriteHex(writer, 14L, 15872);
 				BinaryHelpers.WriteString(writer, 16L, new string(' ', 16));
-				int num = 32;
-				BinaryHelpers.WriteString(writer, num, Resources2.StringTable[16]);
-				num += 8;
+				int offset = 32;
+				BinaryHelpers.WriteString(writer, offset, Resources2.StringTable[16]);
+				offset += 8;
 				if (Parent.Label != null)
 				{
-					BinaryHelpers.WriteString(writer, num, Parent.Label);
-					num += Parent.ChunkLengthOf(Parent.Label);
+					BinaryHelpers.WriteString(writer, offset, Parent.Label);
+					offset += Parent.ChunkLengthOf(Parent.Label);
 				}
 				foreach (SasVariable variable in Parent.Variables)
 				{
 					if (variable.Name != null)
 					{
-						BinaryHelpers.WriteString(writer, num, variable.Name);
-						num += Parent.ChunkLengthOf(variable.Name);
+						BinaryHelpers.WriteString(writer, offset, variable.Name);
+						offset += Parent.ChunkLengthOf(variable.Name);
 					}
 					if (!string.IsNullOrEmpty(variable.Label) && variable.Label != variable.Name)
 					{
-						BinaryHelpers.WriteString(writer, num, variable.Label);
-						variable.MiniChunk.LabelOffset = num;
-						num += Parent.ChunkLengthOf(variable.Label);
+						BinaryHelpers.WriteString(writer, offset, variable.Label);
+						variable.MiniChunk.LabelOffset = offset;
+						offset += Parent.ChunkLengthOf(variable.Label);
 					}
 					if (variable.FormatName != null)
 					{
-						BinaryHelpers.WriteString(writer, num, variable.FormatName);
-						variable.MiniChunk.FormatNameOffset = num;
-						num += Parent.ChunkLengthOf(variable.FormatName);
+						BinaryHelpers.WriteString(writer, offset, variable.FormatName);
+						variable.MiniChunk.FormatNameOffset = offset;
+						offset += Parent.ChunkLengthOf(variable.FormatName);
 					}
 					if (variable.InformatName != null)
 					{
-						BinaryHelpers.WriteString(writer, num, variable.InformatName);
-						variable.MiniChunk.InformatNameOffset = num;
-						num += Parent.ChunkLengthOf(variable.InformatName);
+						BinaryHelpers.WriteString(writer, offset, variable.InformatName);
+						variable.MiniChunk.InformatNameOffset = offset;
+						offset += Parent.ChunkLengthOf(variable.InformatName);
 					}
 				}
-				BinaryHelpers.WriteString(writer, num, new string(' ', 8));
+				BinaryHelpers.WriteString(writer, offset, new string(' ', 8));
 				RawData = stream.ToArray();
 			}
 		}

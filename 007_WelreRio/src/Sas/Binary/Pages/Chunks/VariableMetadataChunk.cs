@@ -37,22 +37,22 @@ namespace Sas.Binary.Pages.Chunks
 
 		private void ParseMiniChunks()
 		{
-			int num = PertinentBytes / 12;
-			int num2 = 16;
-			int num3 = 0;
-			while (num3 < num)
+			int recordCount = PertinentBytes / 12;
+			int offset = 16;
+			int recordIndex = 0;
+			while (recordIndex < recordCount)
 			{
 				VariableRecord miniChunk = new VariableRecord();
-				miniChunk.VariableLength = Parent.AddMetaData(Resources2.StringTable[31], num2, 4, App.Formats.ChunkType.MiniChunk, 0);
-				miniChunk.IsIndexed = Parent.AddMetaData(Resources2.StringTable[32], num2 + 4, 1, App.Formats.ChunkType.MiniChunk, false);
-				miniChunk.V6Compatible = ParseV6Compatible(Parent.AddMetaData(Resources2.StringTable[36], num2 + 5, 1, App.Formats.ChunkType.MiniChunk, 0));
-				miniChunk.VariableType = ParseVariableType(num2 + 6);
-				miniChunk.Transcoded = Parent.AddMetaData(Resources2.StringTable[33], num2 + 7, 1, App.Formats.ChunkType.MiniChunk, false);
-				miniChunk.NextWritePosition = Parent.AddMetaData(Resources2.StringTable[34], num2 + 8, 4, App.Formats.ChunkType.MiniChunk, 0);
-				ApplyMiniChunk(num3, miniChunk);
+				miniChunk.VariableLength = Parent.AddMetaData(Resources2.StringTable[31], offset, 4, App.Formats.ChunkType.MiniChunk, 0);
+				miniChunk.IsIndexed = Parent.AddMetaData(Resources2.StringTable[32], offset + 4, 1, App.Formats.ChunkType.MiniChunk, false);
+				miniChunk.V6Compatible = ParseV6Compatible(Parent.AddMetaData(Resources2.StringTable[36], offset + 5, 1, App.Formats.ChunkType.MiniChunk, 0));
+				miniChunk.VariableType = ParseVariableType(offset + 6);
+				miniChunk.Transcoded = Parent.AddMetaData(Resources2.StringTable[33], offset + 7, 1, App.Formats.ChunkType.MiniChunk, false);
+				miniChunk.NextWritePosition = Parent.AddMetaData(Resources2.StringTable[34], offset + 8, 4, App.Formats.ChunkType.MiniChunk, 0);
+				ApplyMiniChunk(recordIndex, miniChunk);
 				MiniChunks.Add(miniChunk);
-				num2 += 12;
-                num3++;
+				offset += 12;
+                recordIndex++;
 			}
 		}
 
@@ -127,7 +127,7 @@ namespace Sas.Binary.Pages.Chunks
 				try
 				{
 					BinaryHelpers.WriteHex(binaryWriter, 0L, Marker);
-					int num = 16;
+					int offset = 16;
 					int value = Parent.Variables.Count * 12 + 8;
 					BinaryHelpers.WriteHex(binaryWriter, 4L, value);
 					int count = Parent.Variables.FindAll((SasVariable x) => x.VariableType == SasVariableType.Numeric).Count;
@@ -150,30 +150,30 @@ namespace Sas.Binary.Pages.Chunks
 						miniChunk.V6Compatible = sasVariable.Version6Compatible;
 						miniChunk.VariableType = sasVariable.VariableType;
 						miniChunk.Transcoded = sasVariable.Transcoded;
-						BinaryHelpers.WriteHex(binaryWriter, num, miniChunk.VariableLength);
-						BinaryHelpers.WriteHex(binaryWriter, num += 4, miniChunk.IsIndexed);
+						BinaryHelpers.WriteHex(binaryWriter, offset, miniChunk.VariableLength);
+						BinaryHelpers.WriteHex(binaryWriter, offset += 4, miniChunk.IsIndexed);
 						if (miniChunk.V6Compatible)
 						{
-							BinaryHelpers.WriteHex(binaryWriter, num += 1, 4);
+							BinaryHelpers.WriteHex(binaryWriter, offset += 1, 4);
 						}
 						else
 						{
-							BinaryHelpers.WriteHex(binaryWriter, num += 1, 8);
+							BinaryHelpers.WriteHex(binaryWriter, offset += 1, 8);
 						}
-						BinaryHelpers.WriteHex(binaryWriter, num += 1, (int)miniChunk.VariableType);
-						BinaryHelpers.WriteHex(binaryWriter, num += 1, miniChunk.Transcoded);
+						BinaryHelpers.WriteHex(binaryWriter, offset += 1, (int)miniChunk.VariableType);
+						BinaryHelpers.WriteHex(binaryWriter, offset += 1, miniChunk.Transcoded);
 						if (i != Parent.Variables.Count - 1)
 						{
-							BinaryHelpers.WriteHex(binaryWriter, num += 1, Parent.Variables[i + 1].StartByteInObservation);
+							BinaryHelpers.WriteHex(binaryWriter, offset += 1, Parent.Variables[i + 1].StartByteInObservation);
 						}
 						else
 						{
-							BinaryHelpers.WriteHex(binaryWriter, num += 1, 0);
+							BinaryHelpers.WriteHex(binaryWriter, offset += 1, 0);
 						}
-						num += 4;
+						offset += 4;
 						MiniChunks.Add(miniChunk);
 					}
-					BinaryHelpers.WriteHex(binaryWriter, num - 4, 0);
+					BinaryHelpers.WriteHex(binaryWriter, offset - 4, 0);
 					RawData = memoryStream.ToArray();
 				}
 				finally

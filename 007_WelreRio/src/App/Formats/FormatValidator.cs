@@ -81,8 +81,7 @@ namespace App.Formats
                 Regex regex2 = new Regex(StringLookup.ww(""));
                 Attribute = regex.Replace(Attribute, StringLookup.ww("uį"));
                 Attribute = regex2.Replace(Attribute, StringLookup.ww(",ť"));
-                bool flag = this.FormatExists(Attribute.ToLower().Trim(), this.ValidFormats);
-                if (!flag)
+                if (!this.FormatExists(Attribute.ToLower().Trim(), this.ValidFormats))
                 {
                     string arg = "";
                     Logging.WriteLog(StringLookup.ww(arg) + Attribute);
@@ -97,8 +96,7 @@ namespace App.Formats
         {
             foreach (string text in Formats)
             {
-                bool flag = text.StartsWith(SearchVal);
-                if (flag)
+                if (text.StartsWith(SearchVal))
                 {
                     return true;
                 }
@@ -114,8 +112,7 @@ namespace App.Formats
                 Regex regex2 = new Regex(StringLookup.ww(""));
                 Attribute = regex.Replace(Attribute, StringLookup.ww("v"));
                 Attribute = regex2.Replace(Attribute, StringLookup.ww("e"));
-                bool flag = this.FormatExists(Attribute.ToLower().Trim(), this.ValidInformats);
-                if (!flag)
+                if (!this.FormatExists(Attribute.ToLower().Trim(), this.ValidInformats))
                 {
                     string arg = "";
                     Logging.WriteLog(StringLookup.ww(arg) + Attribute);
@@ -154,8 +151,7 @@ namespace App.Formats
             if (Attribute != null)
             {
                 Regex regex = new Regex(StringLookup.ww(""));
-                bool flag = regex.IsMatch(Attribute);
-                if (!flag)
+                if (!regex.IsMatch(Attribute))
                 {
                     string arg = "";
                     Logging.WriteLog(StringLookup.ww(arg) + Attribute);
@@ -171,8 +167,7 @@ namespace App.Formats
             if (Attribute != null)
             {
                 Regex regex = new Regex(StringLookup.ww("^Řɇ͟Ъ"));
-                bool flag = regex.IsMatch(Attribute.ToString());
-                if (flag)
+                if (regex.IsMatch(Attribute.ToString()))
                 {
                     string arg = StringLookup.ww("") + Attribute;
                     Logging.WriteLog(arg);
@@ -188,8 +183,7 @@ namespace App.Formats
             if (Attribute != null)
             {
                 Regex regex = new Regex(StringLookup.ww(""));
-                bool flag = regex.IsMatch(Attribute);
-                if (!flag)
+                if (!regex.IsMatch(Attribute))
                 {
                     string arg = "";
                     Logging.WriteLog(StringLookup.ww(arg) + Attribute);

@@ -269,8 +269,7 @@ namespace WelreRio.Sas
                 for (int index = 0; index < dataTable.Columns.Count; ++index)
                 {
                     int length = sasDataSet.Variables[index].Length;
-                    int num2 = 0;
-                    if (length <= num2)
+                    if (length <= 0)
                     {
                         if (startIndex == 0)
                             sasDataSet.Variables[index].Length = dataTable.Rows[0][index].ToString().TrimEnd(new char[0]).Length;

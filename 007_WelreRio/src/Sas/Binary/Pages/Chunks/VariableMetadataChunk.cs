@@ -73,9 +73,8 @@ namespace Sas.Binary.Pages.Chunks
         private SasVariableType ParseVariableType(int offset)
         {
             SasVariableType result;
-            byte b = BinaryHelpers.Subset(RawData, offset, 1)[0];
-            byte b2 = b;
-            if (b2 == 1)
+            byte typeCode = BinaryHelpers.Subset(RawData, offset, 1)[0];
+            if (typeCode == 1)
             {
                 result = SasVariableType.Numeric;
             }
@@ -96,8 +95,7 @@ namespace Sas.Binary.Pages.Chunks
         private bool ParseV6Compatible(int rawData)
         {
             bool result = true;
-            int num = rawData;
-            if (num > 4)
+            if (rawData > 4)
             {
                 return false;
             }
@@ -107,8 +105,7 @@ namespace Sas.Binary.Pages.Chunks
         private bool ParseV6Compatible(byte rawData)
         {
             bool result = true;
-            byte b = rawData;
-            if (b > 0)
+            if (rawData > 0)
             {
                 return false;
             }

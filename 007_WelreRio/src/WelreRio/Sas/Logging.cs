@@ -25,10 +25,10 @@ namespace WelreRio.Sas
             string[] lines = message.Split(new char[1] { '\r' });
             if (Log == null)
                 StartLog(Path.GetTempFileName());
-            foreach (string str in lines)
+            foreach (string line in lines)
             {
                 if (Log != null && Log.BaseStream != null)
-                    Log.WriteLine(string.Format("{0}", logText) + "   " + str);
+                    Log.WriteLine(string.Format("{0}", logText) + "   " + line);
             }
         }
 

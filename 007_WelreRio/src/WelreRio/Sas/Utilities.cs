@@ -36,8 +36,8 @@ namespace WelreRio.Sas
                 sb.Append("    ").Append(sasVariable.Label).AppendLine(";");
 
                 StringBuilder stringBuilder = sb.Append("    ");
-                string str = sasVariable.VariableType == SasVariableType.Character ? "$" : string.Empty;
-                stringBuilder.Append(str).AppendLine(sasVariable.Length.ToString());
+                string typeMark = sasVariable.VariableType == SasVariableType.Character ? "$" : string.Empty;
+                stringBuilder.Append(typeMark).AppendLine(sasVariable.Length.ToString());
 
                 string format = CreateSasFormatName(sasVariable.FormatName, sasVariable.FormatLengthInteger, sasVariable.FormatLengthDecimal, sasVariable.VariableType);
                 if (!string.IsNullOrEmpty(format))

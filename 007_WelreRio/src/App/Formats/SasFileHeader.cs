@@ -247,8 +247,7 @@ namespace App.Formats
         SasMemberType GetMemberType()
         {
             string memberType = Parent.AddMetaData("MAGIC", 156, 8, App.Formats.ChunkType.Core, string.Empty);
-            SasMemberType type = (SasMemberType)Enum.Parse(typeof(SasMemberType), ValueConverter.UpperCaseFirstLetters(memberType));
-            return type;
+            return (SasMemberType)Enum.Parse(typeof(SasMemberType), ValueConverter.UpperCaseFirstLetters(memberType));
         }
 
         internal void WriteSection(int minChunkSize)

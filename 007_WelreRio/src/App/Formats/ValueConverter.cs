@@ -9,8 +9,7 @@ namespace App.Formats
     {
         public static Int16 GetShortValue(byte[] b)
         {
-            Int16 ret = BitConverter.ToInt16(b, 0);
-            return ret;
+            return BitConverter.ToInt16(b, 0);
         }
 
         public static int GetIntValue(object o)

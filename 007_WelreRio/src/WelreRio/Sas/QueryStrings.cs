@@ -178,8 +178,7 @@ namespace WelreRio.Sas.SqlQuery
 
         private List<SasVariable> DetermineVariablesFromSelect(SelectClause sc, SasConnection conn)
         {
-            List<SasVariable> vars = Utilities.GetSasVariables(conn.ConnectionString, sc.TableToQuery);
-           return vars;
+           return Utilities.GetSasVariables(conn.ConnectionString, sc.TableToQuery);
         }
  
         #endregion

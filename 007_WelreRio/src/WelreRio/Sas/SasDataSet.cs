@@ -247,8 +247,7 @@ namespace WelreRio.Sas
         internal int RoundUpToFour(int inputNumber)
         {
             decimal temp = (decimal)inputNumber;
-            int returnValue = (int)Math.Ceiling(temp / new decimal(4)) * 4;
-            return returnValue;
+            return (int)Math.Ceiling(temp / new decimal(4)) * 4;
         }
 
         internal double ToSasTime(DateTime theDate)
@@ -325,8 +324,7 @@ namespace WelreRio.Sas
                 case var value when !string.IsNullOrEmpty(varName):
                     double temp = varName.Length / (double)4;
                     int tempInt = (int)Math.Ceiling(temp);
-                    int returnValue = tempInt * 4;
-                    return returnValue;
+                    return tempInt * 4;
                 default:
                     return 0;
             }
@@ -1010,8 +1008,7 @@ namespace WelreRio.Sas
             byte[] timeBytes = BitConverter.GetBytes(SasStartTime);
             int lowWord = BitConverter.ToInt32(BinaryHelpers.Subset(timeBytes, 0, 4), 0);
             int highWord = BitConverter.ToInt32(BinaryHelpers.Subset(timeBytes, 4, 4), 0);
-            int hash = highWord ^ lowWord;
-            return hash;
+            return highWord ^ lowWord;
         }
 
         private bool ReachedObservationLimit(int observationCount)
@@ -1330,8 +1327,7 @@ namespace WelreRio.Sas
         #endregion
         private static int CompareByteStart(SasVariable x, SasVariable y)
         {
-            var v = x.WriteOrder.CompareTo(y.WriteOrder);
-            return v;
+            return x.WriteOrder.CompareTo(y.WriteOrder);
         }
         #endregion
 

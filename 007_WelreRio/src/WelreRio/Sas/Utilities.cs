@@ -94,8 +94,7 @@ namespace WelreRio.Sas
         /// <returns>The combined format text (ex: CHAR4.).</returns>
         public static string CreateSasFormatName(string formatName, int length, int decimals)
         {
-            string val = CreateSasFormatName(formatName, length, decimals, SasVariableType.Numeric);
-            return val;
+            return CreateSasFormatName(formatName, length, decimals, SasVariableType.Numeric);
         }
 
         /// <summary>
@@ -341,8 +340,7 @@ namespace WelreRio.Sas
             double numericSasDate = BitConverter.ToDouble(rawSasDateValue, 0);
 
             //convert the raw double to SAS DateTime equivalent
-            DateTime sasEquivalentDate = ConvertSasToNetDateTime(numericSasDate, false);
-            return sasEquivalentDate;
+            return ConvertSasToNetDateTime(numericSasDate, false);
         }
 
         /// <summary>

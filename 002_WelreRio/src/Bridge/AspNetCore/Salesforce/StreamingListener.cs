@@ -104,8 +104,7 @@ namespace WelreRio.Bridge.AspNetCore.Salesforce
         {
             var token = deserializedObject?.SelectToken(parameterName); // e.g. "payload.Status" or "clientId"
             // Value<string> throws for objects or arrays, so only scalar values can be mapped.
-            var value = token?.Value<string>();
-            return value;
+            return token?.Value<string>();
         }
     }
 }

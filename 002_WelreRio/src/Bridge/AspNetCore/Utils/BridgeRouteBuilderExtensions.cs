@@ -379,8 +379,7 @@ namespace WelreRio.Bridge.AspNetCore.Utils
             var pattern = @"(?<=" + Regex.Escape( Consts.ExpressionPrefix ) + @")(.*?)(?=" + Regex.Escape( Consts.ExpressionSuffix ) + ")";
             var exRegex = new Regex( pattern );
             MatchCollection exprMatches = exRegex.Matches( template );
-            var expressions = exprMatches.Select( m => m.Value ).Distinct().ToArray();
-            return expressions;
+            return exprMatches.Select( m => m.Value ).Distinct().ToArray();
         }
 
         private static string MakeExpression( string expr )

@@ -200,30 +200,30 @@ namespace App.Formats
             Marker = "ID";
             Endian = (EndianType)Parent.AddMetaData("MAGIC", 39, 1, App.Formats.ChunkType.Core, (byte)0);
             Encoding = (SasEncoding)Parent.AddMetaData("MAGIC", 70, 1, App.Formats.ChunkType.Core, (byte)0);
-            DefaultHostPageSize = (short)Parent.AddMetaData("MAGIC", 72, 2, App.Formats.ChunkType.Core, (int)(0));
+            DefaultHostPageSize = (short)Parent.AddMetaData("MAGIC", 72, 2, App.Formats.ChunkType.Core, 0);
             SasFileValidator = Parent.AddMetaData("MAGIC", 84, 8, App.Formats.ChunkType.Core, string.Empty);
             DataSetName = Parent.AddMetaData("MAGIC", 92, 64, App.Formats.ChunkType.Core, string.Empty);
             MemberType = GetMemberType();
             CreationDateTime = Parent.AddMetaData("MAGIC", 164 + offset, 8, App.Formats.ChunkType.Core, DateTime.MinValue);
             ModificationDateTime = Parent.AddMetaData("MAGIC", 172 + offset, 8, App.Formats.ChunkType.Core, DateTime.MinValue);
             StartOfDataBytes = (int)Parent.AddMetaData("MAGIC", 187 + offset, 1, App.Formats.ChunkType.Core, (byte)0);
-            Parent.PageSize = Parent.AddMetaData("MAGIC", 200 + offset, 4, App.Formats.ChunkType.Core, (int)(0));
-            Parent.NumberOfPages = Parent.AddMetaData("MAGIC", 204 + offset, 4, App.Formats.ChunkType.Core, (int)(0));
+            Parent.PageSize = Parent.AddMetaData("MAGIC", 200 + offset, 4, App.Formats.ChunkType.Core, 0);
+            Parent.NumberOfPages = Parent.AddMetaData("MAGIC", 204 + offset, 4, App.Formats.ChunkType.Core, 0);
 
             if (Parent.HeaderOffset == 4) offset += 4;
 
             ReleaseCreated = Parent.AddMetaData("MAGIC", 216 + offset, 8, App.Formats.ChunkType.Core, string.Empty);
             HostCreated = Parent.AddMetaData("MAGIC", 224 + offset, 8, App.Formats.ChunkType.Core, string.Empty);
-            Hash = Parent.AddMetaData("MAGIC", 288 + offset, 4, App.Formats.ChunkType.Core, (int)(0)).ToString("x8");
-            WritePassword = Parent.AddMetaData("MAGIC", 292 + offset, 4, App.Formats.ChunkType.Core, (int)(0)).ToString("x8");
-            ReadPassword = Parent.AddMetaData("MAGIC", 296 + offset, 4, App.Formats.ChunkType.Core, (int)(0)).ToString("x8");
-            ModifyPassword = Parent.AddMetaData("MAGIC", 300 + offset, 4, App.Formats.ChunkType.Core, (int)(0)).ToString("x8");
+            Hash = Parent.AddMetaData("MAGIC", 288 + offset, 4, App.Formats.ChunkType.Core, 0).ToString("x8");
+            WritePassword = Parent.AddMetaData("MAGIC", 292 + offset, 4, App.Formats.ChunkType.Core, 0).ToString("x8");
+            ReadPassword = Parent.AddMetaData("MAGIC", 296 + offset, 4, App.Formats.ChunkType.Core, 0).ToString("x8");
+            ModifyPassword = Parent.AddMetaData("MAGIC", 300 + offset, 4, App.Formats.ChunkType.Core, 0).ToString("x8");
 
             ParsePasswords();
 
-            MaximumNumberOfGenerations = Parent.AddMetaData("MAGIC", 304 + offset, 4, App.Formats.ChunkType.Core, (int)(0));
-            GenerationNumber = Parent.AddMetaData("MAGIC", 308 + offset, 4, App.Formats.ChunkType.Core, (int)(0));
-            PageId = Parent.AddMetaData("MAGIC", 320 + offset, 4, App.Formats.ChunkType.Core, (int)(0));
+            MaximumNumberOfGenerations = Parent.AddMetaData("MAGIC", 304 + offset, 4, App.Formats.ChunkType.Core, 0);
+            GenerationNumber = Parent.AddMetaData("MAGIC", 308 + offset, 4, App.Formats.ChunkType.Core, 0);
+            PageId = Parent.AddMetaData("MAGIC", 320 + offset, 4, App.Formats.ChunkType.Core, 0);
             AccessedDateTime = Parent.AddMetaData("MAGIC", 328 + offset, 8, App.Formats.ChunkType.Core, DateTime.MinValue);
             Filler = Parent.AddMetaData("MAGIC", "BYTE", 336 + offset, HeaderSize - 336, App.Formats.ChunkType.Core, string.Empty);
         }

@@ -199,13 +199,13 @@ namespace WelreRio.Sas
         {
             int firstPageLength = FirstPageUsedLength();
             int numberObservationsFirstPage = (PageSize - firstPageLength) / Math.Max(ObservationLength,1);
-            NumberOfObservationsInFirstDataPage = (int)Math.Min(numberObservationsFirstPage, Math.Max(ObservationsWritten, Observations.Count));
-            MaximumNumberOfObservationsInFirstDataPage = (int)numberObservationsFirstPage;
+            NumberOfObservationsInFirstDataPage = Math.Min(numberObservationsFirstPage, Math.Max(ObservationsWritten, Observations.Count));
+            MaximumNumberOfObservationsInFirstDataPage = numberObservationsFirstPage;
         }
 
         private int FirstPageUsedLength()
         {
-            int firstPageLength = 844 + (int)Chunk3RecordSize + 28 + (Variables.Count - 1) * 8 + 32 + (Variables.Count - 1) * 12 + 32 + Variables.Count * 4 + 52 * Variables.Count;
+            int firstPageLength = 844 + Chunk3RecordSize + 28 + (Variables.Count - 1) * 8 + 32 + (Variables.Count - 1) * 12 + 32 + Variables.Count * 4 + 52 * Variables.Count;
             firstPageLength += 40;
 
             firstPageLength += 12 * (8 + Variables.Count);
@@ -238,7 +238,7 @@ namespace WelreRio.Sas
             int firstPageLength =FirstPageUsedLength();
 
             int numberOfBytesRequiredForOneObservation = ObservationLength * 52;
-            int numberOfBytesRequiredForMinimumPageSize = numberOfBytesRequiredForOneObservation + (int)firstPageLength;
+            int numberOfBytesRequiredForMinimumPageSize = numberOfBytesRequiredForOneObservation + firstPageLength;
             //find the nearest 4096 multiple to this size
             PageSize = (int)Math.Ceiling(numberOfBytesRequiredForMinimumPageSize / 4096d) * 4096;
 
@@ -493,8 +493,8 @@ namespace WelreRio.Sas
             SasHeader = new SasFileHeader();
             SasHeader.Parent = this;
             SasHeader.Start = 0;
-            SasHeader.Length = (int)HeaderSize;
-            SasHeader.HeaderSize = (int)HeaderSize;
+            SasHeader.Length = HeaderSize;
+            SasHeader.HeaderSize = HeaderSize;
             SasHeader.ReadSection();
             if (PageSize > RawStream.Length - HeaderSize)
             {
@@ -542,7 +542,7 @@ namespace WelreRio.Sas
 
             for (int i = 0; i < Math.Min(10, NumberOfPages); i++)
             {
-                int partialPageTest = (int)(i * PageSize + HeaderSize);
+                int partialPageTest = i * PageSize + HeaderSize;
                 PageBuffer = BinaryHelpers.ReadHex(RawStream, partialPageTest, PageSize);
                 int pageContentTest = ValueConverter.GetIntValue(BinaryHelpers.Subset(PageBuffer, 16, 2));
                 if (pageContentTest == 512)

@@ -57,19 +57,19 @@ namespace App.Formats
             Logging.WriteLog(StringLookup.ww(""));
             this.ValidFormats = new List<string>();
             this.ValidInformats = new List<string>();
-            foreach (FormatDefinition current in
+            foreach (FormatDefinition format in
                 from m in Utilities.Formats
                 where m.FormatType == FormatDirection.Format
                 select m)
             {
-                this.ValidFormats.Add(current.Name.ToLower().Trim());
+                this.ValidFormats.Add(format.Name.ToLower().Trim());
             }
-            foreach (FormatDefinition current2 in
+            foreach (FormatDefinition informat in
                 from m in Utilities.Formats
                 where m.FormatType == FormatDirection.Informat
                 select m)
             {
-                this.ValidInformats.Add(current2.Name.ToLower().Trim());
+                this.ValidInformats.Add(informat.Name.ToLower().Trim());
             }
         }
 

@@ -154,19 +154,19 @@ namespace WelreRio.Sas
             switch (formatType)
             {
                 case SasFormatType.Date:
-                    DateTime? nullable1 = new DateTime?(ConvertSasToNetDateTime((double)variableValue, true));
-                    if (nullable1.HasValue)
+                    DateTime? date = new DateTime?(ConvertSasToNetDateTime((double)variableValue, true));
+                    if (date.HasValue)
                     {
-                        DateTime dateTime = nullable1.Value;
+                        DateTime dateTime = date.Value;
                         variableValue = dateTime.ToString("yyyy-MM-dd");
                         break;
                     }
                     break;
                 case SasFormatType.Time:
-                    DateTime? nullable2 = new DateTime?(ConvertSasToNetDateTime((double)variableValue, false));
-                    if (nullable2.HasValue)
+                    DateTime? time = new DateTime?(ConvertSasToNetDateTime((double)variableValue, false));
+                    if (time.HasValue)
                     {
-                        DateTime dateTime = nullable2.Value;
+                        DateTime dateTime = time.Value;
                         variableValue = dateTime.ToString("yyyy-MM-dd HH:mm:ss");
                         break;
                     }
@@ -313,19 +313,19 @@ namespace WelreRio.Sas
         /// <returns>Pieces of the SAS format string.</returns>
         public static FormatParts DetermineFormatMakeup(string sasStatement)
         {
-            Regex regex1 = new Regex("(\\d+)");
-            Regex regex2 = new Regex("\\.(\\d+)");
-            Regex regex3 = new Regex("\\d+|\\.");
+            Regex lengthRegex = new Regex("(\\d+)");
+            Regex decimalsRegex = new Regex("\\.(\\d+)");
+            Regex digitsAndDotRegex = new Regex("\\d+|\\.");
             FormatParts formatParts = new FormatParts();
             if (!string.IsNullOrEmpty(sasStatement))
             {
-                Match match = regex1.Match(sasStatement);
+                Match match = lengthRegex.Match(sasStatement);
                 if (match.Success)
                     formatParts.FormatLengthInteger = ValueConverter.GetIntValue(match.Groups[1].Value);
-                match = regex2.Match(sasStatement);
+                match = decimalsRegex.Match(sasStatement);
                 if (match.Success)
                     formatParts.FormatLengthDecimal = ValueConverter.GetIntValue(match.Groups[1].Value);
-                formatParts.FormatName = regex3.Replace(sasStatement, string.Empty).Trim();
+                formatParts.FormatName = digitsAndDotRegex.Replace(sasStatement, string.Empty).Trim();
             }
             return formatParts;
         }

@@ -8,7 +8,7 @@ namespace App.Caching.Metadata
 {
     class SasMetadataPage : DataPage3
     {
-        internal SasMetadataPage(int i, int i2) : base(i, i2) { Name = ""; Description = ""; }
+        internal SasMetadataPage(int start, int length) : base(start, length) { Name = ""; Description = ""; }
         internal List<VariableChunk> VariableChunks { get; set; }
         internal int TotalItems { get; set; }
         internal int TotalVariableChunks { get; set; }

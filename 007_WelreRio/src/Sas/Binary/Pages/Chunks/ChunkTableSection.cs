@@ -162,8 +162,8 @@ namespace Sas.Binary.Pages.Chunks
 
         private Int32 GetTotalBytesInChunk()
         {
-            DatasetHeaderChunk dp3 = (DatasetHeaderChunk)this.Parent.FirstDataPage.Chunks[3];
-            return dp3.PertinentBytes;
+            DatasetHeaderChunk datasetHeader = (DatasetHeaderChunk)this.Parent.FirstDataPage.Chunks[3];
+            return datasetHeader.PertinentBytes;
         }
 
         private void WriteMiniChunks(System.IO.BinaryWriter bw, Int64 byteLocation)
@@ -244,13 +244,13 @@ namespace Sas.Binary.Pages.Chunks
             {
             }
 
-            internal MiniChunk(Int32 id, Int32 onea, Int32 twoa, Boolean onee, Boolean twoe)
+            internal MiniChunk(Int32 id, Int32 arrayNumber, Int32 arrayNumber2, Boolean isExisting, Boolean isExisting2)
             {
                 Identifier = id;
-                ArrayNumber = onea;
-                ArrayNumber2 = twoa;
-                IsExisting = onee;
-                IsExisting2 = twoe;
+                ArrayNumber = arrayNumber;
+                ArrayNumber2 = arrayNumber2;
+                IsExisting = isExisting;
+                IsExisting2 = isExisting2;
             }
         }
     }

@@ -177,18 +177,18 @@ namespace App.Caching.Metadata
         {
             for (int ii = 0; ii < Parent.TotalMetadataOnlyPages; ii++)
             {
-                DataPage page1 = new DataPage(updatedStart, Parent.PageSize);
-                page1.Parent = Parent;
-                page1.LoadRaw();
-                page1.ReadPage();
+                DataPage metadataOnlyPage = new DataPage(updatedStart, Parent.PageSize);
+                metadataOnlyPage.Parent = Parent;
+                metadataOnlyPage.LoadRaw();
+                metadataOnlyPage.ReadPage();
                 updatedStart = updatedStart + Parent.PageSize;
             }
             for (int i = 0; i < Parent.TotalMetadataObsPages; i++)
             {
-                SasMetadataPage page2 = new SasMetadataPage(updatedStart, Parent.PageSize);
-                page2.Parent = Parent;
-                page2.LoadRawPage();
-                page2.Read();
+                SasMetadataPage metadataObsPage = new SasMetadataPage(updatedStart, Parent.PageSize);
+                metadataObsPage.Parent = Parent;
+                metadataObsPage.LoadRawPage();
+                metadataObsPage.Read();
                 updatedStart = updatedStart + Parent.PageSize;
             }
         }

@@ -1,4 +1,4 @@
-// Strongly typed access to the REST editor texts the code names Language.InlineCSharpStrings (Res/InlineCSharpStrings.resx).
+// Strongly typed access to the REST editor texts the code names Language.InlineCSharpStrings (src/Res/InlineCSharpStrings.resx).
 namespace Language
 {
     internal sealed class InlineCSharpStrings

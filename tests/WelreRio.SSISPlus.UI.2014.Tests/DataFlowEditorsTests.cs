@@ -10,7 +10,7 @@ using Xunit;
 
 namespace WelreRio.SSISPlus.UI.Tests
 {
-    // The data-flow component editors of issue 21, each opened as the designer opens it (modal; a timer plays the user).
+    // The Lookup Plus and Table Difference editors, each opened as the designer opens it (modal; a timer plays the user).
     public class DataFlowEditorsTests
     {
         static string TempFile(string name) => Path.Combine(Path.GetTempPath(), "ui-df-" + Path.GetRandomFileName() + "-" + name);

@@ -19,7 +19,7 @@ namespace WelreRio.SSISPlus.UI.Tests
 
         static EditorHost Load(string type, string connectionString)
         {
-            string file = Path.Combine(Path.GetTempPath(), "ui-hg-" + Path.GetRandomFileName() + ".xml");
+            string file = Path.Combine(Path.GetTempPath(), "ui-restsage-" + Path.GetRandomFileName() + ".xml");
             File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" /><Connection Name=\"C\" Type=\"" + type + "\" ConnectionString=\"" + connectionString + "\" /></Package>");
             return EditorHost.Load(file, "C");
         }
@@ -136,7 +136,7 @@ namespace WelreRio.SSISPlus.UI.Tests
             EditorHost host = Load("EDI", "");
             Type type = typeof(ImapConnectionManager).Assembly.GetType("WelreRio.EDI.Connection", true);
             object connection = Activator.CreateInstance(type, true);
-            string map = Path.Combine(Path.GetTempPath(), "ui-hg-edi.xml");
+            string map = Path.Combine(Path.GetTempPath(), "ui-restsage-edi.xml");
 
             Assert.Null(EditInForm("EDIConnectionManagerForm", new object[] { host }, connection, "textBox_FilePath", map));
             Assert.Equal(map, type.GetProperty("FilePath").GetValue(connection));
@@ -149,7 +149,7 @@ namespace WelreRio.SSISPlus.UI.Tests
         // A package with the component over the REST or Sage connection.
         static string Package(string component)
         {
-            string file = Path.Combine(Path.GetTempPath(), "ui-hg-" + Path.GetRandomFileName() + ".xml");
+            string file = Path.Combine(Path.GetTempPath(), "ui-restsage-" + Path.GetRandomFileName() + ".xml");
             Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(ImapConnectionManager).Assembly.Location), "REST"));
             File.WriteAllText(file, "<Package Name=\"P\"><Assembly Path=\"WelreRio.SSISPlus.2014.dll\" />" +
                 "<Connection Name=\"rest\" Type=\"REST\" ConnectionString=\"ServerHost=http://127.0.0.1:8080/api;\" />" +

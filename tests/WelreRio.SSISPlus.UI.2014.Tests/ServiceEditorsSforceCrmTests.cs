@@ -14,7 +14,7 @@ using Xunit;
 
 namespace WelreRio.SSISPlus.UI.Tests
 {
-    // The Salesforce, SharePoint and Dynamics CRM component editors (issue 22). Their general pages derive from
+    // The Salesforce, SharePoint and Dynamics CRM component editors. Their general pages derive from
     // BaseDataFlowComponentPage, which asks the designer for four services under hidden-string type names: in the
     // designer example each editor ends at ErrorEditingServices (opened here for the Salesforce source; under Mono one
     // process showing several of these editors in turn hung). Behind that point the page is made as the editor makes

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace WelreRio.SSISPlus.UI.Tests
 {
-    // The XML source and destination and the MongoDB source editors (issue 21). Their General page takes the designer's
+    // The XML source and destination and the MongoDB source editors. Their General page takes the designer's
     // services only under type names that are hidden strings, so in the designer each stops there (ErrorEditingServices).
     public class XmlJsonEditorsTests
     {

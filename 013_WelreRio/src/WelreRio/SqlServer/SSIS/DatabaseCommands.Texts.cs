@@ -1,7 +1,7 @@
 namespace WelreRio.SqlServer.SSIS
 {
     // SQL texts and names the Database Destination's command builders format and that no part holds
-    // (written from their callers: 016's PostgreSQL and MySQL command files, DatabaseDestination.2).
+    // (written from their callers: 016's PostgreSQL and MySQL command files, DatabaseDestination.Batch.cs).
 
     internal static partial class DatabaseCommands
     {

@@ -67,8 +67,7 @@ namespace WelreRio.SqlServer.SSIS.Common.Mappings
 						string[] array = item.Split('.');
 						TreeNodeCollection treeNodeCollection = tvwOutput.Nodes;
 						string fullPath = null;
-						string[] array2 = array;
-						foreach (string text in array2)
+						foreach (string text in array)
 						{
 							fullPath = ((fullPath == null) ? text : (fullPath + i.S.A.ha(-1439903796) + text));
 							if (!dictionary.TryGetValue(fullPath, out var value))
@@ -103,8 +102,7 @@ namespace WelreRio.SqlServer.SSIS.Common.Mappings
 			string[] array = item.Split('_');
 			TreeNodeCollection treeNodeCollection = tvwOutput.Nodes;
 			string fullPath = null;
-			string[] array2 = array;
-			foreach (string text in array2)
+			foreach (string text in array)
 			{
 				string text2 = ((fullPath == null) ? text : (fullPath + i.S.A.ha(-1439903788) + text));
 				foreach (TreeNode item2 in treeNodeCollection)

@@ -20,7 +20,7 @@ namespace WelreRio.SqlServer.SSIS
 			InitializeComponent();
 
 			// Hide the 'UP' button because we're at the very top of the path already
-			button1.Visible = false;
+			m_upBtn.Visible = false;
 
 			InitializeErrorArea();
 		}
@@ -52,7 +52,7 @@ namespace WelreRio.SqlServer.SSIS
 		public void SetActivePage(BaseRestConfigurationPage page)
 		{
 			// Hide UP button when displaying start page
-			button1.Visible = !(page is StartPage);
+			m_upBtn.Visible = !(page is StartPage);
 
 			// Cleanup MS Web Browser native look. (DYNAMICS-4122)
 			page.RemoveLinkLabelsUnderlining();
@@ -303,7 +303,7 @@ namespace WelreRio.SqlServer.SSIS
 			this.m_currentPath = new ClickableBreadcrumb();
 			this.m_fullRequestButton = new System.Windows.Forms.Button();
 			this.m_toolTip = new System.Windows.Forms.ToolTip(this.components);
-			this.button1 = new System.Windows.Forms.Button();
+			this.m_upBtn = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
 			// m_pagesArea
@@ -363,16 +363,16 @@ namespace WelreRio.SqlServer.SSIS
 			this.m_fullRequestButton.Text = global::Language.InlineCSharpStrings.MsgBoxOk;
 			this.m_fullRequestButton.Click += new System.EventHandler(this.OnOKBtnClick);
 			// 
-			// button1
+			// m_upBtn
 			// 
-			this.button1.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
-			this.button1.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-			this.button1.Location = new System.Drawing.Point(358, 412);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(88, 23);
-			this.button1.TabIndex = 18;
-			this.button1.Text = global::Language.InlineCSharpStrings.UpArrow;
-			this.button1.Click += delegate(object sender, EventArgs args)
+			this.m_upBtn.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+			this.m_upBtn.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+			this.m_upBtn.Location = new System.Drawing.Point(358, 412);
+			this.m_upBtn.Name = "m_upBtn";
+			this.m_upBtn.Size = new System.Drawing.Size(88, 23);
+			this.m_upBtn.TabIndex = 18;
+			this.m_upBtn.Text = global::Language.InlineCSharpStrings.UpArrow;
+			this.m_upBtn.Click += delegate(object sender, EventArgs args)
 			{
 				Mediator.GoBack(1);
 			};
@@ -382,7 +382,7 @@ namespace WelreRio.SqlServer.SSIS
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(644, 443);
-			this.Controls.Add(this.button1);
+			this.Controls.Add(this.m_upBtn);
 			this.Controls.Add(this.m_fullRequestButton);
 			this.Controls.Add(this.m_currentPath);
 			this.Controls.Add(this.m_cancelBtn);
@@ -410,7 +410,7 @@ namespace WelreRio.SqlServer.SSIS
 		private DialogErrorControl m_errorControl;
 		private Button m_fullRequestButton;
 		private ToolTip m_toolTip;
-		private Button button1;
+		private Button m_upBtn;
 		#endregion
 	}
 }

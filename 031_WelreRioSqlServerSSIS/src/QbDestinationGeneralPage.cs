@@ -14,7 +14,7 @@ namespace WelreRio.SqlServer.SSIS
         private Label label1;
         private ComboBox connections;
         private Label label2;
-        private Button button1;
+        private Button btnNewConnection;
         private ComboBox actionType;
         private ComboBox objectName;
         private Label label3;
@@ -81,7 +81,7 @@ namespace WelreRio.SqlServer.SSIS
             label3 = new Label();
             connections = new ComboBox();
             label2 = new Label();
-            button1 = new Button();
+            btnNewConnection = new Button();
             actionType = new ComboBox();
             label4 = new Label();
             batchSize = new TextBox();
@@ -119,13 +119,13 @@ namespace WelreRio.SqlServer.SSIS
             label2.Size = new Size(65, 13);
             label2.TabIndex = 1;
             label2.Text = "Connection";
-            button1.Location = new Point(269, 0);
-            button1.Name = Shared.Constants.Comp_Ctrl.NewConn;
-            button1.Size = new Size(60, 16);
-            button1.TabIndex = 3;
-            button1.Text = "New...";
-            button1.UseVisualStyleBackColor = true;
-            button1.Click += new EventHandler(button1_Click);
+            btnNewConnection.Location = new Point(269, 0);
+            btnNewConnection.Name = Shared.Constants.Comp_Ctrl.NewConn;
+            btnNewConnection.Size = new Size(60, 16);
+            btnNewConnection.TabIndex = 3;
+            btnNewConnection.Text = "New...";
+            btnNewConnection.UseVisualStyleBackColor = true;
+            btnNewConnection.Click += new EventHandler(btnNewConnection_Click);
             this.actionType.Items.AddRange(new object[] { "Write", "Delete", "Export", "Query" });
             actionType.DropDownStyle = ComboBoxStyle.DropDownList;
             actionType.FormattingEnabled = true;
@@ -160,7 +160,7 @@ namespace WelreRio.SqlServer.SSIS
             base.Controls.Add(label1);
             base.Controls.Add(connections);
             base.Controls.Add(label2);
-            base.Controls.Add(button1);
+            base.Controls.Add(btnNewConnection);
             this.Font = new Font("Tahoma", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
             base.Name = "DefaultGeneralPage";
             base.Size = new Size(348, 278);
@@ -281,7 +281,7 @@ namespace WelreRio.SqlServer.SSIS
             }
         }
 
-        void button1_Click(object sender, EventArgs e)
+        void btnNewConnection_Click(object sender, EventArgs e)
         {
             Microsoft.SqlServer.Dts.Runtime.ConnectionManager cm = NewConnection(Shared.Constants.Connection.WelreRioQuickBooksWithPrivateKey);
             if (cm != null)

@@ -50,7 +50,7 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     private object[] StandardValues(ITypeDescriptorContext context)
     {
-      object[] objArray = null;
+      object[] externalFields = null;
       var waitCursor = new Microsoft.DataWarehouse.Controls.WaitCursor();
       try
       {
@@ -66,19 +66,19 @@ namespace WelreRio.SqlServer.SSIS
         _ = sforceDestination.ComponentMetaData.RuntimeConnectionCollection[0];
 
         Connections connections = ((Microsoft.SqlServer.Dts.Runtime.Design.IDtsConnectionService)((Microsoft.SqlServer.Dts.Runtime.Design.IDtsConnectionBaseService)pipelineComponentNode.DesignerHost.GetService(typeof(Microsoft.SqlServer.Dts.Runtime.Design.IDtsConnectionService)))).GetConnections();
-        var flag = false;
+        var destinationAcquired = false;
         UtilsUI.AcquireConnections(metaData, connections);
         try
         {
           sforceDestination.AcquireConnections(null);
           // The flag records whether the destination's own acquire succeeded, so the release step
           // knows how much to undo.
-          flag = true;
-          objArray = sforceDestination.GetExternalFields();
+          destinationAcquired = true;
+          externalFields = sforceDestination.GetExternalFields();
         }
         finally
         {
-          UtilsUI.ReleaseConnections(flag, metaData);
+          UtilsUI.ReleaseConnections(destinationAcquired, metaData);
         }
       }
       catch (Exception ex)
@@ -89,7 +89,7 @@ namespace WelreRio.SqlServer.SSIS
       {
         waitCursor.Dispose();
       }
-      return objArray;
+      return externalFields;
     }
   }
 }

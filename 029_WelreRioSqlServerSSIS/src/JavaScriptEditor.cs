@@ -291,7 +291,7 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     var desc = string.Empty;
                     var displayName = string.Empty;
-                    var root2 = root;
+                    var targetNode = root;
                     if (nfv.Item2 != string.Empty)
                     {
                         // Any malformed or partial XML leaves the description and display name
@@ -304,7 +304,7 @@ namespace WelreRio.SqlServer.SSIS
                             displayName = doc.SelectSingleNode("SIGNATURE").InnerText;
                             // If the TAG names no existing node, the result is null and the
                             // function is skipped rather than listed.
-                            root2 =
+                            targetNode =
                                 treeView.Nodes.Find(doc.SelectSingleNode("TAG").InnerText,
                                     true).FirstOrDefault();
                         }
@@ -316,10 +316,10 @@ namespace WelreRio.SqlServer.SSIS
                     var funcName = GetUDFNameAndParams(nfv.Item1);
                     // A function whose name and argument text already appear under the target node
                     // is not added twice.
-                    if (root2 != null &&
-                        root2.Nodes.Cast<TreeNode>().All(a => a.Text != funcName))
+                    if (targetNode != null &&
+                        targetNode.Nodes.Cast<TreeNode>().All(a => a.Text != funcName))
                     {
-                        var item = root2.Nodes.Add(desc, funcName, "expr");
+                        var item = targetNode.Nodes.Add(desc, funcName, "expr");
                         item.Tag = displayName;
                         item.ToolTipText = displayName;
                     }

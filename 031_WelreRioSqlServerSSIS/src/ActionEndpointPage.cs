@@ -108,15 +108,15 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			// Null means the blank entry of the nullable enum list, which clears MethodSpecified
 			// instead of storing a method.
-			object obj = NullableComboBoxHelper.GetValueOrNull(comboBoxMethod.SelectedItem);
-			if (obj == null)
+			object method = NullableComboBoxHelper.GetValueOrNull(comboBoxMethod.SelectedItem);
+			if (method == null)
 			{
 				actionEndpoint.MethodSpecified = false;
 			}
 			else
 			{
 				actionEndpoint.MethodSpecified = true;
-				actionEndpoint.Method = (methodType)obj;
+				actionEndpoint.Method = (methodType)method;
 			}
 			actionEndpoint.Url = CompactTextValue(textBoxUrl.Text);
 			actionEndpoint.Result = CompactTextValue(textBoxResult.Text);

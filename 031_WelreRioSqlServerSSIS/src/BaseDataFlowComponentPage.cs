@@ -34,8 +34,8 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// A page that reports removed attached inputs refuses to save even though the base
 				// save succeeded.
-				bool flag = this.HasRemovedAttachedInputs();
-				if (flag)
+				bool hasRemovedInputs = this.HasRemovedAttachedInputs();
+				if (hasRemovedInputs)
 				{
 					Form parentForm = base.ParentForm;
 					// The notice is shown only while the dialog has no result yet, i.e. it is
@@ -46,7 +46,7 @@ namespace WelreRio.SqlServer.SSIS
 						UtilsUI.ShowInfo(Res.Common.RemovingAttachedInputsDuringEditDetected);
 					}
 				}
-				result = !flag;
+				result = !hasRemovedInputs;
 			}
 			return result;
 		}

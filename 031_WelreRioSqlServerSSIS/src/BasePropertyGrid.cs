@@ -79,12 +79,12 @@ namespace WelreRio.SqlServer.SSIS
             /// </summary>
             public object GetPropertyOwner(PropertyDescriptor pd)
             {
-                object obj = null;
+                object owner = null;
                 if (SelectedObject is ICustomTypeDescriptor)
-                    obj = ((ICustomTypeDescriptor)SelectedObject).GetPropertyOwner(pd);
+                    owner = ((ICustomTypeDescriptor)SelectedObject).GetPropertyOwner(pd);
                 else
-                    obj = SelectedObject;
-                return obj;
+                    owner = SelectedObject;
+                return owner;
             }
         }
 

@@ -249,9 +249,9 @@ namespace WelreRio.SqlServer.SSIS
                     htExtColIDs[column.ExternalMetadataColumnID] = column;
                 for (int i = 0; i < args.SourceColumns.Length; i++)
                 {
-                    Microsoft.DataTransformationServices.DataFlowUI.DataFlowObject obj = args.SourceColumns[i];
-                    SQLServer2025.IDTSInputColumn100 inputColumn = obj.Tag as SQLServer2025.IDTSInputColumn100;
-                    SQLServer2025.IDTSExternalMetadataColumn100 extCol = obj.Tag as SQLServer2025.IDTSExternalMetadataColumn100;
+                    Microsoft.DataTransformationServices.DataFlowUI.DataFlowObject sourceObject = args.SourceColumns[i];
+                    SQLServer2025.IDTSInputColumn100 inputColumn = sourceObject.Tag as SQLServer2025.IDTSInputColumn100;
+                    SQLServer2025.IDTSExternalMetadataColumn100 extCol = sourceObject.Tag as SQLServer2025.IDTSExternalMetadataColumn100;
                     // A source item may carry either an input column or an external column. An
                     // external column resolves to the input column mapped onto it, if one exists.
                     if (inputColumn == null && extCol != null && htExtColIDs.Contains(extCol.ID))

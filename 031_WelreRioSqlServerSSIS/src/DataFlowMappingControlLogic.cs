@@ -737,14 +737,14 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private bool IsTruncationPossible(IDTSVirtualInputColumn100 inputCol, IDTSExternalMetadataColumn100 extCol)
         {
-            bool flag = false;
+            bool truncationPossible = false;
             if (inputCol.DataType != extCol.DataType)
             {
-                flag = (!IsStringType(inputCol.DataType) || !IsStringType(extCol.DataType))
+                truncationPossible = (!IsStringType(inputCol.DataType) || !IsStringType(extCol.DataType))
                         && (!IsNumericType(inputCol.DataType) || !IsNumericType(extCol.DataType)) && (!IsDateType(inputCol.DataType) || !IsDateType(extCol.DataType)) 
                         && (!IsTimeType(inputCol.DataType) || !IsTimeType(extCol.DataType));
             }
-            if (!flag)
+            if (!truncationPossible)
             {
                 // Length is compared only when neither side is DT_TEXT or DT_NTEXT, since those
                 // carry no usable length here. A longer input than destination, e.g. 50 into 20,
@@ -753,41 +753,41 @@ namespace WelreRio.SqlServer.SSIS
                     inputCol.DataType != DataType.DT_NTEXT && extCol.DataType != DataType.DT_TEXT &&
                     extCol.DataType != DataType.DT_NTEXT)
                 {
-                    flag = (inputCol.Length > extCol.Length);
+                    truncationPossible = (inputCol.Length > extCol.Length);
                 }
-                if (!flag)
+                if (!truncationPossible)
                 {
                     // Precisions come from GetTypePrecision, so fixed integer and float types
                     // compare by their table value; types it does not list give 0 and never exceed
                     // anything.
-                    flag = (this.GetTypePrecision(inputCol.DataType, inputCol.Precision) > this.GetTypePrecision(extCol.DataType, extCol.Precision));
-                    if (!flag)
+                    truncationPossible = (this.GetTypePrecision(inputCol.DataType, inputCol.Precision) > this.GetTypePrecision(extCol.DataType, extCol.Precision));
+                    if (!truncationPossible)
                     {
                         // Time types and DT_DBTIMESTAMPOFFSET compare their raw Scale; numeric and
                         // date families go through their own scale tables instead.
                         if ((this.IsTimeType(inputCol.DataType) && this.IsTimeType(extCol.DataType)) ||
                             (inputCol.DataType == DataType.DT_DBTIMESTAMPOFFSET && extCol.DataType == DataType.DT_DBTIMESTAMPOFFSET))
                         {
-                            flag = (inputCol.Scale > extCol.Scale);
+                            truncationPossible = (inputCol.Scale > extCol.Scale);
                         }
                         else if (this.IsNumericType(inputCol.DataType) && this.IsNumericType(extCol.DataType))
                         {
-                            flag = (this.GetNumericScale(inputCol.DataType, inputCol.Scale) > this.GetNumericScale(extCol.DataType, extCol.Scale));
+                            truncationPossible = (this.GetNumericScale(inputCol.DataType, inputCol.Scale) > this.GetNumericScale(extCol.DataType, extCol.Scale));
                         }
                         else if (this.IsDateType(inputCol.DataType) && this.IsDateType(extCol.DataType))
                         {
-                            flag = (this.GetDateScale(inputCol.DataType, inputCol.Scale) > this.GetDateScale(extCol.DataType, extCol.Scale));
+                            truncationPossible = (this.GetDateScale(inputCol.DataType, inputCol.Scale) > this.GetDateScale(extCol.DataType, extCol.Scale));
                         }
-                        if (!flag && this.IsStringType(inputCol.DataType) && this.IsStringType(extCol.DataType))
+                        if (!truncationPossible && this.IsStringType(inputCol.DataType) && this.IsStringType(extCol.DataType))
                         {
                             // A code page of 0 on either side is not treated as a mismatch here,
                             // although the tooltip still reports it.
-                            flag = ((inputCol.CodePage != 0 && extCol.CodePage != 0) && inputCol.CodePage != extCol.CodePage);
+                            truncationPossible = ((inputCol.CodePage != 0 && extCol.CodePage != 0) && inputCol.CodePage != extCol.CodePage);
                         }
                     }
                 }
             }
-            return flag;
+            return truncationPossible;
         }
         /// <summary>
         /// Colours destination cells OrangeRed where truncation is possible. It reads column 1 as
@@ -892,7 +892,7 @@ namespace WelreRio.SqlServer.SSIS
                         }
                         // Null means the scales match or the pair is in no comparable family, so
                         // no scale line is written.
-                        bool? flag = new bool?();
+                        bool? destinationScaleLarger = new bool?();
                         int inputScale = inputCol.Scale;
                         int extScale = extCol.Scale;
                         if ((this.IsTimeType(inputCol.DataType) && this.IsTimeType(extCol.DataType)) ||
@@ -902,7 +902,7 @@ namespace WelreRio.SqlServer.SSIS
                             {
                                 // True when the destination scale is larger, which selects the
                                 // warning text; false selects the error text.
-                                flag = new bool?((inputScale < extScale));
+                                destinationScaleLarger = new bool?((inputScale < extScale));
                             }
                         }
                         else if (this.IsNumericType(inputCol.DataType) && this.IsNumericType(extCol.DataType))
@@ -911,7 +911,7 @@ namespace WelreRio.SqlServer.SSIS
                             extScale = this.GetNumericScale(extCol.DataType, extCol.Scale);
                             if (inputScale != extScale)
                             {
-                                flag = new bool?((inputScale < extScale));
+                                destinationScaleLarger = new bool?((inputScale < extScale));
                             }
                         }
                         else if (this.IsDateType(inputCol.DataType) && this.IsDateType(extCol.DataType))
@@ -920,13 +920,13 @@ namespace WelreRio.SqlServer.SSIS
                             extScale = this.GetDateScale(extCol.DataType, extCol.Scale);
                             if (inputScale != extScale)
                             {
-                                flag = new bool?((inputScale < extScale));
+                                destinationScaleLarger = new bool?((inputScale < extScale));
                             }
                         }
-                        if (flag.HasValue)
+                        if (destinationScaleLarger.HasValue)
                         {
                             sb.Append(Environment.NewLine);
-                            if (flag.Value)
+                            if (destinationScaleLarger.Value)
                             {
                                 sb.AppendFormat(Resources.ScaleOfTheSourceColumnDoesNotMatchScaleOfTheDestinationWarning, inputScale, extScale);
                             }

@@ -788,7 +788,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                object obj = null;
+                object innerObject = null;
                 // Takes the caller three frames up, so the check depends on the exact call depth
                 // between that caller and this getter; adding or removing a wrapper call changes
                 // which method is inspected.
@@ -797,10 +797,10 @@ namespace WelreRio.SqlServer.SSIS
                 // wrapped inner object; every other caller sees the real InnerObject.
                 if (stackFrame.GetMethod().Name != "ShowScriptException")
                 {
-                    obj = m_conSvc.InnerObject;
+                    innerObject = m_conSvc.InnerObject;
                 }
 
-                return obj;
+                return innerObject;
             }
         }
         #endregion

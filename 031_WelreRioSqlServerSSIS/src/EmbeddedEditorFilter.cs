@@ -51,7 +51,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (msg.Msg >= 256 && msg.Msg <= 265)
 			{
 				FilteringStarted?.Invoke(this, new EventArgs());
-				MSG mSG = new MSG
+				MSG nativeMsg = new MSG
 				{
 					hwnd = msg.HWnd,
 					lParam = msg.LParam,
@@ -66,27 +66,27 @@ namespace WelreRio.SqlServer.SSIS
 				// commands skip the block and return false, so the message goes on normally.
 				filterKeys.TranslateAcceleratorEx(new MSG[1]
 				{
-					mSG
+					nativeMsg
 				}, 21u, 0u, new Guid[0], out pguidCmdGroup, out pdwCmd, out pnCmdTypes, out isTextSegmentCommand);
 				if (!(from command in forbiddenCommands
 				where command == (VSStd97CmdID_forbidden)(int)pdwCmd
 				select command).Any())
 				{
-					int num = filterKeys.TranslateAcceleratorEx(new MSG[1]
+					int hr = filterKeys.TranslateAcceleratorEx(new MSG[1]
 					{
-						mSG
+						nativeMsg
 					}, 20u, 0u, new Guid[0], out pguidCmdGroup, out pdwCmd, out pnCmdTypes, out isTextSegmentCommand);
 					// When the key is not a text-segment command, it is translated again with the
 					// first flags and consumed only if that succeeds.
 					if (isTextSegmentCommand == 0)
 					{
-						num = filterKeys.TranslateAcceleratorEx(new MSG[1]
+						hr = filterKeys.TranslateAcceleratorEx(new MSG[1]
 						{
-							mSG
+							nativeMsg
 						}, 21u, 0u, new Guid[0], out pguidCmdGroup, out pdwCmd, out pnCmdTypes, out isTextSegmentCommand);
-						return num == 0;
+						return hr == 0;
 					}
-					return num == 0 || isTextSegmentCommand != 0;
+					return hr == 0 || isTextSegmentCommand != 0;
 				}
 			}
 			return false;

@@ -41,14 +41,14 @@ namespace WelreRio.SqlServer.SSIS
 
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
-			if (destinationType == typeof(string) && value is int num)
+			if (destinationType == typeof(string) && value is int codePage)
 			{
-				if (encodingNames.TryGetValue(num, out string name))
+				if (encodingNames.TryGetValue(codePage, out string name))
 				{
 					return name;
 				}
 				// Code pages that are not installed still get a label instead of failing.
-				return string.Format(i.S.A.ha(-1439934975), num);
+				return string.Format(i.S.A.ha(-1439934975), codePage);
 			}
 			return base.ConvertTo(context, culture, value, destinationType);
 		}

@@ -639,7 +639,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private bool SavePage(object sender, EventArgs e)
 		{
-			bool flag = true;
+			bool saved = true;
 			WaitCursor cur = new WaitCursor();
 			try
 			{
@@ -670,7 +670,7 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			catch (Exception ex)
 			{
-				flag = false;
+				saved = false;
 				// The page is shown again so that the user sees the control that failed to save.
 				ShowPage();
 				DisplayErrorMessage(ex);
@@ -679,7 +679,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				cur.Dispose();
 			}
-			return flag;
+			return saved;
 		}
 
 		private void cmbxConnections_SelectedValueChanged(object sender, EventArgs e)

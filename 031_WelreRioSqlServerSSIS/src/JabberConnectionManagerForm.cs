@@ -554,14 +554,14 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Each enum value is added boxed, so the list shows its ToString() name. LoadProps
             // selects items by that name, and GetProxyType/GetConnectionType parse the name back.
-            var array = Enum.GetValues(typeof(JabberConnectionManager.ConnectionTypes));
-            var items1 = new object[array.Length];
-            array.CopyTo(items1, 0);
-            cmbConnectionType.Items.AddRange(items1);
-            var array2 = Enum.GetValues(typeof(JabberConnectionManager.ProxyTypes));
-            var items2 = new object[array2.Length];
-            array2.CopyTo(items2, 0);
-            cmbProxyTypes.Items.AddRange(items2);
+            var connectionTypes = Enum.GetValues(typeof(JabberConnectionManager.ConnectionTypes));
+            var connectionTypeItems = new object[connectionTypes.Length];
+            connectionTypes.CopyTo(connectionTypeItems, 0);
+            cmbConnectionType.Items.AddRange(connectionTypeItems);
+            var proxyTypes = Enum.GetValues(typeof(JabberConnectionManager.ProxyTypes));
+            var proxyTypeItems = new object[proxyTypes.Length];
+            proxyTypes.CopyTo(proxyTypeItems, 0);
+            cmbProxyTypes.Items.AddRange(proxyTypeItems);
             // Must run after both lists are filled. Setting Text on a DropDownList only selects an
             // item that already exists.
             LoadProps();

@@ -32,7 +32,7 @@ namespace WelreRio.SqlServer.SSIS
         }
         bool ShowEditor(IWin32Window win32Window)
         {
-            bool flag = false;
+            bool edited = false;
             using (JabberConnectionManagerForm connectionManagerForm = new JabberConnectionManagerForm(ConnectionManager, ServiceProvider))
             {
                 // The form edits an independent copy. The manager changes only if the user
@@ -52,10 +52,10 @@ namespace WelreRio.SqlServer.SSIS
                     // The passwords are set explicitly after the connection string is applied.
                     ConnectionManager.Properties["ServerPassword"].SetValue(ConnectionManager, connectionManagerForm.Connection.ServerPassword);
                     ConnectionManager.Properties["ProxyPassword"].SetValue(ConnectionManager, connectionManagerForm.Connection.ProxyPassword);
-                    flag = true;
+                    edited = true;
                 }
             }
-            return flag;
+            return edited;
         }
     }
 }

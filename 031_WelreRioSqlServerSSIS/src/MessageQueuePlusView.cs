@@ -1437,38 +1437,38 @@ namespace WelreRio.SqlServer.SSIS
             /// example, "_IsKeyAvailable,_IsBatchMode==false" passes only when the connection
             /// supports keys and BatchSize is 1.
             /// </summary>
-            private bool EvaluateConditions(string a)
+            private bool EvaluateConditions(string conditions)
             {
-                bool flag = true;
+                bool allMatch = true;
                 // An attribute with no conditions imposes no extra rule, so the property stays
                 // visible whenever its action matches.
-                if (a == string.Empty)
+                if (conditions == string.Empty)
                     return true;
-                foreach (string str1 in a.Split(new string[1] { "," },
+                foreach (string condition in conditions.Split(new string[1] { "," },
                     StringSplitOptions.RemoveEmptyEntries))
                 {
                     bool expected = true;
-                    string[] strArray = str1.Trim().Split(new string[1] { "==" },
+                    string[] parts = condition.Trim().Split(new string[1] { "==" },
                         StringSplitOptions.RemoveEmptyEntries);
                     // The text after "==" goes through bool.Parse, so anything other than
                     // true/false (in any letter case) throws while the grid builds its property
                     // list.
-                    if (strArray.Length > 1)
-                        expected = bool.Parse(strArray[1].Trim());
+                    if (parts.Length > 1)
+                        expected = bool.Parse(parts[1].Trim());
                     // Each name is looked up by reflection as a private instance method taking no
                     // arguments and returning bool. Renaming one of the _Is... helpers without
                     // updating the attribute strings fails only at runtime, when the grid asks for
                     // properties.
-                    string name = strArray[0];
-                    bool flag1 = (bool)this.GetType().InvokeMember(name,
+                    string name = parts[0];
+                    bool actual = (bool)this.GetType().InvokeMember(name,
                         BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod, (Binder)null, this,
                         (object[])null);
                     // The result is AND-ed, so one failing term hides the property. Terms are
                     // never short-circuited: every named method is still invoked.
-                    flag &= flag1 == expected;
+                    allMatch &= actual == expected;
                 }
 
-                return flag;
+                return allMatch;
             }
             /// <summary>
             /// Acquires the named connection and takes its UI property set, which supplies the
@@ -1476,19 +1476,19 @@ namespace WelreRio.SqlServer.SSIS
             /// name, or a name not found among the package connections, leaves the previous
             /// connectionProperties in place.
             /// </summary>
-            private void RefreshConnection(string a)
+            private void RefreshConnection(string connectionName)
             {
-                if (a != string.Empty)
+                if (connectionName != string.Empty)
                 {
                     Microsoft.SqlServer.Dts.Runtime.Connections connections = this.connectionService.GetConnections();
-                    if (connections != null && connections.Count > 0 && connections.Contains(a))
+                    if (connections != null && connections.Count > 0 && connections.Contains(connectionName))
                     {
                         // AcquireConnection is called with a null transaction. A connection that
                         // does not return an IConnection clears connectionProperties, which hides
                         // all key, header and context rows.
-                        object obj = connections[a].AcquireConnection((object)null);
-                        if (obj is IConnection)
-                            this.connectionProperties = ((IConnection)obj).GetProperties() as ConnectionUIPropertiesSet;
+                        object connection = connections[connectionName].AcquireConnection((object)null);
+                        if (connection is IConnection)
+                            this.connectionProperties = ((IConnection)connection).GetProperties() as ConnectionUIPropertiesSet;
                         else
                             connectionProperties = null;
                         this.connectionProperties?.SetAction(this.action);

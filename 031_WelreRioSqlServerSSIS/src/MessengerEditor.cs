@@ -28,10 +28,10 @@ namespace WelreRio.SqlServer.SSIS
             // The edited instance must wrap a JabberView.JabberNode; any other object makes this
             // cast throw.
             DualHashtable roster = ((JabberView.JabberNode)((Microsoft.DataTransformationServices.Controls.DTSLocalizableTypeDescriptor)context.Instance).SelectedObject).GetRoster(true);
-            string str1 = string.Empty;
+            string selected = string.Empty;
             // The current value is split on ';' so contacts already chosen start ticked, e.g.
             // "a;b" ticks a and b.
-            string[] strArray = ((string)value).Split(new char[1]
+            string[] current = ((string)value).Split(new char[1]
             {
                 ';'
             });
@@ -42,22 +42,22 @@ namespace WelreRio.SqlServer.SSIS
             {
                 foreach (System.Collections.DictionaryEntry dictionaryEntry in (System.Collections.Hashtable)roster)
                 {
-                    bool flag = Array.Exists(strArray, (Predicate<string>)(str => dictionaryEntry.Key.ToString() == str));
-                    checkedListBox.Items.Add(dictionaryEntry.Key, flag);
+                    bool isChecked = Array.Exists(current, (Predicate<string>)(str => dictionaryEntry.Key.ToString() == str));
+                    checkedListBox.Items.Add(dictionaryEntry.Key, isChecked);
                 }
             }
             // Blocks until the drop-down closes; the checked items are read afterwards.
             this.edSvc.DropDownControl((Control)checkedListBox);
-            foreach (string str2 in checkedListBox.CheckedItems)
+            foreach (string contact in checkedListBox.CheckedItems)
             {
-                if (!string.IsNullOrEmpty(str1))
-                    str1 = str1 + ";";
-                str1 += str2;
+                if (!string.IsNullOrEmpty(selected))
+                    selected = selected + ";";
+                selected += contact;
             }
             // If nothing is ticked the old value is kept, so clearing every box never empties the
             // property.
-            if (!string.IsNullOrEmpty(str1))
-                value = (object)str1;
+            if (!string.IsNullOrEmpty(selected))
+                value = (object)selected;
             return value;
         }
 

@@ -680,12 +680,12 @@ namespace WelreRio.SqlServer.SSIS
 
             object getSetupScript(ParametersView view)
             {
-                object obj = null;
+                object scriptObject = null;
 
                 // prepare project
-                obj = view.GetScriptObject(((IDtsConnectionBaseService)m_svc).GetConnections());
+                scriptObject = view.GetScriptObject(((IDtsConnectionBaseService)m_svc).GetConnections());
 
-                if (obj != null)
+                if (scriptObject != null)
                 {
                     try
                     {
@@ -694,10 +694,10 @@ namespace WelreRio.SqlServer.SSIS
                         // so it is not tried again, and the object the script created is kept.
                         if (!String.IsNullOrEmpty(m_scriptInit))
                         {
-                            System.Xml.Serialization.XmlSerializer xmlSr = new System.Xml.Serialization.XmlSerializer(obj.GetType());
+                            System.Xml.Serialization.XmlSerializer xmlSr = new System.Xml.Serialization.XmlSerializer(scriptObject.GetType());
                             System.IO.StringReader reader = new System.IO.StringReader(m_scriptInit);
 
-                            obj = xmlSr.Deserialize(reader);
+                            scriptObject = xmlSr.Deserialize(reader);
                         }
                     }
                     catch (Exception e)
@@ -708,7 +708,7 @@ namespace WelreRio.SqlServer.SSIS
                     }
                 }
 
-                return obj;
+                return scriptObject;
             }
 
             Attribute[] getEditorAttributes(IEditor a)

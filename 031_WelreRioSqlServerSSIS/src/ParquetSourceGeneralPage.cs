@@ -358,14 +358,14 @@ namespace WelreRio.SqlServer.SSIS
 
     private void SetControlStates(DataFileSource.DataFileSourceType type)
     {
-      bool flag = type == DataFileSource.DataFileSourceType.File;
-      this.lblConnections.Visible = flag;
-      this.cbConnections.Visible = flag;
-      this.cmenuExportTypes.Visible = flag;
-      this.lblVariable.Visible = !flag;
-      this.cbVariables.Visible = !flag;
-      this.label5.Visible = !flag;
-      this.btnNamespaces.Visible = !flag;
+      bool isFile = type == DataFileSource.DataFileSourceType.File;
+      this.lblConnections.Visible = isFile;
+      this.cbConnections.Visible = isFile;
+      this.cmenuExportTypes.Visible = isFile;
+      this.lblVariable.Visible = !isFile;
+      this.cbVariables.Visible = !isFile;
+      this.label5.Visible = !isFile;
+      this.btnNamespaces.Visible = !isFile;
 
       // Reads the stored type rather than the argument, so callers must store the type first.
       if (this.GetSourceType() == DataFileSource.DataFileSourceType.File)
@@ -384,7 +384,7 @@ namespace WelreRio.SqlServer.SSIS
 
     private bool OnSavePageState(object sender, EventArgs e)
     {
-      bool flag = true;
+      bool saved = true;
       WaitCursor wc = new WaitCursor();
       try
       {
@@ -423,7 +423,7 @@ namespace WelreRio.SqlServer.SSIS
       catch (Exception ex)
       {
         // On failure the page is shown again and false is returned, so the save does not complete.
-        flag = false;
+        saved = false;
         ShowPage();
         DisplayErrorMessage(ex);
       }
@@ -431,7 +431,7 @@ namespace WelreRio.SqlServer.SSIS
       {
         wc.Dispose();
       }
-      return flag;
+      return saved;
     }
 
     #region Events

@@ -162,22 +162,22 @@ namespace WelreRio.SqlServer.SSIS
 				if (objs == null)
 					objs = new object[0];
 
-				Array v2 = (Array)UtilsUI.GetProperty(query, "ItemsElementName");
+				Array elementNames = (Array)UtilsUI.GetProperty(query, "ItemsElementName");
 
 				int len = objs.Length;
 				for (int i = 0; i < len; i++)
 				{
-					object obj = objs[i];
+					object item = objs[i];
 					// ItemsElementName is read in parallel with Items, so both arrays must keep
 					// the same length and order. AppendFilterToCollection and
 					// RemoveFilterFromCollection update them together for this reason.
-					string name = v2.GetValue(i).ToString();
+					string name = elementNames.GetValue(i).ToString();
 
-					string subtyepName = type.Name + "_" + name;
+					string subtypeName = type.Name + "_" + name;
 					// An element is drawn only if both its bare name and its "<TypeName>_<name>"
 					// form are supported by the connection.
 					if (!m_connection.IsTypeSupported(name) ||
-						!m_connection.IsTypeSupported(subtyepName))
+						!m_connection.IsTypeSupported(subtypeName))
 						continue;
 
 					// Left-hand box: the element name. Its RemoveFilter is set, so clicking it
@@ -193,9 +193,9 @@ namespace WelreRio.SqlServer.SSIS
 					point.X += m_itemSize.Width;
 					point.X += m_itemSize.Delta;
 
-					if (QbxObject.IsComplexType(obj.GetType()))
+					if (QbxObject.IsComplexType(item.GetType()))
 					{
-						PrepareControl(graphics, obj, ref point);
+						PrepareControl(graphics, item, ref point);
 					}
 					else
 					{
@@ -215,15 +215,15 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				foreach (PropertyInfo pi in type.GetProperties())
 				{
-					string subtyepName = type.Name + "_" + pi.Name;
-					if (!m_connection.IsTypeSupported(subtyepName))
+					string subtypeName = type.Name + "_" + pi.Name;
+					if (!m_connection.IsTypeSupported(subtypeName))
 						continue;
 
-					object obj = pi.GetValue(query, null);
+					object value = pi.GetValue(query, null);
 					// A property that is unset is not drawn as a row. It makes the object count as
 					// complex content, so the trailing empty box is added and the user can pick
 					// the property from that box.
-					if (obj == null)
+					if (value == null)
 					{
 						complexContent = true;
 						continue; // skip empty option
@@ -240,7 +240,7 @@ namespace WelreRio.SqlServer.SSIS
 					Type propType = pi.PropertyType;
 					if (!propType.IsArray && QbxObject.IsComplexType(propType))
 					{
-						PrepareControl(graphics, obj, ref point);
+						PrepareControl(graphics, value, ref point);
 					}
 					else
 					{
@@ -506,8 +506,8 @@ namespace WelreRio.SqlServer.SSIS
 					if (FilterIndex != -1)
 					{
 						object[] arr = (object[])propItems.GetValue(Query, null);
-						object obj = arr[FilterIndex];
-						type = obj.GetType();
+						object item = arr[FilterIndex];
+						type = item.GetType();
 					}
 					else
 					{
@@ -600,11 +600,11 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					if (PropertyInfo == null)
 						return query;
-					object obj = PropertyInfo.GetValue(Query, null);
-					query = obj.ToString();
-					if (obj is Array)
+					object value = PropertyInfo.GetValue(Query, null);
+					query = value.ToString();
+					if (value is Array)
 					{
-						Array arr = (Array)obj;
+						Array arr = (Array)value;
 						query = string.Empty;
 						if (arr.Length > 0)
 						{
@@ -644,7 +644,7 @@ namespace WelreRio.SqlServer.SSIS
 
 					object[] arr = (object[])propItems.GetValue(Query, null);
 					Type type = arr[FilterIndex].GetType();
-					object obj = null;
+					object value = null;
 
 					// An empty value leaves the stored one unchanged. Types other than string and
 					// Enum are stored as null.
@@ -653,14 +653,14 @@ namespace WelreRio.SqlServer.SSIS
 
 					if (type == typeof(string))
 					{
-						obj = query;
+						value = query;
 					}
 					else if (type.IsSubclassOf(typeof(Enum)))
 					{
-						obj = Enum.Parse(type, query);
+						value = Enum.Parse(type, query);
 					}
 
-					arr[FilterIndex] = obj;
+					arr[FilterIndex] = value;
 				}
 				else
 				{
@@ -681,18 +681,18 @@ namespace WelreRio.SqlServer.SSIS
 					}
 
 					Type type = PropertyInfo.PropertyType;
-					object obj = null;
+					object value = null;
 
 					if (string.IsNullOrEmpty(query))
 						return;
 
 					if (type == typeof(string))
 					{
-						obj = query;
+						value = query;
 					}
 					else if (type.IsSubclassOf(typeof(Enum)))
 					{
-						obj = Enum.Parse(type, query);
+						value = Enum.Parse(type, query);
 					}
 					else if (type.IsArray)
 					{
@@ -718,45 +718,45 @@ namespace WelreRio.SqlServer.SSIS
 							}
 						}
 						catch { return; }
-						obj = list;
+						value = list;
 					}
 
-					PropertyInfo.SetValue(Query, obj, null);
+					PropertyInfo.SetValue(Query, value, null);
 				}
 			}
 
 			private object CreateInstance(Type type)
 			{
-				object obj = null;
+				object instance = null;
 				if (type == typeof(string))
 				{
-					obj = string.Empty;
+					instance = string.Empty;
 				}
 				else if (type.IsSubclassOf(typeof(Enum)))
 				{
 					// New enum values default to the first declared name.
-					obj = Enum.Parse(type, Enum.GetNames(type)[0]);
+					instance = Enum.Parse(type, Enum.GetNames(type)[0]);
 				}
 				else if (type.IsArray)
 				{
-					obj = type.GetConstructor(new Type[] { typeof(int) }).Invoke(new object[] { 0 });
+					instance = type.GetConstructor(new Type[] { typeof(int) }).Invoke(new object[] { 0 });
 				}
 				else if (QbxObject.IsComplexType(type))
 				{
-					obj = type.GetConstructor(new Type[] { }).Invoke(null);
+					instance = type.GetConstructor(new Type[] { }).Invoke(null);
 					PropertyInfo pi = type.GetProperty("Items");
 					if (pi != null)
 					{
 						Type itemType = pi.PropertyType.GetElementType();
-						pi.SetValue(obj, Array.CreateInstance(itemType, 0), null);
-						Connection.SetItemsChoice(obj, new string[] { });
+						pi.SetValue(instance, Array.CreateInstance(itemType, 0), null);
+						Connection.SetItemsChoice(instance, new string[] { });
 					}
 				}
 				else
 				{
 					throw new Exception("Create instance for unsupported type.");
 				}
-				return obj;
+				return instance;
 			}
 
 			private void AppendFilterToCollection(string query)
@@ -764,7 +764,7 @@ namespace WelreRio.SqlServer.SSIS
 				Type elementType = GetElementType(query);
 				if (elementType == null)
 					return;
-				object obj = CreateInstance(elementType);
+				object item = CreateInstance(elementType);
 
 				PropertyInfo piItems = Query.GetType().GetProperty("Items");
 
@@ -779,29 +779,29 @@ namespace WelreRio.SqlServer.SSIS
 					Connection.SetItemsChoice(Query, new object[] { });
 				}
 
-				ArrayList list1 = new ArrayList(collection);
-				ArrayList list2 = new ArrayList((System.Collections.ICollection)UtilsUI.GetProperty(Query, "ItemsElementName"));
+				ArrayList items = new ArrayList(collection);
+				ArrayList elementNames = new ArrayList((System.Collections.ICollection)UtilsUI.GetProperty(Query, "ItemsElementName"));
 
-				list1.Add(obj);
-				list2.Add(query);
+				items.Add(item);
+				elementNames.Add(query);
 
-				piItems.SetValue(Query, list1.ToArray(itemType), null);
-				Connection.SetItemsChoice(Query, list2.ToArray());
+				piItems.SetValue(Query, items.ToArray(itemType), null);
+				Connection.SetItemsChoice(Query, elementNames.ToArray());
 			}
 
 			private void RemoveFilterFromCollection()
 			{
 				PropertyInfo piItems = Query.GetType().GetProperty("Items");
 
-				ArrayList list1 = new ArrayList((System.Collections.ICollection)(object[])piItems.GetValue(Query, null));
-				ArrayList list2 = new ArrayList((System.Collections.ICollection)UtilsUI.GetProperty(Query, "ItemsElementName"));
+				ArrayList items = new ArrayList((System.Collections.ICollection)(object[])piItems.GetValue(Query, null));
+				ArrayList elementNames = new ArrayList((System.Collections.ICollection)UtilsUI.GetProperty(Query, "ItemsElementName"));
 
-				list1.RemoveAt(FilterIndex);
-				list2.RemoveAt(FilterIndex);
+				items.RemoveAt(FilterIndex);
+				elementNames.RemoveAt(FilterIndex);
 
 				Type itemType = piItems.PropertyType.GetElementType();
-				piItems.SetValue(Query, list1.ToArray(itemType), null);
-				Connection.SetItemsChoice(Query, list2.ToArray());
+				piItems.SetValue(Query, items.ToArray(itemType), null);
+				Connection.SetItemsChoice(Query, elementNames.ToArray());
 			}
 
 			private Type GetElementType(string filter)

@@ -323,11 +323,11 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				try
 				{
-					Rest.Configuration.ConnectionManager obj = LoadAuthenticationTemplate(template);
+					Rest.Configuration.ConnectionManager templateConfiguration = LoadAuthenticationTemplate(template);
 					// A template file is expected to hold at least one authentication; only the
 					// first one is used.
-					data = obj.Authentication[0];
-					module = MergeTemplateScriptModule(obj);
+					data = templateConfiguration.Authentication[0];
+					module = MergeTemplateScriptModule(templateConfiguration);
 				}
 				catch (Exception ex)
 				{

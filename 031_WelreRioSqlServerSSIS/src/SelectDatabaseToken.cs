@@ -51,26 +51,26 @@ namespace WelreRio.SqlServer.SSIS
 			buttonOK.Click += delegate
 			{
 				string message = string.Empty;
-				Control obj = null;
+				Control invalidControl = null;
 				// Checks run in field order, so only the first empty field is reported and
 				// focused.
 				if (string.IsNullOrEmpty(textBoxStorage.Text))
 				{
-					obj = textBoxStorage;
+					invalidControl = textBoxStorage;
 					message = Res.Connections.InvalidTokenConnectionString;
 				}
 				else if (comboBoxToken.SelectedItem == null)
 				{
-					obj = comboBoxToken;
+					invalidControl = comboBoxToken;
 					message = Res.Connections.InvalidTokenName;
 				}
-				if (obj == null)
+				if (invalidControl == null)
 				{
 					DialogResult = DialogResult.OK;
 					return;
 				}
 				MessageBox.Show(message, Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-				obj.Focus();
+				invalidControl.Focus();
 			};
 		}
 

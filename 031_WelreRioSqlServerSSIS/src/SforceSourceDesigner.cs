@@ -102,10 +102,10 @@ namespace WelreRio.SqlServer.SSIS
             // general page uses.
             SforceSource.ModeTypes modeType = SforceSource.ModeTypes.Regular;
             
-            object obj = GetProperty(metaData, SforceSource.Consts.Mode);
-            if (obj != null)
+            object modeValue = GetProperty(metaData, SforceSource.Consts.Mode);
+            if (modeValue != null)
             {
-                modeType = (SforceSource.ModeTypes)obj;
+                modeType = (SforceSource.ModeTypes)modeValue;
             }
             
             return modeType;

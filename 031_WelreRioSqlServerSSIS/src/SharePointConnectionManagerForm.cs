@@ -437,43 +437,43 @@ namespace WelreRio.SqlServer.SSIS
 
         protected override bool IsValid()
         {
-            // Exactly one branch either sets num to true or picks the control and message to
-            // report, so control is never null when num is false.
-            bool num = false;
-            string text = string.Empty;
+            // Exactly one branch either sets isValid to true or picks the control and message to
+            // report, so control is never null when isValid is false.
+            bool isValid = false;
+            string message = string.Empty;
             Control control = null;
             if (string.IsNullOrEmpty(serverHostTextBox.Text))
             {
                 control = serverHostTextBox;
-                text = Res.Connections.InvalidServerHost;
+                message = Res.Connections.InvalidServerHost;
             }
             else if (deploymentTypeComboBox.SelectedIndex == 1)
             {
                 if (!Utils.CheckEmail(serverUserTextBox.Text))
                 {
                     control = serverUserTextBox;
-                    text = Res.Connections.InvalidServerUser;
+                    message = Res.Connections.InvalidServerUser;
                 }
                 else if (string.IsNullOrEmpty(serverPasswordTextBox.Text))
                 {
                     control = serverPasswordTextBox;
-                    text = Res.Connections.InvalidServerPwd;
+                    message = Res.Connections.InvalidServerPwd;
                 }
                 else
                 {
-                    num = true;
+                    isValid = true;
                 }
             }
             else
             {
-                num = true;
+                isValid = true;
             }
-            if (!num)
+            if (!isValid)
             {
-                UtilsUI.ShowException(text);
+                UtilsUI.ShowException(message);
                 control.Focus();
             }
-            return num;
+            return isValid;
         }
 
         /// <summary>

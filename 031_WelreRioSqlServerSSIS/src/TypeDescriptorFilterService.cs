@@ -68,7 +68,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void UpdateDesigner(PipelineDesignTimeObject c, IDictionary a)
 		{
-			Type obj = null;
+			Type componentType = null;
 
 			Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSComponentMetaData100 cmp = (Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSComponentMetaData100)UtilsUI.GetProperty(c, "ComponentMetaDataInternal");
 
@@ -78,27 +78,27 @@ namespace WelreRio.SqlServer.SSIS
 			// is not retried for the same class id.
 			if (clsidTypeRepo.Contains(clsid))
 			{
-				obj = (Type)clsidTypeRepo[clsid];
+				componentType = (Type)clsidTypeRepo[clsid];
 			}
 			else if (!string.IsNullOrEmpty(clsid))
 			{
 				try 
 				{
 						// The designer type comes from a custom property of the component. A
-						// missing property or an unloadable type leaves obj null.
-						obj = Type.GetType(cmp.CustomPropertyCollection["SSISPlusTypeFullName"].Value.ToString());
+						// missing property or an unloadable type leaves componentType null.
+						componentType = Type.GetType(cmp.CustomPropertyCollection["SSISPlusTypeFullName"].Value.ToString());
 				}
 				catch (Exception)
 				{}
 				finally
 				{
-					clsidTypeRepo[clsid] = obj;
+					clsidTypeRepo[clsid] = componentType;
 				}
 			}
 
-			if (obj != null)
+			if (componentType != null)
 			{
-				UpdateDesigner(c, a, obj, typeof(IDesigner), false);
+				UpdateDesigner(c, a, componentType, typeof(IDesigner), false);
 			}
 		}
 

@@ -1093,11 +1093,11 @@ namespace WelreRio.SqlServer.SSIS
                             System.Runtime.InteropServices.Marshal.ReleaseComObject(bindCtx);
                             if (name.Equals(pROTMoniker, StringComparison.OrdinalIgnoreCase))
                             {
-                                object obj = null;
-                                hr = runningObjTable.GetObject(monikers[0], out obj);
+                                object runningObject = null;
+                                hr = runningObjTable.GetObject(monikers[0], out runningObject);
                                 if (hr == 0)
                                 {
-                                    dte = obj as DTE2;
+                                    dte = runningObject as DTE2;
                                     break;
                                 }
                             }

@@ -64,10 +64,10 @@ namespace WelreRio.SqlServer.SSIS.Common.Mappings
 					if (!string.IsNullOrWhiteSpace(item))
 					{
 						validnames.Add(item);
-						string[] array = item.Split('.');
+						string[] parts = item.Split('.');
 						TreeNodeCollection treeNodeCollection = tvwOutput.Nodes;
 						string fullPath = null;
-						foreach (string text in array)
+						foreach (string text in parts)
 						{
 							fullPath = ((fullPath == null) ? text : (fullPath + i.S.A.ha(-1439903796) + text));
 							if (!dictionary.TryGetValue(fullPath, out var value))
@@ -99,25 +99,25 @@ namespace WelreRio.SqlServer.SSIS.Common.Mappings
 		{
 			// Splits on underscores. A piece that only prefixes a node's text is joined to the
 			// next piece before matching again. Each full match selects and expands that node.
-			string[] array = item.Split('_');
+			string[] parts = item.Split('_');
 			TreeNodeCollection treeNodeCollection = tvwOutput.Nodes;
 			string fullPath = null;
-			foreach (string text in array)
+			foreach (string text in parts)
 			{
-				string text2 = ((fullPath == null) ? text : (fullPath + i.S.A.ha(-1439903788) + text));
-				foreach (TreeNode item2 in treeNodeCollection)
+				string candidate = ((fullPath == null) ? text : (fullPath + i.S.A.ha(-1439903788) + text));
+				foreach (TreeNode node in treeNodeCollection)
 				{
-					if (item2.Text == text2)
+					if (node.Text == candidate)
 					{
-						item2.Expand();
-						tvwOutput.SelectedNode = item2;
-						treeNodeCollection = item2.Nodes;
+						node.Expand();
+						tvwOutput.SelectedNode = node;
+						treeNodeCollection = node.Nodes;
 						fullPath = null;
 						break;
 					}
-					if (item2.Text.StartsWith(text2))
+					if (node.Text.StartsWith(candidate))
 					{
-						fullPath = text2;
+						fullPath = candidate;
 						break;
 					}
 				}

@@ -721,14 +721,14 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			}, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string text in array)
 			{
-				string[] array3 = text.Split(new char[]
+				string[] pair = text.Split(new char[]
 				{
 					'='
 				}, 2);
-				if (array3.Length >= 2)
+				if (pair.Length >= 2)
 				{
-					string name = array3[0];
-					string value = array3[1];
+					string name = pair[0];
+					string value = pair[1];
 					value = value.Replace(global::i.S.A.ha(-1439931342), global::i.S.A.ha(-1439897650));
 					DataGridViewRow dataGridViewRow = this.m_GetParameterRow(name) ?? this.m_CreateRow(name, value, false);
 					this.m_SetComboBoxCellValue(dataGridViewRow.Cells[1], value);
@@ -1086,9 +1086,9 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 		/// </summary>
 		private static string[] m_GetValuesFromJs(ObjectInstance editor, string valuesPropName, bool solveCallback, bool solveString, params object[] args)
 		{
-			object obj = editor[valuesPropName];
-			object obj2 = null;
-			if (obj is FunctionInstance functionInstance)
+			object valuesSource = editor[valuesPropName];
+			object values = null;
+			if (valuesSource is FunctionInstance functionInstance)
 			{
 				using (new WaitCursor())
 				{
@@ -1096,7 +1096,7 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 					{
 						if (solveCallback)
 						{
-							obj2 = functionInstance.Call(editor, args);
+							values = functionInstance.Call(editor, args);
 						}
 					}
 					catch (Exception pException)
@@ -1105,21 +1105,21 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 					}
 				}
 			}
-			else if (obj is string || obj is ArrayInstance)
+			else if (valuesSource is string || valuesSource is ArrayInstance)
 			{
 				if (solveString)
 				{
-					obj2 = obj;
+					values = valuesSource;
 				}
 			}
-			if (obj2 is string s)
+			if (values is string s)
 			{
 				return s.Split(new string[1]
 				{
 					global::i.S.A.ha(-1439920158)
 				}, StringSplitOptions.RemoveEmptyEntries);
 			}
-			if (obj2 is ArrayInstance arrayInstance)
+			if (values is ArrayInstance arrayInstance)
 			{
 				try
 				{
@@ -1563,9 +1563,9 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 		{
 			// Only a bool result from the script changes IsValid. Any other result leaves the
 			// dialog's default.
-			if (m_Editors[m_CurrentParameterName][global::i.S.A.ha(-1439868576)] is FunctionInstance functionInstance && functionInstance.Call(null, e.Value) is bool flag)
+			if (m_Editors[m_CurrentParameterName][global::i.S.A.ha(-1439868576)] is FunctionInstance functionInstance && functionInstance.Call(null, e.Value) is bool isValid)
 			{
-				e.IsValid = flag;
+				e.IsValid = isValid;
 			}
 		}
 
@@ -1622,11 +1622,11 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			}, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string text in array)
 			{
-				string[] array3 = text.Split(new string[1]
+				string[] cells = text.Split(new string[1]
 				{
 					global::i.S.A.ha(-1439931334)
 				}, StringSplitOptions.RemoveEmptyEntries);
-				dgvParameters.Rows.Insert(insertPosition, array3);
+				dgvParameters.Rows.Insert(insertPosition, cells);
 				insertPosition++;
 			}
 		}

@@ -29,10 +29,10 @@ namespace WelreRio.SqlServer.SSIS
                 return false;
             try
             {
-                var o1 = Utils.DeserializeObject<T>(s, Encoding.UTF8);
+                var edited = Utils.DeserializeObject<T>(s, Encoding.UTF8);
                 // The edited values are copied onto the caller's instance, so references held
                 // elsewhere see the change instead of getting a new object.
-                o1.CopyProperties(o);
+                edited.CopyProperties(o);
                 return true;
             }
             catch (Exception ex)

@@ -302,9 +302,9 @@ namespace WelreRio.SqlServer.SSIS
 
 				__refreshData = true;
 			}
-			catch (System.Exception ex2)
+			catch (System.Exception ex)
 			{
-				DisplayErrorMessage(ex2);
+				DisplayErrorMessage(ex);
 			}
 		}
 

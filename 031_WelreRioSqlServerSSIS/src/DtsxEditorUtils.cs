@@ -284,18 +284,18 @@ namespace WelreRio.SqlServer.SSIS
 
 		static Control GetLastLayout(Control designWindow)
 		{
-			var control1 = designWindow.GetType().GetMethod("GetLastLayout").Invoke(designWindow, null) as Control;
-			var controls = ReflectionHelper.GetField<Control>(control1.GetType(), control1, "Layout").Controls;
-			Control control2 = null;
+			var lastLayout = designWindow.GetType().GetMethod("GetLastLayout").Invoke(designWindow, null) as Control;
+			var controls = ReflectionHelper.GetField<Control>(lastLayout.GetType(), lastLayout, "Layout").Controls;
+			Control activeChild = null;
 			// The first visible child of the layout is the active one; the result is null if none
 			// is visible.
-			foreach (Control control3 in controls)
-				if (control3.Visible)
+			foreach (Control child in controls)
+				if (child.Visible)
 				{
-					control2 = control3;
+					activeChild = child;
 					break;
 				}
-			return control2;
+			return activeChild;
 		}
 
 		static void GetServices(Control designWindow, out IUndoTransactionManager undoManager, out IComponentChangeService componentChangeService)

@@ -293,11 +293,11 @@ namespace WelreRio.SqlServer.SSIS
     {
       if (value is ArrayInstance)
       {
-        ArrayInstance value2 = value as ArrayInstance;
+        ArrayInstance array = value as ArrayInstance;
         List<string> arr = new List<string>();
-        foreach (string v2 in value2.ElementValues)
+        foreach (string element in array.ElementValues)
         {
-          arr.Add(v2);
+          arr.Add(element);
         }
         m_constantValues[name] = arr.ToArray();
       }

@@ -138,16 +138,16 @@ namespace WelreRio.SqlServer.SSIS
 
 			this.MainGrid.LastRowBlank = true;
 
-			Type type1 = GetType().BaseType.BaseType;
+			Type editorBaseType = GetType().BaseType.BaseType;
 			
-			this.colLkpAvailableInputColumnName = (DataFlowColumnNameGridColumn)type1.InvokeMember(
+			this.colLkpAvailableInputColumnName = (DataFlowColumnNameGridColumn)editorBaseType.InvokeMember(
 				"colExternalColumnName",
 				BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField,
 				(Binder) null,
 				this,
 				new Object[] {});
 			
-			this.colLkpAvailableLookupColumnName = (DataFlowColumnNameGridColumn)type1.InvokeMember(
+			this.colLkpAvailableLookupColumnName = (DataFlowColumnNameGridColumn)editorBaseType.InvokeMember(
 				"colInternalColumnName",
 				BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField,
 				(Binder) null,
@@ -163,7 +163,7 @@ namespace WelreRio.SqlServer.SSIS
 				this,
 				new Object[] {});
 			
-			this.colLkpAvailableInputColumnLineageID = (DataFlowInputColumnGridColumn)type1.InvokeMember(
+			this.colLkpAvailableInputColumnLineageID = (DataFlowInputColumnGridColumn)editorBaseType.InvokeMember(
 				"colInternalColumnInputColumn",
 				BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField,
 					(Binder) null,
@@ -268,10 +268,10 @@ namespace WelreRio.SqlServer.SSIS
 			DataFlowObject[] mappedOutputRows = LoadMappedColumns(0, lkpAvailableOutputRows);
 			// bInternalLoad is set on the grandparent type while the connector lines are rebuilt.
 			// The finally block always resets it, even if adding a line throws.
-			Type type1 = this.GetType().BaseType.BaseType;
+			Type editorBaseType = this.GetType().BaseType.BaseType;
 			try
 			{
-				type1.InvokeMember(
+				editorBaseType.InvokeMember(
 					"bInternalLoad",
 					BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.SetField,
 					(Binder) null,
@@ -292,7 +292,7 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			finally
 			{
-				type1.InvokeMember(
+				editorBaseType.InvokeMember(
 					"bInternalLoad",
 					BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.SetField,
 					(Binder) null,

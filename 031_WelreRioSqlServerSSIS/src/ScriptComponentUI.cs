@@ -101,39 +101,39 @@ namespace WelreRio.SqlServer.SSIS
                 this._AddMappingPage(form);
                 this._AddInputColumnsPage(form);
 
-                DataFlowColumnPropertiesPageEx page1 = new DataFlowColumnPropertiesPageEx();
-                page1.Init(metadataWrapper, this.DesigntimeComponent, this.ServiceProvider);
-                page1.TreeView.EnableSynchronousInputID = true; // Script has one mandatory input that can be synchronous
-                page1.DtsDesignMode = this.DesignMode;
-                page1.ServiceProvider = this.ServiceProvider;
+                DataFlowColumnPropertiesPageEx columnsPage = new DataFlowColumnPropertiesPageEx();
+                columnsPage.Init(metadataWrapper, this.DesigntimeComponent, this.ServiceProvider);
+                columnsPage.TreeView.EnableSynchronousInputID = true; // Script has one mandatory input that can be synchronous
+                columnsPage.DtsDesignMode = this.DesignMode;
+                columnsPage.ServiceProvider = this.ServiceProvider;
                 
-                page1.Description = Res.ScriptComponentPlus.ColumnPropertiesPageDescription;
-                page1.AutoScaleMode = AutoScaleMode.Inherit;
-                HighDpiHelper.ReverseScale((BaseComponentForm)form, page1);
-                form.AddPage(Res.ScriptComponentPlus.InputOutputPageName, page1);
+                columnsPage.Description = Res.ScriptComponentPlus.ColumnPropertiesPageDescription;
+                columnsPage.AutoScaleMode = AutoScaleMode.Inherit;
+                HighDpiHelper.ReverseScale((BaseComponentForm)form, columnsPage);
+                form.AddPage(Res.ScriptComponentPlus.InputOutputPageName, columnsPage);
 
-                DataFlowComponentPropertiesPage page2 = new DataFlowComponentPropertiesPage();
-                page2.SelectedObject = this.GetPipelinePropertiesWrapper();
+                DataFlowComponentPropertiesPage scriptPage = new DataFlowComponentPropertiesPage();
+                scriptPage.SelectedObject = this.GetPipelinePropertiesWrapper();
                 // Register a handler for the DesignScript event to show and display the script code
                 // in the VSTA IDE.
-                page2.DesignScript += new DesignScriptEventHandler(OnDesignScript);
+                scriptPage.DesignScript += new DesignScriptEventHandler(OnDesignScript);
                 // Register a handler for the CloseScript event to close the script code window when it 
                 // is open and the user presses OK on the parent dialog box of the Script component.
-                page2.CloseScript += new CloseScriptEventHandler(this.OnCloseScript);
-                page2.AutoScaleMode = AutoScaleMode.Inherit;
-                HighDpiHelper.ReverseScale((BaseComponentForm)form, page2);
-                form.AddPage(Res.ScriptComponentPlus.ScriptPageName, page2);
+                scriptPage.CloseScript += new CloseScriptEventHandler(this.OnCloseScript);
+                scriptPage.AutoScaleMode = AutoScaleMode.Inherit;
+                HighDpiHelper.ReverseScale((BaseComponentForm)form, scriptPage);
+                form.AddPage(Res.ScriptComponentPlus.ScriptPageName, scriptPage);
 
                 DataFlowComponentConnectionsPage cPage = new DataFlowComponentConnectionsPage();
                 // The connections page shares the metadata wrapper, so its changes also pass
                 // through the linked-script guard.
                 cPage.Initialize(this.ServiceProvider, this.Connections, metadataWrapper);
 
-                page2.AutoScaleMode = AutoScaleMode.Inherit;
+                scriptPage.AutoScaleMode = AutoScaleMode.Inherit;
                 HighDpiHelper.ReverseScale((BaseComponentForm)form, cPage);
                 form.AddPage(Res.ScriptComponentPlus.ConnectionsPageName, cPage);
 
-                page2.SaveScript += delegate(object sender, EventArgs e)
+                scriptPage.SaveScript += delegate(object sender, EventArgs e)
                 {
                     try
                     {
@@ -149,14 +149,14 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     catch (Exception ex)
                     {
-                        Exception ex2 = new ApplicationException(Res.ScriptComponentPlus.CouldNotSaveVSTAProject, ex);
-                        SqlExceptionMessageBox.SetHelpContext(ex2, typeof(ScriptComponentUI).FullName, "SSIS_PROPID_SCRIPT_SAVE_SCRIPT_CODE_CLICK");
-                        this.ReportError(ex2);
+                        Exception wrapped = new ApplicationException(Res.ScriptComponentPlus.CouldNotSaveVSTAProject, ex);
+                        SqlExceptionMessageBox.SetHelpContext(wrapped, typeof(ScriptComponentUI).FullName, "SSIS_PROPID_SCRIPT_SAVE_SCRIPT_CODE_CLICK");
+                        this.ReportError(wrapped);
                     }
                 };
 
-                form.AssociateF1Keyword((Microsoft.DataTransformationServices.DataFlowUI.IDataFlowComponentPage)page1, "SSIS_HELP_SCRIPT_FLOWPROP_COLUMNS");
-                form.AssociateF1Keyword((Microsoft.DataTransformationServices.DataFlowUI.IDataFlowComponentPage)page2, "SSIS_HELP_SCRIPT_FLOWPROP_SCRIPT");
+                form.AssociateF1Keyword((Microsoft.DataTransformationServices.DataFlowUI.IDataFlowComponentPage)columnsPage, "SSIS_HELP_SCRIPT_FLOWPROP_COLUMNS");
+                form.AssociateF1Keyword((Microsoft.DataTransformationServices.DataFlowUI.IDataFlowComponentPage)scriptPage, "SSIS_HELP_SCRIPT_FLOWPROP_SCRIPT");
                 form.AssociateF1Keyword((Microsoft.DataTransformationServices.DataFlowUI.IDataFlowComponentPage)cPage, "SSIS.Pipeline.Scripting.AdvancedEditor.Connections");
 
                 ((BaseComponentForm)form).SetupDialog();
@@ -426,9 +426,9 @@ namespace WelreRio.SqlServer.SSIS
             }
             catch (Exception ex)
             {
-                Exception ex2 = new ApplicationException(Res.ScriptComponentPlus.CouldNotCloseVsaIDE, ex);
-                SqlExceptionMessageBox.SetHelpContext(ex2, typeof(ScriptComponentUI).FullName, "SSIS_PROPID_SCRIPT_CLOSE_SCRIPT_CODE_CLICK");
-                this.ReportError(ex2);
+                Exception wrapped = new ApplicationException(Res.ScriptComponentPlus.CouldNotCloseVsaIDE, ex);
+                SqlExceptionMessageBox.SetHelpContext(wrapped, typeof(ScriptComponentUI).FullName, "SSIS_PROPID_SCRIPT_CLOSE_SCRIPT_CODE_CLICK");
+                this.ReportError(wrapped);
             }
             return false;
         }
@@ -450,9 +450,9 @@ namespace WelreRio.SqlServer.SSIS
             }
             catch (Exception ex)
             {
-                Exception ex2 = new ApplicationException(Res.ScriptComponentPlus.CouldNotShowVsaIDE, ex);
-                SqlExceptionMessageBox.SetHelpContext(ex2, typeof(ScriptComponentUI).FullName, "SSIS_PROPID_SCRIPT_DESIGN_SCRIPT_CLICK");
-                this.ReportError(ex2);
+                Exception wrapped = new ApplicationException(Res.ScriptComponentPlus.CouldNotShowVsaIDE, ex);
+                SqlExceptionMessageBox.SetHelpContext(wrapped, typeof(ScriptComponentUI).FullName, "SSIS_PROPID_SCRIPT_DESIGN_SCRIPT_CLICK");
+                this.ReportError(wrapped);
             }
         }
 

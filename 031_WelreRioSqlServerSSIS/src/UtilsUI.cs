@@ -261,10 +261,10 @@ namespace WelreRio.SqlServer.SSIS
                 e = new Exception(Message);
             else
             {
-                System.Runtime.InteropServices.COMException ex2;
-                if ((ex2 = e as System.Runtime.InteropServices.COMException) != null)
+                System.Runtime.InteropServices.COMException comException;
+                if ((comException = e as System.Runtime.InteropServices.COMException) != null)
                 {
-                    string comExceptionMessage = Utils.GetCOMExceptionMessage(ex2);
+                    string comExceptionMessage = Utils.GetCOMExceptionMessage(comException);
                     // A COM error has its decoded HRESULT message joined to the caller's message,
                     // as "Msg - COM text". The original exception is kept as the inner exception.
                     if (Message != null && comExceptionMessage != null)

@@ -908,19 +908,19 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			if (m_Editors != null)
 			{
 				m_FireEditorInformationEvent(name);
-				EditorType value2 = EditorType.None;
-				// With no editor, value3 is null and value2 stays None, so m_SetEditor gets a null
+				EditorType editorType = EditorType.None;
+				// With no editor, editor is null and editorType stays None, so m_SetEditor gets a null
 				// editor object.
-				if (m_Editors.TryGetValue(name, out var value3))
+				if (m_Editors.TryGetValue(name, out var editor))
 				{
 					string s;
-					if ((s = (value3[global::i.S.A.ha(-1439868610)] as string)) != null)
+					if ((s = (editor[global::i.S.A.ha(-1439868610)] as string)) != null)
 					{
-						Enum.TryParse(s, true, out value2);
+						Enum.TryParse(s, true, out editorType);
 					}
 				}
 
-				m_SetEditor(name, dataGridViewRow, value2, value3);
+				m_SetEditor(name, dataGridViewRow, editorType, editor);
 			}
 			dataGridViewRow.Cells[0].Value = name;
 			m_SetComboBoxCellValue(dataGridViewRow.Cells[1], value);
@@ -1043,12 +1043,12 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 				if (m_AllowCellValueChangeCallback)
 				{
 					string parameter = Convert.ToString(dgvParameters.Rows[destCell.RowIndex].Cells[0].Value).Trim();
-					if (m_Editors.TryGetValue(parameter, out ObjectInstance value2))
+					if (m_Editors.TryGetValue(parameter, out ObjectInstance editor))
 					{
 						// The depends callback returns names of parameters whose values are based
 						// on this one. Each is emptied and marked to re-query its list. The
 						// recursive call can cascade further only while the edit flag is set.
-						IEnumerable<string> affectedParams = m_GetValuesFromJs(value2, global::i.S.A.ha(-1439948896), solveCallback: true, solveString: true, new object[0]);
+						IEnumerable<string> affectedParams = m_GetValuesFromJs(editor, global::i.S.A.ha(-1439948896), solveCallback: true, solveString: true, new object[0]);
 						foreach (string affectedParam in affectedParams)
 						{
 							DataGridViewRow parameterRow = m_GetParameterRow(affectedParam);
@@ -1467,17 +1467,17 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			{
 				string text = Convert.ToString(dgvParameters.Rows[e.RowIndex].Cells[e.ColumnIndex].Value).Trim();
 				DataGridViewCell dataGridViewCell = dgvParameters.Rows[e.RowIndex].Cells[1];
-				EditorType value = EditorType.None;
+				EditorType editorType = EditorType.None;
 				m_FireEditorInformationEvent(text);
-				if (m_Editors.TryGetValue(text, out var value2))
+				if (m_Editors.TryGetValue(text, out var editor))
 				{
 					string s;
-					if ((s = (value2[global::i.S.A.ha(-1439868610)] as string)) != null)
+					if ((s = (editor[global::i.S.A.ha(-1439868610)] as string)) != null)
 					{
-						Enum.TryParse(s, true, out value);
+						Enum.TryParse(s, true, out editorType);
 					}
 				}
-				m_SetEditor(text, dgvParameters.Rows[e.RowIndex], value, value2);
+				m_SetEditor(text, dgvParameters.Rows[e.RowIndex], editorType, editor);
 				dgvParameters.Rows[e.RowIndex].Cells[1].Value = dataGridViewCell.Value;
 			}
 

@@ -1019,9 +1019,7 @@ namespace WelreRio.SqlServer.SSIS
 						break;
 				}
 
-				var propertyDescriptorCollection =
-					new PropertyDescriptorCollection((PropertyDescriptor[]) ret.ToArray(typeof(PropertyDescriptor)));
-				return propertyDescriptorCollection;
+				return new PropertyDescriptorCollection((PropertyDescriptor[]) ret.ToArray(typeof(PropertyDescriptor)));
 			}
 
 			public PropertyDescriptorCollection GetProperties()
@@ -1039,8 +1037,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			public object[] GetActionTypes()
 			{
-				var aryActions = AryActions;
-				return aryActions;
+				return AryActions;
 			}
 
 			public object[] GetContentTypes()
@@ -1066,8 +1063,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			public object[] GetACLTypes()
 			{
-				var acl = AmazonS3Task.ACL;
-				return acl;
+				return AmazonS3Task.ACL;
 			}
 			#endregion
 

@@ -148,8 +148,7 @@ namespace WelreRio.SqlServer.SSIS
                     var creationName = connection.CreationName;
                     if (Array.FindIndex(a_types, delegate (string k)
                     {
-                        bool matches = k == "*" || creationName.CompareTo(k) == 0;
-                        return matches;
+                        return k == "*" || creationName.CompareTo(k) == 0;
                     }) != -1)
                         l.Add(connection.Name);
                 }

@@ -1444,9 +1444,7 @@ namespace WelreRio.SqlServer.SSIS
 			// drop-down, and returns the shared ActionTypes array.
 			public object[] GetActionTypes()
 			{
-				object[] result = ExcelView.ActionTypes;
-
-				return result;
+				return ExcelView.ActionTypes;
 			}
 
 			// The sheet list is cached until the connection changes. A failed query shows the

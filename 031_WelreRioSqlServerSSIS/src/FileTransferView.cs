@@ -975,8 +975,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// The shared static array is handed out directly, so a caller that changes an
 				// element alters the name lookup for every instance.
-				object[] rt = FileTransferView.actionNames;
-				return rt;
+				return FileTransferView.actionNames;
 			}
 
 			[System.ComponentModel.Browsable(false)]

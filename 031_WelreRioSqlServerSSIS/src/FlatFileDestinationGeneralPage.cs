@@ -392,8 +392,7 @@ namespace WelreRio.SqlServer.SSIS
 				return;
 			}
 			ConnectionManager connectionManager = GetGeneratedConnectionManager();
-			bool flag = ((IDtsConnectionService)m_connectionService).EditConnection(connectionManager);
-			if (flag)
+			if (((IDtsConnectionService)m_connectionService).EditConnection(connectionManager))
 			{
 				LoadConnections();
 				connectionComboBox.SelectedItem = connectionManager.Name;

@@ -328,8 +328,7 @@ namespace WelreRio.SqlServer.SSIS
             // The page is hidden before saving; an error during the save shows it again through
             // ShowPage.
             Visible = false;
-            var result = SavePage();
-            return result;
+            return SavePage();
         }
     }
 }

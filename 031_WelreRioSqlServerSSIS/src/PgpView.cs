@@ -1262,15 +1262,13 @@ namespace WelreRio.SqlServer.SSIS
             // drop-down.
             public object[] GetActionTypes()
             {
-                object[] types = as_actions;
-                return types;
+                return as_actions;
             }
 
             // The List attribute on EncryptionAlgorithm calls this method by name.
             public object[] GetEncryptionAlgorithms()
             {
-                object[] algs = as_encryptionAlgorithms;
-                return algs;
+                return as_encryptionAlgorithms;
             }
 
             [Browsable(false)]

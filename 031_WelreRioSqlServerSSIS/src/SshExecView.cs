@@ -301,8 +301,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			public object[] GetCommandTypes()
 			{
-				object[] commands = SshExecView.CommandStrings;
-				return commands;
+				return SshExecView.CommandStrings;
 			}
 
 			public bool ValidateDirect(string text, ref string error)

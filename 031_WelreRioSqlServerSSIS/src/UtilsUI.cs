@@ -1168,8 +1168,7 @@ namespace WelreRio.SqlServer.SSIS
 
         public static string GetErrorDispositionPageHelp()
         {
-            string pageHelp = Resources.TroubleshootingPageAddress;
-            return pageHelp;
+            return Resources.TroubleshootingPageAddress;
         }
 
 

@@ -474,8 +474,7 @@ namespace WelreRio.SqlServer.SSIS
                 xsdEditor.CreateNewVariableFunc = (resCaption) =>
                 {
                     IDtsVariableService varService = ServiceProvider.GetService(typeof(IDtsVariableService)) as IDtsVariableService;
-                    Variable var = varService.PromptAndCreateVariable(this, null, resCaption, Res.XmlDestination.NewVariableDefaultCaption, typeof(string));
-                    return var;
+                    return varService.PromptAndCreateVariable(this, null, resCaption, Res.XmlDestination.NewVariableDefaultCaption, typeof(string));
                 };
                 xsdEditor.InitializeVariablesCombo();
 

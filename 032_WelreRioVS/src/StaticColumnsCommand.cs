@@ -126,8 +126,7 @@ namespace WelreRio.VS
             objInput = Activator.CreateInstance(t, new object[] { this.ServiceProvider });
             // The helper's IsFlatFileSourceAdapter must return bool for this cast, and any
             // reflection exception leaves the status query.
-            var b = (bool)t.GetMethod("IsFlatFileSourceAdapter").Invoke(objInput, null);
-            return b;
+            return (bool)t.GetMethod("IsFlatFileSourceAdapter").Invoke(objInput, null);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace WelreRio.VS
         /// Only the visibility check assigns this, so the execute handler invokes OutputColumns on
         /// the instance made by the most recent status query.
         /// </summary>
-        private object objInput;
+        private object dtsxEditorUtilsInstance;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="OutputColumnsSfcCommand"/> class.
@@ -106,7 +106,7 @@ namespace WelreRio.VS
         /// <param name="e">Event args.</param>
         private void CmdExec(object sender, EventArgs e)
         {
-            package.DtsxEditorUtilsType.GetMethod("OutputColumns").Invoke(objInput, null);
+            package.DtsxEditorUtilsType.GetMethod("OutputColumns").Invoke(dtsxEditorUtilsInstance, null);
         }
 
         /// <summary>
@@ -115,16 +115,16 @@ namespace WelreRio.VS
         /// </summary>
         private bool IsFileSystemCtlVisible()
         {
-            var t = package.DtsxEditorUtilsType;
+            var type = package.DtsxEditorUtilsType;
 
-            if (t == null)
+            if (type == null)
             {
                 return false;
             }
 
             // The helper is built with the package as its service provider, and each status query
             // replaces the previous instance.
-            objInput = Activator.CreateInstance(t, new object[] { this.ServiceProvider });
+            dtsxEditorUtilsInstance = Activator.CreateInstance(type, new object[] { this.ServiceProvider });
             return true;
         }
     }

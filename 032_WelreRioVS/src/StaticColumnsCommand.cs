@@ -33,7 +33,7 @@ namespace WelreRio.VS
         /// Assigned only during the status query, so the execute handler runs StaticColumns on the
         /// instance that query created.
         /// </summary>
-        private object objInput;
+        private object dtsxEditorUtilsInstance;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="StaticColumnsCommand"/> class.
@@ -106,7 +106,7 @@ namespace WelreRio.VS
             // Only Yes runs the removal; Button1 (Yes) is the default, so pressing Enter confirms.
             if (DialogResult.Yes == MessageBox.Show("Warning: this action will REMOVE all columns from flat file metadata. Perform this action only when you have ONE FLAT FILE AND NO USAGE OF IT! Perform it otherwise and you risk loosing reusability. Are you sure you want to continue?", "Static columns operation", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1))
             {
-                package.DtsxEditorUtilsType.GetMethod("StaticColumns").Invoke(objInput, null);
+                package.DtsxEditorUtilsType.GetMethod("StaticColumns").Invoke(dtsxEditorUtilsInstance, null);
             }
         }
 
@@ -116,17 +116,17 @@ namespace WelreRio.VS
         /// </summary>
         private bool IsFileSystemCtlVisible()
         {
-            var t = package.DtsxEditorUtilsType;
+            var type = package.DtsxEditorUtilsType;
 
-            if (t == null)
+            if (type == null)
             {
                 return false;
             }
 
-            objInput = Activator.CreateInstance(t, new object[] { this.ServiceProvider });
+            dtsxEditorUtilsInstance = Activator.CreateInstance(type, new object[] { this.ServiceProvider });
             // The helper's IsFlatFileSourceAdapter must return bool for this cast, and any
             // reflection exception leaves the status query.
-            return (bool)t.GetMethod("IsFlatFileSourceAdapter").Invoke(objInput, null);
+            return (bool)type.GetMethod("IsFlatFileSourceAdapter").Invoke(dtsxEditorUtilsInstance, null);
         }
     }
 }

@@ -62,7 +62,7 @@ namespace WelreRio.VS
         private Timer timer;
         private DateTime start;
         /// <summary>
-        /// LogHierarchy sets this when a walk meets a "dtproj" item; CheckWindowsAync clears it
+        /// LogHierarchy sets this when a walk meets a "dtproj" item; CheckWindows clears it
         /// before each walk.
         /// </summary>
         private bool isChecked;
@@ -102,17 +102,17 @@ namespace WelreRio.VS
             // polling starts anyway.
             try
             {
-                CheckWindowsAync();
+                CheckWindows();
             }
-            catch (Exception t)
+            catch (Exception ex)
             {
-                LogMessage($"error: {t}");
+                LogMessage($"error: {ex}");
             }
 
             LogMessage("StartTimer");
             start = DateTime.Now;
             // Elapsed runs on a thread-pool thread every 1000 ms, so a slow tick can overlap the
-            // next; the lock in CheckWindowsAync serializes them.
+            // next; the lock in CheckWindows serializes them.
             timer = new Timer(1000);
             timer.AutoReset = true;
             timer.Enabled = true;
@@ -364,7 +364,7 @@ namespace WelreRio.VS
         /// Runs on the caller's thread; it returns true only when the active window's toolbox was
         /// set up on this call and the walk found a "dtproj" item.
         /// </summary>
-        private bool CheckWindowsAync()
+        private bool CheckWindows()
         {
             var loaded = false;
 
@@ -407,7 +407,7 @@ namespace WelreRio.VS
 
                 // A second ShutdownTimer after a timeout does nothing, because the field is
                 // already null.
-                if (CheckWindowsAync())
+                if (CheckWindows())
                 {
                     LogMessage($"Shutdown by success: {DateTime.Now}");
                     ShutdownTimer();
@@ -415,10 +415,10 @@ namespace WelreRio.VS
 
                 LogMessage($"Next cycle: {DateTime.Now}");
             }
-            catch (Exception t)
+            catch (Exception ex)
             {
                 // A failed tick is only logged; the timer keeps running until timeout or success.
-                LogMessage($"Cycle failed: {t}");
+                LogMessage($"Cycle failed: {ex}");
             }
         }
 

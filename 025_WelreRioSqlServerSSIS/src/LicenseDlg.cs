@@ -68,10 +68,10 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Load event handler
+        /// Shown event handler
         /// Sets defaults, initilizes tooltip and other preparations
         /// </summary>
-        private void Form1_Load(object sender, EventArgs e)
+        private void LicenseDlg_Shown(object sender, EventArgs e)
         {
             // Shrink the font by the screen's DPI so text keeps its designed size; AutoScaleMode
             // is None, so nothing else compensates. At 96 DPI the size is unchanged, at 144 DPI
@@ -917,7 +917,7 @@ namespace WelreRio.SqlServer.SSIS
             Name = "LicenseDlg";
             StartPosition = FormStartPosition.CenterScreen;
             Text = "License";
-            Shown += Form1_Load;
+            Shown += LicenseDlg_Shown;
             _panelLicense.ResumeLayout(false);
             _panelLicense.PerformLayout();
             _panelPaidLicense.ResumeLayout(false);

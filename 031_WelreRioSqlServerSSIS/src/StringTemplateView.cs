@@ -291,20 +291,20 @@ namespace WelreRio.SqlServer.SSIS
             private TaskHost th;
             private IDtsConnectionService cs;
             private IDtsVariableService vs;
-            private VelocimacroProxy vmp;
-            private DualHashtable eh;
-            private string n;
-            private string d;
-            private bool isf;
-            private string t;
-            private string tf;
-            private string mn;
-            private Dictionary<string, string> td;
-            private bool rn;
-            private string r = string.Empty;
-            private bool irv;
-            private string i = string.Empty;
-            private string rv = string.Empty;
+            private VelocimacroProxy cachedMacro;
+            private DualHashtable encodings;
+            private string name;
+            private string description;
+            private bool isTemplateFile;
+            private string template;
+            private string templateFormat;
+            private string macroName;
+            private Dictionary<string, string> testData;
+            private bool removeNewline;
+            private string result = string.Empty;
+            private bool isResultVariable;
+            private string inputEncoding = string.Empty;
+            private string resultEncoding = string.Empty;
 
             /// <summary>
             /// serviceProvider is cast straight to the connection service. An object of the wrong
@@ -326,7 +326,7 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     throw new ArgumentNullException(string.Format(Res.Common.CantAccess, ha(-1439906858)));
                 }
-                eh = UtilsUI.LoadEncodings();
+                encodings = UtilsUI.LoadEncodings();
             }
 
             ~StringTemplateNode()
@@ -349,7 +349,7 @@ namespace WelreRio.SqlServer.SSIS
                 // The task stores encoding names, but the grid lists the keys of the encoding
                 // table. The stored name is upper-cased and mapped back to its key. A name missing
                 // from the table gives a null key.
-                InputEncoding = (string)eh.ValueToKey[tt.InputEncoding.ToUpper()];
+                InputEncoding = (string)encodings.ValueToKey[tt.InputEncoding.ToUpper()];
                 IsTemplateFile = tt.IsTemplateFile;
                 Template = tt.Template;
                 TemplateFormat = tt.TemplateFormat;
@@ -357,7 +357,7 @@ namespace WelreRio.SqlServer.SSIS
                 RemoveNewline = tt.RemoveNewline;
                 IsResultVariable = tt.IsResultVariable;
                 Result = tt.Result;
-                ResultEncoding = (string)eh.ValueToKey[tt.ResultEncoding.ToUpper()];
+                ResultEncoding = (string)encodings.ValueToKey[tt.ResultEncoding.ToUpper()];
                 // The Template setter has already built the parameters with default values. Here
                 // they are rebuilt from the values saved in the package variables. If that throws,
                 // the defaults stay in place.
@@ -383,7 +383,7 @@ namespace WelreRio.SqlServer.SSIS
                 // Turns the grid's encoding key back into the encoding name the task stores; a
                 // stored name that is not listed has no key and stays as it is.
                 if (InputEncoding != null)
-                    tt.InputEncoding = (string)eh[InputEncoding];
+                    tt.InputEncoding = (string)encodings[InputEncoding];
                 tt.IsTemplateFile = IsTemplateFile;
                 tt.Template = Template;
                 tt.TemplateFormat = TemplateFormat;
@@ -392,7 +392,7 @@ namespace WelreRio.SqlServer.SSIS
                 tt.IsResultVariable = IsResultVariable;
                 tt.Result = Result;
                 if (ResultEncoding != null)
-                    tt.ResultEncoding = (string)eh[ResultEncoding];
+                    tt.ResultEncoding = (string)encodings[ResultEncoding];
                 // Each parameter is saved as its string form under its argument name. Parameters
                 // dropped from the current macro are not written.
                 var vars = new Hashtable();
@@ -578,11 +578,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return n;
+                    return name;
                 }
                 set
                 {
-                    n = value;
+                    name = value;
                 }
             }
 
@@ -592,11 +592,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return d;
+                    return description;
                 }
                 set
                 {
-                    d = value;
+                    description = value;
                 }
             }
 
@@ -611,13 +611,13 @@ namespace WelreRio.SqlServer.SSIS
                 // Template setter, which also resets the parameters.
                 get
                 {
-                    return isf;
+                    return isTemplateFile;
                 }
                 set
                 {
-                    if (isf != value)
+                    if (isTemplateFile != value)
                     {
-                        isf = value;
+                        isTemplateFile = value;
                         Template = string.Empty;
                     }
                 }
@@ -631,7 +631,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return t;
+                    return template;
                 }
                 // Any change drops the cached macro and rebuilds the parameters from the new
                 // template. Values already entered are kept for arguments whose names still exist.
@@ -639,10 +639,10 @@ namespace WelreRio.SqlServer.SSIS
                 // break the grid edit.
                 set
                 {
-                    if (t != value)
+                    if (template != value)
                     {
-                        t = value;
-                        vmp = null;
+                        template = value;
+                        cachedMacro = null;
                         try
                         {
                             parameters = loadParameters(parameters);
@@ -679,11 +679,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return tf;
+                    return templateFormat;
                 }
                 set
                 {
-                    tf = value;
+                    templateFormat = value;
                 }
             }
 
@@ -692,11 +692,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return mn;
+                    return macroName;
                 }
                 set
                 {
-                    mn = value;
+                    macroName = value;
                 }
             }
 
@@ -705,11 +705,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return td;
+                    return testData;
                 }
                 set
                 {
-                    td = value;
+                    testData = value;
                 }
             }
 
@@ -718,11 +718,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return rn;
+                    return removeNewline;
                 }
                 set
                 {
-                    rn = value;
+                    removeNewline = value;
                 }
             }
 
@@ -734,15 +734,15 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return irv;
+                    return isResultVariable;
                 }
                 set
                 {
                     // Clearing on a switch stops a file connection name being taken as a variable
                     // name, or the other way round.
-                    if (irv != value)
+                    if (isResultVariable != value)
                     {
-                        irv = value;
+                        isResultVariable = value;
                         Result = string.Empty;
                     }
                 }
@@ -758,11 +758,11 @@ namespace WelreRio.SqlServer.SSIS
                 // editor the grid shows.
                 get
                 {
-                    return r;
+                    return result;
                 }
                 set
                 {
-                    r = value;
+                    result = value;
                 }
             }
 
@@ -774,11 +774,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return r;
+                    return result;
                 }
                 set
                 {
-                    r = value;
+                    result = value;
                 }
             }
 
@@ -791,11 +791,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return i;
+                    return inputEncoding;
                 }
                 set
                 {
-                    i = value;
+                    inputEncoding = value;
                 }
             }
 
@@ -808,11 +808,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return rv;
+                    return resultEncoding;
                 }
                 set
                 {
-                    rv = value;
+                    resultEncoding = value;
                 }
             }
 
@@ -821,7 +821,7 @@ namespace WelreRio.SqlServer.SSIS
             /// </summary>
             public object[] GetEncodings()
             {
-                var ed = eh.OrderedList;
+                var ed = encodings.OrderedList;
                 ed.Sort();
                 return ed.ToArray();
             }
@@ -833,7 +833,7 @@ namespace WelreRio.SqlServer.SSIS
             /// </summary>
             private VelocimacroProxy getMacro()
             {
-                if (vmp == null && !string.IsNullOrEmpty(Template))
+                if (cachedMacro == null && !string.IsNullOrEmpty(Template))
                 {
                     var template = Template;
                     // In file mode, Template holds a connection name. It is resolved to a path,
@@ -841,15 +841,15 @@ namespace WelreRio.SqlServer.SSIS
                     if (IsTemplateFile)
                     {
                         var fn = getFile(template);
-                        template = File.ReadAllText(fn, Encoding.GetEncoding((string)eh[InputEncoding]));
+                        template = File.ReadAllText(fn, Encoding.GetEncoding((string)encodings[InputEncoding]));
                     }
                     var t = ((TemplateTask)th.InnerObject).GetTemplate(template);
                     // The macro is looked up by MacroName in the namespace of the parsed template.
                     // If no macro of that name exists, the cast receives null and the parameter
                     // list stays empty.
-                    vmp = (VelocimacroProxy)RuntimeSingleton.GetVelocimacro(mn, (t.Name));
+                    cachedMacro = (VelocimacroProxy)RuntimeSingleton.GetVelocimacro(macroName, (t.Name));
                 }
-                return vmp;
+                return cachedMacro;
             }
 
             /// <summary>

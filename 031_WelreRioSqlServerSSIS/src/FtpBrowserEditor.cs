@@ -25,8 +25,8 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			if (context != null && context.Instance != null && provider != null)
 			{
-				var iWindowsFormsEditorService = (IWindowsFormsEditorService) provider.GetService(typeof (IWindowsFormsEditorService));
-				if (iWindowsFormsEditorService == null)
+				var editorService = (IWindowsFormsEditorService) provider.GetService(typeof (IWindowsFormsEditorService));
+				if (editorService == null)
 				{
 					return value;
 				}
@@ -65,7 +65,7 @@ namespace WelreRio.SqlServer.SSIS
 					using (var folderBrowser = new FtpBrowse(ftpClient, ftpBrowseMode, warnNonRealFtp))
 					{
 						folderBrowser.SetSelectedDirectory(Convert.ToString(value));
-						if (iWindowsFormsEditorService.ShowDialog(folderBrowser) == System.Windows.Forms.DialogResult.OK)
+						if (editorService.ShowDialog(folderBrowser) == System.Windows.Forms.DialogResult.OK)
 						{
 							value = folderBrowser.SelectedLocation;
 						}

@@ -76,12 +76,12 @@ namespace WelreRio.SqlServer.SSIS
         [TypeConverter(typeof(DestinationConverter))]
         private sealed class DestinationParameter : Parameter, ISelectionNode
         {
-            private Parameter tbp;
+            private Parameter parameter;
             private TaskHost th;
 
             public DestinationParameter(Parameter p)
             {
-                tbp = p;
+                parameter = p;
             }
 
             [Browsable(false)]
@@ -106,11 +106,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return tbp.SourceType;
+                    return parameter.SourceType;
                 }
                 set
                 {
-                    tbp.SourceType = value;
+                    parameter.SourceType = value;
                 }
             }
 
@@ -118,11 +118,11 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return tbp.Selection;
+                    return parameter.Selection;
                 }
                 set
                 {
-                    tbp.Selection = value;
+                    parameter.Selection = value;
                 }
             }
 
@@ -199,21 +199,21 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private sealed class ParameterPropertyDescriptor : PropertyDescriptor
         {
-            private Parameter vbp;
-            private PropertyInfo pi;
-            private Type pt;
+            private Parameter parameter;
+            private PropertyInfo property;
+            private Type propertyType;
 
             public ParameterPropertyDescriptor(Parameter p, string name, string displayName, params Attribute[] attrs)
                 : base(displayName, attrs)
             {
-                vbp = p;
-                pt = vbp.GetType();
+                parameter = p;
+                propertyType = parameter.GetType();
                 // With no property name, the row's type is the parameter's runtime type. A
                 // destination wrapper therefore picks up its TypeConverter.
                 if (name != null)
                 {
-                    pi = vbp.GetType().GetProperty(name);
-                    pt = pi.PropertyType;
+                    property = parameter.GetType().GetProperty(name);
+                    propertyType = property.PropertyType;
                 }
             }
 
@@ -226,17 +226,17 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return vbp.GetType();
+                    return parameter.GetType();
                 }
             }
 
             public override object GetValue(object component)
             {
-                if (pi == null)
+                if (property == null)
                 {
-                    return vbp;
+                    return parameter;
                 }
-                return pi.GetValue(vbp, null);
+                return property.GetValue(parameter, null);
             }
 
             public override bool IsReadOnly
@@ -251,7 +251,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 get
                 {
-                    return pt;
+                    return propertyType;
                 }
             }
 
@@ -264,9 +264,9 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // A row for the whole parameter has no property to set, so writes to it are
                 // ignored.
-                if (pi != null)
+                if (property != null)
                 {
-                    pi.SetValue(vbp, value, null);
+                    property.SetValue(parameter, value, null);
                 }
             }
 
@@ -398,8 +398,8 @@ namespace WelreRio.SqlServer.SSIS
                 var vars = new Hashtable();
                 foreach (DictionaryEntry p in parameters)
                 {
-                    var tbp = (Parameter)p.Value;
-                    vars[p.Key] = tbp.ToString();
+                    var parameter = (Parameter)p.Value;
+                    vars[p.Key] = parameter.ToString();
                 }
                 UtilsUI.StorePropsToVars(Host, vars);
             }
@@ -503,17 +503,17 @@ namespace WelreRio.SqlServer.SSIS
                 foreach (DictionaryEntry p in parameters)
                 {
                     var name = (string)p.Key;
-                    var tbp = (Parameter)p.Value;
+                    var parameter = (Parameter)p.Value;
                     // Destination parameters are wrapped on every call, so the grid can show
                     // Connection and Component as child rows. The wrapper reads and writes through
                     // to the stored Parameter, so no edit is lost when it is thrown away.
-                    if (tbp.SourceType == SourceTypes.Destination)
+                    if (parameter.SourceType == SourceTypes.Destination)
                     {
-                        tbp = new DestinationParameter(tbp) { Host = th };
+                        parameter = new DestinationParameter(parameter) { Host = th };
                     }
 
                     PropertyDescriptor pd = null;
-                    pd = new ParameterPropertyDescriptor(tbp, ha(-1439901255), string.Format(Res.Template.ParamType_1P, name),
+                    pd = new ParameterPropertyDescriptor(parameter, ha(-1439901255), string.Format(Res.Template.ParamType_1P, name),
                         new CategoryAttribute(Res.Template.ParametersCategory),
                         new DescriptionAttribute(Res.Template.ParamTypeDescription),
                         new NonEssentialAttribute(),
@@ -521,24 +521,24 @@ namespace WelreRio.SqlServer.SSIS
                     );
                     props.Add(pd);
 
-                    switch (tbp.SourceType)
+                    switch (parameter.SourceType)
                     {
                         case SourceTypes.DirectInput:
-                            pd = new ParameterPropertyDescriptor(tbp, ha(-1439871858), string.Format(Res.Template.ParamDirect_1P, name),
+                            pd = new ParameterPropertyDescriptor(parameter, ha(-1439871858), string.Format(Res.Template.ParamDirect_1P, name),
                                 new CategoryAttribute(Res.Template.ParametersCategory),
                                 new DescriptionAttribute(Res.Template.ParamDirectDescription),
                                 new TextDialogAttribute(Res.Template.ParamDirectDescription),
                                 new EditorAttribute(typeof(TextDialogEditor), typeof(UITypeEditor)));
                             break;
                         case SourceTypes.FileConnection:
-                            pd = new ParameterPropertyDescriptor(tbp, ha(-1439871858), string.Format(Res.Template.ParamFile_1P, name),
+                            pd = new ParameterPropertyDescriptor(parameter, ha(-1439871858), string.Format(Res.Template.ParamFile_1P, name),
                                 new CategoryAttribute(Res.Template.ParametersCategory),
                                 new DescriptionAttribute(Res.Template.ParamFileDescription),
                                 new ConnectionAttribute(ha(-1439871842)),
                                 new TypeConverterAttribute(typeof(ConnectionEditor)));
                             break;
                         case SourceTypes.Variable:
-                            pd = new ParameterPropertyDescriptor(tbp, ha(-1439871858), string.Format(Res.Template.ParamVar_1P, name),
+                            pd = new ParameterPropertyDescriptor(parameter, ha(-1439871858), string.Format(Res.Template.ParamVar_1P, name),
                                 new CategoryAttribute(Res.Template.ParametersCategory),
                                 new DescriptionAttribute(Res.Template.ParamVarDescription),
                                 new VariableAttribute(true),
@@ -547,7 +547,7 @@ namespace WelreRio.SqlServer.SSIS
                         case SourceTypes.Destination:
                             // A null property name makes the descriptor return the wrapper itself
                             // as the value. DestinationConverter then makes the row expandable.
-                            pd = new ParameterPropertyDescriptor(tbp, null, string.Format(Res.Template.ParamDest_1P, name),
+                            pd = new ParameterPropertyDescriptor(parameter, null, string.Format(Res.Template.ParamDest_1P, name),
                                 new CategoryAttribute(Res.Template.ParametersCategory),
                                 new DescriptionAttribute(Res.Template.ParamDestDescription));
                             break;
@@ -984,13 +984,13 @@ namespace WelreRio.SqlServer.SSIS
             foreach (DictionaryEntry p in root.Parameters)
             {
                 var name = (string)p.Key;
-                var tbp = (Parameter)p.Value;
+                var parameter = (Parameter)p.Value;
                 // Every parameter needs a selection, whatever its source type. The message uses
                 // the same row label the grid shows for that source.
-                if (string.IsNullOrEmpty(tbp.Selection))
+                if (string.IsNullOrEmpty(parameter.Selection))
                 {
                     string s = null;
-                    switch (tbp.SourceType)
+                    switch (parameter.SourceType)
                     {
                         case SourceTypes.DirectInput:
                             s = Res.Template.ParamDirect_1P;

@@ -1493,7 +1493,7 @@ namespace WelreRio.SqlServer.SSIS
 		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message m, Keys key)
 		{
 			// if editing control and SHIFT+TAB
-			if ((m.Msg == 0x100 || m.Msg == 0x104) && key == (Keys.Shift | Keys.Tab) && ActiveControl is IDataGridViewEditingControl)
+			if ((m.Msg == Win32.WM_KEYDOWN || m.Msg == Win32.WM_SYSKEYDOWN) && key == (Keys.Shift | Keys.Tab) && ActiveControl is IDataGridViewEditingControl)
 			{
 				DataGridViewCell cell = dgvCustomConfigParams.CurrentCell;
 				if (cell != null)

@@ -136,7 +136,7 @@ namespace WelreRio.SqlServer.SSIS
 
             if (listAttribute.List != null)
             {
-                returnObject = (object[])listAttribute.List;
+                returnObject = listAttribute.List;
             }
             else
             {

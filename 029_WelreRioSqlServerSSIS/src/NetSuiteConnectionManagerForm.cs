@@ -118,7 +118,7 @@ namespace WelreRio.SqlServer.SSIS
                     // A separate connection is built from the connection manager for the test
                     // only.
                     var independentConnection =
-                        new WelreRio.NetSuite.Connection((NetSuiteConnectionManager)m_connection.ConnectionManager, null);
+                        new WelreRio.NetSuite.Connection(m_connection.ConnectionManager, null);
 
                     independentConnection.Connect();
                 });

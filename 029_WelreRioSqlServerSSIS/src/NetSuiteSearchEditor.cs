@@ -76,7 +76,7 @@ namespace WelreRio.SqlServer.SSIS
                         RuntimeConnectionCollection[0];
 
                     ConnectionManager connectionManager =
-                        (ConnectionManager)((IDtsConnectionService)node.DesignerHost.GetService(
+                        ((IDtsConnectionService)node.DesignerHost.GetService(
                             typeof(IDtsConnectionService))).GetConnections()[cm.ConnectionManagerID];
 
                     IConnection pipelineConnection =

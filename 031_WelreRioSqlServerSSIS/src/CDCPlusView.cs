@@ -767,7 +767,7 @@ namespace WelreRio.SqlServer.SSIS
 
       public object[] GetConnectionTypes()
       {
-        return (object[])ConnectionTypeList;
+        return ConnectionTypeList;
       }
 
       #endregion

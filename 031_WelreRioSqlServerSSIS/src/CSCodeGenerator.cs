@@ -59,10 +59,10 @@ namespace WelreRio.SqlServer.SSIS
             AddSnippet(@"[System.CLSCompliant(false)]");
 
             // Inputs
-            IDTSInputCollection100 inputs = ((IDTSComponentMetaData100)ComponentMetaData).InputCollection;
+            IDTSInputCollection100 inputs = ComponentMetaData.InputCollection;
             // Outputs are read here because synchronous outputs share the input's buffer, so their
             // columns get emitted inside each input's row loop.
-            IDTSOutputCollection100 outputs = ((IDTSComponentMetaData100)ComponentMetaData).OutputCollection;
+            IDTSOutputCollection100 outputs = ComponentMetaData.OutputCollection;
             foreach(IDTSInput100 input in inputs)
             {
                 //symbol name should be the same
@@ -335,11 +335,11 @@ namespace WelreRio.SqlServer.SSIS
         #region By design methods and variables.
 ");
 
-            IDTSInputCollection100 inputs = ((IDTSComponentMetaData100)ComponentMetaData).InputCollection;
+            IDTSInputCollection100 inputs = ComponentMetaData.InputCollection;
             // Whether there are inputs and whether there are asynchronous outputs decide which
             // fields and overrides are emitted below.
             bool hasInputs = inputs.Count != 0;
-            IDTSOutputCollection100 outputs = ((IDTSComponentMetaData100)ComponentMetaData).OutputCollection;
+            IDTSOutputCollection100 outputs = ComponentMetaData.OutputCollection;
             bool hasAsyncOutput = false;
             foreach(IDTSOutput100 output in outputs)
             {
@@ -630,7 +630,7 @@ namespace WelreRio.SqlServer.SSIS
             AddSnippet(
 @"        #region Connection helpers
 ");
-            foreach (IDTSRuntimeConnection100 connection in ((IDTSComponentMetaData100)ComponentMetaData).RuntimeConnectionCollection)
+            foreach (IDTSRuntimeConnection100 connection in ComponentMetaData.RuntimeConnectionCollection)
             {
                 string connectionSymbol = MakeSymbolName(connection.Name);
                 string connectionEscaped = MakeEscapedName(connection.Name);

@@ -144,7 +144,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 foreach (var it in a_connections)
                 {
-                    var connection = (ConnectionManager)it;
+                    var connection = it;
                     var creationName = connection.CreationName;
                     if (Array.FindIndex(a_types, delegate (string k)
                     {

@@ -14,7 +14,7 @@ namespace WelreRio.SqlServer.SSIS
 
         public override GridCell GetDefaultCell()
         {
-            return new GridCell((int)GridColumnType.Hyperlink, string.Empty);
+            return new GridCell(GridColumnType.Hyperlink, string.Empty);
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace WelreRio.SqlServer.SSIS
             {
                 WidthType = GridColumnWidthType.InPixels,
                 ColumnWidth = ColumnWidth,
-                ColumnType = (int)GridColumnType.Hyperlink,
+                ColumnType = GridColumnType.Hyperlink,
                 IsUserResizable = false
             });
         }
@@ -35,7 +35,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Rows whose data object has no Tag show an empty link cell, so only tagged rows offer
             // clickable text.
-            var gridCell = new GridCell((int)GridColumnType.Hyperlink, columnData.Tag == null ? string.Empty : LinkText);
+            var gridCell = new GridCell(GridColumnType.Hyperlink, columnData.Tag == null ? string.Empty : LinkText);
             // The row's data object rides on the cell so a click handler can recover it.
             gridCell.Tag = columnData;
             ((DlgGridControl)HostGrid).SetCellInfo(rowIndex, ColumnIndex, gridCell);

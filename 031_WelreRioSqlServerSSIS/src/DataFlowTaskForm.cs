@@ -117,7 +117,7 @@ namespace WelreRio.SqlServer.SSIS
                 // Both views commit only after both validated, so a failed check leaves the task
                 // unchanged.
                 m_parametersView.OnCommit(TaskHost);
-                m_dynamicView.OnCommit((object)TaskHost);
+                m_dynamicView.OnCommit(TaskHost);
 
                 base.OnOK(sender, e);
             }
@@ -132,7 +132,7 @@ namespace WelreRio.SqlServer.SSIS
             // to OK; an exception while setting them is shown but does not reopen the dialog.
             if (DialogResult == DialogResult.OK)
             {
-                Microsoft.SqlServer.Dts.Runtime.TaskHost taskHost = (Microsoft.SqlServer.Dts.Runtime.TaskHost)(object)TaskHost;
+                Microsoft.SqlServer.Dts.Runtime.TaskHost taskHost = (Microsoft.SqlServer.Dts.Runtime.TaskHost)TaskHost;
                 GeneralView generalView = (GeneralView)(object)DTSTaskUIHost.GetView(m_generalNode);
                 try
                 {
@@ -158,7 +158,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private DataFlowTaskPlus GetDataFlow()
         {
-            return (DataFlowTaskPlus)((Microsoft.SqlServer.Dts.Runtime.TaskHost)(object)TaskHost).InnerObject;
+            return (DataFlowTaskPlus)((Microsoft.SqlServer.Dts.Runtime.TaskHost)TaskHost).InnerObject;
         }
 
         #region GUI
@@ -191,7 +191,7 @@ namespace WelreRio.SqlServer.SSIS
         private void SetupUI()
         {
             GeneralView generalView = new GeneralView();
-            Microsoft.SqlServer.Dts.Runtime.TaskHost taskHost = (Microsoft.SqlServer.Dts.Runtime.TaskHost)(object)TaskHost;
+            Microsoft.SqlServer.Dts.Runtime.TaskHost taskHost = (Microsoft.SqlServer.Dts.Runtime.TaskHost)TaskHost;
             generalView.Config.ShowDatabase = false;
             generalView.Config.Name = taskHost.Name;
             generalView.Config.Description = taskHost.Description;
@@ -313,7 +313,7 @@ namespace WelreRio.SqlServer.SSIS
             m_parametersView.Size = new Size(baseParent.Width, baseParent.Height);
             m_parametersView.TabIndex = tabPageBase.TabIndex + 1;
             m_parametersView.PropertyGridDataSourceChanged += new ParametersView.PropertyGridDataSourceChangedHandler(parametersView_PropertyGridDataSourceChanged);
-            m_parametersView.OnInitialize(DTSTaskUIHost, null, (object)TaskHost, m_conSvc);
+            m_parametersView.OnInitialize(DTSTaskUIHost, null, TaskHost, m_conSvc);
             m_parametersView.OnSelection();
 
             m_dynamicView.Dock = DockStyle.Fill;
@@ -321,7 +321,7 @@ namespace WelreRio.SqlServer.SSIS
             m_dynamicView.Name = "dynamicView";
             m_dynamicView.Size = new Size(baseParent.Width, baseParent.Height);
             m_dynamicView.TabIndex = m_parametersView.TabIndex + 1;
-            m_dynamicView.OnInitialize(DTSTaskUIHost, null, (object)TaskHost, m_conSvc);
+            m_dynamicView.OnInitialize(DTSTaskUIHost, null, TaskHost, m_conSvc);
 
             // The designer's original upper panel is moved into the Script tab, so it shows inside
             // the tab control instead of beside it.
@@ -493,7 +493,7 @@ namespace WelreRio.SqlServer.SSIS
             buttonOpenDataFlow.Click += new EventHandler(delegate (object sender, EventArgs e)
             {
                 DtsxEditorUtils dtsxEditorUtils = new DtsxEditorUtils(m_sp);
-                dtsxEditorUtils.SelectDataFlowTask((Microsoft.SqlServer.Dts.Runtime.TaskHost)(object)TaskHost);
+                dtsxEditorUtils.SelectDataFlowTask((Microsoft.SqlServer.Dts.Runtime.TaskHost)TaskHost);
 
                 // After the designer moves to the data flow the dialog closes through OnCancel,
                 // which restores the backed-up script.
@@ -586,7 +586,7 @@ namespace WelreRio.SqlServer.SSIS
         private void RelinkDataFlow(IXMLDOMElement xmlReader)
         {
             DataFlowTaskPlus dataFlow = GetDataFlow();
-            Microsoft.SqlServer.Dts.Runtime.TaskHost taskHost = (Microsoft.SqlServer.Dts.Runtime.TaskHost)(object)TaskHost;
+            Microsoft.SqlServer.Dts.Runtime.TaskHost taskHost = (Microsoft.SqlServer.Dts.Runtime.TaskHost)TaskHost;
             IDesignerHost host = (IDesignerHost)taskHost.Site.GetService(typeof(IDesignerHost));
             IDesignerSerializationManager m_desSerMan = (IDesignerSerializationManager)host.GetService(typeof(IDesignerSerializationManager));
             DtsBaseDesigner designer = (DtsBaseDesigner)(object)host.GetDesigner(taskHost);
@@ -612,7 +612,7 @@ namespace WelreRio.SqlServer.SSIS
             // remove old tasks
             for (int i = host.Container.Components.Count - 1; i >= 0; i--)
             {
-                IComponent component = (IComponent)host.Container.Components[i];
+                IComponent component = host.Container.Components[i];
                 Type type = component.GetType();
 
                 // Both the type found by name and the compiled PipelinePath type are compared, so

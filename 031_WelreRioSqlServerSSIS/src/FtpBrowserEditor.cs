@@ -52,7 +52,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					// Acquiring with a null transaction; a missing connection name throws and is
 					// reported by the catch below.
-					object conn = ((ConnectionManager) connections[connection]).AcquireConnection(null);
+					object conn = connections[connection].AcquireConnection(null);
 					if (conn == null)
 					{
 						UtilsUI.ShowException(Res.FileTransferUI.DTS_E_CANNOT_ACQUIRE_CONNECTION);

@@ -42,7 +42,7 @@ namespace WelreRio.SqlServer.SSIS
             // Component must be assigned before this runs.
             parametersStorage = new JavaScriptParametersComponentStorage(
                 ComponentStorage.JavaScriptCode,
-                (SerializableDictionary<string, object>)ComponentStorage.ParametersValues,
+                ComponentStorage.ParametersValues,
                 null, 
                 connectionService.GetConnections(),
                 Component,
@@ -146,7 +146,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Persists a copy of the current parameter values, serialized, into the component's
             // ParametersValuesProperty custom property.
-            PipelineUtils.GetComponentProperty(Component.ComponentMetaData, "ParametersValuesProperty").Value = Utils.SerializeObject(new SerializableDictionary<string, object>((SerializableDictionary<string, object>)ComponentStorage.ParametersValues),null);
+            PipelineUtils.GetComponentProperty(Component.ComponentMetaData, "ParametersValuesProperty").Value = Utils.SerializeObject(new SerializableDictionary<string, object>(ComponentStorage.ParametersValues),null);
         }
 
         #region Fields

@@ -140,7 +140,7 @@ namespace WelreRio.SqlServer.SSIS
 				// Load properties from ui.
 				try
 				{
-					TaskHost th = (TaskHost)(object)this.TaskHost;
+					TaskHost th = (TaskHost)this.TaskHost;
 					th.Name = gv.Config.Name;
 					// Trim is skipped on a null name, so a null name is stored as null.
 					if (th.Name != null)
@@ -259,7 +259,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private JavaScriptTask GetTask()
 		{
-			return ((TaskHost)(object)TaskHost).InnerObject as JavaScriptTask;
+			return ((TaskHost)TaskHost).InnerObject as JavaScriptTask;
 		}
 
 		private void CreateEditor()
@@ -298,7 +298,7 @@ namespace WelreRio.SqlServer.SSIS
 			// Create views.
 			DTSTaskUIHost.AddView(Res.JavaScript.ScriptTab, m_view, null);
 			GeneralView gv = new GeneralView();
-			TaskHost th = (TaskHost)(object)this.TaskHost;
+			TaskHost th = (TaskHost)this.TaskHost;
 			gv.Config.ShowDatabase = false;
 			gv.Config.Name = th.Name;
 			gv.Config.Description = th.Description;

@@ -557,7 +557,7 @@ namespace WelreRio.SqlServer.SSIS
             VariableEnumerator ve = ((Package)Manager.m_connection.GetPackage()).Variables.GetEnumerator();
             while (ve.MoveNext())
             {
-                Variable v = (Variable)ve.Current;
+                Variable v = ve.Current;
                 if (v.SystemVariable)
                     continue;
                 list.Add(v.Name);

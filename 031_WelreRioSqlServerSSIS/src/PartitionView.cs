@@ -426,7 +426,7 @@ where p.partition_number > 1
                 // The wait cursor is disposed only in the finally block, inside the branch where a
                 // connection exists.
                 Microsoft.DataWarehouse.Controls.WaitCursor wc = new Microsoft.DataWarehouse.Controls.WaitCursor();
-				SsisConnection sc = (SsisConnection)UtilsUI.GetConnection(dtsConnectionService.GetConnections(), generalConfig.Connection, reportError);
+				SsisConnection sc = UtilsUI.GetConnection(dtsConnectionService.GetConnections(), generalConfig.Connection, reportError);
 				if (sc != null)
 				{
 					try

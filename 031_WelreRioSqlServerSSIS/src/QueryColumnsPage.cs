@@ -95,7 +95,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					NameChangedEventArgs arg = new NameChangedEventArgs();			
 					arg.RowIndex             = e.RowIndex;
-					arg.DataFlowColumn       = (DataFlowObject) this.HostGrid.GetCellData(e.RowIndex, this.ColumnIndex);
+					arg.DataFlowColumn       = this.HostGrid.GetCellData(e.RowIndex, this.ColumnIndex);
 					arg.NewName              = e.Control.GetCurSelectionAsString();
 					// The event is raised only when the text really differs from the current name,
 					// so confirming an unchanged cell does not trigger a rename.

@@ -105,7 +105,7 @@ namespace WelreRio.SqlServer.SSIS
             if (allInOne.MethodSpecified)
             {
                 // Select the correct action combo entry
-                cboAction.SelectedItem = (methodType)allInOne.Method;
+                cboAction.SelectedItem = allInOne.Method;
             }
             else
             {

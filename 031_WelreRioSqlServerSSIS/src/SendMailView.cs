@@ -530,7 +530,7 @@ namespace WelreRio.SqlServer.SSIS
 
 				// An unknown source string maps to -1, which falls into the default branch and
 				// throws.
-				switch ((SendMailTask.SourceTypes)GetSourceType((string)Utils.GetProperty(this, prefix + "Source")))
+				switch (GetSourceType((string)Utils.GetProperty(this, prefix + "Source")))
 				{
 					case SendMailTask.SourceTypes.DirectInput:
 						list.Add(collection.Find(prefix + "Direct", false));

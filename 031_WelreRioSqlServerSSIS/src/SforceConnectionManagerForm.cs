@@ -99,7 +99,7 @@ namespace WelreRio.SqlServer.SSIS
                 btnGetThumbPrint,
                 "Select file or enter folder to get thumbprint.\nRequired for key based and 2 legged OAuth authentication.");
 
-            string serverUrl = ((SforceService)new SforceService()).Url;
+            string serverUrl = new SforceService().Url;
             string serverUrlSsl = serverUrl.Replace("http://", "https://");
             string serverUrlTest = serverUrl.Replace("www.salesforce", "test.salesforce");
 

@@ -220,8 +220,8 @@ namespace WelreRio.SqlServer.SSIS
 			Point ownerCenter = new Point();
 			// The child is centred in the captured rectangle. For example, left 100, right 900 and
 			// width 200 give X = 100 + (800 - 200) / 2 = 400.
-			ownerCenter.X = (int)(parentSize.left +  ((parentSize.right - parentSize.left) - child.Width) / 2);
-			ownerCenter.Y = (int)(parentSize.top + ((parentSize.bottom - parentSize.top) - child.Height) / 2);
+			ownerCenter.X = parentSize.left +  ((parentSize.right - parentSize.left) - child.Width) / 2;
+			ownerCenter.Y = parentSize.top + ((parentSize.bottom - parentSize.top) - child.Height) / 2;
 			return ownerCenter;
 		}
 		#endregion Static Members

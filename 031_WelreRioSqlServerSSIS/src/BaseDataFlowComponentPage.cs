@@ -127,11 +127,11 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			get
 			{
-				string text = string.Empty;
+				string connectionName = string.Empty;
 				// Only the first runtime connection is used; the component must have at least one
 				// or the indexer throws.
-				IDTSRuntimeConnection100 idtsruntimeConnection = this.m_componentMetadata.RuntimeConnectionCollection[0];
-				if (!string.IsNullOrEmpty(idtsruntimeConnection.ConnectionManagerID))
+				IDTSRuntimeConnection100 runtimeConnection = this.m_componentMetadata.RuntimeConnectionCollection[0];
+				if (!string.IsNullOrEmpty(runtimeConnection.ConnectionManagerID))
 				{
 					// Maps the stored connection manager ID to its display name. An ID that
 					// matches no manager yields an empty string.
@@ -139,40 +139,40 @@ namespace WelreRio.SqlServer.SSIS
 					while (enumerator.MoveNext())
 					{
 						ConnectionManager connectionManager = enumerator.Current;
-						if (connectionManager.ID == idtsruntimeConnection.ConnectionManagerID)
+						if (connectionManager.ID == runtimeConnection.ConnectionManagerID)
 						{
-							text = connectionManager.Name;
+							connectionName = connectionManager.Name;
 							break;
 						}
 					}
 				}
-				return text;
+				return connectionName;
 			}
 			set
 			{
-				// An unknown name leaves text empty, which clears the connection manager ID.
-				string text = string.Empty;
+				// An unknown name leaves connectionManagerId empty, which clears the connection manager ID.
+				string connectionManagerId = string.Empty;
 				ConnectionEnumerator enumerator = this.GetConnections().GetEnumerator();
 				while (enumerator.MoveNext())
 				{
 					ConnectionManager connectionManager = enumerator.Current;
 					if (connectionManager.Name == value)
 					{
-						text = connectionManager.ID;
+						connectionManagerId = connectionManager.ID;
 						break;
 					}
 				}
-				IDTSRuntimeConnection100 idtsruntimeConnection = this.m_componentMetadata.RuntimeConnectionCollection[0];
+				IDTSRuntimeConnection100 runtimeConnection = this.m_componentMetadata.RuntimeConnectionCollection[0];
 				// The cached opened connection belongs to the old manager, so it is disposed only
 				// when the ID actually changes; assigning the same name keeps it.
-				if (idtsruntimeConnection.ConnectionManagerID != text)
+				if (runtimeConnection.ConnectionManagerID != connectionManagerId)
 				{
 					if (this.m_connection != null)
 					{
 						this.m_connection.Dispose();
 						this.m_connection = null;
 					}
-					idtsruntimeConnection.ConnectionManagerID = text;
+					runtimeConnection.ConnectionManagerID = connectionManagerId;
 				}
 			}
 		}
@@ -508,10 +508,10 @@ namespace WelreRio.SqlServer.SSIS
 			int count = this.m_componentMetadata.OutputCollection.Count;
 			for (int index = 0; index < count; index++)
 			{
-				IDTSOutput100 idtsoutput = this.m_componentMetadata.OutputCollection[index];
-				if ((errorOutput && idtsoutput.IsErrorOut) || (!errorOutput && !idtsoutput.IsErrorOut))
+				IDTSOutput100 output = this.m_componentMetadata.OutputCollection[index];
+				if ((errorOutput && output.IsErrorOut) || (!errorOutput && !output.IsErrorOut))
 				{
-					result = idtsoutput;
+					result = output;
 					break;
 				}
 			}

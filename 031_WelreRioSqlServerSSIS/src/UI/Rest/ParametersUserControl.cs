@@ -715,13 +715,13 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 		/// </summary>
 		internal void LoadParametersInGrid(string pValue)
 		{
-			string[] array = pValue.Split(new string[]
+			string[] entries = pValue.Split(new string[]
 			{
 				global::i.S.A.ha(-1439897641)
 			}, StringSplitOptions.RemoveEmptyEntries);
-			foreach (string text in array)
+			foreach (string entry in entries)
 			{
-				string[] pair = text.Split(new char[]
+				string[] pair = entry.Split(new char[]
 				{
 					'='
 				}, 2);
@@ -1465,11 +1465,11 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			m_AllowCellValueChangeCallback = false;
 			if (e.ColumnIndex == 0)
 			{
-				string text = Convert.ToString(dgvParameters.Rows[e.RowIndex].Cells[e.ColumnIndex].Value).Trim();
+				string parameterName = Convert.ToString(dgvParameters.Rows[e.RowIndex].Cells[e.ColumnIndex].Value).Trim();
 				DataGridViewCell dataGridViewCell = dgvParameters.Rows[e.RowIndex].Cells[1];
 				EditorType editorType = EditorType.None;
-				m_FireEditorInformationEvent(text);
-				if (m_Editors.TryGetValue(text, out var editor))
+				m_FireEditorInformationEvent(parameterName);
+				if (m_Editors.TryGetValue(parameterName, out var editor))
 				{
 					string s;
 					if ((s = (editor[global::i.S.A.ha(-1439868610)] as string)) != null)
@@ -1477,7 +1477,7 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 						Enum.TryParse(s, true, out editorType);
 					}
 				}
-				m_SetEditor(text, dgvParameters.Rows[e.RowIndex], editorType, editor);
+				m_SetEditor(parameterName, dgvParameters.Rows[e.RowIndex], editorType, editor);
 				dgvParameters.Rows[e.RowIndex].Cells[1].Value = dataGridViewCell.Value;
 			}
 
@@ -1616,13 +1616,13 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 		private void miPaste_Click(object sender, EventArgs e)
 		{
 			int insertPosition = dgvParameters.CurrentRow != null ? dgvParameters.CurrentRow.Index : 0;
-			string[] array = Clipboard.GetText().Split(new string[]
+			string[] lines = Clipboard.GetText().Split(new string[]
 			{
 				global::i.S.A.ha(-1439897641)
 			}, StringSplitOptions.RemoveEmptyEntries);
-			foreach (string text in array)
+			foreach (string line in lines)
 			{
-				string[] cells = text.Split(new string[1]
+				string[] cells = line.Split(new string[1]
 				{
 					global::i.S.A.ha(-1439931334)
 				}, StringSplitOptions.RemoveEmptyEntries);
@@ -1661,8 +1661,8 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			// itself.
 			if (e.ColumnIndex == colAvailableParameter.Index)
 			{
-				string text = dgvAvailableParameters[colAvailableParameter.Index, e.RowIndex].Value.ToString();
-				dgvAvailableParameters.DoDragDrop(text, DragDropEffects.Copy);
+				string parameterName = dgvAvailableParameters[colAvailableParameter.Index, e.RowIndex].Value.ToString();
+				dgvAvailableParameters.DoDragDrop(parameterName, DragDropEffects.Copy);
 			}
 		}
 
@@ -1677,12 +1677,12 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			if (e.ColumnIndex == ColParameterExtendedEditor.Index)
 			{
 				DataGridViewCell dataGridViewCell = dgvAvailableParameters[e.ColumnIndex, e.RowIndex];
-				string text = m_ToString(dataGridViewCell.Value);
+				string documentationUrl = m_ToString(dataGridViewCell.Value);
 				// Only link cells open, that is, only documentation that passed the URL check. The
 				// text is started as a process.
-				if (dataGridViewCell is DataGridViewLinkCell && text.Length > 0)
+				if (dataGridViewCell is DataGridViewLinkCell && documentationUrl.Length > 0)
 				{
-					Process.Start(text);
+					Process.Start(documentationUrl);
 				}
 			}
 			else if (e.ColumnIndex == ColOpenDoc.Index)

@@ -140,11 +140,11 @@ namespace WelreRio.SqlServer.SSIS
                                     IDTSInputColumn100 objInputColumn = e.SourceColumns[i].Tag as IDTSInputColumn100;
                                     if (objMap.ContainsKey(objInputColumn.ID))
                                     {
-                                        IDTSInputColumn100 objInputColumn1 =
+                                        IDTSInputColumn100 objMappedColumn =
                                             objMap[objInputColumn.ID] as IDTSInputColumn100;
-                                        if (objInputColumn1 != null)
+                                        if (objMappedColumn != null)
                                             e.MappedColumns[i] =
-                                                GetVirtualInputDataFlowColumn(input.ID, objInputColumn1.LineageID);
+                                                GetVirtualInputDataFlowColumn(input.ID, objMappedColumn.LineageID);
                                     }
                                 }
                             }

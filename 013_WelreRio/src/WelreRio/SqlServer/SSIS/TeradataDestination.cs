@@ -220,8 +220,8 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			catch (ApplicationException applicationException)
 			{
-				bool flag = false;
-				base.ErrorSupport.FireErrorWithArgs(-1073548540, out flag, new object[] { applicationException.Message });
+				bool cancel = false;
+				base.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { applicationException.Message });
 				throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1073741774);
 			}
 			catch (Exception)
@@ -248,9 +248,9 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// The first error carries the exception text, the second names this component; the
 				// HRESULT thrown afterwards stops the data flow.
-				bool flag = false;
-				base.ErrorSupport.FireErrorWithArgs(-1073548540, out flag, new object[] { Utils.GetExceptionMessage(exception, null) });
-				base.ErrorSupport.FireErrorWithArgs(-1071607559, out flag, new object[] { base.ComponentMetaData.IdentificationString });
+				bool cancel = false;
+				base.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { Utils.GetExceptionMessage(exception, null) });
+				base.ErrorSupport.FireErrorWithArgs(-1071607559, out cancel, new object[] { base.ComponentMetaData.IdentificationString });
 				throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071607559);
 			}
 		}
@@ -272,60 +272,60 @@ namespace WelreRio.SqlServer.SSIS
 
 		public override DTSValidationStatus Validate()
 		{
-			DTSValidationStatus dTSValidationStatu;
+			DTSValidationStatus status;
 			// Licensing is checked before anything else, so an unlicensed component fails
 			// validation whatever its metadata looks like.
 			this.componentHelper.VerifyLicensed();
-			DTSValidationStatus num = base.Validate();
+			DTSValidationStatus baseStatus = base.Validate();
 			// The checks run from most to least severe; the first one that fails decides the
 			// result, and the base result is returned only when every check passes.
-			if (num == DTSValidationStatus.VS_ISCORRUPT)
+			if (baseStatus == DTSValidationStatus.VS_ISCORRUPT)
 			{
-				dTSValidationStatu = num;
+				status = baseStatus;
 			}
 			else if (base.ComponentMetaData.InputCollection.Count != 1)
 			{
-				bool flag = false;
-				base.ErrorSupport.FireErrorWithArgs(-1071636454, out flag, new object[] { 1 });
-				dTSValidationStatu = DTSValidationStatus.VS_ISCORRUPT;
+				bool cancel = false;
+				base.ErrorSupport.FireErrorWithArgs(-1071636454, out cancel, new object[] { 1 });
+				status = DTSValidationStatus.VS_ISCORRUPT;
 			}
 			else if (base.ComponentMetaData.OutputCollection.Count != 0)
 			{
-				bool flag1 = false;
-				base.ErrorSupport.FireErrorWithArgs(-1071636456, out flag1, new object[] { 0 });
-				dTSValidationStatu = DTSValidationStatus.VS_ISCORRUPT;
+				bool cancel = false;
+				base.ErrorSupport.FireErrorWithArgs(-1071636456, out cancel, new object[] { 0 });
+				status = DTSValidationStatus.VS_ISCORRUPT;
 			}
 			else if (base.ComponentMetaData.InputCollection[0].ErrorRowDisposition != DTSRowDisposition.RD_NotUsed)
 			{
-				bool flag2 = false;
-				base.ErrorSupport.FireErrorWithArgs(-1071607777, out flag2, new object[] { base.ComponentMetaData.InputCollection[0].IdentificationString });
-				dTSValidationStatu = DTSValidationStatus.VS_ISCORRUPT;
+				bool cancel = false;
+				base.ErrorSupport.FireErrorWithArgs(-1071607777, out cancel, new object[] { base.ComponentMetaData.InputCollection[0].IdentificationString });
+				status = DTSValidationStatus.VS_ISCORRUPT;
 			}
 			else if (string.IsNullOrEmpty(this.Table))
 			{
-				bool flag3 = false;
-				base.ErrorSupport.FireErrorWithArgs(-1073548540, out flag3, new object[] { Res.Common.DestinationTableNotSpecified });
-				dTSValidationStatu = DTSValidationStatus.VS_ISBROKEN;
+				bool cancel = false;
+				base.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { Res.Common.DestinationTableNotSpecified });
+				status = DTSValidationStatus.VS_ISBROKEN;
 			}
 			else if (this.connection != null && base.ComponentMetaData.ValidateExternalMetadata && base.ComponentMetaData.InputCollection[0].ExternalMetadataColumnCollection.Count == 0)
 			{
-				dTSValidationStatu = DTSValidationStatus.VS_NEEDSNEWMETADATA;
+				status = DTSValidationStatus.VS_NEEDSNEWMETADATA;
 			}
 			else
 			{
 				IDTSInput100 item = base.ComponentMetaData.InputCollection[0];
 				if (item.InputColumnCollection.Count != 0)
 				{
-					dTSValidationStatu = num;
+					status = baseStatus;
 				}
 				else
 				{
-					bool flag4 = false;
-					base.ErrorSupport.FireErrorWithArgs(-1073548540, out flag4, new object[] { string.Format(Res.Common.ColumnsNotMapped_1P, item.Name) });
-					dTSValidationStatu = DTSValidationStatus.VS_ISBROKEN;
+					bool cancel = false;
+					base.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { string.Format(Res.Common.ColumnsNotMapped_1P, item.Name) });
+					status = DTSValidationStatus.VS_ISBROKEN;
 				}
 			}
-			return dTSValidationStatu;
+			return status;
 		}
 
 		public override void AcquireConnections(object transaction)
@@ -334,8 +334,8 @@ namespace WelreRio.SqlServer.SSIS
 			// acquire, and that is reported as an error.
 			if (this.connection != null)
 			{
-				bool flag = false;
-				base.ErrorSupport.FireError(-1071636470, out flag);
+				bool cancel = false;
+				base.ErrorSupport.FireError(-1071636470, out cancel);
 				throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071636470);
 			}
 			IDTSRuntimeConnection100 runtimeConnectionCollection = null;
@@ -345,15 +345,15 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			catch (Exception)
 			{
-				bool flag1 = false;
-				base.ErrorSupport.FireErrorWithArgs(-1071611878, out flag1, new object[] { "IDbConnection" });
+				bool cancel = false;
+				base.ErrorSupport.FireErrorWithArgs(-1071611878, out cancel, new object[] { "IDbConnection" });
 				throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611878);
 			}
 			IDTSConnectionManager100 connectionManager = runtimeConnectionCollection.ConnectionManager;
 			if (connectionManager == null)
 			{
-				bool flag2 = false;
-				base.ErrorSupport.FireErrorWithArgs(-1071611877, out flag2, new object[] { runtimeConnectionCollection.ConnectionManagerID });
+				bool cancel = false;
+				base.ErrorSupport.FireErrorWithArgs(-1071611877, out cancel, new object[] { runtimeConnectionCollection.ConnectionManagerID });
 				throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611877);
 			}
 			Microsoft.SqlServer.Dts.Runtime.ConnectionManager connectionManager1 = Utils.GetConnectionManager(connectionManager);
@@ -362,8 +362,8 @@ namespace WelreRio.SqlServer.SSIS
 			this.connection = Utils.GetConnection(connectionManager1) as OdbcConnection;
 			if (this.connection == null)
 			{
-				bool flag3 = false;
-				base.ErrorSupport.FireErrorWithArgs(-1071611874, out flag3, new object[] { "IDbConnection", Res.TdDestination.ConnectionDescription, connectionManager1.CreationName });
+				bool cancel = false;
+				base.ErrorSupport.FireErrorWithArgs(-1071611874, out cancel, new object[] { "IDbConnection", Res.TdDestination.ConnectionDescription, connectionManager1.CreationName });
 				throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611874);
 			}
 		}
@@ -402,13 +402,13 @@ namespace WelreRio.SqlServer.SSIS
 			base.ComponentMetaData.CustomPropertyCollection.New("TenacityHours", Res.DatabaseDestination.TenacityHoursDescription, 4, DTSCustomPropertyExpressionType.CPET_NONE, DTSPersistState.PS_DEFAULT);
 			base.ComponentMetaData.CustomPropertyCollection.New("TenacitySleep", Res.DatabaseDestination.TenacitySleepDescription, 6, DTSCustomPropertyExpressionType.CPET_NONE, DTSPersistState.PS_DEFAULT);
 			base.ComponentMetaData.CustomPropertyCollection.New("AppendErrorTable", Res.DatabaseDestination.AppendErrorTableDescription, false, DTSCustomPropertyExpressionType.CPET_NONE, DTSPersistState.PS_DEFAULT);
-			IDTSInput100 num = base.ComponentMetaData.InputCollection.New();
-			num.Name = Res.TdDestination.InputName;
+			IDTSInput100 input = base.ComponentMetaData.InputCollection.New();
+			input.Name = Res.TdDestination.InputName;
 			// With HasSideEffects set, the pipeline keeps this input even when nothing downstream
 			// consumes it.
-			num.HasSideEffects = true;
-			num.ExternalMetadataColumnCollection.IsUsed = true;
-			num.ErrorRowDisposition = DTSRowDisposition.RD_NotUsed;
+			input.HasSideEffects = true;
+			input.ExternalMetadataColumnCollection.IsUsed = true;
+			input.ErrorRowDisposition = DTSRowDisposition.RD_NotUsed;
 		}
 
 		public override void ReinitializeMetaData()
@@ -442,27 +442,27 @@ namespace WelreRio.SqlServer.SSIS
 					// The provider's ColumnSize is stored on each external column as a custom
 					// property so later stages can read the original size; FixColumnSize may
 					// change both it and the data type based on precision.
-					int item = (int)row["ColumnSize"];
-					Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType cHDataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR;
-					int num = 0;
-					int num1 = 0;
-					int num2 = 0;
-					int num3 = 0;
-					Utils.GetDtsTypeFromDataRow(row, out cHDataType, out num, out num1, out num2, out num3);
-					TdUtils.FixColumnSize(num1, ref cHDataType, ref item);
+					int columnSize = (int)row["ColumnSize"];
+					Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType dataType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR;
+					int length = 0;
+					int precision = 0;
+					int scale = 0;
+					int codePage = 0;
+					Utils.GetDtsTypeFromDataRow(row, out dataType, out length, out precision, out scale, out codePage);
+					TdUtils.FixColumnSize(precision, ref dataType, ref columnSize);
 					List<RefreshColumn> refreshColumns1 = refreshColumns;
 					RefreshColumn refreshColumn = new RefreshColumn()
 					{
 						Name = (string)row["ColumnName"],
-						DataType = cHDataType,
-						Length = num,
-						Precision = num1,
-						Scale = num2,
-						CodePage = num3,
+						DataType = dataType,
+						Length = length,
+						Precision = precision,
+						Scale = scale,
+						CodePage = codePage,
 						Properties = new PropertyDefinition[] { new PropertyDefinition()
 						{
 							Name = "ColumnSize",
-							Value = item
+							Value = columnSize
 						} }
 					};
 					refreshColumns1.Add(refreshColumn);
@@ -487,12 +487,12 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				return this.tableNames.ToArray();
 			}
-			List<string> strs = new List<string>();
+			List<string> names = new List<string>();
 			OdbcConnection connection = Utils.GetConnection(cm) as OdbcConnection;
 			if (connection == null)
 			{
-				bool flag = false;
-				base.ErrorSupport.FireErrorWithArgs(-1071611874, out flag, new object[] { "IDbConnection", Res.TdDestination.ConnectionDescription, cm.CreationName });
+				bool cancel = false;
+				base.ErrorSupport.FireErrorWithArgs(-1071611874, out cancel, new object[] { "IDbConnection", Res.TdDestination.ConnectionDescription, cm.CreationName });
 				throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611874);
 			}
 			try
@@ -506,18 +506,18 @@ namespace WelreRio.SqlServer.SSIS
 					// name, 3 the table type.
 					if (((string)row[3]).ToUpper() != "SYSTEM TABLE")
 					{
-						string str = string.Format("{0}{1}{0}", quoteChar, (string)row[2]);
-						string str1 = row[1].ToString();
-						if (!string.IsNullOrEmpty(str1))
+						string name = string.Format("{0}{1}{0}", quoteChar, (string)row[2]);
+						string schema = row[1].ToString();
+						if (!string.IsNullOrEmpty(schema))
 						{
-							str = string.Format("{0}{1}{0}.{2}", quoteChar, str1, str);
+							name = string.Format("{0}{1}{0}.{2}", quoteChar, schema, name);
 						}
-						strs.Add(str);
+						names.Add(name);
 					}
 				}
 				// The cache is updated only after the whole listing succeeds, so a failure partway
 				// leaves the previous cache in place.
-				this.tableNames = strs;
+				this.tableNames = names;
 				this.tableNamesConnectionId = connectionManagerID;
 			}
 			finally
@@ -526,55 +526,55 @@ namespace WelreRio.SqlServer.SSIS
 				// runtime connection, so it is always disposed here.
 				connection.Dispose();
 			}
-			return strs.ToArray();
+			return names.ToArray();
 		}
 
 		public override IDTSInput100 InsertInput(DTSInsertPlacement insertPlacement, int inputID)
 		{
-			bool flag = false;
-			base.ErrorSupport.FireError(-1071611890, out flag);
+			bool cancel = false;
+			base.ErrorSupport.FireError(-1071611890, out cancel);
 			throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611890);
 		}
 
 		public override void DeleteInput(int inputID)
 		{
-			bool flag = false;
-			base.ErrorSupport.FireError(-1071611888, out flag);
+			bool cancel = false;
+			base.ErrorSupport.FireError(-1071611888, out cancel);
 			throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611888);
 		}
 
 		public override IDTSOutput100 InsertOutput(DTSInsertPlacement insertPlacement, int outputID)
 		{
-			bool flag = false;
-			base.ErrorSupport.FireError(-1071611889, out flag);
+			bool cancel = false;
+			base.ErrorSupport.FireError(-1071611889, out cancel);
 			throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611889);
 		}
 
 		public override void DeleteOutput(int outputID)
 		{
-			bool flag = false;
-			base.ErrorSupport.FireError(-1071611887, out flag);
+			bool cancel = false;
+			base.ErrorSupport.FireError(-1071611887, out cancel);
 			throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611887);
 		}
 
 		public override IDTSOutputColumn100 InsertOutputColumnAt(int outputID, int outputColumnIndex, string name, string description)
 		{
-			bool flag = false;
-			base.ErrorSupport.FireError(-1071611879, out flag);
+			bool cancel = false;
+			base.ErrorSupport.FireError(-1071611879, out cancel);
 			throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611879);
 		}
 
 		public override void DeleteOutputColumn(int outputID, int outputColumnID)
 		{
-			bool flag = false;
-			base.ErrorSupport.FireError(-1071611880, out flag);
+			bool cancel = false;
+			base.ErrorSupport.FireError(-1071611880, out cancel);
 			throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611880);
 		}
 
 		public override void SetOutputColumnDataTypeProperties(int iOutputID, int iOutputColumnID, Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType eDataType, int iLength, int iPrecision, int iScale, int iCodePage)
 		{
-			bool flag = false;
-			base.ErrorSupport.FireErrorWithArgs(-1071611011, out flag, new object[] { base.ComponentMetaData.IdentificationString });
+			bool cancel = false;
+			base.ErrorSupport.FireErrorWithArgs(-1071611011, out cancel, new object[] { base.ComponentMetaData.IdentificationString });
 			throw new COMException(string.Empty, -1071611011);
 		}
 

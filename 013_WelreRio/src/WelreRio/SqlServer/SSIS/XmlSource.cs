@@ -102,8 +102,8 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			catch (ApplicationException ex)
 			{
-				bool flag;
-				base.ErrorSupport.FireErrorWithArgs(-1073548540, out flag, new object[] { ex.Message });
+				bool cancel;
+				base.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { ex.Message });
 				throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1073741774);
 			}
 			catch (Exception)
@@ -172,16 +172,16 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				if (string.IsNullOrWhiteSpace(this.SourceVariable))
 				{
-					bool flag;
-					base.ErrorSupport.FireErrorWithArgs(-1073548540, out flag, new object[] { Res.XmlSource.SourceVariableNotSelected });
+					bool cancel;
+					base.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { Res.XmlSource.SourceVariableNotSelected });
 					dTSValidationStatus = DTS.DTSValidationStatus.VS_ISBROKEN;
 				}
 				// The reader count is checked only in variable mode. In file mode a value below 1
 				// passes this method.
 				if (this.MaxConcurrentReaders < 1)
 				{
-					bool flag2;
-					base.ErrorSupport.FireErrorWithArgs(-1073548540, out flag2, new object[] { string.Format(Res.DataFileSource.InvalidMaxConcurentReaders_1P, 1) });
+					bool cancel;
+					base.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { string.Format(Res.DataFileSource.InvalidMaxConcurentReaders_1P, 1) });
 					dTSValidationStatus = DTS.DTSValidationStatus.VS_ISBROKEN;
 				}
 			}

@@ -450,7 +450,6 @@ namespace WelreRio.SqlServer.SSIS
 					int codePage = 0;
 					Utils.GetDtsTypeFromDataRow(row, out dataType, out length, out precision, out scale, out codePage);
 					TdUtils.FixColumnSize(precision, ref dataType, ref columnSize);
-					List<RefreshColumn> refreshColumns1 = refreshColumns;
 					RefreshColumn refreshColumn = new RefreshColumn()
 					{
 						Name = (string)row["ColumnName"],
@@ -465,7 +464,7 @@ namespace WelreRio.SqlServer.SSIS
 							Value = columnSize
 						} }
 					};
-					refreshColumns1.Add(refreshColumn);
+					refreshColumns.Add(refreshColumn);
 				}
 			}
 			finally

@@ -99,10 +99,10 @@ namespace WelreRio.SqlServer.SSIS
 				// Counts successful actions and is exposed through ExecutionValue.
 				executedCount = 0;
 				helper.WriteLog(string.Format(Res.AmazonS3.ExecutingAction_1P, Action.ToString()));
-				int num;
-				// Runs exactly once. Afterwards num is 0, so the progress below reports 100 * (1 -
+				int remaining;
+				// Runs exactly once. Afterwards remaining is 0, so the progress below reports 100 * (1 -
 				// 0) / 1 = 100.
-				for (num = 1; num > 0; num--)
+				for (remaining = 1; remaining > 0; remaining--)
 				{
 					if (ExecuteAction())
 					{
@@ -120,7 +120,7 @@ namespace WelreRio.SqlServer.SSIS
 					if (fireAgain)
 					{
 						fireAgain = false;
-						events.FireProgress(Res.AmazonS3.ActionComplete, 100 * (1 - num) / 1, 0, 1, null, ref fireAgain);
+						events.FireProgress(Res.AmazonS3.ActionComplete, 100 * (1 - remaining) / 1, 0, 1, null, ref fireAgain);
 					}
 					if (events.FireQueryCancel())
 					{
@@ -214,7 +214,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				throw new Exception(Res.AmazonS3.LocalInvalid);
 			}
-			string text2 = GetRemote().ToString();
+			string remoteFolder = GetRemote().ToString();
 			// An empty match throws when NoFilesFail is on and otherwise returns without sending
 			// anything.
 			string[] filesForSpec = Utils.GetFilesForSpec(text, false, GetFilter());
@@ -232,24 +232,24 @@ namespace WelreRio.SqlServer.SSIS
 				// A duplicate throws on the spot, so files sent earlier in this loop stay
 				// uploaded.
 				Hashtable hashtable = new Hashtable();
-				foreach (IFileInfo fileInfo in GetRemoteFiles(connection, text2, string.Empty))
+				foreach (IFileInfo fileInfo in GetRemoteFiles(connection, remoteFolder, string.Empty))
 				{
 					hashtable[fileInfo.FullName] = fileInfo;
 				}
 				string[] array = filesForSpec;
-				foreach (string text3 in array)
+				foreach (string localFile in array)
 				{
-					string name = Path.GetFileName(text3);
-					string text4 = Utils.GetAltDirectoryPath(Path.Combine(text2, name));
-					if (hashtable.Contains(text4))
+					string name = Path.GetFileName(localFile);
+					string remotePath = Utils.GetAltDirectoryPath(Path.Combine(remoteFolder, name));
+					if (hashtable.Contains(remotePath))
 					{
-						throw new Exception(string.Format(Res.Common.DuplicateFound_1P, text4));
+						throw new Exception(string.Format(Res.Common.DuplicateFound_1P, remotePath));
 					}
-					using (stream = File.OpenRead(text3))
+					using (stream = File.OpenRead(localFile))
 					{
-						connection.SendObject(ExtractBucket(ref text4), text4, stream, ContentType, ACL[(int)AccessPolicy]);
+						connection.SendObject(ExtractBucket(ref remotePath), remotePath, stream, ContentType, ACL[(int)AccessPolicy]);
 					}
-					helper.WriteLog(string.Format(Res.AmazonS3.LogSentFile_1P, text3));
+					helper.WriteLog(string.Format(Res.AmazonS3.LogSentFile_1P, localFile));
 				}
 				return;
 			}
@@ -401,15 +401,15 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			foreach (IFileInfo fileInfo in GetRemoteFiles(connection, text, string.Empty))
 			{
-				string text2 = fileInfo.FullName;
-				connection.RemoveObject(ExtractBucket(ref text2), text2);
+				string remotePath = fileInfo.FullName;
+				connection.RemoveObject(ExtractBucket(ref remotePath), remotePath);
 				helper.WriteLog(string.Format(Res.AmazonS3.LogDeletedFile_1P, fileInfo.FullName));
 			}
 			connection.RemoveObject(ExtractBucket(ref text), text);
 		}
 		private bool ValidateConnections()
 		{
-			bool flag = true;
+			bool valid = true;
 			// A rename source is plain text, not a connection, so it is only checked for
 			// emptiness.
 			if (UsesLocal() && !IsLocalVariable)
@@ -418,29 +418,29 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					if (string.IsNullOrEmpty(Local))
 					{
-						flag = false;
+						valid = false;
 						helper.FireError(Res.AmazonS3.OldNameInvalid);
 					}
 				}
 				else
 				{
-					flag = helper.ValidateConnection(Local, new[]
+					valid = helper.ValidateConnection(Local, new[]
 					{
 						af.S.A.bme(-516202131),
 						af.S.A.bme(-516202138)
 					});
 				}
 			}
-			if (flag && !helper.ValidateConnection(AmazonS3Connection, af.S.A.bme(-516202217)))
+			if (valid && !helper.ValidateConnection(AmazonS3Connection, af.S.A.bme(-516202217)))
 			{
-				flag = false;
+				valid = false;
 			}
 			// Literal remotes are checked here. Variable remotes are checked in ValidateVariables.
-			if (flag && UsesRemote() && !IsRemoteVariable)
+			if (valid && UsesRemote() && !IsRemoteVariable)
 			{
-				flag = ValidateRemote(Remote);
+				valid = ValidateRemote(Remote);
 			}
-			return flag;
+			return valid;
 		}
 		private bool ValidateContentType()
 		{
@@ -457,28 +457,28 @@ namespace WelreRio.SqlServer.SSIS
 		}
 		private bool ValidateVariables()
 		{
-			bool flag = true;
+			bool valid = true;
 			if (UsesLocal() && IsLocalVariable)
 			{
-				flag = !string.IsNullOrEmpty(helper.GetVariable(Local, new TypeCode[]
+				valid = !string.IsNullOrEmpty(helper.GetVariable(Local, new TypeCode[]
 				{
 					TypeCode.String,
 					TypeCode.Object
 				}).ToString());
-				if (!flag)
+				if (!valid)
 				{
 					helper.FireError(Res.AmazonS3.LocalInvalid);
 				}
 			}
-			if (flag && UsesRemote() && IsRemoteVariable)
+			if (valid && UsesRemote() && IsRemoteVariable)
 			{
-				flag = ValidateRemote(Remote);
+				valid = ValidateRemote(Remote);
 			}
-			if (flag && UsesResult())
+			if (valid && UsesResult())
 			{
-				flag = helper.GetVariable(Result, TypeCode.Object) != null;
+				valid = helper.GetVariable(Result, TypeCode.Object) != null;
 			}
-			return flag;
+			return valid;
 		}
 		private bool ValidateRemote(string remotePath)
 		{
@@ -594,22 +594,22 @@ namespace WelreRio.SqlServer.SSIS
 		private void SendStream(IAmazonS3Connection connection, Stream stream)
 		{
 			string text = GetRemote().ToString();
-			string text2 = Path.GetFileName(text);
-			string text3 = Path.GetDirectoryName(text);
+			string fileName = Path.GetFileName(text);
+			string folder = Path.GetDirectoryName(text);
 			if (stream is FileStream)
 			{
 				// The remote is treated as a folder when it has no file name, lists as a
 				// directory, or matches several entries. In that case the stream's own file name
 				// is appended to it.
 				IFileInfo[] listing = ((IFtpClient)connection).GetListing(text, false, true);
-				if (string.IsNullOrEmpty(text2) || listing.Length > 1 || (listing.Length == 1 && listing[0].IsDirectory))
+				if (string.IsNullOrEmpty(fileName) || listing.Length > 1 || (listing.Length == 1 && listing[0].IsDirectory))
 				{
-					text2 = Path.GetFileName(((FileStream)stream).Name);
-					text3 = text;
+					fileName = Path.GetFileName(((FileStream)stream).Name);
+					folder = text;
 				}
 			}
-			string text4 = Utils.GetAltDirectoryPath(Path.Combine(text3, text2));
-			connection.SendObject(ExtractBucket(ref text4), text4, stream, ContentType, ACL[(int)AccessPolicy]);
+			string remotePath = Utils.GetAltDirectoryPath(Path.Combine(folder, fileName));
+			connection.SendObject(ExtractBucket(ref remotePath), remotePath, stream, ContentType, ACL[(int)AccessPolicy]);
 		}
 		private void ReceiveToStream(IAmazonS3Connection connection, IFileInfo remoteFile)
 		{
@@ -642,17 +642,17 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		private void RenameObject(IAmazonS3Connection connection, string oldName, string newName)
 		{
-			string text = ExtractBucket(ref newName);
-			string text2 = ExtractBucket(ref oldName);
+			string newBucket = ExtractBucket(ref newName);
+			string oldBucket = ExtractBucket(ref oldName);
 			try
 			{
-				connection.RemoveObject(text, newName);
+				connection.RemoveObject(newBucket, newName);
 			}
 			catch
 			{
 			}
-			connection.CopyObject(text2, oldName, text, newName);
-			connection.RemoveObject(text2, oldName);
+			connection.CopyObject(oldBucket, oldName, newBucket, newName);
+			connection.RemoveObject(oldBucket, oldName);
 		}
 		/// <summary>
 		/// A variable is read only when IsFilterVariable is set and a name is given. Otherwise the
@@ -674,13 +674,13 @@ namespace WelreRio.SqlServer.SSIS
 		private string ExtractBucket(ref string path)
 		{
 			string result = string.Empty;
-			int num = path.IndexOf(Path.AltDirectorySeparatorChar);
-			if (num == -1)
+			int separatorIndex = path.IndexOf(Path.AltDirectorySeparatorChar);
+			if (separatorIndex == -1)
 			{
 				throw new Exception(Res.AmazonS3.BucketInvalid);
 			}
-			result = path.Substring(0, num);
-			path = path.Substring(num + 1);
+			result = path.Substring(0, separatorIndex);
+			path = path.Substring(separatorIndex + 1);
 			return result;
 		}
 		public override object ExecutionValue

@@ -227,29 +227,29 @@ namespace WelreRio.SqlServer.SSIS
       {
         string name = field.Name;
         string columnName;
-        object obj = record[field.Name];
+        object rawValue = record[field.Name];
         bool isList = false;
-        object obj2;
+        object fieldValue;
         switch (field.Schema.Tag)
         {
           case Schema.Type.Array:
             columnName = keyPrefix + name + "/";
             var recordChildren = new List<DataFileRow>();
-            object[] array2 = (object[])obj;
-            if (array2.Length != 0)
+            object[] items = (object[])rawValue;
+            if (items.Length != 0)
             {
               // The type of the first element decides for the whole array, so an array mixing
               // records and plain values would fail the GenericRecord cast.
-              if (array2[0] is GenericRecord)
+              if (items[0] is GenericRecord)
               {
-                foreach (GenericRecord record2 in array2)
+                foreach (GenericRecord record2 in items)
                 {
                   recordChildren.Add(ConvertRecordToDataFileRow(record2, columnName));
                 }
               }
               else
               {
-                foreach (object value in array2)
+                foreach (object value in items)
                 {
                   DataFileRow simpleListItem = new DataFileRow();
                   // Scalar items get a single field under a placeholder column name, so each item
@@ -259,7 +259,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
               }
             }
-            obj2 = recordChildren;
+            fieldValue = recordChildren;
             isList = true;
             break;
           case Schema.Type.Record:
@@ -277,7 +277,7 @@ namespace WelreRio.SqlServer.SSIS
           case Schema.Type.Map:
             {
               columnName = keyPrefix + name;
-              Dictionary<string, object> dictionary = (Dictionary<string, object>)obj;
+              Dictionary<string, object> dictionary = (Dictionary<string, object>)rawValue;
               // The keys are copied first because values are replaced while iterating. Values such
               // as DateTime or AvroDecimal become strings so that the BSON JSON writer can
               // serialise them.
@@ -288,28 +288,28 @@ namespace WelreRio.SqlServer.SSIS
                 if (successful)
                   dictionary[key] = jsonValueContainsSystemObject;
               }
-              obj2 = dictionary.ToJson(new MongoDB.Bson.IO.JsonWriterSettings { NewLineChars = Environment.NewLine, Indent = true, IndentChars = "  ", OutputMode = MongoDB.Bson.IO.JsonOutputMode.Strict });
+              fieldValue = dictionary.ToJson(new MongoDB.Bson.IO.JsonWriterSettings { NewLineChars = Environment.NewLine, Indent = true, IndentChars = "  ", OutputMode = MongoDB.Bson.IO.JsonOutputMode.Strict });
               break;
             }
           case Schema.Type.Union:
             // Null union values produce no field, so the column is absent from the row rather than
             // null.
-            if (obj == null)
+            if (rawValue == null)
               continue;
             columnName = keyPrefix + name;
             // The result is cached per column path, so each union schema is inspected once.
             bool IsSuffixNeeded = this.IsSuffixNeeded(columnName, field);
-            obj2 = ConvertUnionValue(obj);
+            fieldValue = ConvertUnionValue(rawValue);
             if(IsSuffixNeeded)
-              columnName += UnionValueToSuffix(obj2);
+              columnName += UnionValueToSuffix(fieldValue);
             break;
           case Schema.Type.Enumeration:
             columnName = keyPrefix + name;
-            obj2 = ((GenericEnum)obj).Value;
+            fieldValue = ((GenericEnum)rawValue).Value;
             break;
           case Schema.Type.Fixed:
             columnName = keyPrefix + name;
-            obj2 = ((GenericFixed)obj).Value;
+            fieldValue = ((GenericFixed)rawValue).Value;
             break;
           case Schema.Type.Logical:
             {
@@ -321,25 +321,25 @@ namespace WelreRio.SqlServer.SSIS
                 {
                   // Avro yields a DateTime. It is wrapped as a DateTimeOffset, whose offset
                   // follows the DateTime's Kind.
-                  obj2 = new DateTimeOffset((DateTime)obj);
+                  fieldValue = new DateTimeOffset((DateTime)rawValue);
                   break;
                 }
                 else if (logicalType is Avro.Util.Decimal)
                 {
-                  obj2 = AvroDecimal.ToDecimal((AvroDecimal)obj);
+                  fieldValue = AvroDecimal.ToDecimal((AvroDecimal)rawValue);
                   break;
                 }
               }
-              obj2 = obj;
+              fieldValue = rawValue;
               break;
             }
           default:
             columnName = keyPrefix + name;
-            obj2 = obj;
+            fieldValue = rawValue;
             break;
         }
 
-        row.DataFields.Add(new DataFileField { Name = columnName.EndsWith("/") ? GetLastPart(columnName) : name, Value = obj2, ColumnName = columnName, IsList = isList });
+        row.DataFields.Add(new DataFileField { Name = columnName.EndsWith("/") ? GetLastPart(columnName) : name, Value = fieldValue, ColumnName = columnName, IsList = isList });
       }
       return row;
     }

@@ -415,28 +415,28 @@ namespace WelreRio.SqlServer.SSIS
             Jurassic.Library.ArrayInstance arrayInstance2 = parametersStorage.ExecutionHelper.Engine.Array.New();
             if (inputIdToConnectedOutputIds.ContainsKey(inputID))
             {
-                int[] obj = inputIdToConnectedOutputIds[inputID];
-                foreach (int num in obj)
+                int[] connectedOutputIds = inputIdToConnectedOutputIds[inputID];
+                foreach (int outputID in connectedOutputIds)
                 {
                     JavaScriptPipelineBuffer javaScriptPipelineBuffer = new JavaScriptPipelineBuffer(
                         parametersStorage.ExecutionHelper.Engine,
                         buffer,
-                        outputIdOutputNameMap[num],
-                        outputColumnIndexes[num],
-                        outputColumnsLookup[num],
+                        outputIdOutputNameMap[outputID],
+                        outputColumnIndexes[outputID],
+                        outputColumnsLookup[outputID],
                         null,
                         null
                     );
-                    IDTSOutput100 iDTSOutput = ComponentMetaData.OutputCollection[outputIdOutputNameMap[num]];
+                    IDTSOutput100 output = ComponentMetaData.OutputCollection[outputIdOutputNameMap[outputID]];
                     // When an error output is synchronous but has no path attached, it has no
                     // mapped columns, since AnalyzeBufferColumnLayout gives it empty maps. The
                     // flag tells the script wrapper this.
-                    javaScriptPipelineBuffer.IsErrorOutputNotAttached = iDTSOutput.IsErrorOut && iDTSOutput.SynchronousInputID != 0 && !iDTSOutput.IsAttached;
-                    dictionary[outputIdOutputNameMap[num]] = javaScriptPipelineBuffer;
+                    javaScriptPipelineBuffer.IsErrorOutputNotAttached = output.IsErrorOut && output.SynchronousInputID != 0 && !output.IsAttached;
+                    dictionary[outputIdOutputNameMap[outputID]] = javaScriptPipelineBuffer;
                     // Tells the script which input fed this synchronous output view.
                     javaScriptPipelineBuffer["input"] = inputIdInputNameMap[inputID];
                     Jurassic.Library.ArrayInstance.Push(arrayInstance, javaScriptPipelineBuffer);
-                    Jurassic.Library.ArrayInstance.Push(arrayInstance2, outputIdOutputNameMap[num]);
+                    Jurassic.Library.ArrayInstance.Push(arrayInstance2, outputIdOutputNameMap[outputID]);
                 }
 
                 inputBuffer["connectedOutputs"] = arrayInstance2;
@@ -489,18 +489,18 @@ namespace WelreRio.SqlServer.SSIS
             Dictionary<string, JavaScriptPipelineBuffer> dictionary = new Dictionary<string, JavaScriptPipelineBuffer>();
             for (int i = 0; i < outputIDs.Length; i++)
             {
-                int num = outputIDs[i];
+                int outputID = outputIDs[i];
                 JavaScriptPipelineBuffer javaScriptPipelineBuffer = new JavaScriptPipelineBuffer(
                     parametersStorage.ExecutionHelper.Engine,
                     buffers[i],
-                    outputIdOutputNameMap[num],
-                    outputColumnIndexes[num],
-                    outputColumnsLookup[num],
+                    outputIdOutputNameMap[outputID],
+                    outputColumnIndexes[outputID],
+                    outputColumnsLookup[outputID],
                     null,
                     null
                 );
-                correspondingOutputBuffers.Add(num, javaScriptPipelineBuffer);
-                dictionary[outputIdOutputNameMap[num]] = javaScriptPipelineBuffer;
+                correspondingOutputBuffers.Add(outputID, javaScriptPipelineBuffer);
+                dictionary[outputIdOutputNameMap[outputID]] = javaScriptPipelineBuffer;
                 Jurassic.Library.ArrayInstance.Push(arrayInstance, javaScriptPipelineBuffer);
             }
 
@@ -603,19 +603,19 @@ namespace WelreRio.SqlServer.SSIS
         public override IDTSInput100 InsertInput(DTSInsertPlacement insertPlacement, int inputID)
         {
             IDTSInputCollection100 inputCollection = ComponentMetaData.InputCollection;
-            IDTSInput100 iDTSInput = base.InsertInput(insertPlacement, inputID);
-            iDTSInput.Name = GetInputName(inputCollection, FindInputIndexById(iDTSInput.ID, inputCollection));
-            iDTSInput.HasSideEffects = true;
-            return iDTSInput;
+            IDTSInput100 input = base.InsertInput(insertPlacement, inputID);
+            input.Name = GetInputName(inputCollection, FindInputIndexById(input.ID, inputCollection));
+            input.HasSideEffects = true;
+            return input;
         }
 
         public override IDTSOutput100 InsertOutput(DTSInsertPlacement insertPlacement, int outputID)
         {
             IDTSOutputCollection100 pOutputs = ComponentMetaData.OutputCollection;
-            IDTSOutput100 iDTSOutput = base.InsertOutput(insertPlacement, outputID);
-            iDTSOutput.Name = GetOutputName(pOutputs, FindOutputIndexById(iDTSOutput.ID, pOutputs));
-            iDTSOutput.HasSideEffects = true;
-            return iDTSOutput;
+            IDTSOutput100 output = base.InsertOutput(insertPlacement, outputID);
+            output.Name = GetOutputName(pOutputs, FindOutputIndexById(output.ID, pOutputs));
+            output.HasSideEffects = true;
+            return output;
         }
 
         /// <summary>
@@ -624,9 +624,9 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public override IDTSOutputColumn100 InsertOutputColumnAt(int outputID, int outputColumnIndex, string name, string description)
         {
-            IDTSOutputColumn100 iDTSOutputColumn = base.InsertOutputColumnAt(outputID, outputColumnIndex, this.componentHelper.GetOutputColumnName(outputID, name), description);
-            iDTSOutputColumn.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I4, 0, 0, 0, 0);
-            return iDTSOutputColumn;
+            IDTSOutputColumn100 outputColumn = base.InsertOutputColumnAt(outputID, outputColumnIndex, this.componentHelper.GetOutputColumnName(outputID, name), description);
+            outputColumn.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I4, 0, 0, 0, 0);
+            return outputColumn;
         }
 
         /// <summary>
@@ -1062,63 +1062,63 @@ namespace WelreRio.SqlServer.SSIS
             inputColumnsIndexes = new Dictionary<int, int[]>(ComponentMetaData.InputCollection.Count);
             inputColumnsLookup = new Dictionary<int, Dictionary<string, int>>(ComponentMetaData.InputCollection.Count);
             inputIdToConnectedOutputIds = new Dictionary<int, int[]>();
-            foreach (IDTSInput100 item3 in ComponentMetaData.InputCollection)
+            foreach (IDTSInput100 input in ComponentMetaData.InputCollection)
             {
-                int[] array = new int[item3.InputColumnCollection.Count];
+                int[] columnIndexes = new int[input.InputColumnCollection.Count];
                 Dictionary<string, int> inputColumnsLookup = new Dictionary<string, int>();
-                for (int i = 0; i < item3.InputColumnCollection.Count; i++)
+                for (int i = 0; i < input.InputColumnCollection.Count; i++)
                 {
-                    IDTSInputColumn100 iDTSInputColumn = item3.InputColumnCollection[i];
-                    int num = BufferManager.FindColumnByLineageID(item3.Buffer, iDTSInputColumn.LineageID);
-                    array[i] = num;
-                    inputColumnsLookup[iDTSInputColumn.Name] = num;
+                    IDTSInputColumn100 inputColumn = input.InputColumnCollection[i];
+                    int bufferIndex = BufferManager.FindColumnByLineageID(input.Buffer, inputColumn.LineageID);
+                    columnIndexes[i] = bufferIndex;
+                    inputColumnsLookup[inputColumn.Name] = bufferIndex;
                 }
 
-                inputColumnsIndexes.Add(item3.ID, array);
-                this.inputColumnsLookup.Add(item3.ID, inputColumnsLookup);
+                inputColumnsIndexes.Add(input.ID, columnIndexes);
+                this.inputColumnsLookup.Add(input.ID, inputColumnsLookup);
                 List<int> list = new List<int>();
-                foreach (IDTSOutput100 item4 in ComponentMetaData.OutputCollection)
+                foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
                 {
-                    if (item4.SynchronousInputID == item3.ID)
+                    if (output.SynchronousInputID == input.ID)
                     {
-                        list.Add(item4.ID);
+                        list.Add(output.ID);
                     }
                 }
 
                 if (list.Count > 0)
                 {
-                    inputIdToConnectedOutputIds.Add(item3.ID, list.ToArray());
+                    inputIdToConnectedOutputIds.Add(input.ID, list.ToArray());
                 }
             }
 
             outputColumnIndexes = new Dictionary<int, int[]>(ComponentMetaData.OutputCollection.Count);
             outputColumnsLookup = new Dictionary<int, Dictionary<string, int>>(ComponentMetaData.OutputCollection.Count);
-            foreach (IDTSOutput100 item5 in ComponentMetaData.OutputCollection)
+            foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
             {
                 // A synchronous error output with no path attached gets empty column maps and is
                 // not looked up in the buffer.
-                if (item5.IsErrorOut && item5.SynchronousInputID != 0 && !item5.IsAttached)
+                if (output.IsErrorOut && output.SynchronousInputID != 0 && !output.IsAttached)
                 {
-                    outputColumnIndexes.Add(item5.ID, new int[0]);
-                    outputColumnsLookup.Add(item5.ID, new Dictionary<string, int>());
+                    outputColumnIndexes.Add(output.ID, new int[0]);
+                    outputColumnsLookup.Add(output.ID, new Dictionary<string, int>());
                     continue;
                 }
 
-                int[] array2 = new int[item5.OutputColumnCollection.Count];
+                int[] columnIndexes = new int[output.OutputColumnCollection.Count];
                 Dictionary<string, int> dictionary = new Dictionary<string, int>();
-                for (int j = 0; j < item5.OutputColumnCollection.Count; j++)
+                for (int j = 0; j < output.OutputColumnCollection.Count; j++)
                 {
-                    IDTSOutputColumn100 iDTSOutputColumn = item5.OutputColumnCollection[j];
+                    IDTSOutputColumn100 outputColumn = output.OutputColumnCollection[j];
                     // A synchronous output's columns live in the buffer of its input. An
                     // asynchronous output uses its own buffer.
-                    int bufferID = ((item5.SynchronousInputID != 0) ? ComponentMetaData.InputCollection.GetObjectByID(item5.SynchronousInputID).Buffer : item5.Buffer);
-                    int num2 = BufferManager.FindColumnByLineageID(bufferID, iDTSOutputColumn.LineageID);
-                    array2[j] = num2;
-                    dictionary[iDTSOutputColumn.Name] = num2;
+                    int bufferID = ((output.SynchronousInputID != 0) ? ComponentMetaData.InputCollection.GetObjectByID(output.SynchronousInputID).Buffer : output.Buffer);
+                    int bufferIndex = BufferManager.FindColumnByLineageID(bufferID, outputColumn.LineageID);
+                    columnIndexes[j] = bufferIndex;
+                    dictionary[outputColumn.Name] = bufferIndex;
                 }
 
-                outputColumnIndexes.Add(item5.ID, array2);
-                outputColumnsLookup.Add(item5.ID, dictionary);
+                outputColumnIndexes.Add(output.ID, columnIndexes);
+                outputColumnsLookup.Add(output.ID, dictionary);
             }
         }
 

@@ -683,14 +683,14 @@ namespace WelreRio.Dynamics.Nav
                 {
                     XmlElement xmlElement = (XmlElement)obj;
                     string attribute = xmlElement.GetAttribute("type");
-                    int num = attribute.IndexOf(":");
-                    string text = attribute.Substring(num + 1);
+                    int colonIndex = attribute.IndexOf(":");
+                    string typeName = attribute.Substring(colonIndex + 1);
                     // Fields whose type has the "nav" prefix are kept only when some dataItem has
                     // a tableID equal to the type name; other prefixes are always kept. A type
                     // attribute without a colon makes Substring(0, -1) throw.
-                    if (!(attribute.Substring(0, num) != "nav") || xmlDocument.SelectSingleNode(string.Format("//nav:dataItem/@tableID[.='{0}']", text), xmlNamespaceManager) != null)
+                    if (!(attribute.Substring(0, colonIndex) != "nav") || xmlDocument.SelectSingleNode(string.Format("//nav:dataItem/@tableID[.='{0}']", typeName), xmlNamespaceManager) != null)
                     {
-                        arrayList.Add(string.Format("{0}{1}{2}", xmlElement.GetAttribute("name"), ":", text));
+                        arrayList.Add(string.Format("{0}{1}{2}", xmlElement.GetAttribute("name"), ":", typeName));
                     }
                 }
             }
@@ -711,23 +711,23 @@ namespace WelreRio.Dynamics.Nav
             {
                 // The bookmark and set size go first, then one filter element per "field:criteria"
                 // pair; a null bookmarkKey gives an empty bookmarkKey element.
-                string text = string.Format(Consts.Bookmark_1P, SecurityElement.Escape(bookmarkKey)) + string.Format(Consts.SetSize_1P, pageSize);
+                string body = string.Format(Consts.Bookmark_1P, SecurityElement.Escape(bookmarkKey)) + string.Format(Consts.SetSize_1P, pageSize);
                 if (!string.IsNullOrEmpty(filters))
                 {
                     // Filters arrive with regex escapes, so Regex.Unescape runs before splitting
                     // on ColumnSeparator; a pair without a colon makes Substring throw.
                     string[] array = Regex.Unescape(filters).Split(new string[] { Connection.Consts.ColumnSeparator }, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (string text2 in array)
+                    foreach (string pair in array)
                     {
-                        int num = text2.IndexOf(":");
+                        int colonIndex = pair.IndexOf(":");
                         // Only the criteria is escaped; the field name goes into the XML as it
                         // stands.
-                        text += string.Format(Consts.Filter_2P, text2.Substring(0, num), SecurityElement.Escape(text2.Substring(num + 1)));
+                        body += string.Format(Consts.Filter_2P, pair.Substring(0, colonIndex), SecurityElement.Escape(pair.Substring(colonIndex + 1)));
                     }
                 }
-                text = string.Format(Consts.ReadMultiple_2P, pageName.ToLower(), text);
-                byte[] array2 = this.StringToUTF8Array(string.Format(Consts.SoapEnvelope_1P, text));
-                requestStream.Write(array2, 0, array2.Length);
+                body = string.Format(Consts.ReadMultiple_2P, pageName.ToLower(), body);
+                byte[] bytes = this.StringToUTF8Array(string.Format(Consts.SoapEnvelope_1P, body));
+                requestStream.Write(bytes, 0, bytes.Length);
             }
             using (WebResponse webResponse = WelreRio.SqlServer.SSIS.Utils.GetWebResponse(httpWebRequest))
             {
@@ -744,14 +744,14 @@ namespace WelreRio.Dynamics.Nav
                     // Each record becomes one string of "name:innerText" pairs joined by
                     // ColumnSeparator, in child order; a non-element child would fail the cast.
                     stringBuilder.Length = 0;
-                    foreach (object obj2 in xmlElement.ChildNodes)
+                    foreach (object childNode in xmlElement.ChildNodes)
                     {
-                        XmlElement xmlElement2 = (XmlElement)obj2;
+                        XmlElement child = (XmlElement)childNode;
                         if (stringBuilder.Length > 0)
                         {
                             stringBuilder.Append(Connection.Consts.ColumnSeparator);
                         }
-                        stringBuilder.Append(string.Format("{0}{1}{2}", xmlElement2.LocalName, ":", xmlElement2.InnerText));
+                        stringBuilder.Append(string.Format("{0}{1}{2}", child.LocalName, ":", child.InnerText));
                     }
                     arrayList.Add(stringBuilder.ToString());
                 }
@@ -887,9 +887,9 @@ namespace WelreRio.Dynamics.Nav
                 stringBuilder2.Length = 0;
                 for (int k = array.Length, l = 0; l < k; l++)
                 {
-                    string text = array[l];
-                    int num = text.IndexOf(":");
-                    stringBuilder2.Append(string.Format("<{0}>{1}</{0}>", SecurityElement.Escape(text.Substring(0, num)), SecurityElement.Escape(text.Substring(num + 1))));
+                    string pair = array[l];
+                    int colonIndex = pair.IndexOf(":");
+                    stringBuilder2.Append(string.Format("<{0}>{1}</{0}>", SecurityElement.Escape(pair.Substring(0, colonIndex)), SecurityElement.Escape(pair.Substring(colonIndex + 1))));
                 }
                 stringBuilder.Append(string.Format("<{0}>{1}</{0}>", pageName, stringBuilder2.ToString()));
             }

@@ -409,21 +409,21 @@ namespace WelreRio.Intuit.QuickBooks
 			string operationObjectName = Connection.GetOperationObjectName(string.Empty, (uint)operationType);
 			string compObjectName = string.Empty;
 			int compObjectId_Index = 1;		
-			for (int num = 1; num < parentAndObjectNames.Length; num++)
+			for (int level = 1; level < parentAndObjectNames.Length; level++)
 			{
-				compObjectName = parentAndObjectNames[num];
+				compObjectName = parentAndObjectNames[level];
 				if (compObjectName.Equals(Consts.ChoiceNodeName))
 				{
 					// A choice node is named by the element after it, so that element is consumed
 					// here.
-					num++;
+					level++;
 				}
 				else
 				{
 					compObjectName = compObjectName + operationObjectName;
 				}
 				// The last level is the property to be assigned, so it is not descended into.
-				if (num == parentAndObjectNames.Length-1)
+				if (level == parentAndObjectNames.Length-1)
 				{
 					break;
 				}
@@ -917,9 +917,9 @@ namespace WelreRio.Intuit.QuickBooks
 			int idNum = 1;
 			// Walks child arrays level by level, selecting one element per id from idchain. A
 			// property that cannot be read is skipped, and a null array ends the walk.
-			for (int num = 1; num < chain.Length; num++)
+			for (int level = 1; level < chain.Length; level++)
 			{
-				string currentNode = chain[num];
+				string currentNode = chain[level];
 				try 
 				{
 					arr = (object[])Utils.GetProperty(parentObj, currentNode);
@@ -934,10 +934,10 @@ namespace WelreRio.Intuit.QuickBooks
 				}
 				if (currentNode.Equals(Consts.ChoiceNodeName))
 				{
-					num++;
-					arr = FilterObjectArray(arr, chain[num]);
+					level++;
+					arr = FilterObjectArray(arr, chain[level]);
 				}
-				if (num == chain.Length-1)
+				if (level == chain.Length-1)
 				{
 					break;
 				}

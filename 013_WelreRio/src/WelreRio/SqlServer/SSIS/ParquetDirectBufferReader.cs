@@ -62,20 +62,20 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			if (enumerableVariable == null)
 			{
-				string text = null;
+				string fileName = null;
 				// A blank stream variable name means the file expression is opened directly as a
 				// single path; otherwise the variable is loaded as a stream.
 				using (Stream stream = string.IsNullOrWhiteSpace(this.streamVariableName) ? File.OpenRead(this.filenameExpression) : this.componentHelper.LoadStream(this.streamVariableName, true, 65001))
 				{
 					if (this.outputIncludeFileName)
 					{
-						text = ComponentHelper.GetStreamFileName(stream);
+						fileName = ComponentHelper.GetStreamFileName(stream);
 					}
 					// The Parquet reader needs a seekable stream because the footer is read before
 					// the row groups.
-					using (Stream stream2 = Utils.GetSeekableStream(stream))
+					using (Stream seekableStream = Utils.GetSeekableStream(stream))
 					{
-						this.ReadDirectBufferStream(stream2, parquetOptions, directBuffer, output, outputColumnTable, text, ReportOutputRowCount, ReportOutputException);
+						this.ReadDirectBufferStream(seekableStream, parquetOptions, directBuffer, output, outputColumnTable, fileName, ReportOutputRowCount, ReportOutputException);
 						// The single-source path ends here so the multi-stream loop below is never
 						// reached.
 						return;
@@ -85,14 +85,14 @@ namespace WelreRio.SqlServer.SSIS
 			foreach (Stream item in Utils.EnumerateStreams(enumerableVariable, null))
 			{
 				this.componentHelper.ReportProcessStream(item);
-				string text2 = null;
+				string fileName = null;
 				if (this.outputIncludeFileName)
 				{
-					text2 = ComponentHelper.GetStreamFileName(item);
+					fileName = ComponentHelper.GetStreamFileName(item);
 				}
-				using (Stream stream3 = Utils.GetSeekableStream(item))
+				using (Stream seekableStream = Utils.GetSeekableStream(item))
 				{
-					this.ReadDirectBufferStream(stream3, parquetOptions, directBuffer, output, outputColumnTable, text2, ReportOutputRowCount, ReportOutputException);
+					this.ReadDirectBufferStream(seekableStream, parquetOptions, directBuffer, output, outputColumnTable, fileName, ReportOutputRowCount, ReportOutputException);
 				}
 			}
 		}
@@ -126,23 +126,23 @@ namespace WelreRio.SqlServer.SSIS
 						// A chunk size of zero reads each row group whole; otherwise columns are
 						// read in slices, e.g. 10,000 rows with size 4,000 give 4,000, 4,000 and
 						// 2,000.
-						long num = (this.chunkSize == 0) ? rowCount : ((long)this.chunkSize);
-						long num2 = 0L;
-						while (num2 < rowCount)
+						long sliceSize = (this.chunkSize == 0) ? rowCount : ((long)this.chunkSize);
+						long firstRow = 0L;
+						while (firstRow < rowCount)
 						{
 							// The last slice is clipped to the rows left, so the narrowing cast
 							// stays within the chunk size.
-							int num3 = (int)Math.Min(num, rowCount - num2);
+							int sliceRows = (int)Math.Min(sliceSize, rowCount - firstRow);
 							foreach (DirectColumn item in directColumns)
 							{
 								// Every column is re-read for the same slice so that index i
 								// refers to the same row in all of them.
-								item.DataColumn = ((this.chunkSize == 0) ? parquetRowGroupReader.ReadColumnAsync(item.Field, default(CancellationToken)).GetAwaiter().GetResult() : parquetRowGroupReader.ReadColumnAsync(item.Field, num2, num3, default(CancellationToken)).GetAwaiter().GetResult());
+								item.DataColumn = ((this.chunkSize == 0) ? parquetRowGroupReader.ReadColumnAsync(item.Field, default(CancellationToken)).GetAwaiter().GetResult() : parquetRowGroupReader.ReadColumnAsync(item.Field, firstRow, sliceRows, default(CancellationToken)).GetAwaiter().GetResult());
 							}
-							this.CopyRows(directColumns, num3, directBuffer, outputColumnIndexFileName, currentFileName, ReportOutputRowCount, ReportOutputException);
+							this.CopyRows(directColumns, sliceRows, directBuffer, outputColumnIndexFileName, currentFileName, ReportOutputRowCount, ReportOutputException);
 							// Advancing by the full chunk size can pass rowCount on the last
 							// slice, which ends the loop.
-							num2 += num;
+							firstRow += sliceSize;
 						}
 					}
 				}

@@ -92,7 +92,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private int WriteBufferMaxRows(PipelineBuffer buffer)
 		{
-			int num = 0;
+			int rowsWritten = 0;
 			int count = this.flatColumnBuffers.Count;
 			while (buffer.NextRow())
 			{
@@ -101,7 +101,7 @@ namespace WelreRio.SqlServer.SSIS
 					this.flatColumnBuffers[i].Append(buffer);
 				}
 				this.rowCountFile++;
-				num++;
+				rowsWritten++;
 				if (this.rowCountFile >= this.outputSplitMaxValue)
 				{
 					// A new writer is requested only if rows remain in this buffer; otherwise the
@@ -109,25 +109,25 @@ namespace WelreRio.SqlServer.SSIS
 					this.FlushParquetBuffer(buffer.CurrentRow < buffer.RowCount - 1, null);
 				}
 			}
-			return num;
+			return rowsWritten;
 		}
 
 		private int WriteBufferMaxSize(PipelineBuffer buffer)
 		{
-			int num = 0;
+			int rowsWritten = 0;
 			int count = this.flatColumnBuffers.Count;
 			while (buffer.NextRow())
 			{
 				// Each row is sized before it is appended so the limit is checked against the row
 				// that would cross it.
-				long num2 = 0L;
+				long rowSize = 0L;
 				for (int i = 0; i < count; i++)
 				{
-					num2 += this.flatColumnBuffers[i].ReadAndSize(buffer);
+					rowSize += this.flatColumnBuffers[i].ReadAndSize(buffer);
 				}
-				num++;
+				rowsWritten++;
 				this.rowCountFile++;
-				this.newRowsSize += num2;
+				this.newRowsSize += rowSize;
 				if (this.newRowsSize < this.maxSize)
 				{
 					for (int j = 0; j < count; j++)
@@ -139,7 +139,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					// After a flush, the size count restarts with the row that crossed the limit,
 					// and that row opens the next group or file.
-					this.newRowsSize = num2;
+					this.newRowsSize = rowSize;
 					this.FlushParquetBuffer(true, null);
 					this.rowCountFile = 1;
 					for (int k = 0; k < count; k++)
@@ -148,12 +148,12 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				}
 			}
-			return num;
+			return rowsWritten;
 		}
 
 		private int WriteBufferColumnValueChange(PipelineBuffer buffer)
 		{
-			int num = 0;
+			int rowsWritten = 0;
 			int count = this.flatColumnBuffers.Count;
 			while (buffer.NextRow())
 			{
@@ -181,12 +181,12 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					this.flatColumnBuffers[i].Append(buffer);
 				}
-				num++;
+				rowsWritten++;
 				this.rowCountFile++;
 				this.outputSplitColumnValue = outputSplitValue;
 				this.outputSplitColumnInitialized = true;
 			}
-			return num;
+			return rowsWritten;
 		}
 
 		public void Dispose()

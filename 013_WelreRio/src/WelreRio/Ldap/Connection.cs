@@ -525,20 +525,20 @@ namespace WelreRio.Ldap {
         }
 
         private int ListObjectAttributes(Hashtable Attributes, string[] values, int index, Hashtable AttributeTypes) {
-            int num = index;
+            int position = index;
             ArrayList arrayList = new ArrayList();
             // Handles a parenthesized list such as "( cn $ sn )", stripping "(" and "$" from each
             // token. It returns the index of ")" so the caller's loop continues after the list.
-            if (values[num].StartsWith("(")) {
-                while (values[num] != ")") {
-                    string text = values[num].Trim('(', '$');
-                    if (!string.IsNullOrEmpty(text)) {
-                        arrayList.Add(text);
+            if (values[position].StartsWith("(")) {
+                while (values[position] != ")") {
+                    string name = values[position].Trim('(', '$');
+                    if (!string.IsNullOrEmpty(name)) {
+                        arrayList.Add(name);
                     }
-                    num++;
+                    position++;
                 }
             } else {
-                arrayList.Add(values[num]);
+                arrayList.Add(values[position]);
             }
             foreach (string item in arrayList) {
                 LdapAttribute ldapAttribute = (LdapAttribute)AttributeTypes[item];
@@ -550,7 +550,7 @@ namespace WelreRio.Ldap {
                 // class keeps the column.
                 Attributes[ldapAttribute.Name] = ldapAttribute;
             }
-            return num;
+            return position;
         }
 
         private void DependencyDescend(LdapObject @object, Hashtable objects, Hashtable attributes) {

@@ -740,7 +740,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		static string GetInsertedOutputColumns(DatabaseDestination destination)
 		{
-			string text = string.Empty;
+			string columnList = string.Empty;
 			IDTSOutput100 outputInsertOutput = destination.ComponentMetaData.OutputCollection[Res.DatabaseDestination.InsertedRecordsOutput];
 			// Every column of the inserted output is listed, in collection order, separated by
 			// commas.
@@ -748,61 +748,61 @@ namespace WelreRio.SqlServer.SSIS
 			for (int i = 0; i < count; i++)
 			{
 				IDTSOutputColumn100 columnInfo = outputInsertOutput.OutputColumnCollection[i];
-				string text2 = string.Format("{0}", columnInfo.Name);
-				if (!string.IsNullOrEmpty(text))
+				string columnName = string.Format("{0}", columnInfo.Name);
+				if (!string.IsNullOrEmpty(columnList))
 				{
-					text += ", ";
+					columnList += ", ";
 				}
-				text += text2;
+				columnList += columnName;
 			}
-			return text;
+			return columnList;
 		}
 
 		static string GetUpdatedOutputColumns(DatabaseDestination destination)
 		{
-			string text = string.Empty;
+			string columnList = string.Empty;
 			IDTSOutput100 outputUpdatedOutput = destination.ComponentMetaData.OutputCollection[Res.DatabaseDestination.UpdatedRecordsOutput];
 			// The same halving as the update commands: the first half of the updated output's
 			// columns, listed once bare and once with the uT0 prefix. For 6 columns this gives 3
 			// names and then 3 uT0 names.
-			int num = outputUpdatedOutput.OutputColumnCollection.Count / 2;
-			for (int i = 0; i < num; i++)
+			int halfCount = outputUpdatedOutput.OutputColumnCollection.Count / 2;
+			for (int i = 0; i < halfCount; i++)
 			{
 				string name = outputUpdatedOutput.OutputColumnCollection[i].Name;
-				string text2 = string.Format("{0}", name);
-				if (!string.IsNullOrEmpty(text))
+				string columnName = string.Format("{0}", name);
+				if (!string.IsNullOrEmpty(columnList))
 				{
-					text += ", ";
+					columnList += ", ";
 				}
-				text += text2;
+				columnList += columnName;
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < halfCount; i++)
 			{
 				string name2 = outputUpdatedOutput.OutputColumnCollection[i].Name;
-				string text3 = string.Format("{0}.{1}", "uT0", name2);
-				text += ", ";
-				text += text3;
+				string prefixedName = string.Format("{0}.{1}", "uT0", name2);
+				columnList += ", ";
+				columnList += prefixedName;
 			}
-			return text;
+			return columnList;
 		}
 
 		static string GetDeletedOutputColumns(DatabaseDestination destination)
 		{
-			string text = string.Empty;
+			string columnList = string.Empty;
 			// Every column of the deleted output is listed, in collection order.
 			IDTSOutput100 outputDeletedOutput = destination.ComponentMetaData.OutputCollection[Res.DatabaseDestination.DeletedRecordsOutput];
 			int count = outputDeletedOutput.OutputColumnCollection.Count;
 			for (int i = 0; i < count; i++)
 			{
 				string name = outputDeletedOutput.OutputColumnCollection[i].Name;
-				string text2 = string.Format("{0}", name);
-				if (!string.IsNullOrEmpty(text))
+				string columnName = string.Format("{0}", name);
+				if (!string.IsNullOrEmpty(columnList))
 				{
-					text += ", ";
+					columnList += ", ";
 				}
-				text += text2;
+				columnList += columnName;
 			}
-			return text;
+			return columnList;
 		}
 
 		static DatabaseDrvType GetDriverType(DbConnection connection)

@@ -831,13 +831,13 @@ namespace WelreRio.SqlServer.SSIS
 						columnName = string.Format(Consts.Column_1P, (1 + i));
 
 					string column = columnName;
-					int num = 1;
+					int suffix = 1;
 					// Duplicate names are made unique case-insensitively by adding 1, 2, and so
 					// on. Example: "Name", "name", "NAME" become "Name", "name1", "NAME2".
 					while (hashSet.Contains(column))
 					{
-						column = string.Format("{0}{1}", columnName, num);
-						num++;
+						column = string.Format("{0}{1}", columnName, suffix);
+						suffix++;
 					}
 
 					hashSet[column] = null;

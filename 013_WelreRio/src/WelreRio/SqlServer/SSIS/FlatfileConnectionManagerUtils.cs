@@ -353,7 +353,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             var result = new int[0];
             var columns = GetColumns(cm);
-            var flag = GetUnicode(cm);
+            var isUnicode = GetUnicode(cm);
             if (columns != null)
             {
                 var count = columns.Count;
@@ -363,7 +363,7 @@ namespace WelreRio.SqlServer.SSIS
                 for (int index = 0; index < result.Length; ++index)
                 {
                     result[index] = columns[index].ColumnWidth;
-                    if (flag)
+                    if (isUnicode)
                         result[index] *= 2;
                 }
             }
@@ -442,7 +442,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public static int GetFixedColumnWidth(DataType dataType)
         {
-            var num = 50;
+            var defaultWidth = 50;
             switch (dataType)
             {
                 case DataType.DT_I2:
@@ -484,7 +484,7 @@ namespace WelreRio.SqlServer.SSIS
                 case DataType.DT_DBTIMESTAMP:
                     return 30;
                 default:
-                    return num;
+                    return defaultWidth;
             }
         }
 

@@ -116,16 +116,16 @@ namespace WelreRio.SqlServer.SSIS
 				ArtifactsZipInfo artifactsZipInfo = this.DownloadRemoteInfo();
 				if (this.IsNewerVersion(artifactsZipInfo))
 				{
-					string text = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-					text = Path.Combine(text, this.settings.LocalFolderName);
-					Directory.CreateDirectory(text);
-					File.WriteAllText(Path.Combine(text, this.JsonFileName), JsonMapper.ToJson(artifactsZipInfo));
-					string text2 = Path.Combine(text, this.ZipFileName);
-					new WebClient().DownloadFile(new Uri(this.ZipUrl), text2);
-					new FastZip().ExtractZip(text2, text, null);
+					string tempFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+					tempFolder = Path.Combine(tempFolder, this.settings.LocalFolderName);
+					Directory.CreateDirectory(tempFolder);
+					File.WriteAllText(Path.Combine(tempFolder, this.JsonFileName), JsonMapper.ToJson(artifactsZipInfo));
+					string zipPath = Path.Combine(tempFolder, this.ZipFileName);
+					new WebClient().DownloadFile(new Uri(this.ZipUrl), zipPath);
+					new FastZip().ExtractZip(zipPath, tempFolder, null);
 					Utils.DeleteFolderWithRetry(this.CacheFolder, 3, 500);
 					Directory.CreateDirectory(this.CacheFolder);
-					new Computer().FileSystem.MoveDirectory(text, this.CacheFolder, true);
+					new Computer().FileSystem.MoveDirectory(tempFolder, this.CacheFolder, true);
 				}
 				this.lastUpdateUtc = DateTime.UtcNow;
 			}

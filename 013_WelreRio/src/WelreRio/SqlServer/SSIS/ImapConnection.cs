@@ -772,10 +772,10 @@ namespace WelreRio.SqlServer.SSIS
 						ImapResponseLine imapResponseLine = array[i];
 						if (imapResponseLine.Code == "SEARCH_RESPONSE_CODE" && !string.IsNullOrEmpty(imapResponseLine.Parameters))
 						{
-							string[] array2 = imapResponseLine.Parameters.Split(' ');
-							for (int j = 0; j < array2.Length; j++)
+							string[] messageNumbers = imapResponseLine.Parameters.Split(' ');
+							for (int j = 0; j < messageNumbers.Length; j++)
 							{
-								long messageNumber = Convert.ToInt64(array2[j]);
+								long messageNumber = Convert.ToInt64(messageNumbers[j]);
 								string item = ImapMessageSet.BuildUniqueId(validityId, messageNumber);
 								imapMessageSet.Add(item);
 							}

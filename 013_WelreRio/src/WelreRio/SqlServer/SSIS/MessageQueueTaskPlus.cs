@@ -199,7 +199,7 @@ namespace WelreRio.SqlServer.SSIS
                 this.executionValue = 0;
 
                 // There is only one action step, so progress jumps straight from 0 to 100 percent.
-                int num = 1;
+                int completed = 1;
 
                 if (this.ExecuteAction())
                     ++this.executionValue;
@@ -219,7 +219,7 @@ namespace WelreRio.SqlServer.SSIS
                         fireAgain = false;
                         // FireProgress may set fireAgain back to true. Setting it to false first
                         // means the event is raised only if the host asks for it.
-                        events.FireProgress(Res.MessageQueue.ActionComplete, num*100/1, 0, 1, null, ref fireAgain);
+                        events.FireProgress(Res.MessageQueue.ActionComplete, completed*100/1, 0, 1, null, ref fireAgain);
                     }
                     // Cancellation is only checked after the action has finished, so a running
                     // send or receive is not interrupted.

@@ -727,9 +727,9 @@ namespace WelreRio.SqlServer.SSIS
 			int scale,
 			int codePage)
 		{
-			IDTSOutput100 iDTSOutput100 = ComponentMetaData.OutputCollection.GetObjectByID(outputID);
-			IDTSOutputColumn100 iDTSOutputColumn100 = iDTSOutput100.OutputColumnCollection.GetObjectByID(outputColumnID);
-			iDTSOutputColumn100.SetDataTypeProperties(dataType, length, precision, scale, codePage);
+			IDTSOutput100 output = ComponentMetaData.OutputCollection.GetObjectByID(outputID);
+			IDTSOutputColumn100 outputColumn = output.OutputColumnCollection.GetObjectByID(outputColumnID);
+			outputColumn.SetDataTypeProperties(dataType, length, precision, scale, codePage);
 		}
 
 		/// <summary>

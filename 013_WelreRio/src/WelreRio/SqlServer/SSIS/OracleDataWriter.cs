@@ -566,17 +566,17 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		public int GetValues(object[] values)
 		{
-            int num = values.Length;
-            if (num > m_columnCount)
+            int count = values.Length;
+            if (count > m_columnCount)
             {
-                num = m_columnCount;
+                count = m_columnCount;
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 int j = m_columnInBufferIndex[i];
                 values[i] = GetValueFromBuffer(j);
             }
-            return num;
+            return count;
         }
 		public bool IsDBNull(int i)
 		{

@@ -30,25 +30,25 @@ namespace WelreRio.SqlServer.SSIS
 
         public override int Read(byte[] buf, int offset, int count)
         {
-            int num = 0;
+            int bytesRead = 0;
             // While inside the buffered bytes, they are served first and the rest of the request
             // reads the inner stream.
             if (this.position < this.header.Length)
             {
-                num = count;
-                if (num > (this.header.Length - this.position))
+                bytesRead = count;
+                if (bytesRead > (this.header.Length - this.position))
                 {
-                    num = this.header.Length - this.position;
+                    bytesRead = this.header.Length - this.position;
                 }
-                Buffer.BlockCopy(this.header, this.position, buf, offset, num);
+                Buffer.BlockCopy(this.header, this.position, buf, offset, bytesRead);
             }
-            if (num < count)
+            if (bytesRead < count)
             {
-                num += this.innerStream.Read(buf, offset + num, count - num);
+                bytesRead += this.innerStream.Read(buf, offset + bytesRead, count - bytesRead);
             }
             // Stops at the end of the buffer; past it the inner stream's position is used.
-            this.position = (int)Math.Min((long)this.position + num, this.header.Length);
-            return num;
+            this.position = (int)Math.Min((long)this.position + bytesRead, this.header.Length);
+            return bytesRead;
         }
 
         /// <summary>

@@ -67,13 +67,13 @@ namespace WelreRio.SqlServer.SSIS
         mailInfo.SequenceNumber = mail.SequenceNumber;
         mailInfo.ID = mail.UniqueId;
         mailInfo.Size = mail.Length;
-        bool flag = true;
+        bool matches = true;
         if (genericExpression != null)
         {
           ((IExpression) genericExpression).Owner = (object) mailInfo;
-          flag = genericExpression.Evaluate();
+          matches = genericExpression.Evaluate();
         }
-        if (flag)
+        if (matches)
           arrayList.Add((object) mailInfo);
       }
       return (IMailInfo[]) arrayList.ToArray(typeof (IMailInfo));
@@ -394,12 +394,12 @@ namespace WelreRio.SqlServer.SSIS
 
     private bool ValidateSettings(ref string error)
     {
-      bool flag = false;
+      bool valid = false;
       if (string.IsNullOrEmpty(ServerHost))
         error = Res.Connections.InvalidServerHost;
       else
-        flag = true;
-      return flag;
+        valid = true;
+      return valid;
     }
 
     private Pop3Connection.MailInfo ToMailInfo(IMailInfo mail)

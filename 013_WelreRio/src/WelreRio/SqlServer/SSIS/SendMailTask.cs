@@ -625,9 +625,9 @@ namespace WelreRio.SqlServer.SSIS
 				// executionValue ends as 0 or 1, the count of actions that succeeded.
 				executionValue = 0;
 				task.WriteLog(Res.SendMail.ExecutingAction);
-				// There is exactly one action, so the progress is num * 100 / 1 = 100 percent,
+				// There is exactly one action, so the progress is completed * 100 / 1 = 100 percent,
 				// reported once.
-				int num = 1;
+				int completed = 1;
 				if (ExecuteAction())
 				{
 					executionValue++;
@@ -648,7 +648,7 @@ namespace WelreRio.SqlServer.SSIS
 					if (copyPerform)
 					{
 						copyPerform = false;
-						events.FireProgress(Res.SendMail.ActionComplete, num * 100 / 1, 0, 1, null, ref copyPerform);
+						events.FireProgress(Res.SendMail.ActionComplete, completed * 100 / 1, 0, 1, null, ref copyPerform);
 					}
 					// Cancellation is checked only after the mail is sent or saved, so a cancel
 					// cannot undo a delivery.

@@ -34,13 +34,13 @@ namespace WelreRio.SqlServer.SSIS
 
 		public override int Read(byte[] buffer, int offset, int count)
 		{
-			int num = innerStream.Read(buffer, offset, count);
-			// Only the bytes actually read are hashed; at end of stream num is 0 and the update is
+			int bytesRead = innerStream.Read(buffer, offset, count);
+			// Only the bytes actually read are hashed; at end of stream bytesRead is 0 and the update is
 			// empty.
-			onePassSignature.Update(buffer, offset, num);
+			onePassSignature.Update(buffer, offset, bytesRead);
 			// Verification happens on the first zero-length read, so a caller that stops reading
 			// early never verifies.
-			if (num == 0 && !verified)
+			if (bytesRead == 0 && !verified)
 			{
 				PgpObject nextPgpObject = null;
 				// Skips PGP objects until the signature list that follows the literal data; when
@@ -68,7 +68,7 @@ namespace WelreRio.SqlServer.SSIS
 					throw new Exception(Res.Pgp.VerifySignatureError);
 				verified = true;
 			}
-			return num;
+			return bytesRead;
 		}
 
 		public override void Flush()

@@ -92,14 +92,14 @@ namespace WelreRio.SqlServer.SSIS
                 changeService.OnComponentChanged(runtimeItem, null, null, null);
                 // Rebuilding the wrapper and recalculating IsDirty makes the designer show the new
                 // value and mark the package changed.
-                var obj2 = DataFlowDesigner.GetType().InvokeMember(
+                var componentWrapper = DataFlowDesigner.GetType().InvokeMember(
                     "CreateComponentWrapper",
                     BindingFlags.Instance | BindingFlags.Public | BindingFlags.InvokeMethod,
                     null,
                     DataFlowDesigner,
                     new object[] {runtimeItem});
 
-                obj2.GetType().InvokeMember("RecalculateIsDirty", BindingFlags.Instance | BindingFlags.Public | BindingFlags.InvokeMethod, null, obj2, new object[0]);
+                componentWrapper.GetType().InvokeMember("RecalculateIsDirty", BindingFlags.Instance | BindingFlags.Public | BindingFlags.InvokeMethod, null, componentWrapper, new object[0]);
             }
         }
 

@@ -121,9 +121,9 @@ namespace WelreRio.SqlServer.SSIS
 			base.ComponentMetaData.CustomPropertyCollection.New(A.bme(-516229297), Res.XmlSource.ModelDescription, string.Empty, DTS.DTSCustomPropertyExpressionType.CPET_NOTIFY, DTS.DTSPersistState.PS_DEFAULT).Hide();
 			base.ComponentMetaData.CustomPropertyCollection.New(A.bme(-516221573), Res.XmlSource.SourceVariableDescription, string.Empty, DTS.DTSCustomPropertyExpressionType.CPET_NONE, DTS.DTSPersistState.PS_DEFAULT).TypeConverter = Utils.GetVariableEditor();
 			base.ComponentMetaData.CustomPropertyCollection.New(A.bme(-516221586), Res.DataFileSource.MaxConcurrentReadersDescription, 1, DTS.DTSCustomPropertyExpressionType.CPET_NONE, DTS.DTSPersistState.PS_DEFAULT);
-			DTS.IDTSOutput100 iDTSOutput = base.ComponentMetaData.OutputCollection.New();
-			iDTSOutput.Name = A.bme(-516229294);
-		    iDTSOutput.ExternalMetadataColumnCollection.IsUsed = true;
+			DTS.IDTSOutput100 output = base.ComponentMetaData.OutputCollection.New();
+			output.Name = A.bme(-516229294);
+		    output.ExternalMetadataColumnCollection.IsUsed = true;
 		}
 
 		/// <summary>

@@ -724,8 +724,7 @@ namespace WelreRio.Rest
         {
             string buildInConfigurationXml = File.ReadAllText(Path.Combine(GetTemplatesFolder(), configurationBuildInName));
             ConnectionManager conManager = LoadXmlConfiguration(buildInConfigurationXml);
-            string buildInConfiguration = SerializeConfiguration(conManager);
-            return buildInConfiguration;
+            return SerializeConfiguration(conManager);
         }
         
 
@@ -762,8 +761,7 @@ namespace WelreRio.Rest
 
 		public static string[] GetConfigurationFiles()
 		{
-			var configurationFiles = Directory.GetFiles(GetConfigurationsFolder(), $"*.{Consts.FileExtension}");
-			return configurationFiles;
+			return Directory.GetFiles(GetConfigurationsFolder(), $"*.{Consts.FileExtension}");
         }
 
         public static ConnectionManager LoadConfigurationFromFile(string path)
@@ -4628,8 +4626,7 @@ namespace WelreRio.Rest
 		/// <returns></returns>
 		public static JavaScriptException WrapException(ScriptEngine engine, Exception ex)
 		{
-			JavaScriptException jsex = new JavaScriptException(ErrorType.Error, ex.Message, ex);
-			return jsex;
+			return new JavaScriptException(ErrorType.Error, ex.Message, ex);
 		}
 
 		/// <summary>

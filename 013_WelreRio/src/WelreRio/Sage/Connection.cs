@@ -525,8 +525,7 @@ namespace WelreRio.Sage
         /// </summary>
         internal static int CompositeDepth(string name)
         {
-            int depth = Regex.Matches(name, Regex.Escape(Consts.PropertySep)).Count;
-            return depth;
+            return Regex.Matches(name, Regex.Escape(Consts.PropertySep)).Count;
         }
 
         #endregion

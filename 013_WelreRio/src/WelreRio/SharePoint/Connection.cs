@@ -682,8 +682,7 @@ namespace WelreRio.SharePoint
 					ServerHost,
 					contextHeader);
 
-			XmlDocument doc2 = Utils.CallWebService(Consts.Office365STS, m_lists.Proxy, webReq2);
-			return doc2;
+			return Utils.CallWebService(Consts.Office365STS, m_lists.Proxy, webReq2);
 		}
 		/// <summary>
 		/// Used for non-Online deployments. It follows 302 redirects by hand so that cookies from

@@ -309,8 +309,7 @@ namespace WelreRio.SqlServer.SSIS
             if (!bucket.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
                 bucket = bucket + Path.AltDirectorySeparatorChar;
 
-            object[] files = GetListing(bucket, false, true, true, string.Empty);
-            return files;
+            return GetListing(bucket, false, true, true, string.Empty);
         }
 
         public object GetObject(string bucket, string key)

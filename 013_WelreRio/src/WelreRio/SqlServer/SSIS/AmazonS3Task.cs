@@ -236,8 +236,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					hashtable[fileInfo.FullName] = fileInfo;
 				}
-				string[] array = filesForSpec;
-				foreach (string localFile in array)
+				foreach (string localFile in filesForSpec)
 				{
 					string name = Path.GetFileName(localFile);
 					string remotePath = Utils.GetAltDirectoryPath(Path.Combine(remoteFolder, name));

@@ -309,8 +309,7 @@ namespace WelreRio.SqlServer.SSIS
                 return null;
             }
 
-            var result = elements.Select(element => new Asn1MetadataOutput() {Name = element.Name, Type = element.Type, Fields = ToOutput(element.Fields)?.ToList()});
-            return result;
+            return elements.Select(element => new Asn1MetadataOutput() {Name = element.Name, Type = element.Type, Fields = ToOutput(element.Fields)?.ToList()});
         }
 
         private object ReadPrimitiveValue(AsnReader reader, Asn1Tag tag)

@@ -125,8 +125,7 @@ namespace WelreRio.SqlServer.SSIS
                 using (var file = File.OpenRead(fileName))
                 using (IFileReader<object> stream = DataFileReader<object>.OpenReader(file))
                 {
-                    string s= GetSchemaJsonFromNodes(ConvertRecordSchemaToSchemaNodes((RecordSchema)stream.GetSchema()));
-                    return s;
+                    return GetSchemaJsonFromNodes(ConvertRecordSchemaToSchemaNodes((RecordSchema)stream.GetSchema()));
                 }
             }
         }

@@ -119,8 +119,7 @@ namespace WelreRio.SqlServer.SSIS
             {
               while (reader.HasNext())
               {
-                object obj = reader.Next();
-                yield return this.ConvertRecordToDataFileRow((GenericRecord) obj, string.Empty);
+                yield return this.ConvertRecordToDataFileRow((GenericRecord) reader.Next(), string.Empty);
               }
             }
           }
@@ -152,8 +151,7 @@ namespace WelreRio.SqlServer.SSIS
                     var list = new List<DataFileRow>(DataBlockSize);
                     while (reader.HasNext())
                     {
-                      object obj = reader.Next();
-                      list.Add(ConvertRecordToDataFileRow((GenericRecord)obj, string.Empty));
+                      list.Add(ConvertRecordToDataFileRow((GenericRecord)reader.Next(), string.Empty));
                       // Rows are handed over in blocks of DataBlockSize. This limits queue and
                       // semaphore traffic, and the consumer can start yielding before a file is
                       // finished.

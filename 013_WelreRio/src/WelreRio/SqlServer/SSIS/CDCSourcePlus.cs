@@ -1171,8 +1171,7 @@ namespace WelreRio.SqlServer.SSIS
 				// Unlock in the finally block assumes the lock succeeded. If the lock throws, vars
 				// is still null there.
 				VariableDispenser.LockOneForRead(CDCStateVariable, ref vars);
-				var cdcStateVariableValue = vars[0].Value.ToString();
-				return cdcStateVariableValue;
+				return vars[0].Value.ToString();
 			}
 			finally
 			{

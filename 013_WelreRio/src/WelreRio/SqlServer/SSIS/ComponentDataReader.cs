@@ -345,8 +345,7 @@ namespace WelreRio.SqlServer.SSIS
 		public Object GetValue(int i)
 		{
 			CheckColumnIndex(i);
-			object val = GetValueInternal(i);
-			return val;
+			return GetValueInternal(i);
 		}
 
 		public int GetValues(object[] values)

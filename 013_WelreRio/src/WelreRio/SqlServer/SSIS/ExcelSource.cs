@@ -955,8 +955,7 @@ namespace WelreRio.SqlServer.SSIS
 			type = ConvertBufferDataTypeToFitManaged(type, ref isRecognized);
 
 			var t = BufferTypeToDataRecordType(type);
-			var result = Convert.ChangeType(value, t);
-			return result;
+			return Convert.ChangeType(value, t);
 		}
 
 		#endregion

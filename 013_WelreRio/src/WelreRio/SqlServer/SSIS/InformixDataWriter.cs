@@ -264,8 +264,7 @@ namespace WelreRio.SqlServer.SSIS
     public int GetOrdinal(string name)
     {
       // An unknown name makes the unboxing of null throw NullReferenceException.
-      int ret = (int)m_htName[name];
-      return ret;
+      return (int)m_htName[name];
     }
 
     public object GetValue(int i)

@@ -27,8 +27,7 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			// The result is returned as a raw CLR object, not a script wrapper; anything that is
 			// not a SforceService comes back as null.
-			WelreRio.Sforce.Service.SforceService ret = connection.Connect() as WelreRio.Sforce.Service.SforceService;
-			return ret;
+			return connection.Connect() as WelreRio.Sforce.Service.SforceService;
 		}
 		[JSFunction(Name = "getService")]
 		public object GetService(int service)

@@ -1117,8 +1117,7 @@ namespace WelreRio.SqlServer.SSIS
 				// attachments. Each entry is a file path, and its file name and extension set the
 				// attachment name and media type.
 				string[] array = variable.Split(new string[] { variable.Contains(Environment.NewLine) ? Environment.NewLine : ";" }, StringSplitOptions.RemoveEmptyEntries);
-				string[] array2 = array;
-				foreach (string text in array2)
+				foreach (string text in array)
 				{
 					mailMessage.Attachments.Add(new Rebex.Mail.Attachment(text, Path.GetFileName(text), Utils.GetMediaType(Path.GetExtension(text))));
 				}

@@ -271,8 +271,7 @@ namespace WelreRio.SqlServer.SSIS
 		private string GetPathPrefix(List<PropertyDefinition> properties)
 		{
 			Func<PropertyDefinition, bool> func = (PropertyDefinition b) => b.Name == A.bme(-516224666);
-			string result = properties.FirstOrDefault<PropertyDefinition>(func).Value.ToString();
-			return result;
+			return properties.FirstOrDefault<PropertyDefinition>(func).Value.ToString();
 		}
 		private void MapOriginalArrayPaths(OrderedDictionary outputs, Dictionary<string, string> paths)
 		{

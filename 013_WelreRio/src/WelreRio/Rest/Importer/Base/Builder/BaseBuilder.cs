@@ -731,8 +731,7 @@ namespace WelreRio.Rest.Importer.Base.Builder
             Regex regex = new Regex(Consts.RegExPathReformat, RegexOptions.ECMAScript | RegexOptions.Compiled);
             // Each {name} in the path turns into a parameter expression, e.g. "/items/{id}"
             // becomes "/items/{{=parameters.id}}".
-            string res = regex.Replace(value, match => string.Format(Consts.PathReplacement_1P, match.Groups[1]));
-            return res;
+            return regex.Replace(value, match => string.Format(Consts.PathReplacement_1P, match.Groups[1]));
         }
 
         /// <summary>

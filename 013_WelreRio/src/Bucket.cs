@@ -666,7 +666,7 @@ sealed class FileRowBucket : ICacheBucket<BufferRow>
                             row[i] = _input.ReadBoolean();
                             break;
                         case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I1:
-                            row[i] = (sbyte)_input.ReadSByte();
+                            row[i] = _input.ReadSByte();
                             break;
                         case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I2:
                             row[i] = _input.ReadInt16();

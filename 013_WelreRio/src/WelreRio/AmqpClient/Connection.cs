@@ -96,8 +96,8 @@ namespace WelreRio.AmqpClient
                             rtnDic[Consts.GroupId] = messageProperties.GroupId;
                         // Both times are written in Consts.DateFormat, which Produce parses with
                         // the same format as UTC.
-                        rtnDic[Consts.CreationTime] = ((System.DateTime)messageProperties.CreationTime).ToString(Consts.DateFormat);
-                        rtnDic[Consts.AbsoluteExpiryTime] = ((System.DateTime)messageProperties.AbsoluteExpiryTime).ToString(Consts.DateFormat);
+                        rtnDic[Consts.CreationTime] = messageProperties.CreationTime.ToString(Consts.DateFormat);
+                        rtnDic[Consts.AbsoluteExpiryTime] = messageProperties.AbsoluteExpiryTime.ToString(Consts.DateFormat);
                         if (messageProperties.ContentEncoding != null)
                             rtnDic[Consts.ContentEncoding] = messageProperties.ContentEncoding.ToString();
                         if (messageProperties.ContentType != null)

@@ -485,7 +485,7 @@ namespace WelreRio.Ldap {
                                 list[attribute.Name] = attribute;
                             }
                         }
-                        ldapObject2.Attributes = (IAttribute[])list.Values.ToArray();
+                        ldapObject2.Attributes = list.Values.ToArray();
                     }
                 }
             }

@@ -122,7 +122,7 @@ namespace WelreRio.NetSuite
         {
             // A search column has no separate name, so its scriptId is used as both the column
             // name and the script id.
-            name = (string)(scriptId = searchColumnCustomField.scriptId);
+            name = (scriptId = searchColumnCustomField.scriptId);
             dataType = DataType.DT_WSTR;
             length = 0;
             precision = 0;

@@ -2130,7 +2130,7 @@ namespace WelreRio.ODBC
 			for (int i = 0; i < batchRows; i++)
 			{
 				int row = startRow + i;
-				byte* ptr = (byte*)((IntPtr)__m_rowP[row]);
+				byte* ptr = (byte*)__m_rowP[row];
 				// The null status sets the indicator to SQL_NULL_DATA and leaves the data slot
 				// untouched.
 				if (*(Int32*)(ptr + colDescr.lStatusOffset) == __BufferColumnStatusNull)
@@ -2162,7 +2162,7 @@ namespace WelreRio.ODBC
 			{
 				int row = startRow + i;
 
-				byte* ptr = (byte*)((IntPtr)__m_rowP[row]);
+				byte* ptr = (byte*)__m_rowP[row];
 
 				if (*(Int32*)(ptr + colDescr.lStatusOffset) == __BufferColumnStatusNull)
 				{
@@ -2215,7 +2215,7 @@ namespace WelreRio.ODBC
 			{
 				int nRow = startRow + i;
 
-				byte* ptr = (byte*)((IntPtr)__m_rowP[nRow]);
+				byte* ptr = (byte*)__m_rowP[nRow];
 
 				if (*(Int32*)(ptr + colDescr.lStatusOffset) == __BufferColumnStatusNull)
 				{
@@ -2264,7 +2264,7 @@ namespace WelreRio.ODBC
 			{
 				int nRow = startRow + i;
 
-				byte* ptr = (byte*)((IntPtr)__m_rowP[nRow]);
+				byte* ptr = (byte*)__m_rowP[nRow];
 
 				if (*(Int32*)(ptr + colDescr.lStatusOffset) == __BufferColumnStatusNull)
 				{
@@ -2302,7 +2302,7 @@ namespace WelreRio.ODBC
 				if (nUsed != 0)
 				{
 					int nRow = startRow + i;
-					byte* ptr = (byte*)((IntPtr)__m_rowP[nRow]);
+					byte* ptr = (byte*)__m_rowP[nRow];
 					byte* pSource = ptr + colDescr.lOffset;
 
 					fixed (byte* pDest2 = &bArray[nBuffUsed * i])
@@ -2324,7 +2324,7 @@ namespace WelreRio.ODBC
 			{
 				int nRow = startRow + i;
 
-				byte* ptr = (byte*)((IntPtr)__m_rowP[nRow]);
+				byte* ptr = (byte*)__m_rowP[nRow];
 
 				if (*(Int32*)(ptr + colDescr.lStatusOffset) == __BufferColumnStatusNull)
 				{
@@ -2365,7 +2365,7 @@ namespace WelreRio.ODBC
 				if (nLength != 0)
 				{
 					int nRow = startRow + i;
-					byte* ptr = (byte*)((IntPtr)__m_rowP[nRow]);
+					byte* ptr = (byte*)__m_rowP[nRow];
 					byte* pSource = ptr + colDescr.lOffset;
 
 					fixed (byte* pDest2 = &bArray[nBuffUsed * i])
@@ -2387,7 +2387,7 @@ namespace WelreRio.ODBC
 			for (int i = 0; i < batchRows; i++)
 			{
 				int nRow = startRow + i;
-				byte* pByte = (byte*)((IntPtr)__m_rowP[nRow]);
+				byte* pByte = (byte*)__m_rowP[nRow];
 
 				if (*(Int32*)(pByte + colDescr.lStatusOffset) == __BufferColumnStatusNull)
 				{
@@ -2431,7 +2431,7 @@ namespace WelreRio.ODBC
 			{
 				int nRow = startRow + i;
 
-				byte* ptr = (byte*)((IntPtr)__m_rowP[nRow]);
+				byte* ptr = (byte*)__m_rowP[nRow];
 
 				if (*(Int32*)(ptr + colDescr.lStatusOffset) == __BufferColumnStatusNull)
 				{
@@ -2476,7 +2476,7 @@ namespace WelreRio.ODBC
 			{
 				int nRow = startRow + i;
 
-				byte* ptr = (byte*)((IntPtr)__m_rowP[nRow]);
+				byte* ptr = (byte*)__m_rowP[nRow];
 
 				if (*(Int32*)(ptr + colDescr.lStatusOffset) == __BufferColumnStatusNull)
 				{

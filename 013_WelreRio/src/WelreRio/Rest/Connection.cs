@@ -199,7 +199,7 @@ namespace WelreRio.Rest
 					//Note: servers like Google Storage have problem to report
 					//      their content type and return JSON through it
 					//      so as a fallback we return simple byte[]
-					return (T)(object)TypeUtilities.WrapClrValues(Engine, result.RawBytes, false);
+					return (T)TypeUtilities.WrapClrValues(Engine, result.RawBytes, false);
 				}
 			}
 			else if (result.ContentType.Contains("text/javascript") ||
@@ -247,7 +247,7 @@ namespace WelreRio.Rest
 				{
 					try
 					{
-						js = (T)(object)TypeUtilities.WrapClrValues(Engine, result.RawBytes, false);
+						js = (T)TypeUtilities.WrapClrValues(Engine, result.RawBytes, false);
 					}
 					catch
 					{
@@ -2442,7 +2442,7 @@ namespace WelreRio.Rest
 				httpParser,
 				new object[] { });
 
-			flags &= ~(int)0x02000000;
+			flags &= ~0x02000000;
 
 			type.InvokeMember(
 					"m_Flags",

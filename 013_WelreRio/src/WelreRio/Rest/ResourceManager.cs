@@ -1623,7 +1623,7 @@ namespace WelreRio.Rest
                         {
                             string temp = string.Empty;
                             GetFieldFromName(body,
-                                (string)key,
+                                key,
                                 1,
                                 true,
                                 out temp)[temp] = o;

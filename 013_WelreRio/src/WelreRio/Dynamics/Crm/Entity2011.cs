@@ -81,7 +81,7 @@ namespace WelreRio.Dynamics.Crm
 
 				cache.Attributes = (IAttribute[])attributes.ToArray(typeof(IAttribute));
 			}
-			return (IAttribute[])Utils.CloneArray(cache.Attributes);
+			return Utils.CloneArray(cache.Attributes);
 		}
 
 		//

@@ -44,7 +44,7 @@ namespace WelreRio.Dynamics.Crm {
             }
             // Callers receive a copy, so changing the returned array does not alter the per-entity
             // cache shared through the connection.
-            return ((IAttribute[])(WelreRio.SqlServer.SSIS.Utils.CloneArray(cache.Attributes)));
+            return WelreRio.SqlServer.SSIS.Utils.CloneArray(cache.Attributes);
         }
 
         public object NewEntity()
@@ -1408,7 +1408,7 @@ namespace WelreRio.Dynamics.Crm {
                         lp.Value.Value = new System.Guid(values[1].Trim());
                         p = lp;
                     }
-                    party.Properties = ((WelreRio.Dynamics.Crm3.Service.Property[])(new WelreRio.Dynamics.Crm3.Service.Property[] { p }));
+                    party.Properties = new WelreRio.Dynamics.Crm3.Service.Property[] { p };
                     partyList[i] = party;
                 }
                 return partyList;

@@ -47,7 +47,7 @@ namespace WelreRio.SqlServer.SSIS
       {
         using (Stream stream = (Stream) System.IO.File.OpenRead(this.GetFirstFile()))
         {
-          using (IFileReader<object> fileReader = (IFileReader<object>) DataFileReader<object>.OpenReader(stream, false))
+          using (IFileReader<object> fileReader = DataFileReader<object>.OpenReader(stream, false))
             fileReader.GetSchema();
         }
       }
@@ -74,7 +74,7 @@ namespace WelreRio.SqlServer.SSIS
       else
         inputStream = this.componentHelper.LoadStream(this.sourceTaskVariable, true, 65001);
       List<SchemaNode> schemaNodeList;
-      using (IFileReader<object> fileReader = (IFileReader<object>) DataFileReader<object>.OpenReader(inputStream, false))
+      using (IFileReader<object> fileReader = DataFileReader<object>.OpenReader(inputStream, false))
       {
         schemaNodeList = AvroFileHelper.ConvertRecordSchemaToSchemaNodes((RecordSchema) fileReader.GetSchema());
         SchemaNode.SetParent(schemaNodeList);
@@ -115,7 +115,7 @@ namespace WelreRio.SqlServer.SSIS
             sourceStream = this.componentHelper.LoadStream(this.sourceTaskVariable, true, 65001);
           using (sourceStream)
           {
-            using (IFileReader<object> reader = (IFileReader<object>) DataFileReader<object>.OpenReader(sourceStream))
+            using (IFileReader<object> reader = DataFileReader<object>.OpenReader(sourceStream))
             {
               while (reader.HasNext())
               {

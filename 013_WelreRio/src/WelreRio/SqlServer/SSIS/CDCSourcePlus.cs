@@ -855,7 +855,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			// Postgre SQL connection manager provides his own special method for connection
 			if (connection.InnerObject.GetType() == typeof(WelreRio.SqlServer.SSIS.PostgresConnectionManager))
-				conn = (DbConnection)((WelreRio.PostgreSQL.Connection)(object)connection.AcquireConnection(null)).Connect(false);
+				conn = (DbConnection)((WelreRio.PostgreSQL.Connection)connection.AcquireConnection(null)).Connect(false);
 			else
 				conn = (connection.InnerObject as IDTSConnectionManagerDatabaseParameters100).GetConnectionForSchema() as DbConnection;
 

@@ -459,7 +459,7 @@ namespace WelreRio.SqlServer.SSIS
             // ColumnOrdinal is 1-based: the first input column is reported as ordinal 1.
             for (int i = input.InputColumnCollection.Count, j = 0; j < i; ++j)
             {
-                var column = (IDTSInputColumn100) input.InputColumnCollection[j];
+                var column = input.InputColumnCollection[j];
                 var row = results.NewRow();
                 row["ColumnName"] = column.Name;
                 row["ColumnOrdinal"] = j + 1;

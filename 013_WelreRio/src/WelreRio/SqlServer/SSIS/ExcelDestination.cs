@@ -632,10 +632,10 @@ namespace WelreRio.SqlServer.SSIS
 
             ComponentMetaData.CustomPropertyCollection.New(Consts.Sheet, Res.ExcelDestination.SheetDescription, string.Empty, DTSCustomPropertyExpressionType.CPET_NOTIFY).TypeConverter =
                 Utils.GetTableEditor();
-            ComponentMetaData.CustomPropertyCollection.New(Consts.FirstRowHasColName, Res.ExcelDestination.FirstRowHasColNameDescription, (bool)true);
-            ComponentMetaData.CustomPropertyCollection.New(Consts.StartCol, Res.ExcelDestination.StartColDescription, (int)1, DTSCustomPropertyExpressionType.CPET_NOTIFY);
-            ComponentMetaData.CustomPropertyCollection.New(Consts.StartRow, Res.ExcelDestination.StartRowDescription, (int)1, DTSCustomPropertyExpressionType.CPET_NOTIFY);
-            ComponentMetaData.CustomPropertyCollection.New(Consts.SaveAtEnd, Res.ExcelDestination.SaveAtEndDescription, (bool)true);
+            ComponentMetaData.CustomPropertyCollection.New(Consts.FirstRowHasColName, Res.ExcelDestination.FirstRowHasColNameDescription, true);
+            ComponentMetaData.CustomPropertyCollection.New(Consts.StartCol, Res.ExcelDestination.StartColDescription, 1, DTSCustomPropertyExpressionType.CPET_NOTIFY);
+            ComponentMetaData.CustomPropertyCollection.New(Consts.StartRow, Res.ExcelDestination.StartRowDescription, 1, DTSCustomPropertyExpressionType.CPET_NOTIFY);
+            ComponentMetaData.CustomPropertyCollection.New(Consts.SaveAtEnd, Res.ExcelDestination.SaveAtEndDescription, true);
             ComponentMetaData.CustomPropertyCollection.New(Consts.InputType, Res.ExcelDestination.InputTypeDescription, InputTypes.FormattedValue).TypeConverter = typeof(InputTypes).AssemblyQualifiedName;
             ComponentMetaData.CustomPropertyCollection.New(Consts.ExistingData, Res.ExcelDestination.ExistingDataDescription, ExistingDataTypes.Clear);
 

@@ -30,7 +30,7 @@ namespace WelreRio.SqlServer.SSIS
         public static IDTSCustomProperty100 FindByName(this IDTSCustomPropertyCollection100 properties, string name)
         {
             IDTSCustomProperty100 property = null;
-            try { property = (IDTSCustomProperty100)properties[name]; }
+            try { property = properties[name]; }
             catch (Exception) { }
             return property;
         }
@@ -38,7 +38,7 @@ namespace WelreRio.SqlServer.SSIS
         public static IDTSInputColumn100 FindByName(this IDTSInputColumnCollection100 columns, string name)
         {
             IDTSInputColumn100 column = null;
-            try { column = (IDTSInputColumn100)columns[name]; }
+            try { column = columns[name]; }
             catch (Exception) { }
             return column;
         }
@@ -46,7 +46,7 @@ namespace WelreRio.SqlServer.SSIS
         public static IDTSOutputColumn100 FindByName(this IDTSOutputColumnCollection100 columns, string name)
         {
             IDTSOutputColumn100 column = null;
-            try { column = (IDTSOutputColumn100)columns[name]; }
+            try { column = columns[name]; }
             catch (Exception) { }
             return column;
         }
@@ -85,7 +85,7 @@ namespace WelreRio.SqlServer.SSIS
         public static IDTSExternalMetadataColumn100 FindByName(this IDTSExternalMetadataColumnCollection100 columns, string name)
         {
             IDTSExternalMetadataColumn100 column = null;
-            try { column = (IDTSExternalMetadataColumn100)columns[name]; }
+            try { column = columns[name]; }
             catch (Exception) { }
             return column;
         }
@@ -93,14 +93,14 @@ namespace WelreRio.SqlServer.SSIS
         public static IDTSOutput100 FindByName(this IDTSOutputCollection100 outputs, string name)
         {
             IDTSOutput100 output = null;
-            try { output = (IDTSOutput100)outputs[name]; }
+            try { output = outputs[name]; }
             catch (Exception) { }
             return output;
         }
 
         public static IDTSCustomProperty100 New(this IDTSCustomPropertyCollection100 properties, string name, string description = "", object value = null, DTSCustomPropertyExpressionType expressionType = DTSCustomPropertyExpressionType.CPET_NONE, Microsoft.SqlServer.Dts.Pipeline.Wrapper.DTSPersistState state = Microsoft.SqlServer.Dts.Pipeline.Wrapper.DTSPersistState.PS_DEFAULT)
         {
-            var property = (IDTSCustomProperty100)properties.New();
+            var property = properties.New();
             property.Name = name;
             property.Description = description;
             property.Value = value;
@@ -195,7 +195,7 @@ namespace WelreRio.SqlServer.SSIS
 
         public static bool IsDbNull(this PipelineBuffer buffer, int offset)
         {
-            return buffer.IsNull(offset) || ((object)buffer[offset]).Equals(DBNull.Value);
+            return buffer.IsNull(offset) || buffer[offset].Equals(DBNull.Value);
         }
 
         /// <summary>

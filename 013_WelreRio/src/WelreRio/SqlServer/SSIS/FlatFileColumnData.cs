@@ -177,7 +177,7 @@ namespace WelreRio.SqlServer.SSIS
                     // The row pointer is read from the per-row pointer array and the column offset
                     // added by hand, which reads the string straight from the buffer memory and
                     // avoids an intermediate managed copy for every row.
-                    byte* pData = (byte*)(IntPtr)arrColPointers[buffer.CurrentRow];
+                    byte* pData = (byte*)arrColPointers[buffer.CurrentRow];
                     DTP_BUFFCOL buffCol = arrColInfo[indexCol];
                     byte* pColData = pData + buffCol.lOffset;
                     // The length is a byte count for this single-byte or multi-byte code page
@@ -217,7 +217,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 case DataType.DT_WSTR:
                 {
-                    byte* pData = (byte*)(IntPtr)arrColPointers[buffer.CurrentRow];
+                    byte* pData = (byte*)arrColPointers[buffer.CurrentRow];
                     DTP_BUFFCOL buffCol = arrColInfo[indexCol];
                     byte* pColData = pData + buffCol.lOffset;
                     // The helper returns a count of UTF-16 characters and each one is two bytes,

@@ -130,11 +130,11 @@ namespace WelreRio.SqlServer.SSIS
                 int index;
                 if ((key is string) && int.TryParse(key as string, out index))
                 {
-                    inputVirtualColumn = (IDTSVirtualInputColumn100)virtualInputColumnCollection[index];
+                    inputVirtualColumn = virtualInputColumnCollection[index];
                 }
                 else
                 {
-                    inputVirtualColumn = (IDTSVirtualInputColumn100)virtualInputColumnCollection[key];
+                    inputVirtualColumn = virtualInputColumnCollection[key];
                 }
 
                 return new JavaScriptVirtualInputColumn(Engine, inputVirtualColumn);

@@ -88,8 +88,8 @@ namespace WelreRio.SqlServer.SSIS
 
 		public enum TimezoneProcessingMode
 		{
-			UTC = (int)0,
-			LocalTime = (int)1
+			UTC = 0,
+			LocalTime = 1
 		}
 		string CollectionName
 		{

@@ -336,7 +336,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			foreach (IPageField field in fields)
 			{
-				string name = (string)field.Name;
+				string name = field.Name;
 
 				RefreshColumn c = new RefreshColumn();
 				c.Name = name;
@@ -372,7 +372,7 @@ namespace WelreRio.SqlServer.SSIS
 			conn.Connect();
 			try
 			{
-				l.AddRange((string[])conn.GetPages());
+				l.AddRange(conn.GetPages());
 				l.Sort();
 				_tableNames = l;
 				_dataSetName = connKey;

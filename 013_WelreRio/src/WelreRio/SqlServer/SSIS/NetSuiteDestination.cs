@@ -102,8 +102,8 @@ namespace WelreRio.SqlServer.SSIS
 			catch (ApplicationException ex)
 			{
 				bool cancel;
-				ErrorSupport.FireErrorWithArgs((int)ErrorCodes.DTS_E_ERROROCCURREDWITHFOLLOWINGMESSAGE, out cancel, ex.Message);
-				throw new PipelineComponentHResultException((int) ErrorCodes.DTS_E_INITIALIZEFAILED);
+				ErrorSupport.FireErrorWithArgs(ErrorCodes.DTS_E_ERROROCCURREDWITHFOLLOWINGMESSAGE, out cancel, ex.Message);
+				throw new PipelineComponentHResultException(ErrorCodes.DTS_E_INITIALIZEFAILED);
 			}
 			catch (Exception)
 			{
@@ -133,7 +133,7 @@ namespace WelreRio.SqlServer.SSIS
 			catch (Exception ex)
 			{
 				bool cancel;
-				ErrorSupport.FireErrorWithArgs((int)ErrorCodes.DTS_E_ERROROCCURREDWITHFOLLOWINGMESSAGE, out cancel, ex.Message);
+				ErrorSupport.FireErrorWithArgs(ErrorCodes.DTS_E_ERROROCCURREDWITHFOLLOWINGMESSAGE, out cancel, ex.Message);
 				ErrorSupport.FireErrorWithArgs((int)ComponentErrorCodes.ERROR_PROCESSINPUT, out cancel, ComponentMetaData.IdentificationString);
 				throw new PipelineComponentHResultException((int)ComponentErrorCodes.ERROR_PROCESSINPUT);
 			}
@@ -160,7 +160,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (ComponentMetaData.OutputCollection.Count != 1)
 			{
 				bool cancel;
-				ErrorSupport.FireErrorWithArgs((int) ErrorCodes.DTS_E_INVALIDNUMOUTPUTS, out cancel, 1);
+				ErrorSupport.FireErrorWithArgs(ErrorCodes.DTS_E_INVALIDNUMOUTPUTS, out cancel, 1);
 				return DTSValidationStatus.VS_ISCORRUPT;
 			}
 
@@ -168,7 +168,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (!GetErrorOutputInfo(ref errorOutputID, ref errorOutputColumnsCount))
 			{
 				bool cancel;
-				ErrorSupport.FireErrorWithArgs((int) ErrorCodes.DTS_W_FAILEDTOGETERRORINFO, out cancel,
+				ErrorSupport.FireErrorWithArgs(ErrorCodes.DTS_W_FAILEDTOGETERRORINFO, out cancel,
 					ComponentMetaData.InputCollection[0].ID);
 				return DTSValidationStatus.VS_ISCORRUPT;
 			}
@@ -176,7 +176,7 @@ namespace WelreRio.SqlServer.SSIS
 			if (string.IsNullOrEmpty(Record))
 			{
 				bool cancel;
-				ErrorSupport.FireErrorWithArgs((int) ErrorCodes.DTS_E_ERROROCCURREDWITHFOLLOWINGMESSAGE, out cancel,
+				ErrorSupport.FireErrorWithArgs(ErrorCodes.DTS_E_ERROROCCURREDWITHFOLLOWINGMESSAGE, out cancel,
 					Res.NetSuiteDestination.RecordNotSpecified);
 				return DTSValidationStatus.VS_ISBROKEN;
 			}
@@ -349,10 +349,10 @@ namespace WelreRio.SqlServer.SSIS
 			base.ReinitializeMetaData();
 
 			if (string.IsNullOrEmpty(Record))
-				throw new PipelineComponentHResultException(Res.NetSuiteDestination.RecordNotSpecified, (int) ErrorCodes.DTS_E_PROCESSINPUTFAILED);
+				throw new PipelineComponentHResultException(Res.NetSuiteDestination.RecordNotSpecified, ErrorCodes.DTS_E_PROCESSINPUTFAILED);
 
 			if (m_connections == null)
-				throw new PipelineComponentHResultException(Res.Common.NoConnectionForMetadata, (int) ErrorCodes.DTS_E_PROCESSINPUTFAILED);
+				throw new PipelineComponentHResultException(Res.Common.NoConnectionForMetadata, ErrorCodes.DTS_E_PROCESSINPUTFAILED);
 
 			string[] recordList = m_connections.GetCompositeRecordList(Record);
 
@@ -467,43 +467,43 @@ namespace WelreRio.SqlServer.SSIS
 		public override IDTSInput100 InsertInput(DTSInsertPlacement insertPlacement, int inputID)
 		{
 			bool cancel;
-			ErrorSupport.FireError((int)ErrorCodes.DTS_E_CANTINSERTINPUT, out cancel);
-			throw new PipelineComponentHResultException((int)ErrorCodes.DTS_E_CANTINSERTINPUT);
+			ErrorSupport.FireError(ErrorCodes.DTS_E_CANTINSERTINPUT, out cancel);
+			throw new PipelineComponentHResultException(ErrorCodes.DTS_E_CANTINSERTINPUT);
 		}
 
 		public override void DeleteInput(int inputID)
 		{
 			bool cancel;
-			ErrorSupport.FireError((int)ErrorCodes.DTS_E_CANTDELETEINPUT, out cancel);
-			throw new PipelineComponentHResultException((int)ErrorCodes.DTS_E_CANTDELETEINPUT);
+			ErrorSupport.FireError(ErrorCodes.DTS_E_CANTDELETEINPUT, out cancel);
+			throw new PipelineComponentHResultException(ErrorCodes.DTS_E_CANTDELETEINPUT);
 		}
 		
 		public override IDTSOutput100 InsertOutput(DTSInsertPlacement insertPlacement, int outputID)
 		{
 			bool cancel;
-			ErrorSupport.FireError((int)ErrorCodes.DTS_E_CANTINSERTOUTPUT, out cancel);
-			throw new PipelineComponentHResultException((int)ErrorCodes.DTS_E_CANTINSERTOUTPUT);
+			ErrorSupport.FireError(ErrorCodes.DTS_E_CANTINSERTOUTPUT, out cancel);
+			throw new PipelineComponentHResultException(ErrorCodes.DTS_E_CANTINSERTOUTPUT);
 		}
 
 		public override void DeleteOutput(int outputID)
 		{
 			bool cancel;
-			ErrorSupport.FireError((int)ErrorCodes.DTS_E_CANTDELETEOUTPUT, out cancel);
-			throw new PipelineComponentHResultException((int)ErrorCodes.DTS_E_CANTDELETEOUTPUT);
+			ErrorSupport.FireError(ErrorCodes.DTS_E_CANTDELETEOUTPUT, out cancel);
+			throw new PipelineComponentHResultException(ErrorCodes.DTS_E_CANTDELETEOUTPUT);
 		}
 
 		public override IDTSOutputColumn100 InsertOutputColumnAt(int outputID, int outputColumnIndex, string name, string description)
 		{
 			bool cancel;
-			ErrorSupport.FireError((int)ErrorCodes.DTS_E_CANTINSERTOUTPUTCOLUMN, out cancel);
-			throw new PipelineComponentHResultException((int)ErrorCodes.DTS_E_CANTINSERTOUTPUTCOLUMN);
+			ErrorSupport.FireError(ErrorCodes.DTS_E_CANTINSERTOUTPUTCOLUMN, out cancel);
+			throw new PipelineComponentHResultException(ErrorCodes.DTS_E_CANTINSERTOUTPUTCOLUMN);
 		}
 
 		public override void DeleteOutputColumn(int outputID, int outputColumnID)
 		{
 			bool cancel;
-			ErrorSupport.FireError((int)ErrorCodes.DTS_E_CANTDELETEOUTPUTCOLUMN, out cancel);
-			throw new PipelineComponentHResultException((int)ErrorCodes.DTS_E_CANTDELETEOUTPUTCOLUMN);
+			ErrorSupport.FireError(ErrorCodes.DTS_E_CANTDELETEOUTPUTCOLUMN, out cancel);
+			throw new PipelineComponentHResultException(ErrorCodes.DTS_E_CANTDELETEOUTPUTCOLUMN);
 		}
 
 		public override void SetOutputColumnDataTypeProperties(int outputID, int outputColumnID, Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType dataType, int length, int precision, int scale, int codePage)

@@ -1038,7 +1038,7 @@ namespace WelreRio.SqlServer.SSIS
 			// the accessor is laid out from the table's own column types, not the pipeline's.
 			PrepareColumnAccessors(accessorType, dataReader);
 
-			accessorObject = (object)ReflectionHelper.CallPriv<object[]>(accessorType, dataReader, "GetBindings", new object[] { false })[0];
+			accessorObject = ReflectionHelper.CallPriv<object[]>(accessorType, dataReader, "GetBindings", new object[] { false })[0];
 			Type objAccessorType = accessorObject.GetType();
 			ReflectionHelper.CallPriv(objAccessorType, accessorObject, "WriteData", new object[] { iRowsetFastLoad, 2 });
 

@@ -339,7 +339,7 @@ namespace WelreRio.SqlServer.SSIS
                     return true;
                 }
 
-                foreach (var childNode in ((XmlNode) connMgr).ChildNodes)
+                foreach (var childNode in connMgr.ChildNodes)
                 {
                     var element = childNode as XmlElement;
                     if (element == null)

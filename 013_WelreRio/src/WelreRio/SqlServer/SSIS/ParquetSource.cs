@@ -130,7 +130,7 @@ namespace WelreRio.SqlServer.SSIS
                     ComponentMetaData.CustomPropertyCollection.New(
                         Consts.MaxRowsPerBatchProperty,
                         Res.ParquetSource.MaxRowsPerBatchDescription,
-                        (int)Consts.DefaultMaxRowsPerBatch,
+                        Consts.DefaultMaxRowsPerBatch,
                         DTSCustomPropertyExpressionType.CPET_NOTIFY
                     );
                 }
@@ -193,7 +193,7 @@ namespace WelreRio.SqlServer.SSIS
             ComponentMetaData.CustomPropertyCollection.New(
                 Consts.MaxRowsPerBatchProperty,
                 Res.ParquetSource.MaxRowsPerBatchDescription,
-                (int)Consts.DefaultMaxRowsPerBatch,
+                Consts.DefaultMaxRowsPerBatch,
                 DTSCustomPropertyExpressionType.CPET_NOTIFY
             );
         }
@@ -452,7 +452,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             get
             {
-                return m_componentHelper.GetPropertyValue(Consts.MaxRowsPerBatchProperty, (int)Consts.DefaultMaxRowsPerBatch);
+                return m_componentHelper.GetPropertyValue(Consts.MaxRowsPerBatchProperty, Consts.DefaultMaxRowsPerBatch);
             }
         }
     }

@@ -63,7 +63,7 @@ namespace WelreRio.SqlServer.SSIS
             // Inside the buffer the local offset is reported; after that the inner stream's own
             // position is.
             get =>
-                ((this.position >= this.header.Length) ? ((long) this.innerStream.Position) : ((long) this.position));
+                ((this.position >= this.header.Length) ? this.innerStream.Position : ((long) this.position));
             set
             {
                 // A target inside the buffer moves the local offset; the inner stream is only

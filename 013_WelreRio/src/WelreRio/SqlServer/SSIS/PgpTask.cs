@@ -1280,7 +1280,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // create a signature generator
             PgpSignatureGenerator sGenerator = new PgpSignatureGenerator(pgpSecKey.PublicKey.Algorithm, HashAlgorithmTag.Sha256);
-			sGenerator.InitSign((int)PgpSignature.BinaryDocument, pgpPrivKey);
+			sGenerator.InitSign(PgpSignature.BinaryDocument, pgpPrivKey);
 
             Stream sourceStream = null;
             FileInfoStream targetStream = null;

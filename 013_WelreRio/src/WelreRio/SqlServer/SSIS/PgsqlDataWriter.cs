@@ -90,7 +90,7 @@ namespace WelreRio.SqlServer.SSIS
             this.columnMappings = columnMappings;
             pgcon = PostrgeDatabaseCommands.TryGetPostgreSqlConnection(destination);
 
-            IDTSInput100 input = (IDTSInput100)destination.ComponentMetaData.InputCollection[0];
+            IDTSInput100 input = destination.ComponentMetaData.InputCollection[0];
 
             int cnt = input.InputColumnCollection.Count;
             if (cnt == 0)

@@ -77,7 +77,7 @@ IconResource = "QlikView.Source.Icon.ico",
 			{
 				bool f;
 				ErrorSupport.FireErrorWithArgs(ErrorCode.ComplexMsg, out f, ex.Message);
-				throw new PipelineComponentHResultException((int)ErrorCode.ReInitializeMetadataFail);
+				throw new PipelineComponentHResultException(ErrorCode.ReInitializeMetadataFail);
 			}
 			catch (Exception)
 			{
@@ -146,7 +146,7 @@ IconResource = "QlikView.Source.Icon.ico",
 				bool cancel;
 				ErrorSupport.FireErrorWithArgs(ErrorCode.ComplexMsg, out cancel, Utils.GetExceptionMessage(ex, null));
 				ErrorSupport.FireErrorWithArgs(ErrorCode.ErrorInPrimeOutput, out cancel, ComponentMetaData.IdentificationString);
-				throw new PipelineComponentHResultException((int)ErrorCode.ErrorInPrimeOutput);
+				throw new PipelineComponentHResultException(ErrorCode.ErrorInPrimeOutput);
 			}
 		}
 
@@ -203,7 +203,7 @@ IconResource = "QlikView.Source.Icon.ico",
 			{
 				bool f;
 				ErrorSupport.FireErrorWithArgs(ErrorCode.ConnectionNotFound, out f, Consts.FileConnection);
-				throw new PipelineComponentHResultException((int)ErrorCode.ConnectionNotFound);
+				throw new PipelineComponentHResultException(ErrorCode.ConnectionNotFound);
 			}
 
 			IDTSConnectionManager100 connMgr = rtConnection.ConnectionManager;
@@ -211,7 +211,7 @@ IconResource = "QlikView.Source.Icon.ico",
 			{
 				bool f;
 				ErrorSupport.FireErrorWithArgs(ErrorCode.EmptyConnection, out f, rtConnection.ConnectionManagerID);
-				throw new PipelineComponentHResultException((int)ErrorCode.EmptyConnection);
+				throw new PipelineComponentHResultException(ErrorCode.EmptyConnection);
 			}
 
 			try

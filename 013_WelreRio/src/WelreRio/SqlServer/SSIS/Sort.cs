@@ -374,7 +374,7 @@ namespace WelreRio.SqlServer.SSIS
         public override void SetOutputColumnDataTypeProperties(
             int outputID, int outputColumnID, DataType dataType, int length, int precision, int scale, int codePage)
         {
-            var output = (IDTSOutput100)ComponentMetaData.OutputCollection.GetObjectByID(outputID);
+            var output = ComponentMetaData.OutputCollection.GetObjectByID(outputID);
             var outputColumn = output.OutputColumnCollection.GetObjectByID(outputColumnID);
             outputColumn.SetDataTypeProperties(dataType, length, precision, scale, codePage);
         }

@@ -509,11 +509,11 @@ namespace WelreRio.SqlServer.SSIS
                 this.RetainSameConnection = Convert.ToBoolean(Utils.GetParameter(m_connectionString, Res.Connections.ConnRetainSameConn, this.RetainSameConnection));
                 this.LogFile = Utils.GetParameter(m_connectionString, Res.Connections.ConnLogFile, this.LogFile);
                 this.TransferBinary = Convert.ToBoolean(Utils.GetParameter(m_connectionString, Res.Connections.ConnSSHTransferBinary, this.TransferBinary));
-                this.ServerType = (SshConnectionManager.ServerTypes)Enum.Parse(typeof(SshConnectionManager.ServerTypes), (string)Utils.GetParameter(m_connectionString, Res.Connections.ConnSSHType, this.ServerType));
+                this.ServerType = (SshConnectionManager.ServerTypes)Enum.Parse(typeof(SshConnectionManager.ServerTypes), Utils.GetParameter(m_connectionString, Res.Connections.ConnSSHType, this.ServerType));
                 this.ServerFingerprint = Utils.GetParameter(m_connectionString, Res.Connections.ConnSSHFingerprint, this.ServerFingerprint);
                 this.Compression = Convert.ToBoolean(Utils.GetParameter(m_connectionString, Res.Connections.ConnSSHCompression, this.Compression));
                 // proxy
-                this.ProxyType = (SshConnectionManager.ProxyTypes)Enum.Parse(typeof(SshConnectionManager.ProxyTypes), (string)Utils.GetParameter(m_connectionString, Res.Connections.ConnSSHProxyType, this.ProxyType));
+                this.ProxyType = (SshConnectionManager.ProxyTypes)Enum.Parse(typeof(SshConnectionManager.ProxyTypes), Utils.GetParameter(m_connectionString, Res.Connections.ConnSSHProxyType, this.ProxyType));
                 this.ProxyHost = Utils.GetParameter(m_connectionString, Res.Connections.ConnSSHProxyHost, this.ProxyHost);
                 this.ProxyPort = Convert.ToInt32(Utils.GetParameter(m_connectionString, Res.Connections.ConnSSHProxyPort, this.ProxyPort));
                 this.ProxyUser = Utils.GetParameter(m_connectionString, Res.Connections.ConnSSHProxyUser, this.ProxyUser);

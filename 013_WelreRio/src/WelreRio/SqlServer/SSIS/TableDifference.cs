@@ -769,11 +769,11 @@ namespace WelreRio.SqlServer.SSIS
 					Configuration.OutputColumnType outputColumn = parent.configuration.OutputColumnTypes[i];
 					if (isInputNew == true)
 					{
-						BufferColumnNumberList[i] = (int)parent.BufferManager.FindColumnByLineageID(input.Buffer, outputColumn.NewInputColumn.LineageID);
+						BufferColumnNumberList[i] = parent.BufferManager.FindColumnByLineageID(input.Buffer, outputColumn.NewInputColumn.LineageID);
 					}
 					else
 					{
-						BufferColumnNumberList[i] = (int)parent.BufferManager.FindColumnByLineageID(input.Buffer, outputColumn.OldInputColumn.LineageID);
+						BufferColumnNumberList[i] = parent.BufferManager.FindColumnByLineageID(input.Buffer, outputColumn.OldInputColumn.LineageID);
 					}
 				}
 
@@ -952,7 +952,7 @@ namespace WelreRio.SqlServer.SSIS
 							{
 								try
 								{
-									BufferColumnNumberList[columnNumber] = (int)parent.BufferManager.FindColumnByLineageID(output.Buffer, outputFlow.Columns[i].LineageID);
+									BufferColumnNumberList[columnNumber] = parent.BufferManager.FindColumnByLineageID(output.Buffer, outputFlow.Columns[i].LineageID);
 									OutputColumnNumberList[columnNumber] = i;
 									columnNumber++;
 								}
@@ -974,7 +974,7 @@ namespace WelreRio.SqlServer.SSIS
 							{
 								try
 								{
-									BufferColumnNumberList[columnNumber] = (int)parent.BufferManager.FindColumnByLineageID(output.Buffer, outputFlow.Columns[index].LineageID);
+									BufferColumnNumberList[columnNumber] = parent.BufferManager.FindColumnByLineageID(output.Buffer, outputFlow.Columns[index].LineageID);
 									OutputColumnNumberList[columnNumber] = i;
 									columnNumber++;
 								}

@@ -390,7 +390,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		    try
 		    {
-		        return ((Variable)vars[varPath]).DataType;
+		        return vars[varPath].DataType;
 		    }
 		    finally
 		    {
@@ -466,7 +466,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			    try
 			    {
-			        var var = (Variable)vars[stmVar];
+			        var var = vars[stmVar];
 			        if (var.DataType == TypeCode.String)
 			            variableResult = (string) var.Value;
 			        else if (var.DataType == TypeCode.Object)
@@ -500,7 +500,7 @@ namespace WelreRio.SqlServer.SSIS
 			                Thread.Sleep(1000);
 
 			                vars = GetVariable(stmVar, false);
-			                var = (Variable)vars[stmVar];
+			                var = vars[stmVar];
 			            }
 
 			            if (var.Value is Stream)

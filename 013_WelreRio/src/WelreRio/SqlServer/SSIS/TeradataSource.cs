@@ -848,7 +848,7 @@ namespace WelreRio.SqlServer.SSIS
                     for (int j = 12; j < column.Size && j < 16; j++)
                     {
                         if (numArr[j] > 0)
-                            throw new ArgumentOutOfRangeException((string)column.Name, "Unexpected numeric value! Please revisit code.");
+                            throw new ArgumentOutOfRangeException(column.Name, "Unexpected numeric value! Please revisit code.");
                     }
 
                     int val1 = 0;

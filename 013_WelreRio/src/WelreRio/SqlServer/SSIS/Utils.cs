@@ -429,7 +429,7 @@ namespace WelreRio.SqlServer.SSIS
             ArrayList files = new ArrayList();
             IGenericExpression<bool> filterEx = null;
             if (!string.IsNullOrEmpty(filter))
-                filterEx = (IGenericExpression<bool>)GetFLEEContext(new FileInfo("dummy.txt")).CompileGeneric<bool>(filter);
+                filterEx = GetFLEEContext(new FileInfo("dummy.txt")).CompileGeneric<bool>(filter);
 
             string[] fileSpecs = specInput.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string fileSpec in fileSpecs)

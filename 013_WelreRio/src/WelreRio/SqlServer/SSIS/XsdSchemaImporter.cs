@@ -736,7 +736,7 @@ namespace WelreRio.SqlServer.SSIS
             XmlSchemaObject xso1 = schemaObjectsByName[refName];
             int ind = xssocCollection.IndexOf(sa);
             xssocCollection.RemoveAt(ind);
-            XmlSchemaObject xso2 = (XmlSchemaObject)ResolvePatchReference(xssoParent, xssocCollection, ind, xso1);
+            XmlSchemaObject xso2 = ResolvePatchReference(xssoParent, xssocCollection, ind, xso1);
             // The global definition is detached after its first use; later references rely on the
             // dictionary entry above rather than on the schema's items.
             if (xso1.Parent != null)
@@ -1466,7 +1466,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // mark as array
             if (arrayXPaths != null && arrayXPaths.Contains(arrayElement.GetXPath()))
-                output.Properties.Add(new PropertyDefinition() { Name = XmlExtensions.PROPERTY_ARRAY, Description = Res.XmlDestination.OutputArrayDesc, Value = (bool)true });
+                output.Properties.Add(new PropertyDefinition() { Name = XmlExtensions.PROPERTY_ARRAY, Description = Res.XmlDestination.OutputArrayDesc, Value = true });
 
             elemNode.Tag = new ElementWrapper(arrayElement, output, ElementWrapper.NodeType.InputElement);
             elemNode.Text = arrayElement.Name;

@@ -470,22 +470,22 @@ namespace WelreRio.Ldap {
             }
 
             // Include attributes from the auxiliary classes
-            foreach (string item2 in AuxiliaryClasses.Keys) {
-                string[] values2 = AuxiliaryClasses.GetValues(item2);
-                foreach (string text in values2) {
-                    if (hashtable.ContainsKey(item2) && hashtable.ContainsKey(text)) {
-                        LdapObject ldapObject2 = hashtable[item2] as LdapObject;
-                        LdapObject ldapObject3 = hashtable[text] as LdapObject;
+            foreach (string className in AuxiliaryClasses.Keys) {
+                string[] auxiliaryNames = AuxiliaryClasses.GetValues(className);
+                foreach (string auxiliaryName in auxiliaryNames) {
+                    if (hashtable.ContainsKey(className) && hashtable.ContainsKey(auxiliaryName)) {
+                        LdapObject ldapClass = hashtable[className] as LdapObject;
+                        LdapObject auxiliaryClass = hashtable[auxiliaryName] as LdapObject;
                         // Attributes of an auxiliary class are added only when the class does not
                         // already have one of the same name, so the class's own definitions are
                         // kept.
-                        var list = ldapObject2.Attributes.ToDictionary(p => p.Name);
-                        foreach (IAttribute attribute in ldapObject3.Attributes) {
+                        var list = ldapClass.Attributes.ToDictionary(p => p.Name);
+                        foreach (IAttribute attribute in auxiliaryClass.Attributes) {
                             if (!list.ContainsKey(attribute.Name)) {
                                 list[attribute.Name] = attribute;
                             }
                         }
-                        ldapObject2.Attributes = list.Values.ToArray();
+                        ldapClass.Attributes = list.Values.ToArray();
                     }
                 }
             }

@@ -880,18 +880,18 @@ namespace WelreRio.Dynamics.Nav
         private string addListElements(string pageName, string[] records)
         {
             StringBuilder stringBuilder = new StringBuilder();
-            StringBuilder stringBuilder2 = new StringBuilder();
+            StringBuilder fields = new StringBuilder();
             for (int i = records.Length, j = 0; j < i; j++)
             {
-                string[] array = records[j].Split(new string[] { Connection.Consts.ColumnSeparator }, StringSplitOptions.RemoveEmptyEntries);
-                stringBuilder2.Length = 0;
-                for (int k = array.Length, l = 0; l < k; l++)
+                string[] pairs = records[j].Split(new string[] { Connection.Consts.ColumnSeparator }, StringSplitOptions.RemoveEmptyEntries);
+                fields.Length = 0;
+                for (int k = pairs.Length, l = 0; l < k; l++)
                 {
-                    string pair = array[l];
+                    string pair = pairs[l];
                     int colonIndex = pair.IndexOf(":");
-                    stringBuilder2.Append(string.Format("<{0}>{1}</{0}>", SecurityElement.Escape(pair.Substring(0, colonIndex)), SecurityElement.Escape(pair.Substring(colonIndex + 1))));
+                    fields.Append(string.Format("<{0}>{1}</{0}>", SecurityElement.Escape(pair.Substring(0, colonIndex)), SecurityElement.Escape(pair.Substring(colonIndex + 1))));
                 }
-                stringBuilder.Append(string.Format("<{0}>{1}</{0}>", pageName, stringBuilder2.ToString()));
+                stringBuilder.Append(string.Format("<{0}>{1}</{0}>", pageName, fields.ToString()));
             }
             return stringBuilder.ToString();
         }

@@ -146,10 +146,10 @@ namespace WelreRio.SqlServer.SSIS
 
 		public override DTSValidationStatus Validate()
 		{
-			DTSValidationStatus dTSValidationStatus = base.Validate();
-			if (dTSValidationStatus != DTSValidationStatus.VS_ISVALID)
+			DTSValidationStatus status = base.Validate();
+			if (status != DTSValidationStatus.VS_ISVALID)
 			{
-				return dTSValidationStatus;
+				return status;
 			}
 			// Variable mode is broken without a variable name; this check runs only when the base
 			// validation has already passed.
@@ -160,9 +160,9 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					Res.ParquetDestination.DestinationVariableNotSelected
 				});
-				dTSValidationStatus = DTSValidationStatus.VS_ISBROKEN;
+				status = DTSValidationStatus.VS_ISBROKEN;
 			}
-			return dTSValidationStatus;
+			return status;
 		}
 
 		public override void OnInputPathAttached(int inputID)

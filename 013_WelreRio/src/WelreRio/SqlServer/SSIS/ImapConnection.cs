@@ -786,11 +786,11 @@ namespace WelreRio.SqlServer.SSIS
 				}
 			}
 			imapMessageCollection.Sort(new ImapMessageInfoComparer(ImapMessageInfoComparerType.Date));
-			foreach (ImapMessageInfo item2 in imapMessageCollection)
+			foreach (ImapMessageInfo messageInfo in imapMessageCollection)
 			{
 				MailInfo mailInfo = new MailInfo(this);
-				mailInfo.ID = item2.UniqueId;
-				mailInfo.Size = item2.Length;
+				mailInfo.ID = messageInfo.UniqueId;
+				mailInfo.Size = messageInfo.Length;
 				arrayList.Add(mailInfo as IMailInfo);
 			}
 			return arrayList.ToArray(typeof(IMailInfo)) as IMailInfo[];

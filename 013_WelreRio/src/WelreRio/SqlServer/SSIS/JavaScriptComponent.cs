@@ -1054,9 +1054,9 @@ namespace WelreRio.SqlServer.SSIS
             }
 
             inputIdInputNameMap = new InputIDToNameMap();
-            foreach (IDTSInput100 item2 in ComponentMetaData.InputCollection)
+            foreach (IDTSInput100 input in ComponentMetaData.InputCollection)
             {
-                inputIdInputNameMap.Add(item2.ID, item2.Name);
+                inputIdInputNameMap.Add(input.ID, input.Name);
             }
 
             inputColumnsIndexes = new Dictionary<int, int[]>(ComponentMetaData.InputCollection.Count);

@@ -591,32 +591,32 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			// The validation steps short-circuit: a later check runs only if the earlier ones
 			// passed.
-			DTSExecResult dTSExecResult = base.Validate(connections, varDispenser, events, log);
+			DTSExecResult result = base.Validate(connections, varDispenser, events, log);
 			copyPerform = true;
 			try
 			{
 				task.Init(connections, varDispenser, events, log, false);
 				if (!ValidateSettings() || !ValidateConnections() || !ValidateTaskInfo())
 				{
-					dTSExecResult = DTSExecResult.Failure;
+					result = DTSExecResult.Failure;
 				}
 			}
 			catch (Exception ex)
 			{
 				task.FireErrorWithArgs(-1073548540, ex.Message);
-				dTSExecResult = DTSExecResult.Failure;
+				result = DTSExecResult.Failure;
 			}
 			finally
 			{
 				task.Release();
 			}
-			return dTSExecResult;
+			return result;
 		}
 
 		public override DTSExecResult Execute(Connections connections, VariableDispenser varDispenser, IDTSComponentEvents events, IDTSLogging log, object transaction)
 		{
 			// The result of base.Execute is overwritten on every path below.
-			DTSExecResult dTSExecResult = base.Execute(connections, varDispenser, events, log, transaction);
+			DTSExecResult result = base.Execute(connections, varDispenser, events, log, transaction);
 			// copyPerform is reset so that the single progress event can fire again on each run.
 			copyPerform = true;
 			try
@@ -657,22 +657,22 @@ namespace WelreRio.SqlServer.SSIS
 						return DTSExecResult.Canceled;
 					}
 				}
-				dTSExecResult = DTSExecResult.Success;
+				result = DTSExecResult.Success;
 			}
 			catch (ApplicationException)
 			{
-				dTSExecResult = DTSExecResult.Failure;
+				result = DTSExecResult.Failure;
 			}
 			catch (Exception ex)
 			{
 				task.FireErrorWithArgs(-1073548540, ex.Message);
-				dTSExecResult = DTSExecResult.Failure;
+				result = DTSExecResult.Failure;
 			}
 			finally
 			{
 				task.Release();
 			}
-			return dTSExecResult;
+			return result;
 		}
 
 		/// <summary>

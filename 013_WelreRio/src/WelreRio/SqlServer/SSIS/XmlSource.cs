@@ -163,18 +163,18 @@ namespace WelreRio.SqlServer.SSIS
 		/// <returns>Validation status.</returns>
 		public override DTS.DTSValidationStatus Validate()
 		{
-			DTS.DTSValidationStatus dTSValidationStatus = base.Validate();
+			DTS.DTSValidationStatus status = base.Validate();
 			// Checks here run only after the base validation passes. Every failure below is
 			// reported, not only the first.
-			if (dTSValidationStatus != DTS.DTSValidationStatus.VS_ISVALID)
-				return dTSValidationStatus;
+			if (status != DTS.DTSValidationStatus.VS_ISVALID)
+				return status;
 			if (this.SourceType == DataFileSource.DataFileSourceType.Variable)
 			{
 				if (string.IsNullOrWhiteSpace(this.SourceVariable))
 				{
 					bool cancel;
 					base.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { Res.XmlSource.SourceVariableNotSelected });
-					dTSValidationStatus = DTS.DTSValidationStatus.VS_ISBROKEN;
+					status = DTS.DTSValidationStatus.VS_ISBROKEN;
 				}
 				// The reader count is checked only in variable mode. In file mode a value below 1
 				// passes this method.
@@ -182,10 +182,10 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					bool cancel;
 					base.ErrorSupport.FireErrorWithArgs(-1073548540, out cancel, new object[] { string.Format(Res.DataFileSource.InvalidMaxConcurentReaders_1P, 1) });
-					dTSValidationStatus = DTS.DTSValidationStatus.VS_ISBROKEN;
+					status = DTS.DTSValidationStatus.VS_ISBROKEN;
 				}
 			}
-			return dTSValidationStatus;
+			return status;
 		}
 
 		/// <summary>
@@ -194,14 +194,14 @@ namespace WelreRio.SqlServer.SSIS
 		public override void ReinitializeMetaData()
 		{
 			List<XmlInputOutput> outputs = this.ParseModel().Outputs;
-			foreach (XmlInputOutput current in outputs)
+			foreach (XmlInputOutput output in outputs)
 			{
-				foreach (RefreshColumn current2 in current.Columns)
+				foreach (RefreshColumn column in output.Columns)
 				{
 					// Column names become path prefix plus name, so the prefix checks below
 					// compare outputs by path. This assumes every output carries the prefix
 					// property; otherwise GetPathPrefix throws a NullReferenceException.
-					current2.Name = this.GetPathPrefix(current.Properties) + current2.Name;
+					column.Name = this.GetPathPrefix(output.Properties) + column.Name;
 				}
 			}
 
@@ -212,12 +212,12 @@ namespace WelreRio.SqlServer.SSIS
 			for (int i = outputs.Count - 1; i >= 0; i--)
 			{
 				XmlInputOutput currentOutput = outputs[i];
-				IEnumerable<RefreshColumn> ienumerable = from a in outputs
+				IEnumerable<RefreshColumn> inheritedColumns = from a in outputs
 					where outputs.IndexOf(a) != i && ((this.GetKeyProperty(a.Properties)?.Value?.ToString() ?? string.Empty) == string.Empty || this.GetPathPrefix(currentOutput.Properties).Contains(this.GetPathPrefix(a.Properties)))
 					select a.Columns into a
 					from b in a
 					select b;
-				currentOutput.Columns.AddRange(ienumerable);
+				currentOutput.Columns.AddRange(inheritedColumns);
 			}
 
 			var outputsInSorted = (from a in outputs
@@ -233,24 +233,24 @@ namespace WelreRio.SqlServer.SSIS
 
 			var originalArrayPaths = new Dictionary<string, string>();
 			var orderedDictionary = new OrderedDictionary();
-			var arrayList2 = new ArrayList();
+			var errorColumns = new ArrayList();
 			foreach (var inputDefinition in outputsInSorted)
 			{
-				var arrayList3 = new ArrayList();
-				foreach (RefreshColumn current4 in inputDefinition.Columns)
+				var columns = new ArrayList();
+				foreach (RefreshColumn column in inputDefinition.Columns)
 				{
-					arrayList3.Add(current4);
+					columns.Add(column);
 				}
-				orderedDictionary[inputDefinition.Name] = arrayList3;
-				arrayList2.AddRange(arrayList3);
+				orderedDictionary[inputDefinition.Name] = columns;
+				errorColumns.AddRange(columns);
 			}
 			// Distinct compares the RefreshColumn references, so a column reached through several
 			// outputs appears only once in the error output's column list.
-			arrayList2 = new ArrayList(arrayList2.ToArray().Distinct().ToList());
+			errorColumns = new ArrayList(errorColumns.ToArray().Distinct().ToList());
 			this.MapOriginalArrayPaths(orderedDictionary, originalArrayPaths);
 			// The error output is added last, after the array paths are mapped, so its name never
 			// enters originalArrayPaths. It carries the union of all output columns.
-			orderedDictionary[ErrorOutput.Name] = arrayList2;
+			orderedDictionary[ErrorOutput.Name] = errorColumns;
 			// The key order of the ordered dictionary decides the outputs to rename or create. The
 			// returned rename map must be stored on the helper before the columns are refreshed.
 			Dictionary<string, string> renamedOutputs = this.pathManager.RenameOrCreateMissingArrayOutputs(orderedDictionary.Keys.Cast<string>().ToList<string>(), base.ComponentMetaData.OutputCollection);

@@ -42,17 +42,17 @@ namespace WelreRio.SqlServer.SSIS
     /// </summary>
     public static string SerializeScriptParameters(Hashtable parameters)
     {
-      string str1 = string.Empty;
+      string text = string.Empty;
       foreach (DictionaryEntry parameter in parameters)
       {
-        if (!string.IsNullOrEmpty(str1))
-          str1 += "$property$\n";
-        string str2 = string.Empty;
+        if (!string.IsNullOrEmpty(text))
+          text += "$property$\n";
+        string value = string.Empty;
         if (parameter.Value != null)
-          str2 = parameter.Value.ToString();
-        str1 = str1 + parameter.Key.ToString() + "=" + str2;
+          value = parameter.Value.ToString();
+        text = text + parameter.Key.ToString() + "=" + value;
       }
-      return str1;
+      return text;
     }
 
     public static void ShowErrorForm(

@@ -267,11 +267,11 @@ namespace WelreRio.Ldap {
         }
 
         private LdapConnection CreateConnection() {
-            string text = ServerHost;
-            if (string.IsNullOrEmpty(text)) {
+            string host = ServerHost;
+            if (string.IsNullOrEmpty(host)) {
                 // A null host lets the directory identifier choose a server itself, instead of
                 // trying to connect to an empty name.
-                text = null;
+                host = null;
             }
             System.Net.NetworkCredential networkCredential = null;
             if (!string.IsNullOrEmpty(ServerUser)) {
@@ -284,7 +284,7 @@ namespace WelreRio.Ldap {
             // The AuthType cast assumes the enum values line up with
             // System.DirectoryServices.Protocols.AuthType. The timeout is in seconds, so the
             // default 100 means 100 s.
-            LdapConnection ldapConnection = new LdapConnection(new LdapDirectoryIdentifier(text, ServerPort), networkCredential, (AuthType)AuthenticationType) {
+            LdapConnection ldapConnection = new LdapConnection(new LdapDirectoryIdentifier(host, ServerPort), networkCredential, (AuthType)AuthenticationType) {
                 Timeout = TimeSpan.FromSeconds(ServerTimeout),
                 SessionOptions = {
                     VerifyServerCertificate = ValidateServerCertificate,
@@ -368,7 +368,7 @@ namespace WelreRio.Ldap {
             // The root entry is read with a base-scope search and no DN. It gives the schema
             // location, the default naming context and whether the server is global-catalog ready.
             SearchResultEntry searchResultEntry = ((SearchResponse)connection.SendRequest(request)).Entries[0];
-            string text = Convert.ToString(searchResultEntry.Attributes[LdapSchema.Rootdse.SubschemaSubentry][0]);
+            string subschemaDn = Convert.ToString(searchResultEntry.Attributes[LdapSchema.Rootdse.SubschemaSubentry][0]);
             // Active Directory is detected by the global-catalog-ready value. Only non-AD servers
             // keep a default naming context. AD searches run from the phantom root instead.
             bool activeDirectory = Array.Exists(searchResultEntry.Attributes[LdapSchema.Rootdse.IsGlobalCatalogReady].GetValues(typeof(string)), (object a) => a.Equals(LdapSchema.Rootdse.Value.IsGlobalCatalogReady));
@@ -380,13 +380,13 @@ namespace WelreRio.Ldap {
                 try {
                     // If the auxiliary classes cannot be read, a fixed user and computer mapping
                     // is used, so those classes still get their auxiliary attributes.
-                    nameValueCollection = GetAuxiliaryClasses(text);
+                    nameValueCollection = GetAuxiliaryClasses(subschemaDn);
                 } catch (Exception) {
                     nameValueCollection.Add(LdapSchema.User.ObjectClass, LdapSchema.User.Value.ObjectClass);
                     nameValueCollection.Add(LdapSchema.Computer.ObjectClass, LdapSchema.User.Value.ObjectClass);
                 }
             }
-            request = new SearchRequest(text, LdapSchema.Schema.ObjectClass, SearchScope.Base, LdapSchema.Schema.ObjectClasses, LdapSchema.Schema.AttributeTypes);
+            request = new SearchRequest(subschemaDn, LdapSchema.Schema.ObjectClass, SearchScope.Base, LdapSchema.Schema.ObjectClasses, LdapSchema.Schema.AttributeTypes);
             // The subschema entry is a single base-scope entry, so only the first result is taken.
             SearchResultEntry searchResultEntry2 = SearchPaged(request).FirstOrDefault();
             if (searchResultEntry2 == null) {
@@ -410,8 +410,8 @@ namespace WelreRio.Ldap {
             NameValueCollection auxiliaryClasses = new NameValueCollection();
             // The schema container is rebuilt from the domain part of the subschema DN, starting
             // at the first DC component. This throws if the DN has no such component.
-            string text = schemaNamingContext.Substring(schemaNamingContext.IndexOf(LdapSchema.Schema.DC));
-            SearchRequest request = new SearchRequest(LdapSchema.Schema.Prefix + text, LdapSchema.Schema.FilterAll, SearchScope.OneLevel, LdapSchema.Schema.PossibleInferiors, LdapSchema.Schema.SubClassOf, LdapSchema.Schema.AuxiliaryClass);
+            string domainPart = schemaNamingContext.Substring(schemaNamingContext.IndexOf(LdapSchema.Schema.DC));
+            SearchRequest request = new SearchRequest(LdapSchema.Schema.Prefix + domainPart, LdapSchema.Schema.FilterAll, SearchScope.OneLevel, LdapSchema.Schema.PossibleInferiors, LdapSchema.Schema.SubClassOf, LdapSchema.Schema.AuxiliaryClass);
             foreach (SearchResultEntry item in SearchPaged(request)) {
                 DirectoryAttribute directoryAttribute = item.Attributes[LdapSchema.Schema.PossibleInferiors];
                 DirectoryAttribute directoryAttribute2 = item.Attributes[LdapSchema.Schema.SubClassOf];
@@ -433,25 +433,25 @@ namespace WelreRio.Ldap {
             for (int i = 0; i < count; i++) {
                 // Quoted descriptions are removed before splitting on spaces, so text inside them
                 // is not read as keywords. Quoted names hold no spaces and stay for ReadQuotedString.
-                string[] array = RemoveQuotedText(Convert.ToString(values[i])).Split(WhiteSpaceSeparator, StringSplitOptions.RemoveEmptyEntries);
+                string[] tokens = RemoveQuotedText(Convert.ToString(values[i])).Split(WhiteSpaceSeparator, StringSplitOptions.RemoveEmptyEntries);
                 LdapObject ldapObject = new LdapObject(m_connection);
                 Hashtable hashtable3 = new Hashtable();
 
                 // Start parsing attributes
-                for (int j = array.Length, k = 0; k < j; k++) {
-                    string a = array[k].ToUpper();
+                for (int j = tokens.Length, k = 0; k < j; k++) {
+                    string a = tokens[k].ToUpper();
                     if (a == "SUP") {
                         k++;
-                        ldapObject.Parent = array[k];
+                        ldapObject.Parent = tokens[k];
                     } else if (a == "NAME") {
                         k++;
-                        ldapObject.Name = ReadQuotedString(array, ref k);
+                        ldapObject.Name = ReadQuotedString(tokens, ref k);
                     } else if (a == "MUST") {
                         k++;
-                        k = ListObjectAttributes(hashtable3, array, k, AttributeTypes);
+                        k = ListObjectAttributes(hashtable3, tokens, k, AttributeTypes);
                     } else if (a == "MAY") {
                         k++;
-                        k = ListObjectAttributes(hashtable3, array, k, AttributeTypes);
+                        k = ListObjectAttributes(hashtable3, tokens, k, AttributeTypes);
                     }
                 }
 
@@ -497,11 +497,11 @@ namespace WelreRio.Ldap {
             Hashtable hashtable = new Hashtable();
             int count = values.Count;
             for (int i = 0; i < count; i++) {
-                string[] array = RemoveQuotedText(Convert.ToString(values[i])).Split(WhiteSpaceSeparator, StringSplitOptions.RemoveEmptyEntries);
+                string[] tokens = RemoveQuotedText(Convert.ToString(values[i])).Split(WhiteSpaceSeparator, StringSplitOptions.RemoveEmptyEntries);
                 LdapAttribute ldapAttribute = new LdapAttribute();
-                int j = array.Length;
+                int j = tokens.Length;
                 for (int k = 0; k < j; k++) {
-                    string a = array[k].ToUpper();
+                    string a = tokens[k].ToUpper();
                     if (a == "NAME") {
                         // Only the first NAME is used, because an attribute type can list several
                         // aliases.
@@ -509,7 +509,7 @@ namespace WelreRio.Ldap {
                             continue;
                         }
                         k++;
-                        ldapAttribute.Name = ReadQuotedString(array, ref k);
+                        ldapAttribute.Name = ReadQuotedString(tokens, ref k);
                     } else if (a == "SYNTAX") {
                         // Any declared syntax sets the length to 250. Types without a SYNTAX keep
                         // the constructor default of 1000.
@@ -577,17 +577,17 @@ namespace WelreRio.Ldap {
         }
 
         private string ReadQuotedString(string[] values, ref int i) {
-            string text = values[i];
+            string token = values[i];
             // A "(" starts a list of names. The first name is used and the index moves to ")".
-            if (text == "(") {
+            if (token == "(") {
                 i++;
-                text = values[i];
+                token = values[i];
                 while (values[i] != ")") {
                     i++;
                 }
             }
             // The outer quote characters are removed from the token.
-            return text.Substring(1, text.Length - 2);
+            return token.Substring(1, token.Length - 2);
         }
 
         private string RemoveQuotedText(string text) {

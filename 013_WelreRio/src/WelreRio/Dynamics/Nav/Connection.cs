@@ -618,8 +618,8 @@ namespace WelreRio.Dynamics.Nav
             httpWebRequest.ContentType = "text/xml";
             using (Stream requestStream = httpWebRequest.GetRequestStream())
             {
-                byte[] array = this.StringToUTF8Array(string.Format(Consts.SoapEnvelope_1P, Consts.GetCompanies));
-                requestStream.Write(array, 0, array.Length);
+                byte[] bytes = this.StringToUTF8Array(string.Format(Consts.SoapEnvelope_1P, Consts.GetCompanies));
+                requestStream.Write(bytes, 0, bytes.Length);
             }
             using (WebResponse webResponse = WelreRio.SqlServer.SSIS.Utils.GetWebResponse(httpWebRequest))
             {
@@ -628,9 +628,9 @@ namespace WelreRio.Dynamics.Nav
                 XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
                 xmlNamespaceManager.AddNamespace("ws", "urn:microsoft-dynamics-schemas/nav/system/");
                 xmlNamespaceManager.AddNamespace("Company", "urn:microsoft-dynamics-schemas/nav/system/:Company");
-                foreach (object obj in xmlDocument.SelectNodes("//ws:Company_List/ws:Company/Company/Name", xmlNamespaceManager))
+                foreach (object node in xmlDocument.SelectNodes("//ws:Company_List/ws:Company/Company/Name", xmlNamespaceManager))
                 {
-                    XmlNode xmlNode = (XmlNode)obj;
+                    XmlNode xmlNode = (XmlNode)node;
                     arrayList.Add(xmlNode.InnerText);
                 }
             }
@@ -652,9 +652,9 @@ namespace WelreRio.Dynamics.Nav
                 XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
                 xmlNamespaceManager.AddNamespace("ws", "urn:microsoft-dynamics-schemas/wsdl");
                 xmlNamespaceManager.AddNamespace("page", "http://schemas.microsoft.com/nav/2015/page-metadata-dotnet");
-                foreach (object obj in xmlDocument.SelectNodes("//ws:service/page:entry", xmlNamespaceManager))
+                foreach (object node in xmlDocument.SelectNodes("//ws:service/page:entry", xmlNamespaceManager))
                 {
-                    XmlElement xmlElement = (XmlElement)obj;
+                    XmlElement xmlElement = (XmlElement)node;
                     string attribute = xmlElement.GetAttribute("href");
                     arrayList.Add(attribute.Substring(attribute.LastIndexOf("/") + 1));
                 }
@@ -679,9 +679,9 @@ namespace WelreRio.Dynamics.Nav
                 XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
                 xmlNamespaceManager.AddNamespace("pdn", "http://schemas.microsoft.com/nav/2015/page-metadata-dotnet");
                 xmlNamespaceManager.AddNamespace("nav", "http://schemas.microsoft.com/nav/2009/RoleTailoredClient");
-                foreach (object obj in xmlDocument.SelectNodes(string.Format("//pdn:pageMetadata/pdn:field | //nav:view[@name='{0}']/nav:field", pageName), xmlNamespaceManager))
+                foreach (object node in xmlDocument.SelectNodes(string.Format("//pdn:pageMetadata/pdn:field | //nav:view[@name='{0}']/nav:field", pageName), xmlNamespaceManager))
                 {
-                    XmlElement xmlElement = (XmlElement)obj;
+                    XmlElement xmlElement = (XmlElement)node;
                     string attribute = xmlElement.GetAttribute("type");
                     int colonIndex = attribute.IndexOf(":");
                     string typeName = attribute.Substring(colonIndex + 1);
@@ -716,8 +716,8 @@ namespace WelreRio.Dynamics.Nav
                 {
                     // Filters arrive with regex escapes, so Regex.Unescape runs before splitting
                     // on ColumnSeparator; a pair without a colon makes Substring throw.
-                    string[] array = Regex.Unescape(filters).Split(new string[] { Connection.Consts.ColumnSeparator }, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (string pair in array)
+                    string[] pairs = Regex.Unescape(filters).Split(new string[] { Connection.Consts.ColumnSeparator }, StringSplitOptions.RemoveEmptyEntries);
+                    foreach (string pair in pairs)
                     {
                         int colonIndex = pair.IndexOf(":");
                         // Only the criteria is escaped; the field name goes into the XML as it
@@ -738,9 +738,9 @@ namespace WelreRio.Dynamics.Nav
                 xmlNamespaceManager.AddNamespace("page", string.Format("urn:microsoft-dynamics-schemas/page/{0}", pageName.ToLower()));
                 StringBuilder stringBuilder = new StringBuilder();
                 xmlNamespaceManager.AddNamespace("soap", "http://schemas.xmlsoap.org/soap/envelope/");
-                foreach (object obj in xmlDocument.SelectNodes(string.Format("/soap:Envelope/soap:Body/page:ReadMultiple_Result/page:ReadMultiple_Result/page:{0}", pageName), xmlNamespaceManager))
+                foreach (object node in xmlDocument.SelectNodes(string.Format("/soap:Envelope/soap:Body/page:ReadMultiple_Result/page:ReadMultiple_Result/page:{0}", pageName), xmlNamespaceManager))
                 {
-                    XmlElement xmlElement = (XmlElement)obj;
+                    XmlElement xmlElement = (XmlElement)node;
                     // Each record becomes one string of "name:innerText" pairs joined by
                     // ColumnSeparator, in child order; a non-element child would fail the cast.
                     stringBuilder.Length = 0;
@@ -771,14 +771,14 @@ namespace WelreRio.Dynamics.Nav
             {
                 // When no records produce XML, an empty array is returned after the request stream
                 // was opened but without sending a body or reading a response.
-                string text = this.addListElements(pageName, records);
-                if (string.IsNullOrEmpty(text))
+                string body = this.addListElements(pageName, records);
+                if (string.IsNullOrEmpty(body))
                 {
                     return new string[0];
                 }
-                text = string.Format(Consts.CreateMultiple_3P, new object[] { pageName.ToLower(), pageName, text });
-                byte[] array = this.StringToUTF8Array(string.Format(Consts.SoapEnvelope_1P, text));
-                requestStream.Write(array, 0, array.Length);
+                body = string.Format(Consts.CreateMultiple_3P, new object[] { pageName.ToLower(), pageName, body });
+                byte[] bytes = this.StringToUTF8Array(string.Format(Consts.SoapEnvelope_1P, body));
+                requestStream.Write(bytes, 0, bytes.Length);
             }
             using (WebResponse webResponse = WelreRio.SqlServer.SSIS.Utils.GetWebResponse(httpWebRequest))
             {
@@ -789,9 +789,9 @@ namespace WelreRio.Dynamics.Nav
                 xmlNamespaceManager.AddNamespace("page", string.Format("urn:microsoft-dynamics-schemas/page/{0}", pageName.ToLower()));
                 // One SystemId is returned per created record the response contains, in response
                 // order.
-                foreach (object obj in xmlDocument.SelectNodes(string.Format("//page:CreateMultiple_Result/page:CreateMultiple_Result/page:{0}/page:SystemId", pageName), xmlNamespaceManager))
+                foreach (object node in xmlDocument.SelectNodes(string.Format("//page:CreateMultiple_Result/page:CreateMultiple_Result/page:{0}/page:SystemId", pageName), xmlNamespaceManager))
                 {
-                    XmlElement xmlElement = (XmlElement)obj;
+                    XmlElement xmlElement = (XmlElement)node;
                     arrayList.Add(xmlElement.InnerText);
                 }
             }
@@ -808,14 +808,14 @@ namespace WelreRio.Dynamics.Nav
             httpWebRequest.ContentType = "text/xml";
             using (Stream requestStream = httpWebRequest.GetRequestStream())
             {
-                string text = this.addListElements(pageName, records);
-                if (string.IsNullOrEmpty(text))
+                string body = this.addListElements(pageName, records);
+                if (string.IsNullOrEmpty(body))
                 {
                     return new string[0];
                 }
-                text = string.Format(Consts.UpdateMultiple_3P, new object[] { pageName.ToLower(), pageName, text });
-                byte[] array = this.StringToUTF8Array(string.Format(Consts.SoapEnvelope_1P, text));
-                requestStream.Write(array, 0, array.Length);
+                body = string.Format(Consts.UpdateMultiple_3P, new object[] { pageName.ToLower(), pageName, body });
+                byte[] bytes = this.StringToUTF8Array(string.Format(Consts.SoapEnvelope_1P, body));
+                requestStream.Write(bytes, 0, bytes.Length);
             }
             using (WebResponse webResponse = WelreRio.SqlServer.SSIS.Utils.GetWebResponse(httpWebRequest))
             {
@@ -824,9 +824,9 @@ namespace WelreRio.Dynamics.Nav
                 XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
                 xmlNamespaceManager.AddNamespace("ws", "urn:microsoft-dynamics-schemas/nav/system/");
                 xmlNamespaceManager.AddNamespace("page", string.Format("urn:microsoft-dynamics-schemas/page/{0}", pageName.ToLower()));
-                foreach (object obj in xmlDocument.SelectNodes(string.Format("//page:UpdateMultiple_Result/page:UpdateMultiple_Result/page:{0}/page:SystemId", pageName), xmlNamespaceManager))
+                foreach (object node in xmlDocument.SelectNodes(string.Format("//page:UpdateMultiple_Result/page:UpdateMultiple_Result/page:{0}/page:SystemId", pageName), xmlNamespaceManager))
                 {
-                    XmlElement xmlElement = (XmlElement)obj;
+                    XmlElement xmlElement = (XmlElement)node;
                     arrayList.Add(xmlElement.InnerText);
                 }
             }
@@ -844,9 +844,9 @@ namespace WelreRio.Dynamics.Nav
             httpWebRequest.ContentType = "text/xml";
             using (Stream requestStream = httpWebRequest.GetRequestStream())
             {
-                string text = string.Format(Consts.Delete_2P, pageName.ToLower(), SecurityElement.Escape(key));
-                byte[] array = this.StringToUTF8Array(string.Format(Consts.SoapEnvelope_1P, text));
-                requestStream.Write(array, 0, array.Length);
+                string body = string.Format(Consts.Delete_2P, pageName.ToLower(), SecurityElement.Escape(key));
+                byte[] bytes = this.StringToUTF8Array(string.Format(Consts.SoapEnvelope_1P, body));
+                requestStream.Write(bytes, 0, bytes.Length);
             }
             using (WebResponse webResponse = WelreRio.SqlServer.SSIS.Utils.GetWebResponse(httpWebRequest))
             {

@@ -209,15 +209,15 @@ namespace WelreRio.SqlServer.SSIS
 					stream.Close();
 				}
 			}
-			string text = IsLocalVariable ? helper.GetVariable(Local) : helper.GetConnectionFile(Local);
-			if (string.IsNullOrEmpty(text))
+			string localSpec = IsLocalVariable ? helper.GetVariable(Local) : helper.GetConnectionFile(Local);
+			if (string.IsNullOrEmpty(localSpec))
 			{
 				throw new Exception(Res.AmazonS3.LocalInvalid);
 			}
 			string remoteFolder = GetRemote().ToString();
 			// An empty match throws when NoFilesFail is on and otherwise returns without sending
 			// anything.
-			string[] filesForSpec = Utils.GetFilesForSpec(text, false, GetFilter());
+			string[] filesForSpec = Utils.GetFilesForSpec(localSpec, false, GetFilter());
 			if (filesForSpec.Length == 0)
 			{
 				if (NoFilesFail)
@@ -256,10 +256,10 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void ReceiveFiles(IAmazonS3Connection connection)
 		{
-			IFileInfo[] array = GetRemoteFiles(connection, GetRemote(), GetFilter());
+			IFileInfo[] remoteFiles = GetRemoteFiles(connection, GetRemote(), GetFilter());
 			// An empty match throws when NoFilesFail is on and otherwise returns without receiving
 			// anything.
-			if (array.Length == 0)
+			if (remoteFiles.Length == 0)
 			{
 				if (NoFilesFail)
 				{
@@ -276,9 +276,9 @@ namespace WelreRio.SqlServer.SSIS
 				}) as string;
 				// A single file received into a variable that does not hold a string is written to
 				// a stream set up for that variable instead of to disk.
-				if (array.Length == 1 && !array[0].IsDirectory && IsLocalVariable && localPath == null)
+				if (remoteFiles.Length == 1 && !remoteFiles[0].IsDirectory && IsLocalVariable && localPath == null)
 				{
-					ReceiveToStream(connection, array[0]);
+					ReceiveToStream(connection, remoteFiles[0]);
 					return;
 				}
 				// Only a string remote supplies the source lines that GetLocalFile uses to place
@@ -288,11 +288,11 @@ namespace WelreRio.SqlServer.SSIS
 					'\n'
 				}) : new string[0];
 				string basePath = IsLocalVariable ? helper.GetVariable(Local) : helper.GetConnectionFile(Local);
-				foreach (IFileInfo fileInfo in array)
+				foreach (IFileInfo fileInfo in remoteFiles)
 				{
 					string localFile = Utils.GetLocalFile(source, fileInfo.FullName, basePath);
-					string text = fileInfo.FullName;
-					using (Stream stream = (Stream)connection.GetObject(ExtractBucket(ref text), text))
+					string remotePath = fileInfo.FullName;
+					using (Stream stream = (Stream)connection.GetObject(ExtractBucket(ref remotePath), remotePath))
 					{
 						using (Stream stream2 = File.Create(localFile))
 						{
@@ -309,16 +309,16 @@ namespace WelreRio.SqlServer.SSIS
 
 		private void RemoveRemoteFiles(IAmazonS3Connection connection)
 		{
-			IFileInfo[] array = GetRemoteFiles(connection, GetRemote(), GetFilter());
+			IFileInfo[] remoteFiles = GetRemoteFiles(connection, GetRemote(), GetFilter());
 			// An empty match with NoFilesFail off completes with nothing removed.
-			if (array.Length == 0 && NoFilesFail)
+			if (remoteFiles.Length == 0 && NoFilesFail)
 			{
 				throw new Exception(Res.AmazonS3.RemoteInvalid);
 			}
-			foreach (IFileInfo fileInfo in array)
+			foreach (IFileInfo fileInfo in remoteFiles)
 			{
-				string text = fileInfo.FullName;
-				connection.RemoveObject(ExtractBucket(ref text), text);
+				string remotePath = fileInfo.FullName;
+				connection.RemoveObject(ExtractBucket(ref remotePath), remotePath);
 				helper.WriteLog(string.Format(Res.AmazonS3.LogDeletedFile_1P, fileInfo.FullName));
 			}
 		}
@@ -362,49 +362,49 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				throw new Exception(Res.AmazonS3.OldNameInvalid);
 			}
-			string text = IsRemoteVariable ? helper.GetVariable(Remote) : Remote;
-			if (string.IsNullOrEmpty(text))
+			string target = IsRemoteVariable ? helper.GetVariable(Remote) : Remote;
+			if (string.IsNullOrEmpty(target))
 			{
 				throw new Exception(Res.AmazonS3.NewNameInvalid);
 			}
 			// A new name ending in '/' moves every matched object into that folder and keeps each
 			// object's name.
-			if (text.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
+			if (target.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
 			{
 				foreach (IFileInfo fileInfo in GetRemoteFiles(connection, variable, string.Empty))
 				{
-					string newName = Utils.GetAltDirectoryPath(Path.Combine(text, fileInfo.Name));
+					string newName = Utils.GetAltDirectoryPath(Path.Combine(target, fileInfo.Name));
 					RenameObject(connection, fileInfo.FullName, newName);
 				}
 				return;
 			}
-			RenameObject(connection, variable.ToString(), text);
+			RenameObject(connection, variable.ToString(), target);
 		}
 
 		private void CreateRemoteDir(IAmazonS3Connection connection)
 		{
-			string text = GetRemote().ToString();
+			string remotePath = GetRemote().ToString();
 			// Sending an object with no stream and an empty content type creates the folder
 			// marker.
-			connection.SendObject(ExtractBucket(ref text), text, null, string.Empty, ACL[(int)AccessPolicy]);
+			connection.SendObject(ExtractBucket(ref remotePath), remotePath, null, string.Empty, ACL[(int)AccessPolicy]);
 		}
 
 		private void RemoveRemoteDir(IAmazonS3Connection connection)
 		{
-			string text = GetRemote().ToString();
+			string remoteFolder = GetRemote().ToString();
 			// The trailing '/' makes the listing cover the folder's contents. Children are removed
 			// first, then the folder object itself.
-			if (!text.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
+			if (!remoteFolder.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
 			{
-				text += Path.AltDirectorySeparatorChar.ToString();
+				remoteFolder += Path.AltDirectorySeparatorChar.ToString();
 			}
-			foreach (IFileInfo fileInfo in GetRemoteFiles(connection, text, string.Empty))
+			foreach (IFileInfo fileInfo in GetRemoteFiles(connection, remoteFolder, string.Empty))
 			{
 				string remotePath = fileInfo.FullName;
 				connection.RemoveObject(ExtractBucket(ref remotePath), remotePath);
 				helper.WriteLog(string.Format(Res.AmazonS3.LogDeletedFile_1P, fileInfo.FullName));
 			}
-			connection.RemoveObject(ExtractBucket(ref text), text);
+			connection.RemoveObject(ExtractBucket(ref remoteFolder), remoteFolder);
 		}
 		private bool ValidateConnections()
 		{
@@ -506,30 +506,30 @@ namespace WelreRio.SqlServer.SSIS
 		}
 		private object GetRemote()
 		{
-			object obj = null;
+			object remote = null;
 			if (IsRemoteVariable)
 			{
-				obj = helper.GetVariable(Remote, new TypeCode[]
+				remote = helper.GetVariable(Remote, new TypeCode[]
 				{
 					TypeCode.String,
 					TypeCode.Object
 				});
 				// Only string values get the bucket prefix. Object values such as listings are
 				// used as they are.
-				if (obj != null && obj is string && !string.IsNullOrEmpty(Bucket))
+				if (remote != null && remote is string && !string.IsNullOrEmpty(Bucket))
 				{
-					obj = Bucket + Path.AltDirectorySeparatorChar + obj.ToString();
+					remote = Bucket + Path.AltDirectorySeparatorChar + remote.ToString();
 				}
 			}
 			else
 			{
-				obj = Remote;
+				remote = Remote;
 			}
-			if (obj == null)
+			if (remote == null)
 			{
 				throw new Exception(Res.AmazonS3.RemoteInvalid);
 			}
-			return obj;
+			return remote;
 		}
 		/// <summary>
 		/// A string is split on '\n' and each line is listed separately. IFileInfo entries that are
@@ -539,7 +539,7 @@ namespace WelreRio.SqlServer.SSIS
 		/// </summary>
 		private IFileInfo[] GetRemoteFiles(IAmazonS3Connection connection, object remotePaths, string fileFilter)
 		{
-			IFileInfo[] array = null;
+			IFileInfo[] files = null;
 			if (remotePaths is string)
 			{
 				remotePaths = remotePaths.ToString().Split(new char[]
@@ -550,19 +550,19 @@ namespace WelreRio.SqlServer.SSIS
 			if (remotePaths is IEnumerable)
 			{
 				Hashtable hashtable = new Hashtable();
-				foreach (object obj in ((IEnumerable)remotePaths))
+				foreach (object remotePath in ((IEnumerable)remotePaths))
 				{
-					if (obj is string)
+					if (remotePath is string)
 					{
 						IFtpClient ftpClient = (IFtpClient)(object)connection;
-						foreach (IFileInfo current in ftpClient.GetListing(obj.ToString(), IsRemoteWildcard, false, IncludeSubfolders, fileFilter))
+						foreach (IFileInfo current in ftpClient.GetListing(remotePath.ToString(), IsRemoteWildcard, false, IncludeSubfolders, fileFilter))
 						{
 							hashtable[current.FullName] = current;
 						}
 					}
-					else if (obj is IFileInfo)
+					else if (remotePath is IFileInfo)
 					{
-						IFileInfo fileInfo = (IFileInfo)obj;
+						IFileInfo fileInfo = (IFileInfo)remotePath;
 						if (!fileInfo.IsDirectory)
 						{
 							hashtable[fileInfo.FullName] = fileInfo;
@@ -573,13 +573,13 @@ namespace WelreRio.SqlServer.SSIS
 						throw new Exception(Res.AmazonS3.RemoteInvalid);
 					}
 				}
-				array = new IFileInfo[hashtable.Count];
-				hashtable.Values.CopyTo(array, 0);
-				Array.Sort<IFileInfo>(array, ((IFileInfo left, IFileInfo right) => left.FullName.CompareTo(right.FullName)));
+				files = new IFileInfo[hashtable.Count];
+				hashtable.Values.CopyTo(files, 0);
+				Array.Sort<IFileInfo>(files, ((IFileInfo left, IFileInfo right) => left.FullName.CompareTo(right.FullName)));
 			}
 			else if (remotePaths is IFileInfo)
 			{
-				array = new IFileInfo[]
+				files = new IFileInfo[]
 				{
 					(IFileInfo)remotePaths
 				};
@@ -588,23 +588,23 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				throw new Exception(Res.AmazonS3.RemoteInvalid);
 			}
-			return array;
+			return files;
 		}
 		private void SendStream(IAmazonS3Connection connection, Stream stream)
 		{
-			string text = GetRemote().ToString();
-			string fileName = Path.GetFileName(text);
-			string folder = Path.GetDirectoryName(text);
+			string remote = GetRemote().ToString();
+			string fileName = Path.GetFileName(remote);
+			string folder = Path.GetDirectoryName(remote);
 			if (stream is FileStream)
 			{
 				// The remote is treated as a folder when it has no file name, lists as a
 				// directory, or matches several entries. In that case the stream's own file name
 				// is appended to it.
-				IFileInfo[] listing = ((IFtpClient)connection).GetListing(text, false, true);
+				IFileInfo[] listing = ((IFtpClient)connection).GetListing(remote, false, true);
 				if (string.IsNullOrEmpty(fileName) || listing.Length > 1 || (listing.Length == 1 && listing[0].IsDirectory))
 				{
 					fileName = Path.GetFileName(((FileStream)stream).Name);
-					folder = text;
+					folder = remote;
 				}
 			}
 			string remotePath = Utils.GetAltDirectoryPath(Path.Combine(folder, fileName));
@@ -612,8 +612,8 @@ namespace WelreRio.SqlServer.SSIS
 		}
 		private void ReceiveToStream(IAmazonS3Connection connection, IFileInfo remoteFile)
 		{
-			string text = remoteFile.FullName;
-			Stream inStream = (Stream)connection.GetObject(ExtractBucket(ref text), text);
+			string remotePath = remoteFile.FullName;
+			Stream inStream = (Stream)connection.GetObject(ExtractBucket(ref remotePath), remotePath);
 			FileInfoStream fileInfoStream = helper.SetupOutputStream(Local, IsLocalVariable, delegate
 			{
 				return inStream;

@@ -897,16 +897,16 @@ namespace WelreRio.SqlServer.SSIS
 			bool result = true;
 			try
 			{
-				string text = string.Empty;
+				string targetFile = string.Empty;
 				if (Delivery == DeliveryTypes.File)
 				{
-					text = (IsTargetVariable ? task.GetVariable(Target, TypeCode.String, TypeCode.Object).ToString() : task.GetConnectionFile(Target));
+					targetFile = (IsTargetVariable ? task.GetVariable(Target, TypeCode.String, TypeCode.Object).ToString() : task.GetConnectionFile(Target));
 					// A file target that already exists and must not be overwritten counts as
 					// success. The mail is neither built nor sent, and Execute still raises
 					// executionValue to 1.
-					if (!OverwriteExisting && File.Exists(text))
+					if (!OverwriteExisting && File.Exists(targetFile))
 					{
-						task.WriteLog(string.Format(Res.SendMail.LogSkippedFileOverwrite_1P, text));
+						task.WriteLog(string.Format(Res.SendMail.LogSkippedFileOverwrite_1P, targetFile));
 						return true;
 					}
 				}
@@ -984,9 +984,9 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						// File.Create truncates any existing file. The OverwriteExisting check
 						// near the top of this method is the only guard against replacing it.
-						using (Stream stream2 = File.Create(text))
+						using (Stream fileStream = File.Create(targetFile))
 						{
-							Utils.CopyStream(stream, stream2);
+							Utils.CopyStream(stream, fileStream);
 						}
 						break;
 					}
@@ -1116,10 +1116,10 @@ namespace WelreRio.SqlServer.SSIS
 				// otherwise, dropping empty entries. For example, "a.txt;b.pdf;" gives two
 				// attachments. Each entry is a file path, and its file name and extension set the
 				// attachment name and media type.
-				string[] array = variable.Split(new string[] { variable.Contains(Environment.NewLine) ? Environment.NewLine : ";" }, StringSplitOptions.RemoveEmptyEntries);
-				foreach (string text in array)
+				string[] paths = variable.Split(new string[] { variable.Contains(Environment.NewLine) ? Environment.NewLine : ";" }, StringSplitOptions.RemoveEmptyEntries);
+				foreach (string path in paths)
 				{
-					mailMessage.Attachments.Add(new Rebex.Mail.Attachment(text, Path.GetFileName(text), Utils.GetMediaType(Path.GetExtension(text))));
+					mailMessage.Attachments.Add(new Rebex.Mail.Attachment(path, Path.GetFileName(path), Utils.GetMediaType(Path.GetExtension(path))));
 				}
 			}
 			return mailMessage;

@@ -568,9 +568,7 @@ namespace WelreRio.Ldap {
                     hashtable[value.Name] = value;
                 }
             }
-            LdapObject obj = @object;
-            IAttribute[] attributes2 = (LdapAttribute[])new ArrayList(hashtable.Values).ToArray(typeof(LdapAttribute));
-            obj.Attributes = attributes2;
+            @object.Attributes = (LdapAttribute[])new ArrayList(hashtable.Values).ToArray(typeof(LdapAttribute));
             // Removing the class marks it done. Later calls return at once and keep the attributes
             // already assigned.
             attributes.Remove(@object.Name);

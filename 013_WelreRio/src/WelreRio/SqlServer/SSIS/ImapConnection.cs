@@ -766,10 +766,9 @@ namespace WelreRio.SqlServer.SSIS
 					ImapResponseLine[] lines = imap.ReadResponse().GetLines();
 					ImapMessageSet imapMessageSet = new ImapMessageSet();
 					long validityId = m_imap.CurrentFolder.ValidityId;
-					ImapResponseLine[] array = lines;
-					for (int i = 0; i < array.Length; i++)
+					for (int i = 0; i < lines.Length; i++)
 					{
-						ImapResponseLine imapResponseLine = array[i];
+						ImapResponseLine imapResponseLine = lines[i];
 						if (imapResponseLine.Code == "SEARCH_RESPONSE_CODE" && !string.IsNullOrEmpty(imapResponseLine.Parameters))
 						{
 							string[] messageNumbers = imapResponseLine.Parameters.Split(' ');

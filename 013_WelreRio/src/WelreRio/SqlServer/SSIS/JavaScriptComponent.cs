@@ -789,8 +789,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
 
                 List<JavaScriptBreakpoint> list = new List<JavaScriptBreakpoint>();
-                string[] array = propertyValue;
-                foreach (string breakpoint in array)
+                foreach (string breakpoint in propertyValue)
                 {
                     JavaScriptBreakpoint item = new JavaScriptBreakpoint(breakpoint);
                     list.Add(item);

@@ -25,7 +25,7 @@ namespace WelreRio.PostgreSQL
 
         public PostgresConnectionManager.PostgresAuthMode AuthMode { get; set; }
         public string Host { get; set; } = af.S.A.bme(-516183146);
-        public int Port { get; set; } = 5432;
+        public int Port { get; set; } = Consts.DefaultPort;
         public string Database { get; set; } = string.Empty;
         public string Username { get; set; } = string.Empty;
         public string Password { get; set; } = string.Empty;
@@ -33,8 +33,8 @@ namespace WelreRio.PostgreSQL
         public string KeyFile { get; set; } = string.Empty;
         public string TenantID { get; set; } = string.Empty;
         public string AccessKey { get; set; } = string.Empty;
-        public int TimeoutSeconds { get; set; } = 15;
-        public int CommandTimeoutSeconds { get; set; } = 30;
+        public int TimeoutSeconds { get; set; } = Consts.DefaultTimeoutSeconds;
+        public int CommandTimeoutSeconds { get; set; } = Consts.DefaultCommandTimeoutSeconds;
         /// <summary>
         /// Takes the host segment that comes just before a fixed marker segment; for a.b.marker.c
         /// this is b. A marker at index 0, no marker, or an empty Host gives an empty string, which
@@ -61,8 +61,8 @@ namespace WelreRio.PostgreSQL
         }
         public bool RetainSameConnection { get; set; } = false;
         public bool Pooling { get; set; } = true;
-        public int MinPoolSize { get; set; } = 0;
-        public int MaxPoolSize { get; set; } = 100;
+        public int MinPoolSize { get; set; } = Consts.DefaultMinPoolSize;
+        public int MaxPoolSize { get; set; } = Consts.DefaultMaxPoolSize;
         public string SslMode { get; set; } = af.S.A.bme(-516183162);
         public int KeepAliveSeconds { get; set; } = 0;
         /// <summary>
@@ -104,15 +104,15 @@ namespace WelreRio.PostgreSQL
                 m_connectionString = value ?? string.Empty;
                 AuthMode = PostgresConnectionManager.PostgresAuthMode.Password;
                 Host = af.S.A.bme(-516183146);
-                Port = 5432;
+                Port = Consts.DefaultPort;
                 Database = string.Empty;
                 Username = string.Empty;
-                TimeoutSeconds = 15;
-                CommandTimeoutSeconds = 30;
+                TimeoutSeconds = Consts.DefaultTimeoutSeconds;
+                CommandTimeoutSeconds = Consts.DefaultCommandTimeoutSeconds;
                 RetainSameConnection = false;
                 Pooling = true;
-                MinPoolSize = 0;
-                MaxPoolSize = 100;
+                MinPoolSize = Consts.DefaultMinPoolSize;
+                MaxPoolSize = Consts.DefaultMaxPoolSize;
                 SslMode = af.S.A.bme(-516183162);
                 KeepAliveSeconds = 0;
 

@@ -42,7 +42,7 @@ namespace WelreRio.Dynamics.Crm
 		private string m_ServerUser = string.Empty;
 		private string m_ServerPassword = string.Empty;
 		private string m_OrganizationName = string.Empty;
-		private int m_ServerTimeout = 100;
+		private int m_ServerTimeout = Consts.DefaultServerTimeout;
 		private bool m_RetainSameConnection = true;
 		private bool m_Compression = false;
 		private bool m_ConnectionSharing = false;
@@ -719,7 +719,7 @@ namespace WelreRio.Dynamics.Crm
 					string.Empty,
 					string.Empty,
 					string.Empty,
-					100,
+					Consts.DefaultServerTimeout,
 					true,
 					false,
 					false,
@@ -727,7 +727,7 @@ namespace WelreRio.Dynamics.Crm
 					string.Empty,
 					string.Empty,
 					string.Empty,
-					0,
+					Consts.DefaultProxyPort,
 					string.Empty,
 					string.Empty,
 					string.Empty,
@@ -808,7 +808,7 @@ namespace WelreRio.Dynamics.Crm
 				this.ServerUser = string.IsNullOrEmpty(serverUser) ? this.ServerUser : serverUser;
 				this.ServerPassword = string.IsNullOrEmpty(serverPassword) ? this.ServerPassword : serverPassword;
 				this.OrganizationName = string.IsNullOrEmpty(organizationName) ? this.OrganizationName : organizationName;
-				this.ServerTimeout = serverTimeout==100 ? this.ServerTimeout : serverTimeout;
+				this.ServerTimeout = serverTimeout==Consts.DefaultServerTimeout ? this.ServerTimeout : serverTimeout;
 
 				// extended
 				this.RetainSameConnection = retainSameConnection ? this.RetainSameConnection : retainSameConnection;
@@ -820,7 +820,7 @@ namespace WelreRio.Dynamics.Crm
 
 				// proxy
 				this.ProxyHost = string.IsNullOrEmpty(proxyHost) ? this.ProxyHost : proxyHost;
-				this.ProxyPort = proxyPort==0 ? this.ProxyPort : proxyPort;
+				this.ProxyPort = proxyPort==Consts.DefaultProxyPort ? this.ProxyPort : proxyPort;
 				this.ProxyUser = string.IsNullOrEmpty(proxyUser) ? this.ProxyUser : proxyUser;
 				this.ProxyPassword = string.IsNullOrEmpty(proxyPassword) ? this.ProxyPassword : proxyPassword;
 				this.ProxyBypassList = string.IsNullOrEmpty(proxyBypassList) ? this.ProxyBypassList : proxyBypassList;

@@ -50,7 +50,7 @@ namespace WelreRio.NetSuite.OpenAir
 		private string userName = string.Empty;
 		private string password = string.Empty;
 		private string endPoint = Consts.DefaultServerHost;
-		private int timeOut = 100;
+		private int timeOut = Consts.DefaultServerTimeout;
 		private string proxyHost = string.Empty;
 		private string proxyUser = string.Empty;
 		private string proxyPass = string.Empty;

@@ -348,7 +348,7 @@ namespace WelreRio.SqlServer.SSIS
                 return DTSValidationStatus.VS_NEEDSNEWMETADATA;
 
             // BatchSize
-            if (BatchSize < 10 || BatchSize > 1000)
+            if (BatchSize < Consts.MinBatchSize || BatchSize > Consts.MaxBatchSize)
             {
                 bool cancel;
                 ErrorSupport.FireErrorWithArgs(-1073548540, out cancel,

@@ -70,7 +70,7 @@ namespace WelreRio.SqlServer.SSIS
         private bool m_transferBinary = true;
         private bool m_compression = true;
         private string m_proxyHost = string.Empty;
-        private int m_proxyPort = 80;
+        private int m_proxyPort = ProxyHTTPDefaultPort;
         private string m_proxyUser = string.Empty;
         private string m_proxyPassword = string.Empty;
 

@@ -169,7 +169,7 @@ namespace WelreRio.SqlServer.SSIS
 
 		private string m_mailbox = Consts.DefaultMailbox;
 
-		private int m_serverTimeout = 100;
+		private int m_serverTimeout = Consts.DefaultServerTimeout;
 
 		private ImapConnectionManager.AuthenticationTypes m_authenticationType;
 
@@ -207,7 +207,7 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					m_connectionString = string.Empty;
 				}
-				loadConnectionProperties(ImapConnectionManager.ConnectionTypes.Unsecure, string.Empty, 143, string.Empty, string.Empty, Consts.DefaultMailbox, 100, ImapConnectionManager.AuthenticationTypes.Auto, string.Empty, defaultRetainSameConnection: true, string.Empty, 0, string.Empty, string.Empty);
+				loadConnectionProperties(ImapConnectionManager.ConnectionTypes.Unsecure, string.Empty, 143, string.Empty, string.Empty, Consts.DefaultMailbox, Consts.DefaultServerTimeout, ImapConnectionManager.AuthenticationTypes.Auto, string.Empty, defaultRetainSameConnection: true, string.Empty, Consts.DefaultProxyPort, string.Empty, string.Empty);
 			}
 		}
 
@@ -463,12 +463,12 @@ namespace WelreRio.SqlServer.SSIS
 				ServerUser = ((!string.IsNullOrEmpty(defaultServerUser)) ? defaultServerUser : ServerUser);
 				ServerPassword = ((!string.IsNullOrEmpty(defaultServerPassword)) ? defaultServerPassword : ServerPassword);
 				Mailbox = ((!string.IsNullOrEmpty(defaultMailbox)) ? defaultMailbox : Mailbox);
-				ServerTimeout = ((defaultServerTimeout != 100) ? defaultServerTimeout : ServerTimeout);
+				ServerTimeout = ((defaultServerTimeout != Consts.DefaultServerTimeout) ? defaultServerTimeout : ServerTimeout);
 				AuthenticationType = ((defaultAuthenticationType != 0) ? defaultAuthenticationType : AuthenticationType);
 				LogFile = ((!string.IsNullOrEmpty(defaultLogFile)) ? defaultLogFile : LogFile);
 				RetainSameConnection = (defaultRetainSameConnection ? RetainSameConnection : defaultRetainSameConnection);
 				ProxyHost = ((!string.IsNullOrEmpty(defaultProxyHost)) ? defaultProxyHost : ProxyHost);
-				ProxyPort = ((defaultProxyPort != 0) ? defaultProxyPort : ProxyPort);
+				ProxyPort = ((defaultProxyPort != Consts.DefaultProxyPort) ? defaultProxyPort : ProxyPort);
 				ProxyUser = ((!string.IsNullOrEmpty(defaultProxyUser)) ? defaultProxyUser : ProxyUser);
 				ProxyPassword = ((!string.IsNullOrEmpty(defaultProxyPassword)) ? defaultProxyPassword : ProxyPassword);
 			}

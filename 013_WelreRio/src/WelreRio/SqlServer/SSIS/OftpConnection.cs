@@ -499,9 +499,8 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			
 			ServerHost = host == null ? ServerHost : host;
-			// The literal 3305 matches Consts.DefaultServerPort, so a default port argument keeps
-			// the current port.
-			ServerPort = port == 3305 ? ServerPort : port;
+			// A default port argument keeps the current port.
+			ServerPort = port == Consts.DefaultServerPort ? ServerPort : port;
 			ServerTimeout = timeout == Consts.DefaultServerTimeout ? ServerTimeout : timeout;
 			this.TLSCertPath = string.IsNullOrEmpty(TLSCertPath) ? this.TLSCertPath : TLSCertPath;
 			this.TLSCertPass = string.IsNullOrEmpty(TLSCertPass) ? this.TLSCertPass : TLSCertPass;

@@ -139,9 +139,9 @@ namespace WelreRio.SqlServer.SSIS
                 if (null == ch.GetProperty(Consts.UseDeltaBinaryPackedEncodingProperty))
                     customPropertyCollection.New(Consts.UseDeltaBinaryPackedEncodingProperty, Res.ParquetDestination.UseDeltaBinaryPackedEncodingDescription, true);
 
-                // Default row count used when no legacy threshold exists; it matches
-                // Consts.MaxRowsThreshold and becomes the split argument for upgraded packages.
-                var maxRows = 5000;
+                // Default row count used when no legacy threshold exists; it becomes
+                // the split argument for upgraded packages.
+                var maxRows = Consts.MaxRowsThreshold;
 
                 // A package saved with the older single threshold property is migrated here: its
                 // value seeds the row count and the old property is removed so it is not carried

@@ -18,7 +18,7 @@ namespace WelreRio.SqlServer.SSIS
     private int serverPort = 110;
     private string serverUser = string.Empty;
     private string serverPassword = string.Empty;
-    private int serverTimeout = 100;
+    private int serverTimeout = Consts.DefaultServerTimeout;
     private Pop3ConnectionManager.AuthenticationTypes authenticationType;
     private string logFile = string.Empty;
     private int proxyPort;
@@ -316,7 +316,7 @@ namespace WelreRio.SqlServer.SSIS
         m_connectionString = value;
         if (m_connectionString == null)
           m_connectionString = string.Empty;
-        ApplyConnectionString(Pop3ConnectionManager.ConnectionTypes.Unsecure, string.Empty, 110, string.Empty, string.Empty, 100, Pop3ConnectionManager.AuthenticationTypes.Auto, string.Empty, true, string.Empty, 0, string.Empty, string.Empty);
+        ApplyConnectionString(Pop3ConnectionManager.ConnectionTypes.Unsecure, string.Empty, 110, string.Empty, string.Empty, Consts.DefaultServerTimeout, Pop3ConnectionManager.AuthenticationTypes.Auto, string.Empty, true, string.Empty, Consts.DefaultProxyPort, string.Empty, string.Empty);
       }
     }
 
@@ -381,12 +381,12 @@ namespace WelreRio.SqlServer.SSIS
         ServerPort = defaultServerPort == 110 ? ServerPort : defaultServerPort;
         ServerUser = string.IsNullOrEmpty(defaultServerUser) ? ServerUser : defaultServerUser;
         ServerPassword = string.IsNullOrEmpty(defaultServerPassword) ? ServerPassword : defaultServerPassword;
-        ServerTimeout = defaultServerTimeout == 100 ? ServerTimeout : defaultServerTimeout;
+        ServerTimeout = defaultServerTimeout == Consts.DefaultServerTimeout ? ServerTimeout : defaultServerTimeout;
         AuthenticationType = defaultAuthenticationType == Pop3ConnectionManager.AuthenticationTypes.Auto ? AuthenticationType : defaultAuthenticationType;
         LogFile = string.IsNullOrEmpty(defaultLogFile) ? LogFile : defaultLogFile;
         RetainSameConnection = defaultRetainSameConnection ? RetainSameConnection : defaultRetainSameConnection;
         ProxyHost = string.IsNullOrEmpty(defaultProxyHost) ? ProxyHost : defaultProxyHost;
-        ProxyPort = defaultProxyPort == 0 ? ProxyPort : defaultProxyPort;
+        ProxyPort = defaultProxyPort == Consts.DefaultProxyPort ? ProxyPort : defaultProxyPort;
         ProxyUser = string.IsNullOrEmpty(defaultProxyUser) ? ProxyUser : defaultProxyUser;
         ProxyPassword = string.IsNullOrEmpty(defaultProxyPassword) ? ProxyPassword : defaultProxyPassword;
       }

@@ -404,8 +404,8 @@ namespace WelreRio.SqlServer.SSIS
 			// Check batch size
 			if (Mode == ModeTypes.Regular)
 			{
-				// 2000 matches Consts.MaxBatchSize, the largest page size this component asks for.
-				if ((BatchSize <= 0) || (BatchSize > 2000))
+				// Consts.MaxBatchSize is the largest page size this component asks for.
+				if ((BatchSize <= 0) || (BatchSize > Consts.MaxBatchSize))
 				{
 					bool cancel;
 					ErrorSupport.FireErrorWithArgs((int)DrError.InvalidCustomPropertyValue, out cancel, Consts.BatchSize);

@@ -12,7 +12,7 @@ namespace OftpConnector {
         private readonly Controller controller;
 
         private readonly Queue<Action<object>> followupTasks;
-        private ManualResetEvent tcs;
+        private ManualResetEvent completedEvent;
         private object result;
         private bool completedSync;
         private HashSet<OutEvent> targetEvents;
@@ -20,7 +20,7 @@ namespace OftpConnector {
 
         public SessionAsyncResult(Controller controller) {
             // Starts signalled so a fresh result with no targets reads as already completed.
-            tcs = new ManualResetEvent(true);
+            completedEvent = new ManualResetEvent(true);
             followupTasks = new Queue<Action<object>>();
             result = null;
             completedSync = false;
@@ -40,7 +40,7 @@ namespace OftpConnector {
             targetStates = null;
             result = null;
             completedSync = false;
-            tcs.Reset();
+            completedEvent.Reset();
             return this;
         }
 
@@ -51,9 +51,9 @@ namespace OftpConnector {
             // If the controller already sits in a target state the wait is satisfied at once and
             // flagged as synchronous; no follow-up task runs for it.
             if ((completedSync = targetStates.Contains(controller.CurrentState)))
-                tcs.Set();
+                completedEvent.Set();
             else
-                tcs.Reset();
+                completedEvent.Reset();
             return this;
         }
 
@@ -67,12 +67,12 @@ namespace OftpConnector {
 
         /* --- Реализация IAsyncResult ---*/
         public object AsyncState => result;
-        public WaitHandle AsyncWaitHandle => tcs;
+        public WaitHandle AsyncWaitHandle => completedEvent;
         public bool CompletedSynchronously => completedSync;
         /// <summary>
         /// Polls the handle with a zero timeout, so completion and the wait handle always agree.
         /// </summary>
-        public bool IsCompleted => tcs.WaitOne(0);
+        public bool IsCompleted => completedEvent.WaitOne(0);
 
         /* --- Конец IAsyncResult ---*/
 
@@ -91,7 +91,7 @@ namespace OftpConnector {
             // The exception becomes AsyncState, letting waiters tell cancellation from normal
             // completion, where the state is null.
             result = ex;
-            tcs.Set();
+            completedEvent.Set();
             targetEvents = null;
             targetStates = null;
         }
@@ -120,7 +120,7 @@ namespace OftpConnector {
                 targetStates = null;
                 targetEvents = null;
                 result = null;
-                tcs.Set();
+                completedEvent.Set();
             }
         }
     }

@@ -15,7 +15,7 @@ namespace WelreRio.SqlServer.SSIS
     {
         private readonly FlatFileFastUtils util;
         private readonly bool bolUnicode;
-        private readonly CultureInfo nfi;
+        private readonly CultureInfo culture;
         private readonly int intCodePage;
 
         private static readonly string[] arrFmtColumnScale = new string[]
@@ -41,7 +41,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             util = p;
             bolUnicode = util.IsUnicode;
-            nfi = util.Culture;
+            culture = util.Culture;
             intCodePage = util.CodePage;
         }
 
@@ -99,23 +99,23 @@ namespace WelreRio.SqlServer.SSIS
             {
                 case DataType.DT_I2:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetInt16(indexCol).ToString(nfi);
+                    StringValue = buffer.GetInt16(indexCol).ToString(culture);
                     break;
                 case DataType.DT_I4:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetInt32(indexCol).ToString(nfi);
+                    StringValue = buffer.GetInt32(indexCol).ToString(culture);
                     break;
                 case DataType.DT_R4:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetSingle(indexCol).ToString(nfi);
+                    StringValue = buffer.GetSingle(indexCol).ToString(culture);
                     break;
                 case DataType.DT_R8:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetDouble(indexCol).ToString(nfi);
+                    StringValue = buffer.GetDouble(indexCol).ToString(culture);
                     break;
                 case DataType.DT_CY:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetDecimal(indexCol).ToString(nfi);
+                    StringValue = buffer.GetDecimal(indexCol).ToString(culture);
                     break;
                 case DataType.DT_DATE:
                     Mode = FlatFileColumnMode.String;
@@ -126,35 +126,35 @@ namespace WelreRio.SqlServer.SSIS
                     break;
                 case DataType.DT_BOOL:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetBoolean(indexCol).ToString(nfi);
+                    StringValue = buffer.GetBoolean(indexCol).ToString(culture);
                     break;
                 case DataType.DT_DECIMAL:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetDecimal(indexCol).ToString(nfi);
+                    StringValue = buffer.GetDecimal(indexCol).ToString(culture);
                     break;
                 case DataType.DT_I1:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetSByte(indexCol).ToString(nfi);
+                    StringValue = buffer.GetSByte(indexCol).ToString(culture);
                     break;
                 case DataType.DT_UI1:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetByte(indexCol).ToString(nfi);
+                    StringValue = buffer.GetByte(indexCol).ToString(culture);
                     break;
                 case DataType.DT_UI2:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetUInt16(indexCol).ToString(nfi);
+                    StringValue = buffer.GetUInt16(indexCol).ToString(culture);
                     break;
                 case DataType.DT_UI4:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetUInt32(indexCol).ToString(nfi);
+                    StringValue = buffer.GetUInt32(indexCol).ToString(culture);
                     break;
                 case DataType.DT_I8:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetInt64(indexCol).ToString(nfi);
+                    StringValue = buffer.GetInt64(indexCol).ToString(culture);
                     break;
                 case DataType.DT_UI8:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetUInt64(indexCol).ToString(nfi);
+                    StringValue = buffer.GetUInt64(indexCol).ToString(culture);
                     break;
                 case DataType.DT_FILETIME:
                     Mode = FlatFileColumnMode.String;
@@ -249,7 +249,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 case DataType.DT_NUMERIC:
                     Mode = FlatFileColumnMode.String;
-                    StringValue = buffer.GetDecimal(indexCol).ToString(nfi);
+                    StringValue = buffer.GetDecimal(indexCol).ToString(culture);
                     break;
                 case DataType.DT_DBDATE:
                     Mode = FlatFileColumnMode.String;
@@ -343,7 +343,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             // Dates use the invariant year-month-day pattern, so the culture affects only the
             // separators and digits it controls.
-            return val.ToString("yyyy-MM-dd", nfi);
+            return val.ToString("yyyy-MM-dd", culture);
         }
 
         /// <summary>
@@ -354,7 +354,7 @@ namespace WelreRio.SqlServer.SSIS
         private string FormatColumnScale(DateTime val, int scale)
         {
             string strFmt = arrFmtColumnScale[Math.Min(scale + 3, 7)];
-            return val.ToString(strFmt, nfi);
+            return val.ToString(strFmt, culture);
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace WelreRio.SqlServer.SSIS
         private string FormatColumnDTO(DateTimeOffset val, int scale)
         {
             string strFmt = arrFmtDateTimeOffset[Math.Min(scale + 3, 7)];
-            return val.ToString(strFmt, nfi);
+            return val.ToString(strFmt, culture);
         }
     }
 }

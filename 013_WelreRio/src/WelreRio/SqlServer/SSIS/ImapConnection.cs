@@ -103,7 +103,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				get
 				{
-					return (string[])MailUtils.GetAttachmentsName(getMessage2()).ToArray(typeof(string));
+					return (string[])MailUtils.GetAttachmentsName(getMailMessage()).ToArray(typeof(string));
 				}
 			}
 
@@ -125,7 +125,7 @@ namespace WelreRio.SqlServer.SSIS
 				return m_messageInfo;
 			}
 
-			private MailMessage getMessage2()
+			private MailMessage getMailMessage()
 			{
 				Imap imap = m_parent.ensureConnection();
 				lock (imap)
@@ -140,7 +140,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			public void GetAttachments(string folder, bool flat)
 			{
-				MailUtils.GetAttachments(getMessage2(), folder, flat);
+				MailUtils.GetAttachments(getMailMessage(), folder, flat);
 			}
 		}
 

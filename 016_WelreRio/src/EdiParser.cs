@@ -23,33 +23,33 @@ internal sealed class EdiParser
 	{
 		add
 		{
-			System.EventHandler eventHandler = this.startDocument;
-			System.EventHandler eventHandler2;
+			System.EventHandler current = this.startDocument;
+			System.EventHandler expected;
 
 			do
 			{
-				eventHandler2 = eventHandler;
+				expected = current;
 				
-				System.EventHandler value2 = (System.EventHandler)System.Delegate.Combine(eventHandler2, value);
+				System.EventHandler updated = (System.EventHandler)System.Delegate.Combine(expected, value);
 				
-				eventHandler = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.startDocument, value2, eventHandler2);
+				current = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.startDocument, updated, expected);
 			}
-			while (eventHandler != eventHandler2);
+			while (current != expected);
 		}
 		remove
 		{
-			System.EventHandler eventHandler = this.startDocument;
-			System.EventHandler eventHandler2;
+			System.EventHandler current = this.startDocument;
+			System.EventHandler expected;
 			
 			do
 			{
-				eventHandler2 = eventHandler;
+				expected = current;
 				
-				System.EventHandler value2 = (System.EventHandler)System.Delegate.Remove(eventHandler2, value);
+				System.EventHandler updated = (System.EventHandler)System.Delegate.Remove(expected, value);
 				
-				eventHandler = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.startDocument, value2, eventHandler2);
+				current = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.startDocument, updated, expected);
 			}
-			while (eventHandler != eventHandler2);
+			while (current != expected);
 		}
 	}
 
@@ -57,33 +57,33 @@ internal sealed class EdiParser
 	{
 		add
 		{
-			System.EventHandler eventHandler = this.endDocument;
-			System.EventHandler eventHandler2;
+			System.EventHandler current = this.endDocument;
+			System.EventHandler expected;
 			
 			do
 			{
-				eventHandler2 = eventHandler;
+				expected = current;
 				
-				System.EventHandler value2 = (System.EventHandler)System.Delegate.Combine(eventHandler2, value);
+				System.EventHandler updated = (System.EventHandler)System.Delegate.Combine(expected, value);
 				
-				eventHandler = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.endDocument, value2, eventHandler2);
+				current = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.endDocument, updated, expected);
 			}
-			while (eventHandler != eventHandler2);
+			while (current != expected);
 		}
 		remove
 		{
-			System.EventHandler eventHandler = this.endDocument;
-			System.EventHandler eventHandler2;
+			System.EventHandler current = this.endDocument;
+			System.EventHandler expected;
 			
 			do
 			{
-				eventHandler2 = eventHandler;
+				expected = current;
 				
-				System.EventHandler value2 = (System.EventHandler)System.Delegate.Remove(eventHandler2, value);
+				System.EventHandler updated = (System.EventHandler)System.Delegate.Remove(expected, value);
 				
-				eventHandler = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.endDocument, value2, eventHandler2);
+				current = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.endDocument, updated, expected);
 			}
-			while (eventHandler != eventHandler2);
+			while (current != expected);
 		}
 	}
 
@@ -91,33 +91,33 @@ internal sealed class EdiParser
 	{
 		add
 		{
-			EdiParser.CharsHandler charsHandler = this.characters;
-			EdiParser.CharsHandler charsHandler2;
+			EdiParser.CharsHandler current = this.characters;
+			EdiParser.CharsHandler expected;
 			
 			do
 			{
-				charsHandler2 = charsHandler;
+				expected = current;
 				
-				EdiParser.CharsHandler value2 = (EdiParser.CharsHandler)System.Delegate.Combine(charsHandler2, value);
+				EdiParser.CharsHandler updated = (EdiParser.CharsHandler)System.Delegate.Combine(expected, value);
 				
-				charsHandler = System.Threading.Interlocked.CompareExchange<EdiParser.CharsHandler>(ref this.characters, value2, charsHandler2);
+				current = System.Threading.Interlocked.CompareExchange<EdiParser.CharsHandler>(ref this.characters, updated, expected);
 			}
-			while (charsHandler != charsHandler2);
+			while (current != expected);
 		}
 		remove
 		{
-			EdiParser.CharsHandler charsHandler = this.characters;
-			EdiParser.CharsHandler charsHandler2;
+			EdiParser.CharsHandler current = this.characters;
+			EdiParser.CharsHandler expected;
 			
 			do
 			{
-				charsHandler2 = charsHandler;
+				expected = current;
 				
-				EdiParser.CharsHandler value2 = (EdiParser.CharsHandler)System.Delegate.Remove(charsHandler2, value);
+				EdiParser.CharsHandler updated = (EdiParser.CharsHandler)System.Delegate.Remove(expected, value);
 				
-				charsHandler = System.Threading.Interlocked.CompareExchange<EdiParser.CharsHandler>(ref this.characters, value2, charsHandler2);
+				current = System.Threading.Interlocked.CompareExchange<EdiParser.CharsHandler>(ref this.characters, updated, expected);
 			}
-			while (charsHandler != charsHandler2);
+			while (current != expected);
 		}
 	}
 
@@ -125,33 +125,33 @@ internal sealed class EdiParser
 	{
 		add
 		{
-			EdiParser.ElementHandler elementHandler = this.startElement;
-			EdiParser.ElementHandler elementHandler2;
+			EdiParser.ElementHandler current = this.startElement;
+			EdiParser.ElementHandler expected;
 
 			do
 			{
-				elementHandler2 = elementHandler;
+				expected = current;
 				
-				EdiParser.ElementHandler value2 = (EdiParser.ElementHandler)System.Delegate.Combine(elementHandler2, value);
+				EdiParser.ElementHandler updated = (EdiParser.ElementHandler)System.Delegate.Combine(expected, value);
 				
-				elementHandler = System.Threading.Interlocked.CompareExchange<EdiParser.ElementHandler>(ref this.startElement, value2, elementHandler2);
+				current = System.Threading.Interlocked.CompareExchange<EdiParser.ElementHandler>(ref this.startElement, updated, expected);
 			}
-			while (elementHandler != elementHandler2);
+			while (current != expected);
 		}
 		remove
 		{
-			EdiParser.ElementHandler elementHandler = this.startElement;
-			EdiParser.ElementHandler elementHandler2;
+			EdiParser.ElementHandler current = this.startElement;
+			EdiParser.ElementHandler expected;
 
 			do
 			{
-				elementHandler2 = elementHandler;
+				expected = current;
 				
-				EdiParser.ElementHandler value2 = (EdiParser.ElementHandler)System.Delegate.Remove(elementHandler2, value);
+				EdiParser.ElementHandler updated = (EdiParser.ElementHandler)System.Delegate.Remove(expected, value);
 				
-				elementHandler = System.Threading.Interlocked.CompareExchange<EdiParser.ElementHandler>(ref this.startElement, value2, elementHandler2);
+				current = System.Threading.Interlocked.CompareExchange<EdiParser.ElementHandler>(ref this.startElement, updated, expected);
 			}
-			while (elementHandler != elementHandler2);
+			while (current != expected);
 		}
 	}
 
@@ -159,33 +159,33 @@ internal sealed class EdiParser
 	{
 		add
 		{
-			EdiParser.ElementHandler elementHandler = this.endElement;
-			EdiParser.ElementHandler elementHandler2;
+			EdiParser.ElementHandler current = this.endElement;
+			EdiParser.ElementHandler expected;
 			
 			do
 			{
-				elementHandler2 = elementHandler;
+				expected = current;
 				
-				EdiParser.ElementHandler value2 = (EdiParser.ElementHandler)System.Delegate.Combine(elementHandler2, value);
+				EdiParser.ElementHandler updated = (EdiParser.ElementHandler)System.Delegate.Combine(expected, value);
 				
-				elementHandler = System.Threading.Interlocked.CompareExchange<EdiParser.ElementHandler>(ref this.endElement, value2, elementHandler2);
+				current = System.Threading.Interlocked.CompareExchange<EdiParser.ElementHandler>(ref this.endElement, updated, expected);
 			}
-			while (elementHandler != elementHandler2);
+			while (current != expected);
 		}
 		remove
 		{
-			EdiParser.ElementHandler elementHandler = this.endElement;
-			EdiParser.ElementHandler elementHandler2;
+			EdiParser.ElementHandler current = this.endElement;
+			EdiParser.ElementHandler expected;
 			
 			do
 			{
-				elementHandler2 = elementHandler;
+				expected = current;
 				
-				EdiParser.ElementHandler value2 = (EdiParser.ElementHandler)System.Delegate.Remove(elementHandler2, value);
+				EdiParser.ElementHandler updated = (EdiParser.ElementHandler)System.Delegate.Remove(expected, value);
 				
-				elementHandler = System.Threading.Interlocked.CompareExchange<EdiParser.ElementHandler>(ref this.endElement, value2, elementHandler2);
+				current = System.Threading.Interlocked.CompareExchange<EdiParser.ElementHandler>(ref this.endElement, updated, expected);
 			}
-			while (elementHandler != elementHandler2);
+			while (current != expected);
 		}
 	}
 

@@ -65,29 +65,29 @@ namespace WelreRio.SqlServer.SSIS
 			try
 			{
 				componentHelper.SetComponentObjectReference();
-				IDTSCustomProperty100 dTSCustomProperty = componentHelper.GetProperty("DestinationType");
-				if (dTSCustomProperty == null)
+				IDTSCustomProperty100 destinationTypeProperty = componentHelper.GetProperty("DestinationType");
+				if (destinationTypeProperty == null)
 				{
 					// Properties absent from packages saved before they existed are added here
 					// with the same defaults that ProvideComponentProperties uses.
-					dTSCustomProperty = ExtensionMethods.New(base.ComponentMetaData.CustomPropertyCollection, "DestinationType", Res.AvroDestination.DestinationTypeDescription, DataFileDestinationType.File, DTSCustomPropertyExpressionType.CPET_NONE, DTSPersistState.PS_DEFAULT);
+					destinationTypeProperty = ExtensionMethods.New(base.ComponentMetaData.CustomPropertyCollection, "DestinationType", Res.AvroDestination.DestinationTypeDescription, DataFileDestinationType.File, DTSCustomPropertyExpressionType.CPET_NONE, DTSPersistState.PS_DEFAULT);
 				}
 				// The converter is assigned whether the property was just created or loaded with
 				// the package, so existing packages also get the current editor type.
-				dTSCustomProperty.TypeConverter = typeof(DataFileDestinationType).AssemblyQualifiedName;
-				IDTSCustomProperty100 dTSCustomProperty2 = componentHelper.GetProperty("DestinationVariable");
-				if (dTSCustomProperty2 == null)
+				destinationTypeProperty.TypeConverter = typeof(DataFileDestinationType).AssemblyQualifiedName;
+				IDTSCustomProperty100 destinationVariableProperty = componentHelper.GetProperty("DestinationVariable");
+				if (destinationVariableProperty == null)
 				{
-					dTSCustomProperty2 = ExtensionMethods.New(base.ComponentMetaData.CustomPropertyCollection, "DestinationVariable", Res.AvroDestination.DestinationVariableDescription, string.Empty, DTSCustomPropertyExpressionType.CPET_NONE, DTSPersistState.PS_DEFAULT);
+					destinationVariableProperty = ExtensionMethods.New(base.ComponentMetaData.CustomPropertyCollection, "DestinationVariable", Res.AvroDestination.DestinationVariableDescription, string.Empty, DTSCustomPropertyExpressionType.CPET_NONE, DTSPersistState.PS_DEFAULT);
 				}
-				dTSCustomProperty2.TypeConverter = Utils.GetVariableEditor();
+				destinationVariableProperty.TypeConverter = Utils.GetVariableEditor();
 
-				IDTSCustomProperty100 dTSCustomProperty3 = componentHelper.GetProperty("Codec");
-				if (dTSCustomProperty3 == null)
+				IDTSCustomProperty100 codecProperty = componentHelper.GetProperty("Codec");
+				if (codecProperty == null)
 				{
-					dTSCustomProperty3 = ExtensionMethods.New(base.ComponentMetaData.CustomPropertyCollection, "Codec", Res.AvroDestination.CodecDescription, CodecType.None, DTSCustomPropertyExpressionType.CPET_NONE, DTSPersistState.PS_DEFAULT);
+					codecProperty = ExtensionMethods.New(base.ComponentMetaData.CustomPropertyCollection, "Codec", Res.AvroDestination.CodecDescription, CodecType.None, DTSCustomPropertyExpressionType.CPET_NONE, DTSPersistState.PS_DEFAULT);
 				}
-				dTSCustomProperty3.TypeConverter = typeof(CodecType).AssemblyQualifiedName;
+				codecProperty.TypeConverter = typeof(CodecType).AssemblyQualifiedName;
 			}
 			catch (ApplicationException ex)
 			{

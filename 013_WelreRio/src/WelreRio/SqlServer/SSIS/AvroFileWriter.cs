@@ -146,12 +146,12 @@ namespace WelreRio.SqlServer.SSIS
         return value;
 
       byte scale = default;
-      string str = sh.GetProperty("scale");
-      if (str != null)
+      string scaleText = sh.GetProperty("scale");
+      if (scaleText != null)
       {
         // A scale property that is missing leaves the scale at 0. A value that does not fit a byte
         // makes Convert.ToByte throw.
-        scale = Convert.ToByte(str);
+        scale = Convert.ToByte(scaleText);
       }
       logicalSchemaScaleCache[sh] = scale;
       return scale;
@@ -171,7 +171,7 @@ namespace WelreRio.SqlServer.SSIS
       // Created lazily on the first WriteData, so no file or pipe is opened if no rows ever
       // arrive.
       if (dataFileWriter != null) return;
-      string str = string.Empty;
+      string filePath = string.Empty;
       if (!String.IsNullOrEmpty(destinationTaskVariable))
       {
         object variable = componentHelper.GetVariableAndType(destinationTaskVariable, out TypeCode tc);
@@ -194,21 +194,21 @@ namespace WelreRio.SqlServer.SSIS
             finally { vars.Unlock(); }
             break;
           case TypeCode.String:
-            str = variable.ToString();
+            filePath = variable.ToString();
             break;
           default:
             throw new Exception(string.Format(Res.Common.UnhandledType_1P, tc));
         }
       }
       else
-        str = this.location;
+        filePath = this.location;
       // Missing parent directories are created. FileMode.Create truncates any existing file.
-      if (outputStream == null && !string.IsNullOrEmpty(str))
+      if (outputStream == null && !string.IsNullOrEmpty(filePath))
       {
-        string files1Location = System.IO.Directory.GetParent(str)?.FullName ?? string.Empty;
+        string files1Location = System.IO.Directory.GetParent(filePath)?.FullName ?? string.Empty;
         if (!System.IO.Directory.Exists(files1Location))
           System.IO.Directory.CreateDirectory(files1Location);
-        outputStream = new FileStream(str, FileMode.Create, FileAccess.Write, FileShare.None);
+        outputStream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None);
       }
       dataFileWriter = (DataFileWriter<GenericRecord>)DataFileWriter<GenericRecord>.OpenWriter(new GenericDatumWriter<GenericRecord>(recordSchema), outputStream, GetCodec(this.codecType));
     }

@@ -19,18 +19,18 @@ namespace WelreRio.SqlServer.SSIS
     public static Hashtable DeserializeScriptParameters(string serializedParameters)
     {
       Hashtable scriptParameters = new Hashtable();
-      foreach (string str in serializedParameters.Split(new string[1]
+      foreach (string entry in serializedParameters.Split(new string[1]
       {
         "$property$\n"
       }, StringSplitOptions.None))
       {
-        if (!string.IsNullOrEmpty(str))
+        if (!string.IsNullOrEmpty(entry))
         {
-          string[] strArray = str.Split(new char[1]
+          string[] keyAndValue = entry.Split(new char[1]
           {
             '='
           }, 2);
-          scriptParameters[(object) strArray[0]] = (object) strArray[1];
+          scriptParameters[(object) keyAndValue[0]] = (object) keyAndValue[1];
         }
       }
       return scriptParameters;

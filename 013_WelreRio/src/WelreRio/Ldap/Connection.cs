@@ -388,22 +388,22 @@ namespace WelreRio.Ldap {
             }
             request = new SearchRequest(subschemaDn, LdapSchema.Schema.ObjectClass, SearchScope.Base, LdapSchema.Schema.ObjectClasses, LdapSchema.Schema.AttributeTypes);
             // The subschema entry is a single base-scope entry, so only the first result is taken.
-            SearchResultEntry searchResultEntry2 = SearchPaged(request).FirstOrDefault();
-            if (searchResultEntry2 == null) {
+            SearchResultEntry subschemaEntry = SearchPaged(request).FirstOrDefault();
+            if (subschemaEntry == null) {
                 throw new Exception(string.Format(Res.Common.ObjectNotFound_1P, LdapSchema.Schema.Subschema));
             }
-            DirectoryAttribute directoryAttribute = searchResultEntry2.Attributes[LdapSchema.Schema.AttributeTypes];
-            if (directoryAttribute == null) {
+            DirectoryAttribute attributeTypesAttribute = subschemaEntry.Attributes[LdapSchema.Schema.AttributeTypes];
+            if (attributeTypesAttribute == null) {
                 throw new Exception(string.Format(Res.Common.ObjectNotFound_1P, LdapSchema.Schema.AttributeTypes));
             }
             // Attribute types are read before object classes, because class parsing looks up each
             // MUST and MAY name in this table.
-            Hashtable hashtable = ReadAttributeTypes(directoryAttribute);
-            DirectoryAttribute directoryAttribute2 = searchResultEntry2.Attributes[LdapSchema.Schema.ObjectClasses];
-            if (directoryAttribute2 == null) {
+            Hashtable attributeTypes = ReadAttributeTypes(attributeTypesAttribute);
+            DirectoryAttribute objectClassesAttribute = subschemaEntry.Attributes[LdapSchema.Schema.ObjectClasses];
+            if (objectClassesAttribute == null) {
                 throw new Exception(string.Format(Res.Common.ObjectNotFound_1P, LdapSchema.Schema.ObjectClasses));
             }
-            return ReadObjectClasses(directoryAttribute2, hashtable, nameValueCollection);
+            return ReadObjectClasses(objectClassesAttribute, attributeTypes, nameValueCollection);
         }
 
         private NameValueCollection GetAuxiliaryClasses(string schemaNamingContext) {
@@ -413,21 +413,21 @@ namespace WelreRio.Ldap {
             string domainPart = schemaNamingContext.Substring(schemaNamingContext.IndexOf(LdapSchema.Schema.DC));
             SearchRequest request = new SearchRequest(LdapSchema.Schema.Prefix + domainPart, LdapSchema.Schema.FilterAll, SearchScope.OneLevel, LdapSchema.Schema.PossibleInferiors, LdapSchema.Schema.SubClassOf, LdapSchema.Schema.AuxiliaryClass);
             foreach (SearchResultEntry item in SearchPaged(request)) {
-                DirectoryAttribute directoryAttribute = item.Attributes[LdapSchema.Schema.PossibleInferiors];
-                DirectoryAttribute directoryAttribute2 = item.Attributes[LdapSchema.Schema.SubClassOf];
-                DirectoryAttribute directoryAttribute3 = item.Attributes[LdapSchema.Schema.AuxiliaryClass];
-                ReadAuxiliaryClasses(directoryAttribute, directoryAttribute2, ref auxiliaryClasses);
+                DirectoryAttribute possibleInferiorsAttribute = item.Attributes[LdapSchema.Schema.PossibleInferiors];
+                DirectoryAttribute subClassOfAttribute = item.Attributes[LdapSchema.Schema.SubClassOf];
+                DirectoryAttribute auxiliaryClassAttribute = item.Attributes[LdapSchema.Schema.AuxiliaryClass];
+                ReadAuxiliaryClasses(possibleInferiorsAttribute, subClassOfAttribute, ref auxiliaryClasses);
                 // Both subClassOf and auxiliaryClass values are recorded under the class's first
                 // possibleInferiors value. Entries without possibleInferiors therefore add
                 // nothing.
-                ReadAuxiliaryClasses(directoryAttribute, directoryAttribute3, ref auxiliaryClasses);
+                ReadAuxiliaryClasses(possibleInferiorsAttribute, auxiliaryClassAttribute, ref auxiliaryClasses);
             }
             return auxiliaryClasses;
         }
 
         private Hashtable ReadObjectClasses(DirectoryAttribute values, Hashtable AttributeTypes, NameValueCollection AuxiliaryClasses) {
             Hashtable hashtable = Utils.CreateCaseInsensitiveHashtable(true);
-            Hashtable hashtable2 = new Hashtable();
+            Hashtable classAttributes = new Hashtable();
             int count = values.Count;
 
             for (int i = 0; i < count; i++) {
@@ -435,7 +435,7 @@ namespace WelreRio.Ldap {
                 // is not read as keywords. Quoted names hold no spaces and stay for ReadQuotedString.
                 string[] tokens = RemoveQuotedText(Convert.ToString(values[i])).Split(WhiteSpaceSeparator, StringSplitOptions.RemoveEmptyEntries);
                 LdapObject ldapObject = new LdapObject(m_connection);
-                Hashtable hashtable3 = new Hashtable();
+                Hashtable attributes = new Hashtable();
 
                 // Start parsing attributes
                 for (int j = tokens.Length, k = 0; k < j; k++) {
@@ -448,17 +448,17 @@ namespace WelreRio.Ldap {
                         ldapObject.Name = ReadQuotedString(tokens, ref k);
                     } else if (a == "MUST") {
                         k++;
-                        k = ListObjectAttributes(hashtable3, tokens, k, AttributeTypes);
+                        k = ListObjectAttributes(attributes, tokens, k, AttributeTypes);
                     } else if (a == "MAY") {
                         k++;
-                        k = ListObjectAttributes(hashtable3, tokens, k, AttributeTypes);
+                        k = ListObjectAttributes(attributes, tokens, k, AttributeTypes);
                     }
                 }
 
                 // Create the new object
-                if (hashtable3.Count != 0) {
+                if (attributes.Count != 0) {
                     hashtable[ldapObject.Name] = ldapObject;
-                    hashtable2[ldapObject.Name] = hashtable3;
+                    classAttributes[ldapObject.Name] = attributes;
                 }
             }
 
@@ -466,7 +466,7 @@ namespace WelreRio.Ldap {
             foreach (DictionaryEntry item in hashtable) {
                 // Inherited attributes are merged in parent-first order. DependencyDescend removes
                 // each class once it is done, so a shared parent is processed only once.
-                DependencyDescend((LdapObject)item.Value, hashtable, hashtable2);
+                DependencyDescend((LdapObject)item.Value, hashtable, classAttributes);
             }
 
             // Include attributes from the auxiliary classes

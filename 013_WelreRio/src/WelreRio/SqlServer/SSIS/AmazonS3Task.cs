@@ -294,9 +294,9 @@ namespace WelreRio.SqlServer.SSIS
 					string remotePath = fileInfo.FullName;
 					using (Stream stream = (Stream)connection.GetObject(ExtractBucket(ref remotePath), remotePath))
 					{
-						using (Stream stream2 = File.Create(localFile))
+						using (Stream fileStream = File.Create(localFile))
 						{
-							Utils.CopyStream(stream, stream2);
+							Utils.CopyStream(stream, fileStream);
 						}
 					}
 					// Keeps the remote modification time on the local copy.

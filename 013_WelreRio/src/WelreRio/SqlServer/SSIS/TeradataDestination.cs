@@ -356,14 +356,14 @@ namespace WelreRio.SqlServer.SSIS
 				base.ErrorSupport.FireErrorWithArgs(-1071611877, out cancel, new object[] { runtimeConnectionCollection.ConnectionManagerID });
 				throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611877);
 			}
-			Microsoft.SqlServer.Dts.Runtime.ConnectionManager connectionManager1 = Utils.GetConnectionManager(connectionManager);
+			Microsoft.SqlServer.Dts.Runtime.ConnectionManager runtimeConnectionManager = Utils.GetConnectionManager(connectionManager);
 			// Only ODBC connections are accepted; any other connection type turns into null here
 			// and is rejected below.
-			this.connection = Utils.GetConnection(connectionManager1) as OdbcConnection;
+			this.connection = Utils.GetConnection(runtimeConnectionManager) as OdbcConnection;
 			if (this.connection == null)
 			{
 				bool cancel = false;
-				base.ErrorSupport.FireErrorWithArgs(-1071611874, out cancel, new object[] { "IDbConnection", Res.TdDestination.ConnectionDescription, connectionManager1.CreationName });
+				base.ErrorSupport.FireErrorWithArgs(-1071611874, out cancel, new object[] { "IDbConnection", Res.TdDestination.ConnectionDescription, runtimeConnectionManager.CreationName });
 				throw new Microsoft.SqlServer.Dts.Pipeline.PipelineComponentHResultException(-1071611874);
 			}
 		}

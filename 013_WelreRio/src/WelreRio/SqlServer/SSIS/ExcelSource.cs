@@ -498,9 +498,9 @@ namespace WelreRio.SqlServer.SSIS
 			property.TypeConverter = typeof(ExcelConnectionManager.FormatTypes).AssemblyQualifiedName;
 
 			// Add primary output
-			var output1 = ComponentMetaData.OutputCollection.New();
-			output1.Name = Res.ExcelSource.OutputName;
-			output1.ExternalMetadataColumnCollection.IsUsed = true;
+			var output = ComponentMetaData.OutputCollection.New();
+			output.Name = Res.ExcelSource.OutputName;
+			output.ExternalMetadataColumnCollection.IsUsed = true;
 			ComponentMetaData.UsesDispositions = true;
 
 			// Add error output

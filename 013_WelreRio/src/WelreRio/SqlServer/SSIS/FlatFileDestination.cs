@@ -464,7 +464,7 @@ namespace WelreRio.SqlServer.SSIS
             int connManagerCodePage = FlatFileConnectionManagerUtils.GetCodePage(this.connectionManager);
             foreach (IDTSConnectionManagerFlatFileColumn100 column in FlatFileConnectionManagerUtils.GetColumns(this.connectionManager))
             {
-                RefreshColumn column1 = new RefreshColumn
+                RefreshColumn refreshColumn = new RefreshColumn
                 {
                     Name = ((IDTSName100)column).Name,
                     DataType = column.DataType,
@@ -474,7 +474,7 @@ namespace WelreRio.SqlServer.SSIS
                     CodePage = ControlUtils.CodePageIgnored(column.DataType) ? 0 : connManagerCodePage
                 };
 
-                refreshColumns.Add(column1);
+                refreshColumns.Add(refreshColumn);
             }
 
             Helper.RefreshExternalColumns(inputDefinitions, false);

@@ -612,12 +612,12 @@ namespace WelreRio.SqlServer.SSIS
         #region Private Methods
         private string[] CreateIdMapping()
         {
-            var output0 = ComponentMetaData.OutputCollection[0];
-            var result = new string[output0.OutputColumnCollection.Count];
+            var output = ComponentMetaData.OutputCollection[0];
+            var result = new string[output.OutputColumnCollection.Count];
             
-            for (int columnNdx = 0; columnNdx < output0.OutputColumnCollection.Count; columnNdx++)
+            for (int columnNdx = 0; columnNdx < output.OutputColumnCollection.Count; columnNdx++)
             {
-                IDTSOutputColumn100 outputMainColumn = output0.OutputColumnCollection[columnNdx];
+                IDTSOutputColumn100 outputMainColumn = output.OutputColumnCollection[columnNdx];
                 result[columnNdx] = outputMainColumn.CustomPropertyCollection.GetValue(Res.SortPlus.MappingPropName, (string)null) ?? outputMainColumn.Name;
             }
 

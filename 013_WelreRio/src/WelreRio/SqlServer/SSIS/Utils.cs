@@ -2066,17 +2066,17 @@ namespace WelreRio.SqlServer.SSIS
         {
             if (stream != null)
             {
-                PipeStreamEx stream1;
+                PipeStreamEx pipeStream;
 
                 // Pipe and file-info streams are marked flushable first so that the Flush call
                 // below takes effect.
-                if ((stream1 = stream as PipeStreamEx) != null)
-                    stream1.CanFlush = true;
+                if ((pipeStream = stream as PipeStreamEx) != null)
+                    pipeStream.CanFlush = true;
                 else
                 {
-                    FileInfoStream stream2;
-                    if ((stream2 = stream as FileInfoStream) != null)
-                        stream2.CanFlush = true;
+                    FileInfoStream fileInfoStream;
+                    if ((fileInfoStream = stream as FileInfoStream) != null)
+                        fileInfoStream.CanFlush = true;
                 }
 
                 stream.Flush();

@@ -925,10 +925,10 @@ namespace WelreRio.SqlServer.SSIS
 					using (WebClient wc = new WebClientEx())
 					{
 						wc.UseDefaultCredentials = true;
-						using (Stream stream2 = new MemoryStream(wc.DownloadData(ExcelFilePath)))
+						using (Stream downloadStream = new MemoryStream(wc.DownloadData(ExcelFilePath)))
 						{
-							stream2.Position = 0;
-							file.Open(stream2, GetFormatType(), '\x0009', 1, 1, null);
+							downloadStream.Position = 0;
+							file.Open(downloadStream, GetFormatType(), '\x0009', 1, 1, null);
 						}
 					}
 				}

@@ -150,15 +150,15 @@ namespace WelreRio.SqlServer.SSIS
                     if (input.Columns.Count == 0)
                     {
                         bool hasSubInput = false;
-                        foreach (XmlInputOutput input1 in inputs)
+                        foreach (XmlInputOutput otherInput in inputs)
                         {
-                            if (input1 == input)
+                            if (otherInput == input)
                                 continue;
 
                             // Sub-inputs are detected by name prefix, so an input whose name is
                             // merely a prefix of another input's name also counts as having
                             // sub-inputs.
-                            if (input1.Name.StartsWith(input.Name))
+                            if (otherInput.Name.StartsWith(input.Name))
                             {
                                 hasSubInput = true;
                                 break;

@@ -486,52 +486,52 @@ namespace WelreRio.SqlServer.SSIS
         {
             if (databaseRecognize.IsOleDb)
             {
-                glf(bufferWS, oleDbSelectCommand, oleDbInsertCommand, oleDbUpdateCommand);
+                UpsertRows(bufferWS, oleDbSelectCommand, oleDbInsertCommand, oleDbUpdateCommand);
                 return;
             }
             if (databaseRecognize.IsOdbc)
             {
-                glf(bufferWS, odbcSelectCommand, odbcInsertCommand, odbcUpdateCommand);
+                UpsertRows(bufferWS, odbcSelectCommand, odbcInsertCommand, odbcUpdateCommand);
                 return;
             }
             if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                glf(bufferWS, sqlSelectCommand, sqlInsertCommand, sqlUpdateCommand);
+                UpsertRows(bufferWS, sqlSelectCommand, sqlInsertCommand, sqlUpdateCommand);
                 return;
             }
             if (databaseRecognize.AdoNet.IsOracle)
             {
-                glf(bufferWS, oracleSelectCommand, oracleInsertCommand, oracleUpdateCommand);
+                UpsertRows(bufferWS, oracleSelectCommand, oracleInsertCommand, oracleUpdateCommand);
                 return;
             }
             if (databaseRecognize.AdoNet.IsMySql)
             {
-                glf(bufferWS, mySqlSelectCommand, mySqlInsertCommand, mySqlUpdateCommand);
+                UpsertRows(bufferWS, mySqlSelectCommand, mySqlInsertCommand, mySqlUpdateCommand);
                 return;
             }
             if (databaseRecognize.AdoNet.IsDB2)
             {
-                glf(bufferWS, db2SelectCommand, db2InsertCommand, db2UpdateCommand);
+                UpsertRows(bufferWS, db2SelectCommand, db2InsertCommand, db2UpdateCommand);
                 return;
             }
             if (databaseRecognize.AdoNet.IsInformix)
             {
-                glf(bufferWS, ifxSelectCommand, ifxInsertCommand, ifxUpdateCommand);
+                UpsertRows(bufferWS, ifxSelectCommand, ifxInsertCommand, ifxUpdateCommand);
                 return;
             }
             if (databaseRecognize.AdoNet.IsSybase)
             {
-                glj(bufferWS, ref aseSelectCommand, ref aseInsertCommand, ref aseUpdateCommand);
+                UpsertRowsSybase(bufferWS, ref aseSelectCommand, ref aseInsertCommand, ref aseUpdateCommand);
                 return;
             }
             if (databaseRecognize.AdoNet.IsTeradata)
             {
-                glf(bufferWS, teradataSelectCommand, teradataInsertCommand, teradataUpdateCommand);
+                UpsertRows(bufferWS, teradataSelectCommand, teradataInsertCommand, teradataUpdateCommand);
                 return;
             }
             if (databaseRecognize.AdoNet.IsPostgre)
             {
-                glf(bufferWS, pgSelectCommand, pgInsertCommand, pgUpdateCommand);
+                UpsertRows(bufferWS, pgSelectCommand, pgInsertCommand, pgUpdateCommand);
             }
         }
         /// <summary>
@@ -543,42 +543,42 @@ namespace WelreRio.SqlServer.SSIS
         {
             if (databaseRecognize.AdoNet.IsSqlServer)
             {
-                glg(bufferWS, sqlSelectCommand, sqlInsertCommand, sqlUpdateCommand);
+                UpsertRowsWithResults(bufferWS, sqlSelectCommand, sqlInsertCommand, sqlUpdateCommand);
                 return;
             }
             if (databaseRecognize.OleDb.IsSqlServer)
             {
-                glg(bufferWS, oleDbSelectCommand, oleDbInsertCommand, oleDbUpdateCommand);
+                UpsertRowsWithResults(bufferWS, oleDbSelectCommand, oleDbInsertCommand, oleDbUpdateCommand);
                 return;
             }
             if (databaseRecognize.AdoNet.IsOracle)
             {
-                gli(bufferWS, oracleSelectCommand, oracleInsertCommand, oracleUpdateCommand);
+                UpsertRowsWithResultsOracle(bufferWS, oracleSelectCommand, oracleInsertCommand, oracleUpdateCommand);
                 return;
             }
             if (databaseRecognize.AdoNet.IsPostgre)
             {
-                glg(bufferWS, pgSelectCommand, pgInsertCommand, pgUpdateCommand);
+                UpsertRowsWithResults(bufferWS, pgSelectCommand, pgInsertCommand, pgUpdateCommand);
                 return;
             }
             if (databaseRecognize.Odbc.IsPostgre)
             {
-                glg(bufferWS, odbcSelectCommand, odbcInsertCommand, odbcUpdateCommand);
+                UpsertRowsWithResults(bufferWS, odbcSelectCommand, odbcInsertCommand, odbcUpdateCommand);
                 return;
             }
             if (databaseRecognize.AdoNet.IsDB2)
             {
-                glg(bufferWS, db2SelectCommand, db2InsertCommand, db2UpdateCommand);
+                UpsertRowsWithResults(bufferWS, db2SelectCommand, db2InsertCommand, db2UpdateCommand);
                 return;
             }
             if (databaseRecognize.OleDb.IsMSDB2)
             {
-                glh(bufferWS, oleDbSelectCommand, ref this.oleDbInsertCommand, ref this.oleDbUpdateCommand);
+                UpsertRowsWithResultsOleDbDB2(bufferWS, oleDbSelectCommand, ref this.oleDbInsertCommand, ref this.oleDbUpdateCommand);
                 return;
             }
             if (databaseRecognize.Odbc.IsDB2)
             {
-                glg(bufferWS, odbcSelectCommand, odbcInsertCommand, odbcUpdateCommand);
+                UpsertRowsWithResults(bufferWS, odbcSelectCommand, odbcInsertCommand, odbcUpdateCommand);
             }
         }
         /// <summary>
@@ -586,7 +586,7 @@ namespace WelreRio.SqlServer.SSIS
         /// updated, but only when update mappings exist, and otherwise left alone. A result of zero
         /// or less inserts the row. Every row is counted as written, whichever branch ran.
         /// </summary>
-        private void glf(PipelineBufferWS bufferWS, DbCommand dbcommand_0, DbCommand dbcommand_1, DbCommand dbcommand_2)
+        private void UpsertRows(PipelineBufferWS bufferWS, DbCommand selectCommand, DbCommand insertCommand, DbCommand updateCommand)
         {
             CultureInfo prevCulture = null;
             // ODBC Postgres runs under the invariant culture, so numbers and dates are formatted
@@ -599,16 +599,16 @@ namespace WelreRio.SqlServer.SSIS
             }
             while (bufferWS.Wrapped.NextRow())
             {
-                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, errorColumnIndex) > 0)
+                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref selectCommand, errorColumnIndex) > 0)
                 {
                     if (this.HasUpdateMappings)
                     {
-                        DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, errorColumnIndex);
+                        DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref updateCommand, errorColumnIndex);
                     }
                 }
                 else
                 {
-                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, errorColumnIndex);
+                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref insertCommand, errorColumnIndex);
                 }
                 base.IncrementRowsWritten(1);
             }
@@ -622,33 +622,33 @@ namespace WelreRio.SqlServer.SSIS
         /// whose row goes to the updated output. With IsEmitInsertedRecords set, the insert does the same for the
         /// inserted output. Otherwise plain scalar commands are used.
         /// </summary>
-        private void glg(PipelineBufferWS bufferWS, DbCommand dbcommand_0, DbCommand dbcommand_1, DbCommand dbcommand_2)
+        private void UpsertRowsWithResults(PipelineBufferWS bufferWS, DbCommand selectCommand, DbCommand insertCommand, DbCommand updateCommand)
         {
             while (bufferWS.Wrapped.NextRow())
             {
-                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, errorColumnIndex) > 0)
+                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref selectCommand, errorColumnIndex) > 0)
                 {
                     if (this.HasUpdateMappings)
                     {
                         if (this.IsEmitUpdatedRecords)
                         {
-                            DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_2, errorColumnIndex);
+                            DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref updateCommand, errorColumnIndex);
                             this.Pipeline_BulkInsertResult(dbDataReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                         }
                         else
                         {
-                            DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, errorColumnIndex);
+                            DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref updateCommand, errorColumnIndex);
                         }
                     }
                 }
                 else if (this.IsEmitInsertedRecords)
                 {
-                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_1, errorColumnIndex);
+                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref insertCommand, errorColumnIndex);
                     this.Pipeline_BulkInsertResult(dbDataReader2, this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
                 else
                 {
-                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, errorColumnIndex);
+                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref insertCommand, errorColumnIndex);
                 }
                 base.IncrementRowsWritten(1);
             }
@@ -671,47 +671,47 @@ namespace WelreRio.SqlServer.SSIS
         /// of -1, it is disposed and rebuilt. Because the commands are passed by ref, the rebuilt
         /// command replaces the caller's field and is used for the next rows.
         /// </summary>
-        private void glh(PipelineBufferWS bufferWS, DbCommand dbcommand_0, ref DbCommand dbcommand_1, ref DbCommand dbcommand_2)
+        private void UpsertRowsWithResultsOleDbDB2(PipelineBufferWS bufferWS, DbCommand selectCommand, ref DbCommand insertCommand, ref DbCommand updateCommand)
         {
             while (bufferWS.Wrapped.NextRow())
             {
-                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, this.errorColumnIndex) > 0)
+                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref selectCommand, this.errorColumnIndex) > 0)
                 {
                     if (this.HasUpdateMappings)
                     {
                         if (this.IsEmitUpdatedRecords)
                         {
-                            DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_2, this.errorColumnIndex);
+                            DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref updateCommand, this.errorColumnIndex);
                             // The null reader is still passed on after the rebuild, so this row
                             // produces no updated-output record.
                             if (dbDataReader == null)
                             {
-                                dbcommand_2.Dispose();
-                                dbcommand_2 = DB2DatabaseCommands.SetupUpdateResultCommand(this);
+                                updateCommand.Dispose();
+                                updateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
                             }
                             this.Pipeline_BulkInsertResult(dbDataReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                         }
-                        else if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, this.errorColumnIndex) == -1)
+                        else if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref updateCommand, this.errorColumnIndex) == -1)
                         {
-                            dbcommand_2.Dispose();
-                            dbcommand_2 = OleDbCommands.SetupUpdateCommand(this, false);
+                            updateCommand.Dispose();
+                            updateCommand = OleDbCommands.SetupUpdateCommand(this, false);
                         }
                     }
                 }
                 else if (this.IsEmitInsertedRecords)
                 {
-                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref dbcommand_1, this.errorColumnIndex);
+                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref insertCommand, this.errorColumnIndex);
                     if (dbDataReader2 == null)
                     {
-                        dbcommand_1.Dispose();
-                        dbcommand_1 = DB2DatabaseCommands.SetupInsertResultCommand(this);
+                        insertCommand.Dispose();
+                        insertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
                     }
                     this.Pipeline_BulkInsertResult(dbDataReader2, this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
-                else if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, this.errorColumnIndex) == -1)
+                else if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref insertCommand, this.errorColumnIndex) == -1)
                 {
-                    dbcommand_1.Dispose();
-                    dbcommand_1 = OleDbCommands.SetupInsertCommand(this);
+                    insertCommand.Dispose();
+                    insertCommand = OleDbCommands.SetupInsertCommand(this);
                 }
                 base.IncrementRowsWritten(1);
             }
@@ -731,17 +731,17 @@ namespace WelreRio.SqlServer.SSIS
         /// Oracle version of the upsert. The insert and update commands return their row through
         /// their last parameter, which is read through the same reflection call used elsewhere.
         /// </summary>
-        private void gli(PipelineBufferWS bufferWS, DbCommand dbcommand_0, DbCommand dbcommand_1, DbCommand dbcommand_2)
+        private void UpsertRowsWithResultsOracle(PipelineBufferWS bufferWS, DbCommand selectCommand, DbCommand insertCommand, DbCommand updateCommand)
         {
             while (bufferWS.Wrapped.NextRow())
             {
-                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, this.errorColumnIndex) > 0)
+                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref selectCommand, this.errorColumnIndex) > 0)
                 {
                     if (this.HasUpdateMappings)
                     {
                         if (this.IsEmitUpdatedRecords)
                         {
-                            DbDataReader dbDataReader = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref dbcommand_2, this.errorColumnIndex, delegate (DbCommand DbCommand2)
+                            DbDataReader dbDataReader = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref updateCommand, this.errorColumnIndex, delegate (DbCommand DbCommand2)
                             {
                                 DbCommand2.ExecuteNonQuery();
                                 object value2 = DbCommand2.Parameters[DbCommand2.Parameters.Count - 1].Value;
@@ -762,13 +762,13 @@ namespace WelreRio.SqlServer.SSIS
                         }
                         else
                         {
-                            DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, this.errorColumnIndex);
+                            DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref updateCommand, this.errorColumnIndex);
                         }
                     }
                 }
                 else if (this.IsEmitInsertedRecords)
                 {
-                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref dbcommand_1, this.errorColumnIndex, delegate (DbCommand DbCommand1)
+                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref insertCommand, this.errorColumnIndex, delegate (DbCommand DbCommand1)
                     {
                         DbCommand1.ExecuteNonQuery();
                         object value3 = DbCommand1.Parameters[DbCommand1.Parameters.Count - 1].Value;
@@ -784,7 +784,7 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else
                 {
-                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, this.errorColumnIndex);
+                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref insertCommand, this.errorColumnIndex);
                 }
                 base.IncrementRowsWritten(1);
             }
@@ -804,20 +804,20 @@ namespace WelreRio.SqlServer.SSIS
         /// Sybase upsert with all three commands passed by ref so the helper can replace them. No
         /// records go to any output here, so nothing is marked end of rowset.
         /// </summary>
-        private void glj(PipelineBufferWS bufferWS, ref DbCommand dbcommand_0, ref DbCommand dbcommand_1, ref DbCommand dbcommand_2)
+        private void UpsertRowsSybase(PipelineBufferWS bufferWS, ref DbCommand selectCommand, ref DbCommand insertCommand, ref DbCommand updateCommand)
         {
             while (bufferWS.Wrapped.NextRow())
             {
-                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_0, this.errorColumnIndex) > 0)
+                if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref selectCommand, this.errorColumnIndex) > 0)
                 {
                     if (this.HasUpdateMappings)
                     {
-                        DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_2, errorColumnIndex);
+                        DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref updateCommand, errorColumnIndex);
                     }
                 }
                 else
                 {
-                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref dbcommand_1, this.errorColumnIndex);
+                    DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref insertCommand, this.errorColumnIndex);
                 }
                 base.IncrementRowsWritten(1);
             }

@@ -52,12 +52,12 @@ namespace WelreRio.SqlServer.SSIS
 
 				public IDTSOutputColumn100 Get(string name)
 				{
-					IDTSOutputColumn100 obj = Find(name);
-					if (obj == null)
+					IDTSOutputColumn100 column = Find(name);
+					if (column == null)
 					{
 						throw new System.Exception(string.Format(Res.DataFlowTaskPlus.DynamicColumnNotFound_1P, name));
 					}
-					return obj;
+					return column;
 				}
 
 				public bool Exists(string name)
@@ -232,30 +232,30 @@ namespace WelreRio.SqlServer.SSIS
 			/// </summary>
 			public IDTSOutput100 GetOutput()
 			{
-				IDTSOutput100 iDTSOutput = null;
+				IDTSOutput100 result = null;
 				foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
 				{
 					if (!output.IsErrorOut && output.IsAttached)
 					{
-						iDTSOutput = output;
+						result = output;
 						break;
 					}
 				}
-				return iDTSOutput;
+				return result;
 			}
 
 			public IDTSOutput100 GetErrorOutput()
 			{
-				IDTSOutput100 iDTSOutput = null;
+				IDTSOutput100 result = null;
 				foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
 				{
 					if (output.IsErrorOut)
 					{
-						iDTSOutput = output;
+						result = output;
 						break;
 					}
 				}
-				return iDTSOutput;
+				return result;
 			}
 
 			public IDTSComponentMetaData100 ComponentMetaData => ((IDTSPipeline100)m_instance).ComponentMetaDataCollection.GetObjectByID((int)GetProperty("ID"));
@@ -372,21 +372,21 @@ namespace WelreRio.SqlServer.SSIS
 
 			protected void OnColumnAdded(string component, object col)
 			{
-				bool flag = false;
+				bool isInput = false;
 				string ColumnName = string.Empty;
 				string text = string.Empty;
 				if (col is IDTSInputColumn100)
 				{
-					flag = true;
-					IDTSInputColumn100 iDTSInputColumn = (IDTSInputColumn100)col;
-					ColumnName = iDTSInputColumn.Name;
-					text = string.Format(Res.DataFlowTaskPlus.LogDynamicCol_8P, "input", component, iDTSInputColumn.Name, iDTSInputColumn.DataType, iDTSInputColumn.Length, iDTSInputColumn.Precision, iDTSInputColumn.Scale, iDTSInputColumn.CodePage);
+					isInput = true;
+					IDTSInputColumn100 inputColumn = (IDTSInputColumn100)col;
+					ColumnName = inputColumn.Name;
+					text = string.Format(Res.DataFlowTaskPlus.LogDynamicCol_8P, "input", component, inputColumn.Name, inputColumn.DataType, inputColumn.Length, inputColumn.Precision, inputColumn.Scale, inputColumn.CodePage);
 				}
 				else if (col is IDTSOutputColumn100)
 				{
-					IDTSOutputColumn100 iDTSOutputColumn = (IDTSOutputColumn100)col;
-					ColumnName = iDTSOutputColumn.Name;
-					text = string.Format(Res.DataFlowTaskPlus.LogDynamicCol_8P, "output", component, iDTSOutputColumn.Name, iDTSOutputColumn.DataType, iDTSOutputColumn.Length, iDTSOutputColumn.Precision, iDTSOutputColumn.Scale, iDTSOutputColumn.CodePage);
+					IDTSOutputColumn100 outputColumn = (IDTSOutputColumn100)col;
+					ColumnName = outputColumn.Name;
+					text = string.Format(Res.DataFlowTaskPlus.LogDynamicCol_8P, "output", component, outputColumn.Name, outputColumn.DataType, outputColumn.Length, outputColumn.Precision, outputColumn.Scale, outputColumn.CodePage);
 				}
 				else
 				{
@@ -397,7 +397,7 @@ namespace WelreRio.SqlServer.SSIS
 				if (m_columnAddedHandler != null)
 				{
 					ColumnAddedHandler columnAddedEvent = m_columnAddedHandler;
-					ColumnAddedEventArgs e = new ColumnAddedEventArgs(ComponentMetaData, flag, ColumnName);
+					ColumnAddedEventArgs e = new ColumnAddedEventArgs(ComponentMetaData, isInput, ColumnName);
 					columnAddedEvent(this, e);
 				}
 				WriteLog(text);
@@ -492,9 +492,9 @@ namespace WelreRio.SqlServer.SSIS
 						}
 						catch
 						{
-							IDTSCustomProperty100 iDTSCustomProperty = column.CustomPropertyCollection.New();
-							iDTSCustomProperty.Name = "Component";
-							iDTSCustomProperty.Value = this;
+							IDTSCustomProperty100 property = column.CustomPropertyCollection.New();
+							property.Name = "Component";
+							property.Value = this;
 						}
 					}
 					catch
@@ -528,9 +528,9 @@ namespace WelreRio.SqlServer.SSIS
 				try
 				{
 					IDTSVirtualInput100 virtualInput = input.GetVirtualInput();
-					IDTSVirtualInputColumn100 iDTSVirtualInputColumn = virtualInput.VirtualInputColumnCollection[name];
-					virtualInput.SetUsageType(iDTSVirtualInputColumn.LineageID, usage);
-					IDTSInputColumn100 inputColumnByLineageID = input.InputColumnCollection.GetInputColumnByLineageID(iDTSVirtualInputColumn.LineageID);
+					IDTSVirtualInputColumn100 virtualInputColumn = virtualInput.VirtualInputColumnCollection[name];
+					virtualInput.SetUsageType(virtualInputColumn.LineageID, usage);
+					IDTSInputColumn100 inputColumnByLineageID = input.InputColumnCollection.GetInputColumnByLineageID(virtualInputColumn.LineageID);
 					result = inputColumnByLineageID;
 				}
 				catch
@@ -631,51 +631,51 @@ namespace WelreRio.SqlServer.SSIS
 				int count = ComponentMetaData.InputCollection.Count;
 				for (int i = 0; i < count; i++)
 				{
-					IDTSInput100 iDTSInput = ComponentMetaData.InputCollection[i];
-					if (iDTSInput.IsAttached && iDTSInput.InputColumnCollection.FindByName("THUNK_COLUMN") != null)
+					IDTSInput100 currentInput = ComponentMetaData.InputCollection[i];
+					if (currentInput.IsAttached && currentInput.InputColumnCollection.FindByName("THUNK_COLUMN") != null)
 					{
-						RemoveColumn(iDTSInput, "THUNK_COLUMN");
+						RemoveColumn(currentInput, "THUNK_COLUMN");
 					}
 				}
 				// The existing columns are captured before ReinitializeMetadata, which rebuilds
 				// the component's metadata; without this snapshot the column selection and
 				// external mappings would be lost.
-				Hashtable[] array = new Hashtable[count];
+				Hashtable[] existingColumns = new Hashtable[count];
 				for (int j = 0; j < count; j++)
 				{
-					IDTSInput100 iDTSInput2 = ComponentMetaData.InputCollection[j];
+					IDTSInput100 currentInput = ComponentMetaData.InputCollection[j];
 					// Only attached inputs are read, so a detached input leaves a null entry in
-					// the array; every later loop must skip detached inputs in the same way or the
+					// the existingColumns; every later loop must skip detached inputs in the same way or the
 					// foreach over that entry will throw.
-					if (iDTSInput2.IsAttached)
+					if (currentInput.IsAttached)
 					{
-						array[j] = GetExistingColumns(iDTSInput2);
+						existingColumns[j] = GetExistingColumns(currentInput);
 					}
 				}
 				ReinitializeMetadata();
 				for (int k = 0; k < count; k++)
 				{
-					IDTSInput100 iDTSInput3 = ComponentMetaData.InputCollection[k];
-					if (!iDTSInput3.IsAttached)
+					IDTSInput100 currentInput = ComponentMetaData.InputCollection[k];
+					if (!currentInput.IsAttached)
 					{
 						continue;
 					}
 					// Each entry maps an input column name to its external column name, or to null
 					// when the column had no external mapping, in which case only the read-only
 					// usage is restored.
-					foreach (DictionaryEntry item2 in array[k])
+					foreach (DictionaryEntry entry in existingColumns[k])
 					{
-						IDTSInputColumn100 iDTSInputColumn = UseStaticColumn((string)item2.Key, iDTSInput3, DTSUsageType.UT_READONLY);
-						if (item2.Value != null)
+						IDTSInputColumn100 inputColumn = UseStaticColumn((string)entry.Key, currentInput, DTSUsageType.UT_READONLY);
+						if (entry.Value != null)
 						{
-							IDTSExternalMetadataColumn100 iDTSExternalMetadataColumn = iDTSInput3.ExternalMetadataColumnCollection.FindByName((string)item2.Value);
+							IDTSExternalMetadataColumn100 externalColumn = currentInput.ExternalMetadataColumnCollection.FindByName((string)entry.Value);
 							// A mapping that no longer matches any external column after
 							// reinitialization stops setup instead of leaving the column unmapped.
-							if (iDTSExternalMetadataColumn == null)
+							if (externalColumn == null)
 							{
-								throw new System.Exception(string.Format(Res.DataFlowTaskPlus.ExternalColumnNotFound_1P, item2.Value));
+								throw new System.Exception(string.Format(Res.DataFlowTaskPlus.ExternalColumnNotFound_1P, entry.Value));
 							}
-							iDTSInputColumn.ExternalMetadataColumnID = iDTSExternalMetadataColumn.ID;
+							inputColumn.ExternalMetadataColumnID = externalColumn.ID;
 						}
 					}
 				}
@@ -683,25 +683,25 @@ namespace WelreRio.SqlServer.SSIS
 				IDTSOutput100 errorOutput = GetErrorOutput();
 				for (int l = 0; l < count; l++)
 				{
-					IDTSInput100 iDTSInput4 = ComponentMetaData.InputCollection[l];
-					if (!iDTSInput4.IsAttached)
+					IDTSInput100 currentInput = ComponentMetaData.InputCollection[l];
+					if (!currentInput.IsAttached)
 					{
 						continue;
 					}
-					foreach (IDTSOutputColumn100 item3 in GetDynamicColumns(iDTSInput4.ID))
+					foreach (IDTSOutputColumn100 dynamicColumn in GetDynamicColumns(currentInput.ID))
 					{
-						string name = item3.Name;
-						string mappedName = GetMappedName(iDTSInput4, name);
+						string name = dynamicColumn.Name;
+						string mappedName = GetMappedName(currentInput, name);
 						// Columns with no mapping and the placeholder column are skipped, so only
 						// mapped dynamic columns are added to the input.
 						if (!string.IsNullOrEmpty(mappedName) && !(mappedName == "THUNK_COLUMN"))
 						{
-							AddColumn(iDTSInput4, name);
+							AddColumn(currentInput, name);
 							// The error output gets a matching column only for the first input,
 							// and only when the error output is asynchronous (SynchronousInputID
 							// is 0) and attached. Restore removes columns under the same
 							// condition, so the two checks must stay the same.
-							if (iDTSInput4.ID == input.ID && errorOutput != null && errorOutput.SynchronousInputID == 0 && errorOutput.IsAttached)
+							if (currentInput.ID == input.ID && errorOutput != null && errorOutput.SynchronousInputID == 0 && errorOutput.IsAttached)
 							{
 								errorOutput.OutputColumnCollection.New().Name = name;
 							}
@@ -709,20 +709,20 @@ namespace WelreRio.SqlServer.SSIS
 					}
 					// An input that ends up with no columns only raises a warning here; SetupThunk
 					// is what adds a placeholder for it.
-					if (iDTSInput4.InputColumnCollection.Count == 0)
+					if (currentInput.InputColumnCollection.Count == 0)
 					{
-						FireWarning(string.Format(Res.DataFlowTaskPlus.NoInputColumnsMapped_1P, iDTSInput4.Name));
+						FireWarning(string.Format(Res.DataFlowTaskPlus.NoInputColumnsMapped_1P, currentInput.Name));
 					}
 				}
 				if (errorOutput != null && errorOutput.SynchronousInputID == 0 && errorOutput.IsAttached)
 				{
-					foreach (IDTSOutputColumn100 item4 in errorOutput.OutputColumnCollection)
+					foreach (IDTSOutputColumn100 errorColumn in errorOutput.OutputColumnCollection)
 					{
 						// Columns with special flags set are left out, so only ordinary columns of
 						// the error output are tracked as dynamic error columns.
-						if (item4.SpecialFlags <= 0)
+						if (errorColumn.SpecialFlags <= 0)
 						{
-							AddDynamicErrorColumn(item4);
+							AddDynamicErrorColumn(errorColumn);
 						}
 					}
 				}
@@ -755,10 +755,10 @@ namespace WelreRio.SqlServer.SSIS
 							SetColumnType(item, "THUNK_COLUMN", Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_BOOL, 0, 0, 0, 0);
 							if (item.ID == input.ID && errorOutput != null && errorOutput.SynchronousInputID == 0 && errorOutput.IsAttached)
 							{
-								IDTSOutputColumn100 obj = errorOutput.OutputColumnCollection.New();
-								obj.Name = "THUNK_COLUMN";
-								obj.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_BOOL, 0, 0, 0, 0);
-								AddDynamicErrorColumn(obj);
+								IDTSOutputColumn100 errorColumn = errorOutput.OutputColumnCollection.New();
+								errorColumn.Name = "THUNK_COLUMN";
+								errorColumn.SetDataTypeProperties(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_BOOL, 0, 0, 0, 0);
+								AddDynamicErrorColumn(errorColumn);
 							}
 						}
 					}
@@ -778,9 +778,9 @@ namespace WelreRio.SqlServer.SSIS
 				{
 					if (item.IsAttached)
 					{
-						foreach (IDTSOutputColumn100 item2 in GetDynamicColumns(item.ID))
+						foreach (IDTSOutputColumn100 dynamicColumn in GetDynamicColumns(item.ID))
 						{
-							string name = item2.Name;
+							string name = dynamicColumn.Name;
 							string mappedName = GetMappedName(item, name);
 							if (!string.IsNullOrEmpty(mappedName))
 							{
@@ -790,8 +790,8 @@ namespace WelreRio.SqlServer.SSIS
 									// Lookup is by the dynamic column name, not the mapped name,
 									// because Setup named the error output column after the
 									// dynamic column.
-									IDTSOutputColumn100 iDTSOutputColumn = errorOutput.OutputColumnCollection[name];
-									errorOutput.OutputColumnCollection.RemoveObjectByID(iDTSOutputColumn.ID);
+									IDTSOutputColumn100 errorColumn = errorOutput.OutputColumnCollection[name];
+									errorOutput.OutputColumnCollection.RemoveObjectByID(errorColumn.ID);
 								}
 								WriteLog(string.Format(Res.DataFlowTaskPlus.LogDynamicRemovedColumn_2P, item.Name, mappedName));
 							}
@@ -819,12 +819,12 @@ namespace WelreRio.SqlServer.SSIS
 					return text;
 				}
 				GetInput();
-				int num = outputColumnName.IndexOf(".");
-				if (num != -1)
+				int dotIndex = outputColumnName.IndexOf(".");
+				if (dotIndex != -1)
 				{
 					if (text == outputColumnName)
 					{
-						text = text.Substring(num + 1);
+						text = text.Substring(dotIndex + 1);
 					}
 				}
 				return text;

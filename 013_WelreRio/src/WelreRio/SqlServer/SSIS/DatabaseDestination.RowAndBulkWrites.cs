@@ -114,22 +114,22 @@ namespace WelreRio.SqlServer.SSIS
                     // the final call.
                     if (!bufferWS.Wrapped.EndOfRowset)
                     {
-                        bool flag = false;
-                        bool flag2 = false;
+                        bool keepIdentity = false;
+                        bool fireTriggers = false;
                         // Identity-insert and the fast-load option apply only when writing to the
                         // real table. A work table gets a plain bulk copy without them.
                         if (!U_fillingWorkTable)
                         {
                             if (this.IdentityInsert)
                             {
-                                flag = true;
+                                keepIdentity = true;
                             }
                             if (this.FastLoadOptions.ToUpper().Contains(bme(-516234419)))
                             {
-                                flag2 = true;
+                                fireTriggers = true;
                             }
                         }
-                        using (SqlServerBulkCopyAdapter sqlServerBulkCopyAdapter = SqlServerCommands.CreateBulkCopy(this.connection, flag, this.KeepNulls, flag2))
+                        using (SqlServerBulkCopyAdapter sqlServerBulkCopyAdapter = SqlServerCommands.CreateBulkCopy(this.connection, keepIdentity, this.KeepNulls, fireTriggers))
                         {
                             sqlServerBulkCopyAdapter.DestinationTableName = U_table;
                             sqlServerBulkCopyAdapter.BatchSize = this.BatchSize;
@@ -209,26 +209,26 @@ namespace WelreRio.SqlServer.SSIS
                 // the same time do not collide on names.
                 string text = Guid.NewGuid().ToString(bme(-516199626));
                 string schema_name;
-                using (DbCommand dbCommand2 = OracleCommands.SetupCreateInsertObjectCommand(this, text, out schema_name))
+                using (DbCommand createInsertObjectCommand = OracleCommands.SetupCreateInsertObjectCommand(this, text, out schema_name))
                 {
-                    dbCommand2.ExecuteNonQuery();
+                    createInsertObjectCommand.ExecuteNonQuery();
                 }
-                using (DbCommand dbCommand3 = OracleCommands.SetupCreateObjectTableCommand(this, text))
+                using (DbCommand createObjectTableCommand = OracleCommands.SetupCreateObjectTableCommand(this, text))
                 {
-                    dbCommand3.ExecuteNonQuery();
+                    createObjectTableCommand.ExecuteNonQuery();
                 }
                 // Both objects are dropped in finally, so a failing result query still removes
                 // them. The first drop is called with true and the second with false; both drops
                 // are needed.
                 try
                 {
-                    using (DbCommand dbCommand4 = OracleCommands.SetupBulkInsertResultCommand(this, text, schema_name))
+                    using (DbCommand resultCommand = OracleCommands.SetupBulkInsertResultCommand(this, text, schema_name))
                     {
-                        dbCommand4.ExecuteNonQuery();
+                        resultCommand.ExecuteNonQuery();
                         // The result comes back in the first parameter. Its provider-specific
                         // value is turned into a DbDataReader through reflection, so no Oracle
                         // assembly has to be referenced at compile time.
-                        object value = dbCommand4.Parameters[0].Value;
+                        object value = resultCommand.Parameters[0].Value;
                         using (DbDataReader dbDataReader = (value.GetType().GetMethod(bme(-516235097)).Invoke(value, null) as DbDataReader))
                         {
                             Pipeline_GetInsertedKeys(dbDataReader, this._insertedColumnMap, this.outTableInsertResultsBuffer);
@@ -237,13 +237,13 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 finally
                 {
-                    using (DbCommand dbCommand5 = OracleCommands.SetupDropObjectCommand(this, text, true))
+                    using (DbCommand dropObjectCommand = OracleCommands.SetupDropObjectCommand(this, text, true))
                     {
-                        dbCommand5.ExecuteNonQuery();
+                        dropObjectCommand.ExecuteNonQuery();
                     }
-                    using (DbCommand dbCommand6 = OracleCommands.SetupDropObjectCommand(this, text, false))
+                    using (DbCommand dropObjectCommand = OracleCommands.SetupDropObjectCommand(this, text, false))
                     {
-                        dbCommand6.ExecuteNonQuery();
+                        dropObjectCommand.ExecuteNonQuery();
                     }
                 }
             }
@@ -253,23 +253,23 @@ namespace WelreRio.SqlServer.SSIS
                 // only after the loader is closed.
                 this.pgsqlWriter?.Dispose();
                 this.pgsqlWriter = null;
-                using (DbCommand dbCommand7 = PostrgeDatabaseCommands.SetupBulkInsertResultCommand(this))
+                using (DbCommand resultCommand = PostrgeDatabaseCommands.SetupBulkInsertResultCommand(this))
                 {
-                    Pipeline_GetInsertedKeys(dbCommand7.ExecuteReader(), this._insertedColumnMap, this.outTableInsertResultsBuffer);
+                    Pipeline_GetInsertedKeys(resultCommand.ExecuteReader(), this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
             }
             else if (databaseRecognize.Odbc.IsPostgre)
             {
-                using (DbCommand dbCommand8 = PostrgeDatabaseCommands.SetupBulkInsertResultCommand(this))
+                using (DbCommand resultCommand = PostrgeDatabaseCommands.SetupBulkInsertResultCommand(this))
                 {
-                    Pipeline_GetInsertedKeys(dbCommand8.ExecuteReader(), this._insertedColumnMap, this.outTableInsertResultsBuffer);
+                    Pipeline_GetInsertedKeys(resultCommand.ExecuteReader(), this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
             }
             else if (databaseRecognize.AdoNet.IsDB2 || databaseRecognize.OleDb.IsMSDB2 || databaseRecognize.Odbc.IsDB2)
             {
-                using (DbCommand dbCommand9 = DB2DatabaseCommands.SetupBulkInsertResultCommand(this))
+                using (DbCommand resultCommand = DB2DatabaseCommands.SetupBulkInsertResultCommand(this))
                 {
-                    Pipeline_GetInsertedKeys(dbCommand9.ExecuteReader(), this._insertedColumnMap, this.outTableInsertResultsBuffer);
+                    Pipeline_GetInsertedKeys(resultCommand.ExecuteReader(), this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
             }
             this.outTableInsertResultsBuffer.SetEndOfRowset();
@@ -632,8 +632,8 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         if (this.IsEmitUpdatedRecords)
                         {
-                            DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref updateCommand, errorColumnIndex);
-                            this.Pipeline_BulkInsertResult(dbDataReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
+                            DbDataReader updatedReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref updateCommand, errorColumnIndex);
+                            this.Pipeline_BulkInsertResult(updatedReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                         }
                         else
                         {
@@ -643,8 +643,8 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else if (this.IsEmitInsertedRecords)
                 {
-                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref insertCommand, errorColumnIndex);
-                    this.Pipeline_BulkInsertResult(dbDataReader2, this._insertedColumnMap, this.outTableInsertResultsBuffer);
+                    DbDataReader insertedReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref insertCommand, errorColumnIndex);
+                    this.Pipeline_BulkInsertResult(insertedReader, this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
                 else
                 {
@@ -681,15 +681,15 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         if (this.IsEmitUpdatedRecords)
                         {
-                            DbDataReader dbDataReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref updateCommand, this.errorColumnIndex);
+                            DbDataReader updatedReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref updateCommand, this.errorColumnIndex);
                             // The null reader is still passed on after the rebuild, so this row
                             // produces no updated-output record.
-                            if (dbDataReader == null)
+                            if (updatedReader == null)
                             {
                                 updateCommand.Dispose();
                                 updateCommand = DB2DatabaseCommands.SetupUpdateResultCommand(this);
                             }
-                            this.Pipeline_BulkInsertResult(dbDataReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
+                            this.Pipeline_BulkInsertResult(updatedReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                         }
                         else if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref updateCommand, this.errorColumnIndex) == -1)
                         {
@@ -700,13 +700,13 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else if (this.IsEmitInsertedRecords)
                 {
-                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref insertCommand, this.errorColumnIndex);
-                    if (dbDataReader2 == null)
+                    DbDataReader insertedReader = DatabaseCommands.ExecuteReaderDbCommand(this, bufferWS, ref insertCommand, this.errorColumnIndex);
+                    if (insertedReader == null)
                     {
                         insertCommand.Dispose();
                         insertCommand = DB2DatabaseCommands.SetupInsertResultCommand(this);
                     }
-                    this.Pipeline_BulkInsertResult(dbDataReader2, this._insertedColumnMap, this.outTableInsertResultsBuffer);
+                    this.Pipeline_BulkInsertResult(insertedReader, this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
                 else if (DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref insertCommand, this.errorColumnIndex) == -1)
                 {
@@ -741,21 +741,21 @@ namespace WelreRio.SqlServer.SSIS
                     {
                         if (this.IsEmitUpdatedRecords)
                         {
-                            DbDataReader dbDataReader = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref updateCommand, this.errorColumnIndex, delegate (DbCommand DbCommand2)
+                            DbDataReader updatedReader = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref updateCommand, this.errorColumnIndex, delegate (DbCommand command)
                             {
-                                DbCommand2.ExecuteNonQuery();
-                                object value2 = DbCommand2.Parameters[DbCommand2.Parameters.Count - 1].Value;
-                                DbDataReader dbDataReader2 = value2.GetType().GetMethod(bme(-516235097)).Invoke(value2, null) as DbDataReader;
+                                command.ExecuteNonQuery();
+                                object returnedValue = command.Parameters[command.Parameters.Count - 1].Value;
+                                DbDataReader returnedReader = returnedValue.GetType().GetMethod(bme(-516235097)).Invoke(returnedValue, null) as DbDataReader;
                                 // A result with no rows yields null, and the reader is disposed
                                 // here so it is not left open.
-                                if (dbDataReader2.Read())
+                                if (returnedReader.Read())
                                 {
-                                    return dbDataReader2;
+                                    return returnedReader;
                                 }
-                                dbDataReader2.Dispose();
+                                returnedReader.Dispose();
                                 return null;
                             });
-                            this.Pipeline_BulkInsertResult(dbDataReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
+                            this.Pipeline_BulkInsertResult(updatedReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                             // clearTempCommand runs after each returned update row has been forwarded, once per
                             // updated row.
                             this.clearTempCommand.ExecuteNonQuery();
@@ -768,19 +768,19 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else if (this.IsEmitInsertedRecords)
                 {
-                    DbDataReader dbDataReader2 = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref insertCommand, this.errorColumnIndex, delegate (DbCommand DbCommand1)
+                    DbDataReader insertedReader = DatabaseCommands.ExecuteActonDbCommand(this, bufferWS, ref insertCommand, this.errorColumnIndex, delegate (DbCommand command)
                     {
-                        DbCommand1.ExecuteNonQuery();
-                        object value3 = DbCommand1.Parameters[DbCommand1.Parameters.Count - 1].Value;
-                        DbDataReader dbDataReader3 = value3.GetType().GetMethod(bme(-516235097)).Invoke(value3, null) as DbDataReader;
-                        if (dbDataReader3.Read())
+                        command.ExecuteNonQuery();
+                        object returnedValue = command.Parameters[command.Parameters.Count - 1].Value;
+                        DbDataReader returnedReader = returnedValue.GetType().GetMethod(bme(-516235097)).Invoke(returnedValue, null) as DbDataReader;
+                        if (returnedReader.Read())
                         {
-                            return dbDataReader3;
+                            return returnedReader;
                         }
-                        dbDataReader3.Dispose();
+                        returnedReader.Dispose();
                         return null;
                     });
-                    this.Pipeline_BulkInsertResult(dbDataReader2, this._insertedColumnMap, this.outTableInsertResultsBuffer);
+                    this.Pipeline_BulkInsertResult(insertedReader, this._insertedColumnMap, this.outTableInsertResultsBuffer);
                 }
                 else
                 {
@@ -915,23 +915,23 @@ namespace WelreRio.SqlServer.SSIS
             {
                 this.pgsqlWriter?.Dispose();
                 this.pgsqlWriter = null;
-                using (DbCommand dbCommand2 = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this))
+                using (DbCommand resultCommand = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this))
                 {
-                    Pipeline_GetInsertedKeys(dbCommand2.ExecuteReader(), this._updatedColumnMap, this.outTableUpdateResultsBuffer);
+                    Pipeline_GetInsertedKeys(resultCommand.ExecuteReader(), this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                 }
             }
             else if (databaseRecognize.Odbc.IsPostgre)
             {
-                using (DbCommand dbCommand3 = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this))
+                using (DbCommand resultCommand = PostrgeDatabaseCommands.SetupBulkUpdateResultCommand(this))
                 {
-                    Pipeline_GetInsertedKeys(dbCommand3.ExecuteReader(), this._updatedColumnMap, this.outTableUpdateResultsBuffer);
+                    Pipeline_GetInsertedKeys(resultCommand.ExecuteReader(), this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                 }
             }
             else if (databaseRecognize.AdoNet.IsDB2 || databaseRecognize.OleDb.IsMSDB2 || databaseRecognize.Odbc.IsDB2)
             {
-                using (DbCommand dbCommand4 = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this))
+                using (DbCommand resultCommand = DB2DatabaseCommands.SetupBulkUpdateResultCommand(this))
                 {
-                    Pipeline_GetInsertedKeys(dbCommand4.ExecuteReader(), this._updatedColumnMap, this.outTableUpdateResultsBuffer);
+                    Pipeline_GetInsertedKeys(resultCommand.ExecuteReader(), this._updatedColumnMap, this.outTableUpdateResultsBuffer);
                 }
             }
             this.outTableUpdateResultsBuffer.SetEndOfRowset();
@@ -951,10 +951,10 @@ namespace WelreRio.SqlServer.SSIS
             }
             try
             {
-                using (DbCommand dbCommand2 = OracleCommands.SetupBulkUpdateResultCommand(this, U_table_name, U_identity_column_name))
+                using (DbCommand resultCommand = OracleCommands.SetupBulkUpdateResultCommand(this, U_table_name, U_identity_column_name))
                 {
-                    dbCommand2.ExecuteNonQuery();
-                    object value = dbCommand2.Parameters[0].Value;
+                    resultCommand.ExecuteNonQuery();
+                    object value = resultCommand.Parameters[0].Value;
                     using (DbDataReader dbDataReader = (value.GetType().GetMethod(bme(-516235097)).Invoke(value, null) as DbDataReader))
                     {
                         Pipeline_GetInsertedKeys(dbDataReader, this._updatedColumnMap, this.outTableUpdateResultsBuffer);
@@ -963,13 +963,13 @@ namespace WelreRio.SqlServer.SSIS
             }
             finally
             {
-                using (DbCommand dbCommand3 = DatabaseCommands.SetupTruncateTableCommand(this, U_table_name))
+                using (DbCommand truncateTableCommand = DatabaseCommands.SetupTruncateTableCommand(this, U_table_name))
                 {
-                    dbCommand3.ExecuteNonQuery();
+                    truncateTableCommand.ExecuteNonQuery();
                 }
-                using (DbCommand dbCommand4 = DatabaseCommands.SetupDropTableCommand(this, string.Empty, U_table_name))
+                using (DbCommand dropTableCommand = DatabaseCommands.SetupDropTableCommand(this, string.Empty, U_table_name))
                 {
-                    dbCommand4.ExecuteNonQuery();
+                    dropTableCommand.ExecuteNonQuery();
                 }
             }
         }
@@ -1063,16 +1063,16 @@ namespace WelreRio.SqlServer.SSIS
                 // is truncated and dropped in finally.
                 string U_table_name;
                 string U_identity_column_name;
-                using (DbCommand dbCommand2 = OracleCommands.SetupCreateTempResultsTableCommand(this, Res.DatabaseDestination.DeletedRecordsOutput, out U_table_name, out U_identity_column_name))
+                using (DbCommand createTableCommand = OracleCommands.SetupCreateTempResultsTableCommand(this, Res.DatabaseDestination.DeletedRecordsOutput, out U_table_name, out U_identity_column_name))
                 {
-                    dbCommand2.ExecuteNonQuery();
+                    createTableCommand.ExecuteNonQuery();
                 }
                 try
                 {
-                    using (DbCommand dbCommand3 = OracleCommands.SetupBulkDeleteResultCommand(this, U_table_name, U_identity_column_name))
+                    using (DbCommand resultCommand = OracleCommands.SetupBulkDeleteResultCommand(this, U_table_name, U_identity_column_name))
                     {
-                        dbCommand3.ExecuteNonQuery();
-                        object value = dbCommand3.Parameters[0].Value;
+                        resultCommand.ExecuteNonQuery();
+                        object value = resultCommand.Parameters[0].Value;
                         using (DbDataReader dbDataReader = (value.GetType().GetMethod(bme(-516235097)).Invoke(value, null) as DbDataReader))
                         {
                             Pipeline_GetInsertedKeys(dbDataReader, this._deletedColumnMap, this.outTableDeleteResultsBuffer);
@@ -1081,13 +1081,13 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 finally
                 {
-                    using (DbCommand dbCommand4 = DatabaseCommands.SetupTruncateTableCommand(this, U_table_name))
+                    using (DbCommand truncateTableCommand = DatabaseCommands.SetupTruncateTableCommand(this, U_table_name))
                     {
-                        dbCommand4.ExecuteNonQuery();
+                        truncateTableCommand.ExecuteNonQuery();
                     }
-                    using (DbCommand dbCommand5 = DatabaseCommands.SetupDropTableCommand(this, string.Empty, U_table_name))
+                    using (DbCommand dropTableCommand = DatabaseCommands.SetupDropTableCommand(this, string.Empty, U_table_name))
                     {
-                        dbCommand5.ExecuteNonQuery();
+                        dropTableCommand.ExecuteNonQuery();
                     }
                 }
             }
@@ -1095,23 +1095,23 @@ namespace WelreRio.SqlServer.SSIS
             {
                 this.pgsqlWriter?.Dispose();
                 this.pgsqlWriter = null;
-                using (DbCommand dbCommand6 = PostrgeDatabaseCommands.SetupBulkDeleteResultCommand(this))
+                using (DbCommand resultCommand = PostrgeDatabaseCommands.SetupBulkDeleteResultCommand(this))
                 {
-                    Pipeline_GetInsertedKeys(dbCommand6.ExecuteReader(), this._deletedColumnMap, this.outTableDeleteResultsBuffer);
+                    Pipeline_GetInsertedKeys(resultCommand.ExecuteReader(), this._deletedColumnMap, this.outTableDeleteResultsBuffer);
                 }
             }
             else if (databaseRecognize.Odbc.IsPostgre)
             {
-                using (DbCommand dbCommand7 = PostrgeDatabaseCommands.SetupBulkDeleteResultCommand(this))
+                using (DbCommand resultCommand = PostrgeDatabaseCommands.SetupBulkDeleteResultCommand(this))
                 {
-                    Pipeline_GetInsertedKeys(dbCommand7.ExecuteReader(), this._deletedColumnMap, this.outTableDeleteResultsBuffer);
+                    Pipeline_GetInsertedKeys(resultCommand.ExecuteReader(), this._deletedColumnMap, this.outTableDeleteResultsBuffer);
                 }
             }
             else if (databaseRecognize.AdoNet.IsDB2 || databaseRecognize.OleDb.IsMSDB2 || databaseRecognize.Odbc.IsDB2)
             {
-                using (DbCommand dbCommand8 = DB2DatabaseCommands.SetupBulkDeleteResultCommand(this))
+                using (DbCommand resultCommand = DB2DatabaseCommands.SetupBulkDeleteResultCommand(this))
                 {
-                    Pipeline_GetInsertedKeys(dbCommand8.ExecuteReader(), this._deletedColumnMap, this.outTableDeleteResultsBuffer);
+                    Pipeline_GetInsertedKeys(resultCommand.ExecuteReader(), this._deletedColumnMap, this.outTableDeleteResultsBuffer);
                 }
             }
             this.outTableDeleteResultsBuffer.SetEndOfRowset();
@@ -1151,10 +1151,10 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 else
                 {
-                    foreach (DbCommand dbCommand2 in this.SetupTempCommands())
+                    foreach (DbCommand tempCommand in this.SetupTempCommands())
                     {
-                        dbCommand2.ExecuteNonQuery();
-                        dbCommand2.Dispose();
+                        tempCommand.ExecuteNonQuery();
+                        tempCommand.Dispose();
                     }
                 }
             }
@@ -1181,32 +1181,32 @@ namespace WelreRio.SqlServer.SSIS
                 // When the primary key itself is updated, changed rows are first copied to a
                 // second temp table. The insert step is told about this through the flag, and that
                 // table is dropped at the end, using the second-temp-table suffix.
-                bool flag = this.executionMappings.UpdatingPK();
-                if (flag)
+                bool updatingPK = this.executionMappings.UpdatingPK();
+                if (updatingPK)
                 {
-                    using (DbCommand dbCommand3 = PostrgeDatabaseCommands.SetupFillTempUpdateCommand(this))
+                    using (DbCommand fillTempUpdateCommand = PostrgeDatabaseCommands.SetupFillTempUpdateCommand(this))
                     {
-                        dbCommand3.ExecuteNonQuery();
+                        fillTempUpdateCommand.ExecuteNonQuery();
                     }
                 }
                 // The update step is skipped when there are no bulk update mappings. In that case
                 // only new rows are inserted.
                 if (HasBulkUpdateMappings)
                 {
-                    using (DbCommand dbCommand4 = PostrgeDatabaseCommands.SetupTempUpdateCommand(this))
+                    using (DbCommand tempUpdateCommand = PostrgeDatabaseCommands.SetupTempUpdateCommand(this))
                     {
-                        dbCommand4.ExecuteNonQuery();
+                        tempUpdateCommand.ExecuteNonQuery();
                     }
                 }
-                using (DbCommand dbCommand5 = PostrgeDatabaseCommands.SetupTempInsertCommand(this, flag))
+                using (DbCommand tempInsertCommand = PostrgeDatabaseCommands.SetupTempInsertCommand(this, updatingPK))
                 {
-                    dbCommand5.ExecuteNonQuery();
+                    tempInsertCommand.ExecuteNonQuery();
                 }
-                if (flag)
+                if (updatingPK)
                 {
-                    using (DbCommand dbCommand6 = DatabaseCommands.SetupDropTableCommand(this, DatabaseCommands.SecondTempTableSuffix, null))
+                    using (DbCommand dropTableCommand = DatabaseCommands.SetupDropTableCommand(this, DatabaseCommands.SecondTempTableSuffix, null))
                     {
-                        dbCommand6.ExecuteNonQuery();
+                        dropTableCommand.ExecuteNonQuery();
                     }
                 }
             }

@@ -251,9 +251,9 @@ WHERE {BuildWhereStatement(context, result)}";
             return parameter is SqlParameter;
         }
 
-        public static SqlServerBulkCopyAdapter CreateBulkCopy(DbConnection connection, bool keepNulls, bool keepIdentity, bool tableLock)
+        public static SqlServerBulkCopyAdapter CreateBulkCopy(DbConnection connection, bool keepIdentity, bool keepNulls, bool fireTriggers)
         {
-            return new SqlServerBulkCopyAdapter(connection, keepNulls, keepIdentity, tableLock);
+            return new SqlServerBulkCopyAdapter(connection, keepIdentity, keepNulls, fireTriggers);
         }
 
         /// <summary>

@@ -15,13 +15,13 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			public override void AddColumn(string columnName)
 			{
-				IDTSOutputColumn100 iDTSOutputColumn = GetDynamicColumns().Get(columnName);
-				IDTSInputColumn100 iDTSInputColumn = UseDynamicColumn(iDTSOutputColumn);
+				IDTSOutputColumn100 dynamicColumn = GetDynamicColumns().Get(columnName);
+				IDTSInputColumn100 inputColumn = UseDynamicColumn(dynamicColumn);
 				foreach (IDTSOutput100 item in ComponentMetaData.OutputCollection)
 				{
-					IDTSOutputColumn100 iDTSOutputColumn2 = item.OutputColumnCollection.New();
-					iDTSOutputColumn2.Name = iDTSOutputColumn.Name;
-					iDTSOutputColumn2.SetDataTypeProperties(iDTSInputColumn.DataType, iDTSInputColumn.Length, iDTSInputColumn.Precision, iDTSInputColumn.Scale, iDTSInputColumn.CodePage);
+					IDTSOutputColumn100 outputColumn = item.OutputColumnCollection.New();
+					outputColumn.Name = dynamicColumn.Name;
+					outputColumn.SetDataTypeProperties(inputColumn.DataType, inputColumn.Length, inputColumn.Precision, inputColumn.Scale, inputColumn.CodePage);
 
 					DynamicComponent.ListColumns listColumns = (DynamicComponent.ListColumns)base.DynamicColumns[item.ID];
 					if (listColumns == null)
@@ -29,30 +29,30 @@ namespace WelreRio.SqlServer.SSIS
 						listColumns = new DynamicComponent.ListColumns();
 						base.DynamicColumns[item.ID] = listColumns;
 					}
-					listColumns.Add(iDTSOutputColumn2);
-					IDTSCustomProperty100 iDTSCustomProperty = iDTSOutputColumn2.CustomPropertyCollection.New();
-					iDTSCustomProperty.Name = global::AEeio.Gx7Ro.S(183709206);
-					iDTSCustomProperty.Value = iDTSInputColumn.LineageID;
-					OnColumnAdded(item.Name, iDTSOutputColumn2);
+					listColumns.Add(outputColumn);
+					IDTSCustomProperty100 property = outputColumn.CustomPropertyCollection.New();
+					property.Name = global::AEeio.Gx7Ro.S(183709206);
+					property.Value = inputColumn.LineageID;
+					OnColumnAdded(item.Name, outputColumn);
 				}
 			}
 
 			public override void RemoveColumn(string columnName)
 			{
 				IDTSInput100 input = GetInput();
-				IDTSInputColumn100 iDTSInputColumn = input.InputColumnCollection[columnName];
+				IDTSInputColumn100 inputColumn = input.InputColumnCollection[columnName];
 				foreach (IDTSOutput100 item in ComponentMetaData.OutputCollection)
 				{
-					for (int num = item.OutputColumnCollection.Count - 1; num >= 0; num--)
+					for (int i = item.OutputColumnCollection.Count - 1; i >= 0; i--)
 					{
-						IDTSOutputColumn100 iDTSOutputColumn = item.OutputColumnCollection[num];
-						if ((int)iDTSOutputColumn.CustomPropertyCollection[global::AEeio.Gx7Ro.S(183709206)].Value == iDTSInputColumn.LineageID)
+						IDTSOutputColumn100 outputColumn = item.OutputColumnCollection[i];
+						if ((int)outputColumn.CustomPropertyCollection[global::AEeio.Gx7Ro.S(183709206)].Value == inputColumn.LineageID)
 						{
-							item.OutputColumnCollection.RemoveObjectByID(iDTSOutputColumn.ID);
+							item.OutputColumnCollection.RemoveObjectByID(outputColumn.ID);
 						}
 					}
 				}
-				input.InputColumnCollection.RemoveObjectByID(iDTSInputColumn.ID);
+				input.InputColumnCollection.RemoveObjectByID(inputColumn.ID);
 			}
 		}
 		internal sealed class DynamicSQLDestination : DynamicDbDestination
@@ -74,13 +74,13 @@ namespace WelreRio.SqlServer.SSIS
 			public override bool SetupThunk()
 			{
 				bool thunk = false;
-				foreach (IDTSOutput100 allOutput in GetAllOutputs())
+				foreach (IDTSOutput100 output in GetAllOutputs())
 				{
-					if (allOutput.OutputColumnCollection.Count <= 0)
+					if (output.OutputColumnCollection.Count <= 0)
 					{
 						thunk = true;
-						AddOutputColumnLocal(allOutput, "Thunk_ErrorCodeAndColumn");
-						SetOutputColumnType(allOutput, "Thunk_ErrorCodeAndColumn", DataType.DT_BOOL, 0, 0, 0, 0);
+						AddOutputColumnLocal(output, "Thunk_ErrorCodeAndColumn");
+						SetOutputColumnType(output, "Thunk_ErrorCodeAndColumn", DataType.DT_BOOL, 0, 0, 0, 0);
 					}
 				}
 				if (thunk)
@@ -100,9 +100,9 @@ namespace WelreRio.SqlServer.SSIS
 
 			public override void SetColumnType(string columnName, DataType dataType, int length, int precision, int scale, int codePage)
 			{
-				foreach (IDTSOutput100 allOutput in GetAllOutputs())
+				foreach (IDTSOutput100 output in GetAllOutputs())
 				{
-					SetOutputColumnType(allOutput, columnName, dataType, length, precision, scale, codePage);
+					SetOutputColumnType(output, columnName, dataType, length, precision, scale, codePage);
 				}
 				IDTSOutput100 errorOutput = GetErrorOutput();
 				if (errorOutput != null)
@@ -113,9 +113,9 @@ namespace WelreRio.SqlServer.SSIS
 
 			public override void AddColumn(string columnName)
 			{
-				foreach (IDTSOutput100 allOutput in GetAllOutputs())
+				foreach (IDTSOutput100 output in GetAllOutputs())
 				{
-					AddOutputColumnLocal(allOutput, columnName);
+					AddOutputColumnLocal(output, columnName);
 				}
 				IDTSOutput100 errorOutput = GetErrorOutput();
 				if (errorOutput != null)
@@ -126,9 +126,9 @@ namespace WelreRio.SqlServer.SSIS
 
 			public override void RemoveColumn(string columnName)
 			{
-				foreach (IDTSOutput100 allOutput in GetAllOutputs())
+				foreach (IDTSOutput100 output in GetAllOutputs())
 				{
-					RemoveOutputColumn(allOutput, columnName);
+					RemoveOutputColumn(output, columnName);
 				}
 				IDTSOutput100 errorOutput = GetErrorOutput();
 				if (errorOutput != null)
@@ -151,9 +151,9 @@ namespace WelreRio.SqlServer.SSIS
 					allOutputs.Add(errorOutput);
 				}
 				HashSet<string> collector = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-				foreach (IDTSOutput100 item in allOutputs)
+				foreach (IDTSOutput100 output in allOutputs)
 				{
-					string[] sourceColumns = GetSourceColumns(item.ID);
+					string[] sourceColumns = GetSourceColumns(output.ID);
 					if (sourceColumns == null)
 					{
 						continue;
@@ -163,58 +163,58 @@ namespace WelreRio.SqlServer.SSIS
 						collector.Add(value);
 					}
 				}
-				foreach (string item2 in collector)
+				foreach (string columnName in collector)
 				{
-					RemoveColumn(item2);
-					WriteLog(string.Format(Res.DataFlowTaskPlus.LogDynamicRemovedColumn_2P, ComponentMetaData.Name, item2));
+					RemoveColumn(columnName);
+					WriteLog(string.Format(Res.DataFlowTaskPlus.LogDynamicRemovedColumn_2P, ComponentMetaData.Name, columnName));
 				}
-				foreach (IDTSOutput100 item3 in allOutputs)
+				foreach (IDTSOutput100 output in allOutputs)
 				{
-					SetSourceColumns(item3.ID, new string[0]);
+					SetSourceColumns(output.ID, new string[0]);
 				}
 			}
 
 			private void AddOutputColumns()
 			{
-				Hashtable hashtable = new Hashtable();
-				foreach (IDTSOutput100 allOutput in GetAllOutputs())
+				Hashtable existingColumns = new Hashtable();
+				foreach (IDTSOutput100 output in GetAllOutputs())
 				{
-					hashtable[allOutput.ID] = GetExistingColumns(allOutput.OutputColumnCollection);
+					existingColumns[output.ID] = GetExistingColumns(output.OutputColumnCollection);
 				}
 				IDTSOutput100 errorOutput = GetErrorOutput();
 				if (errorOutput != null)
 				{
-					hashtable[errorOutput.ID] = GetExistingColumns(errorOutput.OutputColumnCollection);
+					existingColumns[errorOutput.ID] = GetExistingColumns(errorOutput.OutputColumnCollection);
 				}
 				ReintializeOutputs();
-				foreach (IDTSOutput100 allOutput2 in GetAllOutputs())
+				foreach (IDTSOutput100 output in GetAllOutputs())
 				{
-					int count = allOutput2.OutputColumnCollection.Count;
-					string[] array = new string[count];
+					int count = output.OutputColumnCollection.Count;
+					string[] columnNames = new string[count];
 					for (int i = 0; i < count; i++)
 					{
-						IDTSOutputColumn100 iDTSOutputColumn = allOutput2.OutputColumnCollection[i];
-						array[i] = iDTSOutputColumn.Name;
-						SetOutputColumnRowDisposition(iDTSOutputColumn);
-						OnColumnAdded(allOutput2.Name, iDTSOutputColumn);
+						IDTSOutputColumn100 outputColumn = output.OutputColumnCollection[i];
+						columnNames[i] = outputColumn.Name;
+						SetOutputColumnRowDisposition(outputColumn);
+						OnColumnAdded(output.Name, outputColumn);
 					}
-					Hashtable dictionary = (Hashtable)hashtable[allOutput2.ID] ?? new Hashtable(StringComparer.OrdinalIgnoreCase);
-					string[] value = FilterSource(GetDifference(array, dictionary));
-					SetSourceColumns(allOutput2.ID, value);
+					Hashtable existing = (Hashtable)existingColumns[output.ID] ?? new Hashtable(StringComparer.OrdinalIgnoreCase);
+					string[] sourceColumns = FilterSource(GetDifference(columnNames, existing));
+					SetSourceColumns(output.ID, sourceColumns);
 				}
 				if (errorOutput != null)
 				{
-					ArrayList arrayList = new ArrayList();
-					foreach (IDTSOutputColumn100 item in errorOutput.OutputColumnCollection)
+					ArrayList errorColumnNames = new ArrayList();
+					foreach (IDTSOutputColumn100 column in errorOutput.OutputColumnCollection)
 					{
-						if (item.SpecialFlags == 0)
+						if (column.SpecialFlags == 0)
 						{
-							arrayList.Add(item.Name);
+							errorColumnNames.Add(column.Name);
 						}
 					}
-					Hashtable dictionary2 = (Hashtable)hashtable[errorOutput.ID] ?? new Hashtable(StringComparer.OrdinalIgnoreCase);
-					string[] value2 = FilterSource(GetDifference((string[])arrayList.ToArray(typeof(string)), dictionary2));
-					SetSourceColumns(errorOutput.ID, value2);
+					Hashtable existing = (Hashtable)existingColumns[errorOutput.ID] ?? new Hashtable(StringComparer.OrdinalIgnoreCase);
+					string[] sourceColumns = FilterSource(GetDifference((string[])errorColumnNames.ToArray(typeof(string)), existing));
+					SetSourceColumns(errorOutput.ID, sourceColumns);
 				}
 			}
 
@@ -242,37 +242,37 @@ namespace WelreRio.SqlServer.SSIS
 
 			private void AddOutputColumnLocal(IDTSOutput100 output, string columnName)
 			{
-				IDTSExternalMetadataColumn100 iDTSExternalMetadataColumn = null;
+				IDTSExternalMetadataColumn100 externalColumn = null;
 				if (output.ExternalMetadataColumnCollection.IsUsed)
 				{
-					iDTSExternalMetadataColumn = output.ExternalMetadataColumnCollection.New();
-					iDTSExternalMetadataColumn.Name = columnName;
+					externalColumn = output.ExternalMetadataColumnCollection.New();
+					externalColumn.Name = columnName;
 				}
-				IDTSOutputColumn100 iDTSOutputColumn = output.OutputColumnCollection.New();
-				iDTSOutputColumn.Name = columnName;
-				if (iDTSExternalMetadataColumn != null)
+				IDTSOutputColumn100 outputColumn = output.OutputColumnCollection.New();
+				outputColumn.Name = columnName;
+				if (externalColumn != null)
 				{
-					iDTSOutputColumn.ExternalMetadataColumnID = iDTSExternalMetadataColumn.ID;
+					outputColumn.ExternalMetadataColumnID = externalColumn.ID;
 				}
 				if (!output.IsErrorOut)
 				{
-					SetOutputColumnRowDisposition(iDTSOutputColumn);
-					OnColumnAdded(output.Name, iDTSOutputColumn);
+					SetOutputColumnRowDisposition(outputColumn);
+					OnColumnAdded(output.Name, outputColumn);
 				}
 			}
 
 			private void SetOutputColumnType(IDTSOutput100 output, string columnName, DataType dataType, int length, int precision, int scale, int codePage)
 			{
-				IDTSOutputColumn100 iDTSOutputColumn = output.OutputColumnCollection[columnName];
-				iDTSOutputColumn.SetDataTypeProperties(dataType, length, precision, scale, codePage);
-				if (iDTSOutputColumn.ExternalMetadataColumnID != 0)
+				IDTSOutputColumn100 outputColumn = output.OutputColumnCollection[columnName];
+				outputColumn.SetDataTypeProperties(dataType, length, precision, scale, codePage);
+				if (outputColumn.ExternalMetadataColumnID != 0)
 				{
-					IDTSExternalMetadataColumn100 objectByID = output.ExternalMetadataColumnCollection.GetObjectByID(iDTSOutputColumn.ExternalMetadataColumnID);
-					objectByID.DataType = dataType;
-					objectByID.Length = length;
-					objectByID.Precision = precision;
-					objectByID.Scale = scale;
-					objectByID.CodePage = codePage;
+					IDTSExternalMetadataColumn100 externalColumn = output.ExternalMetadataColumnCollection.GetObjectByID(outputColumn.ExternalMetadataColumnID);
+					externalColumn.DataType = dataType;
+					externalColumn.Length = length;
+					externalColumn.Precision = precision;
+					externalColumn.Scale = scale;
+					externalColumn.CodePage = codePage;
 				}
 			}
 
@@ -323,73 +323,73 @@ namespace WelreRio.SqlServer.SSIS
 			public override void Setup()
 			{
 				RemoveThunk();
-				foreach (IDTSInput100 item in ComponentMetaData.InputCollection)
+				foreach (IDTSInput100 input in ComponentMetaData.InputCollection)
 				{
-					DynamicComponent.ListColumns dynamicColumns = GetDynamicColumns(item.ID);
+					DynamicComponent.ListColumns dynamicColumns = GetDynamicColumns(input.ID);
 					if (dynamicColumns.Count != 0)
 					{
-						foreach (IDTSOutputColumn100 item2 in dynamicColumns)
+						foreach (IDTSOutputColumn100 dynamicColumn in dynamicColumns)
 						{
-							UseDynamicColumn(item2, item, DTSUsageType.UT_READWRITE);
+							UseDynamicColumn(dynamicColumn, input, DTSUsageType.UT_READWRITE);
 						}
 					}
 				}
-				Hashtable hashtable = new Hashtable();
-				foreach (IDTSOutput100 item3 in ComponentMetaData.OutputCollection)
+				Hashtable existingColumnIds = new Hashtable();
+				foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
 				{
-					if (item3.IsAttached)
+					if (output.IsAttached)
 					{
-						Hashtable hashtable2 = new Hashtable();
-						foreach (IDTSOutputColumn100 item4 in item3.OutputColumnCollection)
+						Hashtable columnIds = new Hashtable();
+						foreach (IDTSOutputColumn100 column in output.OutputColumnCollection)
 						{
-							hashtable2[item4.ID] = null;
+							columnIds[column.ID] = null;
 						}
-						hashtable[item3.ID] = hashtable2;
+						existingColumnIds[output.ID] = columnIds;
 					}
 				}
 				ReinitializeMetadata();
-				foreach (IDTSInput100 item5 in ComponentMetaData.InputCollection)
+				foreach (IDTSInput100 input in ComponentMetaData.InputCollection)
 				{
-					DynamicComponent.ListColumns dynamicColumns2 = GetDynamicColumns(item5.ID);
-					if (dynamicColumns2.Count != 0)
+					DynamicComponent.ListColumns dynamicColumns = GetDynamicColumns(input.ID);
+					if (dynamicColumns.Count != 0)
 					{
-						foreach (IDTSExternalMetadataColumn100 item6 in item5.ExternalMetadataColumnCollection)
+						foreach (IDTSExternalMetadataColumn100 externalColumn in input.ExternalMetadataColumnCollection)
 						{
-							IDTSOutputColumn100 outputColumn = dynamicColumns2.Find(item6.Name);
+							IDTSOutputColumn100 outputColumn = dynamicColumns.Find(externalColumn.Name);
 							if (outputColumn != null)
 							{
-								UseDynamicColumn(outputColumn, item5, DTSUsageType.UT_READWRITE).ExternalMetadataColumnID = item6.ID;
+								UseDynamicColumn(outputColumn, input, DTSUsageType.UT_READWRITE).ExternalMetadataColumnID = externalColumn.ID;
 							}
 						}
 					}
 				}
-				foreach (IDTSOutput100 item7 in ComponentMetaData.OutputCollection)
+				foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
 				{
-					if (item7.IsAttached)
+					if (output.IsAttached)
 					{
-						Hashtable hashtable3 = (Hashtable)hashtable[item7.ID];
+						Hashtable columnIds = (Hashtable)existingColumnIds[output.ID];
 						DynamicComponent.ListColumns listColumns = new DynamicComponent.ListColumns();
-						foreach (IDTSOutputColumn100 item8 in item7.OutputColumnCollection)
+						foreach (IDTSOutputColumn100 column in output.OutputColumnCollection)
 						{
-							if (!hashtable3.Contains(item8.ID))
+							if (!columnIds.Contains(column.ID))
 							{
-								listColumns.Add(item8);
+								listColumns.Add(column);
 							}
 						}
-						base.DynamicColumns[item7.ID] = listColumns;
+						base.DynamicColumns[output.ID] = listColumns;
 					}
 				}
 			}
 
 			protected override void Restore()
 			{
-				foreach (IDTSInput100 item in ComponentMetaData.InputCollection)
+				foreach (IDTSInput100 input in ComponentMetaData.InputCollection)
 				{
-					DynamicComponent.ListColumns dynamicColumns = GetDynamicColumns(item.ID);
-					foreach (IDTSOutputColumn100 item2 in dynamicColumns)
+					DynamicComponent.ListColumns dynamicColumns = GetDynamicColumns(input.ID);
+					foreach (IDTSOutputColumn100 dynamicColumn in dynamicColumns)
 					{
-						IDTSInputColumn100 inputColumnByLineageID = item.InputColumnCollection.GetInputColumnByLineageID(item2.ID);
-						item.InputColumnCollection.RemoveObjectByID(inputColumnByLineageID.ID);
+						IDTSInputColumn100 inputColumnByLineageID = input.InputColumnCollection.GetInputColumnByLineageID(dynamicColumn.ID);
+						input.InputColumnCollection.RemoveObjectByID(inputColumnByLineageID.ID);
 					}
 				}
 				ReinitializeMetadata();
@@ -404,10 +404,10 @@ namespace WelreRio.SqlServer.SSIS
 					{
 						try
 						{
-							IDTSOutputColumn100 iDTSOutputColumn = item.OutputColumnCollection[global::AEeio.Gx7Ro.S(183709342)];
+							IDTSOutputColumn100 outputColumn = item.OutputColumnCollection[global::AEeio.Gx7Ro.S(183709342)];
 							result = true;
 							DynamicComponent.ListColumns listColumns = new DynamicComponent.ListColumns();
-							listColumns.Add(iDTSOutputColumn);
+							listColumns.Add(outputColumn);
 							base.DynamicColumns[item.ID] = listColumns;
 						}
 						catch
@@ -459,9 +459,9 @@ namespace WelreRio.SqlServer.SSIS
 
 			public void Dispose()
 			{
-				for (int num = dynamicComponents.Count - 1; num >= 0; num--)
+				for (int i = dynamicComponents.Count - 1; i >= 0; i--)
 				{
-					((IDisposable)dynamicComponents[num]).Dispose();
+					((IDisposable)dynamicComponents[i]).Dispose();
 				}
 				dynamicComponents.Clear();
 			}
@@ -477,40 +477,40 @@ namespace WelreRio.SqlServer.SSIS
 
 			private ArrayList CreateDynamicComponents(bool bThunkMode)
 			{
-				ArrayList arrayList = new ArrayList();
-				DynamicComponentProperties[] array = (DynamicComponentProperties[])(object)dataFlowPlusImpl.DynamicComponents;
-				if (array.Length == 0)
+				ArrayList components = new ArrayList();
+				DynamicComponentProperties[] componentProperties = (DynamicComponentProperties[])(object)dataFlowPlusImpl.DynamicComponents;
+				if (componentProperties.Length == 0)
 				{
-					return arrayList;
+					return components;
 				}
-				ArrayList arrayList2 = FindEndComponents(source: true); // componets with no inputs
-				ArrayList arrayList3 = FindEndComponents(source: false); // componets with no outputs, OR those with inputs and no outputs are connected
-				int count4 = arrayList2.Count;
-				int count = arrayList3.Count;
-				if (count4 == 0 || count == 0)
+				ArrayList sources = FindEndComponents(source: true); // componets with no inputs
+				ArrayList targets = FindEndComponents(source: false); // componets with no outputs, OR those with inputs and no outputs are connected
+				int sourceCount = sources.Count;
+				int targetCount = targets.Count;
+				if (sourceCount == 0 || targetCount == 0)
 				{
-					return arrayList;
+					return components;
 				}
-				Hashtable hashtable = new Hashtable();
+				Hashtable dynamicColumns = new Hashtable();
 				// outgoing paths (where the component is a start point) - per component id
-				Hashtable hashtable2 = GetOutgoingPaths();
+				Hashtable outgoingPaths = GetOutgoingPaths();
 				// all paths that we have to follow
-				ArrayList arrayList4 = GetPathsToFollow(hashtable2, arrayList2, arrayList3);
-				int count3 = arrayList4.Count;
-				for (int i = 0; i < count3; i++)
+				ArrayList pathsToFollow = GetPathsToFollow(outgoingPaths, sources, targets);
+				int pathCount = pathsToFollow.Count;
+				for (int i = 0; i < pathCount; i++)
 				{
-					Path[] array2 = (Path[])arrayList4[i];
-					Hashtable hashtable3 = GetPathComponents(array, array2);
-					foreach (DictionaryEntry item in hashtable3)
+					Path[] paths = (Path[])pathsToFollow[i];
+					Hashtable pathComponents = GetPathComponents(componentProperties, paths);
+					foreach (DictionaryEntry entry in pathComponents)
 					{
-						int num = (int)item.Key;
-						DynamicComponentProperties dynamicComponentProperties = (DynamicComponentProperties)item.Value;
+						int componentId = (int)entry.Key;
+						DynamicComponentProperties dynamicComponentProperties = (DynamicComponentProperties)entry.Value;
 						if (dynamicComponentProperties == null)
 						{
-							PropagateColumns(num, array2, hashtable);
+							PropagateColumns(componentId, paths, dynamicColumns);
 							continue;
 						}
-						if (ContainsComponent(arrayList, num))
+						if (ContainsComponent(components, componentId))
 						{
 							continue;
 						}
@@ -528,7 +528,7 @@ namespace WelreRio.SqlServer.SSIS
 							}
 						};
 						dynamicComponent.SourceInfo += OnSourceInfo;
-						dynamicComponent.DynamicColumns = hashtable;
+						dynamicComponent.DynamicColumns = dynamicColumns;
 						try
 						{
 							if (bThunkMode)
@@ -544,177 +544,177 @@ namespace WelreRio.SqlServer.SSIS
 						{
 							throw new Exception(string.Format(global::AEeio.Gx7Ro.S(183709667), ex.Message, dynamicComponent.ComponentMetaData.Name), ex);
 						}
-						hashtable = dynamicComponent.DynamicColumns;
-						arrayList.Add(dynamicComponent);
+						dynamicColumns = dynamicComponent.DynamicColumns;
+						components.Add(dynamicComponent);
 					}
-					foreach (DictionaryEntry item2 in hashtable3)
+					foreach (DictionaryEntry entry in pathComponents)
 					{
-						int num2 = (int)item2.Key;
-						PropagateColumns(num2, array2, hashtable);
+						int componentId = (int)entry.Key;
+						PropagateColumns(componentId, paths, dynamicColumns);
 					}
 				}
-				return arrayList;
+				return components;
 			}
 
 			private ArrayList FindEndComponents(bool source)
 			{
-				ArrayList arrayList = new ArrayList();
+				ArrayList components = new ArrayList();
 				IDTSComponentMetaDataCollection100 componentMetaDataCollection = ((IDTSPipeline100)dataFlowPlusImpl).ComponentMetaDataCollection;
 				foreach (DynamicComponentProperties item in (DynamicComponentProperties[])(object)dataFlowPlusImpl.DynamicComponents)
 				{
-					IDTSComponentMetaData100 objectByID = (IDTSComponentMetaData100)Utils.GetObjectByID(componentMetaDataCollection, (int)item[global::AEeio.Gx7Ro.S(183709206)]);
-					if (objectByID == null)
+					IDTSComponentMetaData100 component = (IDTSComponentMetaData100)Utils.GetObjectByID(componentMetaDataCollection, (int)item[global::AEeio.Gx7Ro.S(183709206)]);
+					if (component == null)
 					{
 						continue;
 					}
 					if (source)
 					{
-						if (objectByID.InputCollection.Count == 0)
+						if (component.InputCollection.Count == 0)
 						{
-							arrayList.Add(item);
+							components.Add(item);
 						}
 						continue;
 					}
-					if (objectByID.OutputCollection.Count == 0)
+					if (component.OutputCollection.Count == 0)
 					{
-						arrayList.Add(item);
+						components.Add(item);
 						continue;
 					}
-					if (objectByID.InputCollection.Count > 0)
+					if (component.InputCollection.Count > 0)
 					{
-						bool flag = true;
-						foreach (IDTSOutput100 item2 in objectByID.OutputCollection)
+						bool noOutputAttached = true;
+						foreach (IDTSOutput100 output in component.OutputCollection)
 						{
-							if (item2.IsAttached)
+							if (output.IsAttached)
 							{
-								flag = false;
+								noOutputAttached = false;
 								break;
 							}
 						}
-						if (flag)
+						if (noOutputAttached)
 						{
-							arrayList.Add(item);
+							components.Add(item);
 						}
 					}
 				}
-				return arrayList;
+				return components;
 			}
 
 			private Hashtable GetPathComponents(DynamicComponentProperties[] components, Path[] path)
 			{
-				Hashtable hashtable = new Hashtable();
+				Hashtable result = new Hashtable();
 				Path[] array = path;
 				for (int i = 0; i < array.Length; i++)
 				{
-					Path path2 = array[i];
-					if (path2 != null)
+					Path section = array[i];
+					if (section != null)
 					{
-						DynamicComponentProperties value = Array.Find(components, (DynamicComponentProperties p2) => (int)p2[global::AEeio.Gx7Ro.S(183709206)] == path2.ComponentID);
-						hashtable[path2.ComponentID] = value;
+						DynamicComponentProperties value = Array.Find(components, (DynamicComponentProperties properties) => (int)properties[global::AEeio.Gx7Ro.S(183709206)] == section.ComponentID);
+						result[section.ComponentID] = value;
 					}
 				}
-				return hashtable;
+				return result;
 			}
 
 			private Hashtable GetOutgoingPaths()
 			{
-				Hashtable hashtable = new Hashtable();
-				foreach (IDTSPath100 item in ((IDTSObjectModel100)dataFlowPlusImpl).PathCollection)
+				Hashtable result = new Hashtable();
+				foreach (IDTSPath100 path in ((IDTSObjectModel100)dataFlowPlusImpl).PathCollection)
 				{
-					int iD = item.StartPoint.Component.ID;
-					if (!hashtable.Contains(iD))
+					int startId = path.StartPoint.Component.ID;
+					if (!result.Contains(startId))
 					{
-						hashtable[iD] = new ArrayList();
+						result[startId] = new ArrayList();
 					}
-					((ArrayList)hashtable[iD]).Add(item);
+					((ArrayList)result[startId]).Add(path);
 				}
-				return hashtable;
+				return result;
 			}
 
 			private ArrayList GetPathsToFollow(Hashtable connectionMap, ArrayList sources, ArrayList targets)
 			{
-				ArrayList arrayList = new ArrayList();
+				ArrayList nodes = new ArrayList();
 				pathVisitsCollection = new Dictionary<int, int>();
 				IComparer cmp = (IComparer)new CompareComponents(GetComponentOrder(connectionMap, sources, targets));
 				sources.Sort(cmp);
 				targets.Sort(cmp);
-				foreach (DynamicComponentProperties item in sources)
+				foreach (DynamicComponentProperties source in sources)
 				{
-					foreach (DynamicComponentProperties item2 in targets)
+					foreach (DynamicComponentProperties target in targets)
 					{
-						ArrayList routes = FindRoutes(connectionMap, item, item2);
-						int count4 = routes.Count;
-						for (int j = 0; j < count4; j++)
+						ArrayList routes = FindRoutes(connectionMap, source, target);
+						int routeCount = routes.Count;
+						for (int j = 0; j < routeCount; j++)
 						{
-							int num = 0;
-							IDTSPath100[] array = (IDTSPath100[])routes[j];
-							int num2 = array.Length;
-							for (int k = 0; k < num2; k++)
+							int ordinal = 0;
+							IDTSPath100[] route = (IDTSPath100[])routes[j];
+							int routeLength = route.Length;
+							for (int k = 0; k < routeLength; k++)
 							{
-								num = AddPathStep(arrayList, num, array[k], true);
-								if (k == num2 - 1)
+								ordinal = AddPathStep(nodes, ordinal, route[k], true);
+								if (k == routeLength - 1)
 								{
-									AddPathStep(arrayList, num, array[k], false);
+									AddPathStep(nodes, ordinal, route[k], false);
 								}
 							}
 						}
 					}
 				}
-				int count = arrayList.Count;
-				for (int l = 0; l < count; l++)
+				int levelCount = nodes.Count;
+				for (int l = 0; l < levelCount; l++)
 				{
-					arrayList[l] = ((ArrayList)arrayList[l]).ToArray(typeof(Path));
+					nodes[l] = ((ArrayList)nodes[l]).ToArray(typeof(Path));
 				}
-				return arrayList;
+				return nodes;
 			}
 
 			private ArrayList FindRoutes(Hashtable paths, DynamicComponentProperties src, DynamicComponentProperties dst)
 			{
-				ArrayList arrayList = new ArrayList();
-				int iD = (int)src[global::AEeio.Gx7Ro.S(183709206)];
-				int iD2 = (int)dst[global::AEeio.Gx7Ro.S(183709206)];
-				Hashtable hashtable = new Hashtable();
+				ArrayList routes = new ArrayList();
+				int srcId = (int)src[global::AEeio.Gx7Ro.S(183709206)];
+				int dstId = (int)dst[global::AEeio.Gx7Ro.S(183709206)];
+				Hashtable visited = new Hashtable();
 				Stack stack = new Stack();
-				ArrayList arrayList2 = null;
-				while (FindNextRoute(paths, hashtable, stack, (ArrayList)paths[iD], iD2))
+				ArrayList longestRoute = null;
+				while (FindNextRoute(paths, visited, stack, (ArrayList)paths[srcId], dstId))
 				{
-					ArrayList arrayList3 = new ArrayList((ICollection)stack.ToArray());
-					arrayList3.Reverse();
-					if (arrayList.Count > 0 && IsSameRoute(arrayList3, (ArrayList)arrayList[arrayList.Count - 1]))
+					ArrayList route = new ArrayList((ICollection)stack.ToArray());
+					route.Reverse();
+					if (routes.Count > 0 && IsSameRoute(route, (ArrayList)routes[routes.Count - 1]))
 					{
 						break;
 					}
-					arrayList.Add(arrayList3);
+					routes.Add(route);
 					stack.Clear();
-					if (arrayList2 == null || arrayList2.Count < arrayList3.Count)
+					if (longestRoute == null || longestRoute.Count < route.Count)
 					{
-						arrayList2 = arrayList3;
+						longestRoute = route;
 					}
 				}
-				int count = arrayList.Count;
+				int count = routes.Count;
 				for (int i = 0; i < count; i++)
 				{
-					ArrayList arrayList4 = (ArrayList)arrayList[i];
-					if (arrayList4.Count == arrayList2.Count)
+					ArrayList route = (ArrayList)routes[i];
+					if (route.Count == longestRoute.Count)
 					{
 						continue;
 					}
-					for (int j = 0; j < arrayList2.Count && j < arrayList4.Count; j++)
+					for (int j = 0; j < longestRoute.Count && j < route.Count; j++)
 					{
-						IDTSPath100 iDTSPath = (IDTSPath100)arrayList2[j];
-						IDTSPath100 iDTSPath2 = (IDTSPath100)arrayList4[j];
-						if (iDTSPath.StartPoint.Component.ID != iDTSPath2.StartPoint.Component.ID)
+						IDTSPath100 longestRouteStep = (IDTSPath100)longestRoute[j];
+						IDTSPath100 step = (IDTSPath100)route[j];
+						if (longestRouteStep.StartPoint.Component.ID != step.StartPoint.Component.ID)
 						{
-							arrayList4.Insert(j, null);
+							route.Insert(j, null);
 						}
 					}
 				}
 				for (int k = 0; k < count; k++)
 				{
-					ArrayList arrayList5 = (ArrayList)arrayList[k];
-					arrayList[k] = arrayList5.ToArray(typeof(IDTSPath100));
+					ArrayList route = (ArrayList)routes[k];
+					routes[k] = route.ToArray(typeof(IDTSPath100));
 				}
-				return arrayList;
+				return routes;
 			}
 		}
 	}

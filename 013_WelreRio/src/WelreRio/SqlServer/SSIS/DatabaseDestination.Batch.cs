@@ -339,9 +339,9 @@ namespace WelreRio.SqlServer.SSIS
                             // results, so each run gets its own names.
                             oracleObjectName = Guid.NewGuid().ToString("D");
 
-                            string sql2;
+                            string columnClause;
 
-                            using (DbCommand c = OracleCommands.SetupCreateInsertObjectCommand(this, oracleObjectName, out sql2))
+                            using (DbCommand c = OracleCommands.SetupCreateInsertObjectCommand(this, oracleObjectName, out columnClause))
                             {
                                 c.ExecuteNonQuery();
                             }
@@ -354,7 +354,7 @@ namespace WelreRio.SqlServer.SSIS
                             // The last argument says whether key columns are updated and a bulk
                             // update applies, which decides whether the second temporary table
                             // takes part.
-                            _tempInsertCommand = OracleCommands.SetupInsertTempResultCommand(this, oracleObjectName, sql2, HasBulkUpdateMappings && isPK);
+                            _tempInsertCommand = OracleCommands.SetupInsertTempResultCommand(this, oracleObjectName, columnClause, HasBulkUpdateMappings && isPK);
                         }
                         else
                         {

@@ -261,16 +261,16 @@ namespace WelreRio.SqlServer.SSIS {
 						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand, errorColumnIndex );
 						odbcSelectCommand = tempCommand as OdbcCommand;
 						if ( 0 < retVal ) {
-							DbCommand tempCommand1 = odbcUpdateCommand;
+							DbCommand tempUpdateCommand = odbcUpdateCommand;
 							// On the update path, the count returned by the non-query is what gets
 							// added to rows written.
-							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref tempCommand1, errorColumnIndex );
-							odbcUpdateCommand = tempCommand1 as OdbcCommand;
+							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref tempUpdateCommand, errorColumnIndex );
+							odbcUpdateCommand = tempUpdateCommand as OdbcCommand;
 						}
 						else {
-							DbCommand tempCommand2 = odbcInsertCommand;
-							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand2, errorColumnIndex );
-							odbcInsertCommand = tempCommand2 as OdbcCommand;
+							DbCommand tempInsertCommand = odbcInsertCommand;
+							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempInsertCommand, errorColumnIndex );
+							odbcInsertCommand = tempInsertCommand as OdbcCommand;
 						}
 						IncrementRowsWritten( retVal );
 						if ( ii < iteratorCount - 1 ) {
@@ -346,14 +346,14 @@ namespace WelreRio.SqlServer.SSIS {
 						int retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand, errorColumnIndex );
 						odbcSelectCommand = tempCommand as OdbcCommand;
 						if ( 0 < retVal ) {
-							DbCommand tempCommand1 = odbcUpdateCommand;
-							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref tempCommand1, errorColumnIndex );
-							odbcUpdateCommand = tempCommand1 as OdbcCommand;
+							DbCommand tempUpdateCommand = odbcUpdateCommand;
+							retVal = DatabaseCommands.ExecuteSingleNonQueryDbCommand( this, pipelineBuffer, ref tempUpdateCommand, errorColumnIndex );
+							odbcUpdateCommand = tempUpdateCommand as OdbcCommand;
 						}
 						else {
-							DbCommand tempCommand2 = odbcInsertCommand;
-							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempCommand2, errorColumnIndex );
-							odbcInsertCommand = tempCommand2 as OdbcCommand;
+							DbCommand tempInsertCommand = odbcInsertCommand;
+							retVal = DatabaseCommands.ExecuteScalarDbCommand( this, pipelineBuffer, ref tempInsertCommand, errorColumnIndex );
+							odbcInsertCommand = tempInsertCommand as OdbcCommand;
 						}
 						IncrementRowsWritten( retVal );
 						if ( ii < iteratorCount - 1 ) {

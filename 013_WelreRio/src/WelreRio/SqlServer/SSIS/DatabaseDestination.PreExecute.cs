@@ -242,8 +242,8 @@ namespace WelreRio.SqlServer.SSIS
 
             if (sortedSet.Count == 0)
                 return;
-            string s2 = string.Join(Environment.NewLine, sortedSet);
-            componentHelper.FireWarning(Res.DatabaseDestination.RuntimeTypeConversions_3P, databaseRecognize.IsOleDb ? Res.DatabaseDestination.OLEDB : Res.DatabaseDestination.ODBC, sortedSet.Count, s2);
+            string conversionList = string.Join(Environment.NewLine, sortedSet);
+            componentHelper.FireWarning(Res.DatabaseDestination.RuntimeTypeConversions_3P, databaseRecognize.IsOleDb ? Res.DatabaseDestination.OLEDB : Res.DatabaseDestination.ODBC, sortedSet.Count, conversionList);
         }
 
         /// <summary>

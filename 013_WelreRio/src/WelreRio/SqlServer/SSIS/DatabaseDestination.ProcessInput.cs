@@ -296,18 +296,18 @@ namespace WelreRio.SqlServer.SSIS
 					goto finish;
 				}
 
-				string quot1, quot2;
+				string openQuote, closeQuote;
 
 				// For SQL Server PDW, Parallel Data Warehouse
 				if (cnn.GetType().Name == "SqlPdwConnection")
 				{
-					quot1 = "[";
-					quot2 = "]";
+					openQuote = "[";
+					closeQuote = "]";
 				}
 				else
 				{
-					quot1 = "";
-					quot2 = "";
+					openQuote = "";
+					closeQuote = "";
 				}
 
 				foreach (DataRow dr in cnn.GetSchema("TABLES").Rows)
@@ -321,7 +321,7 @@ namespace WelreRio.SqlServer.SSIS
 						if (dr[1] is DBNull || String.IsNullOrWhiteSpace((string)dr[1]))
 							tn = (string)dr[2];
 						else
-							tn = string.Format("{0}{2}{1}.{0}{3}{1}", quot1, quot2, dr[1], dr[2]);
+							tn = string.Format("{0}{2}{1}.{0}{3}{1}", openQuote, closeQuote, dr[1], dr[2]);
 
 						tableNames.Add(tn);
 					}

@@ -1246,19 +1246,19 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     for (int n = 0; n < rows; n++)
                     {
-                        int num = DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref oleDbSelectCommand, errorColumnIndex);
+                        int result = DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref oleDbSelectCommand, errorColumnIndex);
                         // A positive result from oleDbSelectCommand means the row exists, so it is updated via
                         // oleDbUpdateCommand. Otherwise oleDbInsertCommand inserts it, and its scalar result is what gets
                         // counted.
-                        if (num > 0)
+                        if (result > 0)
                         {
-                            num = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref oleDbUpdateCommand, errorColumnIndex);
+                            result = DatabaseCommands.ExecuteSingleNonQueryDbCommand(this, bufferWS, ref oleDbUpdateCommand, errorColumnIndex);
                         }
                         else
                         {
-                            num = DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref oleDbInsertCommand, errorColumnIndex);
+                            result = DatabaseCommands.ExecuteScalarDbCommand(this, bufferWS, ref oleDbInsertCommand, errorColumnIndex);
                         }
-                        IncrementRowsWritten(num);
+                        IncrementRowsWritten(result);
                         if (n < rows - 1)
                             bufferWS.Wrapped.NextRow();
                     }

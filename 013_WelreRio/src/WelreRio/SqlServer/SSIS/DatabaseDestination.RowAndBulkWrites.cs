@@ -207,13 +207,13 @@ namespace WelreRio.SqlServer.SSIS
             {
                 // Each run builds its Oracle object types under a new GUID-based name, so runs at
                 // the same time do not collide on names.
-                string text = Guid.NewGuid().ToString(bme(-516199626));
-                string schema_name;
-                using (DbCommand createInsertObjectCommand = OracleCommands.SetupCreateInsertObjectCommand(this, text, out schema_name))
+                string objectName = Guid.NewGuid().ToString(bme(-516199626));
+                string columnClause;
+                using (DbCommand createInsertObjectCommand = OracleCommands.SetupCreateInsertObjectCommand(this, objectName, out columnClause))
                 {
                     createInsertObjectCommand.ExecuteNonQuery();
                 }
-                using (DbCommand createObjectTableCommand = OracleCommands.SetupCreateObjectTableCommand(this, text))
+                using (DbCommand createObjectTableCommand = OracleCommands.SetupCreateObjectTableCommand(this, objectName))
                 {
                     createObjectTableCommand.ExecuteNonQuery();
                 }
@@ -222,7 +222,7 @@ namespace WelreRio.SqlServer.SSIS
                 // are needed.
                 try
                 {
-                    using (DbCommand resultCommand = OracleCommands.SetupBulkInsertResultCommand(this, text, schema_name))
+                    using (DbCommand resultCommand = OracleCommands.SetupBulkInsertResultCommand(this, objectName, columnClause))
                     {
                         resultCommand.ExecuteNonQuery();
                         // The result comes back in the first parameter. Its provider-specific
@@ -237,11 +237,11 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 finally
                 {
-                    using (DbCommand dropObjectCommand = OracleCommands.SetupDropObjectCommand(this, text, true))
+                    using (DbCommand dropObjectCommand = OracleCommands.SetupDropObjectCommand(this, objectName, true))
                     {
                         dropObjectCommand.ExecuteNonQuery();
                     }
-                    using (DbCommand dropObjectCommand = OracleCommands.SetupDropObjectCommand(this, text, false))
+                    using (DbCommand dropObjectCommand = OracleCommands.SetupDropObjectCommand(this, objectName, false))
                     {
                         dropObjectCommand.ExecuteNonQuery();
                     }

@@ -36,17 +36,17 @@ namespace WelreRio.SqlServer.SSIS
                     // ProduceReaderCommand is non-public, so it is reached by reflection; if it is
                     // renamed or its signature changes, this fails at run time, not at compile
                     // time.
-                    string text = (string)((object)component).GetType().InvokeMember("ProduceReaderCommand", BindingFlags.InvokeMethod | BindingFlags.Instance | BindingFlags.NonPublic, null, component, new object[0]);
+                    string query = (string)((object)component).GetType().InvokeMember("ProduceReaderCommand", BindingFlags.InvokeMethod | BindingFlags.Instance | BindingFlags.NonPublic, null, component, new object[0]);
                     Utils.SetField(component, "m_dbConnection", null);
-                    int num = (int)ComponentMetaData.CustomPropertyCollection["Command timeout"].Value;
+                    int commandTimeout = (int)ComponentMetaData.CustomPropertyCollection["Command timeout"].Value;
                     IDbCommand dbCommand = dbConnection.CreateCommand();
-                    dbCommand.CommandText = text;
+                    dbCommand.CommandText = query;
                     // Some ADO.NET providers throw NotSupportedException when CommandTimeout is
                     // set; the command then runs with the provider's default timeout instead of
                     // failing Setup.
                     try
                     {
-                        dbCommand.CommandTimeout = num;
+                        dbCommand.CommandTimeout = commandTimeout;
                     }
                     catch (NotSupportedException)
                     {
@@ -56,21 +56,21 @@ namespace WelreRio.SqlServer.SSIS
                     IDataReader dataReader = dbCommand.ExecuteReader(CommandBehavior.SchemaOnly);
                     bool isSqlReader = IsSqlDataReader(dataReader);
                     DataTable schemaTable = dataReader.GetSchemaTable();
-                    ArrayList arrayList = new ArrayList();
+                    ArrayList addedColumns = new ArrayList();
                     for (int i = 0; i < schemaTable.Rows.Count; i++)
                     {
                         DataRow dataRow = schemaTable.Rows[i];
-                        string text2 = dataRow["ColumnName"] as string;
+                        string columnName = dataRow["ColumnName"] as string;
                         // A result column with no name (for example an unaliased expression)
                         // cannot be mapped to a pipeline column, so Setup fails rather than adding
                         // a nameless column.
-                        if (string.IsNullOrEmpty(text2))
+                        if (string.IsNullOrEmpty(columnName))
                         {
                             throw new PipelineComponentHResultException(-1071615978);
                         }
                         // Columns already on the output are skipped, so running Setup again adds
                         // only new query columns and never duplicates existing ones.
-                        if (!existingColumns.Contains(text2))
+                        if (!existingColumns.Contains(columnName))
                         {
                             DataType dataType;
                             int length;
@@ -81,20 +81,20 @@ namespace WelreRio.SqlServer.SSIS
                             // wrapped component's own logic, so the added column gets the same
                             // types that component would produce.
                             GetColumnInfo(dataRow, isSqlReader, out dataType, out length, out precision, out scale, out codepage);
-                            AddColumn(text2);
-                            SetColumnType(text2, dataType, length, precision, scale, codepage);
-                            arrayList.Add(text2);
+                            AddColumn(columnName);
+                            SetColumnType(columnName, dataType, length, precision, scale, codepage);
+                            addedColumns.Add(columnName);
                         }
                     }
                     schemaTable.Dispose();
                     dataReader.Close();
                     dataReader.Dispose();
                     dbCommand.Dispose();
-                    string[] array = FilterSource(arrayList.ToArray());
-                    SetSourceColumns(output.ID, array);
+                    string[] sourceColumns = FilterSource(addedColumns.ToArray());
+                    SetSourceColumns(output.ID, sourceColumns);
                     // The error output gets the same column list as the main output, so both stay
                     // in step.
-                    SetSourceColumns(GetErrorOutput().ID, array);
+                    SetSourceColumns(GetErrorOutput().ID, sourceColumns);
                 }
                 finally
                 {
@@ -118,13 +118,13 @@ namespace WelreRio.SqlServer.SSIS
                 object[] args = new object[8] { schemaColumn, isSqlReader, true, null, null, null, null, null };
                 // This is the index of the first out slot. The reads below depend on this exact
                 // argument order.
-                int num = 3;
+                int firstOutSlot = 3;
                 ((object)component).GetType().InvokeMember("GetColumnInfo", BindingFlags.InvokeMethod | BindingFlags.Instance | BindingFlags.NonPublic, null, component, args);
-                column_datatype = (DataType)args[num];
-                column_length = (int)args[num + 1];
-                column_precision = (int)args[num + 2];
-                column_scale = (int)args[num + 3];
-                column_codepage = (int)args[num + 4];
+                column_datatype = (DataType)args[firstOutSlot];
+                column_length = (int)args[firstOutSlot + 1];
+                column_precision = (int)args[firstOutSlot + 2];
+                column_scale = (int)args[firstOutSlot + 3];
+                column_codepage = (int)args[firstOutSlot + 4];
             }
         }
         internal sealed class DynamicAggregate : DynamicTransformComponent
@@ -171,8 +171,8 @@ namespace WelreRio.SqlServer.SSIS
                     // Configuration rows are matched to a column by name, ignoring case. One input
                     // column can feed several aggregation outputs, and a column with no matching
                     // row gets no output column.
-                    Hashtable[] array = Array.FindAll(configuration, (Hashtable ht) => ((string)ht["InputColumn"]).Equals(dynamicCol.Name, StringComparison.OrdinalIgnoreCase));
-                    Hashtable[] array2 = array;
+                    Hashtable[] configRows = Array.FindAll(configuration, (Hashtable ht) => ((string)ht["InputColumn"]).Equals(dynamicCol.Name, StringComparison.OrdinalIgnoreCase));
+                    Hashtable[] array2 = configRows;
                     foreach (Hashtable outputCol in array2)
                     {
                         UseDynamicColumn(dynamicCol);
@@ -205,12 +205,12 @@ namespace WelreRio.SqlServer.SSIS
                 IDTSInput100 input = GetInput();
                 // The loop runs backwards because RemoveColumn takes columns out of the
                 // collection, which would shift the indexes of later columns if it ran forwards.
-                for (int num = input.InputColumnCollection.Count - 1; num >= 0; num--)
+                for (int i = input.InputColumnCollection.Count - 1; i >= 0; i--)
                 {
-                    IDTSInputColumn100 input2 = input.InputColumnCollection[num];
-                    if (dynamicColumns.Exists(input2.Name))
+                    IDTSInputColumn100 inputColumn = input.InputColumnCollection[i];
+                    if (dynamicColumns.Exists(inputColumn.Name))
                     {
-                        RemoveColumn(input2.Name);
+                        RemoveColumn(inputColumn.Name);
                     }
                 }
             }
@@ -227,19 +227,19 @@ namespace WelreRio.SqlServer.SSIS
             {
                 IDTSOutputColumn100 dynamicCol = GetDynamicColumns().Get(name);
                 UseDynamicColumn(dynamicCol);
-                Hashtable hashtable = new Hashtable();
-                hashtable["InputColumn"] = name;
+                Hashtable configRow = new Hashtable();
+                configRow["InputColumn"] = name;
                 // A column added this way gets aggregation type 1, which the switch in
                 // AddOutputColumn maps to an unsigned 8-byte output column.
-                hashtable["AggregationType"] = 1;
+                configRow["AggregationType"] = 1;
                 foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
                 {
                     // Only outputs that have no columns yet receive the new column, so outputs
                     // that are already set up are left as they are.
                     if (output.OutputColumnCollection.Count == 0)
                     {
-                        hashtable["Output"] = output.Name;
-                        AddOutputColumn(hashtable);
+                        configRow["Output"] = output.Name;
+                        AddOutputColumn(configRow);
                     }
                 }
             }
@@ -247,7 +247,7 @@ namespace WelreRio.SqlServer.SSIS
             public override void RemoveColumn(string name)
             {
                 IDTSInput100 input = GetInput();
-                IDTSInputColumn100 input2 = input.InputColumnCollection[name];
+                IDTSInputColumn100 inputColumn = input.InputColumnCollection[name];
                 foreach (IDTSOutput100 output in ComponentMetaData.OutputCollection)
                 {
                     for (int j = output.OutputColumnCollection.Count - 1; j >= 0; j--)
@@ -255,7 +255,7 @@ namespace WelreRio.SqlServer.SSIS
                         IDTSOutputColumn100 outputColumn = output.OutputColumnCollection[j];
                         // Output columns are linked to their input through the
                         // SourceInputColumnLineageID property set in AddOutputColumn.
-                        if ((int)outputColumn.CustomPropertyCollection["SourceInputColumnLineageID"].Value == input2.LineageID)
+                        if ((int)outputColumn.CustomPropertyCollection["SourceInputColumnLineageID"].Value == inputColumn.LineageID)
                         {
                             // Every matching column is removed; the loop runs backwards so indexes
                             // stay valid.
@@ -265,108 +265,108 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 // The input column is removed last, because its LineageID is needed to find the
                 // output columns that depend on it.
-                input.InputColumnCollection.RemoveObjectByID(input2.ID);
+                input.InputColumnCollection.RemoveObjectByID(inputColumn.ID);
             }
 
             private IDTSOutputColumn100 AddOutputColumn(Hashtable column)
             {
                 IDTSInput100 input = GetInput();
-                IDTSInputColumn100 input2 = input.InputColumnCollection[(string)GetConfiguration(column, "InputColumn")];
+                IDTSInputColumn100 inputColumn = input.InputColumnCollection[(string)GetConfiguration(column, "InputColumn")];
                 IDTSOutput100 output = ComponentMetaData.OutputCollection[(string)GetConfiguration(column, "Output")];
-                IDTSOutputColumn100 dTSOutputColumn = output.OutputColumnCollection.New();
-                dTSOutputColumn.Name = input2.Name;
-                IDTSCustomProperty100 iDTSCustomProperty = null;
-                iDTSCustomProperty = dTSOutputColumn.CustomPropertyCollection.New();
-                iDTSCustomProperty.Name = "SourceInputColumnLineageID";
-                iDTSCustomProperty.Value = input2.LineageID;
-                int num = Convert.ToInt32(GetConfiguration(column, "AggregationType"));
-                iDTSCustomProperty = dTSOutputColumn.CustomPropertyCollection.New();
-                iDTSCustomProperty.Name = "AggregationType";
-                iDTSCustomProperty.Value = num;
+                IDTSOutputColumn100 outputColumn = output.OutputColumnCollection.New();
+                outputColumn.Name = inputColumn.Name;
+                IDTSCustomProperty100 property = null;
+                property = outputColumn.CustomPropertyCollection.New();
+                property.Name = "SourceInputColumnLineageID";
+                property.Value = inputColumn.LineageID;
+                int aggregationType = Convert.ToInt32(GetConfiguration(column, "AggregationType"));
+                property = outputColumn.CustomPropertyCollection.New();
+                property.Name = "AggregationType";
+                property.Value = aggregationType;
                 // The output type depends on the aggregation type. Types 0, 6 and 7 copy the input
                 // type, 1 gives DT_UI8 and 3 gives DT_UI4. Type 4 widens signed and unsigned 1-,
                 // 2- and 4-byte integers to 8 bytes and keeps any other type. Type 5 keeps
                 // currency, decimal and numeric input and uses DT_R8 for everything else. Any
                 // other value throws.
-                switch (num)
+                switch (aggregationType)
                 {
                     case 0:
                     case 6:
                     case 7:
-                        dTSOutputColumn.SetDataTypeProperties(input2.DataType, input2.Length, input2.Precision, input2.Scale, input2.CodePage);
+                        outputColumn.SetDataTypeProperties(inputColumn.DataType, inputColumn.Length, inputColumn.Precision, inputColumn.Scale, inputColumn.CodePage);
                         break;
                     case 1:
-                        dTSOutputColumn.SetDataTypeProperties(DataType.DT_UI8, 0, 0, 0, 0);
+                        outputColumn.SetDataTypeProperties(DataType.DT_UI8, 0, 0, 0, 0);
                         break;
                     case 3:
-                        dTSOutputColumn.SetDataTypeProperties(DataType.DT_UI4, 0, 0, 0, 0);
+                        outputColumn.SetDataTypeProperties(DataType.DT_UI4, 0, 0, 0, 0);
                         break;
                     case 4:
-                        switch (input2.DataType)
+                        switch (inputColumn.DataType)
                         {
                             case DataType.DT_I1:
                             case DataType.DT_I2:
                             case DataType.DT_I4:
-                                dTSOutputColumn.SetDataTypeProperties(DataType.DT_I8, 0, 0, 0, 0);
+                                outputColumn.SetDataTypeProperties(DataType.DT_I8, 0, 0, 0, 0);
                                 break;
                             case DataType.DT_UI1:
                             case DataType.DT_UI2:
                             case DataType.DT_UI4:
-                                dTSOutputColumn.SetDataTypeProperties(DataType.DT_UI8, 0, 0, 0, 0);
+                                outputColumn.SetDataTypeProperties(DataType.DT_UI8, 0, 0, 0, 0);
                                 break;
                             default:
-                                dTSOutputColumn.SetDataTypeProperties(input2.DataType, input2.Length, input2.Precision, input2.Scale, input2.CodePage);
+                                outputColumn.SetDataTypeProperties(inputColumn.DataType, inputColumn.Length, inputColumn.Precision, inputColumn.Scale, inputColumn.CodePage);
                                 break;
                         }
                         break;
                     case 5:
-                        switch (input2.DataType)
+                        switch (inputColumn.DataType)
                         {
                             case DataType.DT_CY:
                             case DataType.DT_DECIMAL:
                             case DataType.DT_NUMERIC:
-                                dTSOutputColumn.SetDataTypeProperties(input2.DataType, input2.Length, input2.Precision, input2.Scale, input2.CodePage);
+                                outputColumn.SetDataTypeProperties(inputColumn.DataType, inputColumn.Length, inputColumn.Precision, inputColumn.Scale, inputColumn.CodePage);
                                 break;
                             default:
-                                dTSOutputColumn.SetDataTypeProperties(DataType.DT_R8, 0, 0, 0, 0);
+                                outputColumn.SetDataTypeProperties(DataType.DT_R8, 0, 0, 0, 0);
                                 break;
                         }
                         break;
                     default:
-                        throw new Exception(string.Format(Res.Common.UnhandledType_1P, num));
+                        throw new Exception(string.Format(Res.Common.UnhandledType_1P, aggregationType));
                 }
-                iDTSCustomProperty = dTSOutputColumn.CustomPropertyCollection.New();
-                iDTSCustomProperty.Name = "ComparisonFlags";
+                property = outputColumn.CustomPropertyCollection.New();
+                property.Name = "ComparisonFlags";
                 // Each optional setting is first given a default (ComparisonFlags 1, the others 0)
                 // and is overwritten only when the configuration row has that key.
-                iDTSCustomProperty.Value = 1;
+                property.Value = 1;
                 if (column.Contains("AggregationComparisonFlags"))
                 {
-                    iDTSCustomProperty.Value = Convert.ToInt32(column["AggregationComparisonFlags"]);
+                    property.Value = Convert.ToInt32(column["AggregationComparisonFlags"]);
                 }
-                iDTSCustomProperty = dTSOutputColumn.CustomPropertyCollection.New();
-                iDTSCustomProperty.Name = "CountDistinctScale";
-                iDTSCustomProperty.Value = 0;
+                property = outputColumn.CustomPropertyCollection.New();
+                property.Name = "CountDistinctScale";
+                property.Value = 0;
                 if (column.Contains("CountDistinctScale"))
                 {
-                    iDTSCustomProperty.Value = Convert.ToInt32(column["CountDistinctScale"]);
+                    property.Value = Convert.ToInt32(column["CountDistinctScale"]);
                 }
-                iDTSCustomProperty = dTSOutputColumn.CustomPropertyCollection.New();
-                iDTSCustomProperty.Name = "CountDistinctKeys";
+                property = outputColumn.CustomPropertyCollection.New();
+                property.Name = "CountDistinctKeys";
                 // CountDistinctKeys and KeyScale are stored as unsigned ints, so the 0u default
                 // and Convert.ToUInt32 keep the property type the same whether or not it is
                 // configured.
-                iDTSCustomProperty.Value = 0u;
+                property.Value = 0u;
                 if (column.Contains("CountDistinctKeys"))
                 {
-                    iDTSCustomProperty.Value = Convert.ToUInt32(column["CountDistinctKeys"]);
+                    property.Value = Convert.ToUInt32(column["CountDistinctKeys"]);
                 }
-                iDTSCustomProperty = dTSOutputColumn.CustomPropertyCollection.New();
-                iDTSCustomProperty.Name = "KeyScale";
-                iDTSCustomProperty.Value = 0u;
+                property = outputColumn.CustomPropertyCollection.New();
+                property.Name = "KeyScale";
+                property.Value = 0u;
                 if (column.Contains("KeyScale"))
                 {
-                    iDTSCustomProperty.Value = Convert.ToUInt32(column["KeyScale"]);
+                    property.Value = Convert.ToUInt32(column["KeyScale"]);
                 }
                 // Dynamic columns are tracked per output ID, and the list is created the first
                 // time an output receives a column.
@@ -376,9 +376,9 @@ namespace WelreRio.SqlServer.SSIS
                     listColumns = new ListColumns();
                     base.DynamicColumns[output.ID] = listColumns;
                 }
-                listColumns.Add(dTSOutputColumn);
-                OnColumnAdded(output.Name, dTSOutputColumn);
-                return dTSOutputColumn;
+                listColumns.Add(outputColumn);
+                OnColumnAdded(output.Name, outputColumn);
+                return outputColumn;
             }
         }
         internal sealed class DynamicAvroDestination : DynamicDestinationComponent
@@ -406,16 +406,16 @@ namespace WelreRio.SqlServer.SSIS
                 foreach (IDTSOutputColumn100 item in dynamicColumns)
                 {
                     // Columns are only read by the destination, so they are bound read-only.
-                    IDTSInputColumn100 dTSInputColumn = UseDynamicColumn(item, input, DTSUsageType.UT_READONLY);
-                    IDTSExternalMetadataColumn100 iDTSExternalMetadataColumn = input.ExternalMetadataColumnCollection.New();
-                    iDTSExternalMetadataColumn.Name = item.Name;
+                    IDTSInputColumn100 inputColumn = UseDynamicColumn(item, input, DTSUsageType.UT_READONLY);
+                    IDTSExternalMetadataColumn100 externalColumn = input.ExternalMetadataColumnCollection.New();
+                    externalColumn.Name = item.Name;
                     // The external metadata keeps the column's real type. Only the schema entry
                     // below is widened.
-                    iDTSExternalMetadataColumn.DataType = item.DataType;
-                    iDTSExternalMetadataColumn.Length = item.Length;
-                    iDTSExternalMetadataColumn.Precision = item.Precision;
-                    iDTSExternalMetadataColumn.Scale = item.Scale;
-                    dTSInputColumn.ExternalMetadataColumnID = iDTSExternalMetadataColumn.ID;
+                    externalColumn.DataType = item.DataType;
+                    externalColumn.Length = item.Length;
+                    externalColumn.Precision = item.Precision;
+                    externalColumn.Scale = item.Scale;
+                    inputColumn.ExternalMetadataColumnID = externalColumn.ID;
                     DataType dataType = item.DataType;
                     // DT_STR and DT_TEXT become their Unicode forms in the schema, so the Avro
                     // schema never lists an ANSI string type even though the pipeline column keeps
@@ -531,49 +531,49 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     // Configuration rows are matched by input column name, ignoring case. One
                     // input can yield several mapped outputs.
-                    Hashtable[] array = Array.FindAll(configuration, (Hashtable ht) => ((string)ht["InputColumn"]).Equals(dynamicCol.Name, StringComparison.OrdinalIgnoreCase));
-                    Hashtable[] array2 = array;
-                    foreach (Hashtable hashtable in array2)
+                    Hashtable[] configRows = Array.FindAll(configuration, (Hashtable ht) => ((string)ht["InputColumn"]).Equals(dynamicCol.Name, StringComparison.OrdinalIgnoreCase));
+                    Hashtable[] array2 = configRows;
+                    foreach (Hashtable configRow in array2)
                     {
-                        string text = (string)hashtable["ResultColumn"];
+                        string resultName = (string)configRow["ResultColumn"];
                         // An empty ResultColumn means the mapping is done in place on the input
                         // column.
-                        if (string.IsNullOrEmpty(text))
+                        if (string.IsNullOrEmpty(resultName))
                         {
-                            text = dynamicCol.Name;
+                            resultName = dynamicCol.Name;
                         }
-                        uint cast = Convert.ToUInt32(GetConfiguration(hashtable, "MapFlags"));
+                        uint mapFlags = Convert.ToUInt32(GetConfiguration(configRow, "MapFlags"));
                         // An in-place mapping needs the input column as read-write and stores
                         // MapFlags on the input column itself. Any other mapping reads the input
                         // and writes to a new output column.
-                        bool flag = text.Equals(dynamicCol.Name, StringComparison.OrdinalIgnoreCase);
-                        IDTSInputColumn100 dTSInputColumn = UseDynamicColumn(dynamicCol, input, flag ? DTSUsageType.UT_READWRITE : DTSUsageType.UT_READONLY);
-                        if (flag)
+                        bool inPlace = resultName.Equals(dynamicCol.Name, StringComparison.OrdinalIgnoreCase);
+                        IDTSInputColumn100 inputColumn = UseDynamicColumn(dynamicCol, input, inPlace ? DTSUsageType.UT_READWRITE : DTSUsageType.UT_READONLY);
+                        if (inPlace)
                         {
-                            IDTSCustomProperty100 iDTSCustomProperty = dTSInputColumn.CustomPropertyCollection.New();
-                            iDTSCustomProperty.Name = "MapFlags";
-                            iDTSCustomProperty.Value = cast;
+                            IDTSCustomProperty100 inputFlagsProperty = inputColumn.CustomPropertyCollection.New();
+                            inputFlagsProperty.Name = "MapFlags";
+                            inputFlagsProperty.Value = mapFlags;
                             continue;
                         }
-                        IDTSOutputColumn100 dTSOutputColumn = output.OutputColumnCollection.New();
-                        dTSOutputColumn.Name = text;
+                        IDTSOutputColumn100 outputColumn = output.OutputColumnCollection.New();
+                        outputColumn.Name = resultName;
                         // The new column copies the input's type, length, precision, scale and
                         // code page.
-                        dTSOutputColumn.SetDataTypeProperties(dTSInputColumn.DataType, dTSInputColumn.Length, dTSInputColumn.Precision, dTSInputColumn.Scale, dTSInputColumn.CodePage);
-                        dTSOutputColumn.ErrorOrTruncationOperation = "Conversion";
+                        outputColumn.SetDataTypeProperties(inputColumn.DataType, inputColumn.Length, inputColumn.Precision, inputColumn.Scale, inputColumn.CodePage);
+                        outputColumn.ErrorOrTruncationOperation = "Conversion";
                         // A truncation during mapping fails the component instead of sending the
                         // row elsewhere.
-                        dTSOutputColumn.TruncationRowDisposition = DTSRowDisposition.RD_FailComponent;
-                        listColumns.Add(dTSOutputColumn);
-                        IDTSCustomProperty100 iDTSCustomProperty2 = dTSOutputColumn.CustomPropertyCollection.New();
-                        iDTSCustomProperty2.Name = "MapFlags";
-                        iDTSCustomProperty2.Value = cast;
-                        IDTSCustomProperty100 iDTSCustomProperty3 = dTSOutputColumn.CustomPropertyCollection.New();
-                        iDTSCustomProperty3.Name = "SourceInputColumnLineageID";
+                        outputColumn.TruncationRowDisposition = DTSRowDisposition.RD_FailComponent;
+                        listColumns.Add(outputColumn);
+                        IDTSCustomProperty100 outputFlagsProperty = outputColumn.CustomPropertyCollection.New();
+                        outputFlagsProperty.Name = "MapFlags";
+                        outputFlagsProperty.Value = mapFlags;
+                        IDTSCustomProperty100 lineageProperty = outputColumn.CustomPropertyCollection.New();
+                        lineageProperty.Name = "SourceInputColumnLineageID";
                         // This lineage link is what Restore uses to find and remove the output
                         // column later.
-                        iDTSCustomProperty3.Value = dTSInputColumn.LineageID;
-                        OnColumnAdded(output.Name, dTSOutputColumn);
+                        lineageProperty.Value = inputColumn.LineageID;
+                        OnColumnAdded(output.Name, outputColumn);
                     }
                 }
             }
@@ -594,24 +594,24 @@ namespace WelreRio.SqlServer.SSIS
                 IDTSInput100 input = GetInput();
                 IDTSOutput100 output = GetOutput();
                 // The loop runs backwards because input columns are removed inside it.
-                for (int num = input.InputColumnCollection.Count - 1; num >= 0; num--)
+                for (int i = input.InputColumnCollection.Count - 1; i >= 0; i--)
                 {
-                    IDTSInputColumn100 input2 = input.InputColumnCollection[num];
-                    if (!dynamicColumns.Exists(input2.Name))
+                    IDTSInputColumn100 inputColumn = input.InputColumnCollection[i];
+                    if (!dynamicColumns.Exists(inputColumn.Name))
                     {
                         continue;
                     }
                     // As in the aggregate, every output column derived from the input is removed,
                     // not just the first, so this inner loop also runs backwards.
-                    for (int num2 = output.OutputColumnCollection.Count - 1; num2 >= 0; num2--)
+                    for (int j = output.OutputColumnCollection.Count - 1; j >= 0; j--)
                     {
-                        IDTSOutputColumn100 outputColumn = output.OutputColumnCollection[num2];
-                        if ((int)outputColumn.CustomPropertyCollection["SourceInputColumnLineageID"].Value == input2.LineageID)
+                        IDTSOutputColumn100 outputColumn = output.OutputColumnCollection[j];
+                        if ((int)outputColumn.CustomPropertyCollection["SourceInputColumnLineageID"].Value == inputColumn.LineageID)
                         {
                             output.OutputColumnCollection.RemoveObjectByID(outputColumn.ID);
                         }
                     }
-                    input.InputColumnCollection.RemoveObjectByID(input2.ID);
+                    input.InputColumnCollection.RemoveObjectByID(inputColumn.ID);
                 }
             }
 

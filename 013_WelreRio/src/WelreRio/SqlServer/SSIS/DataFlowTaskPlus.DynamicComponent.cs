@@ -314,22 +314,22 @@ namespace WelreRio.SqlServer.SSIS
 
 			protected object GetVariable(string name)
 			{
-				object obj = null;
+				object value = null;
 				if (!string.IsNullOrEmpty(name))
 				{
 					IDTSVariables100 ppVariables = null;
 					m_dispenser.LockOneForRead(name, ref ppVariables);
-					obj = ppVariables[name].Value;
+					value = ppVariables[name].Value;
 					ppVariables.Unlock();
 				}
 				// A value whose runtime type is plain object counts as no value and is returned as
 				// null.
-				if (obj != null && obj.GetType() == typeof(object))
+				if (value != null && value.GetType() == typeof(object))
 				{
-					obj = null;
+					value = null;
 				}
-				WriteLog(string.Format(Res.DataFlowTaskPlus.LogGetVariable_2P, name, obj));
-				return obj;
+				WriteLog(string.Format(Res.DataFlowTaskPlus.LogGetVariable_2P, name, value));
+				return value;
 			}
 
 			protected void SetVariableValue(string name, object value)
@@ -564,9 +564,9 @@ namespace WelreRio.SqlServer.SSIS
 					ErrorSupport.FireError(ex.ErrorCode, out pbCancel);
 					throw new System.Exception(string.Format(Res.DataFlowTaskPlus.FailedMetadataInitialize_2P, ComponentMetaData.Name, Utils.GetExceptionMessage(ex, null)), ex);
 				}
-				catch (System.Exception ex2)
+				catch (System.Exception ex)
 				{
-					throw new System.Exception(string.Format(Res.DataFlowTaskPlus.FailedMetadataInitialize_2P, ComponentMetaData.Name, ex2.Message), ex2);
+					throw new System.Exception(string.Format(Res.DataFlowTaskPlus.FailedMetadataInitialize_2P, ComponentMetaData.Name, ex.Message), ex);
 				}
 				finally
 				{
@@ -808,26 +808,26 @@ namespace WelreRio.SqlServer.SSIS
 			/// </summary>
 			protected override string GetMappedColumn(string outputColumnName)
 			{
-				string text = outputColumnName;
-				if (text.Equals("THUNK_COLUMN", StringComparison.OrdinalIgnoreCase))
+				string mappedName = outputColumnName;
+				if (mappedName.Equals("THUNK_COLUMN", StringComparison.OrdinalIgnoreCase))
 				{
-					return text;
+					return mappedName;
 				}
-				text = base.GetMappedColumn(text);
-				if (string.IsNullOrEmpty(text))
+				mappedName = base.GetMappedColumn(mappedName);
+				if (string.IsNullOrEmpty(mappedName))
 				{
-					return text;
+					return mappedName;
 				}
 				GetInput();
 				int dotIndex = outputColumnName.IndexOf(".");
 				if (dotIndex != -1)
 				{
-					if (text == outputColumnName)
+					if (mappedName == outputColumnName)
 					{
-						text = text.Substring(dotIndex + 1);
+						mappedName = mappedName.Substring(dotIndex + 1);
 					}
 				}
-				return text;
+				return mappedName;
 			}
 		}
 	}

@@ -194,11 +194,11 @@ namespace WelreRio.SqlServer.SSIS
                         UseDynamicColumn(dynColumn);
 
                         string replacement = string.Format("#{{{0}}}", dynColumn.ID);
-                        string base2 = ret.Replace(
+                        string replaced = ret.Replace(
                             string.Format("[{0}]", dynColumn.Name), replacement);
                         
-                        if (ret != base2)
-                            ret = base2;
+                        if (ret != replaced)
+                            ret = replaced;
                         else
                             ret = regex.Replace(ret, replacement);
                     }

@@ -118,7 +118,7 @@ namespace WelreRio.SqlServer.SSIS
                 try
                 {
                     IDTSOutput100 output = GetOutput();
-                    Hashtable hashtable = GetExistingColumns(output.OutputColumnCollection);
+                    Hashtable existingColumns = GetExistingColumns(output.OutputColumnCollection);
 
                     DataFlowDestination destination = ((DataFlowSource)ComponentMetaData.CustomPropertyCollection[Consts.DestinationProperty].Value).Destination;
 
@@ -131,7 +131,7 @@ namespace WelreRio.SqlServer.SSIS
                         string name = row[SchemaTableColumn.ColumnName] as string;
                         if (string.IsNullOrEmpty(name))
                             throw new PipelineComponentHResultException(unchecked((int)0xC0207016));
-                        if (!hashtable.Contains(name))
+                        if (!existingColumns.Contains(name))
                         {
 #if SRC2014
                             DTSWrap.DataType dtsType;

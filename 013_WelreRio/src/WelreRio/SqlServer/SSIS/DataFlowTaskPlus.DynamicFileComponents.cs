@@ -669,18 +669,18 @@ namespace WelreRio.SqlServer.SSIS
                 var connection = ConnectionManager;
                 // The copy is created with the same creation name so it is the same kind of
                 // connection as the original.
-                var connection2 = Utils.GetConnectionManager(Connections.Add(connection.CreationName));
+                var connectionCopy = Utils.GetConnectionManager(Connections.Add(connection.CreationName));
                 try
                 {
-                    DynamicFlatFileUtils.CopyConnection(connection, connection2);
+                    DynamicFlatFileUtils.CopyConnection(connection, connectionCopy);
                     _connectionID = connection.ID;
-                    ComponentMetaData.RuntimeConnectionCollection[0].ConnectionManagerID = connection2.ID;
+                    ComponentMetaData.RuntimeConnectionCollection[0].ConnectionManagerID = connectionCopy.ID;
                 }
                 catch
                 {
                     // A half-made copy is removed so a failed setup does not leave an extra
                     // connection behind.
-                    Connections.Remove(connection2.ID);
+                    Connections.Remove(connectionCopy.ID);
                     throw;
                 }
             }

@@ -74,9 +74,9 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     designtimeInstance.Validate();
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    throw new Exception(string.Format(Res.DataFlowTaskPlus.FailedMetadataInitialize_2P, ComponentMetaData.Name, ex2.Message), ex2);
+                    throw new Exception(string.Format(Res.DataFlowTaskPlus.FailedMetadataInitialize_2P, ComponentMetaData.Name, ex.Message), ex);
                 }
                 finally
                 {

@@ -150,12 +150,12 @@ namespace WelreRio.SqlServer.SSIS
 
             private ArrayList GetMandatoryMappingList()
             {
-                ArrayList arrayList = new ArrayList();
+                ArrayList mappings = new ArrayList();
                 string expression = (string)GetProperty(af.S.A.bme(-516227148));
                 object variable = GetVariable(expression);
                 if (variable == null)
                 {
-                    return arrayList;
+                    return mappings;
                 }
                 if (variable is string)
                 {
@@ -172,7 +172,7 @@ namespace WelreRio.SqlServer.SSIS
                         while (enumerator.MoveNext())
                         {
                             object current = enumerator.Current;
-                            arrayList.Add(current.ToString());
+                            mappings.Add(current.ToString());
                         }
                     }
                     finally
@@ -194,11 +194,11 @@ namespace WelreRio.SqlServer.SSIS
                     while (!recordset.EOF)
                     {
                         string item = recordset.Fields[0].Value.ToString();
-                        arrayList.Add(item);
+                        mappings.Add(item);
                         recordset.MoveNext();
                     }
                 }
-                return arrayList;
+                return mappings;
             }
         }
 
@@ -533,11 +533,11 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     RemoveThunk();
                     string expression = (string)GetProperty(af.S.A.bme(-516231147));
-                    string[] array = Convert.ToString(GetVariable(expression)).Split(new char[1]
+                    string[] columnNames = Convert.ToString(GetVariable(expression)).Split(new char[1]
                     {
                         ','
                     });
-                    if (array.Length == 0)
+                    if (columnNames.Length == 0)
                     {
                         throw new ApplicationException(string.Format(Res.DataFlowTaskPlus.InvalidParameter_4P, new object[4]
                         {
@@ -549,20 +549,20 @@ namespace WelreRio.SqlServer.SSIS
                     }
                     ReinitializeMetadata();
                     IDTSInput100 input = GetInput();
-                    if (input.ExternalMetadataColumnCollection.Count != array.Length)
+                    if (input.ExternalMetadataColumnCollection.Count != columnNames.Length)
                     {
                         throw new ApplicationException(string.Format(Res.DataFlowTaskPlus.InvalidParameter_4P, new object[4]
                         {
                             ComponentMetaData.Name,
                             af.S.A.bme(-516231147),
-                            array.Length,
+                            columnNames.Length,
                             input.ExternalMetadataColumnCollection.Count
                         }));
                     }
-                    int count = array.Length;
+                    int count = columnNames.Length;
                     for (int i = 0; i < count; i++)
                     {
-                        string columnName = array[i].Trim();
+                        string columnName = columnNames[i].Trim();
                         IDTSOutputColumn100 dynamicColumn = GetDynamicColumns().Find(columnName);
                         IDTSInputColumn100 inputColumn = (dynamicColumn != null) ? UseDynamicColumn(dynamicColumn) : UseStaticColumn(columnName);
                         inputColumn.ExternalMetadataColumnID = input.ExternalMetadataColumnCollection[i].ID;

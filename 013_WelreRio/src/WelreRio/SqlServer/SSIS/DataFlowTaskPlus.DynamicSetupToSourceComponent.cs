@@ -546,15 +546,15 @@ namespace WelreRio.SqlServer.SSIS
         IDTSOutputColumn100 column1 = GetDynamicColumns().Get(columnName);
         IDTSInputColumn100 inputColumn = UseDynamicColumn(column1);
 
-        IDTSCustomProperty100 ep1 = inputColumn.CustomPropertyCollection.New();
-        ep1.Name = DynamicResources.sortKeyType;
+        IDTSCustomProperty100 sortKeyTypeProperty = inputColumn.CustomPropertyCollection.New();
+        sortKeyTypeProperty.Name = DynamicResources.sortKeyType;
         // The sort key type and position start at 0, meaning not sorted. Setup sets the position
         // later for the columns it sorts.
-        ep1.Value = (int)0;
+        sortKeyTypeProperty.Value = (int)0;
 
-        IDTSCustomProperty100 ep2 = inputColumn.CustomPropertyCollection.New();
-        ep2.Name = DynamicResources.sortKeyPosition;
-        ep2.Value = (int)0;
+        IDTSCustomProperty100 sortKeyPositionProperty = inputColumn.CustomPropertyCollection.New();
+        sortKeyPositionProperty.Name = DynamicResources.sortKeyPosition;
+        sortKeyPositionProperty.Value = (int)0;
 
         IDTSOutput100 output = GetOutput();
 
@@ -1014,7 +1014,7 @@ namespace WelreRio.SqlServer.SSIS
             // empty array instead, which Setup treats as nothing to add.
             if (sourceCols == null)
             {
-              ArrayList arrayList = new ArrayList();
+              ArrayList columnNames = new ArrayList();
 
               c = output.OutputColumnCollection.Count;
 
@@ -1025,10 +1025,10 @@ namespace WelreRio.SqlServer.SSIS
                 if (outputColumn.SpecialFlags > 0)
                   continue;
 
-                arrayList.Add(outputColumn.Name);
+                columnNames.Add(outputColumn.Name);
               }
 
-              sourceCols = (string[])(arrayList.ToArray(typeof(string)));
+              sourceCols = (string[])(columnNames.ToArray(typeof(string)));
 
               SetSourceColumns(output.ID, sourceCols);
             }
@@ -1127,7 +1127,7 @@ namespace WelreRio.SqlServer.SSIS
       /// <param name="dynColumns">A collection of desired columns.</param>
       protected string[] GetDifference(string[] sourceCols, Hashtable dynColumns)
       {
-        ArrayList arrayList = new ArrayList();
+        ArrayList difference = new ArrayList();
 
         for (int i = 0, c = sourceCols.Length; i < c; i++)
         {
@@ -1138,10 +1138,10 @@ namespace WelreRio.SqlServer.SSIS
           if (dynColumns.Contains(colName))
             continue;
 
-          arrayList.Add(colName);
+          difference.Add(colName);
         }
 
-        return (string[])arrayList.ToArray(typeof(string));
+        return (string[])difference.ToArray(typeof(string));
       }
     }
   }

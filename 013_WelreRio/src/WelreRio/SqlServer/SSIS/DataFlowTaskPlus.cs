@@ -406,11 +406,11 @@ namespace WelreRio.SqlServer.SSIS
                     serverVersions.Add(md.IdentificationString);
                 }
             }
-            IDictionary<string, string> properties2 = getTelemetryProperties();
-            properties2.Add("Components", string.Join(",", serverVersions));
+            IDictionary<string, string> telemetryProperties = getTelemetryProperties();
+            telemetryProperties.Add("Components", string.Join(",", serverVersions));
             Telemetry.TrackEvent(
                 "Execute",
-                properties2,
+                telemetryProperties,
                 new Dictionary<string, double>()
                     {
                         {

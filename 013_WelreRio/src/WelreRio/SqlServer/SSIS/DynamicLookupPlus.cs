@@ -91,16 +91,16 @@ namespace WelreRio.SqlServer.SSIS
 
                     // Create output column
 
-                    IDTSOutputColumn100 dynamicOutputColumn2 = GetOutput().OutputColumnCollection.New();
-                    dynamicOutputColumn2.Name = columnName;
-                    dynamicOutputColumn2.SetDataTypeProperties(DataType.DT_WSTR, 250, 0, 0, 0);
+                    IDTSOutputColumn100 resultColumn = GetOutput().OutputColumnCollection.New();
+                    resultColumn.Name = columnName;
+                    resultColumn.SetDataTypeProperties(DataType.DT_WSTR, 250, 0, 0, 0);
 
                     // Set result properties
 
                     newLookupDef.Result = new LookupPlus.ResultDef();
-                    newLookupDef.Result.Name =  dynamicOutputColumn2.Name;
-                    newLookupDef.Result.DataType = dynamicOutputColumn2.DataType;
-                    newLookupDef.Result.Length = dynamicOutputColumn2.Length;
+                    newLookupDef.Result.Name =  resultColumn.Name;
+                    newLookupDef.Result.DataType = resultColumn.DataType;
+                    newLookupDef.Result.Length = resultColumn.Length;
 
                     // Save definitions
 

@@ -677,7 +677,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private LookupRuntime[] GetRuntimeLookups(LookupsList list)
 		{
-			ArrayList arrayList = new ArrayList();
+			ArrayList runtimeLookups = new ArrayList();
 			IDTSInput100 input = ComponentMetaData.InputCollection[0];
             IDTSOutput100 output = _GetSingleOutput();
 
@@ -725,10 +725,10 @@ namespace WelreRio.SqlServer.SSIS
 					}
 				}
 
-				arrayList.Add(runtimeLookup);
+				runtimeLookups.Add(runtimeLookup);
 			}
 
-			return (LookupRuntime[])arrayList.ToArray(typeof(LookupRuntime));
+			return (LookupRuntime[])runtimeLookups.ToArray(typeof(LookupRuntime));
 		}
 
 		/// <summary>

@@ -102,7 +102,7 @@ ON
 WHEN MATCHED THEN UPDATE SET
   {5};
 "
-, dst.Table, "t", dst.TempTable, "s", match_clause__2(dst), update_clause(dst));
+, dst.Table, "t", dst.TempTable, "s", match_clause(dst), update_clause(dst));
             return cmd;
         }
 
@@ -149,7 +149,7 @@ ON
 )
 {5}
 WHEN NOT MATCHED THEN INSERT ({6}) VALUES ({7});"
-, dst.Table, "t", dst.TempTable, "s", match_clause__2(dst), sel_update, insert_clause, insert_values);
+, dst.Table, "t", dst.TempTable, "s", match_clause(dst), sel_update, insert_clause, insert_values);
 
             return cmd;
         }
@@ -173,7 +173,7 @@ ON
 )
 WHEN MATCHED THEN DELETE;
 "
-, dst.Table, "t", dst.TempTable, "s", match_clause__2(dst));
+, dst.Table, "t", dst.TempTable, "s", match_clause(dst));
             return cmd;
         }
 
@@ -291,7 +291,7 @@ WHEN MATCHED THEN DELETE;
         }
 
         ///////////////////////////////////////////////////////////////////////
-        private static string match_clause__2(DatabaseDestination a)
+        private static string match_clause(DatabaseDestination a)
         {
             string s = string.Empty;
 

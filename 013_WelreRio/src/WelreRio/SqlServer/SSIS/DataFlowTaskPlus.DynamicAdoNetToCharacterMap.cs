@@ -172,8 +172,7 @@ namespace WelreRio.SqlServer.SSIS
                     // column can feed several aggregation outputs, and a column with no matching
                     // row gets no output column.
                     Hashtable[] configRows = Array.FindAll(configuration, (Hashtable ht) => ((string)ht["InputColumn"]).Equals(dynamicCol.Name, StringComparison.OrdinalIgnoreCase));
-                    Hashtable[] array2 = configRows;
-                    foreach (Hashtable outputCol in array2)
+                    foreach (Hashtable outputCol in configRows)
                     {
                         UseDynamicColumn(dynamicCol);
                         AddOutputColumn(outputCol);
@@ -532,8 +531,7 @@ namespace WelreRio.SqlServer.SSIS
                     // Configuration rows are matched by input column name, ignoring case. One
                     // input can yield several mapped outputs.
                     Hashtable[] configRows = Array.FindAll(configuration, (Hashtable ht) => ((string)ht["InputColumn"]).Equals(dynamicCol.Name, StringComparison.OrdinalIgnoreCase));
-                    Hashtable[] array2 = configRows;
-                    foreach (Hashtable configRow in array2)
+                    foreach (Hashtable configRow in configRows)
                     {
                         string resultName = (string)configRow["ResultColumn"];
                         // An empty ResultColumn means the mapping is done in place on the input

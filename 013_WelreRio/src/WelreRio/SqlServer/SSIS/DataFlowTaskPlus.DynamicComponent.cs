@@ -223,8 +223,7 @@ namespace WelreRio.SqlServer.SSIS
 			/// </summary>
 			public IDTSInput100 GetInput()
 			{
-				IDTSInputCollection100 inputCollection = ComponentMetaData.InputCollection;
-				return inputCollection[0];
+				return ComponentMetaData.InputCollection[0];
 			}
 
 			/// <summary>
@@ -530,8 +529,7 @@ namespace WelreRio.SqlServer.SSIS
 					IDTSVirtualInput100 virtualInput = input.GetVirtualInput();
 					IDTSVirtualInputColumn100 virtualInputColumn = virtualInput.VirtualInputColumnCollection[name];
 					virtualInput.SetUsageType(virtualInputColumn.LineageID, usage);
-					IDTSInputColumn100 inputColumnByLineageID = input.InputColumnCollection.GetInputColumnByLineageID(virtualInputColumn.LineageID);
-					result = inputColumnByLineageID;
+					result = input.InputColumnCollection.GetInputColumnByLineageID(virtualInputColumn.LineageID);
 				}
 				catch
 				{

@@ -98,8 +98,7 @@ namespace WelreRio.SqlServer.SSIS
                 // Running the adapter's PreExecute loads the XML, and its m_xmlDataSet field is
                 // read only after that. Every Setup call loads the data again.
                 sourceComponent.GetType().InvokeMember("PreExecute", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.InvokeMethod, null, sourceComponent, new object[] { });
-                DataSet xmlData = (DataSet)Utils.GetField(sourceComponent, "m_xmlDataSet");
-                return xmlData;
+                return (DataSet)Utils.GetField(sourceComponent, "m_xmlDataSet");
             }
 
             private ArrayList CreateOutput(IDTSOutput100 output, bool isError, DataTable outputMetadata)

@@ -102,8 +102,8 @@ namespace WelreRio.SqlServer.SSIS
                 // Get column data type
                 Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType tyInput = inputCol.DataType;
                 bool convCLR = false;
-                Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType ty2 = PipelineComponent.ConvertBufferDataTypeToFitManaged(tyInput, ref convCLR);
-                this.m_typeCols[i] = PipelineComponent.BufferTypeToDataRecordType(ty2);
+                Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType managedDataType = PipelineComponent.ConvertBufferDataTypeToFitManaged(tyInput, ref convCLR);
+                this.m_typeCols[i] = PipelineComponent.BufferTypeToDataRecordType(managedDataType);
                 this.m_typeColsConvCLR[i] = convCLR;
 
                 // Find buffer column index

@@ -778,8 +778,8 @@ namespace WelreRio.SqlServer.SSIS
 			}
 			for (int i = 0; i < halfCount; i++)
 			{
-				string name2 = outputUpdatedOutput.OutputColumnCollection[i].Name;
-				string prefixedName = string.Format("{0}.{1}", "uT0", name2);
+				string name = outputUpdatedOutput.OutputColumnCollection[i].Name;
+				string prefixedName = string.Format("{0}.{1}", "uT0", name);
 				columnList += ", ";
 				columnList += prefixedName;
 			}
@@ -836,13 +836,13 @@ namespace WelreRio.SqlServer.SSIS
 				// DB2Parameter and DB2Type are looked up in the connection's own assembly and
 				// namespace. If either is missing, GetType returns null and the next call fails.
 				parameterType = type.Assembly.GetType(type.Namespace + ".DB2Parameter");
-				Type type2 = type.Assembly.GetType(type.Namespace + ".DB2Type");
+				Type db2Type = type.Assembly.GetType(type.Namespace + ".DB2Type");
 				// The constructor is matched exactly on (string, DB2Type, int); GetConstructor
 				// returns null if there is no such overload.
 				parameterCtor = parameterType.GetConstructor(new Type[]
 				{
 					typeof(string),
-					type2,
+					db2Type,
 					typeof(int)
 				});
 			}

@@ -134,8 +134,8 @@ namespace WelreRio.SqlServer.SSIS
 					o = m_parameters.Buffer.GetString(col);
 				else if (m_typeCols[idx] == typeof(byte[]))
 				{
-					BlobColumn blob2 = (BlobColumn)o;
-					o = blob2.GetBlobData(0, (int)blob2.Length);
+					BlobColumn blobColumn = (BlobColumn)o;
+					o = blobColumn.GetBlobData(0, (int)blobColumn.Length);
 				}
 			}
 

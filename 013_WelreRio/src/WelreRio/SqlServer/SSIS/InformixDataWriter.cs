@@ -409,9 +409,9 @@ namespace WelreRio.SqlServer.SSIS
           }
           else if (m_typeCols[colIndex] == typeof(byte[]))
           {
-            BlobColumn bc2 = (BlobColumn) val;
+            BlobColumn blobColumn = (BlobColumn) val;
             // The length is cast to int, so the whole blob is read in a single call.
-            val = bc2.GetBlobData(0, (int) bc2.Length);
+            val = blobColumn.GetBlobData(0, (int) blobColumn.Length);
           }
         }
 

@@ -122,8 +122,8 @@ namespace WelreRio.SqlServer.SSIS
           }
           else if (m_typeCols[colIndex] == typeof(byte[]))
           {
-            BlobColumn bc2 = (BlobColumn)val;
-            val = bc2.GetBlobData(0, (int)bc2.Length);
+            BlobColumn blobColumn = (BlobColumn)val;
+            val = blobColumn.GetBlobData(0, (int)blobColumn.Length);
           }
         }
       }

@@ -245,15 +245,15 @@ namespace WelreRio.SqlServer.SSIS
 					// The copy is clamped to whichever is smaller, the bytes left after
 					// fieldOffset or the room left in the target; e.g. a 100-byte blob, offset 40,
 					// 50 free slots copies 50.
-					long length2 = blobLength - fieldOffset;
-					int length3 = buffer.Length - bufferoffset;
-					if (length2 > length3)
+					long blobRemaining = blobLength - fieldOffset;
+					int bufferRemaining = buffer.Length - bufferoffset;
+					if (blobRemaining > bufferRemaining)
 					{
-						length = length3;
+						length = bufferRemaining;
 					}
 					else
 					{
-						length = (int) length2;
+						length = (int) blobRemaining;
 					}
 
 					Array.Copy(m_buffer.GetBlobData(j, (int) fieldOffset, length), 
@@ -317,15 +317,15 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// Offsets and counts are in characters while blob data is in bytes; e.g. a 20-byte
 				// DT_WSTR value holds 10 characters, so offset 4 leaves 6.
-				long length2 = (blobLength/multiplier) - fieldoffset;
-				int length3 = buffer.Length - bufferoffset;
-				if (length2 > length3)
+				long blobRemaining = (blobLength/multiplier) - fieldoffset;
+				int bufferRemaining = buffer.Length - bufferoffset;
+				if (blobRemaining > bufferRemaining)
 				{
-					length = length3;
+					length = bufferRemaining;
 				}
 				else
 				{
-					length = (int) length2;
+					length = (int) blobRemaining;
 				}
 
 				byte[] blobData = m_buffer.GetBlobData(j, (int) fieldoffset*multiplier, length*multiplier);

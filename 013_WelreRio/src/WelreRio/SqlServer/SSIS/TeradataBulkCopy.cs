@@ -226,8 +226,8 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				// Prevent the connection from being pulled from the pool.
 				//
-				object o1 = Utils.GetProperty(conn, Constants.Teradata.ConnectionInternal);
-				o1.GetType().BaseType.InvokeMember(Constants.Teradata.SetEnlistInTransaction, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.SetField, null, o1, new object[] { false });
+				object internalConnection = Utils.GetProperty(conn, Constants.Teradata.ConnectionInternal);
+				internalConnection.GetType().BaseType.InvokeMember(Constants.Teradata.SetEnlistInTransaction, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.SetField, null, internalConnection, new object[] { false });
 
 				string connStr = conn.ConnectionString;
 

@@ -478,7 +478,7 @@ namespace WelreRio.SqlServer.SSIS
 			private ArrayList CreateDynamicComponents(bool bThunkMode)
 			{
 				ArrayList components = new ArrayList();
-				DynamicComponentProperties[] componentProperties = (DynamicComponentProperties[])(object)dataFlowPlusImpl.DynamicComponents;
+				DynamicComponentProperties[] componentProperties = (DynamicComponentProperties[])dataFlowPlusImpl.DynamicComponents;
 				if (componentProperties.Length == 0)
 				{
 					return components;
@@ -560,7 +560,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				ArrayList components = new ArrayList();
 				IDTSComponentMetaDataCollection100 componentMetaDataCollection = ((IDTSPipeline100)dataFlowPlusImpl).ComponentMetaDataCollection;
-				foreach (DynamicComponentProperties item in (DynamicComponentProperties[])(object)dataFlowPlusImpl.DynamicComponents)
+				foreach (DynamicComponentProperties item in (DynamicComponentProperties[])dataFlowPlusImpl.DynamicComponents)
 				{
 					IDTSComponentMetaData100 component = (IDTSComponentMetaData100)Utils.GetObjectByID(componentMetaDataCollection, (int)item[global::AEeio.Gx7Ro.S(183709206)]);
 					if (component == null)

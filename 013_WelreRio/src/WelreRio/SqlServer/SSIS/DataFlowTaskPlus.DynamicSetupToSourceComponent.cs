@@ -550,11 +550,11 @@ namespace WelreRio.SqlServer.SSIS
         sortKeyTypeProperty.Name = DynamicResources.sortKeyType;
         // The sort key type and position start at 0, meaning not sorted. Setup sets the position
         // later for the columns it sorts.
-        sortKeyTypeProperty.Value = (int)0;
+        sortKeyTypeProperty.Value = 0;
 
         IDTSCustomProperty100 sortKeyPositionProperty = inputColumn.CustomPropertyCollection.New();
         sortKeyPositionProperty.Name = DynamicResources.sortKeyPosition;
-        sortKeyPositionProperty.Value = (int)0;
+        sortKeyPositionProperty.Value = 0;
 
         IDTSOutput100 output = GetOutput();
 

@@ -257,7 +257,7 @@ namespace WelreRio.SqlServer.SSIS
                 if (emc.Count == 1 && emc[0].Name == XmlCommon.DocumentColumnName)
                 {
                     IDTSVirtualInputColumnCollection100 vicc = input.GetVirtualInput().VirtualInputColumnCollection;
-                    if (vicc[(int)(vicc.Count - 1)].Name == df)
+                    if (vicc[vicc.Count - 1].Name == df)
                     {
                         return XmlCommon.DocumentColumnName;
                     }

@@ -259,13 +259,13 @@ namespace WelreRio.SqlServer.SSIS
             // The provider types are resolved from the connection's own assembly, because the
             // client library is not referenced at compile time.
             Type connType = dest.Connection.GetType();
-            Type t1 = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
+            Type oracleDbTypeEnum = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
 
             cmd.CommandType = CommandType.Text;
             // The Add(string, OracleDbType, object, ParameterDirection) overload is found by
             // reflection. The name "rs_c" must match the :rs_c bind in the block.
-            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
+            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), oracleDbTypeEnum, typeof(object), typeof(ParameterDirection) })
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(oracleDbTypeEnum, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -279,11 +279,11 @@ namespace WelreRio.SqlServer.SSIS
             DbConnection x = dest.Connection;
             DbCommand cmd = x.CreateCommand();
             Type connType = x.GetType();
-            Type t1 = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
-            Type t2 = connType.Assembly.GetType(connType.Namespace + ".OracleParameter");
+            Type oracleDbTypeEnum = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
+            Type oracleParameterType = connType.Assembly.GetType(connType.Namespace + ".OracleParameter");
             // The parameter constructor takes (name, OracleDbType, size). Each input column's size
             // comes from its external metadata length.
-            ConstructorInfo ctorParam = t2.GetConstructor(new Type[] { typeof(string), t1, typeof(int) });
+            ConstructorInfo ctorParam = oracleParameterType.GetConstructor(new Type[] { typeof(string), oracleDbTypeEnum, typeof(int) });
 
             IDTSExternalMetadataColumnCollection100 extCols = dest.ComponentMetaData.InputCollection[0].ExternalMetadataColumnCollection;
             Dictionary<string, string> insCols = dest.ExecutionMappings.InsertMappingsExec;
@@ -336,8 +336,8 @@ namespace WelreRio.SqlServer.SSIS
             cmd.CommandText = string.Format(@"begin insert into {1} {0} values ({2}) returning {4} into {3}; update {0} I set ({4}) = (select {5} from {0} S); commit; open :rs_c for select {4} from {0} I; end;",
                 clause, dest.Table, valuesClause, selectClause, updateClause, selectClause1);
             cmd.CommandType = CommandType.Text;
-            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
+            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), oracleDbTypeEnum, typeof(object), typeof(ParameterDirection) })
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(oracleDbTypeEnum, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -404,11 +404,11 @@ namespace WelreRio.SqlServer.SSIS
                 dest.TempTable, clause, dest.Table, selectClause1, whereClause, whereClause1, updateClause, viewDefinedByTransform, updateClause1);
 
             Type connType = dest.Connection.GetType();
-            Type t1 = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
+            Type oracleDbTypeEnum = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
 
             cmd.CommandType = CommandType.Text;
-            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
+            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), oracleDbTypeEnum, typeof(object), typeof(ParameterDirection) })
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(oracleDbTypeEnum, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -423,11 +423,11 @@ namespace WelreRio.SqlServer.SSIS
             DbCommand cmd = x.CreateCommand();
             cmd.CommandTimeout = dest.Timeout;
             Type connType = x.GetType();
-            Type t1 = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
-            Type t2 = connType.Assembly.GetType(connType.Namespace + ".OracleParameter");
+            Type oracleDbTypeEnum = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
+            Type oracleParameterType = connType.Assembly.GetType(connType.Namespace + ".OracleParameter");
             // This call is made before any parameters are built.
             DatabaseCommands.GetColumnTypes(dest, x);
-            ConstructorInfo ctorParam = t2.GetConstructor(new Type[] { typeof(string), t1, typeof(int) });
+            ConstructorInfo ctorParam = oracleParameterType.GetConstructor(new Type[] { typeof(string), oracleDbTypeEnum, typeof(int) });
             IDTSExternalMetadataColumnCollection100 extCols = dest.ComponentMetaData.InputCollection[0].ExternalMetadataColumnCollection;
             Dictionary<string, string> whereCols = dest.ExecutionMappings.UpdateMappingsExec;
             // Each update key gets a bound parameter, and the key is compared as "S.col = :param".
@@ -479,7 +479,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // GetWhereList is passed this command so its parameters are added to the same
             // collection.
-            string whereClause1 = ReflectionDatabaseCommands.GetWhereList(dest, DatabaseType.OracleDb, cmd, t2, ctorParam, null, string.Empty);
+            string whereClause1 = ReflectionDatabaseCommands.GetWhereList(dest, DatabaseType.OracleDb, cmd, oracleParameterType, ctorParam, null, string.Empty);
 
             cmd.CommandType = CommandType.Text;
             // The ref cursor parameter is added after all bound parameters.
@@ -487,8 +487,8 @@ namespace WelreRio.SqlServer.SSIS
                 clause, dest.Table, whereClause, updateClause, whereClause1, updateClause1, viewInsertedRecords, selectClause1);
 
             cmd.CommandType = CommandType.Text;
-            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
+            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), oracleDbTypeEnum, typeof(object), typeof(ParameterDirection) })
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(oracleDbTypeEnum, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -561,11 +561,11 @@ namespace WelreRio.SqlServer.SSIS
                 dest.TempTable, clause, Consts.ObjectType, viewInsertedRecords, TargetAlias, isMergeMode ? dest.TempTable + DatabaseCommands.SecondTempTableSuffix : dest.Table, SourceAlias, sql, dest.Table, valuesClause, selectClause, updateClause, Consts.TableType, selectClause1);
             
             Type connType = dest.Connection.GetType();
-            Type t1 = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
+            Type oracleDbTypeEnum = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
 
             cmd.CommandType = CommandType.Text;
-            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
+            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), oracleDbTypeEnum, typeof(object), typeof(ParameterDirection) })
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(oracleDbTypeEnum, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -675,11 +675,11 @@ namespace WelreRio.SqlServer.SSIS
                 dest.TempTable, clause, dest.Table, SourceAlias, TargetAlias, SetupWhereClause(dest), whereClause, viewDefinedByTransform, whereClause1);
               
             Type connType = dest.Connection.GetType();
-            Type t1 = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
+            Type oracleDbTypeEnum = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
 
             cmd.CommandType = CommandType.Text;
-            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
+            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), oracleDbTypeEnum, typeof(object), typeof(ParameterDirection) })
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(oracleDbTypeEnum, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }
@@ -704,16 +704,16 @@ namespace WelreRio.SqlServer.SSIS
                 whereClause1 += string.Format("I.{0}", col);
             }
 
-            Type t1, t2;
+            Type oracleDbTypeEnum, oracleParameterType;
             ConstructorInfo ctor;
             DbConnection x = dest.Connection;
             DbCommand cmd = x.CreateCommand();
             cmd.CommandTimeout = dest.Timeout;
             Type connType = x.GetType();
-            t1 = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
-            t2 = connType.Assembly.GetType(connType.Namespace + ".OracleParameter");
-            ctor = t2.GetConstructor(new Type[] { typeof(string), t1, typeof(int) });
-            string whereClause2 = ReflectionDatabaseCommands.GetWhereList(dest, DatabaseType.OracleDb, cmd, t2, ctor, null, string.Empty);
+            oracleDbTypeEnum = connType.Assembly.GetType(connType.Namespace + ".OracleDbType");
+            oracleParameterType = connType.Assembly.GetType(connType.Namespace + ".OracleParameter");
+            ctor = oracleParameterType.GetConstructor(new Type[] { typeof(string), oracleDbTypeEnum, typeof(int) });
+            string whereClause2 = ReflectionDatabaseCommands.GetWhereList(dest, DatabaseType.OracleDb, cmd, oracleParameterType, ctor, null, string.Empty);
 
             cmd.CommandType = CommandType.Text;
             // The first delete captures the affected keys with returning. The second delete uses
@@ -722,8 +722,8 @@ namespace WelreRio.SqlServer.SSIS
                 clause, dest.Table, whereClause2, whereClause, viewInsertedRecords, whereClause1);
 
             cmd.CommandType = CommandType.Text;
-            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), t1, typeof(object), typeof(ParameterDirection) })
-                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(t1, "RefCursor"), DBNull.Value, ParameterDirection.Output });
+            cmd.Parameters.GetType().GetMethod("Add", new Type[] { typeof(string), oracleDbTypeEnum, typeof(object), typeof(ParameterDirection) })
+                .Invoke(cmd.Parameters, new object[] { "rs_c", Enum.Parse(oracleDbTypeEnum, "RefCursor"), DBNull.Value, ParameterDirection.Output });
 
             return cmd;
         }

@@ -278,10 +278,10 @@ namespace WelreRio.SqlServer.SSIS
 			bufferRead.UnlockData();
 
 			// make sure all rows are inserted
-			int hresult2 = iRowsetFastLoad.Commit(true);
-			if (hresult2 < 0)
+			int commitResult = iRowsetFastLoad.Commit(true);
+			if (commitResult < 0)
 			{
-				HandleError(hresult2);
+				HandleError(commitResult);
 			}
 		}
 
@@ -675,9 +675,9 @@ namespace WelreRio.SqlServer.SSIS
 								// get raw
 								DateTime vd = pipelineBuffer.Wrapped.GetDate(cw.BufferIndex);
 								// copy to date data time
-								string val1 = vd.ToString("yyyy-MM-dd HH:mm:ss.fffffff");
+								string dateText = vd.ToString("yyyy-MM-dd HH:mm:ss.fffffff");
 								// copy bytes (variant, can be DATE)
-								cw.Value_VARIANT(val1);
+								cw.Value_VARIANT(dateText);
 								break;
 
 							case DataType.DT_DBTIMESTAMP:
@@ -687,9 +687,9 @@ namespace WelreRio.SqlServer.SSIS
 								// get raw
 								DateTime vdt = pipelineBuffer.Wrapped.GetDateTime(cw.BufferIndex);
 								// copy to date data time
-								string val2 = vdt.ToString("yyyy-MM-dd HH:mm:ss.fffffff");
+								string dateTimeText = vdt.ToString("yyyy-MM-dd HH:mm:ss.fffffff");
 								// copy bytes (variant)
-								cw.Value_VARIANT(val2);
+								cw.Value_VARIANT(dateTimeText);
 								break;
 
 							case DataType.DT_DBTIME:
@@ -697,18 +697,18 @@ namespace WelreRio.SqlServer.SSIS
 								// get raw
 								TimeSpan vt = pipelineBuffer.Wrapped.GetTime(cw.BufferIndex);
 								// copy to time
-								string val3 = vt.ToString("hh\\:mm\\:ss\\.fffffff");
+								string timeText = vt.ToString("hh\\:mm\\:ss\\.fffffff");
 								// copy bytes
-								cw.Value_VARIANT(val3);
+								cw.Value_VARIANT(timeText);
 								break;
 
 							case DataType.DT_DBTIMESTAMPOFFSET:
 								// get raw
 								DateTimeOffset vdto = pipelineBuffer.Wrapped.GetDateTimeOffset(cw.BufferIndex);
 								// copy to date data time
-								string val4 = vdto.ToString("yyyy-MM-dd HH:mm:ss.fffffff zzz");
+								string dateTimeOffsetText = vdto.ToString("yyyy-MM-dd HH:mm:ss.fffffff zzz");
 								// copy bytes (variant)
-								cw.Value_VARIANT(val4);
+								cw.Value_VARIANT(dateTimeOffsetText);
 								break;
 
 							default:
@@ -977,10 +977,10 @@ namespace WelreRio.SqlServer.SSIS
 
 			// SET RESULT ON SOURCE
 			object iRowsetFastLoadObject;
-			bool dummy2 = true;
+			bool refAdded = true;
 			try
 			{
-				safeHandlePropSet.DangerousAddRef(ref dummy2);
+				safeHandlePropSet.DangerousAddRef(ref refAdded);
 				int result = iOpenRowset.OpenRowset(IntPtr.Zero, dbID, IntPtr.Zero, ref OleDbIdentifiers.IID_IRowsetFastLoad, 1, safeHandlePropSet.DangerousGetHandle(), out iRowsetFastLoadObject);
 				if (result < 0)
 				{
@@ -990,7 +990,7 @@ namespace WelreRio.SqlServer.SSIS
 			finally
 			{
 				// Release only the reference that DangerousAddRef actually took.
-				if (dummy2)
+				if (refAdded)
 					safeHandlePropSet.DangerousRelease();
 			}
 
@@ -1430,15 +1430,15 @@ namespace WelreRio.SqlServer.SSIS
 					case 12: // Variant
 						if (value is TimeSpan)
 						{
-							TimeSpan val1 = (TimeSpan)value;
-							value = val1.ToString("hh\\:mm\\:ss\\.fffffff");
+							TimeSpan time = (TimeSpan)value;
+							value = time.ToString("hh\\:mm\\:ss\\.fffffff");
 						}
 						else
 						{
 							if (value is DateTimeOffset)
 							{
-								DateTimeOffset val2 = (DateTimeOffset)value;
-								value = val2.ToString("yyyy-MM-dd HH:mm:ss.fffffff zzz");
+								DateTimeOffset dateTimeOffset = (DateTimeOffset)value;
+								value = dateTimeOffset.ToString("yyyy-MM-dd HH:mm:ss.fffffff zzz");
 							}
 						}
 						break;

@@ -180,7 +180,7 @@ namespace WelreRio.SqlServer.SSIS
                     // 250 is the default length used elsewhere, for example for the thunk column.
                     // A width taken from the file column is preferred to it, so a 10-wide fixed
                     // column gets length 10 rather than 250.
-                    if (length == 250)
+                    if (length == DynamicComponent.Consts.DefaultColumnLen)
                     {
                         if (flatFileColumn.ColumnWidth != 0)
                             length = flatFileColumn.ColumnWidth;

@@ -109,7 +109,7 @@ namespace WelreRio.SqlServer.SSIS
                     var properties = (DynamicComponent)parentColumn.CustomPropertyCollection[DynamicComponent.Consts.DynamicProperties].Value;
                     // The thunk is typed as a 250-character wide string, and its grouping output
                     // keeps the thunk's own name.
-                    properties.SetColumnType(columnName, DataType.DT_WSTR, 250, 0, 0, 0);
+                    properties.SetColumnType(columnName, DataType.DT_WSTR, DynamicComponent.Consts.DefaultColumnLen, 0, 0, 0);
 
                     Hashtable ht = new Hashtable(StringComparer.OrdinalIgnoreCase);
                     ht[Consts.ConfigGroupCol] = columnName;

@@ -641,7 +641,7 @@ namespace WelreRio.SqlServer.SSIS
 				col.Name = name;
 				// New columns start as Unicode strings of length 250 until Setup applies the
 				// external metadata.
-				col.SetDataTypeProperties(DataType.DT_WSTR, 250, 0, 0, 0);
+				col.SetDataTypeProperties(DataType.DT_WSTR, DynamicComponent.Consts.DefaultColumnLen, 0, 0, 0);
 				list.Add(col);
 
 				OnColumnAdded(output.Name, col);

@@ -69,7 +69,7 @@ namespace WelreRio.SqlServer.SSIS
                 SetOutputColumnRowDisposition(outputColumn);
 
                 // By default we add unicode string with size 250.
-                SetColumnType(output, colName, Dts.DataType.DT_WSTR, 250, 0, 0, 0);
+                SetColumnType(output, colName, Dts.DataType.DT_WSTR, DynamicComponent.Consts.DefaultColumnLen, 0, 0, 0);
                 OnColumnAdded(output.Name, outputColumn);
             }
 
@@ -321,7 +321,7 @@ namespace WelreRio.SqlServer.SSIS
                 Pipeline.IDTSOutputColumn100 lColumn = GetDynamicColumns(input1.ID).Get(colName);
                 // Only a source column still at the default DT_WSTR 250 is retyped through its
                 // transferable component; a column already given another type is left alone.
-                if (lColumn.DataType == Dts.DataType.DT_WSTR && lColumn.Length == 250) {
+                if (lColumn.DataType == Dts.DataType.DT_WSTR && lColumn.Length == DynamicComponent.Consts.DefaultColumnLen) {
                     // Get dynamic component for given column. Note that this operation is transferable.
                     Pipeline.IDTSCustomProperty100 lProperty = lColumn.CustomPropertyCollection[PropertyTransferableComponent];
                     DynamicComponent ldc = (DynamicComponent)lProperty.Value;
@@ -332,7 +332,7 @@ namespace WelreRio.SqlServer.SSIS
                 // -------------------------------------
                 Pipeline.IDTSInput100 input2 = FindInputGroup(RightSource);
                 Pipeline.IDTSOutputColumn100 rColumn = GetDynamicColumns(input2.ID).Get(colName);
-                if (rColumn.DataType == Dts.DataType.DT_WSTR && rColumn.Length == 250) {
+                if (rColumn.DataType == Dts.DataType.DT_WSTR && rColumn.Length == DynamicComponent.Consts.DefaultColumnLen) {
                     Pipeline.IDTSCustomProperty100 rProperty = rColumn.CustomPropertyCollection[PropertyTransferableComponent];
                     DynamicComponent rdc = (DynamicComponent)rProperty.Value;
                     rdc.SetColumnType(colName, type, length, precision, scale, codepage);
@@ -841,7 +841,7 @@ namespace WelreRio.SqlServer.SSIS
                 DynamicComponent dc = (DynamicComponent)outputColumn.CustomPropertyCollection[PropertyTransferableComponent].Value;
 
                 // Make sure column is right size.
-                dc.SetColumnType(colName, Dts.DataType.DT_WSTR, 250, 0, 0, 0);
+                dc.SetColumnType(colName, Dts.DataType.DT_WSTR, DynamicComponent.Consts.DefaultColumnLen, 0, 0, 0);
 
                 // Register dynamic column with IS.
                 UseDynamicColumn(outputColumn);

@@ -53,7 +53,7 @@ namespace WelreRio.SqlServer.SSIS
                 GetOutput().OutputColumnCollection[columnName].SetDataTypeProperties(dataType, length, precision, scale, codePage);
 
                 IDTSOutputColumn100 dynamicCol = GetDynamicColumns().Find(columnName);
-                if (dynamicCol != null && dynamicCol.DataType == DataType.DT_WSTR && dynamicCol.Length == 250)
+                if (dynamicCol != null && dynamicCol.DataType == DataType.DT_WSTR && dynamicCol.Length == DynamicComponent.Consts.DefaultColumnLen)
                     ((DynamicComponent)dynamicCol.CustomPropertyCollection[Column_MetadataProperty].Value).SetColumnType(columnName, dataType, length, precision, scale, codePage);
             }
 
@@ -475,7 +475,7 @@ namespace WelreRio.SqlServer.SSIS
 				IDTSOutputColumn100 outCol = GetDynamicColumns().Get(columnName);
 
                 // Allow source column to be reference
-				((DynamicComponent)outCol.CustomPropertyCollection[Column_MetadataProperty].Value).SetColumnType(columnName, DataType.DT_WSTR, 250, 0, 0, 0); 
+				((DynamicComponent)outCol.CustomPropertyCollection[Column_MetadataProperty].Value).SetColumnType(columnName, DataType.DT_WSTR, DynamicComponent.Consts.DefaultColumnLen, 0, 0, 0); 
 				
 				IDTSInputColumn100 inCol = CreateInputColumn(outCol);
                 inCol.CustomPropertyCollection[PASSTHROUGH_JOIN_PARAM].Value = (int) 2;

@@ -148,7 +148,7 @@ namespace WelreRio.SqlServer.SSIS
 
                 // Only columns still at DT_WSTR with length 250 are retyped; any other upstream
                 // type is left as it is.
-                if (output.DataType == DataType.DT_WSTR && output.Length == 250)
+                if (output.DataType == DataType.DT_WSTR && output.Length == DynamicComponent.Consts.DefaultColumnLen)
                 {
                     DynamicComponent dynamicComponent = (DynamicComponent)output.CustomPropertyCollection[TI.bme(-516242987)].Value;
 

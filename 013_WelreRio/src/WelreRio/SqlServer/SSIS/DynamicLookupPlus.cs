@@ -93,7 +93,7 @@ namespace WelreRio.SqlServer.SSIS
 
                     IDTSOutputColumn100 resultColumn = GetOutput().OutputColumnCollection.New();
                     resultColumn.Name = columnName;
-                    resultColumn.SetDataTypeProperties(DataType.DT_WSTR, 250, 0, 0, 0);
+                    resultColumn.SetDataTypeProperties(DataType.DT_WSTR, DynamicComponent.Consts.DefaultColumnLen, 0, 0, 0);
 
                     // Set result properties
 

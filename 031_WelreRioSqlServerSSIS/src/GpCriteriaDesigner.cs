@@ -260,16 +260,16 @@ namespace WelreRio.SqlServer.SSIS
 
         private EventHandler onCriteriaChanged;
         private object criteria;
-        private ArrayList cds;
-        private Pen dp;
-        private Brush b1;
-        private Brush b2;
+        private ArrayList criteriaItems;
+        private Pen forePen;
+        private Brush foreBrush;
+        private Brush shadowBrush;
         private StringFormat sfmt;
         private CriteriaData activeCD;
-        private Popup p1;
+        private Popup listPopup;
         private ItemSize itemSize;
         private System.ComponentModel.IContainer components;
-        private TextBox t1;
+        private TextBox editTextBox;
 
         public GpCriteriaDesigner()
         {
@@ -282,12 +282,12 @@ namespace WelreRio.SqlServer.SSIS
             lb.SelectedIndexChanged += new EventHandler(OnLBSelectedIndexChanged);
             lb.LostFocus += new EventHandler(OnLBLostFocus);
 
-            p1 = new Popup(lb);
-            p1.Resizable = true;
+            listPopup = new Popup(lb);
+            listPopup.Resizable = true;
 
-            dp = new Pen(ForeColor);
-            b1 = new SolidBrush(ForeColor);
-            b2 = new SolidBrush(Color.LightGray);
+            forePen = new Pen(ForeColor);
+            foreBrush = new SolidBrush(ForeColor);
+            shadowBrush = new SolidBrush(Color.LightGray);
 
             sfmt = new StringFormat();
             sfmt.LineAlignment = StringAlignment.Center;
@@ -330,10 +330,10 @@ namespace WelreRio.SqlServer.SSIS
             {
                 if (components != null)
                     components.Dispose();
-                p1.Dispose();
-                dp.Dispose();
-                b1.Dispose();
-                b2.Dispose();
+                listPopup.Dispose();
+                forePen.Dispose();
+                foreBrush.Dispose();
+                shadowBrush.Dispose();
                 sfmt.Dispose();
             }
             base.Dispose(disposing);
@@ -353,7 +353,7 @@ namespace WelreRio.SqlServer.SSIS
             Point p = new Point(AutoScrollPosition.X, AutoScrollPosition.Y);
             // The box list is rebuilt on every paint, so hit testing always matches what was last
             // drawn.
-            cds = new ArrayList();
+            criteriaItems = new ArrayList();
             if (criteria != null)
                 DrawCriteria(e.Graphics, criteria, ref p);
         }
@@ -379,24 +379,24 @@ namespace WelreRio.SqlServer.SSIS
             if (activeCD == null)
                 return;
 
-            p1.Width = activeCD.Rectangle.Width;
+            listPopup.Width = activeCD.Rectangle.Width;
             // The popup is never narrower than the box it drops from.
-            p1.MinimumSize = new Size(p1.Width, 50);
+            listPopup.MinimumSize = new Size(listPopup.Width, 50);
 
-            ListBox lb = (ListBox)p1.Content;
+            ListBox lb = (ListBox)listPopup.Content;
             lb.Items.Clear();
 
-            t1.Location = activeCD.Rectangle.Location;
-            t1.Size = activeCD.Rectangle.Size;
+            editTextBox.Location = activeCD.Rectangle.Location;
+            editTextBox.Size = activeCD.Rectangle.Size;
 
             string[] items = activeCD.GetEditList();
             if (items.Length == 0)
             {
                 if (String.IsNullOrEmpty(activeCD.RemoveProperty))
                 {
-                    t1.Text = activeCD.GetCriteria();
-                    t1.Show();
-                    t1.Select();
+                    editTextBox.Text = activeCD.GetCriteria();
+                    editTextBox.Show();
+                    editTextBox.Select();
                 }
                 else
                     activeCD = null;
@@ -404,17 +404,17 @@ namespace WelreRio.SqlServer.SSIS
             else
             {
                 lb.Items.AddRange(items);
-                p1.Height = 300;
+                listPopup.Height = 300;
                 Point lp = this.PointToScreen(new Point(activeCD.Rectangle.X, activeCD.Rectangle.Bottom));
-                p1.Show(lp);
+                listPopup.Show(lp);
             }
         }
 
         protected override void OnResize(EventArgs e)
         {
             base.OnResize(e);
-            // cds is null until the first paint.
-            if (cds != null)
+            // criteriaItems is null until the first paint.
+            if (criteriaItems != null)
                 AutoScrollMinSize = CalculateMinScrollSize();
         }
 
@@ -483,7 +483,7 @@ namespace WelreRio.SqlServer.SSIS
 
         private void OnLBLostFocus(object sender, EventArgs e)
         {
-            p1.Hide();
+            listPopup.Hide();
         }
 
         private void OnTextLostFocus(object sender, EventArgs e)
@@ -492,7 +492,7 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Raises the event, repaints at once so cds holds fresh rectangles, then resizes the
+        /// Raises the event, repaints at once so criteriaItems holds fresh rectangles, then resizes the
         /// scroll area from them.
         /// </summary>
         private void OnCriteriaChanged()
@@ -503,14 +503,14 @@ namespace WelreRio.SqlServer.SSIS
             Invalidate();
             Update();
 
-            if (cds != null)
+            if (criteriaItems != null)
                 AutoScrollMinSize = CalculateMinScrollSize();
         }
 
         private Size CalculateMinScrollSize()
         {
             Size s = new Size(0, 0);
-            foreach (CriteriaData cd in cds)
+            foreach (CriteriaData cd in criteriaItems)
             {
                 if (cd.Rectangle.Right > s.Width)
                     s.Width = cd.Rectangle.Right + itemSize.Delta;
@@ -569,17 +569,17 @@ namespace WelreRio.SqlServer.SSIS
             using (Brush b = CreateGradientBrush(r, mouseOver))
             {
                 // The shadow is drawn first, offset 4 right and 3 down, so the box paints over it.
-                using (GraphicsPath p1 = CreateRoundedRectangle(new Rectangle(r.X + 4, r.Y + 3, r.Width, r.Height)))
-                    g.FillPath(b2, p1);
-                using (GraphicsPath p1 = CreateRoundedRectangle(r))
+                using (GraphicsPath shadowPath = CreateRoundedRectangle(new Rectangle(r.X + 4, r.Y + 3, r.Width, r.Height)))
+                    g.FillPath(shadowBrush, shadowPath);
+                using (GraphicsPath boxPath = CreateRoundedRectangle(r))
                 {
                     // The gradient fills the rounded shape only, through the clip.
-                    g.SetClip(p1);
+                    g.SetClip(boxPath);
                     g.FillRectangle(b, r);
                     g.ResetClip();
-                    g.DrawPath(dp, p1);
+                    g.DrawPath(forePen, boxPath);
                 }
-                g.DrawString(s, Font, b1, r, sfmt);
+                g.DrawString(s, Font, foreBrush, r, sfmt);
             }
             p.X += w;
         }
@@ -601,7 +601,7 @@ namespace WelreRio.SqlServer.SSIS
         {
             CriteriaData dcd = null;
 
-            foreach (CriteriaData cd in cds)
+            foreach (CriteriaData cd in criteriaItems)
             {
                 if (cd.Rectangle.Contains(p))
                 {
@@ -623,11 +623,11 @@ namespace WelreRio.SqlServer.SSIS
                 return;
 
             string v = string.Empty;
-            if (t1.Visible)
-                v = t1.Text;
+            if (editTextBox.Visible)
+                v = editTextBox.Text;
             else
             {
-                ListBox lb = (ListBox)p1.Content;
+                ListBox lb = (ListBox)listPopup.Content;
                 if (lb.SelectedIndex == -1)
                     return;
 
@@ -638,8 +638,8 @@ namespace WelreRio.SqlServer.SSIS
             // Cleared before hiding, since hiding can raise focus events that call back into this
             // method.
             activeCD = null;
-            t1.Hide();
-            p1.Hide();
+            editTextBox.Hide();
+            listPopup.Hide();
 
             OnCriteriaChanged();
         }
@@ -652,23 +652,23 @@ namespace WelreRio.SqlServer.SSIS
             CriteriaData cd = new CriteriaData();
             cd.Criteria = o;
             cd.Rectangle = CalculateCriteriaItemRectangle(p, itemSize.Width);
-            cds.Add(cd);
+            criteriaItems.Add(cd);
             return cd;
         }
 
         private void InitializeComponent()
         {
-            this.t1 = new System.Windows.Forms.TextBox();
+            this.editTextBox = new System.Windows.Forms.TextBox();
             this.SuspendLayout();
             // 
-            // t1
+            // editTextBox
             // 
-            this.t1.Location = new System.Drawing.Point(268, 126);
-            this.t1.Name = "t1";
-            this.t1.Size = new System.Drawing.Size(100, 21);
-            this.t1.TabIndex = 1;
-            this.t1.Visible = false;
-            this.t1.LostFocus += new System.EventHandler(this.OnTextLostFocus);
+            this.editTextBox.Location = new System.Drawing.Point(268, 126);
+            this.editTextBox.Name = "t1";
+            this.editTextBox.Size = new System.Drawing.Size(100, 21);
+            this.editTextBox.TabIndex = 1;
+            this.editTextBox.Visible = false;
+            this.editTextBox.LostFocus += new System.EventHandler(this.OnTextLostFocus);
             // 
             // GpCriteriaDesigner
             // 
@@ -676,7 +676,7 @@ namespace WelreRio.SqlServer.SSIS
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.AutoScroll = true;
             this.BackColor = System.Drawing.SystemColors.Window;
-            this.Controls.Add(this.t1);
+            this.Controls.Add(this.editTextBox);
             this.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.Name = "GpCriteriaDesigner";
             this.Size = new System.Drawing.Size(603, 150);

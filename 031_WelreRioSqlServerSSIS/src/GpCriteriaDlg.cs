@@ -11,12 +11,12 @@ namespace WelreRio.SqlServer.SSIS
     internal sealed class GpCriteriaDlg : BaseForm
     {
         private EditBox eb;
-        private SplitContainer sct;
+        private SplitContainer splitContainer;
         private Button btnHelp;
         private Button btnCancel;
         private Button btnOK;
         private GpCriteriaDesigner gpcd;
-        private string ov;
+        private string oldText;
 
         public GpCriteriaDlg()
             : base(Properties.Resources.xml, Res.GpSource.CriteriaBanner, OnLoadHandling.None)
@@ -29,13 +29,13 @@ namespace WelreRio.SqlServer.SSIS
         {
             this.gpcd = new WelreRio.SqlServer.SSIS.GpCriteriaDesigner();
             this.eb = new WelreRio.SqlServer.SSIS.EditBox();
-            this.sct = new System.Windows.Forms.SplitContainer();
+            this.splitContainer = new System.Windows.Forms.SplitContainer();
             this.btnHelp = new System.Windows.Forms.Button();
             this.btnCancel = new System.Windows.Forms.Button();
             this.btnOK = new System.Windows.Forms.Button();
-            this.sct.Panel1.SuspendLayout();
-            this.sct.Panel2.SuspendLayout();
-            this.sct.SuspendLayout();
+            this.splitContainer.Panel1.SuspendLayout();
+            this.splitContainer.Panel2.SuspendLayout();
+            this.splitContainer.SuspendLayout();
             this.SuspendLayout();
             // 
             // gpcd
@@ -65,26 +65,26 @@ namespace WelreRio.SqlServer.SSIS
             this.eb.TabIndex = 2;
             this.eb.LostFocus += new System.EventHandler(this.OnTextLostFocus);
             // 
-            // sct
+            // splitContainer
             // 
-            this.sct.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this.splitContainer.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.sct.Location = new System.Drawing.Point(12, 12);
-            this.sct.Name = "sct";
-            this.sct.Orientation = System.Windows.Forms.Orientation.Horizontal;
+            this.splitContainer.Location = new System.Drawing.Point(12, 12);
+            this.splitContainer.Name = "sct";
+            this.splitContainer.Orientation = System.Windows.Forms.Orientation.Horizontal;
             // 
-            // sct.Panel1
+            // splitContainer.Panel1
             // 
-            this.sct.Panel1.Controls.Add(this.gpcd);
+            this.splitContainer.Panel1.Controls.Add(this.gpcd);
             // 
-            // sct.Panel2
+            // splitContainer.Panel2
             // 
-            this.sct.Panel2.AutoScroll = true;
-            this.sct.Panel2.Controls.Add(this.eb);
-            this.sct.Size = new System.Drawing.Size(560, 361);
-            this.sct.SplitterDistance = 190;
-            this.sct.TabIndex = 0;
+            this.splitContainer.Panel2.AutoScroll = true;
+            this.splitContainer.Panel2.Controls.Add(this.eb);
+            this.splitContainer.Size = new System.Drawing.Size(560, 361);
+            this.splitContainer.SplitterDistance = 190;
+            this.splitContainer.TabIndex = 0;
             // 
             // btnHelp
             // 
@@ -130,7 +130,7 @@ namespace WelreRio.SqlServer.SSIS
             this.Controls.Add(this.btnOK);
             this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.btnHelp);
-            this.Controls.Add(this.sct);
+            this.Controls.Add(this.splitContainer);
             this.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.MinimizeBox = false;
             this.MinimumSize = new System.Drawing.Size(600, 400);
@@ -139,11 +139,11 @@ namespace WelreRio.SqlServer.SSIS
             this.Text = "Criteria Designer";
             this.Load += new System.EventHandler(delegate (object sender, EventArgs e)
             {
-                this.sct.Panel2MinSize = 165;
+                this.splitContainer.Panel2MinSize = 165;
             });
-            this.sct.Panel1.ResumeLayout(false);
-            this.sct.Panel2.ResumeLayout(false);
-            this.sct.ResumeLayout(false);
+            this.splitContainer.Panel1.ResumeLayout(false);
+            this.splitContainer.Panel2.ResumeLayout(false);
+            this.splitContainer.ResumeLayout(false);
             this.ResumeLayout(false);
 
         }
@@ -154,8 +154,8 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private void OnCriteriaChanged(object sender, EventArgs e)
         {
-            ov = Utils.SerializeObject(gpcd.Criteria, null);
-            eb.Text = ov;
+            oldText = Utils.SerializeObject(gpcd.Criteria, null);
+            eb.Text = oldText;
         }
 
         private void OnHelpClick(object sender, EventArgs e)
@@ -169,9 +169,9 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         private void OnTextLostFocus(object sender, EventArgs e)
         {
-            if (ov != eb.Text)
+            if (oldText != eb.Text)
             {
-                ov = eb.Text;
+                oldText = eb.Text;
 
                 try
                 {
@@ -183,7 +183,7 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     UtilsUI.ShowException(ex);
                     eb.Focus();
-                    ov = string.Empty;
+                    oldText = string.Empty;
                 }
             }
         }

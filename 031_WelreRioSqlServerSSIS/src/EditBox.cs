@@ -58,7 +58,7 @@ namespace WelreRio.SqlServer.SSIS
         private String mFormat = "TEXT";
         private FormatChangeHandler myFormatChange;
         private string[] variables;
-        private EditViewControl edc;
+        private EditViewControl editView;
         private float dpiScale = 1f;
         private Font defFont;
         private bool variablesLayoutDone;
@@ -113,9 +113,9 @@ namespace WelreRio.SqlServer.SSIS
             contextMenu1.MenuItems.Add("Python").Visible = false;            
 
             // use reflection to get the EditViewControl (hidden class).
-            edc = (EditViewControl)syntaxBoxControl1.GetType().InvokeMember("EditView", BindingFlags.Instance | BindingFlags.GetField | BindingFlags.NonPublic, null, syntaxBoxControl1, new object[]{});
+            editView = (EditViewControl)syntaxBoxControl1.GetType().InvokeMember("EditView", BindingFlags.Instance | BindingFlags.GetField | BindingFlags.NonPublic, null, syntaxBoxControl1, new object[]{});
             // Forward the editor's Lost Focus to this control.
-            edc.LostFocus += edc_LostFocus;
+            editView.LostFocus += editView_LostFocus;
 
             // Enable drag and drop!
             syntaxBoxControl1.DragEnter += syntaxBoxControl1_DragEnter;
@@ -653,7 +653,7 @@ namespace WelreRio.SqlServer.SSIS
         /// Focus lives on the inner view, so its LostFocus is passed on to get the usual LostFocus
         /// event from EditBox.
         /// </summary>
-        void edc_LostFocus(object sender, EventArgs e)
+        void editView_LostFocus(object sender, EventArgs e)
         {
             this.OnLostFocus(e);
         }
@@ -675,33 +675,33 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         void syntaxBoxControl1_DragOver(object sender, DragEventArgs e)
         {
-            Painter.ViewPoint vp = this.edc.View;
+            Painter.ViewPoint vp = this.editView.View;
             vp.Action = EditAction.SelectText;
-            this.edc.View = vp;
+            this.editView.View = vp;
 
-            Point p = this.edc.PointToClient(new Point(e.X, e.Y));
+            Point p = this.editView.PointToClient(new Point(e.X, e.Y));
             int X = p.X;
             int Y = p.Y;
 
             e.Effect = DragDropEffects.Copy;
-            this.edc.Caret.SetPos(this.edc.Painter.CharFromPixel(X, Y));
-            this.edc.Invalidate();
+            this.editView.Caret.SetPos(this.editView.Painter.CharFromPixel(X, Y));
+            this.editView.Invalidate();
         }
 
         void syntaxBoxControl1_DragLeave(object sender, EventArgs e)
         {
-            Painter.ViewPoint vp = this.edc.View;
+            Painter.ViewPoint vp = this.editView.View;
             vp.Action = EditAction.None;
-            this.edc.View = vp;
+            this.editView.View = vp;
 
-            this.edc.Invalidate();
+            this.editView.Invalidate();
         }
 
         void syntaxBoxControl1_DragDrop(object sender, DragEventArgs e)
         {
-            Painter.ViewPoint vp = this.edc.View;
+            Painter.ViewPoint vp = this.editView.View;
             vp.Action = EditAction.None;
-            this.edc.View = vp;
+            this.editView.View = vp;
 
             // The dropped string is wrapped as a package-variable reference, for example "Count"
             // becomes "@[$Package::Count]". Data that holds no string is ignored.
@@ -710,23 +710,23 @@ namespace WelreRio.SqlServer.SSIS
                 return;
             String s = String.Format("@[$Package::{0}]", data.ToString());
             int newLength = s.Length;
-            this.edc.Document.StartUndoCapture();
-            this.edc.Document.InsertText(s, this.Caret.Position.X, this.Caret.Position.Y);
-            this.edc.Document.EndUndoCapture();
+            this.editView.Document.StartUndoCapture();
+            this.editView.Document.InsertText(s, this.Caret.Position.X, this.Caret.Position.Y);
+            this.editView.Document.EndUndoCapture();
 
             // Selects the inserted reference, starting from the caret position, so the user can
             // see it or replace it.
-            this.edc.Selection.SelStart = this.edc.Document.PointToIntPos(this.Caret.Position);
-            this.edc.Selection.SelLength = newLength;
-            this.edc.Document.ResetVisibleRows();
-            this.edc.ScrollIntoView();
+            this.editView.Selection.SelStart = this.editView.Document.PointToIntPos(this.Caret.Position);
+            this.editView.Selection.SelLength = newLength;
+            this.editView.Document.ResetVisibleRows();
+            this.editView.ScrollIntoView();
 
-            this.edc.Invalidate();
-            this.edc.Focus();
+            this.editView.Invalidate();
+            this.editView.Focus();
             e.Effect = DragDropEffects.All;
 
             vp.Action = EditAction.None;
-            this.edc.View = vp;
+            this.editView.View = vp;
         }
 
         void listView1_ItemDrag(object sender, ItemDragEventArgs e)
@@ -734,7 +734,7 @@ namespace WelreRio.SqlServer.SSIS
             // Drops onto the inner view are switched off while a list item is dragged, so the drag
             // is handled only by the drag events of syntaxBoxControl1. QueryContinueDrag turns
             // them back on when the drag ends by a drop or a cancel.
-            this.edc.AllowDrop = false;
+            this.editView.AllowDrop = false;
             // ItemDrag starts with an item under the mouse, which is expected to be selected. An
             // empty selection would throw here.
             listView1.DoDragDrop(this.listView1.SelectedItems[0].Text, DragDropEffects.Copy);            
@@ -743,7 +743,7 @@ namespace WelreRio.SqlServer.SSIS
         void listView1_QueryContinueDrag(object sender, QueryContinueDragEventArgs e)
         {
             if (e.Action == DragAction.Cancel || e.Action == DragAction.Drop)
-                this.edc.AllowDrop = true;
+                this.editView.AllowDrop = true;
         }
 
         void EditBox_TextChanged(object sender, EventArgs e)

@@ -45,7 +45,7 @@ namespace WelreRio.SqlServer.SSIS
         private ContentPresenter scrollViewer;
         private System.Windows.Media.Color backColor;
         private bool IsNewVersionOfES;
-        private EmbeddedEditorFilter eef;
+        private EmbeddedEditorFilter editorFilter;
         private object dtsxScriptEdView;
         
         DockPanel dockPanel;
@@ -184,9 +184,9 @@ namespace WelreRio.SqlServer.SSIS
 
         public void RemoveFilter()
         {
-            if (eef != null)
+            if (editorFilter != null)
             {
-                System.Windows.Forms.Application.RemoveMessageFilter(eef);
+                System.Windows.Forms.Application.RemoveMessageFilter(editorFilter);
             }
         }
 
@@ -485,11 +485,11 @@ namespace WelreRio.SqlServer.SSIS
 
         private void InitializeSettings()
         {
-            eef = new EmbeddedEditorFilter(VsFilterKeys2);
-            eef.FocusTracker = this;
+            editorFilter = new EmbeddedEditorFilter(VsFilterKeys2);
+            editorFilter.FocusTracker = this;
             // When the filter starts intercepting keys, the script file is reopened so its window
             // is active.
-            eef.FilteringStarted += (a, _e) =>
+            editorFilter.FilteringStarted += (a, _e) =>
             {
                 if (!string.IsNullOrEmpty(fullFileName))
                 {
@@ -498,7 +498,7 @@ namespace WelreRio.SqlServer.SSIS
             };
             // Registered per setup. Call RemoveFilter when done, or the filter stays in the
             // application loop.
-            System.Windows.Forms.Application.AddMessageFilter(eef);
+            System.Windows.Forms.Application.AddMessageFilter(editorFilter);
 
         }
 

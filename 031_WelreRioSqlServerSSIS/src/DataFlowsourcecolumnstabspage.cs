@@ -16,14 +16,14 @@ namespace WelreRio.SqlServer.SSIS
     private TabControl tabControl;
     private TabPage tabPagePropSource;
     private TabPage tabPagePropSourceColumns;
-    private DataFlowSourceColumnsPropertiesPage sourceColumnsPropertiesPage_1;
-    private DataFlowSourceColumnsPageEx sourceColumnsMappingPage_1;
+    private DataFlowSourceColumnsPropertiesPage sourceColumnsPropertiesPage;
+    private DataFlowSourceColumnsPageEx sourceColumnsMappingPage;
     #endregion
 
     public DataFlowSourceColumnsTabsPage(DataFlowSourceColumnsPageEx mpp, DataFlowSourceColumnsPropertiesPage cpp)
     {
-      sourceColumnsMappingPage_1 = mpp;
-      sourceColumnsPropertiesPage_1 = cpp;
+      sourceColumnsMappingPage = mpp;
+      sourceColumnsPropertiesPage = cpp;
       // The child pages must be assigned before InitializeComponent, which sets their layout
       // properties.
       InitializeComponent();
@@ -54,8 +54,8 @@ namespace WelreRio.SqlServer.SSIS
       this.Visible = true;
       // Both child pages load when this page is shown, so the columns tab already holds data
       // before it is opened.
-      sourceColumnsMappingPage_1.ShowPage();
-      sourceColumnsPropertiesPage_1.ShowPage();
+      sourceColumnsMappingPage.ShowPage();
+      sourceColumnsPropertiesPage.ShowPage();
     }
 
     public bool HidePage()
@@ -104,20 +104,20 @@ namespace WelreRio.SqlServer.SSIS
       // The child pages are placed in their tabs only at load time, after the tab pages exist.
       base.OnLoad(e);
 
-      sourceColumnsMappingPage_1.InitializePage(tabPagePropSource);
-      sourceColumnsPropertiesPage_1.InitializePage(tabPagePropSourceColumns);
+      sourceColumnsMappingPage.InitializePage(tabPagePropSource);
+      sourceColumnsPropertiesPage.InitializePage(tabPagePropSourceColumns);
     }
 
     private void tabControl_SelectedIndexChanged(object sender, EventArgs e)
     {
       // The array order must match the tab order, because SelectedIndex picks the page to show.
-      IDataFlowComponentPage[] pages = new IDataFlowComponentPage[] { sourceColumnsMappingPage_1, sourceColumnsPropertiesPage_1 };
+      IDataFlowComponentPage[] pages = new IDataFlowComponentPage[] { sourceColumnsMappingPage, sourceColumnsPropertiesPage };
 
       if (tabControl.SelectedIndex == 1)
       {
         // The columns tab shows the output chosen on the connection page, so OutputIndex is copied
         // before ShowPage reloads the columns.
-        sourceColumnsPropertiesPage_1.OutputIndex = sourceColumnsMappingPage_1.OutputIndex;
+        sourceColumnsPropertiesPage.OutputIndex = sourceColumnsMappingPage.OutputIndex;
       }
 
       pages[tabControl.SelectedIndex].ShowPage();
@@ -171,21 +171,21 @@ namespace WelreRio.SqlServer.SSIS
       this.tabPagePropSourceColumns.Text = "Description";
       this.tabPagePropSourceColumns.UseVisualStyleBackColor = true;
       // 
-      // sourceColumnsPropertiesPage_1
+      // sourceColumnsPropertiesPage
       // 
-      this.sourceColumnsPropertiesPage_1.Dock = System.Windows.Forms.DockStyle.Fill;
-      this.sourceColumnsPropertiesPage_1.Location = new System.Drawing.Point(0, 0);
-      this.sourceColumnsPropertiesPage_1.Name = "sourceColumnsPropertiesPage_1";
-      this.sourceColumnsPropertiesPage_1.Size = new System.Drawing.Size(420, 270);
-      this.sourceColumnsPropertiesPage_1.TabIndex = 0;
+      this.sourceColumnsPropertiesPage.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.sourceColumnsPropertiesPage.Location = new System.Drawing.Point(0, 0);
+      this.sourceColumnsPropertiesPage.Name = "sourceColumnsPropertiesPage_1";
+      this.sourceColumnsPropertiesPage.Size = new System.Drawing.Size(420, 270);
+      this.sourceColumnsPropertiesPage.TabIndex = 0;
       // 
-      // sourceColumnsMappingPage_1
+      // sourceColumnsMappingPage
       // 
-      this.sourceColumnsMappingPage_1.Dock = System.Windows.Forms.DockStyle.Fill;
-      this.sourceColumnsMappingPage_1.Location = new System.Drawing.Point(0, 0);
-      this.sourceColumnsMappingPage_1.Name = "sourceColumnsPropertiesPage_1";
-      this.sourceColumnsMappingPage_1.Size = new System.Drawing.Size(420, 270);
-      this.sourceColumnsMappingPage_1.TabIndex = 0;
+      this.sourceColumnsMappingPage.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.sourceColumnsMappingPage.Location = new System.Drawing.Point(0, 0);
+      this.sourceColumnsMappingPage.Name = "sourceColumnsPropertiesPage_1";
+      this.sourceColumnsMappingPage.Size = new System.Drawing.Size(420, 270);
+      this.sourceColumnsMappingPage.TabIndex = 0;
       // 
       // SourceText
       // 

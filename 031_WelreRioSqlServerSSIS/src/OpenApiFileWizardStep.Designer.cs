@@ -26,7 +26,7 @@ namespace WelreRio.SqlServer.SSIS
             this.tbFilePath = new System.Windows.Forms.TextBox();
             this.btBrowse = new System.Windows.Forms.Button();
             this.pbTransformLogo = new System.Windows.Forms.PictureBox();
-            this.l_1 = new System.Windows.Forms.Label();
+            this.lLocationHint = new System.Windows.Forms.Label();
             this.llExampleUrl = new System.Windows.Forms.LinkLabel();
             this.lHelpInfo = new System.Windows.Forms.Label();
             this.lDirectoryTitle = new System.Windows.Forms.Label();
@@ -72,13 +72,13 @@ namespace WelreRio.SqlServer.SSIS
             this.pbTransformLogo.TabIndex = 3;
             this.pbTransformLogo.TabStop = false;
             // 
-            // l_1
+            // lLocationHint
             // 
-            this.l_1.Location = new System.Drawing.Point(226, 114);
-            this.l_1.Name = "l_1";
-            this.l_1.Size = new System.Drawing.Size(460, 59);
-            this.l_1.TabIndex = 4;
-            this.l_1.Text = "Specify the location of an OpenAPI specification. For example:";
+            this.lLocationHint.Location = new System.Drawing.Point(226, 114);
+            this.lLocationHint.Name = "l_1";
+            this.lLocationHint.Size = new System.Drawing.Size(460, 59);
+            this.lLocationHint.TabIndex = 4;
+            this.lLocationHint.Text = "Specify the location of an OpenAPI specification. For example:";
             // 
             // llExampleUrl
             // 
@@ -125,7 +125,7 @@ namespace WelreRio.SqlServer.SSIS
             this.Controls.Add(this.lDirectoryTitle);
             this.Controls.Add(this.lHelpInfo);
             this.Controls.Add(this.llExampleUrl);
-            this.Controls.Add(this.l_1);
+            this.Controls.Add(this.lLocationHint);
             this.Controls.Add(this.pbTransformLogo);
             this.Controls.Add(this.btBrowse);
             this.Controls.Add(this.tbFilePath);
@@ -144,7 +144,7 @@ namespace WelreRio.SqlServer.SSIS
         System.Windows.Forms.TextBox tbFilePath;
         System.Windows.Forms.Button btBrowse;
         System.Windows.Forms.PictureBox pbTransformLogo;
-        System.Windows.Forms.Label l_1;
+        System.Windows.Forms.Label lLocationHint;
         System.Windows.Forms.LinkLabel llExampleUrl;
         System.Windows.Forms.Label lHelpInfo;
         System.Windows.Forms.Label lDirectoryTitle;

@@ -100,13 +100,13 @@ namespace WelreRio.SqlServer.SSIS
         /// Message sent when the user enters this view.  Use it to populate the user interface and enforce run-time properties
         /// that may have changed while the user was in other views.
         /// </summary>
-        /// <param name="iDTSTaskUIHost">The host that will contain this view.</param>
+        /// <param name="treeHost">The host that will contain this view.</param>
         /// <param name="node">The node in this view to select when enterring.</param>
         /// <param name="taskHost">The DTSTask being edited.</param>
         /// <param name="connections">The collection of connections in this package.</param>
-        public void OnInitialize(IDTSTaskUIHost iDTSTaskUIHost, System.Windows.Forms.TreeNode node, object taskHost, object connections)
+        public void OnInitialize(IDTSTaskUIHost treeHost, System.Windows.Forms.TreeNode node, object taskHost, object connections)
         {
-            _uiHost = iDTSTaskUIHost;
+            _uiHost = treeHost;
             //
             // Sanity check
             //

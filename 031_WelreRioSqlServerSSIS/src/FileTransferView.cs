@@ -71,7 +71,7 @@ namespace WelreRio.SqlServer.SSIS
 			node.StoreProps();
 		}
 
-		public void OnInitialize(IDTSTaskUIHost iDTSTaskUIHost,
+		public void OnInitialize(IDTSTaskUIHost treeHost,
 			TreeNode treenode, object taskHost, object connections)
 		{
 			if (null == taskHost)

@@ -65,25 +65,25 @@ namespace WelreRio.SqlServer.SSIS
             // it only if no other thread changed the field meanwhile, otherwise the loop retries.
             add
             {
-                CheckCandidateContentEventHandler cccg;
-                CheckCandidateContentEventHandler cccg2 = m_CheckCandidateContentEventHandler;
+                CheckCandidateContentEventHandler expected;
+                CheckCandidateContentEventHandler current = m_CheckCandidateContentEventHandler;
                 do
                 {
-                    cccg = cccg2;
-                    cccg2 = System.Threading.Interlocked.CompareExchange(ref m_CheckCandidateContentEventHandler, (CheckCandidateContentEventHandler)Delegate.Combine(cccg, value), cccg);
-                } while (cccg2 != cccg);
+                    expected = current;
+                    current = System.Threading.Interlocked.CompareExchange(ref m_CheckCandidateContentEventHandler, (CheckCandidateContentEventHandler)Delegate.Combine(expected, value), expected);
+                } while (current != expected);
             }
             // Lock-free remove, mirroring add; removing a handler that was never added leaves the
             // field unchanged.
             remove
             {
-                CheckCandidateContentEventHandler cccg;
-                CheckCandidateContentEventHandler cccg2 = m_CheckCandidateContentEventHandler;
+                CheckCandidateContentEventHandler expected;
+                CheckCandidateContentEventHandler current = m_CheckCandidateContentEventHandler;
                 do
                 {
-                    cccg = cccg2;
-                    cccg2 = System.Threading.Interlocked.CompareExchange(ref m_CheckCandidateContentEventHandler, (CheckCandidateContentEventHandler)Delegate.Remove(cccg, value), cccg);
-                } while (cccg2 != cccg);
+                    expected = current;
+                    current = System.Threading.Interlocked.CompareExchange(ref m_CheckCandidateContentEventHandler, (CheckCandidateContentEventHandler)Delegate.Remove(expected, value), expected);
+                } while (current != expected);
             }
         }
 

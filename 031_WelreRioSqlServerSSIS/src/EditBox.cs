@@ -146,8 +146,8 @@ namespace WelreRio.SqlServer.SSIS
                 do
                 {
                     comparand = formatChangeHandler;
-                    FormatChangeHandler value2 = (FormatChangeHandler)Delegate.Combine(comparand, value);
-                    formatChangeHandler = System.Threading.Interlocked.CompareExchange(ref myFormatChange, value2, comparand);
+                    FormatChangeHandler updated = (FormatChangeHandler)Delegate.Combine(comparand, value);
+                    formatChangeHandler = System.Threading.Interlocked.CompareExchange(ref myFormatChange, updated, comparand);
                 }
                 while ((object)formatChangeHandler != comparand);
             }
@@ -158,8 +158,8 @@ namespace WelreRio.SqlServer.SSIS
                 do
                 {
                     comparand = formatChangeHandler;
-                    FormatChangeHandler value2 = (FormatChangeHandler)Delegate.Remove(comparand, value);
-                    formatChangeHandler = System.Threading.Interlocked.CompareExchange(ref myFormatChange, value2, comparand);
+                    FormatChangeHandler updated = (FormatChangeHandler)Delegate.Remove(comparand, value);
+                    formatChangeHandler = System.Threading.Interlocked.CompareExchange(ref myFormatChange, updated, comparand);
                 }
                 while ((object)formatChangeHandler != comparand);
             }

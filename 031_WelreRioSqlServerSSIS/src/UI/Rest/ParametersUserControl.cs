@@ -25,28 +25,28 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			{
 				// Lock-free add: retry Delegate.Combine until CompareExchange sees the same
 				// delegate it read, so a concurrent add or remove is never lost.
-				EventHandler eventHandler = m_SelectionChanged;
-				EventHandler eventHandler2;
+				EventHandler current = m_SelectionChanged;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange(ref m_SelectionChanged, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange(ref m_SelectionChanged, updated, expected);
 				}
-				while ((object)eventHandler != eventHandler2);
+				while ((object)current != expected);
 			}
 			remove
 			{
 				// Same compare-and-swap retry as add, with Delegate.Remove.
-				EventHandler eventHandler = m_SelectionChanged;
-				EventHandler eventHandler2;
+				EventHandler current = m_SelectionChanged;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange(ref m_SelectionChanged, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange(ref m_SelectionChanged, updated, expected);
 				}
-				while ((object)eventHandler != eventHandler2);
+				while ((object)current != expected);
 			}
 		}
 
@@ -55,27 +55,27 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			add
 			{
 				// Lock-free add, same pattern as SelectionChanged.
-				ParameterEditorHandler parameterEditorHandler = m_ParameterEditorHandler;
-				ParameterEditorHandler parameterEditorHandler2;
+				ParameterEditorHandler current = m_ParameterEditorHandler;
+				ParameterEditorHandler expected;
 				do
 				{
-					parameterEditorHandler2 = parameterEditorHandler;
-					ParameterEditorHandler value2 = (ParameterEditorHandler)Delegate.Combine(parameterEditorHandler2, value);
-					parameterEditorHandler = System.Threading.Interlocked.CompareExchange(ref m_ParameterEditorHandler, value2, parameterEditorHandler2);
+					expected = current;
+					ParameterEditorHandler updated = (ParameterEditorHandler)Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange(ref m_ParameterEditorHandler, updated, expected);
 				}
-				while ((object)parameterEditorHandler != parameterEditorHandler2);
+				while ((object)current != expected);
 			}
 			remove
 			{
-				ParameterEditorHandler parameterEditorHandler = m_ParameterEditorHandler;
-				ParameterEditorHandler parameterEditorHandler2;
+				ParameterEditorHandler current = m_ParameterEditorHandler;
+				ParameterEditorHandler expected;
 				do
 				{
-					parameterEditorHandler2 = parameterEditorHandler;
-					ParameterEditorHandler value2 = (ParameterEditorHandler)Delegate.Remove(parameterEditorHandler2, value);
-					parameterEditorHandler = System.Threading.Interlocked.CompareExchange(ref m_ParameterEditorHandler, value2, parameterEditorHandler2);
+					expected = current;
+					ParameterEditorHandler updated = (ParameterEditorHandler)Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange(ref m_ParameterEditorHandler, updated, expected);
 				}
-				while ((object)parameterEditorHandler != parameterEditorHandler2);
+				while ((object)current != expected);
 			}
 		}
 
@@ -84,27 +84,27 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			add
 			{
 				// Lock-free add, same pattern as SelectionChanged.
-				EditorParametersHandler editorParametersHandler = m_EditorParametersHandler;
-				EditorParametersHandler editorParametersHandler2;
+				EditorParametersHandler current = m_EditorParametersHandler;
+				EditorParametersHandler expected;
 				do
 				{
-					editorParametersHandler2 = editorParametersHandler;
-					EditorParametersHandler value2 = (EditorParametersHandler)Delegate.Combine(editorParametersHandler2, value);
-					editorParametersHandler = System.Threading.Interlocked.CompareExchange(ref m_EditorParametersHandler, value2, editorParametersHandler2);
+					expected = current;
+					EditorParametersHandler updated = (EditorParametersHandler)Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange(ref m_EditorParametersHandler, updated, expected);
 				}
-				while ((object)editorParametersHandler != editorParametersHandler2);
+				while ((object)current != expected);
 			}
 			remove
 			{
-				EditorParametersHandler editorParametersHandler = m_EditorParametersHandler;
-				EditorParametersHandler editorParametersHandler2;
+				EditorParametersHandler current = m_EditorParametersHandler;
+				EditorParametersHandler expected;
 				do
 				{
-					editorParametersHandler2 = editorParametersHandler;
-					EditorParametersHandler value2 = (EditorParametersHandler)Delegate.Remove(editorParametersHandler2, value);
-					editorParametersHandler = System.Threading.Interlocked.CompareExchange(ref m_EditorParametersHandler, value2, editorParametersHandler2);
+					expected = current;
+					EditorParametersHandler updated = (EditorParametersHandler)Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange(ref m_EditorParametersHandler, updated, expected);
 				}
-				while ((object)editorParametersHandler != editorParametersHandler2);
+				while ((object)current != expected);
 			}
 		}
 
@@ -113,27 +113,27 @@ namespace WelreRio.SqlServer.SSIS.UI.Rest
 			add
 			{
 				// Lock-free add, same pattern as SelectionChanged.
-				EndEditParameterHandler endEditParameterHandler = m_EndEditParameterHandler;
-				EndEditParameterHandler endEditParameterHandler2;
+				EndEditParameterHandler current = m_EndEditParameterHandler;
+				EndEditParameterHandler expected;
 				do
 				{
-					endEditParameterHandler2 = endEditParameterHandler;
-					EndEditParameterHandler value2 = (EndEditParameterHandler)Delegate.Combine(endEditParameterHandler2, value);
-					endEditParameterHandler = System.Threading.Interlocked.CompareExchange(ref m_EndEditParameterHandler, value2, endEditParameterHandler2);
+					expected = current;
+					EndEditParameterHandler updated = (EndEditParameterHandler)Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange(ref m_EndEditParameterHandler, updated, expected);
 				}
-				while ((object)endEditParameterHandler != endEditParameterHandler2);
+				while ((object)current != expected);
 			}
 			remove
 			{
-				EndEditParameterHandler endEditParameterHandler = m_EndEditParameterHandler;
-				EndEditParameterHandler endEditParameterHandler2;
+				EndEditParameterHandler current = m_EndEditParameterHandler;
+				EndEditParameterHandler expected;
 				do
 				{
-					endEditParameterHandler2 = endEditParameterHandler;
-					EndEditParameterHandler value2 = (EndEditParameterHandler)Delegate.Remove(endEditParameterHandler2, value);
-					endEditParameterHandler = System.Threading.Interlocked.CompareExchange(ref m_EndEditParameterHandler, value2, endEditParameterHandler2);
+					expected = current;
+					EndEditParameterHandler updated = (EndEditParameterHandler)Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange(ref m_EndEditParameterHandler, updated, expected);
 				}
-				while ((object)endEditParameterHandler != endEditParameterHandler2);
+				while ((object)current != expected);
 			}
 		}
 

@@ -74,65 +74,62 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			if (restConfiguration.Authentication != null)
 			{
-				Rest.Configuration.Authentication[] authentication = restConfiguration.Authentication;
-				foreach (Rest.Configuration.Authentication authentication2 in authentication)
+				foreach (Rest.Configuration.Authentication authentication in restConfiguration.Authentication)
 				{
-					if (authentication2.Token != null)
+					if (authentication.Token != null)
 					{
 						// Refresh and Authorized are called without a null check, so IsEmpty is
 						// relied on to accept a null receiver, which means an extension method.
-						if (authentication2.Token.Refresh.IsEmpty())
+						if (authentication.Token.Refresh.IsEmpty())
 						{
-							authentication2.Token.Refresh = null;
+							authentication.Token.Refresh = null;
 						}
-						if (authentication2.Token.Authorized.IsEmpty())
+						if (authentication.Token.Authorized.IsEmpty())
 						{
-							authentication2.Token.Authorized = null;
+							authentication.Token.Authorized = null;
 						}
-						if (authentication2.Token.IsEmpty())
+						if (authentication.Token.IsEmpty())
 						{
-							authentication2.Token = null;
+							authentication.Token = null;
 						}
 					}
 				}
 			}
 			if (restConfiguration.Resources?.Resource != null)
 			{
-				Rest.Configuration.Resource[] resource = restConfiguration.Resources.Resource;
-				foreach (Rest.Configuration.Resource resource2 in resource)
+				foreach (Rest.Configuration.Resource resource in restConfiguration.Resources.Resource)
 				{
-					if (resource2.Fields.IsEmpty())
+					if (resource.Fields.IsEmpty())
 					{
-						resource2.Fields = null;
+						resource.Fields = null;
 					}
-					if (resource2.Read != null)
+					if (resource.Read != null)
 					{
-						Read[] read = resource2.Read;
-						foreach (Read read2 in read)
+						foreach (Read read in resource.Read)
 						{
 							// Empty iterators are nulled before the resource filter below, so a
 							// resource left only with a blank iterator can still count as empty.
-							if (read2.Iterator != null && read2.Iterator.IsEmpty())
+							if (read.Iterator != null && read.Iterator.IsEmpty())
 							{
-								read2.Iterator = null;
+								read.Iterator = null;
 							}
 						}
 					}
-					if (resource2.Create.IsEmpty())
+					if (resource.Create.IsEmpty())
 					{
-						resource2.Create = null;
+						resource.Create = null;
 					}
-					if (resource2.Update.IsEmpty())
+					if (resource.Update.IsEmpty())
 					{
-						resource2.Update = null;
+						resource.Update = null;
 					}
-					if (resource2.Delete.IsEmpty())
+					if (resource.Delete.IsEmpty())
 					{
-						resource2.Delete = null;
+						resource.Delete = null;
 					}
-					if (resource2.Upsert.IsEmpty())
+					if (resource.Upsert.IsEmpty())
 					{
-						resource2.Upsert = null;
+						resource.Upsert = null;
 					}
 				}
 				// Runs after the per-resource cleanup so each resource is judged on its trimmed

@@ -237,21 +237,21 @@ namespace WelreRio.SqlServer.SSIS
           {
             return false;
           }
-          IDTSInputColumn100 input100 = null;
+          IDTSInputColumn100 inputColumn = null;
           // An ignored virtual column has no input column yet, so it is first selected as
           // read-only to create one. Otherwise the existing input column is found by lineage ID.
           if (vCol.UsageType == DTSUsageType.UT_IGNORED)
           {
-            input100 = UseInputColumn(input, e.DestinationColumn, DTSUsageType.UT_READONLY);
+            inputColumn = UseInputColumn(input, e.DestinationColumn, DTSUsageType.UT_READONLY);
           }
           else
           {
-            input100 = GetInputColumnByLineageId(vCol.LineageID, input);
+            inputColumn = GetInputColumnByLineageId(vCol.LineageID, input);
           }
-          if (input100 != null)
+          if (inputColumn != null)
           {
             // Returns true even when no input column could be obtained.
-            DesigntimeComponent.MapInputColumn(input.ID, input100.ID, extMetaCol.ID);
+            DesigntimeComponent.MapInputColumn(input.ID, inputColumn.ID, extMetaCol.ID);
           }
           return true;
         }
@@ -465,11 +465,11 @@ namespace WelreRio.SqlServer.SSIS
         {
           return;
         }
-        IDTSInputColumn100 input100 = GetInputColumnByLineageId(vCol.LineageID, input);
-        if (input100 != null)
+        IDTSInputColumn100 inputColumn = GetInputColumnByLineageId(vCol.LineageID, input);
+        if (inputColumn != null)
         {
           // unmapping the input column
-          DesigntimeComponent.MapInputColumn(input.ID, input100.ID, 0);
+          DesigntimeComponent.MapInputColumn(input.ID, inputColumn.ID, 0);
         }
         // This runs even when no input column matched the lineage ID.
         UseInputColumn(input, e.DestinationColumn, DTSUsageType.UT_IGNORED);

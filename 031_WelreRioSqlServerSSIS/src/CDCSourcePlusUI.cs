@@ -30,12 +30,12 @@ namespace WelreRio.SqlServer.SSIS
                 form.Text = Res.CDCSourcePlus.Title;
                 form.Description = Res.CDCSourcePlus.DescriptionUI;
 
-                CDCSourcePlusGeneralPage page1 = new CDCSourcePlusGeneralPage();
-                page1.Initialize(GetTaskHost(), ComponentMetadata, DesigntimeComponent, this.ServiceProvider);
+                CDCSourcePlusGeneralPage generalPage = new CDCSourcePlusGeneralPage();
+                generalPage.Initialize(GetTaskHost(), ComponentMetadata, DesigntimeComponent, this.ServiceProvider);
                 // Table, connection or mode changes on the General page make the cached columns
                 // stale, so the cache is dropped.
-                page1.AfterRefreshMetadata += Page1_AfterRefreshMetadata;
-                form.AddPage(Res.PdfSource.GeneralTab, page1);
+                generalPage.AfterRefreshMetadata += GeneralPage_AfterRefreshMetadata;
+                form.AddPage(Res.PdfSource.GeneralTab, generalPage);
 
                 this.AddSourceColumnsPageToForm(form, "Columns");
                 this.AddErrorDispositionPage(form, UtilsUI.GetErrorDispositionPageHelp());
@@ -47,7 +47,7 @@ namespace WelreRio.SqlServer.SSIS
             }
         }
 
-        private void Page1_AfterRefreshMetadata(object sender, EventArgs e)
+        private void GeneralPage_AfterRefreshMetadata(object sender, EventArgs e)
         {
             // The next read of the columns page sees the new metadata.
             this.ClearMetadataCache();

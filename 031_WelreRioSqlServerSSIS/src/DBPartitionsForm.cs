@@ -26,23 +26,23 @@ namespace WelreRio.SqlServer.SSIS
 			if (connections == null)
 				throw new System.ArgumentNullException(IM.S.A.a<I>("65693876062702550010511151201376974111931086679087U1"));
 
-			GeneralView view1 = new GeneralView();
+			GeneralView generalView = new GeneralView();
 			TaskHost host = (TaskHost)TaskHost;
 			// The general view starts from the current task settings, so editing begins from saved
 			// values.
-			view1.Config.Name = host.Name;
-			view1.Config.Description = host.Description;
+			generalView.Config.Name = host.Name;
+			generalView.Config.Description = host.Description;
 			DBPartitions t = (DBPartitions)host.InnerObject;
-			view1.Config.Connection = t.Connection;
-			view1.Config.Database = t.Database;
+			generalView.Config.Connection = t.Connection;
+			generalView.Config.Database = t.Database;
 
 			// The general node is kept so OnOK can find this view again and read its settings.
-			generalPageTreeNode = DTSTaskUIHost.AddView(Res.DBPartitions.GeneralTab, view1, null);
+			generalPageTreeNode = DTSTaskUIHost.AddView(Res.DBPartitions.GeneralTab, generalView, null);
 
 			PartitionView wpView = new PartitionView();
 			// The partition view shares the general settings object, so it sees connection and
 			// database changes.
-			wpView.GeneralConfig = view1.Config;
+			wpView.GeneralConfig = generalView.Config;
 			DTSTaskUIHost.AddView(Res.DBPartitions.PartitionTab, wpView, null);
 		}
 
@@ -57,18 +57,18 @@ namespace WelreRio.SqlServer.SSIS
 			if (DialogResult == DialogResult.OK)
 			{
 				TaskHost host = ((TaskHost)TaskHost);
-				GeneralView view1 = ((GeneralView)DTSTaskUIHost.GetView(generalPageTreeNode));
+				GeneralView generalView = ((GeneralView)DTSTaskUIHost.GetView(generalPageTreeNode));
 
 				try
 				{
-					host.Name = view1.Config.Name;
+					host.Name = generalView.Config.Name;
 					// The trimmed name is stored; a null name stays null.
 					if (host.Name != null) host.Name = host.Name.Trim();
-					host.Description = view1.Config.Description;
+					host.Description = generalView.Config.Description;
 
 					DBPartitions t = (DBPartitions)host.InnerObject;
-					t.Connection = view1.Config.Connection;
-					t.Database =  view1.Config.Database;
+					t.Connection = generalView.Config.Connection;
+					t.Database =  generalView.Config.Database;
 				}
 				catch (Exception ex)
 				{

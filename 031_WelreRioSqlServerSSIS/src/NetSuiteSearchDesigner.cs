@@ -281,18 +281,18 @@ namespace WelreRio.SqlServer.SSIS
 				if(propertyBoolValue != null)
 					propertyBoolValue.SetValue(Search, !String.IsNullOrEmpty(valueStr), null);
 
-				Type type1 = PropertyInfo.PropertyType;
+				Type propertyType = PropertyInfo.PropertyType;
 
-				Object value1 = null;
+				Object propertyValue = null;
 				//value into property
 				if(String.IsNullOrEmpty(valueStr))
 					return;
-				if(type1.IsSubclassOf(typeof(System.Enum)))
-					value1 = Enum.Parse(type1, valueStr);
-		  else if(type1 == typeof(Guid))
+				if(propertyType.IsSubclassOf(typeof(System.Enum)))
+					propertyValue = Enum.Parse(propertyType, valueStr);
+		  else if(propertyType == typeof(Guid))
 				try
 				{
-					value1 = new Guid(valueStr);
+					propertyValue = new Guid(valueStr);
 				}catch
 				{
 					return;
@@ -300,13 +300,13 @@ namespace WelreRio.SqlServer.SSIS
 			else
 				try
 				{
-					value1 = Convert.ChangeType(valueStr, type1);
+					propertyValue = Convert.ChangeType(valueStr, propertyType);
 				}catch
 				{
 					return;
 				}
 
-				PropertyInfo.SetValue(Search, value1, null);
+				PropertyInfo.SetValue(Search, propertyValue, null);
 			}
 
 			/// <summary>
@@ -540,7 +540,7 @@ namespace WelreRio.SqlServer.SSIS
 		}
 
 		//add complex object
-		private void DrawObject(Graphics graphics, object obj, PropertyInfo parentProperty, ref Point point1)
+		private void DrawObject(Graphics graphics, object obj, PropertyInfo parentProperty, ref Point point)
 		{
 			bool addEndDatas = false;
 			SearchData searchData = null;
@@ -561,28 +561,28 @@ namespace WelreRio.SqlServer.SSIS
 					string valueStr = value.GetType().Name;
 
 					//create gui elements
-					searchData = CreateSearchData(propertyObject, point1);
+					searchData = CreateSearchData(propertyObject, point);
 					searchData.Parent = obj;
 					searchData.PropertyInfo = parentProperty;
 					searchData.SearchIndex = i;
 					searchData.RemoveProperty = valueStr; //set this to point array items
-					DrawRectangle(graphics, point1, this.itemSize.Width, valueStr);
-					index = point1.X;
-					point1.X += this.itemSize.Width + this.itemSize.Delta;
+					DrawRectangle(graphics, point, this.itemSize.Width, valueStr);
+					index = point.X;
+					point.X += this.itemSize.Width + this.itemSize.Delta;
 					#endregion
 
 					//draw contents
 					if(NsRecord.IsComplexType(value.GetType()))
-						DrawObject(graphics, value, null, ref point1);
+						DrawObject(graphics, value, null, ref point);
 					else
 					{
 						//create data item
-						searchData = CreateSearchData(propertyObject, point1);
+						searchData = CreateSearchData(propertyObject, point);
 						searchData.SearchIndex = i;
-						DrawRectangle(graphics, point1, this.itemSize.Width, searchData.GetSearch());
+						DrawRectangle(graphics, point, this.itemSize.Width, searchData.GetSearch());
 					}
-					point1.X = index;
-					point1.Y += this.itemSize.Height + this.itemSize.Delta;
+					point.X = index;
+					point.Y += this.itemSize.Height + this.itemSize.Delta;
 				}
 
 				//always add empty to array
@@ -607,39 +607,39 @@ namespace WelreRio.SqlServer.SSIS
 					}
 
 					//create gui elements
-					searchData = CreateSearchData(propertyObject, point1);
+					searchData = CreateSearchData(propertyObject, point);
 					searchData.RemoveProperty = propertyInfo.Name; //set this to handle complex objects
-					DrawRectangle(graphics, point1, this.itemSize.Width, propertyInfo.Name);
-					int index = point1.X;
-					point1.X += this.itemSize.Width + this.itemSize.Delta;
+					DrawRectangle(graphics, point, this.itemSize.Width, propertyInfo.Name);
+					int index = point.X;
+					point.X += this.itemSize.Width + this.itemSize.Delta;
 
 					if(NsRecord.IsComplexType(propertyInfo.PropertyType))
-						DrawObject(graphics, propertyObject, propertyInfo, ref point1);
+						DrawObject(graphics, propertyObject, propertyInfo, ref point);
 					else
 					{
 						//create data item
-						searchData = CreateSearchData(propertyObject, point1);
+						searchData = CreateSearchData(propertyObject, point);
 						searchData.PropertyInfo = propertyInfo;
-						DrawRectangle(graphics, point1, this.itemSize.Width, searchData.GetSearch());
+						DrawRectangle(graphics, point, this.itemSize.Width, searchData.GetSearch());
 					}
-					point1.X = index;
-					point1.Y += this.itemSize.Height + this.itemSize.Delta;
+					point.X = index;
+					point.Y += this.itemSize.Height + this.itemSize.Delta;
 				}
 			}
 
 			//next on the same row
 			if(addEndDatas)
 			{
-				searchData = CreateSearchData(propertyObject, point1);
+				searchData = CreateSearchData(propertyObject, point);
 				if(vt.IsArray)
 				{
 					searchData.Parent = obj;
 					searchData.PropertyInfo = parentProperty;
 				}
-				DrawRectangle(graphics, point1, this.itemSize.Width, String.Empty);
+				DrawRectangle(graphics, point, this.itemSize.Width, String.Empty);
 			}
 			else
-				point1.Y -= this.itemSize.Height + this.itemSize.Delta;
+				point.Y -= this.itemSize.Height + this.itemSize.Delta;
 		}
 
 		#region eventHandlers
@@ -780,12 +780,12 @@ namespace WelreRio.SqlServer.SSIS
 		#endregion
 
 		//create new search item
-		private SearchData CreateSearchData(object search, Point point1)
+		private SearchData CreateSearchData(object search, Point point)
 		{
 			SearchData searchData = new SearchData();
 			searchData.Connection = this.connection;
 			searchData.Search = search;
-			searchData.Rectangle = GetRectangle(point1, this.itemSize.Width);
+			searchData.Rectangle = GetRectangle(point, this.itemSize.Width);
 			this.searchDatas.Add(searchData);
 
 			return searchData;

@@ -1226,14 +1226,14 @@ namespace WelreRio.SqlServer.SSIS
 			if (e.ColumnIndex != 1)
 				return;
 
-			AdvancedEditCellEventArgs e2 = e as AdvancedEditCellEventArgs;
-			if (e2 == null)
+			AdvancedEditCellEventArgs editArgs = e as AdvancedEditCellEventArgs;
+			if (editArgs == null)
 				return;
 
 			string strValue = string.Empty;
 			// The button's text identifies the action. Row buttons are created with these same
 			// resource strings.
-			switch (e2.GetButton().Text)
+			switch (editArgs.GetButton().Text)
 			{
 				// FILE
 				case Res.Connections.Browse:
@@ -1245,7 +1245,7 @@ namespace WelreRio.SqlServer.SSIS
 								if (IsTokenStoreUI())
 									ofd.Filter = Res.Connections.RestTokenFilesFilter;
 
-								ofd.FileName = Convert.ToString(dgvCustomConfigParams[1, e2.RowIndex].Value);
+								ofd.FileName = Convert.ToString(dgvCustomConfigParams[1, editArgs.RowIndex].Value);
 								if (ofd.ShowDialog() == DialogResult.OK)
 									strValue = ofd.FileName;
 							}
@@ -1317,7 +1317,7 @@ namespace WelreRio.SqlServer.SSIS
 					break;
 
 				default:
-					MessageBox.Show(string.Format(Res.Common.UnhandledType_1P, e2.GetButton().Text));
+					MessageBox.Show(string.Format(Res.Common.UnhandledType_1P, editArgs.GetButton().Text));
 					break;
 			}
 

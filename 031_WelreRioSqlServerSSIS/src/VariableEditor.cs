@@ -137,9 +137,9 @@ namespace WelreRio.SqlServer.SSIS
 					types.AddRange(v as string[]);
 				}
 
-				foreach (Variable v2 in vars)
+				foreach (Variable variable in vars)
 				{
-					if (!v2.SystemVariable || va.IncludeSystem)
+					if (!variable.SystemVariable || va.IncludeSystem)
 					{
 						bool processVariable = false;
 						// A variable is kept if it matches any listed type; unknown type names
@@ -148,27 +148,27 @@ namespace WelreRio.SqlServer.SSIS
 						{
 							if (type == "Boolean")
 							{
-								processVariable = v2.DataType == TypeCode.Boolean;
+								processVariable = variable.DataType == TypeCode.Boolean;
 							}
 							else if (type == "Integer")
 							{
-								processVariable = Array.IndexOf(new TypeCode[] { TypeCode.SByte, TypeCode.Byte, TypeCode.Int16, TypeCode.UInt16, TypeCode.Int32, TypeCode.UInt32, TypeCode.Int64, TypeCode.UInt64 }, v2.DataType) > -1;
+								processVariable = Array.IndexOf(new TypeCode[] { TypeCode.SByte, TypeCode.Byte, TypeCode.Int16, TypeCode.UInt16, TypeCode.Int32, TypeCode.UInt32, TypeCode.Int64, TypeCode.UInt64 }, variable.DataType) > -1;
 							}
 							else if (type == "Number")
 							{
-								processVariable = Array.IndexOf(new TypeCode[] { TypeCode.Single, TypeCode.Double, TypeCode.Decimal }, v2.DataType) > -1;
+								processVariable = Array.IndexOf(new TypeCode[] { TypeCode.Single, TypeCode.Double, TypeCode.Decimal }, variable.DataType) > -1;
 							}
 							else if (type == "String")
 							{
-								processVariable = (v2.DataType == TypeCode.Char || v2.DataType == TypeCode.String);
+								processVariable = (variable.DataType == TypeCode.Char || variable.DataType == TypeCode.String);
 							}
 							else if (type == "Date")
 							{
-								processVariable = v2.DataType == TypeCode.DateTime;
+								processVariable = variable.DataType == TypeCode.DateTime;
 							}
 							else if (type == "Object")
 							{
-								processVariable = v2.DataType == TypeCode.Object;
+								processVariable = variable.DataType == TypeCode.Object;
 							}
 
 							if (processVariable)
@@ -179,7 +179,7 @@ namespace WelreRio.SqlServer.SSIS
 
 						if (processVariable)
 						{
-							tmp.Add(v2.QualifiedName);
+							tmp.Add(variable.QualifiedName);
 						}
 					}
 				}

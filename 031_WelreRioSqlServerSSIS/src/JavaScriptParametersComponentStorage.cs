@@ -133,8 +133,8 @@ namespace WelreRio.SqlServer.SSIS
 			if (typeString == JavaScriptConst.ComponentTypeColumn)
 			{
 				// Get values
-				string compType = typeObject[JavaScriptConst.ComponentParameterColumnDirectionProperty] as string;
-				string compType2 = typeObject[JavaScriptConst.ComponentParameterColumnTypeProperty] as string;
+				string columnDirection = typeObject[JavaScriptConst.ComponentParameterColumnDirectionProperty] as string;
+				string columnType = typeObject[JavaScriptConst.ComponentParameterColumnTypeProperty] as string;
 				string acProp = string.Empty;
 				string acDefVal = null;
 				object oacDefVal = typeObject[JavaScriptConst.ParameterDefaultProperty];
@@ -161,7 +161,7 @@ namespace WelreRio.SqlServer.SSIS
 				// A column is enabled when its read-write flag is false or missing.
 				bool enabled = !GetBoolean(typeObject[JSFieldNames.ReadOnly], false);
 
-				if (compType == JavaScriptConst.ComponentColumnDirectionInput && compType2 == JavaScriptConst.ComponentColumnTypeAll)
+				if (columnDirection == JavaScriptConst.ComponentColumnDirectionInput && columnType == JavaScriptConst.ComponentColumnTypeAll)
 				{
 					InputVirtualColumnAttribute attr = new InputVirtualColumnAttribute(acProp, enabled);
 					propAttributes.Add(attr);
@@ -169,7 +169,7 @@ namespace WelreRio.SqlServer.SSIS
 					EditorAttribute tca = new EditorAttribute(typeof(InputVirtualColumnEditor), typeof(UITypeEditor));
 					propAttributes.Add(tca);
 				}
-				else if (compType == JavaScriptConst.ComponentColumnDirectionInput && compType2 == JavaScriptConst.ComponentColumnTypeSelected)
+				else if (columnDirection == JavaScriptConst.ComponentColumnDirectionInput && columnType == JavaScriptConst.ComponentColumnTypeSelected)
 				{
 					InputColumnAttribute attr = new InputColumnAttribute(acProp, enabled);
 					propAttributes.Add(attr);
@@ -177,7 +177,7 @@ namespace WelreRio.SqlServer.SSIS
 					EditorAttribute tca = new EditorAttribute(typeof(InputColumnEditor), typeof(UITypeEditor));
 					propAttributes.Add(tca);
 				}
-				else if (compType == JavaScriptConst.ComponentColumnDirectionInput && compType2 == JavaScriptConst.ComponentColumnTypeExternal)
+				else if (columnDirection == JavaScriptConst.ComponentColumnDirectionInput && columnType == JavaScriptConst.ComponentColumnTypeExternal)
 				{
 					InputExternalColumnAttribute attr = new InputExternalColumnAttribute(acProp, enabled);
 					propAttributes.Add(attr);
@@ -185,7 +185,7 @@ namespace WelreRio.SqlServer.SSIS
 					EditorAttribute tca = new EditorAttribute(typeof(InputExternalColumnEditor), typeof(UITypeEditor));
 					propAttributes.Add(tca);
 				}
-				else if (compType == JavaScriptConst.ComponentColumnDirectionOutput && compType2 == JavaScriptConst.ComponentColumnTypeAll)
+				else if (columnDirection == JavaScriptConst.ComponentColumnDirectionOutput && columnType == JavaScriptConst.ComponentColumnTypeAll)
 				{
 					OutputColumnAttribute attr = new OutputColumnAttribute(acProp, enabled);
 					propAttributes.Add(attr);
@@ -193,7 +193,7 @@ namespace WelreRio.SqlServer.SSIS
 					EditorAttribute tca = new EditorAttribute(typeof(OutputColumnEditor), typeof(UITypeEditor));
 					propAttributes.Add(tca);
 				}
-				else if (compType == JavaScriptConst.ComponentColumnDirectionOutput && compType2 == JavaScriptConst.ComponentColumnTypeExternal)
+				else if (columnDirection == JavaScriptConst.ComponentColumnDirectionOutput && columnType == JavaScriptConst.ComponentColumnTypeExternal)
 				{
 					OutputExternalColumnAttribute attr = new OutputExternalColumnAttribute(acProp, enabled);
 					propAttributes.Add(attr);

@@ -57,8 +57,8 @@ namespace WelreRio.SqlServer.SSIS
         private double scale;
         private ContentControl scrollviewerNew;
         private Grid grid;
-        private FrameworkElement constantLayer1;
-        private FrameworkElement constantLayer2;
+        private FrameworkElement foregroundLayer;
+        private FrameworkElement backgroundLayer;
         private FrameworkElement breakpointLayer1;
         private UIElement breakpointLayer2;
 
@@ -293,13 +293,13 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     grid = _FindChild(scrollviewerNew, "Grid") as Grid;
                 }
-                if (constantLayer1 == null)
+                if (foregroundLayer == null)
                 {
-                    constantLayer1 = _FindChild(grid, "ForegroundLayer") as FrameworkElement;
+                    foregroundLayer = _FindChild(grid, "ForegroundLayer") as FrameworkElement;
                 }
-                if (constantLayer2 == null)
+                if (backgroundLayer == null)
                 {
-                    constantLayer2 = _FindChild(grid, "BackgroundLayer") as FrameworkElement;
+                    backgroundLayer = _FindChild(grid, "BackgroundLayer") as FrameworkElement;
                 }
                 if (breakpointLayer1 == null)
                 {
@@ -311,8 +311,8 @@ namespace WelreRio.SqlServer.SSIS
                 }
                 // These are non-public members reached through reflection, so they depend on the
                 // editor's internal types.
-                constantLayer1.GetType().InvokeMember("InvalidateCachedVisual", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod, null, constantLayer1, null);
-                constantLayer2.GetType().InvokeMember("InvalidateCachedVisual", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod, null, constantLayer2, null);
+                foregroundLayer.GetType().InvokeMember("InvalidateCachedVisual", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod, null, foregroundLayer, null);
+                backgroundLayer.GetType().InvokeMember("InvalidateCachedVisual", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod, null, backgroundLayer, null);
                 breakpointLayer1.InvalidateVisual();
                 breakpointLayer2.GetType().InvokeMember("InvalidateArrange ", BindingFlags.Public | BindingFlags.Instance | BindingFlags.InvokeMethod, null, breakpointLayer2, null);
             }
@@ -468,17 +468,17 @@ namespace WelreRio.SqlServer.SSIS
 
             mainCtl.Children.Add(tb);
 
-            var tb2 = new System.Windows.Controls.TextBox();
-            tb2.BorderThickness = new System.Windows.Thickness(0);
+            var messageTextBox = new System.Windows.Controls.TextBox();
+            messageTextBox.BorderThickness = new System.Windows.Thickness(0);
 
-            tb2.Text = "The editor will be available after retrieving the text value of the Script property. This can take a while.";
-            tb2.FontSize = 18;
-            tb2.FontStyle = System.Windows.FontStyles.Italic;
-            tb2.TextWrapping = System.Windows.TextWrapping.Wrap;
-            tb2.Background = null;
-            tb2.Foreground = waitColor;
+            messageTextBox.Text = "The editor will be available after retrieving the text value of the Script property. This can take a while.";
+            messageTextBox.FontSize = 18;
+            messageTextBox.FontStyle = System.Windows.FontStyles.Italic;
+            messageTextBox.TextWrapping = System.Windows.TextWrapping.Wrap;
+            messageTextBox.Background = null;
+            messageTextBox.Foreground = waitColor;
 
-            mainCtl.Children.Add(tb2);
+            mainCtl.Children.Add(messageTextBox);
 
             return mainCtl;
         }

@@ -32,16 +32,16 @@ namespace WelreRio.SqlServer.SSIS
         private string _privateKey = String.Empty;
 
         #region Private methods: UI Properties Get/Set
-        private string UITableName { get { return GetPropertyAsString(C.TableName); } set { SetProperty(C.TableName, value); } }
-        private string UIFilter { get { return GetPropertyAsString(C.Filter); } set { SetProperty(C.Filter, value); } }
+        private string UITableName { get { return GetPropertyAsString(MongoDbSourcePropertyNames.TableName); } set { SetProperty(MongoDbSourcePropertyNames.TableName, value); } }
+        private string UIFilter { get { return GetPropertyAsString(MongoDbSourcePropertyNames.Filter); } set { SetProperty(MongoDbSourcePropertyNames.Filter, value); } }
         /// <summary>
         /// Reads the same property as UIPipelinePath: the editor text is what gets stored there, so
         /// "content" and "path" are one value.
         /// </summary>
-        private string UIPipelineContent { get { return GetPropertyAsString(C.PipelineTemplatePath); } set { SetProperty(C.PipelineTemplatePath, value); } }
-        private string UIPipelinePath { get { return GetPropertyAsString(C.PipelineTemplatePath); } set { SetProperty(C.PipelineTemplatePath, value); } }
-        private int UIBatchSize { get { return GetPropertyAsInt(C.CursorBatchSize, 500); } set { SetProperty(C.CursorBatchSize, value); } }
-        private MongoDbSource.TimezoneProcessingMode UITimezoneProcessingMode { get { return (MongoDbSource.TimezoneProcessingMode)GetPropertyAsInt(C.TimezoneProcessingMode, 0); } set { SetProperty(C.TimezoneProcessingMode, (int)value); } }
+        private string UIPipelineContent { get { return GetPropertyAsString(MongoDbSourcePropertyNames.PipelineTemplatePath); } set { SetProperty(MongoDbSourcePropertyNames.PipelineTemplatePath, value); } }
+        private string UIPipelinePath { get { return GetPropertyAsString(MongoDbSourcePropertyNames.PipelineTemplatePath); } set { SetProperty(MongoDbSourcePropertyNames.PipelineTemplatePath, value); } }
+        private int UIBatchSize { get { return GetPropertyAsInt(MongoDbSourcePropertyNames.CursorBatchSize, 500); } set { SetProperty(MongoDbSourcePropertyNames.CursorBatchSize, value); } }
+        private MongoDbSource.TimezoneProcessingMode UITimezoneProcessingMode { get { return (MongoDbSource.TimezoneProcessingMode)GetPropertyAsInt(MongoDbSourcePropertyNames.TimezoneProcessingMode, 0); } set { SetProperty(MongoDbSourcePropertyNames.TimezoneProcessingMode, (int)value); } }
         #endregion
 
 
@@ -262,7 +262,7 @@ namespace WelreRio.SqlServer.SSIS
             this.uiFilter.Size = new System.Drawing.Size(49, 17);
             this.uiFilter.TabIndex = 6;
             this.uiFilter.TabStop = true;
-            this.uiFilter.Text = C.Filter;
+            this.uiFilter.Text = MongoDbSourcePropertyNames.Filter;
             this.uiFilter.UseVisualStyleBackColor = true;
             // 
             // uiPipeline

@@ -41,7 +41,7 @@ namespace WelreRio.SSISPlus.UI.Tests
         [Theory]
         [InlineData("xmldst", "PropertyNames")]
         [InlineData("xmlsrc", "Prop")]
-        [InlineData("mongo", "C")]
+        [InlineData("mongo", "MongoDbSourcePropertyNames")]
         [InlineData("json", null)]
         [InlineData("address", null)]
         public void EditorShowsItsFrameAndNamesTheRuntimesProperties(string component, string constants)

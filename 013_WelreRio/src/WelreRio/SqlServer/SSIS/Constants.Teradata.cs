@@ -27,11 +27,11 @@ namespace WelreRio.SqlServer.SSIS
 		}
 
 		/// <summary>Custom properties of a destination's external columns.</summary>
-		internal static class DB
+		internal static class Destination
 		{
-			internal static class I
+			internal static class Input
 			{
-				internal enum P0
+				internal enum ExternalColumnProperty
 				{
 					/// <summary>The column's length in the destination table.</summary>
 					Length
@@ -40,7 +40,7 @@ namespace WelreRio.SqlServer.SSIS
 		}
 
 		/// <summary>The property name an enum member stands for.</summary>
-		internal static string GetValue(this DB.I.P0 property)
+		internal static string GetValue(this Destination.Input.ExternalColumnProperty property)
 		{
 			return property.ToString();
 		}

@@ -188,7 +188,7 @@ namespace WelreRio.SqlServer.SSIS
 					c.Type = exColumn.DataType;
 					// The length comes from the external column found through the mapping name,
 					// not from exColumn itself.
-					c.Size = (int)exColumnX.CustomPropertyCollection[Constants.DB.I.P0.Length.GetValue()].Value;
+					c.Size = (int)exColumnX.CustomPropertyCollection[Constants.Destination.Input.ExternalColumnProperty.Length.GetValue()].Value;
 					c.Precision = exColumn.Precision;
 					c.Scale = exColumn.Scale;
 

@@ -943,7 +943,7 @@ namespace WelreRio.SqlServer.SSIS
                 using (DbCommand command = azcon.CreateCommand())
                 {
                     command.CommandType = CommandType.Text;
-                    command.CommandText = string.Format(Res.PG_STR_SELECTPGType, value, typeName, oid++);
+                    command.CommandText = string.Format(Res.PG_STR_SELECTPGType, Convert.ToString(value).Replace("'", "''"), typeName, oid++);
                     o = 0;
                     object foidO = command.ExecuteScalar();
                     if (foidO != DBNull.Value)
@@ -969,7 +969,7 @@ namespace WelreRio.SqlServer.SSIS
                     select = string.Format(Res.PG_STR_SELECTCAST4, typeName.Substring(3));
                 }
                 command.CommandType = CommandType.Text;
-                command.CommandText = string.Format(Res.PG_STR_SELECTArrayValue, value, select);
+                command.CommandText = string.Format(Res.PG_STR_SELECTArrayValue, Convert.ToString(value).Replace("'", "''"), select);
                 using (DbDataReader r = command.ExecuteReader())
                 {
                     int[] idx = new int[ol.Count];

@@ -1015,7 +1015,7 @@ namespace WelreRio.SqlServer.SSIS
             using (DbCommand command = GetAzureConnection(con).CreateCommand())
             {
                 command.CommandType = CommandType.Text;
-                command.CommandText = string.Format(Res.PG_STR_SELECTEnumVals, typename);
+                command.CommandText = string.Format(Res.PG_STR_SELECTEnumVals, typename?.Replace("'", "''"));
                 using (DbDataReader r = command.ExecuteReader())
                 {
                     while (r.Read())

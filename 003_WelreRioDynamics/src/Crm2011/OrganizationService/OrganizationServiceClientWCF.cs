@@ -121,6 +121,20 @@ namespace WelreRio.Dynamics.Crm2011.OrganizationService
 				m_unsafeSharing = false;
 			}
 
+			// enable big queries (before the channel is created: the factory applies behaviors when it opens)
+			foreach (OperationDescription operationDescription in this.Endpoint.Contract.Operations)
+			{
+				DataContractSerializerOperationBehavior serializerBehavior =
+					operationDescription.Behaviors.Find<DataContractSerializerOperationBehavior>()
+						as DataContractSerializerOperationBehavior;
+				// Operations without a DataContractSerializer behavior keep the default item
+				// limit.
+				if (serializerBehavior != null)
+				{
+					serializerBehavior.MaxItemsInObjectGraph = Int32.MaxValue;
+				}
+			}
+
 			if (m_tokenPrx.Authenticate == "ActiveDirectory")
 			{
 				Utils.SetupWindowsCredentials(ClientCredentials);
@@ -134,20 +148,6 @@ namespace WelreRio.Dynamics.Crm2011.OrganizationService
 				{
 					ChannelFactoryOperations.ConfigureChannelFactory<IOrganizationService>(ChannelFactory);
 					channel = ChannelFactoryOperations.CreateChannelWithIssuedToken<IOrganizationService>(ChannelFactory, m_token);
-				}
-			}
-
-			// enable big queries
-			foreach (OperationDescription operationDescription in this.Endpoint.Contract.Operations)
-			{
-				DataContractSerializerOperationBehavior serializerBehavior =
-					operationDescription.Behaviors.Find<DataContractSerializerOperationBehavior>()
-						as DataContractSerializerOperationBehavior;
-				// Operations without a DataContractSerializer behavior keep the default item
-				// limit.
-				if (serializerBehavior != null)
-				{
-					serializerBehavior.MaxItemsInObjectGraph = Int32.MaxValue;
 				}
 			}
 

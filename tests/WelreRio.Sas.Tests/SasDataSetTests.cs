@@ -51,6 +51,13 @@ namespace WelreRio.Sas.Tests
         }
 
         [Fact]
+        public void IntegerTextThatDoesNotParseGivesTheDefault()
+        {
+            var getInt = typeof(SasDataSet).Assembly.GetType("App.Formats.ValueConverter").GetMethod("GetIntValue", new[] { typeof(object), typeof(int) });
+            Assert.Equal(8, getInt.Invoke(null, new object[] { "eight", 8 }));
+        }
+
+        [Fact]
         public void QueryThroughConnectionReadsTheSelectedVariables()
         {
             WritePeople();

@@ -41,8 +41,8 @@ namespace App.Formats
                 else
                 {
                     string sValue = GetStringValue(o);
-                    if (sValue != "")
-                        int.TryParse(sValue, out iValue);
+                    if (sValue != "" && !int.TryParse(sValue, out iValue))
+                        iValue = defaultValue;
                 }
             }
             return iValue;

@@ -1224,7 +1224,7 @@ namespace WelreRio.Sas
 
             if (!string.IsNullOrEmpty(outputFormat))
             {
-                if (!Validator.IsValidFormat(outputFormat))
+                if (!Validator.IsValidInformat(outputFormat))
                 {
                     outputFormat = string.Empty;
                 }

@@ -265,7 +265,7 @@ namespace Sas.Binary.Pages.Chunks
 
                     BinaryHelpers.WriteString(bw, 84, this.SasFileValidator);
                     BinaryHelpers.WriteString(bw, 92, this.DataSetName);
-                    BinaryHelpers.WriteString(bw, 0096, new String(' ', 60));
+                    BinaryHelpers.WriteString(bw, 92 + this.DataSetName.Length, new String(' ', Math.Max(0, 64 - this.DataSetName.Length)));
 
                     String memberType = Enum.GetName(typeof(SasMemberType), this.MemberType).ToUpper();
                     BinaryHelpers.WriteString(bw, 156, memberType);

@@ -268,8 +268,8 @@ namespace WelreRio.Sas.Internal.Sections
                     Binary.WriteHex(w, 72, DefaultHostPageSize);
                     Binary.WriteString(w, 84, SasFileValidator);
                     Binary.WriteString(w, 92, DataSetName);
-                    // Blank-fills bytes 96 to 155.
-                    Binary.WriteString(w, 96, new string(' ', 60));
+                    // Blank-fills the rest of the 64-byte name field, to byte 155.
+                    Binary.WriteString(w, 92 + DataSetName.Length, new string(' ', Math.Max(0, 64 - DataSetName.Length)));
                     memberType = Enum.GetName(typeof(SasMemberType), MemberType).ToUpper();
                     Binary.WriteString(w, 156, memberType);
                     Binary.WriteString(w, 160, new string(' ', 4));

@@ -58,6 +58,14 @@ namespace WelreRio.Sas.Tests
         }
 
         [Fact]
+        public void SavedDataSetKeepsItsName()
+        {
+            SasDataSet input = new SasDataSet();
+            input.Load(WritePeople());
+            Assert.Equal("people", input.DataSetName);
+        }
+
+        [Fact]
         public void QueryThroughConnectionReadsTheSelectedVariables()
         {
             WritePeople();

@@ -919,6 +919,7 @@ namespace WelreRio.Sas
         {
             SasHeader = new SasFileHeader();
             SasHeader.HeaderSize = HeaderSize;
+            SasHeader.DataSetName = DataSetName;
             SasHeader.Parent = this;
             SasHeader.InitializeDefaults();
             SasHeader.WriteSection(0);

@@ -207,6 +207,16 @@ namespace WelreRio.SSISPlus.Tests
             }
         }
 
+        // A wrong password is reported with the server's refusal as soon as it comes, not after the whole timeout (10 seconds).
+        [Fact]
+        public void JabberConnection_WrongPassword_FailsAtOnceWithTheRefusal()
+        {
+            var carol = new JabberConnection { ConnectionString = "User=carol@localhost;NetworkHost=127.0.0.1;Port=5222;PlainText=True;SSL=False;Timeout=10", ServerPassword = "wrong" };
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            Assert.Contains("Authentication failed", Assert.ThrowsAny<Exception>(() => carol.Connect()).Message);
+            Assert.True(watch.ElapsedMilliseconds < 5000, watch.ElapsedMilliseconds + " ms");
+        }
+
         // RabbitMQ on 127.0.0.1:5672 (.ci/run): one task sends a variable's text to a queue, another receives it into a variable.
         [Fact]
         public void MessageQueueTaskPlus_SendsAndReceivesThroughRabbitMq()

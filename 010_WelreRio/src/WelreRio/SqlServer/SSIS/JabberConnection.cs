@@ -54,7 +54,7 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Signalled by the authenticate handler or by a second error; _Connect waits on it for at
+        /// Signalled by the authenticate handler or by an error; _Connect waits on it for at
         /// most ServerTimeout seconds.
         /// </summary>
         AutoResetEvent m_eventReady = new AutoResetEvent(false);
@@ -74,16 +74,14 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// The first error is recorded and rethrown on the library's thread without setting the
-        /// event, so _Connect then waits out the timeout unless another error arrives; later errors
-        /// only wake the waiter.
+        /// The first error is recorded for _Connect to rethrow on its own thread; every error wakes
+        /// the waiter.
         /// </summary>
         void m_client_OnError(object sender, Exception ex)
         {
             if (m_connectError == null)
             {
                 m_connectError = ex;
-                throw ex;
             }
             m_eventReady.Set();
         }
@@ -178,7 +176,7 @@ namespace WelreRio.SqlServer.SSIS
                 // ServerTimeout is in seconds; 30 gives a 30000 ms wait.
                 if (!m_eventReady.WaitOne(ServerTimeout * 1000, false))
                     throw new Exception(Res.Connections.ServerTimeoutExpired);
-                // The event can also be set by a second error, so the wait succeeding does not by
+                // The event can also be set by an error, so the wait succeeding does not by
                 // itself mean the login succeeded.
                 if (!m_client.IsAuthenticated)
                     throw m_connectError;

@@ -400,16 +400,13 @@ namespace WelreRio.SqlServer.SSIS
 
         private void OnError(object sender, Exception ex)
         {
-            // The first error is only stored; the wait is released on a later error or on
-            // authentication, so a single error can still end as a timeout that rethrows it.
+            // The first error is the one reported; any error releases the wait, as authentication
+            // does.
             if (m_exception == null)
             {
                 m_exception = ex;
             }
-            else
-            {
-                m_event.Set();
-            }
+            m_event.Set();
         }
 
         private void DoConnect()

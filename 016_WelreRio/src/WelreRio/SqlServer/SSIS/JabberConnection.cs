@@ -55,14 +55,13 @@ namespace WelreRio.SqlServer.SSIS
             m_jabberClient = new JabberClient();
             m_jabberClient.OnInvalidCertificate += new System.Net.Security.RemoteCertificateValidationCallback(OnInvalidCertificate);
             m_jabberClient.OnAuthenticate += new bedrock.ObjectHandler(OnAuthenticate);
-            // The first error is only recorded so DoConnect can rethrow it later. A second error
-            // releases the wait early, and the first error is still the one reported.
+            // The first error is recorded so DoConnect can rethrow it. Any error releases the
+            // wait, and the first error is still the one reported.
             m_jabberClient.OnError += delegate(object sender, Exception ex)
             {
                 if (m_exception == null)
                     m_exception = ex;
-                else
-                    m_handle.Set();
+                m_handle.Set();
             };
         }
 
@@ -579,9 +578,8 @@ namespace WelreRio.SqlServer.SSIS
             try
             {
                 m_jabberClient.Connect();
-                // WaitOne returns only when OnAuthenticate or a second OnError sets the handle, so
-                // a single error still waits out the full timeout. ServerTimeout is in seconds;
-                // the default of 30 becomes a wait of 30000 ms.
+                // WaitOne returns when OnAuthenticate or an OnError sets the handle. ServerTimeout
+                // is in seconds; the default of 30 becomes a wait of 30000 ms.
                 if (!m_handle.WaitOne(ServerTimeout * 1000, false))
                 {
                     if (m_exception != null)
@@ -589,7 +587,7 @@ namespace WelreRio.SqlServer.SSIS
                     else
                         throw new Exception(Res.Connections.ServerTimeoutExpired);
                 }
-                // The wait can also be released by a second error without any authentication
+                // The wait can also be released by an error without any authentication
                 // having happened. In that case the recorded error is rethrown.
                 if (m_jabberClient.IsAuthenticated == false)
                     throw m_exception;

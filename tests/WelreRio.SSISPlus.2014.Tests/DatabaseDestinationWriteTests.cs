@@ -226,6 +226,21 @@ namespace WelreRio.SSISPlus.Tests
             UpdateUpsertDelete(typeof(OdbcConnection), MariaDb, "dd_people");
         }
 
+        // The Oracle and SQL Server bulk copy readers read the rows of the last buffer, which holds rows and is flagged end of rowset.
+        [Fact]
+        public void BulkCopyReaders_ReadTheRowsOfTheLastBuffer()
+        {
+            foreach (System.Data.IDataReader reader in new System.Data.IDataReader[] { new OracleDatabaseWriter(), new ComponentDataReader() })
+            {
+                var buffer = new Flow<OracleDestination>("", "").Input(new[] { "id:DT_I4" }, new object[] { 1 }, new object[] { 2 });
+                buffer.SetEndOfRowset();
+                (reader is OracleDataWriter ? typeof(OracleDataWriter) : typeof(ColumnBufferInfo)).GetField("m_buffer", Private).SetValue(reader, buffer);
+                int rows = 0;
+                while (reader.Read()) rows++;
+                Assert.Equal(2, rows);
+            }
+        }
+
         // MySQL's temp table for the staged actions takes each column's type from the destination table, lengths included.
         [Fact]
         public void MariaDb_TempTableColumnsTakeTheDestinationTablesTypes()

@@ -246,8 +246,8 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			bool bRes = false;
 
-			// Once the rowset has ended, no further NextRow call is made.
-			if(!m_buffer.EndOfRowset)
+			// The last buffer, flagged end of rowset, may still hold rows; an empty one is not read.
+			if(!m_buffer.EndOfRowset || m_buffer.RowCount > 0)
 				bRes = m_buffer.NextRow();
 
 			return bRes;

@@ -137,13 +137,13 @@ namespace WelreRio.SqlServer.SSIS
         }
 
         /// <summary>
-        /// Once the buffer reports end of rowset, no further NextRow call is made and the reader
-        /// reports exhaustion.
+        /// Once the buffer reports end of rowset and holds no rows, no further NextRow call is made
+        /// and the reader reports exhaustion.
         /// </summary>
         public bool Read()
         {
             bool bRes = false;
-            if (!m_buffer.EndOfRowset)
+            if (!m_buffer.EndOfRowset || m_buffer.RowCount > 0)
             {
                 bRes = m_buffer.NextRow();
             }

@@ -81,14 +81,14 @@ namespace WelreRio.SqlServer.SSIS
 		}
 
 		/// <summary>
-		/// Rows are counted only when NextRow actually advances; once EndOfRowset is set the buffer
-		/// is not read further.
+		/// Rows are counted only when NextRow actually advances; a buffer flagged EndOfRowset is
+		/// read only if it holds rows.
 		/// </summary>
 		public virtual bool Read()
 		{
 			bool retValue = false;
 			// can we read the row, or at EOS?
-			if (!m_buffer.EndOfRowset)
+			if (!m_buffer.EndOfRowset || m_buffer.RowCount > 0)
 			{
 				// read the next row
 				retValue = m_buffer.NextRow();

@@ -20,7 +20,7 @@ namespace WelreRio.SqlServer.SSIS
 
             // Stops at BatchSize rows so each bulk copy call takes one batch; Reset must run
             // before the next batch or Read keeps returning false.
-            if (recordCount < m_parameters.BatchSize && !m_buffer.EndOfRowset)
+            if (recordCount < m_parameters.BatchSize && (!m_buffer.EndOfRowset || m_buffer.RowCount > 0))
             {
                 result = m_buffer.NextRow();
                 if (result)

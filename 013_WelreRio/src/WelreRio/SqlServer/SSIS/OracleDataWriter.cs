@@ -160,14 +160,14 @@ namespace WelreRio.SqlServer.SSIS
 			return false;
 		}
 		/// <summary>
-		/// Returns false once the rowset has ended or the buffer has no further row, which ends the
-		/// current WriteToServer call.
+		/// Returns false once the buffer has no further row (the last buffer, flagged end of rowset,
+		/// may still hold rows), which ends the current WriteToServer call.
 		/// </summary>
 		public virtual bool Read()
 		{
 			bool result = false;
 
-			if (!m_buffer.EndOfRowset)
+			if (!m_buffer.EndOfRowset || m_buffer.RowCount > 0)
 			{
 				result = m_buffer.NextRow();
 			}

@@ -33,7 +33,7 @@ namespace WelreRio.SqlServer.SSIS
 
             if (m_rowsWritten < m_batchSize)
             {
-                if (!m_buffer.EndOfRowset)
+                if (!m_buffer.EndOfRowset || m_buffer.RowCount > 0)
                 {
                     read = m_buffer.NextRow();
 

@@ -19,7 +19,7 @@ namespace WelreRio.SqlServer.SSIS
 
 			if (m_nCount < m_parameters.BatchSize)
 			{
-				if (!m_buffer.EndOfRowset)
+				if (!m_buffer.EndOfRowset || m_buffer.RowCount > 0)
 				{
 					bRead = m_buffer.NextRow();
 

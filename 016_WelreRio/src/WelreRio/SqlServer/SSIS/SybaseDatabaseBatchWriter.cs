@@ -34,7 +34,7 @@ namespace WelreRio.SqlServer.SSIS
             // left in the buffer.
             if (this.m_rowsRead < base.m_bulkCopy.BatchSize)
             {
-                if (!m_buffer.EndOfRowset)
+                if (!m_buffer.EndOfRowset || m_buffer.RowCount > 0)
                 {
                     hasRow = m_buffer.NextRow();
                     if (hasRow)

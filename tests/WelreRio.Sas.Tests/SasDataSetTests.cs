@@ -66,6 +66,22 @@ namespace WelreRio.Sas.Tests
         }
 
         [Fact]
+        public void ShortNumericVariableLoadsBack()
+        {
+            string file = Path.Combine(_folder, "short.sas7bdat");
+            SasDataSet output = new SasDataSet("short");
+            output.AddVariable("n", "n", 4, SasVariableType.Numeric);
+            output.AddVariable("name", SasVariableType.Character, 8);
+            output.AddObservation(new object[] { 2d, "Ann" });
+            output.AddObservation(new object[] { 3.5d, "Bob" });
+            output.Save(file);
+            SasDataSet input = new SasDataSet();
+            input.Load(file);
+            Assert.Equal(3.5d, input.Observations[1]["n"].Value);
+            Assert.Equal("Bob", ((string)input.Observations[1]["name"].Value).Trim());
+        }
+
+        [Fact]
         public void QueryThroughConnectionReadsTheSelectedVariables()
         {
             WritePeople();

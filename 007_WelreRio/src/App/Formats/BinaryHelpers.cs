@@ -274,24 +274,24 @@ namespace App.Formats
                 return System.Text.Encoding.GetEncoding(1252).GetBytes(value);
             }
 
-            public static void WriteDouble(BinaryWriter writer, long position, double value)
+            public static void WriteDouble(BinaryWriter writer, long position, double value, int length = 8)
             {
                 writer.BaseStream.Seek(position, SeekOrigin.Begin);
-                WriteDouble(writer, value);
+                WriteDouble(writer, value, length);
             }
             
-            public static void WriteDouble(BinaryWriter writer, double value)
+            public static void WriteDouble(BinaryWriter writer, double value, int length = 8)
             {
                 bool isNan = Double.IsNaN(value);
 
                 if (!isNan)
                 {
-                    writer.Write(value);
+                    writer.Write(BitConverter.GetBytes(value), 8 - length, length);
                     return;
                 }
 
                 byte[] bytes = new byte[] { 0x00,0x00, 0x00, 0x00, 0x00, 0xD1, 0xFF, 0xFF };
-                writer.Write(bytes);
+                writer.Write(bytes, 8 - length, length);
             }
 
     }

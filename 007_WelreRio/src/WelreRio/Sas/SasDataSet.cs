@@ -899,7 +899,7 @@ namespace WelreRio.Sas
                 switch (sasVariable.VariableType)
                 {
                     case SasVariableType.Numeric:
-                        BinaryHelpers.WriteDouble(bw, ValueConverter.GetDoubleValue(observation.Cells[sasVariable.Id].Value));
+                        BinaryHelpers.WriteDouble(bw, ValueConverter.GetDoubleValue(observation.Cells[sasVariable.Id].Value), sasVariable.Length);
                         break;
                     default:
                         string foundString = observation.Cells[sasVariable.Id].Value.ToString();

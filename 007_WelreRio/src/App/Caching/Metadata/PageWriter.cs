@@ -73,8 +73,8 @@ namespace App.Caching.Metadata
                 {
                     if (variable.VariableType == SasVariableType.Numeric)
                     {
-                        BinaryHelpers.WriteDouble(writer, position, ValueConverter.GetDoubleValue(observation.Cells[variable.Id].Value));
-                        position += 8L;
+                        BinaryHelpers.WriteDouble(writer, position, ValueConverter.GetDoubleValue(observation.Cells[variable.Id].Value), variable.Length);
+                        position += variable.Length;
                     }
                     else
                     {

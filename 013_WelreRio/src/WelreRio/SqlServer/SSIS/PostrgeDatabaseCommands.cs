@@ -1051,7 +1051,7 @@ namespace WelreRio.SqlServer.SSIS
             using (DbCommand command = GetAzureConnection(con).CreateCommand())
             {
                 command.CommandType = CommandType.Text;
-                command.CommandText = string.Format(Res.PG_STR_SELECTRegProcOid, param);
+                command.CommandText = string.Format(Res.PG_STR_SELECTRegProcOid, param?.Replace("'", "''"));
                 oid = command.ExecuteScalar() as byte[];
             }
             return oid;
@@ -1063,7 +1063,7 @@ namespace WelreRio.SqlServer.SSIS
             using (DbCommand command = GetAzureConnection(con).CreateCommand())
             {
                 command.CommandType = CommandType.Text;
-                command.CommandText = string.Format(Res.PG_STR_SELECTRegTypeOid, param);
+                command.CommandText = string.Format(Res.PG_STR_SELECTRegTypeOid, param?.Replace("'", "''"));
                 oid = command.ExecuteScalar() as byte[];
             }
             return oid;

@@ -929,15 +929,15 @@ namespace WelreRio.SqlServer.SSIS
                 {
                     case FtpsConnectionManager.ConnectionTypes.ExplicitSSL:
 
-                        // SSL 3.0 only
-                        ftp.Settings.SslAllowedVersions = TlsVersion.SSL30;
+                        // TLS 1.0, 1.1, 1.2 & 1.3
+                        ftp.Settings.SslAllowedVersions = TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12 | TlsVersion.TLS13;
                         smType = SslMode.Explicit;
                         break;
 
                     case FtpsConnectionManager.ConnectionTypes.ImplicitSSL:
 
-                        // SSL 3.0 only
-                        ftp.Settings.SslAllowedVersions = TlsVersion.SSL30;
+                        // TLS 1.0, 1.1, 1.2 & 1.3
+                        ftp.Settings.SslAllowedVersions = TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12 | TlsVersion.TLS13;
                         smType = SslMode.Implicit;
                         break;
 

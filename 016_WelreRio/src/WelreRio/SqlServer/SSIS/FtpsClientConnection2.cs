@@ -772,12 +772,12 @@ namespace WelreRio.SqlServer.SSIS
                 switch (ConnectionType)
                 {
                     case FtpsConnectionManager.ConnectionTypes.ExplicitSSL:
-                        ftp.Settings.SslAllowedVersions = Rebex.Net.TlsVersion.SSL30;
+                        ftp.Settings.SslAllowedVersions = Rebex.Net.TlsVersion.TLS10 | Rebex.Net.TlsVersion.TLS11 | Rebex.Net.TlsVersion.TLS12 | Rebex.Net.TlsVersion.TLS13;
                         sslMode = Rebex.Net.SslMode.Explicit;
                         goto case FtpsConnectionManager.ConnectionTypes.Unsecure;
 
                     case FtpsConnectionManager.ConnectionTypes.ImplicitSSL:
-                        ftp.Settings.SslAllowedVersions = Rebex.Net.TlsVersion.SSL30;
+                        ftp.Settings.SslAllowedVersions = Rebex.Net.TlsVersion.TLS10 | Rebex.Net.TlsVersion.TLS11 | Rebex.Net.TlsVersion.TLS12 | Rebex.Net.TlsVersion.TLS13;
                         sslMode = Rebex.Net.SslMode.Implicit;
                         goto case FtpsConnectionManager.ConnectionTypes.Unsecure;
 

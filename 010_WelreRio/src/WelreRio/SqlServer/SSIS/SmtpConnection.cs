@@ -507,7 +507,7 @@ namespace WelreRio.SqlServer.SSIS
 				// Establish connection for Explicit SSL.
 				//
 				case SmtpConnectionManager.ConnectionTypes.ExplicitSSL:
-					client.Settings.SslAllowedVersions = TlsVersion.SSL30;
+					client.Settings.SslAllowedVersions = (TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12);
 					sslMode = SslMode.Explicit;
 					break;
 
@@ -515,7 +515,7 @@ namespace WelreRio.SqlServer.SSIS
 				// Establish connection for Implicit SSL.
 				//
 				case SmtpConnectionManager.ConnectionTypes.ImplicitSSL:
-					client.Settings.SslAllowedVersions = TlsVersion.SSL30;
+					client.Settings.SslAllowedVersions = (TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12);
 					sslMode = SslMode.Implicit;
 					break;
 

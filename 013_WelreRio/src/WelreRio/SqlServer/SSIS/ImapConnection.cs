@@ -573,11 +573,11 @@ namespace WelreRio.SqlServer.SSIS
 			switch (ConnectionType)
 			{
 			case ImapConnectionManager.ConnectionTypes.ExplicitSSL:
-				((SslSettings)imap.Settings).SslAllowedVersions = TlsVersion.SSL30;
+				((SslSettings)imap.Settings).SslAllowedVersions = TlsVersion.TLS13 | TlsVersion.TLS12 | TlsVersion.TLS11 | TlsVersion.TLS10;
 				sslMode = SslMode.Explicit;
 				goto case ImapConnectionManager.ConnectionTypes.Unsecure;
 			case ImapConnectionManager.ConnectionTypes.ImplicitSSL:
-				((SslSettings)imap.Settings).SslAllowedVersions = TlsVersion.SSL30;
+				((SslSettings)imap.Settings).SslAllowedVersions = TlsVersion.TLS13 | TlsVersion.TLS12 | TlsVersion.TLS11 | TlsVersion.TLS10;
 				sslMode = SslMode.Implicit;
 				goto case ImapConnectionManager.ConnectionTypes.Unsecure;
 			case ImapConnectionManager.ConnectionTypes.ExplicitTLS:

@@ -438,11 +438,11 @@ namespace WelreRio.SqlServer.SSIS
         case Pop3ConnectionManager.ConnectionTypes.Unsecure:
           break;
         case Pop3ConnectionManager.ConnectionTypes.ExplicitSSL:
-          pop3.Settings.SslAllowedVersions = TlsVersion.SSL30;
+          pop3.Settings.SslAllowedVersions = TlsVersion.TLS13 | TlsVersion.TLS12 | TlsVersion.TLS11 | TlsVersion.TLS10;
           ssl_mode = SslMode.Explicit;
           break;
         case Pop3ConnectionManager.ConnectionTypes.ImplicitSSL:
-          pop3.Settings.SslAllowedVersions = TlsVersion.SSL30;
+          pop3.Settings.SslAllowedVersions = TlsVersion.TLS13 | TlsVersion.TLS12 | TlsVersion.TLS11 | TlsVersion.TLS10;
           ssl_mode = SslMode.Implicit;
           break;
         case Pop3ConnectionManager.ConnectionTypes.ExplicitTLS:

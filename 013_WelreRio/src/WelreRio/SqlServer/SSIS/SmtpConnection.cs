@@ -706,11 +706,11 @@ namespace WelreRio.SqlServer.SSIS
             switch (this.ConnectionType)
             {
                 case SmtpConnectionManager.ConnectionTypes.ExplicitSSL:
-                    smtp.Settings.SslAllowedVersions = TlsVersion.SSL30;
+                    smtp.Settings.SslAllowedVersions = TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12 | TlsVersion.TLS13;
                     sslMode = SslMode.Explicit;
                     goto case SmtpConnectionManager.ConnectionTypes.Unsecure;
                 case SmtpConnectionManager.ConnectionTypes.ImplicitSSL:
-                    smtp.Settings.SslAllowedVersions = TlsVersion.SSL30;
+                    smtp.Settings.SslAllowedVersions = TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12 | TlsVersion.TLS13;
                     sslMode = SslMode.Implicit;
                     goto case SmtpConnectionManager.ConnectionTypes.Unsecure;
                 case SmtpConnectionManager.ConnectionTypes.ExplicitTLS:

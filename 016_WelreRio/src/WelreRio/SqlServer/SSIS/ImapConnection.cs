@@ -699,11 +699,11 @@ namespace WelreRio.SqlServer.SSIS
 			switch (ConnectionType)
 			{
 				case ImapConnectionManager.ConnectionTypes.ExplicitSSL:
-					imap.Settings.SslAllowedVersions = TlsVersion.SSL30;
+					imap.Settings.SslAllowedVersions = TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12 | TlsVersion.TLS13;
 					sslMode = SslMode.Explicit;
 					break;
 				case ImapConnectionManager.ConnectionTypes.ImplicitSSL:
-					imap.Settings.SslAllowedVersions = TlsVersion.SSL30;
+					imap.Settings.SslAllowedVersions = TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12 | TlsVersion.TLS13;
 					sslMode = SslMode.Implicit;
 					break;
 				case ImapConnectionManager.ConnectionTypes.ExplicitTLS:

@@ -517,11 +517,11 @@ namespace WelreRio.SqlServer.SSIS
             switch (ConnectionType)
             {
                 case SmtpConnectionManager.ConnectionTypes.ExplicitSSL:
-                    client.Settings.SslAllowedVersions = RN.TlsVersion.SSL30;
+                    client.Settings.SslAllowedVersions = RN.TlsVersion.TLS10 | RN.TlsVersion.TLS11 | RN.TlsVersion.TLS12 | RN.TlsVersion.TLS13;
                     sslMode = RN.SslMode.Explicit;
                     break;
                 case SmtpConnectionManager.ConnectionTypes.ImplicitSSL:
-                    client.Settings.SslAllowedVersions = RN.TlsVersion.SSL30;
+                    client.Settings.SslAllowedVersions = RN.TlsVersion.TLS10 | RN.TlsVersion.TLS11 | RN.TlsVersion.TLS12 | RN.TlsVersion.TLS13;
                     sslMode = RN.SslMode.Implicit;
                     break;
 

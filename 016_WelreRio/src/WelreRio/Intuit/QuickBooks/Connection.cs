@@ -591,7 +591,7 @@ namespace WelreRio.Intuit.QuickBooks
         {
             var urlTmp = url;
             if (!urlTmp.StartsWith("http://") && !urlTmp.StartsWith("https://"))
-                urlTmp = "http://" + urlTmp;
+                urlTmp = "https://" + urlTmp;
             if (!urlTmp.EndsWith("/AppGateway.dll?Service=com.intuit.quickbooks.qbms"))
                 urlTmp += "/AppGateway.dll?Service=com.intuit.quickbooks.qbms";
             return urlTmp;

@@ -96,7 +96,7 @@ namespace WelreRio.SSISPlus.UI.Tests
                 var timer = new Timer { Interval = 200 };
                 timer.Tick += (s, e) =>
                 {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible && f.GetType().Name != "SplashForm");
                     message = message ?? (string)box?.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box) ?? box?.Text;
                     box?.Close();
                 };

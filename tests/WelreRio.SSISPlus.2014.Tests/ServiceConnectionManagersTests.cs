@@ -224,6 +224,27 @@ namespace WelreRio.SSISPlus.Tests
             public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 3)); }
         }
 
+        // The file the OFTP session sends through reports the compressed size of the file it wraps, not its full size.
+        [Fact]
+        public void OftpVirtualFile_ReportsTheCompressedSizeOfTheFileItWraps()
+        {
+            var file = new OftpConnector.VirtualFile(new PackedFile(), new OftpConnector.OftpFileDescriptor(), true);
+            Assert.Equal("4096/1024", file.Size + "/" + file.CompressedSize);
+        }
+
+        /// <summary>An OFTP file of 4096 bytes that packs into 1024.</summary>
+        internal sealed class PackedFile : OftpConnector.IOftpFile
+        {
+            public long Size => 4096;
+            public long CompressedSize => 1024;
+            public int MaxRecordSize => 512;
+            public bool EndOfFile => true;
+            public long CurrentPosition { get; set; }
+            public int GetNextRecord(out byte[] buffer, out int offset, int maxLength) { buffer = new byte[0]; offset = 0; return 0; }
+            public int PutNextRecord(byte[] buffer, int offset, int length) { return length; }
+            public OftpConnector.FileFinish Finish() { return default(OftpConnector.FileFinish); }
+        }
+
         /// <summary>The QuickBooks gateway (part 033) on a loopback port over a new company file, user ssis/secret.</summary>
         internal static WelreRio.Intuit.QuickBooks.QbServer Gateway(out int port)
         {

@@ -23,9 +23,9 @@ namespace OftpConnector {
         public long Size { get => internalFile.Size; }
 
         /// <summary>
-        /// Reports the uncompressed size of the inner file, not its own compressed size.
+        /// Reports the compressed size of the inner file.
         /// </summary>
-        public long CompressedSize => internalFile.Size;
+        public long CompressedSize => internalFile.CompressedSize;
 
         public int MaxRecordSize => internalFile.MaxRecordSize;
 

@@ -75,6 +75,31 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "Enumerated=1|Integer=5000000000" }, rows);
         }
 
+        // The rows of a .der file are read by DER's rules, as its schema is: a file written by CER's rules (indefinite
+        // lengths) is refused, while a true DER file reads.
+        [Fact]
+        public void Asn1Source_ReadsTheRowsOfADerFileByDerRules()
+        {
+            var rows = new System.Collections.Generic.List<string>();
+            foreach (var rules in new[] { AsnEncodingRules.DER, AsnEncodingRules.CER })
+            {
+                var file = TempFile("people.der");
+                var writer = new AsnWriter(rules);
+                using (writer.PushSequence())
+                    using (writer.PushSequence())
+                    {
+                        writer.WriteCharacterString(UniversalTagNumber.UTF8String, "Ann");
+                        writer.WriteInteger(31);
+                    }
+                File.WriteAllBytes(file, writer.Encode());
+                var flow = new Flow<Asn1Source>(FileConnection(file), "<Connection Manager='f'/>");
+                var reader = flow.Component.DataFileHelper.GetDataFileReaderInstance(file);
+                try { rows.Add(rules + ": " + string.Join("|", reader.ReadData().SelectMany(r => r.DataFields.Select(f => f.ColumnName + "=" + f.Value)))); }
+                catch (AsnContentException) { rows.Add(rules + ": refused"); }
+            }
+            Assert.Equal(new[] { "DER: UTF8String=Ann|Integer=31", "CER: refused" }, rows);
+        }
+
         const string EdiMapping = "<medi:edimap xmlns:medi='http://www.milyn.org/schema/edi-message-mapping-1.0.xsd'><medi:description name='Orders' version='1.0'/>" +
             "<medi:delimiters segment='&apos;' field='+' component=':' sub-component='~'/><medi:segments xmltag='Order'>" +
             "<medi:segment segcode='HDR' xmltag='Header'><medi:field xmltag='Number'/><medi:field xmltag='Customer'/></medi:segment>" +

@@ -82,7 +82,7 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         public IEnumerable<DataFileRow> ReadData()
         {
-            var asn1FileFormat = filePath.Split('-').LastOrDefault();
+            var asn1FileFormat = filePath.Split('.').LastOrDefault();
             var encodingType = Enum.TryParse(asn1FileFormat.ToUpper(), out Asn1EncodingType decodingOptions) ? decodingOptions : Asn1EncodingType.BER;
 
             // The encoded values and the structure description are walked separately. Group names

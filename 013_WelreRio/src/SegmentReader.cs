@@ -92,15 +92,16 @@ sealed class SegmentReader
         if (fields == null)
         {
             fields = EdiMappingParser.Split(getCurrentSegment(), delimiters.field, options.escape);
-        }
 
-        // Only an apostrophe terminator is trimmed from the end of the last field.
-        if (delimiters.segment.Equals("'")) {
-            var last = fields.Length - 1;
-            if (fields[last].EndsWith("'"))
-            {
-                var len = fields[last].Length;
-                fields[last] = fields[last].Substring(0, len - 1);
+            // Only an apostrophe terminator is trimmed from the end of the last field, once per
+            // segment, as the fields are kept for the next call.
+            if (delimiters.segment.Equals("'")) {
+                var last = fields.Length - 1;
+                if (fields[last].EndsWith("'"))
+                {
+                    var len = fields[last].Length;
+                    fields[last] = fields[last].Substring(0, len - 1);
+                }
             }
         }
 

@@ -132,6 +132,17 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "A1|2", "B2|5" }, rows);
         }
 
+        // The parser reads a segment's fields once for each segment model it tries on it; every read gives the same fields.
+        [Fact]
+        public void EdiSegmentReader_GivesTheSameFieldsOnEveryRead()
+        {
+            var edi = new MemoryStream(System.Text.Encoding.ASCII.GetBytes("ITM+B2+5?'?''"));
+            var reader = new SegmentReader(edi, 28591, new WelreRio.EDI.options { escape = "?" }, new WelreRio.EDI.delimiters { segment = "'", field = "+" });
+            Assert.True(reader.moveToNextSegment());
+            var first = string.Join("|", reader.getCurrentSegmentFields());
+            Assert.Equal(first, string.Join("|", reader.getCurrentSegmentFields()));
+        }
+
         [Fact]
         public void EdiDestination_WritesASegmentPerRowOfItsInput()
         {

@@ -226,6 +226,17 @@ namespace WelreRio.SSISPlus.Tests
             UpdateUpsertDelete(typeof(OdbcConnection), MariaDb, "dd_people");
         }
 
+        // Row by row through MariaDB's ODBC driver, a time column's value is sent as its text.
+        [Fact]
+        public void MariaDb_RowByRowInsertWritesATimeColumn()
+        {
+            Execute(typeof(OdbcConnection), MariaDb, "DROP TABLE IF EXISTS dd_times");
+            Execute(typeof(OdbcConnection), MariaDb, "CREATE TABLE dd_times (id integer PRIMARY KEY, name time)");
+            Write(typeof(OdbcConnection), MariaDb, "dd_times", DatabaseDestination.ActionTypes.Insert, 1, false, DataType.DT_DBTIME2,
+                new object[] { 1, new TimeSpan(13, 5, 7) });
+            Assert.Equal(new[] { "1=13:05:07" }, Rows(typeof(OdbcConnection), MariaDb, "dd_times"));
+        }
+
         // The Oracle and SQL Server bulk copy readers read the rows of the last buffer, which holds rows and is flagged end of rowset.
         [Fact]
         public void BulkCopyReaders_ReadTheRowsOfTheLastBuffer()

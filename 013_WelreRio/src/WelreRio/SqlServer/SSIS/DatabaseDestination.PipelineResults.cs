@@ -874,7 +874,7 @@ namespace WelreRio.SqlServer.SSIS
 				}
 				if ( val is TimeSpan )
 				{
-					val = ((TimeSpan)val).ToString("HH:mm:ss.fffffff");
+					val = ((TimeSpan)val).ToString("hh\\:mm\\:ss\\.fffffff");
 				}
 				else if ( val is DateTimeOffset )
 				{
@@ -914,7 +914,7 @@ namespace WelreRio.SqlServer.SSIS
 			{
 				if ( val is TimeSpan )
 				{
-					val = ((TimeSpan)val).ToString("HH:mm:ss.fffffff");
+					val = ((TimeSpan)val).ToString("hh\\:mm\\:ss\\.fffffff");
 				}
 				else if ( val is DateTimeOffset )
 				{

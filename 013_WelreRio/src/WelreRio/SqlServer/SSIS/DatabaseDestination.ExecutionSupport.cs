@@ -309,8 +309,6 @@ namespace WelreRio.SqlServer.SSIS {
 						
 						teradataBulkCopy.SendRow( pipelineBuffer.Wrapped );
 
-						IncrementRowsWritten( 1 );
-					
 						iteratorCount++;
 					}
 

@@ -375,7 +375,6 @@ namespace WelreRio.SqlServer.SSIS
                     for (rows = 0; rows < BatchSize && bufferWS.Wrapped.NextRow(); rows++)
                     {
                         teradataBulkCopy.SendRow(bufferWS.Wrapped);
-                        IncrementRowsWritten(1);
                     }
                     // The loader is closed before odbcMergeUpdateCommand runs, so the sent rows are committed to the
                     // staging side first.
@@ -874,7 +873,6 @@ namespace WelreRio.SqlServer.SSIS
                     for (rows = 0; rows < BatchSize && bufferWS.Wrapped.NextRow(); rows++)
                     {
                         teradataBulkCopy.SendRow(bufferWS.Wrapped);
-                        IncrementRowsWritten(1);
                     }
                     teradataBulkCopy?.Dispose();
                     teradataBulkCopy = null;

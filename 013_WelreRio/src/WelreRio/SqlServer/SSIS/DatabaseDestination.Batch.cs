@@ -1210,8 +1210,8 @@ namespace WelreRio.SqlServer.SSIS
 					// rows sent in the current batch.
 					rows = 0;
 
-					// Rows are sent one at a time to the bulk copy, up to BatchSize, and each row
-					// is counted as written when it is sent, before the staging insert has run.
+					// Rows are sent one at a time to the bulk copy, up to BatchSize; they are
+					// counted as written once the staging insert has run.
 					while (rows < BatchSize)
 					{
                         if (!buffer.Wrapped.NextRow())
@@ -1220,8 +1220,6 @@ namespace WelreRio.SqlServer.SSIS
                         }
 
                         teradataBulkCopy.SendRow(buffer.Wrapped);
-
-                        IncrementRowsWritten(1);
 
 						rows++;
 					}
@@ -1243,12 +1241,13 @@ namespace WelreRio.SqlServer.SSIS
 					}
 
 					// Move the staged rows into the target table. If this fails, the rows are
-					// replayed one by one, although they were already counted as written when
-					// sent.
+					// replayed one by one and counted as each is written.
 					using (DbCommand dbCommand = TeradataCommands.SetupTempInsertCommand(this))
 					{
 						dbCommand.ExecuteNonQuery();
 					}
+
+					IncrementRowsWritten(rows);
 				}
 				catch (Exception)
 				{

@@ -110,9 +110,9 @@ namespace WelreRio.SqlServer.SSIS
             {
                 if (databaseRecognize.AdoNet.IsSqlServer)
                 {
-                    // A buffer marked end of rowset is skipped here, so no bulk copy is opened for
-                    // the final call.
-                    if (!bufferWS.Wrapped.EndOfRowset)
+                    // An empty buffer marked end of rowset is skipped here, so no bulk copy is
+                    // opened for an empty final call.
+                    if (!bufferWS.Wrapped.EndOfRowset || bufferWS.Wrapped.RowCount > 0)
                     {
                         bool keepIdentity = false;
                         bool fireTriggers = false;

@@ -27,6 +27,23 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Throws<System.Exception>(() => engine.Execute("variables['User::Missing'].value"));
         }
 
+        [Fact]
+        public void Script_ReadsAVariableAgainAfterItsLockWasRefused()
+        {
+            var package = new Package();
+            package.Variables.Add("Count", false, "User", 41);
+            var engine = new ScriptEngine { EnableExposedClrTypes = true };
+            engine.SetGlobalValue("variables", new JavaScriptVariables(engine, package.VariableDispenser));
+            Variables held = null;
+            package.VariableDispenser.LockOneForWrite("User::Count", ref held);
+
+            // Another holder has the variable locked for write, so the script's read lock is refused.
+            Assert.ThrowsAny<System.Exception>(() => engine.Evaluate("variables['User::Count'].value"));
+            held.Unlock();
+
+            Assert.Equal(41, engine.Evaluate<int>("variables['User::Count'].value"));
+        }
+
         /// <summary>Needs the XMPP server .ci/run starts on 127.0.0.1:5222 (users alice and bob, password "secret").</summary>
         [Fact]
         public void JabberConnection_SignsInFromItsConnectionStringAndDeliversAMessage()

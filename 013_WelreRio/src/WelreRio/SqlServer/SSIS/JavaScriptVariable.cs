@@ -62,10 +62,13 @@ namespace WelreRio.SqlServer.SSIS
         /// </summary>
         void Lock(bool exclusively)
         {
-            // Post-increment means the first caller sees zero and takes the real lock; for
-            // example, counts 1 then 2 leave the original lock untouched.
-            if (locked++ != 0)
+            // Only the first caller, at zero, takes the real lock; for example, counts 1 then 2
+            // leave the original lock untouched.
+            if (locked != 0)
+            {
+                locked++;
                 return;
+            }
 
             if (exclusively)
             {
@@ -77,6 +80,8 @@ namespace WelreRio.SqlServer.SSIS
                 variableDispenser.LockOneForRead(variableName, ref variables);
                 variable = variables[variableName];
             }
+            // Counted only once the dispenser lock is held, so a refused lock leaves the count at zero.
+            locked++;
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ using Microsoft.SqlServer.Dts.Runtime.Wrapper;
 
 namespace Microsoft.SqlServer.Dts.Runtime
 {
-    public sealed class Variable : DtsObject, IDTSVariable100, System.ComponentModel.IComponent
+    public sealed class Variable : DtsObject, IDTSVariable100, IDTSName100, System.ComponentModel.IComponent
     {
         object value;
 

@@ -28,7 +28,7 @@ namespace WelreRio.SqlServer.SSIS
             this.targetFilePath = targetFilePath;
             this.parquetSchema = parquetSchema;
             this.helper = helper;
-            this.storageVariableName = helper.GetPropertyAsString("StorageVariableName", string.Empty);
+            this.storageVariableName = helper.GetPropertyAsString(DataFileConsts.DestinationVariableProperty, string.Empty);
             this.compressionMethod = helper.GetPropertyValue("CompressionMethod", CompressionMethod.Snappy);
             this.compressionLevel = helper.GetPropertyValue("CompressionLevel", CompressionLevel.Optimal);
             this.useDictionaryEncoding = helper.GetPropertyValue("UseDictionaryEncoding", true);

@@ -13,6 +13,7 @@ namespace WelreRio.SqlServer.SSIS
 	{
 		private readonly Queue<byte> m_buffer = new Queue<byte>();
 		private bool m_closed;
+		private long m_written;
 
 		public override bool CanRead { get { return true; } }
 		public override bool CanSeek { get { return false; } }
@@ -24,9 +25,10 @@ namespace WelreRio.SqlServer.SSIS
 			get { lock (m_buffer) return m_buffer.Count; }
 		}
 
+		/// <summary>Bytes written so far, so a writer that notes its offsets (a Parquet footer's length) gets them right.</summary>
 		public override long Position
 		{
-			get { return 0; }
+			get { lock (m_buffer) return m_written; }
 			set { throw new NotSupportedException(); }
 		}
 
@@ -65,6 +67,7 @@ namespace WelreRio.SqlServer.SSIS
 					throw new ObjectDisposedException(GetType().Name);
 				for (int i = 0; i < count; i++)
 					m_buffer.Enqueue(buffer[offset + i]);
+				m_written += count;
 				Monitor.PulseAll(m_buffer);
 			}
 		}

@@ -219,6 +219,36 @@ namespace WelreRio.SSISPlus.Tests
             Assert.NotEqual(plain.GetHashCodeForConnection("cm"), checking.GetHashCodeForConnection("cm"));
         }
 
+        // An AMQPS connection with a client certificate whose file password is not the broker login's: the certificate is
+        // opened with its own password and handed to TLS.
+        [Fact]
+        public void AmqpConnection_OpensTheClientCertificateWithItsOwnPassword()
+        {
+            string pfx = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pfx");
+            using (var resource = typeof(CrmServer.CrmServer).Assembly.GetManifestResourceStream("loopback.pfx"))
+            using (var file = File.Create(pfx))
+                resource.CopyTo(file);
+            try
+            {
+                var settings = new Dictionary<string, string>
+                {
+                    { "HostName", "127.0.0.1" }, { "Port", "5671" }, { "UserName", "guest" }, { "Password", "guest" },
+                    { "Path", "/" }, { "Scheme", "Amqps" }, { "ClientCertificatePath", pfx }, { "ClientCertificatePassword", "loopback" },
+                };
+                var wrapper = WelreRio.AmqpClient.AmqpConnectionHelper.GetConnectionWrapper(new WelreRio.AmqpClient.ClientConfigs(settings), "cm", "/queue/q", "System");
+                var factory = (Amqp.ConnectionFactory)wrapper.GetType().GetMethod("CreateConnectionFactory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(wrapper, new object[] { new WelreRio.AmqpClient.ClientConfigs(settings) });
+
+                var expected = new System.Security.Cryptography.X509Certificates.X509Certificate(pfx, "loopback");
+                Assert.Equal(1, factory.SSL.ClientCertificates.Count);
+                Assert.Equal(expected.GetCertHashString(), factory.SSL.ClientCertificates[0].GetCertHashString());
+            }
+            finally
+            {
+                File.Delete(pfx);
+            }
+        }
+
         internal static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);

@@ -110,13 +110,12 @@ namespace WelreRio.AmqpClient
                 {
                     if (!string.IsNullOrWhiteSpace(configs.ClientCertificatePath))
                     {
-                        // The certificate file is opened with Password, the same value sent as the
-                        // broker credential.
+                        // The certificate file is opened with its own password, not the broker credential.
                         return new ConnectionFactory
                         {
                             SSL =
                             {
-                                ClientCertificates = new X509CertificateCollection{new X509Certificate(configs.ClientCertificatePath, configs.Password)},
+                                ClientCertificates = new X509CertificateCollection{new X509Certificate(configs.ClientCertificatePath, configs.ClientCertificatePassword)},
                                 CheckCertificateRevocation = configs.CheckClientCertificateRevocation
                             },
 

@@ -33,8 +33,9 @@ namespace WelreRio.Dynamics.Gp
 			else if(t == typeof(decimal))
 			{
 				objectType = DataType.DT_NUMERIC;
-				// Decimals use precision 18 with scale 0.
+				// Decimals use precision 18 with scale 5, so amounts keep their fractional digits.
 				precision = 18;
+				scale = 5;
 			}
 			else if(t == typeof(Guid))
 				objectType = DataType.DT_GUID;

@@ -183,6 +183,22 @@ namespace WelreRio.SSISPlus.Tests
             });
         }
 
+        // On QuickBooks Online the source's query selects from its object, its filter as the one where clause.
+        [Fact]
+        public void QbSource_OnlineQuerySelectsFromTheObjectWithTheFilterAsItsWhereClause()
+        {
+            foreach (var filter in new[] { "DisplayName = 'Acme'", string.Empty })
+            {
+                var flow = new Flow<QbSource>("<Connection Name='qb' Type='" + Flow<QbSource>.Type<QbConnectionManager>() + "' ConnectionString='DeploymentType=Online;'/>",
+                    "<Property Name='Object' Value='Customer'/><Property Name='ObjectFilter' Value='" + SecurityElement.Escape(filter) + "'/><Connection Manager='qb'/>");
+                flow.Set("kconnection", new Connection { ConnectionString = "DeploymentType=Online;" });
+
+                string query = (string)typeof(QbSource).GetMethod("getWhereClause", Private).Invoke(flow.Component, null);
+
+                Assert.Equal(filter.Length == 0 ? "SELECT * FROM Customer" : "SELECT * FROM Customer WHERE DisplayName = 'Acme'", query);
+            }
+        }
+
         // The gateway over a company file of the given content for the time of the reads.
         static void OnCompany(string content, Action<int> reads)
         {

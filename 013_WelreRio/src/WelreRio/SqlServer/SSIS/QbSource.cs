@@ -523,11 +523,11 @@ namespace WelreRio.SqlServer.SSIS
     {
       string where = Filter;
 
-      // With DeploymentType 0 the where string is built from the object name, and the filter is
-      // appended in a second WHERE part. Otherwise the filter text is passed on unchanged.
+      // With DeploymentType 0 (Online) the query selects from the object, and the filter is
+      // appended as its WHERE part. Otherwise the filter text is passed on unchanged.
       if(kconnection.DeploymentType == 0)
       {
-        where = String.Format("WHERE {0}", Object);
+        where = String.Format("SELECT * FROM {0}", Object);
 
         if(!String.IsNullOrEmpty(Filter))
           where += String.Format(" WHERE {0}", Filter);

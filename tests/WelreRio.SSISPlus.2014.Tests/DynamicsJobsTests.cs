@@ -192,6 +192,30 @@ namespace WelreRio.SSISPlus.Tests
             });
         }
 
+        // A row that CRM refuses, with error rows redirected: its message goes to the error output's description column, the
+        // created row's Id to the Id column.
+        [Fact]
+        public void CrmDestination_RedirectsARefusedRowWithItsMessageInTheDescription()
+        {
+            OnCrmServer(server =>
+            {
+                server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
+                var flow = CrmFlow<CrmDestination>(server, "<Property Name='DestinationEntity' Value='account'/>", "m_connection");
+                flow.Md.InputCollection[0].ErrorRowDisposition = Microsoft.SqlServer.Dts.Pipeline.Wrapper.DTSRowDisposition.RD_RedirectRow;
+                flow.Pipe.PathCollection.New().AttachPathAndPropagateNotifications(flow.Md.OutputCollection[0], flow.Pipe.ComponentMetaDataCollection.New().InputCollection.New());
+
+                var rows = flow.Input(new[] { "name:DT_WSTR:50", "numberofemployees:DT_WSTR:20" }, new object[] { "Acme", "10" }, new object[] { "Globex", "many" });
+                flow.Write(rows, acquire: false);
+
+                Assert.Equal(new[] { "Acme:10" }, server.Records("account").Select(r => r["name"] + ":" + r["numberofemployees"]).ToArray());
+                rows.CurrentRow = 0;
+                Assert.IsType<Guid>(Flow<CrmDestination>.Value(rows, "Id"));
+                rows.CurrentRow = 1;
+                Assert.Null(Flow<CrmDestination>.Value(rows, "Id"));
+                Assert.StartsWith("Failed Attribute Set: numberofemployees, many", (string)Flow<CrmDestination>.Value(rows, "ErrorDescription"));
+            });
+        }
+
         // Two columns of a row holding the very same string: each is sent with its value.
         [Fact]
         public void CrmDestination_SendsTwoColumnsThatHoldTheSameValue()

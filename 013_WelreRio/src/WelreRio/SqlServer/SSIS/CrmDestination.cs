@@ -338,9 +338,7 @@ namespace WelreRio.SqlServer.SSIS
 			IDTSOutput100 output = this.ComponentMetaData.OutputCollection[0];
 
 			m_iErrorColIndex = m_componentHelper.GetColumnBufferIndex( input.Buffer,
-				output, Consts.ErrorId );
-			// This looks up the same column name as the error index above, so both indexes end up
-			// pointing at the Id output column.
+				output, ComponentHelper.Consts.ErrorDescriptionColumn );
 			m_iIdColIndex = m_componentHelper.GetColumnBufferIndex( input.Buffer,
 				output, Consts.ErrorId );
 			m_targetEntity = m_connection.GetEntity( Entity );

@@ -178,6 +178,26 @@ namespace WelreRio.SSISPlus.Tests
             });
         }
 
+        // A FetchXML that sets its own count, on more records than that: the source reads them all, a page of count at a time.
+        [Fact]
+        public void CrmSource_ReadsEveryPageOfAFetchThatSetsItsCount()
+        {
+            OnCrmServer(server =>
+            {
+                server.AddEntity("account", new[] { "name", "String" }, new[] { "numberofemployees", "Integer" });
+                foreach (var a in new[] { "Acme:10", "Globex:20", "Initech:30" })
+                    server.Insert("account", new Dictionary<string, string> { { "name", a.Split(':')[0] }, { "numberofemployees", a.Split(':')[1] } });
+                var flow = CrmFlow<CrmSource>(server, "<Property Name='Entity' Value='account'/>", "connection");
+                flow.Md.CustomPropertyCollection["InputType"].Value = 1;
+                flow.Md.CustomPropertyCollection["FetchXML"].Value = "<fetch mapping='logical' count='2'><entity name='account'><attribute name='name'/>" +
+                    "<attribute name='numberofemployees'/></entity></fetch>";
+
+                var read = System.Threading.Tasks.Task.Run(() => flow.Read(acquire: false));
+                Assert.True(read.Wait(TimeSpan.FromSeconds(60)), "the source is still fetching");
+                Assert.Equal(new[] { "Acme|10", "Globex|20", "Initech|30" }, read.Result.Select(r => string.Join("|", r)).ToArray());
+            });
+        }
+
         [Fact]
         public void CrmDestination_CreatesARecordPerRow()
         {

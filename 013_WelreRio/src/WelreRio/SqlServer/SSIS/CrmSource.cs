@@ -217,15 +217,12 @@ namespace WelreRio.SqlServer.SSIS
 					// alone; only the inserted "{0}" and "{1}" stay as placeholders.
 					var xmlDoc = Utils.LoadXmlDocSafe(FetchXML.Replace("{", "{{").Replace("}", "}}"));
 					var xmlFetch = (XmlElement)xmlDoc.SelectSingleNode("/fetch");
-					// When the user already set count, paging attributes are not added, and page
-					// and cookie are never filled in. Each "next page" fetch then sends the same
-					// query again.
+					// A count the user already set is kept as the page size; page and cookie are
+					// always filled in, so each "next page" fetch asks for the page after.
 					if (string.IsNullOrEmpty(xmlFetch.GetAttribute("count")))
-					{
 						xmlFetch.SetAttribute("count", null, BatchSize.ToString());
-						xmlFetch.SetAttribute("page", null, "{0}");
-						xmlFetch.SetAttribute("paging-cookie", null, "{1}");
-					}
+					xmlFetch.SetAttribute("page", null, "{0}");
+					xmlFetch.SetAttribute("paging-cookie", null, "{1}");
 
 					// CDATA markers are removed so their content is sent as plain text inside the
 					// fetch.

@@ -1014,14 +1014,15 @@ namespace WelreRio.SqlServer.SSIS
                             // roster items the server sends back.
                             rm.Stream = jc;
 
+                            // Setup event handler before the request, so an early answer is not missed
+                            rm.OnRosterEnd += new bedrock.ObjectHandler(rm_OnRosterEnd);
+
                             // Ask for all users.
                             jc.GetRoster();
 
-                            // Setup event handler
-                            rm.OnRosterEnd += new bedrock.ObjectHandler(rm_OnRosterEnd);
-
-                            // wait for event
-                            m_eventRoster.WaitOne();
+                            // wait for event, no longer than the connection's timeout (in seconds)
+                            if (!m_eventRoster.WaitOne(jabberConnection.ServerTimeout * 1000, false))
+                                throw new TimeoutException("The server sent no contact list before the timeout expired.");
 
                             // populate UI lists. roaster manager itself is not sorted
                             DualHashtable ht = new DualHashtable();
@@ -1071,7 +1072,8 @@ namespace WelreRio.SqlServer.SSIS
 
             #region Event handlers
 
-            // Starts unsignalled, so the wait in GetRoster blocks until rm_OnRosterEnd sets it.
+            // Starts unsignalled, so the wait in GetRoster blocks until rm_OnRosterEnd sets it or the
+            // connection's timeout runs out.
             private AutoResetEvent m_eventRoster = new AutoResetEvent(false);
 
             void rm_OnRosterEnd(object sender)

@@ -830,18 +830,21 @@ internal sealed class JabberView : UserControl, IDisposable, IDTSTaskUIView
 						}
 					// Resolves the selected connection manager by name, then opens a client
 					// session that the finally block below closes.
-					jabber.client.JabberClient client = (jabber.client.JabberClient)((IJabberConnection)m_ConnectionService
-																																	.GetConnections()[JabberConnection].AcquireConnection(null))
-																															.Connect();
+					var connection = (IJabberConnection)m_ConnectionService.GetConnections()[JabberConnection].AcquireConnection(null);
+					jabber.client.JabberClient client = (jabber.client.JabberClient)connection.Connect();
 					try
 						{
 						var rman = new jabber.client.RosterManager();
 						rman.Stream = client;
+						// The handler is attached before the request, so an early answer is not missed.
+						rman.OnRosterEnd += (h) => m_Event.Set();
 						client.GetRoster();
 
-						// wait for roster to load
-						rman.OnRosterEnd += (h) => m_Event.Set();
-						m_Event.WaitOne();
+						// wait for roster to load, no longer than the connection's timeout (in seconds)
+						if (!m_Event.WaitOne(connection.ServerTimeout * 1000, false))
+							{
+							throw new TimeoutException("The server sent no contact list before the timeout expired.");
+							}
 
 						var roster = new DualHashtable();
 						// Bare JIDs drop the resource part, so several resources of one contact

@@ -3,11 +3,17 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Microsoft.SqlServer.Dts.Design.Host;
+using Microsoft.SqlServer.Dts.Runtime;
 using Xunit;
 using Application = System.Windows.Forms.Application;
+using Timer = System.Windows.Forms.Timer;
 
 namespace WelreRio.SSISPlus.UI.Tests
 {
@@ -106,6 +112,74 @@ namespace WelreRio.SSISPlus.UI.Tests
             Assert.Empty(boxes);
 
             AssertWrittenBack(host, file, before, taskProperty, value);
+        }
+
+        /// <summary>A connection manager that hands out the connection it is given.</summary>
+        public sealed class HandOut : ConnectionManagerBase
+        {
+            public object Connection;
+            public override object AcquireConnection(object txn) { return Connection; }
+        }
+
+        /// <summary>The Jabber editor's contact list, asked of a server that signs in but never answers the roster request: the
+        /// wait ends at the connection's timeout (1 second) with no list, and the designer goes on.</summary>
+        [Fact]
+        public void JabberEditorRosterEndsAtTheConnectionTimeoutWhenTheServerNeverAnswers()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            // signs anyone in (no TLS, SASL PLAIN, resource binding), then reads the client's requests and answers none
+            new Thread(() =>
+            {
+                try
+                {
+                    using (TcpClient client = server.AcceptTcpClient())
+                    {
+                        NetworkStream stream = client.GetStream();
+                        var buffer = new byte[4096];
+                        const string header = "<?xml version='1.0'?><stream:stream from='localhost' id='s1' xmlns='jabber:client' xmlns:stream='http://etherx.jabber.org/streams' version='1.0'>";
+                        foreach (string answer in new[] { header + "<stream:features/>", "<success xmlns='urn:ietf:params:xml:ns:xmpp-sasl'/>", header + "<stream:features/>", "<iq type='result' id='bind_1'/>" })
+                        {
+                            stream.Read(buffer, 0, buffer.Length);
+                            byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                            stream.Write(bytes, 0, bytes.Length);
+                        }
+                        while (stream.Read(buffer, 0, buffer.Length) > 0) { }
+                    }
+                }
+                catch (IOException) { }
+                catch (SocketException) { }
+            }) { IsBackground = true }.Start();
+
+            string file = WritePackage("JabberTask", "<Property Name=\"JabberConnection\" Value=\"j\" /><Property Name=\"Action\" Value=\"SendMessage\" /><Property Name=\"Messenger\" Value=\"bob@localhost\" /><Property Name=\"Body\" Value=\"hi\" />");
+            EditorHost host = EditorHost.Load(file, "T");
+            ConnectionManager manager = host.Package.Connections.Add(typeof(HandOut).AssemblyQualifiedName);
+            manager.Name = "j";
+            // the runtime's Jabber connection, as its manager hands it out behind the licence check
+            var connection = (WelreRio.SqlServer.SSIS.IJabberConnection)Activator.CreateInstance(typeof(WelreRio.SqlServer.SSIS.JabberTask).Assembly.GetType("WelreRio.SqlServer.SSIS.JabberConnection"));
+            connection.ServerUser = "dave@localhost";
+            connection.ServerPassword = "secret";
+            connection.NetworkHost = "127.0.0.1";
+            connection.ServerPort = ((IPEndPoint)server.LocalEndpoint).Port;
+            connection.UsePlainText = true;
+            connection.ServerTimeout = 1;
+            ((HandOut)manager.InnerObject).Connection = connection;
+            object roster = "not asked";
+            try
+            {
+                EditAndCommit(host, (node, _) =>
+                {
+                    var ask = new Thread(() => roster = node.GetType().GetMethod("GetRoster").Invoke(node, new object[] { false })) { IsBackground = true };
+                    ask.Start();
+                    Assert.True(ask.Join(20000), "the roster wait still holds the editor");
+                });
+            }
+            finally
+            {
+                server.Stop();
+                File.Delete(file);
+            }
+            Assert.Null(roster);
         }
 
         /// <summary>The editor opens on the task, the edit is made on the view's node (whose own descriptor gives the grid's rows), OK writes it back.</summary>

@@ -43,8 +43,8 @@ namespace WelreRio.SqlServer.SSIS {
 		#endregion
 
 		/// <summary>
-		/// The setter ignores its value: assigning true or false selects index 0. The same holds
-		/// for the file (1) and DTS (2) destinations.
+		/// Assigning true selects index 0; false leaves the selection as it is. The same holds for
+		/// the file (1) and DTS (2) destinations.
 		/// </summary>
 		public bool DestinationSql
 		{
@@ -54,8 +54,9 @@ namespace WelreRio.SqlServer.SSIS {
 			}
 			set
 			{
-				// SQL type index is fixed.
-				this.comboBoxDestinationType.SelectedIndex = 0;
+				// SQL type index is fixed; false leaves the selection as it is.
+				if (value)
+					this.comboBoxDestinationType.SelectedIndex = 0;
 			}
 		}
 
@@ -67,8 +68,9 @@ namespace WelreRio.SqlServer.SSIS {
 			}
 			set
 			{
-				// File type index is fixed.
-				this.comboBoxDestinationType.SelectedIndex = 1;
+				// File type index is fixed; false leaves the selection as it is.
+				if (value)
+					this.comboBoxDestinationType.SelectedIndex = 1;
 			}
 		}
 
@@ -80,8 +82,9 @@ namespace WelreRio.SqlServer.SSIS {
 			}
 			set
 			{
-				// DTS type index is fixed.
-				this.comboBoxDestinationType.SelectedIndex = 2;
+				// DTS type index is fixed; false leaves the selection as it is.
+				if (value)
+					this.comboBoxDestinationType.SelectedIndex = 2;
 			}
 		}
 

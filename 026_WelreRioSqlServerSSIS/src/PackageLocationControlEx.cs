@@ -31,20 +31,20 @@ namespace WelreRio.SqlServer.SSIS
 		public bool DestinationSql
 		{
 			get { return comboBoxDestinationType.SelectedIndex == 0; }
-			// The assigned value is ignored: setting this to false still selects this destination.
-			set { comboBoxDestinationType.SelectedIndex = 0; }
+			// Setting this to true selects this destination; false leaves the selection as it is.
+			set { if (value) comboBoxDestinationType.SelectedIndex = 0; }
 		}
 
 		public bool DestinationFile
 		{
 			get { return comboBoxDestinationType.SelectedIndex == 1; }
-			set { comboBoxDestinationType.SelectedIndex = 1; }
+			set { if (value) comboBoxDestinationType.SelectedIndex = 1; }
 		}
 
 		public bool DestinationDts
 		{
 			get { return comboBoxDestinationType.SelectedIndex == 2; }
-			set { comboBoxDestinationType.SelectedIndex = 2; }
+			set { if (value) comboBoxDestinationType.SelectedIndex = 2; }
 		}
 
 		public string ServerName

@@ -40,23 +40,23 @@ namespace WelreRio.SqlServer.SSIS
         public bool DestinationSql
         {
             // Destination index 0 is file, 1 is SQL Server and 2 is the package store. The setters
-            // always select their own index, whatever value is assigned.
+            // select their own index when true is assigned; false leaves the selection as it is.
             get { return destinationComboBox.SelectedIndex == 1; }
-            set { destinationComboBox.SelectedIndex = 1; }
+            set { if (value) destinationComboBox.SelectedIndex = 1; }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public bool DestinationFile
         {
             get { return destinationComboBox.SelectedIndex == 0; }
-            set { destinationComboBox.SelectedIndex = 0; }
+            set { if (value) destinationComboBox.SelectedIndex = 0; }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public bool DestinationDts
         {
             get { return destinationComboBox.SelectedIndex == 2; }
-            set { destinationComboBox.SelectedIndex = 2; }
+            set { if (value) destinationComboBox.SelectedIndex = 2; }
         }
 
 

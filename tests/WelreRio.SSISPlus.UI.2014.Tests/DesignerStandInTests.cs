@@ -146,6 +146,32 @@ namespace WelreRio.SSISPlus.UI.Tests
             File.Delete(file);
         }
 
+        // The package connection's editor on a package kept in a file: its location control, told that the package is not
+        // on SQL Server, keeps the file system selected.
+        [Fact]
+        public void PackageConnectionEditorKeepsTheFileLocationWhenToldItIsNotOnSqlServer()
+        {
+            string child = WritePackage("");
+            string file = WritePackage("<Connection Name=\"C\" Type=\"WelreRio.SqlServer.SSIS.PackageConnectionManager, WelreRio.SSISPlus.2014\">" +
+                "<Property Name=\"Location\" Value=\"File\" /><Property Name=\"PathToPackage\" Value=\"" + child + "\" /></Connection>");
+            bool onSql = true, inFile = false;
+
+            DataFlowEditorsTests.Edit(EditorHost.Load(file, "C"), "PackageConnectionManagerForm",
+                form =>
+                {
+                    Control location = form.Controls.Find("packageLocationControlEx", true)[0];
+                    location.GetType().GetProperty("DestinationSql").SetValue(location, false);
+                    onSql = (bool)location.GetType().GetProperty("DestinationSql").GetValue(location);
+                    inFile = (bool)location.GetType().GetProperty("DestinationFile").GetValue(location);
+                    ((Button)form.CancelButton).PerformClick();
+                }, out string error);
+
+            Assert.Null(error);
+            Assert.False(onSql);
+            Assert.True(inFile);
+            File.Delete(file);
+        }
+
         // The connection editors that acquire their connection before showing it stop at the licence
         // refusal, with the error out of the editor (the designer shows it and goes on).
         [Theory]

@@ -342,8 +342,8 @@ namespace WelreRio.SqlServer.SSIS
 		{
 			string script = string.Empty;
 
-			// Only save to XML if source code empty, no need if code extarnal
-			if(!((ScriptTask)_Task).CodeProvider.HasSourceCode)
+			// Only save to XML if there is source code; an empty snapshot means nothing to restore
+			if(((ScriptTask)_Task).CodeProvider.HasSourceCode)
 			{
 				XmlDocument xd = new XmlDocument();
 				_Task.SaveToXML(xd, null);

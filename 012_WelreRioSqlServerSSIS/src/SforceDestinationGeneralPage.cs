@@ -494,6 +494,11 @@ namespace WelreRio.SqlServer.SSIS
 				// this selection only takes effect if the list is already filled.
 				comboExternalId.SelectedItem = ExternalId;
 
+				// Variables are added only once, so reloading the page does not duplicate them. They
+				// are added before the stored job id variable is selected among them.
+				if(comboJobIdVariable.Items.Count == 0)
+					comboJobIdVariable.Items.AddRange(GetVariables(false));
+
 				switch(Mode){
 					case SforceDestination.ModeTypes.Regular:
 						rbRegular.Checked = true;
@@ -516,10 +521,6 @@ namespace WelreRio.SqlServer.SSIS
 						comboJobIdVariable.SelectedItem = JobIdVariable;
 						break;
 				}
-
-				// Variables are added only once, so reloading the page does not duplicate them.
-				if(comboJobIdVariable.Items.Count == 0)
-					comboJobIdVariable.Items.AddRange(GetVariables(false));
 
 				// This is the baseline key; output metadata is rebuilt on save only when the
 				// connection, action or object differs from it.

@@ -36,6 +36,27 @@ namespace WelreRio.SSISPlus.Tests
                 Assert.Equal(new[] { "Ann:31", "Bob:42" }, reader.NextEntries.Select(r => r["Name"] + ":" + r["Age"]).ToArray());
         }
 
+        // With the Variable destination type and an Object variable, the records go out through an in-memory stream
+        // that the variable holds.
+        [Fact]
+        public void AvroDestination_WritesTheInputRowsToAStreamInAnObjectVariable()
+        {
+            var flow = new Flow<AvroDestination>(FileConnection(TempFile("unused.avro")), "<Connection Manager='f'/>");
+            flow.Package.Variables.Add("Output", false, "User", null);
+            flow.Design.SetComponentProperty("DestinationType", DataFileDestination.DataFileDestinationType.Variable);
+            flow.Design.SetComponentProperty("DestinationVariable", "User::Output");
+
+            var rows = flow.Input(new[] { "Name:DT_WSTR:50", "Age:DT_I4" }, new object[] { "Ann", 31 }, new object[] { "Bob", 42 });
+            rows.SetEndOfRowset();
+            flow.Write(rows);
+
+            var written = new MemoryStream();
+            ((Stream)flow.Package.Variables["User::Output"].Value).CopyTo(written);
+            written.Position = 0;
+            using (var reader = DataFileReader<GenericRecord>.OpenReader(written))
+                Assert.Equal(new[] { "Ann:31", "Bob:42" }, reader.NextEntries.Select(r => r["Name"] + ":" + r["Age"]).ToArray());
+        }
+
         [Fact]
         public void Asn1Source_ReadsARowPerRecordOfABerFile()
         {

@@ -25,7 +25,7 @@ namespace WelreRio.SqlServer.SSIS
       this.location = location;
       this.recordSchema = AvroFileHelper.GetAvroSchema(jsonSchema);
       this.componentHelper = componentHelper;
-      this.destinationTaskVariable = this.componentHelper.GetPropertyAsString("DestinationTaskVariable", string.Empty);
+      this.destinationTaskVariable = this.componentHelper.GetPropertyAsString(DataFileConsts.DestinationVariableProperty, string.Empty);
       this.codecType = this.componentHelper.GetPropertyValue<AvroDestination.CodecType>("CodecType", AvroDestination.CodecType.None);
     }
 

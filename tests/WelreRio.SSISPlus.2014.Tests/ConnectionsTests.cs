@@ -235,9 +235,10 @@ namespace WelreRio.SSISPlus.Tests
                     { "HostName", "127.0.0.1" }, { "Port", "5671" }, { "UserName", "guest" }, { "Password", "guest" },
                     { "Path", "/" }, { "Scheme", "Amqps" }, { "ClientCertificatePath", pfx }, { "ClientCertificatePassword", "loopback" },
                 };
-                var wrapper = WelreRio.AmqpClient.AmqpConnectionHelper.GetConnectionWrapper(new WelreRio.AmqpClient.ClientConfigs(settings), "cm", "/queue/q", "System");
+                var configs = new WelreRio.AmqpClient.ClientConfigs(settings);
+                var wrapper = WelreRio.AmqpClient.AmqpConnectionHelper.GetConnectionWrapper(configs, "cm", "/queue/q", "System");
                 var factory = (Amqp.ConnectionFactory)wrapper.GetType().GetMethod("CreateConnectionFactory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(wrapper, new object[] { new WelreRio.AmqpClient.ClientConfigs(settings) });
+                    .Invoke(wrapper, new object[] { configs });
 
                 var expected = new System.Security.Cryptography.X509Certificates.X509Certificate(pfx, "loopback");
                 Assert.Equal(1, factory.SSL.ClientCertificates.Count);

@@ -123,46 +123,15 @@ namespace WelreRio.SSISPlus.Tests
         [Fact]
         public void ParquetDestination_WritesTheInputRowsToAStreamInAnObjectVariable()
         {
-            var package = new Package();
-            package.Variables.Add("Output", false, "User", null);
-            package.LoadFromXML(
-                "<Package Name='p'><Connection Name='f' Type='FILE' ConnectionString='unused.parquet'/>" +
-                "<DataFlow Name='df'><Component Name='dst' Type='" + SecurityElement.Escape(typeof(ParquetDestination).AssemblyQualifiedName) + "' Reinitialize='false'>" +
-                "<Connection Manager='f'/></Component></DataFlow></Package>", null);
+            var flow = new Flow<ParquetDestination>("<Connection Name='f' Type='FILE' ConnectionString='unused.parquet'/>", "<Connection Manager='f'/>");
+            flow.Package.Variables.Add("Output", false, "User", null);
+            flow.Design.SetComponentProperty("DestinationType", DataFileDestination.DataFileDestinationType.Variable);
+            flow.Design.SetComponentProperty("DestinationVariable", "User::Output");
 
-            var pipe = (MainPipeClass)((TaskHost)package.Executables[0]).InnerObject;
-            var md = pipe.ComponentMetaDataCollection[0];
-            var design = md.Instantiate();
-            var destination = (ParquetDestination)design.GetType().GetField("Component", Private).GetValue(design);
-            design.SetComponentProperty("DestinationType", DataFileDestination.DataFileDestinationType.Variable);
-            design.SetComponentProperty("DestinationVariable", "User::Output");
-            var upstream = pipe.ComponentMetaDataCollection.New().OutputCollection.New();
-            var upstreamName = upstream.OutputColumnCollection.New();
-            upstreamName.Name = "Name";
-            upstreamName.SetDataTypeProperties(DataType.DT_WSTR, 50, 0, 0, 0);
-            pipe.PathCollection.New().AttachPathAndPropagateNotifications(upstream, md.InputCollection[0]);
-            var mainInput = md.InputCollection[0];
-            var virtualInput = mainInput.GetVirtualInput();
-            foreach (IDTSVirtualInputColumn100 upstreamColumn in virtualInput.VirtualInputColumnCollection)
-            {
-                var column = design.SetUsageType(mainInput.ID, virtualInput, upstreamColumn.LineageID, DTSUsageType.UT_READONLY);
-                column.ExternalMetadataColumnID = mainInput.ExternalMetadataColumnCollection.Cast<IDTSExternalMetadataColumn100>().Single(e => e.Name == column.Name).ID;
-            }
-            var rows = OutputBuffers.NewOutputBuffer(pipe, destination, upstream);
-            foreach (var name in new[] { "Ann", "Bob" })
-            {
-                rows.AddRow();
-                rows[0] = name;
-            }
-            var input = (PipelineBuffer)Activator.CreateInstance(typeof(PipelineBuffer), Private, null, new[] { typeof(PipelineBuffer).GetField("Set", Private).GetValue(rows), PipelineBufferMode.Input, upstream.ID, null }, null);
-
-            destination.AcquireConnections(null);
-            destination.PreExecute();
-            destination.ProcessInput(mainInput.ID, input);
-            destination.PostExecute();
+            flow.Write(flow.Input(new[] { "Name:DT_WSTR:50" }, new object[] { "Ann" }, new object[] { "Bob" }));
 
             var written = new MemoryStream();
-            ((Stream)package.Variables["User::Output"].Value).CopyTo(written);
+            ((Stream)flow.Package.Variables["User::Output"].Value).CopyTo(written);
             written.Position = 0;
             using (var reader = new ParquetSharp.ParquetFileReader(written))
             using (var rowGroup = reader.RowGroup(0))

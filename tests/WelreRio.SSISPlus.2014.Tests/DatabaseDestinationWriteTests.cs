@@ -237,6 +237,17 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "1=13:05:07" }, Rows(typeof(OdbcConnection), MariaDb, "dd_times"));
         }
 
+        // Inserted in batches through Npgsql's binary import, an image column's bytes reach a text column as they are.
+        [Fact]
+        public void PostgreSql_BulkInsertWritesAnImageColumnToText()
+        {
+            Execute(typeof(NpgsqlConnection), Postgres, "DROP TABLE IF EXISTS dd_images");
+            Execute(typeof(NpgsqlConnection), Postgres, "CREATE TABLE dd_images (id bigint PRIMARY KEY, name text)");
+            Write(typeof(NpgsqlConnection), Postgres, "public.dd_images", DatabaseDestination.ActionTypes.Insert, 2, false, DataType.DT_IMAGE,
+                new object[] { 1, System.Text.Encoding.ASCII.GetBytes("Ann") });
+            Assert.Equal(new[] { "1=Ann" }, Rows(typeof(NpgsqlConnection), Postgres, "dd_images"));
+        }
+
         // The Oracle and SQL Server bulk copy readers read the rows of the last buffer, which holds rows and is flagged end of rowset.
         [Fact]
         public void BulkCopyReaders_ReadTheRowsOfTheLastBuffer()

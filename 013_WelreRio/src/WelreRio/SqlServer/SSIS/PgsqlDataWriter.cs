@@ -244,7 +244,7 @@ namespace WelreRio.SqlServer.SSIS
                             if (bufferColumnTypes[i] == DataType.DT_NTEXT)
                                 columnType = "text";
                             else if (bufferColumnTypes[i] == DataType.DT_IMAGE)
-                                columnType = "bigint";
+                                columnType = "bytea";
                         }
                         else if (columnType == "numeric")
                         {

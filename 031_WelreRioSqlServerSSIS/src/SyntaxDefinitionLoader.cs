@@ -42,12 +42,12 @@ namespace WelreRio.SqlServer.SSIS
             switch (type)
             {
                 case "xml"            :return "WelreRio.SqlServer.SSIS.xemel.syn";
-                // Several type names share one resource; "dt_str" and "char" use varchar.syn, the
+                // Several type names share one resource; "varchar", "dt_str" and "char" use varchar.syn, the
                 // other text types nvarchar.syn.
                 case "<fixed literal>":return "WelreRio.SqlServer.SSIS.nvarchar.syn";
                 case "dt_wstr"        :return "WelreRio.SqlServer.SSIS.nvarchar.syn";
                 case "nvarchar"       :return "WelreRio.SqlServer.SSIS.nvarchar.syn";
-                case "varchar"        :return "WelreRio.SqlServer.SSIS.nvarchar.syn";
+                case "varchar"        :return "WelreRio.SqlServer.SSIS.varchar.syn";
                 case "dt_str"         :return "WelreRio.SqlServer.SSIS.varchar.syn";
                 case "nchar"          :return "WelreRio.SqlServer.SSIS.nvarchar.syn";
                 case "char"           :return "WelreRio.SqlServer.SSIS.varchar.syn";

@@ -61,10 +61,10 @@ namespace WelreRio.NetSuite
 				m_type = DataType.DT_DBTIMESTAMP;
 				return;
 			}
-			// Byte arrays are mapped to DT_NTEXT rather than a binary type.
+			// Byte arrays are mapped to DT_IMAGE, a binary type.
 			if(pi.PropertyType == typeof(byte[]))
 			{
-				m_type = DataType.DT_NTEXT;
+				m_type = DataType.DT_IMAGE;
 				return;
 			}
 
@@ -110,13 +110,13 @@ namespace WelreRio.NetSuite
 				case CustomizationFieldType._percent:
 					m_type = DataType.DT_R8;
 					break;
-				// Long or document-style custom fields become DT_IMAGE with length 0, which avoids
+				// Long or document-style custom fields become DT_NTEXT with length 0, which avoids
 				// a fixed string width.
 				case CustomizationFieldType._document:
 				case CustomizationFieldType._inlineHTML:
 				case CustomizationFieldType._longText:
 				case CustomizationFieldType._richText:
-					m_type = DataType.DT_IMAGE;
+					m_type = DataType.DT_NTEXT;
 					break;
 				default:
 					// Field types not listed above use the field's maxLength, and a length of 0

@@ -102,7 +102,7 @@ namespace WelreRio.NetSuite
 				case CustomizationFieldType._inlineHTML:
 				case CustomizationFieldType._longText:
 				case CustomizationFieldType._richText:
-					type = DataType.DT_TEXT;
+					type = DataType.DT_NTEXT;
 					break;
 				default:
 					// A MaxLength of 0 is treated as unset and falls back to 250 characters.

@@ -369,7 +369,7 @@ FROM    sys.columns AS C
             SELECT TTY.user_type_id, TS.name AS type_schema, TTY.name AS type_name
             FROM   sys.types AS TTY
                    INNER JOIN     sys.schemas AS TS ON TTY.schema_id = TS.schema_id
-        ) AS TY ON C.system_type_id = TY.user_type_id
+        ) AS TY ON TY.user_type_id = CASE C.system_type_id WHEN 240 THEN C.user_type_id ELSE C.system_type_id END
         INNER JOIN  sys.tables AS T ON C.object_id = T.object_id
         INNER JOIN  sys.schemas AS S ON T.schema_id = S.schema_id
         LEFT JOIN   sys.computed_columns AS CC ON C.object_id = CC.object_id  AND C.column_id = CC.column_id

@@ -2251,8 +2251,8 @@ namespace WelreRio.SqlServer.SSIS
             public const string Odbc = "ODBC";
             public const string Ado = "ADO";
             public const string AdoDotNet = "ADO.NET";
-            public const string AdoDotNetOledb = "ADO.NET:SQL";
-            public const string AdoDotNetSql = "ADO.NET:OLEDB";
+            public const string AdoDotNetOledb = "ADO.NET:OLEDB";
+            public const string AdoDotNetSql = "ADO.NET:SQL";
             public const string PostgreSQL = "POSTGRESQL";
         }
 

@@ -2621,12 +2621,8 @@ namespace WelreRio.SqlServer.SSIS
             public const string Odbc = "ODBC";
             public const string Ado = "ADO";
             public const string AdoDotNet = "ADO.NET";
-            /// <summary>
-            /// The names and values of these two look swapped. Code that compares against them goes
-            /// by the value.
-            /// </summary>
-            public const string AdoDotNetOledb = "ADO.NET:SQL";
-            public const string AdoDotNetSql = "ADO.NET:OLEDB";
+            public const string AdoDotNetOledb = "ADO.NET:OLEDB";
+            public const string AdoDotNetSql = "ADO.NET:SQL";
             public const string PostgreSQL = "POSTGRESQL";
         }
 

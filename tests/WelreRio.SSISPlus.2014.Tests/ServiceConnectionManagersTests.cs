@@ -245,6 +245,19 @@ namespace WelreRio.SSISPlus.Tests
             public OftpConnector.FileFinish Finish() { return default(OftpConnector.FileFinish); }
         }
 
+        // A file received into a path where a longer file is holds the received bytes alone.
+        [Fact]
+        public void OftpPlainFile_ReceivedOverALongerFile_HoldsTheReceivedBytesAlone()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(path, "an older and longer file");
+            var file = new OftpConnector.PlainFile(path, false);
+            file.PutNextRecord(Encoding.ASCII.GetBytes("new data"), 0, 8);
+            file.Finish();
+            Assert.Equal("new data", File.ReadAllText(path));
+            File.Delete(path);
+        }
+
         /// <summary>The QuickBooks gateway (part 033) on a loopback port over a new company file, user ssis/secret.</summary>
         internal static WelreRio.Intuit.QuickBooks.QbServer Gateway(out int port)
         {

@@ -10,7 +10,7 @@ namespace OftpConnector {
         private bool switchRole;
 
         public PlainFile(string path, bool forReading, bool swap = false) {
-            fileStream = forReading ? File.OpenRead(path) : File.OpenWrite(path);
+            fileStream = forReading ? File.OpenRead(path) : new FileStream(path, FileMode.Create, FileAccess.Write);
             switchRole = swap;
         }
 

@@ -121,6 +121,16 @@ namespace WelreRio.SSISPlus.Tests
             Assert.Equal(new[] { "DER: UTF8String=Ann|Integer=31", "CER: refused" }, rows);
         }
 
+        // An extension in lower case, as people.ber, is one of the source's formats.
+        [Fact]
+        public void Asn1Source_TakesAFileWithALowerCaseExtension()
+        {
+            var file = TempFile("people.ber");
+            File.WriteAllBytes(file, new byte[] { 0x30, 0 });
+            var flow = new Flow<Asn1Source>(FileConnection(file), "<Connection Manager='f'/>");
+            Assert.True(flow.Component.DataFileHelper.GetDataFileReaderInstance(file).IsFileInCorrectFormat());
+        }
+
         const string EdiMapping = "<medi:edimap xmlns:medi='http://www.milyn.org/schema/edi-message-mapping-1.0.xsd'><medi:description name='Orders' version='1.0'/>" +
             "<medi:delimiters segment='&apos;' field='+' component=':' sub-component='~'/><medi:segments xmltag='Order'>" +
             "<medi:segment segcode='HDR' xmltag='Header'><medi:field xmltag='Number'/><medi:field xmltag='Customer'/></medi:segment>" +

@@ -72,7 +72,7 @@ namespace WelreRio.SqlServer.SSIS
                 ".P7C"
             };
 
-            return isExtensionCorrect.Contains(fileExtension);
+            return isExtensionCorrect.Contains(fileExtension.ToUpperInvariant());
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using System.Security.Cryptography.X509Certificates;
 namespace OftpConnector {
     public class OftpTcpNet : IOftpNetClient, IOftpSecurity {
         private TcpClient client;
+        private Stream secureStream;
         private readonly bool _isSecure;
         private readonly X509Certificate2 _localCert;
         private readonly X509Certificate2 _remoteCert;
@@ -33,13 +34,18 @@ namespace OftpConnector {
         public X509Certificate2 RemoteCertificate => _remoteCert;
         public NetType NetworkType => NetType.TCPIP;
 
-        public void Disconnect() { client?.Close(); }
+        public void Disconnect() { secureStream?.Close(); client?.Close(); }
         /// <summary>
-        /// Input and output share the one network stream of the client; both return null before
-        /// Connect or Listen has set a client.
+        /// Input and output share the one network stream of the client, or the TLS stream set over
+        /// it; both return null before Connect or Listen has set a client.
         /// </summary>
-        public Stream GetInputStream() { return client?.GetStream(); }
-        public Stream GetOutputStream() { return client?.GetStream(); }
+        public Stream GetInputStream() { return secureStream ?? client?.GetStream(); }
+        public Stream GetOutputStream() { return secureStream ?? client?.GetStream(); }
+        /// <summary>
+        /// The TLS stream authenticated over the client's stream; input and output go through it
+        /// from then on, and Disconnect closes it.
+        /// </summary>
+        public void SetSecureStream(Stream stream) { secureStream = stream; }
         /// <summary>
         /// The requested length is not passed on; the challenge size comes from Crypter alone.
         /// </summary>

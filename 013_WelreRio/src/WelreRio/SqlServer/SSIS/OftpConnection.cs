@@ -556,12 +556,13 @@ namespace WelreRio.SqlServer.SSIS
 				if (!m_tcp.IsSecure)
 					return m_tcp;
 
-				// The TLS stream wraps the input stream and is not stored after the handshake. It
-				// is closed only when authentication fails.
+				// The TLS stream wraps the input stream. Once authenticated, the link reads and
+				// writes through it; a failed authentication closes it.
 				SslStream stream = new SslStream(m_tcp.GetInputStream(), false, Utils.ValidateServerCertificate, null);
 				try
 				{
 					stream.AuthenticateAsClient(ServerHost.ToString());
+					m_tcp.SetSecureStream(stream);
 				}
 				catch (Exception ex)
 				{

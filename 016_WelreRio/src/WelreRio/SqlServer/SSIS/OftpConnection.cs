@@ -462,6 +462,7 @@ namespace WelreRio.SqlServer.SSIS
                     try
                     {
                         sslStream.AuthenticateAsClient(ServerHost.ToString());
+                        m_net.SetSecureStream(sslStream);
                     }
                     catch (Exception e)
                     {

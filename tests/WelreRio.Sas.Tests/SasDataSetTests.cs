@@ -81,6 +81,30 @@ namespace WelreRio.Sas.Tests
             Assert.Equal("Bob", ((string)input.Observations[1]["name"].Value).Trim());
         }
 
+        // A text longer than its variable is cut to the variable's length, so the fields after it keep their place,
+        // whether the data set is saved or written observation by observation.
+        [Fact]
+        public void TextLongerThanItsVariableIsCutToItsLength()
+        {
+            SasDataSet output = new SasDataSet("long");
+            output.AddVariable("name", SasVariableType.Character, 4);
+            output.AddVariable("code", SasVariableType.Character, 2);
+            output.AddObservation(new object[] { "Alexander", "AX" });
+            output.AddObservation(new object[] { "Bob", "BB" });
+            output.Save(Path.Combine(_folder, "saved.sas7bdat"));
+            output.BeginWrite(File.Create(Path.Combine(_folder, "written.sas7bdat")));
+            foreach (Observation observation in output.Observations)
+                output.Write(observation);
+            output.EndWrite();
+
+            foreach (string file in new[] { "saved.sas7bdat", "written.sas7bdat" })
+            {
+                SasDataSet input = new SasDataSet();
+                input.Load(Path.Combine(_folder, file));
+                Assert.Equal(new[] { "Alex AX", "Bob BB" }, input.Observations.ConvertAll(o => ((string)o["name"].Value).Trim() + " " + ((string)o["code"].Value).Trim()));
+            }
+        }
+
         [Fact]
         public void QueryThroughConnectionReadsTheSelectedVariables()
         {

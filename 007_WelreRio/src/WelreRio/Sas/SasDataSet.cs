@@ -904,7 +904,7 @@ namespace WelreRio.Sas
                     default:
                         string foundString = observation.Cells[sasVariable.Id].Value.ToString();
                         int outputLength = (sasVariable.Length > 0 ? sasVariable.Length : 1);
-                        BinaryHelpers.WriteString(bw, foundString.PadRight(outputLength));
+                        BinaryHelpers.WriteString(bw, foundString.PadRight(outputLength).Substring(0, outputLength));
                         break;
                 }
 

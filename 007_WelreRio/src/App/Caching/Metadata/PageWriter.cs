@@ -80,7 +80,7 @@ namespace App.Caching.Metadata
                     {
                         string text = observation.Cells[variable.Id].Value.ToString();
                         int width = variable.Length <= 0 ? 1 : variable.Length;
-                        BinaryHelpers.WriteString(writer, position, text.PadRight(width));
+                        BinaryHelpers.WriteString(writer, position, text.PadRight(width).Substring(0, width));
                         position += width;
                     }
                 }

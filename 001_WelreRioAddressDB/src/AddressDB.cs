@@ -390,9 +390,9 @@ namespace WelreRio.AddressDB
 		// handle for our DLL
 		private IntPtr m_InstanceHandle = IntPtr.Zero;
 
-		// define string builder size for return strings
+		// define string builder size for return strings: the longest, the error text (ERRTXTLE), and its terminator
 
-		private const int BUFF_SIZE = 64;
+		private const int BUFF_SIZE = 81;
 
 		// string builders
 		private StringBuilder m_sbBuff1;

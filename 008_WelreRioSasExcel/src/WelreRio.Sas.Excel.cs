@@ -330,7 +330,7 @@ namespace WelreRio.Sas.Excel
             // Only the first NumberOfRowsToScan rows are inspected. For example, a setting of 50
             // on a 10000-row range types every column from rows 1 to 50 (or 2 to 51 with headers).
             // A text value after that point does not make the column Character.
-            int maxRows = Math.Min(Settings.Default.NumberOfRowsToScan, range.Rows.Count);
+            int maxRows = Math.Min(Settings.Default.NumberOfRowsToScan, range.Rows.Count - (Settings.Default.HeadersInFirstRow ? 1 : 0));
             int columns = range.Columns.Count;
 
             bool[] hasFoundData = new bool[columns];

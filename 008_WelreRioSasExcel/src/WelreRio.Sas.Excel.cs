@@ -596,7 +596,7 @@ namespace WelreRio.Sas.Excel
 
         // Members
         Regex rxValidVariableName = new Regex(@"^[a-zA-Z_][a-zA-Z0-9_]*$");
-        Regex rxDate = new Regex("ymdhs", RegexOptions.IgnoreCase);
+        Regex rxDate = new Regex("[ymdhs]", RegexOptions.IgnoreCase);
         /// <summary>
         /// This matches strings made only of digits, dots, commas and minus signs, including the
         /// empty string. For example, "1,234.5" and "-" both count as numeric.

@@ -9,7 +9,8 @@ namespace WelreRio.Sas.Tests
 {
     public class ExcelAddInTests
     {
-        // Saving a sheet types its columns from the rows under the header row: numbers stay numeric.
+        // Saving a sheet types its columns from the rows under the header row: numbers stay numeric, and a
+        // column of date-formatted cells is taken as a date.
         [Fact]
         public void SaveTypesNumberAndDateColumnsFromTheRowsUnderTheHeader()
         {
@@ -26,7 +27,7 @@ namespace WelreRio.Sas.Tests
             object main = Activator.CreateInstance(typeof(AddinModule).Assembly.GetType("WelreRio.Sas.Excel.Main"), true);
             Array columns = (Array)main.GetType().GetMethod("DetermineColumnCharacteristics", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { sheet.UsedRange });
             Func<object, string, object> get = (o, name) => o.GetType().GetProperty(name).GetValue(o);
-            Assert.Equal(new[] { "Character", "Numeric", "Numeric" }, columns.Cast<object>().Select(o => get(o, "SasVariableType").ToString()).ToArray());
+            Assert.Equal(new[] { "Character ", "Numeric ", "Numeric DATE." }, columns.Cast<object>().Select(o => get(o, "SasVariableType") + " " + get(o, "Format")).ToArray());
         }
     }
 }
